@@ -1,0 +1,102 @@
+using App.Pagination;
+using DataBinding;
+using BelleTor.LayoutEngine;
+
+namespace Aggregates
+{
+	/// <summary>
+	/// Returns the last value of an expression that is not null.
+	/// </summary>
+internal class LastFunction : AggregateFunction
+	{
+		private Expression expression;
+
+		/// <summary>
+		/// Initializes a new instance of a LastFunction class.
+		/// </summary>
+		/// <param name="parser">The expression parser.</param>
+		internal LastFunction(ExpressionParser parser)
+		{
+			// Aggregate functions are turned off while the argument is parsed and turned back on
+			// at the end of the constructor.
+			parser.AllowAggregateFunctions = false;
+			parser.Position++;
+			parser.SkipWhitespace();
+			
+			// A full expression is parsed only when the argument contains an operator. Otherwise a
+			// single operand is read.
+			if(parser.ContainsOperator)
+			{
+				this.expression = parser.ParseExpression();
+			}
+			else
+			{
+				this.expression = parser.ParseOperand();
+			}
+
+			parser.SkipWhitespace();
+
+			this.ParseFormat(parser);
+
+			// Any character other than ')' here ends parsing with an exception.
+			if( parser.Current != ')' ) 
+			{
+				throw new FormulaException("Invalid Last function detected.");
+			}
+			else
+			{
+				parser.Position++;
+			}
+
+			// When page aggregates are not allowed, a function scoped to CurrentPage or
+			// PreviousPage is not added to the parser's list.
+			if(parser.AllowPageAggregateFunctions)
+			{
+				parser.AggregateFunctions.Add(this);
+			}
+			else if(this.Scope != "CurrentPage" && this.Scope != "PreviousPage")
+			{
+				parser.AggregateFunctions.Add(this);
+			}
+			parser.AllowAggregateFunctions = true;
+		}
+
+		/// <summary>
+		/// Creates a LastAccumulator object.
+		/// </summary>
+		internal override AggregateAccumulator CreateAccumulator()
+		{
+			return new LastAccumulator(this.expression);
+		}
+
+		/// <summary>
+		/// Checks if the expression contains a Last function.
+		/// </summary>
+		/// <param name="expressionChars">An array containing the characters.</param>
+		/// <param name="startPosition">The starting position.</param>
+		/// <param name="functionLength">The length of the function.</param>		
+		internal static bool MatchesLastName(char[] expressionChars, int startPosition, int functionLength)
+		{
+			//AggregateFunction: Last
+			if(functionLength == 4)
+			{
+				// The length is checked first, so every index stays inside the name. Each letter
+				// matches in either case.
+				if(expressionChars[startPosition+1] == 'a' ||  expressionChars[startPosition+1] == 'A')
+				{
+					if(expressionChars[startPosition+2] == 's' ||  expressionChars[startPosition+2] == 'S')
+					{
+						if(expressionChars[startPosition+3] == 't' || expressionChars[startPosition+3] == 'T')
+						{
+							if(expressionChars[startPosition] == 'L' || expressionChars[startPosition] == 'l')
+							{
+								return true;
+							}
+						}
+					}
+				}
+			}
+			return false;
+		}
+	}
+}

@@ -1,0 +1,29 @@
+#pragma warning disable 0108, 0612, 0639, 0693, 0693, 0693, 0693, 0114, 0109
+
+
+namespace App.Html.Styling
+{
+	/// <summary>
+	/// Border style value. Its override returns itself.
+	/// </summary>
+	internal class BorderStyleValue : BorderValueBase
+	{
+		private EnumD border;
+		#region Constructors And Destructors
+		internal BorderStyleValue (EnumD value)
+		{
+			border = value;
+		}
+		#endregion
+
+		#region Properties
+		internal EnumD Border {
+			get { return border; }
+		}
+
+		internal override BorderStyleValue CssBorderStyle {
+			get { return this; }
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,22 @@
+namespace Barcodes;
+
+/// <summary>
+/// Starts at 1, so default (0) is not a named member.
+/// </summary>
+internal enum VariantB : int
+{
+    Value1 = 1,
+    Value2 = 2,
+    Value3 = 3,
+    Value4 = 4,
+    Value5 = 5,
+    Value6 = 6,
+    Value7 = 7,
+    Value8 = 8,
+    Value9 = 9,
+    Value10 = 10,
+    Value11 = 11,
+    Value12 = 12,
+    Value13 = 13,
+    Value14 = 14,
+}

@@ -1,0 +1,11 @@
+namespace Barcodes;
+
+/// <summary>
+/// int-backed values 0 to 2.
+/// </summary>
+internal enum VariantF : int
+{
+    Value0 = 0,
+    Value1 = 1,
+    Value2 = 2,
+}

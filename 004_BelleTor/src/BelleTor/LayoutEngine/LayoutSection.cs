@@ -1,0 +1,41 @@
+using System;
+using System.Diagnostics.Contracts;
+
+namespace BelleTor.LayoutEngine
+{
+	/// <summary>
+	/// A laid-out section of a DocumentLayout2. For sections reporting HasAggregateFunctionLists,
+	/// LayoutSectionList.ApplyAggregates calls FinishAggregates in the order the sections were
+	/// added.
+	/// </summary>
+	internal abstract class LayoutSection
+	{
+		private DocumentLayout2 documentLayout;
+
+		internal LayoutSection(DocumentLayout2 documentLayout)
+		{
+			this.documentLayout = documentLayout;
+		}
+
+		public DocumentLayout2 DocumentLayout {
+			[Pure]
+			get {
+				return documentLayout;
+			}
+		}
+
+		internal abstract void ApplyLayout(App.Pagination.LayoutContext context);
+
+		internal abstract DataBinding.AggregateFunctionList AggregateFunctionLists {
+			[Pure]
+			get;
+		}
+
+		internal abstract Boolean HasAggregateFunctionLists {
+			[Pure]
+			get;
+		}
+
+		internal abstract void FinishAggregates();
+	}
+}

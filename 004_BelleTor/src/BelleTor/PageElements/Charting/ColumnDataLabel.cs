@@ -1,0 +1,43 @@
+namespace BelleTor.PageElements.Charting
+{
+	/// <summary>
+	/// Derives from the DataLabel in the global namespace, not the one in this namespace. It adds a
+	/// baseline location and has no percentage constructor.
+	/// </summary>
+	internal class ColumnDataLabel : global::DataLabel
+	{
+		private ChartTextBaseline location = ChartTextBaseline.Default;
+
+		public ColumnDataLabel(bool showValue)
+			: base(showValue)
+		{
+		}
+
+		public ColumnDataLabel(bool showValue, bool showSeries)
+			: base(showValue, showSeries)
+		{
+		}
+
+		public ColumnDataLabel(bool showValue, bool showPosition, bool showSeries)
+			: base(showValue, showPosition, showSeries)
+		{
+		}
+
+		public ColumnDataLabel(FontSettings font, float fontSize, ColorValue color, bool showValue)
+			: base(font, fontSize, color, showValue)
+		{
+		}
+
+		public ChartTextBaseline Location
+		{
+			get
+			{
+				return location;
+			}
+			set
+			{
+				location = value;
+			}
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace BelleTor.PageElements.Charting.Series
+{
+    /// <summary>
+    /// A thin base that only passes name, color and legend through to _SeriesElement.
+    /// </summary>
+    class ChartSeriesBase : _SeriesElement
+    {
+        internal ChartSeriesBase(String name, ColorValue color, Legend legend) : base(name, color, legend) { }
+    }
+}

@@ -1,0 +1,32 @@
+namespace BelleTor.PageElements.Charting.Values
+{
+	/// <summary>
+	/// Represents an area value for <see cref="StackedArea"/>
+	/// </summary>
+	internal class IndexedStackedAreaValue : StackedAreaValueBase
+	{
+		#region Fields
+
+		int position;
+
+		#endregion
+
+		#region Methods
+
+		public IndexedStackedAreaValue(float value1, int position) : base(value1)
+		{
+			this.position = position;
+		}
+
+		#endregion
+
+		#region Properties
+
+		public int Position
+		{
+			get {return this.position;}
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,54 @@
+namespace BelleTor.PageElements.Charting.Values
+{
+	/// <summary>
+	/// Represents collection of <see cref="StackedBarValue"/> objects
+	/// </summary>
+	internal class StackedBarSeries : StackedBarSeriesBase
+	{
+		#region Methods
+		
+		internal StackedBarSeries(BelleTor.PageElements.Charting.Series.StackedBarSeriesElement indexedStackedBarSeriesElement) : base(indexedStackedBarSeriesElement){}
+
+
+		/// <summary>
+		/// Adds <see cref="StackedBarValue"/> object to list with defined value
+		/// </summary>
+		/// <param name="value1">Defined value.</param>
+		public StackedBarValueBase Add(float value1)
+		{
+			StackedBarValueBase barValue;
+			barValue = new StackedBarValueBase(value1);
+			this.AddValue(barValue);
+			return barValue;
+		}
+
+		/// <summary>
+		/// Adds array of <see cref="StackedBarValue"/> object's with specified array of values to list.
+		/// </summary>
+		/// <param name="value1">An array of values.</param>
+		public StackedBarValueBase[] Add(float[] value1)
+		{
+			StackedBarValueBase[] barValues = new StackedBarValueBase[value1.Length];
+			for (int count = 0; count < value1.Length; count++)
+			{
+				barValues[count] = new StackedBarValueBase(value1[count]);
+				this.AddValue(barValues[count]);
+			}
+			return barValues;
+		}
+
+		public StackedBarValue Add(float value1, int position)
+		{
+			StackedBarValue sibv = new StackedBarValue(value1, position);
+			AddValue(sibv);
+			return sibv;
+		}
+
+		public void Add(StackedBarValue indexedStackedBarValue)
+		{
+			AddValue(indexedStackedBarValue);
+		}
+
+		#endregion
+	}
+}

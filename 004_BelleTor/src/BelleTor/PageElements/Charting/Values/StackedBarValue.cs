@@ -1,0 +1,32 @@
+namespace BelleTor.PageElements.Charting.Values
+{
+	/// <summary>
+	/// Represents a StackedBarValue for StackedBarSeries
+	/// </summary>
+	internal class StackedBarValue : StackedBarValueBase
+	{	
+		#region Fields
+
+		int position;
+
+		#endregion
+
+		#region Methods
+
+		public StackedBarValue(float value1, int position) : base(value1)
+		{
+			this.position = position;
+		}
+
+		#endregion
+
+		#region Properties
+
+		public int Position
+		{
+			get {return this.position;}
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,49 @@
+namespace BelleTor.PageElements.Forms {
+    /// <summary>
+    /// Check box with a text label that is placed beside it and drawn after it.
+    /// </summary>
+    internal class RadioButtonField : global::PageElement2 {
+        private TextBlockElement label;
+        private float labelOffset = 10;
+        internal RadioButtonField(string name, float x, float y, float width, float height, string labelText) : base(name, x, y, width, height) {
+            // The label starts on the same rectangle as the box. LayoutLabel later moves it and
+            // narrows it.
+            label = new TextBlockElement(labelText, x, y, width, height);
+        }
+        public TextBlockElement Label {
+            get {
+                return label;
+            }
+        }
+        public float LabelOffset {
+            get {
+                return labelOffset;
+            }
+            set {
+                labelOffset = value;
+            }
+        }
+        public override void Draw(Core.BelleTor.IO.ContentWriter writer) {
+            base.Draw(writer);
+            label.Draw(writer);
+        }
+        /// <summary>
+        /// Example: X=0, Width=12, offset 10 puts the label at X=22 and narrows it by 22. Returns
+        /// whichever is taller, the label or the box.
+        /// </summary>
+        internal override float LayoutLabel(float maxHeight) {
+            label.X = X + Width + labelOffset;
+            label.Width -= Width + labelOffset;
+            label.Height = label.ComputeRequiredHeight(maxHeight);
+            if (label.Height > Height) {
+                return label.Height;
+            }
+            return Height;
+        }
+        internal override void PositionLabel(float offset) {
+            base.PositionLabel(offset);
+            label.Y = Y;
+            X = 0;
+        }
+    }
+}

@@ -1,0 +1,37 @@
+namespace BelleTor.PageElements
+{
+	/// <summary>
+	/// Represents a bulleted list.
+	/// </summary>
+	internal class BulletList : ContainerLayout
+	{
+		private Bullet _cBullet;
+
+		/// <summary>
+		/// Initializes a new instance of the BulletList class.
+		/// </summary>
+		/// <param name="width">Width of List. </param>
+		/// <param name="height">Height of List. </param>
+		/// <param name="font"><see cref="FontSettings"/> of the TextBlock. </param>
+		/// <param name="fontSize">The font size for the item. </param>
+		/// <param name="bullet">The <see cref="Bullet"/> for the item. </param>
+		/// <param name="rightToLeft"><b>True</b> if text direction is Right to Left, otherwise, <b>false</b>.
+		/// When direction is Right to Left and alignment is Left, text aligns at right side.</param>
+		internal BulletList(float width, float height, FontSettings font, float fontSize, Bullet bullet, bool rightToLeft) : base(width, height, font, fontSize, rightToLeft)
+		{
+			// The page handler is registered at construction, so every list gets it. Replacing
+			// BulletStyle later changes only the stored bullet.
+			_cBullet = bullet;
+			AddPageHandler(new BulletListPageHandler(this));
+		}
+
+		/// <summary>
+		/// Gets or sets the bulleting style.
+		/// </summary>
+		public Bullet BulletStyle
+		{
+			get { return _cBullet; }
+			set { _cBullet = value; }
+		}
+	}
+}

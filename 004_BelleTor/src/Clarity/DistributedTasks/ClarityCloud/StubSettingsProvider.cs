@@ -1,0 +1,50 @@
+using Clarity.DistributedTasks.Interfaces;
+using Clarity.DistributedTasks.Proxies;
+using System.Collections.Generic;
+
+namespace Clarity.DistributedTasks.ClarityCloud
+{
+    /// <summary>
+    /// Every lookup returns an empty value, never null, so callers see "no settings" rather than an
+    /// error.
+    /// </summary>
+    internal class StubSettingsProvider : ISettingsManager
+    {
+        public StubSettingsProvider()
+        {
+        }
+        public IList<NameValuePair> GetServerSettings(string category, bool logAsError = true)
+        {
+            return new List<NameValuePair>();
+        }
+
+        public Dictionary<string, string> LookupClarityProjectSettings(string projectId)
+        {
+            return new Dictionary<string, string>();
+        }
+
+        public string[] LookupProjectSettings(string projectId, string category, string[] names)
+        {
+            return new string[] { };
+        }
+
+        public string LookupServerSetting(string name)
+        {
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// Returns false even when defaultValue is true, so flags read through this provider are
+        /// always off.
+        /// </summary>
+        public bool LookupServerSettingBool(string name, bool defaultValue)
+        {
+            return false;
+        }
+
+        public string ParseServerUrl(ServerContext t, string pattern)
+        {
+            return string.Empty;
+        }
+    }
+}

@@ -1,0 +1,209 @@
+namespace Clarity.DistributedTasks;
+
+using System;
+using global::System.Collections.Generic;
+using Clarity.DistributedTasks.Proxies;
+using Clarity.DistributedTasks.TaskService;
+
+/// <summary>
+/// The task interface
+/// </summary>
+public interface ITask
+{
+	/// <summary>
+	/// Returns the PK ID for the task
+	/// </summary>
+	int Id { get; }
+
+	/// <summary>
+	///     The external ID for this task.
+	/// </summary>
+	string ExternalId { get; }
+
+	/// <summary>
+	/// Returns the Task Type. e.g. AUTOCAD.TEXTOUT, RVT.PDF etc.
+	/// </summary>
+	string TypeName { get; }
+
+	/// <summary>
+	/// The target for the task.
+	/// </summary>
+	string Target { get; }
+
+	/// <summary>
+	/// The server where the file resides.
+	/// </summary>
+	string Server { get; }
+
+	/// <summary>
+	/// The processor allocated to execute this task.
+	/// </summary>
+	string Processor { get; }
+
+	/// <summary>
+	/// The absolute path to the target file
+	/// e.g. \\server/path/file.rvt
+	/// </summary>
+	string AbsoluteTarget { get; }
+
+	/// <summary>
+	/// Returns the resource type required for this task. e.g. AutoCAD, Revit
+	/// </summary>
+	string TargetType { get; }
+
+	/// <summary>
+	/// Returns an integer Priority value, with higher numbers meaning a higher priority
+	/// </summary>
+	int Priority { get; }
+
+	/// <summary>
+	/// The name of the project system that owns this task
+	/// </summary>
+	string ProjectSystem { get; }
+
+	/// <summary>
+	/// The external id (guid) for the telsavia project. Optional
+	/// </summary>
+	string ExternalProjectId { get; }
+
+	/// <summary>
+	/// The username of the person who queued the task
+	/// </summary>
+	string Username { get; }
+
+	/// <summary>
+	/// Returns true if there are any PostTaskActions for this task. Normally these are notifications of task completion, e.g. Notify the Project System.
+	/// </summary>
+	bool HasActions { get; }
+
+	/// <summary>
+	/// Returns the scope (Project or File)
+	/// </summary>
+	TaskServerContracts.TaskScopeEnum Scope { get; }
+
+	/// <summary>
+	/// Return whether the task was specific to a user	
+	/// </summary>
+	bool SpecificUserCredentials { get; }
+
+	/// <summary>
+	/// Read or manually set the Status
+	/// </summary>
+	TaskServerContracts.TaskStatusEnum Status { get; set; }
+
+	/// <summary>
+	/// Returns the File Load Time in seconds. This may indicate that the file is so big that the task server is unresponsive
+	/// </summary>
+	int? FileLoadTime { get; set; }
+	
+	/// <summary>
+	///     List of log messages that have been created.
+	///     To provide temporary feedback while the processor runs.
+	/// </summary>
+	IList<ProgressLogEntry> LogEntries { get; set; }
+
+	/// <summary>
+	/// The user specific resources.
+	/// </summary>
+	string UserSpecificResources { get; }
+
+	/// <summary>
+	/// PID of the process running the task (if any)
+	/// </summary>
+	int? TaskProcessId { get; set; }
+
+	/// <summary>
+	/// The API error type
+	/// </summary>
+	ProcessorKind? ErrorType { get; set; }
+
+	/// <summary>
+	/// The API error number code.
+	/// </summary>
+	int? ErrorNumber { get; set; }
+
+	/// <summary>
+	/// The Api error description
+	/// </summary>
+	string ErrorMessage { get; set; }
+
+	/// <summary>
+	/// This ID of a 'parent' task. When a parent task is cancelled or completed, we can correct the child tasks 
+	/// </summary>
+	int? ParentId { get; }
+
+	/// <summary>
+	/// Project system datasource and project name for the task. Neither is marked optional, unlike
+	/// ExternalProjectId.
+	/// </summary>
+	string ProjectExternalDatasource { get; }
+	string Project { get; }
+
+	/// <summary>
+	/// The Revit User Id, taken from the RVT FUID, if this is a Hybrid user/session
+	/// </summary>
+	int RevitUserId { get; }
+
+	/// <summary>
+	/// Should we create an activity on completion of this task.
+	/// </summary>
+	bool CreateActivity { get; set; }
+
+	/// <summary>
+	/// Customized message for the activity. Optional.
+	/// </summary>
+	string ActivityMessage { get; set; }
+
+	/// <summary>
+	/// Customized url to link to after the task is completed. Optional.
+	/// </summary>
+	string ActivityUrl { get; set; }
+
+	/// <summary>
+	/// URL to an image
+	/// </summary>
+	string ThumbnailUrl { get; set; }
+
+	/// <summary>
+	/// Creation time is read-only. Start and completion times are set as the task moves through its
+	/// states.
+	/// </summary>
+	DateTime DateCreate { get; }
+	/// <summary>
+	/// Only meaningful once the task has finished. Before that it holds the type default.
+	/// </summary>
+	DateTime DateCompleted { get; set; }
+	DateTime DateStarted { get; set; }
+
+	/// <summary>
+	/// Settable, so the log path and password can be assigned after the task is created.
+	/// </summary>
+	string LogFile { get; set; }
+	string Password { get; set; }
+
+	/// <summary>
+	/// Gets the task parameters and returns a list of the key/value pairs. Values might be empty but this is valid
+	/// </summary>
+	IList<IRawTaskParameter> GetTaskParameters();
+
+	/// <summary>
+	/// IDs of any child tasks generated by this process.
+	/// </summary>
+	List<int> ChildTasks { get; }
+
+	/// <summary>
+	/// Settable, so a task can be marked once its post actions have run, keeping them from running
+	/// a second time.
+	/// </summary>
+	bool ProcessedPostAction { get; set; }
+
+	/// <summary>
+	/// List of output file paths generated by the task. paths are relative to the TempFolderRoot
+	/// </summary>
+	IList<string> OutputFiles { get; set; }
+
+	/// <summary>
+	/// Number of times this task has been retried
+	/// </summary>
+	int RetryCount { get; }
+}

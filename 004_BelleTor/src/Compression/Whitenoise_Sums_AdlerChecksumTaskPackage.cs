@@ -1,0 +1,27 @@
+namespace Compression
+{
+    internal enum CounterKind
+    {
+        Kind0 = 0,
+
+        Kind1 = 1,
+
+        Kind2 = 2
+    }
+
+    internal interface ICounter
+    {
+        long Value { get; }
+
+        void Reset();
+
+        void Update(int value);
+
+        void Update(byte[] data);
+
+        /// <summary>
+        /// Only length bytes starting at offset are read.
+        /// </summary>
+        void Update(byte[] data, int offset, int length);
+    }
+}

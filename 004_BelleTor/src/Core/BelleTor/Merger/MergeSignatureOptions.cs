@@ -1,0 +1,65 @@
+namespace Core.BelleTor.Merger{
+    using System;
+    using Graphics.BelleTor;
+   /// <summary>
+   /// This class is obsolete. Refer ceTe.BelleTor.Document.Form.Output and ceTe.BelleTor.Document.Form.SignatureFieldsOutput properties for more details.
+   /// </summary>
+   [Obsolete("This class is obsolete. Refer ceTe.BelleTor.Document.Form.Output and ceTe.BelleTor.Document.Form.SignatureFieldsOutput properties for more details.", false)]
+   [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+   internal class MergeSignatureOptions {
+      /// <summary>
+      /// Gets or sets a value indicating the way digital signatures should be treated after merge.
+      /// </summary>
+      public DigitalSignatureAction DigitalSignatures {
+         get {
+            return this.digitalSignatures;
+         }
+         set {
+            this.digitalSignatures = value;
+         }
+      }
+
+      //
+      // Static Properties
+      //
+
+      /// <summary>
+      /// Gets a default instance of <see cref="Core.BelleTor.Merger.MergeSignatureOptions"/>.
+      /// </summary>
+      public static Core.BelleTor.Merger.MergeSignatureOptions Default {
+         // Returns a new instance on every read, so changing it never alters later defaults.
+         get {
+            return new Core.BelleTor.Merger.MergeSignatureOptions();
+         }
+      }
+
+      /// <summary>
+      /// Gets an instance of MergeSignatureOptions with the DigitalSignatures property set to DigitalSignatureAction.Retain.
+      /// </summary>
+      public static Core.BelleTor.Merger.MergeSignatureOptions RetainDigitalSignatures {
+         get {
+            // The only preset that keeps signatures; the default is Remove.
+            var localOutput = new Core.BelleTor.Merger.MergeSignatureOptions();
+            localOutput.DigitalSignatures = DigitalSignatureAction.Retain;
+            return localOutput;
+         }
+      }
+
+      //
+      // Constructors
+      //
+
+      /// <summary>
+      /// Initializes a new instance of the <see cref="Core.BelleTor.Merger.MergeSignatureOptions"/> class.
+      /// </summary>
+      public MergeSignatureOptions() {
+      }
+
+      //
+      // Fields
+      //
+
+      private DigitalSignatureAction digitalSignatures = DigitalSignatureAction.Remove;
+
+   }
+}

@@ -1,0 +1,13 @@
+namespace Core.BelleTor.Merger
+{
+	/// <summary>
+	/// Preset that extracts only visible text.
+	/// </summary>
+	internal class TextVisibleOption : TextExtractionOptions
+	{
+		internal TextVisibleOption()
+		{
+			base.TextExtractionEnum = ImageCodecs.KindPhase.TextVisible;
+		}
+	}
+}

@@ -1,0 +1,65 @@
+using Core.BelleTor.IO;
+
+namespace Fonts
+{
+	internal class FullUnicodeCMapWriter : CMapKeyword
+	{
+		private FontSubset fontSubset;
+
+		internal FullUnicodeCMapWriter(FontSubset used, bool fullUnicode) : base(used.GlyphsUsed, fullUnicode)
+		{
+			fontSubset = used;
+		}
+
+		internal override void WriteUnicodeMappings(int[] glyphIndexToUnicodes)
+		{
+			akwl(akvq);
+			// Glyph 0 is skipped, and so are glyphs with no Unicode value, which are stored as
+			// zero or below.
+			for(char i = '\u0001'; i < fontSubset.GlyphsUsed.Length; i++)
+			{
+				if(fontSubset.GlyphsUsed[i] && glyphIndexToUnicodes[i] > 0)
+				{
+					akwk(i, glyphIndexToUnicodes[i]);
+				}
+
+			}
+			// Multi-character mappings come after the single-character ones, inside the same block
+			// that akwi closes.
+			for(int i = 0; i < fontSubset.bina.Count; i++)
+			{
+				WriteMultiCharMapping((ushort)fontSubset.bina[i],(char[])fontSubset.binb[i]);
+			}
+			akwi();
+			akwl(akvr);
+		}
+
+		private void WriteMultiCharMapping(ushort glyph, char[] characters)
+		{
+			MappingCount++;
+			// Space is reserved for the glyph code, the separators and four hex digits for each
+			// UTF-16 unit.
+			akwq(8 + characters.Length * 6);
+			akwl((char)glyph);
+			Data[Position++] = 32;
+			WriteHexString( characters);
+			Data[Position++] = 10;
+		}
+
+		private void WriteHexString(char[] characters)
+		{
+			Data[Position++] = 60;
+			
+			for(int i = 0; i < characters.Length; i++)
+			{
+				// Every character is written as four hex digits, high nibble first, so a surrogate
+				// pair gives two groups of four.
+				akwn(characters[i] >> 12);
+				akwn(characters[i] >> 8);
+				akwn(characters[i] >> 4);
+				akwn(characters[i]);
+			}
+			Data[Position++] = 62;
+		}
+	}
+}

@@ -1,0 +1,28 @@
+namespace Graphics
+{
+    internal struct GrayPixel
+    {
+        internal byte Value;
+        internal GrayPixel(byte b)
+        {
+            Value = b;
+        }
+        internal byte Color
+        {
+            get { return Value; }
+        }
+    }
+
+    internal struct RgbaPixel
+    {
+        internal byte RedChannel;
+        internal byte GreenChannel;
+        internal byte BlueChannel;
+        internal float Alpha;
+
+        internal byte Red
+        {
+            get { return RedChannel; }
+        }
+    }
+}

@@ -1,0 +1,182 @@
+using System.Diagnostics;
+
+using gi = App.Html.Styling;
+using ca = Layout;
+
+namespace HtmlElements
+{
+	/// <summary>
+	/// Layout node for a center element. It builds a paragraph with centred text and pushes that
+	/// alignment to the descendants through the style context.
+	/// </summary>
+	internal class CenterElement : HtmlLayoutNode
+	{
+		private CenterTag centerTag;
+		private CenterContents contents;
+		private bool isContainer = true;
+		
+		
+		/// <summary>
+		/// To initialize a new instance of Center class.
+		/// </summary>
+		/// <param name="tag">
+		/// Represents the CenterTag instance of entity
+		/// </param>
+		/// <param name="tagList">
+		/// tagList contains the list of all the tags.
+		/// </param>
+		/// <param name="tokenizer">
+		/// tokenizer contains the tag tokens.
+		/// </param>
+		/// <param name="context">
+		/// context is the StyleContext instance containing the style properties 
+		/// of Center tag element.
+		/// </param>
+		/// <returns>
+		/// Returns an instance of Center class.
+		/// </returns>
+		internal  CenterElement( CenterTag tag , ElementList2 tagList , HtmlTokenizer tokenizer, gi.StyleContext context )
+			: base(null)
+		{
+			centerTag = tag;
+			
+			contents = new CenterContents(tokenizer,tagList,context);
+			contents.__n6529e01cd5c6e5abdd47580b();
+		}
+		 
+		
+		/// <summary>
+		/// Gets the Content of Center tag as ContentParser instance
+		/// </summary>
+		/// <value>
+		/// A ContentParser instance containing the content or inner HTML of Center tag element.
+		/// </value>
+		/// <returns>
+		/// Returns ContentParser instance containing the contents of the 'Center' tag element.
+		/// </returns>
+		internal override ElementList Contents
+		{ 
+			[DebuggerHidden, DebuggerStepThrough]
+			get { return contents; }
+		}
+		
+		
+		/// <summary>
+		/// Gets the associated HTML tag for the corresponding instance of Element i.e Center.
+		/// </summary>
+		/// <value>
+		/// An HTMLTag instance containing the associated HTML tag information
+		///	for the corresponding instance of Element class
+		/// </value>
+		/// <returns>
+		/// Returns HtmlTag instance containing the Center tag information for the
+		///	corresponding instance of Center class
+		/// </returns>
+		internal override HtmlTagBase HtmlTag
+		{ 
+			[DebuggerHidden, DebuggerStepThrough] 
+			get { return centerTag; }
+		}
+		
+		
+		/// <summary>
+		/// Gets or sets the value whether the element is container.
+		/// </summary>
+		/// <value>
+		/// Returns a boolean value indicating whether the element contains any other element within it or not.
+		/// </value>
+		/// <returns>
+		/// Returns true by default.
+		/// </returns>
+		internal override bool IsContainer
+		{
+			[DebuggerHidden, DebuggerStepThrough]
+			get { return isContainer; }
+			[DebuggerHidden, DebuggerStepThrough]
+			set { isContainer = value; }
+		}
+				
+
+		internal override ca.LayoutElement BuildLayoutElement(gi.StyleContext context, ca.LayoutElement parent)
+		{
+			ca.ParagraphElement paragraph = new ca.ParagraphElement();
+			
+			context.PushElement(HtmlTag);
+			
+			context.ApplyStyles(paragraph);
+		
+			paragraph.BoxStyles.Border.TextColor = ((ca.TextStyle)paragraph.Styles).TextColor;
+		
+			context.ApplyBoxStyles(paragraph);
+			
+			bool visible=true;
+			bool isInline=false;
+	
+			switch(paragraph.BoxStyles.Display)
+			{
+				case gi.EnumP.None : 
+					paragraph = null;
+					visible = false;
+					context.LevelAdded = false;
+					break;
+					
+				case gi.EnumP.Inline :
+					isInline = true;
+					break;
+			}
+			
+			if(visible)
+			{
+				paragraph.ParentLayoutElement = parent;
+
+				paragraph.IsCenterAligned = true;
+				 
+				// When the text alignment is still the default, or the paragraph has its own
+				// style, it is forced to centre. A centre text-align entry is also registered
+				// under this tag's hash, so the content inherits it.
+				if (((ca.TextStyle)paragraph.Styles).IsDefaultTextAlign||paragraph.IsOwnStyle)
+				{
+					((ca.TextStyle)paragraph.Styles).TextAlign = gi.EnumAa.Center;
+
+					gi.StyleEntry[] entries = new gi.StyleEntry[1];
+					gi.TextAlignStyle alignStyle = new gi.TextAlignStyle();
+					alignStyle.TextAlignValue = new gi.TextAlignValue(
+							gi.EnumAa.Center );
+					entries[0] = new gi.StyleEntry(1982903832,alignStyle);
+					
+					gi.StyleEntry2 style = new gi.StyleEntry2( entries );
+					context.axis(HtmlTag.HashName,style);
+					// Marks that a style level was added for this element, matching the level pop
+					// done below.
+					context.LevelAdded = true;
+				}
+			
+				gi.StyleResolver.AdjustFontSize(paragraph);
+				gi.StyleResolver.UpdateLineHeight(paragraph,context);
+			
+				ca.UnitResolver.ResolveAllUnits( (ca.TextStyle)paragraph.Styles, paragraph.BoxStyles, isInline );
+			
+				// A background image is loaded only when a URL was given. Relative URLs use the
+				// document's base path.
+				if(paragraph.BoxStyles.Background.ImageUrl != null)
+				{					
+					paragraph.BackgroundImageResource = ca.ImageCache.LoadImage(
+					  context,paragraph.BoxStyles.Background.ImageUrl,context.BaseHtmlPath);	
+				}
+			
+				LayoutContainerElement( paragraph, context );
+			}
+
+			if(context.StackList.LevelNumber >0)
+			{
+				context.ElementStackList.awvu(context.StackList.LevelNumber, context);
+
+				context.StackList.axjw(context.StackList.LevelNumber);
+
+				context.StackList.LevelNumber--;
+			}
+			
+			return paragraph;
+		}
+	}
+}

@@ -1,0 +1,103 @@
+using System.Diagnostics;
+
+using gi = App.Html.Styling;
+	
+namespace HtmlElements
+{
+	/// <summary>
+	/// Holds the id, class and inline style attributes read from a code start tag. The first usable
+	/// value of each is kept.
+	/// </summary>
+	internal class CodeTag : HtmlTagBase
+	{
+		///<summary>
+		/// Initializes a new instance of Code class.
+		/// </summary>
+		/// <param name="tokenizer">
+		/// tokenizer contains the Code tokens which are within the Start Tag &amp; End tag
+		/// </param>
+		/// <param name="context">
+		/// context is an instance of StyleContext class
+		/// </param>
+		/// <returns>
+		/// This function returns an instance of Code object.
+		/// </returns>
+		internal  CodeTag( HtmlTokenizer tokenizer, gi.StyleContext context ) 
+		{
+			while(!tokenizer.IsTagEnd())
+			{
+				switch(tokenizer.ReadAttributeName())
+				{
+					case 3407:
+						if(ID == null)
+						{
+							ID = tokenizer.ReadIdentifierValue();
+						}
+						break;
+
+
+					case 545266181:
+						if(ClassRule == null)
+						{
+							ClassRule = tokenizer.ReadClassList();
+						}
+						break;
+
+
+					case 144877216:
+						if(InlineStyle == null)
+						{
+							string style;
+							style = tokenizer.ReadAttributeValueUntilQuote();
+							if(style!=null)
+							{
+							InlineStyle = new gi.StyleEntry2(context.ParseInline( style.ToCharArray(),0, style.Length ));
+							}
+						}
+						break;
+
+
+					default:
+						ReadAttribute(tokenizer);
+						break;
+				}
+			}
+
+			// Leaves the tokenizer after the start tag so the code content can be parsed from
+			// there.
+			tokenizer.SkipToTagClose();			
+		}
+		
+
+		/// <summary>
+		/// Gets the associated hash name for the CODE tag.
+		/// </summary>
+		/// <value>
+		/// An int value representing the associated hash name for the CODE tag.
+		/// </value>
+		/// <returns>
+		/// Returns the int value 2315845.
+		/// </returns>
+		internal override int HashName  
+		{
+			[DebuggerHidden, DebuggerStepThrough]
+			get { return 2315845; }
+		}
+	
+	
+		/// <summary>
+		/// Gets the Name property as string value.
+		/// </summary>
+		/// <value>
+		/// The string value representing the Name property.
+		/// </value>
+		/// <returns>
+		/// Returns the string value representing the CODE tag name.
+		/// </returns>
+		internal override string Name 
+		{ 
+			[DebuggerHidden, DebuggerStepThrough]
+			get { return "code"; }
+		}
+	}
+}

@@ -1,0 +1,50 @@
+using App.Html.Styling;
+
+namespace HtmlElements;
+
+/// <summary>
+/// Attributes of an i tag: only id, class and style are handled, and the first occurrence of each
+/// wins.
+/// </summary>
+internal class ItalicTag : HtmlTagBase
+{
+	internal override int HashName => 15;
+
+	internal override string Name => "i";
+
+	internal ItalicTag(HtmlTokenizer parser, StyleContext containerHtmlBody)
+	{
+		while (!parser.IsTagEnd())
+		{
+			switch (parser.ReadAttributeName())
+			{
+			case 3407:
+				if (ID == null)
+				{
+					ID = parser.ReadIdentifierValue();
+				}
+				break;
+			case 545266181:
+				if (ClassRule == null)
+				{
+					ClassRule = parser.ReadClassList();
+				}
+				break;
+			case 144877216:
+				if (InlineStyle == null)
+				{
+					string text = parser.ReadAttributeValueUntilQuote();
+					if (text != null)
+					{
+						InlineStyle = new StyleEntry2(containerHtmlBody.ParseInline(text.ToCharArray(), 0, text.Length));
+					}
+				}
+				break;
+			default:
+				ReadAttribute(parser);
+				break;
+			}
+		}
+		parser.SkipToTagClose();
+	}
+}

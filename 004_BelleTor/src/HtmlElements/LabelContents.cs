@@ -1,0 +1,61 @@
+using App.Html.Styling;
+
+namespace HtmlElements;
+
+/// <summary>
+/// Parses label children until the label closes, an ancestor closes, or an unexpected closing tag
+/// appears.
+/// </summary>
+internal class LabelContents : ElementList
+{
+	internal LabelContents(HtmlTokenizer parser, ElementList2 ancestor, StyleContext containerHtmlBody)
+		: base(parser, ancestor, containerHtmlBody)
+	{
+	}
+
+	protected internal override void ParseContents()
+	{
+		while (!Parser.IsEmpty)
+		{
+			int position = Parser.Position;
+			Parser.ReadNextToken();
+			if (Parser.StartTag)
+			{
+				HandleLineBreak(Parser.TagName);
+				AddElement(Parser.TagName);
+				continue;
+			}
+			if (Parser.TagClosed)
+			{
+				// A closing tag that belongs to an ancestor ends the label early, so a missing
+				// closing label tag does not swallow the rest of the document.
+				if (IsAncestorClosingTag(Parser.TagName, position))
+				{
+					CloseAncestor();
+					break;
+				}
+				if (Parser.TagName == 673419368)
+				{
+					CloseTag(Parser.TagName);
+					// Clears the flag so the enclosing parser does not handle this closing tag a
+					// second time.
+					Parser.TagClosed = false;
+					break;
+				}
+				// This closing tag is treated as a line break, and parsing continues rather than
+				// ending.
+				if (Parser.TagName == 1977)
+				{
+					HandleLineBreak(Parser.TagName);
+					continue;
+				}
+				break;
+			}
+			if (Parser.TextContent)
+			{
+				AddTextContent();
+				Parser.TextContent = false;
+			}
+		}
+	}
+}

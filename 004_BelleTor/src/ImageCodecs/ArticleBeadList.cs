@@ -1,0 +1,35 @@
+using Core.BelleTor.IO;
+using PdfMerging;
+
+namespace ImageCodecs;
+
+internal class ArticleBeadList
+{
+        private ArticleBead[] beads;
+
+        internal ArticleBeadList(PdfArray parentTreeArray)
+        {
+                beads = new ArticleBead[parentTreeArray.Length];
+                for (int i = 0; i < parentTreeArray.Length; i++)
+                {
+                        if (parentTreeArray[i].PdfObjectType == CodeFlags.IndirectReference)
+                        {
+                                beads[i] = ((IndirectReference)parentTreeArray[i]).IndirectObject.GetArticleBead();
+                        }
+                }
+        }
+
+        internal void WriteBeads(PdfWriter writer)
+        {
+                writer.WriteName(66);
+                writer.WriteArrayOpen();
+                for (int i = 0; i < beads.Length; i++)
+                {
+                        if (beads[i] != null)
+                        {
+                                beads[i].GetObjectStore().Reference.Draw(writer);
+                        }
+                }
+                writer.WriteArrayClose();
+        }
+}

@@ -1,0 +1,108 @@
+using Core.BelleTor.Merger;
+using Drawing;
+using ImageCodecs;
+using Pixels2;
+using System;
+
+namespace ImageCodecs
+{
+	internal class FourBitIndexedDecoder : ImageDecoderBase
+	{
+		private PixelImage image;
+
+		private byte[] imageData;
+
+		private byte[] palette;
+
+		private int width;
+
+		private int height;
+
+		private int bitPosition;
+
+		private int byteIndex;
+
+		internal override PixelImage Image => image;
+
+		internal override KindCode Type => KindCode.BlackWhite4Bit;
+
+		internal override void Decode(PdfImage source)
+		{
+			width = source.Width;
+			height = source.Height;
+			imageData = source.ImageData;
+			palette = source.HashData;
+			image = new PixelImage(height, width, FormatCode.Indexed4);
+			int value = 0;
+			for (int i = 0; i < image.Height; i++)
+			{
+				if (imageData.Length - width * height / 2 == height)
+				{
+					byteIndex++;
+				}
+				for (int j = 0; j < image.Width; j++)
+				{
+					if (palette != null)
+					{
+						value = ReadNibble() * 3;
+						image.aczl(new ColorBrush(palette[value], palette[value + 1], palette[value + 2]), j, i);
+					}
+					else
+					{
+						int red = ReadNibble();
+						int green = ReadNibble();
+						int blue = ReadNibble();
+						image.aczl(new ColorBrush(red, green, blue), j, i);
+					}
+				}
+			}
+		}
+
+		private bool ReadBit()
+		{
+			switch (bitPosition)
+			{
+			case 0:
+				return (imageData[byteIndex] & 0x80) == 128;
+			case 1:
+				return (imageData[byteIndex] & 0x40) == 64;
+			case 2:
+				return (imageData[byteIndex] & 0x20) == 32;
+			case 3:
+				return (imageData[byteIndex] & 0x10) == 16;
+			case 4:
+				return (imageData[byteIndex] & 8) == 8;
+			case 5:
+				return (imageData[byteIndex] & 4) == 4;
+			case 6:
+				return (imageData[byteIndex] & 2) == 2;
+			default:
+				return (imageData[byteIndex] & 1) == 1;
+			}
+		}
+
+		private int ReadNibble()
+		{
+			int weight = 8;
+			int result = 0;
+			if (imageData.Length > byteIndex)
+			{
+				for (int i = 0; i < 4; i++)
+				{
+					if (ReadBit())
+					{
+						result += weight;
+					}
+					bitPosition++;
+					if (bitPosition == 8)
+					{
+						bitPosition = 0;
+						byteIndex++;
+					}
+					weight /= 2;
+				}
+			}
+			return result;
+		}
+	}
+}

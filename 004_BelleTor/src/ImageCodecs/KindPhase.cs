@@ -1,0 +1,11 @@
+namespace ImageCodecs;
+
+/// <summary>
+/// int-backed phases 0 to 2.
+/// </summary>
+internal enum KindPhase : int
+{
+    Phase0 = 0,
+    Phase1 = 1,
+    Phase2 = 2,
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Collections;
+using Graphics.BelleTor;
+using Graphics.BelleTor.Forms;
+using Core.BelleTor.Merger;
+namespace ImageCodecs
+{
+	/// <summary>
+	/// Maps an index to the object stored for it. Hashtable.Add throws on a duplicate index, and
+	/// the indexer returns null for an index that was never added.
+	/// </summary>
+	internal class ObjectIndex
+	{
+		Hashtable textannot = new Hashtable ();
+		internal ObjectIndex()
+		{
+
+		}
+
+		internal void AddEntry(int index, Graphics.BelleTor.PdfObjectBase clone)
+		{
+			textannot.Add(index,clone);
+		}
+		internal Graphics.BelleTor.Forms.Annotation this[int index]
+		{
+			get
+			{
+				return (Graphics.BelleTor.Forms.Annotation)textannot[index];
+			}
+		}
+	}
+}
+namespace Core.BelleTor.Merger
+{
+	internal class MergeStateException : Exception
+	{
+		internal MergeStateException(string message) : base( message )
+		{
+		}
+
+	}
+}

@@ -1,0 +1,21 @@
+namespace Imaging.Bmp.Options
+{
+    internal enum BmpBitsPerPixel
+    {
+        Value0 = 0,
+
+        Value1 = 1,
+
+        Value2 = 2,
+
+        Value3 = 3,
+
+        Value4 = 4,
+
+        Value5 = 5,
+
+        Value6 = 6,
+
+        Value7 = 7
+    }
+}

@@ -1,0 +1,8 @@
+namespace Imaging.Callbacks
+{
+    internal interface IImageCallbacks
+    {
+        void OnBegin();
+        void OnEnd();
+    }
+}

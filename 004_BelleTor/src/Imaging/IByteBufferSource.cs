@@ -1,0 +1,11 @@
+using Buffers;
+
+namespace Imaging;
+
+/// <summary>
+/// Byte-typed counterpart of IBufferSource.
+/// </summary>
+internal interface IByteBufferSource
+{
+    hve<byte> PixelBuffer { get; }
+}

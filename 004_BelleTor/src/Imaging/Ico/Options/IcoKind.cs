@@ -1,0 +1,9 @@
+namespace Imaging.Ico.Options
+{
+    internal enum IcoKind
+    {
+        Value0 = 0,
+
+        Value1 = 1
+    }
+}

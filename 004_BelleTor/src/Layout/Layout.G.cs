@@ -1,0 +1,320 @@
+using System.Collections.Generic;
+
+namespace Layout
+{
+    internal class SelectableElement : BoxLayoutElement
+    {
+        TextStyle textStyle = new TextStyle();
+
+        internal override StyleBase Styles
+        {
+            get { return textStyle; }
+            set { textStyle = (TextStyle)value; }
+        }
+
+        bool isSelected;
+
+        bool isDisabled;
+
+        bool isBlockElement;
+
+        internal override int Id
+        {
+            get { return 423471123; }
+        }
+
+        internal override bool IsBlockElement
+        {
+            get { return isBlockElement; }
+            set { isBlockElement = value; }
+        }
+
+        internal override BoxLayoutElement GetSplittedElement
+        {
+            get
+            {
+                SelectableElement lmenuitemelement;
+                lmenuitemelement = new SelectableElement();
+                return lmenuitemelement;
+            }
+        }
+
+        internal bool IsSelected
+        {
+            get { return isSelected; }
+            set { isSelected = value; }
+        }
+
+        internal bool IsDisabled
+        {
+            get { return isDisabled; }
+            set { isDisabled = value; }
+        }
+
+        private void PrepareBox(Core.BelleTor.IO.ContentWriter writer, ref Units.Length2 x, ref Units.Length2 y)
+        {
+            Units.Length2 canvasbottommargin = Units.Length2.aisi(BoxStyles.Margin.Left, BoxStyles.Margin.Right);
+            Units.Length2 canvashorzmargin = Units.Length2.Zero;
+            if ((!IsTopBorder) && (!IsIgnoreTopMargin))
+            {
+                canvashorzmargin = Units.Length2.aisi(canvashorzmargin, BoxStyles.Margin.Top);
+                y = Units.Length2.aisi(y, BoxStyles.Margin.Top);
+            }
+            if (!IsBottomBorder)
+            {
+                canvashorzmargin = Units.Length2.aisi(canvashorzmargin, BoxStyles.Margin.Bottom);
+            }
+            x = Units.Length2.aisi(x, BoxStyles.Margin.Left);
+            Units.Length2 canvaswidth = Units.Length2.aisj(Width, canvasbottommargin);
+            Units.Length2 canvasheight = Units.Length2.aisj(Height, canvashorzmargin);
+            if (IsFloatEnable)
+            {
+                x = Units.Length2.aisi(x, X);
+                if (BoxStyles.Height != null)
+                {
+                    if (Units.Length2.aish(BoxStyles.Height.Value, Units.Length2.Zero))
+                    {
+                        canvasheight = BoxStyles.Height.Value;
+                    }
+                }
+            }
+            DrawBackground(writer, x, y, canvaswidth, canvasheight);
+
+            if (!IsTopBorder)
+            {
+                y = Units.Length2.aisi(y, BoxStyles.Padding.Top);
+            }
+            if (!IsLeftBorder)
+            {
+                x = Units.Length2.aisi(x, BoxStyles.Padding.Left);
+            }
+        }
+
+        internal override Units.Length2 __nafb525ebca6eb50df58adaee()
+        {
+            EnsureMaxNonBreakableWidth();
+            return MaxNonBreakableContentWidth;
+        }
+
+        internal override void Arrange()
+        {
+            EnsureMaximumContentWidth();
+        }
+
+        internal override LayoutElement Split(Units.Length2 maximumWidth, Units.Length2 maximumHeight)
+        {
+            return LayoutBlockBox(maximumWidth, maximumHeight);
+        }
+
+        internal override void Draw2(Core.BelleTor.IO.ContentWriter writer, Units.Length2 x, Units.Length2 y)
+        {
+            BoxStyles.Border.IsRightBorder = IsRightBorder;
+            BoxStyles.Border.IsLeftBorder = IsLeftBorder;
+            BoxStyles.Border.IsTopBorder = IsTopBorder;
+            BoxStyles.Border.IsBottomBorder = IsBottomBorder;
+            x = Units.Length2.aisi(x, AlignX);
+            switch (BoxStyles.Position)
+            {
+                case App.Html.Styling.EnumU.Absolute:
+                    if (BoxStyles.IsZindex)
+                    {
+                        x = Units.Length2.aisi(x, BoxStyles.Left!.Value);
+                    }
+                    else if (BoxStyles.Left != null)
+                    {
+                        if (Units.Length2.aisr(BoxStyles.Left!.Value, Units.Length2.Zero))
+                        {
+                            x = Units.Length2.aisi(x, BoxStyles.Left!.Value);
+                        }
+                    }
+                    if (BoxStyles.Right != null)
+                    {
+                        if (Units.Length2.aish(BoxStyles.Right!.Value, Units.Length2.Zero))
+                        {
+                            x = Units.Length2.aisj(MaximumWidth, BoxStyles.Right!.Value);
+                        }
+                    }
+                    if (BoxStyles.Top != null)
+                    {
+                        y = (Units.Length2)BoxStyles.Top;
+                    }
+                    if (BoxStyles.Bottom != null)
+                    {
+                        if (Units.Length2.aish(BoxStyles.Bottom!.Value, Units.Length2.Zero))
+                        {
+                            y = Units.Length2.aisj(ActualPageHeight, BoxStyles.Bottom!.Value);
+                        }
+                    }
+                    break;
+                case App.Html.Styling.EnumU.Relative:
+                    if (BoxStyles.Left != null)
+                    {
+                        x = Units.Length2.aisi(x, BoxStyles.Left!.Value);
+                    }
+                    if (BoxStyles.Right != null)
+                    {
+                        if (Units.Length2.aish(BoxStyles.Right!.Value, Units.Length2.Zero))
+                        {
+                            x = Units.Length2.aisj(Width, BoxStyles.Right!.Value);
+                        }
+                    }
+                    if (BoxStyles.Top != null)
+                    {
+                        y = Units.Length2.aisi(y, BoxStyles.Top!.Value);
+                    }
+                    if (BoxStyles.Bottom != null)
+                    {
+                        if (Units.Length2.aish(BoxStyles.Bottom!.Value, Units.Length2.Zero))
+                        {
+                            y = Units.Length2.aisj(y, BoxStyles.Bottom!.Value);
+                        }
+                    }
+                    break;
+            }
+            if (isDisabled == true)
+            {
+                textStyle.TextColor = Graphics.BelleTor.Color2.ParseColor("#BFBFBF");
+            }
+
+            PrepareBox(writer, ref x, ref y);
+            if (Lines != null)
+            {
+                for (LineNode lline = Lines.Head; lline != null && lline.Line != null; lline = lline.Next)
+                {
+                    LayoutLine lline2 = lline.Line;
+                    switch (BoxStyles.Visibility)
+                    {
+                        case App.Html.Styling.EnumB.Inherit:
+                        case App.Html.Styling.EnumB.Visible:
+                            lline2.Visibility = true;
+                            break;
+                        default:
+                            lline2.Visibility = false;
+                            break;
+                    }
+                    if (lline2 != null && lline2.Elements != null)
+                    {
+                        ((TextStyle)lline2.Elements.Head.Element.Styles).TextColor = textStyle.TextColor;
+                        lline2.DrawElements(writer, x, y);
+                    }
+                }
+            }
+        }
+
+        internal override void Render(Core.BelleTor.IO.ContentWriter writer, Units.Length2 x, Units.Length2 y, Graphics.BelleTor.StructureElement parentElement, ref System.Collections.Generic.List<RelationEntry> relations)
+        {
+            BoxStyles.Border.IsRightBorder = IsRightBorder;
+            BoxStyles.Border.IsLeftBorder = IsLeftBorder;
+            BoxStyles.Border.IsTopBorder = IsTopBorder;
+            BoxStyles.Border.IsBottomBorder = IsBottomBorder;
+            x = Units.Length2.aisi(x, AlignX);
+            switch (BoxStyles.Position)
+            {
+                case App.Html.Styling.EnumU.Absolute:
+                    if (BoxStyles.IsZindex)
+                    {
+                        x = Units.Length2.aisi(x, BoxStyles.Left!.Value);
+                    }
+                    else if (BoxStyles.Left != null)
+                    {
+                        if (Units.Length2.aisr(BoxStyles.Left!.Value, Units.Length2.Zero))
+                        {
+                            x = Units.Length2.aisi(x, BoxStyles.Left!.Value);
+                        }
+                    }
+                    if (BoxStyles.Right != null)
+                    {
+                        if (Units.Length2.aish(BoxStyles.Right!.Value, Units.Length2.Zero))
+                        {
+                            x = Units.Length2.aisj(MaximumWidth, BoxStyles.Right!.Value);
+                        }
+                    }
+                    if (BoxStyles.Top != null)
+                    {
+                        y = (Units.Length2)BoxStyles.Top;
+                    }
+                    if (BoxStyles.Bottom != null)
+                    {
+                        if (Units.Length2.aish(BoxStyles.Bottom!.Value, Units.Length2.Zero))
+                        {
+                            y = Units.Length2.aisj(ActualPageHeight, BoxStyles.Bottom!.Value);
+                        }
+                    }
+                    break;
+                case App.Html.Styling.EnumU.Relative:
+                    if (BoxStyles.Left != null)
+                    {
+                        x = Units.Length2.aisi(x, BoxStyles.Left!.Value);
+                    }
+                    if (BoxStyles.Right != null)
+                    {
+                        if (Units.Length2.aish(BoxStyles.Right!.Value, Units.Length2.Zero))
+                        {
+                            x = Units.Length2.aisj(Width, BoxStyles.Right!.Value);
+                        }
+                    }
+                    if (BoxStyles.Top != null)
+                    {
+                        y = Units.Length2.aisi(y, BoxStyles.Top!.Value);
+                    }
+                    if (BoxStyles.Bottom != null)
+                    {
+                        if (Units.Length2.aish(BoxStyles.Bottom!.Value, Units.Length2.Zero))
+                        {
+                            y = Units.Length2.aisj(y, BoxStyles.Bottom!.Value);
+                        }
+                    }
+                    break;
+            }
+            if (isDisabled == true)
+            {
+                textStyle.TextColor = Graphics.BelleTor.Color2.ParseColor("#BFBFBF");
+            }
+
+            PrepareBox(writer, ref x, ref y);
+            if (Lines != null)
+            {
+                for (LineNode lline = Lines.Head; lline != null && lline.Line != null; lline = lline.Next)
+                {
+                    LayoutLine lline2 = lline.Line;
+                    switch (BoxStyles.Visibility)
+                    {
+                        case App.Html.Styling.EnumB.Inherit:
+                        case App.Html.Styling.EnumB.Visible:
+                            lline2.Visibility = true;
+                            break;
+                        default:
+                            lline2.Visibility = false;
+                            break;
+                    }
+                    if (lline2 != null && lline2.Elements != null)
+                    {
+                        ((TextStyle)lline2.Elements.Head.Element.Styles).TextColor = textStyle.TextColor;
+                        lline2.DrawElementsWithPosition(writer, x, y, parentElement, ref relations);
+                    }
+                }
+                writer.SetGraphicsMode();
+            }
+        }
+
+        internal override LayoutElement Clone()
+        {
+            SelectableElement lmenuitemelement;
+            lmenuitemelement = new SelectableElement();
+            lmenuitemelement.ParentLayoutElement = ParentLayoutElement;
+            lmenuitemelement.Styles = Styles.Clone();
+            lmenuitemelement.BoxStyles = (BoxStyle)BoxStyles.Clone();
+            lmenuitemelement.IsBlockElement = isBlockElement;
+            lmenuitemelement.IsSelected = isSelected;
+            lmenuitemelement.IsDisabled = isDisabled;
+
+            if (Lines != null)
+            {
+                lmenuitemelement.Lines = Lines.avcn();
+            }
+
+            return lmenuitemelement;
+        }
+
+    }
+}

@@ -1,0 +1,1 @@
+namespace Layout{internal class LineNode{private LayoutLine line;private LineNode next;private LineNode previous;internal LineNode(LayoutLine line){this.line=line;}internal LayoutLine Line{get{return line;}set{line=value;}}internal LineNode Next{get{return next;}set{next=value;}}internal LineNode Previous{get{return previous;}set{previous=value;}}};}

@@ -1,0 +1,331 @@
+using System.Collections.Generic;
+using App.Html.Styling;
+using Core.BelleTor.IO;
+using Core.BelleTor.PageElements.Html;
+using Graphics.BelleTor;
+using Units;
+
+namespace Layout { 
+    internal class RadioButtonElement: BoxLayoutElement { 
+		internal override StyleBase Styles { get { return textStyle; } set { textStyle = (TextStyle)value; } }
+		internal override int Id { get { return 445520207; } }
+		internal override bool IsBlockElement { get { return isBlockElement; } set { isBlockElement = value; } }
+		internal override BoxLayoutElement GetSplittedElement { get { return new RadioButtonElement(); } }
+		#region Public Properties
+		internal FontSet TextFont {
+			set {
+				textFont = value;
+			}
+		}
+		/// <summary>
+		/// Determines whether the this Input Radio button is disabled or not.
+		/// </summary>
+		internal bool IsDisabled {
+			get {
+				return isDisabled;
+			}
+			set {
+				isDisabled = value;
+			}
+		}
+		/// <summary>
+		/// Determines whether this Input Radio button is pre checked or not.
+		/// </summary>
+		internal bool IsChecked {
+			get {
+				return isChecked;
+			}
+			set {
+				isChecked = value;
+			}
+		}
+		internal List<string> Attributes {
+			set {
+				attributes = value;
+			}
+		}
+		#endregion
+		#region Public Methods
+		internal override Length2 __nafb525ebca6eb50df58adaee() {
+			EnsureMaxNonBreakableWidth();
+			return MaxNonBreakableContentWidth;
+		}
+		internal override void Arrange() {
+			EnsureMaximumContentWidth();
+		}
+		internal override LayoutElement Split(Length2 availableWidth, Length2 availableHeight) {
+			if (this.BoxStyles.Height.HasValue) {
+				// When the fixed height does not fit, the parent is also marked as not fitting, so
+				// the containing line moves along with the radio button.
+				if (Length2.aisp(Length2.aisi(Length2.aisi(this.BoxStyles.Height.Value, this.BoxStyles.TopHeight), this.BoxStyles.BottomHeight), availableHeight)) {
+					IsHeightFit = false;
+					ParentLayoutElement.IsHeightFit = false;
+					IsSplittedElement = false;
+					return this;
+				}
+			}
+			if (BoxStyles.Height.HasValue) {
+				// With a fixed height, the line height is height plus top margin and top padding,
+				// plus the top border width when a border is given. For example 12 + 2 + 1 + 1 =
+				// 16. That value becomes the ascender, the max ascender and the default line
+				// height, so the line is tall enough for the box.
+				AssignedAdjustableLineHeight = Length2.aisi(Length2.aisi(BoxStyles.Height.Value, BoxStyles.Margin.Top), BoxStyles.Padding.Top);
+				if (BoxStyles.BorderGiven) {
+					AssignedAdjustableLineHeight = Length2.aisi(AssignedAdjustableLineHeight, BoxStyles.Border.TopWidth);
+				}
+				MaxAscender = AssignedAdjustableLineHeight;
+				DefaultLineHeight = AssignedAdjustableLineHeight;
+				Ascender = AssignedAdjustableLineHeight;
+			}
+			return LayoutBlockBox(availableWidth, availableHeight);
+		}
+		internal override void Draw2(ContentWriter drawingContext
+			, Length2 elementX, Length2 elementY) {
+			this.BoxStyles.Border.IsRightBorder = this.IsRightBorder;
+			this.BoxStyles.Border.IsLeftBorder = this.IsLeftBorder;
+			this.BoxStyles.Border.IsTopBorder = this.IsTopBorder;
+			this.BoxStyles.Border.IsBottomBorder = this.IsBottomBorder;
+			switch (BoxStyles.Position) {
+				// For relative position, left is applied when z-index is set or when left is
+				// non-zero. Right and bottom replace the coordinate outright, measured from the
+				// maximum width and the actual page height. Top replaces Y instead of offsetting
+				// it.
+				case EnumU.Relative:
+					if (BoxStyles.IsZindex) {
+						elementX = Length2.aisi(elementX, BoxStyles.Left.Value);
+					} else if (BoxStyles.Left != null && Length2.aisr(BoxStyles.Left.Value, Length2.Zero)) {
+						elementX = Length2.aisi(elementX, BoxStyles.Left.Value);
+					}
+					// A right offset above zero overrides any left offset already applied, because
+					// X is recomputed from MaximumWidth.
+					if (BoxStyles.Right != null && Length2.aish(BoxStyles.Right.Value, Length2.Zero)) {
+						elementX = Length2.aisj(MaximumWidth, BoxStyles.Right.Value);
+					}
+					if (BoxStyles.Top != null) {
+						elementY = BoxStyles.Top.Value;
+					}
+					if (BoxStyles.Bottom != null && Length2.aish(BoxStyles.Bottom.Value, Length2.Zero)) {
+						elementY = Length2.aisj(ActualPageHeight, BoxStyles.Bottom.Value);
+					}
+					break;
+				// For absolute position, left and top offset the incoming coordinates. A positive
+				// right value resets X from Width, and a positive bottom value is taken away from
+				// Y.
+				case EnumU.Absolute:
+					if (BoxStyles.Left != null) {
+						elementX = Length2.aisi(elementX, BoxStyles.Left.Value);
+					}
+					if (BoxStyles.Right != null && Length2.aish(BoxStyles.Right.Value, Length2.Zero)) {
+						elementX = Length2.aisj(Width, BoxStyles.Right.Value);
+					}
+					if (BoxStyles.Top != null) {
+						elementY = Length2.aisi(elementY, BoxStyles.Top.Value);
+					}
+					if (BoxStyles.Bottom != null && Length2.aish(BoxStyles.Bottom.Value, Length2.Zero)) {
+						elementY = Length2.aisj(elementY, BoxStyles.Bottom.Value);
+					}
+					break;
+			}
+			// The margin sums are taken from the background size, so the background covers the
+			// border box only.
+			var mainTableMarginHeight = Length2.aisi(BoxStyles.Margin.Top, BoxStyles.Margin.Bottom);
+			var mainTableMarginWidth = Length2.aisi(BoxStyles.Margin.Left, BoxStyles.Margin.Right);
+			elementX = Length2.aisi(elementX, Length2.aisi(AlignX, BoundX));
+			if (IsFloatEnable) {
+				elementX = Length2.aisi(elementX, X);
+			}
+			var mainTableX = elementX;
+			mainTableX = Length2.aisi(mainTableX, BoxStyles.Margin.Left);
+			LineNode currentLine = Lines.Head;
+			LayoutLine line = currentLine.Line;
+			var mainTableY = elementY;
+			// The background Y is the incoming Y plus ascender minus height, plus bottom box
+			// height and top margin, which lines the box bottom up with the first line's baseline.
+			mainTableY = Length2.aisi(mainTableY, Length2.aisi(Length2.aisi(Length2.aisj(line.Ascender, this.Height), BoxStyles.BottomHeight), BoxStyles.Margin.Top));
+
+			// With an explicit width the background starts past the left margin, otherwise it
+			// starts at the raw X.
+			if (this.BoxStyles.Width != null) {
+				DrawBackground(drawingContext, mainTableX, mainTableY, Length2.aisj(this.Width, mainTableMarginWidth), Length2.aisj(this.Height, mainTableMarginHeight));
+			} else {
+				DrawBackground(drawingContext, elementX, mainTableY, Length2.aisj(this.Width, mainTableMarginWidth), Length2.aisj(this.Height, mainTableMarginHeight));
+			}
+
+			// vclx1 is the spare vertical space between the element height and its box area
+			// height.
+			var vclx1 = Length2.aisj(this.Height, this.BoxAreaHeight);
+			var vcly1 = Lines.Head.Line.Elements.Head.Element.Height;
+			var vcly2 = Lines.Head.Line.Elements.Head.Element.Width;
+			// If the spare space plus the top box height is less than the ascender, the glyph is
+			// dropped by the difference. Otherwise it is centred vertically: half the spare space
+			// minus half the glyph height.
+			if (Length2.aiso((Length2.aisi(vclx1, this.BoxStyles.TopHeight)), line.Ascender)) {
+				elementY = Length2.aisi(elementY, Length2.aisj(line.Ascender, Length2.aisi(vclx1, this.BoxStyles.TopHeight)));
+			} else {
+				elementY = Length2.aisi(elementY, Length2.aisj(Length2.aisn(vclx1, 2), Length2.aisn(vcly1, 2)));
+			}
+			// When the content width exceeds the glyph width, the line is centred horizontally.
+			// Otherwise it sits just past the left box width.
+			if (Length2.aisp(Length2.aisj(this.Width, this.BoxAreaWidth), vcly2)) {
+				elementX = Length2.aisi(elementX, Length2.aisj(Length2.aisn(this.Width, 2), Length2.aisn(line.Width, 2)));
+			} else {
+				elementX = Length2.aisi(elementX, this.BoxStyles.LeftWidth);
+			}
+			while (currentLine != null && currentLine.Line != null) {
+				line = currentLine.Line;
+				switch (BoxStyles.Visibility) {
+					case EnumB.Hidden:
+					case EnumB.Collapse:
+						line.Visibility = true;
+						break;
+					default:
+						line.Visibility = false;
+						break;
+				}
+				if (line != null && line.Elements != null) {
+					//We render the line on page
+					line.DrawElements(drawingContext, elementX, elementY);
+				}
+				currentLine = currentLine.Next;
+			}
+		}
+
+		internal override void Render(ContentWriter drawingContext
+			, Length2 elementX, Length2 elementY, StructureElement imageTag, ref List<RelationEntry> headerAndFooterAreaImages) {
+			var imageTagPdf = new StructureElement(StructureTagType.Figure, true);
+			imageTagPdf.Parent = imageTag;
+			if (attributes != null) {
+				foreach (var item in attributes) {
+					var attributeInfo = item.Split('=');
+					if (attributeInfo[0].ToLower().Equals("name")) {
+						imageTagPdf.AlternateText = attributeInfo[1];
+						break;
+					}
+				}
+			}
+			if (imageTagPdf.AlternateText == null) {
+				// A made-up name from a fixed prefix and HtmlArea.arcj(10) is used when the input
+				// has no name attribute.
+				imageTagPdf.AlternateText = "InputRadio" + HtmlArea.arcj(10);
+			}
+			this.BoxStyles.Border.IsRightBorder = this.IsRightBorder;
+			this.BoxStyles.Border.IsLeftBorder = this.IsLeftBorder;
+			this.BoxStyles.Border.IsTopBorder = this.IsTopBorder;
+			this.BoxStyles.Border.IsBottomBorder = this.IsBottomBorder;
+			switch (BoxStyles.Position) {
+				case EnumU.Relative:
+					if (BoxStyles.IsZindex) {
+						elementX = Length2.aisi(elementX, BoxStyles.Left.Value);
+					} else if (BoxStyles.Left != null && Length2.aisr(BoxStyles.Left.Value, Length2.Zero)) {
+						elementX = Length2.aisi(elementX, BoxStyles.Left.Value);
+					}
+					if (BoxStyles.Right != null && Length2.aish(BoxStyles.Right.Value, Length2.Zero)) {
+						elementX = Length2.aisj(MaximumWidth, BoxStyles.Right.Value);
+					}
+					if (BoxStyles.Top != null) {
+						elementY = BoxStyles.Top.Value;
+					}
+					if (BoxStyles.Bottom != null && Length2.aish(BoxStyles.Bottom.Value, Length2.Zero)) {
+						elementY = Length2.aisj(ActualPageHeight, BoxStyles.Bottom.Value);
+					}
+					break;
+				case EnumU.Absolute:
+					if (BoxStyles.Left != null) {
+						elementX = Length2.aisi(elementX, BoxStyles.Left.Value);
+					}
+					if (BoxStyles.Right != null && Length2.aish(BoxStyles.Right.Value, Length2.Zero)) {
+						elementX = Length2.aisj(Width, BoxStyles.Right.Value);
+					}
+					if (BoxStyles.Top != null) {
+						elementY = Length2.aisi(elementY, BoxStyles.Top.Value);
+					}
+					if (BoxStyles.Bottom != null && Length2.aish(BoxStyles.Bottom.Value, Length2.Zero)) {
+						elementY = Length2.aisj(elementY, BoxStyles.Bottom.Value);
+					}
+					break;
+			}
+			var mainTableMarginHeight = Length2.aisi(BoxStyles.Margin.Top, BoxStyles.Margin.Bottom);
+			var mainTableMarginWidth = Length2.aisi(BoxStyles.Margin.Left, BoxStyles.Margin.Right);
+			// The float offset is not applied here, unlike Draw2, so a floated radio button is
+			// tagged at a different X from the one it is drawn at.
+			elementX = Length2.aisi(elementX, Length2.aisi(AlignX, BoundX));
+			var mainTableX = elementX;
+			mainTableX = Length2.aisi(mainTableX, BoxStyles.Margin.Left);
+			LineNode currentLine = Lines.Head;
+			LayoutLine line = currentLine.Line;
+			var mainTableY = elementY;
+			mainTableY = Length2.aisi(mainTableY, Length2.aisi(Length2.aisi(Length2.aisj(line.Ascender, this.Height), BoxStyles.BottomHeight), BoxStyles.Margin.Top));
+			if (BoxStyles.Width != null) {
+				DrawBackgroundAtPosition(drawingContext, mainTableX, mainTableY, Length2.aisj(Width, mainTableMarginWidth), Length2.aisj(Height, mainTableMarginHeight));
+			} else {
+				DrawBackgroundAtPosition(drawingContext, elementX, mainTableY, Length2.aisj(Width, mainTableMarginWidth), Length2.aisj(Height, mainTableMarginHeight));
+			}
+
+			var vclx1 = Length2.aisj(this.Height, this.BoxAreaHeight);
+			var vcly1 = Lines.Head.Line.Elements.Head.Element.Height;
+			var vcly2 = Lines.Head.Line.Elements.Head.Element.Width;
+			if (Length2.aiso((Length2.aisi(vclx1, this.BoxStyles.TopHeight)), line.Ascender)) {
+				elementY = Length2.aisi(elementY, Length2.aisj(line.Ascender, Length2.aisi(vclx1, this.BoxStyles.TopHeight)));
+			} else {
+				elementY = Length2.aisi(elementY, Length2.aisj(Length2.aisn(vclx1, 2), Length2.aisn(vcly1, 2)));
+			}
+			if (Length2.aisp(Length2.aisj(this.Width, this.BoxAreaWidth), vcly2)) {
+				elementX = Length2.aisi(elementX, Length2.aisj(Length2.aisn(this.Width, 2), Length2.aisn(line.Width, 2)));
+			} else {
+				elementX = Length2.aisi(elementX, this.BoxStyles.LeftWidth);
+			}
+
+			// The relation entry is added after positioning is resolved but before the lines are
+			// drawn, so the tag exists before any child refers to it.
+			if (Relation == ResultKind.Sibling || Relation == ResultKind.First) {
+				headerAndFooterAreaImages.Add(new RelationEntry(GetHashCode(), imageTagPdf));
+			}
+
+			while (currentLine != null && currentLine.Line != null) {
+				line = currentLine.Line;
+				switch (BoxStyles.Visibility) {
+					case EnumB.Hidden:
+					case EnumB.Collapse:
+						line.Visibility = true;
+						break;
+					default:
+						line.Visibility = false;
+						break;
+				}
+				if (line != null && line.Elements != null) {
+					//We render the line on page
+					line.DrawElementsWithPosition(drawingContext, elementX, elementY, imageTagPdf, ref headerAndFooterAreaImages);
+				}
+				currentLine = currentLine.Next;
+			}
+		}
+		#endregion
+		#region Private Methods
+		/// <summary>
+		/// The clone carries the disabled and checked state but not the attributes list.
+		/// </summary>
+		internal override LayoutElement Clone() {
+			RadioButtonElement newElement = new RadioButtonElement();
+			newElement.ParentLayoutElement = this.ParentLayoutElement;
+			newElement.Styles = this.Styles.Clone();
+			newElement.BoxStyles = (BoxStyle)this.BoxStyles.Clone();
+			newElement.IsBlockElement = isBlockElement;
+			newElement.TextFont = textFont;
+			newElement.IsDisabled = isDisabled;
+			newElement.IsChecked = isChecked;
+			if (Lines != null) {
+				newElement.Lines = Lines.avcn();
+			}
+			return newElement;
+		}
+		#endregion
+		#region Private members
+		TextStyle textStyle = new TextStyle();
+		FontSet textFont;
+		bool isDisabled;
+		bool isChecked;
+		bool isBlockElement;
+		List<string> attributes;
+		#endregion		
+	}
+}

@@ -1,0 +1,39 @@
+using TextShaping;
+using Fonts;
+
+namespace OpenTypeLayout {
+	internal class AnchorFormat2 : IGlyphPoint {
+	
+		private short x;
+	
+		private short y;
+	
+		internal AnchorFormat2(int offset, GposTable2 table)
+		{
+			offset += 2;
+			this.x = (short)table.ReadUInt16Raw(offset);
+			offset += 2;
+			this.y = (short)table.ReadUInt16Raw(offset);
+			offset += 2;
+			table.ReadUInt16(offset);
+		}
+		
+		short IGlyphPoint.XCoordinate {
+			get {
+				return this.x;
+			}
+		}
+		
+		short IGlyphPoint.YCoordinate {
+			get {
+				return this.y;
+			}
+		}
+		
+		int IGlyphPoint.Format {
+			get {
+				return 2;
+			}
+		}
+	}
+}

@@ -1,0 +1,24 @@
+using Fonts;
+
+namespace OpenTypeLayout {
+	internal class AnchorRow {
+	
+		private IGlyphPoint[] baseAnchors;
+	
+		internal AnchorRow(ref int position, int start, GposTable2 table, int classCount)
+		{
+			this.baseAnchors = new IGlyphPoint[classCount];
+			for (int i = 0; i < classCount; i++) {
+				int anchorOffset = start + table.ReadUInt16(position);
+				position += 2;
+				this.baseAnchors[i] = LookupSubtableFactory.CreateAnchor(anchorOffset, table);
+			}
+		}
+		
+		internal IGlyphPoint[] BaseAnchors {
+			get {
+				return this.baseAnchors;
+			}
+		}
+	}
+}

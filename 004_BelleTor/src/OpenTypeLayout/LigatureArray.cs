@@ -1,0 +1,29 @@
+using TextShaping;
+using Fonts;
+
+namespace OpenTypeLayout
+{
+    internal class LigatureArray
+    {
+        internal LigatureArray(int offset, GposTable2 table, ushort classCount)
+        {
+            int arrayStart = offset;
+            int count = table.ReadUInt16(offset);
+            offset = offset + 2;
+            ligatureAttachments = new LigatureAttachTable2[count];
+            for (int i = 0; i < count; ++i)
+            {
+                int attachOffset = table.ReadUInt16(offset);
+                offset = offset + 2;
+                ligatureAttachments[i] = new LigatureAttachTable2(arrayStart + attachOffset, table, classCount);
+            }
+        }
+
+        internal LigatureAttachTable2[] LigatureAttachments
+        {
+            get { return ligatureAttachments; }
+        }
+
+        LigatureAttachTable2[] ligatureAttachments;
+    }
+}

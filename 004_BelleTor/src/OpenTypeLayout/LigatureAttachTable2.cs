@@ -1,0 +1,28 @@
+using TextShaping;
+using Fonts;
+
+namespace OpenTypeLayout
+{
+    internal class LigatureAttachTable2
+    {
+        internal LigatureAttachTable2(int offset, GposTable2 table, ushort classCount)
+        {
+            int tableStart = offset;
+            int count = table.ReadUInt16(offset);
+            offset = offset + 2;
+            componentRecords = new LigatureAttachTable[count];
+            for (int i = 0; i < count; ++i)
+            {
+                componentRecords[i] = new LigatureAttachTable(offset, table, classCount, tableStart);
+                offset += 2 * classCount;
+            }
+        }
+
+        internal LigatureAttachTable[] ComponentRecords
+        {
+            get { return componentRecords; }
+        }
+
+        LigatureAttachTable[] componentRecords;
+    }
+}

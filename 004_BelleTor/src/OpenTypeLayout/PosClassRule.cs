@@ -1,0 +1,36 @@
+namespace OpenTypeLayout
+{
+  internal class PosClassRule
+  {
+    internal ushort[] inputGlyphs;
+    private ContextSequenceRule[] posLookupRecords;
+
+    internal ContextSequenceRule[] PosLookupRecords
+    {
+      get
+      {
+        return posLookupRecords;
+      }
+    }
+
+    internal PosClassRule(int offset, Fonts.GposTable2 table)
+    {
+      int num1 = table.ReadUInt16(offset);
+      offset += 2;
+      int num2 = table.ReadUInt16(offset);
+      offset += 2;
+      inputGlyphs = new ushort[num1 > 0 ? num1 - 1 : 0];
+      for (int index = 0; index < num1 - 1; ++index)
+      {
+        inputGlyphs[index] = (ushort) table.ReadUInt16(offset);
+        offset += 2;
+      }
+      posLookupRecords = new ContextSequenceRule[num2];
+      for (int index = 0; index < num2; ++index)
+      {
+        posLookupRecords[index] = new ContextSequenceRule(offset, table);
+        offset += 4;
+      }
+    }
+  }
+}

@@ -1,0 +1,100 @@
+using Core.BelleTor.Merger.Forms;
+
+using System.Collections.Generic;
+
+namespace PdfMerging
+{
+	internal class FormFieldAnnotation : PdfObjectWrapper, Core.BelleTor.Merger.Parser.IAnnotationInfo
+	{
+		private Core.BelleTor.Merger.Forms.AnnotationField annotationField;
+
+		/// <summary>
+		/// Wraps a form field so that page annotation handling can treat it as a widget.
+		/// </summary>
+		internal FormFieldAnnotation(Core.BelleTor.Merger.Forms.AnnotationField formField) : 
+			base(formField.Dictionary) 
+		{
+			annotationField = formField;
+		}
+
+		internal override Core.BelleTor.Merger.Parser.IAnnotationInfo PageAnnotation 
+		{ 
+			get 
+			{
+				return this;
+			}
+		}
+
+		internal override void WriteValue(Core.BelleTor.IO.PdfWriter writer) 
+		{
+			writer.WriteReference((Graphics.BelleTor.PdfObjectBase) annotationField.CreateAnnotation(writer.Document.Form.Fields, writer.Document, 0));
+		}
+
+		internal Core.BelleTor.Merger.Forms.AnnotationField FormField 
+		{
+			get 
+			{
+				return annotationField;
+			}
+		}
+
+		int Core.BelleTor.Merger.Parser.IAnnotationInfo.OriginalObjectNumber 
+		{
+			get 
+			{
+				return annotationField.ObjectNumber;
+			}
+		}
+
+		bool Core.BelleTor.Merger.Parser.IAnnotationInfo.IsWidgetAnnotation
+		{
+			get 
+			{
+				return true;
+			}
+		}
+
+		bool Core.BelleTor.Merger.Parser.IAnnotationInfo.IsNoteAnnotation 
+		{ 
+			get 
+			{
+				return false;
+			}
+		}
+
+		bool Core.BelleTor.Merger.Parser.IAnnotationInfo.Is3DAnnotation
+		{
+			get 
+			{
+				return false;
+			}
+		}
+
+		Graphics.BelleTor.PdfObjectBase Core.BelleTor.Merger.Parser.IAnnotationInfo.GetAnnotation(Graphics.BelleTor.PdfResources document, Graphics.BelleTor.Forms.FormFieldList form, bool include, bool copyAnnotsOnly, int pgNo, bool acroFormsOnly) 
+		{
+            Graphics.BelleTor.Forms.Annotation formMerge = annotationField.CreateAnnotation(form, document, pgNo);
+			
+			// IncludeWidget is set even when include is false, so the field knows whether its
+			// widget was kept.
+			annotationField.IncludeWidget = include;
+			// Tagging is turned off unless only AcroForm fields are merged and the field has a
+			// struct parent.
+			if (!acroFormsOnly || !formMerge.PdfFormField.HasStructParent) 
+			{
+				formMerge.SetTagged(false);
+			}
+
+			if (include) 
+			{
+				return formMerge;
+			} 
+			
+			return null;
+		}
+
+		Graphics.BelleTor.PdfObjectBase Core.BelleTor.Merger.Parser.IAnnotationInfo.GetAnnotation(bool include, int pgNo, bool copyAnnotsOnly) 
+		{
+			return null;
+		}
+	}
+}

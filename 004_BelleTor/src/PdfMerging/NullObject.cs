@@ -1,0 +1,30 @@
+namespace PdfMerging
+{
+	internal class NullObject : PdfObject2
+	{
+		internal NullObject()
+		{
+		}
+
+		internal override CodeFlags PdfObjectType
+		{
+			get
+			{
+				return CodeFlags.Null;
+			}
+		}
+
+		internal override void WriteTo(Core.BelleTor.IO.PdfWriter writer)
+		{
+			if (Include)
+			{
+				writer.WriteNull();
+			}
+		}
+
+		internal override PdfObject2 Resolve()
+		{
+			return null;
+		}
+	}
+}

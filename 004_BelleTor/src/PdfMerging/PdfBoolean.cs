@@ -1,0 +1,39 @@
+using System;
+
+
+namespace PdfMerging
+{
+	internal class PdfBoolean: PdfObject2
+	{
+		private bool value;
+
+		internal PdfBoolean(bool boolValue): base()
+		{
+			value=boolValue;
+		}
+
+		internal override CodeFlags PdfObjectType
+		{
+			get
+			{
+				return CodeFlags.Boolean;
+			}
+		}
+
+		internal bool GetValue()
+		{
+			return value;
+		}
+
+		/// <summary>
+		/// An excluded boolean writes nothing.
+		/// </summary>
+		internal override void Write(Core.BelleTor.IO.PdfWriter writer)
+		{
+			if (Include) 
+			{
+				writer.WriteBoolean(value);
+			}
+		}
+	}
+}

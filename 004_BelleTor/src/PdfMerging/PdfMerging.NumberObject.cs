@@ -1,0 +1,132 @@
+using Core.BelleTor.IO;
+
+namespace PdfMerging
+{
+    internal class NumberObject : NumberObjectBase
+    {
+        internal NumberObject(Pdf.Parsing.ByteSource source, int offset, short length, bool isReal) : base(isReal)
+        {
+            this.source = source;
+            this.offset = offset;
+            this.length = length;
+            intValue = 0;
+        }
+
+        internal NumberObject(Pdf.Parsing.ByteSource source, int offset, short length, int intValue, long longValue) : base(false)
+        {
+            this.source = source;
+            this.offset = offset;
+            this.length = length;
+            this.intValue = intValue;
+            this.longValue = longValue;
+        }
+
+        internal override CodeFlags PdfObjectType
+        {
+            get
+            {
+                return CodeFlags.Number;
+            }
+        }
+
+        internal override int GetIntValue()
+        {
+            if (!parsed)
+            {
+                ParseValue();
+            }
+            if (IsReal)
+            {
+                return (int)floatValue;
+            }
+            return intValue;
+        }
+
+        internal override float GetFloatValue()
+        {
+            if (!parsed)
+            {
+                ParseValue();
+            }
+            if (IsReal)
+            {
+                return floatValue;
+            }
+            return (float)intValue;
+        }
+
+        internal override long GetLongValue()
+        {
+            if (!parsed)
+            {
+                byte sign = source.Data[offset];
+                if (sign == 43)
+                {
+                    longValue = source.bdqr(offset + 1);
+                }
+                else if (sign == 45)
+                {
+                    longValue = -source.bdqr(offset + 1);
+                }
+                else
+                {
+                    longValue = source.bdqr(offset);
+                }
+                parsed = true;
+            }
+            return longValue;
+        }
+
+        private void ParseValue()
+        {
+            byte sign = source.Data[offset];
+            if (IsReal)
+            {
+                if (sign == 43)
+                {
+                    floatValue = source.bdqp(offset + 1);
+                }
+                else if (sign == 45)
+                {
+                    floatValue = -source.bdqp(offset + 1);
+                }
+                else
+                {
+                    floatValue = source.bdqp(offset);
+                }
+            }
+            else
+            {
+                if (sign == 43)
+                {
+                    intValue = source.bdqq(offset + 1);
+                }
+                else if (sign == 45)
+                {
+                    intValue = -source.bdqq(offset + 1);
+                }
+                else
+                {
+                    intValue = source.bdqq(offset);
+                }
+            }
+            parsed = true;
+        }
+
+        internal override void WriteObject(PdfWriter writer)
+        {
+            if (Include)
+            {
+                writer.WriteNumber(source.Data, offset, (int)length);
+            }
+        }
+
+        private Pdf.Parsing.ByteSource source;
+        private int offset;
+        private short length;
+        private bool parsed;
+        private float floatValue;
+        private int intValue;
+        private long longValue;
+    }
+}

@@ -1,0 +1,34 @@
+namespace PdfMerging
+{
+    internal abstract class NumberObjectBase : PdfObject2
+    {
+        internal abstract int GetIntValue();
+
+        internal abstract float GetFloatValue();
+
+        internal abstract long GetLongValue();
+
+        internal NumberObjectBase(bool isReal)
+        {
+            this.isReal = isReal;
+        }
+
+        internal override CodeFlags PdfObjectType
+        {
+            get
+            {
+                return CodeFlags.Number;
+            }
+        }
+
+        internal bool IsReal
+        {
+            get
+            {
+                return isReal;
+            }
+        }
+
+        private bool isReal;
+    }
+}

@@ -1,0 +1,22 @@
+namespace PdfMerging
+{
+    internal class PredictedFlateStream : PredictorBase
+    {
+        internal PredictedFlateStream(byte[] data, int offset, int length, int size, PdfArray index, PdfArray widths) : base(size, index, widths, 0)
+        {
+            row = new byte[base.RowLength];
+            decoder = new eb.FlateDecoder();
+            decoder.bedw(data, offset, length);
+        }
+
+        protected override byte[] ReadRow()
+        {
+            decoder.bedx(row, 0, row.Length);
+            return row;
+        }
+
+        private byte[] row;
+
+        private eb.FlateDecoder decoder;
+    }
+}

@@ -1,0 +1,79 @@
+namespace PdfMerging
+{
+	internal abstract class PdfObject2
+	{
+		
+		/// <summary>
+		/// Objects are written by default. Write overloads emit nothing when this is false.
+		/// </summary>
+		private bool include=true;
+		private DecryptingReader encryptedDataReader;
+		/// <summary>
+		/// This stays at -1 until a number is assigned.
+		/// </summary>
+		private int objectNumber=-1;
+
+		protected PdfObject2()
+		{
+		}
+
+		internal abstract void Write(Core.BelleTor.IO.PdfWriter writer);
+
+		/// <summary>
+		/// By default the parser is ignored and the plain writer path is used.
+		/// </summary>
+		internal virtual void Write(Pdf.Parsing.PdfStreamParser parser, Core.BelleTor.IO.PdfWriter writer)
+		{
+			Write(writer);
+		}
+
+		internal bool Include
+		{
+			get
+			{
+				return include;
+			}
+			set
+			{
+				include=value;
+			}
+		}
+
+		/// <summary>
+		/// A direct object resolves to itself.
+		/// </summary>
+		internal virtual PdfObject2 Resolve()
+		{
+			return this;
+		}
+
+		internal int ObjectNumber
+		{
+			get
+			{
+				return objectNumber;
+			}
+			set
+			{
+				objectNumber=value;
+			}
+		}
+
+		internal DecryptingReader EncryptedDataReader
+		{
+			get
+			{
+				return encryptedDataReader;
+			}
+			set
+			{
+				encryptedDataReader=value;
+			}
+		}
+
+		internal abstract CodeFlags PdfObjectType
+		{
+			get;
+		}
+	}
+}

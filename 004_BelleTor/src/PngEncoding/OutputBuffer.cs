@@ -1,0 +1,10 @@
+namespace PngEncoding
+{
+	internal class OutputBuffer : BitWriter
+	{
+		internal OutputBuffer()
+			: base(65536)
+		{
+		}
+	}
+}

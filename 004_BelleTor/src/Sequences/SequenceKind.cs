@@ -1,0 +1,11 @@
+namespace Sequences;
+
+/// <summary>
+/// int-backed kinds 0 to 2.
+/// </summary>
+internal enum SequenceKind : int
+{
+    Kind0 = 0,
+    Kind1 = 1,
+    Kind2 = 2,
+}

@@ -1,0 +1,9 @@
+namespace Tls;
+
+/// <summary>
+/// Credentials able to decrypt a secret that was encrypted to their certificate.
+/// </summary>
+internal interface ITlsAgreementCredentials : ITlsPeerCertificate
+{
+    byte[] DecryptSecret(byte[] encryptedSecret);
+}

@@ -1,0 +1,9 @@
+namespace Tls;
+
+/// <summary>
+/// Closes the underlying channel.
+/// </summary>
+internal interface ITlsCloseable
+{
+    void Close();
+}

@@ -1,0 +1,11 @@
+namespace Tls;
+
+internal interface ITlsHandshake
+{
+    void Begin();
+    void ReceivePeerValue(
+        byte[] peerValue);
+
+    byte[] GenerateValue();
+    byte[] CalculateSecret();
+}

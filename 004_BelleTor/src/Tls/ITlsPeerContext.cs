@@ -1,0 +1,28 @@
+namespace Tls;
+
+/// <summary>
+/// Shared state for one peer: randomness, security parameters, negotiated versions and a resumable
+/// session.
+/// </summary>
+internal interface ITlsPeerContext
+{
+    Serialization.IBinaryWriter NonceRandomGenerator { get; }
+    Org.BouncyCastle.Security.amb SecureRandom { get; }
+    bds SecurityParameters { get; }
+    bool IsServer { get; }
+    bdm ClientVersion { get; }
+    bdm ServerVersion { get; }
+    ITlsSession ResumableSession { get; }
+    /// <summary>
+    /// Derives length bytes of keying material from the label and context value.
+    /// </summary>
+    byte[] ExportKeyingMaterial(
+        string label,
+        byte[] contextValue,
+        int length);
+
+    /// <summary>
+    /// A free slot for caller data. It may be null.
+    /// </summary>
+    object? UserObject { get; set; }
+}

@@ -1,0 +1,8 @@
+namespace Tls;
+
+internal interface ITlsPrfProvider
+{
+    byte[] GenerateEphemeral();
+    byte[] CalculateSecret(
+        byte[] peerValue);
+}

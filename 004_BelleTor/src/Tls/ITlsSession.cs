@@ -1,0 +1,12 @@
+namespace Tls;
+
+/// <summary>
+/// A session that has been invalidated should report IsResumable as false.
+/// </summary>
+internal interface ITlsSession
+{
+    bdy GetParameters();
+    byte[] SessionID { get; }
+    void Invalidate();
+    bool IsResumable { get; }
+}

@@ -1,0 +1,11 @@
+namespace Tls;
+
+/// <summary>
+/// Certificate credentials that can also sign, using the algorithm given by
+/// SignatureAndHashAlgorithm.
+/// </summary>
+internal interface ITlsSignerCredentials : ITlsPeerCertificate
+{
+    byte[] GenerateCertificateSignature(byte[] hash);
+    beb SignatureAndHashAlgorithm { get; }
+}

@@ -1,0 +1,33 @@
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
+using System.ServiceModel;
+
+#pragma warning disable 1591
+
+namespace ClarityClient.RSModelService
+{
+    [GeneratedCode("System.ServiceModel", "4.0.0.0")]
+    [DebuggerStepThrough()]
+    [EditorBrowsable(EditorBrowsableState.Advanced)]
+    [MessageContract(IsWrapped = true, WrapperName = "CheckoutElementsResponseMessage", WrapperNamespace = "http://Autodesk.RevitServer.Enterprise.Common.ClientServer.DataContract.Message")]
+    internal partial class CheckoutElementsResponseMessage
+    {
+        [MessageHeader(Namespace = "http://Autodesk.RevitServer.Enterprise.Common.ClientServer.DataContract.Message")]
+        public bool Checkedout;
+
+        [MessageBodyMember(Namespace = "http://Autodesk.RevitServer.Enterprise.Common.ClientServer.DataContract.Message", Order = 0)]
+        public Stream PermissionsUpdatesData;
+
+        public CheckoutElementsResponseMessage()
+        {
+        }
+
+        public CheckoutElementsResponseMessage(bool Checkedout, Stream PermissionsUpdatesData)
+        {
+            this.Checkedout = Checkedout;
+            this.PermissionsUpdatesData = PermissionsUpdatesData;
+        }
+    }
+}

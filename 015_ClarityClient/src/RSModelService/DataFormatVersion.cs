@@ -1,0 +1,25 @@
+namespace ClarityClient.RSModelService
+{
+    using System.Xml.Serialization;
+
+
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.8.3761.0")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://Autodesk.RevitServer.Enterprise.DataContract.Model")]
+    public enum DataFormatVersion
+    {
+        
+        /// <remarks/>
+        First,
+        
+        /// <remarks/>
+        HaveContentDocumentsStream,
+        
+        /// <remarks/>
+        HaveTransmissionDataStream,
+        
+        /// <remarks/>
+        HaveProjectInformationStream,
+    }
+}
