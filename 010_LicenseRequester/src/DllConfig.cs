@@ -21,7 +21,7 @@ namespace LicenseRequester
 		{
 			// The path is resolved beside the executing assembly, not the working directory, so
 			// the tool finds its config when launched from elsewhere.
-			string fullPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location.ToString()) + "\\" + strFilename;
+			string fullPath = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location.ToString()), strFilename);
 			if(!File.Exists(fullPath))
 			{
 				throw new System.Exception("Configuration file " + fullPath + " does not exist.");
