@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using Clarity.RVTReader.RVT;
+using RVTReader.RVT;
 
 namespace Clarity.ModelStorage
 {

@@ -4,6 +4,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
 using RVTReader.RVT;
+using Ole32;
 
 namespace Clarity.OleFile
 {
@@ -531,7 +532,7 @@ namespace Clarity.OleFile
             // Setting the field to null makes repeated Dispose calls harmless.
             if (this.mCOMStorage != null)
             {
-                Marshal.ReleaseComObject(this.mCOMStorage);
+                StructuredStorage.Release(this.mCOMStorage);
                 this.mCOMStorage = null;
             }
 
@@ -704,7 +705,7 @@ namespace Clarity.OleFile
             {
                 // The stream is released at most once, because the field is cleared afterwards.
                 // This matters because the owning storage and a using block may both dispose it.
-                Marshal.ReleaseComObject(this.mCOMStream);
+                StructuredStorage.Release(this.mCOMStream);
                 this.mCOMStream = null;
             }
 
@@ -722,8 +723,27 @@ namespace Clarity.OleFile
     /// </summary>
     public class Win32APIs
     {
-        [DllImport("ole32.dll")]
-        public static extern uint StgCreateStorageEx(
+        /// <summary>
+        /// Without Windows (Mono on Linux) there is no ole32.dll; the calls go to the Ole32 stand-in.
+        /// </summary>
+        private static readonly bool HasOle32 = Environment.OSVersion.Platform == PlatformID.Win32NT;
+
+        public static uint StgCreateStorageEx(string pwcsName, int grfMode, int stgfmt, uint grfAttrs, IntPtr pStgOptions, IntPtr reserved2, ref Guid riid, out object ppObjectOpen)
+        {
+            return HasOle32
+                ? NativeStgCreateStorageEx(pwcsName, grfMode, stgfmt, grfAttrs, pStgOptions, reserved2, ref riid, out ppObjectOpen)
+                : StructuredStorage.StgCreateStorageEx(pwcsName, grfMode, stgfmt, grfAttrs, pStgOptions, reserved2, ref riid, out ppObjectOpen);
+        }
+
+        public static uint StgOpenStorageEx(string pwcsName, int grfMode, int stgfmt, uint grfAttrs, IntPtr pStgOptions, IntPtr reserved2, ref Guid riid, out object ppObjectOpen)
+        {
+            return HasOle32
+                ? NativeStgOpenStorageEx(pwcsName, grfMode, stgfmt, grfAttrs, pStgOptions, reserved2, ref riid, out ppObjectOpen)
+                : StructuredStorage.StgOpenStorageEx(pwcsName, grfMode, stgfmt, grfAttrs, pStgOptions, reserved2, ref riid, out ppObjectOpen);
+        }
+
+        [DllImport("ole32.dll", EntryPoint = "StgCreateStorageEx")]
+        private static extern uint NativeStgCreateStorageEx(
             [In, MarshalAs(UnmanagedType.LPWStr)] string pwcsName,
             int grfMode,
             int stgfmt,
@@ -733,8 +753,8 @@ namespace Clarity.OleFile
             [In] ref Guid riid,
             [MarshalAs(UnmanagedType.IUnknown), Out]  out object ppObjectOpen);
 
-        [DllImport("ole32.dll")]
-        public static extern uint StgOpenStorageEx(
+        [DllImport("ole32.dll", EntryPoint = "StgOpenStorageEx")]
+        private static extern uint NativeStgOpenStorageEx(
             [In, MarshalAs(UnmanagedType.LPWStr)] string pwcsName,
             int grfMode,
             int stgfmt,
