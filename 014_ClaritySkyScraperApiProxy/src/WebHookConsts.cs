@@ -15,7 +15,8 @@ namespace Clarity.SkyScraperApiProxy
         /// </summary>
         public const string ClientSiteReq = "/Updates/Index";
         public const string ClientSiteModelReq = "/ModelUpdates/Index";
-        public const string ClientSiteHost = "https://auth.monitor.example";
+        // Settable so that runs on this machine reach the relay stand-in (stubs/CloudDocs).
+        public static string ClientSiteHost = "https://auth.monitor.example";
 
         public const string clientSiteCreateSyncHookReq = "/ModelUpdates/Create";
     }

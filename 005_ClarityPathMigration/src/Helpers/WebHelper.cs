@@ -30,14 +30,14 @@ namespace Clarity.PathMigration.Helpers
             {
                 return response.StatusCode.ToString();
             }
-            else if (response.StatusCode == HttpStatusCode.TooManyRequests) //429 Too many requests - hit the rate limit
+            else if (response.StatusCode == (HttpStatusCode)429) //429 Too many requests - hit the rate limit
             {
                 // A 429 is turned into a RetryException so the WebAccess loops sleep 20 seconds
                 // and call again.
                 int sleep = 20;
                 throw new RetryException("We are calling too often...") { DelaySeconds = sleep };
             }
-            else if ((int)response.StatusCode >= 400 && (int)response.StatusCode <= 499)
+            else if ((int?)response.StatusCode >= 400 && (int?)response.StatusCode <= 499)
             {
                 throw new BadRequestException((int)response.StatusCode, response.Content?.ToString());
             }
@@ -54,7 +54,7 @@ namespace Clarity.PathMigration.Helpers
                     throw new RetryException("Unable to communicate with host, trying again in a while") { DelaySeconds = 20 };
                 }
             }
-            else if (acceptableCodes != null && System.Linq.Enumerable.Contains(acceptableCodes, response.StatusCode))
+            else if (acceptableCodes != null && System.Linq.Enumerable.Contains(acceptableCodes, response.StatusCode.GetValueOrDefault()))
             {
                 return response.StatusCode.ToString();
             }

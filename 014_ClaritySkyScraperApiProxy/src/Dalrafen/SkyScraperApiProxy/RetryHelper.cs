@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using log4net;
+using Clarity.SkyScraperApiProxy;
 
 namespace Dalrafen.SkyScraperApiProxy
 {
