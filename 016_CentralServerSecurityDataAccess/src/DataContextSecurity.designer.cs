@@ -528,7 +528,7 @@ namespace CentralServerSecurity.DataAccess
 	}
 
 	[global::System.Data.Linq.Mapping.TableAttribute(Name="dbo.Project")]
-	public class Project : INotifyPropertyChanging, INotifyPropertyChanged
+	public partial class Project : INotifyPropertyChanging, INotifyPropertyChanged
 	{
 		
 		private static PropertyChangingEventArgs emptyChangingEventArgs = new PropertyChangingEventArgs(String.Empty);

@@ -1,5 +1,8 @@
 #pragma warning disable 1591
 
+// The message contracts are the client library's (012), which holds the same AdminService operations.
+using ClaritySOAP.ClarityAdminService;
+
 namespace ClarityADSynch.AdminService {
     
     
