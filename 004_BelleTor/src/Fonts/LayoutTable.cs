@@ -153,15 +153,15 @@ namespace Fonts {
             // Chunk size is the smaller of the two lengths, but at least one byte so the loop can
             // make progress.
             byte[] buffer = new byte[Math.Max(1, Math.Min(length, compressedLength))];
-            decoder.bedw(input, 0, compressedLength);
+            decoder.SetInput(input, 0, compressedLength);
             ArrayList chunks = new ArrayList(4);
             int total = 0;
-            int count = decoder.bedx(buffer);
+            int count = decoder.Inflate(buffer);
             while (count >= buffer.Length && total + count < length) {
                 chunks.Add(buffer);
                 total += count;
                 buffer = new byte[buffer.Length];
-                count = decoder.bedx(buffer);
+                count = decoder.Inflate(buffer);
             }
             // Clamps the last chunk so the result never exceeds the declared length and is never
             // negative.

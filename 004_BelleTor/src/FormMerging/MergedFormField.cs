@@ -129,7 +129,7 @@ namespace FormMerging
 			// the original object. Otherwise a new object is begun.
 			if (writer.IncrementalUpdate)
 			{
-				writer.__nc26c901391e5a691ef37b311(this.sourceField.ObjectNumber);
+				writer.WriteObjectHeader(this.sourceField.ObjectNumber);
 			}
 			else
 			{

@@ -11,6 +11,17 @@ namespace Graphics
         {
             get { return Value; }
         }
+
+        internal byte Gray
+        {
+            get { return Value; }
+            set { Value = value; }
+        }
+
+        internal byte adjd
+        {
+            get { return Value; }
+        }
     }
 
     internal struct RgbaPixel

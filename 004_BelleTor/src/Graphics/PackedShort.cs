@@ -7,4 +7,9 @@ namespace Graphics;
 internal struct PackedShort
 {
     internal ushort Value;
+
+    internal ushort adja
+    {
+        get { return Value; }
+    }
 }

@@ -9,4 +9,10 @@ internal struct QuadPacket
     internal ushort Top;
     internal ushort Width;
     internal float Ratio;
+
+    internal ushort Right
+    {
+        get { return Width; }
+        set { Width = value; }
+    }
 }

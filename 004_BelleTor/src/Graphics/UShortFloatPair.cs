@@ -7,4 +7,20 @@ internal struct UShortFloatPair
 {
     internal ushort Value;
     internal float Weight;
+
+    internal float Alpha
+    {
+        get { return Weight; }
+        set { Weight = value; }
+    }
+
+    internal ushort UShortValue
+    {
+        get { return Value; }
+    }
+
+    internal float FloatValue
+    {
+        get { return Weight; }
+    }
 }

@@ -1,11 +1,15 @@
 namespace ImageCodecs;
 
 /// <summary>
-/// int-backed phases 0 to 2.
+/// How text is extracted: in content-stream order, as visible lines, or as visible lines with
+/// spacing kept (laid out like a table). PageContent and PageTable are the names the extractor
+/// compares with.
 /// </summary>
 internal enum KindPhase : int
 {
-    Phase0 = 0,
-    Phase1 = 1,
-    Phase2 = 2,
+    StreamOrder = 0,
+    TextVisible = 1,
+    TextVisibleWithSpace = 2,
+    PageContent = StreamOrder,
+    PageTable = TextVisibleWithSpace,
 }

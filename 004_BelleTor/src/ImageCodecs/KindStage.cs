@@ -1,13 +1,14 @@
 namespace ImageCodecs;
 
 /// <summary>
-/// int-backed stages 0 to 4.
+/// Kind of a font resource, compared by ResourceRegistry when fonts are merged. Stage3 and Stage4
+/// have no caller that names them.
 /// </summary>
 internal enum KindStage : int
 {
-    Stage0 = 0,
-    Stage1 = 1,
-    Stage2 = 2,
+    Type0 = 0,
+    TrueType = 1,
+    OpenType = 2,
     Stage3 = 3,
     Stage4 = 4,
 }

@@ -5,7 +5,7 @@ namespace ImageCodecs
     using Core.BelleTor.IO;
     using Core.BelleTor.Merger;
     using Core.BelleTor.Merger.Forms;
-    using Core.BelleTor.Merger.Parser;
+    using ceTe.BelleTor.Merger.Parser;
     using CrossReferenceTable = PdfMerging.CrossReferenceTable;
     using PdfArray = PdfMerging.PdfArray;
     using PdfDictionary = PdfMerging.PdfDictionary;
@@ -76,7 +76,7 @@ namespace ImageCodecs
                     // An inline dictionary has no indirect object to build it, so the annotation
                     // is created here. It is always counted as non-widget, whichever class is
                     // picked.
-                    if (ConditionalPdfPage.bbzl((PdfDictionary)pdfArrayList[i]))
+                    if (ConditionalPdfPage.IsAlternateAnnotation((PdfDictionary)pdfArrayList[i]))
                     {
                         this.items[i] = new MergedAnnotation2(this, i, (PdfDictionary)pdfArrayList[i], documentLoader);
                         this.noteCount++;

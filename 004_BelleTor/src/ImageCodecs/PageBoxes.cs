@@ -247,5 +247,15 @@ namespace ImageCodecs
             if (this.mediaBox.Height <= 0)
                 this.mediaBox.Height = 792;
         }
+
+        /// <summary>
+        /// Output page geometry for a copied page: an edge of the crop box's size at the origin,
+        /// with no margins.
+        /// </summary>
+        internal PageDimensions ToPageDimensions()
+        {
+            Dimensions2 box = this.GetBox(PageBoxType.CropBox);
+            return new PageDimensions(new Dimensions2(0f, 0f, box.Width, box.Height), 0f);
+        }
     }
 }

@@ -1,6 +1,6 @@
 using Core.BelleTor.Merger;
 using Core.BelleTor.Merger.Forms;
-using Core.BelleTor.Merger.Parser;
+using ceTe.BelleTor.Merger.Parser;
 using PdfMerging;
 using Units;
 

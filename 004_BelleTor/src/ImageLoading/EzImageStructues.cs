@@ -4,7 +4,7 @@ using Drawing;
 using Graphics;
 
 
-namespace ImageLoading
+namespace Pixels2
 {
     /// <summary>
     /// All static members and functions exposed by this class can be used to create a PixelImage 

@@ -27,7 +27,7 @@ namespace ImageModels
         {
 
             if ((x >= 0 && x < this.Width) && (y >= 0 && y < this.Height))
-                writer.ApplyPackedShort(pixels, x, y, isQuant);
+                writer.ApplyGray16(pixels, x, y, isQuant);
         }
 
     }

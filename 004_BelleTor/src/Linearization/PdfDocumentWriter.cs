@@ -102,7 +102,7 @@ namespace Linearization
             PageCollection pages = this.Document.Pages;
             // Page objects take the numbers right after the reserved ones, so page N is always
             // object firstPageObjectNumber + N - 1; GetPageObject relies on this.
-            this.firstPageObjectNumber = 1 + pages.GetReservedObjectCount();
+            this.firstPageObjectNumber = 1 + pages.GetPageTreeNodeCount();
             for (int i = 0; i < pages.Count; i++)
             {
                 if (pages[i].PdfPage != null)
@@ -156,7 +156,7 @@ namespace Linearization
             // order set just before it.
             this.currentOrder = 2147483645;
             this.Document.DrawInfo(this);
-            pages.Draw(this, this.firstPageObjectNumber, pageTreeObjectNumber - 2);
+            pages.WritePageTree(this, this.firstPageObjectNumber, pageTreeObjectNumber - 2);
             this.currentOrder = 2147483645;
             this.DrawPages();
             this.currentOrder = 2147483646;

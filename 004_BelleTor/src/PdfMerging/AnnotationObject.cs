@@ -34,7 +34,7 @@ namespace PdfMerging
 		/// If an annotation list is being written, this writes a plain object reference. Otherwise
 		/// a parent's mapped reference is written, and with neither, PDF null.
 		/// </summary>
-		internal override void WriteAnnotation(Core.BelleTor.IO.PdfWriter writer)
+		internal override void WriteFull(Core.BelleTor.IO.PdfWriter writer)
 		{
 			if (writer.CurrentAnnotationList != null) 
 			{

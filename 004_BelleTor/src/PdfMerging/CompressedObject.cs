@@ -25,7 +25,7 @@ namespace PdfMerging
 			// to find the stream.
 			if (streamObjectNumber == ObjectNumber) 
 			{
-				throw new Core.BelleTor.Merger.MergerException("Object number and stream object number are same in the compressed object.");
+				throw new Core.BelleTor.Merger.MergeException("Object number and stream object number are same in the compressed object.");
 			}
 			// Returns null when the containing stream object is missing or unreadable.
 			if (Reader.Document.IndirectObjects[streamObjectNumber] == null) 

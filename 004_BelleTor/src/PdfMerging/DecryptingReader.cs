@@ -22,7 +22,7 @@ namespace PdfMerging
 			generation = rev;
 		}
 
-		internal override int Read(byte[] buffer, int offset, int count) 
+		internal override int Decrypt(byte[] buffer, int offset, int count) 
 		{
 			int decryptedLength = 0;
 			if (objectKey == null) 

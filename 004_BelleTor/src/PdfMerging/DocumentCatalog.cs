@@ -351,7 +351,7 @@ namespace PdfMerging
 					// The handle is only opened and closed here; the stream bytes come from the
 					// already loaded object.
 					Pdf.Parsing.ObjectHandle manager = info.Document.Manager.GetHandle();
-					PdfObject2 dics = xrefItem.GetObject();
+					PdfObject2 dics = xrefItem.GetPdfObject();
 					if (manager != null) 
 					{
 						manager.Close();
@@ -613,58 +613,58 @@ namespace PdfMerging
 			pageLabelCollection.ApplyToPages(document, weIndex, newObjIndex);
 		}
 
-		private Graphics.BelleTor.PageMode GetPageMode()
+		private Graphics.BelleTor.PageModeOption GetPageMode()
 		{
 			if (pageMode == null) 
 			{
-				return Graphics.BelleTor.PageMode.ShowNone;
+				return Graphics.BelleTor.PageModeOption.ShowNone;
 			}
 			else 
 			{
 				switch (((NameObjectBase)pageMode).GetObjectNumber())
 				{
 					case 365844490:
-						return Graphics.BelleTor.PageMode.ShowNone;
+						return Graphics.BelleTor.PageModeOption.ShowNone;
 					case 561825891:
-						return Graphics.BelleTor.PageMode.ShowOutlines;
+						return Graphics.BelleTor.PageModeOption.ShowOutlines;
 					case 353930651:
-						return Graphics.BelleTor.PageMode.ShowThumbnails;
+						return Graphics.BelleTor.PageModeOption.ShowThumbnails;
 					case 622629501:
-						return Graphics.BelleTor.PageMode.FullScreen;
+						return Graphics.BelleTor.PageModeOption.FullScreen;
 					case 365843395:
-						return Graphics.BelleTor.PageMode.ShowOptionalContent;
+						return Graphics.BelleTor.PageModeOption.ShowOptionalContent;
 					case 568231786:
-						return Graphics.BelleTor.PageMode.ShowAttachments;
+						return Graphics.BelleTor.PageModeOption.ShowAttachments;
 					default:
-						return Graphics.BelleTor.PageMode.ShowNone;
+						return Graphics.BelleTor.PageModeOption.ShowNone;
 				}
 			}
 		}
 
-		private Graphics.BelleTor.PageLayout GetPageLayout() 
+		private Graphics.BelleTor.PageLayoutMode GetPageLayout() 
 		{
 			if (pageLayout == null) 
 			{
-				return Graphics.BelleTor.PageLayout.SinglePage;
+				return Graphics.BelleTor.PageLayoutMode.SinglePage;
 			} 
 			else 
 			{
 				switch (((NameObjectBase)pageLayout).GetObjectNumber())
 				{
 					case 920973321:
-						return Graphics.BelleTor.PageLayout.SinglePage;
+						return Graphics.BelleTor.PageLayoutMode.SinglePage;
 					case 252251009:
-						return Graphics.BelleTor.PageLayout.OneColumn;
+						return Graphics.BelleTor.PageLayoutMode.OneColumn;
 					case 940208855:
-						return Graphics.BelleTor.PageLayout.TwoColumnLeft;
+						return Graphics.BelleTor.PageLayoutMode.TwoColumnLeft;
 					case 950948169:
-						return Graphics.BelleTor.PageLayout.TwoColumnRight;
+						return Graphics.BelleTor.PageLayoutMode.TwoColumnRight;
 					case 860503411:
-						return Graphics.BelleTor.PageLayout.TwoPageLeft;
+						return Graphics.BelleTor.PageLayoutMode.TwoPageLeft;
 					case 860607602:
-						return Graphics.BelleTor.PageLayout.TwoPageRight;
+						return Graphics.BelleTor.PageLayoutMode.TwoPageRight;
 					default:
-						return Graphics.BelleTor.PageLayout.SinglePage;
+						return Graphics.BelleTor.PageLayoutMode.SinglePage;
 				}
 			}
 		}

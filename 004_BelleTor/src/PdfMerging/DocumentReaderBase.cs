@@ -1,7 +1,7 @@
 namespace PdfMerging
 {
 	/// <summary>
-	/// In this base class no data is read (ReadData returns 0) and data is reported as unencrypted.
+	/// In this base class no data is read (Decrypt returns 0) and data is reported as unencrypted.
 	/// </summary>
 	internal class DocumentReaderBase
 	{
@@ -20,7 +20,7 @@ namespace PdfMerging
 			}
 		}
 
-		internal virtual int ReadData(byte[] buffer, int position, int length)
+		internal virtual int Decrypt(byte[] buffer, int position, int length)
 		{
 			return 0;
 		}

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace PdfMerging
 {
-	internal class FormFieldAnnotation : PdfObjectWrapper, Core.BelleTor.Merger.Parser.IAnnotationInfo
+	internal class FormFieldAnnotation : PdfObjectWrapper, ceTe.BelleTor.Merger.Parser.IAnnotationInfo
 	{
 		private Core.BelleTor.Merger.Forms.AnnotationField annotationField;
 
@@ -17,7 +17,7 @@ namespace PdfMerging
 			annotationField = formField;
 		}
 
-		internal override Core.BelleTor.Merger.Parser.IAnnotationInfo PageAnnotation 
+		internal override ceTe.BelleTor.Merger.Parser.IAnnotationInfo PageAnnotation 
 		{ 
 			get 
 			{
@@ -25,7 +25,7 @@ namespace PdfMerging
 			}
 		}
 
-		internal override void WriteValue(Core.BelleTor.IO.PdfWriter writer) 
+		internal override void WriteFull(Core.BelleTor.IO.PdfWriter writer) 
 		{
 			writer.WriteReference((Graphics.BelleTor.PdfObjectBase) annotationField.CreateAnnotation(writer.Document.Form.Fields, writer.Document, 0));
 		}
@@ -38,7 +38,7 @@ namespace PdfMerging
 			}
 		}
 
-		int Core.BelleTor.Merger.Parser.IAnnotationInfo.OriginalObjectNumber 
+		int ceTe.BelleTor.Merger.Parser.IAnnotationInfo.OriginalObjectNumber 
 		{
 			get 
 			{
@@ -46,7 +46,7 @@ namespace PdfMerging
 			}
 		}
 
-		bool Core.BelleTor.Merger.Parser.IAnnotationInfo.IsWidgetAnnotation
+		bool ceTe.BelleTor.Merger.Parser.IAnnotationInfo.IsWidgetAnnotation
 		{
 			get 
 			{
@@ -54,7 +54,7 @@ namespace PdfMerging
 			}
 		}
 
-		bool Core.BelleTor.Merger.Parser.IAnnotationInfo.IsNoteAnnotation 
+		bool ceTe.BelleTor.Merger.Parser.IAnnotationInfo.IsNoteAnnotation 
 		{ 
 			get 
 			{
@@ -62,7 +62,7 @@ namespace PdfMerging
 			}
 		}
 
-		bool Core.BelleTor.Merger.Parser.IAnnotationInfo.Is3DAnnotation
+		bool ceTe.BelleTor.Merger.Parser.IAnnotationInfo.Is3DAnnotation
 		{
 			get 
 			{
@@ -70,7 +70,7 @@ namespace PdfMerging
 			}
 		}
 
-		Graphics.BelleTor.PdfObjectBase Core.BelleTor.Merger.Parser.IAnnotationInfo.GetAnnotation(Graphics.BelleTor.PdfResources document, Graphics.BelleTor.Forms.FormFieldList form, bool include, bool copyAnnotsOnly, int pgNo, bool acroFormsOnly) 
+		Graphics.BelleTor.PdfObjectBase ceTe.BelleTor.Merger.Parser.IAnnotationInfo.GetAnnotation(Graphics.BelleTor.PdfResources document, Graphics.BelleTor.Forms.FormFieldList form, bool include, bool copyAnnotsOnly, int pgNo, bool acroFormsOnly) 
 		{
             Graphics.BelleTor.Forms.Annotation formMerge = annotationField.CreateAnnotation(form, document, pgNo);
 			
@@ -92,7 +92,7 @@ namespace PdfMerging
 			return null;
 		}
 
-		Graphics.BelleTor.PdfObjectBase Core.BelleTor.Merger.Parser.IAnnotationInfo.GetAnnotation(bool include, int pgNo, bool copyAnnotsOnly) 
+		Graphics.BelleTor.PdfObjectBase ceTe.BelleTor.Merger.Parser.IAnnotationInfo.GetAnnotation(bool include, int pgNo, bool copyAnnotsOnly) 
 		{
 			return null;
 		}

@@ -59,7 +59,7 @@ namespace PdfMerging
 					return null;
 				}
 			}
-			PdfObject2 value = store.GetObject();
+			PdfObject2 value = store.GetPdfObject();
 			if (mergeDocument.InputFromIncremental)
 			{
 				value.ObjectNumber = number;
@@ -79,10 +79,10 @@ namespace PdfMerging
 				}
 				if (target.GetOffset() < 0L)
 				{
-					throw new MergerException("Invalid object present.");
+					throw new MergeException("Invalid object present.");
 				}
 				target.IncrementalUpdate = writer.IncrementalUpdate;
-				target.Write(writer);
+				target.WriteValue(writer);
 			}
 		}
 
@@ -95,7 +95,7 @@ namespace PdfMerging
 			}
 			else
 			{
-				target.WriteDirect(writer);
+				target.WriteExtra(writer);
 			}
 		}
 	}

@@ -1,30 +1,44 @@
 namespace PdfMerging
 {
+    /// <summary>
+    /// Kind of a parsed PDF object. Only compared, never combined; a stream is a dictionary kind
+    /// (16) with bit 4096 added, a rectangle an array kind (32) with bit 4096 added. The second
+    /// names are the ones other parts of the reader use for the same kinds.
+    /// </summary>
     internal enum CodeFlags
     {
-        Flag1 = 1,
+        Boolean = 1,
 
-        Flag2 = 2,
+        Number = 2,
 
-        Flag4 = 4,
+        String = 4,
 
-        Flag8 = 8,
+        Name = 8,
 
-        Flag16 = 16,
+        Dictionary = 16,
 
-        /// <summary>
-        /// Extended flags carry bit 4096 added to a base flag: 4112 is 4096 plus 16 and 4128 is
-        /// 4096 plus 32.
-        /// </summary>
-        Flag16Extended = 4112,
+        Stream = 4112,
 
-        Flag32 = 32,
+        Array = 32,
 
-        Flag32Extended = 4128,
+        Rectangle = 4128,
 
-        Flag64 = 64,
+        Null = 64,
 
-        Flag128 = 128
+        Reference = 128,
+
+        PdfBoolean = Boolean,
+        Integer = Number,
+        PdfName = Name,
+        PdfDictionary = Dictionary,
+        StreamDictionary = Stream,
+        IndirectStream = Stream,
+        DecodedStreamObject = Stream,
+        IndirectReference = Reference,
+        Indirect = Reference,
+        IndirectObject = Reference,
+        ReferenceUpdatedObject = Reference,
+        FileTrailer = Null
     }
 
     /// <summary>

@@ -32,6 +32,14 @@ namespace PdfMerging
 		}
 
 		/// <summary>
+		/// Position of the object in the file; 0 for an object stored in an object stream.
+		/// </summary>
+		internal virtual long GetOffset()
+		{
+			return 0L;
+		}
+
+		/// <summary>
 		/// Throws an invalid cast if the object loaded here is not a stream.
 		/// </summary>
 		internal virtual StreamObject GetStreamObject()
@@ -65,7 +73,7 @@ namespace PdfMerging
 			}
 			else 
 			{
-				reference.WriteAnnotation(writer);
+				reference.WriteFull(writer);
 			}
 		}
 
@@ -75,7 +83,7 @@ namespace PdfMerging
 			{
 				reference=new ResourceWrapper(Load());
 			}
-			reference.WriteExtra(writer);
+			reference.WriteShallow(writer);
 		}
 
 		internal PdfObjectWrapper Reference

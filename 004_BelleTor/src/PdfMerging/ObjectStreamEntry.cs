@@ -5,15 +5,15 @@ namespace PdfMerging
 {
 	internal class ObjectStreamEntry : PdfObjectWrapper
 	{
-		private ObjectStreamObject objectStream;
+		private ObjectStreamReader objectStream;
 
-		internal ObjectStreamEntry(ObjectStreamObject objectStreamIndirectObject)
+		internal ObjectStreamEntry(ObjectStreamReader objectStreamIndirectObject)
 			: base(objectStreamIndirectObject.Stream)
 		{
 			objectStream = objectStreamIndirectObject;
 		}
 
-		internal override ObjectStreamObject ObjectStream
+		internal override ObjectStreamReader ObjectStream
 		{
 			get
 			{
@@ -23,7 +23,7 @@ namespace PdfMerging
 
 		internal override void WriteFull(Core.BelleTor.IO.PdfWriter writer)
 		{
-			throw new Core.BelleTor.Merger.MergerException("Object Stream cannot be drawn.");
+			throw new Core.BelleTor.Merger.MergeException("Object Stream cannot be drawn.");
 		}
 	}
 }

@@ -20,7 +20,7 @@ namespace PdfMerging
 
 		private StringObjectBase title;
 
-		private TextStyle textStyle;
+		private FontStyle2 textStyle;
 
 		private bool expanded;
 
@@ -32,7 +32,7 @@ namespace PdfMerging
 
 		private OutlineRoot root;
 
-		internal TextStyle TextStyle
+		internal FontStyle2 TextStyle
 		{
 			get
 			{
@@ -107,7 +107,7 @@ namespace PdfMerging
 					PdfDictionary dictionary = (PdfDictionary)(object)entry.Value.Resolve();
 					if (root.FirstObjectNumbers.Contains(((IndirectReference)(object)entry.Value).ObjectNumber))
 					{
-						throw new MergerException("Invalid object number present.");
+						throw new MergeException("Invalid object number present.");
 					}
 					root.FirstObjectNumbers.Add(((IndirectReference)(object)entry.Value).ObjectNumber);
 					if (dictionary != null)
@@ -136,7 +136,7 @@ namespace PdfMerging
 					entry.Include = false;
 					break;
 				case 6:
-					textStyle = (TextStyle)((NumberObjectBase)(object)entry.Value.Resolve()).GetIntValue();
+					textStyle = (FontStyle2)((NumberObjectBase)(object)entry.Value.Resolve()).GetIntValue();
 					entry.Include = false;
 					break;
 				case 62872500:
@@ -195,7 +195,7 @@ namespace PdfMerging
 		{
 			if (actionDictionary != null)
 			{
-				return new PdfAction(actionDictionary);
+				return new Core.BelleTor.Merger.PdfAction(actionDictionary);
 			}
 			if (destination != null)
 			{

@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using Core.BelleTor.Merger;
 
 namespace PdfMerging
@@ -30,7 +31,7 @@ namespace PdfMerging
 			ranges[rangeCount++] = numberInterval;
 		}
 
-		internal void ApplyToPages(OutputDocument outputPdfDocument, int startPage, int pageCount)
+		internal void ApplyToPages(PdfResources outputPdfDocument, int startPage, int pageCount)
 		{
 			int num = startPage - 1;
 			int num2 = startPage + pageCount;
@@ -46,7 +47,7 @@ namespace PdfMerging
 				}
 				else
 				{
-					outputPdfDocument.Sections.Insert(i + num3, ranges[i].CreateRange(num3));
+					outputPdfDocument.Sections.AddSection(i + num3, ranges[i].CreateRange(num3));
 				}
 			}
 		}

@@ -7,7 +7,7 @@ namespace PdfMerging
 	{
 		private int index;
 
-		private NumberingStyle numberingStyle = NumberingStyle.None;
+		private PageNumberStyle numberingStyle = PageNumberStyle.None;
 
 		private string prefix = string.Empty;
 
@@ -41,34 +41,34 @@ namespace PdfMerging
 			}
 		}
 
-		internal void ApplyTo(Section section, int baseCount)
+		internal void ApplyTo(PageSection section, int baseCount)
 		{
 			section.NumberingStyle = numberingStyle;
 			section.Prefix = prefix;
 			section.StartingPageNumber = baseCount + startNumber;
 		}
 
-		internal Section CreateRange(int pageIndex)
+		internal PageSection CreateRange(int pageIndex)
 		{
-			return new Section(index + pageIndex, numberingStyle, prefix, startNumber + pageIndex);
+			return new PageSection(index + pageIndex, numberingStyle, prefix, startNumber + pageIndex);
 		}
 
-		private NumberingStyle ToNumberingStyle(NameObjectBase namekey)
+		private PageNumberStyle ToNumberingStyle(NameObjectBase namekey)
 		{
 			switch (namekey.GetObjectNumber())
 			{
 			case 4:
-				return NumberingStyle.Numeric;
+				return PageNumberStyle.Numeric;
 			case 18:
-				return NumberingStyle.RomanUpperCase;
+				return PageNumberStyle.RomanUpperCase;
 			case 50:
-				return NumberingStyle.RomanLowerCase;
+				return PageNumberStyle.RomanLowerCase;
 			case 1:
-				return NumberingStyle.AlphabeticUpperCase;
+				return PageNumberStyle.AlphabeticUpperCase;
 			case 33:
-				return NumberingStyle.AlphabeticLowerCase;
+				return PageNumberStyle.AlphabeticLowerCase;
 			default:
-				return NumberingStyle.None;
+				return PageNumberStyle.None;
 			}
 		}
 	}

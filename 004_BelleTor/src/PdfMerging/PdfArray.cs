@@ -47,7 +47,7 @@ namespace PdfMerging
 		{
 			for (int i=0; i<items.Count; i++) 
 			{
-				items[i].Write(writer);
+				items[i].WriteTo(writer);
 			}
 		}
 
@@ -55,14 +55,14 @@ namespace PdfMerging
 		{
 			for (int i=0; i<items.Count; i++) 
 			{
-				items[i].Write(parser, writer);
+				items[i].WriteTo(parser, writer);
 			}
 		}
 
 		/// <summary>
 		/// An excluded array writes nothing at all, not even null.
 		/// </summary>
-		internal override void Write(Core.BelleTor.IO.PdfWriter writer)
+		internal override void WriteTo(Core.BelleTor.IO.PdfWriter writer)
 		{
 			if (Include) 
 			{

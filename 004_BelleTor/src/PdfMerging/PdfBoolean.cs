@@ -28,7 +28,7 @@ namespace PdfMerging
 		/// <summary>
 		/// An excluded boolean writes nothing.
 		/// </summary>
-		internal override void Write(Core.BelleTor.IO.PdfWriter writer)
+		internal override void WriteTo(Core.BelleTor.IO.PdfWriter writer)
 		{
 			if (Include) 
 			{

@@ -182,7 +182,7 @@ namespace PdfMerging
 			}
 		}
 
-		internal override void Write(Core.BelleTor.IO.PdfWriter writer)
+		internal override void WriteTo(Core.BelleTor.IO.PdfWriter writer)
 		{
 			if (Include) 
 			{

@@ -132,7 +132,7 @@ namespace PdfMerging
                 return handle;
             }
 
-            return Document.Manager.__n4ef7cd8d622a7ceeef0697ce();
+            return Document.Manager.GetHandle();
         }
 
         internal override void SetManagerState(Pdf.Parsing.ObjectHandle handle)
@@ -179,14 +179,14 @@ namespace PdfMerging
                 Document.XrefTable = false;
                 ReadXrefStream(source, reader);
             }
-            else if (source.__n55cf3f51058f5a4f1e3e79c5(false))
+            else if (source.PeekXrefEntry(false))
             {
                 Document.XrefTable = true;
                 ReadXrefTable(source, reader, int.MaxValue);
             }
             else
             {
-                int position = source.__n40c7598fce1caa5f35c52d05();
+                int position = source.ReadCount();
                 if (position != -1)
                 {
                     Document.XrefTable = true;
@@ -214,7 +214,7 @@ namespace PdfMerging
 
             if (sectionReader.XRefStm > 0L && sectionReader.XRefStm < source.Reader.Length)
             {
-                source.__nb387b0a0d78e01274d056f6f(sectionReader.XRefStm);
+                source.SeekTo(sectionReader.XRefStm);
                 if (source.IsXrefStream)
                 {
                     ReadXref(source, reader);
@@ -244,7 +244,7 @@ namespace PdfMerging
                 }
 
                 xrefPositions.Add(XRefStmPostion);
-                source.__nb387b0a0d78e01274d056f6f(XRefStmPostion);
+                source.SeekTo(XRefStmPostion);
                 ReadXref(source, reader);
             }
         }
@@ -257,14 +257,14 @@ namespace PdfMerging
             if (streamReader.XRefStm > 0L)
             {
                 xrefPositions.Add(XRefStmPosition);
-                source.__nb387b0a0d78e01274d056f6f(XRefStmPosition);
+                source.SeekTo(XRefStmPosition);
                 ReadXref(source, reader);
             }
 
             if (XRefStmPosition > 0L)
             {
                 xrefPositions.Add(XRefStmPosition);
-                source.__nb387b0a0d78e01274d056f6f(XRefStmPosition);
+                source.SeekTo(XRefStmPosition);
                 ReadXref(source, reader);
             }
         }
@@ -278,7 +278,7 @@ namespace PdfMerging
             }
         }
 
-        internal void AddEntry(StreamObjectEntry entry, long objectNumber)
+        internal void AddEntry(CompressedObject entry, long objectNumber)
         {
             if (entries[objectNumber] == null)
             {

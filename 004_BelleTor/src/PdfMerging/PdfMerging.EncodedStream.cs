@@ -139,7 +139,7 @@ namespace PdfMerging
         {
             if (EncryptedDataReader != null)
             {
-                EncryptedLength = EncryptedDataReader.__n0fdfe7b56affc000e6dc5d5b(source.Data, offset, Length);
+                EncryptedLength = EncryptedDataReader.Decrypt(source.Data, offset, Length);
                 Length = EncryptedLength;
             }
             return DecodeData(0);
@@ -171,7 +171,7 @@ namespace PdfMerging
                 byte[] encoded = new byte[Length];
                 Array.Copy(source.Data, offset, encoded, 0, Length);
                 fp.AsciiHexDecoder asciiHexDecode = new fp.AsciiHexDecoder();
-                data = asciiHexDecode.bjqh(encoded, 0);
+                data = asciiHexDecode.Decode(encoded, 0);
                 if (!IsZipped && !IsLZWEncoded)
                 {
                     return data;
@@ -184,13 +184,13 @@ namespace PdfMerging
 
                 if (IsAscii85Encoded || IsAsciiHexEncoded)
                 {
-                    flateDecoder.bedw(data, 0, data.Length);
+                    flateDecoder.SetInput(data, 0, data.Length);
                 }
                 else
                 {
-                    flateDecoder.bedw(source.Data, offset, Length);
+                    flateDecoder.SetInput(source.Data, offset, Length);
                 }
-                int count = flateDecoder.bedx(buffer);
+                int count = flateDecoder.Inflate(buffer);
 
                 if (count == buffer.Length)
                 {
@@ -199,7 +199,7 @@ namespace PdfMerging
                     {
                         chunks.Add(buffer);
                         buffer = new byte[buffer.Length];
-                        count = flateDecoder.bedx(buffer);
+                        count = flateDecoder.Inflate(buffer);
                     }
 
                     data = new byte[buffer.Length * chunks.Count + count + extraBytes];
@@ -240,14 +240,14 @@ namespace PdfMerging
             return data;
         }
 
-        internal override void WriteObject(Core.BelleTor.IO.PdfWriter writer)
+        internal override void WriteTo(Core.BelleTor.IO.PdfWriter writer)
         {
             if (Include)
             {
                 writer.WriteDictionaryOpen();
-                bcuz(writer);
+                WriteEntries(writer);
                 writer.WriteName(lengthKey);
-                writer.__n00f72c61a8cfdf8b26736970(Length);
+                writer.WriteStreamLength(Length);
                 writer.WriteDictionaryClose();
                 WriteStreamData(writer);
             }
@@ -273,7 +273,7 @@ namespace PdfMerging
                 return;
             }
 
-            writer.__n5d4685c718cacde4611f02b8(source.Data, offset, Length);
+            writer.WriteUnencryptedStream(source.Data, offset, Length);
         }
 
         internal override void WriteContent(Core.BelleTor.IO.PdfWriter writer)
@@ -281,7 +281,7 @@ namespace PdfMerging
             writer.WriteName(lengthKey);
             writer.WriteNumber(Length + 16 + (16 - Length % 16));
             writer.WriteDictionaryClose();
-            writer.__nae62cf049cb40899aa83f757(source.Data, offset, Length);
+            writer.WriteEncryptedStream(source.Data, offset, Length);
         }
     }
 }

@@ -43,7 +43,7 @@ namespace PdfMerging
 
         private string DecodeText(int start, int count)
         {
-            return PdfTextDecoder.bdfk(source.Data, start, count);
+            return PdfTextDecoder.Decode(source.Data, start, count);
         }
 
         internal override void ComputeObjectNumber()
@@ -56,7 +56,7 @@ namespace PdfMerging
             int hash = 0;
             int block = 0;
             int count = 0;
-            while (Pdf.Parsing.LexerHelpers.bdqy(source[position]))
+            while (Pdf.Parsing.LexerHelpers.IsRegularChar(source[position]))
             {
                 block <<= 6;
                 block |= (int)(source[position] % 64);
@@ -75,7 +75,7 @@ namespace PdfMerging
             return hash;
         }
 
-        internal override void WriteObject(PdfWriter writer)
+        internal override void WriteTo(PdfWriter writer)
         {
             if (Include)
             {
@@ -106,13 +106,13 @@ namespace PdfMerging
                 position++;
             }
 
-            while (Pdf.Parsing.LexerHelpers.bdqv(source[position]))
+            while (Pdf.Parsing.LexerHelpers.IsDigit(source[position]))
             {
                 value = value * 10 + (int)(source[position] - 48);
                 position++;
             }
 
-            if (Pdf.Parsing.LexerHelpers.bdqy(source[position]))
+            if (Pdf.Parsing.LexerHelpers.IsRegularChar(source[position]))
             {
                 return -1;
             }
@@ -126,12 +126,12 @@ namespace PdfMerging
             {
                 position++;
             }
-            while (Pdf.Parsing.LexerHelpers.bdqv(source[position]))
+            while (Pdf.Parsing.LexerHelpers.IsDigit(source[position]))
             {
                 value = value * 10L + (source[position] - 48L);
                 position++;
             }
-            if (Pdf.Parsing.LexerHelpers.bdqy(source[position]))
+            if (Pdf.Parsing.LexerHelpers.IsRegularChar(source[position]))
             {
                 return -1L;
             }
@@ -140,7 +140,7 @@ namespace PdfMerging
 
         internal long ParseLongValue(int position)
         {
-            if (!Pdf.Parsing.LexerHelpers.bdqv(source[position + 2]))
+            if (!Pdf.Parsing.LexerHelpers.IsDigit(source[position + 2]))
             {
                 return -1L;
             }

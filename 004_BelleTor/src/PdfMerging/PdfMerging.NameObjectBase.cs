@@ -18,6 +18,16 @@ namespace PdfMerging
 
         internal abstract int GetGeneration(Pdf.Parsing.ObjectHandle handle);
 
+        internal string GetName()
+        {
+            return GetDecodedText();
+        }
+
+        internal int GetNameHash()
+        {
+            return GetObjectNumber();
+        }
+
         internal override CodeFlags PdfObjectType
         {
             get

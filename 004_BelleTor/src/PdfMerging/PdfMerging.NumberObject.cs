@@ -113,7 +113,7 @@ namespace PdfMerging
             parsed = true;
         }
 
-        internal override void WriteObject(PdfWriter writer)
+        internal override void WriteTo(PdfWriter writer)
         {
             if (Include)
             {

@@ -6,12 +6,12 @@ namespace PdfMerging
         {
             row = new byte[base.RowLength];
             decoder = new eb.FlateDecoder();
-            decoder.bedw(data, offset, length);
+            decoder.SetInput(data, offset, length);
         }
 
         protected override byte[] ReadRow()
         {
-            decoder.bedx(row, 0, row.Length);
+            decoder.Read(row, 0, row.Length);
             return row;
         }
 

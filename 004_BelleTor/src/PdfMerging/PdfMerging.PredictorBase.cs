@@ -84,7 +84,7 @@ namespace PdfMerging
                     table.AddEntry(reference, objectNumber);
                     break;
                 case 2:
-                    StreamObjectEntry streamEntry = new StreamObjectEntry(handle, objectNumber, (int)offset, generation);
+                    CompressedObject streamEntry = new CompressedObject(handle, objectNumber, (int)offset, generation);
                     table.AddEntry(streamEntry, (long)objectNumber);
                     break;
             }

@@ -26,7 +26,7 @@ namespace PdfMerging
             }
             else
             {
-                text = PdfTextDecoder.bdfk(bytes);
+                text = PdfTextDecoder.Decode(bytes);
             }
 
             textDecoded = true;
@@ -50,7 +50,7 @@ namespace PdfMerging
 
             if (reader.DataEncrypted && reader.Document.Security != null && !reader.Document.Security.EncryptOnlyFileAttachments)
             {
-                int decryptedLength = reader.__n0fdfe7b56affc000e6dc5d5b(bytes, 0, bytes.Length);
+                int decryptedLength = reader.Decrypt(bytes, 0, bytes.Length);
                 if (decryptedLength != 0)
                 {
                     Array.Resize(ref bytes, decryptedLength);
@@ -78,7 +78,7 @@ namespace PdfMerging
             return bytes;
         }
 
-        internal override void WriteObject(PdfWriter writer)
+        internal override void WriteTo(PdfWriter writer)
         {
             if (Include)
             {

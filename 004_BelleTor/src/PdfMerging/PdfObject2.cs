@@ -17,14 +17,14 @@ namespace PdfMerging
 		{
 		}
 
-		internal abstract void Write(Core.BelleTor.IO.PdfWriter writer);
+		internal abstract void WriteTo(Core.BelleTor.IO.PdfWriter writer);
 
 		/// <summary>
 		/// By default the parser is ignored and the plain writer path is used.
 		/// </summary>
-		internal virtual void Write(Pdf.Parsing.PdfStreamParser parser, Core.BelleTor.IO.PdfWriter writer)
+		internal virtual void WriteTo(Pdf.Parsing.PdfStreamParser parser, Core.BelleTor.IO.PdfWriter writer)
 		{
-			Write(writer);
+			WriteTo(writer);
 		}
 
 		internal bool Include

@@ -17,7 +17,7 @@ namespace PdfMerging
 	{
 		private PdfObject2 wrappedObject;
 
-		internal abstract void WriteAnnotation(Core.BelleTor.IO.PdfWriter writer);
+		internal abstract void WriteFull(Core.BelleTor.IO.PdfWriter writer);
 
 		internal PdfObjectWrapper(PdfObject2 pdfObject)
 		{
@@ -75,7 +75,7 @@ namespace PdfMerging
 		/// <summary>
 		/// Does nothing by default, so only wrappers with extra output need to override it.
 		/// </summary>
-		internal virtual void WriteExtra(Core.BelleTor.IO.PdfWriter writer)
+		internal virtual void WriteShallow(Core.BelleTor.IO.PdfWriter writer)
 		{
 		}
 	}

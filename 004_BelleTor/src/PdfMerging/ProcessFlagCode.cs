@@ -1,8 +1,8 @@
 namespace PdfMerging;
 
 /// <summary>
-/// The values are explicit and unordered, so they are not bit flags; combining them with | yields
-/// no defined member.
+/// The /Type of a dictionary, as the hash of the name (NameObjectBase.ComputeKey), so the values
+/// are not bit flags; combining them with | yields no defined member.
 /// </summary>
 internal enum ProcessFlagCode
 {
@@ -10,13 +10,13 @@ internal enum ProcessFlagCode
 	/// Zero is the default, so an unset field reads as None.
 	/// </summary>
 	None = 0,
-	Flag1 = 59196299,
-	Flag2 = 87121142,
-	Flag3 = 1768372,
-	Flag4 = 227890501,
-	Flag5 = 260744409,
-	Flag6 = 4332005,
-	Flag7 = 277248371,
-	Flag8 = 406725201,
-	Flag9 = 6367590,
+	Catalog = 59196299,
+	ExtGState = 87121142,
+	Font = 1768372,
+	Metadata = 227890501,
+	ObjStm = 260744409,
+	Page = 4332005,
+	Pages = 277248371,
+	XObject = 406725201,
+	XRef = 6367590,
 }

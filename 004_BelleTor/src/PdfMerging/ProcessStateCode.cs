@@ -1,8 +1,8 @@
 namespace PdfMerging;
 
 /// <summary>
-/// Each member is identified by its explicit number, so changing a number changes what any stored
-/// or exchanged value means.
+/// The /Subtype of a dictionary, as the hash of the name (NameObjectBase.ComputeKey); changing a
+/// number changes which name it matches.
 /// </summary>
 internal enum ProcessStateCode
 {
@@ -10,12 +10,14 @@ internal enum ProcessStateCode
 	/// Zero is the default of an unset field, so None is what an uninitialised value reads as.
 	/// </summary>
 	None = 0,
-	Code1 = 1768621,
-	Code2 = 162929125,
-	Code3 = 221595393,
-	Code4 = 350685552,
-	Code5 = 350685553,
-	Code6 = 350685554,
-	Code7 = 350685555,
-	Code8 = 348702065,
+	Form = 1768621,
+	Image = 162929125,
+	MMType1 = 221595393,
+	Type0 = 350685552,
+	Type1 = 350685553,
+	Type1C = 350685554,
+	Type3 = 350685555,
+	TrueType = 348702065,
+	CIDFontType0 = 771032751,
+	CIDFontType2 = 771032749,
 }

@@ -50,7 +50,7 @@ namespace PdfMerging {
 			return new PdfResource(PdfObject);
 		}
 
-		internal override void WriteValue(Core.BelleTor.IO.PdfWriter writer) 
+		internal override void WriteFull(Core.BelleTor.IO.PdfWriter writer) 
 		{
 			// Writing before Resource has been read gives a plain PdfResource, never a
 			// FontResource.
@@ -61,7 +61,7 @@ namespace PdfMerging {
 			writer.WriteReference(resource);
 		}
 
-		internal override void WriteShallowValue(Core.BelleTor.IO.PdfWriter writer) 
+		internal override void WriteShallow(Core.BelleTor.IO.PdfWriter writer) 
 		{
 			if (resource == null) 
 			{

@@ -107,7 +107,7 @@ namespace PdfMerging
 
 			// Runs after the loop so both names are known, whatever order they appeared in the
 			// dictionary.
-			SetFilterNames(fflt, fdp);
+			SetTypeEntries(fflt, fdp);
 		}
 
 		internal override CodeFlags PdfObjectType

@@ -23,7 +23,7 @@ namespace PdfMerging
             XRefSubsectionReader subsectionReader = new XRefSubsectionReader(source);
             subsectionReader.ReadSubsections(this.xrefTable, sourceIndex);
             this.xrefFirstObject = subsectionReader.XRefFirstObject;
-            TrailerDictionary trailer = source.ParseTrailer(this.xrefTable, documentReader);
+            TrailerDictionary trailer = source.ReadObject(this.xrefTable, documentReader);
 
             long completewithprevrefoffset = trailer.Prev;
             xrefStm = trailer.XRefStm;

@@ -24,7 +24,7 @@ namespace PdfMerging
         }
         internal long ReadStream(PdfObjectSource source, DocumentReaderBase documentReader)
         {
-            StreamObject streamObject = source.ReadStreamObject(documentReader);
+            StreamObject streamObject = source.ReadStream(documentReader);
             this.ReadDictionary(streamObject.Head);
             this.DecodeEntries(source.Reader, streamObject);
             return this.prevOffset;
@@ -89,7 +89,7 @@ namespace PdfMerging
                         this.widths = ((PdfArray)entry.Value);
                         break;
                     case 96088205:
-                        this.xrefTable.SetEncrypt(entry.Value);
+                        this.xrefTable.SetSecurity(entry.Value);
                         break;
                     case 163203448:
                         this.index = ((PdfArray)entry.Value);

@@ -11,7 +11,7 @@ namespace PdfMerging
         internal XRefSubsectionReader(PdfObjectSource objectSource)
         {
             this.source = objectSource;
-            objectSource.ReadXRefHeader();
+            objectSource.SkipKeyword();
         }
 
         internal void ReadSubsections(CrossReferenceTable table, int sourceIndex)
@@ -25,8 +25,8 @@ namespace PdfMerging
 
         internal void ReadSubsection(CrossReferenceTable table, int sourceIndex)
         {
-            int num = this.source.GetIntValue();
-            int num2 = this.source.GetIntValue();
+            int num = this.source.ReadInt();
+            int num2 = this.source.ReadInt();
             if (num == -1 && num2 == -1)
             {
                 throw new MergeException("Invalid xref position present.");
@@ -37,7 +37,7 @@ namespace PdfMerging
             }
             int num3 = num + num2;
             table.EnsureCapacity(num3);
-            this.source.SkipWhiteSpace();
+            this.source.SkipWhitespace();
             long num4 = 0;
             for (int i = num; i <= num3; i++)
             {
@@ -48,7 +48,7 @@ namespace PdfMerging
                 }
                 if (table[i] == null)
                 {
-                    long p = this.source.ReadXRefOffset(flag);
+                    long p = this.source.ReadXrefOffset(flag);
                     if (p > 7L)
                     {
                         ObjectReference reference = new ObjectReference(this.source.Reader, i, p);
@@ -63,7 +63,7 @@ namespace PdfMerging
                 }
                 else if (flag == false)
                 {
-                    this.source.SkipXRefEntry();
+                    this.source.SkipXrefEntry();
                 }
             }
             if (this.firstObject > num)

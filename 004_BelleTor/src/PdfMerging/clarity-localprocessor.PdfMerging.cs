@@ -28,6 +28,17 @@ namespace PdfMerging {
                 return dataSource;
             }
         }
+        /// <summary>
+        /// Ends the dictionary with the length the encryption gives (a 16-byte prefix and padding
+        /// to 16 bytes) and writes the stream encrypted, as EncodedStream does.
+        /// </summary>
+        internal override void WriteContent(PdfWriter writer) {
+            byte[] data = GetEncodedData();
+            writer.WriteName(StreamObject.lengthKey);
+            writer.WriteNumber(data.Length + 16 + (16 - data.Length % 16));
+            writer.WriteDictionaryClose();
+            writer.WriteEncryptedStream(data, 0, data.Length);
+        }
         internal override byte[] GetEncodedData() {
             PdfStreamParser parser = dataSource.RentReader(segment, ((int) offset));
             byte[] data = null;
@@ -565,8 +576,8 @@ namespace PdfMerging {
                 return stream;
             }
         }
-        internal override void Draw(PdfWriter writer) {
-            throw new MergerException("Stream cannot be drawn.");
+        internal override void WriteFull(PdfWriter writer) {
+            throw new MergeException("Stream cannot be drawn.");
         }
         private StreamObject stream;
     }
@@ -632,7 +643,7 @@ namespace PdfMerging {
         /// Returns the bytes as stored, with no decryption, unless GetRawBytes has already cached
         /// decrypted bytes.
         /// </summary>
-        internal override byte[] GetStoredBytes() {
+        internal override byte[] GetUndecryptedBytes() {
             if (bytes != null) {
                 return bytes;
             }

@@ -181,11 +181,11 @@ namespace PngEncoding
 			int source = 0;
 			int target = 0;
 			FlateInflater inflater = new FlateInflater();
-			inflater.bjzq(compressed, 0, compressed.Length);
+			inflater.SetInput(compressed, 0, compressed.Length);
 			for (int i = 0; i < height; i++)
 			{
 				byte[] row = new byte[rowLength];
-				inflater.bjzr(row, 0, rowLength);
+				inflater.Inflate(row, 0, rowLength);
 				switch (row[0])
 				{
 				case 0:

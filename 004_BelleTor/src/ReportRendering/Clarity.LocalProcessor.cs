@@ -41,7 +41,7 @@ namespace ReportRendering {
 			base.DrawRotated(writer);
 		}
 		
-		internal override void PrepareElement(App.Tables.LayoutContext context) {
+		internal override void PrepareElement(App.Pagination.LayoutContext context) {
 		}
 		
 		/// <summary>

@@ -700,7 +700,7 @@ namespace ReportRendering
         /// Intentionally empty: the line's geometry is fixed by its endpoints and needs no layout
         /// pass.
         /// </summary>
-        internal override void Layout(App.Tables.LayoutContext context)
+        internal override void Layout(App.Pagination.LayoutContext context)
         {
         }
 

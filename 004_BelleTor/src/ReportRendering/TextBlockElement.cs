@@ -213,7 +213,7 @@ namespace ReportRendering
 		/// between lines, e.g. Y 50 and 36 units of text up to the first break gives firstBottom
 		/// 86.
 		/// </summary>
-		internal override void ReportBounds(App.Tables.LayoutContext context)
+		internal override void ReportBounds(App.Pagination.LayoutContext context)
 		{
 			if ( this._ShapedTextLines.VisibleLineCount == 1 )
 			{

@@ -1,13 +1,14 @@
 namespace App.Tables;
 
 /// <summary>
-/// int-backed kinds numbered consecutively from 0 to 5.
+/// Structure kind of a page element, as pagination asks it (GetStructureElementKind); only
+/// compared. Kind3 to Kind5 have no caller that names them.
 /// </summary>
 internal enum ModeKind : int
 {
-    Kind0 = 0,
-    Kind1 = 1,
-    Kind2 = 2,
+    None = 0,
+    Other = 1,
+    Table = 2,
     Kind3 = 3,
     Kind4 = 4,
     Kind5 = 5,

@@ -104,11 +104,11 @@ namespace Graphics.BelleTor
         // The length comes from the encoded, compressed stream, so encoding must happen before the
         // dictionary closes.
         StreamSource stream = this.EncodeScript(this.javaScript, writer);
-        writer.__n00f72c61a8cfdf8b26736970(stream.Length);
+        writer.WriteStreamLength(stream.Length);
         writer.WriteName(Graphics.BelleTor.PdfObjectBase.afux);
         writer.WriteName(Graphics.BelleTor.PdfObjectBase.afuy);
         writer.WriteDictionaryClose();
-        writer.__nd7be8c5e4f17ec84f433d119(stream);
+        writer.WriteStream(stream);
     }
 
     /// <summary>

@@ -513,7 +513,7 @@ namespace Graphics.BelleTor
         {
         }
 
-        internal virtual void ApplyFormatting(App.Tables.LayoutContext context)
+        internal virtual void ApplyFormatting(App.Pagination.LayoutContext context)
         {
         }
 

@@ -37,7 +37,7 @@ namespace Pdf.Parsing
 			LocateXref();
 
 			//全オブジェクトを読み込み XRef を作成する
-			reader.Document.IndirectObjects.Build(this);
+			reader.Document.IndirectObjects.Load(this);
 		}
 
 		internal override int ReadCount()

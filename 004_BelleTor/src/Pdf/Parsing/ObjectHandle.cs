@@ -52,5 +52,9 @@ namespace Pdf.Parsing
 		internal abstract PdfMerging.PdfObject2 ResolveObject(PdfMerging.ObjectReference reference);
 
 		internal abstract void Parse();
+
+		internal virtual void Close()
+		{
+		}
 	}
 }

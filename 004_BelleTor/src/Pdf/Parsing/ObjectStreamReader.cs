@@ -77,7 +77,7 @@ namespace Pdf.Parsing
 
 		#region プロパティ
 
-		internal override ObjectHandle GetReader()
+		internal override ObjectHandle GetManagerState()
 		{
 			return reader;
 		}

@@ -51,7 +51,7 @@ namespace Pdf.Parsing {
                 return this;
             }
         }
-        internal override void Execute() {
+        internal override void Parse() {
             new StreamProcessor(this).Process();
         }
         internal TrailerDictionary ReadTrailer(CrossReferenceTable table, DocumentReaderBase reader) {
@@ -127,7 +127,7 @@ namespace Pdf.Parsing {
                 SetSegment(_source.LoadSegment(segmentIndex));
             }
         }
-        internal override PdfObject2 ReadObject(ObjectReference reference) {
+        internal override PdfObject2 ResolveObject(ObjectReference reference) {
             lock (this) {
                 if (reference.MaximumLength == -5L) {
                     return null;

@@ -374,9 +374,9 @@ namespace App.Pdf.Writing
 			}
 			writer.WriteName(PdfObjectBase.afuz);
 			// The length must be written before the stream, so Contents must be complete by now.
-			writer.__n00f72c61a8cfdf8b26736970(base.Contents.Length);
+			writer.WriteStreamLength(base.Contents.Length);
 			writer.WriteDictionaryClose();
-			writer.__nd7be8c5e4f17ec84f433d119(base.Contents);
+			writer.WriteStream(base.Contents);
 			writer.WriteEndObject();
 			base.Buffer = null;
 		}

@@ -67,7 +67,7 @@ namespace App.Pdf.Writing
       {
         if(ObjectNumber == other.ObjectNumber && this != other)
         {
-          throw new MergerException("Duplicate object number in an incremental update.");
+          throw new MergeException("Duplicate object number in an incremental update.");
         }
 
         return ObjectNumber.CompareTo(other.ObjectNumber);
@@ -1908,7 +1908,7 @@ namespace App.Pdf.Writing
       // represented.
       if(position > 9999999999)
       {
-        throw new MergerException("Cross-reference table entry's 10-digit byte offset maximum value exceeded.");
+        throw new MergeException("Cross-reference table entry's 10-digit byte offset maximum value exceeded.");
       }
 
       EnsureBufferCapacity(10);

@@ -3,7 +3,7 @@ namespace BelleTor.Merger.Forms
     /// <summary>
     /// Merger exception type for form field errors; it adds no state of its own.
     /// </summary>
-    internal class FormFieldException : Core.BelleTor.Merger.MergerException
+    internal class FormFieldException : Core.BelleTor.Merger.MergeException
     {
 
         public FormFieldException(string message)

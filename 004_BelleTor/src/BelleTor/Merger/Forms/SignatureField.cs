@@ -51,7 +51,7 @@ namespace BelleTor.Merger.Forms
 		}
 
 		/// <summary>
-		/// Throws MergerException when the value is present but is not a dictionary.
+		/// Throws MergeException when the value is present but is not a dictionary.
 		/// </summary>
 		internal void ParseSignatureDictionary()
     {
@@ -131,7 +131,7 @@ namespace BelleTor.Merger.Forms
           }
         }
         else
-        { throw new MergerException("Unsupported signature object type."); }
+        { throw new MergeException("Unsupported signature object type."); }
 			}
 		}
 

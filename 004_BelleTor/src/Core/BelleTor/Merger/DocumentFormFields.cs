@@ -96,7 +96,7 @@ namespace Core.BelleTor.Merger
 						return field;
 					}					
 				}
-				throw new MergerException("Form field not present in the list.");
+				throw new MergeException("Form field not present in the list.");
 			}
 		}
 		/// <summary>
@@ -106,7 +106,7 @@ namespace Core.BelleTor.Merger
 		{
 			get
 			{
-				// An index at or past Count throws MergerException. A negative index reaches the
+				// An index at or past Count throws MergeException. A negative index reaches the
 				// list indexer, which throws ArgumentOutOfRangeException.
 				if(index<this.list.Count)
 				{
@@ -114,7 +114,7 @@ namespace Core.BelleTor.Merger
 				}
 				else
 				{
-					throw new MergerException("FormField index range is outside the list bounds");
+					throw new MergeException("FormField index range is outside the list bounds");
 				}
 			}
 		}

@@ -1,6 +1,6 @@
 using System.Collections;
 using Core.BelleTor.IO;
-using Core.BelleTor.Merger.Parser;
+using ceTe.BelleTor.Merger.Parser;
 using Graphics.BelleTor;
 using Graphics.BelleTor.Forms;
 using ImageCodecs;

@@ -138,9 +138,9 @@ namespace Core.BelleTor.Merger
 					if ( array[0].PdfObjectType == CodeFlags.Indirect )
 					{
 						IndirectReference r = (IndirectReference)array[0];
-						ObjectHandle dc = document.Manager.AcquireHandle();
+						ObjectHandle dc = document.Manager.GetHandle();
 						v = document.IndirectObjects[r].GetPage().PageIndex + 1;
-						dc.Release();
+						dc.Close();
 					}
 				}
 				else if ( f.PdfObjectType == CodeFlags.String )

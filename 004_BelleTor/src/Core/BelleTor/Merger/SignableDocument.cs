@@ -147,7 +147,7 @@ namespace Core.BelleTor.Merger
 				// security is present and forbids form filling. The check runs on every access.
 				if(this.permission == DocumentPermission.NoChangesAllowed || this.originalDocument.Security != null && !this.originalDocument.Security.AllowFormFiling)
 				{
-					throw new MergerException("Document permission does not allow making any changes to the form fields.");
+					throw new MergeException("Document permission does not allow making any changes to the form fields.");
 				}
 
 				// Built once and then reused. With no form, GetFormFields returns null, so null is
@@ -239,7 +239,7 @@ namespace Core.BelleTor.Merger
 			// Only NoChangesAllowed blocks signing. Every other permission value passes.
 			if(this.permission == DocumentPermission.NoChangesAllowed)
 			{
-				throw new MergerException("Document permission does not allow signing.");
+				throw new MergeException("Document permission does not allow signing.");
 			}
 			
 			// A null appearance is replaced with default settings, so the field never receives
@@ -258,7 +258,7 @@ namespace Core.BelleTor.Merger
 			}
 			else
 			{
-				throw new MergerException("Unable to sign the specified field. The field needs to be an existing Signature field.");
+				throw new MergeException("Unable to sign the specified field. The field needs to be an existing Signature field.");
 			}
 		}
 
@@ -282,7 +282,7 @@ namespace Core.BelleTor.Merger
 		{
 			if(this.permission == DocumentPermission.NoChangesAllowed)
 			{
-				throw new MergerException("Document permission does not allow signing.");
+				throw new MergeException("Document permission does not allow signing.");
 			}
 
 			if( this.form.Fields[fieldName] != null && this.form.Fields[fieldName].FieldType == BmpBitsPerPixel.Signature )
@@ -297,7 +297,7 @@ namespace Core.BelleTor.Merger
 			}
 			else
 			{
-				throw new MergerException("Unable to sign the specified field. The field needs to be an existing Signature field.");
+				throw new MergeException("Unable to sign the specified field. The field needs to be an existing Signature field.");
 			}
 		}
 
@@ -315,7 +315,7 @@ namespace Core.BelleTor.Merger
 			}
 			else
 			{
-				throw new MergerException("Unable to timestamp the specified field. The field needs to be an existing Signature field.");
+				throw new MergeException("Unable to timestamp the specified field. The field needs to be an existing Signature field.");
 			}
 		}
 
@@ -568,7 +568,7 @@ namespace Core.BelleTor.Merger
 			}
 			else
 			{
-				throw new MergerException("Unsupported catalog entry.");
+				throw new MergeException("Unsupported catalog entry.");
 			}			
 		}
 

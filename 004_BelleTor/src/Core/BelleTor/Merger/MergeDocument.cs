@@ -1,0 +1,151 @@
+using System;
+using System.IO;
+using Pdf.Parsing;
+using PdfMerging;
+
+namespace Core.BelleTor.Merger
+{
+    /// <summary>
+    /// An existing PDF opened for reading: its cross-reference table, catalog, pages and
+    /// outlines. Small files are read into memory, larger ones in segments from the file.
+    /// A file that is not a readable PDF throws MergeException.
+    /// </summary>
+    internal class MergeDocument
+    {
+        private readonly PdfDataSource manager;
+        private readonly CrossReferenceTable indirectObjects;
+        private readonly DocumentCatalog catalog;
+        private readonly PageTreeWalker pages;
+        private readonly string password;
+        private OutlineEntryList outlines;
+        private ImageCodecs.SecurityHandler security;
+        private int version = 14;
+
+        public MergeDocument(string filePath) : this(filePath, null)
+        {
+        }
+
+        public MergeDocument(string filePath, string password) : this(PdfDataSource.FromFile(filePath), password)
+        {
+        }
+
+        public MergeDocument(byte[] pdfData) : this(new InMemoryDataSource(pdfData), null)
+        {
+        }
+
+        public MergeDocument(Stream stream) : this(PdfDataSource.FromStream(stream), null)
+        {
+        }
+
+        private MergeDocument(PdfDataSource source, string password)
+        {
+            this.password = password;
+            manager = source;
+            manager.PdfDocument = this;
+            indirectObjects = new CrossReferenceTable(this);
+            ObjectHandle handle = manager.GetHandle();
+            try
+            {
+                handle.Parse();
+                if (indirectObjects.Root == null)
+                {
+                    throw new MergeException("Invalid PDF File. Document catalog not found.");
+                }
+                catalog = new DocumentCatalog(handle, indirectObjects.Root, this);
+                pages = new PageTreeWalker(this);
+            }
+            catch (IndexOutOfRangeException e)
+            {
+                throw new MergeException("Invalid PDF File. Unexpected end of data.", e);
+            }
+            catch (InvalidCastException e)
+            {
+                throw new MergeException("Invalid PDF File. Unexpected object type.", e);
+            }
+        }
+
+        internal PdfDataSource Manager
+        {
+            get { return manager; }
+        }
+
+        internal CrossReferenceTable IndirectObjects
+        {
+            get { return indirectObjects; }
+        }
+
+        internal DocumentCatalog Catalog
+        {
+            get { return catalog; }
+        }
+
+        public PageTreeWalker Pages
+        {
+            get { return pages; }
+        }
+
+        /// <summary>
+        /// The outlines (bookmarks) of the file, top level first; an empty list when it has none.
+        /// </summary>
+        public OutlineEntryList Outlines
+        {
+            get
+            {
+                if (outlines == null)
+                {
+                    PdfObject2 root = catalog.Outlines == null ? null : catalog.Outlines.Resolve();
+                    OutlineRoot outlineRoot = new OutlineRoot(manager.GetHandle(), root as PdfDictionary);
+                    outlines = new OutlineEntryList(this, outlineRoot.First);
+                }
+                return outlines;
+            }
+        }
+
+        /// <summary>
+        /// The page at a 1-based page number.
+        /// </summary>
+        public ConditionalPdfPage GetPage(int pageNumber)
+        {
+            if (pageNumber < 1 || pageNumber > pages.Count)
+            {
+                throw new MergeException("Invalid page number.");
+            }
+            return pages[pageNumber - 1];
+        }
+
+        internal string Password
+        {
+            get { return password; }
+        }
+
+        internal ImageCodecs.SecurityHandler Security
+        {
+            get { return security; }
+            set { security = value; }
+        }
+
+        /// <summary>
+        /// True when the newest cross-reference section is a table, false for a stream.
+        /// </summary>
+        internal bool XrefTable { get; set; }
+
+        internal bool InputFromIncremental { get; set; }
+
+        internal bool CheckActionEntry { get; set; }
+
+        internal int Version
+        {
+            get { return version; }
+        }
+
+        internal void SetVersion(int value)
+        {
+            version = value;
+        }
+
+        internal byte[] Data
+        {
+            get { return manager.Data; }
+        }
+    }
+}
