@@ -2,6 +2,11 @@ using Clarity.FileAccessor.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+// The older names of the accessor's data classes.
+using FileAccessorProjectData = Clarity.FileAccessor.ProjectConnection;
+using FilesDownloaded = Clarity.FileAccessor.DownloadedFileList;
+using DownloadData = Clarity.FileAccessor.FileRemapRequest;
+using CreatedVersion = Clarity.FileAccessor.CloudFileInfo;
 
 namespace Clarity.FileAccessor
 {
@@ -9,7 +14,7 @@ namespace Clarity.FileAccessor
 	/// Call Initialize with application settings first, then InitializeProjectData for the project,
 	/// then TestReady before any transfer.
 	/// </summary>
-	public interface IProjectFileAccessor
+	public interface IProjectFileAccessor : IFileAccessor
 	{
 
 		/// <summary>
@@ -70,7 +75,7 @@ namespace Clarity.FileAccessor
 		bool InitializeApplication(object applicationObj);
 	}
 
-	public interface IProjectFileAccessorModify
+	internal interface IProjectFileAccessorModify
 	{
 		/// <summary>
 		/// If there is a problem e.g. file is locked then file will be moved to deleting folder in current working directory

@@ -52,7 +52,7 @@ namespace ClarityClient
                 {
                     // A line without '!' is a bare server name of unknown type; the flags default
                     // to false.
-                    if (tLine.Contains('!'))
+                    if (tLine.Contains("!"))
                     {
                         var tParts = tLine.Split('!');
                         // An unknown type name throws and aborts the whole read, returning an

@@ -8,7 +8,7 @@ using System.Collections.Concurrent;
 using System.ServiceModel;
 using System.Threading.Tasks;
 
-namespace ClarityClient
+namespace ClarityClient.Helpers
 {
     class TaskLogger : ITaskLogger
     {

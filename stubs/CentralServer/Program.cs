@@ -32,22 +32,33 @@ namespace CentralServerStandIn
 
         private readonly ServiceHost[] _hosts;
         private readonly RestServer _rest;
+        private readonly TaskServer.TaskServerHost _taskServer;
 
         public string BaseAddress { get; }
 
         public ServerState State { get; }
 
+        /// <summary>What the Revit add-in leaves beside State (Client/).</summary>
+        public Client.ClientState ClientState { get; }
+        private readonly Client.ClientRoutes _clientRoutes;
+
         public Program(ServerState state, int port)
         {
             State = state;
             BaseAddress = "http://127.0.0.1:" + port + "/CentralServerWebServices/";
+            ClientState = CentralServerStandIn.Client.ClientState.Load(state);
+            _taskServer = new TaskServer.TaskServerHost(state, ClientState, BaseAddress);
             _hosts = new[]
             {
-                Host(new AdminService(state), typeof(ClaritySOAP.ClarityAdminService.AdminServiceSoap), "AdminService.asmx"),
-                Host(new SecurityService(state), typeof(ClaritySOAP.SecurityService.SecuritySoap), "Security.asmx"),
-                Host(new TaskService(state), typeof(ClaritySOAP.TaskService.TaskServiceSoap), "TaskService.asmx"),
+                Host(_taskServer.AdminService, typeof(ClaritySOAP.ClarityAdminService.AdminServiceSoap), "AdminService.asmx"),
+                Host(_taskServer.SecurityService, typeof(ClaritySOAP.SecurityService.SecuritySoap), "Security.asmx"),
+                Host(_taskServer.TaskService, typeof(ClaritySOAP.TaskService.TaskServiceSoap), "TaskService.asmx"),
+                Host(new Client.ChangeRequestsService(ClientState), typeof(Client.IChangeRequests), "ChangeRequests.asmx"),
+                Host(new Client.HealthService(ClientState), typeof(ClaritySOAP.HealthService.HealthServicesSoap), "HealthServices.asmx"),
             };
+            _taskServer.AddEndpoints(_hosts);
             _rest = new RestServer(state, BaseAddress);
+            _clientRoutes = new Client.ClientRoutes(ClientState, BaseAddress);
         }
 
         private ServiceHost Host(object service, Type contract, string path)
@@ -65,10 +76,14 @@ namespace CentralServerStandIn
             foreach (var host in _hosts)
                 host.Open();
             _rest.Start();
+            _clientRoutes.Start();
+            _taskServer.Start();
         }
 
         public void Stop()
         {
+            _clientRoutes.Stop();
+            _taskServer.Stop();
             _rest.Stop();
             foreach (var host in _hosts)
                 host.Close();

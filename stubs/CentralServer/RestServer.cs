@@ -88,7 +88,8 @@ namespace CentralServerStandIn
             }
 
             UserRecord user = Authenticate(request);
-            if (user == null)
+            // A schedule's targets are read without a sign-in (the add-in's basic REST client).
+            if (user == null && !(method == "GET" && Regex.IsMatch(path, @"/REST/LaunchableTask/\d+/targets$")))
                 return new Reply(HttpStatusCode.Unauthorized, "Invalid or missing token.");
 
             if (method == "POST" && path.EndsWith("/REST/ModelEvents"))

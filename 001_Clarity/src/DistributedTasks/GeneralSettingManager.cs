@@ -7,6 +7,9 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Reflection;
+using CentralServerWebServices.Models.REST;
+using OnPremRestClientBase = Clarity.DistributedTasks.BaseServiceClient;
+using SecurityHelper = Clarity.Tasks.Helpers.ServiceTokenHelper;
 
 namespace Clarity.DistributedTasks
 {

@@ -16,55 +16,55 @@ internal abstract class EciEncoding
         {
             default:
                 eci = 26;
-                return EncodingCatalog.ajgj(65001);
+                return EncodingCatalog.GetEncoding(65001);
             case 0:
             case 2:
-                return EncodingCatalog.ajgj(437);
+                return EncodingCatalog.GetEncoding(437);
             case 1:
             case 3:
-                return EncodingCatalog.ajgj(28591);
+                return EncodingCatalog.GetEncoding(28591);
             case 4:
-                return EncodingCatalog.ajgj(28592);
+                return EncodingCatalog.GetEncoding(28592);
             case 5:
-                return EncodingCatalog.ajgj(28593);
+                return EncodingCatalog.GetEncoding(28593);
             case 6:
-                return EncodingCatalog.ajgj(28594);
+                return EncodingCatalog.GetEncoding(28594);
             case 7:
-                return EncodingCatalog.ajgj(28595);
+                return EncodingCatalog.GetEncoding(28595);
             case 8:
-                return EncodingCatalog.ajgj(28596);
+                return EncodingCatalog.GetEncoding(28596);
             case 9:
-                return EncodingCatalog.ajgj(28597);
+                return EncodingCatalog.GetEncoding(28597);
             case 10:
-                return EncodingCatalog.ajgj(28598);
+                return EncodingCatalog.GetEncoding(28598);
             case 11:
-                return EncodingCatalog.ajgj(28599);
+                return EncodingCatalog.GetEncoding(28599);
             case 13:
-                return EncodingCatalog.ajgj(874);
+                return EncodingCatalog.GetEncoding(874);
             case 15:
-                return EncodingCatalog.ajgj(28603);
+                return EncodingCatalog.GetEncoding(28603);
             case 17:
-                return EncodingCatalog.ajgj(28605);
+                return EncodingCatalog.GetEncoding(28605);
             case 20:
-                return EncodingCatalog.ajgj(932);
+                return EncodingCatalog.GetEncoding(932);
             case 21:
-                return EncodingCatalog.ajgj(1250);
+                return EncodingCatalog.GetEncoding(1250);
             case 22:
-                return EncodingCatalog.ajgj(1251);
+                return EncodingCatalog.GetEncoding(1251);
             case 23:
-                return EncodingCatalog.ajgj(1252);
+                return EncodingCatalog.GetEncoding(1252);
             case 24:
-                return EncodingCatalog.ajgj(1256);
+                return EncodingCatalog.GetEncoding(1256);
             case 25:
-                return EncodingCatalog.ajgj(1201);
+                return EncodingCatalog.GetEncoding(1201);
             case 27:
-                return EncodingCatalog.ajgj(20127);
+                return EncodingCatalog.GetEncoding(20127);
             case 28:
-                return EncodingCatalog.ajgj(950);
+                return EncodingCatalog.GetEncoding(950);
             case 29:
-                return EncodingCatalog.ajgj(936);
+                return EncodingCatalog.GetEncoding(936);
             case 30:
-                return EncodingCatalog.ajgj(949);
+                return EncodingCatalog.GetEncoding(949);
         }
     }
 

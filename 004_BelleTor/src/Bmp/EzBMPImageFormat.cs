@@ -229,7 +229,7 @@ namespace Bmp
                         // Palette entries are stored blue, green, red, so the offsets are reversed
                         // to get red, green, blue.
                         clr = new ColorBrush(ImageData.Palettte[index + 2], ImageData.Palettte[index + 1], ImageData.Palettte[index]);
-                        bmp.DrawPixel(clr, xCounter, yCounter);
+                        bmp.SetPixel(clr, xCounter, yCounter);
                         counter += 1;
                     }
                     // Each bit is checked against width, so unused bits in the last byte of a row
@@ -240,7 +240,7 @@ namespace Bmp
 
                         uint index = (uint)(((ImageData.Data[m_iStream] & 0x40) > 0) ? 4 : 0);
                         clr = new ColorBrush(ImageData.Palettte[index + 2], ImageData.Palettte[index + 1], ImageData.Palettte[index]);
-                        bmp.DrawPixel(clr, xCounter + 1, yCounter);
+                        bmp.SetPixel(clr, xCounter + 1, yCounter);
                         counter += 1;
                     }
 
@@ -249,7 +249,7 @@ namespace Bmp
                         //Bit5 (0x20)
                         uint index = (uint)(((ImageData.Data[m_iStream] & 0x20) > 0) ? 4 : 0);
                         clr = new ColorBrush(ImageData.Palettte[index + 2], ImageData.Palettte[index + 1], ImageData.Palettte[index]);
-                        bmp.DrawPixel(clr, xCounter + 2, yCounter);
+                        bmp.SetPixel(clr, xCounter + 2, yCounter);
                         counter += 1;
                     }
                     if (xCounter + 3 < width)
@@ -258,7 +258,7 @@ namespace Bmp
 
                         uint index = (uint)(((ImageData.Data[m_iStream] & 0x10) > 0) ? 4 : 0);
                         clr = new ColorBrush(ImageData.Palettte[index + 2], ImageData.Palettte[index + 1], ImageData.Palettte[index]);
-                        bmp.DrawPixel(clr, xCounter + 3, yCounter);
+                        bmp.SetPixel(clr, xCounter + 3, yCounter);
                         counter += 1;
                     }
                     if (xCounter + 4 < width)
@@ -267,7 +267,7 @@ namespace Bmp
 
                         uint index = (uint)(((ImageData.Data[m_iStream] & 0x08) > 0) ? 4 : 0);
                         clr = new ColorBrush(ImageData.Palettte[index + 2], ImageData.Palettte[index + 1], ImageData.Palettte[index]);
-                        bmp.DrawPixel(clr, xCounter + 4, yCounter);
+                        bmp.SetPixel(clr, xCounter + 4, yCounter);
                         counter += 1;
                     }
                     if (xCounter + 5 < width)
@@ -275,7 +275,7 @@ namespace Bmp
                         //Bit2 (0x04)
                         uint index = (uint)(((ImageData.Data[m_iStream] & 0x04) > 0) ? 4 : 0);
                         clr = new ColorBrush(ImageData.Palettte[index + 2], ImageData.Palettte[index + 1], ImageData.Palettte[index]);
-                        bmp.DrawPixel(clr, xCounter + 5, yCounter);
+                        bmp.SetPixel(clr, xCounter + 5, yCounter);
                         counter += 1;
                     }
                     if (xCounter + 6 < width)
@@ -283,7 +283,7 @@ namespace Bmp
                         //Bit1 (0x02)
                         uint index = (uint)(((ImageData.Data[m_iStream] & 0x02) > 0) ? 4 : 0);
                         clr = new ColorBrush(ImageData.Palettte[index + 2], ImageData.Palettte[index + 1], ImageData.Palettte[index]);
-                        bmp.DrawPixel(clr, xCounter + 6, yCounter);
+                        bmp.SetPixel(clr, xCounter + 6, yCounter);
                         counter += 1;
                     }
                     if (xCounter + 7 < width)
@@ -291,7 +291,7 @@ namespace Bmp
                         //Bit0 (0x01)
                         uint index = (uint)(((ImageData.Data[m_iStream] & 0x01) > 0) ? 4 : 0);
                         clr = new ColorBrush(ImageData.Palettte[index + 2], ImageData.Palettte[index + 1], ImageData.Palettte[index]);
-                        bmp.DrawPixel(clr, xCounter + 7, yCounter);
+                        bmp.SetPixel(clr, xCounter + 7, yCounter);
                         counter += 1;
                     }
                     xCounter = xCounter + 8;
@@ -358,7 +358,7 @@ namespace Bmp
                 while (xCounter < (width))
                 {
                     clr = new ColorBrush(ImageData.Data[m_counter + 2], ImageData.Data[m_counter + 1], ImageData.Data[m_counter]);
-                    bmp.DrawPixel(clr, xCounter++, yCounter);
+                    bmp.SetPixel(clr, xCounter++, yCounter);
                     m_counter += bytesPerPixel;
                 }
                 m_counter += padBits;
@@ -422,7 +422,7 @@ namespace Bmp
                         palIndex = (byte)((ImageData.Data[m_counter] >> 4) & 0x0f) * 4;
 
                         clr = new ColorBrush(ImageData.Palettte[palIndex + 2], ImageData.Palettte[palIndex + 1], ImageData.Palettte[palIndex]);
-                        bmp.DrawPixel(clr, xCounter++, yCounter);
+                        bmp.SetPixel(clr, xCounter++, yCounter);
 
                         counter += 1;
                     }
@@ -430,7 +430,7 @@ namespace Bmp
                     {
                         palIndex = (byte)(ImageData.Data[m_counter] & 0x0f) * 4;
                         clr = new ColorBrush(ImageData.Palettte[palIndex + 2], ImageData.Palettte[palIndex + 1], ImageData.Palettte[palIndex]);
-                        bmp.DrawPixel(clr, xCounter++, yCounter);
+                        bmp.SetPixel(clr, xCounter++, yCounter);
 
                         counter += 1;
                     }
@@ -500,7 +500,7 @@ namespace Bmp
                     // images.
                     ushort palIndex = ImageData.Data[m_counter];
                     clr = new ColorBrush(ImageData.Palettte[palIndex * 4 + 2], ImageData.Palettte[palIndex * 4 + 1], ImageData.Palettte[palIndex * 4]);
-                    bmp.DrawPixel(clr, xCounter++, yCounter);
+                    bmp.SetPixel(clr, xCounter++, yCounter);
                     m_counter += 1;
                 }
                 for (int i = 0; i < padBits; i++)

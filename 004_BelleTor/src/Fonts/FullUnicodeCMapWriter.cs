@@ -1,4 +1,5 @@
 using Core.BelleTor.IO;
+using Core.BelleTor.Text;
 
 namespace Fonts
 {

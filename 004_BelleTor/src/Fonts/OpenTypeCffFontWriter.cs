@@ -3,8 +3,7 @@ using System;
 using Core.BelleTor.IO;
 using Core.BelleTor.Text;
 using Graphics.BelleTor;
-using ceTe.BelleTor.Text.OpenTypeFontTables;
-using ceTe.BelleTor.Xmp;
+using Core.BelleTor.Text.OpenTypeFontTables;
 
 namespace Fonts
 {
@@ -12,6 +11,9 @@ namespace Fonts
 	{
 		private CffFontProgram cffProgram;
 		private byte[] randomName;
+
+		// The font descriptor key of a CFF font program: "FontFile3".
+		private static readonly byte[] akry = new byte[] { 70, 111, 110, 116, 70, 105, 108, 101, 51 };
 
 		internal OpenTypeCffFontWriter() : base()
 		{
@@ -37,7 +39,7 @@ namespace Fonts
 				cmap = new CMapKeyword(fontSubset.GlyphsUsed, CmapTable.FullUnicodeSupport);
 			}
 			cmap.WriteUnicodeMappings(CmapTable.GlyphIndexToUnicodes);
-			cmap.akwo( writer);
+			cmap.Write(writer);
 			WriteCidFont( writer, randomName);
 			WriteFontDescriptor( writer, randomName);
 			if (Embed)
@@ -54,7 +56,7 @@ namespace Fonts
 					fontFile = new FontFileStream(writer.FontSubsetter.GlyphsUsed);
 				}
 				cffProgram.akfo(fontFile, Subset);
-				fontFile.akgn( writer);
+				fontFile.WriteFontFileStream(writer);
 				writer.WriteBeginObject();
 				writer.WriteDictionaryOpen();
 				writer.WriteName(PdfObjectBase.afuz);

@@ -388,7 +388,7 @@ namespace Fonts
 			{
 				font.kernTable = new KernTable(stream, tableDirectory, kernOffset, (int)font.headTable.UnitsPerEm);
 			}
-			if (!NativeSettings.DoPInvokeToNativeDll)
+			if (!TextLayout.NativeSettings.DoPInvokeToNativeDll)
 			{
 				try
 				{
@@ -651,7 +651,7 @@ namespace Fonts
 			{
 				font.kernTable = new KernTable(reader, tableDirectory, kernOffset, (int)font.headTable.UnitsPerEm);
 			}
-			if (!NativeSettings.DoPInvokeToNativeDll)
+			if (!TextLayout.NativeSettings.DoPInvokeToNativeDll)
 			{
 				try
 				{

@@ -2,8 +2,7 @@ using System.Collections.Generic;
 using Graphics.BelleTor;
 using Core.BelleTor.IO;
 using Core.BelleTor.Text;
-using ceTe.BelleTor.Text.OpenTypeFontTables;
-using ceTe.BelleTor.Xmp;
+using Core.BelleTor.Text.OpenTypeFontTables;
 using TextShaping;
 using Fonts;
 
@@ -123,7 +122,7 @@ namespace Fonts {
 			writer.WriteName(PdfObjectBase.FontName);
 			writer.WriteName(PdfObjectBase.SubtypeName);
 			writer.WriteName(PdfFont.Type0Name);
-			writer.WriteName(PdfFont.BaseFontName);
+			writer.WriteName(PdfFont.BaseFontKey);
 			if (base.Embed && base.Subset) {
 				writer.WriteName(subsetName, this.NameTable.Name);
 			} else {
@@ -149,7 +148,7 @@ namespace Fonts {
 			writer.WriteName(PdfObjectBase.FontName);
 			writer.WriteName(PdfObjectBase.SubtypeName);
 			writer.WriteName(PdfFont.CidFontType2Name);
-			writer.WriteName(PdfFont.BaseFontName);
+			writer.WriteName(PdfFont.BaseFontKey);
 			if (base.Embed && base.Subset) {
 				writer.WriteName(subsetName, this.NameTable.Name);
 			} else {

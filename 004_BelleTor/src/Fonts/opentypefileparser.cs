@@ -197,7 +197,7 @@ namespace Fonts
 		}
 		
 
-		internal int MergeGlyfTable(Fonts.GlyfTable a, int b, bool[] c)
+		internal int MergeGlyphs(Fonts.GlyfTable a, int b, bool[] c)
 		{
 			if (this.glyfTableData == null)
 			{
@@ -746,7 +746,7 @@ namespace Fonts
 			}
 		}
 
-		internal void WriteHeadTable(Fonts.TableBuilder a, int b)
+		internal void WriteTable(Fonts.TableBuilder a, int b)
 		{
 			
 			a.PadToFourBytes();
@@ -851,7 +851,7 @@ namespace Fonts
 			this.numberOfHMetrics = this.ReadUInt16(34);			
 		}
 
-		internal void WriteHheaTable(TableBuilder a, int b)
+		internal void WriteTable(TableBuilder a, int b)
 		{
 			a.PadToFourBytes();
 			
@@ -997,7 +997,7 @@ namespace Fonts
 			}
 		}
 
-		internal void WriteHmtxTable(Fonts.TableBuilder a, int b)
+		internal void WriteTable(Fonts.TableBuilder a, int b)
 		{
 			a.PadToFourBytes();
 
@@ -1129,9 +1129,9 @@ namespace Fonts
 			a.WriteUInt16((ushort)this.count);
 			if (this.count > 0)
 			{
-				a.Write(this.offSize);
-				a.Write(this.offsets);
-				a.Write(this.data);
+				a.WriteByte(this.offSize);
+				a.WriteBytes(this.offsets);
+				a.WriteBytes(this.data);
 			}		
 		}
 
@@ -1603,7 +1603,7 @@ namespace Fonts
 			this.numberOfGlyphs = this.ReadUInt16(4);			
 		}
 
-		internal void WriteMaxpTable(Fonts.TableBuilder a, int b)
+		internal void WriteTable(Fonts.TableBuilder a, int b)
 		{
 			a.PadToFourBytes();
 

@@ -1,4 +1,5 @@
 using System;
+using Core.BelleTor.IO;
 
 namespace FormAppearance
 {
@@ -8,14 +9,14 @@ namespace FormAppearance
     /// </summary>
     internal class CheckBoxAppearance : ContentCanvas
     {
-        private es.CheckStyle style;
-        private Graphics.BelleTor.Forms.CheckBox checkBox;
+        private RichText.CheckStyle style;
+        private BelleTor.Forms.CheckBoxFormField checkBox;
         /// <summary>
         /// −1 marks an appearance that has no original object number to reuse.
         /// </summary>
         private int originalObjectNumber;
 
-        internal CheckBoxAppearance(Graphics.BelleTor.Forms.CheckBox checkBox, float width, float height, es.CheckStyle style, Core.BelleTor.IO.PdfWriter writer, App.Pdf.Writing.ChunkedBufferWriter buffer)
+        internal CheckBoxAppearance(BelleTor.Forms.CheckBoxFormField checkBox, float width, float height, RichText.CheckStyle style, Core.BelleTor.IO.PdfWriter writer, App.Pdf.Writing.ChunkedBufferWriter buffer)
             : base(checkBox, width, height, writer, buffer)
         {
             this.originalObjectNumber = -1;
@@ -23,7 +24,7 @@ namespace FormAppearance
             this.checkBox = checkBox;
         }
 
-        internal CheckBoxAppearance(Graphics.BelleTor.Forms.CheckBox checkBox, int originalObjectNumber, float width, float height, es.CheckStyle style, Core.BelleTor.IO.PdfWriter writer, App.Pdf.Writing.ChunkedBufferWriter buffer)
+        internal CheckBoxAppearance(BelleTor.Forms.CheckBoxFormField checkBox, int originalObjectNumber, float width, float height, RichText.CheckStyle style, Core.BelleTor.IO.PdfWriter writer, App.Pdf.Writing.ChunkedBufferWriter buffer)
             : base(checkBox, width, height, writer, buffer)
         {
             this.originalObjectNumber = originalObjectNumber;
@@ -44,22 +45,22 @@ namespace FormAppearance
         /// </summary>
         public void DrawByMode()
         {
-            if (this.style == es.CheckStyle.On)
+            if (this.style == RichText.CheckStyle.On)
             {
                 this.DrawOn();
                 return;
             }
-            if (this.style == es.CheckStyle.Off)
+            if (this.style == RichText.CheckStyle.Off)
             {
                 this.DrawOff();
                 return;
             }
-            if (this.style == es.CheckStyle.DownOn)
+            if (this.style == RichText.CheckStyle.DownOn)
             {
                 this.DrawDownOn();
                 return;
             }
-            if (this.style == es.CheckStyle.DownOff)
+            if (this.style == RichText.CheckStyle.DownOff)
             {
                 this.DrawDownOff();
             }
@@ -72,9 +73,9 @@ namespace FormAppearance
         private void DrawOn()
         {
             this.DrawOff();
-            if (base.FormField is Graphics.BelleTor.Forms.CheckBox)
+            if (base.FormField is BelleTor.Forms.CheckBoxFormField)
             {
-                this.DrawSymbol((Graphics.BelleTor.Forms.CheckBox)base.FormField);
+                this.DrawSymbol((BelleTor.Forms.CheckBoxFormField)base.FormField);
             }
         }
 
@@ -112,7 +113,7 @@ namespace FormAppearance
         /// Clips to the inside of the border, then draws either a font glyph centered in the field
         /// or two crossing diagonals. The state is restored at the end.
         /// </summary>
-        private void DrawSymbol(Graphics.BelleTor.Forms.CheckBox field)
+        private void DrawSymbol(BelleTor.Forms.CheckBoxFormField field)
         {
             float width = this.FieldWidth;
             float border = (float)((this.checkBox.BorderStyle != null) ? this.checkBox.BorderStyle.BorderWidth : 1);
@@ -196,9 +197,9 @@ namespace FormAppearance
         private void DrawDownOn()
         {
             this.DrawDownOff();
-            if (base.FormField is Graphics.BelleTor.Forms.CheckBox)
+            if (base.FormField is BelleTor.Forms.CheckBoxFormField)
             {
-                this.DrawSymbol((Graphics.BelleTor.Forms.CheckBox)base.FormField);
+                this.DrawSymbol((BelleTor.Forms.CheckBoxFormField)base.FormField);
             }
         }
 

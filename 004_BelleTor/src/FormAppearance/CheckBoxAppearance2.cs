@@ -1,10 +1,10 @@
 using App.Pdf.Writing;
 using Graphics.BelleTor;
-using Graphics.BelleTor.Forms;
+using BelleTor.Forms;
 using Core.BelleTor.IO;
 using Core.BelleTor.Text;
 using BelleTor.PageElements.Forms;
-using es;
+using RichText;
 using System;
 
 namespace FormAppearance
@@ -79,7 +79,7 @@ namespace FormAppearance
 			DrawOff(radius);
 			if (checkBox.Symbol == FormSymbol.Circle)
 			{
-				ColorValue color = GrayColor.Black;
+				Color2 color = GrayColor.Black;
 				if (FormField.TextColor != null)
 				{
 					color = FormField.TextColor;
@@ -202,7 +202,7 @@ namespace FormAppearance
 			DrawOffDown(radius);
 			if (checkBox.Symbol == FormSymbol.Circle)
 			{
-				ColorValue color = GrayColor.Black;
+				Color2 color = GrayColor.Black;
 				if (FormField.TextColor != null)
 				{
 					color = FormField.TextColor;

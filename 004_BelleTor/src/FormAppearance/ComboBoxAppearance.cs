@@ -1,4 +1,4 @@
-using Graphics.BelleTor.Forms;
+using BelleTor.Forms;
 using Core.BelleTor.IO;
 using App.Pdf.Writing;
 

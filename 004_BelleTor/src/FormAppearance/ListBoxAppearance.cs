@@ -1,10 +1,10 @@
 using Graphics.BelleTor;
-using Graphics.BelleTor.Forms;
+using BelleTor.Forms;
 using Core.BelleTor.IO;
-using Core.BelleTor.Merger.Forms;
+using BelleTor.Merger.Forms;
 using Core.BelleTor.Text;
 using App.Pdf.Writing;
-using es;
+using RichText;
 using System;
 using System.Collections.Generic;
 
@@ -88,7 +88,7 @@ namespace FormAppearance
 		{
 			PdfFont font = listBox.Font;
 			float fontSize = listBox.FontSize;
-			ColorValue textColor = FormField.TextColor;
+			Color2 textColor = FormField.TextColor;
 			float width = bjkb;
 			float height = bjkc;
 			// Holds twice the border width (2 when no style), so it doubles as the text inset.

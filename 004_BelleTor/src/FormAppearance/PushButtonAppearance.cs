@@ -1,4 +1,5 @@
 using System;
+using Core.BelleTor.IO;
 
 namespace FormAppearance
 {
@@ -10,8 +11,8 @@ namespace FormAppearance
     /// </summary>
     internal class PushButtonAppearance : ContentCanvas
     {
-        private es.CheckStyle state;
-        private Graphics.BelleTor.Forms.PushButton pushButton;
+        private RichText.CheckStyle state;
+        private BelleTor.Forms.WidgetFieldBase pushButton;
         private Graphics.BelleTor.Imaging.ImageData2 imageData;
         private float imageHeight;
         private float imageWidth;
@@ -26,7 +27,7 @@ namespace FormAppearance
         /// replaced by the first auto-size computation. Later measurements on the same instance
         /// reuse that size.
         /// </summary>
-        internal PushButtonAppearance(Graphics.BelleTor.Forms.PushButton button, float width, float height, es.CheckStyle state, Core.BelleTor.IO.PdfWriter writer, App.Pdf.Writing.ChunkedBufferWriter buffer)
+        internal PushButtonAppearance(BelleTor.Forms.WidgetFieldBase button, float width, float height, RichText.CheckStyle state, Core.BelleTor.IO.PdfWriter writer, App.Pdf.Writing.ChunkedBufferWriter buffer)
             : base(button, width, height, writer, buffer)
         {
             this.pushButton = button;
@@ -41,19 +42,19 @@ namespace FormAppearance
         /// </summary>
         public void DrawByState()
         {
-            if (base.FormField is Graphics.BelleTor.Forms.PushButton)
+            if (base.FormField is BelleTor.Forms.WidgetFieldBase)
             {
-                if (this.state == es.CheckStyle.ButtonNormal)
+                if (this.state == RichText.CheckStyle.ButtonNormal)
                 {
                     this.DrawNormal();
                     return;
                 }
-                if (this.state == es.CheckStyle.ButtonDown)
+                if (this.state == RichText.CheckStyle.ButtonDown)
                 {
                     this.DrawDown();
                     return;
                 }
-                if (this.state == es.CheckStyle.ButtonRollover)
+                if (this.state == RichText.CheckStyle.ButtonRollover)
                 {
                     this.DrawRollover();
                 }

@@ -2,17 +2,17 @@
 
 #region Using Directives
 
-using ceTe.BelleTor.Forms;
+using BelleTor.Forms;
 using System.Security.Cryptography.X509Certificates;
 using Graphics.BelleTor;
 using Core.BelleTor.IO;
 using Core.BelleTor.Text;
 using System.Text;
-using ceTe.BelleTor.Imaging;
+using Graphics.BelleTor.Imaging;
 
 
 
-using Aspose = ceTe.BelleTor.PageElements.Forms;
+using Aspose = BelleTor.PageElements.Forms;
 
 #endregion
 
@@ -20,14 +20,14 @@ namespace FormAppearance
 {
     internal class SignatureRenderer : ContentCanvas
     {
-        private ceTe.BelleTor.PageElements.Forms.SignatureField signatureField;
+        private BelleTor.PageElements.Forms.SignatureField signatureField;
         private System.Security.Cryptography.X509Certificates.X509Certificate2 signerCertificate;
 
         /// <summary>
         /// Takes the appearance settings from the form field's Signature. The certificate supplies
         /// the values placed in the panel text.
         /// </summary>
-        internal SignatureRenderer(es.SignatureFormField field,float width,float height,System.Security.Cryptography.X509Certificates.X509Certificate2 certificate,Core.BelleTor.IO.PdfWriter writer,App.Pdf.Writing.ChunkedBufferWriter buffer): base((ceTe.BelleTor.Forms.Annotation)field,width,height,writer,buffer)
+        internal SignatureRenderer(RichText.SignatureField field,float width,float height,System.Security.Cryptography.X509Certificates.X509Certificate2 certificate,Core.BelleTor.IO.PdfWriter writer,App.Pdf.Writing.ChunkedBufferWriter buffer): base((BelleTor.Forms.Annotation)field,width,height,writer,buffer)
         {
 #pragma warning restore CS1591
             signatureField = field.Signature;
@@ -37,7 +37,7 @@ namespace FormAppearance
         /// <summary>
         /// Takes the settings object directly, for callers that hold it apart from the form field.
         /// </summary>
-        internal SignatureRenderer(ceTe.BelleTor.PageElements.Forms.SignatureField signature,ceTe.BelleTor.Forms.SignatureField field,float width,float height,System.Security.Cryptography.X509Certificates.X509Certificate2 certificate,Core.BelleTor.IO.PdfWriter writer,App.Pdf.Writing.ChunkedBufferWriter buffer): base((ceTe.BelleTor.Forms.Annotation)field,width,height,writer,buffer)
+        internal SignatureRenderer(BelleTor.PageElements.Forms.SignatureField signature,BelleTor.Forms.SignatureField field,float width,float height,System.Security.Cryptography.X509Certificates.X509Certificate2 certificate,Core.BelleTor.IO.PdfWriter writer,App.Pdf.Writing.ChunkedBufferWriter buffer): base((BelleTor.Forms.Annotation)field,width,height,writer,buffer)
         {
 #pragma warning restore CS1591
             signatureField = signature;
@@ -157,7 +157,7 @@ namespace FormAppearance
         /// directions and keeps its aspect. Example: in a 100 x 50 area, a 200 x 50 image at scale
         /// 1 has a width ratio of 0.5 and a height ratio of 1, so 0.5 is used.
         /// </summary>
-        private void CalculateImageScale(float width,float height,out float scaleX,out float scaleY,ceTe.BelleTor.Imaging.ImageData2 image)
+        private void CalculateImageScale(float width,float height,out float scaleX,out float scaleY,Graphics.BelleTor.Imaging.ImageData2 image)
         {
             // Ratios are taken against the image's own scale, so an image already scaled by its
             // ScaleX and ScaleY still fits the area exactly.
@@ -191,7 +191,7 @@ namespace FormAppearance
             if (null != signatureField.BorderStyle)
             {
                 SetBorderStyle(signatureField.BorderStyle);
-                if (ceTe.BelleTor.Forms.BorderType.Underline == signatureField.BorderStyle.Type)
+                if (BelleTor.Forms.BorderStyleType.Underline == signatureField.BorderStyle.Type)
                 {
                     Write_s_();
                 }

@@ -1,10 +1,10 @@
 using Graphics.BelleTor;
-using Graphics.BelleTor.Forms;
+using BelleTor.Forms;
 using Core.BelleTor.IO;
-using Core.BelleTor.Merger.Forms;
+using BelleTor.Merger.Forms;
 using Core.BelleTor.Text;
 using App.Pdf.Writing;
-using es;
+using RichText;
 using System;
 using System.Collections.Generic;
 
@@ -103,7 +103,7 @@ namespace FormAppearance
 		{
 			PdfFont font = textField.Font;
 			float fontSize = textField.FontSize;
-			ColorValue textColor = FormField.TextColor;
+			Color2 textColor = FormField.TextColor;
 			TextMode = true;
 			if (font != null)
 			{

@@ -7,15 +7,15 @@ namespace FormAppearance
     /// dividers, then the value. The field is typed as a combo box field here and is only read
     /// through its shared form-field members.
     /// </summary>
-    internal class TextFieldAppearance2 : AppearanceStreamBase
+    internal class TextFieldAppearance2 : Core.BelleTor.IO.ContentCanvas
     {
-        private Graphics.BelleTor.Forms.ComboBoxFormField textField;
+        private BelleTor.Forms.ComboBoxFormField textField;
         private int originalObjectNumber;
 
         /// <summary>
         /// Used when the appearance gets a new object, so OriginalObjectNumber reports -1.
         /// </summary>
-        internal TextFieldAppearance2(Graphics.BelleTor.Forms.ComboBoxFormField textField, float pageWidth, float pageHeight, Core.BelleTor.IO.PdfWriter document, App.Pdf.Writing.ChunkedBufferWriter buffer) : base(textField, pageWidth, pageHeight, document, buffer)
+        internal TextFieldAppearance2(BelleTor.Forms.ComboBoxFormField textField, float pageWidth, float pageHeight, Core.BelleTor.IO.PdfWriter document, App.Pdf.Writing.ChunkedBufferWriter buffer) : base(textField, pageWidth, pageHeight, document, buffer)
         {
             this.originalObjectNumber = -1;
             this.textField = textField;
@@ -25,7 +25,7 @@ namespace FormAppearance
         /// Used when the appearance replaces an existing object; objectNumber is kept and returned
         /// by OriginalObjectNumber.
         /// </summary>
-        internal TextFieldAppearance2(Graphics.BelleTor.Forms.ComboBoxFormField textField, int objectNumber, float pageWidth, float pageHeight, Core.BelleTor.IO.PdfWriter document, App.Pdf.Writing.ChunkedBufferWriter buffer) : base(textField, pageWidth, pageHeight, document, buffer)
+        internal TextFieldAppearance2(BelleTor.Forms.ComboBoxFormField textField, int objectNumber, float pageWidth, float pageHeight, Core.BelleTor.IO.PdfWriter document, App.Pdf.Writing.ChunkedBufferWriter buffer) : base(textField, pageWidth, pageHeight, document, buffer)
         {
             this.originalObjectNumber = objectNumber;
             this.textField = textField;
@@ -177,7 +177,7 @@ namespace FormAppearance
             return base.bjkb / (float)this.textField.MaximumLength;
         }
 
-        internal Graphics.BelleTor.Forms.ComboBoxFormField TextField
+        internal BelleTor.Forms.ComboBoxFormField TextField
         {
             get { return this.textField; }
         }
@@ -189,7 +189,7 @@ namespace FormAppearance
         private void DrawRichTextValue()
         {
             BelleTor.PageElements.Forms.RichTextField richTextField;
-            richTextField = ((es.FormFieldHost)(object)this.textField).RichTextField;
+            richTextField = ((RichText.FormFieldHost)(object)this.textField).RichTextField;
             // Write_Q and bjkq below run even when StartTag is null, while the q and bjkp that
             // they pair with are only written inside this branch.
             if (richTextField.StartTag != null)
@@ -207,13 +207,13 @@ namespace FormAppearance
                 startX = 0;
                 float offsetY;
                 offsetY = 0;
-                List<es.TextLineGroup> textRuns;
+                List<RichText.TextLineGroup> textRuns;
                 // BuildTextLineGroups returns null when no groups were produced, so the foreach
                 // depends on there being at least one.
                 textRuns = this.BuildTextLineGroups(richTextField, padding);
                 float startY;
                 startY = 0;
-                foreach (es.TextLineGroup current in textRuns)
+                foreach (RichText.TextLineGroup current in textRuns)
                 {
                     current.aygn(maxWidthAvailable, startY, bjkb, startX, offsetY);
                     offsetY += current.aygv();
@@ -227,25 +227,25 @@ namespace FormAppearance
         /// Lays out each top-level tag on a fresh line group with the full inner width. Child tags
         /// share a line through the ref width inside LayoutTag.
         /// </summary>
-        private List<es.TextLineGroup> BuildTextLineGroups(BelleTor.PageElements.Forms.RichTextField richTextField, int borderWidth)
+        private List<RichText.TextLineGroup> BuildTextLineGroups(BelleTor.PageElements.Forms.RichTextField richTextField, int borderWidth)
         {
-            List<es.TextLineGroup> list;
-            list = new List<es.TextLineGroup>();
+            List<RichText.TextLineGroup> list;
+            list = new List<RichText.TextLineGroup>();
             float availableWidth;
             availableWidth = this.bjkb - borderWidth * 2;
             float extraWidth;
             extraWidth = 0;
             float extraHeight;
             extraHeight = 0;
-            es.TextLineGroup textRun;
-            textRun = new es.TextLineGroup(this);
-            foreach (es.TextTag current in richTextField.Tags)
+            RichText.TextLineGroup textRun;
+            textRun = new RichText.TextLineGroup(this);
+            foreach (RichText.TextTag current in richTextField.Tags)
             {
                 current.__n7fe03d93eda3b020e2e876c3(richTextField);
                 // textRun is passed by ref, so LayoutTag may swap it for a new group when text
                 // wraps. The value after the call is discarded because of the reset that follows.
                 this.LayoutTag(richTextField, current, null, borderWidth, ref availableWidth, extraWidth, extraHeight, list, ref textRun);
-                textRun = new es.TextLineGroup(this);
+                textRun = new RichText.TextLineGroup(this);
                 availableWidth = this.bjkb - borderWidth * 2;
                 extraWidth = 0;
                 extraHeight = 0;
@@ -263,7 +263,7 @@ namespace FormAppearance
         /// carries the width left on the current line from one sibling to the next. Split text is
         /// moved to new line groups that are appended to textRuns.
         /// </summary>
-        private Core.BelleTor.Text.TextLayout2 LayoutTag(BelleTor.PageElements.Forms.RichTextField richTextField, es.TextTag tag, es.TextTag nextTag, int borderWidth, ref float totalAvailableWidth, float extraWidth, float extraHeight, List<es.TextLineGroup> textRuns, ref es.TextLineGroup textRun)
+        private Core.BelleTor.Text.TextLayout2 LayoutTag(BelleTor.PageElements.Forms.RichTextField richTextField, RichText.TextTag tag, RichText.TextTag nextTag, int borderWidth, ref float totalAvailableWidth, float extraWidth, float extraHeight, List<RichText.TextLineGroup> textRuns, ref RichText.TextLineGroup textRun)
         {
             Core.BelleTor.Text.TextLayout2 textLines;
             textLines = null;
@@ -288,16 +288,16 @@ namespace FormAppearance
                 {
                     borderWidth = base.FormField.BorderStyle.BorderWidth;
                 }
-                Graphics.BelleTor.Forms.FieldAlignment formFieldAlign;
+                BelleTor.Forms.FieldAlignment formFieldAlign;
                 formFieldAlign = textField.FormFieldAlign;
                 // Left and centre alignment are indented by twice the border width. Right
                 // alignment is indented only when there is a border and bit 4096 (multi-line) is
                 // clear.
-                if (formFieldAlign == Graphics.BelleTor.Forms.FieldAlignment.Left || formFieldAlign == Graphics.BelleTor.Forms.FieldAlignment.Center)
+                if (formFieldAlign == BelleTor.Forms.FieldAlignment.Left || formFieldAlign == BelleTor.Forms.FieldAlignment.Center)
                 {
                     indent = (float)borderWidth * 2f;
                 }
-                else if (formFieldAlign == Graphics.BelleTor.Forms.FieldAlignment.Right)
+                else if (formFieldAlign == BelleTor.Forms.FieldAlignment.Right)
                 {
                     if (base.BorderWidth != 0 && (textField.Flag & 4096) != 4096)
                     {
@@ -318,7 +318,7 @@ namespace FormAppearance
                 {
                     if (!base.FormField.UseSubstituteFont || Document.Form.SubstituteFont == null)
                     {
-                        throw new Core.BelleTor.Merger.Forms.FormFieldException("One or more Form Field font not found.");
+                        throw new BelleTor.Merger.Forms.FormFieldException("One or more Form Field font not found.");
                     }
                     base.Font = font = Document.Form.SubstituteFont;
                 }
@@ -409,7 +409,7 @@ namespace FormAppearance
                         allText = allText.Substring(0, startOfPrevLineBeforeSplit);
                         textLines = font.GetTextLines(allText.ToCharArray(), availableWidth, tag.FontSize);
                         textLines.ajcq();
-                        textRun.Elements.Add(new es.TextElement(textLines, tag));
+                        textRun.Elements.Add(new RichText.TextElement(textLines, tag));
                         if (!textRun.Added)
                         {
                             textRuns.Add(textRun);
@@ -428,13 +428,13 @@ namespace FormAppearance
                         // remainder keeps the tag's style and font.
                         remainingText = new string(text, end, text.Length - end);
                         text = remainingText.ToCharArray();
-                        es.StyledText styledText;
-                        styledText = new es.StyledText(remainingText, tag.Style);
+                        RichText.StyledText styledText;
+                        styledText = new RichText.StyledText(remainingText, tag.Style);
                         styledText.Font = font;
                         styledText.__n7fe03d93eda3b020e2e876c3(richTextField);
                         textLines = font.GetTextLines(remainingText.ToCharArray(), totalAvailableWidth, tag.FontSize);
-                        textRun = new es.TextLineGroup(this);
-                        textRun.Elements.Add(new es.TextElement(textLines, styledText));
+                        textRun = new RichText.TextLineGroup(this);
+                        textRun.Elements.Add(new RichText.TextElement(textLines, styledText));
                         textRun.NewLineCreatedBecauseOfWidthChanges = true;
                     }
                     else
@@ -449,7 +449,7 @@ namespace FormAppearance
                 if (textLines == null)
                 {
                     textLines = tag.__nbbdd1df1f30079689eb3ec85(availableWidth, availableHeight);
-                    textRun.Elements.Add(new es.TextElement(textLines, tag));
+                    textRun.Elements.Add(new RichText.TextElement(textLines, tag));
                 }
                 else if (nextTag != null && !tag.IsContainsSpaceOnly && this.CanJoinNextTag(textLines, nextTag, availableWidth))
                 {
@@ -467,7 +467,7 @@ namespace FormAppearance
                     // element twice.
                     if (textRun.Elements.Count == 0)
                     {
-                        textRun.Elements.Add(new es.TextElement(textLines, tag));
+                        textRun.Elements.Add(new RichText.TextElement(textLines, tag));
                     }
                     if (!textRun.Added)
                     {
@@ -477,18 +477,18 @@ namespace FormAppearance
                     availableWidth = base.bjkb - (borderWidth * 2 + borderSize * 2f);
                     totalAvailableWidth = availableWidth;
                     textLines = null;
-                    textRun = new es.TextLineGroup(this);
-                    es.StyledText leftOverStyledText;
-                    leftOverStyledText = new es.StyledText(leftOverText, tag.Style);
+                    textRun = new RichText.TextLineGroup(this);
+                    RichText.StyledText leftOverStyledText;
+                    leftOverStyledText = new RichText.StyledText(leftOverText, tag.Style);
                     leftOverStyledText.Font = font;
                     leftOverStyledText.__n7fe03d93eda3b020e2e876c3(richTextField);
                     textLines = font.GetTextLines(leftOverText.ToCharArray(), totalAvailableWidth, tag.FontSize);
                     textLines.ajcq();
-                    textRun.Elements.Add(new es.TextElement(textLines, leftOverStyledText));
+                    textRun.Elements.Add(new RichText.TextElement(textLines, leftOverStyledText));
                 }
                 else if (!textRun.NewLineCreatedBecauseOfWidthChanges)
                 {
-                    textRun.Elements.Add(new es.TextElement(textLines, tag));
+                    textRun.Elements.Add(new RichText.TextElement(textLines, tag));
                 }
                 // Added guards against a group being registered more than once, across recursive
                 // calls.
@@ -507,8 +507,8 @@ namespace FormAppearance
             minTagHeight = 0f;
             for (int i = 0; i < tag.ChildTags.Count; i++)
             {
-                es.TextTag childTag = tag.ChildTags[i];
-                es.TextTag nextChildTag = null;
+                RichText.TextTag childTag = tag.ChildTags[i];
+                RichText.TextTag nextChildTag = null;
                 if (i + 1 < tag.ChildTags.Count)
                 {
                     nextChildTag = tag.ChildTags[i + 1];
@@ -521,14 +521,14 @@ namespace FormAppearance
                     totalAvailableWidth = this.bjkb - borderWidth * 2;
                     lineOffset += minTagHeight;
                     indent = borderWidth * 2;
-                    textRun = new es.TextLineGroup(this);
+                    textRun = new RichText.TextLineGroup(this);
                 }
                 textLines = this.LayoutTag(richTextField, childTag, nextChildTag, borderWidth, ref totalAvailableWidth, indent, lineOffset, textRuns, ref textRun);
                 // The child's returned lines are added again here only when the group was not
                 // created by a width split.
                 if (textLines != null && !textRun.NewLineCreatedBecauseOfWidthChanges)
                 {
-                    textRun.Elements.Add(new es.TextElement(textLines, childTag));
+                    textRun.Elements.Add(new RichText.TextElement(textLines, childTag));
                 }
             }
             return textLines;
@@ -555,7 +555,7 @@ namespace FormAppearance
         /// tag fits when either its first word or its whole content is narrower than the width
         /// left.
         /// </summary>
-        private bool TagFitsOnLine(es.TextTag tag, float totalAvailableWidth, ref float minTagHeight)
+        private bool TagFitsOnLine(RichText.TextTag tag, float totalAvailableWidth, ref float minTagHeight)
         {
             minTagHeight = tag.ContentHeight;
             return tag.FirstWordWidth < totalAvailableWidth || tag.TotalContentWidth < totalAvailableWidth;
@@ -565,7 +565,7 @@ namespace FormAppearance
         /// The last-line width is read before VisibleLineCount is checked, so a layout with no
         /// visible lines indexes -1.
         /// </summary>
-        private bool CanJoinNextTag(Core.BelleTor.Text.TextLayout2 textLines, es.TextTag nextTag, float maxWidthAvailable)
+        private bool CanJoinNextTag(Core.BelleTor.Text.TextLayout2 textLines, RichText.TextTag nextTag, float maxWidthAvailable)
         {
             float lastLineWidth;
             lastLineWidth = textLines.__n6601e7f5cc797f8c017ed7b0(textLines.VisibleLineCount - 1);
@@ -580,7 +580,7 @@ namespace FormAppearance
         {
             Graphics.BelleTor.PdfFont font;
             font = this.textField.Font;
-            Graphics.BelleTor.ColorValue textColor;
+            Graphics.BelleTor.Color2 textColor;
             // Black is used when the field has no text colour.
             textColor = (this.FormField.TextColor != null) ? this.FormField.TextColor : Graphics.BelleTor.GrayColor.Black;
             float contentWidth;
@@ -597,13 +597,13 @@ namespace FormAppearance
             {
                 borderWidth = this.FormField.BorderStyle.BorderWidth;
             }
-            Graphics.BelleTor.Forms.FieldAlignment formFieldAlign;
+            BelleTor.Forms.FieldAlignment formFieldAlign;
             formFieldAlign = this.textField.FormFieldAlign;
-            if (formFieldAlign == Graphics.BelleTor.Forms.FieldAlignment.Left || formFieldAlign == Graphics.BelleTor.Forms.FieldAlignment.Center)
+            if (formFieldAlign == BelleTor.Forms.FieldAlignment.Left || formFieldAlign == BelleTor.Forms.FieldAlignment.Center)
             {
                 x = (float)borderWidth * 2f;
             }
-            else if (formFieldAlign == Graphics.BelleTor.Forms.FieldAlignment.Right)
+            else if (formFieldAlign == BelleTor.Forms.FieldAlignment.Right)
             {
                 if (this.BorderWidth != 0 && (this.textField.Flag & 4096) != 4096)
                 {
@@ -621,7 +621,7 @@ namespace FormAppearance
             {
                 if (!this.FormField.UseSubstituteFont || base.Document.Form.SubstituteFont == null)
                 {
-                    throw new Core.BelleTor.Merger.Forms.FormFieldException("One or more Form Field font not found.");
+                    throw new BelleTor.Merger.Forms.FormFieldException("One or more Form Field font not found.");
                 }
                 this.Font = (font = base.Document.Form.SubstituteFont);
             }
@@ -664,9 +664,9 @@ namespace FormAppearance
                 // shifted down by the glyph box centre.
                 y = this.GetVerticalCenterOffset(y, font, fontSize);
                 formFieldAlign = this.textField.FormFieldAlign;
-                if (formFieldAlign != Graphics.BelleTor.Forms.FieldAlignment.Center)
+                if (formFieldAlign != BelleTor.Forms.FieldAlignment.Center)
                 {
-                    if (formFieldAlign == Graphics.BelleTor.Forms.FieldAlignment.Right)
+                    if (formFieldAlign == BelleTor.Forms.FieldAlignment.Right)
                     {
                         x += contentWidth - font.GetTextWidth(value, fontSize) - (float)borderWidth * 2f;
                     }
@@ -714,7 +714,7 @@ namespace FormAppearance
                 int emptyCells;
                 emptyCells = 0;
                 formFieldAlign = this.textField.FormFieldAlign;
-                if (formFieldAlign == Graphics.BelleTor.Forms.FieldAlignment.Center)
+                if (formFieldAlign == BelleTor.Forms.FieldAlignment.Center)
                 {
                     x += (contentWidth - font.GetTextWidth(value, fontSize) - (float)borderWidth * 2f) / 2f;
                     // Centre alignment skips cells so the characters sit around the middle cell.
@@ -728,7 +728,7 @@ namespace FormAppearance
                     }
                     emptyCells = middleCell - halfCount;
                 }
-                else if (formFieldAlign == Graphics.BelleTor.Forms.FieldAlignment.Right)
+                else if (formFieldAlign == BelleTor.Forms.FieldAlignment.Right)
                 {
                     x += contentWidth - font.GetTextWidth(value, fontSize) - (float)borderWidth * 2f;
                     // Right alignment leaves leading cells empty so that the last character lands
@@ -783,9 +783,9 @@ namespace FormAppearance
                 float minimumX;
                 minimumX = x;
                 formFieldAlign = this.textField.FormFieldAlign;
-                if (formFieldAlign != Graphics.BelleTor.Forms.FieldAlignment.Center)
+                if (formFieldAlign != BelleTor.Forms.FieldAlignment.Center)
                 {
-                    if (formFieldAlign == Graphics.BelleTor.Forms.FieldAlignment.Right)
+                    if (formFieldAlign == BelleTor.Forms.FieldAlignment.Right)
                     {
                         if (this.textField.BorderStyle != null && (this.textField.BorderStyle.Type == 66 || this.textField.BorderStyle.Type == 73))
                         {
@@ -947,9 +947,9 @@ namespace FormAppearance
                     }
                 }
                 formFieldAlign = this.textField.FormFieldAlign;
-                if (formFieldAlign != Graphics.BelleTor.Forms.FieldAlignment.Center)
+                if (formFieldAlign != BelleTor.Forms.FieldAlignment.Center)
                 {
-                    if (formFieldAlign != Graphics.BelleTor.Forms.FieldAlignment.Right)
+                    if (formFieldAlign != BelleTor.Forms.FieldAlignment.Right)
                     {
                         textLines.__ne55d82e52d7c4f9c0119868b(this, x, y, Graphics.BelleTor.TextAlignment.Left, textColor, null, 0f, false, false, false);
                     }
@@ -988,7 +988,7 @@ namespace FormAppearance
                     // once.
                     if (!(((Core.BelleTor.Text.TrueTypeFont)(object)originalFont).OutLineData.OS2Table.CjkFont))
                     {
-                        resourceFont = new es.EmbeddedFont((Core.BelleTor.Text.TrueTypeFont)(object)originalFont, Core.BelleTor.Text.FontEmbedOptions.Default);
+                        resourceFont = new RichText.EmbeddedFont((Core.BelleTor.Text.TrueTypeFont)(object)originalFont, Core.BelleTor.Text.FontEmbedOptions.Default);
                         if (base.Document.Form.NewResources.bldu(resourceFont) == null)
                         {
                             base.Document.Form.NewResources.bldt(resourceFont);

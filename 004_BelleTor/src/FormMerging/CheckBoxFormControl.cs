@@ -8,7 +8,7 @@ namespace FormMerging
     /// Check box built from a source field. Once Value is set, it holds a pending state name. Until
     /// then it reports and writes the source value.
     /// </summary>
-    internal class CheckBoxFormControl : BelleTor.Forms.CheckBoxField
+    internal class CheckBoxFormControl : BelleTor.Forms.CheckBoxFormField
     {
         SourceFormField sourceField;
         bool hasNewValue;
@@ -473,7 +473,7 @@ namespace FormMerging
             }
         }
 
-        public override Graphics.BelleTor.ColorValue BorderColor
+        public override Graphics.BelleTor.Color2 BorderColor
         {
             get
             {
@@ -517,7 +517,7 @@ namespace FormMerging
             }
         }
 
-        public override Graphics.BelleTor.ColorValue TextColor
+        public override Graphics.BelleTor.Color2 TextColor
         {
             get
             {

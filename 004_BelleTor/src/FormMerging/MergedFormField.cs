@@ -456,7 +456,7 @@ namespace FormMerging
 			}
 		}
 
-		public override ColorValue BorderColor
+		public override Color2 BorderColor
 		{
 			get
 			{
@@ -480,7 +480,7 @@ namespace FormMerging
 			}
 		}
 
-		public override ColorValue TextColor
+		public override Color2 TextColor
 		{
 			get
 			{

@@ -225,7 +225,7 @@ namespace FormMerging
             }
         }
 
-        public override Graphics.BelleTor.ColorValue BorderColor
+        public override Graphics.BelleTor.Color2 BorderColor
         {
             get
             {
@@ -249,7 +249,7 @@ namespace FormMerging
             }
         }
 
-        public override Graphics.BelleTor.ColorValue TextColor
+        public override Graphics.BelleTor.Color2 TextColor
         {
             get
             {

@@ -21,6 +21,7 @@ namespace Graphics
         internal byte adjd
         {
             get { return Value; }
+            set { Value = value; }
         }
     }
 

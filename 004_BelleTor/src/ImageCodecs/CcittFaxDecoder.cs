@@ -108,7 +108,7 @@ namespace ImageCodecs
 					byte black = 0;
 					if (!this.whitePixels[this.pixelIndex])
 					{
-						this.image.aczl(new ColorBrush(black, black, black), j, i);
+						this.image.SetPixel(new ColorBrush(black, black, black), j, i);
 					}
 					this.pixelIndex++;
 				}

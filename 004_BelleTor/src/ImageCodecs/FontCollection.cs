@@ -52,15 +52,15 @@ namespace ImageCodecs
                         switch (f.Key.GetObjectNumber())
                         {
                             case 332800284:
-                                if (((NameObjectBase)f.Value.Resolve()).__nf13521cbbe13f2a31f8d3020().Equals("Type0"))
+                                if (((NameObjectBase)f.Value.Resolve()).GetName().Equals("Type0"))
                                     tempFont.SetType(FontKind.Type0);
-                                else if (((NameObjectBase)f.Value.Resolve()).__nf13521cbbe13f2a31f8d3020().Equals("TrueType"))
+                                else if (((NameObjectBase)f.Value.Resolve()).GetName().Equals("TrueType"))
                                     tempFont.SetType(FontKind.TrueType);
-                                else if (((NameObjectBase)f.Value.Resolve()).__nf13521cbbe13f2a31f8d3020().Equals("Type1"))
+                                else if (((NameObjectBase)f.Value.Resolve()).GetName().Equals("Type1"))
                                     tempFont.SetType(FontKind.Type1);
                                 break;
                             case 42320626:
-                                string embeddedFontName = ((NameObjectBase)f.Value.Resolve()).__nf13521cbbe13f2a31f8d3020();
+                                string embeddedFontName = ((NameObjectBase)f.Value.Resolve()).GetName();
                                 // A base font name containing "+" is marked as subset, and the
                                 // text before the first "+" is dropped. For example,
                                 // "ABCDEF+Arial" becomes "Arial".
@@ -77,7 +77,7 @@ namespace ImageCodecs
                                 // The encoding is only recorded when it is a name. A dictionary
                                 // encoding is ignored.
                                 if (tmp.PdfObjectType == CodeFlags.Name)
-                                    tempFont.SetEncoding(((NameObjectBase)tmp).__nf13521cbbe13f2a31f8d3020());
+                                    tempFont.SetEncoding(((NameObjectBase)tmp).GetName());
                                 break;
                             case 598973023:
                                 tempFont.SetEmbed(this.HasFontFile((PdfDictionary)f.Value.Resolve()));
@@ -111,7 +111,7 @@ namespace ImageCodecs
         {
             for (EntryNode resourceEntry = resourceDictionary.Head; resourceEntry != null; resourceEntry = resourceEntry.Next)
             {
-                string fontName = resourceEntry.Key.__nf13521cbbe13f2a31f8d3020();
+                string fontName = resourceEntry.Key.GetName();
                 PdfDictionary tempDictionary = (PdfDictionary)resourceEntry.Value.Resolve();
                 FontBase tempFont = null;
 
@@ -196,7 +196,7 @@ namespace ImageCodecs
                     switch (fieldEntry.Key.GetObjectNumber())
                     {
                         case 332800284:
-                            result = ((NameObjectBase)fieldEntry.Value.Resolve()).__nf13521cbbe13f2a31f8d3020();
+                            result = ((NameObjectBase)fieldEntry.Value.Resolve()).GetName();
                             break;
                     }
 
@@ -216,7 +216,7 @@ namespace ImageCodecs
         {
             // The resource name is written first, then the merged fonts followed by any fonts
             // already in the target context, all in one dictionary.
-            writer.WriteName(PageResources.bceg);
+            writer.WriteName(PageResources.Font);
 
             writer.WriteDictionaryOpen();
             foreach (KeyValuePair<string, FontBase> font in this.fonts)

@@ -27,7 +27,7 @@ namespace ImageCodecs
 			if(this.fontProgram != null)
 			{
 				writer.WriteBeginObject();
-				this.fontProgram.Write(writer);
+				this.fontProgram.WriteTo(writer);
 				writer.WriteEndObject();
 			}
 			else
@@ -246,7 +246,7 @@ namespace ImageCodecs
 			writer.WriteName(PdfFont.FontBBoxKey);
 
 			// Throws if the source dictionary had no FontBBox entry.
-			this.fontBBox.Write(writer);
+			this.fontBBox.WriteTo(writer);
 
 			writer.WriteName(PdfFont.FlagsKey);
 			writer.WriteNumber(this.flags);

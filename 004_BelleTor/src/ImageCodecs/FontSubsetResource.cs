@@ -47,23 +47,23 @@ namespace ImageCodecs
 			{
 				TableBuilder ttf = new TableBuilder( ((TrueTypeCidFont)font).GlyfTable.GlyfUsed );
 
-				this.font.HeadTable.AddTo( ttf, 0 );
-				this.font.HheaTable.AddTo( ttf, 1 );
-				this.font.HmtxTable.AddTo( ttf, 2 );
+				this.font.HeadTable.WriteTable( ttf, 0 );
+				this.font.HheaTable.WriteTable( ttf, 1 );
+				this.font.HmtxTable.WriteTable( ttf, 2 );
 				if ( ((TrueTypeCidFont)font).CvtTable != null )
-					((TrueTypeCidFont)font).CvtTable.AddTo( ttf, 3 );
+					((TrueTypeCidFont)font).CvtTable.WriteTable( ttf, 3 );
 				if ( ((TrueTypeCidFont)font).FpgmTable != null )
-					((TrueTypeCidFont)font).FpgmTable.AddTo( ttf, 4 );
-				this.font.MaxpTable.AddTo( ttf, 5 );
+					((TrueTypeCidFont)font).FpgmTable.WriteTable( ttf, 4 );
+				this.font.MaxpTable.WriteTable( ttf, 5 );
 				if ( ((TrueTypeCidFont)font).PrepTable != null )
-					((TrueTypeCidFont)font).PrepTable.AddTo( ttf, 6 );
+					((TrueTypeCidFont)font).PrepTable.WriteTable( ttf, 6 );
 				if ( this.font.CmapTable != null )
-					this.font.CmapTable.AddTo( ttf, 7 );
-				((TrueTypeCidFont)font).GlyfTable.Subset( ((TrueTypeCidFont)font).GlyfTable.GlyfUsed );
-				((TrueTypeCidFont)font).GlyfTable.AddTo( ttf, 8 );
-				((TrueTypeCidFont)font).LocaTable.AddTo( ttf, true, 9 );
+					this.font.CmapTable.WriteTable( ttf, 7 );
+				((TrueTypeCidFont)font).GlyfTable.MarkComposites( ((TrueTypeCidFont)font).GlyfTable.GlyfUsed );
+				((TrueTypeCidFont)font).GlyfTable.WriteGlyfTable( ttf, 8 );
+				((TrueTypeCidFont)font).LocaTable.WriteGlyphLocations( ttf, true, 9 );
 				if ( this.font.NameTable != null )
-					this.font.NameTable.AddTo( ttf, 10 );
+					this.font.NameTable.WriteTable( ttf, 10 );
 				ttf.WriteStreamObject( writer );
 			}
 		}

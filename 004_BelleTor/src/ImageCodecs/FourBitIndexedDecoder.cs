@@ -45,14 +45,14 @@ namespace ImageCodecs
 					if (palette != null)
 					{
 						value = ReadNibble() * 3;
-						image.aczl(new ColorBrush(palette[value], palette[value + 1], palette[value + 2]), j, i);
+						image.SetPixel(new ColorBrush(palette[value], palette[value + 1], palette[value + 2]), j, i);
 					}
 					else
 					{
 						int red = ReadNibble();
 						int green = ReadNibble();
 						int blue = ReadNibble();
-						image.aczl(new ColorBrush(red, green, blue), j, i);
+						image.SetPixel(new ColorBrush(red, green, blue), j, i);
 					}
 				}
 			}

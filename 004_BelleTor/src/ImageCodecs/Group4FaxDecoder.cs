@@ -69,12 +69,12 @@ namespace ImageCodecs
                     {
                         if (!this.bits[this.bitPosition])
                         {
-                            this.image.aczl(new ColorBrush(shade, shade, shade), column, row);
+                            this.image.SetPixel(new ColorBrush(shade, shade, shade), column, row);
                         }
                     }
                     else if (this.bits[this.bitPosition])
                     {
-                        this.image.aczl(new ColorBrush(byte.MaxValue, byte.MaxValue, byte.MaxValue), column, row);
+                        this.image.SetPixel(new ColorBrush(byte.MaxValue, byte.MaxValue, byte.MaxValue), column, row);
                     }
 
                     ++this.bitPosition;

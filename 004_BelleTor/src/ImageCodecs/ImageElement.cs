@@ -36,7 +36,7 @@ namespace ImageCodecs
 			}
 			else
 			{
-				throw new ceTe.BelleTor.Imaging.FaxDecodeException("Color Space Not Supported");
+				throw new Graphics.BelleTor.Imaging.FaxDecodeException("Color Space Not Supported");
 			}
 
 			LzwDecoder imageDecoder = new LzwDecoder (new MemoryStream (this.data));
@@ -71,7 +71,7 @@ namespace ImageCodecs
 			if(imageSamples == null || this.Width < 0 || this.Height < 0
 				|| (long)this.Width * this.Height * bytesPerPixel > imageSamples.Length)
 			{
-				throw new ceTe.BelleTor.Imaging.FaxDecodeException("Image dimensions do not match the image data");
+				throw new Graphics.BelleTor.Imaging.FaxDecodeException("Image dimensions do not match the image data");
 			}
 
 			ImgTemp = new PixelImage(this.Height, this.Width, FormatCode.Format32bppArgb );
@@ -96,19 +96,19 @@ namespace ImageCodecs
 					}
 					if(this.ColorSpace == clrspace1)
 					{
-						this.ImgTemp.setPixel(new LuminanceBrush(imageSamples[m], imageSamples[m+1], imageSamples[m+2], maskval/255f ), j, i );
+						this.ImgTemp.SetPixel(new LuminanceBrush(imageSamples[m], imageSamples[m+1], imageSamples[m+2], maskval/255f ), j, i );
 						m=m+3;
 					}
 					else if(this.ColorSpace == clrspace3)
 					{
 						// Only the first three of each four CMYK samples feed the brush. The
 						// stride of 4 skips the fourth.
-						this.ImgTemp.setPixel(new LuminanceBrush(imageSamples[m], imageSamples[m + 1], imageSamples[m + 2], maskval / 255f ), j, i );
+						this.ImgTemp.SetPixel(new LuminanceBrush(imageSamples[m], imageSamples[m + 1], imageSamples[m + 2], maskval / 255f ), j, i );
 						m=m+4;
 					}
 					else
 					{
-						this.ImgTemp.setPixel(new LuminanceBrush(imageSamples[m], imageSamples[m], imageSamples[m], maskval / 255f ), j, i );
+						this.ImgTemp.SetPixel(new LuminanceBrush(imageSamples[m], imageSamples[m], imageSamples[m], maskval / 255f ), j, i );
 						m=m+1;
 					}
 				}
@@ -123,7 +123,7 @@ namespace ImageCodecs
 			long length = (long)width * height * components;
 			if(width < 0 || height < 0 || length > int.MaxValue)
 			{
-				throw new ceTe.BelleTor.Imaging.FaxDecodeException("Image dimensions do not match the image data");
+				throw new Graphics.BelleTor.Imaging.FaxDecodeException("Image dimensions do not match the image data");
 			}
 			return (int)length;
 		}

@@ -45,12 +45,12 @@ namespace ImageCodecs
 					if (palette != null)
 					{
 						value = ReadTwoBitValue() * 3;
-						image.aczl(new ColorBrush(palette[value], palette[value + 1], palette[value + 2]), j, i);
+						image.SetPixel(new ColorBrush(palette[value], palette[value + 1], palette[value + 2]), j, i);
 					}
 					else
 					{
 						value = ReadTwoBitValue();
-						image.aczl(new ColorBrush(value, value, value), j, i);
+						image.SetPixel(new ColorBrush(value, value, value), j, i);
 					}
 				}
 			}

@@ -1,12 +1,16 @@
 namespace ImageCodecs;
 
 /// <summary>
-/// int-backed levels 0 to 3.
+/// What a password opens an encrypted input as: nothing, user, owner, or both (the handlers name
+/// the last one Both, UserAndOwner or OwnerAndUser, and the first None or Invalid).
 /// </summary>
 internal enum KindLevel : int
 {
-    Level0 = 0,
-    Level1 = 1,
-    Level2 = 2,
-    Level3 = 3,
+    None = 0,
+    Invalid = None,
+    User = 1,
+    Owner = 2,
+    UserAndOwner = 3,
+    Both = UserAndOwner,
+    OwnerAndUser = UserAndOwner,
 }

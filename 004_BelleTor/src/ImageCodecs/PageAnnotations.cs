@@ -4,7 +4,7 @@ namespace ImageCodecs
     using Graphics.BelleTor;
     using Core.BelleTor.IO;
     using Core.BelleTor.Merger;
-    using Core.BelleTor.Merger.Forms;
+    using BelleTor.Merger.Forms;
     using ceTe.BelleTor.Merger.Parser;
     using CrossReferenceTable = PdfMerging.CrossReferenceTable;
     using PdfArray = PdfMerging.PdfArray;
@@ -226,7 +226,7 @@ namespace ImageCodecs
         /// <param name="removeAnnotations">Indicates whether the annotations should be retained or removed at the time of writing.</param>
         /// <param name="pageCount">Total number of pages in the document.</param>
         /// <param name="logicalStructure">Indicates whether the generation of a logical structure is enabled.</param>
-        internal void WriteAnnotations(PdfWriter formWriter, Graphics.BelleTor.Forms.glj rootFormFields, bool retainFormFields, bool removeAnnotations, int pageCount, bool logicalStructure)
+        internal void WriteAnnotations(PdfWriter formWriter, BelleTor.Forms.glj rootFormFields, bool retainFormFields, bool removeAnnotations, int pageCount, bool logicalStructure)
         {
             // References are written in source order, so the output array keeps the relative order
             // of the input annotations.
@@ -240,21 +240,21 @@ namespace ImageCodecs
                         // Library annotations are written under the document's form output mode.
                         // Signature fields have their own setting, and Inherit falls back to the
                         // document mode.
-                        if (tmpAnnot is Graphics.BelleTor.Forms.Annotation)
+                        if (tmpAnnot is BelleTor.Forms.Annotation)
                         {
                             // A signature field is kept when its own mode is Retain, or when it is
                             // Inherit and the document mode is Retain.
-                            if (tmpAnnot is Graphics.BelleTor.Forms.SignatureField)
+                            if (tmpAnnot is BelleTor.Forms.SignatureField)
                             {
-                                if (formWriter.Document.agxf().SignatureFieldsOutput == Graphics.BelleTor.Forms.OutputMode.Retain ||
-                                    (formWriter.Document.agxf().SignatureFieldsOutput == Graphics.BelleTor.Forms.OutputMode.Inherit &&
-                                     formWriter.Document.agxf().Output == Graphics.BelleTor.Forms.DocumentOutputMode.Retain))
+                                if (formWriter.Document.agxf().SignatureFieldsOutput == BelleTor.Forms.OutputMode.Retain ||
+                                    (formWriter.Document.agxf().SignatureFieldsOutput == BelleTor.Forms.OutputMode.Inherit &&
+                                     formWriter.Document.agxf().Output == BelleTor.Forms.DocumentOutputMode.Retain))
                                     formWriter.WriteReference(tmpAnnot);
                             }
-                            else if (formWriter.Document.agxf().Output == Graphics.BelleTor.Forms.DocumentOutputMode.Retain)
+                            else if (formWriter.Document.agxf().Output == BelleTor.Forms.DocumentOutputMode.Retain)
                                 formWriter.WriteReference(tmpAnnot);
                         }
-                        else if (formWriter.Document.agxf().Output == Graphics.BelleTor.Forms.DocumentOutputMode.Retain)
+                        else if (formWriter.Document.agxf().Output == BelleTor.Forms.DocumentOutputMode.Retain)
                         {
                             if (!tmpAnnot.AnnotationFormField)
                                 formWriter.WriteReference(tmpAnnot);
@@ -310,7 +310,7 @@ namespace ImageCodecs
         /// <param name="removeAnnotations">Indicates whether the annotations should be retained or removed at the time of writing.</param>
         /// <param name="pageCount">Total number of pages in the document.</param>
         /// <param name="logicalStructure">Indicates whether the generation of a logical structure is enabled.</param>
-        internal void WriteAppearances(ContentWriter formWriter, Graphics.BelleTor.Forms.glj rootFormFields, bool retainFormFields, bool removeAnnotations, int pageCount, bool logicalStructure)
+        internal void WriteAppearances(ContentWriter formWriter, BelleTor.Forms.glj rootFormFields, bool retainFormFields, bool removeAnnotations, int pageCount, bool logicalStructure)
         {
             for (int i = 0; i < this.items.Length; i += 1)
             {
@@ -320,29 +320,29 @@ namespace ImageCodecs
                     // WriteAnnotations. Other fields need the document mode to be Retain.
                     if (((FormFieldAnnotation)this.items[i]).FormField is SignatureField)
                     {
-                        if (formWriter.Document.agxf().SignatureFieldsOutput == Graphics.BelleTor.Forms.OutputMode.Retain ||
-                             (formWriter.Document.agxf().Output == Graphics.BelleTor.Forms.DocumentOutputMode.Retain &&
-                              formWriter.Document.agxf().SignatureFieldsOutput == Graphics.BelleTor.Forms.OutputMode.Inherit))
+                        if (formWriter.Document.agxf().SignatureFieldsOutput == BelleTor.Forms.OutputMode.Retain ||
+                             (formWriter.Document.agxf().Output == BelleTor.Forms.DocumentOutputMode.Retain &&
+                              formWriter.Document.agxf().SignatureFieldsOutput == BelleTor.Forms.OutputMode.Inherit))
                         {
                             // The annotation is produced again here, with the same arguments as in
                             // WriteAnnotations, before its appearance is written.
                             PdfObjectBase tmpAnnot = this.items[i].__n8a0b840e0fc1ed268542041d(formWriter.Document, rootFormFields, retainFormFields, removeAnnotations, pageCount, logicalStructure);
-                            if (tmpAnnot is Graphics.BelleTor.Forms.Annotation)
-                                ((Graphics.BelleTor.Forms.Annotation)tmpAnnot).__n07ed12d70132b32d3f71f867(formWriter);
+                            if (tmpAnnot is BelleTor.Forms.Annotation)
+                                ((BelleTor.Forms.Annotation)tmpAnnot).__n07ed12d70132b32d3f71f867(formWriter);
                         }
                     }
-                    else if (formWriter.Document.agxf().Output == Graphics.BelleTor.Forms.DocumentOutputMode.Retain)
+                    else if (formWriter.Document.agxf().Output == BelleTor.Forms.DocumentOutputMode.Retain)
                     {
                         PdfObjectBase tmpAnnot = this.items[i].__n8a0b840e0fc1ed268542041d(formWriter.Document, rootFormFields, retainFormFields, removeAnnotations, pageCount, logicalStructure);
-                        if (tmpAnnot is Graphics.BelleTor.Forms.Annotation)
-                             ((Graphics.BelleTor.Forms.Annotation)tmpAnnot).__n07ed12d70132b32d3f71f867(formWriter, pageCount);
+                        if (tmpAnnot is BelleTor.Forms.Annotation)
+                             ((BelleTor.Forms.Annotation)tmpAnnot).__n07ed12d70132b32d3f71f867(formWriter, pageCount);
                     }
                 }
             }
 
             // Appearances of annotation-level form fields are written only when forms are
             // retained. Null entries in the list are skipped.
-            if (formWriter.Document.agxf().Output == Graphics.BelleTor.Forms.DocumentOutputMode.Retain)
+            if (formWriter.Document.agxf().Output == BelleTor.Forms.DocumentOutputMode.Retain)
             {
                 foreach (AnnotationField tmp in this.AnnotationFields)
                 {

@@ -114,31 +114,31 @@ namespace ImageCodecs
 				long number = -1;
 				if(fontResource != null)
 				{
-					number = fontResource.BiggestResourceNumber(number);
+					number = fontResource.ShiftOffsets(number);
 				}
 				if(exgstProperty != null)
 				{
-					number = exgstProperty.BiggestResourceNumber(number);
+					number = exgstProperty.ShiftOffsets(number);
 				}
 				if(xobjResource != null)
 				{
-					number = xobjResource.BiggestResourceNumber(number);
+					number = xobjResource.ShiftOffsets(number);
 				}
 				if(colorSpaceResource != null)
 				{
-					number = colorSpaceResource.BiggestResourceNumber(number);
+					number = colorSpaceResource.ShiftOffsets(number);
 				}
 				if(patternResource != null)
 				{
-					number = patternResource.BiggestResourceNumber(number);
+					number = patternResource.ShiftOffsets(number);
 				}
 				if(propertyResource != null)
 				{
-					number = propertyResource.BiggestResourceNumber(number);
+					number = propertyResource.ShiftOffsets(number);
 				}
 				if(shadingResource != null)
 				{
-					number = shadingResource.BiggestResourceNumber(number);
+					number = shadingResource.ShiftOffsets(number);
 				}
 				maxNameNumber = number + 1;
 			}
@@ -194,7 +194,7 @@ namespace ImageCodecs
 			writer.WriteName(ResourceName);
 			if(subsetFontResourceDict != null)
 			{
-				content.WriteTo(writer, subsetFontResourceDict, null);
+				content.Write(writer, subsetFontResourceDict, null);
 			}
 			else
 			{
@@ -211,7 +211,7 @@ namespace ImageCodecs
 			{
 				if(subsetFontResourceDict != null)
 				{
-					content.WriteTo(writer, subsetFontResourceDict, null);
+					content.Write(writer, subsetFontResourceDict, null);
 				}
 				else
 				{
@@ -258,7 +258,7 @@ namespace ImageCodecs
 					}
 					if(fontResource != null)
 					{
-						fontResource.DrawEntries(writer);
+						fontResource.WriteEntries(writer);
 					}
 					writer.WriteDictionaryClose();
 				}
@@ -274,7 +274,7 @@ namespace ImageCodecs
 				}
 				if(xobjResource != null)
 				{
-					xobjResource.DrawEntries(writer);
+					xobjResource.WriteEntries(writer);
 				}
 				writer.WriteDictionaryClose();
 			}
@@ -288,7 +288,7 @@ namespace ImageCodecs
 				}
 				if(exgstProperty != null)
 				{
-					exgstProperty.DrawEntries(writer);
+					exgstProperty.WriteEntries(writer);
 				}
 				writer.WriteDictionaryClose();
 			}
@@ -302,7 +302,7 @@ namespace ImageCodecs
 				}
 				if(colorSpaceResource != null)
 				{
-					colorSpaceResource.DrawEntries(writer);
+					colorSpaceResource.WriteEntries(writer);
 				}
 				writer.WriteDictionaryClose();
 			}
@@ -316,7 +316,7 @@ namespace ImageCodecs
 				}
 				if(patternResource != null)
 				{
-					patternResource.DrawEntries(writer);
+					patternResource.WriteEntries(writer);
 				}
 				writer.WriteDictionaryClose();
 			}
@@ -330,7 +330,7 @@ namespace ImageCodecs
 				}
 				if(propertyResource != null)
 				{
-					propertyResource.DrawEntries(writer);
+					propertyResource.WriteEntries(writer);
 				}
 				writer.WriteDictionaryClose();
 			}
@@ -344,7 +344,7 @@ namespace ImageCodecs
 				}
 				if(shadingResource != null)
 				{
-					shadingResource.DrawEntries(writer);
+					shadingResource.WriteEntries(writer);
 				}
 				writer.WriteDictionaryClose();
 			}
@@ -516,7 +516,7 @@ namespace ImageCodecs
 					{
 						case 42320626:
 						{
-							fontName  = ((NameObjectBase)d.Value.Resolve()).GetRawValue();
+							fontName  = ((NameObjectBase)d.Value.Resolve()).GetRawText();
 
 							// A six-letter all-capital tag followed by a plus sign marks a subset
 							// font; the tag is dropped so fonts that differ only by tag get the
@@ -543,7 +543,7 @@ namespace ImageCodecs
 							// fontEncoding null, and the font is then never parsed.
 							if(val.PdfObjectType == CodeFlags.Name)
 							{
-								fontEncoding = ((NameObjectBase)val).GetRawValue();
+								fontEncoding = ((NameObjectBase)val).GetRawText();
 							}
 							break;
 						}
@@ -763,7 +763,7 @@ namespace ImageCodecs
 					{
 						case 42320626:
 						{
-							fontName  = ((NameObjectBase)d.Value.Resolve()).GetRawValue();
+							fontName  = ((NameObjectBase)d.Value.Resolve()).GetRawText();
 
 							if(fontName.Contains("+") && fontName.Substring(0, fontName.IndexOf("+")).Length == 6 && IsAllUpper(fontName.Substring(0, fontName.IndexOf("+"))))
 							{
@@ -783,7 +783,7 @@ namespace ImageCodecs
 							PdfObject2 val = d.Value.Resolve();
 							if(val.PdfObjectType == CodeFlags.Name)
 							{
-								encoding  = ((NameObjectBase)val).GetRawValue();
+								encoding  = ((NameObjectBase)val).GetRawText();
 							}
 							break;
 						}

@@ -70,7 +70,7 @@ namespace ImageCodecs
 						byte red = (byte)Convert.ToInt32(255f * (1f - cyan) * (1f - black));
 						byte green = (byte)Convert.ToInt32(255f * (1f - magenta) * (1f - black));
 						byte blue = (byte)Convert.ToInt32(255f * (1f - yellow) * (1f - black));
-						image.aczl(new ColorBrush(red, green, blue), n, m);
+						image.SetPixel(new ColorBrush(red, green, blue), n, m);
 					}
 				}
 				return;
@@ -89,7 +89,7 @@ namespace ImageCodecs
 						byte red = (byte)Convert.ToInt32(255f * (1f - cyan) * (1f - black));
 						byte green = (byte)Convert.ToInt32(255f * (1f - magenta) * (1f - black));
 						byte blue = (byte)Convert.ToInt32(255f * (1f - yellow) * (1f - black));
-						image.aczl(new ColorBrush(red, green, blue), col, row);
+						image.SetPixel(new ColorBrush(red, green, blue), col, row);
 						offset++;
 					}
 					else if (offset + 3 <= imageData.Length)
@@ -101,7 +101,7 @@ namespace ImageCodecs
 						byte red = (byte)Convert.ToInt32(255f * (1f - cyan) * (1f - black));
 						byte green = (byte)Convert.ToInt32(255f * (1f - magenta) * (1f - black));
 						byte blue = (byte)Convert.ToInt32(255f * (1f - yellow) * (1f - black));
-						image.aczl(new ColorBrush(red, green, blue), col, row);
+						image.SetPixel(new ColorBrush(red, green, blue), col, row);
 						offset += 4;
 					}
 				}

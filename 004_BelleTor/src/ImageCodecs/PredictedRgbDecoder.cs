@@ -60,7 +60,7 @@ namespace ImageCodecs
 				{
 					for (int n = 0; n < image.Width; n++)
 					{
-						image.aczl(new ColorBrush(reds[m, n], greens[m, n], blues[m, n]), n, m);
+						image.SetPixel(new ColorBrush(reds[m, n], greens[m, n], blues[m, n]), n, m);
 					}
 				}
 				return;
@@ -79,7 +79,7 @@ namespace ImageCodecs
 						{
 							if (offset + 2 <= imageData.Length)
 							{
-								image.aczl(new ColorBrush(imageData[offset], imageData[offset + 1], imageData[offset + 2]), col, row);
+								image.SetPixel(new ColorBrush(imageData[offset], imageData[offset + 1], imageData[offset + 2]), col, row);
 							}
 							offset += 3;
 						}
@@ -107,7 +107,7 @@ namespace ImageCodecs
 								blue = (imageData[offset] += imageData[offset - 3]);
 								offset++;
 							}
-							image.aczl(new ColorBrush(red, green, blue), col, row);
+							image.SetPixel(new ColorBrush(red, green, blue), col, row);
 						}
 					}
 					else if (imageData[offset] == 2)
@@ -133,7 +133,7 @@ namespace ImageCodecs
 								blue = (imageData[offset] += imageData[offset - (width * 3 + 1)]);
 								offset++;
 							}
-							image.aczl(new ColorBrush(red, green, blue), col, row);
+							image.SetPixel(new ColorBrush(red, green, blue), col, row);
 						}
 					}
 					else if (imageData[offset] == 3)
@@ -180,7 +180,7 @@ namespace ImageCodecs
 								blue = (imageData[offset] += (byte)((imageData[offset - (width * 3 + 1)] + imageData[offset - 3]) / 2));
 								offset++;
 							}
-							image.aczl(new ColorBrush(red, green, blue), col, row);
+							image.SetPixel(new ColorBrush(red, green, blue), col, row);
 						}
 					}
 					else
@@ -231,7 +231,7 @@ namespace ImageCodecs
 								blue = (imageData[offset] += PaethPredictor(imageData[offset - 3], imageData[offset - (width * 3 + 1)], imageData[offset - (width * 3 + 1) - 3]));
 								offset++;
 							}
-							image.aczl(new ColorBrush(red, green, blue), col, row);
+							image.SetPixel(new ColorBrush(red, green, blue), col, row);
 						}
 					}
 				}
@@ -247,7 +247,7 @@ namespace ImageCodecs
 				{
 					if (offset + 2 < imageData.Length)
 					{
-						image.aczl(new ColorBrush(imageData[offset], imageData[offset + 1], imageData[offset + 2]), col, row);
+						image.SetPixel(new ColorBrush(imageData[offset], imageData[offset + 1], imageData[offset + 2]), col, row);
 					}
 					offset += 3;
 				}

@@ -28,7 +28,7 @@ namespace ImageCodecs
 			NumberObjectBase permissions = null;
 			for (EntryNode item = encryptDict.Head; item != null; item = item.Next)
 			{
-				switch (item.Key.__ne6f50a213cca71416dfb4bac())
+				switch (item.Key.GetNameHash())
 				{
 					case 18:
 						revision = (NumberObjectBase)item.Value;
@@ -67,21 +67,21 @@ namespace ImageCodecs
 			// The supplied password is first treated as an owner password: its MD5 prefix
 			// RC4-decrypts the stored key to recover the user password bytes, which then feed the
 			// key computation.
-			byte[] passwordKey = DecryptWithPasswordHash(md5, bayp(userPassword), encryptDictUserKey.__nabd60ffc8bc0736f2fe41c92());
-			encryptionKey = ComputeEncryptionKey(md5, passwordKey, encryptDictUserEncryptionKey.__nabd60ffc8bc0736f2fe41c92(), encryptDictUserKey.__nabd60ffc8bc0736f2fe41c92(), permissions.GetIntValue());
+			byte[] passwordKey = DecryptWithPasswordHash(md5, PadPassword(userPassword), encryptDictUserKey.GetUndecryptedBytes());
+			encryptionKey = ComputeEncryptionKey(md5, passwordKey, encryptDictUserEncryptionKey.GetUndecryptedBytes(), encryptDictUserKey.GetUndecryptedBytes(), permissions.GetIntValue());
 			if (requestOwnerValidity)
 			{
 				KindLevel passwordLevel = KindLevel.UserAndOwner;
 				// The password level is found by comparing the stored owner value with the padding
 				// string encrypted under each candidate key, first the one derived through the
 				// owner path, then the one from the password used directly.
-				if (!bayr(encryptDictOwnerKey.__nabd60ffc8bc0736f2fe41c92(), EncryptPadding(encryptionKey)))
+				if (!KeysEqual(encryptDictOwnerKey.GetUndecryptedBytes(), EncryptPadding(encryptionKey)))
 				{
 					md5.Initialize();
 					// The MD5 object is reset before reuse so the earlier hash state cannot leak
 					// into this key.
-					encryptionKey = ComputeEncryptionKey(md5, bayp(userPassword), encryptDictUserEncryptionKey.__nabd60ffc8bc0736f2fe41c92(), encryptDictUserKey.__nabd60ffc8bc0736f2fe41c92(), permissions.GetIntValue());
-					if (!bayr(encryptDictOwnerKey.__nabd60ffc8bc0736f2fe41c92(), EncryptPadding(encryptionKey)))
+					encryptionKey = ComputeEncryptionKey(md5, PadPassword(userPassword), encryptDictUserEncryptionKey.GetUndecryptedBytes(), encryptDictUserKey.GetUndecryptedBytes(), permissions.GetIntValue());
+					if (!KeysEqual(encryptDictOwnerKey.GetUndecryptedBytes(), EncryptPadding(encryptionKey)))
 					{
 						passwordLevel = KindLevel.User;
 					}
@@ -93,15 +93,15 @@ namespace ImageCodecs
 				else
 				{
 					md5.Initialize();
-					encryptionKey = ComputeEncryptionKey(md5, bayp(userPassword), encryptDictUserEncryptionKey.__nabd60ffc8bc0736f2fe41c92(), encryptDictUserKey.__nabd60ffc8bc0736f2fe41c92(), permissions.GetIntValue());
-					if (!bayr(encryptDictOwnerKey.__nabd60ffc8bc0736f2fe41c92(), EncryptPadding(encryptionKey)))
+					encryptionKey = ComputeEncryptionKey(md5, PadPassword(userPassword), encryptDictUserEncryptionKey.GetUndecryptedBytes(), encryptDictUserKey.GetUndecryptedBytes(), permissions.GetIntValue());
+					if (!KeysEqual(encryptDictOwnerKey.GetUndecryptedBytes(), EncryptPadding(encryptionKey)))
 					{
 						passwordLevel = KindLevel.Owner;
 					}
 				}
 				base.PasswordInformation = passwordLevel;
 			}
-			else if (!bayr(encryptDictOwnerKey.__nabd60ffc8bc0736f2fe41c92(), EncryptPadding(encryptionKey)))
+			else if (!KeysEqual(encryptDictOwnerKey.GetUndecryptedBytes(), EncryptPadding(encryptionKey)))
 			{
 				// When the owner check fails, opening continues only if at least one of copying or
 				// form filling is allowed; otherwise the document is refused.
@@ -109,7 +109,7 @@ namespace ImageCodecs
 				{
 					throw new MergeStateException("Document can not be decrypted. Invalid owner password.");
 				}
-				encryptionKey = ComputeEncryptionKey(md5, bayp(userPassword), encryptDictUserEncryptionKey.__nabd60ffc8bc0736f2fe41c92(), encryptDictUserKey.__nabd60ffc8bc0736f2fe41c92(), permissions.GetIntValue());
+				encryptionKey = ComputeEncryptionKey(md5, PadPassword(userPassword), encryptDictUserEncryptionKey.GetUndecryptedBytes(), encryptDictUserKey.GetUndecryptedBytes(), permissions.GetIntValue());
 				base.OriginalEncryptionKey = encryptionKey;
 				base.PasswordInformation = KindLevel.Owner;
 			}

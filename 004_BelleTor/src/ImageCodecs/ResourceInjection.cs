@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using Graphics.BelleTor;
-using Graphics.BelleTor.Forms;
+using BelleTor.Forms;
 using Core.BelleTor.Merger;
 namespace ImageCodecs
 {
@@ -21,11 +21,11 @@ namespace ImageCodecs
 		{
 			textannot.Add(index,clone);
 		}
-		internal Graphics.BelleTor.Forms.Annotation this[int index]
+		internal global::BelleTor.Forms.Annotation this[int index]
 		{
 			get
 			{
-				return (Graphics.BelleTor.Forms.Annotation)textannot[index];
+				return (global::BelleTor.Forms.Annotation)textannot[index];
 			}
 		}
 	}

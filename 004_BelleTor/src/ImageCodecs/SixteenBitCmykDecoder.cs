@@ -36,7 +36,7 @@ namespace ImageCodecs
 						byte red = (byte)Convert.ToInt32(255f * (1f - cyan) * (1f - black));
 						byte green = (byte)Convert.ToInt32(255f * (1f - magenta) * (1f - black));
 						byte blue = (byte)Convert.ToInt32(255f * (1f - yellow) * (1f - black));
-						image.aczl(new ColorBrush(red, green, blue), j, i);
+						image.SetPixel(new ColorBrush(red, green, blue), j, i);
 						offset += 8;
 					}
 				}

@@ -48,7 +48,7 @@ namespace ImageCodecs
 						alpha = softmask[maskIndex];
 						maskIndex++;
 					}
-					image.aczl(new LuminanceBrush(imageData[offset], imageData[offset], imageData[offset], alpha / 255f), j, i);
+					image.SetPixel(new LuminanceBrush(imageData[offset], imageData[offset], imageData[offset], alpha / 255f), j, i);
 					offset += 2;
 				}
 			}

@@ -33,7 +33,7 @@ namespace ImageCodecs
 				{
 					if (offset + 5 < imageData.Length)
 					{
-						image.aczl(new ColorBrush(imageData[offset], imageData[offset + 2], imageData[offset + 4]), j, i);
+						image.SetPixel(new ColorBrush(imageData[offset], imageData[offset + 2], imageData[offset + 4]), j, i);
 					}
 					offset += 6;
 				}

@@ -37,7 +37,7 @@ namespace ImageCodecs
 				{
 					if (offset + 5 <= imageData.Length)
 					{
-						image.aczl(new LuminanceBrush(imageData[offset], imageData[offset + 2], imageData[offset + 4], softmask[maskIndex] / 255f), j, i);
+						image.SetPixel(new LuminanceBrush(imageData[offset], imageData[offset + 2], imageData[offset + 4], softmask[maskIndex] / 255f), j, i);
 					}
 					offset += 6;
 					maskIndex++;

@@ -21,7 +21,7 @@ namespace ImageCodecs
             NumberObjectBase permissions = null;
             for (EntryNode entry = encryptDictionary.Head; entry != null; entry = entry.Next)
             {
-                switch (entry.Key.__ne6f50a213cca71416dfb4bac())
+                switch (entry.Key.GetNameHash())
                 {
                     case 211216860:
                         length = (NumberObjectBase)entry.Value;
@@ -40,7 +40,7 @@ namespace ImageCodecs
                         Privileges = permissions.GetIntValue();
                         continue;
                     case 351860972:
-                        this.encryptMetadata = ((PdfBoolean)entry.Value).bcqj();
+                        this.encryptMetadata = ((PdfBoolean)entry.Value).GetValue();
                         continue;
                     default:
                         continue;
@@ -58,9 +58,9 @@ namespace ImageCodecs
                 AllowFormFiling = true;
             this.keyLength = length.GetIntValue() / 8;
             MD5 md5 = new MD5CryptoServiceProvider();
-            byte[] userPassword = this.DecryptOwnerEntry(md5, bayp(password), ownerEntry.__nabd60ffc8bc0736f2fe41c92());
-            UserPassword = userEntry.__nabd60ffc8bc0736f2fe41c92();
-            OwnerPassword = ownerEntry.__nabd60ffc8bc0736f2fe41c92();
+            byte[] userPassword = this.DecryptOwnerEntry(md5, PadPassword(password), ownerEntry.GetUndecryptedBytes());
+            UserPassword = userEntry.GetUndecryptedBytes();
+            OwnerPassword = ownerEntry.GetUndecryptedBytes();
             if (checkOnly)
             {
                 KindLevel o = this.CheckPasswords(password, documentId, ownerEntry, userEntry, permissions, md5, userPassword);
@@ -68,8 +68,8 @@ namespace ImageCodecs
             }
             else
             {
-                this.encryptionKey = this.ComputeEncryptionKey(md5, userPassword, documentId.__nabd60ffc8bc0736f2fe41c92(), ownerEntry.__nabd60ffc8bc0736f2fe41c92(), permissions.GetIntValue());
-                if (this.BytesEqual(userEntry.__nabd60ffc8bc0736f2fe41c92(), this.ComputeUserEntry(md5, documentId.__nabd60ffc8bc0736f2fe41c92(), this.encryptionKey)))
+                this.encryptionKey = this.ComputeEncryptionKey(md5, userPassword, documentId.GetUndecryptedBytes(), ownerEntry.GetUndecryptedBytes(), permissions.GetIntValue());
+                if (this.BytesEqual(userEntry.GetUndecryptedBytes(), this.ComputeUserEntry(md5, documentId.GetUndecryptedBytes(), this.encryptionKey)))
                 {
                     this.OriginalEncryptionKey = this.encryptionKey;
                     OwnerKeyAppliedForDecryption = true;
@@ -78,9 +78,9 @@ namespace ImageCodecs
                 }
                 else
                 {
-                    this.encryptionKey = this.ComputeEncryptionKey(md5, bayp(password), documentId.__nabd60ffc8bc0736f2fe41c92(), ownerEntry.__nabd60ffc8bc0736f2fe41c92(), permissions.GetIntValue());
-                    byte[] computedUserEntry = this.ComputeUserEntry(md5, documentId.__nabd60ffc8bc0736f2fe41c92(), this.encryptionKey);
-                    if (this.BytesEqual(userEntry.__nabd60ffc8bc0736f2fe41c92(), computedUserEntry) && (AllowFormFiling || ContentCopyingallowed))
+                    this.encryptionKey = this.ComputeEncryptionKey(md5, PadPassword(password), documentId.GetUndecryptedBytes(), ownerEntry.GetUndecryptedBytes(), permissions.GetIntValue());
+                    byte[] computedUserEntry = this.ComputeUserEntry(md5, documentId.GetUndecryptedBytes(), this.encryptionKey);
+                    if (this.BytesEqual(userEntry.GetUndecryptedBytes(), computedUserEntry) && (AllowFormFiling || ContentCopyingallowed))
                     {
                         OwnerKeyAppliedForDecryption = false;
                         this.OriginalEncryptionKey = this.encryptionKey;
@@ -97,18 +97,18 @@ namespace ImageCodecs
         private KindLevel CheckPasswords(string password, StringObjectBase documentId, StringObjectBase ownerEntry, StringObjectBase userEntry, NumberObjectBase permissions, MD5 md5, byte[] userPassword)
         {
             KindLevel result = KindLevel.Both;
-            byte[] ownerKey = this.ComputeEncryptionKey(md5, userPassword, documentId.__nabd60ffc8bc0736f2fe41c92(), ownerEntry.__nabd60ffc8bc0736f2fe41c92(), permissions.GetIntValue());
-            if (!this.BytesEqual(userEntry.__nabd60ffc8bc0736f2fe41c92(), this.ComputeUserEntry(md5, documentId.__nabd60ffc8bc0736f2fe41c92(), ownerKey)))
+            byte[] ownerKey = this.ComputeEncryptionKey(md5, userPassword, documentId.GetUndecryptedBytes(), ownerEntry.GetUndecryptedBytes(), permissions.GetIntValue());
+            if (!this.BytesEqual(userEntry.GetUndecryptedBytes(), this.ComputeUserEntry(md5, documentId.GetUndecryptedBytes(), ownerKey)))
             {
-                byte[] userKey = this.ComputeEncryptionKey(md5, bayp(password), documentId.__nabd60ffc8bc0736f2fe41c92(), ownerEntry.__nabd60ffc8bc0736f2fe41c92(), permissions.GetIntValue());
-                byte[] computedUserEntry = this.ComputeUserEntry(md5, documentId.__nabd60ffc8bc0736f2fe41c92(), userKey);
-                result = !this.BytesEqual(userEntry.__nabd60ffc8bc0736f2fe41c92(), computedUserEntry) ? KindLevel.Invalid : KindLevel.User;
+                byte[] userKey = this.ComputeEncryptionKey(md5, PadPassword(password), documentId.GetUndecryptedBytes(), ownerEntry.GetUndecryptedBytes(), permissions.GetIntValue());
+                byte[] computedUserEntry = this.ComputeUserEntry(md5, documentId.GetUndecryptedBytes(), userKey);
+                result = !this.BytesEqual(userEntry.GetUndecryptedBytes(), computedUserEntry) ? KindLevel.Invalid : KindLevel.User;
             }
             else
             {
-                byte[] userKey = this.ComputeEncryptionKey(md5, bayp(password), documentId.__nabd60ffc8bc0736f2fe41c92(), ownerEntry.__nabd60ffc8bc0736f2fe41c92(), permissions.GetIntValue());
-                byte[] computedUserEntry = this.ComputeUserEntry(md5, documentId.__nabd60ffc8bc0736f2fe41c92(), userKey);
-                if (!this.BytesEqual(userEntry.__nabd60ffc8bc0736f2fe41c92(), computedUserEntry))
+                byte[] userKey = this.ComputeEncryptionKey(md5, PadPassword(password), documentId.GetUndecryptedBytes(), ownerEntry.GetUndecryptedBytes(), permissions.GetIntValue());
+                byte[] computedUserEntry = this.ComputeUserEntry(md5, documentId.GetUndecryptedBytes(), userKey);
+                if (!this.BytesEqual(userEntry.GetUndecryptedBytes(), computedUserEntry))
                     result = KindLevel.Owner;
             }
             return result;

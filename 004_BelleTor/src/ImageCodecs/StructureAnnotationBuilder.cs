@@ -1,5 +1,5 @@
 using Core.BelleTor.Merger;
-using Core.BelleTor.Merger.Forms;
+using BelleTor.Merger.Forms;
 using ceTe.BelleTor.Merger.Parser;
 using PdfMerging;
 using Units;

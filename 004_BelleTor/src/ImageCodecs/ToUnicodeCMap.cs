@@ -605,7 +605,7 @@ namespace ImageCodecs
             WriteHexDigit(count);
             buffer[length++] = (byte)'>';
         }
-        internal void MergeGlyphMap(Dictionary<int, long> glyphMap)
+        internal void MergeUnicodeMapping(Dictionary<int, long> glyphMap)
         {
             System.Collections.Generic.Dictionary<int, long>.Enumerator enumerator = glyphMap.GetEnumerator();
             while (enumerator.MoveNext())

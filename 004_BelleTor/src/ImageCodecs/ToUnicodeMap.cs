@@ -230,7 +230,7 @@ namespace ImageCodecs
 					if (parts[2].StartsWith("["))
 					{
 						string[] targets = null;
-						if (parts[2].Contains(' '))
+						if (parts[2].Contains(" "))
 						{
 							targets = parts[2].Remove(parts[2].IndexOf('['), 1).Remove(parts[2].IndexOf(']') - 1, 1).Trim()
 								.Split(' ');
@@ -500,7 +500,7 @@ namespace ImageCodecs
 			{
 				string[] parts = null;
 				string bound = null;
-				if (item.Contains(' '))
+				if (item.Contains(" "))
 				{
 					parts = item.Split(' ');
 					bound = parts[1].Remove(parts[1].IndexOf('<'), 1).Remove(parts[1].IndexOf('>') - 1, 1).Trim();

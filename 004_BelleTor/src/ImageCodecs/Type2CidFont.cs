@@ -173,7 +173,7 @@ namespace ImageCodecs
 		/// Two arrays count as the same only when every element is an indirect reference to the
 		/// same object number; any direct object makes the result false.
 		/// </summary>
-		internal bool IsSameDescendantFonts(PdfArray fontArray)
+		internal bool HasSameDescendants(PdfArray fontArray)
 		{
 			if(descendantFontArray.Length != fontArray.Length)
 			{
@@ -319,7 +319,7 @@ namespace ImageCodecs
 		/// Adds only the CIDs that are not already present, so existing widths always win. Returns
 		/// true if anything was added, and does nothing if this font has no widths.
 		/// </summary>
-		internal bool MergeWidths(SortedDictionary<int, int> glyfWidths)
+		internal bool MergeGlyphWidths(SortedDictionary<int, int> glyfWidths)
 		{
 			bool retValue = false;
 
@@ -480,7 +480,7 @@ namespace ImageCodecs
 		/// byte array may already have been partly changed, and it still stays assigned as the
 		/// merged map.
 		/// </summary>
-		internal bool MergeCidToGidMap(StreamObject map)
+		internal bool IsCidToGidMapCompatible(StreamObject map)
 		{
 			Byte[] mapStmBytes = map.GetRawData();
             Byte[] currMapStmBytes = cidToGidMap.GetRawData();

@@ -48,7 +48,7 @@ namespace ImageModels
                 case Drawing.FormatCode.Palette:
                     returnValue = new PaletteImage(height, width);
                     break;
-                case Drawing.FormatCode.Gray16:
+                case Drawing.FormatCode.GrayAlpha16:
                     returnValue = new Gray16Image(height, width);
                     break;
                 case Drawing.FormatCode.GrayAlpha:

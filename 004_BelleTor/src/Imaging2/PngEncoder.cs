@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using App.Imaging;
-using bb;
+using Quantization;
 using Compression;
 using Drawing;
 using ImageModels;
@@ -156,7 +156,7 @@ namespace Imaging2
 
             // Copies only the bytes written; the spare capacity of the MemoryStream buffer is
             // dropped.
-            return ByteConverter.subArray(tempstream.GetBuffer(), 0, (int)tempstream.Length);
+            return ByteConverter.Slice(tempstream.GetBuffer(), 0, (int)tempstream.Length);
         }
         /// <summary>
         /// writes the image header information
@@ -167,14 +167,14 @@ namespace Imaging2
             // Holds 4 bytes of type, 4 of width, 4 of height and 5 info bytes, 17 in all. The CRC
             // covers type and data, and the length field counts only the 13 data bytes.
             byte[] ch = new byte[17];
-            ByteConverter.getbytes("IHDR".ToCharArray()).CopyTo(ch, 0);
-            ByteConverter.getbytes((uint)_Width).CopyTo(ch, 4);
-            ByteConverter.getbytes((uint)_Height).CopyTo(ch, 8);
+            ByteConverter.ToBytes("IHDR".ToCharArray()).CopyTo(ch, 0);
+            ByteConverter.ToBytes((uint)_Width).CopyTo(ch, 4);
+            ByteConverter.ToBytes((uint)_Height).CopyTo(ch, 8);
             _info.CopyTo(ch, 12);
             // The chunk length excludes the type code, so it is 13 and not 17.
-            tempstream.Write(ByteConverter.getbytes((uint)13), 0, 4);
+            tempstream.Write(ByteConverter.ToBytes((uint)13), 0, 4);
             tempstream.Write(ch, 0, ch.Length);
-            tempstream.Write(Crc32.computebytes(ch, ch.Length), 0, 4);
+            tempstream.Write(Crc32.Compute(ch, ch.Length), 0, 4);
         }
         /// <summary>
         /// writes the IDAT chunk (compressed/filtered)
@@ -226,7 +226,7 @@ namespace Imaging2
                     zcsize = zcsize + comp.deflate(cdata, zcsize, (cdata.Length - zcsize));
                 }
             // Trims the output buffer to the compressed size.
-            cdata = ByteConverter.subArray(cdata, 0, zcsize);
+            cdata = ByteConverter.Slice(cdata, 0, zcsize);
 
             // The type code and data sit in one array so that one CRC covers both. The length
             // written below subtracts the 4 type bytes.
@@ -239,14 +239,14 @@ namespace Imaging2
             cdata.CopyTo(imagedata, 4);
 
             //write length
-            tempstream.Write(ByteConverter.getbytes((uint)(imagedata.Length - 4)), 0, 4);
+            tempstream.Write(ByteConverter.ToBytes((uint)(imagedata.Length - 4)), 0, 4);
 
             //write data
             tempstream.Write(imagedata, 0, imagedata.Length);
 
             //crc 
 
-            tempstream.Write(Crc32.computebytes(imagedata, imagedata.Length), 0, 4);
+            tempstream.Write(Crc32.Compute(imagedata, imagedata.Length), 0, 4);
         }
         /// <summary>
         /// writes the IEND chunk
@@ -259,11 +259,11 @@ namespace Imaging2
             // these four bytes only.
             byte[] iend = new byte[] { 73, 69, 78, 68 };
             //write zero length
-            tempstream.Write(ByteConverter.getbytes((uint)0), 0, 4);
+            tempstream.Write(ByteConverter.ToBytes((uint)0), 0, 4);
 
             //write IEND
             tempstream.Write(iend, 0, iend.Length);
-            tempstream.Write(Crc32.computebytes(iend, iend.Length), 0, 4);
+            tempstream.Write(Crc32.Compute(iend, iend.Length), 0, 4);
         }
         /// <summary>
         /// writes PLTE chunk (only in case of indexed color (color type = 3))
@@ -274,12 +274,12 @@ namespace Imaging2
             // The length field is the palette size alone; the CRC covers the "PLTE" type plus the
             // palette.
             byte[] plte = new byte[4 + _paletteic.Length];
-            ByteConverter.getbytes("PLTE".ToCharArray()).CopyTo(plte, 0);
+            ByteConverter.ToBytes("PLTE".ToCharArray()).CopyTo(plte, 0);
             _paletteic.CopyTo(plte, 4);
 
-            tempstream.Write(ByteConverter.getbytes((uint)_paletteic.Length), 0, 4);
+            tempstream.Write(ByteConverter.ToBytes((uint)_paletteic.Length), 0, 4);
             tempstream.Write(plte, 0, plte.Length);
-            tempstream.Write(Crc32.computebytes(plte, plte.Length), 0, 4);
+            tempstream.Write(Crc32.Compute(plte, plte.Length), 0, 4);
         }
 
         /// <summary>
@@ -503,7 +503,7 @@ namespace Imaging2
             // narrower than ActualWidth.
             if (ptr < res.Length)
             {
-                res = ByteConverter.subArray(res, 0, ptr);
+                res = ByteConverter.Slice(res, 0, ptr);
             }
             return res;
         }

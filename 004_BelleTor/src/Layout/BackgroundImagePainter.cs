@@ -1,6 +1,6 @@
 using System;
 using App.Html.Styling;
-using ceTe.BelleTor.Imaging;
+using Graphics.BelleTor.Imaging;
 using Core.BelleTor.IO;
 using Graphics.BelleTor;
 using Units;

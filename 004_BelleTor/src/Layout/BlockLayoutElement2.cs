@@ -96,8 +96,8 @@ namespace Layout
             if (Lines == null)
             {
                 writer.DocumentWriter.DrawOrder++;
-                paragraphElement.__n981ef491fd1409164631dced(writer);
-                Graphics.BelleTor.PdfDocumentHelper.afwn(writer);
+                paragraphElement.BeginMarkedContent(writer);
+                Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);
             }
             if (isBlockElement)
             {

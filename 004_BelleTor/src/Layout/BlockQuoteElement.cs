@@ -116,8 +116,8 @@ namespace Layout
             if (base.Lines == null)
             {
                 obj.DocumentWriter.DrawOrder += 1;
-                belleTorTaggedParent.BeginTag(obj);
-                Graphics.BelleTor.PdfDocumentHelper.WriteTagMarker(obj);
+                belleTorTaggedParent.BeginMarkedContent(obj);
+                Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(obj);
             }
             // Block quotes draw through the annotated inline path, while inline ones draw like
             // containers.

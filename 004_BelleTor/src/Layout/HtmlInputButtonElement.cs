@@ -224,7 +224,7 @@ namespace Layout {
                 // The draw order is incremented before the tag is written, so the tag records the
                 // new order.
                 Writer.DocumentWriter.DrawOrder += 1;
-                Tag.__n981ef491fd1409164631dced(Writer);
+                Tag.BeginMarkedContent(Writer);
 
 
                 if (NeedElementYAdjustment) {
@@ -248,7 +248,7 @@ namespace Layout {
                 Writer.Write_Do(ImageShapeObject);
                 Writer.Write_Q();
 
-                PdfDocumentHelper.afwn(Writer);
+                PdfDocumentHelper.EndMarkedContent(Writer);
 
 
             }

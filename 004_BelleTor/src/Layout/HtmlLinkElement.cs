@@ -276,8 +276,8 @@ namespace Layout
 				// With no lines to lay out, the link structure element is written straight away,
 				// using the next draw order.
 				writer.DocumentWriter.DrawOrder += 1;
-				link.__n981ef491fd1409164631dced(writer);
-				Graphics.BelleTor.PdfDocumentHelper.afwn(writer);
+				link.BeginMarkedContent(writer);
+				Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);
 			}
 
 			// Unlike Draw2, this path does not resolve relative hrefs against the base URI.
@@ -291,14 +291,14 @@ namespace Layout
 						anchorLink=new AnchorLink(href, base.HtmlAreaRef);
 
 					anchorLink.augt(writer, (float) Units.Length2.aiss(x), (float) Units.Length2.aiss(y), this, link);
-					Graphics.BelleTor.PdfDocumentHelper.afwn(writer);
+					Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);
 
 				}
 				else
 				{
 					linkAnnotation=new LinkAnnotation(href);
 					linkAnnotation.PlaceTaggedAnnotation(writer, (float) Units.Length2.aiss(x), (float) Units.Length2.aiss(y), this, link);
-					Graphics.BelleTor.PdfDocumentHelper.afwn(writer);
+					Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);
 				}
 			}
 		}

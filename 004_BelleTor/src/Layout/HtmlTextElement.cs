@@ -404,10 +404,10 @@ internal class HtmlTextElement : LayoutElement
 				// The text's marked content is closed and a separate sequence is opened for the
 				// line, so that the decoration stroke is drawn in graphics mode outside the text
 				// tag.
-				PdfDocumentHelper.afwn(writer);
+				PdfDocumentHelper.EndMarkedContent(writer);
 				writer.SetGraphicsMode();
 				isTagged = false;
-				dag.__n981ef491fd1409164631dced(writer);
+				dag.BeginMarkedContent(writer);
 				writer.SetGraphicsMode();
 				writer.SetLineWidth(fontSize * 0.05f);
 				writer.SetLineCap(ddc.Butt);
@@ -415,7 +415,7 @@ internal class HtmlTextElement : LayoutElement
 				writer.Write_m_(x, y);
 				writer.Write_l_(x + (float)Width, y);
 				writer.Write_S();
-				PdfDocumentHelper.afwn(writer);
+				PdfDocumentHelper.EndMarkedContent(writer);
 				isTagged = false;
 			}
 			y = originalY;
@@ -1427,7 +1427,7 @@ internal class HtmlTextElement : LayoutElement
 						};
 						element = paragraphElement;
 					}
-					element.__n981ef491fd1409164631dced(writer);
+					element.BeginMarkedContent(writer);
 					// With no default leading, the line leading passed in by the line is used as
 					// the tag attribute.
 					if (defaultLeading == 0f)
@@ -1448,13 +1448,13 @@ internal class HtmlTextElement : LayoutElement
 						{
 							Parent = element
 						};
-						decorationElement.__n981ef491fd1409164631dced(writer);
+						decorationElement.BeginMarkedContent(writer);
 						isTagged = true;
 					}
 					else
 					{
 						decorationElement = element;
-						decorationElement.__n981ef491fd1409164631dced(writer);
+						decorationElement.BeginMarkedContent(writer);
 						isTagged = true;
 					}
 				}
@@ -1471,7 +1471,7 @@ internal class HtmlTextElement : LayoutElement
 				// decorations.
 				if (isTagged)
 				{
-					PdfDocumentHelper.afwn(writer);
+					PdfDocumentHelper.EndMarkedContent(writer);
 					writer.SetGraphicsMode();
 				}
 			}

@@ -1,6 +1,6 @@
 namespace Layout {
     using App.Html.Styling;
-    using ceTe.BelleTor.Imaging;
+    using Graphics.BelleTor.Imaging;
     using System;
     using System.Collections.Generic;
 

@@ -1,5 +1,5 @@
 namespace Layout {
-    using ceTe.BelleTor.Imaging;
+    using Graphics.BelleTor.Imaging;
     using Units;
 
     /// <summary>

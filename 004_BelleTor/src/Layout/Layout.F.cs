@@ -145,7 +145,7 @@ namespace Layout
             // The draw order is increased before the annotation tag is written, so this object
             // gets its own slot in the drawing sequence.
             writer.DocumentWriter.DrawOrder++;
-            lassociatedelement.__n981ef491fd1409164631dced(writer);
+            lassociatedelement.BeginMarkedContent(writer);
             if ((Relation == ResultKind.First) || (Relation == ResultKind.Last))
             {
                 relations.Add(new RelationEntry(GetHashCode(), lassociatedelement));
@@ -174,7 +174,7 @@ namespace Layout
             }
             // Closes the marked content that was opened for the annotation tag above. It must come
             // after the placeholder is drawn, so the rectangle stays inside the tag.
-            Graphics.BelleTor.PdfDocumentHelper.afwn(writer);
+            Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);
         }
 
         internal override LayoutElement Clone()

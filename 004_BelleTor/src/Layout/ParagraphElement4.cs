@@ -99,8 +99,8 @@ namespace Layout
             if (Lines == null)
             {
                 writer.DocumentWriter.DrawOrder = writer.DocumentWriter.DrawOrder + 1;
-                paragraph.BeginContent(writer);
-                PdfDocumentHelper.EndContent(writer);
+                paragraph.BeginMarkedContent(writer);
+                PdfDocumentHelper.EndMarkedContent(writer);
             }
 
             if (IsBlockElement)

@@ -891,8 +891,8 @@ internal class TableCellElement : BoxLayoutElement
 			// A cell with no lines would otherwise leave no mark in the structure tree, so the
 			// empty TD or TH is written explicitly with the next draw order.
 			writer.DocumentWriter.DrawOrder++;
-			cellElement.__n981ef491fd1409164631dced(writer);
-			PdfDocumentHelper.afwn(writer);
+			cellElement.BeginMarkedContent(writer);
+			PdfDocumentHelper.EndMarkedContent(writer);
 		}
 		X = x;
 		Y = lineY;

@@ -180,9 +180,9 @@ namespace Layout
             // The draw order is raised before the tag opens so the tagged content gets its own
             // place in the draw order.
             writer.DocumentWriter.DrawOrder = writer.DocumentWriter.DrawOrder + 1;
-            paratag.BeginTag(writer);
+            paratag.BeginMarkedContent(writer);
             this.Draw2(writer, x, y);
-            Graphics.BelleTor.PdfDocumentHelper.EndTag(writer);
+            Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);
         }
 
         internal override LayoutElement Clone()

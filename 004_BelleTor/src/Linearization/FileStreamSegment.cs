@@ -34,13 +34,13 @@ namespace Linearization
 
         internal override void WriteTo(Stream stream)
         {
-            stream.Write(StreamMarkers.StreamBegin, 0, StreamMarkers.StreamBegin.Length);
+            stream.Write(StreamMarkers.StreamKeyword, 0, StreamMarkers.StreamKeyword.Length);
             // Reset with the owning object's number, so SetEncryption must have been called before
             // writing.
             this.encrypter.Reset(this.objectNumber);
             this.parser.Seek(this.offset);
             this.parser.CopyEncryptedTo(stream, this.length, this.encrypter);
-            stream.Write(StreamMarkers.StreamEnd, 0, StreamMarkers.StreamEnd.Length);
+            stream.Write(StreamMarkers.EndStreamKeyword, 0, StreamMarkers.EndStreamKeyword.Length);
         }
 
         internal override int Length

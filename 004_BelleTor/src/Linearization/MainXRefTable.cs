@@ -54,7 +54,7 @@ namespace Linearization
 		internal void WriteTo(Stream stream)
 		{
 			base.Buff = new byte[this.length];
-			base.WriteBytes(PdfWriterBase.XRefHeader);
+			base.WriteBytes(PdfWriterBase.XrefSubsection);
 			base.WriteInt(this.size);
 			base.WriteBytes(PdfWriterBase.FreeEntry);
 			for (int i = 0; i < this.document.DocumentCatalogIndex; i++)
@@ -72,7 +72,7 @@ namespace Linearization
 			base.WriteHex(this.document.Writer.ID);
 			base.WriteArrayEnd();
 			base.WriteDictEnd();
-			base.WriteBytes(PdfWriterBase.StartXRefKeyword);
+			base.WriteBytes(PdfWriterBase.StartXref);
 			// startxref points to the first-page cross-reference, not to this table.
 			base.WriteLong(this.document.FirstPageXRef.Position);
 			base.WriteBytes(PdfWriterBase.EofMarker);

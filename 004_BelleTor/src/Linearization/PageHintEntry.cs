@@ -12,12 +12,12 @@ namespace Linearization
 
 		internal void ResetSegment()
 		{
-			this.indirectObject.Segments.Reset();
+			this.indirectObject.Segments.MarkAllPlaced();
 		}
 
 		internal void AssignSegmentIndex(int val)
 		{
-			this.indirectObject.Segments.AssignIndex(val);
+			this.indirectObject.Segments.UpdateOrderAll(val);
 		}
 
 		internal IndirectObject IndirectObject
@@ -59,7 +59,7 @@ namespace Linearization
 		internal void UpdateCounts()
 		{
 			this.pageObjectCount = this.indirectObject.CountObjects();
-			this.sharedObjectCount = this.indirectObject.Segments.CountSharedObjects();
+			this.sharedObjectCount = this.indirectObject.Segments.CountPageEntries();
 		}
 
 		internal void UpdatePageCount()
@@ -76,12 +76,12 @@ namespace Linearization
 
 		internal void WriteSegmentEntries(ChunkedBitBuffer buffer, int bits, SharedObjectHintTable sharedHints)
 		{
-			this.indirectObject.Segments.WriteEntries(buffer, bits, sharedHints);
+			this.indirectObject.Segments.WriteHints(buffer, bits, sharedHints);
 		}
 
 		internal void WriteSegmentData(ChunkedBitBuffer buffer)
 		{
-			this.indirectObject.Segments.WriteData(buffer);
+			this.indirectObject.Segments.WriteHintSegments(buffer);
 		}
 
 		private int pageObjectCount;

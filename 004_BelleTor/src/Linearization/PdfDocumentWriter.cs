@@ -324,7 +324,7 @@ namespace Linearization
             {
                 // The segment refers to the live buffer rather than a copy; this is why filled
                 // buffers are retired instead of reused.
-                this.CurrentObject.Segments.Add(new ByteArrayContent(this.BufferBytes, this.SegmentStart, this.BufferOffset - this.SegmentStart));
+                this.CurrentObject.Segments.AddPart(new ByteArrayContent(this.BufferBytes, this.SegmentStart, this.BufferOffset - this.SegmentStart));
                 this.SegmentStart = this.BufferOffset;
             }
         }
@@ -930,7 +930,7 @@ namespace Linearization
             this.FlushSegment();
             // The reference goes into its own segment because the target's final number and
             // position are only known once the table is built.
-            this.CurrentObject.Segments.Add(new IndirectReferenceContent(this.objectTable.GetOrCreate(objectNumber)));
+            this.CurrentObject.Segments.AddReference(new IndirectReferenceContent(this.objectTable.GetOrCreate(objectNumber)));
             this.NeedsSeparator = true;
         }
 
@@ -938,7 +938,7 @@ namespace Linearization
         {
             this.WriteSeparator();
             this.FlushSegment();
-            this.CurrentObject.Segments.AddShallow(new IndirectReferenceContent(this.objectTable.GetOrCreate(objectNumber)));
+            this.CurrentObject.Segments.AddReferenceOnly(new IndirectReferenceContent(this.objectTable.GetOrCreate(objectNumber)));
             this.NeedsSeparator = true;
         }
 
@@ -960,7 +960,7 @@ namespace Linearization
             this.FlushSegment();
             // Stream data is stored by reference, not copied into the buffer, so the caller's
             // array must stay unchanged until the document is written.
-            this.CurrentObject.Segments.Add(new RawStreamObject(data, start, length));
+            this.CurrentObject.Segments.AddPart(new RawStreamObject(data, start, length));
         }
 
         internal override void WriteStreamWithoutEncryption(byte[] data, int start, int length)
@@ -968,7 +968,7 @@ namespace Linearization
             this.CurrentObject.PageOrder |= 128;
             this.StreamBytesWritten += length;
             this.FlushSegment();
-            this.CurrentObject.Segments.Add(new RawStreamObject(data, start, length));
+            this.CurrentObject.Segments.AddPart(new RawStreamObject(data, start, length));
         }
 
         internal override void WriteEncryptedStream(byte[] data, int length)
@@ -983,7 +983,7 @@ namespace Linearization
             // An exact multiple still gets a full 16 bytes of padding.
             this.StreamBytesWritten += length + 16 + (16 - length % 16);
             this.FlushSegment();
-            this.CurrentObject.Segments.Add(new EncryptedStream(data, start, length));
+            this.CurrentObject.Segments.AddPart(new EncryptedStream(data, start, length));
         }
 
         internal override void WriteStream(StreamSource source)
@@ -991,7 +991,7 @@ namespace Linearization
             this.CurrentObject.PageOrder |= 128;
             this.StreamBytesWritten += source.Length;
             this.FlushSegment();
-            this.CurrentObject.Segments.Add(new StreamObject(source));
+            this.CurrentObject.Segments.AddPart(new StreamObject(source));
         }
 
         internal override void WriteSegmentedStream(PdfStreamParser parser, int length)
@@ -999,7 +999,7 @@ namespace Linearization
             this.CurrentObject.PageOrder |= 128;
             this.StreamBytesWritten += length;
             this.FlushSegment();
-            this.CurrentObject.Segments.Add(new PageContentStream(parser, length));
+            this.CurrentObject.Segments.AddPart(new PageContentStream(parser, length));
         }
 
         public override int WriteStreamWithCompression(byte[] data, int length)
@@ -1014,7 +1014,7 @@ namespace Linearization
             compressor.Write(data, 0, length);
             compressor.Finish();
             compressedLength = compressor.Read(this.BufferBytes, this.BufferOffset, compressedLength);
-            this.CurrentObject.Segments.Add(new RawStreamObject(this.BufferBytes, this.BufferOffset, compressedLength));
+            this.CurrentObject.Segments.AddPart(new RawStreamObject(this.BufferBytes, this.BufferOffset, compressedLength));
             this.BufferOffset += compressedLength;
             // The compressed bytes already form their own segment, so the next segment must start
             // after them rather than include them again.

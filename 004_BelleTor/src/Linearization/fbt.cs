@@ -218,7 +218,7 @@ namespace Linearization
         {
             // The buffer is exactly len bytes, so writing more than the estimate throws an index
             // exception.
-            buffer = new byte[len];
+            Buff = new byte[len];
             WriteBytes(XrefKeyword);
 
             WriteInt(endOfFirstPageXRefTable);
@@ -273,7 +273,7 @@ namespace Linearization
             WriteDictEnd();
             WriteBytes(StartXref);
             // The startxref value here is a single zero digit.
-            buffer[WriteOffset++] = 48;
+            Buff[WriteOffset++] = 48;
             WriteBytes(EofMarker);
             // Pads with spaces and ends with one newline, so the section is exactly len bytes and
             // matches the size already used for later offsets.
@@ -282,7 +282,7 @@ namespace Linearization
                 WriteSpace();
             }
             WriteNewline();
-            outputStream.Write(buffer, 0, WriteOffset);
+            outputStream.Write(Buff, 0, WriteOffset);
         }
 
         internal long Position { get => pos; set => pos = value; }
@@ -298,7 +298,7 @@ namespace Linearization
     //_________________________________________________________________________
     internal class PdfWriterBase
     {
-        protected internal byte[] buffer;
+        protected internal byte[] Buff;
         protected internal int WriteOffset;
         internal PdfWriterBase() { }
 
@@ -309,28 +309,28 @@ namespace Linearization
         /// </summary>
         protected void WriteBytes(byte[] b)
         {
-            Array.Copy(b, 0, buffer, WriteOffset, b.Length);
+            Array.Copy(b, 0, Buff, WriteOffset, b.Length);
             WriteOffset += b.Length;
         }
 
         protected void WriteName(byte[] b)
         {
-            buffer[WriteOffset++] = 47;
-            Array.Copy(b, 0, buffer, WriteOffset, b.Length);
+            Buff[WriteOffset++] = 47;
+            Array.Copy(b, 0, Buff, WriteOffset, b.Length);
             WriteOffset += b.Length;
         }
 
         protected void WriteName(byte b)
         {
-            buffer[WriteOffset++] = 47;
-            buffer[WriteOffset++] = b;
+            Buff[WriteOffset++] = 47;
+            Buff[WriteOffset++] = b;
         }
 
         /// <summary>
         /// Counts the decimal digits of a non-negative value. Anything below 10, including 0 and
         /// negative numbers, counts as 1.
         /// </summary>
-        protected int CountDigits(int num)
+        protected internal static int CountDigits(int num)
         {
             if (num < 10)
             {
@@ -374,7 +374,7 @@ namespace Linearization
             }
         }
 
-        protected int CountDigits(Int64 num)
+        protected internal static int CountDigits(Int64 num)
         {
             if (num < 10)
             {
@@ -456,30 +456,30 @@ namespace Linearization
 
         protected void WriteSpace()
         {
-            buffer[WriteOffset++] = 32;
+            Buff[WriteOffset++] = 32;
         }
 
         protected void WriteNewline()
         {
-            buffer[WriteOffset++] = 10;
+            Buff[WriteOffset++] = 10;
         }
         protected void WriteDictEnd()
         {
-            buffer[WriteOffset++] = 62;
-            buffer[WriteOffset++] = 62;
+            Buff[WriteOffset++] = 62;
+            Buff[WriteOffset++] = 62;
         }
         protected void WriteDictStart()
         {
-            buffer[WriteOffset++] = 60;
-            buffer[WriteOffset++] = 60;
+            Buff[WriteOffset++] = 60;
+            Buff[WriteOffset++] = 60;
         }
         protected void WriteArrayEnd()
         {
-            buffer[WriteOffset++] = 93;
+            Buff[WriteOffset++] = 93;
         }
         protected void WriteArrayStart()
         {
-            buffer[WriteOffset++] = 91;
+            Buff[WriteOffset++] = 91;
         }
         protected void WriteObjectHeader(int num)
         {
@@ -506,7 +506,7 @@ namespace Linearization
             {
                 // Each step yields one digit from 0 to 9, so the byte cast never truncates.
                 int c = (byte)(num / i);
-                buffer[WriteOffset++] = (byte)(c + 48);
+                Buff[WriteOffset++] = (byte)(c + 48);
                 num -= c * i;
             }
             WriteBytes(InUseSuffix);
@@ -549,14 +549,14 @@ namespace Linearization
                 int c = (byte)(num / r);
                 if (started || c > 0)
                 {
-                    buffer[WriteOffset++] = (byte)(c + 48);
+                    Buff[WriteOffset++] = (byte)(c + 48);
                     started = true;
                 }
                 num -= c * r;
             }
             if (!started)
             {
-                buffer[WriteOffset++] = 48;
+                Buff[WriteOffset++] = 48;
             }
         }
 
@@ -609,25 +609,25 @@ namespace Linearization
                 int c = (byte)(num / r);
                 if (started || c > 0)
                 {
-                    buffer[WriteOffset++] = (byte)(c + 48);
+                    Buff[WriteOffset++] = (byte)(c + 48);
                     started = true;
                 }
                 num -= c * r;
             }
             if (!started)
             {
-                buffer[WriteOffset++] = 48;
+                Buff[WriteOffset++] = 48;
             }
         }
         protected void WriteHex(byte[] st)
         {
 
-            buffer[WriteOffset++] = 60;
+            Buff[WriteOffset++] = 60;
             for (int i = 0; i < st.Length; i++)
             {
                 WriteHexByte(st[i]);
             }
-            buffer[WriteOffset++] = 62;
+            Buff[WriteOffset++] = 62;
 
         }
         private void WriteHexByte(byte b)
@@ -644,10 +644,10 @@ namespace Linearization
         {
             if (b < 10)
             {
-                buffer[WriteOffset++] = (byte)(b + 48);
+                Buff[WriteOffset++] = (byte)(b + 48);
                 return;
             }
-            buffer[WriteOffset++] = (byte)(b + 87);
+            Buff[WriteOffset++] = (byte)(b + 87);
         }
 
         /// <summary>
@@ -656,7 +656,7 @@ namespace Linearization
         /// </summary>
         protected void WriteReference(IndirectObject item)
         {
-            item.WriteHeader(buffer, WriteOffset);
+            item.WriteHeader(Buff, WriteOffset);
             WriteOffset += item.ObjectNumberLength;
             WriteBytes(RefSuffix);
         }
@@ -722,7 +722,7 @@ namespace Linearization
             length += CountDigits(stream.Length);
             length += CountDigits(sharedHintOffset);
             length += CountDigits(infoHintOffset);
-            buffer = new byte[length];
+            Buff = new byte[length];
             WriteObjectHeader(objectNumber);
             WriteDictStart();
             WriteName(LengthKey);
@@ -749,9 +749,9 @@ namespace Linearization
         /// </summary>
         internal void WriteBody(System.IO.Stream sharedOutputStream)
         {
-            sharedOutputStream.Write(buffer, 0, streamStart);
+            sharedOutputStream.Write(Buff, 0, streamStart);
             stream.WriteTo(sharedOutputStream);
-            sharedOutputStream.Write(buffer, streamStart, WriteOffset - streamStart);
+            sharedOutputStream.Write(Buff, streamStart, WriteOffset - streamStart);
         }
         internal long Position { get => pos; set => pos = value; }
 

@@ -1130,7 +1130,7 @@ namespace OpenTypeLayout
 			}
 		}
 
-		internal void Serialize(Fonts.TableBuilder builder, int tableIndex)
+		internal void WriteTable(Fonts.TableBuilder builder, int tableIndex)
 		{
 			builder.PadToFourBytes();
 			builder.WriteTableRecord(tableIndex, Data.Length, tableTag);

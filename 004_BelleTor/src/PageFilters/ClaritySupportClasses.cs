@@ -1,6 +1,6 @@
 using Graphics.BelleTor;
 using BelleTor.LayoutEngine;
-using Core.BelleTor.LayoutEngine.Data;
+using BelleTor.LayoutEngine.Data;
 using System.Collections.Generic;
 using Core.BelleTor.IO;
 using BelleTor.PageElements;

@@ -1,4 +1,4 @@
-using Core.BelleTor.Merger.Forms;
+using BelleTor.Merger.Forms;
 
 
 namespace PdfMerging

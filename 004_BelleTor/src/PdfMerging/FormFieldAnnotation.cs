@@ -1,4 +1,4 @@
-using Core.BelleTor.Merger.Forms;
+using BelleTor.Merger.Forms;
 
 using System.Collections.Generic;
 
@@ -6,12 +6,12 @@ namespace PdfMerging
 {
 	internal class FormFieldAnnotation : PdfObjectWrapper, ceTe.BelleTor.Merger.Parser.IAnnotationInfo
 	{
-		private Core.BelleTor.Merger.Forms.AnnotationField annotationField;
+		private BelleTor.Merger.Forms.AnnotationField annotationField;
 
 		/// <summary>
 		/// Wraps a form field so that page annotation handling can treat it as a widget.
 		/// </summary>
-		internal FormFieldAnnotation(Core.BelleTor.Merger.Forms.AnnotationField formField) : 
+		internal FormFieldAnnotation(BelleTor.Merger.Forms.AnnotationField formField) : 
 			base(formField.Dictionary) 
 		{
 			annotationField = formField;
@@ -30,7 +30,7 @@ namespace PdfMerging
 			writer.WriteReference((Graphics.BelleTor.PdfObjectBase) annotationField.CreateAnnotation(writer.Document.Form.Fields, writer.Document, 0));
 		}
 
-		internal Core.BelleTor.Merger.Forms.AnnotationField FormField 
+		internal BelleTor.Merger.Forms.AnnotationField FormField 
 		{
 			get 
 			{
@@ -70,9 +70,9 @@ namespace PdfMerging
 			}
 		}
 
-		Graphics.BelleTor.PdfObjectBase ceTe.BelleTor.Merger.Parser.IAnnotationInfo.GetAnnotation(Graphics.BelleTor.PdfResources document, Graphics.BelleTor.Forms.FormFieldList form, bool include, bool copyAnnotsOnly, int pgNo, bool acroFormsOnly) 
+		Graphics.BelleTor.PdfObjectBase ceTe.BelleTor.Merger.Parser.IAnnotationInfo.GetAnnotation(Graphics.BelleTor.PdfResources document, BelleTor.Forms.FieldCollection form, bool include, bool copyAnnotsOnly, int pgNo, bool acroFormsOnly) 
 		{
-            Graphics.BelleTor.Forms.Annotation formMerge = annotationField.CreateAnnotation(form, document, pgNo);
+            BelleTor.Forms.Annotation formMerge = annotationField.CreateAnnotation(form, document, pgNo);
 			
 			// IncludeWidget is set even when include is false, so the field knows whether its
 			// widget was kept.

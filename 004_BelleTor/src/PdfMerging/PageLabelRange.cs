@@ -7,7 +7,7 @@ namespace PdfMerging
 	{
 		private int index;
 
-		private PageNumberStyle numberingStyle = PageNumberStyle.None;
+		private SectionNumberStyle numberingStyle = SectionNumberStyle.None;
 
 		private string prefix = string.Empty;
 
@@ -53,22 +53,22 @@ namespace PdfMerging
 			return new PageSection(index + pageIndex, numberingStyle, prefix, startNumber + pageIndex);
 		}
 
-		private PageNumberStyle ToNumberingStyle(NameObjectBase namekey)
+		private SectionNumberStyle ToNumberingStyle(NameObjectBase namekey)
 		{
 			switch (namekey.GetObjectNumber())
 			{
 			case 4:
-				return PageNumberStyle.Numeric;
+				return SectionNumberStyle.Numeric;
 			case 18:
-				return PageNumberStyle.RomanUpperCase;
+				return SectionNumberStyle.RomanUpperCase;
 			case 50:
-				return PageNumberStyle.RomanLowerCase;
+				return SectionNumberStyle.RomanLowerCase;
 			case 1:
-				return PageNumberStyle.AlphabeticUpperCase;
+				return SectionNumberStyle.AlphabeticUpperCase;
 			case 33:
-				return PageNumberStyle.AlphabeticLowerCase;
+				return SectionNumberStyle.AlphabeticLowerCase;
 			default:
-				return PageNumberStyle.None;
+				return SectionNumberStyle.None;
 			}
 		}
 	}

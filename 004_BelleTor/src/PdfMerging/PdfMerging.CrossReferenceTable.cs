@@ -40,7 +40,7 @@ namespace PdfMerging
             if (security != null && security.PdfObjectType != CodeFlags.FileTrailer)
             {
                 PdfDictionary encryptDictionary = (PdfDictionary)security.Resolve();
-                Document.Security = ImageCodecs.SecurityHandler.bayj(encryptDictionary, Document.Password, idString, passwordCheck);
+                Document.Security = ImageCodecs.SecurityHandler.Create(encryptDictionary, Document.Password, idString, passwordCheck);
             }
             lastXRefPosition = source.LastXRefPosition;
         }

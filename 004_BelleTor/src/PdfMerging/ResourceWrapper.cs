@@ -1,5 +1,5 @@
-using Graphics.BelleTor.Forms;
-using Core.BelleTor.Merger.Forms;
+using BelleTor.Forms;
+using BelleTor.Merger.Forms;
 namespace PdfMerging {
 	/// <summary>
 	/// Makes the output resource lazily and caches it, so every reference points at one output

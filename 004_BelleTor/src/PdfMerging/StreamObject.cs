@@ -232,6 +232,32 @@ namespace PdfMerging
 			}
 		}
 
+		private static readonly int DecodeParmsKey = NameObjectBase.ComputeKey("DecodeParms");
+		private static readonly int NameKey = NameObjectBase.ComputeKey("Name");
+
+		/// <summary>
+		/// The name of the crypt filter in the stream's decode parameters (/DecodeParms /Name),
+		/// or null when the stream names none.
+		/// </summary>
+		internal string GetCryptFilter()
+		{
+			PdfObject2 parameters = FindValue(DecodeParmsKey);
+			parameters = parameters == null ? null : parameters.Resolve();
+			PdfArray list = parameters as PdfArray;
+			for (int i = 0; list != null && i < list.Length; i++)
+			{
+				PdfDictionary item = list[i].Resolve() as PdfDictionary;
+				NameObjectBase name = item == null ? null : item.FindValue(NameKey)?.Resolve() as NameObjectBase;
+				if (name != null)
+				{
+					return name.GetName();
+				}
+			}
+			PdfDictionary single = parameters as PdfDictionary;
+			NameObjectBase singleName = single == null ? null : single.FindValue(NameKey)?.Resolve() as NameObjectBase;
+			return singleName == null ? null : singleName.GetName();
+		}
+
 		internal abstract byte[] GetRawData();
 
 		internal abstract byte[] GetDecodedData();

@@ -33,7 +33,7 @@ namespace PngDecoding
 
 			/* 解压缩*/
 			Compression.ZlibInflater inflater = new Compression.ZlibInflater();
-			inflater.aedg(ImageData.Data);
+			inflater.SetInput(ImageData.Data);
 
 			byte[] previousRow = null;
 			int dataOffset = 0;
@@ -42,7 +42,7 @@ namespace PngDecoding
 			if (ImageData.InterlacedMode == 0)
 			{
 				byte[] rawData = new byte[checked(height * width * bytesPerPixel + height)];
-				inflater.aedh(rawData);
+				inflater.Inflate(rawData);
 
 				image = new Drawing.PixelImage(height, width, spaceRGB);
 
@@ -56,7 +56,7 @@ namespace PngDecoding
 					{
 						// 构造单个像素
 						Pixels2.LevelBrush pixel = new Pixels2.LevelBrush(rowData[byteIndex++], (Single)rowData[byteIndex++] / 255);
-						image.aczl(pixel, column++, row);
+						image.SetPixel(pixel, column++, row);
 					}
 					previousRow = rowData;
 				}
@@ -67,7 +67,7 @@ namespace PngDecoding
 			else
 			{
 				byte[] interlacedData = new byte[checked(height * width * bytesPerPixel + GetInterlacedFilterBytes(height))];
-				inflater.aedh(interlacedData);
+				inflater.Inflate(interlacedData);
 
 				/** 
 				 * 根据Adam7将IDAT中的Image data处理成像素,
@@ -112,7 +112,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.aczl(new Pixels2.LevelBrush(rowData[byteIndex], (Single)rowData[byteIndex + 1] / 255), column * 8, row * 8);
+						paint.SetPixel(new Pixels2.LevelBrush(rowData[byteIndex], (Single)rowData[byteIndex + 1] / 255), column * 8, row * 8);
 						byteIndex += bytesPerPixel;
 					}
 					previousRow = rowData;
@@ -138,7 +138,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.aczl(new Pixels2.LevelBrush(rowData[byteIndex], (Single)rowData[byteIndex + 1] / 255), column * 8 + 4, passRow * 8);
+						paint.SetPixel(new Pixels2.LevelBrush(rowData[byteIndex], (Single)rowData[byteIndex + 1] / 255), column * 8 + 4, passRow * 8);
 						byteIndex += bytesPerPixel;
 					}
 					previousRow = rowData;
@@ -166,7 +166,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.aczl(new Pixels2.LevelBrush(rowData[byteIndex], (Single)rowData[byteIndex + 1] / 255), column * 4, passRow * 8 + 4);
+						paint.SetPixel(new Pixels2.LevelBrush(rowData[byteIndex], (Single)rowData[byteIndex + 1] / 255), column * 4, passRow * 8 + 4);
 						byteIndex += bytesPerPixel;
 					}
 					previousRow = rowData;
@@ -197,7 +197,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.aczl(new Pixels2.LevelBrush(rowData[byteIndex],
+						paint.SetPixel(new Pixels2.LevelBrush(rowData[byteIndex],
 							(Single)rowData[byteIndex + 1] / 255),
 							column * 4 + 2,
 							passRow * 4);
@@ -233,7 +233,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.aczl(new Pixels2.LevelBrush(rowData[byteIndex],
+						paint.SetPixel(new Pixels2.LevelBrush(rowData[byteIndex],
 							(Single)rowData[byteIndex + 1] / 255),
 							column * 2,
 							passRow * 4 + 2);
@@ -272,7 +272,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.aczl(new Pixels2.LevelBrush(rowData[byteIndex],
+						paint.SetPixel(new Pixels2.LevelBrush(rowData[byteIndex],
 							(Single)rowData[byteIndex + 1] / 255),
 							column * 2 + 1,
 							passRow * 2);
@@ -315,7 +315,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.aczl(new Pixels2.LevelBrush(rowData[byteIndex],
+						paint.SetPixel(new Pixels2.LevelBrush(rowData[byteIndex],
 							(Single)rowData[byteIndex + 1] / 255),
 							column,
 							passRow * 2 + 1);

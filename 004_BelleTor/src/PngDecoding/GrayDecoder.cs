@@ -30,7 +30,7 @@ namespace PngDecoding
 			Drawing.PixelImage image = null;
 			/* 解压缩*/
 			Compression.ZlibInflater inflater = new Compression.ZlibInflater();
-			inflater.aedg(ImageData.Data);
+			inflater.SetInput(ImageData.Data);
 
 			byte[] previousRow = null;
 			int dataOffset = 0;
@@ -39,7 +39,7 @@ namespace PngDecoding
 			if (ImageData.InterlacedMode == 0)
 			{
 				byte[] rawData = new byte[checked(height * width * bytesPerPixel + height)];
-				inflater.aedh(rawData);
+				inflater.Inflate(rawData);
 
 				image = new Drawing.PixelImage(height, width, spaceRGB);
 				image.BackGround = true;
@@ -52,7 +52,7 @@ namespace PngDecoding
 					{
 						// 构造单个像素
 						Pixels2.SolidBrush pixel = new Pixels2.SolidBrush(rowData[byteIndex++]);
-						image.aczl(pixel, column++, row);
+						image.SetPixel(pixel, column++, row);
 					}
 					previousRow = rowData;
 				}
@@ -63,7 +63,7 @@ namespace PngDecoding
 			else
 			{
 				byte[] interlacedData = new byte[checked(height * width * bytesPerPixel + GetInterlacedFilterBytes(height))];
-				inflater.aedh(interlacedData);
+				inflater.Inflate(interlacedData);
 
 				/* 根据Adam7将IDAT中的Image data处理成像素,数据存储在image对象中*/
 				image = new Drawing.PixelImage(height, width, spaceRGB);
@@ -107,7 +107,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.aczl(new Pixels2.SolidBrush(rowData[byteIndex]), column * 8, row * 8);
+						paint.SetPixel(new Pixels2.SolidBrush(rowData[byteIndex]), column * 8, row * 8);
 						byteIndex += bytesPerPixel;
 					}
 					previousRow = rowData;
@@ -132,7 +132,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.aczl(new Pixels2.SolidBrush(rowData[byteIndex]), column * 8 + 4, passRow * 8);
+						paint.SetPixel(new Pixels2.SolidBrush(rowData[byteIndex]), column * 8 + 4, passRow * 8);
 
 						byteIndex += bytesPerPixel;
 					}
@@ -162,7 +162,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.aczl(new Pixels2.SolidBrush(rowData[byteIndex]), column * 4, passRow * 8 + 4);
+						paint.SetPixel(new Pixels2.SolidBrush(rowData[byteIndex]), column * 4, passRow * 8 + 4);
 
 						byteIndex += bytesPerPixel;
 					}
@@ -195,7 +195,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.aczl(new Pixels2.SolidBrush(rowData[byteIndex]), column * 4 + 2, passRow * 4);
+						paint.SetPixel(new Pixels2.SolidBrush(rowData[byteIndex]), column * 4 + 2, passRow * 4);
 						byteIndex += bytesPerPixel;
 					}
 					previousRow = rowData;
@@ -229,7 +229,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.aczl(new Pixels2.SolidBrush(rowData[byteIndex]), column * 2, passRow * 4 + 2);
+						paint.SetPixel(new Pixels2.SolidBrush(rowData[byteIndex]), column * 2, passRow * 4 + 2);
 
 						byteIndex += bytesPerPixel;
 					}
@@ -267,7 +267,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.aczl(new Pixels2.SolidBrush(rowData[byteIndex]), column * 2 + 1, passRow * 2);
+						paint.SetPixel(new Pixels2.SolidBrush(rowData[byteIndex]), column * 2 + 1, passRow * 2);
 
 						byteIndex += bytesPerPixel;
 					}
@@ -309,7 +309,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.aczl(new Pixels2.SolidBrush(rowData[byteIndex]), column, passRow * 2 + 1);
+						paint.SetPixel(new Pixels2.SolidBrush(rowData[byteIndex]), column, passRow * 2 + 1);
 
 						byteIndex += bytesPerPixel;
 					}

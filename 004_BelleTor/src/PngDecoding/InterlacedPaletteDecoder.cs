@@ -25,7 +25,7 @@ namespace PngDecoding
         {
             Drawing.PixelImage data = null;
             Compression.ZlibInflater compressedData = new Compression.ZlibInflater();
-            compressedData.SetData(this.ImageData.Data);
+            compressedData.SetInput(this.ImageData.Data);
 
             byte[] row = null;
 
@@ -35,7 +35,7 @@ namespace PngDecoding
             {
                 var arr = new byte[(long)_row8count * _col8count * _inc + _row8count];
 
-                compressedData.GetArray(arr);
+                compressedData.Inflate(arr);
 
                 data = new Drawing.PixelImage(_row8count, _col8count, colorType);
 
@@ -60,21 +60,21 @@ namespace PngDecoding
                     {
                         paletteIndex = (ushort)(((currentRow[Column_index] & 0xC0) >> 6) * 3);
                         color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                        data.SetPixelColor(color, coloumn, rowindex);
+                        data.SetPixel(color, coloumn, rowindex);
 
 
                         paletteIndex = (ushort)(((currentRow[Column_index] & 0x30) >> 4) * 3);
                         color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                        data.SetPixelColor(color, coloumn + 1, rowindex);
+                        data.SetPixel(color, coloumn + 1, rowindex);
 
 
                         paletteIndex = (ushort)(((currentRow[Column_index] & 0xC) >> 2) * 3);
                         color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                        data.SetPixelColor(color, coloumn + 2, rowindex);
+                        data.SetPixel(color, coloumn + 2, rowindex);
 
                         paletteIndex = (ushort)((currentRow[Column_index] & 0x3) * 3);
                         color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                        data.SetPixelColor(color, coloumn + 3, rowindex);
+                        data.SetPixel(color, coloumn + 3, rowindex);
 
 
                         Column_index++;
@@ -87,7 +87,7 @@ namespace PngDecoding
             else
             {
                 var arr = new byte[(long)_row8count * _col8count * _inc + (uint)GetInterlacedFilterBytes(_row8count)];
-                compressedData.GetArray(arr);
+                compressedData.Inflate(arr);
                 data = new Drawing.PixelImage(_row8count, _col8count, colorType);
                 data.BackGround = true;
                 int passIndex = 1;
@@ -98,7 +98,7 @@ namespace PngDecoding
                 }
                 data.BackGround = false;
             }
-            data.PixelData.Transparency = this.GetTransparencyPalette(Drawing.FormatCode.ARGB, colorType);
+            data.PixelData.Trns = this.GetTransparencyPalette(Drawing.FormatCode.ARGB, colorType);
             return data;
         }
 
@@ -141,7 +141,7 @@ namespace PngDecoding
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC0) >> 6) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn * 8, passIndex0 * 8);
+                                    pixelData.SetPixel(color, coloumn * 8, passIndex0 * 8);
                                     coloumn++;
 
                                 }
@@ -150,7 +150,7 @@ namespace PngDecoding
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0x30) >> 4) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn * 8, passIndex0 * 8);
+                                    pixelData.SetPixel(color, coloumn * 8, passIndex0 * 8);
                                     coloumn++;
                                 }
 
@@ -159,7 +159,7 @@ namespace PngDecoding
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC) >> 2) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn * 8, passIndex0 * 8);
+                                    pixelData.SetPixel(color, coloumn * 8, passIndex0 * 8);
                                     coloumn++;
                                 }
 
@@ -169,7 +169,7 @@ namespace PngDecoding
 
                                     paletteIndex = (ushort)((currentRow[Column_index] & 0x3) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn * 8, passIndex0 * 8);
+                                    pixelData.SetPixel(color, coloumn * 8, passIndex0 * 8);
                                     coloumn++;
                                 }
                                 Column_index++;
@@ -202,7 +202,7 @@ namespace PngDecoding
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC0) >> 6) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn * 8 + 4, col * 8);
+                                    pixelData.SetPixel(color, coloumn * 8 + 4, col * 8);
                                     coloumn++;
 
                                 }
@@ -211,7 +211,7 @@ namespace PngDecoding
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0x30) >> 4) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn * 8 + 4, col * 8);
+                                    pixelData.SetPixel(color, coloumn * 8 + 4, col * 8);
                                     coloumn++;
                                 }
 
@@ -220,7 +220,7 @@ namespace PngDecoding
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC) >> 2) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn * 8 + 4, col * 8);
+                                    pixelData.SetPixel(color, coloumn * 8 + 4, col * 8);
                                     coloumn++;
                                 }
 
@@ -230,7 +230,7 @@ namespace PngDecoding
 
                                     paletteIndex = (ushort)((currentRow[Column_index] & 0x3) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn * 8 + 4, col * 8);
+                                    pixelData.SetPixel(color, coloumn * 8 + 4, col * 8);
                                     coloumn++;
                                 }
                                 Column_index++;
@@ -267,7 +267,7 @@ namespace PngDecoding
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC0) >> 6) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn * 4, col * 8 + 4);
+                                    pixelData.SetPixel(color, coloumn * 4, col * 8 + 4);
                                     coloumn++;
 
                                 }
@@ -276,7 +276,7 @@ namespace PngDecoding
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0x30) >> 4) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn * 4, col * 8 + 4);
+                                    pixelData.SetPixel(color, coloumn * 4, col * 8 + 4);
                                     coloumn++;
                                 }
 
@@ -285,7 +285,7 @@ namespace PngDecoding
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC) >> 2) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn * 4, col * 8 + 4);
+                                    pixelData.SetPixel(color, coloumn * 4, col * 8 + 4);
                                     coloumn++;
                                 }
 
@@ -295,7 +295,7 @@ namespace PngDecoding
 
                                     paletteIndex = (ushort)((currentRow[Column_index] & 0x3) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn * 4, col * 8 + 4);
+                                    pixelData.SetPixel(color, coloumn * 4, col * 8 + 4);
                                     coloumn++;
                                 }
                                 Column_index++;
@@ -331,7 +331,7 @@ namespace PngDecoding
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC0) >> 6) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn * 4 + 2, col * 4);
+                                    pixelData.SetPixel(color, coloumn * 4 + 2, col * 4);
                                     coloumn++;
 
                                 }
@@ -340,7 +340,7 @@ namespace PngDecoding
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0x30) >> 4) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn * 4 + 2, col * 4);
+                                    pixelData.SetPixel(color, coloumn * 4 + 2, col * 4);
                                     coloumn++;
                                 }
 
@@ -349,7 +349,7 @@ namespace PngDecoding
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC) >> 2) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn * 4 + 2, col * 4);
+                                    pixelData.SetPixel(color, coloumn * 4 + 2, col * 4);
                                     coloumn++;
                                 }
 
@@ -359,7 +359,7 @@ namespace PngDecoding
 
                                     paletteIndex = (ushort)((currentRow[Column_index] & 0x3) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn * 4 + 2, col * 4);
+                                    pixelData.SetPixel(color, coloumn * 4 + 2, col * 4);
                                     coloumn++;
                                 }
                                 Column_index++;
@@ -398,7 +398,7 @@ namespace PngDecoding
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC0) >> 6) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn * 2, col * 4 + 2);
+                                    pixelData.SetPixel(color, coloumn * 2, col * 4 + 2);
                                     coloumn++;
 
                                 }
@@ -407,7 +407,7 @@ namespace PngDecoding
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0x30) >> 4) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn * 2, col * 4 + 2);
+                                    pixelData.SetPixel(color, coloumn * 2, col * 4 + 2);
                                     coloumn++;
                                 }
 
@@ -416,7 +416,7 @@ namespace PngDecoding
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC) >> 2) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn * 2, col * 4 + 2);
+                                    pixelData.SetPixel(color, coloumn * 2, col * 4 + 2);
                                     coloumn++;
                                 }
 
@@ -426,7 +426,7 @@ namespace PngDecoding
 
                                     paletteIndex = (ushort)((currentRow[Column_index] & 0x3) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn * 2, col * 4 + 2);
+                                    pixelData.SetPixel(color, coloumn * 2, col * 4 + 2);
                                     coloumn++;
                                 }
                                 Column_index++;
@@ -467,7 +467,7 @@ namespace PngDecoding
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC0) >> 6) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn * 2 + 1, col * 2);
+                                    pixelData.SetPixel(color, coloumn * 2 + 1, col * 2);
                                     coloumn++;
 
                                 }
@@ -476,7 +476,7 @@ namespace PngDecoding
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0x30) >> 4) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn * 2 + 1, col * 2);
+                                    pixelData.SetPixel(color, coloumn * 2 + 1, col * 2);
                                     coloumn++;
                                 }
 
@@ -485,7 +485,7 @@ namespace PngDecoding
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC) >> 2) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn * 2 + 1, col * 2);
+                                    pixelData.SetPixel(color, coloumn * 2 + 1, col * 2);
                                     coloumn++;
                                 }
 
@@ -495,7 +495,7 @@ namespace PngDecoding
 
                                     paletteIndex = (ushort)((currentRow[Column_index] & 0x3) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn * 2 + 1, col * 2);
+                                    pixelData.SetPixel(color, coloumn * 2 + 1, col * 2);
                                     coloumn++;
                                 }
                                 Column_index++;
@@ -540,7 +540,7 @@ namespace PngDecoding
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC0) >> 6) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn, col * 2 + 1);
+                                    pixelData.SetPixel(color, coloumn, col * 2 + 1);
                                     coloumn++;
 
                                 }
@@ -549,7 +549,7 @@ namespace PngDecoding
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0x30) >> 4) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn, col * 2 + 1);
+                                    pixelData.SetPixel(color, coloumn, col * 2 + 1);
                                     coloumn++;
                                 }
 
@@ -558,7 +558,7 @@ namespace PngDecoding
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC) >> 2) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn, col * 2 + 1);
+                                    pixelData.SetPixel(color, coloumn, col * 2 + 1);
                                     coloumn++;
                                 }
 
@@ -568,7 +568,7 @@ namespace PngDecoding
 
                                     paletteIndex = (ushort)((currentRow[Column_index] & 0x3) * 3);
                                     color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                    pixelData.SetPixelColor(color, coloumn, col * 2 + 1);
+                                    pixelData.SetPixel(color, coloumn, col * 2 + 1);
                                     coloumn++;
                                 }
                                 Column_index++;

@@ -57,7 +57,7 @@ namespace PngDecoding
 				}
 				image.BackGround = false;
 			}
-			image.PixelData.Transparency = GetTransparencyPalette(Drawing.FormatCode.Rgb, format);
+			image.PixelData.Trns = GetTransparencyPalette(Drawing.FormatCode.Rgb, format);
 			return image;
 		}
 

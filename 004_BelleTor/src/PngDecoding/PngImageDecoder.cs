@@ -91,7 +91,7 @@ namespace PngDecoding {
 			}
 			// Transparency is attached after all pixels are written, for both plain and interlaced
 			// images.
-			image.PixelData.Transparency = this.GetTransparencyPalette(Drawing.FormatCode.Z15, format);
+			image.PixelData.Trns = this.GetTransparencyPalette(Drawing.FormatCode.Z15, format);
 			return image;
 		}
 		/// <summary>

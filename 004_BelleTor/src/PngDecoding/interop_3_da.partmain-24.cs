@@ -14,13 +14,13 @@ namespace PngDecoding
         {
             Drawing.PixelImage image = null;
             Compression.ZlibInflater inflater = new Compression.ZlibInflater();
-            inflater.aedg(this.ImageData.Data);
+            inflater.SetInput(this.ImageData.Data);
             byte[] previousRow = null;
             int position = 0;
             if (this.ImageData.InterlacedMode == 0)
             {
                 byte[] buffer = new byte[this.height * this.ActualWidth * this.bytesPerPixel + this.height];
-                inflater.aedh(buffer);
+                inflater.Inflate(buffer);
                 image = new Drawing.PixelImage(this.height, this.width, format);
                 image.BackGround = true;
                 Pixels2.ColorBrush brush = null;
@@ -33,11 +33,11 @@ namespace PngDecoding
                     {
                         paletteIndex = (ushort) (((((ushort) row[byteIndex]) & 0xf0) >> 4) * 3);
                         brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                        image.aczl(brush, x, y);
+                        image.SetPixel(brush, x, y);
                         x++;
                         paletteIndex = (ushort) ((((ushort) row[byteIndex]) & 0x0f) * 3);
                         brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                        image.aczl(brush, x, y);
+                        image.SetPixel(brush, x, y);
                         x++;
                     }
                     previousRow = row;
@@ -47,7 +47,7 @@ namespace PngDecoding
             else
             {
                 byte[] buffer = new byte[checked(this.height * this.width * this.bytesPerPixel + GetInterlacedFilterBytes(this.height))];
-                inflater.aedh(buffer);
+                inflater.Inflate(buffer);
                 image = new Drawing.PixelImage(this.height, this.width, format);
                 image.BackGround = true;
                 int pass = 1;
@@ -91,14 +91,14 @@ namespace PngDecoding
                             {
                                 paletteIndex = (ushort) (((((ushort) rowData[byteIndex]) & 0xf0) >> 4) * 3);
                                 brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                image.aczl(brush, column * 8, row * 8);
+                                image.SetPixel(brush, column * 8, row * 8);
                                 column++;
                             }
                             if (column < columns)
                             {
                                 paletteIndex = (ushort) ((((ushort) rowData[byteIndex]) & 0x0f) * 3);
                                 brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                image.aczl(brush, column * 8, row * 8);
+                                image.SetPixel(brush, column * 8, row * 8);
                                 column++;
                             }
                             byteIndex += this.bytesPerPixel;
@@ -123,14 +123,14 @@ namespace PngDecoding
                             {
                                 paletteIndex = (ushort) (((((ushort) rowData[byteIndex]) & 0xf0) >> 4) * 3);
                                 brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                image.aczl(brush, (column * 8) + 4, row * 8);
+                                image.SetPixel(brush, (column * 8) + 4, row * 8);
                                 column++;
                             }
                             if (column < columns)
                             {
                                 paletteIndex = (ushort) ((((ushort) rowData[byteIndex]) & 0x0f) * 3);
                                 brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                image.aczl(brush, (column * 8) + 4, row * 8);
+                                image.SetPixel(brush, (column * 8) + 4, row * 8);
                                 column++;
                             }
                             byteIndex += this.bytesPerPixel;
@@ -157,14 +157,14 @@ namespace PngDecoding
                             {
                                 paletteIndex = (ushort) (((((ushort) rowData[byteIndex]) & 0xf0) >> 4) * 3);
                                 brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                image.aczl(brush, column * 4, (scanRow * 8) + 4);
+                                image.SetPixel(brush, column * 4, (scanRow * 8) + 4);
                                 column++;
                             }
                             if (column < columns)
                             {
                                 paletteIndex = (ushort) ((((ushort) rowData[byteIndex]) & 0x0f) * 3);
                                 brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                image.aczl(brush, column * 4, (scanRow * 8) + 4);
+                                image.SetPixel(brush, column * 4, (scanRow * 8) + 4);
                                 column++;
                             }
                             byteIndex += this.bytesPerPixel;
@@ -194,14 +194,14 @@ namespace PngDecoding
                             {
                                 paletteIndex = (ushort) (((((ushort) rowData[byteIndex]) & 0xf0) >> 4) * 3);
                                 brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                image.aczl(brush, (column * 4) + 2, scanRow * 4);
+                                image.SetPixel(brush, (column * 4) + 2, scanRow * 4);
                                 column++;
                             }
                             if (column < columns)
                             {
                                 paletteIndex = (ushort) ((((ushort) rowData[byteIndex]) & 0x0f) * 3);
                                 brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                image.aczl(brush, (column * 4) + 2, scanRow * 4);
+                                image.SetPixel(brush, (column * 4) + 2, scanRow * 4);
                                 column++;
                             }
                             byteIndex += this.bytesPerPixel;
@@ -233,14 +233,14 @@ namespace PngDecoding
                             {
                                 paletteIndex = (ushort) (((((ushort) rowData[byteIndex]) & 0xf0) >> 4) * 3);
                                 brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                image.aczl(brush, column * 2, (scanRow * 4) + 2);
+                                image.SetPixel(brush, column * 2, (scanRow * 4) + 2);
                                 column++;
                             }
                             if (column < columns)
                             {
                                 paletteIndex = (ushort) ((((ushort) rowData[byteIndex]) & 0x0f) * 3);
                                 brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                image.aczl(brush, column * 2, (scanRow * 4) + 2);
+                                image.SetPixel(brush, column * 2, (scanRow * 4) + 2);
                                 column++;
                             }
                             byteIndex += this.bytesPerPixel;
@@ -274,14 +274,14 @@ namespace PngDecoding
                             {
                                 paletteIndex = (ushort) (((((ushort) rowData[byteIndex]) & 0xf0) >> 4) * 3);
                                 brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                image.aczl(brush, (column * 2) + 1, scanRow * 2);
+                                image.SetPixel(brush, (column * 2) + 1, scanRow * 2);
                                 column++;
                             }
                             if (column < columns)
                             {
                                 paletteIndex = (ushort) ((((ushort) rowData[byteIndex]) & 0x0f) * 3);
                                 brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                image.aczl(brush, (column * 2) + 1, scanRow * 2);
+                                image.SetPixel(brush, (column * 2) + 1, scanRow * 2);
                                 column++;
                             }
                             byteIndex += this.bytesPerPixel;
@@ -317,14 +317,14 @@ namespace PngDecoding
                             {
                                 paletteIndex = (ushort) (((((ushort) rowData[byteIndex]) & 0xf0) >> 4) * 3);
                                 brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                image.aczl(brush, column, (scanRow * 2) + 1);
+                                image.SetPixel(brush, column, (scanRow * 2) + 1);
                                 column++;
                             }
                             if (column < columns)
                             {
                                 paletteIndex = (ushort) ((((ushort) rowData[byteIndex]) & 0x0f) * 3);
                                 brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                                image.aczl(brush, column, (scanRow * 2) + 1);
+                                image.SetPixel(brush, column, (scanRow * 2) + 1);
                                 column++;
                             }
                             byteIndex += this.bytesPerPixel;
@@ -352,13 +352,13 @@ namespace PngDecoding
         {
             Drawing.PixelImage image = null;
             Compression.ZlibInflater inflater = new Compression.ZlibInflater();
-            inflater.aedg(this.ImageData.Data);
+            inflater.SetInput(this.ImageData.Data);
             byte[] previousRow = null;
             int position = 0;
             if (this.ImageData.InterlacedMode == 0)
             {
                 byte[] buffer = new byte[checked(this.height * this.width * this.bytesPerPixel + this.height)];
-                inflater.aedh(buffer);
+                inflater.Inflate(buffer);
                 image = new Drawing.PixelImage(this.height, this.width, format);
                 image.BackGround = true;
                 for (int y = 0; y < this.height; y++)
@@ -371,7 +371,7 @@ namespace PngDecoding
                         float alpha = (((this.ImageData.Transparency != null) && (this.ImageData.Transparency.Length > this.paletteIndex)) ? (this.ImageData.Transparency[this.paletteIndex] / 255.0f) : 1.0f);
                         this.paletteIndex *= 3;
                         Pixels2.LuminanceBrush brush = new Pixels2.LuminanceBrush(this.ImageData.Palettte[this.paletteIndex], this.ImageData.Palettte[this.paletteIndex + 1], this.ImageData.Palettte[this.paletteIndex + 2], alpha);
-                        image.aczl(brush, x++, y);
+                        image.SetPixel(brush, x++, y);
                     }
                     previousRow = row;
                 }
@@ -380,7 +380,7 @@ namespace PngDecoding
             else
             {
                 byte[] buffer = new byte[checked(this.height * this.width * this.bytesPerPixel + GetInterlacedFilterBytes(this.height))];
-                inflater.aedh(buffer);
+                inflater.Inflate(buffer);
                 image = new Drawing.PixelImage(this.height, this.width, format);
                 image.BackGround = true;
                 int pass = 1;
@@ -415,7 +415,7 @@ namespace PngDecoding
                                 float alpha = (((this.ImageData.Transparency != null) && (this.ImageData.Transparency.Length > this.paletteIndex)) ? (this.ImageData.Transparency[this.paletteIndex] / 255.0f) : 1.0f);
                                 this.paletteIndex *= 3;
                                 Pixels2.LuminanceBrush brush = new Pixels2.LuminanceBrush(this.ImageData.Palettte[this.paletteIndex], this.ImageData.Palettte[this.paletteIndex + 1], this.ImageData.Palettte[this.paletteIndex + 2], alpha);
-                                image.aczl(brush, column * 8, row * 8);
+                                image.SetPixel(brush, column * 8, row * 8);
                             }
                             previousRow = rowData;
                         }
@@ -436,7 +436,7 @@ namespace PngDecoding
                             float alpha = (((this.ImageData.Transparency != null) && (this.ImageData.Transparency.Length > this.paletteIndex)) ? (this.ImageData.Transparency[this.paletteIndex] / 255.0f) : 1.0f);
                             this.paletteIndex *= 3;
                             Pixels2.LuminanceBrush brush = new Pixels2.LuminanceBrush(this.ImageData.Palettte[this.paletteIndex], this.ImageData.Palettte[this.paletteIndex + 1], this.ImageData.Palettte[this.paletteIndex + 2], alpha);
-                            image.aczl(brush, (column * 8) + 4, scanRow * 8);
+                            image.SetPixel(brush, (column * 8) + 4, scanRow * 8);
                         }
                         previousRow = rowData;
                         scanRow++;
@@ -459,7 +459,7 @@ namespace PngDecoding
                             float alpha = (((this.ImageData.Transparency != null) && (this.ImageData.Transparency.Length > this.paletteIndex)) ? (this.ImageData.Transparency[this.paletteIndex] / 255.0f) : 1.0f);
                             this.paletteIndex *= 3;
                             Pixels2.LuminanceBrush brush = new Pixels2.LuminanceBrush(this.ImageData.Palettte[this.paletteIndex], this.ImageData.Palettte[this.paletteIndex + 1], this.ImageData.Palettte[this.paletteIndex + 2], alpha);
-                            image.aczl(brush, column * 4, (row * 8) + 4);
+                            image.SetPixel(brush, column * 4, (row * 8) + 4);
                         }
                         previousRow = rowData;
                         row++;
@@ -484,7 +484,7 @@ namespace PngDecoding
                             float alpha = (((this.ImageData.Transparency != null) && (this.ImageData.Transparency.Length > this.paletteIndex)) ? (this.ImageData.Transparency[this.paletteIndex] / 255.0f) : 1.0f);
                             this.paletteIndex *= 3;
                             Pixels2.LuminanceBrush brush = new Pixels2.LuminanceBrush(this.ImageData.Palettte[this.paletteIndex], this.ImageData.Palettte[this.paletteIndex + 1], this.ImageData.Palettte[this.paletteIndex + 2], alpha);
-                            image.aczl(brush, (column * 4) + 2, row * 4);
+                            image.SetPixel(brush, (column * 4) + 2, row * 4);
                         }
                         previousRow = rowData;
                         row++;
@@ -511,7 +511,7 @@ namespace PngDecoding
                             float alpha = (((this.ImageData.Transparency != null) && (this.ImageData.Transparency.Length > this.paletteIndex)) ? (this.ImageData.Transparency[this.paletteIndex] / 255.0f) : 1.0f);
                             this.paletteIndex *= 3;
                             Pixels2.LuminanceBrush brush = new Pixels2.LuminanceBrush(this.ImageData.Palettte[this.paletteIndex], this.ImageData.Palettte[this.paletteIndex + 1], this.ImageData.Palettte[this.paletteIndex + 2], alpha);
-                            image.aczl(brush, column * 2, (row * 4) + 2);
+                            image.SetPixel(brush, column * 2, (row * 4) + 2);
                         }
                         previousRow = rowData;
                         row++;
@@ -540,7 +540,7 @@ namespace PngDecoding
                             float alpha = (((this.ImageData.Transparency != null) && (this.ImageData.Transparency.Length > this.paletteIndex)) ? (this.ImageData.Transparency[this.paletteIndex] / 255.0f) : 1.0f);
                             this.paletteIndex *= 3;
                             Pixels2.LuminanceBrush brush = new Pixels2.LuminanceBrush(this.ImageData.Palettte[this.paletteIndex], this.ImageData.Palettte[this.paletteIndex + 1], this.ImageData.Palettte[this.paletteIndex + 2], alpha);
-                            image.aczl(brush, (column * 2) + 1, row * 2);
+                            image.SetPixel(brush, (column * 2) + 1, row * 2);
                         }
                         previousRow = rowData;
                         row++;
@@ -571,7 +571,7 @@ namespace PngDecoding
                             float alpha = (((this.ImageData.Transparency != null) && (this.ImageData.Transparency.Length > this.paletteIndex)) ? (this.ImageData.Transparency[this.paletteIndex] / 255.0f) : 1.0f);
                             this.paletteIndex *= 3;
                             Pixels2.LuminanceBrush brush = new Pixels2.LuminanceBrush(this.ImageData.Palettte[this.paletteIndex], this.ImageData.Palettte[this.paletteIndex + 1], this.ImageData.Palettte[this.paletteIndex + 2], alpha);
-                            image.aczl(brush, column, (row * 2) + 1);
+                            image.SetPixel(brush, column, (row * 2) + 1);
                         }
                         previousRow = rowData;
                         row++;

@@ -177,7 +177,7 @@ namespace ReportRendering
 			{
 				StructureElement paragraphTag = new StructureElement ( StructureTagType.Paragraph, true );
 				paragraphTag.Order = base.TagOrder;
-				paragraphTag.BeginTag(writer, (PageElement)this);
+				paragraphTag.BeginMarkedContent(writer, (PageElement)this);
 			}
 
 			switch(this._VAlign)
@@ -199,7 +199,7 @@ namespace ReportRendering
 
 			// Closes the tag begun with BeginTag in the non-nested branch.
 			if (!this._ShapedTextLines.NeedNestedTag && !this._Underline)			
-				PdfDocumentHelper.EndTag ( writer );			
+				PdfDocumentHelper.EndMarkedContent ( writer );			
 		}
 
 		internal override byte PageElementType

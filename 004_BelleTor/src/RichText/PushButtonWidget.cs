@@ -79,7 +79,7 @@ namespace RichText {
 					AlternateName = value;
 			}
 		}
-        internal override LabelImagePosition LabelImageLayout { get { return button.LabelImageLayout; } }
+        internal override ButtonLayout LabelImageLayout { get { return button.LabelImageLayout; } }
 		/// <summary>
 		/// The parent is created once, with the same name, and added to the form fields. Later
 		/// calls return that same parent without adding this widget again.
@@ -151,7 +151,7 @@ namespace RichText {
 			if ( writer.Document.Tag != null &&
 			StructParent != -1
 			&& button.Visible) {
-				StructureElement.AddAnnotationStructure(writer, StructParent);
+				StructureElement.WriteStructParent(writer, StructParent);
 			}
 		}
 
@@ -209,25 +209,25 @@ namespace RichText {
 			writer.WriteName(TextPositionKeyName);
 			// Maps the layout to values 0 through 6.
 			switch ( button.LabelImageLayout ) {
-				case LabelImagePosition.LabelOnly:
+				case ButtonLayout.LabelOnly:
 				writer.WriteNumber(0);
 				break;
-				case LabelImagePosition.ImageOnly:
+				case ButtonLayout.ImageOnly:
 				writer.WriteNumber(1);
 				break;
-				case LabelImagePosition.LabelTopImageBottom:
+				case ButtonLayout.LabelTopImageBottom:
 				writer.WriteNumber(2);
 				break;
-				case LabelImagePosition.LabelBottomImageTop:
+				case ButtonLayout.LabelBottomImageTop:
 				writer.WriteNumber(3);
 				break;
-				case LabelImagePosition.LabelRightImageLeft:
+				case ButtonLayout.LabelRightImageLeft:
 				writer.WriteNumber(4);
 				break;
-				case LabelImagePosition.LabelLeftImageRight:
+				case ButtonLayout.LabelLeftImageRight:
 				writer.WriteNumber(5);
 				break;
-				case LabelImagePosition.OverlayImage:
+				case ButtonLayout.OverlayImage:
 				writer.WriteNumber(6);
 				break;
 			}
@@ -325,9 +325,9 @@ namespace RichText {
 		internal override ButtonBehavior Behavior { get { return button.Behavior; } }
         internal override string Label { get { return button.Label; } }
         public override BorderStyleInfo BorderStyle { get { return button.BorderStyle; } }
-        public override ColorValue BorderColor { get { return button.BorderColor; } }
+        public override Color2 BorderColor { get { return button.BorderColor; } }
         public override RgbColor BackgroundColor { get { return button.BackgroundColor; } }
-        public override ColorValue TextColor { get { return button.TextColor; } }
+        public override Color2 TextColor { get { return button.TextColor; } }
         public override int Rotate { get { return button.Rotate; } }
         public override PdfFont Font { get { return button.Font; } }
         public override float FontSize { get { return button.FontSize; } }

@@ -90,7 +90,7 @@ namespace TextLayout
 				/// Writes the run as an escaped PDF string literal, two bytes per char with the
 				/// high byte first, e.g. 'A' (0x0041) gives 0x00 then 0x41.
 				/// </summary>
-				internal override void __necda2e22efa72b23bb6c26c8(BufferChunk renderPage, FontSubset subsetter, char[] text, int start, int length, bool rightToLeft)
+				internal override void WriteText(BufferChunk renderPage, FontSubset subsetter, char[] text, int start, int length, bool rightToLeft)
 				{
 					renderPage.WriteOpenParen();
 

@@ -1040,7 +1040,7 @@ namespace TextLayout
                     {
                         // Each hard return closes the tag that was opened for its paragraph.
                         if (NeedNestedTag)
-                            PdfDocumentHelper.WriteNestedTag((ContentWriter)canvas);
+                            PdfDocumentHelper.EndMarkedContent((ContentWriter)canvas);
 
                         currY += ParagraphSpacing;
 
@@ -1056,7 +1056,7 @@ namespace TextLayout
                 // Closes the last tag when the final drawn line does not end a paragraph. The
                 // index used is lines - 1, counted from zero rather than from paragraphStart.
                 if (NeedNestedTag && !Lines[lines - 1].HardReturn)
-                    PdfDocumentHelper.WriteNestedTag((ContentWriter)canvas);
+                    PdfDocumentHelper.EndMarkedContent((ContentWriter)canvas);
             }
         }
 
@@ -1098,7 +1098,7 @@ namespace TextLayout
                         currY += ParagraphSpacing;
                         if (NeedNestedTag)
                         {
-                            PdfDocumentHelper.WriteNestedTag((ContentWriter)canvas);
+                            PdfDocumentHelper.EndMarkedContent((ContentWriter)canvas);
                             TextLayout2.WriteTagLVL(this, canvas, x, currY, i, element, attributes, classes, false);
                         }
 
@@ -1115,7 +1115,7 @@ namespace TextLayout
             }
 
             if (NeedNestedTag)
-                PdfDocumentHelper.WriteNestedTag((ContentWriter)canvas);
+                PdfDocumentHelper.EndMarkedContent((ContentWriter)canvas);
         }
 
         #endregion
@@ -1178,14 +1178,14 @@ namespace TextLayout
                 if (Lines[i].HardReturn)
                 {
                     if (NeedNestedTag)
-                        PdfDocumentHelper.WriteNestedTag((ContentWriter)canvas);
+                        PdfDocumentHelper.EndMarkedContent((ContentWriter)canvas);
 
                     currY += ParagraphSpacing;
                 }
             }
 
             if (NeedNestedTag && !Lines[lines - 1].HardReturn)
-                PdfDocumentHelper.WriteNestedTag((ContentWriter)canvas);
+                PdfDocumentHelper.EndMarkedContent((ContentWriter)canvas);
         }
 
         #endregion
@@ -1233,14 +1233,14 @@ namespace TextLayout
                 if (Lines[i].HardReturn)
                 {
                     if (NeedNestedTag)
-                        PdfDocumentHelper.WriteNestedTag((ContentWriter)canvas);
+                        PdfDocumentHelper.EndMarkedContent((ContentWriter)canvas);
 
                     currY += ParagraphSpacing;
                 }
             }
 
             if (NeedNestedTag && !Lines[lines - 1].HardReturn)
-                PdfDocumentHelper.WriteNestedTag((ContentWriter)canvas);
+                PdfDocumentHelper.EndMarkedContent((ContentWriter)canvas);
         }
 
         #endregion
@@ -1364,7 +1364,7 @@ namespace TextLayout
                 if (Lines[i].HardReturn)
                 {
                     if (NeedNestedTag)
-                        PdfDocumentHelper.WriteNestedTag((ContentWriter)canvas);
+                        PdfDocumentHelper.EndMarkedContent((ContentWriter)canvas);
 
                     currY += ParagraphSpacing;
                 }
@@ -1374,7 +1374,7 @@ namespace TextLayout
             canvas.SetCharacterSpacing(0);
 
             if (NeedNestedTag && !Lines[lines - 1].HardReturn)
-                PdfDocumentHelper.WriteNestedTag((ContentWriter)canvas);
+                PdfDocumentHelper.EndMarkedContent((ContentWriter)canvas);
         }
 
         #endregion

@@ -618,7 +618,7 @@ internal class WrappedTextBlock : TextLayout2
             {
                 if (NeedNestedTag)
                 {
-                    PdfDocumentHelper.WriteEndTag((ContentWriter)writer);
+                    PdfDocumentHelper.EndMarkedContent((ContentWriter)writer);
                 }
                 yLine += ParagraphSpacing;
                 if (ParagraphSpacing != 0 && i < Lines.Length)
@@ -631,7 +631,7 @@ internal class WrappedTextBlock : TextLayout2
         // open tag still needs closing.
         if (NeedNestedTag && !Lines[numberOfLinesToWrite - 1].HardReturn)
         {
-            PdfDocumentHelper.WriteEndTag((ContentWriter)writer);
+            PdfDocumentHelper.EndMarkedContent((ContentWriter)writer);
         }
     }
 
@@ -664,7 +664,7 @@ internal class WrappedTextBlock : TextLayout2
                     // own, so every paragraph gets its own tag.
                     if (NeedNestedTag)
                     {
-                        PdfDocumentHelper.WriteEndTag((ContentWriter)writer);
+                        PdfDocumentHelper.EndMarkedContent((ContentWriter)writer);
                         WriteMarkedContentStart(this, writer, x, yLine, i, tag, parentTag, artifactStructureType, artifact);
                     }
                     writer.Write_Tm(x + ParagraphIndent, yLine);
@@ -683,7 +683,7 @@ internal class WrappedTextBlock : TextLayout2
         }
         if (NeedNestedTag)
         {
-            PdfDocumentHelper.WriteEndTag((ContentWriter)writer);
+            PdfDocumentHelper.EndMarkedContent((ContentWriter)writer);
         }
     }
 
@@ -729,7 +729,7 @@ internal class WrappedTextBlock : TextLayout2
             {
                 if (NeedNestedTag)
                 {
-                    PdfDocumentHelper.WriteEndTag((ContentWriter)writer);
+                    PdfDocumentHelper.EndMarkedContent((ContentWriter)writer);
                 }
                 yLine += ParagraphSpacing;
             }
@@ -737,7 +737,7 @@ internal class WrappedTextBlock : TextLayout2
 
         if (NeedNestedTag && !Lines[numberOfLinesToWrite - 1].HardReturn)
         {
-            PdfDocumentHelper.WriteEndTag((ContentWriter)writer);
+            PdfDocumentHelper.EndMarkedContent((ContentWriter)writer);
         }
     }
 
@@ -776,7 +776,7 @@ internal class WrappedTextBlock : TextLayout2
             {
                 if (NeedNestedTag)
                 {
-                    PdfDocumentHelper.WriteEndTag((ContentWriter)writer);
+                    PdfDocumentHelper.EndMarkedContent((ContentWriter)writer);
                 }
                 yLine += ParagraphSpacing;
             }
@@ -784,7 +784,7 @@ internal class WrappedTextBlock : TextLayout2
 
         if (NeedNestedTag && !Lines[numberOfLinesToWrite - 1].HardReturn)
         {
-            PdfDocumentHelper.WriteEndTag((ContentWriter)writer);
+            PdfDocumentHelper.EndMarkedContent((ContentWriter)writer);
         }
     }
 
@@ -876,7 +876,7 @@ internal class WrappedTextBlock : TextLayout2
             {
                 if (NeedNestedTag)
                 {
-                    PdfDocumentHelper.WriteEndTag((ContentWriter)writer);
+                    PdfDocumentHelper.EndMarkedContent((ContentWriter)writer);
                 }
                 yLine += ParagraphSpacing;
             }
@@ -884,7 +884,7 @@ internal class WrappedTextBlock : TextLayout2
         writer.SetCharacterSpacing(0);
         if (NeedNestedTag && !Lines[numberOfLinesToWrite - 1].HardReturn)
         {
-            PdfDocumentHelper.WriteEndTag((ContentWriter)writer);
+            PdfDocumentHelper.EndMarkedContent((ContentWriter)writer);
         }
     }
 

@@ -6,7 +6,7 @@ using Certificates;
 using Core.BelleTor.Merger;
 using System.Net;
 using System.IO;
-using ceTe.BelleTor.Forms;
+using BelleTor.Forms;
 using PdfMerging;
 using cc;
 using eo;

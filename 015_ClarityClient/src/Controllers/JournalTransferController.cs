@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using Autodesk.Revit.UI;
 using System.Threading.Tasks;
 using System.Net.NetworkInformation;

@@ -344,7 +344,7 @@ namespace ClarityClient.Controllers
             {
                 log("Collecting Space Metrics", true);
                 List<Room> rooms = (from Room r in new FilteredElementCollector(_doc).OfCategory(BuiltInCategory.OST_Rooms).OfClass(typeof(SpatialElement)) select r).ToList();
-                List<Space> spaces = (from Space s in new FilteredElementCollector(_doc).OfCategory(BuiltInCategory.OST_MEPSpaces).OfClass(typeof(SpatialElement)) select s).ToList();
+                List<Autodesk.Revit.DB.Mechanical.Space> spaces = (from Autodesk.Revit.DB.Mechanical.Space s in new FilteredElementCollector(_doc).OfCategory(BuiltInCategory.OST_MEPSpaces).OfClass(typeof(SpatialElement)) select s).ToList();
                 List<Area> areas = (from Area a in new FilteredElementCollector(_doc).OfCategory(BuiltInCategory.OST_Areas).OfClass(typeof(SpatialElement)) select a).ToList();
 
                 // Areas are summed in the document's internal units. They are converted only when
@@ -375,7 +375,7 @@ namespace ClarityClient.Controllers
                 // not counted again as unenclosed.
                 List<Room> unenclosedRooms = rooms.Where(r => r.Location != null && r.Area < 0.01).ToList();
                 metrics.Add(new MetricResult(MetricResult.MetricTypeEnum.ModelMetric, "# of Unenclosed Rooms", unenclosedRooms.Count, unenclosedRooms.Cast<Element>().ToList()));
-                List<Space> unenclosedSpaces = spaces.Where(r => r.Location != null && r.Area < 0.01).ToList();
+                List<Autodesk.Revit.DB.Mechanical.Space> unenclosedSpaces = spaces.Where(r => r.Location != null && r.Area < 0.01).ToList();
                 metrics.Add(new MetricResult(MetricResult.MetricTypeEnum.ModelMetric, "# of Unenclosed Spaces", unenclosedSpaces.Count, unenclosedSpaces.Cast<Element>().ToList()));
                 List<Area> unenclosedAreas = areas.Where(r => r.Location != null && r.Area < 0.01).ToList();
                 metrics.Add(new MetricResult(MetricResult.MetricTypeEnum.ModelMetric, "# of Unenclosed Areas", unenclosedAreas.Count, unenclosedAreas.Cast<Element>().ToList()));

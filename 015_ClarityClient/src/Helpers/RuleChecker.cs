@@ -11,7 +11,7 @@ using Autodesk.Revit.UI;
 using ClarityClient.Controllers.Space;
 using ClarityClient.ViewModels;
 using System.Windows.Media.Media3D;
-using ClarityAPI.Space.ActualRoom;
+using static ClarityAPI.Space.ActualRoom;
 
 namespace ClarityClient.Helpers
 {

@@ -162,7 +162,7 @@ namespace ClarityClient.RSModelService {
             return base.Channel.CreateModel(request);
         }
         
-        public ClarityClient.RSModelService.ModelIdentity CreateModel(ClarityClient.RSModelService.ServiceSessionToken sessionToken, string strModelPath, ClarityClient.RSModelService.ProductReleaseVersion productReleaseVersion, ClarityClient.RSModelService.DataFormatVersion dataFormatVersion, ClarityClient.RSModelService.PermissionsFormatVersion permissionsFormatVersion) {
+        public ModelIdentity CreateModel(ClarityClient.RSModelService.ServiceSessionToken sessionToken, string strModelPath, ClarityClient.RSModelService.ProductReleaseVersion productReleaseVersion, ClarityClient.RSModelService.DataFormatVersion dataFormatVersion, ClarityClient.RSModelService.PermissionsFormatVersion permissionsFormatVersion) {
             ClarityClient.RSModelService.CreateModelRequest inValue = new ClarityClient.RSModelService.CreateModelRequest();
             inValue.sessionToken = sessionToken;
             inValue.strModelPath = strModelPath;
@@ -231,7 +231,7 @@ namespace ClarityClient.RSModelService {
             return base.Channel.LatestModelVersion(request);
         }
         
-        public ClarityClient.RSModelService.VersionNumber LatestModelVersion(ClarityClient.RSModelService.ServiceModelSessionToken ModelSessionToken) {
+        public VersionNumber LatestModelVersion(ClarityClient.RSModelService.ServiceModelSessionToken ModelSessionToken) {
             ClarityClient.RSModelService.LatestModelVersionRequestMessage inValue = new ClarityClient.RSModelService.LatestModelVersionRequestMessage();
             inValue.ModelSessionToken = ModelSessionToken;
             ClarityClient.RSModelService.LatestModelVersionResponseMessage retVal = ((ClarityClient.RSModelService.ModelService)(this)).LatestModelVersion(inValue);
@@ -243,7 +243,7 @@ namespace ClarityClient.RSModelService {
             return base.Channel.LatestStreamVersion(request);
         }
         
-        public ClarityClient.RSModelService.VersionNumber LatestStreamVersion(ClarityClient.RSModelService.ServiceModelSessionToken sessionToken, string strStreamName) {
+        public VersionNumber LatestStreamVersion(ClarityClient.RSModelService.ServiceModelSessionToken sessionToken, string strStreamName) {
             ClarityClient.RSModelService.LatestStreamVersionRequest inValue = new ClarityClient.RSModelService.LatestStreamVersionRequest();
             inValue.sessionToken = sessionToken;
             inValue.strStreamName = strStreamName;
@@ -282,7 +282,7 @@ namespace ClarityClient.RSModelService {
             return base.Channel.IdentifyModel(request);
         }
         
-        public ClarityClient.RSModelService.ModelIdentity IdentifyModel(ClarityClient.RSModelService.ServiceSessionToken sessionToken, string modelPath, bool bUsedForAccess) {
+        public ModelIdentity IdentifyModel(ClarityClient.RSModelService.ServiceSessionToken sessionToken, string modelPath, bool bUsedForAccess) {
             ClarityClient.RSModelService.IdentifyModelRequest inValue = new ClarityClient.RSModelService.IdentifyModelRequest();
             inValue.sessionToken = sessionToken;
             inValue.modelPath = modelPath;
@@ -308,7 +308,7 @@ namespace ClarityClient.RSModelService {
             return base.Channel.BeginSave(request);
         }
         
-        public bool BeginSave(ClarityClient.RSModelService.ServiceModelSessionToken ModelSessionToken, ClarityClient.RSModelService.EpisodeGuid CreationDate, bool FirstPassForCreateNewCentral, ClarityClient.RSModelService.EpisodeGuid LatestEpisodeGuid, ClarityClient.RSModelService.VersionNumber Version) {
+        public bool BeginSave(ClarityClient.RSModelService.ServiceModelSessionToken ModelSessionToken, ClarityClient.RSModelService.EpisodeGuid CreationDate, bool FirstPassForCreateNewCentral, ClarityClient.RSModelService.EpisodeGuid LatestEpisodeGuid, VersionNumber Version) {
             ClarityClient.RSModelService.SaveRequestMessage inValue = new ClarityClient.RSModelService.SaveRequestMessage();
             inValue.ModelSessionToken = ModelSessionToken;
             inValue.CreationDate = CreationDate;
@@ -324,7 +324,7 @@ namespace ClarityClient.RSModelService {
             return base.Channel.CommitSave(request);
         }
         
-        public ClarityClient.RSModelService.ModelIdentity CommitSave(ClarityClient.RSModelService.ServiceModelSessionToken ModelSessionToken, string Comment, ref ClarityClient.RSModelService.EpisodeGuid CreationDate, bool FirstPassForCreateNewCentral, ClarityClient.RSModelService.EpisodeGuid LatestEpisodeGuid, ClarityClient.RSModelService.VersionNumber Version, out ClarityClient.RSModelService.ArrayOfKeyValueOfstringModelDataResourceInfokegKPEy5KeyValueOfstringModelDataResourceInfokegKPEy5[] ResourcePathInfoList) {
+        public ModelIdentity CommitSave(ClarityClient.RSModelService.ServiceModelSessionToken ModelSessionToken, string Comment, ref ClarityClient.RSModelService.EpisodeGuid CreationDate, bool FirstPassForCreateNewCentral, ClarityClient.RSModelService.EpisodeGuid LatestEpisodeGuid, VersionNumber Version, out ClarityClient.RSModelService.ArrayOfKeyValueOfstringModelDataResourceInfokegKPEy5KeyValueOfstringModelDataResourceInfokegKPEy5[] ResourcePathInfoList) {
             ClarityClient.RSModelService.CommitSaveRequestMessage inValue = new ClarityClient.RSModelService.CommitSaveRequestMessage();
             inValue.ModelSessionToken = ModelSessionToken;
             inValue.Comment = Comment;
@@ -983,7 +983,7 @@ namespace ClarityClient.RSModelService {
             return base.Channel.CommitWriteData(request);
         }
         
-        public ClarityClient.RSModelService.ModelIdentity CommitWriteData(ClarityClient.RSModelService.ModelDataAccessToken DataAccessToken, ClarityClient.RSModelService.ModelVersion LocalNewModelVersion, ClarityClient.RSModelService.ServiceModelSessionToken ModelSessionToken, string Comment, out ClarityClient.RSModelService.ArrayOfKeyValueOfstringModelDataResourceInfokegKPEy5KeyValueOfstringModelDataResourceInfokegKPEy5[] ResourcePathInfoList) {
+        public ModelIdentity CommitWriteData(ClarityClient.RSModelService.ModelDataAccessToken DataAccessToken, ClarityClient.RSModelService.ModelVersion LocalNewModelVersion, ClarityClient.RSModelService.ServiceModelSessionToken ModelSessionToken, string Comment, out ClarityClient.RSModelService.ArrayOfKeyValueOfstringModelDataResourceInfokegKPEy5KeyValueOfstringModelDataResourceInfokegKPEy5[] ResourcePathInfoList) {
             ClarityClient.RSModelService.CommitWriteDataRequestMessage inValue = new ClarityClient.RSModelService.CommitWriteDataRequestMessage();
             inValue.DataAccessToken = DataAccessToken;
             inValue.LocalNewModelVersion = LocalNewModelVersion;

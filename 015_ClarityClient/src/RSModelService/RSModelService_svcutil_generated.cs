@@ -219,12 +219,12 @@ namespace ClarityClient.RSModelService {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://Autodesk.RevitServer.Enterprise.Services.Protected.Model", Order=0)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public ClarityClient.RSModelService.ModelIdentity CreateModelResult;
+        public ModelIdentity CreateModelResult;
         
         public CreateModelResponse() {
         }
         
-        public CreateModelResponse(ClarityClient.RSModelService.ModelIdentity CreateModelResult) {
+        public CreateModelResponse(ModelIdentity CreateModelResult) {
             this.CreateModelResult = CreateModelResult;
         }
     }

@@ -65,7 +65,7 @@ namespace App.Imaging {
             // The buffer holds the 4 type bytes followed by the 6 data bytes. Trns must have at
             // least 6 entries, otherwise the copies below throw.
             byte[] numArray = new byte[10];
-            bb.ByteConverter.GetBytes("tRNS".ToCharArray()).CopyTo((Array)numArray, 0);
+            Quantization.ByteConverter.ToBytes("tRNS".ToCharArray()).CopyTo((Array)numArray, 0);
             numArray[4] = this.Trns[0];
             numArray[5] = this.Trns[1];
             numArray[6] = this.Trns[2];
@@ -74,11 +74,11 @@ namespace App.Imaging {
             numArray[9] = this.Trns[5];
             // The length written here counts only the 6 data bytes, not the 4 type bytes, as PNG
             // chunk lengths require.
-            stream.Write(bb.ByteConverter.GetBytes(6U), 0, 4);
+            stream.Write(Quantization.ByteConverter.ToBytes(6U), 0, 4);
             stream.Write(numArray, 0, numArray.Length);
             // The CRC is computed over the type and the data together but not the length, so the
             // length must stay out of numArray.
-            stream.Write(bb.Crc32.Compute(numArray, numArray.Length), 0, 4);
+            stream.Write(Quantization.Crc32.Compute(numArray, numArray.Length), 0, 4);
         }
 
         internal override int GetScanlineCount(int pass, bool interlaced) {

@@ -1,5 +1,5 @@
 using System.IO;
-using bb;
+using Quantization;
 using Graphics;
 using Imaging2;
 
@@ -190,7 +190,7 @@ internal class DitheredImage : PngEncoder
             {
                 for (int k = 0; k < Width; k++)
                 {
-                    byte b = ErrorDiffuser.adqg(source[j][k], array);
+                    byte b = ErrorDiffuser.FindNearestIndex(source[j][k], array);
                     array2[j][k].adjd = b;
                     // num3 holds (int)num from the previous pixel. This comparison is true only
                     // when the integer part has grown since then.
@@ -199,7 +199,7 @@ internal class DitheredImage : PngEncoder
                         // Diffusion must happen right after quantizing this pixel and before the
                         // next one is read, because it can change values still to be visited in
                         // source.
-                        ErrorDiffuser.adqe(source, array[b], k, j, one, Width, Height);
+                        ErrorDiffuser.DiffuseError(source, array[b], k, j, one, Width, Height);
                     }
 
                     // Record this pixel's integer part before stepping, so the next pixel compares
@@ -212,11 +212,11 @@ internal class DitheredImage : PngEncoder
             {
                 for (int num4 = Width - 1; num4 >= 0; num4--)
                 {
-                    byte b2 = ErrorDiffuser.adqg(source[j][num4], array);
+                    byte b2 = ErrorDiffuser.FindNearestIndex(source[j][num4], array);
                     array2[j][num4].adjd = b2;
                     if (num3 < (int)num)
                     {
-                        ErrorDiffuser.adqe(source, array[b2], num4, j, one, Width, Height);
+                        ErrorDiffuser.DiffuseError(source, array[b2], num4, j, one, Width, Height);
                     }
 
                     num3 = (int)num;

@@ -63,17 +63,17 @@ namespace App.Imaging
 				byte[] _header = new byte[4 + trnsBuf.Length];
 				// The CRC covers the chunk type and the data but not the length field, so the type
 				// and data are built into one buffer before the checksum.
-				bb.ByteConverter.ToBytes("tRNS".ToCharArray()).CopyTo(_header, 0);
+				Quantization.ByteConverter.ToBytes("tRNS".ToCharArray()).CopyTo(_header, 0);
 				trnsBuf.CopyTo(_header, 4);
 
 				// data length
-				ms.Write(bb.ByteConverter.ToBytes((uint)trnsBuf.Length), 0, 4);
+				ms.Write(Quantization.ByteConverter.ToBytes((uint)trnsBuf.Length), 0, 4);
 
 				// chunk type and data
 				ms.Write(_header, 0, _header.Length);
 
 				// checksum
-				ms.Write(bb.Crc32.Compute(_header, _header.Length),  0, 4);
+				ms.Write(Quantization.Crc32.Compute(_header, _header.Length),  0, 4);
 			 }
 		}
 
@@ -101,13 +101,13 @@ namespace App.Imaging
 			 {
 				if (!this.options.AlphaMask)
 				{
-					 bb.PaletteQuantizer _quantizer = new bb.PaletteQuantizer();
+					 Quantization.PaletteQuantizer _quantizer = new Quantization.PaletteQuantizer();
 					 // The requested palette count is capped at 16 for the same 4-bit limit.
 					 this.options.CustomPalette=new Pixels2.PaletteStore(_quantizer.Quantize(allpixels,this.options.PaletteCount<16?this.options.PaletteCount:16));
 				 }
 				 else
 				 {
-					 bb.AlphaPaletteQuantizer _quantizer = new bb.AlphaPaletteQuantizer();
+					 Quantization.AlphaPaletteQuantizer _quantizer = new Quantization.AlphaPaletteQuantizer();
 					 this.options.CustomPalette=new Pixels2.PaletteStore(_quantizer.Quantize(allpixels,this.options.PaletteCount<16?this.options.PaletteCount:16));
 				 }
 			 }
@@ -163,11 +163,11 @@ namespace App.Imaging
 				 {
 					 for (int j = 0; j < Width; j++)
 					 {
-						 byte b=bb.ErrorDiffuser.FindNearestIndex(allpixels[i][j], defPalette,this.options.AlphaMask);
+						 byte b=Quantization.ErrorDiffuser.FindNearestIndex(allpixels[i][j], defPalette,this.options.AlphaMask);
 						 indexedPixels[i][j] = b;
 						 if (dd < (int)level)
 						 {
-							bb.ErrorDiffuser.Diffuse(allpixels, defPalette[b], j, i, d_reverseScan, Width, Height);
+							Quantization.ErrorDiffuser.DiffuseError(allpixels, defPalette[b], j, i, d_reverseScan, Width, Height);
 						 }
 						 dd=(int)level;
 						 level=level+increement;
@@ -178,11 +178,11 @@ namespace App.Imaging
 				 {
 					 for (int j = Width - 1; j >= 0; j--)
 					 {
-						  byte b=bb.ErrorDiffuser.FindNearestIndex(allpixels[i][j], defPalette,this.options.AlphaMask);
+						  byte b=Quantization.ErrorDiffuser.FindNearestIndex(allpixels[i][j], defPalette,this.options.AlphaMask);
 						  indexedPixels[i][j] = b;
 						  if (dd < (int)level)
 						  {
-							  bb.ErrorDiffuser.Diffuse(allpixels, defPalette[b], j, i, d_reverseScan, Width, Height);
+							  Quantization.ErrorDiffuser.DiffuseError(allpixels, defPalette[b], j, i, d_reverseScan, Width, Height);
 						  }
 
 						  dd=(int)level;

@@ -74,12 +74,12 @@ namespace App.Imaging
                 // so the type must come first.
                 byte[] chunk = new byte[4 + transparency.Length];
 
-                bb.ByteConverter.GetBytes("tRNS".ToCharArray()).CopyTo(chunk, 0);
+                Quantization.ByteConverter.ToBytes("tRNS".ToCharArray()).CopyTo(chunk, 0);
                 transparency.CopyTo(chunk, 4);
 
-                stream.Write(bb.ByteConverter.GetBytes((uint)transparency.Length), 0, 4);
+                stream.Write(Quantization.ByteConverter.ToBytes((uint)transparency.Length), 0, 4);
                 stream.Write(chunk, 0, chunk.Length);
-                stream.Write(bb.Crc32.Compute(chunk, chunk.Length), 0, 4);
+                stream.Write(Quantization.Crc32.Compute(chunk, chunk.Length), 0, 4);
             }
         }
 
@@ -124,7 +124,7 @@ namespace App.Imaging
             {
                 if (!options.AlphaMask)
                 {
-                    bb.PaletteQuantizer quantizer = new bb.PaletteQuantizer();
+                    Quantization.PaletteQuantizer quantizer = new Quantization.PaletteQuantizer();
 
                     // The generated palette is stored back into the shared options object, so a
                     // later writer given the same options reuses it instead of quantizing again.
@@ -132,7 +132,7 @@ namespace App.Imaging
                 }
                 else
                 {
-                    bb.AlphaPaletteQuantizer alphaQuantizer = new bb.AlphaPaletteQuantizer();
+                    Quantization.AlphaPaletteQuantizer alphaQuantizer = new Quantization.AlphaPaletteQuantizer();
 
                     options.CustomPalette = new Pixels2.PaletteStore(alphaQuantizer.Quantize(pixels, options.PaletteCount));
                 }
@@ -185,7 +185,7 @@ namespace App.Imaging
                 {
                     for (int col = 0; col < Width; col++)
                     {
-                        byte index = bb.ErrorDiffuser.FindNearest(pixels[row][col], palette, options.AlphaMask);
+                        byte index = Quantization.ErrorDiffuser.FindNearestIndex(pixels[row][col], palette, options.AlphaMask);
 
                         indexedRows[row][col] = index;
 
@@ -195,7 +195,7 @@ namespace App.Imaging
                         // goes 1, 1.5, 2, 2.5 and so on, so every other pixel diffuses.
                         if (lastStep < (int)threshold)
                         {
-                            bb.ErrorDiffuser.Diffuse(pixels, palette[index], col, row, leftToRight, Width, Height);
+                            Quantization.ErrorDiffuser.DiffuseError(pixels, palette[index], col, row, leftToRight, Width, Height);
                         }
 
                         lastStep = (int)threshold;
@@ -206,13 +206,13 @@ namespace App.Imaging
                 {
                     for (int col = Width - 1; col >= 0; col--)
                     {
-                        byte index = bb.ErrorDiffuser.FindNearest(pixels[row][col], palette, options.AlphaMask);
+                        byte index = Quantization.ErrorDiffuser.FindNearestIndex(pixels[row][col], palette, options.AlphaMask);
 
                         indexedRows[row][col] = index;
 
                         if (lastStep < (int)threshold)
                         {
-                            bb.ErrorDiffuser.Diffuse(pixels, palette[index], col, row, leftToRight, Width, Height);
+                            Quantization.ErrorDiffuser.DiffuseError(pixels, palette[index], col, row, leftToRight, Width, Height);
                         }
 
                         lastStep = (int)threshold;

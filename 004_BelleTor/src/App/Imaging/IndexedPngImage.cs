@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using bb;
+using Quantization;
 using Graphics;
 using Imaging2;
 using Pixels2;
@@ -268,13 +268,13 @@ namespace App.Imaging
                         // Diffuse changes values at neighbours not yet visited, so each pixel's
                         // index must be chosen only after the pixels before it have spread their
                         // error.
-                        int index = indexedData[y][x] = ErrorDiffuser.FindClosestIndex(values[y][x],
+                        int index = indexedData[y][x] = ErrorDiffuser.FindNearestIndex(values[y][x],
                             palette, options.AlphaMask);
                         // Diffusion uses the chosen palette colour, so the error is the pixel
                         // value minus the colour actually written.
                         if (errors < (int)ditheringStep)
                         {
-                            ErrorDiffuser.Diffuse(values, palette[index], x, y,
+                            ErrorDiffuser.DiffuseError(values, palette[index], x, y,
                                 odd, Width, Height);
                         }
                         // The integer part is recorded before the step grows, so the next pixel
@@ -287,11 +287,11 @@ namespace App.Imaging
                 {
                     for (x = Width - 1; x >= 0; x--)
                     {
-                        int index = indexedData[y][x] = (byte)ErrorDiffuser.FindClosestIndex(values[y][x],
+                        int index = indexedData[y][x] = (byte)ErrorDiffuser.FindNearestIndex(values[y][x],
                             palette, options.AlphaMask);
                         if (errors < (int)ditheringStep)
                         {
-                            ErrorDiffuser.Diffuse(values, palette[index], x, y,
+                            ErrorDiffuser.DiffuseError(values, palette[index], x, y,
                                 odd, Width, Height);
                         }
                         errors = (int)ditheringStep;

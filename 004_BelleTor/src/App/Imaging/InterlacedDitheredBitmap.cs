@@ -1,7 +1,7 @@
 using System.IO;
 using Graphics;
 using Imaging2;
-using bb;
+using Quantization;
 
 namespace App.Imaging
 {
@@ -213,13 +213,13 @@ namespace App.Imaging
                         // adqg picks a palette index for the current, already error-adjusted,
                         // source value. That index both fills the output and selects the level
                         // whose error is diffused.
-                        byte fs = ErrorDiffuser.adqg(source[jj][ii], array);
+                        byte fs = ErrorDiffuser.FindNearestIndex(source[jj][ii], array);
                         array3[jj][ii].adjd = fs;
 
                         // The diffusion has to happen before the next pixel is quantized, because
                         // adqe writes into source pixels that are still to be read.
                         if (col_flag < (int)col_error)
-                            ErrorDiffuser.adqe(source, array[fs], ii, jj, sp, Width, Height);
+                            ErrorDiffuser.DiffuseError(source, array[fs], ii, jj, sp, Width, Height);
 
                         // col_flag records the integer part that has just been used, so the next
                         // comparison only succeeds once col_error crosses another whole number.
@@ -229,11 +229,11 @@ namespace App.Imaging
                 else
                     for (int ii = Width - 1; ii >= 0; --ii)
                     {
-                        byte fs = ErrorDiffuser.adqg(source[jj][ii], array);
+                        byte fs = ErrorDiffuser.FindNearestIndex(source[jj][ii], array);
                         array3[jj][ii].adjd = fs;
 
                         if (col_flag < (int)col_error)
-                            ErrorDiffuser.adqe(source, array[fs], ii, jj, sp, Width, Height);
+                            ErrorDiffuser.DiffuseError(source, array[fs], ii, jj, sp, Width, Height);
 
                         col_flag = (int)col_error;
                         col_error += col_stride;

@@ -75,7 +75,7 @@ namespace App.Imaging
                 // The buffer holds 4 bytes of type plus 6 bytes of data. The CRC is computed over
                 // exactly these 10 bytes.
                 byte[] chunk = new byte[10];
-                bb.ByteConverter.GetBytes("tRNS".ToCharArray()).CopyTo((Array)(chunk), 0);
+                Quantization.ByteConverter.ToBytes("tRNS".ToCharArray()).CopyTo((Array)(chunk), 0);
                 chunk[4] = Trns[0];
                 chunk[5] = Trns[1];
                 chunk[6] = Trns[2];
@@ -84,9 +84,9 @@ namespace App.Imaging
                 chunk[9] = Trns[5];
                 // The length field counts only the 6 data bytes, not the type or the CRC. Its byte
                 // order must match the one used for the other chunks.
-                stream.Write(bb.ByteConverter.GetBytes(6u), 0, (int)(4));
+                stream.Write(Quantization.ByteConverter.ToBytes(6u), 0, (int)(4));
                 stream.Write(chunk, 0, chunk.Length);
-                stream.Write(bb.Crc32.Compute(chunk, chunk.Length), 0, (int)(4));
+                stream.Write(Quantization.Crc32.Compute(chunk, chunk.Length), 0, (int)(4));
             }
         }
         /// <summary>

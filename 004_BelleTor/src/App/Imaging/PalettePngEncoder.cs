@@ -1,4 +1,4 @@
-using bb;
+using Quantization;
 using Imaging2;
 using Pixels2;
 using Graphics;
@@ -107,9 +107,9 @@ internal class PalettePngEncoder : PngEncoder
 			// The chunk buffer holds the 4-byte type followed by the data. The CRC is computed
 			// over both, while the length field that is written first counts the data only.
 			byte[] chunk = new byte[4 + trns.Length];
-			ByteConverter.GetBytes("tRNS".ToCharArray()).CopyTo(chunk, 0);
+			ByteConverter.ToBytes("tRNS".ToCharArray()).CopyTo(chunk, 0);
 			trns.CopyTo(chunk, 4);
-			stream.Write(ByteConverter.GetBytes((uint)trns.Length), 0, 4);
+			stream.Write(ByteConverter.ToBytes((uint)trns.Length), 0, 4);
 			stream.Write(chunk, 0, chunk.Length);
 			stream.Write(Crc32.Compute(chunk, chunk.Length), 0, 4);
 		}
@@ -212,7 +212,7 @@ internal class PalettePngEncoder : PngEncoder
 					pixelIndices[y][x] = index;
 					if (lastDitherStep < (int)ditherPosition)
 					{
-						ErrorDiffuser.Diffuse(pixels, palette[(int)index], x, y, leftToRight, Width, Height);
+						ErrorDiffuser.DiffuseError(pixels, palette[(int)index], x, y, leftToRight, Width, Height);
 					}
 					// The counter carries over from one row to the next, so the dither rhythm does
 					// not restart at each row.
@@ -228,7 +228,7 @@ internal class PalettePngEncoder : PngEncoder
 					pixelIndices[y][x] = index;
 					if (lastDitherStep < (int)ditherPosition)
 					{
-						ErrorDiffuser.Diffuse(pixels, palette[(int)index], x, y, leftToRight, Width, Height);
+						ErrorDiffuser.DiffuseError(pixels, palette[(int)index], x, y, leftToRight, Width, Height);
 					}
 					lastDitherStep = (int)ditherPosition;
 					ditherPosition += ditherStep;

@@ -2,16 +2,16 @@ namespace App.Pagination
 {
 	using System;
 	using System.Collections;
-	using App.Pagination.DataBinding;
-	using App.Pagination.Expressions;
-	using App.Pagination.FormulaFunctions;
-	using App.Pagination.Aggregates;
-	using App.Pagination.Attributes;
-	using App.Pagination.Layout.PageBreaks;
-	using App.Pagination.Native.Constants;
-	using App.Pagination.Graphics.BelleTor;
-	using App.Pagination.BelleTor.LayoutEngine;
-	using App.Pagination.WebFonts;
+	using DataBinding;
+	using Expressions;
+	using FormulaFunctions;
+	using Aggregates;
+	using Attributes;
+	using Layout.PageBreaks;
+	using Native.Constants;
+	using Graphics.BelleTor;
+	using BelleTor.LayoutEngine;
+	using WebFonts;
 
 	/// <summary>
 	/// Scans one expression held in a shared char buffer and builds its node tree. Node

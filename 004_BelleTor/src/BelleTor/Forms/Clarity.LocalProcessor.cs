@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 namespace BelleTor.Forms
 {
     internal class CheckBoxFormField : WidgetFieldBase
@@ -123,7 +124,7 @@ namespace RichText
                 return this.richTextField.BorderStyle;
             }
         }
-        public override Graphics.BelleTor.ColorValue BorderColor
+        public override Graphics.BelleTor.Color2 BorderColor
         {
             get
             {
@@ -137,7 +138,7 @@ namespace RichText
                 return this.richTextField.BackgroundColor;
             }
         }
-        public override Graphics.BelleTor.ColorValue TextColor
+        public override Graphics.BelleTor.Color2 TextColor
         {
             get
             {

@@ -27,6 +27,19 @@ namespace BelleTor.Forms
         Retain
     }
 
+    /// <summary>
+    /// The border styles of a field; each is the character of its /BS /S name, which is how a
+    /// border style's type is stored and compared.
+    /// </summary>
+    internal static class BorderStyleType
+    {
+        internal const byte Solid = (byte)'S';
+        internal const byte Dashed = (byte)'D';
+        internal const byte Beveled = (byte)'B';
+        internal const byte Inset = (byte)'I';
+        internal const byte Underline = (byte)'U';
+    }
+
     internal enum SignatureStatus
     {
         None,

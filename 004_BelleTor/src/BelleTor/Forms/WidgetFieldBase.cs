@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using Core.BelleTor.IO;
 using Imaging.Bmp.Options;
 
@@ -29,7 +30,7 @@ namespace BelleTor.Forms
 		/// </summary>
 		internal virtual float Width { get { return  -1;} }
 		internal virtual float Height { get { return  -1;} }
-		internal virtual BelleTor.PageElements.Forms.LabelImagePosition LabelImageLayout {get{ return BelleTor.PageElements.Forms.LabelImagePosition.LabelOnly;}}
+		internal virtual BelleTor.PageElements.Forms.ButtonLayout LabelImageLayout {get{ return BelleTor.PageElements.Forms.ButtonLayout.LabelOnly;}}
 		internal virtual BelleTor.PageElements.Forms.IconAppearance ImageAppearance { get{ return null;} }
 		internal virtual BelleTor.PageElements.Forms.ButtonBehavior Behavior { get { return behavior; } set { behavior = value; } }
 		

@@ -3,7 +3,7 @@ using System.Collections;
 using dyx = Core.BelleTor.Merger;
 namespace BelleTor.LayoutEngine
 {
-using ceTe.BelleTor.LayoutEngine.Layout;
+using BelleTor.LayoutEngine.Layout;
     /// <summary>
     /// Represents a report definition.
     /// </summary>
@@ -17,7 +17,7 @@ using ceTe.BelleTor.LayoutEngine.Layout;
         private DataBinding.AggregateQuery query;
         private DataBinding.AggregateFunctionList aggregateFunctionLists;
         private DataBinding.AggregateFunction2 aggregateFunctions;
-        private Layout.PageBreaks.PageTemplate template;
+        private global::Layout.PageBreaks.PageTemplate template;
         private string id;
         private string dataName;
         private int columnCount;
@@ -25,7 +25,7 @@ using ceTe.BelleTor.LayoutEngine.Layout;
         private Units.Length2 rowSpacing;
         private Native.Constants.NativeCodes columnLayout;
         private bool allowPageAggregateFunctions = true;
-        private Layout.PageBreaks.PageScope pageAggregateFunctions;
+        private global::Layout.PageBreaks.PageScope pageAggregateFunctions;
         private System.Collections.ArrayList subReportList;
         /// <summary>
         /// Initial capacity only; the list grows as detail element ids are added.
@@ -81,7 +81,7 @@ using ceTe.BelleTor.LayoutEngine.Layout;
             // fall back to the layout's own PDF page.
             if (layout.Template != null)
             {
-                template = new Layout.PageBreaks.PageTemplate(this, layout.Template);
+                template = new global::Layout.PageBreaks.PageTemplate(this, layout.Template);
             }
         }
 
@@ -201,7 +201,7 @@ using ceTe.BelleTor.LayoutEngine.Layout;
                             // if none of its functions ends up using it.
                             if (pageAggregateFunctions == null)
                             {
-                                pageAggregateFunctions = new Layout.PageBreaks.PageScope();
+                                pageAggregateFunctions = new global::Layout.PageBreaks.PageScope();
                             }
                             // Page scope names are matched ignoring case, so "currentpage" and
                             // "CurrentPage" both count.
@@ -395,7 +395,7 @@ using ceTe.BelleTor.LayoutEngine.Layout;
             }
         }
 
-        internal Layout.PageBreaks.PageScope PageAggregateFunctions
+        internal global::Layout.PageBreaks.PageScope PageAggregateFunctions
         {
             get
             {
@@ -493,7 +493,7 @@ using ceTe.BelleTor.LayoutEngine.Layout;
             }
         }
 
-        internal Layout.PageBreaks.PageTemplate Template2
+        internal global::Layout.PageBreaks.PageTemplate Template2
         {
             get
             {

@@ -1,7 +1,7 @@
 using hu = Graphics.BelleTor;
 namespace BelleTor.LayoutEngine
 {
-using ceTe.BelleTor.LayoutEngine.Layout;
+using BelleTor.LayoutEngine.Layout;
     /// <summary>
     /// Specifies a group header.
     /// </summary>
@@ -11,7 +11,7 @@ using ceTe.BelleTor.LayoutEngine.Layout;
         private string id;
         private Units.Length2 height;
         private ElementCollection defaultElements;
-        private Layout.PageBreaks.ConditionList conditionalHeaders;
+        private global::Layout.PageBreaks.ConditionList conditionalHeaders;
         /// <summary>
         /// Builds a group header from its info and registers the header id with the scope's
         /// document layout.
@@ -29,7 +29,7 @@ using ceTe.BelleTor.LayoutEngine.Layout;
             // ConditionalHeaders stays null when no conditional headers are given.
             if (header.ConditionalHeaders != null)
             {
-                conditionalHeaders = new Layout.PageBreaks.ConditionList(scope, header.ConditionalHeaders);
+                conditionalHeaders = new global::Layout.PageBreaks.ConditionList(scope, header.ConditionalHeaders);
             }
         }
 
@@ -58,7 +58,7 @@ using ceTe.BelleTor.LayoutEngine.Layout;
             }
         }
 
-        internal Layout.PageBreaks.ConditionList ConditionalHeaders
+        internal global::Layout.PageBreaks.ConditionList ConditionalHeaders
         {
             get
             {

@@ -1,6 +1,6 @@
 using System;
 using Graphics.BelleTor;
-using Core.BelleTor.LayoutEngine.Data;
+using BelleTor.LayoutEngine.Data;
 using Layout.PageBreaks;
 using ReportRendering;
 using System.Diagnostics.Contracts;

@@ -1,4 +1,4 @@
-using Core.BelleTor.LayoutEngine.Data;
+using BelleTor.LayoutEngine.Data;
 using System;
 using System.Collections.Generic;
 

@@ -1,7 +1,7 @@
 using hu = Graphics.BelleTor;
 namespace BelleTor.LayoutEngine
 {
-using ceTe.BelleTor.LayoutEngine.Layout;
+using BelleTor.LayoutEngine.Layout;
     /// <summary>
     /// Represents a report footer.
     /// </summary>
@@ -10,7 +10,7 @@ using ceTe.BelleTor.LayoutEngine.Layout;
         private string id;
         private Units.Length2 height;
         private ElementCollection defaultElements;
-        private Layout.PageBreaks.ConditionList conditionalFooters;
+        private global::Layout.PageBreaks.ConditionList conditionalFooters;
 
 
         /// <summary>
@@ -30,7 +30,7 @@ using ceTe.BelleTor.LayoutEngine.Layout;
             // ConditionalFooters stays null when no conditional footers are given.
             if (footer.ConditionalFooters != null)
             {
-                conditionalFooters = new Layout.PageBreaks.ConditionList(scope, footer.ConditionalFooters);
+                conditionalFooters = new global::Layout.PageBreaks.ConditionList(scope, footer.ConditionalFooters);
             }
         }
 
@@ -56,7 +56,7 @@ using ceTe.BelleTor.LayoutEngine.Layout;
             }
         }
 
-        internal Layout.PageBreaks.ConditionList ConditionalFooters
+        internal global::Layout.PageBreaks.ConditionList ConditionalFooters
         {
             get
             {

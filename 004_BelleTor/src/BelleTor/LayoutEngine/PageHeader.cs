@@ -1,7 +1,7 @@
 using hu = Graphics.BelleTor;
 namespace BelleTor.LayoutEngine
 {
-using ceTe.BelleTor.LayoutEngine.Layout;
+using BelleTor.LayoutEngine.Layout;
 
     /// <summary>
     /// Specifies a report header.
@@ -12,7 +12,7 @@ using ceTe.BelleTor.LayoutEngine.Layout;
         private string id;
         private Units.Length2 height;
         private ElementCollection defaultElements;
-        private Layout.PageBreaks.ConditionList conditionalHeaders;
+        private global::Layout.PageBreaks.ConditionList conditionalHeaders;
         /// <summary>
         /// Builds a report header from its info and registers the header id with the scope's
         /// document layout.
@@ -30,7 +30,7 @@ using ceTe.BelleTor.LayoutEngine.Layout;
             // ConditionalHeaders stays null when no conditional headers are given.
             if (header.ConditionalHeaders != null)
             {
-                conditionalHeaders = new Layout.PageBreaks.ConditionList(scope, header.ConditionalHeaders);
+                conditionalHeaders = new global::Layout.PageBreaks.ConditionList(scope, header.ConditionalHeaders);
             }
         }
         /// <summary>
@@ -56,7 +56,7 @@ using ceTe.BelleTor.LayoutEngine.Layout;
             }
         }
 
-        internal Layout.PageBreaks.ConditionList ConditionalHeaders
+        internal global::Layout.PageBreaks.ConditionList ConditionalHeaders
         {
             get
             {

@@ -11,11 +11,11 @@ namespace BelleTor.PageElements
         private float radiusX;
         private float radiusY;
         private float borderWidth;
-        private ColorValue fillColor;
-        private ColorValue borderColor;
+        private Color2 fillColor;
+        private Color2 borderColor;
         private LineStyle borderStyle;
-        private static ColorValue DefaultFillColor = null;
-        private static ColorValue DefaultBorderColor = Colors.Black;
+        private static Color2 DefaultFillColor = null;
+        private static Color2 DefaultBorderColor = GrayColor.Black;
         private static LineStyle DefaultBorderStyle = LineStyle.Solid;
         /// <summary>
         /// The usual factor for approximating a quarter circle with one cubic Bezier curve,
@@ -30,13 +30,13 @@ namespace BelleTor.PageElements
         /// </summary>
         public CircleElement(float x, float y, float radius) : this(x, y, radius, radius, DefaultBorderColor, DefaultFillColor, DefaultBorderWidth, DefaultBorderStyle) { }
         public CircleElement(float x, float y, float radiusX, float radiusY) : this(x, y, radiusX, radiusY, DefaultBorderColor, DefaultFillColor, DefaultBorderWidth, DefaultBorderStyle) { }
-        public CircleElement(float x, float y, float radius, ColorValue borderColor) : this(x, y, radius, radius, borderColor, DefaultFillColor, DefaultBorderWidth, DefaultBorderStyle) { }
+        public CircleElement(float x, float y, float radius, Color2 borderColor) : this(x, y, radius, radius, borderColor, DefaultFillColor, DefaultBorderWidth, DefaultBorderStyle) { }
         public CircleElement(float x, float y, float radius, float borderWidth, LineStyle borderStyle) : this(x, y, radius, radius, DefaultBorderColor, DefaultFillColor, borderWidth, borderStyle) { }
-        public CircleElement(float x, float y, float radius, ColorValue borderColor, float borderWidth, LineStyle borderStyle) : this(x, y, radius, radius, borderColor, DefaultFillColor, borderWidth, borderStyle) { }
-        public CircleElement(float x, float y, float radius, ColorValue borderColor, ColorValue fillColor) : this(x, y, radius, radius, borderColor, fillColor, DefaultBorderWidth, DefaultBorderStyle) { }
-        public CircleElement(float x, float y, float radius, ColorValue borderColor, ColorValue fillColor, float borderWidth) : this(x, y, radius, radius, borderColor, fillColor, borderWidth, DefaultBorderStyle) { }
-        public CircleElement(float x, float y, float radius, ColorValue borderColor, ColorValue fillColor, float borderWidth, LineStyle borderStyle) : this(x, y, radius, radius, borderColor, fillColor, borderWidth, borderStyle) { }
-        public CircleElement(float x, float y, float radiusX, float radiusY, ColorValue borderColor, ColorValue fillColor, float borderWidth, LineStyle borderStyle)
+        public CircleElement(float x, float y, float radius, Color2 borderColor, float borderWidth, LineStyle borderStyle) : this(x, y, radius, radius, borderColor, DefaultFillColor, borderWidth, borderStyle) { }
+        public CircleElement(float x, float y, float radius, Color2 borderColor, Color2 fillColor) : this(x, y, radius, radius, borderColor, fillColor, DefaultBorderWidth, DefaultBorderStyle) { }
+        public CircleElement(float x, float y, float radius, Color2 borderColor, Color2 fillColor, float borderWidth) : this(x, y, radius, radius, borderColor, fillColor, borderWidth, DefaultBorderStyle) { }
+        public CircleElement(float x, float y, float radius, Color2 borderColor, Color2 fillColor, float borderWidth, LineStyle borderStyle) : this(x, y, radius, radius, borderColor, fillColor, borderWidth, borderStyle) { }
+        public CircleElement(float x, float y, float radiusX, float radiusY, Color2 borderColor, Color2 fillColor, float borderWidth, LineStyle borderStyle)
         {
             this.centerX = x;
             this.centerY = y;
@@ -80,7 +80,7 @@ namespace BelleTor.PageElements
                 this.borderWidth = value;
             }
         }
-        public ColorValue BorderColor
+        public Color2 BorderColor
         {
             get
             {
@@ -91,7 +91,7 @@ namespace BelleTor.PageElements
                 this.borderColor = value;
             }
         }
-        public ColorValue FillColor
+        public Color2 FillColor
         {
             get
             {
@@ -159,7 +159,7 @@ namespace BelleTor.PageElements
                     this.Tag = new StructureElement(StructureType.Figure, true);
                     ((StructureElement)this.Tag).Order = this.TagOrder;
                 }
-                this.Tag.__n981ef491fd1409164631dced(writer, this);
+                this.Tag.BeginMarkedContent(writer, this);
             }
             bool draw = true;
             bool fill;
@@ -225,7 +225,7 @@ namespace BelleTor.PageElements
             }
             if (writer.Document.Tag != null)
             {
-                TagHandler.afwn(writer);
+                Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);
             }
         }
         /// <summary>

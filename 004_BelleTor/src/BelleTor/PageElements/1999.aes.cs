@@ -117,7 +117,7 @@ namespace BelleTor.PageElements
         {
             this.y += (float)Units.Length2.ToDouble(context.GetExpansion(Units.Length2.FromSingle(this.y)));
         }
-        internal override PageElement2 Clone()
+        internal override Graphics.BelleTor.DocumentElement Clone()
         {
             return new PositionedBlock(this.x, this.y, this.width, this.height)
             {

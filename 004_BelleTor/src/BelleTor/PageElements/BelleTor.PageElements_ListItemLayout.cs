@@ -19,9 +19,9 @@ internal class ListItemLayout : ListItemBase
 
     private bool underline;
 
-    private ColorValue textColor;
+    private Color2 textColor;
 
-    private ColorValue textOutlineColor;
+    private Color2 textOutlineColor;
 
     private TextLayout2 lines;
 
@@ -61,23 +61,23 @@ internal class ListItemLayout : ListItemBase
 
     private BulletType bulletType;
 
-    private TagHandler tag;
+    private PdfDocumentHelper tag;
 
     private int tagOrder;
 
-    private TagHandler bulletTag;
+    private PdfDocumentHelper bulletTag;
 
     private int bulletTagOrder;
 
-    private TagHandler bodyTag;
+    private PdfDocumentHelper bodyTag;
 
     private int bodyTagOrder;
 
-    private TagHandler listItemTag;
+    private PdfDocumentHelper listItemTag;
 
     private int listItemTagOrder;
 
-    private TagHandler parentTag;
+    private PdfDocumentHelper parentTag;
 
     private bool isAdded;
 
@@ -236,7 +236,7 @@ internal class ListItemLayout : ListItemBase
         }
     }
 
-    public ColorValue TextColor
+    public Color2 TextColor
     {
         get
         {
@@ -248,7 +248,7 @@ internal class ListItemLayout : ListItemBase
         }
     }
 
-    ColorValue ListItemBase.TextColor
+    Color2 ListItemBase.TextColor
     {
         get
         {
@@ -256,7 +256,7 @@ internal class ListItemLayout : ListItemBase
         }
     }
 
-    public ColorValue TextOutlineColor
+    public Color2 TextOutlineColor
     {
         get
         {
@@ -268,7 +268,7 @@ internal class ListItemLayout : ListItemBase
         }
     }
 
-    ColorValue ListItemBase.TextOutlineColor
+    Color2 ListItemBase.TextOutlineColor
     {
         get
         {
@@ -720,7 +720,7 @@ internal class ListItemLayout : ListItemBase
         bool tagged = false;
         // In a tagged document, the list-item structure element is bound and the draw order is
         // advanced before any content is written. The text is then drawn under the body tag.
-        if (writer.Document.Tag != null && ListItemTag.HasStructure())
+        if (writer.Document.Tag != null && ListItemTag.IsStructureElement())
         {
             ((StructureElement)(object)ListItemTag).ApplyAttributesBounds(writer, this, x + leftIndent, y, writer.Document.StructureTreeRoot, true, false);
             // Nested tags are resolved before NeedNestedTag is read, so this call must come first.
@@ -746,7 +746,7 @@ internal class ListItemLayout : ListItemBase
                     y += listItemTopMargin;
                     if (writer.Document.Tag != null)
                     {
-                        if (!lines.NeedNestedTag || !BodyTag.HasStructure())
+                        if (!lines.NeedNestedTag || !BodyTag.IsStructureElement())
                         {
                             BodyTag.BeginMarkedContent(writer, this, x + leftIndent, y);
                             lines.DrawTagged((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
@@ -767,7 +767,7 @@ internal class ListItemLayout : ListItemBase
                     // no underline.
                     if (tagged || (writer.Document.Tag != null && !lines.NeedNestedTag && !StrikeThrough && !Underline))
                     {
-                        TagHandler.EndMarkedContent(writer);
+                        PdfDocumentHelper.EndMarkedContent(writer);
                     }
                     availableHeight -= requiredHeight;
                     // The top margin was already added to y, so it is taken back out here. This
@@ -792,7 +792,7 @@ internal class ListItemLayout : ListItemBase
                     }
                     if (writer.Document.Tag != null)
                     {
-                        if (!lines.NeedNestedTag || !BodyTag.HasStructure())
+                        if (!lines.NeedNestedTag || !BodyTag.IsStructureElement())
                         {
                             BodyTag.BeginMarkedContent(writer, this, x + leftIndent, y);
                             lines.DrawTagged((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, visibleLines, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
@@ -809,7 +809,7 @@ internal class ListItemLayout : ListItemBase
                     }
                     if (tagged || (writer.Document.Tag != null && !lines.NeedNestedTag && !StrikeThrough && !Underline))
                     {
-                        TagHandler.EndMarkedContent(writer);
+                        PdfDocumentHelper.EndMarkedContent(writer);
                     }
                 }
                 return y;
@@ -834,7 +834,7 @@ internal class ListItemLayout : ListItemBase
                         y += listItemTopMargin;
                         if (writer.Document.Tag != null)
                         {
-                            if (!lines.NeedNestedTag || !BodyTag.HasStructure())
+                            if (!lines.NeedNestedTag || !BodyTag.IsStructureElement())
                             {
                                 BodyTag.BeginMarkedContent(writer, this, x + leftIndent, y);
                                 lines.DrawTagged((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
@@ -851,7 +851,7 @@ internal class ListItemLayout : ListItemBase
                         }
                         if (tagged || (writer.Document.Tag != null && !lines.NeedNestedTag && !StrikeThrough && !Underline))
                         {
-                            TagHandler.EndMarkedContent(writer);
+                            PdfDocumentHelper.EndMarkedContent(writer);
                         }
                         availableHeight -= requiredHeight;
                         y = y + requiredHeight - listItemTopMargin;
@@ -872,7 +872,7 @@ internal class ListItemLayout : ListItemBase
                         }
                         if (writer.Document.Tag != null)
                         {
-                            if (!lines.NeedNestedTag || !BodyTag.HasStructure())
+                            if (!lines.NeedNestedTag || !BodyTag.IsStructureElement())
                             {
                                 BodyTag.BeginMarkedContent(writer, this, x + leftIndent, y);
                                 lines.DrawTagged((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, visibleLines, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
@@ -889,7 +889,7 @@ internal class ListItemLayout : ListItemBase
                         }
                         if (tagged || (writer.Document.Tag != null && !lines.NeedNestedTag && !StrikeThrough && !Underline))
                         {
-                            TagHandler.EndMarkedContent(writer);
+                            PdfDocumentHelper.EndMarkedContent(writer);
                         }
                     }
                     return y;
@@ -903,7 +903,7 @@ internal class ListItemLayout : ListItemBase
                 {
                     if (writer.Document.Tag != null)
                     {
-                        if (!lines.NeedNestedTag || !BodyTag.HasStructure())
+                        if (!lines.NeedNestedTag || !BodyTag.IsStructureElement())
                         {
                             BodyTag.BeginMarkedContent(writer, this, x + leftIndent, y);
                             lines.DrawTagged((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, startLine, lines.Count - startLine, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
@@ -920,7 +920,7 @@ internal class ListItemLayout : ListItemBase
                     }
                     if (tagged || (writer.Document.Tag != null && !lines.NeedNestedTag && !StrikeThrough && !Underline))
                     {
-                        TagHandler.EndMarkedContent(writer);
+                        PdfDocumentHelper.EndMarkedContent(writer);
                     }
                     availableHeight -= requiredHeight;
                     y += requiredHeight;
@@ -940,7 +940,7 @@ internal class ListItemLayout : ListItemBase
                 }
                 if (writer.Document.Tag != null)
                 {
-                    if (!lines.NeedNestedTag || !BodyTag.HasStructure())
+                    if (!lines.NeedNestedTag || !BodyTag.IsStructureElement())
                     {
                         BodyTag.BeginMarkedContent(writer, this, x + leftIndent, y);
                         lines.DrawTagged((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, startLine, remainingLines, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
@@ -957,7 +957,7 @@ internal class ListItemLayout : ListItemBase
                 }
                 if (tagged || (writer.Document.Tag != null && !lines.NeedNestedTag && !StrikeThrough && !Underline))
                 {
-                    TagHandler.EndMarkedContent(writer);
+                    PdfDocumentHelper.EndMarkedContent(writer);
                 }
                 return y;
             }
@@ -978,7 +978,7 @@ internal class ListItemLayout : ListItemBase
             y += listItemTopMargin;
             if (writer.Document.Tag != null)
             {
-                if (!lines.NeedNestedTag || !BodyTag.HasStructure())
+                if (!lines.NeedNestedTag || !BodyTag.IsStructureElement())
                 {
                     BodyTag.BeginMarkedContent(writer, this, x + leftIndent, y);
                     lines.DrawTagged((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
@@ -995,7 +995,7 @@ internal class ListItemLayout : ListItemBase
             }
             if (tagged || (writer.Document.Tag != null && !lines.NeedNestedTag && !StrikeThrough && !Underline))
             {
-                TagHandler.EndMarkedContent(writer);
+                PdfDocumentHelper.EndMarkedContent(writer);
             }
             availableHeight -= fullHeight;
             y = y + fullHeight - listItemTopMargin;
@@ -1016,7 +1016,7 @@ internal class ListItemLayout : ListItemBase
             }
             if (writer.Document.Tag != null)
             {
-                if (!lines.NeedNestedTag || !BodyTag.HasStructure())
+                if (!lines.NeedNestedTag || !BodyTag.IsStructureElement())
                 {
                     BodyTag.BeginMarkedContent(writer, this, x + leftIndent, y);
                     lines.DrawTagged((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, fittingLines, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
@@ -1033,7 +1033,7 @@ internal class ListItemLayout : ListItemBase
             }
             if (tagged || (writer.Document.Tag != null && !lines.NeedNestedTag && !StrikeThrough && !Underline))
             {
-                TagHandler.EndMarkedContent(writer);
+                PdfDocumentHelper.EndMarkedContent(writer);
             }
         }
         return y;
@@ -1195,7 +1195,7 @@ internal class ListItemLayout : ListItemBase
         }
     }
 
-    public TagHandler Tag
+    public PdfDocumentHelper Tag
     {
         get
         {
@@ -1222,7 +1222,7 @@ internal class ListItemLayout : ListItemBase
         }
     }
 
-    public TagHandler BulletTag
+    public PdfDocumentHelper BulletTag
     {
         get
         {
@@ -1246,7 +1246,7 @@ internal class ListItemLayout : ListItemBase
         }
     }
 
-    public TagHandler BodyTag
+    public PdfDocumentHelper BodyTag
     {
         get
         {
@@ -1270,7 +1270,7 @@ internal class ListItemLayout : ListItemBase
         }
     }
 
-    public TagHandler ListItemTag
+    public PdfDocumentHelper ListItemTag
     {
         get
         {
@@ -1294,7 +1294,7 @@ internal class ListItemLayout : ListItemBase
         }
     }
 
-    internal TagHandler ParentTag
+    internal PdfDocumentHelper ParentTag
     {
         get
         {

@@ -33,7 +33,7 @@ namespace BelleTor.PageElements
 
     internal interface IPageElementLocator
     {
-        PageElement2 GetPageElementByID(string id);
+        Graphics.BelleTor.DocumentElement GetPageElementByID(string id);
     }
 
     internal interface ILayoutBox
@@ -43,7 +43,7 @@ namespace BelleTor.PageElements
         ILayoutBox CloneWithHeight(float height);
         void SetSize(float width, float height);
         void SetHeight(float height);
-        PageElement2 GetElement();
+        Graphics.BelleTor.DocumentElement GetElement();
         bool CanFit(float height);
     }
 

@@ -10,15 +10,15 @@ internal class ImageElement : PageElementBase, ISizedElement, IPositionedElement
 
     private float cornerRadius;
 
-    private ColorValue fillColor;
+    private Color2 fillColor;
 
-    private ColorValue borderColor;
+    private Color2 borderColor;
 
     private LineStyle borderStyle;
 
-    private static ColorValue DefaultFillColor = null;
+    private static Color2 DefaultFillColor = null;
 
-    private static ColorValue DefaultBorderColor = Colors.Black;
+    private static Color2 DefaultBorderColor = GrayColor.Black;
 
     private static LineStyle DefaultBorderStyle = LineStyle.Solid;
 
@@ -29,7 +29,7 @@ internal class ImageElement : PageElementBase, ISizedElement, IPositionedElement
     {
     }
 
-    public ImageElement(float x, float y, float width, float height, ColorValue borderColor)
+    public ImageElement(float x, float y, float width, float height, Color2 borderColor)
         : this(x, y, width, height, borderColor, DefaultFillColor, 1f, DefaultBorderStyle)
     {
     }
@@ -39,12 +39,12 @@ internal class ImageElement : PageElementBase, ISizedElement, IPositionedElement
     {
     }
 
-    public ImageElement(float x, float y, float width, float height, float borderWidth, ColorValue fillColor)
+    public ImageElement(float x, float y, float width, float height, float borderWidth, Color2 fillColor)
         : this(x, y, width, height, DefaultBorderColor, fillColor, borderWidth, DefaultBorderStyle)
     {
     }
 
-    public ImageElement(float x, float y, float width, float height, ColorValue borderColor, float borderWidth)
+    public ImageElement(float x, float y, float width, float height, Color2 borderColor, float borderWidth)
         : this(x, y, width, height, borderColor, DefaultFillColor, borderWidth, DefaultBorderStyle)
     {
     }
@@ -54,17 +54,17 @@ internal class ImageElement : PageElementBase, ISizedElement, IPositionedElement
     {
     }
 
-    public ImageElement(float x, float y, float width, float height, ColorValue borderColor, float borderWidth, LineStyle borderStyle)
+    public ImageElement(float x, float y, float width, float height, Color2 borderColor, float borderWidth, LineStyle borderStyle)
         : this(x, y, width, height, borderColor, DefaultFillColor, borderWidth, borderStyle)
     {
     }
 
-    public ImageElement(float x, float y, float width, float height, ColorValue borderColor, ColorValue fillColor, float borderWidth)
+    public ImageElement(float x, float y, float width, float height, Color2 borderColor, Color2 fillColor, float borderWidth)
         : this(x, y, width, height, borderColor, fillColor, borderWidth, DefaultBorderStyle)
     {
     }
 
-    public ImageElement(float x, float y, float width, float height, ColorValue borderColor, ColorValue fillColor)
+    public ImageElement(float x, float y, float width, float height, Color2 borderColor, Color2 fillColor)
         : this(x, y, width, height, borderColor, fillColor, 1f, DefaultBorderStyle)
     {
     }
@@ -72,7 +72,7 @@ internal class ImageElement : PageElementBase, ISizedElement, IPositionedElement
     /// <summary>
     /// All other constructors chain here with defaults: black solid border of width 1, no fill.
     /// </summary>
-    public ImageElement(float x, float y, float width, float height, ColorValue borderColor, ColorValue fillColor, float borderWidth, LineStyle borderStyle)
+    public ImageElement(float x, float y, float width, float height, Color2 borderColor, Color2 fillColor, float borderWidth, LineStyle borderStyle)
         : base(x, y, height)
     {
         this.width = width;
@@ -152,7 +152,7 @@ internal class ImageElement : PageElementBase, ISizedElement, IPositionedElement
         }
     }
 
-    public ColorValue BorderColor
+    public Color2 BorderColor
     {
         get
         {
@@ -164,7 +164,7 @@ internal class ImageElement : PageElementBase, ISizedElement, IPositionedElement
         }
     }
 
-    public ColorValue FillColor
+    public Color2 FillColor
     {
         get
         {
@@ -200,7 +200,7 @@ internal class ImageElement : PageElementBase, ISizedElement, IPositionedElement
                 base.Tag = new StructureElement(StructureType.Figure, true);
                 ((StructureElement)base.Tag).Order = base.TagOrder;
             }
-            base.Tag.BeginTag(writer, this);
+            base.Tag.BeginMarkedContent(writer, this);
         }
         bool draw = true;
         bool fill;
@@ -301,7 +301,7 @@ internal class ImageElement : PageElementBase, ISizedElement, IPositionedElement
         // This uses the same condition as the begin, so every opened tag is closed.
         if (writer.Document.Tag != null)
         {
-            TagHandler.EndTag(writer);
+            Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);
         }
     }
 

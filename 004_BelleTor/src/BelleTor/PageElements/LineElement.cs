@@ -364,7 +364,7 @@ namespace BelleTor.PageElements
                     Tag = new StructureElement(StructureTagType.Figure, true);
                     ((StructureElement)Tag).Order = TagOrder;
                 }
-                Tag.Tagging(writer, this);
+                Tag.BeginMarkedContent(writer, this);
             }
 
             // The stroke state is written even when the style is None, though no path follows.
@@ -385,7 +385,7 @@ namespace BelleTor.PageElements
             // Runs only when the document is tagged, matching the tagging step above.
             if (writer.Document.Tag != null)
             {
-                PdfDocumentHelper.EmptyTag(writer);
+                PdfDocumentHelper.EndMarkedContent(writer);
             }
         }
         #endregion

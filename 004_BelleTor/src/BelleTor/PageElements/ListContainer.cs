@@ -11,8 +11,8 @@ namespace BelleTor.PageElements
 	{
 		private FontSettings font;
 		private float fontSize;
-		private ColorValue textColor = Colors.Black;
-		private ColorValue textOutlineColor;   // Outline color.
+		private Color2 textColor = GrayColor.Black;
+		private Color2 textOutlineColor;   // Outline color.
 		private float textOutlineWidth = 1.0f; // Outline width.
 		private float leading;
 		private float rightIndent;
@@ -33,7 +33,7 @@ namespace BelleTor.PageElements
 		private TextAlign textAlign = TextAlign.Left;
 		private bool rightToLeft;
 		private HorizontalAlignment bulletAlign = HorizontalAlignment.Right;
-		private TagHandler tag;
+		private PdfDocumentHelper tag;
 		private int tagOrder;
 		private ListItemLayout parentListItem;
 		private float baseHeight;
@@ -135,7 +135,7 @@ namespace BelleTor.PageElements
 
 		
 
-		public ColorValue TextColor
+		public Color2 TextColor
 		{
 			get
 			{
@@ -147,7 +147,7 @@ namespace BelleTor.PageElements
 			}
 		}
 
-		ColorValue ListItemBase.TextColor
+		Color2 ListItemBase.TextColor
 		{
 			get
 			{
@@ -155,7 +155,7 @@ namespace BelleTor.PageElements
 			}
 		}
 
-		public ColorValue TextOutlineColor
+		public Color2 TextOutlineColor
 		{
 			get
 			{
@@ -319,11 +319,11 @@ namespace BelleTor.PageElements
 			}
 		}
 
-		PageNumberStyle ListItemBase.BulletType
+		SectionNumberStyle ListItemBase.BulletType
 		{
 			get
 			{
-				return PageNumberStyle.Numeric;
+				return SectionNumberStyle.Numeric;
 			}
 		}
 
@@ -521,7 +521,7 @@ namespace BelleTor.PageElements
 
 		}
 
-		public TagHandler Tag
+		public PdfDocumentHelper Tag
 		{
 			get
 			{

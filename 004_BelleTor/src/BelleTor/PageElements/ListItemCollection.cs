@@ -43,7 +43,7 @@ namespace BelleTor.PageElements
 				// A container clone is detached from its parent. Its attribute classes are renamed
 				// with the item's 1-based position (items.Count after the add), e.g. class "A" on
 				// the third item becomes "A3", so names differ per item.
-				if (returnItem.Tag.IsContainer)
+				if (returnItem.Tag.IsStructureElement())
 				{
 					((StructureElement)returnItem.Tag).Parent = null;
 					ClassList classes = new ClassList();
@@ -233,7 +233,7 @@ namespace BelleTor.PageElements
 					((StructureElement)item.Tag).Order = item.TagOrder;
 				}
 
-				if (item.Tag.IsContainer)
+				if (item.Tag.IsStructureElement())
 				{
 					((StructureElement)item.Tag).Parent = FindContainerTag(item, item.ParentTag);
 					((StructureElement)item.Tag).ApplyAttributesBounds(writer, item, x, y, writer.Document.StructureTreeRoot, false, true);
@@ -254,7 +254,7 @@ namespace BelleTor.PageElements
 							subList.Tag = subListTag;
 						}
 
-						if (subList.Tag.IsContainer)
+						if (subList.Tag.IsStructureElement())
 						{
 							((StructureElement)subList.Tag).Parent = FindContainerTag(item, item.Tag);
 							((StructureElement)subList.Tag).ApplyAttributesBounds(writer, item, x, y, writer.Document.StructureTreeRoot, false, true);
@@ -277,7 +277,7 @@ namespace BelleTor.PageElements
 							bulletList.Tag = new StructureElement(StructureType.List, writer.Page.StructParent);
 						}
 						
-						if (bulletList.Tag.IsContainer)
+						if (bulletList.Tag.IsStructureElement())
 						{
 							((StructureElement)bulletList.Tag).Parent = FindContainerTag(item, item.Tag);
 							((StructureElement)bulletList.Tag).ApplyAttributesBounds(writer, item, x, y, writer.Document.StructureTreeRoot, false, true);
@@ -295,7 +295,7 @@ namespace BelleTor.PageElements
 
 					// A container tag gets a fresh ListItem element. A non-container tag is
 					// cloned, so the item carries the same kind of tag.
-					if (item.Tag.IsContainer)
+					if (item.Tag.IsStructureElement())
 					{
 						StructureElement listItemTag = new StructureElement(StructureType.ListItem, true);
 						listItemTag.AddUnderDocumentTag = false;
@@ -308,7 +308,7 @@ namespace BelleTor.PageElements
 
 				}
 
-				if (!mustStart && item.ListItemTag.IsContainer)
+				if (!mustStart && item.ListItemTag.IsStructureElement())
 				{
 					((StructureElement)item.ListItemTag).Parent = FindContainerTag(item, item.Tag);
 				}
@@ -321,7 +321,7 @@ namespace BelleTor.PageElements
 				if (item.ListItemTag == null && !mustStart)
 				{
 
-					if (item.ParentTag.IsContainer)
+					if (item.ParentTag.IsStructureElement())
 					{
 						StructureElement listItemTag = new StructureElement(StructureType.ListItem, true);
 						listItemTag.AddUnderDocumentTag = false;
@@ -334,7 +334,7 @@ namespace BelleTor.PageElements
 
 				}
 
-				if (!mustStart && item.ListItemTag.IsContainer)
+				if (!mustStart && item.ListItemTag.IsStructureElement())
 				{
 					((StructureElement)item.ListItemTag).Page = writer.Page.StructParent;
 					((StructureElement)item.ListItemTag).Parent = FindContainerTag(item, item.ParentTag);
@@ -344,7 +344,7 @@ namespace BelleTor.PageElements
 
 			if (item.BulletTag == null && !mustStart)
 			{
-				if (item.ListItemTag.IsContainer)
+				if (item.ListItemTag.IsStructureElement())
 				{
 					StructureElement labelTag = new StructureElement(StructureType.Label);
 					labelTag.AddUnderDocumentTag = false;
@@ -358,14 +358,14 @@ namespace BelleTor.PageElements
 			}
 
 
-			if (!mustStart && !item.IsAdded && item.BulletTag.IsContainer)
+			if (!mustStart && !item.IsAdded && item.BulletTag.IsStructureElement())
 			{
 				((StructureElement)item.BulletTag).Parent = FindContainerTag(item, item.ListItemTag);
 			}
 
 			if (item.BodyTag == null && !mustStart)
 			{
-				if (item.ListItemTag.IsContainer)
+				if (item.ListItemTag.IsStructureElement())
 				{
 					StructureElement bodyTag = new StructureElement(StructureType.ListBody, true);
 					item.BodyTag = bodyTag;
@@ -380,7 +380,7 @@ namespace BelleTor.PageElements
 
 			if (!mustStart && !item.IsAdded)
 			{
-				if (item.BodyTag.IsContainer)
+				if (item.BodyTag.IsStructureElement())
 				{
 					((StructureElement)item.BodyTag).Parent = FindContainerTag(item, item.ListItemTag);
 				}
@@ -395,7 +395,7 @@ namespace BelleTor.PageElements
 		/// Returns the tag if it is a container. Otherwise it walks up through the parent list
 		/// item's ParentTag, and returns null at the top.
 		/// </summary>
-		private StructureElement FindContainerTag(ListItemLayout item, TagHandler tag)
+		private StructureElement FindContainerTag(ListItemLayout item, PdfDocumentHelper tag)
 		{
 			
 			if (tag == null)

@@ -294,10 +294,10 @@ namespace BelleTor.PageElements
 				if (base.Tag == null)
 				{
 					base.Tag = new StructureElement(StructureType.Annotation, true);
-					base.Tag.Order = this.TagOrder;
+					((StructureElement)base.Tag).Order = this.TagOrder;
 				}
 				this.annotation.Tag = base.Tag;
-				base.Tag.TagAnnotation(writer, this, this.annotation);
+				base.Tag.BeginMarkedContent(writer, this, this.annotation);
 				return;
 			}
 			// An untagged annotation does not need a struct parent entry.

@@ -1,5 +1,5 @@
 using Core.BelleTor.IO;
-using ceTe.BelleTor.Imaging;
+using Graphics.BelleTor.Imaging;
 
 namespace BelleTor.PageElements
 {

@@ -4,7 +4,7 @@ using Core.BelleTor.IO;
 
 namespace BelleTor.PageElements
 {
-	internal class OutlineElement : PageElement2, IPositionedElement
+	internal class OutlineElement : DocumentElement, IPositionedElement
     {
 
         private Outline parentOutline = null;

@@ -3,16 +3,16 @@ using Core.BelleTor.IO;
 
 namespace BelleTor.PageElements
 {
-	internal abstract class PageElement : PageElement2
+	internal abstract class PageElement : DocumentElement
     {
-        private TagHandler tag;
+        private PdfDocumentHelper tag;
         private int tagOrder;
 
         protected PageElement()
         {
         }
 
-        public virtual TagHandler Tag
+        public virtual PdfDocumentHelper Tag
         {
             get { return tag; }
             set { tag = value; }
@@ -34,55 +34,55 @@ namespace BelleTor.PageElements
                 switch (PageElementType)
                 {
                     case (int)PageElementKind.Paragraph:
-                        structureTag = TagHandler.Paragraph;
+                        structureTag = PdfDocumentHelper.Paragraph;
                         break;
                     case (int)PageElementKind.WrappableText:
-                        structureTag = TagHandler.Paragraph;
+                        structureTag = PdfDocumentHelper.Paragraph;
                         break;
                     case (int)PageElementKind.PdfPageContentCollection:
-                        structureTag = TagHandler.Paragraph;
+                        structureTag = PdfDocumentHelper.Paragraph;
                         break;
                     case (int)PageElementKind.Image:
-                        structureTag = TagHandler.Figure;
+                        structureTag = PdfDocumentHelper.Figure;
                         break;
                     case (int)PageElementKind.Table:
-                        structureTag = TagHandler.Table;
+                        structureTag = PdfDocumentHelper.Table;
                         break;
                     case (int)PageElementKind.WrappableTable:
-                        structureTag = TagHandler.Table;
+                        structureTag = PdfDocumentHelper.Table;
                         break;
                     case (int)PageElementKind.BarcodeXL:
-                        structureTag = TagHandler.Figure;
+                        structureTag = PdfDocumentHelper.Figure;
                         break;
                     case (int)PageElementKind.PieChartXL:
-                        structureTag = TagHandler.Figure;
+                        structureTag = PdfDocumentHelper.Figure;
                         break;
                     case (int)PageElementKind.BarChartXL:
-                        structureTag = TagHandler.Figure;
+                        structureTag = PdfDocumentHelper.Figure;
                         break;
                     case (int)PageElementKind.LineChartXL:
-                        structureTag = TagHandler.Figure;
+                        structureTag = PdfDocumentHelper.Figure;
                         break;
                     case (int)PageElementKind.Shape:
-                        structureTag = TagHandler.Figure;
+                        structureTag = PdfDocumentHelper.Figure;
                         break;
                     case (int)PageElementKind.ShapeLine:
-                        structureTag = TagHandler.Figure;
+                        structureTag = PdfDocumentHelper.Figure;
                         break;
                     case (int)PageElementKind.Form:
-                        structureTag = TagHandler.Form;
+                        structureTag = PdfDocumentHelper.Form;
                         break;
                     case (int)PageElementKind.StickyNote:
-                        structureTag = TagHandler.Note;
+                        structureTag = PdfDocumentHelper.Note;
                         break;
                     case (int)PageElementKind.Link:
-                        structureTag = TagHandler.Link;
+                        structureTag = PdfDocumentHelper.Link;
                         break;
                     case (int)PageElementKind.Circle:
-                        structureTag = TagHandler.Figure;
+                        structureTag = PdfDocumentHelper.Figure;
                         break;
                     case (int)PageElementKind.Html:
-                        structureTag = TagHandler.Html;
+                        structureTag = PdfDocumentHelper.Html;
                         break;
                 }
                 tag = structureTag;
@@ -105,7 +105,7 @@ namespace BelleTor.PageElements
                     // second time.
                     if (prevParentFragment && ((StructureElement)tag).Parent == parentTag)
                     {
-                        tag = TagHandler.Artifact;
+                        tag = PdfDocumentHelper.Artifact;
                         return;
                     }
                     // Otherwise the tag is rebuilt from a clone of previousTag. Its attribute

@@ -10,7 +10,7 @@ namespace BelleTor.PageElements
 	internal class CellBorder
     {
         private float? width;
-        private ColorValue color;
+        private Color2 color;
         private LineStyle lineStyle;
         private BorderSide top;
         private BorderSide bottom;
@@ -112,7 +112,7 @@ namespace BelleTor.PageElements
             }
         }
 
-        public ColorValue Color
+        public Color2 Color
         {
             get { return color; }
             set
@@ -237,7 +237,7 @@ namespace BelleTor.PageElements
             }
             if (this.color == null & mergeAllUnsetValueWithDefaultValue)
             {
-                mergedCellStyle.color = Colors.Black;
+                mergedCellStyle.color = GrayColor.Black;
             }
             else
             {

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using App.Tables;
-using ceTe.BelleTor.Imaging;
-using ceTe.BelleTor.PageElements.BarCoding;
-using ceTe.BelleTor.PageElements.Charting;
-using ceTe.BelleTor.PageElements.Forms;
+using Graphics.BelleTor.Imaging;
+using BelleTor.PageElements.BarCoding;
+using BelleTor.PageElements.Charting;
+using BelleTor.PageElements.Forms;
 using Core.BelleTor.Merger;
 using Core.BelleTor.PageElements.Html;
 using Graphics.BelleTor;
@@ -488,7 +488,7 @@ namespace BelleTor.PageElements
 			return chart;
 		}
 
-		public ChartElement AddChart(float width, float height, ColorValue textColor, bool newPage = false, float? topPadding = null)
+		public ChartElement AddChart(float width, float height, Color2 textColor, bool newPage = false, float? topPadding = null)
 		{
 			ChartElement chart = new ChartElement(0f, 0f, width, height, TextFont.Helvetica, 12f, textColor);
 			chart.NewPage = newPage;

@@ -82,7 +82,7 @@ namespace BelleTor.PageElements
         /// <param name="textColor">The default text color of the row</param>
         /// <param name="backColor">The default background color of the row</param>
         /// <returns>Returns a TableRow</returns>
-        public TableRow Add(FontSettings font, float? fontSize, ColorValue textColor, ColorValue backColor)
+        public TableRow Add(FontSettings font, float? fontSize, Color2 textColor, Color2 backColor)
         {
             return Add(0.001f, font, fontSize, textColor, backColor);
         }
@@ -96,7 +96,7 @@ namespace BelleTor.PageElements
         /// <param name="textColor">The default text color of the row</param>
         /// <param name="backColor">The default background color of the row</param>
         /// <returns>Returns a TableRow</returns>
-        public TableRow Add(float height, FontSettings font, float? fontSize, ColorValue textColor, ColorValue backColor)
+        public TableRow Add(float height, FontSettings font, float? fontSize, Color2 textColor, Color2 backColor)
         {
             // The table layout must be set before any row is added, because each new row is built
             // against it.
@@ -363,10 +363,10 @@ namespace BelleTor.PageElements
             float bottomBorder = (float)this.tableData2.Border.Bottom.Width.Value;
             float leftBorder = (float)this.tableData2.Border.Left.Width.Value;
             float rightBorder = (float)this.tableData2.Border.Right.Width.Value;
-            ColorValue leftBorderColor = this.tableData2.Border.Left.Color;
-            ColorValue rightBorderColor = this.tableData2.Border.Right.Color;
-            ColorValue topBorderColor = this.tableData2.Border.Top.Color;
-            ColorValue bottomBorderColor = this.tableData2.Border.Bottom.Color;
+            Color2 leftBorderColor = this.tableData2.Border.Left.Color;
+            Color2 rightBorderColor = this.tableData2.Border.Right.Color;
+            Color2 topBorderColor = this.tableData2.Border.Top.Color;
+            Color2 bottomBorderColor = this.tableData2.Border.Bottom.Color;
 
             borderLinesFinal.Add(new  BorderLine(
                 state.Table2.X + (leftBorder / 2), state.Table2.Y,
@@ -1138,7 +1138,7 @@ namespace BelleTor.PageElements
         /// </summary>
         void NewDrawingMethod(TableCursor2 state)
         {
-            ColorValue arg = null;
+            Color2 arg = null;
             float patt = 0;
             DashPattern patt2 = DashPattern.None;
             int startIndex = 0;

@@ -8,11 +8,11 @@ namespace BelleTor.PageElements
 	/// </summary>
 	internal class SubList : ListContainer, ListItemBase
 	{
-		private PageNumberStyle bulletType;
+		private SectionNumberStyle bulletType;
 		private string bulletSuffix = ".";
 		private string bulletPrefix = "";
 
-		internal SubList(float width, float height, FontSettings font, float fontSize, PageNumberStyle nStyle, bool rightToLeft) : base(width, height, font, fontSize, rightToLeft)
+		internal SubList(float width, float height, FontSettings font, float fontSize, SectionNumberStyle nStyle, bool rightToLeft) : base(width, height, font, fontSize, rightToLeft)
 		{
 			bulletType = nStyle;
 			// The collection is built with this sub-list so that Draw reads its bullet type and
@@ -60,7 +60,7 @@ namespace BelleTor.PageElements
 			}
 		}
 
-		internal PageNumberStyle BulletType
+		internal SectionNumberStyle BulletType
 		{
 			get
 			{
@@ -68,7 +68,7 @@ namespace BelleTor.PageElements
 			}
 		}
 
-		PageNumberStyle ListItemBase.BulletType
+		SectionNumberStyle ListItemBase.BulletType
 		{
 			get
 			{

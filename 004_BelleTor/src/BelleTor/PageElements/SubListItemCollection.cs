@@ -26,13 +26,13 @@ namespace BelleTor.PageElements
 				// DrawOrder is bumped and the label tag is opened before the bullet text, then
 				// closed by afwn after it, so the bullet is wrapped in its Label.
 				writer.DocumentWriter.DrawOrder += 1;
-				item.BulletTag.cpca(writer, item, x, y);
+				item.BulletTag.BeginMarkedContent(writer, item, x, y);
 			}
 
 
-			ColorValue qFillColor = item.TextOutlineColor;
+			Color2 qFillColor = item.TextOutlineColor;
 			float width = item.TextOutlineWidth;
-			ColorValue qFillColor2 = item.TextColor;
+			Color2 qFillColor2 = item.TextColor;
 
 			// An outline applies only with a width above 0. With no outline and no text colour the
 			// bullet is written invisible.
@@ -117,7 +117,7 @@ namespace BelleTor.PageElements
 			writer.aujq(bullet.ToCharArray(), 0, bullet.Length, item.RightToLeft);
 			if (writer.Document.Tag != null)
 			{
-				TagHandler.afwn(writer);
+				PdfDocumentHelper.EndMarkedContent(writer);
 			}
 		}
 
@@ -171,7 +171,7 @@ namespace BelleTor.PageElements
 				{
 					string text = subList.BulletPrefix + new string(qBulletCount.aizq()) + subList.BulletSuffix;
 					// Bullets are drawn only when num2 is 0 and the list has a bullet type.
-					if ((num2 == 0 && subList.BulletType != PageNumberStyle.None))
+					if ((num2 == 0 && subList.BulletType != SectionNumberStyle.None))
 					{
 						DrawBullet(writer, x, y + item.ListItemTopMargin, text, item);
 					}
@@ -189,7 +189,7 @@ namespace BelleTor.PageElements
 					}
 					else
 					{
-						if (num2 == 0 && subList.BulletType != PageNumberStyle.None)
+						if (num2 == 0 && subList.BulletType != SectionNumberStyle.None)
 						{
 							string text = subList.BulletPrefix + new string(qBulletCount.aizq()) + subList.BulletSuffix;
 							DrawBullet(writer, x, y + item.ListItemTopMargin, text, item);

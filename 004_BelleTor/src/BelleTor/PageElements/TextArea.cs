@@ -502,7 +502,7 @@ namespace BelleTor.PageElements
 				{
 					// A tag that is not a structure element can't nest, so the nested-tag need is
 					// turned off.
-					this.Tag.ApplyTo(Writer, this);
+					this.Tag.BeginMarkedContent(Writer, this);
 					this.lines.NeedNestedTag = false;
 				}
 			}
@@ -512,11 +512,11 @@ namespace BelleTor.PageElements
 				{
 					StructureElement paragraphTag = new StructureElement(StructureType.Paragraph, true);
 					paragraphTag.Order = this.TagOrder;
-					paragraphTag.ApplyTo(Writer, this);
+					paragraphTag.BeginMarkedContent(Writer, this);
 				}
 				else
 				{
-					this.Tag.ApplyTo(Writer, this);
+					this.Tag.BeginMarkedContent(Writer, this);
 				}
 			}
 			switch (this.vAlign)
@@ -537,7 +537,7 @@ namespace BelleTor.PageElements
 			// closing.
 			if (!this.lines.NeedNestedTag && !this.underline)
 			{
-				TagHandler.EndTag(Writer);
+				PdfDocumentHelper.EndMarkedContent(Writer);
 			}
 		}
 

@@ -597,7 +597,7 @@ namespace BelleTor.PageElements {
                 {
                     // A list-type Tag is reused as the structure element. Its attributes and
                     // classes are copied for DrawForTagging.
-                    if (Tag.IsListType())
+                    if (Tag.IsStructureElement())
                     {
                         structureTag = (StructureElement)Tag;
                         structureTag.ApplyAttributes(writer, this, writer.Document.StructureTreeRoot);
@@ -613,7 +613,7 @@ namespace BelleTor.PageElements {
                         // Any other Tag covers the whole draw. Clearing NeedNestedTag sends this
                         // and every later draw of the layout down the single-tag path, and lets
                         // the EmptyTag step below run.
-                        Tag.Tagging(writer, this);
+                        Tag.BeginMarkedContent(writer, this);
                         textLines.NeedNestedTag = false;
                     }
                 }
@@ -626,11 +626,11 @@ namespace BelleTor.PageElements {
                     // only in a local and never stored on the element.
                     StructureElement placeHolderTag = new StructureElement(StructureTagType.Paragraph, true);
                     placeHolderTag.Order = TagOrder;
-                    placeHolderTag.Tagging(writer, this);
+                    placeHolderTag.BeginMarkedContent(writer, this);
                 }
                 else
                 {
-                    Tag.Tagging(writer, this);
+                    Tag.BeginMarkedContent(writer, this);
                 }
             }
 
@@ -660,7 +660,7 @@ namespace BelleTor.PageElements {
             // a structure element went to DrawForTagging instead.
             if (!textLines.NeedNestedTag && !underline)
             {
-                PdfDocumentHelper.EmptyTag(writer);
+                PdfDocumentHelper.EndMarkedContent(writer);
             }
         }
 

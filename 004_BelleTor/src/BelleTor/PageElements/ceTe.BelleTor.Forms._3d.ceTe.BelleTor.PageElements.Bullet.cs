@@ -51,12 +51,12 @@ namespace BelleTor.PageElements
 			if (pageWriter.Document.Tag != null)
 			{
 				pageWriter.DocumentWriter.DrawOrder++;
-				textBlock.BulletTag.CleanUp(pageWriter, textBlock, X, Y);
+				textBlock.BulletTag.BeginMarkedContent(pageWriter, textBlock, X, Y);
 			}
 
-			ColorValue TextOutlineColor = textBlock.TextOutlineColor;
+			Color2 TextOutlineColor = textBlock.TextOutlineColor;
 			float TextOutlineWidth = textBlock.TextOutlineWidth;
-			ColorValue TextColor = textBlock.TextColor;
+			Color2 TextColor = textBlock.TextColor;
 
 			// An outline is drawn only when it has both a color and a positive width. If there is
 			// no fill color, the bullet is stroked only, and with neither color it is written
@@ -183,7 +183,7 @@ namespace BelleTor.PageElements
 			// This closes the paragraph element that was opened for tagged output above.
 			if (pageWriter.Document.Tag != null)
 			{
-				TagHandler.EndParagraphElement(pageWriter);
+				PdfDocumentHelper.EndMarkedContent(pageWriter);
 			}
 		}
 

@@ -19,7 +19,7 @@ namespace BelleTor.PageElements
 
 		private CellFormat cellDefault;
 
-		private TagHandler tag;
+		private Graphics.BelleTor.PdfDocumentHelper tag;
 
 		private int tagOrder;
 
@@ -33,7 +33,7 @@ namespace BelleTor.PageElements
 
 		private Dictionary<int, CellFormat> cellDefaults;
 
-		private Dictionary<int, TagHandler> tags;
+		private Dictionary<int, Graphics.BelleTor.PdfDocumentHelper> tags;
 
 		private int overFlowCount;
 
@@ -53,7 +53,7 @@ namespace BelleTor.PageElements
 		{
 		}
 
-		internal TableRow(TableLayout tableData2, float height, FontSettings font, float? size, ColorValue textColor, ColorValue backColor)
+		internal TableRow(TableLayout tableData2, float height, FontSettings font, float? size, Color2 textColor, Color2 backColor)
 		{
 			// Zero or negative means no explicit height. The row then stays flexible and can grow
 			// to fit spanning cells.
@@ -1042,7 +1042,7 @@ namespace BelleTor.PageElements
 		{
 			if (drawing && savedTag != null && tag != null && !tag.IsStructureElement())
 			{
-				TagHandler.CloseTag(cursor.Writer);
+				Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(cursor.Writer);
 				cursor.Writer.Document.Tag = savedTag;
 			}
 		}
@@ -1186,7 +1186,7 @@ namespace BelleTor.PageElements
 			}
 		}
 
-		public TagHandler Tag
+		public Graphics.BelleTor.PdfDocumentHelper Tag
 		{
 			get
 			{
@@ -1207,7 +1207,7 @@ namespace BelleTor.PageElements
 				}
 				if (tags == null)
 				{
-					tags = new Dictionary<int, TagHandler>();
+					tags = new Dictionary<int, Graphics.BelleTor.PdfDocumentHelper>();
 				}
 				if (tags.ContainsKey(overFlowCount))
 				{

@@ -25,7 +25,7 @@ namespace Clarity.DistributedTasks
              response.StatusCode == System.Net.HttpStatusCode.RequestTimeout ||
              response.StatusCode == System.Net.HttpStatusCode.BadGateway ||
              response.StatusCode == System.Net.HttpStatusCode.ServiceUnavailable ||
-             response.StatusCode == System.Net.HttpStatusCode.TooManyRequests ||
+             response.StatusCode == (System.Net.HttpStatusCode)429 ||
              response.StatusCode == System.Net.HttpStatusCode.GatewayTimeout)
             return true;
          return false;
@@ -35,7 +35,7 @@ namespace Clarity.DistributedTasks
       /// Only a TransientRetryException is retried, at most maxRetries times, waiting 1 s, 2 s, 4
       /// s... by default. Anything else is rethrown at once with its stack kept.
       /// </summary>
-      protected static async Task<T> RetryWithExponentialBackoffAsync<T>(Func<Task<T>> action, int maxRetries, TimeSpan? initialDelay = null)
+      protected static async Task<T> RetryWithExponentialBackoffAsync<T>(Func<Task<T>> action, int maxRetries = 3, TimeSpan? initialDelay = null)
       {
          if (action == null)
             throw new ArgumentNullException(nameof(action));

@@ -10,6 +10,7 @@ using Clarity.Tasks.Helpers;
 using Clarity.DistributedTasks.Helpers;
 using System.Net;
 using Telsavia.Tasks;
+using ProjectItem = Telsavia.Tasks.ProjectItem;
 using Clarity.DistributedTasks.TaskService;
 using Clarity.DistributedTasks.AdminService;
 using Clarity.DistributedTasks.ProjectService;
@@ -489,7 +490,7 @@ namespace Clarity.DistributedTasks
 
 			// When no filter applies, every task is returned unfiltered. Otherwise only tasks
 			// whose ids survive the filter are returned, matched back to the server objects by id.
-			if (ProjectSystemFilter.FilterByProjectSystemVersion(projectSystemFilter, this._taskServerType, allowUpgrade, ref availableTasks) == FilteredResultsEnum.NoFilteringOrNoneApply)
+			if (ProjectSystemFilter.FilterByProjectSystemVersion(projectSystemFilter, this._taskServerType, allowUpgrade, ref availableTasks) == RetrieveOption.NoFilteringOrNoneApply)
 			{
 				foreach (var t in allTasks)
 				{
@@ -521,7 +522,7 @@ namespace Clarity.DistributedTasks
 
 			var availableTasks = allTasks.Select(x => new ProjectSystemTask(x.Id, x.Scope.ToString(), x.ProjectSystem, x.TargetType, x.TypeName)).ToList();
 
-			if (ProjectSystemFilter.FilterByProjectSystemVersion(projectSystemFilter, this._taskServerType, allowUpgrade, ref availableTasks) == FilteredResultsEnum.NoFilteringOrNoneApply)
+			if (ProjectSystemFilter.FilterByProjectSystemVersion(projectSystemFilter, this._taskServerType, allowUpgrade, ref availableTasks) == RetrieveOption.NoFilteringOrNoneApply)
 			{
 				foreach (var t in allTasks)
 				{

@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace Clarity.FileAccessor
 {
-    internal class CloudFileInfo
+    public class CloudFileInfo
     {
         public CloudFileInfo(string name, string version, string id, int versionNo, uint size, DateTime fileUpdateTime)
         {

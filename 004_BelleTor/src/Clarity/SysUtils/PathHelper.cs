@@ -123,8 +123,8 @@ namespace Clarity.SysUtils
 
 			// Both paths get a trailing separator so MakeRelativeUri treats the last segment as a
 			// folder, not a file to be replaced.
-			var fromUri = new Uri(FileUtils.AppendDirectorySeparatorChar(fromZ));
-			var toUri = new Uri(FileUtils.AppendDirectorySeparatorChar(toZ));
+			var fromUri = new Uri(PathUtils.AppendDirectorySeparatorChar(fromZ));
+			var toUri = new Uri(PathUtils.AppendDirectorySeparatorChar(toZ));
 
 			if (fromUri.Scheme != toUri.Scheme)
 			{

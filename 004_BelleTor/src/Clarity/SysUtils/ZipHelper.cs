@@ -39,7 +39,7 @@ namespace Clarity.SysUtils
 			if (filesToZip.Length == 0)
 			{
 				if (log != null) log("No output files to zip. Creating empty " + zipFilename, false);
-				FileUtils.CreateEmpty(zipFilename);
+				PathUtils.CreateEmpty(zipFilename);
 			}
 			else
 			{
@@ -82,7 +82,7 @@ namespace Clarity.SysUtils
 			else
 			{
 				if (log != null) log("No output files to zip. Creating empty " + zipFilename, false);
-				FileUtils.CreateEmpty(zipFilename);
+				PathUtils.CreateEmpty(zipFilename);
 			}
 		}
 

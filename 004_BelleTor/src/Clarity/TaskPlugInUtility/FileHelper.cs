@@ -4,6 +4,7 @@ using System.Text;
 using Telsavia.PluginAPI;
 using Clarity.SysUtils;
 using Clarity.DistributedTasks.Proxies;
+using TaskProxy = Telsavia.PluginAPI.TaskProxy;
 using System.Text.RegularExpressions;
 using System.Security.AccessControl;
 using System.Runtime.InteropServices;

@@ -82,6 +82,20 @@ namespace Graphics.BelleTor
 			return null;
 		}
 
+		/// <summary>
+		/// Writes the colour as an array of its components, as in a widget's /MK entries: the
+		/// RGB values here, the gray level or the CMYK values in those subclasses.
+		/// </summary>
+		internal virtual void WriteColorArray(PdfWriter writer)
+		{
+			RgbColor rgb = ToRgb();
+			writer.WriteArrayOpen();
+			writer.WriteNumber(rgb.R);
+			writer.WriteNumber(rgb.G);
+			writer.WriteNumber(rgb.B);
+			writer.WriteArrayClose();
+		}
+
 		protected Color2()
 		{
 		}

@@ -175,7 +175,7 @@ namespace Graphics.BelleTor
         ShowOptionalContent
     }
 
-    internal enum PageNumberStyle
+    internal enum SectionNumberStyle
     {
         Numeric,
         AlphabeticLowerCase,

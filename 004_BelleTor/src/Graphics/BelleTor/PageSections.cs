@@ -26,40 +26,40 @@ namespace Graphics.BelleTor
 		///</overloads>
 		public PageSection Begin()
 		{
-			return Begin(PageNumberStyle.Numeric, string.Empty, null);
+			return Begin(SectionNumberStyle.Numeric, string.Empty, null);
 		}
 
-		public PageSection Begin(PageNumberStyle numberingStyle)
+		public PageSection Begin(SectionNumberStyle numberingStyle)
 		{
 			return Begin(numberingStyle, string.Empty, null);
 		}
 
 		public PageSection Begin(string prefix)
 		{
-			return Begin(PageNumberStyle.Numeric, prefix, null);
+			return Begin(SectionNumberStyle.Numeric, prefix, null);
 		}
 
 		public PageSection Begin(PageElementContainer template)
 		{
-			return Begin(PageNumberStyle.Numeric, string.Empty, template);
+			return Begin(SectionNumberStyle.Numeric, string.Empty, template);
 		}
 
-		public PageSection Begin(PageNumberStyle numberingStyle, string prefix)
+		public PageSection Begin(SectionNumberStyle numberingStyle, string prefix)
 		{
 			return Begin(numberingStyle, prefix, null);		
 		}
 
-		public PageSection Begin(PageNumberStyle numberingStyle, PageElementContainer template)
+		public PageSection Begin(SectionNumberStyle numberingStyle, PageElementContainer template)
 		{
 			return Begin(numberingStyle, string.Empty, template);		
 		}
 
 		public PageSection Begin(string prefix, PageElementContainer template)
 		{
-			return Begin(PageNumberStyle.Numeric, prefix, template);		
+			return Begin(SectionNumberStyle.Numeric, prefix, template);		
 		}
 
-		public PageSection Begin(PageNumberStyle numberingStyle, string prefix, PageElementContainer template)
+		public PageSection Begin(SectionNumberStyle numberingStyle, string prefix, PageElementContainer template)
 		{
 			// Sections are created lazily. If pages already exist when the first section begins, a
 			// default section is added first so those earlier pages also belong to a section.

@@ -240,13 +240,13 @@ namespace Graphics.BelleTor
 		///<summary>
 		///Internal
 		///</summary>
-		internal virtual EncryptionAlgorithm Encryption
+		internal virtual EncryptionMethod Encryption
 		{
 			get
 			{
 				// RC4 unless a subclass overrides this; Draw and GetEncrypter also work with
 				// Rc4Encryption.
-				return EncryptionAlgorithm.RC4;
+				return EncryptionMethod.Rc4;
 			}
 		}
 

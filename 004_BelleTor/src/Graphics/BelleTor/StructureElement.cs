@@ -43,7 +43,7 @@ namespace Graphics.BelleTor
 		private string actualText;
 		private ClassList classes;
 		private AttributeList attributeLists;
-		private Units.dfb kEntryList;
+		private Units.StructureItemList kEntryList;
 		private int order;
 		private bool includeDefaultAttributes;
 		private bool attributeNullValuesSpecified;
@@ -243,13 +243,13 @@ namespace Graphics.BelleTor
 		/// Created lazily. Once it exists, Draw always writes a Kids entry, even if nothing was
 		/// added to the list.
 		/// </summary>
-		internal Units.dfb KEntryList
+		internal Units.StructureItemList KEntryList
 		{
 			get
 			{
 				if (kEntryList == null)
 				{
-					kEntryList = new Units.dfb(3);
+					kEntryList = new Units.StructureItemList(3);
 				}
 				return kEntryList;
 			}
@@ -329,7 +329,7 @@ namespace Graphics.BelleTor
 			return identifier;
 		}
 
-		internal override void __n981ef491fd1409164631dced(ContentWriter writer, PageElement element)
+		internal override void BeginMarkedContent(ContentWriter writer, PageElement element)
 		{
 			// The container is adopted as parent only for real page elements. A call with a null
 			// element keeps whatever parent was set before.
@@ -353,7 +353,7 @@ namespace Graphics.BelleTor
 			}
 			// The MCID, the struct-parent index and the root mapping must all carry the same
 			// number. A reader joins the marked content back to this element through that number.
-			KEntryList.ahmx(new Units.dfd(writer.McidPageElement, writer.Page.StructParent, (element == null) ? 0 : element.TagOrder, writer.DocumentWriter.DrawOrder));
+			KEntryList.Add(new Units.McidReference(writer.McidPageElement, writer.Page.StructParent, (element == null) ? 0 : element.TagOrder, writer.DocumentWriter.DrawOrder));
 			writer.Document.StructureTreeRoot.aiqq(this);
 			writer.Document.StructureTreeRoot.aiqi(writer.Page.StructParent, writer.McidPageElement, this);
 			if (element != null)
@@ -362,16 +362,16 @@ namespace Graphics.BelleTor
 			}
 			// This has to run after the MCID is assigned and registered. The content stream gets
 			// the tag and the same MCID that went into the K entry.
-			writer.auke(tagType);
-			writer.aukg(writer.McidPageElement);
-			writer.aukh();
+			writer.BeginTaggedContent(tagType);
+			writer.WriteMarkedContentId(writer.McidPageElement);
+			writer.EndTaggedContentProperties();
 		}
 
 		/// <summary>
 		/// A variant with no page element: no attributes are applied, and the writer is passed to
 		/// the root registration.
 		/// </summary>
-		internal void __n981ef491fd1409164631dced(ContentWriter writer)
+		internal void BeginMarkedContent(ContentWriter writer)
 		{
 			pageStructParent = writer.Page.StructParent;
 			if (writer.Page.PdfPage == null || writer.ContainerTag != null)
@@ -383,12 +383,12 @@ namespace Graphics.BelleTor
 				writer.McidPageElement = writer.Page.PdfPage.MCIDValue + 1;
 				writer.Page.PdfPage.MCIDValue++;
 			}
-			KEntryList.ahmx(new Units.dfd(writer.McidPageElement, writer.Page.StructParent, 0, writer.DocumentWriter.DrawOrder));
+			KEntryList.Add(new Units.McidReference(writer.McidPageElement, writer.Page.StructParent, 0, writer.DocumentWriter.DrawOrder));
 			writer.Document.StructureTreeRoot.aiqq(this, writer);
 			writer.Document.StructureTreeRoot.aiqi(writer.Page.StructParent, writer.McidPageElement, this);
-			writer.auke(tagType);
-			writer.aukg(writer.McidPageElement);
-			writer.aukh();
+			writer.BeginTaggedContent(tagType);
+			writer.WriteMarkedContentId(writer.McidPageElement);
+			writer.EndTaggedContentProperties();
 		}
 
 		/// <summary>
@@ -396,7 +396,7 @@ namespace Graphics.BelleTor
 		/// assigned. The order matters less than the fact that both are in place before the K entry
 		/// is built.
 		/// </summary>
-		internal void __n981ef491fd1409164631dced(TableCursor cursor, dxd cell)
+		internal void BeginMarkedContent(TableCursor cursor, dxd cell)
 		{
 			ContentWriter writer = cursor.Writer;
 			if (writer.Page.PdfPage == null || writer.ContainerTag != null)
@@ -409,7 +409,7 @@ namespace Graphics.BelleTor
 				writer.Page.PdfPage.MCIDValue++;
 			}
 			pageStructParent = writer.Page.StructParent;
-			KEntryList.ahmx(new Units.dfd(writer.McidPageElement, writer.Page.StructParent, 0, writer.DocumentWriter.DrawOrder));
+			KEntryList.Add(new Units.McidReference(writer.McidPageElement, writer.Page.StructParent, 0, writer.DocumentWriter.DrawOrder));
 			writer.Document.StructureTreeRoot.aiqq(this);
 			writer.Document.StructureTreeRoot.aiqi(writer.Page.StructParent, writer.McidPageElement, this);
 			attributeNullValuesSpecified = true;
@@ -471,23 +471,23 @@ namespace Graphics.BelleTor
 					}
 				}
 			}
-			writer.auke(tagType);
-			writer.aukg(writer.McidPageElement);
-			writer.aukh();
+			writer.BeginTaggedContent(tagType);
+			writer.WriteMarkedContentId(writer.McidPageElement);
+			writer.EndTaggedContentProperties();
 		}
 
 		/// <summary>
 		/// Annotations are referenced as objects rather than by MCID. No marked content is written
 		/// to the stream, and the writer's MCID counter is left alone.
 		/// </summary>
-		internal void __n981ef491fd1409164631dced(ContentWriter writer, PageElement element, PdfObjectBase annotation)
+		internal override void BeginMarkedContent(ContentWriter writer, PageElement element, PdfObjectBase annotation)
 		{
 			if (writer.ContainerTag != null)
 			{
 				Parent = writer.ContainerTag;
 			}
 			pageStructParent = writer.Page.StructParent;
-			KEntryList.ahmx(new Units.dfc(element.TagOrder, writer.DocumentWriter.DrawOrder, annotation, writer.Page.StructParent));
+			KEntryList.Add(new Units.XObjectReference(element.TagOrder, writer.DocumentWriter.DrawOrder, annotation, writer.Page.StructParent));
 			writer.Document.StructureTreeRoot.aiqq(this);
 			ApplyAttributes(writer, element, writer.Document.StructureTreeRoot);
 		}
@@ -509,7 +509,7 @@ namespace Graphics.BelleTor
 		/// <summary>
 		/// Marks up a list item. Attributes are resolved from the item's layout bounds at x and y.
 		/// </summary>
-		internal override void __n981ef491fd1409164631dced(ContentWriter writer, ListItemLayout layout, float x, float y)
+		internal override void BeginMarkedContent(ContentWriter writer, ListItemLayout layout, float x, float y)
 		{
 			if (writer.Page.PdfPage == null || writer.ContainerTag != null)
 			{
@@ -521,7 +521,7 @@ namespace Graphics.BelleTor
 				writer.Page.PdfPage.MCIDValue++;
 			}
 			pageStructParent = writer.Page.StructParent;
-			KEntryList.ahmx(new Units.dfd(writer.McidPageElement, writer.Page.StructParent, layout.TagOrder, writer.DocumentWriter.DrawOrder));
+			KEntryList.Add(new Units.McidReference(writer.McidPageElement, writer.Page.StructParent, layout.TagOrder, writer.DocumentWriter.DrawOrder));
 			writer.Document.StructureTreeRoot.aiqq(this);
 			writer.Document.StructureTreeRoot.aiqi(writer.Page.StructParent, writer.McidPageElement, this);
 			// layout has already been dereferenced for TagOrder above, so this check only guards
@@ -530,22 +530,22 @@ namespace Graphics.BelleTor
 			{
 				ApplyAttributesBounds(writer, layout, x, y, writer.Document.StructureTreeRoot, load: false, xfa: false);
 			}
-			writer.auke(tagType);
-			writer.aukg(writer.McidPageElement);
-			writer.aukh();
+			writer.BeginTaggedContent(tagType);
+			writer.WriteMarkedContentId(writer.McidPageElement);
+			writer.EndTaggedContentProperties();
 		}
 
 		/// <summary>
 		/// Annotation variant that receives the tag order directly. No attributes are applied.
 		/// </summary>
-		internal void __n981ef491fd1409164631dced(ContentWriter writer, int tagOrder, PdfObjectBase annotation)
+		internal void BeginMarkedContent(ContentWriter writer, int tagOrder, PdfObjectBase annotation)
 		{
 			if (writer.ContainerTag != null)
 			{
 				Parent = writer.ContainerTag;
 			}
 			pageStructParent = writer.Page.StructParent;
-			KEntryList.ahmx(new Units.dfc(tagOrder, writer.DocumentWriter.DrawOrder, annotation, writer.Page.StructParent));
+			KEntryList.Add(new Units.XObjectReference(tagOrder, writer.DocumentWriter.DrawOrder, annotation, writer.Page.StructParent));
 			writer.Document.StructureTreeRoot.aiqq(this, writer);
 		}
 
@@ -555,7 +555,7 @@ namespace Graphics.BelleTor
 		/// Each method differs only in the source it measures: list layout, page element, table,
 		/// cell or row.
 		/// </summary>
-		internal void ApplyAttributesBounds(ContentWriter writer, ListItemLayout layout, float x, float y, Units.dha root, bool load, bool xfa)
+		internal void ApplyAttributesBounds(ContentWriter writer, ListItemLayout layout, float x, float y, Units.StructureTree root, bool load, bool xfa)
 		{
 			// Records that null values have been resolved, so later steps can tell that attributes
 			// were filled from real geometry.
@@ -610,7 +610,7 @@ namespace Graphics.BelleTor
 			}
 		}
 
-		internal void ApplyAttributes(ContentWriter writer, PageElement element, Units.dha root)
+		internal void ApplyAttributes(ContentWriter writer, PageElement element, Units.StructureTree root)
 		{
 			attributeNullValuesSpecified = true;
 			int num = ((attributeLists == null) ? 0 : AttributeLists.Count);
@@ -771,7 +771,7 @@ namespace Graphics.BelleTor
 			}
 		}
 
-		internal void __n981ef491fd1409164631dced(TableCursor2 cursor, TableCell cell)
+		internal void BeginMarkedContent(TableCursor2 cursor, TableCell cell)
 		{
 			ContentWriter writer = cursor.Writer;
 			if (writer.Page.PdfPage == null || writer.ContainerTag != null)
@@ -784,7 +784,7 @@ namespace Graphics.BelleTor
 				writer.Page.PdfPage.MCIDValue++;
 			}
 			pageStructParent = writer.Page.StructParent;
-			KEntryList.ahmx(new Units.dfd(writer.McidPageElement, writer.Page.StructParent, 0, writer.DocumentWriter.DrawOrder));
+			KEntryList.Add(new Units.McidReference(writer.McidPageElement, writer.Page.StructParent, 0, writer.DocumentWriter.DrawOrder));
 			writer.Document.StructureTreeRoot.aiqq(this);
 			writer.Document.StructureTreeRoot.aiqi(writer.Page.StructParent, writer.McidPageElement, this);
 			attributeNullValuesSpecified = true;
@@ -835,12 +835,12 @@ namespace Graphics.BelleTor
 					}
 				}
 			}
-			writer.auke(tagType);
-			writer.aukg(writer.McidPageElement);
-			writer.aukh();
+			writer.BeginTaggedContent(tagType);
+			writer.WriteMarkedContentId(writer.McidPageElement);
+			writer.EndTaggedContentProperties();
 		}
 
-		internal void ApplyAttributesElement(ContentWriter writer, LabelBlockElement element, Units.dha root)
+		internal void ApplyAttributesElement(ContentWriter writer, LabelBlockElement element, Units.StructureTree root)
 		{
 			attributeNullValuesSpecified = true;
 			int num = ((attributeLists == null) ? 0 : AttributeLists.Count);
@@ -1215,9 +1215,9 @@ namespace Graphics.BelleTor
 			// is nothing to sort.
 			if (kEntryList != null && kEntryList.Count > 1)
 			{
-				Units.dfa[] kList = kEntryList.KList;
+				Units.StructureItem[] kList = kEntryList.KList;
 				Array.Sort(kList, 0, kEntryList.Count);
-				kEntryList.KList = Units.dha.aiqt(kList, kEntryList.Count);
+				kEntryList.KList = Units.StructureTree.aiqt(kList, kEntryList.Count);
 			}
 			writer.WriteBeginObject();
 			writer.WriteDictionaryOpen();
@@ -1290,7 +1290,7 @@ namespace Graphics.BelleTor
 					if (attributeLists[0].Count > 0)
 					{
 						writer.WriteName(AttributeKey);
-						attributeLists[0].__ne55d82e52d7c4f9c0119868b(writer);
+						attributeLists[0].WriteTo(writer);
 					}
 				}
 				else
@@ -1299,7 +1299,7 @@ namespace Graphics.BelleTor
 					writer.WriteArrayOpen();
 					for (int k = 0; k < attributeLists.Count; k++)
 					{
-						attributeLists[k].__ne55d82e52d7c4f9c0119868b(writer);
+						attributeLists[k].WriteTo(writer);
 					}
 					writer.WriteArrayClose();
 				}
@@ -1311,14 +1311,14 @@ namespace Graphics.BelleTor
 				// so it can decide whether it needs its own page reference.
 				if (kEntryList.Count == 1)
 				{
-					kEntryList[0].__ne55d82e52d7c4f9c0119868b(writer, pageStructParent);
+					kEntryList[0].WriteTo(writer, pageStructParent);
 				}
 				else
 				{
 					writer.WriteArrayOpen();
 					for (int l = 0; l < kEntryList.Count; l++)
 					{
-						kEntryList[l].__ne55d82e52d7c4f9c0119868b(writer, pageStructParent);
+						kEntryList[l].WriteTo(writer, pageStructParent);
 					}
 					writer.WriteArrayClose();
 				}

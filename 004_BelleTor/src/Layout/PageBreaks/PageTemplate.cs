@@ -1,4 +1,4 @@
-using qj = ceTe.BelleTor.LayoutEngine.Layout;
+using qj = BelleTor.LayoutEngine.Layout;
 using Core.BelleTor.Merger;
 
 namespace Layout.PageBreaks

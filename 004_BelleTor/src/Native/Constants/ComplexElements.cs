@@ -5,7 +5,7 @@ using BelleTor.LayoutEngine;
 using BelleTor.LayoutEngine.LayoutElements;
 using BelleTor.PageElements;
 using BelleTor.PageElements.BarCoding;
-using ceTe.BelleTor.Imaging;
+using Graphics.BelleTor.Imaging;
 using DataBinding;
 using Appearance;
 using Units;
@@ -31,7 +31,7 @@ namespace Native.Constants
 		/// </summary>
 		HorizontalAlignment horizontalAlign = HorizontalAlignment.Center;
 		VerticalAlign verticalAlign = VerticalAlign.Center;
-		ceTe.BelleTor.Imaging.ImageData2 imageData;
+		Graphics.BelleTor.Imaging.ImageData2 imageData;
 		string alternateText;
 
 		/// <summary>
@@ -126,7 +126,7 @@ namespace Native.Constants
 						// FormulaException before any load is tried.
 						if ((imageRawPath == null) || (imageRawPath == string.Empty))
 							throw new FormulaException("Image path not specified.");
-						imageData = ceTe.BelleTor.Imaging.ImageData2.GetImage(imageRawPath);
+						imageData = Graphics.BelleTor.Imaging.ImageData2.GetImage(imageRawPath);
 					}
 					
 				}

@@ -310,7 +310,7 @@ namespace Telsavia.PluginAPI
             return param.Value;
         }
 
-        public bool GetParameterBool(string paramName, bool defaultVal)
+        public bool GetParameterBool(string paramName, bool defaultVal = false)
         {
             string returnVal = GetParameterValue(paramName);
 

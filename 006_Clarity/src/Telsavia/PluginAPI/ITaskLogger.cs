@@ -5,7 +5,7 @@ namespace Telsavia.PluginAPI
     /// <summary>
     /// Logging sink handed to plug-ins. Prefix and Id can be set to tag the lines of one task.
     /// </summary>
-    public interface ITaskLogger
+    public interface ITaskLogger : IPluginLogger
     {
         string Prefix { get; set; }
         bool supportsQATests { get; }

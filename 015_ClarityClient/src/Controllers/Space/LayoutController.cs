@@ -5,6 +5,7 @@ using Autodesk.Revit.Creation;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
+using ClarityClient.Helpers;
 using ClarityClient.Objects.Space;
 
 namespace ClarityClient.Controllers.Space

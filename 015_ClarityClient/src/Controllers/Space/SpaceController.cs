@@ -2848,7 +2848,7 @@ namespace ClarityClient.Controllers.Space
         /// <summary>
         /// Clears all actuals and rebuilds them by evaluating every scanned element.
         /// </summary>
-        public void RescanActuals(UIDocument uiDoc, Action<string> logFunc)
+        public void RescanActuals(UIDocument uiDoc, Action<string> logFunc = null)
         {            
             _program.ClearActuals();
 

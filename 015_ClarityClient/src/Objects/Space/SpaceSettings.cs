@@ -15,6 +15,10 @@ namespace ClarityClient.Objects.Space
     [Obfuscation(Exclude = true, ApplyToMembers = true)]
     class SpaceSettings
     {
+        // Shared parameters on views: the space commands are offered only in views that carry them.
+        internal static readonly Guid _AreaGuidParameterGuid = new Guid("6C3B2E8A-4F1D-4B7E-9A52-0D8E1F3C7A41");
+        internal static readonly Guid _UnplacedRoomsGuidParameterGuid = new Guid("A1E5C7D2-3B84-4F69-8C1E-5D2F7B9A0E63");
+
         public string ProjectName { get; set; }
         public string ProjectExternalId { get; set; }
         public bool PrimaryDesignOptionsOnly { get; set; }
@@ -35,7 +39,7 @@ namespace ClarityClient.Objects.Space
         public string FFEFamilyFolders { get; set; }
 
         [IgnoreDataMember]
-        public List<string> FFEFamilyFoldersList => !String.IsNullOrEmpty(this.FFEFamilyFolders) ? this.FFEFamilyFolders.Split(Environment.NewLine,StringSplitOptions.RemoveEmptyEntries).ToList() : new List<string>();
+        public List<string> FFEFamilyFoldersList => !String.IsNullOrEmpty(this.FFEFamilyFolders) ? this.FFEFamilyFolders.Split(new[] { Environment.NewLine },StringSplitOptions.RemoveEmptyEntries).ToList() : new List<string>();
         internal SpaceSettings()
         {
             this.ParameterMappings = new List<ParameterMapping>();

@@ -9,8 +9,8 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Avatech.Services;
-using Avatech.Services.WinForms;
+using Sytatra.Services;
+using Sytatra.Services.WinForms;
 
 using ClarityClient.Controllers.Space;
 using ClarityClient.Helpers;

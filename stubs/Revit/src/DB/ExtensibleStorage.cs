@@ -37,6 +37,8 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         public static Schema Lookup(Guid guid) { lock (_registered) return _registered.TryGetValue(guid, out var s) ? s : null; }
         public static IList<Schema> ListSchemas() { lock (_registered) return _registered.Values.ToList(); }
         public Field GetField(string fieldName) => Fields.FirstOrDefault(f => f.FieldName == fieldName);
+        // The stand-in runs one add-in at a time, which is the vendor and application of every schema it sees.
+        public bool WriteAccessGranted() => true;
 
         internal static void Register(Schema s) { lock (_registered) _registered[s.GUID] = s; }
         internal static void Erase(Schema s) { lock (_registered) _registered.Remove(s.GUID); }

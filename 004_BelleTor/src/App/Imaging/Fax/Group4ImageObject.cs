@@ -1,6 +1,6 @@
 using System;
 using Graphics.BelleTor;
-using ceTe.BelleTor.Imaging;
+using Graphics.BelleTor.Imaging;
 using Core.BelleTor.IO;
 
 namespace App.Imaging.Fax {

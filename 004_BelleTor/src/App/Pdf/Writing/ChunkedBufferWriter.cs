@@ -101,8 +101,8 @@ namespace App.Pdf.Writing
 			operation.BeginCapture();
 			if (currentChunk == startChunk)
 			{
-				accumulator.Append(startChunk.Data, startPosition, currentChunk.Position - startPosition);
-				operation.Process(accumulator);
+				accumulator.Write(startChunk.Data, startPosition, currentChunk.Position - startPosition);
+				operation.CollectOutput(accumulator);
 			}
 			else
 			{
@@ -111,8 +111,8 @@ namespace App.Pdf.Writing
 				int totalLength = pendingOffset + currentChunk.Position;
 				BufferChunk chunk = startChunk;
 				int copied = chunk.Position - startPosition;
-				accumulator.Append(chunk.Data, startPosition, copied);
-				operation.Process(accumulator);
+				accumulator.Write(chunk.Data, startPosition, copied);
+				operation.CollectOutput(accumulator);
 				chunk = startChunk.Next;
 				do
 				{
@@ -121,8 +121,8 @@ namespace App.Pdf.Writing
 					{
 						count = chunk.Position;
 					}
-					accumulator.Append(chunk.Data, 0, count);
-					operation.Process(accumulator);
+					accumulator.Write(chunk.Data, 0, count);
+					operation.CollectOutput(accumulator);
 					copied += count;
 					chunk = chunk.Next;
 				}
@@ -146,16 +146,16 @@ namespace App.Pdf.Writing
 		{
 			if (currentChunk == startChunk)
 			{
-				transform.Append(startChunk.Data, startPosition, startChunk.Position - startPosition);
-				transform.MarkFinal();
+				transform.Write(startChunk.Data, startPosition, startChunk.Position - startPosition);
+				transform.Finish();
 				operation.Finish(transform);
 				ResetChunks();
 				return operation.CreateSource();
 			}
 			int totalLength = pendingOffset + currentChunk.Position;
 			int copied = startChunk.Position - startPosition;
-			transform.Append(startChunk.Data, startPosition, copied);
-			operation.Process(transform);
+			transform.Write(startChunk.Data, startPosition, copied);
+			operation.CollectOutput(transform);
 			BufferChunk chunk = startChunk.Next;
 			bool isLast;
 			do
@@ -170,15 +170,15 @@ namespace App.Pdf.Writing
 					isLast = false;
 					count = chunk.Position;
 				}
-				transform.Append(chunk.Data, 0, count);
+				transform.Write(chunk.Data, 0, count);
 				if (isLast)
 				{
-					transform.MarkFinal();
+					transform.Finish();
 					operation.Finish(transform);
 				}
 				else
 				{
-					operation.Process(transform);
+					operation.CollectOutput(transform);
 				}
 				copied += count;
 				chunk = chunk.Next;

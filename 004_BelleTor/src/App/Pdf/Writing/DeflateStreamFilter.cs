@@ -34,7 +34,7 @@ internal class DeflateStreamFilter : StreamFilter
 	{
 		do
 		{
-			int read = accumulator.bjrk(buffer, bufferedCount, buffer.Length - bufferedCount);
+			int read = accumulator.Read(buffer, bufferedCount, buffer.Length - bufferedCount);
 			int total = read + bufferedCount;
 			if (buffer.Length == total)
 			{
@@ -57,7 +57,7 @@ internal class DeflateStreamFilter : StreamFilter
 	{
 		do
 		{
-			int read = accumulator.bjrk(buffer, bufferedCount, buffer.Length - bufferedCount);
+			int read = accumulator.Read(buffer, bufferedCount, buffer.Length - bufferedCount);
 			int total = read + bufferedCount;
 			if (buffer.Length == total)
 			{

@@ -1240,7 +1240,7 @@ namespace App.Pdf.Writing
       int compressedLength = 0;
 
       fp.ByteAccumulator compressor = new fp.ByteAccumulator();
-      compressor.Append(data, 0, length);
+      compressor.Write(data, 0, length);
       compressor.Finish();
       // The compressed bytes go directly to the stream and only their length is counted; the
       // caller gets that length back for the /Length value.
@@ -1681,7 +1681,7 @@ namespace App.Pdf.Writing
         initValue = newValue;
       }
 
-      return fp.ByteAccumulator.CompressBytes(indirectData, 0, indirectData.Length);
+      return fp.ByteAccumulator.Compress(indirectData, 0, indirectData.Length);
     }
 
 

@@ -259,7 +259,7 @@ namespace App.Pdf.Writing
 			// Room for compressed output that can grow slightly beyond the input, e.g. 1000 bytes
 			// gives a 1014-byte array.
 			byte[] array = new byte[(int)(length * 1.002f + 12f)];
-			num = accumulator.CopyCompressedTo(array);
+			num = accumulator.Read(array, 0, array.Length);
 			this.encryptor.Reset(this.encryptionRekey);
 			this.encryptor.Encrypt(this.outputStream, array, 0, num);
 			PdfWriter.StreamEndTag.CopyTo(this.buffer, 0);

@@ -103,7 +103,7 @@ namespace BelleTor.PageElements.BarCoding
 			if (writer.Document.Tag != null)
 			{	
 				writer.SetGraphicsMode();
-				TagHandler.EndTag(writer);
+				PdfDocumentHelper.EndMarkedContent(writer);
 			}
 		}
 

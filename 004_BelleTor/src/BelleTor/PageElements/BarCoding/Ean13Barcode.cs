@@ -83,7 +83,7 @@ namespace BelleTor.PageElements.BarCoding
             if (writer.Document.Tag != null && !IsEndTag)
             {
                 writer.SetGraphicsMode();
-                TagHandler.EndTag(writer);
+                Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);
             }
         }
 

@@ -116,7 +116,7 @@ namespace BelleTor.PageElements.BarCoding
 				// Switch back to graphics mode before closing the tag, because the text drawing
 				// may have left the writer in text mode.
 				writer.SetGraphicsMode();
-				TagHandler.EndTag(writer);
+				Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);
 			}
 		}
 	}
@@ -215,7 +215,7 @@ namespace BelleTor.PageElements.BarCoding
 			if (writer.Document.Tag != null)
 			{
 				writer.SetGraphicsMode();
-				TagHandler.EndTag(writer);
+				Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);
 			}
 		}
 	}

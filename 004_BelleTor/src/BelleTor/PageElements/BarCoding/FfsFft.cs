@@ -108,7 +108,7 @@ namespace BelleTor.PageElements.BarCoding
 			if (writer.Document.Tag != null)
 			{
 				writer.SetGraphicsMode();
-				TagHandler.EndTag(writer);
+				Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);
 			}
 		}
 	}
@@ -212,7 +212,7 @@ namespace BelleTor.PageElements.BarCoding
 			if (writer.Document.Tag != null)
 			{
 				writer.SetGraphicsMode();
-				TagHandler.EndTag(writer);
+				Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);
 			}
 		}
 	}

@@ -25,11 +25,11 @@ namespace BelleTor.PageElements.BarCoding
 		private int stackedSegmentCount = 4;
 		private float rowHeight;
 		private bool showText;
-		private ColorValue textColor = Colors.Black;
+		private Color2 textColor = GrayColor.Black;
 		private FontSettings font = FontSettings.Helvetica;
 		private HorizontalAlignment textAlign = HorizontalAlignment.Center;
 		private float fontSize = 12;
-		private ColorValue color = Colors.Black;
+		private Color2 color = GrayColor.Black;
 		/// <summary>
 		/// Sets only the resolution of the generated bitmaps. The drawn size comes from XDimension
 		/// and rowHeight.
@@ -173,7 +173,7 @@ namespace BelleTor.PageElements.BarCoding
         /// Get or set the color of the text
         /// </summary>
         /// ----------------------------------------------------------------------------------------
-		public ColorValue TextColor
+		public Color2 TextColor
         {
             get{return textColor;}
 			set{textColor = value;}
@@ -186,7 +186,7 @@ namespace BelleTor.PageElements.BarCoding
         /// Get or set the color of the bars
         /// </summary>
         /// ----------------------------------------------------------------------------------------
-		public ColorValue Color
+		public Color2 Color
         {
             get{return color;}
 			set{color = value;}
@@ -439,7 +439,7 @@ namespace BelleTor.PageElements.BarCoding
 			if(writer.Document.Tag != null)
 			{
 				writer.SetGraphicsMode();
-				TagHandler.EndTag(writer);
+				PdfDocumentHelper.EndMarkedContent(writer);
 			}
 			
 			if(Angle != 0)
@@ -527,7 +527,7 @@ namespace BelleTor.PageElements.BarCoding
 				Tag = new StructureElement(StructureType.Figure, true);
 				((StructureElement)Tag).Order = TagOrder;
 			}
-			Tag.BeginTag(writer, this);
+			Tag.BeginMarkedContent(writer, this);
 		}
 		#endregion
 

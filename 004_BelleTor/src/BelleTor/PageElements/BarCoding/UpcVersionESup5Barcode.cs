@@ -82,7 +82,7 @@ namespace BelleTor.PageElements.BarCoding
 				if(writer.Document.Tag != null)
 				{
 					writer.SetGraphicsMode();
-					TagHandler.EndTag(writer);
+					Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);
 				}
 			}
 			catch(BarcodeDataException e)

@@ -39,7 +39,7 @@ namespace BelleTor.PageElements.Charting
 
 		internal DateTime maximumDate = DateTime.MinValue;
 
-		private ColorValue lineColor = Colors.Black;
+		private Color2 lineColor = GrayColor.Black;
 
 		private LineStyle lineStyle = LineStyle.Solid;
 
@@ -61,7 +61,7 @@ namespace BelleTor.PageElements.Charting
 			}
 		}
 
-		public ColorValue LineColor
+		public Color2 LineColor
 		{
 			get
 			{

@@ -15,7 +15,7 @@ namespace BelleTor.PageElements.Charting
 
 		private float fontSize;
 
-		private ColorValue color;
+		private Color2 color;
 
 		private float angle;
 
@@ -134,7 +134,7 @@ namespace BelleTor.PageElements.Charting
 			}
 		}
 
-		public ColorValue Color
+		public Color2 Color
 		{
 			get
 			{

@@ -18,7 +18,7 @@ namespace BelleTor.PageElements.Charting{
 
 		float fontSize;
 
-		ColorValue textColor=null;
+		Color2 textColor=null;
 
         Core.BelleTor.Text.TextLayout2 textLines;
 
@@ -59,7 +59,7 @@ namespace BelleTor.PageElements.Charting{
 		/// </summary>
 		/// <param name="title">Title</param>
 		/// <param name="textColor">Color of the title.</param>
-		public ChartTitle(string title, ColorValue textColor){
+		public ChartTitle(string title, Color2 textColor){
 			text=title;
 			this.textColor=textColor;
 		}
@@ -83,7 +83,7 @@ namespace BelleTor.PageElements.Charting{
 		/// <param name="font">Font to use to draw title.</param>
 		/// <param name="fontSize">Font size.</param>
 		/// <param name="textColor">Color of the title.</param>
-		public ChartTitle(string title, FontSettings font, float fontSize,ColorValue textColor){
+		public ChartTitle(string title, FontSettings font, float fontSize,Color2 textColor){
 			text=title;
 			this.font=font;
 			this.fontSize=fontSize;
@@ -141,7 +141,7 @@ namespace BelleTor.PageElements.Charting{
 		/// <summary>
 		/// Gets or sets the color of the Title text.
 		/// </summary>
-		public ColorValue TextColor{
+		public Color2 TextColor{
 			get{
 				return textColor;
 			}

@@ -23,7 +23,7 @@ namespace BelleTor.PageElements.Charting
 		{
 		}
 
-		public ColumnDataLabel(FontSettings font, float fontSize, ColorValue color, bool showValue)
+		public ColumnDataLabel(FontSettings font, float fontSize, Color2 color, bool showValue)
 			: base(font, fontSize, color, showValue)
 		{
 		}

@@ -30,7 +30,7 @@ namespace BelleTor.PageElements.Charting
 		{
 		}
 
-		public PieDataLabel(FontSettings font, float fontSize, ColorValue color, bool showValue)
+		public PieDataLabel(FontSettings font, float fontSize, Color2 color, bool showValue)
 			: base(font, fontSize, color, showValue)
 		{
 		}

@@ -17,7 +17,7 @@ namespace BelleTor.PageElements.Charting
 	    /// <summary>
 	    /// A null background color means Draw fills nothing behind the plot area.
 	    /// </summary>
-	    ColorValue backgroundColor;
+	    Color2 backgroundColor;
 		private BelleTor.PageElements.Charting.Series.ChartSeriesCollection series;
 		private BelleTor.PageElements.Charting.Axes.XAxisCollection xAxes;
 		private BelleTor.PageElements.Charting.Axes.YAxisCollection yAxes;
@@ -145,7 +145,7 @@ namespace BelleTor.PageElements.Charting
 		}
 
 		/// <summary>Gets or sets PlotArea background color.</summary>
-		public ColorValue BackgroundColor{
+		public Color2 BackgroundColor{
 			get {
 				return this.backgroundColor;
 			}

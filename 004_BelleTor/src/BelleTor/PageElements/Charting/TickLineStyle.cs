@@ -8,7 +8,7 @@ namespace BelleTor.PageElements.Charting{
 		/// color on unchanged.
 		/// </summary>
 		private float interval=-1;
-		private ColorValue color;
+		private Color2 color;
 		private float width=-1;
 		private float length=-1;
 		private bool visible=true;
@@ -50,7 +50,7 @@ namespace BelleTor.PageElements.Charting{
 		}
 
 		/// <summary>Gets or sets the color of the gridline.</summary>
-		public ColorValue Color{
+		public Color2 Color{
 			get{
 				return this.color;
 			}

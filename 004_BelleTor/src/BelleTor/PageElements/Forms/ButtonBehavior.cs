@@ -34,7 +34,7 @@ namespace BelleTor.PageElements.Forms {
         public static PushButtonAppearance CreatePush(string downLabel, string rolloverLabel) {
             return new PushButtonAppearance(downLabel, rolloverLabel);
         }
-        public static PushButtonAppearance CreatePush(string downLabel, string rolloverLabel, ceTe.BelleTor.Imaging.ImageData2 downImage, ceTe.BelleTor.Imaging.ImageData2 rolloverImage) {
+        public static PushButtonAppearance CreatePush(string downLabel, string rolloverLabel, Graphics.BelleTor.Imaging.ImageData2 downImage, Graphics.BelleTor.Imaging.ImageData2 rolloverImage) {
             return new PushButtonAppearance(downLabel, rolloverLabel, downImage, rolloverImage);
         }
         internal ButtonBehavior(int type) {

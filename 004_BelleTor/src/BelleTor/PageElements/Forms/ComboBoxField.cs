@@ -106,7 +106,7 @@ namespace BelleTor.PageElements.Forms
 			
 			writer.Annotations.Add(ff);
 			TagAnnotation(writer, ff);			
-			ff.StructureElement = Tag;
+			ff.StructureElement = (StructureElement)Tag;
 
 		}
 

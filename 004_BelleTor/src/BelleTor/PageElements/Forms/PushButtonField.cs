@@ -23,8 +23,8 @@ namespace BelleTor.PageElements.Forms
 
 		private int nFlag;
 
-		private LabelImagePosition nFitMode;
-		private ceTe.BelleTor.Imaging.ImageData2 nImage = null;
+		private ButtonLayout nFitMode;
+		private Graphics.BelleTor.Imaging.ImageData2 nImage = null;
 		private IconAppearance nButtonImageAppearance;
 
 
@@ -69,7 +69,7 @@ namespace BelleTor.PageElements.Forms
 		/// <summary>
 		/// Gets the image properties.
 		/// </summary>
-		public ceTe.BelleTor.Imaging.ImageData2 Image {
+		public Graphics.BelleTor.Imaging.ImageData2 Image {
 			get {
 				return nImage;
 			}
@@ -93,7 +93,7 @@ namespace BelleTor.PageElements.Forms
 		/// <summary>
 		/// Gets and sets the arrangement of the label and the image(icon) within the button image.
 		/// </summary>
-		public LabelImagePosition LabelImageLayout {
+		public ButtonLayout LabelImageLayout {
 			get {
 				return nFitMode;
 			}
@@ -201,7 +201,7 @@ namespace BelleTor.PageElements.Forms
 			
 			writer.Annotations.Add(ff);
 			TagAnnotation(writer, ff);			
-			ff.StructureElement = Tag;
+			ff.StructureElement = (StructureElement)Tag;
 
 		}
 

@@ -2,7 +2,7 @@ namespace BelleTor.PageElements.Forms {
     /// <summary>
     /// Check box with a text label that is placed beside it and drawn after it.
     /// </summary>
-    internal class RadioButtonField : global::PageElement2 {
+    internal class RadioButtonField : Graphics.BelleTor.DocumentElement {
         private TextBlockElement label;
         private float labelOffset = 10;
         internal RadioButtonField(string name, float x, float y, float width, float height, string labelText) : base(name, x, y, width, height) {

@@ -4,6 +4,7 @@ using Newtonsoft.Json;
 using RestSharp;
 using System;
 using System.Diagnostics;
+using ClarityCloudSettings = Clarity.DistributedTasks.TaskServerConfig;
 
 namespace Clarity.DistributedTasks.ClarityCloud
 {

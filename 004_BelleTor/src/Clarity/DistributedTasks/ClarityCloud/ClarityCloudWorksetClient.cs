@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Clarity.DistributedTasks.Interfaces;
+using SecurityManagerFactory = Clarity.DistributedTasks.ServerManagerFactory;
 using Clarity.DistributedTasks.ClarityCloud.Models;
 using System.Security;
 using RestSharp;

@@ -4,6 +4,7 @@ using Clarity.DistributedTasks.Proxies;
 using log4net;
 using System.Net.Sockets;
 using Clarity.DistributedTasks.Interfaces;
+using SecurityManagerFactory = Clarity.DistributedTasks.ServerManagerFactory;
 
 namespace Clarity.DistributedTasks.ClarityCloud {
     /// <summary>

@@ -4,6 +4,7 @@ using System.Net;
 using System.Threading.Tasks;
 using RestSharp;
 using Clarity.DistributedTasks.Interfaces;
+using SecurityManagerFactory = Clarity.DistributedTasks.ServerManagerFactory;
 using log4net;
 using Clarity.DistributedTasks.ClarityCloud.Models;
 using Clarity.DistributedTasks.Proxies;
@@ -52,5 +53,12 @@ namespace Clarity.DistributedTasks.ClarityCloud {
             // would fail here on null Data.
             return response.Data.convertToOAuthToken();
         }
+
+        // The cloud hands out tokens per project, and each request gets the current one.
+        public Proxies.AccessTokenInfo GetOAuthToken(string oAuthType) => GetOAuthTokenForProject(null, oAuthType);
+
+        public bool RefreshOAuthToken(string oAuthType) => false;
+
+        public bool RefreshOAuthTokenForProject(string projectExternalId, string oAuthType) => GetOAuthTokenForProject(projectExternalId, oAuthType) != null;
     }
 }

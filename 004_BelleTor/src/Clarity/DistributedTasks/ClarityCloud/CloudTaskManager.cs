@@ -19,6 +19,9 @@ using Clarity.DistributedTasks.ClarityCloud.Models.Requests;
 using Clarity.DistributedTasks.ClarityCloud.Models.Reponses;
 using Clarity.DistributedTasks.Helpers;
 using Clarity.DistributedTasks.Interfaces;
+using SecurityManagerFactory = Clarity.DistributedTasks.ServerManagerFactory;
+using ServerContext = Clarity.DistributedTasks.DistributedTask;
+using ClarityCloudSettings = Clarity.DistributedTasks.TaskServerConfig;
 using Clarity.DistributedTasks.Proxies;
 using System.Net;
 using System.Threading;
@@ -722,6 +725,46 @@ namespace Clarity.DistributedTasks.ClarityCloud
         #region unsupported API calls
 
         IList<string> ITaskServer.GetDisabledPostTaskActions()
+        {
+            return null;
+        }
+
+        void ITaskServer.SendTaskLogs(int id, List<ProgressLogEntry> logs, bool v)
+        {
+            foreach (var entry in logs)
+                ((ITaskServer)this).SendTaskLog(id, entry, v);
+        }
+
+        void ITaskServer.SendOutputFolderRoot(int id, string v)
+        {
+        }
+
+        IList<FileFilter> ITaskServer.GetProjectFilters(string validProjectId)
+        {
+            return null;
+        }
+
+        bool ITaskServer.SendEmail(string v1, string emailRecipients, string v2, string content, bool v3)
+        {
+            return false;
+        }
+
+        void ITaskServer.SendTaskServerAlert(ServerAlert alert)
+        {
+            _log.Info("NOTE: We are not yet doing System Alerts on ClarityCloud...");
+        }
+
+        ProjectInfo2[] ITaskServer.GetProjects()
+        {
+            return null;
+        }
+
+        string[] ITaskServer.GetProjectOffices()
+        {
+            return null;
+        }
+
+        string ITaskServer.GetProjectModels(string projectId, string typeName)
         {
             return null;
         }

@@ -1,4 +1,5 @@
 using Clarity.DistributedTasks.Interfaces;
+using ServerContext = Clarity.DistributedTasks.DistributedTask;
 using Clarity.DistributedTasks.Proxies;
 using System.Collections.Generic;
 

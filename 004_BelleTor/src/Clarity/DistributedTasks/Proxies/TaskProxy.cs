@@ -2,7 +2,7 @@ using Clarity.DistributedTasks.TaskService;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static TaskEnums;
+using static Clarity.DistributedTasks.TaskServerContracts;
 
 namespace Clarity.DistributedTasks.Proxies;
 
@@ -175,11 +175,11 @@ internal class TaskProxy : ITask
     /// <summary>
     /// Wraps each parameter in a new TaskParameter; a null array gives an empty list.
     /// </summary>
-    public IList<TaskParameter> GetTaskParameters()
+    public IList<IRawTaskParameter> GetTaskParameters()
     {
         if (_task.TaskParameters == null)
-            return new List<TaskParameter>();
-        IList<TaskParameter> ourParams = new List<TaskParameter>();
+            return new List<IRawTaskParameter>();
+        IList<IRawTaskParameter> ourParams = new List<IRawTaskParameter>();
         foreach (TaskParameterData parm in _task.TaskParameters)
             ourParams.Add(new TaskParameter(parm));
         return ourParams;

@@ -6,7 +6,7 @@ namespace Clarity.DistributedTasks.TaskService {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.8.9032.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.taskservices.example/TaskService")]
-    internal enum StorageScope {
+    public enum StorageScope {
         
         Server,
         
@@ -19,7 +19,7 @@ namespace Clarity.DistributedTasks.TaskService {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.8.9032.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.taskservices.example/TaskService")]
-    internal enum TaskStatus {
+    public enum TaskStatus {
         
         Unknown,
         
@@ -40,7 +40,7 @@ namespace Clarity.DistributedTasks.TaskService {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.8.9032.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.taskservices.example/TaskService")]
-    internal enum UploadDestination {
+    public enum UploadDestination {
         
         Artifacts,
         

@@ -12,7 +12,7 @@ namespace Clarity.DistributedTasks.TaskService {
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://tasks.example/TaskService")]
-    internal class TaskDefinition : object, System.ComponentModel.INotifyPropertyChanged {
+    public class TaskDefinition : object, System.ComponentModel.INotifyPropertyChanged {
         
         private string typeField;
         
@@ -172,7 +172,7 @@ namespace Clarity.DistributedTasks.TaskService {
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://tasks.example/TaskService")]
-    internal class PaperSizeData : object, System.ComponentModel.INotifyPropertyChanged {
+    public class PaperSizeData : object, System.ComponentModel.INotifyPropertyChanged {
         
         private string nameField;
         
@@ -241,7 +241,7 @@ namespace Clarity.DistributedTasks.TaskService {
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://tasks.example/TaskService")]
-    internal class TaskParameterData : object, System.ComponentModel.INotifyPropertyChanged {
+    public class TaskParameterData : object, System.ComponentModel.INotifyPropertyChanged {
         
         private string nameField;
         
@@ -284,7 +284,7 @@ namespace Clarity.DistributedTasks.TaskService {
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://tasks.example/TaskService")]
-    internal class TaskParameterSet : object, System.ComponentModel.INotifyPropertyChanged {
+    public class TaskParameterSet : object, System.ComponentModel.INotifyPropertyChanged {
         
         private string typeNameField;
         

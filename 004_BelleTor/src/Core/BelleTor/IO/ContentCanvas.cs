@@ -10,7 +10,7 @@ namespace Core.BelleTor.IO
     /// operators into a ChunkedBufferWriter; Finish closes the stream and Draw writes it as an
     /// indirect stream object.
     /// </summary>
-    internal class ContentCanvas : PdfObjectBase
+    internal partial class ContentCanvas : PdfObjectBase
     {
         private static readonly byte[] LengthKey = { (byte)'L', (byte)'e', (byte)'n', (byte)'g', (byte)'t', (byte)'h' };
 

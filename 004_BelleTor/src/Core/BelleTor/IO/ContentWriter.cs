@@ -9,7 +9,7 @@ namespace Core.BelleTor.IO
     /// its numbering, the licence level its drawing needs, and the trial marking the library
     /// draws when that level is not licensed.
     /// </summary>
-    internal class ContentWriter : ContentCanvas
+    internal partial class ContentWriter : ContentCanvas
     {
         private readonly Page page;
         private readonly ContentStream resources;
@@ -35,6 +35,8 @@ namespace Core.BelleTor.IO
         {
             get { return resources; }
         }
+
+        internal AnnotationList Annotations { get; } = new AnnotationList();
 
         internal int PageNumber
         {

@@ -30,6 +30,10 @@ namespace Core.BelleTor.IO
         internal static readonly byte[] HeaderPdf17 = Header('7');
         internal static readonly byte[] HeaderPdf20 = new byte[] { 37, 80, 68, 70, 45, 50, 46, 48, 10, 37, 226, 227, 207, 211, 10 };
 
+        internal static readonly byte[] TrueBytes = new byte[] { 116, 114, 117, 101 };
+        internal static readonly byte[] FalseBytes = new byte[] { 102, 97, 108, 115, 101 };
+        internal static readonly byte[] NullBytes = new byte[] { 110, 117, 108, 108 };
+
         protected PdfWriter(PdfResources document)
         {
             this.document = document;
@@ -64,7 +68,7 @@ namespace Core.BelleTor.IO
 
         internal int EncryptObjectNumber { get; set; } = -1;
 
-        internal SignatureInformation SignatureInformation { get; set; }
+        internal SignatureInfo SignatureInformation { get; set; }
 
         // Buffers the content writers write into; segments stay in memory until drawn.
 

@@ -20,7 +20,7 @@ namespace Core.BelleTor.Merger
         private PageAnnotations annotations;
         private PdfArray annotationArray;
         private PdfDictionary additionalActions;
-        private byte[] tabs;
+        private string tabs;
         private int rotation = -1;
         private bool includesStructParent;
 
@@ -51,7 +51,7 @@ namespace Core.BelleTor.Merger
                         entry.Include = false;
                         break;
                     case "Tabs":
-                        tabs = System.Text.Encoding.ASCII.GetBytes(((NameObjectBase)entry.Value.Resolve()).GetName());
+                        tabs = ((NameObjectBase)entry.Value.Resolve()).GetName();
                         entry.Include = false;
                         break;
                     case "StructParents":
@@ -137,7 +137,7 @@ namespace Core.BelleTor.Merger
             get { return additionalActions; }
         }
 
-        internal byte[] Tabs
+        internal string Tabs
         {
             get { return tabs; }
         }

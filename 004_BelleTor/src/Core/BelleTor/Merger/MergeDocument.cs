@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Pdf.Parsing;
 using PdfMerging;
@@ -147,5 +148,82 @@ namespace Core.BelleTor.Merger
         {
             get { return manager.Data; }
         }
+
+        internal DocumentCollectionType CollectionType { get; set; }
+
+        /// <summary>
+        /// The embedded files listed in the catalog's names dictionary.
+        /// </summary>
+        internal List<EmbeddedFile> AttachmentFiles { get; } = new List<EmbeddedFile>();
+
+        private static readonly int DestsKey = NameObjectBase.ComputeKey("Dests");
+        private static readonly int NamesKey = NameObjectBase.ComputeKey("Names");
+        private static readonly int KidsKey = NameObjectBase.ComputeKey("Kids");
+        private static readonly int DKey = NameObjectBase.ComputeKey("D");
+
+        /// <summary>
+        /// The 1-based page a named destination (the Dests name tree) points at; -1 when the name
+        /// is not found or does not point at a page.
+        /// </summary>
+        internal int GetNamedDestinationPage(StringObjectBase name)
+        {
+            PdfDictionary names = catalog.GetNamesDictionary();
+            PdfDictionary tree = names == null ? null : names.FindValue(DestsKey)?.Resolve() as PdfDictionary;
+            PdfObject2 destination = FindInNameTree(tree, name.GetText(), new HashSet<object>(ReferenceEqualityComparer.Instance));
+            PdfDictionary wrapper = destination as PdfDictionary;
+            if (wrapper != null)
+            {
+                destination = wrapper.FindValue(DKey)?.Resolve();
+            }
+            PdfArray array = destination as PdfArray;
+            if (array != null && array.Length > 0 && array[0].PdfObjectType == CodeFlags.Indirect)
+            {
+                return indirectObjects[(IndirectReference)array[0]].GetPage().PageIndex + 1;
+            }
+            return -1;
+        }
+
+        private static PdfObject2 FindInNameTree(PdfDictionary node, string key, HashSet<object> visited)
+        {
+            if (node == null || !visited.Add(node))
+            {
+                return null;
+            }
+            PdfArray pairs = node.FindValue(NamesKey)?.Resolve() as PdfArray;
+            if (pairs != null)
+            {
+                for (int i = 0; i + 1 < pairs.Length; i += 2)
+                {
+                    StringObjectBase entryKey = pairs[i].Resolve() as StringObjectBase;
+                    if (entryKey != null && entryKey.GetText() == key)
+                    {
+                        return pairs[i + 1].Resolve();
+                    }
+                }
+            }
+            PdfArray kids = node.FindValue(KidsKey)?.Resolve() as PdfArray;
+            if (kids != null)
+            {
+                for (int i = 0; i < kids.Length; i++)
+                {
+                    PdfObject2 found = FindInNameTree(kids[i].Resolve() as PdfDictionary, key, visited);
+                    if (found != null)
+                    {
+                        return found;
+                    }
+                }
+            }
+            return null;
+        }
+    }
+
+    /// <summary>
+    /// Whether the file is a PDF package (portable collection) and of which kind.
+    /// </summary>
+    internal enum DocumentCollectionType
+    {
+        None,
+        Package,
+        AdobePortfolio
     }
 }

@@ -2,7 +2,7 @@ using System.Collections;
 using Core.BelleTor.IO;
 using ceTe.BelleTor.Merger.Parser;
 using Graphics.BelleTor;
-using Graphics.BelleTor.Forms;
+using BelleTor.Forms;
 using ImageCodecs;
 using PdfMerging;
 

@@ -58,7 +58,7 @@ namespace Core.BelleTor.Merger
 		/// Gets the Style.
 		/// </summary>
 		/// <returns>The Style.</returns>
-		public StyleCodes Style
+		public FontStyle2 Style
 		{
 			get
 			{

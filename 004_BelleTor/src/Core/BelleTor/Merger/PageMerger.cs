@@ -1,10 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Graphics.BelleTor;
-using ceTe.BelleTor.Forms;
+using BelleTor.Forms;
 using Core.BelleTor.IO;
 using BelleTor.PageElements;
-using ceTe.BelleTor.Merger.Forms;
+using BelleTor.Merger.Forms;
+using SignatureField = BelleTor.Forms.SignatureField;
 using ImageCodecs;
 using PdfMerging;
 
@@ -30,9 +31,9 @@ namespace Core.BelleTor.Merger
             sourcePage = pdfPage;
             Rotate = pdfPage.GetRotation();
             settings = mergeSettings;
-            if (pdfPage.Annotations != null && pdfPage.Annotations.HasAnnotations(mergeSettings.FormFields, mergeSettings.PageAnnotations))
+            if (pdfPage.Annotations != null && pdfPage.Annotations.HasAnnotationsOf(mergeSettings.FormFields, mergeSettings.PageAnnotations))
             {
-                annotations = pdfPage.Annotations.GetAnnotations(mergeSettings, mergeSettings.FormFields, mergeSettings.PageAnnotations, mergeSettings.Resources);
+                annotations = pdfPage.Annotations.CollectAnnotations(mergeSettings, mergeSettings.FormFields, mergeSettings.PageAnnotations, mergeSettings.Resources);
             }
             else
             {
@@ -109,7 +110,7 @@ namespace Core.BelleTor.Merger
 
             if (settings.PageLevelJavaScript && sourcePage.PageAdditionalAction != null)
             {
-                writer.WriteName(ceTe.BelleTor.Forms.Annotation.AdditionalActionsName);
+                writer.WriteName(global::BelleTor.Forms.Annotation.AdditionalActionsName);
                 writer.WriteDictionaryOpen();
                 sourcePage.PageAdditionalAction.WriteEntries(writer);
                 writer.WriteDictionaryClose();
@@ -142,7 +143,7 @@ namespace Core.BelleTor.Merger
             }
             if (sourcePage.GetAdditionalData() != null)
             {
-                sourcePage.GetAdditionalData().Write(writer);
+                sourcePage.GetAdditionalData().WriteEntries(writer);
             }
         }
 
@@ -204,19 +205,19 @@ namespace Core.BelleTor.Merger
             // The page transform is applied only around the background, and the unsaved q comes
             // after it is reverted, so the original content sees its own untransformed coordinate
             // space.
-            Dimensions.ApplyTransform(leadingWriter);
+            Dimensions.WriteRotationMatrix(leadingWriter);
             DrawBackground(leadingWriter);
-            Dimensions.RevertTransform(leadingWriter);
+            Dimensions.WriteRestoreRotation(leadingWriter);
             leadingWriter.Write_q_(false);
             ContentWriter trailingWriter = new ContentWriter(this, contentStream, writer, writer.SecondaryContentBuffer, indexPosition, pagesCount);
             trailingWriter.Write_Q(false);
-            Dimensions.ApplyTransform(trailingWriter);
+            Dimensions.WriteRotationMatrix(trailingWriter);
             DrawForeground(trailingWriter);
             if (annotations != null && annotations.Length != 0)
             {
                 for (int j = 0; j < annotations.Length; j++)
                 {
-                    if (annotations[j] == null || !(annotations[j] is ceTe.BelleTor.Forms.Annotation))
+                    if (annotations[j] == null || !(annotations[j] is global::BelleTor.Forms.Annotation))
                     {
                         continue;
                     }
@@ -228,9 +229,9 @@ namespace Core.BelleTor.Merger
                                 // Flattened appearances are drawn in untransformed page
                                 // coordinates, so the transform is removed for each call and
                                 // restored afterwards for the rest of the foreground.
-                                Dimensions.RevertTransform(trailingWriter);
-                                ((ceTe.BelleTor.Forms.Annotation)annotations[j]).DrawFlattened(trailingWriter, indexPosition);
-                                Dimensions.ApplyTransform(trailingWriter);
+                                Dimensions.WriteRestoreRotation(trailingWriter);
+                                ((global::BelleTor.Forms.Annotation)annotations[j]).DrawFlattened(trailingWriter, indexPosition);
+                                Dimensions.WriteRotationMatrix(trailingWriter);
                                 break;
                             }
                         case OutputMode.Inherit:
@@ -239,22 +240,22 @@ namespace Core.BelleTor.Merger
                                 {
                                     if (writer.Document.GetFormSettings().SignatureFieldsOutput == OutputMode.Flatten)
                                     {
-                                        Dimensions.RevertTransform(trailingWriter);
-                                        ((ceTe.BelleTor.Forms.Annotation)annotations[j]).DrawFlattened(trailingWriter, indexPosition);
-                                        Dimensions.ApplyTransform(trailingWriter);
+                                        Dimensions.WriteRestoreRotation(trailingWriter);
+                                        ((global::BelleTor.Forms.Annotation)annotations[j]).DrawFlattened(trailingWriter, indexPosition);
+                                        Dimensions.WriteRotationMatrix(trailingWriter);
                                     }
                                     else if (writer.Document.GetFormSettings().SignatureFieldsOutput == OutputMode.Inherit && writer.Document.GetFormSettings().Output == DocumentOutputMode.Flatten)
                                     {
-                                        Dimensions.RevertTransform(trailingWriter);
-                                        ((ceTe.BelleTor.Forms.Annotation)annotations[j]).DrawFlattened(trailingWriter, indexPosition);
-                                        Dimensions.ApplyTransform(trailingWriter);
+                                        Dimensions.WriteRestoreRotation(trailingWriter);
+                                        ((global::BelleTor.Forms.Annotation)annotations[j]).DrawFlattened(trailingWriter, indexPosition);
+                                        Dimensions.WriteRotationMatrix(trailingWriter);
                                     }
                                 }
                                 else if (writer.Document.GetFormSettings().Output == DocumentOutputMode.Flatten)
                                 {
-                                    Dimensions.RevertTransform(trailingWriter);
-                                    ((ceTe.BelleTor.Forms.Annotation)annotations[j]).DrawFlattened(trailingWriter, indexPosition);
-                                    Dimensions.ApplyTransform(trailingWriter);
+                                    Dimensions.WriteRestoreRotation(trailingWriter);
+                                    ((global::BelleTor.Forms.Annotation)annotations[j]).DrawFlattened(trailingWriter, indexPosition);
+                                    Dimensions.WriteRotationMatrix(trailingWriter);
                                 }
 
                                 break;
@@ -289,21 +290,21 @@ namespace Core.BelleTor.Merger
                 {
                     leadingWriter.Finish();
                     trailingWriter.PrepareTaggedTrailing();
-                    Dimensions.RevertTransform(trailingWriter);
+                    Dimensions.WriteRestoreRotation(trailingWriter);
                     trailingWriter.Finish();
                 }
                 else
                 {
                     leadingWriter.FinishLeading();
                     trailingWriter.PrepareTrailing();
-                    Dimensions.RevertTransform(trailingWriter);
+                    Dimensions.WriteRestoreRotation(trailingWriter);
                     trailingWriter.Finish();
                 }
             }
             else
             {
                 leadingWriter.Finish();
-                Dimensions.RevertTransform(trailingWriter);
+                Dimensions.WriteRestoreRotation(trailingWriter);
                 trailingWriter.Finish();
             }
             writer.WriteName(Graphics.BelleTor.PdfPage.ContentsName);
@@ -315,7 +316,7 @@ namespace Core.BelleTor.Merger
             {
                 if (sourcePage.Contents.PdfObjectType == CodeFlags.Array)
                 {
-                    ((PdfArray)sourcePage.Contents).WriteElements(writer);
+                    ((PdfArray)sourcePage.Contents).WriteItems(writer);
                 }
                 else if (sourcePage.Contents.PdfObjectType == CodeFlags.Stream)
                 {
@@ -347,7 +348,7 @@ namespace Core.BelleTor.Merger
 
                     // Flattened or removed form annotations are left out of Annots. Other
                     // annotations are kept unless they are marked as form field annotations.
-                    if (annotations[k] is ceTe.BelleTor.Forms.Annotation)
+                    if (annotations[k] is global::BelleTor.Forms.Annotation)
                     {
                         switch (annotations[k].OutputBase)
                         {
@@ -458,7 +459,7 @@ namespace Core.BelleTor.Merger
             {
                 if (sourcePage.Resources != null)
                 {
-                    sourcePage.Resources.Write(writer);
+                    sourcePage.Resources.WriteResources(writer);
                 }
             }
             else if (sourcePage.Resources == null)
@@ -467,7 +468,7 @@ namespace Core.BelleTor.Merger
             }
             else
             {
-                sourcePage.Resources.Write(writer, contentStream);
+                sourcePage.Resources.WriteResources(writer, contentStream);
             }
         }
 
@@ -507,19 +508,19 @@ namespace Core.BelleTor.Merger
                 return;
             }
 
-            ceTe.BelleTor.Forms.Annotation[] formFields = new ceTe.BelleTor.Forms.Annotation[pageAnnotations.Length];
+            global::BelleTor.Forms.Annotation[] formFields = new global::BelleTor.Forms.Annotation[pageAnnotations.Length];
             int tabOrder = 0;
             for (int i = 0; i < pageAnnotations.Length; i++)
             {
-                if (pageAnnotations[i] is ceTe.BelleTor.Forms.Annotation)
+                if (pageAnnotations[i] is global::BelleTor.Forms.Annotation)
                 {
                     // Only form annotations are collected, and tabOrder counts them here; it is
                     // reset to 1 once the array has been trimmed.
-                    formFields[tabOrder++] = (ceTe.BelleTor.Forms.Annotation)pageAnnotations[i];
+                    formFields[tabOrder++] = (global::BelleTor.Forms.Annotation)pageAnnotations[i];
                 }
             }
 
-            ceTe.BelleTor.Forms.Annotation[] trimmed = new ceTe.BelleTor.Forms.Annotation[tabOrder];
+            global::BelleTor.Forms.Annotation[] trimmed = new global::BelleTor.Forms.Annotation[tabOrder];
             Array.Copy(formFields, trimmed, trimmed.Length);
             formFields = trimmed;
             if (formFields.Length == 0)
@@ -612,14 +613,14 @@ namespace Core.BelleTor.Merger
         /// that column's first field; for example, with a width of 100, lefts of 10 and 55 share a
         /// column, but 70 starts a new one. The caller guarantees the array isn't empty.
         /// </summary>
-        private void SortByColumns(ceTe.BelleTor.Forms.Annotation[] formfields)
+        private void SortByColumns(global::BelleTor.Forms.Annotation[] formfields)
         {
             SortByLeft(formfields, 0, formfields.Length);
             int groupStart = 0;
             float threshold = formfields[0].PdfFormField.Width / 2f;
             for (int i = 1; i < formfields.Length; i++)
             {
-                if (formfields[i].PdfFormField.Rectangle.Left.ToFloat() - formfields[groupStart].PdfFormField.Rectangle.Left.ToFloat() > threshold)
+                if (formfields[i].PdfFormField.Rectangle.Left.GetFloatValue() - formfields[groupStart].PdfFormField.Rectangle.Left.GetFloatValue() > threshold)
                 {
                     SortByTop(formfields, groupStart, i);
                     groupStart = i;
@@ -634,15 +635,15 @@ namespace Core.BelleTor.Merger
         /// Stable bubble sort by ascending left edge over [start, stop). The inner bound
         /// stop+start-i-1 shrinks the unsorted tail by one on each pass.
         /// </summary>
-        private void SortByLeft(ceTe.BelleTor.Forms.Annotation[] formfields, int start, int stop)
+        private void SortByLeft(global::BelleTor.Forms.Annotation[] formfields, int start, int stop)
         {
             for (int i = start; i < stop; i++)
             {
                 for (int j = start; j < stop + start - i - 1; j++)
                 {
-                    if (formfields[j].PdfFormField.Rectangle.Left.ToFloat() > formfields[j + 1].PdfFormField.Rectangle.Left.ToFloat())
+                    if (formfields[j].PdfFormField.Rectangle.Left.GetFloatValue() > formfields[j + 1].PdfFormField.Rectangle.Left.GetFloatValue())
                     {
-                        ceTe.BelleTor.Forms.Annotation swap = formfields[j];
+                        global::BelleTor.Forms.Annotation swap = formfields[j];
                         formfields[j] = formfields[j + 1];
                         formfields[j + 1] = swap;
                     }
@@ -654,15 +655,15 @@ namespace Core.BelleTor.Merger
         /// Stable bubble sort over [start, stop), descending by top, so fields higher on the page
         /// come first.
         /// </summary>
-        private void SortByTop(ceTe.BelleTor.Forms.Annotation[] formfields, int start, int stop)
+        private void SortByTop(global::BelleTor.Forms.Annotation[] formfields, int start, int stop)
         {
             for (int i = start; i < stop; i++)
             {
                 for (int j = start; j < stop + start - i - 1; j++)
                 {
-                    if (formfields[j].PdfFormField.Rectangle.Top.ToFloat() < formfields[j + 1].PdfFormField.Rectangle.Top.ToFloat())
+                    if (formfields[j].PdfFormField.Rectangle.Top.GetFloatValue() < formfields[j + 1].PdfFormField.Rectangle.Top.GetFloatValue())
                     {
-                        ceTe.BelleTor.Forms.Annotation swap = formfields[j];
+                        global::BelleTor.Forms.Annotation swap = formfields[j];
                         formfields[j] = formfields[j + 1];
                         formfields[j + 1] = swap;
                     }
@@ -674,14 +675,14 @@ namespace Core.BelleTor.Merger
         /// Same grouping as SortByColumns with the axes swapped. A field starts a new row when it
         /// sits more than half of the row's first height below that row's first field.
         /// </summary>
-        private void SortByRows(ceTe.BelleTor.Forms.Annotation[] formfields)
+        private void SortByRows(global::BelleTor.Forms.Annotation[] formfields)
         {
             SortByTop(formfields, 0, formfields.Length);
             int groupStart = 0;
             float threshold = formfields[0].PdfFormField.Height / 2f;
             for (int i = 1; i < formfields.Length; i++)
             {
-                if (formfields[groupStart].PdfFormField.Rectangle.Top.ToFloat() - formfields[i].PdfFormField.Rectangle.Top.ToFloat() > threshold)
+                if (formfields[groupStart].PdfFormField.Rectangle.Top.GetFloatValue() - formfields[i].PdfFormField.Rectangle.Top.GetFloatValue() > threshold)
                 {
                     SortByLeft(formfields, groupStart, i);
                     groupStart = i;

@@ -153,7 +153,7 @@ namespace Core.BelleTor.Merger
         /// <param name="objectNumber">Object number</param>
         private void AddPage(MergedResourceNode parentNode, int objectNumber)
         {
-            ConditionalPdfPage tmp = this.document.IndirectObjects[objectNumber].bcqz(this.pageCount, parentNode);
+            ConditionalPdfPage tmp = this.document.IndirectObjects[objectNumber].CreatePage(this.pageCount, parentNode);
             // Capacity doubles, starting at 4. For example, 0 grows to 4, then 8, then 16, so
             // adding n pages causes about log2 n copies.
             if (this.pageCount == this.pages.Length)

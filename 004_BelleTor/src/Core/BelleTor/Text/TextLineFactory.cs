@@ -10,7 +10,7 @@ namespace Core.BelleTor.Text
 	/// </summary>
 	internal class TextLineFactory:FontEmbedOptions
 	{
-		public override TextLayout2 GetLines(char[] text, int start, int length, float width, float height, FontBase font, float fontSize)
+		public override TextLayout2 GetLines(char[] text, int start, int length, float width, float height, PdfFont font, float fontSize)
 		{
 			if (font.OpentypeBasedFont)
 			{
@@ -22,7 +22,7 @@ namespace Core.BelleTor.Text
 			}
 		}
 
-		internal override TextLayout2 CreateLines(char[] text, int start, int length, float width, float height, FontBase font, float fontSize, float leading)
+		internal override TextLayout2 CreateLines(char[] text, int start, int length, float width, float height, PdfFont font, float fontSize, float leading)
 		{
 			if (font.OpentypeBasedFont)
 			{

@@ -10,7 +10,7 @@ using TextLayout;
 
 namespace Core.BelleTor.Text
 {
-    class WebOpenTypeFont : FontBase, IDisposable, IFontResource
+    class WebOpenTypeFont : PdfFont, IDisposable, IFontResource
     {
         WebFontEncoder encoder;
         OpenTypeFont openTypeFont;

@@ -39,14 +39,14 @@ namespace Core.BelleTor.Text
 		#region Public
 
 		public WrappedTextLines(char[] text, int start, int length, float width, float height, 
-			FontBase font, float fontSize) : base(text, start, length, width, height, font, fontSize, universalLineList)
+			PdfFont font, float fontSize) : base(text, start, length, width, height, font, fontSize, universalLineList)
 		{
 		}
 
 		#endregion //Public
 
 		internal WrappedTextLines(char[] text, int start, int length, float width, float height, 
-			FontBase font, float fontSize, float leading) : base(text, start, length, width, height, font, fontSize, universalLineList, leading)
+			PdfFont font, float fontSize, float leading) : base(text, start, length, width, height, font, fontSize, universalLineList, leading)
 		{
 		}
 

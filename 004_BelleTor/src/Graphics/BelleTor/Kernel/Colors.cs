@@ -318,6 +318,13 @@ namespace Graphics.BelleTor
             return new RgbColor(gray, gray, gray);
         }
 
+        internal override void WriteColorArray(PdfWriter writer)
+        {
+            writer.WriteArrayOpen();
+            writer.WriteNumber(gray);
+            writer.WriteArrayClose();
+        }
+
         public static GrayColor Black { get { return new GrayColor(0f); } }
         public static GrayColor DimGray { get { return new GrayColor(105f / 255f); } }
         public static GrayColor Gray { get { return new GrayColor(128f / 255f); } }
@@ -381,6 +388,13 @@ namespace Graphics.BelleTor
             return new RgbColor((1f - c) * (1f - k), (1f - m) * (1f - k), (1f - y) * (1f - k));
         }
 
+        internal override void WriteColorArray(PdfWriter writer)
+        {
+            writer.WriteArrayOpen();
+            WriteComponents(writer);
+            writer.WriteArrayClose();
+        }
+
         /// <summary>
         /// Writes the four components, as the C1 entry of a separation's tint function.
         /// </summary>
@@ -396,5 +410,19 @@ namespace Graphics.BelleTor
         public static CmykColor Cyan { get { return new CmykColor(1f, 0f, 0f, 0f); } }
         public static CmykColor Magenta { get { return new CmykColor(0f, 1f, 0f, 0f); } }
         public static CmykColor Yellow { get { return new CmykColor(0f, 0f, 1f, 0f); } }
+    }
+}
+
+namespace Graphics.BelleTor
+{
+    /// <summary>
+    /// An RGB colour given as six hex digits, "RRGGBB" (ParseColor has checked them).
+    /// </summary>
+    internal class HexColor : RgbColor
+    {
+        public HexColor(string hex)
+            : base(System.Convert.ToByte(hex.Substring(0, 2), 16), System.Convert.ToByte(hex.Substring(2, 2), 16), System.Convert.ToByte(hex.Substring(4, 2), 16))
+        {
+        }
     }
 }

@@ -60,11 +60,13 @@ namespace Graphics.BelleTor
         public virtual float Width
         {
             get { return edge.Width; }
+            set { edge.Width = value; }
         }
 
         public virtual float Height
         {
             get { return edge.Height; }
+            set { edge.Height = value; }
         }
 
         internal abstract float ScaleX { get; }

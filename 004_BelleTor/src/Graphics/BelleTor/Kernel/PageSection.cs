@@ -9,7 +9,7 @@ namespace Graphics.BelleTor
     internal class PageSection
     {
         private int pageIndex;
-        private PageNumberStyle numberingStyle = PageNumberStyle.Numeric;
+        private SectionNumberStyle numberingStyle = SectionNumberStyle.Numeric;
         private string prefix = string.Empty;
         private int startingPageNumber = 1;
         private int totalPages;
@@ -22,7 +22,7 @@ namespace Graphics.BelleTor
         {
         }
 
-        internal PageSection(int pageIndex, PageNumberStyle numberingStyle, string prefix, PageElementContainer template)
+        internal PageSection(int pageIndex, SectionNumberStyle numberingStyle, string prefix, PageElementContainer template)
         {
             this.pageIndex = pageIndex;
             this.numberingStyle = numberingStyle;
@@ -30,7 +30,7 @@ namespace Graphics.BelleTor
             this.template = template;
         }
 
-        internal PageSection(int pageIndex, PageNumberStyle numberingStyle, string prefix, int startingPageNumber)
+        internal PageSection(int pageIndex, SectionNumberStyle numberingStyle, string prefix, int startingPageNumber)
             : this(pageIndex, numberingStyle, prefix, (PageElementContainer)null)
         {
             this.startingPageNumber = startingPageNumber;
@@ -42,7 +42,7 @@ namespace Graphics.BelleTor
             set { prefix = value ?? string.Empty; }
         }
 
-        public PageNumberStyle NumberingStyle
+        public SectionNumberStyle NumberingStyle
         {
             get { return numberingStyle; }
             set { numberingStyle = value; }
@@ -102,15 +102,15 @@ namespace Graphics.BelleTor
             writer.WriteDictionaryClose();
         }
 
-        private static byte StyleCode(PageNumberStyle style)
+        private static byte StyleCode(SectionNumberStyle style)
         {
             switch (style)
             {
-                case PageNumberStyle.Numeric: return (byte)'D';
-                case PageNumberStyle.RomanUpperCase: return (byte)'R';
-                case PageNumberStyle.RomanLowerCase: return (byte)'r';
-                case PageNumberStyle.AlphabeticUpperCase: return (byte)'A';
-                case PageNumberStyle.AlphabeticLowerCase: return (byte)'a';
+                case SectionNumberStyle.Numeric: return (byte)'D';
+                case SectionNumberStyle.RomanUpperCase: return (byte)'R';
+                case SectionNumberStyle.RomanLowerCase: return (byte)'r';
+                case SectionNumberStyle.AlphabeticUpperCase: return (byte)'A';
+                case SectionNumberStyle.AlphabeticLowerCase: return (byte)'a';
                 default: return 0;
             }
         }

@@ -24,6 +24,15 @@ namespace Graphics.BelleTor
 
         public abstract void Draw(PdfWriter writer);
 
+        /// <summary>
+        /// How an annotation or form field is output (flattened, removed, kept); Inherit takes the
+        /// document's setting.
+        /// </summary>
+        internal virtual global::BelleTor.Forms.OutputMode OutputBase
+        {
+            get { return global::BelleTor.Forms.OutputMode.Inherit; }
+        }
+
         internal int Uid
         {
             get { return uid; }
@@ -105,12 +114,14 @@ namespace Graphics.BelleTor
         internal static readonly byte[] TypeKeyName = TypeKey;
         internal static readonly byte[] Type = TypeKey;
         internal static readonly byte[] afuv = TypeKey;
+        internal static readonly byte[] TypeLabel = TypeKey;
 
         internal static readonly byte[] SubtypeKey = Name("Subtype");
         internal static readonly byte[] SubtypeName = SubtypeKey;
         internal static readonly byte[] SubtypeKeyName = SubtypeKey;
         internal static readonly byte[] Subtype = SubtypeKey;
         internal static readonly byte[] afuw = SubtypeKey;
+        internal static readonly byte[] SubtypeLabel = SubtypeKey;
 
         internal static readonly byte[] LengthKey = Name("Length");
         internal static readonly byte[] LengthName = LengthKey;
@@ -131,6 +142,7 @@ namespace Graphics.BelleTor
         internal static readonly byte[] FontName = Font;
         internal static readonly byte[] FontTypeName = Font;
         internal static readonly byte[] afvd = Font;
+        internal static readonly byte[] FontLabel = Font;
 
         internal static readonly byte[] XObjectName = Name("XObject");
         internal static readonly byte[] afvb = XObjectName;

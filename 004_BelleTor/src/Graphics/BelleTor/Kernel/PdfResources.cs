@@ -14,6 +14,16 @@ namespace Graphics.BelleTor
     }
 
     /// <summary>
+    /// Which parts of the output are optimized.
+    /// </summary>
+    internal class OptimizationOptions
+    {
+        public bool Images { get; set; }
+
+        public bool Fonts { get; set; }
+    }
+
+    /// <summary>
     /// The output document (the callers name it PdfResources, OutputDocument or writer.Document):
     /// its pages, outlines, page-label sections, security, version and licence level, and the
     /// catalog and info objects the writer asks it to draw.
@@ -102,6 +112,45 @@ namespace Graphics.BelleTor
         public string Producer { get; set; }
 
         public DateTime CreationDate { get; set; } = DateTime.Now;
+
+        /// <summary>
+        /// Image and font optimization of the output; null leaves both off.
+        /// </summary>
+        internal OptimizationOptions Optimization { get; set; }
+
+        /// <summary>
+        /// The document's form: its fields and how fields are output (flattened, removed, kept).
+        /// </summary>
+        internal global::BelleTor.Forms.Form Form
+        {
+            get { return form ?? (form = new global::BelleTor.Forms.Form(this)); }
+            set { form = value; }
+        }
+
+        private global::BelleTor.Forms.Form form;
+
+        internal global::BelleTor.Forms.Form GetFormSettings()
+        {
+            return Form;
+        }
+
+        /// <summary>
+        /// The structure tree of a tagged document; null for an untagged one.
+        /// </summary>
+        internal Units.StructureTree StructureTreeRoot { get; set; }
+
+        /// <summary>
+        /// Elements drawn on every page: the template behind the page content and the stamp
+        /// template in front of it.
+        /// </summary>
+        public PageElementContainer Template { get; set; }
+
+        public PageElementContainer StampTemplate { get; set; }
+
+        /// <summary>
+        /// Set when the document is signed while it is written.
+        /// </summary>
+        internal Units.SignatureRequest SigningCertificateInformation { get; set; }
 
         internal int StructParentCount { get; set; }
 

@@ -16,6 +16,17 @@ namespace Imaging.Bmp.Options
 
         Value6 = 6,
 
-        Value7 = 7
+        Value7 = 7,
+
+        // The form-field types the fields report through FieldType.
+        None = Value0,
+
+        PushButton = Value1,
+
+        CheckBox = Value2,
+
+        TextField = Value4,
+
+        Signature = Value7
     }
 }

@@ -13,7 +13,7 @@ namespace BelleTor.PageElements.Charting.Axes
 		private string text;
 		private FontSettings font;
 		private float fontSize;
-		private ColorValue textColor;
+		private Color2 textColor;
 		private Core.BelleTor.Text.TextLayout2 textLines;
 		private bool labelInternal;
 		private float labelWidth;
@@ -25,7 +25,7 @@ namespace BelleTor.PageElements.Charting.Axes
 			this.text = text;
 		}
 
-		internal AxisLabel(string text, FontSettings font, float fontSize, ColorValue textColor)
+		internal AxisLabel(string text, FontSettings font, float fontSize, Color2 textColor)
 		{
 			this.text = text;
 			this.font = font;
@@ -72,7 +72,7 @@ namespace BelleTor.PageElements.Charting.Axes
 			}
 		}
 
-		public ColorValue TextColor
+		public Color2 TextColor
 		{
 			get
 			{

@@ -13,25 +13,25 @@ internal class AreaSeries : MarkedSeries
     {
     }
 
-    public AreaSeries(string name, ceTe.BelleTor.PageElements.Charting.Axes.DateTimeXAxis xAxis,
-        ceTe.BelleTor.PageElements.Charting.Axes.NumericYAxis yAxis) : this(name, xAxis, yAxis, null, null, null)
+    public AreaSeries(string name, BelleTor.PageElements.Charting.Axes.DateTimeXAxis xAxis,
+        BelleTor.PageElements.Charting.Axes.NumericYAxis yAxis) : this(name, xAxis, yAxis, null, null, null)
     {
     }
 
-    public AreaSeries(string name, ceTe.BelleTor.PageElements.Charting.Axes.DateTimeXAxis xAxis,
-        ceTe.BelleTor.PageElements.Charting.Axes.NumericYAxis yAxis, ColorValue color) : this(name, xAxis, yAxis,
+    public AreaSeries(string name, BelleTor.PageElements.Charting.Axes.DateTimeXAxis xAxis,
+        BelleTor.PageElements.Charting.Axes.NumericYAxis yAxis, Color2 color) : this(name, xAxis, yAxis,
         color, null, null)
     {
     }
 
-    public AreaSeries(string name, ceTe.BelleTor.PageElements.Charting.Axes.DateTimeXAxis xAxis,
-        ceTe.BelleTor.PageElements.Charting.Axes.NumericYAxis yAxis, ColorValue color, Legend legend) : this(name,
+    public AreaSeries(string name, BelleTor.PageElements.Charting.Axes.DateTimeXAxis xAxis,
+        BelleTor.PageElements.Charting.Axes.NumericYAxis yAxis, Color2 color, Legend legend) : this(name,
         xAxis, yAxis, color, null, legend)
     {
     }
 
-    public AreaSeries(string name, ceTe.BelleTor.PageElements.Charting.Axes.DateTimeXAxis xAxis,
-        ceTe.BelleTor.PageElements.Charting.Axes.NumericYAxis yAxis, ColorValue color, Marker marker) : this(name,
+    public AreaSeries(string name, BelleTor.PageElements.Charting.Axes.DateTimeXAxis xAxis,
+        BelleTor.PageElements.Charting.Axes.NumericYAxis yAxis, Color2 color, Marker marker) : this(name,
         xAxis, yAxis, color, marker, null)
     {
     }
@@ -43,8 +43,8 @@ internal class AreaSeries : MarkedSeries
     private DateTime minDate = DateTime.MinValue;
     private DateTime maxDate = DateTime.MinValue;
 
-    public AreaSeries(string name, ceTe.BelleTor.PageElements.Charting.Axes.DateTimeXAxis xAxis,
-        ceTe.BelleTor.PageElements.Charting.Axes.NumericYAxis yAxis, ColorValue color, Marker marker,
+    public AreaSeries(string name, BelleTor.PageElements.Charting.Axes.DateTimeXAxis xAxis,
+        BelleTor.PageElements.Charting.Axes.NumericYAxis yAxis, Color2 color, Marker marker,
         Legend legend) : base(name, xAxis, yAxis, color, marker, legend)
     {
         AreaValues = new AreaValues(this);
@@ -54,9 +54,9 @@ internal class AreaSeries : MarkedSeries
     /// The cast goes through object, so it throws if the base axis is not a DateTimeXAxis. A null
     /// axis passes through as null.
     /// </summary>
-    public ceTe.BelleTor.PageElements.Charting.Axes.DateTimeXAxis XAxis => (ceTe.BelleTor.PageElements.Charting.Axes.DateTimeXAxis) (object) base_GetXAxis;
+    public BelleTor.PageElements.Charting.Axes.DateTimeXAxis XAxis => (BelleTor.PageElements.Charting.Axes.DateTimeXAxis) (object) base_GetXAxis;
 
-    public ceTe.BelleTor.PageElements.Charting.Axes.NumericYAxis YAxis => (ceTe.BelleTor.PageElements.Charting.Axes.NumericYAxis) (object) base_GetYAxis;
+    public BelleTor.PageElements.Charting.Axes.NumericYAxis YAxis => (BelleTor.PageElements.Charting.Axes.NumericYAxis) (object) base_GetYAxis;
 
     internal override DateTime MaxDate
     {

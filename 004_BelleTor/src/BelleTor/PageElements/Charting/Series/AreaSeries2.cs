@@ -1,4 +1,4 @@
-using ceTe.BelleTor.PageElements.Charting.Axes;
+using BelleTor.PageElements.Charting.Axes;
 using BelleTor.PageElements.Charting.Values;
 
 namespace BelleTor.PageElements.Charting.Series {
@@ -24,25 +24,25 @@ namespace BelleTor.PageElements.Charting.Series {
       /// <summary>
       /// Constructs an AreaSeries2 by provided name, axes and color.
       /// </summary>
-      public AreaSeries2(string name, IndexedXAxis xAxis, NumericYAxis yAxis, ColorValue color) : this(name, xAxis, yAxis, color, null, null) {
+      public AreaSeries2(string name, IndexedXAxis xAxis, NumericYAxis yAxis, Color2 color) : this(name, xAxis, yAxis, color, null, null) {
       }
 
       /// <summary>
       /// Constructs an AreaSeries2 by provided name, axes, color and marker.
       /// </summary>
-      public AreaSeries2(string name, IndexedXAxis xAxis, NumericYAxis yAxis, ColorValue color, Marker marker) : this(name, xAxis, yAxis, color, marker, null) {
+      public AreaSeries2(string name, IndexedXAxis xAxis, NumericYAxis yAxis, Color2 color, Marker marker) : this(name, xAxis, yAxis, color, marker, null) {
       }
 
       /// <summary>
       /// Constructs an AreaSeries2 by provided name, axes, color and legend.
       /// </summary>
-      public AreaSeries2(string name, IndexedXAxis xAxis, NumericYAxis yAxis, ColorValue color, Legend legend) : this(name, xAxis, yAxis, color, null, legend) {
+      public AreaSeries2(string name, IndexedXAxis xAxis, NumericYAxis yAxis, Color2 color, Legend legend) : this(name, xAxis, yAxis, color, null, legend) {
       }
 
       /// <summary>
       /// Constructs an AreaSeries2 by provided name, axes, color, marker and legend.
       /// </summary>
-      public AreaSeries2(string name, IndexedXAxis xAxis, NumericYAxis yAxis, ColorValue color, Marker marker, Legend legend) : base(name, xAxis, yAxis, color, marker, legend) {
+      public AreaSeries2(string name, IndexedXAxis xAxis, NumericYAxis yAxis, Color2 color, Marker marker, Legend legend) : base(name, xAxis, yAxis, color, marker, legend) {
          // AreaValues is a Stacked100PercentAreaSeries, which is the type the Values getter casts
          // to.
          this.AreaValues = new Stacked100PercentAreaSeries(this);

@@ -1,6 +1,6 @@
 using Core.BelleTor.IO;
-using ceTe.BelleTor.PageElements.Charting;
-using ceTe.BelleTor.PageElements.Charting.Axes;
+using BelleTor.PageElements.Charting;
+using BelleTor.PageElements.Charting.Axes;
 using BelleTor.PageElements.Charting.Values;
 
 namespace BelleTor.PageElements.Charting.Series
@@ -13,7 +13,7 @@ namespace BelleTor.PageElements.Charting.Series
 	{
 		private BarValueCollection barValues;
 
-		private ColorValue borderColor;
+		private Color2 borderColor;
 
 		private int position;
 		private BarDataLabel dataLabel;
@@ -25,7 +25,7 @@ namespace BelleTor.PageElements.Charting.Series
 
 		private string valueFormat = "#.##";
 
-		internal BarSeries(string name, NumericXAxis numericXAxis, ValueAxis yAxis, ColorValue color, float borderWidth, ColorValue borderColor, Legend legend) : base(name, numericXAxis, yAxis, color)
+		internal BarSeries(string name, NumericXAxis numericXAxis, ValueAxis yAxis, Color2 color, float borderWidth, Color2 borderColor, Legend legend) : base(name, numericXAxis, yAxis, color)
 		{
 			base.DrawBehindAxis = true;
 			if (legend != null)
@@ -54,7 +54,7 @@ namespace BelleTor.PageElements.Charting.Series
 		/// <summary>
 		/// Gets or sets the borders left and right RGB properties.
 		/// </summary>
-		public ColorValue BorderColor
+		public Color2 BorderColor
 		{
 			get
 			{

@@ -16,53 +16,53 @@ internal class BarSeries2 : BarSeries
     {
     }
 
-    public BarSeries2(string name, ColorValue color) : this(name, null, null, color, 0f, null, null)
+    public BarSeries2(string name, Color2 color) : this(name, null, null, color, 0f, null, null)
     {
     }
 
-    public BarSeries2(string name, ceTe.BelleTor.PageElements.Charting.Axes.NumericXAxis numericXAxis,
-        ceTe.BelleTor.PageElements.Charting.Axes.DateTimeYAxis dateTimeYAxis) : this(name, numericXAxis,
+    public BarSeries2(string name, BelleTor.PageElements.Charting.Axes.NumericXAxis numericXAxis,
+        BelleTor.PageElements.Charting.Axes.DateTimeYAxis dateTimeYAxis) : this(name, numericXAxis,
         dateTimeYAxis, null, 0f, null, null)
     {
     }
 
-    public BarSeries2(string name, ceTe.BelleTor.PageElements.Charting.Axes.NumericXAxis numericXAxis) : this(name,
+    public BarSeries2(string name, BelleTor.PageElements.Charting.Axes.NumericXAxis numericXAxis) : this(name,
         numericXAxis, null, null, 0f, null, null)
     {
     }
 
-    public BarSeries2(string name, ceTe.BelleTor.PageElements.Charting.Axes.DateTimeYAxis dateTimeYAxis) : this(name,
+    public BarSeries2(string name, BelleTor.PageElements.Charting.Axes.DateTimeYAxis dateTimeYAxis) : this(name,
         null, dateTimeYAxis, null, 0f, null, null)
     {
     }
 
-    public BarSeries2(string name, ceTe.BelleTor.PageElements.Charting.Axes.NumericXAxis numericXAxis,
-        ceTe.BelleTor.PageElements.Charting.Axes.DateTimeYAxis dateTimeYAxis, ColorValue color) : this(name,
+    public BarSeries2(string name, BelleTor.PageElements.Charting.Axes.NumericXAxis numericXAxis,
+        BelleTor.PageElements.Charting.Axes.DateTimeYAxis dateTimeYAxis, Color2 color) : this(name,
         numericXAxis, dateTimeYAxis, color, 0f, null, null)
     {
     }
 
-    public BarSeries2(string name, ceTe.BelleTor.PageElements.Charting.Axes.NumericXAxis numericXAxis,
-        ceTe.BelleTor.PageElements.Charting.Axes.DateTimeYAxis dateTimeYAxis, ColorValue color, Legend legend) : this(
+    public BarSeries2(string name, BelleTor.PageElements.Charting.Axes.NumericXAxis numericXAxis,
+        BelleTor.PageElements.Charting.Axes.DateTimeYAxis dateTimeYAxis, Color2 color, Legend legend) : this(
         name, numericXAxis, dateTimeYAxis, color, 0f, null, legend)
     {
     }
 
-    public BarSeries2(string name, ceTe.BelleTor.PageElements.Charting.Axes.NumericXAxis numericXAxis,
-        ceTe.BelleTor.PageElements.Charting.Axes.DateTimeYAxis dateTimeYAxis, ColorValue color, float borderWidth) :
+    public BarSeries2(string name, BelleTor.PageElements.Charting.Axes.NumericXAxis numericXAxis,
+        BelleTor.PageElements.Charting.Axes.DateTimeYAxis dateTimeYAxis, Color2 color, float borderWidth) :
         this(name, numericXAxis, dateTimeYAxis, color, borderWidth, null, null)
     {
     }
 
-    public BarSeries2(string name, ceTe.BelleTor.PageElements.Charting.Axes.NumericXAxis numericXAxis,
-        ceTe.BelleTor.PageElements.Charting.Axes.DateTimeYAxis dateTimeYAxis, float borderWidth,
-        ColorValue borderColor) : this(name, numericXAxis, dateTimeYAxis, null, borderWidth, borderColor, null)
+    public BarSeries2(string name, BelleTor.PageElements.Charting.Axes.NumericXAxis numericXAxis,
+        BelleTor.PageElements.Charting.Axes.DateTimeYAxis dateTimeYAxis, float borderWidth,
+        Color2 borderColor) : this(name, numericXAxis, dateTimeYAxis, null, borderWidth, borderColor, null)
     {
     }
 
-    public BarSeries2(string name, ceTe.BelleTor.PageElements.Charting.Axes.NumericXAxis numericXAxis,
-        ceTe.BelleTor.PageElements.Charting.Axes.DateTimeYAxis dateTimeYAxis, ColorValue color, float borderWidth,
-        ColorValue borderColor) : this(name, numericXAxis, dateTimeYAxis, color, borderWidth, borderColor, null)
+    public BarSeries2(string name, BelleTor.PageElements.Charting.Axes.NumericXAxis numericXAxis,
+        BelleTor.PageElements.Charting.Axes.DateTimeYAxis dateTimeYAxis, Color2 color, float borderWidth,
+        Color2 borderColor) : this(name, numericXAxis, dateTimeYAxis, color, borderWidth, borderColor, null)
     {
     }
 
@@ -76,9 +76,9 @@ internal class BarSeries2 : BarSeries
     /// <summary>
     /// BarValues is created here, so every constructor chain ends up with a values object.
     /// </summary>
-    public BarSeries2(string name, ceTe.BelleTor.PageElements.Charting.Axes.NumericXAxis numericXAxis,
-        ceTe.BelleTor.PageElements.Charting.Axes.DateTimeYAxis dateTimeYAxis, ColorValue color, float borderWidth,
-        ColorValue borderColor, Legend legend) : base(name, numericXAxis, dateTimeYAxis, color, borderWidth,
+    public BarSeries2(string name, BelleTor.PageElements.Charting.Axes.NumericXAxis numericXAxis,
+        BelleTor.PageElements.Charting.Axes.DateTimeYAxis dateTimeYAxis, Color2 color, float borderWidth,
+        Color2 borderColor, Legend legend) : base(name, numericXAxis, dateTimeYAxis, color, borderWidth,
         borderColor, legend)
     {
         BarValues = new BarValues(this);
@@ -89,9 +89,9 @@ internal class BarSeries2 : BarSeries
     /// <summary>
     /// The cast through object throws InvalidCastException if the base axis has a different type.
     /// </summary>
-    public ceTe.BelleTor.PageElements.Charting.Axes.NumericXAxis XAxis => (ceTe.BelleTor.PageElements.Charting.Axes.NumericXAxis) (object) base_GetXAxis;
+    public BelleTor.PageElements.Charting.Axes.NumericXAxis XAxis => (BelleTor.PageElements.Charting.Axes.NumericXAxis) (object) base_GetXAxis;
 
-    public ceTe.BelleTor.PageElements.Charting.Axes.DateTimeYAxis YAxis => (ceTe.BelleTor.PageElements.Charting.Axes.DateTimeYAxis) (object) base_GetYAxis;
+    public BelleTor.PageElements.Charting.Axes.DateTimeYAxis YAxis => (BelleTor.PageElements.Charting.Axes.DateTimeYAxis) (object) base_GetYAxis;
 
     internal override DateTime MaxDate
     {

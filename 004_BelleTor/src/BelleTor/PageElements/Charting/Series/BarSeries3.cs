@@ -1,4 +1,4 @@
-using ceTe.BelleTor.PageElements.Charting.Axes;
+using BelleTor.PageElements.Charting.Axes;
 
 
 namespace BelleTor.PageElements.Charting.Series {
@@ -21,7 +21,7 @@ namespace BelleTor.PageElements.Charting.Series {
       /// </summary>
       /// <param name="name">Required name of this element.</param>
       /// <param name="color">Required color of this element.</param>   
-      public BarSeries3(string name, ColorValue color) : this(name, null, null, color, 0, null, null) {
+      public BarSeries3(string name, Color2 color) : this(name, null, null, color, 0, null, null) {
       }
 
       /// <summary>
@@ -45,14 +45,14 @@ namespace BelleTor.PageElements.Charting.Series {
       /// <summary>
       /// Constructs a BarSeries3 by provided name, axes and color.
       /// </summary>
-      public BarSeries3(string name, NumericXAxis numericXAxis, IndexedYAxis indexedYAxis, ColorValue color) : this(name, numericXAxis, indexedYAxis, color, 0, null, null) {
+      public BarSeries3(string name, NumericXAxis numericXAxis, IndexedYAxis indexedYAxis, Color2 color) : this(name, numericXAxis, indexedYAxis, color, 0, null, null) {
       }
 
       /// <summary>
       /// Constructs a BarSeries3 by provided name, axes, color and legend.
       /// </summary>
       /// <param name="legend">If you want to draw Legend, you can use this argument to specifier what kind of Legend will be draw, this method will overwrite the Legend gotton by the Chart.</param> 
-      public BarSeries3(string name, NumericXAxis numericXAxis, IndexedYAxis indexedYAxis, ColorValue color, Legend legend) : this(name, numericXAxis, indexedYAxis, color, 0, null, legend) {
+      public BarSeries3(string name, NumericXAxis numericXAxis, IndexedYAxis indexedYAxis, Color2 color, Legend legend) : this(name, numericXAxis, indexedYAxis, color, 0, null, legend) {
       }
 
       /// <summary>
@@ -61,7 +61,7 @@ namespace BelleTor.PageElements.Charting.Series {
       /// <param name="name">Required name of this element.</param>      
       /// <param name="color">Required color of this element.</param>
       /// <param name="borderWidth">Required borderWidth of this element.</param>
-      public BarSeries3(string name, NumericXAxis numericXAxis, IndexedYAxis indexedYAxis, ColorValue color, float borderWidth) : this(name, numericXAxis, indexedYAxis, color, borderWidth, null, null) {
+      public BarSeries3(string name, NumericXAxis numericXAxis, IndexedYAxis indexedYAxis, Color2 color, float borderWidth) : this(name, numericXAxis, indexedYAxis, color, borderWidth, null, null) {
       }
 
       /// <summary>
@@ -70,7 +70,7 @@ namespace BelleTor.PageElements.Charting.Series {
       /// <param name="name">Required name of this element.</param>      
       /// <param name="borderWidth">Required borderWidth of this element.</param>
       /// <param name="borderColor">Required borderColor of this element.</param>
-      public BarSeries3(string name, NumericXAxis numericXAxis, IndexedYAxis indexedYAxis, float borderWidth, ColorValue borderColor) : this(name, numericXAxis, indexedYAxis, null, borderWidth, borderColor, null) {
+      public BarSeries3(string name, NumericXAxis numericXAxis, IndexedYAxis indexedYAxis, float borderWidth, Color2 borderColor) : this(name, numericXAxis, indexedYAxis, null, borderWidth, borderColor, null) {
       }
 
       /// <summary>
@@ -80,7 +80,7 @@ namespace BelleTor.PageElements.Charting.Series {
       /// <param name="color">Required color of this element.</param>
       /// <param name="borderWidth">Required borderWidth of this element.</param>
       /// <param name="borderColor">Required borderColor of this element.</param>
-      public BarSeries3(string name, NumericXAxis numericXAxis, IndexedYAxis indexedYAxis, ColorValue color, float borderWidth, ColorValue borderColor) : this(name, numericXAxis, indexedYAxis, color, borderWidth, borderColor, null) {
+      public BarSeries3(string name, NumericXAxis numericXAxis, IndexedYAxis indexedYAxis, Color2 color, float borderWidth, Color2 borderColor) : this(name, numericXAxis, indexedYAxis, color, borderWidth, borderColor, null) {
       }
 
 
@@ -93,7 +93,7 @@ namespace BelleTor.PageElements.Charting.Series {
       /// <param name="borderWidth">Required borderWidth of this element.</param>
       /// <param name="borderColor">Required borderColor of this element.</param>
       /// <param name="legend">If you want to draw Legend, you can use this argument to specifier what kind of Legend will be draw, this method will overwrite the Legend gotton by the Chart.</param> 
-      public BarSeries3(string name, NumericXAxis numericXAxis, IndexedYAxis indexedYAxis, ColorValue color, float borderWidth, ColorValue borderColor, Legend legend) : base(name, numericXAxis, indexedYAxis, color, borderWidth, borderColor, legend) {
+      public BarSeries3(string name, NumericXAxis numericXAxis, IndexedYAxis indexedYAxis, Color2 color, float borderWidth, Color2 borderColor, Legend legend) : base(name, numericXAxis, indexedYAxis, color, borderWidth, borderColor, legend) {
          // BarValues holds a Values.IndexedBarSeries, and the Values getter casts back to that
          // type.
          this.BarValues = new BelleTor.PageElements.Charting.Values.IndexedBarSeries(this);

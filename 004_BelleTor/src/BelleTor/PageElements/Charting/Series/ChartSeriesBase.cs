@@ -7,6 +7,6 @@ namespace BelleTor.PageElements.Charting.Series
     /// </summary>
     class ChartSeriesBase : _SeriesElement
     {
-        internal ChartSeriesBase(String name, ColorValue color, Legend legend) : base(name, color, legend) { }
+        internal ChartSeriesBase(String name, Color2 color, Legend legend) : base(name, color, legend) { }
     }
 }

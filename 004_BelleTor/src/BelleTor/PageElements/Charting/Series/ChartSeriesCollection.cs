@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using Graphics.BelleTor;
 using Core.BelleTor.IO;
-using ceTe.BelleTor.PageElements.Charting.Axes;
+using BelleTor.PageElements.Charting.Axes;
 
 namespace BelleTor.PageElements.Charting.Series
 {
@@ -588,7 +588,7 @@ namespace BelleTor.PageElements.Charting.Series
 			}
 		}
 
-		internal ColorValue NextColor
+		internal Color2 NextColor
 		{
 			get
 			{

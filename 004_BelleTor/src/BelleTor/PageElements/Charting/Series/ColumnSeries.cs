@@ -1,6 +1,6 @@
 using Core.BelleTor.IO;
-using ceTe.BelleTor.PageElements.Charting;
-using ceTe.BelleTor.PageElements.Charting.Axes;
+using BelleTor.PageElements.Charting;
+using BelleTor.PageElements.Charting.Axes;
 using BelleTor.PageElements.Charting.Values;
 
 namespace BelleTor.PageElements.Charting.Series
@@ -13,7 +13,7 @@ namespace BelleTor.PageElements.Charting.Series
 	{
 		private ColumnValueCollection columnValues;
 
-		private ColorValue borderColor;
+		private Color2 borderColor;
 
 		private int position;
 		private BarDataLabel dataLabel;
@@ -22,7 +22,7 @@ namespace BelleTor.PageElements.Charting.Series
 
 		private string valueFormat = "#.##";
 
-		internal ColumnSeries(string name, CategoryAxis xAxis, NumericYAxis numericYAxis, ColorValue color, float borderWidth, ColorValue borderColor, Legend legend) : base(name, xAxis, numericYAxis, color)
+		internal ColumnSeries(string name, CategoryAxis xAxis, NumericYAxis numericYAxis, Color2 color, float borderWidth, Color2 borderColor, Legend legend) : base(name, xAxis, numericYAxis, color)
 		{
 			base.DrawBehindAxis = true;
 			if (legend != null)
@@ -51,7 +51,7 @@ namespace BelleTor.PageElements.Charting.Series
 		/// <summary>
 		/// Gets or sets the borders top and bottom RGB properties.
 		/// </summary>
-		public ColorValue BorderColor
+		public Color2 BorderColor
 		{
 			get
 			{

@@ -24,66 +24,66 @@ internal class ColumnSeries2 : ColumnSeries
     {
     }
 
-    public ColumnSeries2(string name, ColorValue color) : this(name, null, null, color, 0f, null, null)
+    public ColumnSeries2(string name, Color2 color) : this(name, null, null, color, 0f, null, null)
     {
     }
 
-    public ColumnSeries2(string name, ceTe.BelleTor.PageElements.Charting.Axes.DateTimeXAxis dateTimeXAxis,
-        ceTe.BelleTor.PageElements.Charting.Axes.NumericYAxis numericYAxis) : this(name, dateTimeXAxis,
+    public ColumnSeries2(string name, BelleTor.PageElements.Charting.Axes.DateTimeXAxis dateTimeXAxis,
+        BelleTor.PageElements.Charting.Axes.NumericYAxis numericYAxis) : this(name, dateTimeXAxis,
         numericYAxis, null, 0f, null, null)
     {
     }
 
 
-    public ColumnSeries2(string name, ceTe.BelleTor.PageElements.Charting.Axes.DateTimeXAxis dateTimeXAxis) : this(
+    public ColumnSeries2(string name, BelleTor.PageElements.Charting.Axes.DateTimeXAxis dateTimeXAxis) : this(
         name, dateTimeXAxis, null, null, 0f, null, null)
     {
     }
 
-    public ColumnSeries2(string name, ceTe.BelleTor.PageElements.Charting.Axes.NumericYAxis numericYAxis) : this(
+    public ColumnSeries2(string name, BelleTor.PageElements.Charting.Axes.NumericYAxis numericYAxis) : this(
         name, null, numericYAxis, null, 0f, null, null)
     {
     }
 
-    public ColumnSeries2(string name, ceTe.BelleTor.PageElements.Charting.Axes.DateTimeXAxis dateTimeXAxis,
-        ceTe.BelleTor.PageElements.Charting.Axes.NumericYAxis numericYAxis, ColorValue color) : this(name,
+    public ColumnSeries2(string name, BelleTor.PageElements.Charting.Axes.DateTimeXAxis dateTimeXAxis,
+        BelleTor.PageElements.Charting.Axes.NumericYAxis numericYAxis, Color2 color) : this(name,
         dateTimeXAxis, numericYAxis, color, 0f, null, null)
     {
     }
 
 
-    public ColumnSeries2(string name, ceTe.BelleTor.PageElements.Charting.Axes.DateTimeXAxis dateTimeXAxis,
-        ceTe.BelleTor.PageElements.Charting.Axes.NumericYAxis numericYAxis, ColorValue color, Legend legend) : this(
+    public ColumnSeries2(string name, BelleTor.PageElements.Charting.Axes.DateTimeXAxis dateTimeXAxis,
+        BelleTor.PageElements.Charting.Axes.NumericYAxis numericYAxis, Color2 color, Legend legend) : this(
         name, dateTimeXAxis, numericYAxis, color, 0f, null, legend)
     {
     }
 
 
-    public ColumnSeries2(string name, ceTe.BelleTor.PageElements.Charting.Axes.DateTimeXAxis dateTimeXAxis,
-        ceTe.BelleTor.PageElements.Charting.Axes.NumericYAxis numericYAxis, ColorValue color, float borderWidth) :
+    public ColumnSeries2(string name, BelleTor.PageElements.Charting.Axes.DateTimeXAxis dateTimeXAxis,
+        BelleTor.PageElements.Charting.Axes.NumericYAxis numericYAxis, Color2 color, float borderWidth) :
         this(name, dateTimeXAxis, numericYAxis, color, borderWidth, null, null)
     {
     }
 
-    public ColumnSeries2(string name, ceTe.BelleTor.PageElements.Charting.Axes.DateTimeXAxis dateTimeXAxis,
-        ceTe.BelleTor.PageElements.Charting.Axes.NumericYAxis numericYAxis, float borderWidth,
-        ColorValue borderColor) : this(name, dateTimeXAxis, numericYAxis, null, borderWidth, borderColor, null)
+    public ColumnSeries2(string name, BelleTor.PageElements.Charting.Axes.DateTimeXAxis dateTimeXAxis,
+        BelleTor.PageElements.Charting.Axes.NumericYAxis numericYAxis, float borderWidth,
+        Color2 borderColor) : this(name, dateTimeXAxis, numericYAxis, null, borderWidth, borderColor, null)
     {
     }
 
 
-    public ColumnSeries2(string name, ceTe.BelleTor.PageElements.Charting.Axes.DateTimeXAxis dateTimeXAxis,
-        ceTe.BelleTor.PageElements.Charting.Axes.NumericYAxis numericYAxis, ColorValue color, float borderWidth,
-        ColorValue borderColor) : this(name, dateTimeXAxis, numericYAxis, color, borderWidth, borderColor, null)
+    public ColumnSeries2(string name, BelleTor.PageElements.Charting.Axes.DateTimeXAxis dateTimeXAxis,
+        BelleTor.PageElements.Charting.Axes.NumericYAxis numericYAxis, Color2 color, float borderWidth,
+        Color2 borderColor) : this(name, dateTimeXAxis, numericYAxis, color, borderWidth, borderColor, null)
     {
     }
 
     /// <summary>
     /// Every constructor ends here, which guarantees that ColumnValues is created.
     /// </summary>
-    public ColumnSeries2(string name, ceTe.BelleTor.PageElements.Charting.Axes.DateTimeXAxis dateTimeXAxis,
-        ceTe.BelleTor.PageElements.Charting.Axes.NumericYAxis numericYAxis, ColorValue color, float borderWidth,
-        ColorValue borderColor, Legend legend) : base(name, dateTimeXAxis, numericYAxis, color, borderWidth,
+    public ColumnSeries2(string name, BelleTor.PageElements.Charting.Axes.DateTimeXAxis dateTimeXAxis,
+        BelleTor.PageElements.Charting.Axes.NumericYAxis numericYAxis, Color2 color, float borderWidth,
+        Color2 borderColor, Legend legend) : base(name, dateTimeXAxis, numericYAxis, color, borderWidth,
         borderColor, legend)
     {
         ColumnValues = new ColumnValues(this);
@@ -94,8 +94,8 @@ internal class ColumnSeries2 : ColumnSeries
     /// The cast through object throws if the base axis is not a DateTimeXAxis, and yields null if
     /// no axis was given.
     /// </summary>
-    public ceTe.BelleTor.PageElements.Charting.Axes.DateTimeXAxis XAxis => (ceTe.BelleTor.PageElements.Charting.Axes.DateTimeXAxis) (object) base_GetXAxis;
-    public ceTe.BelleTor.PageElements.Charting.Axes.NumericYAxis YAxis => (ceTe.BelleTor.PageElements.Charting.Axes.NumericYAxis) (object) base_GetYAxis;
+    public BelleTor.PageElements.Charting.Axes.DateTimeXAxis XAxis => (BelleTor.PageElements.Charting.Axes.DateTimeXAxis) (object) base_GetXAxis;
+    public BelleTor.PageElements.Charting.Axes.NumericYAxis YAxis => (BelleTor.PageElements.Charting.Axes.NumericYAxis) (object) base_GetYAxis;
 
     internal override DateTime MaxDate
     {

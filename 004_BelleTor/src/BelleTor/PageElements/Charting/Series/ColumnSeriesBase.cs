@@ -9,14 +9,14 @@ namespace BelleTor.PageElements.Charting.Series;
 internal abstract class ColumnSeriesBase : SeriesBase2
 {
     private IndexedStackedColumnSeriesBase stackedColumnValues;
-    private ColorValue borderColor;
+    private Color2 borderColor;
     private ColumnLabel dataLabel;
     /// <summary>
     /// Defaults to 1, but every constructor shown overwrites it with the value passed in.
     /// </summary>
     private float borderWidth = 1f;
 
-    internal ColumnSeriesBase(string name, ColorValue color, float borderWidth, ColorValue borderColor,
+    internal ColumnSeriesBase(string name, Color2 color, float borderWidth, Color2 borderColor,
         Legend legend) : base(name, color, legend)
     {
         this.borderWidth = borderWidth;
@@ -37,7 +37,7 @@ internal abstract class ColumnSeriesBase : SeriesBase2
         set => dataLabel = value;
     }
 
-    public ColorValue BorderColor
+    public Color2 BorderColor
     {
         get => borderColor;
 

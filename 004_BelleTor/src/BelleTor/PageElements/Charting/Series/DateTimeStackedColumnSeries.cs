@@ -13,12 +13,12 @@ namespace BelleTor.PageElements.Charting.Series
         /// The border width defaults to 0, replacing the base field's 1.0.
         /// </summary>
         public DateTimeStackedColumnSeries(String name) : this(name, null, 0f, null, null) { }
-        public DateTimeStackedColumnSeries(String name, ColorValue color) : this(name, color, 0f, null, null) { }
-        public DateTimeStackedColumnSeries(String name, ColorValue color, Legend legend) : this(name, color, 0f, null, legend) { }
-        public DateTimeStackedColumnSeries(String name, ColorValue color, float borderWidth) : this(name, color, borderWidth, null, null) { }
-        public DateTimeStackedColumnSeries(String name, float borderWidth, ColorValue borderColor) : this(name, null, borderWidth, borderColor, null) { }
-        public DateTimeStackedColumnSeries(String name, ColorValue color, float borderWidth, ColorValue borderColor) : this(name, color, borderWidth, borderColor, null) { }
-        public DateTimeStackedColumnSeries(String name, ColorValue color, float borderWidth, ColorValue borderColor, Legend legend)
+        public DateTimeStackedColumnSeries(String name, Color2 color) : this(name, color, 0f, null, null) { }
+        public DateTimeStackedColumnSeries(String name, Color2 color, Legend legend) : this(name, color, 0f, null, legend) { }
+        public DateTimeStackedColumnSeries(String name, Color2 color, float borderWidth) : this(name, color, borderWidth, null, null) { }
+        public DateTimeStackedColumnSeries(String name, float borderWidth, Color2 borderColor) : this(name, null, borderWidth, borderColor, null) { }
+        public DateTimeStackedColumnSeries(String name, Color2 color, float borderWidth, Color2 borderColor) : this(name, color, borderWidth, borderColor, null) { }
+        public DateTimeStackedColumnSeries(String name, Color2 color, float borderWidth, Color2 borderColor, Legend legend)
             : base(name, color, borderWidth, borderColor, legend)
         {
             StackedColumnValues = new StackedColumnValues(this);

@@ -1,6 +1,6 @@
 using System;
 
-using ceTe.BelleTor.PageElements.Charting.Axes;
+using BelleTor.PageElements.Charting.Axes;
 
 namespace BelleTor.PageElements.Charting.Series
 {

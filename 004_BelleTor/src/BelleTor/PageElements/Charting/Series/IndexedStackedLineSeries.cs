@@ -1,4 +1,4 @@
-using ceTe.BelleTor.PageElements.Charting.Axes;
+using BelleTor.PageElements.Charting.Axes;
 using BelleTor.PageElements.Charting.Values;
 using Graphics.BelleTor;
 
@@ -115,7 +115,7 @@ namespace BelleTor.PageElements.Charting.Series {
         /// </summary>
         /// <param name="name">Required name of this element.</param>
         /// <param name="color">Required color of this element.</param>      
-        public PercentStackedLineSeries(string name, ColorValue color) : this(name, LineSeriesBase.DefaultLineWidth, LineSeriesBase.DefaultLineStyle, color, null, null) {
+        public PercentStackedLineSeries(string name, Color2 color) : this(name, LineSeriesBase.DefaultLineWidth, LineSeriesBase.DefaultLineStyle, color, null, null) {
         }
 
         /// <summary>
@@ -124,7 +124,7 @@ namespace BelleTor.PageElements.Charting.Series {
         /// <param name="name">Required name of this element.</param>
         /// <param name="color">Required color of this element.</param>     
         /// <param name="lineWidth">Required lineWidth of the line.</param>
-        public PercentStackedLineSeries(string name, ColorValue color, float lineWidth) : this(name, lineWidth, LineSeriesBase.DefaultLineStyle, color, null, null) {
+        public PercentStackedLineSeries(string name, Color2 color, float lineWidth) : this(name, lineWidth, LineSeriesBase.DefaultLineStyle, color, null, null) {
         }
 
         /// <summary>
@@ -134,7 +134,7 @@ namespace BelleTor.PageElements.Charting.Series {
         /// <param name="color">Required color of this element.</param>     
         /// <param name="lineWidth">Required lineWidth of the line.</param>
         /// <param name="style">The style of line.</param>
-        public PercentStackedLineSeries(string name, ColorValue color, float lineWidth, DashPattern style) : this(name, lineWidth, style, color, null, null) {
+        public PercentStackedLineSeries(string name, Color2 color, float lineWidth, DashPattern style) : this(name, lineWidth, style, color, null, null) {
         }
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace BelleTor.PageElements.Charting.Series {
         /// <param name="lineWidth">Required lineWidth of the line.</param>
         /// <param name="style">The style of line.</param>
         /// <param name="legend">If you want to draw Legend, you can use this argument to specifier what kind of Legend will be draw, this method will overwrite the Legend gotton by the Chart.</param>  
-        public PercentStackedLineSeries(string name, ColorValue color, float lineWidth, DashPattern style, Legend legend) : this(name, lineWidth, style, color, null, legend) {
+        public PercentStackedLineSeries(string name, Color2 color, float lineWidth, DashPattern style, Legend legend) : this(name, lineWidth, style, color, null, legend) {
         }
 
         /// <summary>
@@ -157,7 +157,7 @@ namespace BelleTor.PageElements.Charting.Series {
         /// <param name="marker">If specified marker is not null, it will draw a marker get by the Marker to every line series position like as :<para/>
         /// <br></br><img src="../ExampleImages/IndexedStackedLineSeriesElementConstructor.gif"/>
         /// </param>  
-        public PercentStackedLineSeries(string name, ColorValue color, float lineWidth, DashPattern style, Marker marker) : this(name, lineWidth, style, color, marker, null) {
+        public PercentStackedLineSeries(string name, Color2 color, float lineWidth, DashPattern style, Marker marker) : this(name, lineWidth, style, color, marker, null) {
         }
 
         /// <summary>
@@ -170,7 +170,7 @@ namespace BelleTor.PageElements.Charting.Series {
         /// <param name="lineWidth">Required lineWidth of the line.</param>
         /// <param name="style">Required style of the line.</param>
         /// <param name="legend">If you want to draw Legend, you can use this argument to specifier what kind of Legend will be draw, this method will overwrite the Legend gotton by the Chart.</param>  
-        public PercentStackedLineSeries(string name, float lineWidth, DashPattern style, ColorValue color, Marker marker, Legend legend) : base(name, color, style, lineWidth, marker, legend) {
+        public PercentStackedLineSeries(string name, float lineWidth, DashPattern style, Color2 color, Marker marker, Legend legend) : base(name, color, style, lineWidth, marker, legend) {
             // The values are a Stacked100PercentLineSeries, which is what Values casts to.
             this.StackedLineValues = new Stacked100PercentLineSeries(this);            
         }

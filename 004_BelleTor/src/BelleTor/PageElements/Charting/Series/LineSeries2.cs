@@ -1,6 +1,6 @@
 using System;
 
-using ceTe.BelleTor.PageElements.Charting.Axes;
+using BelleTor.PageElements.Charting.Axes;
 using BelleTor.PageElements.Charting.Values;
 
 namespace BelleTor.PageElements.Charting.Series
@@ -17,11 +17,11 @@ namespace BelleTor.PageElements.Charting.Series
         /// </summary>
         public LineSeries2(String name) : this(name, null, null, LineSeriesBase2.DefaultLineWidth, LineSeriesBase2.DefaultLineStyle, null, null, null) { }
         public LineSeries2(String name, DateTimeXAxis xAxis, NumericYAxis yAxis) : this(name, xAxis, yAxis, LineSeriesBase2.DefaultLineWidth, LineSeriesBase2.DefaultLineStyle, null, null, null) { }
-        public LineSeries2(String name, DateTimeXAxis xAxis, NumericYAxis yAxis, ColorValue color) : this(name, xAxis, yAxis, LineSeriesBase2.DefaultLineWidth, LineSeriesBase2.DefaultLineStyle, color, null, null) { }
-        public LineSeries2(String name, DateTimeXAxis xAxis, NumericYAxis yAxis, ColorValue color, float lineWidth) : this(name, xAxis, yAxis, lineWidth, LineSeriesBase2.DefaultLineStyle, color, null, null) { }
-        public LineSeries2(String name, DateTimeXAxis xAxis, NumericYAxis yAxis, ColorValue color, float lineWidth, LineStyle style) : this(name, xAxis, yAxis, lineWidth, style, color, null, null) { }
-        public LineSeries2(String name, DateTimeXAxis xAxis, NumericYAxis yAxis, ColorValue color, float lineWidth, LineStyle style, Legend legend) : this(name, xAxis, yAxis, lineWidth, style, color, null, legend) { }
-        public LineSeries2(String name, DateTimeXAxis xAxis, NumericYAxis yAxis, ColorValue color, float lineWidth, LineStyle style, Marker marker) : this(name, xAxis, yAxis, lineWidth, style, color, marker, null) { }
+        public LineSeries2(String name, DateTimeXAxis xAxis, NumericYAxis yAxis, Color2 color) : this(name, xAxis, yAxis, LineSeriesBase2.DefaultLineWidth, LineSeriesBase2.DefaultLineStyle, color, null, null) { }
+        public LineSeries2(String name, DateTimeXAxis xAxis, NumericYAxis yAxis, Color2 color, float lineWidth) : this(name, xAxis, yAxis, lineWidth, LineSeriesBase2.DefaultLineStyle, color, null, null) { }
+        public LineSeries2(String name, DateTimeXAxis xAxis, NumericYAxis yAxis, Color2 color, float lineWidth, LineStyle style) : this(name, xAxis, yAxis, lineWidth, style, color, null, null) { }
+        public LineSeries2(String name, DateTimeXAxis xAxis, NumericYAxis yAxis, Color2 color, float lineWidth, LineStyle style, Legend legend) : this(name, xAxis, yAxis, lineWidth, style, color, null, legend) { }
+        public LineSeries2(String name, DateTimeXAxis xAxis, NumericYAxis yAxis, Color2 color, float lineWidth, LineStyle style, Marker marker) : this(name, xAxis, yAxis, lineWidth, style, color, marker, null) { }
 
         /// <summary>
         /// DateTime.MinValue marks "not yet set", so the first assigned date is taken as is,
@@ -34,7 +34,7 @@ namespace BelleTor.PageElements.Charting.Series
         /// Every other constructor ends here, so the values collection is always created and bound
         /// to this series.
         /// </summary>
-        public LineSeries2(String name, DateTimeXAxis xAxis, NumericYAxis yAxis, float lineWidth, LineStyle style, ColorValue color, Marker marker, Legend legend)
+        public LineSeries2(String name, DateTimeXAxis xAxis, NumericYAxis yAxis, float lineWidth, LineStyle style, Color2 color, Marker marker, Legend legend)
             : base(name, xAxis, yAxis, color, style, lineWidth, marker, legend)
         {
             LineValues = new LineValues(this);

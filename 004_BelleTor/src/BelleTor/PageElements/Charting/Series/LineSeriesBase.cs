@@ -21,7 +21,7 @@ internal abstract class LineSeriesBase : SeriesBase2
     private LineJoin lineJoin;
     private AreaDataLabel dataLabel;
 
-    internal LineSeriesBase(string name, ColorValue color, LineStyle style, float lineWidth, Marker marker,
+    internal LineSeriesBase(string name, Color2 color, LineStyle style, float lineWidth, Marker marker,
         Legend legend) : base(name, color, legend)
     {
         lineStyle = style;

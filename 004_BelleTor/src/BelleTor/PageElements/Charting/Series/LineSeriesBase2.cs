@@ -1,7 +1,7 @@
 using System;
 
 using Core.BelleTor.IO;
-using ceTe.BelleTor.PageElements.Charting.Axes;
+using BelleTor.PageElements.Charting.Axes;
 using BelleTor.PageElements.Charting.Values;
 
 namespace BelleTor.PageElements.Charting.Series
@@ -24,7 +24,7 @@ namespace BelleTor.PageElements.Charting.Series
         /// </summary>
         private String m_ValueFormat = "#.##";
 
-        internal LineSeriesBase2(String name, CategoryAxis xAxis, NumericYAxis yAxis, ColorValue color, LineStyle style, float lineWidth, Marker marker, Legend legend)
+        internal LineSeriesBase2(String name, CategoryAxis xAxis, NumericYAxis yAxis, Color2 color, LineStyle style, float lineWidth, Marker marker, Legend legend)
             : base(name, xAxis, yAxis, color)
         {
             // Line series are drawn in front of the axis, while the stacked plots set this to

@@ -1,5 +1,5 @@
 using System;
-using ceTe.BelleTor.PageElements.Charting.Axes;
+using BelleTor.PageElements.Charting.Axes;
 
 namespace BelleTor.PageElements.Charting.Series {
    /// <summary>

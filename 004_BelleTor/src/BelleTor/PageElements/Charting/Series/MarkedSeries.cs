@@ -1,6 +1,6 @@
 using Core.BelleTor.IO;
-using ceTe.BelleTor.PageElements.Charting;
-using ceTe.BelleTor.PageElements.Charting.Axes;
+using BelleTor.PageElements.Charting;
+using BelleTor.PageElements.Charting.Axes;
 using BelleTor.PageElements.Charting.Values;
 
 namespace BelleTor.PageElements.Charting.Series
@@ -16,7 +16,7 @@ namespace BelleTor.PageElements.Charting.Series
 
 		private string valueFormat = "#.##";
 
-		internal MarkedSeries(string name, CategoryAxis xAxis, NumericYAxis yAxis, ColorValue color, Marker marker, Legend legend) : base(name, xAxis, yAxis, color)
+		internal MarkedSeries(string name, CategoryAxis xAxis, NumericYAxis yAxis, Color2 color, Marker marker, Legend legend) : base(name, xAxis, yAxis, color)
 		{
 			base.DrawBehindAxis = true;
 			if (legend != null)

@@ -1,6 +1,6 @@
 using Core.BelleTor.IO;
-using ceTe.BelleTor.PageElements.Charting;
-using ceTe.BelleTor.PageElements.Charting.Axes;
+using BelleTor.PageElements.Charting;
+using BelleTor.PageElements.Charting.Axes;
 using BelleTor.PageElements.Charting.Values;
 
 namespace BelleTor.PageElements.Charting.Series
@@ -11,13 +11,13 @@ namespace BelleTor.PageElements.Charting.Series
 	internal abstract class NamedSeries : SeriesBase
 	{
 		private string name;
-		private ColorValue color;
+		private Color2 color;
 		private LegendLabel legendLabel;
 
 		/// <summary>
 		/// The name is set only here and cannot change afterwards.
 		/// </summary>
-		internal NamedSeries(string name, CategoryAxis xAxis, ValueAxis yAxis, ColorValue color) : base(xAxis, yAxis)
+		internal NamedSeries(string name, CategoryAxis xAxis, ValueAxis yAxis, Color2 color) : base(xAxis, yAxis)
 		{
 			this.name = name;
 			this.color = color;
@@ -37,7 +37,7 @@ namespace BelleTor.PageElements.Charting.Series
 		/// <summary>
 		/// Gets or sets the color of the series.
 		/// </summary>
-		public ColorValue Color
+		public Color2 Color
 		{
 			get
 			{

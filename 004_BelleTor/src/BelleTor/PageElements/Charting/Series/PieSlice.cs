@@ -15,7 +15,7 @@ namespace BelleTor.PageElements.Charting.Series
 		float sliceValue;
 		PieChartSeries pieSeries;
 		SliceDataLabel dataLabel;
-		ColorValue borderColor;
+		Color2 borderColor;
 		float borderWidth, explodeLength, offsetX, offsetY, labelAdjust, explodeAdjust;
 		double midAngle;
 		float labelWidth;
@@ -51,7 +51,7 @@ namespace BelleTor.PageElements.Charting.Series
 		/// <param name="value1">Value associated with the PieSlice.</param>
 		/// <param name="name">Name of the PieSlice.</param>
 		/// <param name="color">Color of the PieSlice.</param>
-		public PieSlice(float value1, string name, ColorValue color)
+		public PieSlice(float value1, string name, Color2 color)
 			: base(name, color, (Legend)null)
 		{
 			sliceValue = value1;
@@ -64,7 +64,7 @@ namespace BelleTor.PageElements.Charting.Series
 		/// <param name="name">Name of the PieSlice.</param>
 		/// <param name="color">Color of the PieSlice.</param>
 		/// <param name="legend">Legend object describing the PieSlice.</param>
-		public PieSlice(float value1, string name, ColorValue color, Legend legend) : base(name, color, legend)
+		public PieSlice(float value1, string name, Color2 color, Legend legend) : base(name, color, legend)
 		{
 			sliceValue = value1;
 		}
@@ -113,7 +113,7 @@ namespace BelleTor.PageElements.Charting.Series
 		/// <summary>
 		/// Gets and sets the stroke color for the element.
 		/// </summary>
-		public ColorValue BorderColor
+		public Color2 BorderColor
 		{
 			get
 			{

@@ -1,8 +1,8 @@
 using System;
 using Imaging.Ico.Options;
 using Core.BelleTor.IO;
-using ceTe.BelleTor.PageElements.Charting;
-using ceTe.BelleTor.PageElements.Charting.Axes;
+using BelleTor.PageElements.Charting;
+using BelleTor.PageElements.Charting.Axes;
 using BelleTor.PageElements.Charting.Values;
 
 namespace BelleTor.PageElements.Charting.Series

@@ -16,7 +16,7 @@ namespace BelleTor.PageElements.Charting.Series
 		private string caption;
 		private FontSettings font;
 		private float fontSize;
-		private ColorValue textColor;
+		private Color2 textColor;
 		private SeriesNameDisplay displayPosition;
 		/// <summary>
 		/// <para>Initializes a SeriesNameLabel object.</para>
@@ -54,10 +54,10 @@ namespace BelleTor.PageElements.Charting.Series
 		/// <para>Initializes a SeriesNameLabel object.</para>
 		/// </summary>
 		/// <param name="text">The data used to fill the SeriesNameLabel.</param>
-		/// <param name="textColor">A <see cref="ColorValue"/> value.</param>
+		/// <param name="textColor">A <see cref="Color2"/> value.</param>
 		/// <param name="font">A <see cref="FontSettings" /> object.</param>
 		/// <param name="fontSize">A <see cref="float" /> value.</param>
-		public SeriesNameLabel(string text, ColorValue textColor, FontSettings font, float fontSize)
+		public SeriesNameLabel(string text, Color2 textColor, FontSettings font, float fontSize)
 		{
 			this.caption = text;
 			this.textColor = textColor;
@@ -69,11 +69,11 @@ namespace BelleTor.PageElements.Charting.Series
 		/// <para>Initializes a SeriesNameLabel object.</para>
 		/// </summary>
 		/// <param name="text">A <see cref="string" /> value.</param>
-		/// <param name="textColor">A <see cref="ColorValue"/> value.</param>
+		/// <param name="textColor">A <see cref="Color2"/> value.</param>
 		/// <param name="font">A <see cref="FontSettings" /> object.</param>
 		/// <param name="fontSize">A <see cref="float" /> value.</param>
 		/// <param name="seriesNameDisplay">A <see cref="SeriesNameDisplay"/> value.</param>
-		public SeriesNameLabel(string text, ColorValue textColor, FontSettings font, float fontSize,SeriesNameDisplay seriesNameDisplay)
+		public SeriesNameLabel(string text, Color2 textColor, FontSettings font, float fontSize,SeriesNameDisplay seriesNameDisplay)
 		{
 			this.caption = text;
 			this.textColor = textColor;
@@ -109,7 +109,7 @@ namespace BelleTor.PageElements.Charting.Series
 		/// <summary>
 		/// <para>Gets or sets the color of the text drawn.</para>
 		/// </summary>
-		public ColorValue TextColor
+		public Color2 TextColor
 		{
 			get { return textColor; }
 			set { textColor = value; }
@@ -126,7 +126,7 @@ namespace BelleTor.PageElements.Charting.Series
 		/// <summary>
 		/// A size of zero or less counts as unset, so it is replaced by the element's size.
 		/// </summary>
-		internal void ApplyDefaults(ceTe.BelleTor.PageElements.Charting.ChartElement fs)
+		internal void ApplyDefaults(BelleTor.PageElements.Charting.ChartElement fs)
 		{
 			if(this.font == null)
 			{

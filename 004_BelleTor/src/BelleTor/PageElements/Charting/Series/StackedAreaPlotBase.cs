@@ -1,7 +1,7 @@
 using System;
 
 using Core.BelleTor.IO;
-using ceTe.BelleTor.PageElements.Charting.Axes;
+using BelleTor.PageElements.Charting.Axes;
 
 namespace BelleTor.PageElements.Charting.Series
 {

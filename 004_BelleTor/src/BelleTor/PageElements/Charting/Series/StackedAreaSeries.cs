@@ -1,4 +1,4 @@
-using ceTe.BelleTor.PageElements.Charting.Axes;
+using BelleTor.PageElements.Charting.Axes;
 
 namespace BelleTor.PageElements.Charting.Series {
    /// <summary>
@@ -116,7 +116,7 @@ namespace BelleTor.PageElements.Charting.Series {
       /// </summary>
       /// <param name="name">Required name of this element.</param>
       /// <param name="color">Required color of this element.</param>
-      public StackedAreaSeries3(string name, ColorValue color) : this(name, color, null, null) {
+      public StackedAreaSeries3(string name, Color2 color) : this(name, color, null, null) {
       }
 
       /// <summary>
@@ -127,7 +127,7 @@ namespace BelleTor.PageElements.Charting.Series {
       /// <param name="marker">If specified marker is not null, it will draw a marker get by the Marker to every area position like as :<para/>
       /// <br></br><img src="../ExampleImages/StackedAreaSeriesElementConstructor.gif"/>
       /// </param>   
-      public StackedAreaSeries3(string name, ColorValue color, Marker marker) : this(name, color, marker, null) {
+      public StackedAreaSeries3(string name, Color2 color, Marker marker) : this(name, color, marker, null) {
       }
 
       /// <summary>
@@ -136,7 +136,7 @@ namespace BelleTor.PageElements.Charting.Series {
       /// <param name="name">Required name of this element.</param>
       /// <param name="color">Required color of this element.</param>
       /// <param name="legend">If you want to draw Legend, you can use this argument to specifier what kind of Legend will be draw, this method will overwrite the Legend gotton by the Chart.</param>  
-      public StackedAreaSeries3(string name, ColorValue color, Legend legend) : this(name, color, null, legend) {
+      public StackedAreaSeries3(string name, Color2 color, Legend legend) : this(name, color, null, legend) {
       }
 
       /// <summary>
@@ -147,7 +147,7 @@ namespace BelleTor.PageElements.Charting.Series {
       /// <param name="color">Required color of this element.</param>
       /// <param name="marker">If specified marker is not null, it will draw a marker get by the Marker to every area position,the image as same as other constructor who have Marker argument.</param>
       /// <param name="legend">If you want to draw Legend, you can use this argument to specifier what kind of Legend will be draw, this method will overwrite the Legend gotton by the Chart.</param>  
-      public StackedAreaSeries3(string name, ColorValue color, Marker marker, Legend legend) :
+      public StackedAreaSeries3(string name, Color2 color, Marker marker, Legend legend) :
          base(name, color, marker, legend) {
          // Values and the stacking code read StackedAreaValues, so it is created with a back
          // reference to this series.

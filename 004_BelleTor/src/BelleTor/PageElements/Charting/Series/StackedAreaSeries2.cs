@@ -11,9 +11,9 @@ namespace BelleTor.PageElements.Charting.Series
     class StackedAreaSeries2 : StackedAreaSeriesBase
     {
         public StackedAreaSeries2(String name) : this(name, null, null, null) { }
-        public StackedAreaSeries2(String name, ColorValue color) : this(name, color, null, null) { }
-        public StackedAreaSeries2(String name, ColorValue color, Legend legend) : this(name, color, null, legend) { }
-        public StackedAreaSeries2(String name, ColorValue color, Marker marker) : this(name, color, marker, null) { }
+        public StackedAreaSeries2(String name, Color2 color) : this(name, color, null, null) { }
+        public StackedAreaSeries2(String name, Color2 color, Legend legend) : this(name, color, null, legend) { }
+        public StackedAreaSeries2(String name, Color2 color, Marker marker) : this(name, color, marker, null) { }
         
         /// <summary>
         /// DateTime.MinValue means "unset"; the first date assigned is stored without comparison.
@@ -24,7 +24,7 @@ namespace BelleTor.PageElements.Charting.Series
         /// <summary>
         /// All the constructors chain here, so StackedAreaValues is never left null by this class.
         /// </summary>
-        public StackedAreaSeries2(String name, ColorValue color, Marker marker, Legend legend) 
+        public StackedAreaSeries2(String name, Color2 color, Marker marker, Legend legend) 
             : base(name, color, marker, legend)
         {
             StackedAreaValues = new StackedAreaValues(this);

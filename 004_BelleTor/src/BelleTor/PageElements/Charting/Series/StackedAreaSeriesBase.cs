@@ -14,7 +14,7 @@ namespace BelleTor.PageElements.Charting.Series
         private Marker m_Marker;
         private DataLabel m_DataLabel;
 
-        internal StackedAreaSeriesBase(String name, ColorValue color, Marker marker, Legend legend) 
+        internal StackedAreaSeriesBase(String name, Color2 color, Marker marker, Legend legend) 
             : base(name, color, legend)
         {
             m_Marker = marker;

@@ -1,4 +1,4 @@
-using ceTe.BelleTor.PageElements.Charting.Axes;
+using BelleTor.PageElements.Charting.Axes;
 
 namespace BelleTor.PageElements.Charting.Series {
    /// <summary>
@@ -118,7 +118,7 @@ namespace BelleTor.PageElements.Charting.Series {
       /// </summary>
       /// <param name="name">Required name of this element.</param>
       /// <param name="color">Required color of this element.</param>   
-      public IndexedStackedBarSeries(string name, ColorValue color) : this(name, color, 0, null, null) {
+      public IndexedStackedBarSeries(string name, Color2 color) : this(name, color, 0, null, null) {
       }
 
       /// <summary>
@@ -128,7 +128,7 @@ namespace BelleTor.PageElements.Charting.Series {
       /// <param name="name">Required name of this element.</param>
       /// <param name="color">Required color of this element.</param>
       /// <param name="legend">If you want to draw Legend, you can use this argument to specifier what kind of Legend will be draw, this method will overwrite the Legend gotton by the Chart.</param>  
-      public IndexedStackedBarSeries(string name, ColorValue color, Legend legend) : this(name, color, 0, null, legend) {
+      public IndexedStackedBarSeries(string name, Color2 color, Legend legend) : this(name, color, 0, null, legend) {
       }
 
       /// <summary>
@@ -137,7 +137,7 @@ namespace BelleTor.PageElements.Charting.Series {
       /// <param name="name">Required name of this element.</param>      
       /// <param name="color">Required color of this element.</param>
       /// <param name="borderWidth">Required borderWidth of this element.</param>
-      public IndexedStackedBarSeries(string name, ColorValue color, float borderWidth) : this(name, color, borderWidth, null, null) {
+      public IndexedStackedBarSeries(string name, Color2 color, float borderWidth) : this(name, color, borderWidth, null, null) {
       }
 
       /// <summary>
@@ -146,7 +146,7 @@ namespace BelleTor.PageElements.Charting.Series {
       /// <param name="name">Required name of this element.</param>      
       /// <param name="borderWidth">Required borderWidth of this element.</param>
       /// <param name="borderColor">Required borderColor of this element.</param>
-      public IndexedStackedBarSeries(string name, float borderWidth, ColorValue borderColor) : this(name, null, borderWidth, borderColor, null) {
+      public IndexedStackedBarSeries(string name, float borderWidth, Color2 borderColor) : this(name, null, borderWidth, borderColor, null) {
       }
 
       /// <summary>
@@ -156,7 +156,7 @@ namespace BelleTor.PageElements.Charting.Series {
       /// <param name="color">Required color of this element.</param>
       /// <param name="borderWidth">Required borderWidth of this element.</param>
       /// <param name="borderColor">Required borderColor of this element.</param>
-      public IndexedStackedBarSeries(string name, ColorValue color, float borderWidth, ColorValue borderColor) : this(name, color, borderWidth, borderColor, null) {
+      public IndexedStackedBarSeries(string name, Color2 color, float borderWidth, Color2 borderColor) : this(name, color, borderWidth, borderColor, null) {
       }
 
 
@@ -170,7 +170,7 @@ namespace BelleTor.PageElements.Charting.Series {
       /// <param name="borderColor">Required borderColor of this element.</param>
       /// <param name="legend">If you want to draw Legend, you can use this argument to specifier what kind of Legend will be draw, this method will overwrite the Legend gotton by the Chart.</param>  
 
-      public IndexedStackedBarSeries(string name, ColorValue color, float borderWidth, ColorValue borderColor, Legend legend) : base(name, color, borderWidth, borderColor, legend) {
+      public IndexedStackedBarSeries(string name, Color2 color, float borderWidth, Color2 borderColor, Legend legend) : base(name, color, borderWidth, borderColor, legend) {
          // Values casts StackedBarValues, so the object created here must be a
          // Values.IndexedStackedBarSeries. That class has the same short name as this one.
          this.StackedBarValues = new BelleTor.PageElements.Charting.Values.IndexedStackedBarSeries(this);

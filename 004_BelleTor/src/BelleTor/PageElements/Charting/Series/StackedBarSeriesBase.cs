@@ -11,7 +11,7 @@ namespace BelleTor.PageElements.Charting.Series
     abstract class StackedBarSeriesBase : ChartSeriesBase
     {
         private Values.StackedBarSeriesBase m_StackedBarValues;
-        private ColorValue m_BorderColor;
+        private Color2 m_BorderColor;
         private BarDataLabel m_DataLabel;
         /// <summary>
         /// This initializer is always overwritten by the constructor argument.
@@ -19,7 +19,7 @@ namespace BelleTor.PageElements.Charting.Series
         private float m_BorderWidth = 1.0f;
 
         //Constructors
-        internal StackedBarSeriesBase(String name, ColorValue color, float borderWidth, ColorValue borderColor, Legend legend) : base(name, color, legend)
+        internal StackedBarSeriesBase(String name, Color2 color, float borderWidth, Color2 borderColor, Legend legend) : base(name, color, legend)
         {
             m_BorderWidth = borderWidth;
             m_BorderColor = borderColor;
@@ -37,7 +37,7 @@ namespace BelleTor.PageElements.Charting.Series
             set { m_DataLabel = value; }
         }
 
-        public ColorValue BorderColor
+        public Color2 BorderColor
         {
             get { return m_BorderColor; }
             set { m_BorderColor = value; }

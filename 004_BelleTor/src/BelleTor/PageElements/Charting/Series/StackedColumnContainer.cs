@@ -10,8 +10,8 @@ internal abstract class StackedColumnContainer : StackedSeriesLayout
 {
     private int position;
 
-    internal StackedColumnContainer(ceTe.BelleTor.PageElements.Charting.Axes.CategoryAxis xAxis,
-        ceTe.BelleTor.PageElements.Charting.Axes.ValueAxis yAxis) : base(xAxis, yAxis)
+    internal StackedColumnContainer(BelleTor.PageElements.Charting.Axes.CategoryAxis xAxis,
+        BelleTor.PageElements.Charting.Axes.ValueAxis yAxis) : base(xAxis, yAxis)
     {
         DrawBehindAxis = true;
     }

@@ -1,4 +1,4 @@
-using ceTe.BelleTor.PageElements.Charting.Axes;
+using BelleTor.PageElements.Charting.Axes;
 
 namespace BelleTor.PageElements.Charting.Series {
    /// <summary>
@@ -119,7 +119,7 @@ namespace BelleTor.PageElements.Charting.Series {
       /// </summary>
       /// <param name="name">Required name of this element.</param>
       /// <param name="color">Required color of this element.</param> 
-      public IndexedStackedColumnSeries(string name, ColorValue color) : this(name, color, 0, null, null) {
+      public IndexedStackedColumnSeries(string name, Color2 color) : this(name, color, 0, null, null) {
       }
 
       /// <summary>
@@ -129,7 +129,7 @@ namespace BelleTor.PageElements.Charting.Series {
       /// <param name="name">Required name of this element.</param>
       /// <param name="color">Required color of this element.</param>
       /// <param name="legend">If you want to draw Legend, you can use this argument to specifier what kind of Legend will be draw, this method will overwrite the Legend gotton by the Chart.</param>  
-      public IndexedStackedColumnSeries(string name, ColorValue color, Legend legend) : this(name, color, 0, null, legend) {
+      public IndexedStackedColumnSeries(string name, Color2 color, Legend legend) : this(name, color, 0, null, legend) {
       }
 
       /// <summary>
@@ -138,7 +138,7 @@ namespace BelleTor.PageElements.Charting.Series {
       /// <param name="name">Required name of this element.</param>      
       /// <param name="color">Required color of this element.</param>
       /// <param name="borderWidth">Required borderWidth of this element.</param>
-      public IndexedStackedColumnSeries(string name, ColorValue color, float borderWidth) : this(name, color, borderWidth, null, null) {
+      public IndexedStackedColumnSeries(string name, Color2 color, float borderWidth) : this(name, color, borderWidth, null, null) {
       }
 
       /// <summary>
@@ -147,7 +147,7 @@ namespace BelleTor.PageElements.Charting.Series {
       /// <param name="name">Required name of this element.</param>      
       /// <param name="borderWidth">Required borderWidth of this element.</param>
       /// <param name="borderColor">Required borderColor of this element.</param>
-      public IndexedStackedColumnSeries(string name, float borderWidth, ColorValue borderColor) : this(name, null, borderWidth, borderColor, null) {
+      public IndexedStackedColumnSeries(string name, float borderWidth, Color2 borderColor) : this(name, null, borderWidth, borderColor, null) {
       }
 
       /// <summary>
@@ -157,7 +157,7 @@ namespace BelleTor.PageElements.Charting.Series {
       /// <param name="color">Required color of this element.</param>
       /// <param name="borderWidth">Required borderWidth of this element.</param>
       /// <param name="borderColor">Required borderColor of this element.</param>
-      public IndexedStackedColumnSeries(string name, ColorValue color, float borderWidth, ColorValue borderColor) : this(name, color, borderWidth, borderColor, null) {
+      public IndexedStackedColumnSeries(string name, Color2 color, float borderWidth, Color2 borderColor) : this(name, color, borderWidth, borderColor, null) {
       }
 
       /// <summary>
@@ -169,7 +169,7 @@ namespace BelleTor.PageElements.Charting.Series {
       /// <param name="borderWidth">Required borderWidth of this element.</param>
       /// <param name="borderColor">Required borderColor of this element.</param>
       /// <param name="legend">If you want to draw Legend, you can use this argument to specifier what kind of Legend will be draw, this method will overwrite the Legend gotton by the Chart.</param> 
-      public IndexedStackedColumnSeries(string name, ColorValue color, float borderWidth, ColorValue borderColor, Legend legend) : base(name, color, borderWidth, borderColor, legend) {
+      public IndexedStackedColumnSeries(string name, Color2 color, float borderWidth, Color2 borderColor, Legend legend) : base(name, color, borderWidth, borderColor, legend) {
          // Creates the values holder that Values casts back. Its type is the
          // Values.IndexedStackedColumnSeries class, not this series class.
          this.StackedColumnValues = new BelleTor.PageElements.Charting.Values.IndexedStackedColumnSeries(this);

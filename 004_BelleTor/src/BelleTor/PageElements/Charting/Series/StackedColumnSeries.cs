@@ -12,25 +12,25 @@ internal class StackedColumnSeries : ColumnSeriesBase
     {
     }
 
-    public StackedColumnSeries(string name, ColorValue color) : this(name, color, 0f, null, null)
+    public StackedColumnSeries(string name, Color2 color) : this(name, color, 0f, null, null)
     {
     }
 
-    public StackedColumnSeries(string name, ColorValue color, Legend legend) : this(name, color, 0f, null, legend)
+    public StackedColumnSeries(string name, Color2 color, Legend legend) : this(name, color, 0f, null, legend)
     {
     }
 
-    public StackedColumnSeries(string name, ColorValue color, float borderWidth) : this(name, color, borderWidth, null,
+    public StackedColumnSeries(string name, Color2 color, float borderWidth) : this(name, color, borderWidth, null,
         null)
     {
     }
 
-    public StackedColumnSeries(string name, float borderWidth, ColorValue borderColor) : this(name, null, borderWidth,
+    public StackedColumnSeries(string name, float borderWidth, Color2 borderColor) : this(name, null, borderWidth,
         borderColor, null)
     {
     }
 
-    public StackedColumnSeries(string name, ColorValue color, float borderWidth, ColorValue borderColor) : this(name,
+    public StackedColumnSeries(string name, Color2 color, float borderWidth, Color2 borderColor) : this(name,
         color, borderWidth, borderColor, null)
     {
     }
@@ -42,7 +42,7 @@ internal class StackedColumnSeries : ColumnSeriesBase
     private DateTime minDate = DateTime.MinValue;
     private DateTime maxDate = DateTime.MinValue;
 
-    public StackedColumnSeries(string name, ColorValue color, float borderWidth, ColorValue borderColor,
+    public StackedColumnSeries(string name, Color2 color, float borderWidth, Color2 borderColor,
         Legend legend) : base(name, color, borderWidth, borderColor, legend)
     {
         StackedColumnValues = new StackedColumnValues(this);

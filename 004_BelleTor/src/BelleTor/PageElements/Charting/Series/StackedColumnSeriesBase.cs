@@ -10,11 +10,11 @@ namespace BelleTor.PageElements.Charting.Series
     abstract class StackedColumnSeriesBase : ChartSeriesBase
     {
         private Values.StackedColumnSeriesBase m_StackedColumnValue;
-        private ColorValue m_BorderColor;
+        private Color2 m_BorderColor;
         private BarDataLabel m_DataLabel;
         private float m_BorderWidth = 1.0f;
         
-        internal StackedColumnSeriesBase(String name, ColorValue color, float borderWidth, ColorValue borderColor, Legend legend) : base(name, color, legend)
+        internal StackedColumnSeriesBase(String name, Color2 color, float borderWidth, Color2 borderColor, Legend legend) : base(name, color, legend)
         {
             m_BorderWidth = borderWidth;
             m_BorderColor = borderColor;
@@ -32,7 +32,7 @@ namespace BelleTor.PageElements.Charting.Series
             set { m_DataLabel = value; }
         }
 
-        public ColorValue BorderColor
+        public Color2 BorderColor
         {
             get { return m_BorderColor; }
             set { m_BorderColor = value; }

@@ -12,17 +12,17 @@ internal class StackedLineChart : StackedLineGroup
     {
     }
 
-    public StackedLineChart(ceTe.BelleTor.PageElements.Charting.Axes.DateTimeXAxis xAxis,
-        ceTe.BelleTor.PageElements.Charting.Axes.CategoryYAxis yAxis) : base(xAxis, yAxis)
+    public StackedLineChart(BelleTor.PageElements.Charting.Axes.DateTimeXAxis xAxis,
+        BelleTor.PageElements.Charting.Axes.CategoryYAxis yAxis) : base(xAxis, yAxis)
     {
     }
 
-    public StackedLineChart(ceTe.BelleTor.PageElements.Charting.Axes.CategoryYAxis yAxis) : base(null, yAxis)
+    public StackedLineChart(BelleTor.PageElements.Charting.Axes.CategoryYAxis yAxis) : base(null, yAxis)
     {
     }
 
-    public StackedLineChart(ceTe.BelleTor.PageElements.Charting.Axes.DateTimeXAxis xAxis,
-        ceTe.BelleTor.PageElements.Charting.Axes.CategoryYAxis yAxis, Legend legend) : base(xAxis, yAxis)
+    public StackedLineChart(BelleTor.PageElements.Charting.Axes.DateTimeXAxis xAxis,
+        BelleTor.PageElements.Charting.Axes.CategoryYAxis yAxis, Legend legend) : base(xAxis, yAxis)
     {
         Legend = legend;
     }
@@ -41,9 +41,9 @@ internal class StackedLineChart : StackedLineGroup
     /// The cast through object converts the base axis reference to the concrete axis type. It
     /// throws if a different axis type was supplied.
     /// </summary>
-    public ceTe.BelleTor.PageElements.Charting.Axes.DateTimeXAxis XAxis => (ceTe.BelleTor.PageElements.Charting.Axes.DateTimeXAxis) (object) base_GetXAxis;
+    public BelleTor.PageElements.Charting.Axes.DateTimeXAxis XAxis => (BelleTor.PageElements.Charting.Axes.DateTimeXAxis) (object) base_GetXAxis;
 
-    public ceTe.BelleTor.PageElements.Charting.Axes.CategoryYAxis YAxis => (ceTe.BelleTor.PageElements.Charting.Axes.CategoryYAxis) (object) base_GetYAxis;
+    public BelleTor.PageElements.Charting.Axes.CategoryYAxis YAxis => (BelleTor.PageElements.Charting.Axes.CategoryYAxis) (object) base_GetYAxis;
 #pragma warning restore IDE1006 // Naming Styles
 
     public void Add(LineSeries element)

@@ -7,8 +7,8 @@ namespace BelleTor.PageElements.Charting.Series;
 /// </summary>
 internal abstract class StackedLineGroup : StackedSeriesLayout
 {
-    internal StackedLineGroup(ceTe.BelleTor.PageElements.Charting.Axes.CategoryAxis xAxis,
-        ceTe.BelleTor.PageElements.Charting.Axes.ValueAxis yAxis) : base(xAxis, yAxis)
+    internal StackedLineGroup(BelleTor.PageElements.Charting.Axes.CategoryAxis xAxis,
+        BelleTor.PageElements.Charting.Axes.ValueAxis yAxis) : base(xAxis, yAxis)
     {
         DrawBehindAxis = false;
     }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-using ceTe.BelleTor.PageElements.Charting.Axes;
+using BelleTor.PageElements.Charting.Axes;
 using BelleTor.PageElements.Charting.Values;
 using Graphics.BelleTor;
 using Core.BelleTor.IO;
@@ -172,17 +172,17 @@ namespace BelleTor.PageElements.Charting.Series {
    class LineSeries3 : LineSeriesBase3 {
       public LineSeries3( string name ) : this(name, LineSeriesBase3.DefaultLineWidth, LineSeriesBase3.DefaultLineStyle, null, null, null) {
       }
-      public LineSeries3(string name, ColorValue color) : this(name, LineSeriesBase3.DefaultLineWidth, LineSeriesBase3.DefaultLineStyle, color, null, null) {
+      public LineSeries3(string name, Color2 color) : this(name, LineSeriesBase3.DefaultLineWidth, LineSeriesBase3.DefaultLineStyle, color, null, null) {
       }
-      public LineSeries3(string name, ColorValue color, float lineWidth) : this(name, lineWidth, LineSeriesBase3.DefaultLineStyle,  color, null, null) {
+      public LineSeries3(string name, Color2 color, float lineWidth) : this(name, lineWidth, LineSeriesBase3.DefaultLineStyle,  color, null, null) {
       }
-      public LineSeries3(string name, ColorValue color, float lineWidth, DashPattern style) : this(name, lineWidth, style, color, null, null) {
+      public LineSeries3(string name, Color2 color, float lineWidth, DashPattern style) : this(name, lineWidth, style, color, null, null) {
       }
-      public LineSeries3(string name, ColorValue color, float lineWidth, DashPattern style,  Legend legend) : this(name, lineWidth, style, color, null, legend) {
+      public LineSeries3(string name, Color2 color, float lineWidth, DashPattern style,  Legend legend) : this(name, lineWidth, style, color, null, legend) {
       }
-      public LineSeries3(string name, ColorValue color, float lineWidth, DashPattern style, Marker marker) : this(name, lineWidth, style, color, marker, null) {
+      public LineSeries3(string name, Color2 color, float lineWidth, DashPattern style, Marker marker) : this(name, lineWidth, style, color, marker, null) {
       }
-      public LineSeries3(string name, float lineWidth, DashPattern style, ColorValue color, Marker marker, Legend legend) : base(name, color, style, lineWidth, marker, legend) {
+      public LineSeries3(string name, float lineWidth, DashPattern style, Color2 color, Marker marker, Legend legend) : base(name, color, style, lineWidth, marker, legend) {
          // StackedLineValues must be set here because the collection and draw code dereference it
          // without a null check.
          this.StackedLineValues = new DateStackedLineSeries(this);
@@ -240,7 +240,7 @@ namespace BelleTor.PageElements.Charting.Series {
       /// LineCap, LineJoin and DataLabel are not set here and keep their default values until
       /// assigned.
       /// </summary>
-      internal LineSeriesBase3(string name, ColorValue color, DashPattern style, float lineWidth, Marker marker, Legend legend)
+      internal LineSeriesBase3(string name, Color2 color, DashPattern style, float lineWidth, Marker marker, Legend legend)
          : base(name,color, legend){
          this.lineStyle = style;
          this.width = lineWidth;

@@ -1,6 +1,6 @@
 using Core.BelleTor.IO;
-using ceTe.BelleTor.PageElements.Charting;
-using ceTe.BelleTor.PageElements.Charting.Axes;
+using BelleTor.PageElements.Charting;
+using BelleTor.PageElements.Charting.Axes;
 using BelleTor.PageElements.Charting.Values;
 
 namespace BelleTor.PageElements.Charting.Series

@@ -18,7 +18,7 @@ internal class BarValue
 
     public float Value => dataValue;
 
-    public ColorValue Color
+    public Color2 Color
     {
         get => color;
         set => color = value;
@@ -293,7 +293,7 @@ internal class BarValue
 
     #region "Private Variables"
 
-    private ColorValue color;
+    private Color2 color;
     private BarSeries barSeries;
     private BarDataLabel dataLabel;
     private int indexed = 0;

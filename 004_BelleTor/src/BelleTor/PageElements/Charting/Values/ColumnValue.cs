@@ -1,6 +1,6 @@
 using System.Text;
 using Core.BelleTor.IO;
-using ceTe.BelleTor.PageElements.Charting.Axes;
+using BelleTor.PageElements.Charting.Axes;
 using BelleTor.PageElements.Charting.Series;
 
 namespace BelleTor.PageElements.Charting.Values
@@ -8,7 +8,7 @@ namespace BelleTor.PageElements.Charting.Values
     class ColumnValue
     {
         private float value;
-		private ColorValue color;
+		private Color2 color;
         private ColumnSeries series;
         private BarDataLabel dataLabel;
 
@@ -28,7 +28,7 @@ namespace BelleTor.PageElements.Charting.Values
             get { return value; }
         }
 
-		public ColorValue Color
+		public Color2 Color
 		{
 			get { return color; }
 			set { color = value; }

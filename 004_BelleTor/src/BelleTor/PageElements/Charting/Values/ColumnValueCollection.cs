@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using Core.BelleTor.IO;
 using Graphics.BelleTor;
-using ceTe.BelleTor.PageElements.Charting.Axes;
+using BelleTor.PageElements.Charting.Axes;
 using BelleTor.PageElements.Charting.Series;
 
 namespace BelleTor.PageElements.Charting.Values

@@ -3,8 +3,8 @@ using System.Text;
 using System.Collections;
 using Core.BelleTor.IO;
 using Graphics.BelleTor;
-using ceTe.BelleTor.PageElements.Charting;
-using ceTe.BelleTor.PageElements.Charting.Axes;
+using BelleTor.PageElements.Charting;
+using BelleTor.PageElements.Charting.Axes;
 using BelleTor.PageElements.Charting.Series;
 
 namespace BelleTor.PageElements.Charting.Values

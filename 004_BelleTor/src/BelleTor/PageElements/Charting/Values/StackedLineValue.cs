@@ -108,8 +108,8 @@ namespace BelleTor.PageElements.Charting.Values
 			float preXPos = 0;
 			float preYPos = 0;
 			PlotArea2 chartArea = stackedLineSeries.PlotArea;
-			ceTe.BelleTor.PageElements.Charting.Axes.CategoryAxis prevXAxis = stackedLineSeries.XAxis;
-			ceTe.BelleTor.PageElements.Charting.Axes.ValueAxis prevYAxis = stackedLineSeries.YAxis;
+			BelleTor.PageElements.Charting.Axes.CategoryAxis prevXAxis = stackedLineSeries.XAxis;
+			BelleTor.PageElements.Charting.Axes.ValueAxis prevYAxis = stackedLineSeries.YAxis;
 
 			float mappedXValue = position * prevXAxis.Partition;
 			// Maps a value to a distance from the bottom of the plot area. Example: minimum 0,
@@ -165,8 +165,8 @@ namespace BelleTor.PageElements.Charting.Values
 			int condition = 0;
 
 			PlotArea2 chartArea = stackedLineSeries.PlotArea;
-			ceTe.BelleTor.PageElements.Charting.Axes.CategoryAxis prevXAxis = stackedLineSeries.XAxis;
-			ceTe.BelleTor.PageElements.Charting.Axes.ValueAxis prevYAxis = stackedLineSeries.YAxis;
+			BelleTor.PageElements.Charting.Axes.CategoryAxis prevXAxis = stackedLineSeries.XAxis;
+			BelleTor.PageElements.Charting.Axes.ValueAxis prevYAxis = stackedLineSeries.YAxis;
 
 			float yAxisMin = prevYAxis.Minimum;
 			float yAxisMax = prevYAxis.Maximum;

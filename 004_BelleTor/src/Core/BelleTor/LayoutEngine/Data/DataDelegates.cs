@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-namespace Core.BelleTor.LayoutEngine.Data
+namespace BelleTor.LayoutEngine.Data
 {
     #region Data Layout Delegates
 

@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace Core.BelleTor.LayoutEngine.Data
+namespace BelleTor.LayoutEngine.Data
 {
 	internal abstract class DataSource
 	{

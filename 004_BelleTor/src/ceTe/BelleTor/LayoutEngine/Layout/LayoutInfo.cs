@@ -2,7 +2,7 @@ using BelleTor.LayoutEngine;
 using Native.Constants;
 using Units;
 
-namespace ceTe.BelleTor.LayoutEngine.Layout
+namespace BelleTor.LayoutEngine.Layout
 {
     #region Text Layout
 

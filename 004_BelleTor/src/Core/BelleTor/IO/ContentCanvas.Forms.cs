@@ -1,0 +1,101 @@
+using App.Pdf.Writing;
+using BelleTor.Forms;
+using BelleTor.PageElements.Forms;
+using Graphics.BelleTor;
+
+namespace Core.BelleTor.IO
+{
+    /// <summary>
+    /// The form-field side of a content canvas: an appearance stream drawn for one field, in a box of
+    /// the field's width and height, with the field's border applied.
+    /// </summary>
+    internal partial class ContentCanvas
+    {
+        private Annotation formField;
+        private float fieldWidth;
+        private float fieldHeight;
+
+        internal ContentCanvas(Annotation field, float width, float height, PdfWriter writer, ChunkedBufferWriter buffer)
+            : this(writer, buffer, new FormAppearance.AppearanceStreamDimensions(width, height))
+        {
+            formField = field;
+            fieldWidth = width;
+            fieldHeight = height;
+        }
+
+        internal Annotation FormField
+        {
+            get { return formField; }
+        }
+
+        internal float FieldWidth
+        {
+            get { return fieldWidth; }
+        }
+
+        internal float FieldHeight
+        {
+            get { return fieldHeight; }
+        }
+
+        internal float bjkb
+        {
+            get { return fieldWidth; }
+        }
+
+        internal float bjkc
+        {
+            get { return fieldHeight; }
+        }
+
+        /// <summary>
+        /// The width of the field's border; 1 when the field has no border style.
+        /// </summary>
+        internal float BorderWidth
+        {
+            get
+            {
+                BorderStyleInfo style = formField == null ? null : formField.BorderStyle;
+                return style == null ? 1f : style.BorderWidth;
+            }
+        }
+
+        /// <summary>
+        /// Sets the line width of the border, and a dash for a dashed border.
+        /// </summary>
+        internal void ApplyBorderStyle(BorderStyleInfo style)
+        {
+            SetLineWidth(style.BorderWidth);
+            if (style.Type == BorderStyleType.Dashed)
+            {
+                SetLineStyle(DashPattern.Dash);
+            }
+        }
+
+        internal void bjkr(BorderStyleInfo style)
+        {
+            ApplyBorderStyle(style);
+        }
+
+        /// <summary>
+        /// Opens the marked-content section that holds a text field's variable text (/Tx BMC).
+        /// </summary>
+        internal void bjkp()
+        {
+            WriteRaw("/Tx BMC\n");
+        }
+
+        /// <summary>
+        /// Closes the section opened by bjkp (EMC).
+        /// </summary>
+        internal void bjkq()
+        {
+            WriteRaw("EMC\n");
+        }
+
+        internal void Close()
+        {
+            Finish();
+        }
+    }
+}

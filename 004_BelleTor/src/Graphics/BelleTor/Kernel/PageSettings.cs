@@ -1,0 +1,25 @@
+namespace Graphics.BelleTor
+{
+    /// <summary>
+    /// Process-wide settings of the library: the folder of the font resource files, and whether
+    /// imported pages fill unset page boxes the old way (copies of their fallback box).
+    /// </summary>
+    internal static class PageSettings
+    {
+        internal static bool UseLegacyPageDimensions { get; set; }
+
+        internal static string PathToFontsResourceDirectory { get; set; } = string.Empty;
+    }
+
+    /// <summary>
+    /// The page boxes of an imported page in legacy mode: every box is given; the fallback box is
+    /// the art box's copy the legacy mode fills in.
+    /// </summary>
+    internal class FullPageBoxSet : AutoPageDimensions
+    {
+        internal FullPageBoxSet(Dimensions2 mediaBox, Dimensions2 cropBox, Dimensions2 bleedBox, Dimensions2 trimBox, Dimensions2 artBox, Dimensions2 fallbackBox)
+            : base(mediaBox, cropBox, trimBox, bleedBox, artBox)
+        {
+        }
+    }
+}

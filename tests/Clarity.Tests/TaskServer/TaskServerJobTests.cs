@@ -1,0 +1,117 @@
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using CentralServerWebServices.Models.SOAP;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Clarity.Tests.TaskServer
+{
+	/// <summary>The task server's loop (TaskServerService) against the central server and cloud stand-ins.</summary>
+	[Collection("TaskServer")]
+	public class TaskServerJobTests
+	{
+		private readonly TaskServerFixture _fx;
+
+		public TaskServerJobTests(TaskServerFixture fx)
+		{
+			_fx = fx;
+		}
+
+		private string Model(string name)
+		{
+			var path = Path.Combine(_fx.Folder, name);
+			File.WriteAllText(path, "model");
+			return path;
+		}
+
+		[Fact]
+		public void QueuedTask_IsClaimedRunAndCompleted_WithItsArtifactUploaded()
+		{
+			var task = _fx.Queue(FileExportPlugin.Type, Model("Tower.rvt"), ("Text", "sheet list"));
+			using (var server = _fx.TaskServer(false))
+			{
+				Assert.Equal(1, server.Poll());
+				Assert.Equal(0, server.Poll());
+			}
+
+			Assert.Equal(WebTaskStatus.Completed, task.Status);
+			Assert.Equal("ClarityRevitTaskServer", task.Processor);
+			Assert.Equal("sheet list", File.ReadAllText(Path.Combine(_fx.Artifacts, "Artifacts", task.Id.ToString(), "Tower.txt")));
+			Assert.Contains(task.Logs, l => l.LogEntry.StartsWith("Wrote "));
+		}
+
+		[Fact]
+		public void TaskWhoseModelIsMissing_EndsErrored_WithItsLogOnTheServer()
+		{
+			var task = _fx.Queue(FileExportPlugin.Type, Path.Combine(_fx.Folder, "Missing.rvt"), ("Text", "x"));
+
+			using (var server = _fx.TaskServer(false))
+				server.Poll();
+
+			Assert.Equal(WebTaskStatus.Error, task.Status);
+			Assert.Equal(TaskErrorType.System, task.ErrorType);
+			Assert.Contains("Missing.rvt", task.ErrorMessage);
+			Assert.Contains(task.Logs, l => l.LogEntry.Contains("Missing.rvt"));
+		}
+
+		[Fact]
+		public void TaskThatThePluginDoesNotFinish_IsGivenBack_AndOtherTypesAreLeftAlone()
+		{
+			var unfinished = _fx.Queue(FileExportPlugin.Type, Model("Podium.rvt"));
+			var other = _fx.Queue("Navisworks", Model("Site.rvt"));
+
+			using (var server = _fx.TaskServer(false))
+				server.Poll();
+
+			Assert.Equal(WebTaskStatus.New, unfinished.Status);
+			Assert.Equal(WebTaskStatus.New, other.Status);
+			Assert.Null(other.Processor);
+		}
+
+		// The core reads the host's settings again (TaskServerConfig.Read) to sign in for the task API and to
+		// find the cloud: it needs the settings file that the program names (TaskManagerHelper.ConfigFile).
+		private const string NeedsConfigFile = "Needs TaskManagerHelper.ConfigFile in the core (see the task server's Program.UseConfigFile)";
+		private const string NeedsCloudClaimFix = NeedsConfigFile + ", and CloudTaskManager.ClaimTasks2 reading its answer as the list of ids that it is";
+
+		[Fact(Skip = NeedsConfigFile)]
+		public void Plugin_CreatesATask_ThroughTheTaskCreationApi()
+		{
+			var template = _fx.Queue(FileExportPlugin.Type, Model("Core.rvt"), ("Text", "x"));
+
+			using (var server = _fx.TaskServer(false, "Tower.rvt"))
+				server.Poll();
+
+			Assert.Equal(WebTaskStatus.Completed, template.Status);
+			var created = int.Parse(template.Logs.Single(l => l.LogEntry.StartsWith("Created task ")).LogEntry.Substring(13));
+			var task = _fx.Central.State.Tasks.Single(t => t.Id == created);
+			Assert.Equal((FileExportPlugin.Type, "Tower.rvt", WebTaskStatus.New), (task.TypeName, task.Target, task.Status));
+		}
+
+		[Fact(Skip = NeedsCloudClaimFix)]
+		public void CloudTask_IsClaimedRun_AndItsZippedArtifactUploaded()
+		{
+			var cloudTask = new JObject
+			{
+				["Id"] = 701, ["ExternalId"] = "e701", ["TypeName"] = FileExportPlugin.Type, ["Target"] = "Tower.rvt", ["AbsoluteTarget"] = Model("CloudTower.rvt"),
+				["TargetType"] = "File", ["Scope"] = "File", ["Status"] = "New", ["Server"] = "claritycloud",
+				["TaskParameters"] = new JArray(new JObject { ["Name"] = "Text", ["Value"] = "cloud sheets" }),
+			};
+			_fx.Cloud.Tasks.Add(cloudTask);
+
+			using (var server = _fx.TaskServer(true))
+				Assert.Equal(1, server.Poll());
+
+			Assert.Equal("PostProcess", (string)cloudTask["Status"]);
+			Assert.Contains(((JArray)cloudTask["Logs"]).Select(l => (string)l), l => l.StartsWith("Wrote "));
+			// A zip under one chunk (4 MB) is sent without waiting for the answer.
+			var zipFile = Path.Combine(_fx.Folder, "cloud-uploads", "701", "701.zip");
+			for (int i = 0; i < 50 && !File.Exists(zipFile); i++)
+				System.Threading.Thread.Sleep(100);
+			System.Threading.Thread.Sleep(200);
+			using (var zip = ZipFile.OpenRead(zipFile))
+			using (var reader = new StreamReader(zip.Entries.Single().Open()))
+				Assert.Equal("cloud sheets", reader.ReadToEnd());
+		}
+	}
+}
