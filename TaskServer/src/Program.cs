@@ -58,7 +58,7 @@ namespace Clarity.TaskServerWinService
 		internal static TaskServerConfig UseConfigFile(string configFile)
 		{
 			var config = TaskServerConfig.Deserialize(configFile, m => _log.Error(m));
-			typeof(Telsavia.RevitTaskPlugins.TaskManagerHelper).GetProperty("ConfigFile")?.SetValue(null, configFile);
+			Telsavia.RevitTaskPlugins.TaskManagerHelper.ConfigFile = configFile;
 			return config;
 		}
 	}

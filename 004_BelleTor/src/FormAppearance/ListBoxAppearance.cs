@@ -234,13 +234,13 @@ namespace FormAppearance
 					embeddedFont = new EmbeddedFont((TrueTypeFont)(object)font, FontEmbedOptions.Default);
 					if (Document.Form.NewResources.bldu(embeddedFont) == null)
 					{
-						Document.Form.NewResources.bldt(embeddedFont);
+						Document.Form.NewResources.AddFont(embeddedFont);
 					}
 					else
 					{
 						embeddedFont = Document.Form.NewResources.bldu(embeddedFont);
 					}
-					Document.Form.NewResources.bldt(embeddedFont);
+					Document.Form.NewResources.AddFont(embeddedFont);
 					fonts[0] = embeddedFont;
 				}
 				fonts[1] = font;

@@ -208,13 +208,13 @@ namespace FormAppearance
 					// font is not added twice.
 					if (Document.Form.NewResources.bldu(embeddedFont) == null)
 					{
-						Document.Form.NewResources.bldt(embeddedFont);
+						Document.Form.NewResources.AddFont(embeddedFont);
 					}
 					else
 					{
 						embeddedFont = Document.Form.NewResources.bldu(embeddedFont);
 					}
-					Document.Form.NewResources.bldt(embeddedFont);
+					Document.Form.NewResources.AddFont(embeddedFont);
 					fonts[0] = embeddedFont;
 				}
 				fonts[1] = font;

@@ -991,7 +991,7 @@ namespace FormAppearance
                         resourceFont = new RichText.EmbeddedFont((Core.BelleTor.Text.TrueTypeFont)(object)originalFont, Core.BelleTor.Text.FontEmbedOptions.Default);
                         if (base.Document.Form.NewResources.bldu(resourceFont) == null)
                         {
-                            base.Document.Form.NewResources.bldt(resourceFont);
+                            base.Document.Form.NewResources.AddFont(resourceFont);
                         }
                         else
                         {
@@ -1016,7 +1016,7 @@ namespace FormAppearance
                         }
                         if (base.Document.Form.NewResources.bldu(resourceFont) == null)
                         {
-                            base.Document.Form.NewResources.bldt(resourceFont);
+                            base.Document.Form.NewResources.AddFont(resourceFont);
                         }
                         else
                         {

@@ -235,11 +235,11 @@ namespace FormMerging
                     writer.WriteName((byte)'V');
                     if (hasNewValue)
                     {
-                        stateName.NameValue.Write(writer);
+                        stateName.NameValue.WriteTo(writer);
                     }
                     else
                     {
-                        sourceField.V.Write(writer);
+                        sourceField.V.WriteTo(writer);
                     }
                 }
             }
@@ -253,7 +253,7 @@ namespace FormMerging
                     writer.WriteName(BelleTor.Forms.Annotation.AppearanceStateKey);
                     if (stateName != null)
                     {
-                        stateName.NameValue.Write(writer);
+                        stateName.NameValue.WriteTo(writer);
                     }
                     else
                     {
@@ -261,7 +261,7 @@ namespace FormMerging
                         FieldNameHolder value = sourceField.FindStateName(neoValue);
                         if (neoValue != string.Empty && value != null)
                         {
-                            value.NameValue.Write(writer);
+                            value.NameValue.WriteTo(writer);
                         }
                         else
                         {
@@ -276,7 +276,7 @@ namespace FormMerging
                 else if (sourceField.AS != null)
                 {
                     writer.WriteName(BelleTor.Forms.Annotation.AppearanceStateKey);
-                    sourceField.AS.Write(writer);
+                    sourceField.AS.WriteTo(writer);
                 }
             }
             // DR is written only when the source has default resources.
@@ -287,17 +287,17 @@ namespace FormMerging
             if (sourceField.MK != null)
             {
                 writer.WriteName(BelleTor.Forms.Annotation.CharacteristicsKey);
-                sourceField.MK.Write(writer);
+                sourceField.MK.WriteTo(writer);
             }
             if (sourceField.BS != null)
             {
                 writer.WriteName(BelleTor.Forms.Annotation.BorderStyleKey);
-                sourceField.BS.Write(writer);
+                sourceField.BS.WriteTo(writer);
             }
             if (sourceField.AP != null)
             {
                 writer.WriteName(BelleTor.Forms.Annotation.AppearanceKey);
-                sourceField.AP.Write(writer);
+                sourceField.AP.WriteTo(writer);
             }
             if (targetPage > 0)
             {

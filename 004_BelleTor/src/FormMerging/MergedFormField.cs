@@ -240,10 +240,10 @@ namespace FormMerging
 					}
 				}
 			}
-			Form.blbz(writer, this.sourceField.bemg());
-			if (this.sourceField.bemh() != null)
+			Form.WriteDefaultAppearance(writer, this.sourceField.GetDefaultAppearance());
+			if (this.sourceField.GetDefaultResources() != null)
 			{
-				Form.blca(writer, this.sourceField.bemh());
+				Form.WriteDefaultResources(writer, this.sourceField.GetDefaultResources());
 			}
 			if (this.sourceField.MK != null)
 			{

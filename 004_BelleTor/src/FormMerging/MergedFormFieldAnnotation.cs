@@ -106,7 +106,7 @@ namespace FormMerging
 				// Output resolves outward. A field set to Inherit defers to the form's
 				// signature-field setting, and if that also inherits, to the form's own output
 				// mode.
-				if (base.Output == OutputMode.Retain || (base.Output == OutputMode.Inherit && writer.Document.GetForm().SignatureFieldsOutput == OutputMode.Retain) || (base.Output == OutputMode.Inherit && writer.Document.GetForm().SignatureFieldsOutput == OutputMode.Inherit && writer.Document.GetForm().Output == DocumentOutputMode.Retain))
+				if (base.Output == OutputMode.Retain || (base.Output == OutputMode.Inherit && writer.Document.GetFormSettings().SignatureFieldsOutput == OutputMode.Retain) || (base.Output == OutputMode.Inherit && writer.Document.GetFormSettings().SignatureFieldsOutput == OutputMode.Inherit && writer.Document.GetFormSettings().Output == DocumentOutputMode.Retain))
 				{
 					// The first application marks the field signed. Timestamp-only signing gets no
 					// appearance settings, so it falls through to the plain dictionary without
@@ -270,7 +270,7 @@ namespace FormMerging
 		{
 			if (this.formField.AP != null)
 			{
-				if (base.Output == OutputMode.Retain || (base.Output == OutputMode.Inherit && writer.Document.GetForm().SignatureFieldsOutput == OutputMode.Retain) || (base.Output == OutputMode.Inherit && writer.Document.GetForm().SignatureFieldsOutput == OutputMode.Inherit && writer.Document.GetForm().Output == DocumentOutputMode.Retain))
+				if (base.Output == OutputMode.Retain || (base.Output == OutputMode.Inherit && writer.Document.GetFormSettings().SignatureFieldsOutput == OutputMode.Retain) || (base.Output == OutputMode.Inherit && writer.Document.GetFormSettings().SignatureFieldsOutput == OutputMode.Inherit && writer.Document.GetFormSettings().Output == DocumentOutputMode.Retain))
 				{
 					PdfObject2 appearance = this.GetAPContentStream();
 					if (appearance != null)

@@ -77,12 +77,12 @@ namespace FormMerging
             if (sourceField.AP != null)
             {
                 writer.WriteName(BelleTor.Forms.Annotation.AppearanceKey);
-                sourceField.AP.Write(writer);
+                sourceField.AP.WriteTo(writer);
             }
             if (sourceField.AS != null)
             {
                 writer.WriteName(BelleTor.Forms.Annotation.AppearanceStateKey);
-                sourceField.AS.Write(writer);
+                sourceField.AS.WriteTo(writer);
             }
             // A page number of zero or less leaves out the P entry.
             if (targetPage > 0)
@@ -94,12 +94,12 @@ namespace FormMerging
             if (sourceField.MK != null)
             {
                 writer.WriteName(BelleTor.Forms.Annotation.CharacteristicsKey);
-                sourceField.MK.Write(writer);
+                sourceField.MK.WriteTo(writer);
             }
             if (sourceField.BS != null)
             {
                 writer.WriteName(BelleTor.Forms.Annotation.BorderStyleKey);
-                sourceField.BS.Write(writer);
+                sourceField.BS.WriteTo(writer);
             }
             // A StructParent of -1 is treated as unassigned, so no entry is written.
             if (StructureElement != null && StructParent != -1)

@@ -166,7 +166,7 @@ namespace ImageCodecs
             {
                 // The produced object depends on includeWidgets, so an item may yield null and
                 // take no slot.
-                PdfObjectBase tmpAnnotation = this.items[i].__n8a0b840e0fc1ed268542041d(includeWidgets, documentObjectNumber, false);
+                PdfObjectBase tmpAnnotation = this.items[i].ParseAnnotation(includeWidgets, documentObjectNumber, false);
                 if (tmpAnnotation != null)
                     annotations[annotationIndex++] = tmpAnnotation;
             }
@@ -203,7 +203,7 @@ namespace ImageCodecs
                 {
                     // The page count passed on is the target document's current page count plus
                     // one.
-                    PdfObjectBase tmpAnnotation = this.items[i].__n8a0b840e0fc1ed268542041d(document.Document, document.RootFormFields, includeWidgets, includeAnnotations, document.Document.Pages.Count + 1, document.LogicalStructure);
+                    PdfObjectBase tmpAnnotation = this.items[i].ParseAnnotation(document.Document, document.RootFormFields, includeWidgets, includeAnnotations, document.Document.Pages.Count + 1, document.LogicalStructure);
                     // The source object number is recorded even when the produced annotation is
                     // null, so the index can map an original object to null.
                     if (originalObjectNumbers != null && this.items[i].OriginalObjectNumber > 0)
@@ -234,7 +234,7 @@ namespace ImageCodecs
             {
                 if (this.items[i] != null)
                 {
-                    PdfObjectBase tmpAnnot = this.items[i].__n8a0b840e0fc1ed268542041d(formWriter.Document, rootFormFields, retainFormFields, removeAnnotations, pageCount, logicalStructure);
+                    PdfObjectBase tmpAnnot = this.items[i].ParseAnnotation(formWriter.Document, rootFormFields, retainFormFields, removeAnnotations, pageCount, logicalStructure);
                     if (tmpAnnot != null)
                     {
                         // Library annotations are written under the document's form output mode.
@@ -326,14 +326,14 @@ namespace ImageCodecs
                         {
                             // The annotation is produced again here, with the same arguments as in
                             // WriteAnnotations, before its appearance is written.
-                            PdfObjectBase tmpAnnot = this.items[i].__n8a0b840e0fc1ed268542041d(formWriter.Document, rootFormFields, retainFormFields, removeAnnotations, pageCount, logicalStructure);
+                            PdfObjectBase tmpAnnot = this.items[i].ParseAnnotation(formWriter.Document, rootFormFields, retainFormFields, removeAnnotations, pageCount, logicalStructure);
                             if (tmpAnnot is BelleTor.Forms.Annotation)
                                 ((BelleTor.Forms.Annotation)tmpAnnot).__n07ed12d70132b32d3f71f867(formWriter);
                         }
                     }
                     else if (formWriter.Document.agxf().Output == BelleTor.Forms.DocumentOutputMode.Retain)
                     {
-                        PdfObjectBase tmpAnnot = this.items[i].__n8a0b840e0fc1ed268542041d(formWriter.Document, rootFormFields, retainFormFields, removeAnnotations, pageCount, logicalStructure);
+                        PdfObjectBase tmpAnnot = this.items[i].ParseAnnotation(formWriter.Document, rootFormFields, retainFormFields, removeAnnotations, pageCount, logicalStructure);
                         if (tmpAnnot is BelleTor.Forms.Annotation)
                              ((BelleTor.Forms.Annotation)tmpAnnot).__n07ed12d70132b32d3f71f867(formWriter, pageCount);
                     }

@@ -5,7 +5,7 @@ namespace OpenTypeLayout
     private ushort[] backtracks;
     private ushort[] inputs;
     private ushort[] lookAheads;
-    private ContextSequenceRule[] posLookupRecords;
+    private SubstLookupRecord[] posLookupRecords;
 
     internal ChainPosRule(int offset, Fonts.GposTable2 table)
     {
@@ -35,10 +35,10 @@ namespace OpenTypeLayout
       }
       int num4 = table.ReadUInt16(offset);
       offset += 2;
-      posLookupRecords = new ContextSequenceRule[num4];
+      posLookupRecords = new SubstLookupRecord[num4];
       for (int index = 0; index < num4; ++index)
       {
-        posLookupRecords[index] = new ContextSequenceRule(offset, table);
+        posLookupRecords[index] = new SubstLookupRecord(offset, table);
         offset += 4;
       }
     }
@@ -67,7 +67,7 @@ namespace OpenTypeLayout
       }
     }
 
-    internal ContextSequenceRule[] PosLookupRecords
+    internal SubstLookupRecord[] PosLookupRecords
     {
       get
       {

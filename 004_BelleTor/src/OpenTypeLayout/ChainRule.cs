@@ -9,7 +9,7 @@ namespace OpenTypeLayout {
 	
 		internal ushort[] lookAhead;
 	
-		internal ContextSequenceRule[] lookupRecords;
+		internal SubstLookupRecord[] lookupRecords;
 	
 		internal ChainRule(int offset, GposTable2 table)
 		{
@@ -36,9 +36,9 @@ namespace OpenTypeLayout {
 			}
 			ushort recordCount = (ushort)table.ReadUInt16(offset);
 			offset += 2;
-			this.lookupRecords = new ContextSequenceRule[(int)recordCount];
+			this.lookupRecords = new SubstLookupRecord[(int)recordCount];
 			for (int i = 0; i < (int)recordCount; i++) {
-				this.lookupRecords[i] = new ContextSequenceRule(offset, table);
+				this.lookupRecords[i] = new SubstLookupRecord(offset, table);
 				offset += 4;
 			}
 		}

@@ -25,8 +25,8 @@ namespace OpenTypeLayout {
 			this.LoadCoverage();
 			this.coveredGlyphs = new TextShaping.GlyphSet();
 			if (this.coverage != null) {
-				lookup.usedGlyphs.AddCoverage(this.coverage);
-				this.coveredGlyphs.AddCoverage(this.coverage);
+				lookup.usedGlyphs.Add(this.coverage);
+				this.coveredGlyphs.Add(this.coverage);
 			}
 			this.matchPositions = new int[64];
 		}

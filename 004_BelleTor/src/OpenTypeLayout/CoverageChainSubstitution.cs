@@ -13,7 +13,7 @@ namespace OpenTypeLayout {
 	
 		private IClassDef[] lookAheadCoverages;
 	
-		private ContextSequenceRule[] lookupRecords;
+		private SubstLookupRecord[] lookupRecords;
 	
 		private GposTable2 table;
 	
@@ -42,8 +42,8 @@ namespace OpenTypeLayout {
 			this.LoadInputCoverages();
 			this.coveredGlyphs = new TextShaping.GlyphSet();
 			if (this.inputCoverages[0] != null) {
-				lookup.usedGlyphs.AddCoverage(this.inputCoverages[0]);
-				this.coveredGlyphs.AddCoverage(this.inputCoverages[0]);
+				lookup.usedGlyphs.Add(this.inputCoverages[0]);
+				this.coveredGlyphs.Add(this.inputCoverages[0]);
 			}
 			this.matchPositions = new int[64];
 		}
@@ -100,9 +100,9 @@ namespace OpenTypeLayout {
 			if (this.lookupRecords == null) {
 				int position = this.offset + 2 + this.backtrackCount * 2 + 2 + this.inputCount * 2 + 2 + this.lookAheadCount * 2 + 2;
 				position += 2;
-				this.lookupRecords = new ContextSequenceRule[this.lookupCount];
+				this.lookupRecords = new SubstLookupRecord[this.lookupCount];
 				for (int i = 0; i < this.lookupCount; i++) {
-					this.lookupRecords[i] = new ContextSequenceRule(position, this.table);
+					this.lookupRecords[i] = new SubstLookupRecord(position, this.table);
 					position += 4;
 				}
 			}
@@ -191,7 +191,7 @@ namespace OpenTypeLayout {
 			return false;
 		}
 		
-		internal static bool ApplyLookupRecords(LookupContext context, int count, int[] matchPositions, int recordCount, ContextSequenceRule[] records, int matchLength)
+		internal static bool ApplyLookupRecords(LookupContext context, int count, int[] matchPositions, int recordCount, SubstLookupRecord[] records, int matchLength)
 		{
 			GlyphBuffer buffer = context.Shape_context.Buffer;
 			int start = buffer.CurrentPosition();

@@ -13,11 +13,11 @@ namespace OpenTypeLayout
             ligatureSetCount = (ushort)table.ReadUInt16(subtableStart + 4);
             LoadCoverage();
 
-            coveredGlyphs = new GlyphSet();
+            coveredGlyphs = new TextShaping.GlyphSet();
             if (coverage != null)
             {
-                lookup.usedGlyphs.AddCoverage(coverage);
-                coveredGlyphs.AddCoverage(coverage);
+                lookup.usedGlyphs.Add(coverage);
+                coveredGlyphs.Add(coverage);
             }
 
             matchIndices = new int[64];
@@ -250,7 +250,7 @@ namespace OpenTypeLayout
         int subtableStart;
         GsubTable2 gsubTable;
         ushort ligatureSetCount;
-        GlyphSet coveredGlyphs;
+        TextShaping.GlyphSet coveredGlyphs;
         int[] matchIndices;
     }
 }

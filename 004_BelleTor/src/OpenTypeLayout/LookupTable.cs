@@ -19,7 +19,7 @@ namespace OpenTypeLayout
             offset = offset + (subCount * 2);
             markFilteringSet = (ushort)table.ReadUInt16(offset);
 
-            usedGlyphs = new GlyphSet();
+            usedGlyphs = new TextShaping.GlyphSet();
         }
 
         void LoadSubTables()
@@ -224,7 +224,7 @@ namespace OpenTypeLayout
         ushort lookupFlag;
         ushort markFilteringSet;
         ISubTable[] subTables;
-        internal GlyphSet usedGlyphs;
+        internal TextShaping.GlyphSet usedGlyphs;
         LayoutTable layoutTable;
         int tableOffset;
     }

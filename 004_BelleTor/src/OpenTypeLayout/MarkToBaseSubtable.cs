@@ -13,11 +13,11 @@ namespace OpenTypeLayout
 
             LoadMarkCoverage();
 
-            coveredGlyphs = new GlyphSet();
+            coveredGlyphs = new TextShaping.GlyphSet();
             if (markCoverage != null)
             {
-                lookup.usedGlyphs.AddCoverage(markCoverage);
-                coveredGlyphs.AddCoverage(markCoverage);
+                lookup.usedGlyphs.Add(markCoverage);
+                coveredGlyphs.Add(markCoverage);
             }
         }
 
@@ -139,6 +139,6 @@ namespace OpenTypeLayout
         AnchorMatrix baseArray; // baseArrayTableOffset;
         GposTable2 gposTable; // GPOSinput;
         int subtableStart; // beginOfSubtable;
-        GlyphSet coveredGlyphs;
+        TextShaping.GlyphSet coveredGlyphs;
     }
 }

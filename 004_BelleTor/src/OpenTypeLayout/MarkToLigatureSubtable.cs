@@ -11,11 +11,11 @@ namespace OpenTypeLayout
             gposTable = table;
             subtableStart = offset;
             LoadMarkCoverage();
-            coveredGlyphs = new GlyphSet();
+            coveredGlyphs = new TextShaping.GlyphSet();
             if (markCoverage != null)
             {
-                lookup.usedGlyphs.AddCoverage(markCoverage);
-                coveredGlyphs.AddCoverage(markCoverage);
+                lookup.usedGlyphs.Add(markCoverage);
+                coveredGlyphs.Add(markCoverage);
             }
         }
 
@@ -155,6 +155,6 @@ namespace OpenTypeLayout
         LigatureArray ligatureArray; // ligatureArrayTableOffset;
         GposTable2 gposTable; // GPOSinput;
         int subtableStart; // beginOfSubtable;
-        GlyphSet coveredGlyphs;
+        TextShaping.GlyphSet coveredGlyphs;
     }
 }

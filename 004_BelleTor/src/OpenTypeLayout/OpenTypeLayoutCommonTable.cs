@@ -9,7 +9,7 @@ namespace OpenTypeLayout
 	{
 		private IClassDef[] coverages;
 		
-		internal ContextSequenceRule[] sequenceRules;
+		internal SubstLookupRecord[] sequenceRules;
 		private Fonts.GposTable2 table;
 		private int subTableOffset;
 		
@@ -26,8 +26,8 @@ namespace OpenTypeLayout
 			coveredGlyphs = new TextShaping.GlyphSet();
 			if (coverages != null && coverages.Length != 0 && coverages[0] != null)
 			{
-				lookup.usedGlyphs.AddCoverage(coverages[0]);
-				coveredGlyphs.AddCoverage(coverages[0]);
+				lookup.usedGlyphs.Add(coverages[0]);
+				coveredGlyphs.Add(coverages[0]);
 			}
 			matchPositions = new int[64];
 		}
@@ -62,10 +62,10 @@ namespace OpenTypeLayout
 			int recordCount = table.ReadUInt16(position);
 			position += 2;
 			position += glyphCount * 2; // position to lookup records
-			sequenceRules = new ContextSequenceRule[recordCount];
+			sequenceRules = new SubstLookupRecord[recordCount];
 			for (int i = 0; i < recordCount; i++)
 			{
-				sequenceRules[i] = new ContextSequenceRule(position, table);
+				sequenceRules[i] = new SubstLookupRecord(position, table);
 				position += 4;
 			}
 		}
@@ -126,8 +126,8 @@ namespace OpenTypeLayout
 			coveredGlyphs = new TextShaping.GlyphSet();
 			if (coverage != null)
 			{
-				lookup.usedGlyphs.AddCoverage(coverage);
-				coveredGlyphs.AddCoverage(coverage);
+				lookup.usedGlyphs.Add(coverage);
+				coveredGlyphs.Add(coverage);
 			}
 			matchPositions = new int[64];
 		}
@@ -282,8 +282,8 @@ namespace OpenTypeLayout
 			coveredGlyphs = new TextShaping.GlyphSet();
 			if (coverage != null)
 			{
-				lookup.usedGlyphs.AddCoverage(coverage);
-				coveredGlyphs.AddCoverage(coverage);
+				lookup.usedGlyphs.Add(coverage);
+				coveredGlyphs.Add(coverage);
 			}
 			matchPositions = new int[64];
 		}
@@ -482,8 +482,8 @@ namespace OpenTypeLayout
 			coveredGlyphs = new TextShaping.GlyphSet();
 			if (coverages != null && coverages.Length != 0 && coverages[0] != null)
 			{
-				lookup.usedGlyphs.AddCoverage(coverages[0]);
-				coveredGlyphs.AddCoverage(coverages[0]);
+				lookup.usedGlyphs.Add(coverages[0]);
+				coveredGlyphs.Add(coverages[0]);
 			}
 			matchPositions = new int[64];
 		}
@@ -717,8 +717,8 @@ namespace OpenTypeLayout
 			coveredGlyphs = new TextShaping.GlyphSet();
 			if (coverage != null)
 			{
-				lookup.usedGlyphs.AddCoverage(coverage);
-				coveredGlyphs.AddCoverage(coverage);
+				lookup.usedGlyphs.Add(coverage);
+				coveredGlyphs.Add(coverage);
 			}
 		}
 

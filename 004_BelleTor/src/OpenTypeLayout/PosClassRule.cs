@@ -3,9 +3,9 @@ namespace OpenTypeLayout
   internal class PosClassRule
   {
     internal ushort[] inputGlyphs;
-    private ContextSequenceRule[] posLookupRecords;
+    private SubstLookupRecord[] posLookupRecords;
 
-    internal ContextSequenceRule[] PosLookupRecords
+    internal SubstLookupRecord[] PosLookupRecords
     {
       get
       {
@@ -25,10 +25,10 @@ namespace OpenTypeLayout
         inputGlyphs[index] = (ushort) table.ReadUInt16(offset);
         offset += 2;
       }
-      posLookupRecords = new ContextSequenceRule[num2];
+      posLookupRecords = new SubstLookupRecord[num2];
       for (int index = 0; index < num2; ++index)
       {
-        posLookupRecords[index] = new ContextSequenceRule(offset, table);
+        posLookupRecords[index] = new SubstLookupRecord(offset, table);
         offset += 4;
       }
     }

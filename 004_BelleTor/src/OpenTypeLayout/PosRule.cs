@@ -3,7 +3,7 @@ namespace OpenTypeLayout
   internal class PosRule
   {
     internal ushort[] inputGlyphs;
-    internal ContextSequenceRule[] lookupRecords;
+    internal SubstLookupRecord[] lookupRecords;
 
     internal PosRule(int offset, Fonts.GposTable2 table)
     {
@@ -17,10 +17,10 @@ namespace OpenTypeLayout
         inputGlyphs[index] = (ushort) table.ReadUInt16(offset);
         offset += 2;
       }
-      lookupRecords = new ContextSequenceRule[num2];
+      lookupRecords = new SubstLookupRecord[num2];
       for (int index = 0; index < num2; ++index)
       {
-        lookupRecords[index] = new ContextSequenceRule(offset, table);
+        lookupRecords[index] = new SubstLookupRecord(offset, table);
         offset += 4;
       }
     }

@@ -70,7 +70,7 @@ namespace PdfMerging
 			}
 		}
 
-		Graphics.BelleTor.PdfObjectBase ceTe.BelleTor.Merger.Parser.IAnnotationInfo.GetAnnotation(Graphics.BelleTor.PdfResources document, BelleTor.Forms.FieldCollection form, bool include, bool copyAnnotsOnly, int pgNo, bool acroFormsOnly) 
+		Graphics.BelleTor.PdfObjectBase ceTe.BelleTor.Merger.Parser.IAnnotationInfo.ParseAnnotation(Graphics.BelleTor.PdfResources document, BelleTor.Forms.FieldCollection form, bool include, bool copyAnnotsOnly, int pgNo, bool acroFormsOnly) 
 		{
             BelleTor.Forms.Annotation formMerge = annotationField.CreateAnnotation(form, document, pgNo);
 			
@@ -92,7 +92,7 @@ namespace PdfMerging
 			return null;
 		}
 
-		Graphics.BelleTor.PdfObjectBase ceTe.BelleTor.Merger.Parser.IAnnotationInfo.GetAnnotation(bool include, int pgNo, bool copyAnnotsOnly) 
+		Graphics.BelleTor.PdfObjectBase ceTe.BelleTor.Merger.Parser.IAnnotationInfo.ParseAnnotation(bool include, int pgNo, bool copyAnnotsOnly) 
 		{
 			return null;
 		}

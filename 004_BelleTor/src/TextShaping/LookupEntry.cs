@@ -128,7 +128,7 @@ namespace TextShaping
             while (e.Idx < e.Len)
             {
                 var f = e.PeekGlyph(0);
-                if (c.usedGlyphs.amwb(f.CodePoint) && (f.Mask & a.MaskValue) != 0 && a.MatchesGlyph(f, a.MaxDepth) && MatchesAnySubtable(a, b, e))
+                if (c.usedGlyphs.Contains(f.CodePoint) && (f.Mask & a.MaskValue) != 0 && a.MatchesGlyph(f, a.MaxDepth) && MatchesAnySubtable(a, b, e))
                 { d = true; }
                 else { e.CopyAndAdvance(); }
             }
@@ -141,7 +141,7 @@ namespace TextShaping
             do
             {
                 var f = e.PeekGlyph(0);
-                if (c.usedGlyphs.amwb(f.CodePoint) && (f.Mask & a.MaskValue) != 0 && a.MatchesGlyph(f, a.MaxDepth) &&
+                if (c.usedGlyphs.Contains(f.CodePoint) && (f.Mask & a.MaskValue) != 0 && a.MatchesGlyph(f, a.MaxDepth) &&
                     MatchesAnySubtable(a, b, e)) { d = true; }
             } while (--e.Idx >= 0);
             return d;

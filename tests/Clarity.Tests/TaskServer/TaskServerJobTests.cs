@@ -70,11 +70,8 @@ namespace Clarity.Tests.TaskServer
 		}
 
 		// The core reads the host's settings again (TaskServerConfig.Read) to sign in for the task API and to
-		// find the cloud: it needs the settings file that the program names (TaskManagerHelper.ConfigFile).
-		private const string NeedsConfigFile = "Needs TaskManagerHelper.ConfigFile in the core (see the task server's Program.UseConfigFile)";
-		private const string NeedsCloudClaimFix = NeedsConfigFile + ", and CloudTaskManager.ClaimTasks2 reading its answer as the list of ids that it is";
-
-		[Fact(Skip = NeedsConfigFile)]
+		// find the cloud, from the settings file that the program names (TaskManagerHelper.ConfigFile).
+		[Fact]
 		public void Plugin_CreatesATask_ThroughTheTaskCreationApi()
 		{
 			var template = _fx.Queue(FileExportPlugin.Type, Model("Core.rvt"), ("Text", "x"));
@@ -88,7 +85,7 @@ namespace Clarity.Tests.TaskServer
 			Assert.Equal((FileExportPlugin.Type, "Tower.rvt", WebTaskStatus.New), (task.TypeName, task.Target, task.Status));
 		}
 
-		[Fact(Skip = NeedsCloudClaimFix)]
+		[Fact]
 		public void CloudTask_IsClaimedRun_AndItsZippedArtifactUploaded()
 		{
 			var cloudTask = new JObject

@@ -432,7 +432,7 @@ namespace RichText
                 // inherits and the form's signature output is Retain; or both inherit and the
                 // document output is Retain. In every other case certificateObjectId keeps its
                 // current value.
-                if (this.signature.Output == BelleTor.Forms.OutputMode.Retain || (this.signature.Output == BelleTor.Forms.OutputMode.Inherit && writer.Document.GetForm().SignatureFieldsOutput == BelleTor.Forms.OutputMode.Retain || this.signature.Output == BelleTor.Forms.OutputMode.Inherit && writer.Document.GetForm().SignatureFieldsOutput == BelleTor.Forms.OutputMode.Inherit && writer.Document.GetForm().Output == BelleTor.Forms.DocumentOutputMode.Retain))
+                if (this.signature.Output == BelleTor.Forms.OutputMode.Retain || (this.signature.Output == BelleTor.Forms.OutputMode.Inherit && writer.Document.GetFormSettings().SignatureFieldsOutput == BelleTor.Forms.OutputMode.Retain || this.signature.Output == BelleTor.Forms.OutputMode.Inherit && writer.Document.GetFormSettings().SignatureFieldsOutput == BelleTor.Forms.OutputMode.Inherit && writer.Document.GetFormSettings().Output == BelleTor.Forms.DocumentOutputMode.Retain))
                 {
                     this.certificateObjectId = writer.Resources.Add(new FormAppearance.SignatureDictionary(this.signingInformation, this.signature.Reason, this.signature.Location));
                 }
@@ -528,7 +528,7 @@ namespace RichText
             // The font is added to the form's resources before they are written, so the default
             // appearance can name it. The size is always 12.
             base.Form.NewResources.AddFont(this.signature.Font);
-            base.Form.WriteResources(writer);
+            base.Form.WriteDefaultResources(writer);
             base.Form.WriteDefaultAppearance(writer, this.signature.Font, 12f, this.signature.TextColor);
         }
         private void WriteAppearanceDictionary(Core.BelleTor.IO.PdfWriter writer)
@@ -571,7 +571,7 @@ namespace RichText
             // && binds tighter than ||. So either the field is visible and set to Retain, or the
             // form-level signature output resolves to Retain. The second alternative checks
             // neither Visible nor the field's own Output.
-            if (this.signature.Visible && this.signature.Output == BelleTor.Forms.OutputMode.Retain || (writer.Document.GetForm().SignatureFieldsOutput == BelleTor.Forms.OutputMode.Retain || writer.Document.GetForm().SignatureFieldsOutput == BelleTor.Forms.OutputMode.Inherit && writer.Document.GetForm().Output == BelleTor.Forms.DocumentOutputMode.Retain))
+            if (this.signature.Visible && this.signature.Output == BelleTor.Forms.OutputMode.Retain || (writer.Document.GetFormSettings().SignatureFieldsOutput == BelleTor.Forms.OutputMode.Retain || writer.Document.GetFormSettings().SignatureFieldsOutput == BelleTor.Forms.OutputMode.Inherit && writer.Document.GetFormSettings().Output == BelleTor.Forms.DocumentOutputMode.Retain))
             {
                 if (writer.Document.SigningCertificateInformation != null && !writer.Document.SigningCertificateInformation.DocumentTimestampingOnly && writer.Document.SigningCertificateInformation.FiledName == this.signature.Name)
                 {

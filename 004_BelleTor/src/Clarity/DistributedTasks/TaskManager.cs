@@ -10,7 +10,7 @@ using Clarity.Tasks.Helpers;
 using Clarity.DistributedTasks.Helpers;
 using System.Net;
 using Telsavia.Tasks;
-using ProjectItem = Telsavia.Tasks.ProjectItem;
+using ProjectItem = Telsavia.Tasks.RevitFile;
 using Clarity.DistributedTasks.TaskService;
 using Clarity.DistributedTasks.AdminService;
 using Clarity.DistributedTasks.ProjectService;

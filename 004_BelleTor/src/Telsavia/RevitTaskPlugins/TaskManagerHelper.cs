@@ -9,6 +9,9 @@ namespace Telsavia.RevitTaskPlugins
     {
         public delegate void LogFunction(string msg);
 
+        /// <summary>The settings file that the task server was started with; when set, it is read instead of the one under %ProgramData%.</summary>
+        public static string ConfigFile { get; set; }
+
         [System.ComponentModel.Description("ReleasedVersionUpdate")]
         public static Clarity.DistributedTasks.TaskServerConfig GetTaskManagerConfig(LogFunction log = null)
         {
@@ -18,7 +21,7 @@ namespace Telsavia.RevitTaskPlugins
             string major = assembly.GetName().Version.Major.ToString();
             string TaskServerFolderName = $"Clarity Task Server {major}";
             string commonAppPath = Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData);
-            string configFile = Path.Combine(commonAppPath, "VelbeDor Technologies", TaskServerFolderName, "ClarityTaskService.config");
+            string configFile = ConfigFile ?? Path.Combine(commonAppPath, "VelbeDor Technologies", TaskServerFolderName, "ClarityTaskService.config");
             // A missing file is logged only when a logger is passed in. The caller gets null in
             // either case.
             if (File.Exists(configFile))

@@ -32,6 +32,7 @@ namespace BelleTor.Merger.Forms
         private const int BackgroundColorKey = 135;       // BG (in MK)
         private const int WidgetName = 396773841;         // Widget
         private const int SignatureTypeName = 80487;      // Sig
+        private static readonly int ButtonTypeName = NameObjectBase.ComputeKey("Btn");
 
         private readonly AcroForm form;
         private readonly int objectNumber;
@@ -145,6 +146,10 @@ namespace BelleTor.Merger.Forms
             if (fieldType == SignatureTypeName)
             {
                 return new SignatureField(form, objectNumber, parent, dictionary);
+            }
+            if (fieldType == ButtonTypeName)
+            {
+                return new SourceFormField(form, objectNumber, parent, dictionary);
             }
             return new AnnotationField(form, objectNumber, parent, dictionary);
         }

@@ -36,7 +36,7 @@ namespace BelleTor.PageElements.Forms
             // segments.
             string[] _nameObj = Name.Split('.');
             string _name = _nameObj[_nameObj.Length - 1];
-            FieldCollection _node = writer.Document.GetParentFieldNode(_nameObj, _nameObj.Length - 1);
+            FieldCollection _node = writer.Document.GetFieldCollection(_nameObj, _nameObj.Length - 1);
             ListBoxWidget _list = GetListDictionary(_name, writer);
             Annotation _obj = _node[_name];
             if (_obj != null)
@@ -86,7 +86,7 @@ namespace BelleTor.PageElements.Forms
         {
             string[] _nameObj = Name.Split('.');
             string _name = _nameObj[_nameObj.Length - 1];
-            FieldCollection _node = writer.Document.GetParentFieldNode(_nameObj, _nameObj.Length - 1);
+            FieldCollection _node = writer.Document.GetFieldCollection(_nameObj, _nameObj.Length - 1);
             ListBoxWidget _list = GetListDictionary(_name, writer);
             Annotation _obj = _node[_name];
             if (_obj != null)

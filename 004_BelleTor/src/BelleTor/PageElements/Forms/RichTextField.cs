@@ -97,7 +97,7 @@ namespace BelleTor.PageElements.Forms
 
             string[] _nameObj = Name.Split('.');
             string _name = _nameObj[_nameObj.Length - 1];
-            FieldCollection _node = writer.Document.GetParentFieldNode(_nameObj, _nameObj.Length - 1);
+            FieldCollection _node = writer.Document.GetFieldCollection(_nameObj, _nameObj.Length - 1);
             FormFieldHost _richText = CreateRichTextWidget(_name, writer);
             Annotation _obj = _node[_name];
             if (_obj != null)
@@ -145,7 +145,7 @@ namespace BelleTor.PageElements.Forms
         {
             string[] _nameObj = Name.Split('.');
             string _name = _nameObj[_nameObj.Length - 1];
-            FieldCollection _node = writer.Document.GetParentFieldNode(_nameObj, _nameObj.Length - 1);
+            FieldCollection _node = writer.Document.GetFieldCollection(_nameObj, _nameObj.Length - 1);
             FormFieldHost _richText = CreateRichTextWidget(_name, writer);
             Annotation _obj = _node[_name];
             if (_obj != null)

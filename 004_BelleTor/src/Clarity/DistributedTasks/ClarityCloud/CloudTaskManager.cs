@@ -327,7 +327,7 @@ namespace Clarity.DistributedTasks.ClarityCloud
             request.RequestFormat = DataFormat.Json;
             request.AddJsonBody(tasks, "application/json");
 
-            var response = getRESTClient().Execute<ClaimTasksRequest>(request);
+            var response = getRESTClient().Execute(request);
 
             checkResponse("ClaimTasks", request, response, HttpStatusCode.OK);
 
@@ -559,7 +559,6 @@ namespace Clarity.DistributedTasks.ClarityCloud
 
                         var request = new RestRequest($"/Upload/{taskId}/Chunk", RestSharp.Method.Post) { Timeout = ClientBase2.RequestTimeout };
                         request.AddHeader("Content-Type", "multipart/form-data");
-                        request.AddHeader("Content-Length", bytes.Length.ToString());
                         // The range end is inclusive, so bytes 0 to 3,999,999 of 9,000,000 are
                         // sent as "bytes 0-3999999/9000000". An empty part gives an end one below
                         // its start.
@@ -636,7 +635,6 @@ namespace Clarity.DistributedTasks.ClarityCloud
 
                         var request = new RestRequest($"/Upload/{taskId}/Chunk", RestSharp.Method.Post) { Timeout = ClientBase2.RequestTimeout };
                         request.AddHeader("Content-Type", "multipart/form-data");
-                        request.AddHeader("Content-Length", bytes.Length.ToString());
                         request.AddHeader("Content-Range", "bytes " + start.ToString() + "-" + (start + bytes.Length - 1).ToString() + "/" + fileSize.ToString());
                         request.AddHeader("Part", part.ToString());
                         request.AddHeader("PartCount", fileChucks.ToString());

@@ -70,6 +70,18 @@ namespace Core.BelleTor.IO
 
         internal SignatureInfo SignatureInformation { get; set; }
 
+        /// <summary>
+        /// The glyph subset of the font being written; SetFontSubsetter makes a font's subset the
+        /// current one and returns it.
+        /// </summary>
+        internal Core.BelleTor.Text.FontSubset FontSubsetter { get; private set; }
+
+        internal Core.BelleTor.Text.FontSubset SetFontSubsetter(Core.BelleTor.Text.IFontResource font)
+        {
+            FontSubsetter = font.GetFontSubsetter();
+            return FontSubsetter;
+        }
+
         // Buffers the content writers write into; segments stay in memory until drawn.
 
         internal ChunkedBufferWriter ContentBuffer { get; } = new ChunkedBufferWriter(16384, null);

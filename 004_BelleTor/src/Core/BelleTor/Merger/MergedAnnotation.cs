@@ -135,7 +135,7 @@ internal class MergedAnnotation : IAnnotationInfo
 
         internal bool AttachmentFilePresent => hasAttachmentFile;
 
-        PdfObjectBase IAnnotationInfo.CreateAnnotation(PdfResources annotationActionProcessor, StructureElementTree structureElementTree, bool toBeAddedInStructTree, bool copyMCIDChecked, int numberOfStructElementForThisAnnot, bool copyStructElementForThisAnnot)
+        PdfObjectBase IAnnotationInfo.ParseAnnotation(PdfResources annotationActionProcessor, FieldCollection formFields, bool toBeAddedInStructTree, bool copyMCIDChecked, int numberOfStructElementForThisAnnot, bool copyStructElementForThisAnnot)
         {
                 if (copyMCIDChecked)
                 {
@@ -148,7 +148,7 @@ internal class MergedAnnotation : IAnnotationInfo
                 return annotationWrapper;
         }
 
-        PdfObjectBase IAnnotationInfo.CreateAnnotation(bool toBeAddedInStructTree, int numberOfStructElementForThisAnnot, bool copyStructElementForThisAnnot)
+        PdfObjectBase IAnnotationInfo.ParseAnnotation(bool toBeAddedInStructTree, int numberOfStructElementForThisAnnot, bool copyStructElementForThisAnnot)
         {
                 if (toBeAddedInStructTree)
                 {

@@ -1,5 +1,6 @@
 using Core.BelleTor.IO;
 using Core.BelleTor.Merger;
+using BelleTor.PageElements;
 
 namespace Graphics.BelleTor
 {

@@ -28,7 +28,7 @@ namespace Graphics.BelleTor
     /// its pages, outlines, page-label sections, security, version and licence level, and the
     /// catalog and info objects the writer asks it to draw.
     /// </summary>
-    internal class PdfResources
+    internal partial class PdfResources
     {
         private static readonly byte[] CatalogName = Name("Catalog");
         private static readonly byte[] PagesKey = Name("Pages");
