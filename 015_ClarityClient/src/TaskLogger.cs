@@ -7,6 +7,8 @@ using Autodesk.Revit.UI;
 using System.Collections.Concurrent;
 using System.ServiceModel;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
+using TaskEventLogEntry = Clarity.DistributedTasks.Proxies.ProgressLogEntry;
 
 namespace ClarityClient.Helpers
 {

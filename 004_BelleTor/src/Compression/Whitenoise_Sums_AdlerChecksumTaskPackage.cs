@@ -2,7 +2,10 @@ namespace Compression
 {
     internal enum CounterKind
     {
-        Kind0 = 0,
+        Default = 0,
+
+        // PngEncoder's name for the default strategy.
+        None = Default,
 
         Kind1 = 1,
 

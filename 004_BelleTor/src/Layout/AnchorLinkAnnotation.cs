@@ -79,7 +79,7 @@ namespace Layout
 			contentWriter.Annotations.Add(annotation);
 			// Tag must be set first, because the next line reads it back as the structure element.
 			annotation.Tag = tempTag;
-			((StructureElement)annotation.Tag).AddAnnotation(contentWriter, 0, annotation);
+			((StructureElement)annotation.Tag).BeginMarkedContent(contentWriter, 0, annotation);
 		}		
 
 		public void DrawAnnotation(PdfWriter writer)

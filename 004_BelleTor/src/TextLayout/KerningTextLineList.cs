@@ -987,7 +987,7 @@ namespace TextLayout
             // here.
             if (!endLine)
             {
-                canvas.EndMarkedContent();
+                PdfDocumentHelper.EndMarkedContent((ContentWriter)canvas);
                 canvas.Write_ET();
             }
         }

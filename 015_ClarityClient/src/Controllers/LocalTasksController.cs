@@ -14,6 +14,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Windows.Controls;
+using IRevitPlugin = Telsavia.RevitPluginAPI.IRevitTaskPlugin;
 
 namespace ClarityClient.Controllers
 {
@@ -101,7 +102,7 @@ namespace ClarityClient.Controllers
                 return false;
             }
 
-            Clarity.DistributedTasks.Task taskToProcess = Clarity.DistributedTasks.Task.CreateOnPremiseTask(webTask);
+            DistributedTask taskToProcess = DistributedTask.CreateOnPremiseTask(webTask);
             Telsavia.PluginAPI.Task task = new Telsavia.PluginAPI.Task(taskToProcess, new ClarityClient.Helpers.TaskLogger(_doc.Application, _manager, null, taskToProcess.Id));
             ITaskProcessor processor = taskProcessor[taskId];
 
@@ -185,7 +186,7 @@ namespace ClarityClient.Controllers
                 return 0;
             }
 
-            Clarity.DistributedTasks.Task taskToProcess = Clarity.DistributedTasks.Task.CreateOnPremiseTask(webTask);
+            DistributedTask taskToProcess = DistributedTask.CreateOnPremiseTask(webTask);
 
             // The host and SSL settings are handed to the task as temporary parameters, so
             // plug-ins can call back to the same server.
@@ -289,7 +290,7 @@ namespace ClarityClient.Controllers
             {
 
                 logView.WriteLine("Setting task errored");
-                taskToProcess.Status = TaskManagerConsts.TaskStatusEnum.Errored; //Mark method as Errored
+                taskToProcess.Status = TaskManagerConsts.TaskStatusEnum.Error; //Mark method as Errored
                 _manager.SetTaskInErrored(taskToProcess);
 
                 logView.WriteLine("Finalizing task");
@@ -364,7 +365,7 @@ namespace ClarityClient.Controllers
             {
                 // The bundled task assembly is found through a type it is known to contain, rather
                 // than by scanning files on disk.
-                Assembly asm = typeof(DWGExport).Assembly;
+                Assembly asm = typeof(NavisworksExport).Assembly;
                 if (asm == null)
                 {
                     log("Local processor assembly was not found.");

@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Clarity.DistributedTasks;
 using Clarity.DistributedTasks.Interfaces;
-using Telsavia.PluginAPI.PluginExtraData;
+using static Telsavia.PluginAPI.TaskRunOptions;
+using IUploadOnPrem = Clarity.DistributedTasks.Interfaces.IDestinationFileUploader;
 
 namespace ClarityClient.Controllers;
 
@@ -43,7 +44,7 @@ internal class ProcessOutputFiles
         _log?.Invoke($"There are {_outputFiles.Count} output files...");
         // Any task whose type name contains "BACKUP", in any case, uploads to the backup catalog;
         // all others upload to the regular catalog.
-        TaskManager.UploadDestinationEnum destination = _t.TypeName.ToUpper().Contains("BACKUP") ? TaskManager.UploadDestinationEnum.fromBackupCatalog : TaskManager.UploadDestinationEnum.fromCatalog;
+        TaskManager.UploadDestinationEnum destination = _t.TypeName.ToUpper().Contains("BACKUP") ? TaskManager.UploadDestinationEnum.Backups : TaskManager.UploadDestinationEnum.Artifacts;
 
         var curProc = "";
         // When the files already sit on the task's server, this call has already stripped the
@@ -72,7 +73,7 @@ internal class ProcessOutputFiles
 
             var folder = Path.GetDirectoryName(s);
 
-            if (destination == TaskManager.UploadDestinationEnum.fromCatalog)
+            if (destination == TaskManager.UploadDestinationEnum.Artifacts)
             {
                 // Folder keys are made relative: first the artifact path prefix is removed, then a
                 // temp-path folder ending in 18 digits is dropped.
@@ -160,7 +161,7 @@ internal class ProcessOutputFiles
         try
         {
             _log?.Invoke("Cleaning existing folder: " + pair.Key);
-            _manager.CleanUploadLocation(TaskManager.UploadDestinationEnum.fromCatalog, pair.Key);
+            _manager.CleanUploadLocation(TaskManager.UploadDestinationEnum.Artifacts, pair.Key);
         }
         catch (Exception e)
         {
@@ -206,7 +207,7 @@ internal class ProcessOutputFiles
             return;
         }
 
-        TaskManager.UploadDestinationEnum destination = _t.TypeName.ToUpper().Contains("BACKUP") ? TaskManager.UploadDestinationEnum.fromBackupCatalog : TaskManager.UploadDestinationEnum.fromCatalog;
+        TaskManager.UploadDestinationEnum destination = _t.TypeName.ToUpper().Contains("BACKUP") ? TaskManager.UploadDestinationEnum.Backups : TaskManager.UploadDestinationEnum.Artifacts;
 
         // Strip trailing slash for clean replacement
         var ap = artifactPath.TrimEnd(new char[] { '\\' });
@@ -218,7 +219,7 @@ internal class ProcessOutputFiles
         for (var i = 0; i < _t.OutputFiles.Count; i++)
         {
             _log?.Invoke("  Before: " +  _t.OutputFiles[i]);
-            if (destination == TaskManager.UploadDestinationEnum.fromCatalog)
+            if (destination == TaskManager.UploadDestinationEnum.Artifacts)
             {
                 _t.OutputFiles[i] = regex.Replace(_t.OutputFiles[i], ".");
             }

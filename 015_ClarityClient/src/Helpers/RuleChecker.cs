@@ -39,7 +39,7 @@ namespace ClarityClient.Helpers
         protected List<Curve> GetCurves(Element element1)
         {
             var curves = new List<Curve>();
-            Options geomOptions1 = new Options();  
+            Autodesk.Revit.DB.Options geomOptions1 = new Autodesk.Revit.DB.Options();  
             GeometryElement geomElement1 = element1.get_Geometry(geomOptions1);
             // get the edges of all the geometry
             foreach (GeometryObject geomObj in geomElement1)  

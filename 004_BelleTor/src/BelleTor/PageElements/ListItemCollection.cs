@@ -404,7 +404,7 @@ namespace BelleTor.PageElements
 			}
 			else
 			{
-				if (tag.IsContainer)
+				if (tag.IsStructureElement())
 				{
 					return (StructureElement) tag;
 				}

@@ -474,7 +474,7 @@ namespace BelleTor.PageElements
 				{
 					nestedTag = new StructureElement(StructureType.Paragraph, true);
 					Graphics.BelleTor.Attribute layoutAttribute = new Graphics.BelleTor.Attribute(AttributeOwner.Layout);
-					layoutAttribute.Populate(Writer, this);
+					layoutAttribute.AddLayoutRectangleAttribute(Writer, this);
 					nestedTag.AttributeLists.Add(layoutAttribute);
 					if (this.underline)
 					{

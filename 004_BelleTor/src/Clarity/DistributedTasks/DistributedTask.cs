@@ -31,6 +31,10 @@ namespace Clarity.DistributedTasks
 
 		internal static DistributedTask CreateOnPremiseTask(ScheduledTask task) => new DistributedTask(new TaskProxy(task), null);
 
+		/// <summary>A task as the central server's REST route /REST/Task/{id} gives it to the add-in (013's WebTask), read as the task service's task.</summary>
+		internal static DistributedTask CreateOnPremiseTask(CentralServerWebServices.Models.SOAP.WebTask task)
+			=> CreateOnPremiseTask(Newtonsoft.Json.JsonConvert.DeserializeObject<ScheduledTask>(Newtonsoft.Json.JsonConvert.SerializeObject(task)));
+
 		internal static DistributedTask CreateCloudTask(CloudTask task) => new DistributedTask(null, task);
 
 		/// <summary>The service's task, with this task's output files.</summary>
@@ -44,6 +48,9 @@ namespace Clarity.DistributedTasks
 		public IList<IRawTaskParameter> Parameters { get; }
 
 		public IList<IRawTaskParameter> GetTaskParameters() => Parameters;
+
+		/// <summary>Adds a parameter for this run only (the add-in's host and SSL for a local run); it is not sent back to the server.</summary>
+		public void AddTempParam(string name, string value) => Parameters.Add(new IRawTaskParameter(name, value));
 
 		/// <summary>The project id that the central server's project settings are kept under.</summary>
 		public string ClarityProjectId => ExternalProjectId;

@@ -55,6 +55,22 @@ namespace Clarity.SysUtils
 			using (WindowsIdentity.Impersonate(IntPtr.Zero))
 				File.Delete(path);
 		}
+
+		/// <summary>Path.Combine(folder, name), the folder made if it is not there.</summary>
+		public static string CombineAndCreate(string folder, string name)
+		{
+			var path = Path.Combine(folder, name);
+			Directory.CreateDirectory(path);
+			return path;
+		}
+
+		/// <summary>The folder of a path that may be longer than MAX_PATH (the "\\?\" prefix is kept off).</summary>
+		public static string PathGetDirectoryNameLongPath(string path)
+		{
+			const string longPrefix = @"\\?\";
+			var folder = Path.GetDirectoryName(path.StartsWith(longPrefix) ? path.Substring(longPrefix.Length) : path);
+			return folder;
+		}
 	}
 
 	internal static class NetworkConnections

@@ -110,6 +110,35 @@ namespace Graphics.BelleTor
 		}
 
 		/// <summary>
+		/// Default layout attributes of a page element: a block, with its bounding box when the
+		/// element has a position and a size.
+		/// </summary>
+		internal void AddLayoutRectangleAttribute(ContentWriter writer, PageElement element)
+		{
+			if (this["Placement"] == null)
+			{
+				this["Placement"] = "Block";
+			}
+			ISizedElement sized = element as ISizedElement;
+			if (sized != null)
+			{
+				SetBounds(writer, sized.X, sized.Y, sized.Width, sized.Height, false);
+			}
+		}
+
+		/// <summary>
+		/// Measures the entries left without a value from a page element's position and size.
+		/// </summary>
+		internal void afyh(PageElement element, ContentWriter writer)
+		{
+			ISizedElement sized = element as ISizedElement;
+			if (sized != null)
+			{
+				SetBounds(writer, sized.X, sized.Y, sized.Width, sized.Height, true);
+			}
+		}
+
+		/// <summary>
 		/// Default layout attributes of content drawn in the rectangle x, y, width, height.
 		/// </summary>
 		internal void afyn(ContentWriter writer, float x, float y, float width, float height)

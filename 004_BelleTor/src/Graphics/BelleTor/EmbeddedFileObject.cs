@@ -92,12 +92,12 @@ namespace Graphics.BelleTor
 			// When only attachments are AES encrypted, Length covers the 16-byte IV plus the data
 			// padded up to the next whole block. For 20 bytes that is 20 + 16 + 12 = 48. For 32
 			// bytes a full padding block is added, giving 32 + 16 + 16 = 64.
-			if (writer.Document.Security != null && writer.Document.Security.Encryption == EncryptionAlgorithm.Aes128Bit && writer.Document.Security.IsEncryptOnlyFileAttachments) {
+			if (writer.Document.Security != null && writer.Document.Security.Encryption == App.Pdf.Writing.EncryptionMethod.AESV2 && writer.Document.Security.IsEncryptOnlyFileAttachments) {
 				writer.WriteNumber(embeddedFile.FileData.Length + 16 + (16 - embeddedFile.FileData.Length % 16));
 			} else {
 				writer.WriteStreamLength(embeddedFile.FileData.Length);
 			}
-			if (writer.Document.Security != null && writer.Document.Security.Encryption == EncryptionAlgorithm.Aes128Bit && writer.Document.Security.IsEncryptOnlyFileAttachments) {
+			if (writer.Document.Security != null && writer.Document.Security.Encryption == App.Pdf.Writing.EncryptionMethod.AESV2 && writer.Document.Security.IsEncryptOnlyFileAttachments) {
 				writer.WriteName(Graphics.BelleTor.PdfObjectBase.FilterText);
 				writer.WriteArrayOpen();
 				// Crypt and Identity is for AES with standard collection filter
@@ -139,7 +139,7 @@ namespace Graphics.BelleTor
 			}
 			writer.WriteName(SizeName); // "Size"
 			// Size uses the same length rule as Length above.
-			if (writer.Document.Security != null && writer.Document.Security.Encryption == EncryptionAlgorithm.Aes128Bit && writer.Document.Security.IsEncryptOnlyFileAttachments) {
+			if (writer.Document.Security != null && writer.Document.Security.Encryption == App.Pdf.Writing.EncryptionMethod.AESV2 && writer.Document.Security.IsEncryptOnlyFileAttachments) {
 				writer.WriteNumber(embeddedFile.FileData.Length + 16 + (16 - embeddedFile.FileData.Length % 16));
 			} else {
 				writer.WriteStreamLength(embeddedFile.FileData.Length);
@@ -148,7 +148,7 @@ namespace Graphics.BelleTor
 			// End of Params
 			writer.WriteDictionaryClose();
 			// End of Stream Header
-			if (writer.Document.Security != null && writer.Document.Security.Encryption == EncryptionAlgorithm.Aes128Bit && writer.Document.Security.IsEncryptOnlyFileAttachments) {
+			if (writer.Document.Security != null && writer.Document.Security.Encryption == App.Pdf.Writing.EncryptionMethod.AESV2 && writer.Document.Security.IsEncryptOnlyFileAttachments) {
 				// The encrypted output has to match the length computed for Length.
 				writer.WriteStreamEncrypted(embeddedFile.FileData, embeddedFile.FileData.Length);
 			} else {

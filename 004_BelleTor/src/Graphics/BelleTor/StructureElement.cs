@@ -619,12 +619,12 @@ namespace Graphics.BelleTor
 				if (num == 0 || AttributeLists[0].Owner == AttributeOwner.UserProperties)
 				{
 					Attribute obj = new Attribute(AttributeOwner.Layout);
-					obj.afyn(element, writer);
+					obj.AddLayoutRectangleAttribute(writer, element);
 					AttributeLists.Add(obj);
 				}
 				else
 				{
-					((Attribute)AttributeLists[0]).afyn(element, writer);
+					((Attribute)AttributeLists[0]).AddLayoutRectangleAttribute(writer, element);
 				}
 			}
 			for (int i = 0; i < num; i++)
@@ -849,12 +849,12 @@ namespace Graphics.BelleTor
 				if (num == 0 || AttributeLists[0].Owner == AttributeOwner.UserProperties)
 				{
 					Attribute obj = new Attribute(AttributeOwner.Layout);
-					obj.afyn((PageElement)element, writer);
+					obj.AddLayoutRectangleAttribute(writer, (PageElement)element);
 					AttributeLists.Add(obj);
 				}
 				else
 				{
-					((Attribute)AttributeLists[0]).afyn((PageElement)element, writer);
+					((Attribute)AttributeLists[0]).AddLayoutRectangleAttribute(writer, (PageElement)element);
 				}
 			}
 			for (int i = 0; i < num; i++)

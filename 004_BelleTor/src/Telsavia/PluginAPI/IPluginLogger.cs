@@ -15,7 +15,7 @@ namespace Telsavia.PluginAPI
         /// <summary>
         /// The visible flag decides whether the message is shown as well as logged.
         /// </summary>
-        void Log(string message, bool visible);
+        void Log(string message, bool visible = false);
 
         /// <summary>
         /// Used only when supportsQATests is true.

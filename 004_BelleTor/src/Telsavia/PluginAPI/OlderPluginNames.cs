@@ -13,6 +13,9 @@ namespace Telsavia.PluginAPI
 		public Task(object taskToProxy) : base(taskToProxy) { }
 
 		public Task(object taskToProxy, ITaskLogger taskLogger, EnvironmentType envType) : base(taskToProxy, taskLogger, envType) { }
+
+		/// <summary>The older form, used inside Revit (the add-in's local task processing).</summary>
+		public Task(object taskToProxy, ITaskLogger taskLogger) : base(taskToProxy, taskLogger, EnvironmentType.Revit) { }
 	}
 
 	/// <summary>The older name of <see cref="PluginDescriptor"/>.</summary>

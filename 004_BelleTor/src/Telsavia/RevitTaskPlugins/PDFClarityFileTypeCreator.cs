@@ -3,7 +3,6 @@ using Autodesk.Revit.Exceptions;
 using Telsavia.PluginAPI;
 using Telsavia.RevitPluginAPI;
 using Telsavia.RevitTaskPlugins.Print_Helpers;
-using Index.ModelTranslationUtils.Common;
 using AD = Autodesk.Revit.DB;
 using System;
 using System.Collections.Generic;

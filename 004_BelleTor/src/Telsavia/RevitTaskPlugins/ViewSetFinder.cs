@@ -61,6 +61,33 @@ namespace Telsavia.RevitTaskPlugins
 			return result;
 		}
 
+		/// <summary>True when the last getViewsToPrint named a saved view/sheet set.</summary>
+		public bool UsesNamedSet => NamedSheetSet != null;
+		public ViewSheetSet NamedSheetSet { get; private set; }
+		public ViewSet NamedSet => NamedSheetSet?.Views;
+
+		/// <summary>
+		/// The printable views that a print task asks for: a saved view/sheet set by its name (then
+		/// UsesNamedSet), else the views and sheets named in the list.
+		/// </summary>
+		public IList<View> getViewsToPrint(string viewSpec)
+		{
+			NamedSheetSet = string.IsNullOrWhiteSpace(viewSpec) ? null : GetSpecificViewSheetSets(viewSpec.Trim(), false);
+			if (NamedSheetSet != null)
+				return NamedSheetSet.Views.Where(v => v.CanBePrinted).ToList();
+			return GetSpecifiedViews(viewSpec, false).ToList();
+		}
+
+		/// <summary>The saved view/sheet set of that name (any case), or null; logs its finding when asked.</summary>
+		public ViewSheetSet GetSpecificViewSheetSets(string name, bool logResult)
+		{
+			var set = new FilteredElementCollector(_doc).OfClass(typeof(ViewSheetSet)).Cast<ViewSheetSet>()
+				.FirstOrDefault(s => s.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
+			if (logResult)
+				_log?.Invoke(set == null ? $"No view/sheet set named '{name}' in {_title}." : $"Found view/sheet set '{name}' with {set.Views.Size} view(s).");
+			return set;
+		}
+
 		private static bool matches(View v, string name)
 		{
 			if (v.Name.Equals(name, StringComparison.OrdinalIgnoreCase))

@@ -1041,7 +1041,7 @@ namespace ClarityClient.Controllers.Space
         {
             var curves = new List<Curve>();
 
-            var options = new Options()
+            var options = new Autodesk.Revit.DB.Options()
             {
                 View = view
             };

@@ -13,7 +13,7 @@ namespace Autodesk.Revit.Exceptions
         public string Function { get; }
     }
 
-    public class ApplicationException : System.ApplicationException
+    public class ApplicationException : Exception
     {
         public ApplicationException(string message) : base(message) { }
         public ApplicationException(string message, Exception inner) : base(message, inner) { }

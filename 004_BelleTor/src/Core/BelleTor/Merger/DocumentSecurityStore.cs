@@ -25,7 +25,7 @@ namespace Core.BelleTor.Merger
 			{
 				// The switch compares the numeric value of the key name against fixed case
 				// numbers; a new key needs its matching number, not its text.
-				switch (e.Key.__ne6f50a213cca71416dfb4bac())
+				switch (e.Key.GetNameHash())
 				{
 					case 60239155:
 						PdfObject2 certificatesObject = e.Value.Resolve();
@@ -76,7 +76,7 @@ namespace Core.BelleTor.Merger
 			Dictionary<string, ValidationRecord> records = new Dictionary<string, ValidationRecord>();
 			for (EntryNode entry = vriDict.Head; entry != null; entry = entry.Next)
 			{
-				string key = entry.Key.__nf13521cbbe13f2a31f8d3020();
+				string key = entry.Key.GetName();
 				PdfObject2 value = entry.Value.Resolve();
 				if (value != null && value.PdfObjectType == CodeFlags.Dictionary)
 				{

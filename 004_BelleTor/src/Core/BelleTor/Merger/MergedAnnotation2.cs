@@ -74,28 +74,28 @@ namespace Core.BelleTor.Merger
 		/// <summary>
 		/// Gets a TextAnnotationType enumeration indicating the type of the text annotation.  
 		/// </summary>
-		public TextAnnotationType Type
+		public NoteIcon Type
 		{
 			get
 			{
 				switch ( name )
 				{
 					case "Comment":
-						return TextAnnotationType.Comment;
+						return NoteIcon.Comment;
 					case "Help":
-						return TextAnnotationType.Help;
+						return NoteIcon.Help;
 					case "Insert":
-						return TextAnnotationType.Insert;
+						return NoteIcon.Insert;
 					case "Key":
-						return TextAnnotationType.Key;
+						return NoteIcon.Key;
 					case "NewParagraph":
-						return TextAnnotationType.NewParagraph;
+						return NoteIcon.NewParagraph;
 					case "Note":
-						return TextAnnotationType.Note;
+						return NoteIcon.Note;
 					case "Paragraph":
-						return TextAnnotationType.Paragraph;
+						return NoteIcon.Paragraph;
 					default:
-						return TextAnnotationType.None;
+						return NoteIcon.None;
 				}
 			}
 		}

@@ -13,7 +13,7 @@ namespace Core.BelleTor.Merger
 		{
 			for (EntryNode e = vriDictObject.Head; e != null; e = e.Next)
 			{
-				switch (e.Key.__ne6f50a213cca71416dfb4bac())
+				switch (e.Key.GetNameHash())
 				{
 					case 941236:
 						PdfObject2 certificatesObject = e.Value.Resolve();
