@@ -71,9 +71,9 @@ namespace Fonts {
         /// Clears attachment chain and type for each of the first Len glyphs so positioning can
         /// start over without links left from earlier attachment.
         /// </summary>
-        internal void ResetAttachmentClasses(GlyphBuffer glyphs) {
+        internal void ResetAttachmentClasses(TextShaping.GlyphBuffer glyphs) {
             for (int len = glyphs.Len, i = 0; i < len; i++) {
-                glyphs.anin[i].Attach_chain = glyphs.anin[i].Attach_type = 0;
+                glyphs.Info[i].Attach_chain = glyphs.Info[i].Attach_type = 0;
             }
         }
 

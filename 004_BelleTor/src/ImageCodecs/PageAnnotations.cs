@@ -52,7 +52,7 @@ namespace ImageCodecs
                 {
                     if (pdfObjectTable[(IndirectReference)pdfArrayList[i]] != null)
                     {
-                        IAnnotationInfo tmp = pdfObjectTable[(IndirectReference)pdfArrayList[i]].bcra(this, i, documentLoader);
+                        IAnnotationInfo tmp = pdfObjectTable[(IndirectReference)pdfArrayList[i]].GetPageAnnotation(this, i, documentLoader);
                         if (tmp != null)
                         {
                             this.items[i] = tmp;
@@ -92,7 +92,7 @@ namespace ImageCodecs
                 if (this.items[i] is MergedAnnotation)
                 {
                     if (((MergedAnnotation)this.items[i]).AnnotationFormField)
-                        this.annotationFields.Add(pdfObjectTable[(IndirectReference)pdfArrayList[i]].bcrb((IndirectReference)pdfArrayList[i], pdfObjectTable.Document.Form));
+                        this.annotationFields.Add(pdfObjectTable[(IndirectReference)pdfArrayList[i]].CreateFormField((IndirectReference)pdfArrayList[i], pdfObjectTable.Document.Form));
 
                     // An annotation counts as an attachment at most once, however many files its
                     // own data holds.
@@ -226,7 +226,7 @@ namespace ImageCodecs
         /// <param name="removeAnnotations">Indicates whether the annotations should be retained or removed at the time of writing.</param>
         /// <param name="pageCount">Total number of pages in the document.</param>
         /// <param name="logicalStructure">Indicates whether the generation of a logical structure is enabled.</param>
-        internal void WriteAnnotations(PdfWriter formWriter, BelleTor.Forms.glj rootFormFields, bool retainFormFields, bool removeAnnotations, int pageCount, bool logicalStructure)
+        internal void WriteAnnotations(PdfWriter formWriter, BelleTor.Forms.FieldCollection rootFormFields, bool retainFormFields, bool removeAnnotations, int pageCount, bool logicalStructure)
         {
             // References are written in source order, so the output array keeps the relative order
             // of the input annotations.
@@ -246,15 +246,15 @@ namespace ImageCodecs
                             // Inherit and the document mode is Retain.
                             if (tmpAnnot is BelleTor.Forms.SignatureField)
                             {
-                                if (formWriter.Document.agxf().SignatureFieldsOutput == BelleTor.Forms.OutputMode.Retain ||
-                                    (formWriter.Document.agxf().SignatureFieldsOutput == BelleTor.Forms.OutputMode.Inherit &&
-                                     formWriter.Document.agxf().Output == BelleTor.Forms.DocumentOutputMode.Retain))
+                                if (formWriter.Document.GetFormSettings().SignatureFieldsOutput == BelleTor.Forms.OutputMode.Retain ||
+                                    (formWriter.Document.GetFormSettings().SignatureFieldsOutput == BelleTor.Forms.OutputMode.Inherit &&
+                                     formWriter.Document.GetFormSettings().Output == BelleTor.Forms.DocumentOutputMode.Retain))
                                     formWriter.WriteReference(tmpAnnot);
                             }
-                            else if (formWriter.Document.agxf().Output == BelleTor.Forms.DocumentOutputMode.Retain)
+                            else if (formWriter.Document.GetFormSettings().Output == BelleTor.Forms.DocumentOutputMode.Retain)
                                 formWriter.WriteReference(tmpAnnot);
                         }
-                        else if (formWriter.Document.agxf().Output == BelleTor.Forms.DocumentOutputMode.Retain)
+                        else if (formWriter.Document.GetFormSettings().Output == BelleTor.Forms.DocumentOutputMode.Retain)
                         {
                             if (!tmpAnnot.AnnotationFormField)
                                 formWriter.WriteReference(tmpAnnot);
@@ -310,7 +310,7 @@ namespace ImageCodecs
         /// <param name="removeAnnotations">Indicates whether the annotations should be retained or removed at the time of writing.</param>
         /// <param name="pageCount">Total number of pages in the document.</param>
         /// <param name="logicalStructure">Indicates whether the generation of a logical structure is enabled.</param>
-        internal void WriteAppearances(ContentWriter formWriter, BelleTor.Forms.glj rootFormFields, bool retainFormFields, bool removeAnnotations, int pageCount, bool logicalStructure)
+        internal void WriteAppearances(ContentWriter formWriter, BelleTor.Forms.FieldCollection rootFormFields, bool retainFormFields, bool removeAnnotations, int pageCount, bool logicalStructure)
         {
             for (int i = 0; i < this.items.Length; i += 1)
             {
@@ -320,9 +320,9 @@ namespace ImageCodecs
                     // WriteAnnotations. Other fields need the document mode to be Retain.
                     if (((FormFieldAnnotation)this.items[i]).FormField is SignatureField)
                     {
-                        if (formWriter.Document.agxf().SignatureFieldsOutput == BelleTor.Forms.OutputMode.Retain ||
-                             (formWriter.Document.agxf().Output == BelleTor.Forms.DocumentOutputMode.Retain &&
-                              formWriter.Document.agxf().SignatureFieldsOutput == BelleTor.Forms.OutputMode.Inherit))
+                        if (formWriter.Document.GetFormSettings().SignatureFieldsOutput == BelleTor.Forms.OutputMode.Retain ||
+                             (formWriter.Document.GetFormSettings().Output == BelleTor.Forms.DocumentOutputMode.Retain &&
+                              formWriter.Document.GetFormSettings().SignatureFieldsOutput == BelleTor.Forms.OutputMode.Inherit))
                         {
                             // The annotation is produced again here, with the same arguments as in
                             // WriteAnnotations, before its appearance is written.
@@ -331,7 +331,7 @@ namespace ImageCodecs
                                 ((BelleTor.Forms.Annotation)tmpAnnot).__n07ed12d70132b32d3f71f867(formWriter);
                         }
                     }
-                    else if (formWriter.Document.agxf().Output == BelleTor.Forms.DocumentOutputMode.Retain)
+                    else if (formWriter.Document.GetFormSettings().Output == BelleTor.Forms.DocumentOutputMode.Retain)
                     {
                         PdfObjectBase tmpAnnot = this.items[i].ParseAnnotation(formWriter.Document, rootFormFields, retainFormFields, removeAnnotations, pageCount, logicalStructure);
                         if (tmpAnnot is BelleTor.Forms.Annotation)
@@ -342,7 +342,7 @@ namespace ImageCodecs
 
             // Appearances of annotation-level form fields are written only when forms are
             // retained. Null entries in the list are skipped.
-            if (formWriter.Document.agxf().Output == BelleTor.Forms.DocumentOutputMode.Retain)
+            if (formWriter.Document.GetFormSettings().Output == BelleTor.Forms.DocumentOutputMode.Retain)
             {
                 foreach (AnnotationField tmp in this.AnnotationFields)
                 {

@@ -37,7 +37,7 @@ namespace OpenTypeLayout {
 			this.matchPositions = new int[64];
 		}
 		
-		bool ISubTable.ContainsGlyph(int glyph)
+		bool ISubTable.IsApplicable(int glyph)
 		{
 			return this.coveredGlyphs.Contains(glyph);
 		}
@@ -118,11 +118,11 @@ namespace OpenTypeLayout {
 		bool ISubTable.Apply2(LookupContext context)
 		{
 			this.LoadInputClassDef();
-			GlyphBuffer buffer = context.Shape_context.Buffer;
+			TextShaping.GlyphBuffer buffer = context.Shape_context.Buffer;
 			int codePoint = buffer.PeekGlyph(0).CodePoint;
 			int idx = buffer.Idx;
 			int coverageIndex = this.coverage.GetCoverageIndex(codePoint);
-			int glyphClass = this.inputClassDef.GetGlyphClass(codePoint);
+			int glyphClass = this.inputClassDef.GetClass(codePoint);
 			if (coverageIndex != -1 && glyphClass != -1) {
 				this.LoadBacktrackClassDef();
 				this.LoadLookAheadClassDef();
@@ -141,7 +141,7 @@ namespace OpenTypeLayout {
 						CoverageContextFormat3Subtable.MatchSequence(context, inputCount, buffer, out length, ref this.matchPositions);
 						int matched = 0;
 						for (int j = 0; j < rule.Inputs.Length; j++) {
-							if (rule.Inputs[j] != this.inputClassDef.GetGlyphClass(buffer.Info[this.matchPositions[j]].CodePoint)) {
+							if (rule.Inputs[j] != this.inputClassDef.GetClass(buffer.Info[this.matchPositions[j]].CodePoint)) {
 								break;
 							}
 							matched++;
@@ -149,7 +149,7 @@ namespace OpenTypeLayout {
 						if (matched == rule.Inputs.Length) {
 							matched = 0;
 							for (int k = 0; k < rule.Backtracks.Length; k++) {
-								if (rule.Backtracks[k] != this.backtrackClassDef.GetGlyphClass(buffer.Info[idx - 1 - k].CodePoint)) {
+								if (rule.Backtracks[k] != this.backtrackClassDef.GetClass(buffer.Info[idx - 1 - k].CodePoint)) {
 									break;
 								}
 								matched++;
@@ -158,7 +158,7 @@ namespace OpenTypeLayout {
 								matched = 0;
 								for (int l = 0; l < rule.LookAheads.Length; l++) {
 									int position = idx + rule.Inputs.Length + l;
-									if (rule.LookAheads[l] != this.lookAheadClassDef.GetGlyphClass(buffer.Info[position].CodePoint)) {
+									if (rule.LookAheads[l] != this.lookAheadClassDef.GetClass(buffer.Info[position].CodePoint)) {
 										break;
 									}
 									matched++;

@@ -26,7 +26,7 @@ namespace OpenTypeLayout
       matchPositions = new int[64];
     }
 
-    bool ISubTable.ContainsGlyph(int glyph)
+    bool ISubTable.IsApplicable(int glyph)
     {
       return glyphSet.Contains(glyph);
     }
@@ -34,7 +34,7 @@ namespace OpenTypeLayout
     bool ISubTable.ApplyBackward2(TextShaping.GlyphRun run)
     {
       LoadInputClassDef();
-      return coverage.IndexOf(run.Glyphs[0]) != -1 && inputClassDef.GetClass(run.Glyphs[0]) != -1;
+      return coverage.GetCoverageIndex(run.Glyphs[0]) != -1 && inputClassDef.GetClass(run.Glyphs[0]) != -1;
     }
 
     int ISubTable.SubTableSubFormat
@@ -53,7 +53,7 @@ namespace OpenTypeLayout
       int num = table.ReadUInt16(index);
       if (num == 0)
         return;
-      backtrackClassDef = LookupSubtableFactory.ReadClassDefinition(offset + num, table);
+      backtrackClassDef = LookupSubtableFactory.CreateClassDefinition(offset + num, table);
     }
 
     private void LoadInputClassDef()
@@ -62,7 +62,7 @@ namespace OpenTypeLayout
         return;
       int index = offset + 6;
       int num = offset + table.ReadUInt16(index);
-      inputClassDef = LookupSubtableFactory.ReadClassDefinition(num, table);
+      inputClassDef = LookupSubtableFactory.CreateClassDefinition(num, table);
     }
 
     private void LoadLookaheadClassDef()
@@ -73,7 +73,7 @@ namespace OpenTypeLayout
       int num = table.ReadUInt16(index);
       if (num == 0)
         return;
-      lookaheadClassDef = LookupSubtableFactory.ReadClassDefinition(offset + num, table);
+      lookaheadClassDef = LookupSubtableFactory.CreateClassDefinition(offset + num, table);
     }
 
     private void LoadRuleSets()
@@ -99,7 +99,7 @@ namespace OpenTypeLayout
       TextShaping.GlyphBuffer buffer = context.Shape_context.Buffer;
       int codePoint = buffer.PeekGlyph(0).CodePoint;
       int position = buffer.Idx;
-      int index1 = coverage.IndexOf(codePoint);
+      int index1 = coverage.GetCoverageIndex(codePoint);
       int index2 = inputClassDef.GetClass(codePoint);
       if (index1 != -1 && index2 != -1)
       {
@@ -161,7 +161,7 @@ namespace OpenTypeLayout
         return;
       int index = offset + 2;
       int num = offset + table.ReadUInt16(index);
-      coverage = LookupSubtableFactory.ReadCoverage(num, table);
+      coverage = LookupSubtableFactory.CreateCoverage(num, table);
     }
   }
 }

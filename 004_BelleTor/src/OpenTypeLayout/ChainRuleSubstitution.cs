@@ -31,7 +31,7 @@ namespace OpenTypeLayout {
 			this.matchPositions = new int[64];
 		}
 		
-		bool ISubTable.ContainsGlyph(int glyph)
+		bool ISubTable.IsApplicable(int glyph)
 		{
 			return this.coveredGlyphs.Contains(glyph);
 		}
@@ -70,7 +70,7 @@ namespace OpenTypeLayout {
 
 		bool ISubTable.Apply2(LookupContext context)
 		{
-			GlyphBuffer buffer = context.Shape_context.Buffer;
+			TextShaping.GlyphBuffer buffer = context.Shape_context.Buffer;
 			int coverageIndex = this.coverage.GetCoverageIndex(buffer.PeekGlyph(0).CodePoint);
 			int idx = buffer.Idx;
 			if (coverageIndex > -1) {

@@ -23,7 +23,7 @@ namespace OpenTypeLayout
       matchPositions = new int[64];
     }
 
-    bool ISubTable.ContainsGlyph(int glyph)
+    bool ISubTable.IsApplicable(int glyph)
     {
       return glyphSet.Contains(glyph);
     }
@@ -42,7 +42,7 @@ namespace OpenTypeLayout
       if (coverage != null)
         return;
       int index = offset + table.ReadUInt16(num1);
-      coverage = LookupSubtableFactory.ReadCoverage(index, table);
+      coverage = LookupSubtableFactory.CreateCoverage(index, table);
     }
 
     bool ISubTable.Apply2(TextShaping.LookupContext context)
@@ -50,7 +50,7 @@ namespace OpenTypeLayout
       int index = offset;
       int index1 = index + 4;
       TextShaping.GlyphBuffer buffer = context.Shape_context.Buffer;
-      int index2 = coverage.IndexOf(buffer.PeekGlyph(0).CodePoint);
+      int index2 = coverage.GetCoverageIndex(buffer.PeekGlyph(0).CodePoint);
       int position = buffer.Idx;
       if (index2 > -1)
       {

@@ -23,7 +23,7 @@ namespace OpenTypeLayout
       matchPositions = new int[64];
     }
 
-    bool ISubTable.ContainsGlyph(int glyph)
+    bool ISubTable.IsApplicable(int glyph)
     {
       return glyphSet.Contains(glyph);
     }
@@ -35,7 +35,7 @@ namespace OpenTypeLayout
       int index1 = offset;
       int coverageOffset = index1 + 2;
       int index2 = index1 + table.ReadUInt16(coverageOffset);
-      coverage = LookupSubtableFactory.ReadCoverage(index2, table);
+      coverage = LookupSubtableFactory.CreateCoverage(index2, table);
     }
 
     private void LoadRuleSets()
@@ -59,7 +59,7 @@ namespace OpenTypeLayout
       TextShaping.GlyphBuffer buffer = context.Shape_context.Buffer;
       int codePoint = buffer.PeekGlyph(0).CodePoint;
       int position = buffer.Idx;
-      int coverageIndex = coverage.IndexOf(codePoint);
+      int coverageIndex = coverage.GetCoverageIndex(codePoint);
       if (coverageIndex <= -1)
         return false;
       LoadRuleSets();

@@ -24,7 +24,7 @@ namespace OpenTypeLayout
       matchPositions = new int[64];
     }
 
-    bool ISubTable.ContainsGlyph(int glyph)
+    bool ISubTable.IsApplicable(int glyph)
     {
       return glyphSet.Contains(glyph);
     }
@@ -36,7 +36,7 @@ namespace OpenTypeLayout
       int index1 = offset;
       int coverageOffset = index1 + 2;
       int index2 = index1 + table.ReadUInt16(coverageOffset);
-      coverage = LookupSubtableFactory.ReadCoverage(index2, table);
+      coverage = LookupSubtableFactory.CreateCoverage(index2, table);
     }
 
     private void LoadClassSets()
@@ -45,7 +45,7 @@ namespace OpenTypeLayout
         return;
       int index1 = offset + 4;
       int index2 = offset + table.ReadUInt16(index1);
-      classDef = LookupSubtableFactory.ReadClassDefinition(index2, table);
+      classDef = LookupSubtableFactory.CreateClassDefinition(index2, table);
       index1 += 2;
       int num = table.ReadUInt16(index1);
       index1 += 2;
@@ -64,7 +64,7 @@ namespace OpenTypeLayout
       TextShaping.GlyphBuffer buffer = context.Shape_context.Buffer;
       int codePoint = buffer.PeekGlyph(0).CodePoint;
       int position = buffer.Idx;
-      if (coverage.IndexOf(codePoint) <= -1)
+      if (coverage.GetCoverageIndex(codePoint) <= -1)
         return false;
       LoadClassSets();
       int index1 = classDef.GetClass(codePoint);
@@ -76,7 +76,7 @@ namespace OpenTypeLayout
         PosClassRule rule = classSet.PosClassRules[index2];
         if (position + rule.inputGlyphs.Length < buffer.Len)
         {
-          TextShaping.ContextMatcher matcher = context.InputSet;
+          TextShaping.ContextMatcher matcher = context.ForwardSet;
           matcher.Reset(buffer.Idx, rule.inputGlyphs.Length, false);
           bool flag = true;
           for (int index3 = 0; index3 < rule.inputGlyphs.Length; ++index3)

@@ -48,7 +48,7 @@ namespace OpenTypeLayout {
 			this.matchPositions = new int[64];
 		}
 		
-		bool ISubTable.ContainsGlyph(int glyph)
+		bool ISubTable.IsApplicable(int glyph)
 		{
 			return this.coveredGlyphs.Contains(glyph);
 		}
@@ -121,7 +121,7 @@ namespace OpenTypeLayout {
 
 		bool ISubTable.Apply2(LookupContext context)
 		{
-			GlyphBuffer buffer = context.Shape_context.Buffer;
+			TextShaping.GlyphBuffer buffer = context.Shape_context.Buffer;
 			int idx = buffer.Idx;
 			if (idx - this.backtrackCount < 0) {
 				return false;
@@ -193,7 +193,7 @@ namespace OpenTypeLayout {
 		
 		internal static bool ApplyLookupRecords(LookupContext context, int count, int[] matchPositions, int recordCount, SubstLookupRecord[] records, int matchLength)
 		{
-			GlyphBuffer buffer = context.Shape_context.Buffer;
+			TextShaping.GlyphBuffer buffer = context.Shape_context.Buffer;
 			int start = buffer.CurrentPosition();
 			int end = start + matchLength;
 			int shift = start - buffer.Idx;

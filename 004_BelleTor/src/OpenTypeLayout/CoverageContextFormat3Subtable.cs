@@ -35,7 +35,7 @@ namespace OpenTypeLayout
       matchPositions = new int[64];
     }
 
-    bool ISubTable.ContainsGlyph(int glyph)
+    bool ISubTable.IsApplicable(int glyph)
     {
       return glyphSet.Contains(glyph);
     }
@@ -51,7 +51,7 @@ namespace OpenTypeLayout
       {
         int index4 = offset + table.ReadUInt16(index2);
         index2 += 2;
-        backtrackCoverages[index3] = LookupSubtableFactory.ReadCoverage(index4, table);
+        backtrackCoverages[index3] = LookupSubtableFactory.CreateCoverage(index4, table);
       }
     }
 
@@ -66,7 +66,7 @@ namespace OpenTypeLayout
       {
         int index4 = offset + table.ReadUInt16(index2);
         index2 += 2;
-        inputCoverages[index3] = LookupSubtableFactory.ReadCoverage(index4, table);
+        inputCoverages[index3] = LookupSubtableFactory.CreateCoverage(index4, table);
       }
     }
 
@@ -81,7 +81,7 @@ namespace OpenTypeLayout
       {
         int index4 = offset + table.ReadUInt16(index2);
         index2 += 2;
-        lookaheadCoverages[index3] = LookupSubtableFactory.ReadCoverage(index4, table);
+        lookaheadCoverages[index3] = LookupSubtableFactory.CreateCoverage(index4, table);
       }
     }
 
@@ -126,7 +126,7 @@ namespace OpenTypeLayout
       GlyphInfo[] info = buffer.Info;
       for (int index = 0; index < inputCount; ++index)
       {
-        if (inputCoverages[index].IndexOf(info[matchPositions[index]].CodePoint) == -1)
+        if (inputCoverages[index].GetCoverageIndex(info[matchPositions[index]].CodePoint) == -1)
           return false;
       }
       if (backtrackCount > 0)
@@ -143,7 +143,7 @@ namespace OpenTypeLayout
           if (!matcher.PreviousMatch())
             return false;
           index = matcher.Position;
-          if (backtrackCoverages[backtrackIndex].IndexOf(buffer.Out_info[index].CodePoint) == -1)
+          if (backtrackCoverages[backtrackIndex].GetCoverageIndex(buffer.Out_info[index].CodePoint) == -1)
             return false;
           ++backtrackIndex;
         }
@@ -162,7 +162,7 @@ namespace OpenTypeLayout
           if (!matcher.NextMatch())
             return false;
           index1 = matcher.Position;
-          if (lookaheadCoverages[index2].IndexOf(info[index1].CodePoint) == -1)
+          if (lookaheadCoverages[index2].GetCoverageIndex(info[index1].CodePoint) == -1)
             return false;
           ++index1;
         }
@@ -178,7 +178,7 @@ namespace OpenTypeLayout
       matchLength = 0;
       if (count > matchPositions.Length)
         return false;
-      TextShaping.ContextMatcher matcher = context.InputSet;
+      TextShaping.ContextMatcher matcher = context.ForwardSet;
       matcher.Reset(buffer.Idx, count - 1, true);
       int ligatureId = TextShaping.GlyphInfoHelper.GetLigatureId(buffer.PeekGlyph(0));
       int ligatureComponent = TextShaping.GlyphInfoHelper.GetLigatureComponent(buffer.PeekGlyph(0));
@@ -289,7 +289,7 @@ namespace OpenTypeLayout
         return false;
       for (int index = 0; index < inputCoverages.Length; ++index)
       {
-        if (inputCoverages[index].IndexOf(run.Glyphs[index]) == -1)
+        if (inputCoverages[index].GetCoverageIndex(run.Glyphs[index]) == -1)
           return false;
       }
       return true;

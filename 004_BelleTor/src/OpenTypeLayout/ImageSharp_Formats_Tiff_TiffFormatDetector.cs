@@ -11,25 +11,28 @@ namespace OpenTypeLayout
         int Format { get; }
     }
 
+    /// <summary>
+    /// GPOS lookup type (1-9), named as LookupTable.CreateGposSubTable uses it.
+    /// </summary>
     internal enum GlyphFormat
     {
-        Format1 = 1,
+        Simple = 1,
 
-        Format2 = 2,
+        Cursive = 2,
 
-        Format3 = 3,
+        MarkToBase = 3,
 
-        Format4 = 4,
+        MarkToLigature = 4,
 
-        Format5 = 5,
+        MarkToCombining = 5,
 
-        Format6 = 6,
+        ContextPositioning = 6,
 
-        Format7 = 7,
+        ChainContext = 7,
 
-        Format8 = 8,
+        Extension = 8,
 
-        Format9 = 9
+        ReverseChainingContext = 9
     }
 
     internal interface ISubTable
@@ -43,34 +46,40 @@ namespace OpenTypeLayout
         bool IsApplicable(int glyphId);
     }
 
+    /// <summary>
+    /// GSUB lookup type (1-8), named as LookupTable.CreateGsubSubTable uses it.
+    /// </summary>
     internal enum CmapFormat
     {
-        Format1 = 1,
+        Simple = 1,
 
-        Format2 = 2,
+        MarkToBase = 2,
 
-        Format3 = 3,
+        Cursive = 3,
 
-        Format4 = 4,
+        MarkToLigature = 4,
 
-        Format5 = 5,
+        ContextPositioning = 5,
 
-        Format6 = 6,
+        ChainContentPosition = 6,
 
-        Format7 = 7,
+        Extension = 7,
 
-        Format8 = 8
+        MarkToMark = 8
     }
 
+    /// <summary>
+    /// GDEF glyph class.
+    /// </summary>
     internal enum NameFormat
     {
         Value0 = 0,
 
-        Value1 = 1,
+        Base = 1,
 
-        Value2 = 2,
+        Ligature = 2,
 
-        Value3 = 3,
+        Mark = 3,
 
         Value4 = 4
     }
@@ -98,9 +107,12 @@ namespace OpenTypeLayout
         Flag128 = 128
     }
 
+    /// <summary>
+    /// A class definition table (ClassFormat1Table, ClassFormat2Table).
+    /// </summary>
     internal interface ICoverage
     {
-        int GetCoverageIndex(int glyphId);
+        int GetClass(int glyphId);
     }
 
     [Flags]
@@ -112,7 +124,7 @@ namespace OpenTypeLayout
 
         Flag4 = 4,
 
-        Flag8 = 8,
+        AddAtEnd = 8,
 
         /// <summary>
         /// Mask14 covers bits 2, 4 and 8 together; Mask224 covers bits 32, 64 and 128; Mask65280
@@ -129,15 +141,18 @@ namespace OpenTypeLayout
 
     internal enum ScriptKind
     {
-        Kind0 = 0,
+        None = 0,
 
-        Kind1 = 1,
+        Blocked = 1,
 
-        Kind2 = 2
+        Allowed = 2
     }
 
+    /// <summary>
+    /// A coverage table (CoverageFormat1, CoverageFormat2).
+    /// </summary>
     internal interface IClassDef
     {
-        int GetClass(int glyphId);
+        int GetCoverageIndex(int glyphId);
     }
 }

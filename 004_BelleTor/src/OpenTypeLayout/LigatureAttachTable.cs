@@ -12,7 +12,7 @@ namespace OpenTypeLayout
         int num1 = table.ReadUInt16(offset);
         offset += 2;
         if (num1 > 0)
-          ligatureAnchors[index] = LookupSubtableFactory.ReadAnchor(baseOffset + num1, table);
+          ligatureAnchors[index] = LookupSubtableFactory.CreateAnchor(baseOffset + num1, table);
       }
     }
 

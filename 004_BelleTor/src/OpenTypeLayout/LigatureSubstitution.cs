@@ -28,7 +28,7 @@ namespace OpenTypeLayout {
 			}
 		}
 		
-		bool ISubTable.ContainsGlyph(int glyph)
+		bool ISubTable.IsApplicable(int glyph)
 		{
 			return this.coveredGlyphs.Contains(glyph);
 		}

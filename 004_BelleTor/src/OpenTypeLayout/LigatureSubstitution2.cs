@@ -23,7 +23,7 @@ namespace OpenTypeLayout
             matchIndices = new int[64];
         }
 
-        bool ISubTable.IsCovered(int codePoint)
+        bool ISubTable.IsApplicable(int codePoint)
         {
             return coveredGlyphs.Contains(codePoint);
         }
@@ -33,7 +33,7 @@ namespace OpenTypeLayout
             if (coverage == null)
             {
                 int coverageOffset = subtableStart + gsubTable.ReadUInt16(subtableStart + 2);
-                coverage = LookupSubtableFactory.ReadCoverage(coverageOffset, gsubTable);
+                coverage = LookupSubtableFactory.CreateCoverage(coverageOffset, gsubTable);
             }
         }
 
@@ -97,7 +97,7 @@ namespace OpenTypeLayout
 
         bool ISubTable.Apply2(LookupContext context)
         {
-            GlyphBuffer buff = context.Shape_context.Buffer;
+            TextShaping.GlyphBuffer buff = context.Shape_context.Buffer;
             int startIndex = buff.Idx;
 
             int coverageIndex = coverage.GetCoverageIndex(buff.PeekGlyph(0).CodePoint);
@@ -152,7 +152,7 @@ namespace OpenTypeLayout
 
         static bool ApplyLigature(LookupContext context, int matchCount, int[] matchPositions, int idxToLast, int ligGlyph, int comCount)
         {
-            GlyphBuffer buffer = context.Shape_context.Buffer;
+            TextShaping.GlyphBuffer buffer = context.Shape_context.Buffer;
             buffer.MergeOutputRange(buffer.Idx, buffer.Idx + idxToLast);
             bool isMark = GlyphInfoHelper.HasGlyphFlag2(buffer.Info[matchPositions[0]]);
             bool isBaseChar = GlyphInfoHelper.HasGlyphFlag8(buffer.Info[matchPositions[0]]);

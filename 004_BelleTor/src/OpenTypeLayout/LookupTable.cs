@@ -200,7 +200,7 @@ namespace OpenTypeLayout
         {
             for (int i = 0; i < SubTables.Length; ++i)
             {
-                if (SubTables[i].IsCovered(context.Shape_context.Buffer.PeekGlyph(0).CodePoint)
+                if (SubTables[i].IsApplicable(context.Shape_context.Buffer.PeekGlyph(0).CodePoint)
                     && SubTables[i].Apply2(context))
                 {
                     return true;

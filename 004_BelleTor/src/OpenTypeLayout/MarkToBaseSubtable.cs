@@ -21,7 +21,7 @@ namespace OpenTypeLayout
             }
         }
 
-        bool ISubTable.IsCovered(int locodePointKey)
+        bool ISubTable.IsApplicable(int locodePointKey)
         {
             return coveredGlyphs.Contains(locodePointKey);
         }
@@ -33,7 +33,7 @@ namespace OpenTypeLayout
                 int offset = subtableStart;
                 offset = offset + 2;
                 int coverageOffset = subtableStart + gposTable.ReadUInt16(offset);
-                markCoverage = LookupSubtableFactory.ReadCoverage(coverageOffset, gposTable);
+                markCoverage = LookupSubtableFactory.CreateCoverage(coverageOffset, gposTable);
             }
         }
 
@@ -51,7 +51,7 @@ namespace OpenTypeLayout
                 offset = offset + 2;
                 int baseArrayOffset = subtableStart + gposTable.ReadUInt16(offset);
 
-                baseCoverage = LookupSubtableFactory.ReadCoverage(baseCoverageOffset, gposTable);
+                baseCoverage = LookupSubtableFactory.CreateCoverage(baseCoverageOffset, gposTable);
                 markArray = new MarkArray(markArrayOffset, gposTable);
                 baseArray = new AnchorMatrix(baseArrayOffset, markClassCount, gposTable);
 
@@ -76,7 +76,7 @@ namespace OpenTypeLayout
             if (mark1Cov > -1 && context.Shape_context.Buffer.Idx != 0)
             {
                 // Look backwards for a good base glyph.
-                ContextMatcher backW = context.Matcher;
+                ContextMatcher backW = context.ForwardSet;
                 backW.Reset(context.Shape_context.Buffer.Idx, 1, false);
                 backW.SetLookupFlag(ClassFlags.AddAtEnd);
 

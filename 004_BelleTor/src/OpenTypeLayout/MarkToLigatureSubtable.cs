@@ -19,7 +19,7 @@ namespace OpenTypeLayout
             }
         }
 
-        bool ISubTable.IsCovered(int locodePointKey)
+        bool ISubTable.IsApplicable(int locodePointKey)
         {
             return coveredGlyphs.Contains(locodePointKey);
         }
@@ -31,7 +31,7 @@ namespace OpenTypeLayout
                 int offset = subtableStart;
                 offset = offset + 2;
                 int coverageOffset = gposTable.ReadUInt16(offset);
-                markCoverage = LookupSubtableFactory.ReadCoverage(subtableStart + coverageOffset, gposTable);
+                markCoverage = LookupSubtableFactory.CreateCoverage(subtableStart + coverageOffset, gposTable);
             }
         }
 
@@ -43,7 +43,7 @@ namespace OpenTypeLayout
                 offset = offset + 4;
                 int locidx0 = gposTable.ReadUInt16(offset);
                 offset = offset + 2;
-                ligatureCoverage = LookupSubtableFactory.ReadCoverage(subtableStart + locidx0, gposTable);
+                ligatureCoverage = LookupSubtableFactory.CreateCoverage(subtableStart + locidx0, gposTable);
                 markClassCount = (ushort)gposTable.ReadUInt16(offset);
                 offset = offset + 2;
                 int locidx1 = gposTable.ReadUInt16(offset);
@@ -75,7 +75,7 @@ namespace OpenTypeLayout
                 LoadTables();
 
                 // Look backwards for a good base glyph.
-                ContextMatcher backW = context.Matcher;
+                ContextMatcher backW = context.ForwardSet;
                 backW.Reset(context.Shape_context.Buffer.Idx, 1, false);
                 backW.SetLookupFlag(ClassFlags.AddAtEnd);
 

@@ -33,7 +33,7 @@ namespace OpenTypeLayout
 		}
 
 		// check if glyphs is covered in the coverage table
-		bool ISubTable.Contains2(int glyphId)
+		bool ISubTable.IsApplicable(int glyphId)
 		{
 			return coveredGlyphs.Contains(glyphId);
 		}
@@ -82,7 +82,7 @@ namespace OpenTypeLayout
 			// check if these glyphs is covered in Coverage table
 			for (int i = 0; i < coverages.Length; i++)
 			{
-				if (coverages[i].GetCoverageIndex(buffer.GlyphInfos[matchPositions[i]].CodePoint) == -1)
+				if (coverages[i].GetCoverageIndex(buffer.Info[matchPositions[i]].CodePoint) == -1)
 				{
 					return false;
 				}
@@ -133,7 +133,7 @@ namespace OpenTypeLayout
 		}
 
 		// check if glyphs is covered in the coverage table
-		bool ISubTable.Contains2(int glyphId)
+		bool ISubTable.IsApplicable(int glyphId)
 		{
 			return coveredGlyphs.Contains(glyphId);
 		}
@@ -184,7 +184,7 @@ namespace OpenTypeLayout
 					Rule rule = ruleSet.rules[ruleIndex];
 					for (int glyphIndex = 0; glyphIndex < rule.inputGlyphs.Length; glyphIndex++)
 					{
-						if (index + glyphIndex + 1 >= buffer.Len || buffer.GlyphInfos[index + glyphIndex + 1].CodePoint != rule.inputGlyphs[glyphIndex])
+						if (index + glyphIndex + 1 >= buffer.Len || buffer.Info[index + glyphIndex + 1].CodePoint != rule.inputGlyphs[glyphIndex])
 						{
 							break;
 						}
@@ -289,7 +289,7 @@ namespace OpenTypeLayout
 		}
 
 		// check if glyphs is covered in the coverage table
-		bool ISubTable.Contains2(int glyphId)
+		bool ISubTable.IsApplicable(int glyphId)
 		{
 			return coveredGlyphs.Contains(glyphId);
 		}
@@ -331,7 +331,7 @@ namespace OpenTypeLayout
 				if (classDef == null)
 				{
 					int classDefOffset = subTableOffset + table.ReadUInt16(position); // class def offset
-					classDef = LookupSubtableFactory.CreateClassDef(classDefOffset, table);
+					classDef = LookupSubtableFactory.CreateClassDefinition(classDefOffset, table);
 				}
 				position += 2;
 				int inputClassDefCls = classDef.GetClass(glyph);
@@ -366,7 +366,7 @@ namespace OpenTypeLayout
 						ClassRule2 rule = classSet.SubClassRules[ruleIndex];
 						if (index + rule.inputClasses.Length < buffer.Len)
 						{
-							TextShaping.ContextMatcher matcher = context.Matcher;
+							TextShaping.ContextMatcher matcher = context.ForwardSet;
 							matcher.Reset(buffer.Idx, rule.inputClasses.Length, false);
 							bool matched = true;
 							for (int classIndex = 0; classIndex < rule.inputClasses.Length; classIndex++)
@@ -376,7 +376,7 @@ namespace OpenTypeLayout
 									return false;
 								}
 								
-								if (classDef.GetClass(buffer.GlyphInfos[matcher.Position].CodePoint) != rule.inputClasses[classIndex])
+								if (classDef.GetClass(buffer.Info[matcher.Position].CodePoint) != rule.inputClasses[classIndex])
 								{
 									matched = false;
 									break;
@@ -489,7 +489,7 @@ namespace OpenTypeLayout
 		}
 
 		// check if glyphs is covered in the coverage table
-		bool ISubTable.Contains2(int glyphId)
+		bool ISubTable.IsApplicable(int glyphId)
 		{
 			return coveredGlyphs.Contains(glyphId);
 		}
@@ -541,7 +541,7 @@ namespace OpenTypeLayout
 			CoverageContextFormat3Subtable.MatchSequence(context, inputCount, buffer, out curGlyph, ref matchPositions);
 			for (int i = 0; i < coverages.Length; i++)
 			{
-				if (coverages[i].GetCoverageIndex(buffer.GlyphInfos[matchPositions[i]].CodePoint) == -1)
+				if (coverages[i].GetCoverageIndex(buffer.Info[matchPositions[i]].CodePoint) == -1)
 				{
 					return false;
 				}
@@ -723,7 +723,7 @@ namespace OpenTypeLayout
 		}
 
 		// check if glyphs is covered in the coverage table
-		bool ISubTable.Contains2(int glyphId)
+		bool ISubTable.IsApplicable(int glyphId)
 		{
 			return coveredGlyphs.Contains(glyphId);
 		}
@@ -775,7 +775,7 @@ namespace OpenTypeLayout
 				{
 					return false;
 				}
-				TextShaping.ContextMatcher matcher = context.Matcher;
+				TextShaping.ContextMatcher matcher = context.ForwardSet;
 				matcher.Reset(context.Shape_context.Buffer.Idx, 1, false);
 				if (!matcher.PreviousMatch())
 				{
@@ -783,7 +783,7 @@ namespace OpenTypeLayout
 				}
 				int previousIndex = matcher.Position;
 				int currentIndex = context.Shape_context.Buffer.Idx;
-				int previousGlyph = context.Shape_context.Buffer.GlyphInfos[previousIndex].CodePoint;
+				int previousGlyph = context.Shape_context.Buffer.Info[previousIndex].CodePoint;
 				
 				// find the record of the previous glyph
 				int previousCoverageIndex = coverage.GetCoverageIndex(previousGlyph);
@@ -803,25 +803,25 @@ namespace OpenTypeLayout
 					float entryY = current.entryAnchor.YCoordinate;
 					exitX = previous.exitAnchor.XCoordinate;
 					exitY = previous.exitAnchor.YCoordinate;
-					if (context.Shape_context.Plan.Properties.Direction == TextShaping.TextDirection.LeftToRight)
+					if (context.Shape_context.Plan.Props.Direction == TextShaping.TextDirection.LeftToRight)
 					{
-						context.Shape_context.Buffer.GlyphInfos[previousIndex].x_advance = (int)exitX + context.Shape_context.Buffer.GlyphInfos[previousIndex].x_offset;
+						context.Shape_context.Buffer.Info[previousIndex].x_advance = (int)exitX + context.Shape_context.Buffer.Info[previousIndex].x_offset;
 						
 						// current glyph
-						int delta = (int)entryX + context.Shape_context.Buffer.GlyphInfos[currentIndex].x_offset;
-						context.Shape_context.Buffer.GlyphInfos[currentIndex].x_advance -= delta;
-						context.Shape_context.Buffer.GlyphInfos[currentIndex].x_offset -= delta;
+						int delta = (int)entryX + context.Shape_context.Buffer.Info[currentIndex].x_offset;
+						context.Shape_context.Buffer.Info[currentIndex].x_advance -= delta;
+						context.Shape_context.Buffer.Info[currentIndex].x_offset -= delta;
 					}
-					else if (context.Shape_context.Plan.Properties.Direction == TextShaping.TextDirection.RightToLeft)
+					else if (context.Shape_context.Plan.Props.Direction == TextShaping.TextDirection.RightToLeft)
 					{
 						
 						// previous glyph
-						int delta = (int)exitX + context.Shape_context.Buffer.GlyphInfos[previousIndex].x_offset;
-						context.Shape_context.Buffer.GlyphInfos[previousIndex].x_advance -= delta;
-						context.Shape_context.Buffer.GlyphInfos[previousIndex].x_offset -= delta;
+						int delta = (int)exitX + context.Shape_context.Buffer.Info[previousIndex].x_offset;
+						context.Shape_context.Buffer.Info[previousIndex].x_advance -= delta;
+						context.Shape_context.Buffer.Info[previousIndex].x_offset -= delta;
 						
 						// current glyph
-						context.Shape_context.Buffer.GlyphInfos[currentIndex].x_advance = (int)entryX + context.Shape_context.Buffer.GlyphInfos[currentIndex].x_offset;
+						context.Shape_context.Buffer.Info[currentIndex].x_advance = (int)entryX + context.Shape_context.Buffer.Info[currentIndex].x_offset;
 					}
 					int child = previousIndex;
 					int parent = currentIndex;
@@ -837,19 +837,19 @@ namespace OpenTypeLayout
 					}
 					
 					// attachment chain
-					PropagateAttachmentOffsets(ref context.Shape_context.Buffer.GlyphInfos, child, context.Shape_context.Plan.Properties.Direction, parent);
-					context.Shape_context.Buffer.GlyphInfos[child].Attach_type = 2;
-					context.Shape_context.Buffer.GlyphInfos[child].Attach_chain = parent - child;
-					context.Shape_context.Buffer.ScratchFlags |= TextShaping.BufferFlags.HasGposAttachment;
+					PropagateAttachmentOffsets(ref context.Shape_context.Buffer.Info, child, context.Shape_context.Plan.Props.Direction, parent);
+					context.Shape_context.Buffer.Info[child].Attach_type = 2;
+					context.Shape_context.Buffer.Info[child].Attach_chain = parent - child;
+					context.Shape_context.Buffer.Scratch_flags |= TextShaping.BufferFlags.HasGposAttachment;
 					
 					// horizontal text adjusts the vertical offset of the attached glyph
-					if (((int)context.Shape_context.Plan.Properties.Direction & -2) == 4)
+					if (((int)context.Shape_context.Plan.Props.Direction & -2) == 4)
 					{
-						context.Shape_context.Buffer.GlyphInfos[child].y_offset = yOffset;
+						context.Shape_context.Buffer.Info[child].y_offset = yOffset;
 					}
 					else
 					{
-						context.Shape_context.Buffer.GlyphInfos[child].x_offset = xOffset;
+						context.Shape_context.Buffer.Info[child].x_offset = xOffset;
 					}
 					context.Shape_context.Buffer.CopyAndAdvance();
 					return true;
@@ -921,7 +921,7 @@ namespace OpenTypeLayout
 			if (table.ReadUInt16(position) != 0)
 			{
 				int entryOffset = subTableOffset + table.ReadUInt16(position);
-				entryAnchor = LookupSubtableFactory.CreateGlyphPoint(entryOffset, table);
+				entryAnchor = LookupSubtableFactory.CreateAnchor(entryOffset, table);
 			}
 			else
 			{
@@ -931,7 +931,7 @@ namespace OpenTypeLayout
 			if (table.ReadUInt16(position) != 0)
 			{
 				int exitOffset = subTableOffset + table.ReadUInt16(position);
-				exitAnchor = LookupSubtableFactory.CreateGlyphPoint(exitOffset, table);
+				exitAnchor = LookupSubtableFactory.CreateAnchor(exitOffset, table);
 				return;
 			}
 			exitAnchor = null;
@@ -1118,7 +1118,7 @@ namespace OpenTypeLayout
 		{
 			if (glyphClassDefOffset != 0 && glyphClassDefOffset > 5)
 			{
-				glyphClassDef = LookupSubtableFactory.CreateClassDef(glyphClassDefOffset, this);
+				glyphClassDef = LookupSubtableFactory.CreateClassDefinition(glyphClassDefOffset, this);
 			}
 		}
 
@@ -1126,7 +1126,7 @@ namespace OpenTypeLayout
 		{
 			if (markAttachClassDefOffset != 0 && markAttachClassDefOffset > 11)
 			{
-				markAttachClassDef = LookupSubtableFactory.CreateClassDef(markAttachClassDefOffset, this);
+				markAttachClassDef = LookupSubtableFactory.CreateClassDefinition(markAttachClassDefOffset, this);
 			}
 		}
 

@@ -23,6 +23,54 @@ namespace OpenTypeLayout
             get { return scriptRecords; }
         }
 
+        /// <summary>
+        /// Finds the first of the candidate script tags (packed big-endian, 0 for an unused slot)
+        /// that the table lists and returns true with its tag and record index. Otherwise the
+        /// default script (DFLT, dflt, then latn) is chosen when present, and false is returned;
+        /// without any, the index is 0xFFFF.
+        /// </summary>
+        internal bool SelectScript(uint[] tags, ref TextShaping.ScriptTag chosen, ref int index)
+        {
+            for (int i = 0; i < tags.Length; i++)
+            {
+                if (tags[i] != 0 && FindScript(tags[i], out index))
+                {
+                    chosen = (TextShaping.ScriptTag)tags[i];
+                    return true;
+                }
+            }
+            foreach (string fallback in new[] { "DFLT", "dflt", "latn" })
+            {
+                uint tag = PackTag(fallback);
+                if (FindScript(tag, out index))
+                {
+                    chosen = (TextShaping.ScriptTag)tag;
+                    return false;
+                }
+            }
+            index = 0xFFFF;
+            return false;
+        }
+
+        private bool FindScript(uint tag, out int index)
+        {
+            for (int i = 0; i < scriptRecords.Length; i++)
+            {
+                if (PackTag(scriptRecords[i].Tag) == tag)
+                {
+                    index = i;
+                    return true;
+                }
+            }
+            index = 0xFFFF;
+            return false;
+        }
+
+        private static uint PackTag(string tag)
+        {
+            return ((uint)tag[0] << 24) | ((uint)tag[1] << 16) | ((uint)tag[2] << 8) | tag[3];
+        }
+
         ScriptRecord[] scriptRecords;
     }
 

@@ -299,17 +299,13 @@ namespace App.Pagination
 }
 namespace App.Pagination
 {
-    class LayoutContext : global::BelleTor.LayoutEngine.LayoutContext
+    partial class LayoutContext : global::BelleTor.LayoutEngine.LayoutContext
     {
         PdfResources document;
         DocumentLayout documentLayout;
         LayoutData data;
         DataBinding.AggregateFunctionValues aggregateFunctionValues;
         DataBinding.AggregatePageElements aggregatePageElements;
-        /// <summary>
-        /// The time is captured once at construction, so every date in one run agrees.
-        /// </summary>
-        System.DateTime currentDateTime = DateTime.Now;
 
         internal LayoutContext(PdfResources document, DocumentLayout documentLayout, ObjectDataSource context)
         {
@@ -382,14 +378,6 @@ namespace App.Pagination
             get
             {
                 return aggregatePageElements;
-            }
-        }
-
-        internal System.DateTime CurrentDateTime
-        {
-            get
-            {
-                return currentDateTime;
             }
         }
 

@@ -1,4 +1,3 @@
-using Validation;
 using Pdf.Parsing;
 using Core.BelleTor.Merger;
 

@@ -6,45 +6,8 @@ namespace ReportRendering;
 /// Record in a singly linked chain. The height is set when the record is created and can be changed
 /// later, for example by expansion.
 /// </summary>
-internal abstract class RecordBase : ElementCollection
+internal abstract partial class RecordBase : ElementCollection
 {
-	private Length2 height;
-
-	private RecordBase next;
-
-	internal abstract int IndexNumber { get; set; }
-
-	internal Length2 Height
-	{
-		get
-		{
-			return this.height;
-		}
-		set
-		{
-			this.height = value;
-		}
-	}
-
-	internal RecordBase Next
-	{
-		get
-		{
-			return this.next;
-		}
-		set
-		{
-			this.next = value;
-		}
-	}
-
-	internal virtual bool SplitedRecord => false;
-
-	internal RecordBase(Length2 height)
-	{
-		this.height = height;
-	}
-
 	/// <summary>
 	/// Always produces an ExpandableRecord with cloned elements and the same IndexNumber. Break
 	/// lists and no-split zones are not copied.

@@ -92,13 +92,13 @@ namespace TextShaping
 
 		private static void PositionFallback(ShapeContext a)
 		{
-			if (!a.Plan.ampb)
+			if (!a.Plan.ApplyFallbackKern)
 			{
 				return;
 			}
 
 			LookupContext fallbackContext = new LookupContext(a);
-			fallbackContext.SetMaskValue(a.Plan.amoz);
+			fallbackContext.SetMaskValue(a.Plan.KernMask);
 			fallbackContext.SetMaxDepth(8);
 
 			ContextMatcher q = fallbackContext.ForwardSet;
@@ -124,7 +124,7 @@ namespace TextShaping
 
 		private static void ReverseBuffer(GlyphBuffer a)
 		{
-			OpenTypeLayout.GlyphInfo[] info = a.anin;
+			OpenTypeLayout.GlyphInfo[] info = a.Info;
 			var n = a.Len;
 			var end = n;
 			int start = 0;
@@ -147,7 +147,7 @@ namespace TextShaping
 		private static void PositionComplex(ShapeContext a)
 		{
 			int n = a.Buffer.Len;
-			OpenTypeLayout.GlyphInfo[] info = a.Buffer.anin;
+			OpenTypeLayout.GlyphInfo[] info = a.Buffer.Info;
 			bool flag = a.Fallback_positioning && !a.Plan.Shaper.Fallback_position && (a.Buffer.Props.Direction & (TextDirection)(-3)) == (TextDirection)4;
 			if (a.OutlineData.IsEmbeddable())
 			{
@@ -164,7 +164,7 @@ namespace TextShaping
 			MarkBehavior shaper_Zero_width_marks;
 			// Mark widths are zeroed either before the plan's positioning hook (behavior 1) or
 			// after it (behavior 2). Which one applies depends on the shaper.
-			if (a.Plan.ampd)
+			if (a.Plan.ZeroMarks)
 			{
 				shaper_Zero_width_marks = a.Plan.Shaper.Zero_width_marks;
 				if (shaper_Zero_width_marks == (MarkBehavior)1)
@@ -172,8 +172,8 @@ namespace TextShaping
 					ZeroMarkWidths(a.Buffer, flag);
 				}
 			}
-			a.Plan.amqb(a);
-			if (a.Plan.ampd)
+			a.Plan.Map.ApplyPositioning(a);
+			if (a.Plan.ZeroMarks)
 			{
 				shaper_Zero_width_marks = a.Plan.Shaper.Zero_width_marks;
 				if (shaper_Zero_width_marks == (MarkBehavior)2)
@@ -197,7 +197,7 @@ namespace TextShaping
 					info[i].y_offset = y;
 				}
 			}
-			if (a.Plan.ampe)
+			if (a.Plan.FallbackMarkPositioning)
 			{
 				PostProcessor.amnr(a, flag);
 			}
@@ -206,16 +206,16 @@ namespace TextShaping
 		private static void ZeroMarkWidths(GlyphBuffer a, bool b)
 		{
 			int n = a.Len;
-			OpenTypeLayout.GlyphInfo[] info = a.anin;
+			OpenTypeLayout.GlyphInfo[] info = a.Info;
 			for (int i = 0; i < n; i++)
 			{
 				if (GlyphInfoHelper.HasGlyphFlag8(info[i]))
 				{
 					if (b)
 					{
-						AdjustMarkOffset(a.anin[i]);
+						AdjustMarkOffset(a.Info[i]);
 					}
-					ZeroAdvance(a.anin[i]);
+					ZeroAdvance(a.Info[i]);
 				}
 			}
 		}
@@ -244,14 +244,14 @@ namespace TextShaping
 		/// </summary>
 		private static void PropagateAttachmentOffset(GlyphBuffer a, int n, int i, TextDirection direction_)
 		{
-			int chain = a.anin[i].Attach_chain;
-			int type = a.anin[i].Attach_type;
+			int chain = a.Info[i].Attach_chain;
+			int type = a.Info[i].Attach_type;
 			if (chain == 0)
 			{
 				return;
 			}
 
-			a.anin[i].Attach_chain = 0;
+			a.Info[i].Attach_chain = 0;
 			int parent = i + chain;
 			// A parent past the end of the buffer is ignored, leaving the glyph with its own
 			// offset only.
@@ -267,11 +267,11 @@ namespace TextShaping
 			{
 				if (((int)direction_ & 4294967294L) == 4L)
 				{
-					a.anin[i].y_offset += a.anin[parent].y_offset;
+					a.Info[i].y_offset += a.Info[parent].y_offset;
 				}
 				else
 				{
-					a.anin[i].x_offset += a.anin[parent].x_offset;
+					a.Info[i].x_offset += a.Info[parent].x_offset;
 				}
 
 				return;
@@ -279,8 +279,8 @@ namespace TextShaping
 
 			// Other attachments take the parent's full offset and then account for the advances
 			// between parent and child, so the child sits over its parent in visual position.
-			a.anin[i].x_offset += a.anin[parent].x_offset;
-			a.anin[i].y_offset += a.anin[parent].y_offset;
+			a.Info[i].x_offset += a.Info[parent].x_offset;
+			a.Info[i].y_offset += a.Info[parent].y_offset;
 			// When the parent precedes the child, the advances of glyphs parent..i-1 are
 			// subtracted. Otherwise the advances of parent+1..i are added. For example, a parent
 			// at 2 and a child at 4 with advances of 500 each takes 1000 off x_offset.
@@ -288,8 +288,8 @@ namespace TextShaping
 			{
 				for (int j = parent; j < i; j++)
 				{
-					a.anin[i].x_offset -= a.anin[j].x_advance;
-					a.anin[i].y_offset -= a.anin[j].y_advance;
+					a.Info[i].x_offset -= a.Info[j].x_advance;
+					a.Info[i].y_offset -= a.Info[j].y_advance;
 				}
 
 				return;
@@ -297,8 +297,8 @@ namespace TextShaping
 
 			for (int j = parent + 1; j < i + 1; j++)
 			{
-				a.anin[i].x_offset += a.anin[j].x_advance;
-				a.anin[i].y_offset += a.anin[j].y_advance;
+				a.Info[i].x_offset += a.Info[j].x_advance;
+				a.Info[i].y_offset += a.Info[j].y_advance;
 			}
 		}
 
@@ -310,7 +310,7 @@ namespace TextShaping
 			}
 
 			int n = a.Buffer.Len;
-			OpenTypeLayout.GlyphInfo[] info = a.Buffer.anin;
+			OpenTypeLayout.GlyphInfo[] info = a.Buffer.Info;
 			int j;
 			for (j = 0; j < n; j++)
 			{
@@ -341,7 +341,7 @@ namespace TextShaping
 		{
 			var direction_ = a.Buffer.Props.Direction;
 			int n = a.Buffer.Len;
-			OpenTypeLayout.GlyphInfo[] info = a.Buffer.anin;
+			OpenTypeLayout.GlyphInfo[] info = a.Buffer.Info;
 			// Directions 4 and 5 are horizontal and take advance widths. Other directions take a
 			// vertical advance for each glyph.
 			if (((int)direction_ & 4294967294L) == 4L)
@@ -398,7 +398,7 @@ namespace TextShaping
 			}
 
 			int n = buffer.Len;
-			OpenTypeLayout.GlyphInfo[] info = buffer.anin;
+			OpenTypeLayout.GlyphInfo[] info = buffer.Info;
 			int i;
 			// Finds the first ignorable. If there is none, the buffer is left unchanged.
 			for (i = 0; i < n; i++)
@@ -485,7 +485,7 @@ namespace TextShaping
 			{
 				// Reverse the Glyphs in the Buffer run.
 				int n = a.Len;
-				OpenTypeLayout.GlyphInfo[] info = a.anin;
+				OpenTypeLayout.GlyphInfo[] info = a.Info;
 				int a2 = 0;
 				// Runs of glyphs whose general category falls in mask 7168 (values 10 to 12) stay
 				// glued to the preceding base. Each run is reversed internally and then the whole
@@ -499,7 +499,7 @@ namespace TextShaping
 
 					// In cluster level mode 1 each run is merged into one cluster before it is
 					// reversed.
-					if (a.anip == (ClusterLevelMode)1)
+					if (a.ClusterLevel == (ClusterLevelMode)1)
 					{
 						a.MergeOutputRange(a2, iii);
 					}
@@ -508,7 +508,7 @@ namespace TextShaping
 					a2 = iii;
 				}
 
-				if (a.anip == (ClusterLevelMode)1)
+				if (a.ClusterLevel == (ClusterLevelMode)1)
 				{
 					a.MergeOutputRange(a2, n);
 				}
@@ -536,7 +536,7 @@ namespace TextShaping
 		private static void CopyGlyphIndices(GlyphBuffer a)
 		{
 			int n = a.Len;
-			OpenTypeLayout.GlyphInfo[] info = a.anin;
+			OpenTypeLayout.GlyphInfo[] info = a.Info;
 			for (int i = 0; i < n; i++)
 			{
 				info[i].CodePoint = info[i].Glyph_index;
@@ -550,7 +550,7 @@ namespace TextShaping
 			RotateCharacters(a);
 			GsubHelper.ambm(a, p, a.OutlineData);
 			SetupMasks(a);
-			if (a.Plan.ampe)
+			if (a.Plan.FallbackMarkPositioning)
 			{
 				PostProcessor.amns(a);
 			}
@@ -565,7 +565,7 @@ namespace TextShaping
 
 		private static void SetupFractionMasks(ShapeContext a)
 		{
-			if ((a.Buffer.Scratch_flags & (BufferFlags)1) == 0 || !a.Plan.ampa)
+			if ((a.Buffer.Scratch_flags & (BufferFlags)1) == 0 || !a.Plan.HasFrac)
 			{
 				return;
 			}
@@ -575,19 +575,19 @@ namespace TextShaping
 			int postMask;
 			if ((buffer.Props.Direction & (TextDirection)(-3)) == (TextDirection)4)
 			{
-				preMask = a.Plan.amox | a.Plan.amow;
-				postMask = a.Plan.amow | a.Plan.amoy;
+				preMask = a.Plan.NumrMask | a.Plan.FracMask;
+				postMask = a.Plan.FracMask | a.Plan.DnomMask;
 			}
 			else
 			{
-				preMask = a.Plan.amow | a.Plan.amoy;
-				postMask = a.Plan.amox | a.Plan.amow;
+				preMask = a.Plan.FracMask | a.Plan.DnomMask;
+				postMask = a.Plan.NumrMask | a.Plan.FracMask;
 			}
 
 			int n = buffer.Len;
 			for (int i = 0; i < n; i++)
 			{
-				if (buffer.anin[i].CodePoint != 8260)
+				if (buffer.Info[i].CodePoint != 8260)
 				{
 					continue;
 				}
@@ -596,25 +596,25 @@ namespace TextShaping
 				// Digits before the slash get preMask and digits after it get postMask; which mask
 				// set each side gets is swapped for non-forward directions.
 				int start = i;
-				while (start != 0 && GetGeneralCategory(ref buffer.anin[start - 1]) == (GeneralCategory)13)
+				while (start != 0 && GetGeneralCategory(ref buffer.Info[start - 1]) == (GeneralCategory)13)
 				{
 					start--;
 				}
 
 				int j;
-				for (j = i + 1; j < n && GetGeneralCategory(ref buffer.anin[j]) == (GeneralCategory)13; j++)
+				for (j = i + 1; j < n && GetGeneralCategory(ref buffer.Info[j]) == (GeneralCategory)13; j++)
 				{
 				}
 
 				for (int k = start; k < i; k++)
 				{
-					buffer.anin[k].Mask |= preMask;
+					buffer.Info[k].Mask |= preMask;
 				}
 
-				buffer.anin[i].Mask |= a.Plan.amow;
+				buffer.Info[i].Mask |= a.Plan.FracMask;
 				for (int k = i + 1; k < j; k++)
 				{
-					buffer.anin[k].Mask |= postMask;
+					buffer.Info[k].Mask |= postMask;
 				}
 
 				// Jumps past the denominator so its digits are not scanned again as the start of a
@@ -626,7 +626,7 @@ namespace TextShaping
 		private static void SetupMasks(ShapeContext a)
 		{
 			SetupFractionMasks(a);
-			a.Plan.Shaper.__ncad1f1e1b3f8f1120a812c32(a);
+			a.Plan.Shaper.SetupMasks(a.Plan, a.Buffer, 0, a.Buffer.Len);
 		}
 
 		private static void RotateCharacters(ShapeContext a)
@@ -639,9 +639,9 @@ namespace TextShaping
 			}
 
 			GlyphBuffer buffer = a.Buffer;
-			int map_Global_mask = a.Plan.amov;
+			int map_Global_mask = a.Plan.RtlmMask;
 			int n = buffer.Len;
-			OpenTypeLayout.GlyphInfo[] info = buffer.anin;
+			OpenTypeLayout.GlyphInfo[] info = buffer.Info;
 			for (int i = 0; i < n; i++)
 			{
 				int num = UnicodeNormalizer.FindCompositionMapping(info[i].CodePoint);
@@ -675,13 +675,13 @@ namespace TextShaping
 				SynthesizeGlyphClasses(a);
 			}
 
-			a.Plan.amqa(a);
+			a.Plan.Map.ApplySubstitution(a);
 		}
 
 		private static void SynthesizeGlyphClasses(ShapeContext a)
 		{
 			int n = a.Buffer.Len;
-			OpenTypeLayout.GlyphInfo[] info = a.Buffer.anin;
+			OpenTypeLayout.GlyphInfo[] info = a.Buffer.Info;
 			for (int ia = 0; ia < n; ia++)
 			{
 				// Without GDEF classes, category 12 glyphs that are not ignorable are given class
@@ -792,7 +792,7 @@ namespace TextShaping
 			this.MaxDepth = 0;
 			if (((a != null) && (a.OutlineData != null)) && (a.OutlineData.GdefTable != null))
 			{
-				this.hasGlyphClasses = a.OutlineData.GdefTable.aliq();
+				this.hasGlyphClasses = a.OutlineData.GdefTable.HasGlyphClassDef();
 			}
 			else
 			{
@@ -881,7 +881,7 @@ namespace TextShaping
 			// no GDEF leaves the existing props untouched.
 			if (this.hasGlyphClasses)
 			{
-				GlyphInfoHelper.SetGlyphProps(this.Shape_context.Buffer.PeekGlyph(0), (short)(prop_val | this.Shape_context.OutlineData.GdefTable.alir(a)));
+				GlyphInfoHelper.SetGlyphProps(this.Shape_context.Buffer.PeekGlyph(0), (short)(prop_val | this.Shape_context.OutlineData.GdefTable.GetGlyphProps(a)));
 				return;
 			}
 			if (b != 0)
@@ -905,7 +905,7 @@ namespace TextShaping
 		internal void SetGlyphCodePoint(ushort a)
 		{
 			this.SetGlyphProperties((int)a, 0, false, false);
-			this.Shape_context.Buffer.anin[this.Shape_context.Buffer.Idx].CodePoint = (int)a;
+			this.Shape_context.Buffer.Info[this.Shape_context.Buffer.Idx].CodePoint = (int)a;
 		}
 
 		private bool MatchesMarkFilteringClass(int a, int b)

@@ -27,7 +27,7 @@ internal class ContextMatcher
 		stepCount = 0;
 		matchState.SetLookupProps(context.MaxDepth);
 		// ZWNJ is skipped when TableIndex is 1, or when context matching with AutoZwnj.
-		matchState.SetIgnoreZwnj(context.TableIndex == 1 || (contextMatch && context.AutoZwnj));
+		matchState.SetIgnoreZwnj(context.InputFlags == 1 || (contextMatch && context.AllowMarks));
 		matchState.SetIgnoreZwj(contextMatch || context.AllowSkipping);
 		// Context matching uses mask -1, so the mask never excludes a glyph.
 		matchState.SetMask(contextMatch ? -1 : context.MaskValue);

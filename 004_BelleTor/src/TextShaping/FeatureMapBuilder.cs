@@ -42,8 +42,8 @@ namespace TextShaping
                 GetTagsFromScriptAndLanguage(b.Script, "", ref c, ref d, ref e, ref f);
                 Stages[0] = new List<PauseEntry>();
                 Stages[1] = new List<PauseEntry>();
-                if (a.GsubTable != null) { Found_script[0] = a.GsubTable.Scripts.also(d, ref Chosen_script[0], ref Script_index[0]); }
-                if (a.GposTable != null) { Found_script[1] = a.GposTable.Scripts.also(d, ref Chosen_script[1], ref Script_index[1]); }
+                if (a.GsubTable != null) { Found_script[0] = a.GsubTable.Scripts.SelectScript(d, ref Chosen_script[0], ref Script_index[0]); }
+                if (a.GposTable != null) { Found_script[1] = a.GposTable.Scripts.SelectScript(d, ref Chosen_script[1], ref Script_index[1]); }
                 // 0xFFFF selects the default language system, not a specific language.
                 Language_index[0] = Language_index[1] = 0xFFFF;
             }
@@ -257,11 +257,11 @@ namespace TextShaping
                     a.Found_script[g] = Found_script[g];
                     if (g == 0 && Script_index[g] != 0xFFFF)
                     {
-                        if (OutLineData.GsubTable != null) { OutLineData.GsubTable.akej(Script_index[g], Language_index[g], out d[g], out e[g]); }
+                        if (OutLineData.GsubTable != null) { OutLineData.GsubTable.GetFeatureTag(Script_index[g], Language_index[g], out d[g], out e[g]); }
                     }
                     else if (Script_index[g] != 0xFFFF)
                     {
-                        if (OutLineData.GposTable != null) { OutLineData.GposTable.akdn(Script_index[g], Language_index[g], out d[g], out e[g]); }
+                        if (OutLineData.GposTable != null) { OutLineData.GposTable.GetFeatureTag(Script_index[g], Language_index[g], out d[g], out e[g]); }
                     }
                     else { d[g] = 0xFFFF; e[g] = 0xFFFF; }
                 }
@@ -325,12 +325,12 @@ namespace TextShaping
                                 if (e[p] == l.Tag) { f[p] = l.Stage[p]; }
                                 if (p == 0 && Script_index[p] != 0xFFFF)
                                 {
-                                    if (OutLineData.GsubTable != null) { n |= OutLineData.GsubTable.akel(Script_index[p], Language_index[p], l.Tag, out o[p]); }
+                                    if (OutLineData.GsubTable != null) { n |= OutLineData.GsubTable.TryGetFeatureIndex(Script_index[p], Language_index[p], l.Tag, out o[p]); }
                                     else { o[p] = 0xFFFF; }
                                 }
                                 else if (Script_index[p] != 0xFFFF)
                                 {
-                                    if (OutLineData.GposTable != null) { n |= OutLineData.GposTable.akdr(Script_index[p], Language_index[p], l.Tag, out o[p]); }
+                                    if (OutLineData.GposTable != null) { n |= OutLineData.GposTable.TryGetFeatureIndex(Script_index[p], Language_index[p], l.Tag, out o[p]); }
                                     else { o[p] = 0xFFFF; }
                                 }
                                 else { o[p] = 0xFFFF; }
@@ -343,10 +343,10 @@ namespace TextShaping
                                 {
                                     if (q == 0)
                                     {
-                                        if (OutLineData.GsubTable != null) { n |= OutLineData.GsubTable.akek(l.Tag, out o[q]); }
+                                        if (OutLineData.GsubTable != null) { n |= OutLineData.GsubTable.TryFindFeature(l.Tag, out o[q]); }
                                         else { o[q] = 0xFFFF; }
                                     }
-                                    else if (OutLineData.GposTable != null) { n |= OutLineData.GposTable.akds(l.Tag, out o[q]); }
+                                    else if (OutLineData.GposTable != null) { n |= OutLineData.GposTable.TryFindFeature(l.Tag, out o[q]); }
                                     else { o[q] = 0xFFFF; }
                                 }
                             }

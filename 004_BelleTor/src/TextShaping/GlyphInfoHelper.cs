@@ -71,7 +71,7 @@ namespace TextShaping
         internal static bool HasGposFeatures(OpenTypeFont a)
         {
             {
-                return a.GposTable != null && a.GposTable.akdl();
+                return a.GposTable != null && a.GposTable.HasVersionInfo();
             }
         }
         internal static bool IsNeverApplicable()
@@ -113,19 +113,19 @@ namespace TextShaping
         internal static bool KernTableHasPairs(OpenTypeFont a)
         {
             {
-                return a.KernTable.akpu();
+                return a.KernTable.HasVerticalKerning();
             }
         }
         internal static void ApplyPositioning(OpenTypeFont a, GlyphBuffer b)
         {
             {
-                if (a.GposTable != null) { a.GposTable.akdm(b); }
+                if (a.GposTable != null) { a.GposTable.ResetAttachmentClasses(b); }
             }
         }
         internal static void FinishPositioning(OpenTypeFont a)
         {
             {
-                if (a.GposTable != null) { a.GposTable.akdk(); }
+                if (a.GposTable != null) { a.GposTable.Finish(); }
             }
         }
         internal static bool IsNeverEnabled()
@@ -154,14 +154,14 @@ namespace TextShaping
                 a.GlyphPros &= (short)-97;
             }
         }
-        internal static due GetExtraProps(GlyphInfo a)
+        internal static int GetExtraProps(GlyphInfo a)
         {
             {
                 // Glyphs failing the check report 0 rather than whatever sits in the upper bits.
-                if (!IndicGlyphHelper.anhj(a)) { return (due)0; }
+                if (!IsMarkCategory(a)) { return 0; }
                 // Everything above bit 8 is returned, including the flags at 256 and 512 tested by
                 // the IsType1 helpers.
-                return (due)((int)a.UnicodeProps >> 8);
+                return (int)a.UnicodeProps >> 8;
             }
         }
         internal static bool IsMarkWithoutFlag(GlyphInfo a)
@@ -173,7 +173,7 @@ namespace TextShaping
         internal static int FindSyllableEnd(GlyphBuffer a, int b)
         {
             {
-                GlyphInfo[] c = a.anin;
+                GlyphInfo[] c = a.Info;
                 int d = a.Len;
                 // Past the end of the buffer the sentinel syllable never matches, so the loop
                 // stops after one step and returns b + 1.
@@ -211,12 +211,12 @@ namespace TextShaping
                     int d;
                     for (d = 0; d < c; d++)
                     {
-                        SetGlyphProps(b.anin[d], a.OutlineData.GdefTable.alir(b.anin[d].CodePoint));
+                        SetGlyphProps(b.Info[d], a.OutlineData.GdefTable.GetGlyphProps(b.Info[d].CodePoint));
                         {
-                            ClearLigatureProps(b.anin[d]);
+                            ClearLigatureProps(b.Info[d]);
                             // Ligature props and syllables are reset together with the props, so
                             // no state from an earlier pass survives.
-                            b.anin[d].Syllable = 0;
+                            b.Info[d].Syllable = 0;
                         }
                     }
                 }
@@ -303,7 +303,7 @@ namespace TextShaping
         internal static bool HasGdefClasses(OpenTypeFont a)
         {
             {
-                return a.GdefTable != null && a.GdefTable.aliq();
+                return a.GdefTable != null && a.GdefTable.HasGlyphClassDef();
             }
         }
         internal static bool IsUnicodeMarkNotLigated(GlyphInfo a)

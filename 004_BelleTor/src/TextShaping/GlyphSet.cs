@@ -9,9 +9,9 @@ namespace TextShaping
 	/// </summary>
 	internal class GlyphSet
 	{
-		private readonly List<ICoverage> coverages = new List<ICoverage>();
+		private readonly List<IClassDef> coverages = new List<IClassDef>();
 
-		internal void Add(ICoverage coverage)
+		internal void Add(IClassDef coverage)
 		{
 			if (coverage != null)
 			{

@@ -94,7 +94,7 @@ namespace TextShaping
                 }
                 // The buffer is reset to input before the pause function runs on the results of
                 // the stage.
-                if (f.Pause_func != null) { a.Buffer.BeginInput(); a.Plan.Shaper.__nb8bdbaedb372476a10305b6e(a, f.Pause_func); }
+                if (f.Pause_func != null) { a.Buffer.BeginInput(); a.Plan.Shaper.ApplyPhase(a, f.Pause_func); }
             }
         }
         internal static void ApplyLookup(LookupContext a, OpenTypeLayout.LookupTable b, int c)
@@ -155,7 +155,7 @@ namespace TextShaping
         {
             // The first subtable that covers the glyph and applies wins; later subtables are not
             // tried.
-            for (int d = 0; d < b.Length; d++) { if (b[d].__n6149801af87bf345f148fdcf(c.PeekGlyph(0).CodePoint) && b[d].Apply2(a)) { return true; } }
+            for (int d = 0; d < b.Length; d++) { if (b[d].IsApplicable(c.PeekGlyph(0).CodePoint) && b[d].Apply2(a)) { return true; } }
             return false;
         }
         internal int GetFeatureFirstBit(int a)

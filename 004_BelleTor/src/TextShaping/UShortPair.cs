@@ -15,3 +15,14 @@ internal struct UShortPair
 		Second = second;
 	}
 }
+
+/// <summary>
+/// Orders pairs by their first value only (the composition table is sorted by code point).
+/// </summary>
+internal class FirstValueComparer : System.Collections.Generic.IComparer<UShortPair>
+{
+	public int Compare(UShortPair x, UShortPair y)
+	{
+		return x.First.CompareTo(y.First);
+	}
+}

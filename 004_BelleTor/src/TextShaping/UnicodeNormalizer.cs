@@ -100,11 +100,11 @@ internal partial class UnicodeNormalizer {
 	{
 		var d = new UShortPair((ushort)a, 0);
 		// The comparer is given a key with only the first field set.
-		var c = System.Array.BinarySearch(compositions, d, new dup());
+		var c = System.Array.BinarySearch(compositions, d, new FirstValueComparer());
 		if(c < 0) {
 			return a;
 		}
-		return (int)compositions[c].annb;
+		return (int)compositions[c].Second;
 	}
 	internal static bool TryDecompose(int a, ref int b, ref int c)
 	{

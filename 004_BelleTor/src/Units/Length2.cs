@@ -5,7 +5,7 @@ using System.Text;
 namespace Units
 {
     // ReSharper disable once InconsistentNaming
-    internal struct Length2
+    internal partial struct Length2
     {
         /// <summary>
         /// Fixed-point value counted in ten-thousandths, so four decimal places are held exactly:

@@ -104,6 +104,7 @@ namespace Clarity.Tests.Client
             Directory.CreateDirectory(folder);
             string config = Path.Combine(folder, "VelbeDor.Updater.exe.config");
             string key = Path.Combine(folder, "ClarityClient.key");
+            var kept = new[] { config, key }.Where(File.Exists).ToDictionary(f => f, File.ReadAllBytes);
             File.WriteAllText(config, "<configuration><applicationSettings><VelbeDor.Updater.Properties.Settings>" +
                 "<setting name=\"ApplicationName\"><value>ClarityClient</value></setting>" +
                 "<setting name=\"UpdateLocation\"><value>http://" + ClientFixture.Host + "/Updates</value></setting>" +
@@ -127,6 +128,8 @@ namespace Clarity.Tests.Client
             {
                 File.Delete(config);
                 File.Delete(key);
+                foreach (var file in kept)
+                    File.WriteAllBytes(file.Key, file.Value);
             }
         }
 
@@ -217,6 +220,32 @@ namespace Clarity.Tests.Client
                 entry.CopyTo(unzipped);
                 // the session's own journal comments may follow what was written
                 Assert.Equal(bytes, unzipped.ToArray().Take(bytes.Length));
+            }
+        }
+
+        [Fact]
+        public void Journal_OfUpToOneUploadGoesUpWhole()
+        {
+            _f.SignIn();
+            string journal = Path.Combine(Path.GetTempPath(), "clarity-" + Guid.NewGuid().ToString("N"), "journal.0007.txt");
+            Directory.CreateDirectory(Path.GetDirectoryName(journal));
+            File.WriteAllText(journal, "' 0:< session start" + Environment.NewLine);
+            string recording = _f.UIApp.Application.RecordingJournalFilename;
+            _f.UIApp.Application.RecordingJournalFilename = journal;
+            string name = Environment.MachineName + "_" + Environment.UserName + "_" + _f.UIApp.Application.VersionNumber + "_journal.0007.txt";
+            try
+            {
+                JournalTransferController.SendJournals(_f.UIApp).Wait();
+            }
+            finally
+            {
+                _f.UIApp.Application.RecordingJournalFilename = recording;
+                Directory.Delete(Path.GetDirectoryName(journal), true);
+            }
+
+            using (var zip = new System.IO.Compression.ZipArchive(new MemoryStream(_f.Server.ClientState.Journals[name])))
+            {
+                Assert.Equal("clarityclient-journal.0007.txt", zip.Entries.Single().Name);
             }
         }
 

@@ -110,5 +110,30 @@ namespace Clarity.Tests.TaskServer
 			using (var reader = new StreamReader(zip.Entries.Single().Open()))
 				Assert.Equal("cloud sheets", reader.ReadToEnd());
 		}
+
+		[Fact]
+		public void CloudArtifactOverOneChunk_IsUploadedInChunks_AndArrivesWhole()
+		{
+			var random = new byte[6000000];
+			new System.Random(11).NextBytes(random);
+			var text = System.Convert.ToBase64String(random);
+			var cloudTask = new JObject
+			{
+				["Id"] = 702, ["ExternalId"] = "e702", ["TypeName"] = FileExportPlugin.Type, ["Target"] = "Big.rvt", ["AbsoluteTarget"] = Model("Big.rvt"),
+				["TargetType"] = "File", ["Scope"] = "File", ["Status"] = "New", ["Server"] = "claritycloud",
+				["TaskParameters"] = new JArray(new JObject { ["Name"] = "Text", ["Value"] = text }),
+			};
+			_fx.Cloud.Tasks.Add(cloudTask);
+
+			using (var server = _fx.TaskServer(true))
+				Assert.Equal(1, server.Poll());
+
+			// Over 4 MB the zip goes up in parts, each waited for, so it is whole when the poll ends.
+			var zipFile = Path.Combine(_fx.Folder, "cloud-uploads", "702", "702.zip");
+			Assert.True(new FileInfo(zipFile).Length > 4000000);
+			using (var zip = ZipFile.OpenRead(zipFile))
+			using (var reader = new StreamReader(zip.Entries.Single().Open()))
+				Assert.Equal(text, reader.ReadToEnd());
+		}
 	}
 }

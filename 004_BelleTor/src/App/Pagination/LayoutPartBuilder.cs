@@ -10,22 +10,8 @@ namespace App.Pagination
 	/// <summary>
 	/// This class deals with the splitting of a layout part over pages.
 	/// </summary>
-	internal class LayoutPartBuilder
+	internal partial class LayoutPartBuilder
 	{
-		/// <summary>
-		/// Action codes lie just above the minimum length, so they cannot be mistaken for real
-		/// positions.
-		/// </summary>
-		internal static readonly Length2 SplitActionUnsupported = Length2.Add(Length2.MinValue, Length2.FromPoints(1f));
-
-		internal static readonly Length2 SplitActionRelocate = Length2.Add(Length2.MinValue, Length2.FromPoints(2f));
-
-		internal static readonly Length2 SplitActionSplit = Length2.Add(Length2.MinValue, Length2.FromPoints(3f));
-
-		internal static readonly Length2 SplitActionDefer = Length2.Add(Length2.MinValue, Length2.FromPoints(4f));
-
-		internal static readonly Length2 SplitActionColumnBreak = Length2.Add(Length2.MinValue, Length2.FromPoints(5f));
-
 		private RecordList[] records;
 
 		private int recordIndex;

@@ -12,19 +12,8 @@ namespace BelleTor.LayoutEngine
 	/// IsPageLevelFunctionPresent is the only state held here; it starts false and is changed only
 	/// through its setter.
 	/// </summary>
-	internal abstract class LayoutContext
+	internal abstract partial class LayoutContext
 	{
-		private Boolean isPageLevelFunctionPresent;
-
-		internal Boolean IsPageLevelFunctionPresent {
-			get {
-				return this.isPageLevelFunctionPresent;
-			}
-			set {
-				this.isPageLevelFunctionPresent = value;
-			}
-		}
-
 		internal abstract void ApplyLayout();
 
 		internal abstract DataBinding.AggregateFunctionValues AggregateFunctionValues { get;}

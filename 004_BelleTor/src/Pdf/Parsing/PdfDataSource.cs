@@ -2,7 +2,6 @@ using System.Security.Cryptography;
 
 
 
-using Validation;
 
 using Pdf.Parsing;
 

@@ -26,7 +26,7 @@ namespace Telsavia.RevitTaskPlugins
         {
             get { return (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).Location; }
         }
-        public string WindowsUserSid { get; protected set; }
+        public string WindowsUserSid { get; internal set; }
 
         protected void log(string msg, bool visible = false)
         {

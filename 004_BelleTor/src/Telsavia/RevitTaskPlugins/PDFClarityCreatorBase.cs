@@ -26,7 +26,6 @@ namespace Telsavia.RevitTaskPlugins
     abstract class PDFClarityCreatorBase
     {
         internal const string OutputTypeParameter = "PDF Output";
-        internal const string PrinterParameter = "PDF Driver";
         internal const string WaitTimeParameter = "Max Wait Time Per Sheet";
 
         /// <summary>Counts the print jobs of this process; the first one sets its print options up twice.</summary>
@@ -71,8 +70,9 @@ namespace Telsavia.RevitTaskPlugins
             _originalTitle = _doc != null ? _doc.Title : Path.GetFileName(t.OriginalPath);
             _baseName = Path.GetFileNameWithoutExtension(_originalTitle);
 
-            PrinterName = t.GetParameterValue(PrinterParameter, defDriver);
-            pdfDriver = PDFDriverFactory.GetDriver(PrinterName, t.TaskLogger);
+            // The host names the machine's PDF driver; else the plug-in's default.
+            PrinterName = string.IsNullOrEmpty(t.PDFDriverName) ? defDriver : t.PDFDriverName;
+            pdfDriver = PDFDriverFactory.GetDriver(PrinterName, t);
             PrintToFile = !pdfDriver.IsToPrinter();
 
             string output = t.GetParameterValue(OutputTypeParameter, "Single File (Clarity Collation)").ToUpper();
@@ -109,7 +109,7 @@ namespace Telsavia.RevitTaskPlugins
 
         /// <summary>
         /// Names the combined output file and sets the print manager up from the task: this
-        /// driver, printing the selected views, zoom, colour and paper size.
+        /// driver, printing the selected views, zoom and paper size.
         /// </summary>
         protected void getOptionsFromParameters(TaskProxy t, string divideFilePart, bool logOptions)
         {
@@ -121,11 +121,10 @@ namespace Telsavia.RevitTaskPlugins
             parameters.ZoomType = zoom.Item1;
             if (zoom.Item1 == ZoomType.Zoom)
                 parameters.Zoom = zoom.Item2;
-            parameters.ColorDepth = t.GetParameterEnum("Color", parameters.ColorDepth);
             _printSettingsMgr.PaperSize = t.GetParameterValue("Paper Size", "Use default paper size in model");
             _printManager.Apply();
             if (logOptions)
-                log($"PDF options: driver {PrinterName}, output {_outputFile}, zoom {parameters.ZoomType} {parameters.Zoom}, color {parameters.ColorDepth}, wait {_waitTimePerSheet} s per sheet");
+                log($"PDF options: driver {PrinterName}, output {_outputFile}, zoom {parameters.ZoomType} {parameters.Zoom}, wait {_waitTimePerSheet} s per sheet");
         }
 
         protected void printPrinterHeightAndWidthForSize(TaskProxy t)

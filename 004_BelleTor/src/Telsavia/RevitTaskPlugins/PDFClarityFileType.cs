@@ -42,7 +42,7 @@ namespace Telsavia.RevitTaskPlugins
         {
             if (_doc == null)
                 throw new Exception("The plugin has not been initialized with a document!");
-            var paramsIn = new PDFParam { Doc = _doc, TargetFolder = _targetFolder, SupportsProgress = _options?.ProgressCallback != null };
+            var paramsIn = new PDFParam { Doc = _doc, TargetFolder = _targetFolder, SupportsProgress = t.SupportsProgress && _options?.ProgressCallback != null };
             var creator = new PDFClarityFileTypeCreator(paramsIn, t, PDFDriverFactory.CUSTPDF_WRITER, _options?.ProgressCallback);
             return creator.execute(t);
         }

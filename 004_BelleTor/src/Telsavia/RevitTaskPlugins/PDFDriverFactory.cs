@@ -9,11 +9,16 @@ namespace Telsavia.RevitTaskPlugins
         internal const double MINIMUM_WAIT_TIME_DEFAULT = 3;
         internal const string CUSTPDF_WRITER = "CUSTPDF Writer";
 
-        internal static IPDFDriver GetDriver(string printerName, IPluginLogger taskLog)
+        /// <summary>Adobe PDF by its name, else the CUSTPDF Writer; it runs as the task's Windows user, if any.</summary>
+        internal static IPDFDriver GetDriver(string printerName, TaskProxy t)
         {
+            BasePDF driver;
             if (!string.IsNullOrEmpty(printerName) && printerName.IndexOf("adobe", StringComparison.OrdinalIgnoreCase) >= 0)
-                return new AdobePDF(taskLog);
-            return new CustPDFWriter(taskLog);
+                driver = new AdobePDF(t.TaskLogger);
+            else
+                driver = new CustPDFWriter(t.TaskLogger);
+            driver.WindowsUserSid = t.ClarityWindowsUserSid;
+            return (IPDFDriver)driver;
         }
     }
 }

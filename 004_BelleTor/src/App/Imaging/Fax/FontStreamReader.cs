@@ -40,6 +40,14 @@ namespace App.Imaging.Fax
             return ReadUInt32(data, offset);
         }
 
+        /// <summary>
+        /// A big-endian 16-bit value from a stream of a WOFF2 glyf table already in memory.
+        /// </summary>
+        internal ushort ReadUInt16(byte[] data, uint offset)
+        {
+            return (ushort)((data[offset] << 8) | data[offset + 1]);
+        }
+
         private static uint ReadUInt32(byte[] data, uint offset)
         {
             return ((uint)data[offset] << 24) | ((uint)data[offset + 1] << 16) | ((uint)data[offset + 2] << 8) | data[offset + 3];

@@ -37,7 +37,7 @@ namespace BelleTor.Merger.Forms
     {
       if (reference.IndirectObject != null)
       {
-        AnnotationField field = reference.IndirectObject.LoadField(reference, form, owner);
+        AnnotationField field = reference.IndirectObject.CreateWidget(reference, form, owner);
 
         if (field != null)
         {

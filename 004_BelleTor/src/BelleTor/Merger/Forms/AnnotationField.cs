@@ -331,7 +331,7 @@ namespace BelleTor.Merger.Forms
             return page.IndirectObject.GetPage().PageIndex + 1;
         }
 
-        internal virtual bool SignatureField
+        internal virtual bool IsSignatureField
         {
             get { return false; }
         }

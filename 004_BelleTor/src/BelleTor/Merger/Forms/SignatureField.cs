@@ -215,7 +215,7 @@ namespace BelleTor.Merger.Forms
       return new FormMerging.MergedFormFieldAnnotation(this,  terminalFieldSiblingIndex);
 		}
 
-    internal override bool SignatureField
+    internal override bool IsSignatureField
     {
       get
       {

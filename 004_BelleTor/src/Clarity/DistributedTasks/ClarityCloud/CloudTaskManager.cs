@@ -110,7 +110,7 @@ namespace Clarity.DistributedTasks.ClarityCloud
             RestRequest request = new RestRequest("/TaskServer", RestSharp.Method.Get);
             request.AddHeader("Authorization", "Bearer " + getCloudAuthenticationToken());
 
-            var allServers = getRESTClient().Execute<List<CloudTaskServerInfo>>(request);
+            var allServers = getRESTClient().Execute(request);
 
             checkResponse("GetTaskServers", request, allServers, HttpStatusCode.OK);
 
@@ -209,7 +209,7 @@ namespace Clarity.DistributedTasks.ClarityCloud
             RestRequest request = new RestRequest(serverPath, RestSharp.Method.Get);
             request.AddHeader("Authorization", "Bearer " + getCloudAuthenticationToken());
 
-            var allServers = getRESTClient().Execute<List<CloudTaskServerInfo>>(request);
+            var allServers = getRESTClient().Execute(request);
 
             checkResponse("GetTaskServers", request, allServers, HttpStatusCode.OK);
 

@@ -90,9 +90,20 @@ namespace Core.BelleTor.IO
 
         internal ChunkedBufferWriter AnnotationContentBuffer { get; } = new ChunkedBufferWriter(16384, null);
 
-        internal ArrayList CurrentAnnotationList { get; set; }
+        internal ImageCodecs.PageAnnotations CurrentAnnotationList { get; set; }
 
         internal int CurrentAnnotationIndex { get; set; }
+
+        /// <summary>
+        /// The running draw order of tagged content across the document; each marked-content or
+        /// annotation reference records the value current when it was drawn.
+        /// </summary>
+        internal int DrawOrder { get; set; }
+
+        /// <summary>
+        /// The document-level structure element (the Document tag) that report parts hang under.
+        /// </summary>
+        internal StructureElement ContainerTag { get; set; }
 
         internal bool IsPDFA3x
         {

@@ -20,6 +20,7 @@ namespace Core.BelleTor.Merger
         private readonly string password;
         private OutlineEntryList outlines;
         private ImageCodecs.SecurityHandler security;
+        private global::BelleTor.Merger.Forms.AcroForm form;
         private int version = 14;
 
         public MergeDocument(string filePath) : this(filePath, null)
@@ -160,6 +161,25 @@ namespace Core.BelleTor.Merger
         private static readonly int NamesKey = NameObjectBase.ComputeKey("Names");
         private static readonly int KidsKey = NameObjectBase.ComputeKey("Kids");
         private static readonly int DKey = NameObjectBase.ComputeKey("D");
+
+        /// <summary>
+        /// The document's interactive form (the catalog's AcroForm dictionary); null without one.
+        /// </summary>
+        internal global::BelleTor.Merger.Forms.AcroForm Form
+        {
+            get
+            {
+                if (form == null && catalog.AcroForm != null)
+                {
+                    PdfDictionary dictionary = catalog.AcroForm.Resolve() as PdfDictionary;
+                    if (dictionary != null)
+                    {
+                        form = new global::BelleTor.Merger.Forms.AcroForm(dictionary);
+                    }
+                }
+                return form;
+            }
+        }
 
         /// <summary>
         /// The 1-based page a named destination (the Dests name tree) points at; -1 when the name

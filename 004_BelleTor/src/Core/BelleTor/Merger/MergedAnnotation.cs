@@ -225,7 +225,7 @@ internal class MergedAnnotation : IAnnotationInfo
                 if (annotationArray != null)
                 {
                         PdfArray array = (PdfArray)annotationArray;
-                        writer.WriteName(PdfNames.AnnotationArray);
+                        writer.WriteName("Dest");
                         writer.WriteArrayOpen();
                         ObjectStore objectStore = null;
                         if (array[0].PdfObjectType == CodeFlags.IndirectReference)

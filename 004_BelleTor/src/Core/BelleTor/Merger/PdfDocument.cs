@@ -35,7 +35,7 @@ namespace Core.BelleTor.Merger
             {
                 throw new MergeException("Invalid page range.");
             }
-            MergeSettings settings = new MergeSettings(document);
+            MergeSettings settings = new MergeSettings(this);
             for (int i = startPage; i < startPage + pageCount; i++)
             {
                 Pages.Add(new PageMerger(document.GetPage(i), settings));

@@ -35,6 +35,39 @@ namespace Core.BelleTor.Text
         }
 
         /// <summary>
+        /// The glyphs of a run of text for layout. An encoder without shaping gives one glyph a
+        /// character, the glyph number being the character code.
+        /// </summary>
+        internal virtual OpenTypeLayout.GlyphBuffer ShapeText(char[] text, int start, int length, bool markLineBreaks, short[] offsets)
+        {
+            int max = 0;
+            for (int i = start; i < start + length; i++)
+            {
+                max = System.Math.Max(max, text[i]);
+            }
+            int[] toUnicode = new int[max + 1];
+            for (int i = 0; i <= max; i++)
+            {
+                toUnicode[i] = i;
+            }
+            OpenTypeLayout.GlyphBuffer glyphs = new OpenTypeLayout.GlyphBuffer(length, toUnicode);
+            for (int i = 0; i < length; i++)
+            {
+                glyphs[i] = new OpenTypeLayout.GlyphInfo(text[start + i], i);
+            }
+            return glyphs;
+        }
+
+        /// <summary>
+        /// The glyphs of the first run of text that one font and direction can take; breakIndex is
+        /// set to where the next run starts, and stays unchanged when the whole text is one run.
+        /// </summary>
+        internal virtual OpenTypeLayout.GlyphBuffer ShapeFirstRun(char[] text, int start, int length, ref int breakIndex)
+        {
+            return ShapeText(text, start, length, false, null);
+        }
+
+        /// <summary>
         /// Writes the run as one escaped string literal into the content buffer.
         /// </summary>
         internal virtual void WriteText(BufferChunk buffer, FontSubset subset, char[] text, int start, int length, bool rightToLeft)

@@ -1,0 +1,62 @@
+namespace Units
+{
+    /// <summary>
+    /// The operators of Length2 under the names its callers use: the named static forms
+    /// (Add, Subtract, GreaterThan …) and the obfuscated ones, which follow the declaration order
+    /// of the operators in Length2.cs (aisg ==, aish !=, aisi +, aisj -, aisk unary -, aisl ++,
+    /// aism *, aisn /, aiso &lt;, aisp &gt;, aisq &lt;=, aisr &gt;=, aiss float to Length2).
+    /// </summary>
+    internal partial struct Length2
+    {
+        internal static bool aisg(Length2 x, Length2 y) { return x == y; }
+        internal static bool aish(Length2 x, Length2 y) { return x != y; }
+        internal static Length2 aisi(Length2 x, Length2 y) { return x + y; }
+        internal static Length2 aisj(Length2 x, Length2 y) { return x - y; }
+        internal static Length2 aisk(Length2 x) { return -x; }
+        internal static Length2 aism(Length2 x, int y) { return x * y; }
+        internal static Length2 aisn(Length2 x, int y) { return x / y; }
+        internal static bool aiso(Length2 x, Length2 y) { return x < y; }
+        internal static bool aisp(Length2 x, Length2 y) { return x > y; }
+        internal static bool aisq(Length2 x, Length2 y) { return x <= y; }
+        internal static bool aisr(Length2 x, Length2 y) { return x >= y; }
+        internal static Length2 aiss(float x) { return x; }
+
+        internal static Length2 Add(Length2 x, Length2 y) { return x + y; }
+        internal static Length2 Addition(Length2 x, Length2 y) { return x + y; }
+        internal static Length2 Combine(Length2 x, Length2 y) { return x + y; }
+        internal static Length2 Subtract(Length2 x, Length2 y) { return x - y; }
+        internal static Length2 Subtraction(Length2 x, Length2 y) { return x - y; }
+        internal static Length2 Multiply(Length2 x, int y) { return x * y; }
+        internal static Length2 Divide(Length2 x, int y) { return x / y; }
+
+        internal static bool Equal(Length2 x, Length2 y) { return x == y; }
+        internal static bool Equality(Length2 x, Length2 y) { return x == y; }
+        internal static bool AreEqual(Length2 x, Length2 y) { return x == y; }
+        internal static bool NotEqual(Length2 x, Length2 y) { return x != y; }
+        internal static bool AreNotEqual(Length2 x, Length2 y) { return x != y; }
+        internal static bool GreaterThan(Length2 x, Length2 y) { return x > y; }
+        internal static bool IsGreater(Length2 x, Length2 y) { return x > y; }
+        internal static bool IsGreaterThan(Length2 x, Length2 y) { return x > y; }
+        internal static bool Exceeds(Length2 x, Length2 y) { return x > y; }
+        internal static bool LessThan(Length2 x, Length2 y) { return x < y; }
+        internal static bool IsLess(Length2 x, Length2 y) { return x < y; }
+        internal static bool IsLessThan(Length2 x, Length2 y) { return x < y; }
+        internal static bool GreaterThanOrEqual(Length2 x, Length2 y) { return x >= y; }
+        internal static bool IsGreaterOrEqual(Length2 x, Length2 y) { return x >= y; }
+        internal static bool LessThanOrEqual(Length2 x, Length2 y) { return x <= y; }
+        internal static bool IsLessOrEqual(Length2 x, Length2 y) { return x <= y; }
+
+        internal static Length2 Convert(float x) { return x; }
+        internal static Length2 Convert(double x) { return x; }
+        internal static float Convert(Length2 x) { return x; }
+        internal static Length2 FromSingle(float x) { return x; }
+        internal static Length2 FromFloat(float x) { return x; }
+        internal static Length2 FromValue(float x) { return x; }
+        internal static Length2 FromPoints(float x) { return x; }
+        internal static Length2 FromDouble(double x) { return x; }
+        internal static Length2 Points(double x) { return x; }
+        internal static float ToPoints(Length2 x) { return x; }
+        internal static double ToDouble(Length2 x) { return x; }
+        internal float ToPoints() { return this; }
+    }
+}
