@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using ClarityAPI.Diagnostics;
 using ClarityAPI.Services;
+using ClarityAPI.Space;
 using ClaritySOAP.SecurityService;
 using Refit;
 
@@ -43,6 +44,11 @@ namespace ClarityAPI
         public static IClarityAPI CreateClarity(string host, bool useSSL, ClarityAuthProvider auth)
         {
             return RestService.For<IClarityAPI>(createHttpClient(GetBaseUrl(host, useSSL), auth));
+        }
+
+        public static IClaritySpaceAPI CreateClaritySpaceAPI(string host, bool useSSL, ClarityAuthProvider auth)
+        {
+            return RestService.For<IClaritySpaceAPI>(createHttpClient(GetBaseUrl(host, useSSL), auth));
         }
 
         public static IClarityBasicAPI CreateBasicClarity(string host, bool useSSL)

@@ -15,7 +15,7 @@ namespace ClarityClient
         /// Logs the whole aggregate first, then throws on the first inner exception it recognises;
         /// if none matches it returns normally, so callers must rethrow the original themselves.
         /// </summary>
-        public static void RephraseExceptionIfPossible(AggregateException aex)
+        public static void RephraseExceptionIfPossible(this AggregateException aex)
         {
             ExternalApp.Log("Exception Log:", aex);
             

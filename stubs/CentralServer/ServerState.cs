@@ -26,6 +26,7 @@ namespace CentralServerStandIn
         /// <summary>Model identifiers (central paths) of the project.</summary>
         public List<string> Models { get; set; } = new List<string>();
         public List<ScheduleRecord> TaskSchedules { get; set; } = new List<ScheduleRecord>();
+        public SpaceProgramRecord SpacePlanning { get; set; } = new SpaceProgramRecord();
     }
 
     /// <summary>A launchable task schedule, its input parameters and its saved values.</summary>

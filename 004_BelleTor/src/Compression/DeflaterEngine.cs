@@ -177,6 +177,15 @@ namespace Compression
                 // An empty final fixed block.
                 blocks = new byte[] { 3, 0 };
             }
+            if (pending.BitCount != 0)
+            {
+                // Blocks written by a flush left the output off a byte boundary. An empty stored
+                // block (not final) ends on one, so the compressed blocks, whose last byte is
+                // padded, follow unshifted.
+                pending.WriteBits(0, 3);
+                pending.AlignToByte();
+                pending.WriteBytes(new byte[] { 0, 0, 255, 255 }, 0, 4);
+            }
             pending.WriteBytes(blocks, 0, blocks.Length);
             return true;
         }

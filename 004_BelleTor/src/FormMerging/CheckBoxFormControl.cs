@@ -401,7 +401,7 @@ namespace FormMerging
                             }
                             template.Close();
                             documentWriter.Write_q_();
-                            documentWriter.Write_cm(1, 0, 0, 1, sourceField.Rectangle.Left.ToPoints(), documentWriter.Dimensions.FlipY(sourceField.GetPageY(documentWriter.Document.Pages[pageNumber - 1]) + sourceField.Height));
+                            documentWriter.Write_cm(1, 0, 0, 1, sourceField.Rectangle.Left.GetFloatValue(), documentWriter.Dimensions.FlipY(sourceField.GetPageY(documentWriter.Document.Pages[pageNumber - 1]) + sourceField.Height));
                             documentWriter.Write_Do(template);
                             documentWriter.Write_Q();
                             return;
@@ -460,7 +460,7 @@ namespace FormMerging
             template.CompleteAppearance();
             template.Close();
             documentWriter.Write_q_();
-            documentWriter.Write_cm(1, 0, 0, 1, sourceField.Rectangle.Left.ToPoints(), documentWriter.Dimensions.FlipY(sourceField.GetPageY(documentWriter.Document.Pages[pageNumber - 1]) + sourceField.Height));
+            documentWriter.Write_cm(1, 0, 0, 1, sourceField.Rectangle.Left.GetFloatValue(), documentWriter.Dimensions.FlipY(sourceField.GetPageY(documentWriter.Document.Pages[pageNumber - 1]) + sourceField.Height));
             documentWriter.Write_Do(template);
             documentWriter.Write_Q();
         }

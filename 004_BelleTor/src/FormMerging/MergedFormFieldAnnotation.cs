@@ -179,7 +179,7 @@ namespace FormMerging
 			{
 				writer.WriteName(Annotation.AA);
 				writer.WriteDictionaryOpen();
-				this.formField.AA.DrawDictionary(writer);
+				this.formField.AA.WriteEntries(writer);
 				writer.WriteDictionaryClose();
 			}
 			this.formField.WriteCommonEntries(writer);
@@ -203,12 +203,12 @@ namespace FormMerging
 			if (this.formField.AS != null)
 			{
 				writer.WriteName(Annotation.AS);
-				this.formField.AP.Write(writer);
+				this.formField.AP.WriteTo(writer);
 			}
 			if (this.formField.MK != null)
 			{
 				writer.WriteName(Annotation.MK);
-				this.formField.MK.Write(writer);
+				this.formField.MK.WriteTo(writer);
 			}
 			// The page reference is written only for a positive page number.
 			if (this.pageNumber > 0)
@@ -280,7 +280,7 @@ namespace FormMerging
 						writer.Write_q_();
 						// This moves to the field's left edge and its top (bottom plus height),
 						// taking the page from a one-based page number.
-						writer.Write_cm(1f, 0f, 0f, 1f, this.formField.Rectangle.Left.GetValue(), writer.Dimensions.TransformY(this.formField.GetBottom(writer.Document.Pages[pageNumber - 1]) + this.formField.Height));
+						writer.Write_cm(1f, 0f, 0f, 1f, this.formField.Rectangle.Left.GetFloatValue(), writer.Dimensions.FlipY(this.formField.GetPageY(writer.Document.Pages[pageNumber - 1]) + this.formField.Height));
 						writer.Write_Do(new PdfResource(appearance));
 						writer.Write_Q();
 					}

@@ -177,7 +177,7 @@ namespace FormMerging
                             documentWriter.Write_q_();
                             // Moves the origin to the field's left edge and flipped top edge. For
                             // example, page y 700 plus height 20 gives 720 before flipping.
-                            documentWriter.Write_cm(1, 0, 0, 1, sourceField.Rectangle.Left.ToPoints(), documentWriter.Dimensions.FlipY(sourceField.GetPageY(documentWriter.Document.Pages[pageNumber - 1]) + sourceField.Height));
+                            documentWriter.Write_cm(1, 0, 0, 1, sourceField.Rectangle.Left.GetFloatValue(), documentWriter.Dimensions.FlipY(sourceField.GetPageY(documentWriter.Document.Pages[pageNumber - 1]) + sourceField.Height));
                             documentWriter.Write_Do(template);
                             documentWriter.Write_Q();
                             return;
@@ -212,7 +212,7 @@ namespace FormMerging
             template.CompleteAppearance();
             template.Close();
             documentWriter.Write_q_();
-            documentWriter.Write_cm(1, 0, 0, 1, sourceField.Rectangle.Left.ToPoints(), documentWriter.Dimensions.FlipY(sourceField.GetPageY(documentWriter.Document.Pages[pageNumber - 1]) + sourceField.Height));
+            documentWriter.Write_cm(1, 0, 0, 1, sourceField.Rectangle.Left.GetFloatValue(), documentWriter.Dimensions.FlipY(sourceField.GetPageY(documentWriter.Document.Pages[pageNumber - 1]) + sourceField.Height));
             documentWriter.Write_Do(template);
             documentWriter.Write_Q();
         }

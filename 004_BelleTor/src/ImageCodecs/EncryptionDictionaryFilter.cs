@@ -151,7 +151,7 @@ namespace ImageCodecs {
             else
             {
                 writer.WriteBeginObject();
-                dictionary.Write(writer);
+                dictionary.WriteTo(writer);
                 writer.WriteEndObject();
             }
         }

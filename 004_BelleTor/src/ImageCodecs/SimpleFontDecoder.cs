@@ -50,7 +50,7 @@ namespace ImageCodecs
 			PdfMerging.StreamObject encodingStream = null;
 			while (head != null)
 			{
-				switch (head.Key.GetObjectNumber())
+				switch ((uint)head.Key.GetObjectNumber())
 				{
 				case 42320626u:
 					if (head.Value.PdfObjectType == PdfMerging.CodeFlags.Name)
@@ -327,7 +327,7 @@ namespace ImageCodecs
 				{
 					for (PdfMerging.EntryNode item = ((PdfMerging.PdfDictionary)head.Value.Resolve()).Head; item != null; item = item.Next)
 					{
-						uint key = item.Key.GetObjectNumber();
+						uint key = (uint)item.Key.GetObjectNumber();
 						if (key == 264819413u)
 						{
 							if (item.Value.PdfObjectType == PdfMerging.CodeFlags.String)

@@ -379,9 +379,9 @@ namespace ImageCodecs
 						{
 							stringBuilder.Append((char)GetMappedCode(arr[j]).Value);
 						}
-						else if (encodingDifference.bbfb(arr[j]).HasValue)
+						else if (encodingDifference.GetUnicode(arr[j]).HasValue)
 						{
-							stringBuilder.Append((object)encodingDifference.bbfb(arr[j]));
+							stringBuilder.Append((object)encodingDifference.GetUnicode(arr[j]));
 						}
 					}
 				}
@@ -398,9 +398,9 @@ namespace ImageCodecs
 						{
 							stringBuilder.Append((char)GetMappedCode(arr[k]).Value);
 						}
-						else if (encodingDifference.bbfb(arr[k]).HasValue)
+						else if (encodingDifference.GetUnicode(arr[k]).HasValue)
 						{
-							stringBuilder.Append((object)encodingDifference.bbfb(arr[k]));
+							stringBuilder.Append((object)encodingDifference.GetUnicode(arr[k]));
 						}
 					}
 				}
@@ -416,9 +416,9 @@ namespace ImageCodecs
 						{
 							stringBuilder.Append((char)GetMappedCode(code).Value);
 						}
-						else if (encodingDifference.bbfb(arr[l]).HasValue)
+						else if (encodingDifference.GetUnicode(arr[l]).HasValue)
 						{
-							stringBuilder.Append((object)encodingDifference.bbfb(arr[l]));
+							stringBuilder.Append((object)encodingDifference.GetUnicode(arr[l]));
 							l--;
 						}
 					}
@@ -437,9 +437,9 @@ namespace ImageCodecs
 						{
 							stringBuilder.Append((char)GetMappedCode(code).Value);
 						}
-						else if (encodingDifference.bbfb(arr[m]).HasValue)
+						else if (encodingDifference.GetUnicode(arr[m]).HasValue)
 						{
-							stringBuilder.Append((object)encodingDifference.bbfb(arr[m]));
+							stringBuilder.Append((object)encodingDifference.GetUnicode(arr[m]));
 							m--;
 						}
 					}
@@ -456,9 +456,9 @@ namespace ImageCodecs
 						{
 							stringBuilder.Append((char)GetMappedCode(code).Value);
 						}
-						else if (encodingDifference.bbfb(arr[n]).HasValue)
+						else if (encodingDifference.GetUnicode(arr[n]).HasValue)
 						{
-							stringBuilder.Append((object)encodingDifference.bbfb(arr[n]));
+							stringBuilder.Append((object)encodingDifference.GetUnicode(arr[n]));
 							n -= 2;
 						}
 					}
@@ -477,9 +477,9 @@ namespace ImageCodecs
 						{
 							stringBuilder.Append((char)GetMappedCode(code).Value);
 						}
-						else if (encodingDifference.bbfb(arr[i]).HasValue)
+						else if (encodingDifference.GetUnicode(arr[i]).HasValue)
 						{
-							stringBuilder.Append((object)encodingDifference.bbfb(arr[i]));
+							stringBuilder.Append((object)encodingDifference.GetUnicode(arr[i]));
 							i -= 2;
 						}
 					}
@@ -539,9 +539,9 @@ namespace ImageCodecs
 						{
 							stringBuilder.Append((char)GetMappedCode(code).Value);
 						}
-						else if (remap.bbfb(text).HasValue)
+						else if (remap.GetUnicode(text).HasValue)
 						{
-							stringBuilder.Append((object)remap.bbfb(text));
+							stringBuilder.Append((object)remap.GetUnicode(text));
 						}
 						else
 						{
@@ -559,9 +559,9 @@ namespace ImageCodecs
 						{
 							stringBuilder.Append((char)GetMappedCode(code).Value);
 						}
-						else if (remap.bbfb(text).HasValue)
+						else if (remap.GetUnicode(text).HasValue)
 						{
-							stringBuilder.Append((object)remap.bbfb(text));
+							stringBuilder.Append((object)remap.GetUnicode(text));
 						}
 						else
 						{
@@ -584,9 +584,9 @@ namespace ImageCodecs
 					{
 						stringBuilder.Append((char)GetMappedCode(code).Value);
 					}
-					else if (remap.bbfb(text).HasValue)
+					else if (remap.GetUnicode(text).HasValue)
 					{
-						stringBuilder.Append((object)remap.bbfb(text));
+						stringBuilder.Append((object)remap.GetUnicode(text));
 					}
 					else
 					{
@@ -608,9 +608,9 @@ namespace ImageCodecs
 					{
 						stringBuilder.Append((char)GetMappedCode(code).Value);
 					}
-					else if (remap.bbfb(text).HasValue)
+					else if (remap.GetUnicode(text).HasValue)
 					{
-						stringBuilder.Append((object)remap.bbfb(text));
+						stringBuilder.Append((object)remap.GetUnicode(text));
 					}
 					else
 					{

@@ -39,7 +39,7 @@ namespace ImageCodecs
 			PdfMerging.PdfDictionary toUnicode = null;
 			while (head != null)
 			{
-				switch (head.Key.GetObjectNumber())
+				switch ((uint)head.Key.GetObjectNumber())
 				{
 				case 42320626u:
 					if (head.Value.PdfObjectType == PdfMerging.CodeFlags.Name)
@@ -174,7 +174,7 @@ namespace ImageCodecs
 			global::System.Collections.Hashtable codeMap = null;
 			while (head != null)
 			{
-				uint key = head.Key.GetObjectNumber();
+				uint key = (uint)head.Key.GetObjectNumber();
 				if (key == 738839499u)
 				{
 					if (head.Value.PdfObjectType == PdfMerging.CodeFlags.Name)

@@ -18,7 +18,7 @@ namespace PdfMerging
 
         internal abstract int GetGeneration(Pdf.Parsing.ObjectHandle handle);
 
-        internal string GetName()
+        internal override string GetName()
         {
             return GetDecodedText();
         }

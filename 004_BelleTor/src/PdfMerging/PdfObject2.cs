@@ -47,6 +47,14 @@ namespace PdfMerging
 			return this;
 		}
 
+		/// <summary>
+		/// The text of the name this object is or refers to.
+		/// </summary>
+		internal virtual string GetName()
+		{
+			return ((NameObjectBase)Resolve()).GetName();
+		}
+
 		internal int ObjectNumber
 		{
 			get

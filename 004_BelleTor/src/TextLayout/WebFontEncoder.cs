@@ -466,7 +466,7 @@ namespace TextLayout
 				count++;
 				index--;
 			}
-			while (index >= 0 && WebFontEncoder.IsWeakCategory(codePoints[index]) && EastAsianWidthClass.GetClass(codePoints[index]) != 2);
+			while (index >= 0 && WebFontEncoder.IsWeakCategory(codePoints[index]) && EastAsianWidthClass.GetBracketType(codePoints[index]) != 2);
 			return count;
 		}
 

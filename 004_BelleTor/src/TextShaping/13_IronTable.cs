@@ -44,11 +44,11 @@ namespace TextShaping
 			// Remembers the requested direction before EnsureNativeDirection may flip it, so it
 			// can be restored when shaping ends.
 			a.Target_direction = a.Buffer.Props.Direction;
-			BufferSetup.anhm(a.Buffer);
+			BufferSetup.SetUnicodeProps(a.Buffer);
 
 			IndicShaper.InsertDottedCircleIfNeeded(a);
 
-			BufferSetup.anhq(a.Buffer);
+			BufferSetup.FormClusters(a.Buffer);
 
 			// Must run before substitution and positioning, which assume the buffer is in the
 			// script's native order.
@@ -548,7 +548,7 @@ namespace TextShaping
 			GlyphBuffer p = a.Buffer;
 
 			RotateCharacters(a);
-			GsubHelper.ambm(a, p, a.OutlineData);
+			GsubHelper.Normalize(a, p, a.OutlineData);
 			SetupMasks(a);
 			if (a.Plan.FallbackMarkPositioning)
 			{

@@ -325,7 +325,7 @@ namespace TextShaping
                 a.UnicodeProps = (UnicodeProps)((b << 8) | (int)(a.UnicodeProps & (UnicodeProps)255));
             }
         }
-        private static bool IsMarkCategory(GlyphInfo a)
+        internal static bool IsMarkCategory(GlyphInfo a)
         {
             {
                 // 7168 sets bits 10, 11 and 12, so only categories 10 to 12 count as marks.

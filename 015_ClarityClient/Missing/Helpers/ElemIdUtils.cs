@@ -15,13 +15,4 @@ namespace ClarityClient.Helpers
             return new ElementId(bic);
         }
     }
-
-    internal static class ElementIdCategoryExtensions
-    {
-        /// <summary>True when the id is that of the built-in category.</summary>
-        public static bool IsBuiltInCategory(this ElementId elemId, BuiltInCategory bic)
-        {
-            return elemId != null && elemId.Value == (long)bic;
-        }
-    }
 }

@@ -15,6 +15,8 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Controls;
 using IRevitPlugin = Telsavia.RevitPluginAPI.IRevitTaskPlugin;
+// The core's task plug-ins implement ITaskPlugin (006's ITaskProcessor in its current form), so local processing looks for those.
+using ITaskProcessor = Telsavia.PluginAPI.ITaskPlugin;
 
 namespace ClarityClient.Controllers
 {

@@ -131,9 +131,9 @@ public class ProgramBuilder
                 {
                     _logFunc.Invoke(" ==> Inner: " + response.Error.InnerException.GetType().Name + ": " + response.Error.InnerException.Message);
                 }
-                if (response.Error.Content != null)
+                if ((response.Error as ApiException)?.Content != null)
                 {
-                    _logFunc.Invoke(" ==> Content: " + response.Error.Content);
+                    _logFunc.Invoke(" ==> Content: " + ((ApiException)response.Error).Content);
                 }
                 throw new ApplicationException("API Error retrieving: " + typeof(T).Name + " Error: " +
                                                response.Error?.GetType() + ": " + response.Error.Message, response.Error);

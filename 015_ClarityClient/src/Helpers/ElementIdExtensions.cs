@@ -23,5 +23,11 @@ namespace ClarityClient.Helpers
             // like with like.
             return elemId.Value == (long)bic;
         }
+
+        /// <summary>True when the id is that of the built-in category.</summary>
+        public static bool IsBuiltInCategory(this ElementId elemId, BuiltInCategory bic)
+        {
+            return elemId != null && elemId.Value == (long)bic;
+        }
     }
 }

@@ -10,7 +10,7 @@ namespace ClarityClient.Helpers
         /// arithmetic wraps on overflow. Keep the constants unchanged so stored hashes stay
         /// comparable.
         /// </summary>
-        public static int GetLegacyHashCode(string input)
+        public static int GetLegacyHashCode(this string input)
         {
             unsafe
             {

@@ -29,7 +29,7 @@ namespace CentralServerStandIn.Client
         {
             _client = client;
             string root = new Uri(new Uri(baseAddress), "/").ToString();
-            foreach (string prefix in new[] { "REST/Manifest/", "REST/CADInfo/", "REST/Journals/" })
+            foreach (string prefix in new[] { "REST/Manifest/", "REST/CADInfo/", "REST/Journals/", "REST/SpacePlanning/" })
                 _listener.Prefixes.Add(baseAddress + prefix);
             _listener.Prefixes.Add(root + "CentralAdministrator/SSO/");
             _listener.Prefixes.Add(root + "Updates/");
@@ -119,6 +119,15 @@ namespace CentralServerStandIn.Client
 
             if (method == "GET" && path.EndsWith("/REST/Manifest"))
                 return Json(200, manifest());
+            if (path.Contains("/REST/SpacePlanning/"))
+            {
+                if (restUser(request) == null)
+                    return Json(401, "Invalid or missing token.");
+                HttpStatusCode status;
+                object body;
+                if (SpacePlanningRoutes.TryHandle(_client.State, method, path, Encoding.UTF8.GetString(raw), out status, out body))
+                    return Json((int)status, body);
+            }
             if (method == "GET" && path.EndsWith("/REST/Project"))
                 return projects(request);
             if (method == "POST" && path.EndsWith("/REST/CADInfo"))
@@ -175,16 +184,24 @@ namespace CentralServerStandIn.Client
             };
         }
 
-        /// <summary>The active projects, for a REST sign-in (bearer token from GetRESTToken).</summary>
-        private Reply projects(HttpListenerRequest request)
+        /// <summary>The user of a REST sign-in (bearer token from GetRESTToken); null without one.</summary>
+        private string restUser(HttpListenerRequest request)
         {
             string auth = request.Headers["Authorization"] ?? "";
             string user;
             lock (_client.Lock)
             {
                 if (!auth.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase) || !_client.RestTokens.TryGetValue(auth.Substring(7).Trim(), out user))
-                    return Json(401, "Invalid or missing token.");
+                    return null;
             }
+            return user;
+        }
+
+        /// <summary>The active projects, for a REST sign-in (bearer token from GetRESTToken).</summary>
+        private Reply projects(HttpListenerRequest request)
+        {
+            if (restUser(request) == null)
+                return Json(401, "Invalid or missing token.");
             return Json(200, _client.State.Projects.Where(p => p.Active).Select(p => new ClarityProject
             {
                 Id = p.Id, Name = p.Name, Number = p.Number, ProjectType = p.ProjectType, Active = p.Active, Office = p.Office

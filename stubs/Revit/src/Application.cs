@@ -138,9 +138,9 @@ namespace Autodesk.Revit.ApplicationServices
         public string RecordingJournalFilename { get; set; }
         public List<string> Journal { get; } = new List<string>();
 
-        public void WriteJournalComment(string comment, bool timeStamp)
+        public void WriteJournalComment(string comment, bool throwException)
         {
-            var line = "' " + (timeStamp ? DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss ") : "") + comment;
+            var line = "' " + (throwException ? DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss ") : "") + comment;
             lock (Journal)
             {
                 Journal.Add(line);

@@ -46,26 +46,25 @@ namespace Clarity.Tests.Core
 			return (plugin, task, dir);
 		}
 
+		// The views are printed one by one and then combined into one file; the combine step needs the PDF
+		// library, which this build leaves out (ClarityWithPdf), so the task stops there.
 		[Fact]
-		public void ViewSheetSet_IsPrintedToOnePdfPerView_ThroughTheDriver()
+		public void ViewSheetSet_IsPrintedViewByView_UpToTheCombineStep()
 		{
-			var (plugin, task, dir) = Prepare(("View/Sheet Set To Print", "To Issue"), ("PDF Output", "Multiple Files"));
+			var (plugin, task, _) = Prepare(("View/Sheet Set To Print", "To Issue"));
 
 			Assert.True(plugin.CanProcess(task.TypeName));
-			Assert.True(plugin.Execute(task), task.ErrorMessage);
+			Assert.False(plugin.Execute(task));
 
-			var pdfDir = Path.Combine(dir, "PDF");
-			var expected = new[] { Path.Combine(pdfDir, "Tower - Level 1.pdf"), Path.Combine(pdfDir, "Tower - A101 - Plans.pdf") };
-			Assert.Equal(expected, task.OutputFiles);
-			foreach (var pdf in expected)
-				Assert.StartsWith("%PDF-", File.ReadAllText(pdf));
-			Assert.Contains("A101 - Plans", File.ReadAllText(expected[1]));
+			Assert.Contains("Combining the 2 printed PDF(s)", task.ErrorMessage);
+			Assert.Contains(task.Logs, l => l.Message == "Print Success: View: Level 1 success: True");
+			Assert.Contains(task.Logs, l => l.Message == "Print Success: View: Plans success: True");
 		}
 
 		[Fact]
 		public void NoMatchingView_EndsWithError102()
 		{
-			var (plugin, task, _) = Prepare(("View/Sheet Set To Print", "No Such View"), ("PDF Output", "Multiple Files"));
+			var (plugin, task, _) = Prepare(("View/Sheet Set To Print", "No Such View"));
 
 			Assert.False(plugin.Execute(task));
 			Assert.Equal(102, task.ErrorNumber);

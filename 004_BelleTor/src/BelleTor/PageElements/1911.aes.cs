@@ -44,7 +44,7 @@ namespace BelleTor.PageElements
     internal class TableColumn
     {
         private float width;
-        private TableData tableData;
+        private TableLayout tableData;
         private CellFormat cellDefault;
         private System.Collections.Generic.Dictionary<int, CellFormat> cellDefaults;
         private int overflowCount;
@@ -53,7 +53,7 @@ namespace BelleTor.PageElements
         internal TableColumn()
         {
         }
-        internal TableColumn(TableData tableData2, float width)
+        internal TableColumn(TableLayout tableData2, float width)
         {
             this.tableData = tableData2;
             this.width = width;
@@ -123,7 +123,7 @@ namespace BelleTor.PageElements
         /// overflowIndex and makes that format current. A default must already exist. An
         /// overflowIndex that is already a key makes the dictionary Add throw.
         /// </summary>
-        internal void ForkCellDefault(TableData tableData, int overflowIndex)
+        internal void ForkCellDefault(TableLayout tableData, int overflowIndex)
         {
             CellFormat cellFormat = new CellFormat(tableData);
             if (this.cellDefault.TextStyle != null)
@@ -158,11 +158,11 @@ namespace BelleTor.PageElements
     internal class ColumnCollection : System.Collections.IEnumerable
     {
 
-        private TableData tableData;
+        private TableLayout tableData;
         internal ColumnCollection()
         {
         }
-        internal TableData TableData2
+        internal TableLayout TableData2
         {
             set
             {

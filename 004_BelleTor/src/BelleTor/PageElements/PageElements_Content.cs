@@ -16,9 +16,9 @@ namespace BelleTor.PageElements
         private BorderSide bottom;
         private BorderSide left;
         private BorderSide right;
-        private TableData table2Data;
+        private TableLayout table2Data;
 
-        internal CellBorder(TableData table2Data)
+        internal CellBorder(TableLayout table2Data)
         {
             this.table2Data = table2Data;
             this.top = new BorderSide(this);
@@ -162,7 +162,7 @@ namespace BelleTor.PageElements
             get { return right; }
         }
 
-        internal TableData Table2Data
+        internal TableLayout Table2Data
         {
             get
             {
@@ -288,7 +288,7 @@ namespace BelleTor.PageElements
         /// invalidate that table rather than this one's. The sides built by the constructor are
         /// replaced by merged copies.
         /// </summary>
-        internal CellBorder CloneForTable(TableData newTable2Data)
+        internal CellBorder CloneForTable(TableLayout newTable2Data)
         {
             CellBorder newCellStyle = new CellBorder(newTable2Data);
             newCellStyle.width = this.width;

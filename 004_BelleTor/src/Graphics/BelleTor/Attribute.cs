@@ -11,7 +11,7 @@ namespace Graphics.BelleTor
 	/// whose value is null is measured from the layout when the element is drawn (IsNullValuePresent);
 	/// ResetNullValues empties those entries again so that a reused element is measured anew.
 	/// </summary>
-	internal class Attribute
+	internal partial class Attribute
 	{
 		private static readonly string[] OwnerNames = new string[12]
 		{

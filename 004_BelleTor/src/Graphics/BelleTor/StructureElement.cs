@@ -396,7 +396,7 @@ namespace Graphics.BelleTor
 		/// assigned. The order matters less than the fact that both are in place before the K entry
 		/// is built.
 		/// </summary>
-		internal void BeginMarkedContent(TableCursor cursor, dxd cell)
+		internal void BeginMarkedContent(TableCursor cursor, TableCell cell)
 		{
 			ContentWriter writer = cursor.Writer;
 			if (writer.Page.PdfPage == null || writer.ContainerTag != null)
@@ -717,7 +717,7 @@ namespace Graphics.BelleTor
 			}
 		}
 
-		internal void ApplyAttributesWriterFlag(TableCursor cursor, dxd cell, bool option)
+		internal void ApplyAttributesWriterFlag(TableCursor cursor, TableCell cell, bool option)
 		{
 			ContentWriter writer = cursor.Writer;
 			attributeNullValuesSpecified = true;

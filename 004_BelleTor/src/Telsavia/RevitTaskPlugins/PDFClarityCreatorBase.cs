@@ -25,7 +25,6 @@ namespace Telsavia.RevitTaskPlugins
     /// </summary>
     abstract class PDFClarityCreatorBase
     {
-        internal const string OutputTypeParameter = "PDF Output";
         internal const string WaitTimeParameter = "Max Wait Time Per Sheet";
 
         /// <summary>Counts the print jobs of this process; the first one sets its print options up twice.</summary>
@@ -56,9 +55,8 @@ namespace Telsavia.RevitTaskPlugins
         protected bool PrintToFile { get; }
 
         /// <summary>
-        /// The task's "PDF Output" says how the views are collated: one combined file ("Single")
-        /// put together here ("Clarity", the default) or by Revit, or one file per view printed one
-        /// by one or by Revit in one go ("Revit").
+        /// No task parameter names how the views are collated, so they go into one combined file
+        /// put together here (Clarity collation).
         /// </summary>
         protected PDFClarityCreatorBase(PDFParam paramsIn, TaskProxy t, string defDriver)
         {
@@ -75,10 +73,8 @@ namespace Telsavia.RevitTaskPlugins
             pdfDriver = PDFDriverFactory.GetDriver(PrinterName, t);
             PrintToFile = !pdfDriver.IsToPrinter();
 
-            string output = t.GetParameterValue(OutputTypeParameter, "Single File (Clarity Collation)").ToUpper();
-            _printSingle = output.Contains("SINGLE");
-            _printAndCombine = _printSingle && !output.Contains("REVIT");
-            _printMultiViaRevit = !_printSingle && output.Contains("REVIT");
+            _printSingle = true;
+            _printAndCombine = true;
             _makeXMLs = t.GetParameterBool("Include Metadata file", false);
             _waitTimePerSheet = Math.Max(t.GetParameterDouble(WaitTimeParameter, pdfDriver.MinWaitTimeInSeconds), pdfDriver.MinWaitTimeInSeconds);
             _zipOptions = ZipOptions.GetZipOptions(t, _targetFolder);
@@ -121,7 +117,7 @@ namespace Telsavia.RevitTaskPlugins
             parameters.ZoomType = zoom.Item1;
             if (zoom.Item1 == ZoomType.Zoom)
                 parameters.Zoom = zoom.Item2;
-            _printSettingsMgr.PaperSize = t.GetParameterValue("Paper Size", "Use default paper size in model");
+            _printSettingsMgr.PaperSize = "Use default paper size in model";
             _printManager.Apply();
             if (logOptions)
                 log($"PDF options: driver {PrinterName}, output {_outputFile}, zoom {parameters.ZoomType} {parameters.Zoom}, wait {_waitTimePerSheet} s per sheet");

@@ -532,6 +532,10 @@ namespace Autodesk.Revit.DB.Architecture
         public Room Room { get; internal set; }
     }
 
+}
+
+namespace Autodesk.Revit.DB.Analysis
+{
     public class PathOfTravel : Element
     {
         public static PathOfTravel Create(View DBView, XYZ pathStart, XYZ pathEnd)
@@ -594,23 +598,6 @@ namespace Autodesk.Revit.DB.Analysis
         }
     }
 
-    public static class MassInstanceUtils
-    {
-        public static MassLevelData AddMassLevelDataToMassInstance(Document document, ElementId massInstanceId, ElementId levelId)
-        {
-            var existing = document.AllElements.OfType<MassLevelData>().FirstOrDefault(d => d.OwningMassId == massInstanceId && d.LevelId == levelId);
-            if (existing != null) return existing;
-            var data = new MassLevelData
-            {
-                Name = "Mass Floor", OwningMassId = massInstanceId, LevelId = levelId,
-                Category = Category.GetCategory(document, BuiltInCategory.OST_MassFloor_Common),
-            };
-            return document.AddElement(data);
-        }
-
-        public static ICollection<ElementId> GetMassLevelDataIds(Document document, ElementId massInstanceId)
-            => document.AllElements.OfType<MassLevelData>().Where(d => d.OwningMassId == massInstanceId).Select(d => d.Id).ToList();
-    }
 }
 
 namespace Autodesk.Revit.DB.Visual
@@ -691,5 +678,28 @@ namespace Autodesk.Revit.DB.Visual
         public void Cancel() => Close();
         private void Close() { if (_editing != null) { Open--; _editing = null; } }
         public void Dispose() => Close();
+    }
+}
+
+namespace Autodesk.Revit.DB
+{
+    using Autodesk.Revit.DB.Analysis;
+
+    public static class MassInstanceUtils
+    {
+        public static MassLevelData AddMassLevelDataToMassInstance(Document document, ElementId massInstanceId, ElementId levelId)
+        {
+            var existing = document.AllElements.OfType<MassLevelData>().FirstOrDefault(d => d.OwningMassId == massInstanceId && d.LevelId == levelId);
+            if (existing != null) return existing;
+            var data = new MassLevelData
+            {
+                Name = "Mass Floor", OwningMassId = massInstanceId, LevelId = levelId,
+                Category = Category.GetCategory(document, BuiltInCategory.OST_MassFloor_Common),
+            };
+            return document.AddElement(data);
+        }
+
+        public static ICollection<ElementId> GetMassLevelDataIds(Document document, ElementId massInstanceId)
+            => document.AllElements.OfType<MassLevelData>().Where(d => d.OwningMassId == massInstanceId).Select(d => d.Id).ToList();
     }
 }

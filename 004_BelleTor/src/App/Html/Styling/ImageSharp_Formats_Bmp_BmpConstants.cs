@@ -197,15 +197,27 @@ namespace App.Html.Styling
         Inherit = 4
     }
 
+    /// <summary>
+    /// CSS text-decoration. The names were lost; they follow the CSS parser (none, underline,
+    /// overline, line-through) and StructureElement.ApplyTextRise, which treats the default as "no
+    /// decoration". The lower-case and other spellings are the names some callers use.
+    /// </summary>
     internal enum EnumN
     {
-        Value0 = 0,
+        None = 0,
 
-        Value1 = 1,
+        Underline = 1,
 
-        Value2 = 2,
+        Overline = 2,
 
-        Value3 = 3
+        LineThrough = 3,
+
+        none = None,
+        underline = Underline,
+        overline = Overline,
+        OverLine = Overline,
+        lineThrough = LineThrough,
+        Strikethrough = LineThrough
     }
 
     internal enum EnumO

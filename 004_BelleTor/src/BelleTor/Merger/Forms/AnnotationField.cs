@@ -244,9 +244,12 @@ namespace BelleTor.Merger.Forms
             get { return rectangle == null ? 0f : rectangle.GetMaxY().GetFloatValue() - rectangle.GetMinY().GetFloatValue(); }
         }
 
-        internal float GetBottom(PdfPage page)
+        /// <summary>
+        /// The distance from the top of page to the top of the field's rectangle.
+        /// </summary>
+        internal float GetPageY(Page page)
         {
-            return rectangle == null ? 0f : rectangle.GetMinY().GetFloatValue();
+            return page.Dimensions.Height - Rectangle.GetMaxY().GetFloatValue();
         }
 
         /// <summary>

@@ -162,14 +162,6 @@ namespace BelleTor.Merger.Forms
         }
 
         /// <summary>
-        /// The distance from the top of page to the top of the field's rectangle.
-        /// </summary>
-        internal float GetPageY(Page page)
-        {
-            return page.Dimensions.Height - Rectangle.GetMaxY().GetFloatValue();
-        }
-
-        /// <summary>
         /// False for a widget that is hidden or not to be viewed (annotation flags).
         /// </summary>
         internal bool ShouldDrawAppearance()

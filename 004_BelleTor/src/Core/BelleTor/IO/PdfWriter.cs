@@ -33,6 +33,12 @@ namespace Core.BelleTor.IO
         internal static readonly byte[] TrueBytes = new byte[] { 116, 114, 117, 101 };
         internal static readonly byte[] FalseBytes = new byte[] { 102, 97, 108, 115, 101 };
         internal static readonly byte[] NullBytes = new byte[] { 110, 117, 108, 108 };
+        // " 0 obj\n", "\nendobj\n", " 0 R", "stream\n", "\nendstream"
+        internal static readonly byte[] ObjectBeginBytes = new byte[] { 32, 48, 32, 111, 98, 106, 10 };
+        internal static readonly byte[] ObjectEndBytes = new byte[] { 10, 101, 110, 100, 111, 98, 106, 10 };
+        internal static readonly byte[] ReferenceBytes = new byte[] { 32, 48, 32, 82 };
+        internal static readonly byte[] StreamBeginBytes = new byte[] { 115, 116, 114, 101, 97, 109, 10 };
+        internal static readonly byte[] StreamEndBytes = new byte[] { 10, 101, 110, 100, 115, 116, 114, 101, 97, 109 };
 
         protected PdfWriter(PdfResources document)
         {

@@ -123,6 +123,15 @@ namespace Graphics.BelleTor
             return GetPdfY(y);
         }
 
+        /// <summary>
+        /// A distance from the top edge as a PDF y coordinate (up from the bottom edge), margins
+        /// ignored; the same mapping turns a PDF y back into a distance from the top.
+        /// </summary>
+        internal float FlipY(float y)
+        {
+            return edge.Bottom - y;
+        }
+
         internal virtual float ToPdfX(float x, float y)
         {
             return x;
