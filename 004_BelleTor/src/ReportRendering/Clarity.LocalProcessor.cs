@@ -33,7 +33,7 @@ namespace ReportRendering {
 		private RelationPageElement(ImageElement source, Length2 top, Length2 height) : base(source, top, height) {
 		}
 		
-		internal override void LayoutElement(App.Tables.DrawContext context) {
+		internal override void ApplyState(App.Tables.DrawContext context) {
 			this.ApplyLayout(context);
 		}
 		
@@ -41,7 +41,7 @@ namespace ReportRendering {
 			base.DrawRotated(writer);
 		}
 		
-		internal override void PrepareElement(App.Pagination.LayoutContext context) {
+		internal override void ApplyFormatting(App.Pagination.LayoutContext context) {
 		}
 		
 		/// <summary>
@@ -49,7 +49,7 @@ namespace ReportRendering {
 		/// must be in the same order as their elements appear in the record; an element out of
 		/// order is not matched.
 		/// </summary>
-		internal override void LinkRecords(RecordBase record) {
+		internal override void WriteTagging(RecordBase record) {
 			ElementRecord element = record.Head;
 			RelationshipNode node = this.relationshipSet.First;
 			while ((element != null)) {
@@ -72,7 +72,7 @@ namespace ReportRendering {
 		/// Without any related elements the split decision is deferred rather than placed at the
 		/// given bottom.
 		/// </summary>
-		internal override Length2 ResolveBottom(Length2 bottom) {
+		internal override Length2 AdjustHeight(Length2 bottom) {
 			if (((this.relationshipSet != null) 
 						&& (this.relationshipSet.First != null))) {
 				return bottom;
@@ -86,7 +86,7 @@ namespace ReportRendering {
 		/// The part that stays keeps the split height; the continuation starts at the top with a
 		/// near-zero height, which ApplyRelationHeights later regrows.
 		/// </summary>
-		internal override DocumentElement SplitElement(Length2 height) {
+		internal override DocumentElement CreateSplit(Length2 height) {
 			this.Height = ((float)(Length2.ToPoints(height)));
 			RelationPageElement copy = new RelationPageElement(this, Length2.Zero, new Length2(0.0001f));
 			copy.RelationshipList = this.RelationshipList;

@@ -111,7 +111,7 @@ internal class ExpandableRecord : RecordBase
 				DrawContext drawContext = state.CreateDrawContext();
 				for (ElementRecord element = base.Head; element != null; element = element.Next)
 				{
-					element.PageElement.ApplyOffset(drawContext);
+					element.PageElement.ApplyState(drawContext);
 				}
 				if (base.PageBreaks != null)
 				{

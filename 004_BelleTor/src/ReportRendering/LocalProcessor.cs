@@ -212,7 +212,7 @@ namespace ReportRendering
         /// not even one line fits, it returns the split action and clears the parse state so the
         /// text is laid out again on the next page.
         /// </summary>
-        internal override Length2 GetSplitHeight(Length2 available)
+        internal override Length2 AdjustHeight(Length2 available)
         {
             if (Splittable)
             {
@@ -232,7 +232,7 @@ namespace ReportRendering
         /// returned element, placed at y 0, carries the overflow with the remaining height. If
         /// nothing overflows, null is returned.
         /// </summary>
-        internal override DocumentElement Split(Length2 splitPosition)
+        internal override DocumentElement CreateSplit(Length2 splitPosition)
         {
             float originalHeight = Height;
             // Clearing TextParsed before changing Height and setting it again afterwards keeps the
@@ -640,7 +640,7 @@ namespace ReportRendering
         /// <summary>
         /// Fixed text is never divided; the whole block goes to the page where it is split.
         /// </summary>
-        internal override Length2 GetSplitHeight(Length2 available)
+        internal override Length2 AdjustHeight(Length2 available)
         {
             return LayoutPartBuilder.SplitActionSplit;
         }
@@ -690,7 +690,7 @@ namespace ReportRendering
         /// Both endpoints are shifted by the expansion offset found at their own position. A line
         /// crossing an expanded region therefore stretches rather than moving as a block.
         /// </summary>
-        internal override void ApplyOffsets(DrawContext context)
+        internal override void ApplyState(DrawContext context)
         {
             TPointY1 = Length2.Add(TPointY1, context.GetOffset(TPointY1));
             TPointY2 = Length2.Add(TPointY2, context.GetOffset(TPointY2));
@@ -700,14 +700,14 @@ namespace ReportRendering
         /// Intentionally empty: the line's geometry is fixed by its endpoints and needs no layout
         /// pass.
         /// </summary>
-        internal override void Layout(App.Pagination.LayoutContext context)
+        internal override void ApplyFormatting(App.Pagination.LayoutContext context)
         {
         }
 
         /// <summary>
         /// Lines are not divided at a page break; they are relocated to the next page as a whole.
         /// </summary>
-        internal override Length2 GetSplitHeight(Length2 available)
+        internal override Length2 AdjustHeight(Length2 available)
         {
             return LayoutPartBuilder.SplitActionRelocate;
         }
@@ -746,7 +746,7 @@ namespace ReportRendering
         /// page keeps the endpoint nearer the top. The returned remainder holds the other endpoint
         /// and is moved onto the next page later by MoveUpAfterSplit.
         /// </summary>
-        internal override DocumentElement Split(Length2 splitPosition)
+        internal override DocumentElement CreateSplit(Length2 splitPosition)
         {
             // splitPosition arrives relative to the element and is turned into the same page
             // coordinate as the endpoints. Without this the cut would be measured from the page
@@ -909,7 +909,7 @@ namespace ReportRendering
         {
         }
 
-        internal override Length2 GetSplitHeight(Length2 space)
+        internal override Length2 AdjustHeight(Length2 space)
         {
             return LayoutPartBuilder.SplitActionSplit;
         }

@@ -50,7 +50,7 @@ internal class PageRecordElement : DocumentElement, IExpandableElement
 	{
 		this.Initialize();
 		// This value is overwritten a few lines below. A value of -32768 means no relationship,
-		// and CalculateSplit treats it as an immediate column break.
+		// and AdjustHeight treats it as an immediate column break.
 		this.relationshipId = -32768;
 		this.record = source.record.CloneRecord();
 		this.left = source.left;
@@ -93,7 +93,7 @@ internal class PageRecordElement : DocumentElement, IExpandableElement
 		}
 	}
 
-	internal override void ApplyOffset(DrawContext context)
+	internal override void ApplyState(DrawContext context)
 	{
 		this.top += context.OffsetAt(this.top);
 	}
@@ -102,7 +102,7 @@ internal class PageRecordElement : DocumentElement, IExpandableElement
 	/// Returns a split action. A record that is not splittable is deferred whole. Otherwise the
 	/// call runs the break search only to decide between deferring and breaking the column.
 	/// </summary>
-	internal override Length2 CalculateSplit(Length2 available)
+	internal override Length2 AdjustHeight(Length2 available)
 	{
 		if (!this.splittable)
 		{
@@ -135,7 +135,7 @@ internal class PageRecordElement : DocumentElement, IExpandableElement
 	/// Keeps the upper part in this element. Returns the lower part, placed at top zero, or null if
 	/// nothing lands below the split.
 	/// </summary>
-	internal override DocumentElement SplitAt(Length2 splitPosition)
+	internal override DocumentElement CreateSplit(Length2 splitPosition)
 	{
 		ExpandableRecord firstPart = new ExpandableRecord(splitPosition);
 		ExpandableRecord secondPart = new ExpandableRecord(this.record.Height - splitPosition);

@@ -115,7 +115,7 @@ namespace ReportRendering
 
 		#endregion constructors
 
-		internal override Units.Length2 FitHeight(Units.Length2 height)
+		internal override Units.Length2 AdjustHeight(Units.Length2 height)
 		{
 			return App.Pagination.LayoutPartBuilder.SplitActionSplit;
 		}

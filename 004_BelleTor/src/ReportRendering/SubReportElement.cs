@@ -413,7 +413,7 @@ namespace ReportRendering
 			state.AddExpansion((Length2)this.subReport.Y, (Length2)this.subReport.Y + (Length2)this.subReport.Height, this.height - this.initialHeight);
 		}
 
-		internal override void ApplyOffset(DrawContext context)
+		internal override void ApplyState(DrawContext context)
 		{
 			this.y = this.y + context.GetOffset(this.y);
 		}
@@ -423,7 +423,7 @@ namespace ReportRendering
 		/// not yet been split into columns defers so the column split can happen first. A pending
 		/// page break is cleared whenever the result is Defer, so it applies only once.
 		/// </summary>
-		internal override Length2 GetSplitAction(Length2 available)
+		internal override Length2 AdjustHeight(Length2 available)
 		{
 			if (this.subReport.ColumnCount > 1 && !this.pageBreakPending && (this.columnRecords == null || this.columnRecords.Count == 0))
 			{
@@ -508,7 +508,7 @@ namespace ReportRendering
 		/// Splits off what does not fit. The returned part holds the rest. Null means nothing is
 		/// left over, and returning this means everything moved.
 		/// </summary>
-		internal override DocumentElement Split(Length2 available)
+		internal override DocumentElement CreateSplit(Length2 available)
 		{
 			if (this.savedRecords != null)
 			{

@@ -213,17 +213,17 @@ namespace ReportRendering
 		/// between lines, e.g. Y 50 and 36 units of text up to the first break gives firstBottom
 		/// 86.
 		/// </summary>
-		internal override void ReportBounds(App.Pagination.LayoutContext context)
+		internal override void ApplyFormatting(App.Pagination.LayoutContext context)
 		{
 			if ( this._ShapedTextLines.VisibleLineCount == 1 )
 			{
-				base.ReportBounds ( context );
+				base.ApplyFormatting ( context );
 				return;
 			}
 			int num = this._ShapedTextLines.GetFirstBreakLine ( );
 			if ( this._ShapedTextLines.VisibleLineCount == num )
 			{
-				base.ReportBounds ( context );
+				base.ApplyFormatting ( context );
 				return;
 			}
 			Units.Length2 firstBottom = Units.Length2.FromSingle(this._ShapedTextLines.GetTextHeight ( num ) + base.Y );
@@ -242,7 +242,7 @@ namespace ReportRendering
 		/// full required height is returned. Otherwise it returns the height of the lines that fit,
 		/// e.g. 4 lines at leading 12 give 48.001, or 46.001 when a line gap of 2 is subtracted.
 		/// </summary>
-		internal override Units.Length2 FitHeight(Units.Length2 availableHeight)
+		internal override Units.Length2 AdjustHeight(Units.Length2 availableHeight)
 		{
 			if ( Units.Length2.LessThan ( availableHeight, Units.Length2.FromDouble((double) this._ShapedTextLines.Leading ) ) )
 			{
@@ -254,7 +254,7 @@ namespace ReportRendering
 			}
 			float height = this._ShapedTextLines.Height;
 			// Lines.Height drives VisibleLineCount, so it is set temporarily and restored below;
-			// FitHeight must leave the element unchanged.
+			// AdjustHeight must leave the element unchanged.
 			this._ShapedTextLines.Height = (float) Units.Length2.ToDouble ( availableHeight );
 			Units.Length2 result;
 			if ( PageSettings.UseLegacyTextHeightCalculations )
@@ -269,7 +269,7 @@ namespace ReportRendering
 			return result;
 		}
 
-		internal override DocumentElement SplitAt(Units.Length2 availableHeight)
+		internal override DocumentElement CreateSplit(Units.Length2 availableHeight)
 		{
 			// Height is deliberately left at the available height, so this element keeps only the
 			// lines that fit.

@@ -143,7 +143,7 @@ namespace App.Pagination
 				// Related elements are linked to the record here so later relation checks can find
 				// their partners.
 				if (next.PageElement.HasRelation)
-					next.PageElement.LinkRecords(Record);
+					next.PageElement.WriteTagging(Record);
 				next = next.Next;
 			}
 
@@ -227,13 +227,13 @@ namespace App.Pagination
 						// height minus the fragment height); with no fragment the position is
 						// zero.
 						if (Length2.AreEqual(splitR.Position, LayoutPartBuilder.SplitActionColumnBreak)) {
-							fragment = element.PageElement.SplitElement(Length2.Subtract(RecordMoveY, element.PageElement.Top));
+							fragment = element.PageElement.CreateSplit(Length2.Subtract(RecordMoveY, element.PageElement.Top));
 							if (fragment != null)
 								splitR.Position = Length2.Subtract(Length2.Subtract(bottom, element.PageElement.Top), Length2.Subtract(fragment.Bottom, fragment.Top));
 							else
 								splitR.Position = Length2.Zero;
 						} else {
-							fragment = element.PageElement.SplitElement(splitR.Position);
+							fragment = element.PageElement.CreateSplit(splitR.Position);
 						}
 
 						if (fragment != null) {
@@ -436,7 +436,7 @@ namespace App.Pagination
 					ElementRecord element = splitR.Record;
 					// The result is either a split action code or a concrete bottom position
 					// relative to the element top.
-					Length2 splitAction = element.PageElement.ResolveBottom(Length2.Subtract(RecordMoveY, element.PageElement.Top));
+					Length2 splitAction = element.PageElement.AdjustHeight(Length2.Subtract(RecordMoveY, element.PageElement.Top));
 					if (Length2.AreEqual(splitAction, LayoutPartBuilder.SplitActionUnsupported))
 					{
 						throw new ColorException("Splitting operation is not implemented for this element");

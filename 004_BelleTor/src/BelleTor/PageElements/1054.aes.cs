@@ -256,11 +256,11 @@ namespace BelleTor.PageElements
         /// <summary>
         /// The height is always the full vertical diameter, whatever space is available.
         /// </summary>
-        internal override float ComputeHeight(float available)
+        internal override float GetRemainingHeight(float available)
         {
             return this.radiusY * 2f;
         }
-        internal override void PlaceAt(float offset)
+        internal override void SetRemainingHeight(float offset)
         {
             // Puts the top edge at offset. An offset of 100 with RadiusY 20 gives a centre Y of
             // 120.

@@ -97,7 +97,7 @@ namespace BelleTor.PageElements
         /// <summary>
         /// start is not used; the same value is returned for every position.
         /// </summary>
-        internal override Units.Length2 ComputeSpanFrom(Units.Length2 start)
+        internal override Units.Length2 AdjustHeight(Units.Length2 start)
         {
             return App.Pagination.LayoutPartBuilder.SplitActionDefer;
         }
@@ -113,7 +113,7 @@ namespace BelleTor.PageElements
         /// Shifts the block down by the expansion accumulated at its own top edge, so content that
         /// grew above it pushes it lower.
         /// </summary>
-        internal override void ApplyExpansion(App.Tables.DrawContext context)
+        internal override void ApplyState(App.Tables.DrawContext context)
         {
             this.y += (float)Units.Length2.ToDouble(context.GetExpansion(Units.Length2.FromSingle(this.y)));
         }

@@ -31,7 +31,7 @@ namespace BelleTor.PageElements
             float width = text.Font.GetTextWidth(text.Text, text.FontSize);
             text.Width = width;
             Width = width;
-            text.Height = text.ComputeRequiredHeight(bottom);
+            text.Height = text.GetRemainingHeight(bottom);
             Height = text.Height;
             return Height;
         }

@@ -281,7 +281,7 @@ namespace BelleTor.PageElements
             get
             {
                 // The float cast can drop precision held in Length2. Repeated get and set, as in
-                // MoveVertically, passes through it each time.
+                // SetRemainingHeight, passes through it each time.
                 return (float)Length2.ToDouble(y1);
             }
             set
@@ -433,7 +433,7 @@ namespace BelleTor.PageElements
         /// For an element to be positioned "after" a line, this value must be considered.
         /// This is the larger of the two y coordinates of the line.
         /// </summary>
-        internal override float GetMaxY(float newWidth)
+        internal override float GetRemainingHeight(float newWidth)
         {
             // Example: Y1 100 and Y2 40 give 100, so an element placed after the line clears both
             // ends.
@@ -447,7 +447,7 @@ namespace BelleTor.PageElements
             }   
         }
 
-        internal override void MoveVertically(float offsetY)
+        internal override void SetRemainingHeight(float offsetY)
         {
             // Both ends move by the same offset, so the line keeps its slope and length.
             Y1 += offsetY;

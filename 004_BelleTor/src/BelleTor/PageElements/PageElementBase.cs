@@ -131,7 +131,7 @@ namespace BelleTor.PageElements
 			this.DrawRotated(writer);
 		}
 
-		internal override void TransformTop(DrawContext context)
+		internal override void ApplyState(DrawContext context)
 		{
 			this.y = Length2.Addition(this.y, context.GetExpansion(this.y));
 		}
@@ -217,7 +217,7 @@ namespace BelleTor.PageElements
 		/// Puts the element back at the top-left anchor with the given Y, zero X, no rotation and
 		/// margins honoured.
 		/// </summary>
-		internal override void ResetToPosition(float y)
+		internal override void SetRemainingHeight(float y)
 		{
 			this.Y = y;
 			this.X = 0f;

@@ -689,7 +689,7 @@ namespace BelleTor.PageElements {
 
         #region layout
 
-        internal override float ComputeRequiredHeight(float newWidth)
+        internal override float GetRemainingHeight(float newWidth)
         {
             // Assigning Width to itself sends the current width back into the layout through the
             // setter before the required height is read.

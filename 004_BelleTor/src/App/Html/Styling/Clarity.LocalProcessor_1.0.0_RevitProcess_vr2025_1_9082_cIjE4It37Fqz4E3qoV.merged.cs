@@ -1098,7 +1098,7 @@ namespace BelleTor.PageElements.Forms {
             // every call.
             label.X=X+Width+labelOffset;
             label.Width-=Width+labelOffset;
-            label.Height=label.ComputeRequiredHeight(maxHeight);
+            label.Height=label.GetRemainingHeight(maxHeight);
             // The row height is the larger of the label height and the box height.
             if(label.Height > Height)
                 return label.Height;

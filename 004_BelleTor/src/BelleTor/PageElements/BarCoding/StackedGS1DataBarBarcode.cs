@@ -539,7 +539,7 @@ namespace BelleTor.PageElements.BarCoding
 			get	{return 34;}
 		}
 
-		internal override float ResolveHeight(float containerWidth)
+		internal override float GetRemainingHeight(float containerWidth)
 		{
 			// containerWidth is ignored; the height depends only on the symbol and its text.
 			return GetSymbolHeight();
@@ -548,7 +548,7 @@ namespace BelleTor.PageElements.BarCoding
 		/// <summary>
 		/// Places the element at the given row offset, flush left.
 		/// </summary>
-		internal override void SetRowOffset(float y)
+		internal override void SetRemainingHeight(float y)
 		{
 			this.Y = y;
 			this.X = 0;

@@ -6,7 +6,7 @@ namespace BelleTor.PageElements.Forms {
         private TextBlockElement label;
         private float labelOffset = 10;
         internal RadioButtonField(string name, float x, float y, float width, float height, string labelText) : base(name, x, y, width, height) {
-            // The label starts on the same rectangle as the box. LayoutLabel later moves it and
+            // The label starts on the same rectangle as the box. GetRemainingHeight later moves it and
             // narrows it.
             label = new TextBlockElement(labelText, x, y, width, height);
         }
@@ -31,17 +31,17 @@ namespace BelleTor.PageElements.Forms {
         /// Example: X=0, Width=12, offset 10 puts the label at X=22 and narrows it by 22. Returns
         /// whichever is taller, the label or the box.
         /// </summary>
-        internal override float LayoutLabel(float maxHeight) {
+        internal override float GetRemainingHeight(float maxHeight) {
             label.X = X + Width + labelOffset;
             label.Width -= Width + labelOffset;
-            label.Height = label.ComputeRequiredHeight(maxHeight);
+            label.Height = label.GetRemainingHeight(maxHeight);
             if (label.Height > Height) {
                 return label.Height;
             }
             return Height;
         }
-        internal override void PositionLabel(float offset) {
-            base.PositionLabel(offset);
+        internal override void SetRemainingHeight(float offset) {
+            base.SetRemainingHeight(offset);
             label.Y = Y;
             X = 0;
         }
