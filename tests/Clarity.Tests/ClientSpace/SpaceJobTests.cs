@@ -6,6 +6,7 @@ using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.UI;
 using ClarityAPI.Space;
 using ClarityClient.ViewModels;
+using ClarityClient.Controllers.Space;
 using ClarityClient.Commands.Space;
 using ClarityClient.UI.Space;
 using Xunit;
@@ -196,6 +197,189 @@ namespace Clarity.Tests.ClientSpace
                 var ffe = Assert.Single(s.Program.Lists["ActualsFFE"]);
                 Assert.Equal("EX-TABLE", (string)ffe.GetValue("FFECode", StringComparison.OrdinalIgnoreCase));
                 Assert.Equal(1, (int)ffe.GetValue("Quantity", StringComparison.OrdinalIgnoreCase));
+            }
+        }
+            /// <summary>Clicks a designer button of a form as the user does (the button may sit on a tab not in view).</summary>
+        private static void click(Control form, string name)
+        {
+            var button = form.Controls.Find(name, true).OfType<Button>().SingleOrDefault()
+                ?? all(form).OfType<Button>().Single(b => b.Text == name);
+            typeof(Button).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> all(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(all(c)));
+        }
+
+        [Fact]
+        public void Setup_LinksTheModelToTheChosenProject()
+        {
+            using (var s = new SpaceSession(_f, linked: false))
+            {
+                Clarity.Tests.Client.ClientFixture.WhenShown<SpaceSetupForm>(form =>
+                {
+                    var projects = (ComboBox)form.Controls.Find("cbProjectSelection", true).Single();
+                    projects.SelectedItem = projects.Items.Cast<object>().Skip(1).Single(p => (string)p.GetType().GetProperty("Name").GetValue(p) == "Hospital Wing");
+                    click(form, "btnConnect");
+                    click(form, "btnOK");
+                });
+
+                Assert.Equal(Result.Succeeded, s.Run(new SpaceSetupCommand()));
+
+                var settings = new SpaceSettingsController().ReadSettingsFromModel(s.Doc);
+                Assert.Equal(SpaceSession.ProjectId, settings.ProjectExternalId);
+                Assert.Equal("Hospital Wing", settings.ProjectName);
+                Assert.NotNull(SpaceController.GetFromCache(s.Doc));
+            }
+        }
+
+        /// <summary>A one-level mass family whose instances carry the requirement id.</summary>
+        private const string MassFamily = ",{\"id\":811,\"class\":\"Family\",\"name\":\"Space Mass\",\"category\":\"OST_Mass\"}" +
+            ",{\"id\":812,\"class\":\"FamilySymbol\",\"name\":\"Box\",\"family\":811,\"category\":\"OST_Mass\"}";
+
+        [Fact]
+        public void SpacesAsMasses_PlacesTheMissingExamRoomFromThePickedPoint()
+        {
+            using (var s = new SpaceSession(_f, MassFamily))
+            {
+                Assert.Equal(Result.Succeeded, s.Run(new SpaceCommand()));
+
+                var form = openForm<CreateElements>();
+                try
+                {
+                    Autodesk.Revit.UI.Selection.Selection.QueuePoint(new XYZ(100, 0, 0));
+                    form.CreateChecked();
+                    Assert.DoesNotContain("Error", form._log.Text);
+                }
+                finally
+                {
+                    form.Close();
+                }
+
+                var mass = Assert.Single(new FilteredElementCollector(s.Doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>());
+                Assert.Equal(1, mass.LookupParameter("RequirementId").AsInteger());
+                Assert.True(((LocationPoint)mass.Location).Point.X > 100);
+            }
+        }
+
+        [Fact]
+        public void SpacesAsAreas_DrawsTheMissingExamRoomInTheLevelsAreaPlan()
+        {
+            string areaPlan = ",{\"id\":501,\"class\":\"ViewPlan\",\"name\":\"Area Plan Level 1\",\"level\":311,\"viewType\":\"AreaPlan\"}";
+            using (var s = new SpaceSession(_f, areaPlan))
+            {
+                s.UIDoc.ActiveView = (Autodesk.Revit.DB.View)s.Doc.GetElement(new ElementId(501L));
+                Assert.Equal(Result.Succeeded, s.Run(new SpaceCommandAreas()));
+
+                var form = openForm<CreateAreaForm>();
+                try
+                {
+                    Autodesk.Revit.UI.Selection.Selection.QueuePoint(new XYZ(100, 0, 0));
+                    form.CreateChecked();
+                    Assert.DoesNotContain("Error", form._log.Text);
+                    Assert.Empty(form._requirements.Items);
+                }
+                finally
+                {
+                    form.Close();
+                }
+
+                var area = Assert.Single(new FilteredElementCollector(s.Doc).OfClass(typeof(Area)).Cast<Area>());
+                Assert.Equal(1, area.LookupParameter("RequirementId").AsInteger());
+                Assert.Equal(120, area.Area, 1);
+            }
+        }
+
+        [Fact]
+        public void AlignSpaces_LinesTheSelectedMassesUpFromTheFirstPickedPoint()
+        {
+            string masses = MassFamily +
+                ",{\"id\":821,\"class\":\"FamilyInstance\",\"name\":\"Box\",\"type\":812,\"level\":311,\"point\":[40,40,0],\"box\":[[35,35,0],[45,45,10]]}" +
+                ",{\"id\":822,\"class\":\"FamilyInstance\",\"name\":\"Box\",\"type\":812,\"level\":311,\"point\":[-20,70,0],\"box\":[[-24,66,0],[-16,74,10]]}";
+            using (var s = new SpaceSession(_f, masses))
+            {
+                s.UIDoc.Selection.SetElementIds(new[] { new ElementId(821L), new ElementId(822L) });
+                Clarity.Tests.Client.ClientFixture.WhenShown<AlignSpacesForm>(form => click(form, "OK"));
+                Autodesk.Revit.UI.Selection.Selection.QueuePoint(new XYZ(0, 0, 0));
+                Autodesk.Revit.UI.Selection.Selection.QueuePoint(new XYZ(10, 0, 0));
+
+                Assert.Equal(Result.Succeeded, s.Run(new AlignSpacesCommand()));
+
+                var first = ((LocationPoint)((FamilyInstance)s.Doc.GetElement(new ElementId(821L))).Location).Point;
+                var second = ((LocationPoint)((FamilyInstance)s.Doc.GetElement(new ElementId(822L))).Location).Point;
+                Assert.Equal(5, first.X, 3);
+                Assert.Equal(14, second.X, 3);
+                Assert.Equal(first.Y, second.Y + 1, 3);
+            }
+        }
+
+        [Fact]
+        public void UpdateProgramFromModel_AddsARequirementForAnUnassignedRoom()
+        {
+            string office = ",{\"id\":604,\"class\":\"Room\",\"category\":\"OST_Rooms\",\"name\":\"Office\",\"level\":311,\"phase\":321,\"point\":[105,5,0],\"boundary\":[[100,0],[110,0],[110,10],[100,10]],\"params\":[{\"name\":\"Department\",\"text\":\"Clinic\"}]}";
+            using (var s = new SpaceSession(_f, office))
+            {
+                int before = s.Program.Lists["RoomRequirements"].Count;
+                Clarity.Tests.Client.ClientFixture.WhenShown<UpdateProgramFromRevitForm>(form =>
+                {
+                    form._source.SelectedItem = ActualRoom.CADTypeEnum.Room;
+                    form.Compare();
+                    Assert.NotEmpty(form.ProgramUpdate.ProgramAdditions);
+                    form.UpdateProgram();
+                    form.Close();
+                });
+
+                Assert.Equal(Result.Succeeded, s.Run(new UpdateProgramCommand()));
+
+                var requirements = s.Program.Lists["RoomRequirements"];
+                try
+                {
+                    Assert.Equal(before + 1, requirements.Count);
+                    Assert.Contains(s.Program.Lists["RoomTypes"], t => (string)t["Name"] == "Office");
+                }
+                finally
+                {
+                    requirements.RemoveRange(before, requirements.Count - before);
+                }
+            }
+        }
+
+        [Fact]
+        public void SyncWithCentral_SendsTheActualsWhenTheModelAsksForIt()
+        {
+            using (var s = new SpaceSession(_f, ExamTable, workshared: true))
+            {
+                var settingsController = new SpaceSettingsController();
+                var settings = settingsController.ReadSettingsFromModel(s.Doc);
+                settings.SyncSpaceData = true;
+                settings.SyncFfeData = true;
+                settingsController.SaveSettingsToModel(s.Doc, settings);
+                _f.UIApp.Application.DocumentSynchronizedWithCentral += SpaceController.Application_DocumentSynchronizedWithCentral;
+                try
+                {
+                    s.Doc.SynchronizeWithCentral();
+                }
+                finally
+                {
+                    _f.UIApp.Application.DocumentSynchronizedWithCentral -= SpaceController.Application_DocumentSynchronizedWithCentral;
+                }
+
+                var form = openForm<SpaceSyncForm>();
+                try
+                {
+                    for (int i = 0; i < 100 && s.Program.Lists["Actuals"].Count == 0; i++)
+                    {
+                        System.Windows.Forms.Application.DoEvents();
+                        System.Threading.Thread.Sleep(50);
+                    }
+                    Assert.Equal(3, s.Program.Lists["Actuals"].Count);
+                    Assert.Single(s.Program.Lists["ActualsFFE"]);
+                }
+                finally
+                {
+                    form.Close();
+                }
             }
         }
     }

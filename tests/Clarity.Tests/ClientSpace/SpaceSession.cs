@@ -30,13 +30,13 @@ namespace Clarity.Tests.ClientSpace
         public Document Doc => UIDoc.Document;
         public SpaceProgramRecord Program => _f.Server.State.Projects.First(p => p.Id == ProjectId).SpacePlanning;
 
-        public SpaceSession(Clarity.Tests.Client.ClientFixture f, string extraElements = "")
+        public SpaceSession(Clarity.Tests.Client.ClientFixture f, string extraElements = "", bool linked = true, bool workshared = false)
         {
             _f = f;
             _previous = f.UIApp.ActiveUIDocument;
             _file = Path.Combine(Path.GetTempPath(), "clarity-space-" + Guid.NewGuid().ToString("N") + ".json");
-            File.WriteAllText(_file, "{\"title\":\"Clinic_ARCH\",\"workshared\":false,\"activeView\":500," +
-                "\"bindings\":[{\"name\":\"RequirementId\",\"type\":\"integer\",\"categories\":[\"OST_Rooms\",\"OST_Areas\"]}]," +
+            File.WriteAllText(_file, "{\"title\":\"Clinic_ARCH\",\"workshared\":" + (workshared ? "true" : "false") + ",\"activeView\":500," +
+                "\"bindings\":[{\"name\":\"RequirementId\",\"type\":\"integer\",\"categories\":[\"OST_Rooms\",\"OST_Areas\",\"OST_Mass\",\"OST_GenericModel\"]}]," +
                 "\"elements\":[" +
                 "{\"id\":311,\"class\":\"Level\",\"name\":\"Level 1\",\"elevation\":0}," +
                 "{\"id\":321,\"class\":\"Phase\",\"name\":\"New Construction\"}," +
@@ -47,6 +47,11 @@ namespace Clarity.Tests.ClientSpace
             Program.Lists["Actuals"].Clear();
             Program.Lists["ActualsFFE"].Clear();
 
+            if (!linked)
+            {
+                f.SignIn();
+                return;
+            }
             var level = new FilteredElementCollector(Doc).OfClass(typeof(Level)).First();
             var settings = SpaceSettings.FromJson("{}");
             settings.ProjectName = "Hospital Wing";

@@ -13,6 +13,7 @@ namespace BelleTor.PageElements
 		private int columnIndex = -1;
 		private int rowSpan = 1;
 		private int columnSpan = 1;
+		private bool splittable;
 		private bool cellEnd;
 		private bool splitted;
 		private int startLine;
@@ -57,6 +58,16 @@ namespace BelleTor.PageElements
 		{
 			get { return columnSpan; }
 			set { columnSpan = value; }
+		}
+
+		/// <summary>
+		/// Whether the cell's content may be split over a page break (its text lines are then
+		/// continued on the next page).
+		/// </summary>
+		public bool Splittable
+		{
+			get { return splittable; }
+			set { splittable = value; }
 		}
 
 		internal bool CellEnd
