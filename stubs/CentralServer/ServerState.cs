@@ -180,6 +180,8 @@ namespace CentralServerStandIn
                 TypeName = schedule.TaskType,
                 Status = WebTaskStatus.New,
                 Target = target,
+                // The model's path: the project's model of that name.
+                AbsoluteTarget = project.Models.FirstOrDefault(m => string.Equals(Path.GetFileName(m), target, StringComparison.OrdinalIgnoreCase)),
                 Project = project.Id,
                 RevitUserId = user.Id,
                 Username = user.UserName,
@@ -191,6 +193,12 @@ namespace CentralServerStandIn
                 if (request?.TaskParameterOverrides != null && request.TaskParameterOverrides.ContainsKey(parameter.Name))
                     value = request.TaskParameterOverrides[parameter.Name];
                 task.TaskParameters.Add(new WebTaskParameter { Name = parameter.Name, Value = value });
+            }
+            // Parameters that the caller adds beyond the schedule's (a sub-task's items) are kept too.
+            foreach (KeyValuePair<string, string> added in request?.TaskParameterOverrides ?? new Dictionary<string, string>())
+            {
+                if (!task.TaskParameters.Any(p => p.Name == added.Key))
+                    task.TaskParameters.Add(new WebTaskParameter { Name = added.Key, Value = added.Value });
             }
             Tasks.Add(task);
             return task;

@@ -13,7 +13,7 @@ using TextLayout;
 using TextShaping;
 namespace Fonts
 {
-	internal abstract class OpenTypeFont
+	internal abstract partial class OpenTypeFont
 	{
 		private short ascender;
 

@@ -116,7 +116,7 @@ namespace TextShaping
 					continue;
 				}
 
-				a.OutlineData.ResetLayout();
+				a.OutlineData.ResetLayout(a.Buffer, index, q.Position);
 
 				index = q.Position;
 			}
@@ -199,7 +199,7 @@ namespace TextShaping
 			}
 			if (a.Plan.FallbackMarkPositioning)
 			{
-				PostProcessor.amnr(a, flag);
+				PostProcessor.PositionMarks(a, flag);
 			}
 		}
 
@@ -368,13 +368,13 @@ namespace TextShaping
 				for (int i = 0; i < n; i++)
 				{
 					info[i].y_advance = a.OutlineData.GetLayoutRevision();
-					a.OutlineData.FlushLayout();
+					a.OutlineData.FlushLayout(info[i]);
 				}
 			}
 
 			if ((a.Buffer.Scratch_flags & (BufferFlags)4) != 0)
 			{
-				PostProcessor.amnu(a, a.Buffer);
+				PostProcessor.AdjustSpaces(a, a.Buffer);
 			}
 		}
 
@@ -552,7 +552,7 @@ namespace TextShaping
 			SetupMasks(a);
 			if (a.Plan.FallbackMarkPositioning)
 			{
-				PostProcessor.amns(a);
+				PostProcessor.RecategorizeMarks(a);
 			}
 
 			CopyGlyphIndices(p);

@@ -10,6 +10,15 @@ namespace TextShaping
 	internal static class BufferSetup
 	{
 		/// <summary>
+		/// A character whose normalization flags mark it as a mark does not start a composition
+		/// (so split matras stay split).
+		/// </summary>
+		internal static bool IsExcluded(int normalizationFlags)
+		{
+			return (normalizationFlags & UnicodeNormalizer.MarkFlag) != 0;
+		}
+
+		/// <summary>
 		/// General category, default-ignorable, joiner and continuation flags, and for marks the
 		/// combining class, of every glyph; notes non-ASCII text and ignorables on the buffer.
 		/// </summary>

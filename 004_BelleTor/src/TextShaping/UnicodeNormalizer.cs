@@ -94,7 +94,7 @@ internal partial class UnicodeNormalizer {
 	}
 	internal static int GetNormalizationFlags(int a)
 	{
-		return entries[GetEntryIndex(a)].anmu;
+		return entries[GetEntryIndex(a)].First;
 	}
 	internal static int FindCompositionMapping(int a)
 	{

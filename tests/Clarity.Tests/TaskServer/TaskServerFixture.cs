@@ -22,12 +22,15 @@ namespace Clarity.Tests.TaskServer
 	public sealed class TaskServerFixture : IDisposable
 	{
 		public const string ScheduleId = "21";
+		public const string PdfScheduleId = "22";
 
 		public CentralServerStandIn.Program Central { get; }
 		public CloudTaskServiceStandIn.Program Cloud { get; }
 		public string CentralHost { get; }
 		public string Folder { get; }
 		public string Artifacts => Path.Combine(Folder, "artifacts");
+		/// <summary>A model of the project (the Revit stand-in's format) that its PDF schedule prints.</summary>
+		public string PlansModel => Path.Combine(Folder, "Plans.json");
 
 		public TaskServerFixture()
 		{
@@ -40,8 +43,9 @@ namespace Clarity.Tests.TaskServer
 				["Users"] = new JArray(new JObject { ["Id"] = 1, ["UserName"] = "taskserver", ["Password"] = "secret" }),
 				["Projects"] = new JArray(new JObject
 				{
-					["Id"] = "p1", ["Name"] = "Tower", ["Office"] = "Main", ["Models"] = new JArray("Tower.rvt"),
-					["TaskSchedules"] = new JArray(new JObject { ["Id"] = int.Parse(ScheduleId), ["Name"] = "Export", ["TaskType"] = "FileExport", ["FileScoped"] = true }),
+					["Id"] = "p1", ["Name"] = "Tower", ["Office"] = "Main", ["Models"] = new JArray("Tower.rvt", PlansModel),
+					["TaskSchedules"] = new JArray(new JObject { ["Id"] = int.Parse(ScheduleId), ["Name"] = "Export", ["TaskType"] = "FileExport", ["FileScoped"] = true },
+						new JObject { ["Id"] = int.Parse(PdfScheduleId), ["Name"] = "PDF", ["TaskType"] = "RVT.PDF", ["FileScoped"] = true }),
 				}),
 			};
 			var dataFile = Path.Combine(Folder, "central.json");
@@ -110,7 +114,11 @@ namespace Clarity.Tests.TaskServer
 
 		/// <summary>A started task server (TaskServerService) with the FileExportPlugin; createTask makes the plug-in create a task of the schedule.</summary>
 		internal IsolatedTaskServer TaskServer(bool cloud, string createTask = null)
-			=> new IsolatedTaskServer(WriteConfig(cloud), Path.Combine(Folder, "work"), createTask);
+			=> new IsolatedTaskServer(WriteConfig(cloud), Path.Combine(Folder, "work"), createTask, false);
+
+		/// <summary>A started task server with the core's own plug-ins, as its program loads them.</summary>
+		internal IsolatedTaskServer CoreTaskServer()
+			=> new IsolatedTaskServer(WriteConfig(false), Path.Combine(Folder, "work"), null, true);
 
 		public void Dispose()
 		{
@@ -173,7 +181,7 @@ namespace Clarity.Tests.TaskServer
 		private readonly AppDomain _domain;
 		private readonly TaskServerRunner _runner;
 
-		public IsolatedTaskServer(string configFile, string workFolder, string createTask)
+		public IsolatedTaskServer(string configFile, string workFolder, string createTask, bool corePlugins)
 		{
 			var testFolder = Path.GetDirectoryName(typeof(IsolatedTaskServer).Assembly.Location);
 			var configuration = new DirectoryInfo(testFolder).Parent.Name;
@@ -183,7 +191,7 @@ namespace Clarity.Tests.TaskServer
 			var programFolder = Path.Combine(root.FullName, "TaskServer", "bin", configuration, "net48");
 			_domain = AppDomain.CreateDomain("TaskServer", null, new AppDomainSetup { ApplicationBase = programFolder });
 			_runner = (TaskServerRunner)_domain.CreateInstanceFromAndUnwrap(typeof(TaskServerRunner).Assembly.Location, typeof(TaskServerRunner).FullName);
-			_runner.Start(configFile, workFolder, createTask);
+			_runner.Start(configFile, workFolder, createTask, corePlugins);
 		}
 
 		public int Poll() => _runner.Poll();
@@ -196,10 +204,11 @@ namespace Clarity.Tests.TaskServer
 	{
 		private TaskServerService _service;
 
-		public void Start(string configFile, string workFolder, string createTask)
+		public void Start(string configFile, string workFolder, string createTask, bool corePlugins)
 		{
 			var config = Clarity.TaskServerWinService.Program.UseConfigFile(configFile);
-			_service = new TaskServerService(config, "ClarityRevitTaskServer", new ITaskPlugin[] { new FileExportPlugin { CreateTaskTarget = createTask } }, workFolder);
+			var plugins = corePlugins ? TaskServerService.LoadPlugins(typeof(TaskServerConfig).Assembly) : new ITaskPlugin[] { new FileExportPlugin { CreateTaskTarget = createTask } };
+			_service = new TaskServerService(config, "ClarityRevitTaskServer", plugins, workFolder);
 			_service.Start();
 		}
 

@@ -1,6 +1,7 @@
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Text.RegularExpressions;
 using CentralServerWebServices.Models.SOAP;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -83,6 +84,36 @@ namespace Clarity.Tests.TaskServer
 			var created = int.Parse(template.Logs.Single(l => l.LogEntry.StartsWith("Created task ")).LogEntry.Substring(13));
 			var task = _fx.Central.State.Tasks.Single(t => t.Id == created);
 			Assert.Equal((FileExportPlugin.Type, "Tower.rvt", WebTaskStatus.New), (task.TypeName, task.Target, task.Status));
+		}
+
+		// The PDF plug-in divides a large task (TaskDivider): the views beyond its first batch go to sub-tasks that it
+		// creates through the task API on the task's schedule, and the next poll runs each on its own views. Each print
+		// then stops at the combine step, which needs the PDF library.
+		[Fact]
+		public void LargePdfTask_IsDividedIntoSubTasks_ThatTheNextPollRuns()
+		{
+			File.WriteAllText(_fx.PlansModel, @"{ ""title"": ""Plans"", ""elements"": [
+  { ""id"": 10, ""class"": ""Level"", ""name"": ""Level 1"", ""elevation"": 0, ""category"": ""OST_Levels"" },
+  { ""id"": 21, ""class"": ""ViewFamilyType"", ""name"": ""Floor Plan"", ""viewFamily"": ""FloorPlan"" },
+  { ""id"": 30, ""class"": ""ViewPlan"", ""name"": ""Level 1"", ""level"": 10, ""type"": 21 },
+  { ""id"": 34, ""class"": ""ViewSheet"", ""name"": ""Plans"", ""sheetNumber"": ""A101"", ""views"": [ 30 ], ""category"": ""OST_Sheets"" },
+  { ""id"": 95, ""class"": ""ViewSheetSet"", ""name"": ""To Issue"", ""views"": [ 30, 34 ] } ] }");
+			var parent = _fx.Queue("RVT.PDF", _fx.PlansModel, ("View/Sheet Set To Print", "To Issue"), ("Clarity.ScheduleId", TaskServerFixture.PdfScheduleId),
+				("Split Large Tasks?", "Yes"), ("Split if larger than X items:", "1"), ("Split into batches of:", "1"));
+			parent.Target = "Plans.json";
+
+			using (var server = _fx.CoreTaskServer())
+			{
+				Assert.Equal(1, server.Poll());
+				var created = int.Parse(Regex.Match(parent.Logs.Single(l => l.LogEntry.Contains("sub task:")).LogEntry, @"sub task: (\d+)").Groups[1].Value);
+				var sub = _fx.Central.State.Tasks.Single(t => t.Id == created);
+				Assert.Equal(("RVT.PDF", "Plans.json", _fx.PlansModel, WebTaskStatus.New), (sub.TypeName, sub.Target, sub.AbsoluteTarget, sub.Status));
+				Assert.Contains(parent.Logs, l => l.LogEntry == "Printing View (1/1): Level 1");
+
+				Assert.Equal(1, server.Poll());
+				Assert.Contains(sub.Logs, l => l.LogEntry == "Printing view (1/1): A101: Plans");
+				Assert.DoesNotContain(sub.Logs, l => l.LogEntry.Contains("Level 1"));
+			}
 		}
 
 		[Fact]
