@@ -11,9 +11,17 @@ namespace Graphics.BelleTor
         {
         }
 
-        public abstract bool Inherit { get; set; }
+        /// <summary>A box of its own edges (a bounding box) never inherits.</summary>
+        public virtual bool Inherit
+        {
+            get { return false; }
+            set { }
+        }
 
-        public abstract Dimensions2 InheritsFrom { get; }
+        public virtual Dimensions2 InheritsFrom
+        {
+            get { return null; }
+        }
 
         public override float Left
         {
