@@ -244,7 +244,7 @@ namespace FormAppearance
             }
             // The down label, if set, replaces the normal label. Only when it is null does the
             // normal label show. The cast assumes the button's behavior is a push button behavior.
-            string text = ((BelleTor.PageElements.Forms.PushButtonBehavior)this.pushButton.Behavior).DownLabel;
+            string text = ((BelleTor.PageElements.Forms.PushButtonAppearance)this.pushButton.Behavior).DownLabel;
             if (this.pushButton.LabelImageLayout != BelleTor.PageElements.Forms.ButtonLayout.ImageOnly)
             {
                 if (text != null)
@@ -266,7 +266,7 @@ namespace FormAppearance
         private void DrawRollover()
         {
             this.DrawBackgroundAndBorder();
-            string text = ((BelleTor.PageElements.Forms.PushButtonBehavior)this.pushButton.Behavior).RolloverLabel;
+            string text = ((BelleTor.PageElements.Forms.PushButtonAppearance)this.pushButton.Behavior).RolloverLabel;
             this.MeasureLabelAndImage(text != null ? text.ToCharArray() : null, this.imageData);
             if (this.imageData != null)
             {
@@ -727,7 +727,7 @@ namespace FormAppearance
             // the height is allowed. For example, 40 becomes 30.
             if (!(font is Core.BelleTor.Text.TrueTypeFont) || !((Core.BelleTor.Text.TrueTypeFont)font).OutLineData.OS2Table.CjkFont)
             {
-                if (!(font is en.FontAccessor))
+                if (!(font is FormMerging.FontAccessor))
                 {
                     maxHeight *= 0.75f;
                 }

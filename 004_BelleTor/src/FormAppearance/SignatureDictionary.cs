@@ -9,7 +9,7 @@ namespace FormAppearance
     /// </summary>
     internal class SignatureDictionary : Graphics.BelleTor.PdfObjectBase
     {
-        private Units.Signature signature;
+        private Units.SignatureRequest signature;
         private string reason;
         private string location;
         /// <summary>
@@ -243,12 +243,12 @@ namespace FormAppearance
         };
         private static byte modifiedDateName = 77;
 
-        public SignatureDictionary(Units.Signature signature)
+        public SignatureDictionary(Units.SignatureRequest signature)
         {
             this.signature = signature;
         }
 
-        public SignatureDictionary(Units.Signature signature, string reason, string location)
+        public SignatureDictionary(Units.SignatureRequest signature, string reason, string location)
         {
             this.signature = signature;
             this.reason = reason;
@@ -284,7 +284,7 @@ namespace FormAppearance
             writer.WriteDictionaryOpen();
             // Any earlier signature information on the writer is replaced, so each writer carries
             // one signature dictionary.
-            writer.SignatureInformation = new App.Pdf.Writing.SignatureInformation(this.signature.ContentLength);
+            writer.SignatureInformation = new App.Pdf.Writing.SignatureInfo(this.signature.ContentLength);
             writer.SignatureInformation.ObjectNumber = writer.GetObjectNumber();
             writer.SignatureInformation.TimestampServer = this.signature.TimestampServer;
             writer.SignatureInformation.DocumentTimestampingOnly = this.signature.DocumentTimestampingOnly;
@@ -361,8 +361,8 @@ namespace FormAppearance
             writer.WriteName(Graphics.BelleTor.PdfObjectBase.TypeKey);
             writer.WriteName(SignatureDictionary.sigName);
             writer.WriteName(SignatureDictionary.subFilterName);
-            // Any signature format other than Pkcs7 gets the second subfilter name.
-            if (this.signature.SignatureType == Graphics.BelleTor.SignatureFormat.Pkcs7)
+            // PAdES basic signatures are PKCS#7 detached; any other profile gets the CAdES subfilter.
+            if (this.signature.SignatureType == Graphics.BelleTor.SignatureProfile.PAdESBasic)
             {
                 writer.WriteName(SignatureDictionary.pkcs7DetachedName);
             }

@@ -190,7 +190,7 @@ namespace FormAppearance
             }
             if (null != signatureField.BorderStyle)
             {
-                SetBorderStyle(signatureField.BorderStyle);
+                ApplyBorderStyle(signatureField.BorderStyle);
                 if (BelleTor.Forms.BorderStyleType.Underline == signatureField.BorderStyle.Type)
                 {
                     Write_s_();

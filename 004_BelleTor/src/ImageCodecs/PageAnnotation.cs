@@ -30,7 +30,7 @@ namespace ImageCodecs
 			if(this.dictionary != null)
 			{
 				writer.WriteDictionaryOpen();
-				this.dictionary.WriteTo(writer);
+				this.dictionary.WriteEntries(writer);
 
 				// Page is resolved at write time by matching the original page's object index
 				// against each output page. GetPageObject is 1-based while Page is zero-based.
@@ -97,7 +97,7 @@ namespace ImageCodecs
 						}
 					}
 				}
-				this.dictionary.Write(writer);
+				this.dictionary.WriteTo(writer);
 			}
 		}
 

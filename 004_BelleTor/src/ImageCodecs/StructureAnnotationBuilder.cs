@@ -10,7 +10,7 @@ internal class StructureAnnotationBuilder : StructureElementCollection
 {
         private int elementCount;
 
-        private OutputPage targetPage;
+        private global::Graphics.BelleTor.PdfPage targetPage;
 
         private int firstPage;
 
@@ -26,7 +26,7 @@ internal class StructureAnnotationBuilder : StructureElementCollection
                 }
         }
 
-        internal void BuildFromPage(PdfObject2 kidsObject, OutputPage outputPage, int outputCurrentPage, int totalPages)
+        internal void BuildFromPage(PdfObject2 kidsObject, global::Graphics.BelleTor.PdfPage outputPage, int outputCurrentPage, int totalPages)
         {
                 targetPage = outputPage;
                 firstPage = outputCurrentPage;
@@ -87,7 +87,7 @@ internal class StructureAnnotationBuilder : StructureElementCollection
                                 {
                                         structElem.PageReferenceObject.IndirectObject.GetPage().MCIDValue = number.GetIntValue();
                                 }
-                                MarkedContentReference contentReference = new MarkedContentReference(structElem.PageReferenceObject, number);
+                                XObjectAnnotation contentReference = new XObjectAnnotation(structElem.PageReferenceObject, number);
                                 contentReference.Mcid = number.GetIntValue();
                                 if (IsPageInRange(structElem.PageReferenceObject.IndirectObject.GetPage().PageIndex))
                                 {
@@ -423,14 +423,14 @@ internal class StructureAnnotationBuilder : StructureElementCollection
                 }
                 if (displayType == 1)
                 {
-                        MarkedContentReference contentReference = null;
+                        XObjectAnnotation contentReference = null;
                         if (pageReference != null)
                         {
                                 if (pageReference.IndirectObject != null && pageReference.IndirectObject.GetPage() != null && pageReference.IndirectObject.GetPage().MCIDValue < mcid)
                                 {
                                         pageReference.IndirectObject.GetPage().MCIDValue = mcid;
                                 }
-                                contentReference = new MarkedContentReference(pageReference, annotDict);
+                                contentReference = new XObjectAnnotation(pageReference, annotDict);
                                 if (streamObject != null)
                                 {
                                         contentReference.StmObjectPresent = true;
@@ -446,7 +446,7 @@ internal class StructureAnnotationBuilder : StructureElementCollection
                         }
                         else
                         {
-                                contentReference = new MarkedContentReference(mergerCurrentStructElem.PageReferenceObject, annotDict);
+                                contentReference = new XObjectAnnotation(mergerCurrentStructElem.PageReferenceObject, annotDict);
                                 if (streamObject != null)
                                 {
                                         contentReference.StmObjectPresent = true;
@@ -475,10 +475,10 @@ internal class StructureAnnotationBuilder : StructureElementCollection
                         {
                                 return;
                         }
-                        ObjectReference objectRef = null;
+                        PageAnnotation objectRef = null;
                         if (pageReference != null)
                         {
-                                objectRef = new ObjectReference(pageReference, annotDict);
+                                objectRef = new PageAnnotation(pageReference, annotDict);
                                 if (pageReference.IndirectObject != null && pageReference.IndirectObject.GetPage() != null && IsPageInRange(pageReference.IndirectObject.GetPage().PageIndex))
                                 {
                                         mergerCurrentStructElem.AddKid(objectRef);
@@ -486,7 +486,7 @@ internal class StructureAnnotationBuilder : StructureElementCollection
                         }
                         else
                         {
-                                objectRef = new ObjectReference(mergerCurrentStructElem.PageReferenceObject, annotDict);
+                                objectRef = new PageAnnotation(mergerCurrentStructElem.PageReferenceObject, annotDict);
                                 if (mergerCurrentStructElem.PageReferenceObject != null && mergerCurrentStructElem.PageReferenceObject.IndirectObject.GetPage() != null && IsPageInRange(mergerCurrentStructElem.PageReferenceObject.IndirectObject.GetPage().PageIndex))
                                 {
                                         mergerCurrentStructElem.AddKid(objectRef);

@@ -11,6 +11,7 @@ using System.Text;
 using TextLayout;
 using TextShaping;
 using Units;
+using StructureElement = Graphics.BelleTor.StructureElement;
 
 namespace Layout;
 

@@ -69,7 +69,7 @@ namespace TextLayout
             int start = Lines[line].Start;
             float height = 0.0f;
             int k, end;
-            float returnVal = Font.MeasureText(TextArray, start, n, this.FontSize);
+            float returnVal = Font.GetTextWidth(TextArray, start, n, this.FontSize);
 
             end = start + n;
             // Pairs run from start to end - 2; spacingInternal[k] holds the pair (k, k + 1), so
@@ -787,13 +787,13 @@ namespace TextLayout
             {
                 if (fillColor != null)
                 {
-                    canvas.SetTextRenderingMode(TextRenderingMode.FillAndStroke);
+                    canvas.SetTextRenderingMode(PaintMode.FillAndStroke);
                     canvas.SetStrokeColor(borderColor);
                     canvas.SetFillColor(fillColor);
                 }
                 else
                 {
-                    canvas.SetTextRenderingMode(TextRenderingMode.Stroke);
+                    canvas.SetTextRenderingMode(PaintMode.Stroke);
                     canvas.SetStrokeColor(borderColor);
                 }
                 canvas.SetLineWidth(lineWidth);
@@ -801,18 +801,18 @@ namespace TextLayout
             }
             else if (fillColor != null)
             {
-                canvas.SetTextRenderingMode(TextRenderingMode.Fill);
+                canvas.SetTextRenderingMode(PaintMode.Fill);
                 canvas.SetFillColor(fillColor);
             }
             else
             {
-                canvas.SetTextRenderingMode(TextRenderingMode.Invisible);
+                canvas.SetTextRenderingMode(PaintMode.Invisible);
             }
 
             // Rendering mode and colours are set before the text block opens, and the font is set
             // inside it.
             canvas.SetTextMode();
-            canvas.SetFont(Font, FontSize);
+            canvas.Write_Tf(Font, FontSize);
 
             switch (alignment)
             {
@@ -917,13 +917,13 @@ namespace TextLayout
             {
                 if (fillColor != null)
                 {
-                    canvas.SetTextRenderingMode(TextRenderingMode.FillAndStroke);
+                    canvas.SetTextRenderingMode(PaintMode.FillAndStroke);
                     canvas.SetStrokeColor(borderColor);
                     canvas.SetFillColor(fillColor);
                 }
                 else
                 {
-                    canvas.SetTextRenderingMode(TextRenderingMode.Stroke);
+                    canvas.SetTextRenderingMode(PaintMode.Stroke);
                     canvas.SetStrokeColor(borderColor);
                 }
                 canvas.SetLineWidth(lineWidth);
@@ -931,16 +931,16 @@ namespace TextLayout
             }
             else if (fillColor != null)
             {
-                canvas.SetTextRenderingMode(TextRenderingMode.Fill);
+                canvas.SetTextRenderingMode(PaintMode.Fill);
                 canvas.SetFillColor(fillColor);
             }
             else
             {
-                canvas.SetTextRenderingMode(TextRenderingMode.Invisible);
+                canvas.SetTextRenderingMode(PaintMode.Invisible);
             }
 
             canvas.SetTextMode();
-            canvas.SetFont(Font, FontSize);
+            canvas.Write_Tf(Font, FontSize);
 
             switch (alignment)
             {
@@ -1383,7 +1383,7 @@ namespace TextLayout
         /// Computes the text kerning and sets the kerning values.
         /// </summary>
         /// <returns>Text line list holding the text and its kerning values.</returns>
-        public TextLineList BuildKerningLines(bool rtl)
+        public BelleTor.PageElements.KerningValues BuildKerningLines(bool rtl)
         {
             checkTextRTL = rtl;
             if (spacingInternal == null)
@@ -1406,7 +1406,7 @@ namespace TextLayout
             }
 
             // The kerning table is kept on this object as well as in the returned list.
-            return new TextLineList(base.TextArray, spacingInternal);
+            return new BelleTor.PageElements.KerningValues(base.TextArray, spacingInternal);
         }
 
         #region Draw Left Aligned Text

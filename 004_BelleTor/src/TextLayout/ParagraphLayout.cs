@@ -215,7 +215,7 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 		// the right-to-left runs are reversed once here into visual order.
 		if (paragraphs == null || InputTextUpdated)
 		{
-			paragraphs = ((WebFontEncoder)Font.Encoder).GetGlyphBuffers(base.TextArray, Start, End - Start + 1, true);
+			paragraphs = ((WebFontEncoder)Font.Encoder).ShapeLines(base.TextArray, Start, End - Start + 1, true);
 			foreach (GlyphBuffer item in paragraphs)
 			{
 				if (item.RightToLeftGlyphInformation != null && item.RightToLeftGlyphInformation.Count > 0)
@@ -724,13 +724,13 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 		{
 			if (fillColor != null)
 			{
-				canvas.SetTextRenderingMode(Graphics.BelleTor.TextRenderMode.FillAndStroke);
+				canvas.SetTextRenderingMode(Graphics.BelleTor.PaintMode.FillAndStroke);
 				canvas.SetStrokeColor(strokeColor);
 				canvas.SetFillColor(fillColor);
 			}
 			else
 			{
-				canvas.SetTextRenderingMode(Graphics.BelleTor.TextRenderMode.Stroke);
+				canvas.SetTextRenderingMode(Graphics.BelleTor.PaintMode.Stroke);
 				canvas.SetStrokeColor(strokeColor);
 			}
 			canvas.SetLineWidth(strokeWidth);
@@ -738,15 +738,15 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 		}
 		else if (fillColor != null)
 		{
-			canvas.SetTextRenderingMode(Graphics.BelleTor.TextRenderMode.Fill);
+			canvas.SetTextRenderingMode(Graphics.BelleTor.PaintMode.Fill);
 			canvas.SetFillColor(fillColor);
 		}
 		else
 		{
-			canvas.SetTextRenderingMode(Graphics.BelleTor.TextRenderMode.Invisible);
+			canvas.SetTextRenderingMode(Graphics.BelleTor.PaintMode.Invisible);
 		}
 		canvas.SetTextMode();
-		canvas.SetFont(Font, FontSize);
+		canvas.Write_Tf(Font, FontSize);
 		switch (alignment)
 		{
 		case Graphics.BelleTor.TextAlignment.Left:
@@ -1016,13 +1016,13 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 		{
 			if (fillColor != null)
 			{
-				canvas.SetTextRenderingMode(Graphics.BelleTor.TextRenderMode.FillAndStroke);
+				canvas.SetTextRenderingMode(Graphics.BelleTor.PaintMode.FillAndStroke);
 				canvas.SetStrokeColor(strokeColor);
 				canvas.SetFillColor(fillColor);
 			}
 			else
 			{
-				canvas.SetTextRenderingMode(Graphics.BelleTor.TextRenderMode.Stroke);
+				canvas.SetTextRenderingMode(Graphics.BelleTor.PaintMode.Stroke);
 				canvas.SetStrokeColor(strokeColor);
 			}
 			canvas.SetLineWidth(strokeWidth);
@@ -1030,15 +1030,15 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 		}
 		else if (fillColor != null)
 		{
-			canvas.SetTextRenderingMode(Graphics.BelleTor.TextRenderMode.Fill);
+			canvas.SetTextRenderingMode(Graphics.BelleTor.PaintMode.Fill);
 			canvas.SetFillColor(fillColor);
 		}
 		else
 		{
-			canvas.SetTextRenderingMode(Graphics.BelleTor.TextRenderMode.Invisible);
+			canvas.SetTextRenderingMode(Graphics.BelleTor.PaintMode.Invisible);
 		}
 		canvas.SetTextMode();
-		canvas.SetFont(Font, FontSize);
+		canvas.Write_Tf(Font, FontSize);
 		switch (alignment)
 		{
 		case Graphics.BelleTor.TextAlignment.Left:
@@ -1076,13 +1076,13 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 		{
 			if (fillColor != null)
 			{
-				canvas.SetTextRenderingMode(Graphics.BelleTor.TextRenderMode.FillAndStroke);
+				canvas.SetTextRenderingMode(Graphics.BelleTor.PaintMode.FillAndStroke);
 				canvas.SetStrokeColor(strokeColor);
 				canvas.SetFillColor(fillColor);
 			}
 			else
 			{
-				canvas.SetTextRenderingMode(Graphics.BelleTor.TextRenderMode.Stroke);
+				canvas.SetTextRenderingMode(Graphics.BelleTor.PaintMode.Stroke);
 				canvas.SetStrokeColor(strokeColor);
 			}
 			canvas.SetLineWidth(strokeWidth);
@@ -1090,15 +1090,15 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 		}
 		else if (fillColor != null)
 		{
-			canvas.SetTextRenderingMode(Graphics.BelleTor.TextRenderMode.Fill);
+			canvas.SetTextRenderingMode(Graphics.BelleTor.PaintMode.Fill);
 			canvas.SetFillColor(fillColor);
 		}
 		else
 		{
-			canvas.SetTextRenderingMode(Graphics.BelleTor.TextRenderMode.Invisible);
+			canvas.SetTextRenderingMode(Graphics.BelleTor.PaintMode.Invisible);
 		}
 		canvas.SetTextMode();
-		canvas.SetFont(Font, FontSize);
+		canvas.Write_Tf(Font, FontSize);
 		switch (alignment)
 		{
 		case Graphics.BelleTor.TextAlignment.Left:
@@ -1133,7 +1133,7 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 		// decoration code handles it otherwise.
 		if (!decorated)
 		{
-			canvas.CloseMarkedContent();
+			Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent((Core.BelleTor.IO.ContentWriter)canvas);
 			canvas.Write_ET();
 		}
 	}
@@ -1166,7 +1166,7 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 			{
 				if (NeedNestedTag)
 				{
-					Core.BelleTor.IO.ContentWriter writer = canvas;
+					Core.BelleTor.IO.ContentWriter writer = (Core.BelleTor.IO.ContentWriter)canvas;
 					Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);
 				}
 				lineY += ParagraphSpacing;
@@ -1180,7 +1180,7 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 		// closed here.
 		if (NeedNestedTag && !Lines[lineCount - 1].HardReturn)
 		{
-			Core.BelleTor.IO.ContentWriter writer2 = canvas;
+			Core.BelleTor.IO.ContentWriter writer2 = (Core.BelleTor.IO.ContentWriter)canvas;
 			Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer2);
 		}
 	}
@@ -1211,7 +1211,7 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 					// own, and the last one is closed after the loop.
 					if (NeedNestedTag)
 					{
-						Core.BelleTor.IO.ContentWriter writer = canvas;
+						Core.BelleTor.IO.ContentWriter writer = (Core.BelleTor.IO.ContentWriter)canvas;
 						Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);
 						Core.BelleTor.Text.TextLayout2.BeginNestedTag(this, canvas, x, lineY, i, element, attributes, classes, continueTag);
 					}
@@ -1231,7 +1231,7 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 		}
 		if (NeedNestedTag)
 		{
-			Core.BelleTor.IO.ContentWriter writer2 = canvas;
+			Core.BelleTor.IO.ContentWriter writer2 = (Core.BelleTor.IO.ContentWriter)canvas;
 			Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer2);
 		}
 	}
@@ -1275,7 +1275,7 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 			{
 				if (NeedNestedTag)
 				{
-					Core.BelleTor.IO.ContentWriter writer = canvas;
+					Core.BelleTor.IO.ContentWriter writer = (Core.BelleTor.IO.ContentWriter)canvas;
 					Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);
 				}
 				lineY += ParagraphSpacing;
@@ -1283,7 +1283,7 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 		}
 		if (NeedNestedTag && !Lines[lineCount - 1].HardReturn)
 		{
-			Core.BelleTor.IO.ContentWriter writer2 = canvas;
+			Core.BelleTor.IO.ContentWriter writer2 = (Core.BelleTor.IO.ContentWriter)canvas;
 			Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer2);
 		}
 	}
@@ -1319,7 +1319,7 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 			{
 				if (NeedNestedTag)
 				{
-					Core.BelleTor.IO.ContentWriter writer = canvas;
+					Core.BelleTor.IO.ContentWriter writer = (Core.BelleTor.IO.ContentWriter)canvas;
 					Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);
 				}
 				lineY += ParagraphSpacing;
@@ -1327,7 +1327,7 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 		}
 		if (NeedNestedTag && !Lines[lineCount - 1].HardReturn)
 		{
-			Core.BelleTor.IO.ContentWriter writer2 = canvas;
+			Core.BelleTor.IO.ContentWriter writer2 = (Core.BelleTor.IO.ContentWriter)canvas;
 			Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer2);
 		}
 	}
@@ -1422,7 +1422,7 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 			{
 				if (NeedNestedTag)
 				{
-					Core.BelleTor.IO.ContentWriter writer = canvas;
+					Core.BelleTor.IO.ContentWriter writer = (Core.BelleTor.IO.ContentWriter)canvas;
 					Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);
 				}
 				lineY += ParagraphSpacing;
@@ -1433,7 +1433,7 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 		canvas.SetCharacterSpacing(0f);
 		if (NeedNestedTag && !Lines[lineCount - 1].HardReturn)
 		{
-			Core.BelleTor.IO.ContentWriter writer2 = canvas;
+			Core.BelleTor.IO.ContentWriter writer2 = (Core.BelleTor.IO.ContentWriter)canvas;
 			Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer2);
 		}
 	}

@@ -130,13 +130,13 @@ internal class WrappedTextBlock : TextLayout2
         {
             if (fillColor != null)
             {
-                writer.SetTextRenderingMode(TextRenderMode.FillAndStroke);
+                writer.SetTextRenderingMode(PaintMode.FillAndStroke);
                 writer.SetStrokeColor(outlineColor);
                 writer.SetFillColor(fillColor);
             }
             else
             {
-                writer.SetTextRenderingMode(TextRenderMode.Stroke);
+                writer.SetTextRenderingMode(PaintMode.Stroke);
                 writer.SetStrokeColor(outlineColor);
             }
             writer.SetLineWidth(lineWidth);
@@ -146,17 +146,17 @@ internal class WrappedTextBlock : TextLayout2
         {
             if (fillColor != null)
             {
-                writer.SetTextRenderingMode(TextRenderMode.Fill);
+                writer.SetTextRenderingMode(PaintMode.Fill);
                 writer.SetFillColor(fillColor);
             }
             else
             {
-                writer.SetTextRenderingMode(TextRenderMode.Invisible);
+                writer.SetTextRenderingMode(PaintMode.Invisible);
             }
         }
         writer.SetTextMode();
 
-        writer.SetFont(Font, FontSize);
+        writer.Write_Tf(Font, FontSize);
 
         switch (horizontalAlign)
         {
@@ -438,13 +438,13 @@ internal class WrappedTextBlock : TextLayout2
         {
             if (fillColor != null)
             {
-                writer.SetTextRenderingMode(TextRenderMode.FillAndStroke);
+                writer.SetTextRenderingMode(PaintMode.FillAndStroke);
                 writer.SetStrokeColor(outlineColor);
                 writer.SetFillColor(fillColor);
             }
             else
             {
-                writer.SetTextRenderingMode(TextRenderMode.Stroke);
+                writer.SetTextRenderingMode(PaintMode.Stroke);
                 writer.SetStrokeColor(outlineColor);
             }
             writer.SetLineWidth(lineWidth);
@@ -454,17 +454,17 @@ internal class WrappedTextBlock : TextLayout2
         {
             if (fillColor != null)
             {
-                writer.SetTextRenderingMode(TextRenderMode.Fill);
+                writer.SetTextRenderingMode(PaintMode.Fill);
                 writer.SetFillColor(fillColor);
             }
             else
             {
-                writer.SetTextRenderingMode(TextRenderMode.Invisible);
+                writer.SetTextRenderingMode(PaintMode.Invisible);
             }
         }
 
         writer.SetTextMode();
-        writer.SetFont(Font, FontSize);
+        writer.Write_Tf(Font, FontSize);
 
         switch (horizontalAlign)
         {
@@ -516,13 +516,13 @@ internal class WrappedTextBlock : TextLayout2
         {
             if (fillColor != null)
             {
-                writer.SetTextRenderingMode(TextRenderMode.FillAndStroke);
+                writer.SetTextRenderingMode(PaintMode.FillAndStroke);
                 writer.SetStrokeColor(outlineColor);
                 writer.SetFillColor(fillColor);
             }
             else
             {
-                writer.SetTextRenderingMode(TextRenderMode.Stroke);
+                writer.SetTextRenderingMode(PaintMode.Stroke);
                 writer.SetStrokeColor(outlineColor);
             }
             writer.SetLineWidth(lineWidth);
@@ -532,17 +532,17 @@ internal class WrappedTextBlock : TextLayout2
         {
             if (fillColor != null)
             {
-                writer.SetTextRenderingMode(TextRenderMode.Fill);
+                writer.SetTextRenderingMode(PaintMode.Fill);
                 writer.SetFillColor(fillColor);
             }
             else
             {
-                writer.SetTextRenderingMode(TextRenderMode.Invisible);
+                writer.SetTextRenderingMode(PaintMode.Invisible);
             }
         }
 
         writer.SetTextMode();
-        writer.SetFont(Font, FontSize);
+        writer.Write_Tf(Font, FontSize);
 
         switch (horizontalAlign)
         {
@@ -584,7 +584,7 @@ internal class WrappedTextBlock : TextLayout2
 
         if (!artifactNotWritten)
         {
-            writer.CloseTextBlock();
+            PdfDocumentHelper.EndMarkedContent((ContentWriter)writer);
             writer.Write_ET();
         }
     }
@@ -898,7 +898,7 @@ internal class WrappedTextBlock : TextLayout2
     {
         if (glyphs == null || InputTextUpdated == true)
         {
-            glyphs = ((WebFontEncoder)Font.Encoder).GetGlyphBuffer(this.TextArray, this.Start, this.End - this.Start + 1, true, this.KernSpacing);
+            glyphs = ((WebFontEncoder)Font.Encoder).ShapeText(this.TextArray, this.Start, this.End - this.Start + 1, true, this.KernSpacing);
 
             // Right-to-left runs are reversed in place once, so line breaking and output both walk
             // the glyphs in visual order.
@@ -1508,10 +1508,10 @@ internal class WrappedTextBlock : TextLayout2
         int glyphWidth = 0;
         if ((glyphIndex - lineStart) > 0 && glyphIndex < glyphs.Length)
         {
-            glyphWidth = Font.GetGlyphWidthX(glyphs[glyphIndex]) + glyphs[glyphIndex].x_offset;
+            glyphWidth = Font.GetGlyphAdvance(glyphs[glyphIndex]) + glyphs[glyphIndex].x_offset;
         }
         else
-            glyphWidth = Font.GetGlyphWidthX(glyphs[glyphIndex]);
+            glyphWidth = Font.GetGlyphAdvance(glyphs[glyphIndex]);
         return glyphWidth;
     }
 }

@@ -46,6 +46,7 @@ namespace Clarity.Tests.ClientSpace
             SpaceController.ClearCache(Doc);
             Program.Lists["Actuals"].Clear();
             Program.Lists["ActualsFFE"].Clear();
+            Program.Lists["CADModels"].Clear();
 
             if (!linked)
             {

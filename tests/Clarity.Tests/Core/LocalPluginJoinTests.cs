@@ -11,8 +11,10 @@ namespace Clarity.Tests.Core
 {
 	/// <summary>
 	/// The add-in's local task processing finds the core's task plug-ins (ITaskPlugin, 006's ITaskProcessor).
-	/// It runs in an application domain over the add-in's own folder, whose RestSharp is the core's.
+	/// It runs in an application domain over the add-in's own folder, whose RestSharp is the core's; not beside the
+	/// task server's tests, whose domains Mono upsets when another one is unloaded meanwhile.
 	/// </summary>
+	[Collection("TaskServer")]
 	public class LocalPluginJoinTests
 	{
 		[Fact]

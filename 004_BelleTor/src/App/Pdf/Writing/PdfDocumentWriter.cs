@@ -105,7 +105,7 @@ namespace App.Pdf.Writing
       nextObjectNumber = pdfDocument.IndirectObjects.Length - 1;
       if(pdfDocument.IndirectObjects.IDString != null)
       {
-        existingId = pdfDocument.IndirectObjects.IDString.GetBytes();
+        existingId = pdfDocument.IndirectObjects.IDString.GetUndecryptedBytes();
       }
 
       // Object 0 is always listed as the head of the free list with generation 65535.
@@ -231,7 +231,7 @@ namespace App.Pdf.Writing
       }
 
       var page = document.GetPage(pageNumber);
-      return page.ObjectNumber;
+      return page.PageObjectNumber;
     }
 
     /// <summary>
@@ -1202,10 +1202,10 @@ namespace App.Pdf.Writing
       // stream.
       Cipher.Reset(CurrentObjectNumber);
       Cipher.Encrypt(OutputStream, data, start, length);
-      // The stream's ciphertext length is counted as the data length plus 16 and plus padding up
-      // to the next multiple of 16, so BytesWritten matches a 16-byte-block cipher output; a full
-      // extra block is counted when length is already a multiple of 16.
-      BytesWritten += length + 16 + (16 - (length % 16));
+      // RC4 output is as long as its input. AES output is the 16-byte IV plus the data padded up
+      // to the next multiple of 16; a full extra block is counted when length is already a
+      // multiple of 16.
+      BytesWritten += Cipher.Encryption == EncryptionMethod.Rc4 ? length : length + 16 + (16 - (length % 16));
       EnsureBufferCapacity(10);
       StreamEndBytes.CopyTo(OutputBuffer, BufferPosition);
       BufferPosition += 10;

@@ -56,7 +56,7 @@ namespace BelleTor.Merger.Forms
         private int structParentNumber = -1;
         private bool isWidget;
         private bool includeWidget = true;
-        private StructureElement relatedStructureElement;
+        private global::ImageCodecs.StructureElement relatedStructureElement;
         private global::BelleTor.Forms.Annotation formField;
 
         internal AnnotationField(AcroForm form, int objectNumber, AnnotationField parent, PdfDictionary dictionary)
@@ -296,7 +296,7 @@ namespace BelleTor.Merger.Forms
             get { return structParentNumber; }
         }
 
-        internal StructureElement RelatedStructureElement
+        internal global::ImageCodecs.StructureElement RelatedStructureElement
         {
             get { return relatedStructureElement; }
             set { relatedStructureElement = value; }

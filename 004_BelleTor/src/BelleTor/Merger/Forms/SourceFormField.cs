@@ -155,6 +155,44 @@ namespace BelleTor.Merger.Forms
             return GetAppearanceStream(state is NameObjectBase ? ((NameObjectBase)state).GetName() : null);
         }
 
+        /// <summary>
+        /// The object number of the source's normal appearance stream (of the current state when
+        /// there are several), which an incremental update writes the new appearance over; -1
+        /// when the appearance is not an object of its own.
+        /// </summary>
+        internal int GetAppearanceStates()
+        {
+            PdfObject2 normal = AP == null ? null : AP.FindValue(NormalKey);
+            PdfObject2 states = normal == null ? null : normal.Resolve();
+            if (states is PdfDictionary && !(states is StreamObject))
+            {
+                PdfObject2 state = AS == null ? null : AS.Resolve();
+                normal = state is NameObjectBase ? ((PdfDictionary)states).FindValue(NameObjectBase.ComputeKey(((NameObjectBase)state).GetName())) : null;
+            }
+            return normal is IndirectReference ? ((IndirectReference)normal).ObjectNumber : -1;
+        }
+
+        /// <summary>
+        /// The font that the default appearance selects (/Name size Tf), looked up in the form's
+        /// default resources; Helvetica when the form has no such font.
+        /// </summary>
+        internal PdfFont Font
+        {
+            get
+            {
+                string[] tokens = GetAppearanceTokens();
+                for (int i = 2; i < tokens.Length; i++)
+                {
+                    if (tokens[i] == "Tf" && tokens[i - 2].StartsWith("/"))
+                    {
+                        PdfFont font = Form == null ? null : Form.GetFont(tokens[i - 2].Substring(1));
+                        return font ?? PdfFont.Helvetica;
+                    }
+                }
+                return PdfFont.Helvetica;
+            }
+        }
+
         private PdfObject2 GetNormalAppearance()
         {
             PdfObject2 normal = AP == null ? null : AP.FindValue(NormalKey);

@@ -64,6 +64,7 @@ namespace Core.BelleTor.IO
         {
             writer.WriteBeginObject();
             writer.WriteDictionaryOpen();
+            WriteFormEntries(writer);
             writer.WriteName(LengthKey);
             writer.WriteStreamLength(contents.Length);
             writer.WriteDictionaryClose();

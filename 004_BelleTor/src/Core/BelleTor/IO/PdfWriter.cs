@@ -15,7 +15,7 @@ namespace Core.BelleTor.IO
     /// same operation differently (WriteFloat / WriteFloatValue …) each name forwards to the other,
     /// so either override serves both names.
     /// </summary>
-    internal abstract class PdfWriter
+    internal abstract partial class PdfWriter
     {
         private readonly PdfResources document;
 

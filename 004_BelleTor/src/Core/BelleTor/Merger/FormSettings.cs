@@ -16,11 +16,11 @@ namespace Core.BelleTor.Merger
 		private string reason;
 		private string location;
 
-		private FormPanelLayout panelLayout;
+		private SignaturePanelLayout panelLayout;
 
-		private FormPanel leftPanel = new FormPanel(false, true, false, false, false, false);
-		private FormPanel rightPanel = new FormPanel(true, false, true, true, true, true);
-		private FormPanel fullPanel = new FormPanel(false, false, false, false, false, false);
+		private SignaturePanel leftPanel = new SignaturePanel(false, true, false, false, false, false);
+		private SignaturePanel rightPanel = new SignaturePanel(true, false, true, true, true, true);
+		private SignaturePanel fullPanel = new SignaturePanel(false, false, false, false, false, false);
 
 		#endregion
 
@@ -47,7 +47,7 @@ namespace Core.BelleTor.Merger
 
 		#region Properties
 
-		public FormPanelLayout PanelLayout
+		public SignaturePanelLayout PanelLayout
 		{
 			get
 			{
@@ -59,7 +59,7 @@ namespace Core.BelleTor.Merger
 			}
 		}
 
-		public FormPanel LeftPanel
+		public SignaturePanel LeftPanel
 		{
 			get
 			{
@@ -67,7 +67,7 @@ namespace Core.BelleTor.Merger
 			}
 		}
 
-		public FormPanel RightPanel
+		public SignaturePanel RightPanel
 		{
 			get
 			{
@@ -75,7 +75,7 @@ namespace Core.BelleTor.Merger
 			}
 		}
 
-		public FormPanel FullPanel
+		public SignaturePanel FullPanel
 		{
 			get
 			{

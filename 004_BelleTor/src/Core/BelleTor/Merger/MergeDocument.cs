@@ -11,7 +11,7 @@ namespace Core.BelleTor.Merger
     /// outlines. Small files are read into memory, larger ones in segments from the file.
     /// A file that is not a readable PDF throws MergeException.
     /// </summary>
-    internal class MergeDocument
+    internal partial class MergeDocument
     {
         private readonly PdfDataSource manager;
         private readonly CrossReferenceTable indirectObjects;

@@ -14,7 +14,7 @@ namespace Core.BelleTor.Text
     /// embedded, as a subset of the glyphs the document uses unless Subset is turned off, in
     /// the form its outlines call for (TrueType or CFF).
     /// </summary>
-    internal class TrueTypeFont : PdfFont, IFontResource
+    internal partial class TrueTypeFont : PdfFont, IFontResource
     {
         private readonly WebFontEncoder encoder;
         private readonly OpenTypeFont openTypeFont;

@@ -1,6 +1,7 @@
 using Core.BelleTor.Text;
 using Core.BelleTor.IO;
 using Graphics.BelleTor;
+using TextLayout;
 
 namespace Core.BelleTor.Text
 {
@@ -249,7 +250,7 @@ namespace Core.BelleTor.Text
 						{
 							// Empty input still yields one zero-length line so that the last-line
 							// access below has a target.
-							this.Add(new dkw(0, 0, 0, 0, 0, true, false, false));
+							this.Add(new TextLine(0, 0, 0, 0, 0, true, false, false));
 						}
 
 						this[LineCount - 1].HardReturn = true;
@@ -340,7 +341,7 @@ namespace Core.BelleTor.Text
 
 					// The hard line takes the pending word and spaces; the next line starts a new
 					// paragraph with indent and paragraph spacing.
-					this.Add(new dkw(lineStart, lineLength, lineWidth, currentHeight, lineSpaceCount, isNewParagraph, true, false));
+					this.Add(new TextLine(lineStart, lineLength, lineWidth, currentHeight, lineSpaceCount, isNewParagraph, true, false));
 
 					lineStart = position;
 
@@ -359,7 +360,7 @@ namespace Core.BelleTor.Text
 				{
 					// Trailing pending spaces are left out of the line's space count. The new line
 					// starts at the word that did not fit.
-					this.Add(new dkw(lineStart, lineLength, lineWidth, currentHeight, (lineSpaceCount - pendingSpaceCount), isNewParagraph, false, false));
+					this.Add(new TextLine(lineStart, lineLength, lineWidth, currentHeight, (lineSpaceCount - pendingSpaceCount), isNewParagraph, false, false));
 
 					lineStart = position - wordLength;
 					lineSpaceCount = 0;

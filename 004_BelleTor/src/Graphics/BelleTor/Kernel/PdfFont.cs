@@ -9,7 +9,7 @@ namespace Graphics.BelleTor
     /// reader has, are the static properties; embedded fonts derive from this class as well.
     /// The static byte arrays are the PDF names of the font dictionaries.
     /// </summary>
-    internal abstract class PdfFont : PdfObjectBase
+    internal abstract partial class PdfFont : PdfObjectBase
     {
         private readonly IEncoderSource encoder;
 

@@ -41,7 +41,7 @@ namespace Graphics.BelleTor
         /// <summary>
         /// Number of the object in the file it was read from, 0 for a new object.
         /// </summary>
-        internal int OriginalObjectNumber
+        internal virtual int OriginalObjectNumber
         {
             get { return originalObjectNumber; }
             set { originalObjectNumber = value; }

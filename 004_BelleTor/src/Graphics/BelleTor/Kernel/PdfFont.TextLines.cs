@@ -1,0 +1,66 @@
+using Core.BelleTor.Text;
+
+namespace Graphics.BelleTor
+{
+    /// <summary>
+    /// Wrapping a text into lines of this font, through the font's line breaker.
+    /// </summary>
+    internal abstract partial class PdfFont
+    {
+        public virtual FontEmbedOptions LineBreaker
+        {
+            get { return FontEmbedOptions.Default; }
+        }
+
+        /// <summary>Underline position below (negative) the baseline, in points at fontSize.</summary>
+        public float GetUnderlineOffset(float fontSize)
+        {
+            return UnderlinePosition * fontSize / 1000f;
+        }
+
+        public float GetUnderlinePos(float fontSize)
+        {
+            return GetUnderlineOffset(fontSize);
+        }
+
+        public float GetUnderlineThickness(float fontSize)
+        {
+            return UnderlineThickness * fontSize / 1000f;
+        }
+
+        /// <summary>Strikeout position above the baseline, in points at fontSize.</summary>
+        public float GetStrikeOffset(float fontSize)
+        {
+            return StrikeOutPosition * fontSize / 1000f;
+        }
+
+        public float GetStrikethroughPos(float fontSize)
+        {
+            return GetStrikeOffset(fontSize);
+        }
+
+        public float GetStrikeoutThickness(float fontSize)
+        {
+            return StrikeOutSize * fontSize / 1000f;
+        }
+
+        /// <summary>
+        /// Advance of a shaped glyph in thousandths of an em; fonts with their own glyph widths
+        /// override it.
+        /// </summary>
+        internal virtual int GetGlyphAdvance(OpenTypeLayout.GlyphInfo glyph)
+        {
+            return glyph.x_advance;
+        }
+
+        public TextLayout2 GetTextLines(char[] text, float width, float height, float fontSize)
+        {
+            return LineBreaker.GetLines(text, 0, text.Length, width, height, this, fontSize);
+        }
+
+        public TextLayout2 GetTextLines(char[] text, float width, float fontSize)
+        {
+            return GetTextLines(text, width, float.MaxValue, fontSize);
+        }
+    }
+}
