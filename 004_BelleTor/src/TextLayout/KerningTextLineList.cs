@@ -812,7 +812,7 @@ namespace TextLayout
             // Rendering mode and colours are set before the text block opens, and the font is set
             // inside it.
             canvas.SetTextMode();
-            canvas.Write_Tf(Font, FontSize);
+            canvas.SetFont(Font, FontSize);
 
             switch (alignment)
             {
@@ -940,7 +940,7 @@ namespace TextLayout
             }
 
             canvas.SetTextMode();
-            canvas.Write_Tf(Font, FontSize);
+            canvas.SetFont(Font, FontSize);
 
             switch (alignment)
             {

@@ -746,7 +746,7 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 			canvas.SetTextRenderingMode(Graphics.BelleTor.PaintMode.Invisible);
 		}
 		canvas.SetTextMode();
-		canvas.Write_Tf(Font, FontSize);
+		canvas.SetFont(Font, FontSize);
 		switch (alignment)
 		{
 		case Graphics.BelleTor.TextAlignment.Left:
@@ -1038,7 +1038,7 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 			canvas.SetTextRenderingMode(Graphics.BelleTor.PaintMode.Invisible);
 		}
 		canvas.SetTextMode();
-		canvas.Write_Tf(Font, FontSize);
+		canvas.SetFont(Font, FontSize);
 		switch (alignment)
 		{
 		case Graphics.BelleTor.TextAlignment.Left:
@@ -1098,7 +1098,7 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 			canvas.SetTextRenderingMode(Graphics.BelleTor.PaintMode.Invisible);
 		}
 		canvas.SetTextMode();
-		canvas.Write_Tf(Font, FontSize);
+		canvas.SetFont(Font, FontSize);
 		switch (alignment)
 		{
 		case Graphics.BelleTor.TextAlignment.Left:

@@ -156,7 +156,7 @@ internal class WrappedTextBlock : TextLayout2
         }
         writer.SetTextMode();
 
-        writer.Write_Tf(Font, FontSize);
+        writer.SetFont(Font, FontSize);
 
         switch (horizontalAlign)
         {
@@ -464,7 +464,7 @@ internal class WrappedTextBlock : TextLayout2
         }
 
         writer.SetTextMode();
-        writer.Write_Tf(Font, FontSize);
+        writer.SetFont(Font, FontSize);
 
         switch (horizontalAlign)
         {
@@ -542,7 +542,7 @@ internal class WrappedTextBlock : TextLayout2
         }
 
         writer.SetTextMode();
-        writer.Write_Tf(Font, FontSize);
+        writer.SetFont(Font, FontSize);
 
         switch (horizontalAlign)
         {

@@ -18,7 +18,7 @@ namespace BelleTor.PageElements.Forms
 		/// <summary>
 		/// A null font is ignored, so this default stays unless a real font is set.
 		/// </summary>
-		private FontSettings nFont = FontSettings.HelveticaBold;
+		private Graphics.BelleTor.PdfFont nFont = Graphics.BelleTor.PdfFont.HelveticaBold;
 		private ButtonBehavior nBehavior = ButtonBehavior.Invert;
 
 		private int nFlag;
@@ -40,7 +40,7 @@ namespace BelleTor.PageElements.Forms
 		/// <summary>
 		/// Gets and sets the button font.
 		/// </summary>
-		public FontSettings Font {
+		public Graphics.BelleTor.PdfFont Font {
 			get {
 				return nFont;
 			}

@@ -10,6 +10,57 @@ namespace Core.BelleTor.IO
     /// </summary>
     internal partial class ContentCanvas
     {
+        private float fontSize;
+
+        /// <summary>
+        /// Selects font and size (Tf) and keeps the size, which TJ adjustments are measured by.
+        /// </summary>
+        public void SetFont(PdfFont font, float fontSize)
+        {
+            this.fontSize = fontSize;
+            Write_Tf(font, fontSize);
+        }
+
+        /// <summary>
+        /// Shows glyphs start.. of a shaped buffer (two-byte glyph ids). A non-zero wordSpacing
+        /// (points) widens each space glyph through TJ adjustments, since Tw does not apply to
+        /// two-byte codes.
+        /// </summary>
+        internal void writeGlyphInfoLine(OpenTypeLayout.GlyphBuffer glyphs, int start, int count, float wordSpacing)
+        {
+            TextLayout.WebFontEncoder encoder = (TextLayout.WebFontEncoder)Font.Encoder;
+            if (wordSpacing == 0 || fontSize == 0)
+            {
+                WriteGlyphRun(encoder, glyphs, start, count);
+                WriteRaw(" Tj\n");
+                return;
+            }
+            int space = encoder.OutLineData.CmapTable.GetGlyphIndex(' ');
+            string adjustment = Number(-wordSpacing * 1000f / fontSize);
+            int end = System.Math.Min(start + count, glyphs.Length);
+            int runStart = start;
+            WriteRaw("[");
+            for (int i = start; i < end; i++)
+            {
+                if (glyphs[i].CodePoint == space)
+                {
+                    WriteGlyphRun(encoder, glyphs, runStart, i - runStart + 1);
+                    WriteRaw(adjustment);
+                    runStart = i + 1;
+                }
+            }
+            if (runStart < end)
+            {
+                WriteGlyphRun(encoder, glyphs, runStart, end - runStart);
+            }
+            WriteRaw("] TJ\n");
+        }
+
+        private void WriteGlyphRun(TextLayout.WebFontEncoder encoder, OpenTypeLayout.GlyphBuffer glyphs, int start, int count)
+        {
+            BufferChunk chunk = Buffer.ReserveSpace(count * 4 + 2);
+            encoder.WriteGlyphs(chunk, DocumentWriter.FontSubsetter, glyphs, start, count);
+        }
         /// <summary>Sets the text render mode; PaintMode's values are Tr's 0..3.</summary>
         public void SetTextRenderingMode(PaintMode mode)
         {

@@ -42,6 +42,7 @@ namespace Core.BelleTor.Text
 		private bool linesDirty = true;
 		private bool allLinesCalculated;
 		private int visibleLineCount;
+		private bool calculating;
 
 		#region Constructors
 
@@ -284,6 +285,30 @@ namespace Core.BelleTor.Text
 			linesDirty = true;
 		}
 
+		/// <summary>
+		/// Decides whether the text is tagged per paragraph: when more than one paragraph is
+		/// visible, each gets its own marked content.
+		/// </summary>
+		internal void ResolveNestedTags()
+		{
+			SetLines(false);
+			bool nested = false;
+			for (int i = 0; i < visibleLineCount - 1; i++)
+			{
+				if (lines[i].HardReturn)
+				{
+					nested = true;
+					break;
+				}
+			}
+			NeedNestedTag = nested;
+		}
+
+		internal void ChangeStringItemFormatting()
+		{
+			ResolveNestedTags();
+		}
+
 		internal void ResetLayout()
 		{
 			Invalidate();
@@ -304,6 +329,25 @@ namespace Core.BelleTor.Text
 		/// (or all of them when all is set) and counts the visible ones.
 		/// </summary>
 		protected void SetLines(bool all)
+		{
+			// A subclass's CalculateLines may read the counts; the lines it is adding then stand.
+			if (calculating)
+			{
+				CountVisibleLines();
+				return;
+			}
+			calculating = true;
+			try
+			{
+				UpdateLines(all);
+			}
+			finally
+			{
+				calculating = false;
+			}
+		}
+
+		private void UpdateLines(bool all)
 		{
 			if (linesDirty)
 			{
@@ -516,7 +560,7 @@ namespace Core.BelleTor.Text
 			SetLines(false);
 			SetTextStyle(canvas, fillColor, strokeColor, strokeWidth);
 			canvas.SetTextMode();
-			canvas.Write_Tf(Font, FontSize);
+			canvas.SetFont(Font, FontSize);
 			int last = Math.Min(startLine + lineCount, lines.Count);
 			for (int i = startLine; i < last; i++)
 			{

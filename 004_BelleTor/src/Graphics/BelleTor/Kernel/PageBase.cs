@@ -8,7 +8,7 @@ namespace Graphics.BelleTor
     /// its Body inside the margins, and the mapping from layout coordinates (y down from the top
     /// of the body) to PDF coordinates (y up from the bottom).
     /// </summary>
-    internal abstract class PageBase
+    internal abstract partial class PageBase
     {
         private readonly Dimensions2 edge;
         private readonly Dimensions2 body;
