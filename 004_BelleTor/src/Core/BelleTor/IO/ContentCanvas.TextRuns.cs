@@ -35,14 +35,13 @@ namespace Core.BelleTor.IO
                 WriteRaw(" Tj\n");
                 return;
             }
-            int space = encoder.OutLineData.CmapTable.GetGlyphIndex(' ');
             string adjustment = Number(-wordSpacing * 1000f / fontSize);
             int end = System.Math.Min(start + count, glyphs.Length);
             int runStart = start;
             WriteRaw("[");
             for (int i = start; i < end; i++)
             {
-                if (glyphs[i].CodePoint == space)
+                if (glyphs[i].CodePoint >= 0 && encoder.GetUnicodeForGlyph(glyphs[i].CodePoint) == ' ')
                 {
                     WriteGlyphRun(encoder, glyphs, runStart, i - runStart + 1);
                     WriteRaw(adjustment);
