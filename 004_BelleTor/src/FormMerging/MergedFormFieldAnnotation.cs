@@ -184,7 +184,7 @@ namespace FormMerging
 			}
 			this.formField.WriteCommonEntries(writer);
 			base.DrawDictionary(writer);
-			PdfObjectBase borderColor = this.formField.GetBorderColor();
+			PdfObject2 borderColor = this.formField.GetBorderColor();
 			if (borderColor != null)
 			{
 				Form.WriteBorderColor(writer, borderColor);

@@ -139,7 +139,7 @@ namespace ImageCodecs
 						// FontFileParsed first.
 						try
 						{
-							this.outLineData = Fonts.OpenTypeFont.ParseFontFromStream(new System.IO.MemoryStream(this.fontFileStream.GetRawData()),locations,sourceDoc.Version,0);
+							this.outLineData = Fonts.OpenTypeFont.ParseFontFromStream(new System.IO.MemoryStream(this.fontFileStream.GetRawData()),locations,null,0);
 							this.hasFontFile = true; 
 						}
 						catch(System.Exception){} 

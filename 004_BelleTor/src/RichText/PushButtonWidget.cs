@@ -308,10 +308,10 @@ namespace RichText {
 				appearance = new FormAppearance.PushButtonAppearance(this, width, height, CheckStyle.Normal, contentWriter.DocumentWriter, buffer);
 				appearance.DrawByState();
 				// The stream is closed before Do references it.
-				appearance.PrepareXObject();
+				appearance.CompleteAppearance();
 				appearance.Close();
 				contentWriter.Write_q_();
-				WriteAppearanceTransform(contentWriter, button, width, height);
+				WriteTransformation(contentWriter, button, width, height);
 				contentWriter.Write_Do(appearance);
 				contentWriter.Write_Q();
 			}

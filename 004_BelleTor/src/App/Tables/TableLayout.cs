@@ -118,7 +118,7 @@ namespace App.Tables
             defaultCellFormat.Border.LineStyle = DashPattern.Solid;
             defaultCellFormat.Padding.Value = 2f;
             defaultCellFormat.Align = TextAlignment.Left;
-            defaultCellFormat.VAlign = VerticalAlignment.Top;
+            defaultCellFormat.VAlign = VerticalAlign.Top;
             defaultCellFormat.Font = PdfFont.Helvetica;
             defaultCellFormat.FontSize = 12f;
             defaultCellFormat.TextColor = GrayColor.Black;

@@ -17,7 +17,7 @@ namespace App.Tables
 		internal float defaultFontSize = 12F;
 		internal float defaultPadding = 2F;
 		internal Graphics.BelleTor.Color2 defaultTextColor = Graphics.BelleTor.GrayColor.Black;
-		internal Graphics.BelleTor.VerticalAlignment defaultVAlign = Graphics.BelleTor.VerticalAlignment.Top;
+		internal Graphics.BelleTor.VerticalAlign defaultVAlign = Graphics.BelleTor.VerticalAlign.Top;
 		internal int headerColumnCount;
 		internal int lastHeaderColumnIndex;
 		private float rowHeaderWidth;

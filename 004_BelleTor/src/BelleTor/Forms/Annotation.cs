@@ -28,7 +28,7 @@ namespace BelleTor.Forms
     /// the widget entries and the appearance; a field drawn flattened paints its appearance into the
     /// page content instead.
     /// </summary>
-    internal abstract class Annotation : PdfObjectBase
+    internal abstract partial class Annotation : PdfObjectBase
     {
         internal static readonly byte[] AnnotName = Key("Annot");
         internal static readonly byte[] AnnotTypeName = AnnotName;

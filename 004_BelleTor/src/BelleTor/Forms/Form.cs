@@ -167,6 +167,24 @@ namespace BelleTor.Forms
             }
         }
 
+        /// <summary>
+        /// /BC copied from a source widget's appearance characteristics.
+        /// </summary>
+        internal static void WriteBorderColor(PdfWriter writer, PdfObject2 color)
+        {
+            writer.WriteName(Annotation.BorderColorKey);
+            color.WriteTo(writer);
+        }
+
+        /// <summary>
+        /// /BG copied from a source widget's appearance characteristics.
+        /// </summary>
+        internal static void WriteBackgroundColor(PdfWriter writer, PdfObject2 color)
+        {
+            writer.WriteName(Annotation.BackgroundColorKey);
+            color.WriteTo(writer);
+        }
+
         private static string Number(float value)
         {
             return value.ToString("0.###", CultureInfo.InvariantCulture);

@@ -156,7 +156,7 @@ namespace BelleTor.PageElements
             {
                 if (this.Tag == null)
                 {
-                    this.Tag = new StructureElement(StructureType.Figure, true);
+                    this.Tag = new StructureElement(StructureTagType.Figure, true);
                     ((StructureElement)this.Tag).Order = this.TagOrder;
                 }
                 this.Tag.BeginMarkedContent(writer, this);

@@ -39,7 +39,7 @@ internal class ListItemLayout : ListItemBase
 
     private float leftIndent;
 
-    private BulletAlignment bulletAlign;
+    private HorizontalAlignment bulletAlign;
 
     private int level;
 
@@ -59,7 +59,7 @@ internal class ListItemLayout : ListItemBase
 
     private float bulletSize;
 
-    private BulletType bulletType;
+    private SectionNumberStyle bulletType;
 
     private PdfDocumentHelper tag;
 
@@ -399,7 +399,7 @@ internal class ListItemLayout : ListItemBase
         }
     }
 
-    public BulletAlignment BulletAlign
+    public HorizontalAlignment BulletAlign
     {
         get
         {
@@ -411,7 +411,7 @@ internal class ListItemLayout : ListItemBase
         }
     }
 
-    BulletAlignment ListItemBase.BulletAlign
+    HorizontalAlignment ListItemBase.BulletAlign
     {
         get
         {
@@ -552,7 +552,7 @@ internal class ListItemLayout : ListItemBase
 
     string ListItemBase.BulletSuffix => bulletSuffix;
 
-    BulletType ListItemBase.BulletType => bulletType;
+    SectionNumberStyle ListItemBase.BulletType => bulletType;
 
     /// <summary>
     /// Returns the height this item needs from the current split point onward and sets LineCount to
@@ -1162,7 +1162,7 @@ internal class ListItemLayout : ListItemBase
         {
             // A multi-line item is pushed whole only when it is not already being given the
             // container's full height. This stops it from moving forward without end.
-            if ((GetTextLineCount() == 1 && lines.Leading + listItemTopMargin + listItemBottomMargin > availableHeight) || (GetTextLineCount() > 1 && lines.Leading + listItemTopMargin > availableHeight && availableHeight < ((ContainerLayout)(object)parent).Height))
+            if ((GetTextLineCount() == 1 && lines.Leading + listItemTopMargin + listItemBottomMargin > availableHeight) || (GetTextLineCount() > 1 && lines.Leading + listItemTopMargin > availableHeight && availableHeight < ((ListContainer)(object)parent).Height))
             {
                 sequenceOut.Add(0);
                 return;

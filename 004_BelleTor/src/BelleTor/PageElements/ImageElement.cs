@@ -197,7 +197,7 @@ internal class ImageElement : PageElementBase, ISizedElement, IPositionedElement
         {
             if (base.Tag == null)
             {
-                base.Tag = new StructureElement(StructureType.Figure, true);
+                base.Tag = new StructureElement(StructureTagType.Figure, true);
                 ((StructureElement)base.Tag).Order = base.TagOrder;
             }
             base.Tag.BeginMarkedContent(writer, this);

@@ -30,7 +30,7 @@ namespace BelleTor.PageElements
 		private float listItemBottomMargin;
 		private bool strikeThrough;
 		private float bulletSize;
-		private TextAlign textAlign = TextAlign.Left;
+		private TextAlignment textAlign = TextAlignment.Left;
 		private bool rightToLeft;
 		private HorizontalAlignment bulletAlign = HorizontalAlignment.Right;
 		private PdfDocumentHelper tag;
@@ -239,7 +239,7 @@ namespace BelleTor.PageElements
 			}
 		}
 
-		public TextAlign TextAlign
+		public TextAlignment TextAlign
 		{
 			get
 			{
@@ -252,7 +252,7 @@ namespace BelleTor.PageElements
 
 		}
 		
-		TextAlign ListItemBase.TextAlign
+		TextAlignment ListItemBase.TextAlign
 		{
 			get
 			{

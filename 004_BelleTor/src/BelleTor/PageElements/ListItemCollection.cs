@@ -111,7 +111,7 @@ namespace BelleTor.PageElements
 				for (int i = initIndex; i <= items.Count - 1; i++)
 				{
 					ListItemLayout tmpItem = (ListItemLayout) items[i];
-					float height = tmpItem.apkh(qIn);
+					float height = tmpItem.GetRequiredHeight(qIn);
 
 					if (height != 0)
 					{
@@ -130,7 +130,7 @@ namespace BelleTor.PageElements
 		{
 
 			// Requires at least one item.
-			return ((ListItemLayout) items[items.Count-1]).apko();
+			return ((ListItemLayout) items[items.Count-1]).GetLastItem();
 
 		}
 
@@ -189,7 +189,7 @@ namespace BelleTor.PageElements
 			for (int i = initIndex; i <= Count - 1; i++)
 			{
 				ListItemLayout thisItem = this[i];
-				float itemHeight = thisItem.apkh(qInnerQIn);
+				float itemHeight = thisItem.GetRequiredHeight(qInnerQIn);
 				// An item taller than the remaining space is still taken when the space equals the
 				// full BaseHeight and the item is one line, so it is placed instead of being
 				// pushed on again.
@@ -207,8 +207,8 @@ namespace BelleTor.PageElements
 				}
 				else
 				{
-					qOut.aizw(i);
-					thisItem.apkq(qIn, qOut, height);
+					qOut.Add(i);
+					thisItem.CalculateSplit(qIn, qOut, height);
 					qOut = thisItem.ReAssignedQOut;
 					break ;
 				}
@@ -227,7 +227,7 @@ namespace BelleTor.PageElements
 			{
 				if (item.Tag == null)
 				{
-					StructureElement listTag = new StructureElement(StructureType.List, writer.Page.StructParent);
+					StructureElement listTag = new StructureElement(StructureTagType.List, writer.Page.StructParent);
 					listTag.AddUnderDocumentTag = false;
 					item.Tag = listTag;
 					((StructureElement)item.Tag).Order = item.TagOrder;
@@ -249,7 +249,7 @@ namespace BelleTor.PageElements
 
 						if (subList.Tag == null)
 						{
-							StructureElement subListTag = new StructureElement(StructureType.List, writer.Page.StructParent);
+							StructureElement subListTag = new StructureElement(StructureTagType.List, writer.Page.StructParent);
 							subListTag.AddUnderDocumentTag = false;
 							subList.Tag = subListTag;
 						}
@@ -274,7 +274,7 @@ namespace BelleTor.PageElements
 
 						if (bulletList.Tag == null)
 						{
-							bulletList.Tag = new StructureElement(StructureType.List, writer.Page.StructParent);
+							bulletList.Tag = new StructureElement(StructureTagType.List, writer.Page.StructParent);
 						}
 						
 						if (bulletList.Tag.IsStructureElement())
@@ -297,7 +297,7 @@ namespace BelleTor.PageElements
 					// cloned, so the item carries the same kind of tag.
 					if (item.Tag.IsStructureElement())
 					{
-						StructureElement listItemTag = new StructureElement(StructureType.ListItem, true);
+						StructureElement listItemTag = new StructureElement(StructureTagType.ListItem, true);
 						listItemTag.AddUnderDocumentTag = false;
 						item.ListItemTag = listItemTag;
 					}
@@ -323,7 +323,7 @@ namespace BelleTor.PageElements
 
 					if (item.ParentTag.IsStructureElement())
 					{
-						StructureElement listItemTag = new StructureElement(StructureType.ListItem, true);
+						StructureElement listItemTag = new StructureElement(StructureTagType.ListItem, true);
 						listItemTag.AddUnderDocumentTag = false;
 						item.ListItemTag = listItemTag;
 					}
@@ -346,7 +346,7 @@ namespace BelleTor.PageElements
 			{
 				if (item.ListItemTag.IsStructureElement())
 				{
-					StructureElement labelTag = new StructureElement(StructureType.Label);
+					StructureElement labelTag = new StructureElement(StructureTagType.Label);
 					labelTag.AddUnderDocumentTag = false;
 					item.BulletTag = labelTag;
 					((StructureElement)item.BulletTag).Order = item.BulletTagOrder;
@@ -367,7 +367,7 @@ namespace BelleTor.PageElements
 			{
 				if (item.ListItemTag.IsStructureElement())
 				{
-					StructureElement bodyTag = new StructureElement(StructureType.ListBody, true);
+					StructureElement bodyTag = new StructureElement(StructureTagType.ListBody, true);
 					item.BodyTag = bodyTag;
 					bodyTag.AddUnderDocumentTag = false;
 					((StructureElement)item.BodyTag).Order = item.BodyTagOrder;

@@ -293,7 +293,7 @@ namespace BelleTor.PageElements
 			{
 				if (base.Tag == null)
 				{
-					base.Tag = new StructureElement(StructureType.Annotation, true);
+					base.Tag = new StructureElement(StructureTagType.Annotation, true);
 					((StructureElement)base.Tag).Order = this.TagOrder;
 				}
 				this.annotation.Tag = base.Tag;

@@ -148,7 +148,7 @@ namespace BelleTor.PageElements
 			this.height = Length2.Addition(this.height, Length2.Subtraction(bottomExpansion, topExpansion));
 		}
 
-		internal override void ReportBounds(LayoutContext context)
+		internal override void ApplyFormatting(App.Pagination.LayoutContext context)
 		{
 			context.ReportVerticalBounds(this.y, Length2.Addition(this.y, this.height));
 		}
@@ -201,13 +201,13 @@ namespace BelleTor.PageElements
 		/// Raises the top by offset and grows height by the same amount, so the bottom stays where
 		/// it was.
 		/// </summary>
-		internal override void ShiftVertical(Length2 offset)
+		internal virtual void ShiftVertical(Length2 offset)
 		{
 			this.y = Length2.Subtraction(this.y, offset);
 			this.height = Length2.Addition(this.height, offset);
 		}
 
-		internal override void ShiftTop(Length2 offset)
+		internal virtual void ShiftTop(Length2 offset)
 		{
 			// Moves the whole element, since height is unchanged.
 			this.y = Length2.Subtraction(this.y, offset);

@@ -916,7 +916,7 @@ namespace BelleTor.PageElements
                         tableTag = (StructureElement)state.Table2.ParentTable.Tag;
                     else
                     {
-                        tableTag = new StructureElement(StructureType.Table);
+                        tableTag = new StructureElement(StructureTagType.Table);
                         if (state.Table2.ParentTable != null)
                             state.Table2.ParentTable.Tag = tableTag;
                     }
@@ -975,7 +975,7 @@ namespace BelleTor.PageElements
                         tableTag = (StructureElement)state.Table2.ParentTable.Tag;
                     else
                     {
-                        tableTag = new StructureElement(StructureType.Table);
+                        tableTag = new StructureElement(StructureTagType.Table);
                         if (state.Table2.ParentTable != null)
                             state.Table2.ParentTable.Tag = tableTag;
                     }
@@ -1116,7 +1116,7 @@ namespace BelleTor.PageElements
                 if (state.Table2.Tag == null)
                 {
                     var attributeList = new Graphics.BelleTor.Attribute(AttributeOwner.Layout);
-                    attributeList.InitPDF1ImageIRef(state.Table2, writer);
+                    attributeList.AddLayoutRectangleAttribute(writer, state.Table2);
 
                     tableTag.AttributeLists.Add(attributeList);
                 }

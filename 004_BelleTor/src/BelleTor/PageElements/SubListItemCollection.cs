@@ -140,9 +140,9 @@ namespace BelleTor.PageElements
 				}
 
 				qInnerQIn = qIn.ajac();
-				if (qIn.aizx() - 2 == qIn.aizy())
+				if (qIn.GetCount() - 2 == qIn.GetPosition())
 				{
-					num2 = (int) qIn.aizz();
+					num2 = (int) qIn.GetCurrentValue();
 				}
 			}
 			for (int i = num; i <= Count - 1; i++)
@@ -150,20 +150,20 @@ namespace BelleTor.PageElements
 				ListItemLayout item = this[i];
 				if (qIn != null)
 				{
-					if (qIn.aizy() < qIn.aizx() - 2)
+					if (qIn.GetPosition() < qIn.GetCount() - 2)
 					{
 						num2 = -1;
 					}
-					else if (qIn.aizx() - 1 == qIn.aizy())
+					else if (qIn.GetCount() - 1 == qIn.GetPosition())
 					{
 						num2 = 0;
 					}
 				}
-				float height = item.apkh(qInnerQIn);
+				float height = item.GetRequiredHeight(qInnerQIn);
 				
 				if (writer.Document.Tag != null)
 				{
-					bool mustStart = ((item.apkj() == 1 && height > availableHeight && num2 == 0));
+					bool mustStart = ((item.GetTextLineCount() == 1 && height > availableHeight && num2 == 0));
 					AssignTags(writer, item, x, y, mustStart);
 				}
 
@@ -175,7 +175,7 @@ namespace BelleTor.PageElements
 					{
 						DrawBullet(writer, x, y + item.ListItemTopMargin, text, item);
 					}
-					y = item.apkp(writer, x, y, availableHeight, qIn);
+					y = item.Draw(writer, x, y, availableHeight, qIn);
 					availableHeight -= height;
 				}
 				else
@@ -183,7 +183,7 @@ namespace BelleTor.PageElements
 					// Stops without drawing when not even the first line fits (plus both margins
 					// for a one-line item). This stop does not apply while the space equals the
 					// full BaseHeight, unless BaseHeight is negative.
-					if ((item.apkj() > 1 && item.Leading + item.ListItemTopMargin > availableHeight && num2 == 0 && (availableHeight != BaseHeight || BaseHeight < 0)) || (item.apkj() == 1 && item.Leading + item.ListItemTopMargin + item.ListItemBottomMargin > availableHeight && num2 == 0 && (availableHeight != BaseHeight || BaseHeight < 0)) || (num2 > 0 && item.Leading > availableHeight && (availableHeight != BaseHeight || BaseHeight < 0)))
+					if ((item.GetTextLineCount() > 1 && item.Leading + item.ListItemTopMargin > availableHeight && num2 == 0 && (availableHeight != BaseHeight || BaseHeight < 0)) || (item.GetTextLineCount() == 1 && item.Leading + item.ListItemTopMargin + item.ListItemBottomMargin > availableHeight && num2 == 0 && (availableHeight != BaseHeight || BaseHeight < 0)) || (num2 > 0 && item.Leading > availableHeight && (availableHeight != BaseHeight || BaseHeight < 0)))
 					{
 						break;
 					}
@@ -197,7 +197,7 @@ namespace BelleTor.PageElements
 						// The partly drawn item gets the same BaseHeight, so its own fit test uses
 						// the same full-space rule. Then the loop stops.
 						item.BaseHeight = BaseHeight;
-						y = item.apkp(writer, x, y, availableHeight, qIn);
+						y = item.Draw(writer, x, y, availableHeight, qIn);
 						break;
 					}
 				}

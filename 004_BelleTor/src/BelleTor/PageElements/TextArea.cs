@@ -17,7 +17,7 @@ namespace BelleTor.PageElements
 		private const TextAlignment DefaultAlign = TextAlignment.Left;
 
 		private TextAlignment align;
-		private VerticalAlignment vAlign = VerticalAlignment.Top;
+		private VerticalAlign vAlign = VerticalAlign.Top;
 		private bool underline;
 		private Color2 textColor;
 		private Color2 textOutlineColor;
@@ -95,7 +95,7 @@ namespace BelleTor.PageElements
 		/// <summary>
 		/// Gets or sets the vertical alignment of the text in the text area.
 		/// </summary>
-		public VerticalAlignment VAlign
+		public VerticalAlign VAlign
 		{
 			get
 			{
@@ -441,16 +441,16 @@ namespace BelleTor.PageElements
 			{
 				switch (this.vAlign)
 				{
-					case VerticalAlignment.Top:
+					case VerticalAlign.Top:
 						this.lines.Draw((ContentCanvas)writer, this.X, this.Y, this.align, this.textColor, this.textOutlineColor, this.textOutlineWidth, this.underline, this.rightToLeft, this.strikethrough);
 						break;
-					case VerticalAlignment.Center:
+					case VerticalAlign.Center:
 						// Centers the text block: e.g. height 100 and text height 40 start the
 						// text 30 points below Y.
 						float centerY = this.Y + this.Height / 2.0f - this.lines.GetTextHeight() / 2.0f;
 						this.lines.Draw((ContentCanvas)writer, this.X, centerY, this.align, this.textColor, this.textOutlineColor, this.textOutlineWidth, this.underline, this.rightToLeft, this.strikethrough);
 						break;
-					case VerticalAlignment.Bottom:
+					case VerticalAlign.Bottom:
 						// Bottom alignment puts the end of the text at Y plus Height.
 						float bottomY = this.Y + this.Height - this.lines.GetTextHeight();
 						this.lines.Draw((ContentCanvas)writer, this.X, bottomY, this.align, this.textColor, this.textOutlineColor, this.textOutlineWidth, this.underline, this.rightToLeft, this.strikethrough);
@@ -472,7 +472,7 @@ namespace BelleTor.PageElements
 			{
 				if (this.Tag == null)
 				{
-					nestedTag = new StructureElement(StructureType.Paragraph, true);
+					nestedTag = new StructureElement(StructureTagType.Paragraph, true);
 					Graphics.BelleTor.Attribute layoutAttribute = new Graphics.BelleTor.Attribute(AttributeOwner.Layout);
 					layoutAttribute.AddLayoutRectangleAttribute(Writer, this);
 					nestedTag.AttributeLists.Add(layoutAttribute);
@@ -510,7 +510,7 @@ namespace BelleTor.PageElements
 			{
 				if (this.Tag == null)
 				{
-					StructureElement paragraphTag = new StructureElement(StructureType.Paragraph, true);
+					StructureElement paragraphTag = new StructureElement(StructureTagType.Paragraph, true);
 					paragraphTag.Order = this.TagOrder;
 					paragraphTag.BeginMarkedContent(Writer, this);
 				}
@@ -521,14 +521,14 @@ namespace BelleTor.PageElements
 			}
 			switch (this.vAlign)
 			{
-				case VerticalAlignment.Top:
+				case VerticalAlign.Top:
 					this.lines.DrawStyled((ContentCanvas)Writer, this.X, this.Y, this.align, this.textColor, this.textOutlineColor, this.textOutlineWidth, this.underline, this.rightToLeft, this.strikethrough, nestedTag, attributeList, classes);
 					break;
-				case VerticalAlignment.Center:
+				case VerticalAlign.Center:
 					float centerY = this.Y + this.Height / 2.0f - this.lines.GetTextHeight() / 2.0f;
 					this.lines.DrawStyled((ContentCanvas)Writer, this.X, centerY, this.align, this.textColor, this.textOutlineColor, this.textOutlineWidth, this.underline, this.rightToLeft, this.strikethrough, nestedTag, attributeList, classes);
 					break;
-				case VerticalAlignment.Bottom:
+				case VerticalAlign.Bottom:
 					float bottomY = this.Y + this.Height - this.lines.GetTextHeight();
 					this.lines.DrawStyled((ContentCanvas)Writer, this.X, bottomY, this.align, this.textColor, this.textOutlineColor, this.textOutlineWidth, this.underline, this.rightToLeft, this.strikethrough, nestedTag, attributeList, classes);
 					break;

@@ -3,7 +3,7 @@ namespace BelleTor.PageElements
 	/// <summary>
 	/// Represents a bulleted list.
 	/// </summary>
-	internal class BulletList : ContainerLayout
+	internal class BulletList : ListContainer
 	{
 		private Bullet _cBullet;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using App.Tables;
 using Core.BelleTor.IO;
+using Graphics.BelleTor;
 
 namespace BelleTor.PageElements
 {
@@ -251,7 +252,7 @@ namespace BelleTor.PageElements
 		internal void LayoutTaggedRow(TableCursor2 cursor, bool drawing, int row, StructureElement tableElement)
 		{
 			StructureElement rowElement;
-			StructureTagContent savedTag;
+			StructureElement savedTag;
 			BeginRowTag(cursor, drawing, tableElement, out rowElement, out savedTag);
 			lineList = new CellBorders[0];
 			int lineCount = 0;
@@ -509,7 +510,7 @@ namespace BelleTor.PageElements
 		internal void DrawTaggedRowBorders(TableCursor2 cursor, bool drawing, int row, StructureElement tableElement, TableRow splitRow)
 		{
 			StructureElement rowElement;
-			StructureTagContent savedTag;
+			StructureElement savedTag;
 			BeginRowTag(cursor, drawing, tableElement, out rowElement, out savedTag);
 			float borderWidth = (float)tableData.Border.Left.Width.Value;
 			if (cursor.Table2.TableData2.RepeatRowHeaderCount > 0 && cursor.Table2.StartColumn > 0)
@@ -625,7 +626,7 @@ namespace BelleTor.PageElements
 					}
 					else
 					{
-						tableElement = new StructureElement(StructureType.Table);
+						tableElement = new StructureElement(StructureTagType.Table);
 						if (cursor.Table2.ParentTable != null)
 						{
 							cursor.Table2.ParentTable.Tag = tableElement;
@@ -1038,7 +1039,7 @@ namespace BelleTor.PageElements
 			return column;
 		}
 
-		private void RestoreTag(TableCursor2 cursor, bool drawing, StructureTagContent savedTag)
+		private void RestoreTag(TableCursor2 cursor, bool drawing, StructureElement savedTag)
 		{
 			if (drawing && savedTag != null && tag != null && !tag.IsStructureElement())
 			{
@@ -1047,7 +1048,7 @@ namespace BelleTor.PageElements
 			}
 		}
 
-		private void BeginRowTag(TableCursor2 cursor, bool drawing, StructureElement tableElement, out StructureElement rowElement, out StructureTagContent savedTag)
+		private void BeginRowTag(TableCursor2 cursor, bool drawing, StructureElement tableElement, out StructureElement rowElement, out StructureElement savedTag)
 		{
 			rowElement = null;
 			savedTag = null;
@@ -1064,7 +1065,7 @@ namespace BelleTor.PageElements
 			{
 				// An untagged row in a tagged document gets a new TableRow element under the
 				// table, in the order given by TagOrder.
-				rowElement = new StructureElement(StructureType.TableRow)
+				rowElement = new StructureElement(StructureTagType.TableRow)
 				{
 					AddUnderDocumentTag = false,
 					Parent = tableElement,

@@ -64,7 +64,7 @@ namespace Graphics.BelleTor
         {
             if (!certificate.HasPrivateKey)
             {
-                throw new ColorException("The certificate has no private key.");
+                throw new SignatureException("The certificate has no private key.");
             }
             Org.BouncyCastle.X509.X509Certificate signerCertificate = DotNetUtilities.FromX509Certificate(certificate);
             AsymmetricKeyParameter privateKey = DotNetUtilities.GetKeyPair(certificate.PrivateKey).Private;
@@ -134,23 +134,30 @@ namespace Graphics.BelleTor
                 string credentials = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(timestampServer.UserName + ":" + timestampServer.Password));
                 webRequest.Headers.Add("Authorization", "Basic " + credentials);
             }
-            using (Stream stream = webRequest.GetRequestStream())
-            {
-                stream.Write(requestBytes, 0, requestBytes.Length);
-            }
             byte[] responseBytes;
-            using (WebResponse webResponse = webRequest.GetResponse())
-            using (Stream stream = webResponse.GetResponseStream())
-            using (MemoryStream memory = new MemoryStream())
+            try
             {
-                stream.CopyTo(memory);
-                responseBytes = memory.ToArray();
+                using (Stream stream = webRequest.GetRequestStream())
+                {
+                    stream.Write(requestBytes, 0, requestBytes.Length);
+                }
+                using (WebResponse webResponse = webRequest.GetResponse())
+                using (Stream stream = webResponse.GetResponseStream())
+                using (MemoryStream memory = new MemoryStream())
+                {
+                    stream.CopyTo(memory);
+                    responseBytes = memory.ToArray();
+                }
+            }
+            catch (WebException e)
+            {
+                throw new SignatureException("The timestamp server could not be reached.", e);
             }
             TimeStampResponse response = new TimeStampResponse(responseBytes);
             response.Validate(request);
             if (response.TimeStampToken == null)
             {
-                throw new ColorException("The timestamp server returned no timestamp: " + response.GetStatusString());
+                throw new SignatureException("The timestamp server returned no timestamp: " + response.GetStatusString());
             }
             return response.TimeStampToken.GetEncoded();
         }

@@ -524,7 +524,7 @@ namespace BelleTor.PageElements.BarCoding
 		{
 			if(Tag == null)
 			{
-				Tag = new StructureElement(StructureType.Figure, true);
+				Tag = new StructureElement(StructureTagType.Figure, true);
 				((StructureElement)Tag).Order = TagOrder;
 			}
 			Tag.BeginMarkedContent(writer, this);

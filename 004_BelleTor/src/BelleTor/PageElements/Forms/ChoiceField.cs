@@ -8,7 +8,7 @@ namespace BelleTor.PageElements.Forms
 		/// <summary>
 		/// No default font is set and nulls are accepted, unlike ButtonField.
 		/// </summary>
-		private FontSettings nFont;
+		private Graphics.BelleTor.PdfFont nFont;
 		private float nFontSize;
 		private bool nNoExport;
 		/// <summary>
@@ -26,7 +26,7 @@ namespace BelleTor.PageElements.Forms
 		/// <summary>
 		/// Gets and sets the label font.
 		/// </summary>
-		public FontSettings Font {
+		public Graphics.BelleTor.PdfFont Font {
 			get {
 				return nFont;
 			}

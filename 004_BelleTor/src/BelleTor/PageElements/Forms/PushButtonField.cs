@@ -1,5 +1,6 @@
 using System;
 using BelleTor.Forms;
+using Graphics.BelleTor;
 using Core.BelleTor.IO;
 using RichText;
 using Units;

@@ -119,13 +119,13 @@ namespace BelleTor.PageElements.Forms
         public override void Draw(PdfWriter writer)
         {
             writer.WriteDictionaryOpen();
-            writer.WriteName(PdfObject.S);
+            writer.WriteName(PdfObject.ActionTypeKey);
             writer.WriteName(ResetForm);
             // The next action is written inline under Next, so a chain nests one dictionary inside
             // another.
             if (NextAction != null)
             {
-                writer.WriteName(PdfObject.Next);
+                writer.WriteName(PdfObject.NextKey);
                 NextAction.Draw(writer);
             }
             writer.WriteDictionaryClose();

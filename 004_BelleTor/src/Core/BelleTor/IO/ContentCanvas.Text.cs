@@ -17,6 +17,7 @@ namespace Core.BelleTor.IO
         private bool textMode;
         private PdfFont font;
         private List<PdfFont> fonts;
+        private List<PdfObjectBase> xObjects;
         private PdfObject2 copiedResources;
         private Pdf.Parsing.PdfStreamParser copiedResourcesParser;
 
@@ -78,6 +79,24 @@ namespace Core.BelleTor.IO
                 index = fonts.Count - 1;
             }
             return "F" + (index + 1);
+        }
+
+        /// <summary>
+        /// The number n of the name /Xn that an appearance stream's resources give xObject.
+        /// </summary>
+        private int AddXObject(PdfObjectBase xObject)
+        {
+            if (xObjects == null)
+            {
+                xObjects = new List<PdfObjectBase>();
+            }
+            int index = xObjects.IndexOf(xObject);
+            if (index < 0)
+            {
+                xObjects.Add(xObject);
+                index = xObjects.Count - 1;
+            }
+            return index + 1;
         }
 
         /// <summary>
@@ -167,20 +186,30 @@ namespace Core.BelleTor.IO
                     copiedResources.WriteTo(writer);
                 }
             }
-            else if (fonts != null)
+            else if (fonts != null || xObjects != null)
             {
                 writer.WriteName("Resources");
                 writer.WriteDictionaryOpen();
-                writer.WriteName(PdfObjectBase.Font);
-                writer.WriteDictionaryOpen();
-                for (int i = 0; i < fonts.Count; i++)
-                {
-                    writer.WriteName("F" + (i + 1));
-                    writer.WriteReference(writer.Resources.Add(fonts[i]));
-                }
-                writer.WriteDictionaryClose();
+                WriteResourceNames(writer, PdfObjectBase.Font, "F", fonts);
+                WriteResourceNames(writer, XObjectName, "X", xObjects);
                 writer.WriteDictionaryClose();
             }
+        }
+
+        private static void WriteResourceNames<T>(PdfWriter writer, byte[] kind, string prefix, List<T> resources) where T : PdfObjectBase
+        {
+            if (resources == null)
+            {
+                return;
+            }
+            writer.WriteName(kind);
+            writer.WriteDictionaryOpen();
+            for (int i = 0; i < resources.Count; i++)
+            {
+                writer.WriteName(prefix + (i + 1));
+                writer.WriteReference(writer.Resources.Add(resources[i]));
+            }
+            writer.WriteDictionaryClose();
         }
     }
 }

@@ -390,7 +390,11 @@ namespace Core.BelleTor.IO
 
         public virtual void Write_Do(PdfObjectBase xObject)
         {
-            throw new NotSupportedException("This stream has no resources to name an XObject in.");
+            if (FormField == null)
+            {
+                throw new NotSupportedException("This stream has no resources to name an XObject in.");
+            }
+            WriteRaw("/X" + AddXObject(xObject) + " Do\n");
         }
     }
 }

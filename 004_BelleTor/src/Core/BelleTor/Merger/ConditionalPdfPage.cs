@@ -29,7 +29,8 @@ namespace Core.BelleTor.Merger
             this.dictionary = dictionary;
             this.objectNumber = objectNumber;
             this.pageIndex = pageIndex;
-            this.node = node;
+            // The page's own level of the page tree: its boxes and resources, falling back to its parents'.
+            this.node = new MergedResourceNode(node.PdfDocument, dictionary, node);
             for (EntryNode entry = dictionary.Head; entry != null; entry = entry.Next)
             {
                 switch (entry.Key.GetName())

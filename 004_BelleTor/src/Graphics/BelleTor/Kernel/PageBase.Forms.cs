@@ -1,3 +1,5 @@
+using Units;
+
 namespace Graphics.BelleTor
 {
     internal abstract partial class PageBase
@@ -8,19 +10,11 @@ namespace Graphics.BelleTor
         /// </summary>
         internal BoundingBox2 GetBoundingBox(float llx, float lly, float urx, float ury)
         {
-            BoundingBox2 box = new BoundingBox2();
-            float[] xs = { llx, urx, urx, llx };
-            float[] ys = { lly, lly, ury, ury };
-            for (int i = 0; i < 4; i++)
-            {
-                float x = ToPageX(xs[i], ys[i]);
-                float y = ToPageY(xs[i], ys[i]);
-                if (i == 0 || x < box.minX) box.minX = x;
-                if (i == 0 || x > box.maxX) box.maxX = x;
-                if (i == 0 || y < box.minY) box.minY = y;
-                if (i == 0 || y > box.maxY) box.maxY = y;
-            }
-            return box;
+            return BoundingBox2.FromPoints(
+                new Point2D(ToPageX(llx, lly), ToPageY(llx, lly)),
+                new Point2D(ToPageX(urx, lly), ToPageY(urx, lly)),
+                new Point2D(ToPageX(urx, ury), ToPageY(urx, ury)),
+                new Point2D(ToPageX(llx, ury), ToPageY(llx, ury)));
         }
 
         /// <summary>
@@ -31,16 +25,5 @@ namespace Graphics.BelleTor
         {
             return Parent == null ? 0 : Parent.GetTransformationGroupAngle();
         }
-    }
-
-    /// <summary>
-    /// An axis-aligned box given by its least and greatest coordinates.
-    /// </summary>
-    internal class BoundingBox2
-    {
-        internal float minX;
-        internal float minY;
-        internal float maxX;
-        internal float maxY;
     }
 }

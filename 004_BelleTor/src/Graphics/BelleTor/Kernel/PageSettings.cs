@@ -1,12 +1,15 @@
 namespace Graphics.BelleTor
 {
     /// <summary>
-    /// Process-wide settings of the library: the folder of the font resource files, and whether
-    /// imported pages fill unset page boxes the old way (copies of their fallback box).
+    /// Process-wide settings of the library: the folder of the font resource files, whether
+    /// imported pages fill unset page boxes the old way (copies of their fallback box), and whether
+    /// list items are measured the old way (no line gap after an item).
     /// </summary>
     internal static class PageSettings
     {
         internal static bool UseLegacyPageDimensions { get; set; }
+
+        internal static bool UseLegacyTextHeightCalculations { get; set; }
 
         internal static string PathToFontsResourceDirectory { get; set; } = string.Empty;
     }
