@@ -1003,8 +1003,8 @@ namespace FormAppearance
                 }
                 else if (originalFont.IsMergerFont)
                 {
-                    en.FontAccessor fontAccessor;
-                    fontAccessor = (en.FontAccessor)(object)originalFont;
+                    FormMerging.FontAccessor fontAccessor;
+                    fontAccessor = (FormMerging.FontAccessor)(object)originalFont;
                     if (fontAccessor.Font != null)
                     {
                         resourceFont = fontAccessor.Font;
