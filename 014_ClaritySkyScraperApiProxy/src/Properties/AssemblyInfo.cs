@@ -1,3 +1,3 @@
 using System.Runtime.CompilerServices;
 
-[assembly: InternalsVisibleTo("Clarity.Tests")]
+[assembly: InternalsVisibleTo("Clarity.SkyScraper.Tests")]

@@ -16,7 +16,8 @@ namespace Clarity.Tests.ClientSpace
     /// A small clinic model (one level, an exam room, a waiting room and a storage room, each carrying
     /// its requirement id) opened in the client fixture's Revit session and linked to the stand-in's
     /// "Hospital Wing" project, whose program asks for two exam rooms, one waiting room within 20 ft of
-    /// them, and one storage room. Disposing closes it and brings back the fixture's own model.
+    /// them, and one storage room (unlinked and without settings when asked; workshared when asked).
+    /// Disposing closes it and brings back the fixture's own model.
     /// </summary>
     internal sealed class SpaceSession : IDisposable
     {

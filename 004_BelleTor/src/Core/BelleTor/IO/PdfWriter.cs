@@ -21,8 +21,6 @@ namespace Core.BelleTor.IO
 
         private readonly DateTime creationDate = DateTime.Now;
 
-        private readonly List<PdfObjectBase> pendingObjects = new List<PdfObjectBase>();
-
         internal static readonly byte[] HeaderPdf13 = Header('3');
         internal static readonly byte[] HeaderPdf14 = Header('4');
         internal static readonly byte[] HeaderPdf15 = Header('5');
@@ -399,26 +397,12 @@ namespace Core.BelleTor.IO
         }
 
         /// <summary>
-        /// Writes a reference to an object that is drawn after the current one: the object takes
-        /// the next free number after those already promised.
+        /// Writes a reference to an object that gets its own number among the writer's resources
+        /// (drawn with them), even when an equal object is registered already.
         /// </summary>
         internal void WriteReferenceUnique(PdfObjectBase pdfObject)
         {
-            pendingObjects.Add(pdfObject);
-            WriteReference(GetObjectNumber(pendingObjects.Count));
-        }
-
-        /// <summary>
-        /// Draws the objects promised by WriteReferenceUnique, in the order they were promised.
-        /// </summary>
-        internal void DrawPendingObjects()
-        {
-            while (pendingObjects.Count > 0)
-            {
-                PdfObjectBase next = pendingObjects[0];
-                pendingObjects.RemoveAt(0);
-                next.Draw(this);
-            }
+            WriteReference(Resources.AddUnique(pdfObject));
         }
 
         /// <summary>

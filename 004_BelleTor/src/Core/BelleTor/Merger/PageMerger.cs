@@ -318,7 +318,7 @@ namespace Core.BelleTor.Merger
                 {
                     ((PdfArray)sourcePage.Contents).WriteItems(writer);
                 }
-                else if (sourcePage.Contents.PdfObjectType == CodeFlags.Stream)
+                else if (sourcePage.Contents.PdfObjectType == CodeFlags.Reference)
                 {
                     sourcePage.Contents.WriteTo(writer);
                 }

@@ -205,7 +205,7 @@ namespace Graphics.BelleTor
 
     /// <summary>
     /// Destination of an outline or link: a page (1-based) and the point to show at the top left
-    /// of the window, in PDF page space.
+    /// of the window, in the page's layout space (from its top left corner).
     /// </summary>
     internal class OutlineDestination : Core.BelleTor.Merger.LinkAction
     {
@@ -235,8 +235,10 @@ namespace Graphics.BelleTor
             writer.WriteArrayOpen();
             writer.WriteReference(writer.GetPageObject(pageNumber));
             writer.WriteName(XyzName);
-            writer.WriteNumber(x);
-            writer.WriteNumber(y);
+            // Like link destinations, the point is given in the page's layout space (y from the top).
+            PageDimensions dimensions = writer.Document.Pages[pageNumber - 1].Dimensions;
+            writer.WriteNumber(dimensions.GetPdfX(x));
+            writer.WriteNumber(dimensions.GetPdfY(y));
             writer.WriteNumber0();
             writer.WriteArrayClose();
         }

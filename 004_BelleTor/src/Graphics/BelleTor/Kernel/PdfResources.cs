@@ -246,33 +246,51 @@ namespace Graphics.BelleTor
         }
 
         /// <summary>
-        /// The catalog, then the outline root and the outlines: the root takes the number after
-        /// the catalog, the outlines the numbers after it in tree order.
+        /// The catalog. The outline root and the outlines are one resource of the writer (drawn
+        /// with the other resources): the root takes its number, the outlines the numbers after
+        /// it in tree order.
         /// </summary>
         internal void DrawCatalog(PdfWriter writer)
         {
-            int catalogNumber = writer.WriteBeginObject();
+            writer.WriteBeginObject();
             writer.WriteDictionaryOpen();
             writer.WriteName(PdfObjectBase.TypeKey);
             writer.WriteName(CatalogName);
             writer.WriteName(PagesKey);
             writer.WriteReference(writer.PagesObjectNumber);
-            bool hasOutlines = outlines.Count > 0;
-            if (hasOutlines)
+            if (outlines.Count > 0)
             {
                 writer.WriteName(OutlinesKey);
-                writer.WriteReference(catalogNumber + 1);
+                writer.WriteReference(new OutlineTree(outlines));
                 writer.WriteName(PageModeKey);
                 writer.WriteName(UseOutlinesName);
             }
             sections.WritePageLabels(writer);
             writer.WriteDictionaryClose();
             writer.WriteEndObject();
-            if (hasOutlines)
+        }
+
+        /// <summary>
+        /// The outline root (/Type /Outlines) followed by every outline, as one block of objects.
+        /// </summary>
+        private class OutlineTree : PdfObjectBase
+        {
+            private readonly OutlineCollection outlines;
+
+            internal OutlineTree(OutlineCollection outlines)
             {
-                int next = catalogNumber + 1;
+                this.outlines = outlines;
+            }
+
+            public override int RequiredPdfObjects
+            {
+                get { return 1 + outlines.CountObjects(); }
+            }
+
+            public override void Draw(PdfWriter writer)
+            {
+                int next = writer.WriteBeginObject();
                 outlines.AssignObjectNumbers(ref next);
-                writer.WriteBeginObject();
                 writer.WriteDictionaryOpen();
                 writer.WriteName(PdfObjectBase.TypeKey);
                 writer.WriteName(OutlinesKey);
@@ -280,8 +298,15 @@ namespace Graphics.BelleTor
                 writer.WriteReference(outlines[0].ObjectNumber);
                 writer.WriteName(LastKey);
                 writer.WriteReference(outlines[outlines.Count - 1].ObjectNumber);
+                // The open outlines at all levels: every top-level one and the visible descendants
+                // of the expanded ones.
+                int open = 0;
+                foreach (Outline outline in outlines)
+                {
+                    open += 1 + (outline.Expanded ? outline.VisibleCount() : 0);
+                }
                 writer.WriteName(CountKey);
-                writer.WriteNumber(outlines.CountObjects());
+                writer.WriteNumber(open);
                 writer.WriteDictionaryClose();
                 writer.WriteEndObject();
                 outlines.WriteItems(writer);

@@ -1,0 +1,5 @@
+using System.Runtime.CompilerServices;
+
+// The task core (Clarity.dll) combines and splits PDFs with the library's internal types
+// (PDFCombineRevitProjectOutput, PDFUtilities.Split).
+[assembly: InternalsVisibleTo("Clarity")]
