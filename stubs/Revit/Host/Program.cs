@@ -77,7 +77,7 @@ namespace RevitHost
             if (args.Length > 1) Try(() => Open(uiApp, args[1]));
 
             string line;
-            while ((line = Console.ReadLine()) != null)
+            while ((line = NextLine()) != null)
             {
                 line = line.Trim();
                 if (line.Length == 0 || line.StartsWith("#")) continue;
@@ -95,6 +95,39 @@ namespace RevitHost
                 catch (Exception ex) { Console.WriteLine("OnShutdown " + started[i].GetType().FullName + " failed: " + Describe(ex)); }
             }
             return 0;
+        }
+
+        private static readonly System.Collections.Concurrent.BlockingCollection<string> Input = StartReading();
+
+        private static System.Collections.Concurrent.BlockingCollection<string> StartReading()
+        {
+            var input = new System.Collections.Concurrent.BlockingCollection<string>();
+            new System.Threading.Thread(() =>
+            {
+                string l;
+                while ((l = Console.ReadLine()) != null) input.Add(l);
+                input.CompleteAdding();
+            }) { IsBackground = true }.Start();
+            return input;
+        }
+
+        /// <summary>
+        /// The next command line; while waiting for it, windows that the add-in left open (modeless
+        /// forms) keep being drawn and answered, as in Revit's own message loop.
+        /// </summary>
+        private static string NextLine()
+        {
+            while (true)
+            {
+                if (Input.TryTake(out var line, 20)) return line;
+                if (Input.IsCompleted) return null;
+                if (AppDomain.CurrentDomain.GetAssemblies().Any(a => a.GetName().Name == "System.Windows.Forms")) PumpWindows();
+            }
+        }
+
+        private static void PumpWindows()
+        {
+            if (System.Windows.Forms.Application.OpenForms.Count > 0) System.Windows.Forms.Application.DoEvents();
         }
 
         private static void Run(string verb, string rest, Application app, UIApplication uiApp, UIControlledApplication uiControlled, List<ManifestEntry> entries)
