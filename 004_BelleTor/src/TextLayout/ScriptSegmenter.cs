@@ -98,5 +98,23 @@ namespace TextLayout
 					return 0;
 			}
 		}
+
+		/// <summary>
+		/// The opening bracket that a closing one pairs with: the ASCII pairs, else the opening
+		/// punctuation just before it in the code chart, which is where Unicode puts the pairs.
+		/// </summary>
+		internal static int GetPairedBracket(int codePoint)
+		{
+			switch (codePoint)
+			{
+				case ')':
+					return '(';
+				case ']':
+					return '[';
+				case '}':
+					return '{';
+			}
+			return GetBracketType(codePoint - 1) == 1 ? codePoint - 1 : codePoint;
+		}
 	}
 }

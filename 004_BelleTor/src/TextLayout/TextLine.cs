@@ -34,6 +34,29 @@ namespace TextLayout
 		internal bool Hyphenate { get; set; }
 		internal OpenTypeLayout.GlyphBuffer GlyphInformationList { get; set; }
 
+		/// <summary>
+		/// The line's pieces in the order they are shown; null while it has none.
+		/// </summary>
+		internal System.Collections.Generic.List<LineSegment> Items { get; private set; }
+
+		/// <summary>
+		/// Appends a piece of the glyph buffer to the line and returns its advance (1/1000 em).
+		/// </summary>
+		internal int AddSegment(LineSegment segment)
+		{
+			if (Items == null)
+			{
+				Items = new System.Collections.Generic.List<LineSegment>();
+			}
+			Items.Add(segment);
+			int width = 0;
+			for (int i = segment.Start; i <= segment.End && i < GlyphInformationList.Length; i++)
+			{
+				width += GlyphInformationList[i].x_advance;
+			}
+			return width;
+		}
+
 		internal float GetWidth(float fontSize)
 		{
 			return MWidth * fontSize / 1000f;

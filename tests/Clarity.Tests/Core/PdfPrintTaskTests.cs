@@ -46,19 +46,22 @@ namespace Clarity.Tests.Core
 			return (plugin, task, dir);
 		}
 
-		// The views are printed one by one and then combined into one file; the combine step needs the PDF
-		// library, which this build leaves out (ClarityWithPdf), so the task stops there.
+		// The views are printed one by one and then combined into one file, under a "Contents" outline with an
+		// entry per view.
 		[Fact]
-		public void ViewSheetSet_IsPrintedViewByView_UpToTheCombineStep()
+		public void ViewSheetSet_IsPrintedViewByView_AndCombinedIntoOneFile()
 		{
-			var (plugin, task, _) = Prepare(("View/Sheet Set To Print", "To Issue"));
+			var (plugin, task, dir) = Prepare(("View/Sheet Set To Print", "To Issue"));
 
 			Assert.True(plugin.CanProcess(task.TypeName));
-			Assert.False(plugin.Execute(task));
+			Assert.True(plugin.Execute(task), task.ErrorMessage);
 
-			Assert.Contains("Combining the 2 printed PDF(s)", task.ErrorMessage);
 			Assert.Contains(task.Logs, l => l.Message == "Print Success: View: Level 1 success: True");
 			Assert.Contains(task.Logs, l => l.Message == "Print Success: View: Plans success: True");
+			var combined = new global::Core.BelleTor.Merger.MergeDocument(Directory.GetFiles(dir, "*.pdf", SearchOption.AllDirectories).Single());
+			Assert.Equal(2, combined.Pages.Count);
+			var entries = combined.Outlines[0].ChildOutlines;
+			Assert.Equal(new[] { "Level 1", "A101 _ Plans" }, Enumerable.Range(0, entries.Count).Select(i => entries[i].Text));
 		}
 
 		[Fact]

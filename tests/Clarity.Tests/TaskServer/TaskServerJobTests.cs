@@ -87,8 +87,8 @@ namespace Clarity.Tests.TaskServer
 		}
 
 		// The PDF plug-in divides a large task (TaskDivider): the views beyond its first batch go to sub-tasks that it
-		// creates through the task API on the task's schedule, and the next poll runs each on its own views. Each print
-		// then stops at the combine step, which needs the PDF library.
+		// creates through the task API on the task's schedule, and the next poll runs each on its own views. Each then
+		// combines its prints and uploads one PDF.
 		[Fact]
 		public void LargePdfTask_IsDividedIntoSubTasks_ThatTheNextPollRuns()
 		{
@@ -113,6 +113,8 @@ namespace Clarity.Tests.TaskServer
 				Assert.Equal(1, server.Poll());
 				Assert.Contains(sub.Logs, l => l.LogEntry == "Printing view (1/1): A101: Plans");
 				Assert.DoesNotContain(sub.Logs, l => l.LogEntry.Contains("Level 1"));
+				Assert.Equal((WebTaskStatus.Completed, WebTaskStatus.Completed), (parent.Status, sub.Status));
+				Assert.Single(Directory.GetFiles(Path.Combine(_fx.Artifacts, "Artifacts", sub.Id.ToString()), "*.pdf"));
 			}
 		}
 

@@ -6,7 +6,7 @@ namespace App.Tables
     /// Cascading text settings. Every member is nullable or a reference, so "unset" can be told
     /// apart from a set value and one style can inherit from another.
     /// </summary>
-    internal class TextStyle
+    internal class CellTextStyle
     {
         private PdfFont font;
         private float? fontSize;
@@ -20,7 +20,7 @@ namespace App.Tables
         private float? leading;
         private float? paragraphIndent;
         private float? paragraphSpacing;
-        internal TextStyle()
+        internal CellTextStyle()
         {
         }
         /// <summary>
@@ -29,7 +29,7 @@ namespace App.Tables
         /// sets only FontSize 10 and fallback sets Font and FontSize 8, which gives fallback's font
         /// at size 10.
         /// </summary>
-        internal TextStyle(TextStyle primary, TextStyle fallback)
+        internal CellTextStyle(CellTextStyle primary, CellTextStyle fallback)
         {
             if (primary.font == null) font = fallback.font;
             else font = primary.font;
@@ -121,9 +121,9 @@ namespace App.Tables
         /// is a plain copy of every field. With true, unset values become Helvetica, 12, left, top,
         /// black, left-to-right, no underline, auto leading, and zero indent and spacing.
         /// </summary>
-        internal TextStyle ResolveDefaults(bool applyDefaults)
+        internal CellTextStyle Copy(bool applyDefaults)
         {
-            TextStyle result = new TextStyle();
+            CellTextStyle result = new CellTextStyle();
             // Background colour and leading are never defaulted, so they stay unset here when
             // unset on this style.
             result.backgroundColor = backgroundColor;
@@ -154,7 +154,7 @@ namespace App.Tables
         /// Mutates this instance and fills only its unset members from other. Values already set
         /// are kept even when other differs. other must not be null.
         /// </summary>
-        internal void FillEmptyFrom(TextStyle other)
+        internal void MergeWith(CellTextStyle other)
         {
             if (backgroundColor == null) backgroundColor = other.backgroundColor;
             if (font == null) font = other.font;
@@ -173,9 +173,9 @@ namespace App.Tables
         /// Copies all twelve fields into a new instance, so later property sets on the copy leave
         /// this style unchanged.
         /// </summary>
-        internal TextStyle Clone()
+        internal CellTextStyle Clone()
         {
-            TextStyle copy = new TextStyle();
+            CellTextStyle copy = new CellTextStyle();
             copy.font = font;
             copy.fontSize = fontSize;
             copy.align = align;

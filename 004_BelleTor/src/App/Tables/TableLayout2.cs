@@ -8,7 +8,7 @@ namespace App.Tables
 	/// </summary>
 	internal class TableLayout2
 	{
-		internal BelleTor.PageElements.TableColumnList columns = new BelleTor.PageElements.TableColumnList();
+		internal BelleTor.PageElements.LegacyColumnList columns = new BelleTor.PageElements.LegacyColumnList();
 		internal BelleTor.PageElements.TableRowList rows = new BelleTor.PageElements.TableRowList();
 		internal BelleTor.PageElements.TableCell[,] cellGrid;
 		internal Graphics.BelleTor.TextAlignment defaultAlignment = Graphics.BelleTor.TextAlignment.Left;
@@ -198,7 +198,7 @@ namespace App.Tables
 		{
 			for (int i = 0; i <= this.columns.Count - 1; i++)
 			{
-				BelleTor.PageElements.TableColumn column = this.columns[i];
+				BelleTor.PageElements.LegacyColumn column = this.columns[i];
 				column.MaxSpanned = 1;
 				int start = i;
 				int j = i;

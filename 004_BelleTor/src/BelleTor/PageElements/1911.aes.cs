@@ -123,7 +123,7 @@ namespace BelleTor.PageElements
         /// overflowIndex and makes that format current. A default must already exist. An
         /// overflowIndex that is already a key makes the dictionary Add throw.
         /// </summary>
-        internal void ForkCellDefault(TableLayout tableData, int overflowIndex)
+        internal void SetSplitCellDefault(TableLayout tableData, int overflowIndex)
         {
             CellFormat cellFormat = new CellFormat(tableData);
             if (this.cellDefault.TextStyle != null)
@@ -132,11 +132,11 @@ namespace BelleTor.PageElements
             }
             if (this.cellDefault._Padding != null)
             {
-                cellFormat._Padding = this.cellDefault._Padding.aomd(tableData);
+                cellFormat._Padding = this.cellDefault._Padding.Clone(tableData);
             }
             if (this.cellDefault._Border != null)
             {
-                cellFormat._Border = this.cellDefault._Border.aoev(tableData);
+                cellFormat._Border = this.cellDefault._Border.Clone(tableData);
             }
             this.cellDefaults.Add(overflowIndex, cellFormat);
             this.overflowCount = overflowIndex;

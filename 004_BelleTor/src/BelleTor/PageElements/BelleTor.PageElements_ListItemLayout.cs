@@ -13,7 +13,7 @@ namespace BelleTor.PageElements;
 /// </summary>
 internal class ListItemLayout : ListItemBase
 {
-    private FontSettings font;
+    private PdfFont font;
 
     private float fontSize;
 
@@ -131,7 +131,7 @@ internal class ListItemLayout : ListItemBase
         lines.ParagraphIndent = paragraphIndent;
     }
 
-    public FontSettings Font
+    public PdfFont Font
     {
         get
         {
@@ -150,7 +150,7 @@ internal class ListItemLayout : ListItemBase
         }
     }
 
-    FontSettings ListItemBase.Font
+    PdfFont ListItemBase.Font
     {
         get
         {

@@ -9,7 +9,7 @@ namespace BelleTor.PageElements
 	/// </summary>
 	internal abstract class ListContainer : ListItemBase
 	{
-		private FontSettings font;
+		private PdfFont font;
 		private float fontSize;
 		private Color2 textColor = GrayColor.Black;
 		private Color2 textOutlineColor;   // Outline color.
@@ -39,7 +39,7 @@ namespace BelleTor.PageElements
 		private float baseHeight;
 		private ib.LineSequence reAssignedQOut;
 
-		internal ListContainer(float width, float height, FontSettings font, float fontSize, bool rightToLeft)
+		internal ListContainer(float width, float height, PdfFont font, float fontSize, bool rightToLeft)
 		{
 			this.rightToLeft = rightToLeft;
 			this.width = width;
@@ -93,7 +93,7 @@ namespace BelleTor.PageElements
 			}
 		}
 
-		public FontSettings Font
+		public PdfFont Font
 		{
 			get
 			{
@@ -105,7 +105,7 @@ namespace BelleTor.PageElements
 			}
 		}
 
-		FontSettings ListItemBase.Font
+		PdfFont ListItemBase.Font
 		{
 			get
 			{

@@ -9,7 +9,7 @@ namespace BelleTor.PageElements
     /// </summary>
     internal interface ListItemBase
     {
-        FontSettings Font { get; }
+        PdfFont Font { get; }
 
         float FontSize { get; }
 

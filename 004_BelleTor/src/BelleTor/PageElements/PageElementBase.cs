@@ -91,7 +91,7 @@ namespace BelleTor.PageElements
 			}
 			if (this.IsCreateLabel)
 			{
-				writer.Page.Dimensions.ApplyLabelRotation(writer);
+				writer.Page.Dimensions.WriteSaveRotation(writer);
 				// This is the gap between the current and original page rotation. Only a quarter
 				// turn of 90 or 270 swaps the page's width and height.
 				int num = Math.Abs(writer.Page.Rotate - writer.Page.OriginalRotate);
@@ -114,9 +114,9 @@ namespace BelleTor.PageElements
 				{
 					this.DrawRotated(writer);
 				}
-				// Must pair with ApplyLabelRotation above. The return skips the unlabelled path
+				// Must pair with WriteSaveRotation above. The return skips the unlabelled path
 				// below.
-				writer.Page.Dimensions.RestoreLabelRotation(writer);
+				writer.Page.Dimensions.WriteRestoreState(writer);
 				return;
 			}
 			if (this.angle != 0f)

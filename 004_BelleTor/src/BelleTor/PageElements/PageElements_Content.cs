@@ -1,5 +1,6 @@
 using System;
 using App.Tables;
+using Graphics.BelleTor;
 
 namespace BelleTor.PageElements
 {
@@ -11,7 +12,7 @@ namespace BelleTor.PageElements
     {
         private float? width;
         private Color2 color;
-        private LineStyle lineStyle;
+        private DashPattern lineStyle;
         private BorderSide top;
         private BorderSide bottom;
         private BorderSide left;
@@ -127,7 +128,7 @@ namespace BelleTor.PageElements
             }
         }
 
-        public LineStyle LineStyle
+        public DashPattern LineStyle
         {
             get { return this.lineStyle; }
             set
@@ -223,7 +224,7 @@ namespace BelleTor.PageElements
         /// With mergeAllUnsetValueWithDefaultValue, unset values become width 1, black and solid;
         /// without it they stay null. The sides are rebuilt so they belong to the new border.
         /// </summary>
-        internal CellBorder CloneWithDefaults(bool mergeAllUnsetValueWithDefaultValue)
+        internal CellBorder Copy(bool mergeAllUnsetValueWithDefaultValue)
         {
             var mergedCellStyle = new CellBorder(this.table2Data);
 
@@ -245,7 +246,7 @@ namespace BelleTor.PageElements
             }
             if (this.lineStyle == null & mergeAllUnsetValueWithDefaultValue)
             {
-                mergedCellStyle.lineStyle = LineStyle.Solid;
+                mergedCellStyle.lineStyle = DashPattern.Solid;
             }
             else
             {
@@ -263,7 +264,7 @@ namespace BelleTor.PageElements
         /// This fills only values still unset here, so values already set win over source. The
         /// sides merge the same way.
         /// </summary>
-        internal void MergeFrom(CellBorder source)
+        internal void MergeWith(CellBorder source)
         {
             if (!this.width.HasValue)
             {
@@ -288,7 +289,7 @@ namespace BelleTor.PageElements
         /// invalidate that table rather than this one's. The sides built by the constructor are
         /// replaced by merged copies.
         /// </summary>
-        internal CellBorder CloneForTable(TableLayout newTable2Data)
+        internal CellBorder Clone(TableLayout newTable2Data)
         {
             CellBorder newCellStyle = new CellBorder(newTable2Data);
             newCellStyle.width = this.width;

@@ -57,7 +57,7 @@ namespace BelleTor.PageElements
         /// <param name="font">The default font of the row</param>
         /// <param name="fontSize">The default font size of the row</param>
         /// <returns>Returns a TableRow</returns>
-        public TableRow Add(FontSettings font, float? fontSize)
+        public TableRow Add(PdfFont font, float? fontSize)
         {
             return Add(0.001f, font, fontSize, null, null);
         }
@@ -69,7 +69,7 @@ namespace BelleTor.PageElements
         /// <param name="font">The default font of the row</param>
         /// <param name="fontSize">The default font size of the row</param>
         /// <returns>Returns a TableRow</returns>
-        public TableRow Add(float height, FontSettings font, float? fontSize)
+        public TableRow Add(float height, PdfFont font, float? fontSize)
         {
             return Add(height, font, fontSize, null, null);
         }
@@ -82,7 +82,7 @@ namespace BelleTor.PageElements
         /// <param name="textColor">The default text color of the row</param>
         /// <param name="backColor">The default background color of the row</param>
         /// <returns>Returns a TableRow</returns>
-        public TableRow Add(FontSettings font, float? fontSize, Color2 textColor, Color2 backColor)
+        public TableRow Add(PdfFont font, float? fontSize, Color2 textColor, Color2 backColor)
         {
             return Add(0.001f, font, fontSize, textColor, backColor);
         }
@@ -96,7 +96,7 @@ namespace BelleTor.PageElements
         /// <param name="textColor">The default text color of the row</param>
         /// <param name="backColor">The default background color of the row</param>
         /// <returns>Returns a TableRow</returns>
-        public TableRow Add(float height, FontSettings font, float? fontSize, Color2 textColor, Color2 backColor)
+        public TableRow Add(float height, PdfFont font, float? fontSize, Color2 textColor, Color2 backColor)
         {
             // The table layout must be set before any row is added, because each new row is built
             // against it.

@@ -12,7 +12,7 @@ namespace BelleTor.PageElements
 		private string bulletSuffix = ".";
 		private string bulletPrefix = "";
 
-		internal SubList(float width, float height, FontSettings font, float fontSize, SectionNumberStyle nStyle, bool rightToLeft) : base(width, height, font, fontSize, rightToLeft)
+		internal SubList(float width, float height, PdfFont font, float fontSize, SectionNumberStyle nStyle, bool rightToLeft) : base(width, height, font, fontSize, rightToLeft)
 		{
 			bulletType = nStyle;
 			// The collection is built with this sub-list so that Draw reads its bullet type and

@@ -114,7 +114,7 @@ namespace BelleTor.PageElements
 			{
 				writer.Write_Tm(x, num3);
 			}
-			writer.aujq(bullet.ToCharArray(), 0, bullet.Length, item.RightToLeft);
+			writer.ShowText(bullet.ToCharArray(), 0, bullet.Length, item.RightToLeft);
 			if (writer.Document.Tag != null)
 			{
 				PdfDocumentHelper.EndMarkedContent(writer);
@@ -142,7 +142,7 @@ namespace BelleTor.PageElements
 				qInnerQIn = qIn.ajac();
 				if (qIn.GetCount() - 2 == qIn.GetPosition())
 				{
-					num2 = (int) qIn.GetCurrentValue();
+					num2 = (int) qIn.aizz();
 				}
 			}
 			for (int i = num; i <= Count - 1; i++)

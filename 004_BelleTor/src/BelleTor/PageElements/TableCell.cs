@@ -5,8 +5,11 @@ namespace BelleTor.PageElements
 	/// covers this grid slot starts (-1 while the slot is not placed); RowSpan and ColumnSpan are
 	/// the rows and columns it covers. The split state (CellEnd, Splitted, StartLine,
 	/// ReCalculatedHeight, OverFlowCount) is set by the table layout while rows are split over pages.
+	/// A cell holds either text, laid out in lines (Lines) inside its padding, or a page element
+	/// placed relative to its padded box; its look comes from the table's resolved CellStyles at
+	/// its head slot. Coordinates run from the cursor as the table's rows are drawn.
 	/// </summary>
-	internal class TableCell
+	internal partial class TableCell
 	{
 		private int headX = -1;
 		private int headY = -1;

@@ -34,6 +34,38 @@ namespace BelleTor.PageElements
 		}
 
 		/// <summary>
+		/// Marks the row's cells as not placed, before the rows are placed again.
+		/// </summary>
+		internal void ResetLayout()
+		{
+			foreach (TableCell cell in cells)
+			{
+				if (cell != null)
+				{
+					cell.HeadX = -1;
+					cell.HeadY = -1;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Places each cell not yet placed at its own column of row rowIndex.
+		/// </summary>
+		internal void UpdateLayout(int rowIndex)
+		{
+			for (int i = 0; i < cells.Length; i++)
+			{
+				TableCell cell = cells[i];
+				if (cell != null && cell.HeadX == -1)
+				{
+					cell.HeadX = i;
+					cell.HeadY = rowIndex;
+					cell.ColumnIndex = i;
+				}
+			}
+		}
+
+		/// <summary>
 		/// Puts this row's cells into column slots of row rowIndex of the grid (grid[column, row]).
 		/// </summary>
 		internal void FillGrid(int rowIndex, TableCell[,] grid)

@@ -214,7 +214,7 @@ namespace BelleTor.PageElements {
             this.textLines = font.GetTextLines(text.ToCharArray(), width, height, fontSize);
             horizontalAlignment = align;
             this.textColor = textColor;
-            State();
+            SetFullLicenseLevel();
         }
 
 
@@ -233,7 +233,7 @@ namespace BelleTor.PageElements {
             this.textLines = font.GetTextLines(text, width, height, fontSize);
             horizontalAlignment = align;
             this.textColor = textColor;
-            State();
+            SetFullLicenseLevel();
         }
 
         # endregion
@@ -318,11 +318,11 @@ namespace BelleTor.PageElements {
                 {
                     if (value && Font.OpentypeBasedFont)
                     {
-                        textLines = Font.AddRTLSmartTag(textLines);
+                        textLines = Font.ToRightToLeftLines(textLines);
                     }
                     else
                     {
-                        textLines = Font.RemoveRTLSmartTag(textLines);
+                        textLines = Font.ToStandardLines(textLines);
                     }
                 }
                 rightToLeft = value;
@@ -425,11 +425,11 @@ namespace BelleTor.PageElements {
                 textLines.Font = value;
                 if (value.OpentypeBasedFont && RightToLeft)
                 {
-                    textLines = value.AddRTLSmartTag(textLines);
+                    textLines = value.ToRightToLeftLines(textLines);
                 }
                 else
                 {
-                    textLines = value.RemoveRTLSmartTag(textLines);
+                    textLines = value.ToStandardLines(textLines);
                 }
             }
         }

@@ -9,13 +9,13 @@ namespace BelleTor.PageElements
 	internal class Bullet
 	{
 		// Declarations
-		private FontSettings _CeTeBulletFont;
+		private PdfFont _CeTeBulletFont;
 		private float _BulletFontSize;
 		private string _TextOverRide;
 		private string _FontResourceName;
 
 		// Constructor - Character bullet drawn with a font
-		private Bullet(int type, FontSettings font)
+		private Bullet(int type, PdfFont font)
 		{
 			// The code point is stored as a one-character string, and DrawBullet draws that string
 			// when no override text was given.
@@ -24,7 +24,7 @@ namespace BelleTor.PageElements
 		}
 
 		// Constructor - Pass a Value | i.e. Roman Numerals
-		public Bullet(string type, FontSettings font)
+		public Bullet(string type, PdfFont font)
 		{
 			_TextOverRide = type;
 			_CeTeBulletFont = font;
@@ -65,25 +65,25 @@ namespace BelleTor.PageElements
 			{
 				if (TextColor != null)
 				{
-					pageWriter.SetTextRenderingMode(TextRenderMode.FillAndStroke);
+					pageWriter.SetTextRenderingMode(PaintMode.FillAndStroke);
 					pageWriter.SetStrokeColor(TextOutlineColor);
 					pageWriter.SetFillColor(TextColor);
 				}
 				else
 				{
-					pageWriter.SetTextRenderingMode(TextRenderMode.Stroke);
+					pageWriter.SetTextRenderingMode(PaintMode.Stroke);
 					pageWriter.SetStrokeColor(TextOutlineColor);
 				}
 				pageWriter.SetLineWidth(TextOutlineWidth);
 			}
 			else if (TextColor != null)
 			{
-				pageWriter.SetTextRenderingMode(TextRenderMode.Fill);
+				pageWriter.SetTextRenderingMode(PaintMode.Fill);
 				pageWriter.SetFillColor(TextColor);
 			}
 			else
 			{
-				pageWriter.SetTextRenderingMode(TextRenderMode.Invisible);
+				pageWriter.SetTextRenderingMode(PaintMode.Invisible);
 			}
 
 			// A BulletSize of zero means the bullet uses the item's font size.
@@ -91,9 +91,9 @@ namespace BelleTor.PageElements
 			pageWriter.SetFont(_CeTeBulletFont, _BulletFontSize);
 			switch (textBlock.BulletAlign)
 			{
-				case BulletAlignment.Left:
+				case HorizontalAlignment.Left:
 					break;
-				case BulletAlignment.Center:
+				case HorizontalAlignment.Center:
 					// Centering and right alignment measure the text that is actually shown: the
 					// override text if there is one, otherwise the font character. In
 					// right-to-left mode the offset is applied in the opposite direction.
@@ -120,7 +120,7 @@ namespace BelleTor.PageElements
 						}
 					}
 					break;
-				case BulletAlignment.Right:
+				case HorizontalAlignment.Right:
 					if (_TextOverRide == null)
 					{
 						if (!textBlock.RightToLeft)
@@ -196,27 +196,30 @@ namespace BelleTor.PageElements
 		/// <summary>
 		/// An asterisk.
 		/// </summary>
-		public static readonly Bullet Asterisk = new Bullet(42, FontSettings.Helvetica);
+		public static readonly Bullet Asterisk = new Bullet(42, PdfFont.Helvetica);
+
+		// The library's own bullet font is not shipped; the circle, disc and square come from the
+		// standard ZapfDingbats font, whose codes 'm', 'l' and 'n' hold those shapes.
 
 		/// <summary>
 		/// A circle (hollow ball).
 		/// </summary>
-		public static readonly Bullet Circle = new Bullet(97, FontSettings.CeTeBullets);
+		public static readonly Bullet Circle = new Bullet(109, PdfFont.ZapfDingbats);
 
 		/// <summary>
 		/// A hyphen/dash.
 		/// </summary>
-		public static readonly Bullet Dash = new Bullet(45, FontSettings.Helvetica);
+		public static readonly Bullet Dash = new Bullet(45, PdfFont.Helvetica);
 
 		/// <summary>
 		/// A solid ball.
 		/// </summary>
-		public static readonly Bullet Disc = new Bullet(98, FontSettings.CeTeBullets);
+		public static readonly Bullet Disc = new Bullet(108, PdfFont.ZapfDingbats);
 
 		/// <summary>
 		/// A square.
 		/// </summary>
-		public static readonly Bullet Square = new Bullet(100, FontSettings.CeTeBullets);
+		public static readonly Bullet Square = new Bullet(110, PdfFont.ZapfDingbats);
 
 	}
 }

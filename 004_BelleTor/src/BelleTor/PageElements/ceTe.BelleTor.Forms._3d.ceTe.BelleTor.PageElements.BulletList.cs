@@ -1,3 +1,5 @@
+using Graphics.BelleTor;
+
 namespace BelleTor.PageElements
 {
 	/// <summary>
@@ -12,17 +14,17 @@ namespace BelleTor.PageElements
 		/// </summary>
 		/// <param name="width">Width of List. </param>
 		/// <param name="height">Height of List. </param>
-		/// <param name="font"><see cref="FontSettings"/> of the TextBlock. </param>
+		/// <param name="font"><see cref="PdfFont"/> of the TextBlock. </param>
 		/// <param name="fontSize">The font size for the item. </param>
 		/// <param name="bullet">The <see cref="Bullet"/> for the item. </param>
 		/// <param name="rightToLeft"><b>True</b> if text direction is Right to Left, otherwise, <b>false</b>.
 		/// When direction is Right to Left and alignment is Left, text aligns at right side.</param>
-		internal BulletList(float width, float height, FontSettings font, float fontSize, Bullet bullet, bool rightToLeft) : base(width, height, font, fontSize, rightToLeft)
+		internal BulletList(float width, float height, PdfFont font, float fontSize, Bullet bullet, bool rightToLeft) : base(width, height, font, fontSize, rightToLeft)
 		{
-			// The page handler is registered at construction, so every list gets it. Replacing
+			// The item collection, which draws the bullets, is set at construction. Replacing
 			// BulletStyle later changes only the stored bullet.
 			_cBullet = bullet;
-			AddPageHandler(new BulletListPageHandler(this));
+			SetItems(new BulletListPageHandler(this));
 		}
 
 		/// <summary>

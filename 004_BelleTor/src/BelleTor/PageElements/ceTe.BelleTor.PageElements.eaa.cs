@@ -54,7 +54,7 @@ namespace BelleTor.PageElements
 		{
 		}
 
-		internal TableRow(TableLayout tableData2, float height, FontSettings font, float? size, Color2 textColor, Color2 backColor)
+		internal TableRow(TableLayout tableData2, float height, PdfFont font, float? size, Color2 textColor, Color2 backColor)
 		{
 			// Zero or negative means no explicit height. The row then stays flexible and can grow
 			// to fit spanning cells.
@@ -1102,7 +1102,7 @@ namespace BelleTor.PageElements
 				// while the row draws, so cells do not nest their own tags inside it, and
 				// RestoreTag puts it back.
 				writer.SetTextMode();
-				((TagRenderer)Tag).WriteTag(writer, null, this, cursor, true);
+				ArtifactElement.BeginMarkedContent(writer);
 				savedTag = writer.Document.Tag;
 				writer.Document.Tag = null;
 			}

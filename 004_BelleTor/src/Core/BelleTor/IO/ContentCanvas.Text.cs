@@ -104,7 +104,15 @@ namespace Core.BelleTor.IO
         /// </summary>
         public void WriteTextChars(char[] text)
         {
-            byte[] bytes = font.Encoder.Encode(DocumentWriter.FontSubsetter, text, 0, text.Length, false);
+            ShowText(text, 0, text.Length, false);
+        }
+
+        /// <summary>
+        /// Shows part of the text (Tj) in the current font's encoding.
+        /// </summary>
+        public void ShowText(char[] text, int start, int length, bool rightToLeft)
+        {
+            byte[] bytes = font.Encoder.Encode(DocumentWriter.FontSubsetter, text, start, length, rightToLeft);
             BufferChunk chunk = Buffer.ReserveSpace(bytes.Length * 2 + 6);
             chunk.WriteOpenParen();
             for (int i = 0; i < bytes.Length; i++)

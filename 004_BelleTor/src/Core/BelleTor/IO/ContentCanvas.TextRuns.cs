@@ -55,6 +55,31 @@ namespace Core.BelleTor.IO
             WriteRaw("] TJ\n");
         }
 
+        /// <summary>
+        /// Shows a laid-out line's pieces of the glyph buffer one after another; the glyphs of a
+        /// right-to-left piece are reversed in the buffer first.
+        /// </summary>
+        internal void WriteGlyphs(OpenTypeLayout.GlyphBuffer glyphs, TextLayout.TextLine line, float wordSpacing)
+        {
+            if (line.Items == null)
+            {
+                return;
+            }
+            foreach (TextLayout.LineSegment segment in line.Items)
+            {
+                int count = segment.End - segment.Start + 1;
+                if (count <= 0)
+                {
+                    continue;
+                }
+                if (segment.RightToLeft)
+                {
+                    glyphs.ReverseRange(segment.Start, count);
+                }
+                writeGlyphInfoLine(glyphs, segment.Start, count, wordSpacing);
+            }
+        }
+
         private void WriteGlyphRun(TextLayout.WebFontEncoder encoder, OpenTypeLayout.GlyphBuffer glyphs, int start, int count)
         {
             BufferChunk chunk = Buffer.ReserveSpace(count * 4 + 2);

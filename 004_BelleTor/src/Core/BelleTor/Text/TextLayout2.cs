@@ -10,7 +10,7 @@ namespace Core.BelleTor.Text
 	/// Base of the line-wrapping classes: holds the text range, the box, the font and the spacing,
 	/// and the lines that a subclass's InitializeLines/CalculateLines produce. Coordinates grow
 	/// downwards: a line's YOffset is its top below the box's top, and it is written on
-	/// y + YOffset + BaseLine.
+	/// y + YOffset + BaseLine (less the YOffset of the first line drawn).
 	/// </summary>
 	internal abstract class TextLayout2
 	{
@@ -479,7 +479,24 @@ namespace Core.BelleTor.Text
 
 		internal float GetRequiredHeight()
 		{
-			return GetRequiredHeight(0);
+			return GetRequiredHeight(0f);
+		}
+
+		/// <summary>
+		/// Height the lines from startLine to the end need; from line 0 that of the whole text.
+		/// </summary>
+		internal float GetRequiredHeight(int startLine)
+		{
+			if (startLine <= 0)
+			{
+				return GetRequiredHeight(0f);
+			}
+			SetLines(true);
+			if (startLine >= lines.Count)
+			{
+				return 0;
+			}
+			return lines[lines.Count - 1].YOffset - lines[startLine].YOffset + LastLineLeading;
 		}
 
 		#endregion
@@ -562,6 +579,7 @@ namespace Core.BelleTor.Text
 			canvas.SetTextMode();
 			canvas.SetFont(Font, FontSize);
 			int last = Math.Min(startLine + lineCount, lines.Count);
+			float top = TopOf(startLine);
 			for (int i = startLine; i < last; i++)
 			{
 				TextLine line = lines[i];
@@ -586,7 +604,7 @@ namespace Core.BelleTor.Text
 						break;
 				}
 				canvas.SetCharacterSpacing(spacing);
-				canvas.Write_Tm(lineX, y + line.YOffset + BaseLine);
+				canvas.Write_Tm(lineX, y + line.YOffset - top + BaseLine);
 				if (line.Length > 0)
 				{
 					canvas.Write_TJ_Open();
@@ -608,6 +626,14 @@ namespace Core.BelleTor.Text
 				ApplyDecorationStyle(canvas, fillColor, strokeColor, strokeWidth);
 				DrawDecoration(canvas, x, GetStrikeoutY(y), alignment, fillColor, 0, visibleLineCount, rightToLeft, Font.GetStrikeOffset(FontSize), strokeColor, strokeWidth);
 			}
+		}
+
+		/// <summary>
+		/// YOffset of the first line drawn: drawing from a later line puts that line at the top.
+		/// </summary>
+		private float TopOf(int startLine)
+		{
+			return startLine > 0 && startLine < lines.Count ? lines[startLine].YOffset : 0;
 		}
 
 		private static bool spacingUsed(TextAlignment alignment)
@@ -677,6 +703,7 @@ namespace Core.BelleTor.Text
 		{
 			canvas.SetLineWidth(Math.Max(Font.GetUnderlineThickness(FontSize), 0.1f));
 			int last = Math.Min(startLine + lineCount, lines.Count);
+			float top = TopOf(startLine);
 			for (int i = startLine; i < last; i++)
 			{
 				TextLine line = lines[i];
@@ -699,7 +726,7 @@ namespace Core.BelleTor.Text
 				{
 					lineWidth = width - indent;
 				}
-				float lineY = baseY + line.YOffset - offset;
+				float lineY = baseY + line.YOffset - top - offset;
 				canvas.Write_m_(lineX, lineY);
 				canvas.Write_l_(lineX + lineWidth, lineY);
 				canvas.Write_S();

@@ -58,6 +58,12 @@ namespace Core.BelleTor.Text
             return new MemoryStream(File.ReadAllBytes(filePath));
         }
 
+        /// <summary>
+        /// Whether text set in this font is laid out with its glyphs shaped (ligatures, joining
+        /// forms) when a list item takes the font.
+        /// </summary>
+        internal bool UseCharacterShaping { get; set; }
+
         internal OpenTypeFont OutLineData
         {
             get { return openTypeFont; }

@@ -62,5 +62,31 @@ namespace Graphics.BelleTor
         {
             return GetTextLines(text, width, float.MaxValue, fontSize);
         }
+
+        /// <summary>
+        /// The lines laid out again by this font's line breaker, which shapes the glyphs of an
+        /// OpenType-based font.
+        /// </summary>
+        internal TextLayout2 ApplyCharacterShaping(TextLayout2 lines)
+        {
+            return LineBreaker.CreateLines(lines);
+        }
+
+        /// <summary>
+        /// The lines laid out again as right-to-left paragraphs (bidirectional runs in visual
+        /// order); for OpenType-based fonts.
+        /// </summary>
+        internal TextLayout2 ToRightToLeftLines(TextLayout2 lines)
+        {
+            return new TextLayout.ParagraphLayout(lines);
+        }
+
+        /// <summary>
+        /// Right-to-left lines laid out again by this font's line breaker; other lines as they are.
+        /// </summary>
+        internal TextLayout2 ToStandardLines(TextLayout2 lines)
+        {
+            return lines.RtlTextLines ? LineBreaker.CreateLines(lines) : lines;
+        }
     }
 }

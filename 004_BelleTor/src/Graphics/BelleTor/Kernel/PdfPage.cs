@@ -30,6 +30,11 @@ namespace Graphics.BelleTor
             set { rotate = value; }
         }
 
+        /// <summary>
+        /// The rotation the page had before Rotate was changed for drawing; 0 for a new page.
+        /// </summary>
+        internal int OriginalRotate { get; set; }
+
         internal int StructParent
         {
             get { return structParent; }

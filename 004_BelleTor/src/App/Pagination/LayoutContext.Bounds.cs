@@ -1,0 +1,28 @@
+using Units;
+
+namespace App.Pagination
+{
+    /// <summary>
+    /// The vertical extent of the elements laid out in this context: each element reports its
+    /// top and bottom while it is formatted, and the highest top and lowest bottom are kept.
+    /// </summary>
+    partial class LayoutContext
+    {
+        private bool hasBounds;
+        private Length2 boundsTop;
+        private Length2 boundsBottom;
+
+        internal void ReportVerticalBounds(Length2 top, Length2 bottom)
+        {
+            if (!hasBounds || top < boundsTop)
+            {
+                boundsTop = top;
+            }
+            if (!hasBounds || bottom > boundsBottom)
+            {
+                boundsBottom = bottom;
+            }
+            hasBounds = true;
+        }
+    }
+}
