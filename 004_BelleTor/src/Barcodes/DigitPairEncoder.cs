@@ -27,7 +27,7 @@ namespace Barcodes
 					{
 						if (data[i] == 126 && i < data.Length - 1 && data[i + 1] == 49)
 						{
-							codeWords.aeof(232);
+							codeWords.Add(232);
 							i++;
 							continue;
 						}
@@ -47,18 +47,18 @@ namespace Barcodes
 						i++;
 						digitPair += data[i] - 48;
 						// The pair "42" gives 42+130 = 172.
-						codeWords.aeof((byte)(digitPair + 130));
+						codeWords.Add((byte)(digitPair + 130));
 					}
 					else if (data[i] >= 0 && data[i] <= 127)
 					{
-						codeWords.aeof((byte)(data[i] + 1));
+						codeWords.Add((byte)(data[i] + 1));
 					}
 					else if (data[i] > 127 && data[i] <= 255)
 					{
-						codeWords.aeof(235);
+						codeWords.Add(235);
 						// Bytes above 127 are written as a shift code word followed by the byte
 						// minus 127.
-						codeWords.aeof((byte)(data[i] - 128 + 1));
+						codeWords.Add((byte)(data[i] - 128 + 1));
 					}
 					else
 					{

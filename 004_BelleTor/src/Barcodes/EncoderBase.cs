@@ -129,22 +129,22 @@ namespace Barcodes
 		{
 			if (eciNumber <= 126)
 			{
-				codeWords.aeof(241);
-				codeWords.aeof((byte)(eciNumber + 1));
+				codeWords.Add(241);
+				codeWords.Add((byte)(eciNumber + 1));
 			}
 			else if (eciNumber > 126 && eciNumber <= 16382)
 			{
-				codeWords.aeof(241);
+				codeWords.Add(241);
 				// For example 1000 gives 873: first 873/254+128 = 131, then 873%254+1 = 112.
-				codeWords.aeof((byte)((eciNumber - 127) / 254 + 128));
-				codeWords.aeof((byte)((eciNumber - 127) % 254 + 1));
+				codeWords.Add((byte)((eciNumber - 127) / 254 + 128));
+				codeWords.Add((byte)((eciNumber - 127) % 254 + 1));
 			}
 			else if (eciNumber > 16382 && eciNumber <= 999999)
 			{
-				codeWords.aeof(241);
-				codeWords.aeof((byte)((eciNumber - 16383) / 64516 + 192));
-				codeWords.aeof((byte)((eciNumber - 16383) / 254 % 254 + 1));
-				codeWords.aeof((byte)((eciNumber - 16383) % 254 + 1));
+				codeWords.Add(241);
+				codeWords.Add((byte)((eciNumber - 16383) / 64516 + 192));
+				codeWords.Add((byte)((eciNumber - 16383) / 254 % 254 + 1));
+				codeWords.Add((byte)((eciNumber - 16383) % 254 + 1));
 			}
 		}
 
@@ -161,7 +161,7 @@ namespace Barcodes
 				byte[] symbolCodeWords = new byte[codeWords.Count];
 				// Only the first Count entries are copied, so the stored array is exactly the used
 				// length.
-				System.Array.Copy(codeWords.aeoa, 0, symbolCodeWords, 0, codeWords.Count);
+				System.Array.Copy(codeWords.Items, 0, symbolCodeWords, 0, codeWords.Count);
 				if (OverFlowDataCodeWords == null)
 				{
 					OverFlowDataCodeWords = new ArrayList();
@@ -184,7 +184,7 @@ namespace Barcodes
 			{
 				LatchEncoding(CurrentEncoding, codeWords);
 				byte[] symbolCodeWords = new byte[codeWords.Count];
-				System.Array.Copy(codeWords.aeoa, 0, symbolCodeWords, 0, codeWords.Count);
+				System.Array.Copy(codeWords.Items, 0, symbolCodeWords, 0, codeWords.Count);
 				if (OverFlowDataCodeWords == null)
 				{
 					OverFlowDataCodeWords = new ArrayList();
@@ -241,13 +241,13 @@ namespace Barcodes
 				CurrentEncoding = 1;
 				return;
 			case 8:
-				codeWords.aeof(124);
+				codeWords.Add(124);
 				CurrentEncoding = 1;
 				return;
 			case 5:
 			case 6:
 			case 7:
-				codeWords.aeof(254);
+				codeWords.Add(254);
 				CurrentEncoding = 1;
 				return;
 			}
@@ -263,23 +263,23 @@ namespace Barcodes
 			default:
 				return;
 			case 9:
-				codeWords.aeof(231);
+				codeWords.Add(231);
 				CurrentEncoding = 9;
 				return;
 			case 5:
-				codeWords.aeof(230);
+				codeWords.Add(230);
 				CurrentEncoding = 5;
 				return;
 			case 6:
-				codeWords.aeof(239);
+				codeWords.Add(239);
 				CurrentEncoding = 6;
 				return;
 			case 8:
-				codeWords.aeof(240);
+				codeWords.Add(240);
 				CurrentEncoding = 8;
 				return;
 			case 7:
-				codeWords.aeof(238);
+				codeWords.Add(238);
 				CurrentEncoding = 7;
 				return;
 			case 1:
@@ -299,8 +299,8 @@ namespace Barcodes
 				for (int index = 0; index <= count - 2; index += 2, index++)
 				{
 					ushort packed = (ushort)(values[index] * 1600 + values[index + 1] * 40 + values[index + 2] + 1);
-					codeWords.aeof((byte)(packed / 256));
-					codeWords.aeof((byte)(packed % 256));
+					codeWords.Add((byte)(packed / 256));
+					codeWords.Add((byte)(packed % 256));
 				}
 			}
 			else
@@ -309,22 +309,22 @@ namespace Barcodes
 				for (int index = 0; index < count; index += 2, index++)
 				{
 					ushort packed = (ushort)(values[index] * 1600 + values[index + 1] * 40 + values[index + 2] + 1);
-					codeWords.aeof((byte)(packed / 256));
-					codeWords.aeof((byte)(packed % 256));
+					codeWords.Add((byte)(packed / 256));
+					codeWords.Add((byte)(packed % 256));
 				}
 				// A trailing pair or single value is still packed into two code words, with the
 				// missing values taken as zero.
 				if (remainder == 2)
 				{
 					ushort packedPair = (ushort)(values[count] * 1600 + values[count + 1] * 40 + 1);
-					codeWords.aeof((byte)(packedPair / 256));
-					codeWords.aeof((byte)(packedPair % 256));
+					codeWords.Add((byte)(packedPair / 256));
+					codeWords.Add((byte)(packedPair % 256));
 				}
 				else if (remainder == 1)
 				{
 					ushort packedSingle = (ushort)(values[count] * 1600 + 1);
-					codeWords.aeof((byte)(packedSingle / 256));
-					codeWords.aeof((byte)(packedSingle % 256));
+					codeWords.Add((byte)(packedSingle / 256));
+					codeWords.Add((byte)(packedSingle % 256));
 				}
 			}
 			if (CurrentEncoding != 1)
@@ -370,7 +370,7 @@ namespace Barcodes
 					{
 						if (isFnc1)
 						{
-							codeWords.aeof(232);
+							codeWords.Add(232);
 							return;
 						}
 						AppendEci(data, start, end, codeWords);
@@ -379,7 +379,7 @@ namespace Barcodes
 					codeWords = MoveToOverflow(codeWords);
 					if (isFnc1)
 					{
-						codeWords.aeof(232);
+						codeWords.Add(232);
 						return;
 					}
 					AppendEci(data, start, end, codeWords);
@@ -394,7 +394,7 @@ namespace Barcodes
 				}
 				if (isFnc1)
 				{
-					codeWords.aeof(232);
+					codeWords.Add(232);
 					return;
 				}
 				AppendEci(data, start, end, codeWords);
@@ -418,7 +418,7 @@ namespace Barcodes
 					{
 						if (isFnc1)
 						{
-							codeWords.aeof(232);
+							codeWords.Add(232);
 							return;
 						}
 						AppendEci(data, start, end, codeWords);
@@ -427,7 +427,7 @@ namespace Barcodes
 					codeWords = MoveToOverflow(codeWords);
 					if (isFnc1)
 					{
-						codeWords.aeof(232);
+						codeWords.Add(232);
 						return;
 					}
 					AppendEci(data, start, end, codeWords);
@@ -442,7 +442,7 @@ namespace Barcodes
 				}
 				if (isFnc1)
 				{
-					codeWords.aeof(232);
+					codeWords.Add(232);
 					return;
 				}
 				AppendEci(data, start, end, codeWords);
@@ -457,7 +457,7 @@ namespace Barcodes
 				{
 					if (isFnc1)
 					{
-						codeWords.aeof(232);
+						codeWords.Add(232);
 						return;
 					}
 					AppendEci(data, start, end, codeWords);
@@ -466,7 +466,7 @@ namespace Barcodes
 				codeWords = MoveToOverflow(codeWords);
 				if (isFnc1)
 				{
-					codeWords.aeof(232);
+					codeWords.Add(232);
 					return;
 				}
 				AppendEci(data, start, end, codeWords);

@@ -4,7 +4,7 @@ namespace Barcodes
     {
         string code = "";
 
-        BarcodeModules modules;
+        Interleaved25Encoder modules;
 
         /// <summary>
         /// Left-pads to 11 digits with zeros. A check digit is appended unless 12 digits are given,
@@ -58,18 +58,18 @@ namespace Barcodes
                 throw new BarcodeDataException("Invalid Identcode value, allows only 11 or 12 digits");
 
           
-            modules = new BarcodeModules(code, 0, 1);
+            modules = new Interleaved25Encoder(code, 0, 1);
         }
 
 
         internal int GetNumericValue()
         {
-            return (int)modules.GetNumericValue();
+            return (int)modules.GetWidth();
         }
 
         internal System.Collections.BitArray GetBits()
         {
-            return modules.GetBits();
+            return modules.GetBars();
         }
 
         internal string GetFormattedText()

@@ -6,7 +6,7 @@ namespace Barcodes
     /// <summary>
     /// This class generates Interleaved 2 of 5 barcode using the required input data.
     /// </summary>
-    class Interleaved2Of5Encoder
+    class Interleaved25Encoder
     {
         /// <summary>
         /// Private variables to be used to build barcode.
@@ -27,7 +27,7 @@ namespace Barcodes
         /// <param name="Value"></param>
         /// <param name="StartX"></param>
         /// <param name="ContWid"></param>
-        internal Interleaved2Of5Encoder(string Value, float StartX, float ContWid)
+        internal Interleaved25Encoder(string Value, float StartX, float ContWid)
         {
             // The data is kept unpadded here, so GetLength rounds its length up to an even count
             // itself.
@@ -63,7 +63,7 @@ namespace Barcodes
         /// The bit array is used later to draw the barcode.
         /// </summary>
         /// <returns></returns>
-        internal BitArray GetCode()
+        internal BitArray GetBars()
         {
             // The array starts all true and only the space bits are cleared, so any bit never
             // written stays set.
@@ -94,7 +94,7 @@ namespace Barcodes
         /// This function returns the length of the barcode being generated.
         /// </summary>
         /// <returns></returns>
-        internal float GetLen()
+        internal float GetWidth()
         {
             return GetLength() * fltContWid;
         }

@@ -9,7 +9,7 @@ namespace Barcodes
     {
         // Private variables to be used in generating ITF barcode.
         private string strData;
-        private Interleaved2Of5Encoder code;
+        private Interleaved25Encoder code;
 
         /// <summary>
         /// Constructor to create an ITF barcode object with default parameters and values.
@@ -61,7 +61,7 @@ namespace Barcodes
             }
             // The start position is 0 and the module width is 1, so lengths and positions count in
             // modules.
-            code = new Interleaved2Of5Encoder(strData, 0, 1);
+            code = new Interleaved25Encoder(strData, 0, 1);
         }
         /// <summary>
         /// Function to get the value of the barcode.
@@ -76,7 +76,7 @@ namespace Barcodes
         /// <returns></returns>
         internal int GetLen()
         {
-            return (int)code.GetLen();
+            return (int)code.GetWidth();
         }
         /// <summary>
         /// This function builds the bit array of the barcode and returns it to the calling function.
@@ -85,7 +85,7 @@ namespace Barcodes
         /// <returns></returns>
         internal BitArray GetCode()
         {
-            return code.GetCode();
+            return code.GetBars();
         }
 
     }

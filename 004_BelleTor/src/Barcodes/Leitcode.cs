@@ -4,7 +4,7 @@ namespace Barcodes
     {
         string code = "";
 
-        BarcodeModules modules;
+        Interleaved25Encoder modules;
 
         /// <summary>
         /// Left-pads to 13 digits with zeros. A check digit is appended unless 14 digits are given,
@@ -54,18 +54,18 @@ namespace Barcodes
             if (code.Length > 14)
                 throw new BarcodeDataException("Invalid Leitcode character, allows only 13 or 14 digits");
 
-            modules = new BarcodeModules(code, 0, 1);
+            modules = new Interleaved25Encoder(code, 0, 1);
         }
 
 
         internal int GetNumericValue()
         {
-            return (int)modules.GetNumericValue();
+            return (int)modules.GetWidth();
         }
 
         internal System.Collections.BitArray GetBits()
         {
-            return modules.GetBits();
+            return modules.GetBars();
         }
 
         internal string GetFormattedText()

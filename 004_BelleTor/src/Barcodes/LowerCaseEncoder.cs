@@ -1,4 +1,3 @@
-using Clarity.LocalProcessor.Private.Sequal.Abstract;
 using System;
 
 namespace Barcodes

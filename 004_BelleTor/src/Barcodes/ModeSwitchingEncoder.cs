@@ -63,7 +63,7 @@ namespace Barcodes
 								{
 									if (data[i] == 126 && i < data.Length - 1 && data[i + 1] == 49)
 									{
-										codeWords.aeof(232);
+										codeWords.Add(232);
 									}
 									else
 									{
@@ -78,7 +78,7 @@ namespace Barcodes
 									codeWords = MoveToOverflow(codeWords);
 									if (data[i] == 126 && i < data.Length - 1 && data[i + 1] == 49)
 									{
-										codeWords.aeof(232);
+										codeWords.Add(232);
 									}
 									else
 									{
@@ -104,7 +104,7 @@ namespace Barcodes
 							}
 							if (data[i] == 126 && i < data.Length - 1 && data[i + 1] == 49)
 							{
-								codeWords.aeof(232);
+								codeWords.Add(232);
 							}
 							else
 							{
@@ -133,7 +133,7 @@ namespace Barcodes
 							}
 							if (data[i] == 126 && i < data.Length - 1 && data[i + 1] == 49)
 							{
-								codeWords.aeof(232);
+								codeWords.Add(232);
 							}
 							else
 							{
@@ -162,7 +162,7 @@ namespace Barcodes
 							{
 								if (data[i] == 126 && i < data.Length - 1 && data[i + 1] == 49)
 								{
-									codeWords.aeof(232);
+									codeWords.Add(232);
 								}
 								else
 								{
@@ -175,7 +175,7 @@ namespace Barcodes
 								codeWords = MoveToOverflow(codeWords);
 								if (data[i] == 126 && i < data.Length - 1 && data[i + 1] == 49)
 								{
-									codeWords.aeof(232);
+									codeWords.Add(232);
 								}
 								else
 								{
@@ -195,27 +195,27 @@ namespace Barcodes
 					{
 						// Values run CR=0, '*'=1, '>'=2, space=3, '0'-'9'=4-13 and 'A'-'Z'=14-39,
 						// so each fits a base-40 digit.
-						values.aeof(0);
+						values.Add(0);
 					}
 					else if (data[i] == 42)
 					{
-						values.aeof(1);
+						values.Add(1);
 					}
 					else if (data[i] == 62)
 					{
-						values.aeof(2);
+						values.Add(2);
 					}
 					else if (data[i] == 32)
 					{
-						values.aeof(3);
+						values.Add(3);
 					}
 					else if (data[i] >= 48 && data[i] <= 57)
 					{
-						values.aeof((byte)(data[i] - 44));
+						values.Add((byte)(data[i] - 44));
 					}
 					else if (data[i] >= 65 && data[i] <= 90)
 					{
-						values.aeof((byte)(data[i] - 51));
+						values.Add((byte)(data[i] - 51));
 					}
 				}
 				else
@@ -228,7 +228,7 @@ namespace Barcodes
 				{
 					if (!IsCalculated || FitsWithin(codeWords.Count + CalculateCodeWords(values.Count), NoOfDCW - 1))
 					{
-						values.aeog(ref completeValues);
+						values.CopyTo(ref completeValues);
 					}
 					else if (completeValues.Count == 0 && values.Count > 0)
 					{
@@ -328,8 +328,8 @@ namespace Barcodes
 					// Packs three base-40 values plus one: for 'A','B','C' (14,15,16) this gives
 					// 1600*14+40*15+16+1 = 23017, written as 89 and 233.
 					ushort packed = (ushort)(1600 * System.Convert.ToInt32(values[index]) + 40 * System.Convert.ToInt32(values[index + 1]) + System.Convert.ToInt32(values[index + 2]) + 1);
-					codeWords.aeof((byte)(packed / 256));
-					codeWords.aeof((byte)(packed % 256));
+					codeWords.Add((byte)(packed / 256));
+					codeWords.Add((byte)(packed % 256));
 				}
 				return;
 			}
@@ -337,8 +337,8 @@ namespace Barcodes
 			for (int index = 0; index < count; index += 2, index++)
 			{
 				ushort packed = (ushort)(1600 * System.Convert.ToInt32(values[index]) + 40 * System.Convert.ToInt32(values[index + 1]) + System.Convert.ToInt32(values[index + 2]) + 1);
-				codeWords.aeof((byte)(packed / 256));
-				codeWords.aeof((byte)(packed % 256));
+				codeWords.Add((byte)(packed / 256));
+				codeWords.Add((byte)(packed % 256));
 			}
 			// Leftover values cannot form a triple and are written one per code word in the base
 			// mode, so the mode is latched first.
@@ -350,28 +350,28 @@ namespace Barcodes
 			{
 				if (values[count + offset] == 0)
 				{
-					codeWords.aeof(14);
+					codeWords.Add(14);
 				}
 				else if (values[count + offset] == 1)
 				{
-					codeWords.aeof(43);
+					codeWords.Add(43);
 				}
 				else if (values[count + offset] == 2)
 				{
-					codeWords.aeof(63);
+					codeWords.Add(63);
 				}
 				else if (values[count + offset] == 3)
 				{
-					codeWords.aeof(33);
+					codeWords.Add(33);
 				}
 				else if (values[count + offset] >= 4 && values[count + offset] <= 13)
 				{
 					// Digits map back to their character value plus one: value 4 ('0') becomes 49.
-					codeWords.aeof((byte)(values[count + offset] + 45));
+					codeWords.Add((byte)(values[count + offset] + 45));
 				}
 				else if (values[count + offset] >= 14 && values[count + offset] <= 39)
 				{
-					codeWords.aeof((byte)(values[count + offset] + 52));
+					codeWords.Add((byte)(values[count + offset] + 52));
 				}
 			}
 		}

@@ -1,16 +1,16 @@
 namespace Barcodes;
 
 /// <summary>
-/// int-backed values numbered consecutively from 0 to 7.
+/// int-backed values Aztec submodes; Upper is 0, the mode a symbol starts in.
 /// </summary>
 internal enum VariantD : int
 {
-    Value0 = 0,
-    Value1 = 1,
-    Value2 = 2,
-    Value3 = 3,
-    Value4 = 4,
-    Value5 = 5,
-    Value6 = 6,
-    Value7 = 7,
+    Upper = 0,
+    Lower = 1,
+    Mixed = 2,
+    Punct = 3,
+    Digit = 4,
+    Byte = 5,
+    ByteEx = 6,
+    Flag = 7,
 }

@@ -1,13 +1,13 @@
 namespace Barcodes;
 
 /// <summary>
-/// int-backed values 0 to 4.
+/// MSI check digit variants; 0 adds no check digit, as CheckDigitAlgorithm.None.
 /// </summary>
 internal enum VariantH : int
 {
     Value0 = 0,
-    Value1 = 1,
-    Value2 = 2,
-    Value3 = 3,
-    Value4 = 4,
+    INT_MSI_BARCODE_MOD10 = 1,
+    INT_MSI_BARCODE_MOD11 = 2,
+    INT_MSI_BARCODE_MOD11_MOD10 = 3,
+    INT_MSI_BARCODE_MOD11_MOD11 = 4,
 }

@@ -1,10 +1,10 @@
 namespace Barcodes;
 
 /// <summary>
-/// Two values, 0 and 1.
+/// EAN-13 left-digit parity.
 /// </summary>
 internal enum VariantJ : int
 {
-    Value0 = 0,
-    Value1 = 1,
+    Odd = 0,
+    Even = 1,
 }

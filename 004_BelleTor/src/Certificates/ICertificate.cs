@@ -9,16 +9,16 @@ namespace Certificates;
 internal interface ICertificate : ICertificateSelector
 {
     int Version { get; }
-    Org.BouncyCastle.Math.anj SerialNumber { get; }
+    Org.BouncyCastle.Math.BigInteger SerialNumber { get; }
     DateTime NotBefore { get; }
     DateTime NotAfter { get; }
-    aek Holder { get; }
-    aem Issuer { get; }
-    aet[] GetAttributes();
+    Org.BouncyCastle.X509.AttributeCertificateHolder Holder { get; }
+    Org.BouncyCastle.X509.AttributeCertificateIssuer Issuer { get; }
+    Org.BouncyCastle.X509.X509Attribute[] GetAttributes();
     /// <summary>
     /// Returns only the attributes that match the given identifier.
     /// </summary>
-    aet[] GetAttributes(
+    Org.BouncyCastle.X509.X509Attribute[] GetAttributes(
         string identifier);
 
     bool[] GetIssuerUniqueId();
@@ -36,7 +36,7 @@ internal interface ICertificate : ICertificateSelector
     /// Checks the certificate's signature with the given public key.
     /// </summary>
     void Verify(
-        Security.Drbg.axg publicKey);
+        Org.BouncyCastle.Crypto.AsymmetricKeyParameter publicKey);
 
     byte[] GetEncoded();
 }

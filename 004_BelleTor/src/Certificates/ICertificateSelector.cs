@@ -14,12 +14,12 @@ internal interface ICertificateSelector
     IObservableList GetNonCriticalExtensionOids();
 
     /// <summary>
-    /// The string overload is marked obsolete. Use the eo.ccd overload instead.
+    /// The string overload is marked obsolete. Use the DerObjectIdentifier overload instead.
     /// </summary>
     [Obsolete("Use version taking a DerObjectIdentifier instead")]
-    eo.bzx GetExtensionValue(
+    Org.BouncyCastle.Asn1.Asn1OctetString GetExtensionValue(
         string identifier);
 
-    eo.bzx GetExtensionValue(
-        eo.ccd identifier);
+    Org.BouncyCastle.Asn1.Asn1OctetString GetExtensionValue(
+        Org.BouncyCastle.Asn1.DerObjectIdentifier identifier);
 }

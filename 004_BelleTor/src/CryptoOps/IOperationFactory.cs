@@ -1,11 +1,11 @@
-using App.Operations;
+using Org.BouncyCastle.Math.EC;
 
 namespace CryptoOps;
 
 /// <summary>
-/// Produces a new OperationNode from an existing node and a Bouncy Castle numeric value.
+/// Produces a new ECPoint from an existing node and a Bouncy Castle numeric value.
 /// </summary>
 internal interface IOperationFactory
 {
-    OperationNode Create(OperationNode node, Org.BouncyCastle.Math.anj value);
+    ECPoint Create(ECPoint node, Org.BouncyCastle.Math.BigInteger value);
 }

@@ -1,9 +1,11 @@
+using Org.BouncyCastle.Math.EC;
+
 namespace CryptoOps;
 
 /// <summary>
-/// Maps one aqg to another aqg of the same type.
+/// Maps one ECPoint to another ECPoint of the same type.
 /// </summary>
 internal interface IOperationTransform
 {
-    aqg Transform(aqg input);
+    ECPoint Transform(ECPoint input);
 }

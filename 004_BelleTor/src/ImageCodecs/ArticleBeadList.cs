@@ -14,7 +14,7 @@ internal class ArticleBeadList
                 {
                         if (parentTreeArray[i].PdfObjectType == CodeFlags.IndirectReference)
                         {
-                                beads[i] = ((IndirectReference)parentTreeArray[i]).IndirectObject.GetArticleBead();
+                                beads[i] = ((IndirectReference)parentTreeArray[i]).IndirectObject.GetFieldInfo();
                         }
                 }
         }
@@ -27,7 +27,7 @@ internal class ArticleBeadList
                 {
                         if (beads[i] != null)
                         {
-                                beads[i].GetObjectStore().Reference.Draw(writer);
+                                beads[i].GetObjectStore().Reference.WriteFull(writer);
                         }
                 }
                 writer.WriteArrayClose();

@@ -32,7 +32,7 @@ namespace ImageCodecs
 		/// pixels into an RGB image. Width and height must be positive and their product must fit
 		/// in an int, because the bitmap holds one bit per pixel.
 		/// </summary>
-		internal override void __ne323e3e234f425651aeed141(PdfImage a)
+		internal override void Decode(PdfImage a)
 		{
 			this.width = a.Width;
 			this.height = a.Height;

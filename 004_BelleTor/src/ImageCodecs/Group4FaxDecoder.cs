@@ -43,7 +43,7 @@ namespace ImageCodecs
 
         internal override PixelImage Image => this.image;
 
-        internal override void __ne323e3e234f425651aeed141(PdfImage source)
+        internal override void Decode(PdfImage source)
         {
             this.width = source.Width;
             this.height = source.Height;

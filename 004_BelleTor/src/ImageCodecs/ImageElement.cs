@@ -21,7 +21,7 @@ namespace ImageCodecs
 		/// Decodes into a 32bpp ARGB pixel image and uses the soft mask bytes, one per pixel, as
 		/// alpha.
 		/// </summary>
-		internal override void LoadImage(PdfImage img)
+		internal override void Decode(PdfImage img)
 		{
 			this.data = img.ImageData;
 			this.matte = img.Softmask;

@@ -1,24 +1,24 @@
 namespace ImageCodecs;
 
 /// <summary>
-/// Sixteen consecutive codes from 0 to 15.
+/// Kind of data an ImageDecoderBase decodes (its Type).
 /// </summary>
 internal enum KindCode : int
 {
-    Code0 = 0,
-    Code1 = 1,
-    Code2 = 2,
-    Code3 = 3,
-    Code4 = 4,
-    Code5 = 5,
-    Code6 = 6,
-    Code7 = 7,
-    Code8 = 8,
-    Code9 = 9,
-    Code10 = 10,
-    Code11 = 11,
-    Code12 = 12,
-    Code13 = 13,
-    Code14 = 14,
-    Code15 = 15,
+    Monochrome = 0,
+    GrayScaleRaw = 1,
+    Raw = 2,
+    Indexed = 3,
+    BlackWhite = 4,
+    BlackWhite4Bit = 5,
+    RGBRaw = 6,
+    RGB2Bit = 7,
+    RGBA = 8,
+    RGBA2Bit = 9,
+    CMYK = 10,
+    CMYK2Bit = 11,
+    PimgFromAdobePDF = 12,
+    CcittFax = 13,
+    CcittGroup4 = 14,
+    RunLength = 15,
 }

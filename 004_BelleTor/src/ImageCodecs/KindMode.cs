@@ -1,11 +1,11 @@
 namespace ImageCodecs;
 
 /// <summary>
-/// int-backed modes 0 to 2.
+/// States of PathEnumerator's field-path parser.
 /// </summary>
 internal enum KindMode : int
 {
-    Mode0 = 0,
-    Mode1 = 1,
-    Mode2 = 2,
+    Default = 0,
+    Skip = 1,
+    Index = 2,
 }

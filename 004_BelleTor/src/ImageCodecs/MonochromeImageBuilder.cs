@@ -30,19 +30,20 @@ namespace ImageCodecs
 			this.width = pdfImage.Width;
 			this.height = pdfImage.Height;
 			this.data = pdfImage.ImageData;
-			// Only pixels that come out black are set. The rest stay as the image was created.
+			// A new image is all black, so each pixel is set black or white from its bit.
 			this.image = new Drawing.PixelImage(this.height, this.width, Drawing.FormatCode.Monochrome);
 			for (int row = 0; row < this.image.Height; row++)
 			{
 				for (int column = 0; column < this.image.Width; column++)
 				{
-					byte black = 0;
 					// Once the data runs out, the remaining pixels are left unset instead of
 					// throwing.
 					bool hasData = this.data != null && this.byteIndex < this.data.Length;
-					if (hasData && ((this.setBitIsBlack && this.IsBitSet()) || (!this.setBitIsBlack && !this.IsBitSet())))
+					if (hasData)
 					{
-						this.image.SetPixel(new Pixels2.ColorBrush(black, black, black), column, row);
+						bool black = this.setBitIsBlack == this.IsBitSet();
+						byte level = black ? (byte)0 : byte.MaxValue;
+						this.image.SetPixel(new Pixels2.ColorBrush(level, level, level), column, row);
 					}
 					this.bitIndex++;
 					if (this.bitIndex == 8)

@@ -188,42 +188,43 @@ namespace Imaging2
             //IDAT
             DeflateWriter comp = new DeflateWriter(_CompressionLevel);
             //init comp
-            comp.deflateInit();
+            comp.Reset();
             // A counter kind of None leaves the checksum setting to DeflateWriter. The IDAT stream
             // is written as produced.
-            comp.setCounterKind(CounterKind.None);
+            comp.SetStrategy(CounterKind.None);
 
             //do compression
             byte[] cdata = null;
             int zcsize = 0;
-            // Output buffer sized as input length plus one byte per row. Deflate output larger
-            // than this would not fit.
-            cdata = new byte[(sendata.Length + _Height)];
+            // Output buffer sized as input length plus one byte per row, plus room for what deflate
+            // adds to data it cannot shrink: the zlib header and checksum, the block headers and
+            // the padding of each 32768-byte flush (a 6-byte input can come out as 14 bytes).
+            cdata = new byte[(sendata.Length + _Height) + sendata.Length / 1024 + 64];
             // At level 0 the whole buffer is handed over and finished in one call.
             if (_CompressionLevel == 0)
             {
-                comp.setInput(sendata, 0, sendata.Length);
-                comp.finish();
-                zcsize = comp.deflate(cdata);
+                comp.SetInput(sendata, 0, sendata.Length);
+                comp.Finish();
+                zcsize = comp.Deflate(cdata);
             }
             else
                 for (int i = 0; i < sendata.Length; i = i + 32768)
                 {
-                    // Input is fed in 32768-byte blocks. Every full block calls finish and only
-                    // the last one calls flush. For example, 70000 bytes gives blocks of 32768,
-                    // 32768 and 4464.
+                    // Input is fed in 32768-byte blocks. Every full block is flushed and only
+                    // the last one finishes the stream. For example, 70000 bytes gives blocks of
+                    // 32768, 32768 and 4464.
                     if (sendata.Length - i > 32768)
                     {
-                        comp.setInput(sendata, i, 32768);
-                        comp.finish();
+                        comp.SetInput(sendata, i, 32768);
+                        comp.RequestFinish();
                     }
                     else
                     {
-                        comp.setInput(sendata, i, (sendata.Length - i));
-                        comp.flush();
+                        comp.SetInput(sendata, i, (sendata.Length - i));
+                        comp.Finish();
                     }
                     // Each deflate call appends at zcsize into the space left in cdata.
-                    zcsize = zcsize + comp.deflate(cdata, zcsize, (cdata.Length - zcsize));
+                    zcsize = zcsize + comp.Deflate(cdata, zcsize, (cdata.Length - zcsize));
                 }
             // Trims the output buffer to the compressed size.
             cdata = ByteConverter.Slice(cdata, 0, zcsize);

@@ -7,7 +7,7 @@ namespace Padding;
 /// </summary>
 internal interface IPaddingScheme
 {
-    void Init(amb random);
+    void Init(SecureRandom random);
     string PaddingName { get; }
     /// <summary>
     /// Pads input from offset to the end of the array and returns the count added.

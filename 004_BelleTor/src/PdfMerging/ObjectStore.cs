@@ -10,7 +10,7 @@ namespace PdfMerging
 	/// Lazy holder for one indirect object. The first accessor that needs it loads the object and
 	/// picks the wrapper kind kept in reference.
 	/// </summary>
-	internal abstract class ObjectStore
+	internal abstract partial class ObjectStore
 	{
 		private Pdf.Parsing.ObjectHandle handle;
 		private int number;

@@ -5,5 +5,5 @@ namespace Serialization;
 /// </summary>
 internal interface IPayloadConverter
 {
-	du.WorkItemResult Convert(Security.Drbg.IEntropyProvider provider);
+	Org.BouncyCastle.Crypto.Prng.Drbg.ISP80090Drbg Convert(Security.Drbg.IEntropyProvider provider);
 }

@@ -1,3 +1,5 @@
+using Org.BouncyCastle.Crypto.Tls;
+
 namespace Tls;
 
 /// <summary>

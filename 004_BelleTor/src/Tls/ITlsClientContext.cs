@@ -1,4 +1,5 @@
 using System.Collections;
+using Org.BouncyCastle.Crypto.Tls;
 
 namespace Tls;
 
@@ -8,10 +9,10 @@ namespace Tls;
 internal interface ITlsClientContext : ITlsContext
 {
     void Init(
-        bfv context);
+        TlsClientContext context);
 
     void NotifyClientVersion(
-        bdm clientVersion);
+        ProtocolVersion clientVersion);
 
     /// <summary>
     /// isFallback marks a retry at a lower version.
@@ -26,20 +27,20 @@ internal interface ITlsClientContext : ITlsContext
     void ProcessClientExtensions(
         IDictionary extensions);
 
-    bdm GetServerVersion();
+    ProtocolVersion GetServerVersion();
     int GetSelectedCipherSuite();
     byte GetSelectedCompressionMethod();
     IDictionary GetServerExtensions();
     IList GetServerSupplementalData();
     ITlsPeerCertificate GetCredentials();
-    bas GetCertificateStatus();
+    CertificateStatus GetCertificateStatus();
     ITlsKeyExchange GetKeyExchange();
-    bar GetCertificateRequest();
+    CertificateRequest GetCertificateRequest();
     void ProcessClientSupplementalData(
         IList data);
 
     void NotifyClientCertificate(
-        baq certificate);
+        Certificate certificate);
 
-    bdj GetNewSessionTicket();
+    NewSessionTicket GetNewSessionTicket();
 }

@@ -1,4 +1,5 @@
-using Security.Drbg;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Tls;
 
 namespace Tls;
 
@@ -7,5 +8,5 @@ namespace Tls;
 /// </summary>
 internal interface ITlsEncryptionCredentials : ITlsPeerCertificate
 {
-    byte[] GenerateAgreement(axg peerPublicKey);
+    byte[] GenerateAgreement(AsymmetricKeyParameter peerPublicKey);
 }

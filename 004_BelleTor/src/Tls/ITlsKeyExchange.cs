@@ -1,4 +1,5 @@
 using System.IO;
+using Org.BouncyCastle.Crypto.Tls;
 
 namespace Tls;
 
@@ -11,7 +12,7 @@ internal interface ITlsKeyExchange
     void Init(ITlsPeerContext context);
     void SkipServerCredentials();
     void ProcessServerCredentials(ITlsPeerCertificate credentials);
-    void ProcessServerCertificate(baq certificate);
+    void ProcessServerCertificate(Certificate certificate);
 
     /// <summary>
     /// When false, SkipServerKeyExchange is used instead of GenerateServerKeyExchange.
@@ -23,10 +24,10 @@ internal interface ITlsKeyExchange
     void ProcessServerKeyExchange(
         Stream input);
 
-    void ValidateCertificateRequest(bar request);
+    void ValidateCertificateRequest(CertificateRequest request);
     void SkipClientCredentials();
     void ProcessClientCredentials(ITlsPeerCertificate credentials);
-    void ProcessClientCertificate(baq certificate);
+    void ProcessClientCertificate(Certificate certificate);
     void GenerateClientKeyExchange(
         Stream output);
     void ProcessClientKeyExchange(

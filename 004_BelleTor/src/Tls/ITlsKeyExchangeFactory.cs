@@ -1,3 +1,5 @@
+using Org.BouncyCastle.Crypto.Tls;
+
 namespace Tls;
 
 /// <summary>
@@ -5,6 +7,6 @@ namespace Tls;
 /// </summary>
 internal interface ITlsKeyExchangeFactory
 {
-    void NotifyServerCertificate(baq certificate);
-    ITlsPeerCertificate GetClientCredentials(bar request);
+    void NotifyServerCertificate(Certificate certificate);
+    ITlsPeerCertificate GetClientCredentials(CertificateRequest request);
 }

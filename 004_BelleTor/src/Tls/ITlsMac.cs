@@ -1,4 +1,4 @@
-using Security.Drbg;
+using Org.BouncyCastle.Crypto;
 
 namespace Tls;
 
@@ -6,7 +6,7 @@ namespace Tls;
 /// Tracks several hash algorithms until SealHashAlgorithms is called. GetFinalHash returns the
 /// result for one of them.
 /// </summary>
-internal interface ITlsMac : ayf
+internal interface ITlsMac : Org.BouncyCastle.Crypto.IDigest
 {
     void Init(ITlsPeerContext context);
 
@@ -21,7 +21,7 @@ internal interface ITlsMac : ayf
     void SealHashAlgorithms();
     ITlsMac StopTracking();
 
-    ayf ForkPrfHash();
+    Org.BouncyCastle.Crypto.IDigest ForkPrfHash();
 
     byte[] GetFinalHash(byte hashAlgorithm);
 }

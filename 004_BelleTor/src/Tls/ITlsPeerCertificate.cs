@@ -1,3 +1,5 @@
+using Org.BouncyCastle.Crypto.Tls;
+
 namespace Tls;
 
 /// <summary>
@@ -5,5 +7,5 @@ namespace Tls;
 /// </summary>
 internal interface ITlsPeerCertificate
 {
-    baq Certificate { get; }
+    Certificate Certificate { get; }
 }

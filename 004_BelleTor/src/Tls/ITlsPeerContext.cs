@@ -1,3 +1,5 @@
+using Org.BouncyCastle.Crypto.Tls;
+
 namespace Tls;
 
 /// <summary>
@@ -7,11 +9,11 @@ namespace Tls;
 internal interface ITlsPeerContext
 {
     Serialization.IBinaryWriter NonceRandomGenerator { get; }
-    Org.BouncyCastle.Security.amb SecureRandom { get; }
-    bds SecurityParameters { get; }
+    Org.BouncyCastle.Security.SecureRandom SecureRandom { get; }
+    SecurityParameters SecurityParameters { get; }
     bool IsServer { get; }
-    bdm ClientVersion { get; }
-    bdm ServerVersion { get; }
+    ProtocolVersion ClientVersion { get; }
+    ProtocolVersion ServerVersion { get; }
     ITlsSession ResumableSession { get; }
     /// <summary>
     /// Derives length bytes of keying material from the label and context value.

@@ -1,4 +1,5 @@
 using System.Collections;
+using Org.BouncyCastle.Crypto.Tls;
 
 namespace Tls;
 
@@ -8,13 +9,13 @@ namespace Tls;
 /// </summary>
 internal interface ITlsServerContext : ITlsContext
 {
-    void Init(bep context);
+    void Init(TlsServerContext context);
     /// <summary>
     /// Returns the session to resume, if any.
     /// </summary>
     ITlsSession GetSessionToResume();
-    bdm ClientHelloRecordLayerVersion { get; }
-    bdm ClientVersion { get; }
+    ProtocolVersion ClientHelloRecordLayerVersion { get; }
+    ProtocolVersion ClientVersion { get; }
     bool IsFallback { get; }
     /// <summary>
     /// Returns the cipher suites the client offered, as int identifiers.
@@ -23,7 +24,7 @@ internal interface ITlsServerContext : ITlsContext
     byte[] GetCompressionMethods();
     IDictionary GetClientExtensions();
     void NotifyServerVersion(
-        bdm serverVersion);
+        ProtocolVersion serverVersion);
 
     void NotifySessionID(
         byte[] sessionId);
@@ -40,5 +41,5 @@ internal interface ITlsServerContext : ITlsContext
     ITlsKeyExchangeFactory GetAuthentication();
     IList GetClientSupplementalData();
     void NotifyNewSessionTicket(
-        bdj ticket);
+        NewSessionTicket ticket);
 }

@@ -1,3 +1,5 @@
+using Org.BouncyCastle.Crypto.Tls;
+
 namespace Tls;
 
 /// <summary>
@@ -5,7 +7,7 @@ namespace Tls;
 /// </summary>
 internal interface ITlsSession
 {
-    bdy GetParameters();
+    SessionParameters GetParameters();
     byte[] SessionID { get; }
     void Invalidate();
     bool IsResumable { get; }

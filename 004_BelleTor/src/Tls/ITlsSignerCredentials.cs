@@ -1,3 +1,5 @@
+using Org.BouncyCastle.Crypto.Tls;
+
 namespace Tls;
 
 /// <summary>
@@ -7,5 +9,5 @@ namespace Tls;
 internal interface ITlsSignerCredentials : ITlsPeerCertificate
 {
     byte[] GenerateCertificateSignature(byte[] hash);
-    beb SignatureAndHashAlgorithm { get; }
+    SignatureAndHashAlgorithm SignatureAndHashAlgorithm { get; }
 }

@@ -8,8 +8,9 @@ using System.Net;
 using System.IO;
 using BelleTor.Forms;
 using PdfMerging;
-using cc;
-using eo;
+using Org.BouncyCastle.Asn1;
+using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.X509;
 using fp;
 using Imaging.Bmp.Options;
 
@@ -194,22 +195,22 @@ namespace Validation
             writer.WriteEndObject();
         }
 
-        internal static ValidationInfo Build(byte[][] signatures, SignatureValidationOptions options)
+        internal static ValidationInfo Build(byte[][] signatures, LtvEmbeddingOption options)
         {
             ValidationInfo validationInfo = new ValidationInfo();
             for (int i = 0; i < signatures.Length; i++)
             {
                 if (signatures[i] != null)
                 {
-                    CmsCertificateReader reader = new CmsCertificateReader();
+                    X509CertificateParser reader = new X509CertificateParser();
                     ICollection signatureList = reader.ReadCertificates(signatures[i]);
-                    List<CmsCertificate> signerInfos = new List<CmsCertificate>();
+                    List<X509Certificate> signerInfos = new List<X509Certificate>();
                     foreach (var item in signatureList)
                     {
-                        signerInfos.Add((CmsCertificate)item);
+                        signerInfos.Add((X509Certificate)item);
                     }
-                    CmsCertificate user = signerInfos[signerInfos.Count - 1];
-                    CmsCertificate ckey = null;
+                    X509Certificate user = signerInfos[signerInfos.Count - 1];
+                    X509Certificate ckey = null;
                     if (signerInfos.Count > 1)
                     {
                         ckey = signerInfos[signerInfos.Count - 2];
@@ -226,9 +227,9 @@ namespace Validation
             return validationInfo;
         }
 
-        private static CertificateArray BuildCertificates(List<CmsCertificate> certificates, SignatureValidationOptions options, List<VerificationStream> existingItems)
+        private static CertificateArray BuildCertificates(List<X509Certificate> certificates, LtvEmbeddingOption options, List<VerificationStream> existingItems)
         {
-            if (options.VerificationInformationToEmbed == VerificationInformation.All || (options.VerificationInformationToEmbed & VerificationInformation.Cert) == VerificationInformation.Cert)
+            if (options.VerificationInformationToEmbed == CertificateKind.All || (options.VerificationInformationToEmbed & CertificateKind.Cert) == CertificateKind.Cert)
             {
                 VerificationStream[] items = null;
                 for (int i = 0; i < certificates.Count; i++)
@@ -240,7 +241,7 @@ namespace Validation
                         {
                             items = new VerificationStream[certificates.Count];
                         }
-                        byte[] bArr = ByteAccumulator.Encode(certByte, 0, certByte.Length);
+                        byte[] bArr = ByteAccumulator.Compress(certByte, 0, certByte.Length);
                         items[i] = TakeMatchingItem(existingItems, bArr);
                         if (items[i] == null)
                         {
@@ -257,9 +258,9 @@ namespace Validation
         }
 
 
-        private static CrlArray BuildCrls(List<CmsCertificate> certificates, SignatureValidationOptions options, List<VerificationStream> existingItems)
+        private static CrlArray BuildCrls(List<X509Certificate> certificates, LtvEmbeddingOption options, List<VerificationStream> existingItems)
         {
-            if (options.VerificationInformationToEmbed == VerificationInformation.All || (options.VerificationInformationToEmbed & VerificationInformation.Crl) == VerificationInformation.Crl)
+            if (options.VerificationInformationToEmbed == CertificateKind.All || (options.VerificationInformationToEmbed & CertificateKind.Crl) == CertificateKind.Crl)
             {
                 VerificationStream[] items = null;
                 try
@@ -276,7 +277,7 @@ namespace Validation
                             {
                                 items = new VerificationStream[certificates.Count];
                             }
-                            byte[] bArr = ByteAccumulator.Encode(crlBytes, 0, crlBytes.Length);
+                            byte[] bArr = ByteAccumulator.Compress(crlBytes, 0, crlBytes.Length);
                             items[i] = TakeMatchingItem(existingItems, bArr);
                             if (items[i] == null)
                             {
@@ -297,12 +298,12 @@ namespace Validation
         }
 
 
-        private static OcspArray BuildOcsps(CmsCertificate certificate, CmsCertificate issuer, SignatureValidationOptions options)
+        private static OcspArray BuildOcsps(X509Certificate certificate, X509Certificate issuer, LtvEmbeddingOption options)
         {
             VerificationStream item = null;
             try
             {
-                if (options.VerificationInformationToEmbed == VerificationInformation.All || (options.VerificationInformationToEmbed & VerificationInformation.Ocps) == VerificationInformation.Ocps)
+                if (options.VerificationInformationToEmbed == CertificateKind.All || (options.VerificationInformationToEmbed & CertificateKind.Ocps) == CertificateKind.Ocps)
                 {
                     System.Security.Cryptography.X509Certificates.X509Certificate2 certInfo =
                         new System.Security.Cryptography.X509Certificates.X509Certificate2(certificate.GetEncoded());
@@ -310,7 +311,7 @@ namespace Validation
 
                     if (ocspByte != null && ocspByte.Length <= options.MaxInfoSize)
                     {
-                        item = new VerificationStream(ByteAccumulator.Encode(ocspByte, 0, ocspByte.Length));
+                        item = new VerificationStream(ByteAccumulator.Compress(ocspByte, 0, ocspByte.Length));
                     }
                 }
             }
@@ -363,7 +364,7 @@ namespace Validation
                 Asn1InputStream stream =
                     new Asn1InputStream(extension.RawData);
                 DistributionPoint[] cdptext =
-                    CrlDistributionPoints.GetInstance(stream.ReadObject()).GetDistributionPoints();
+                    CrlDistPoint.GetInstance(stream.ReadObject()).GetDistributionPoints();
                 if (cdptext != null)
                 {
                     for (int i = 0; i < cdptext.Length; i++)
@@ -392,11 +393,11 @@ namespace Validation
         }
        
         
-        internal static byte[][] ExtractSignatures(FormFieldTree form, List<string> fieldNames)
+        internal static byte[][] ExtractSignatures(Form form, List<string> fieldNames)
         {
             if (form != null)
             {
-                SignatureFieldCollection listDigitalSignatures = form.GetSignatureFields();
+                List<SignatureField> listDigitalSignatures = form.GetSignatureFields();
 
                 if (listDigitalSignatures != null && listDigitalSignatures.Count > 0)
                 {
@@ -433,7 +434,7 @@ namespace Validation
                 EntryNode entry = dictionary.Head;
                 while (entry != null)
                 {
-                    if (entry.Key.PdfObjectType == CodeFlags.Name && entry.Key.GetText() == "Contents")
+                    if (entry.Key.PdfObjectType == CodeFlags.Name && entry.Key.GetName() == "Contents")
                     {
                         return ((StringObjectBase)entry.Value).GetRawBytes();
                     }

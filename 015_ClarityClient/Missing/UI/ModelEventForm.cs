@@ -18,7 +18,7 @@ namespace ClarityClient.UI
             ClientSize = new System.Drawing.Size(420, 260);
             cbEventType.Items.AddRange(new object[] { "Milestone", "Issue", "Submission", "Coordination", "Other" });
             cbEventType.SelectedIndex = 0;
-            var table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, RowCount = 3, Padding = new Padding(8) };
+            var table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, RowCount = 3, Padding = new System.Windows.Forms.Padding(8) };
             table.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 80));
             table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
             table.RowStyles.Add(new RowStyle(SizeType.Absolute, 30));

@@ -16,7 +16,7 @@ namespace ClarityClient.UI
             Text = "Model Metrics";
             FormBorderStyle = FormBorderStyle.FixedDialog;
             ClientSize = new System.Drawing.Size(300, 150);
-            var panel = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, Padding = new Padding(10) };
+            var panel = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, Padding = new System.Windows.Forms.Padding(10) };
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 35 };
             panel.Controls.AddRange(new Control[] { cbModelMetrics, cbPerfMetrics, cbSendToClarity });
             buttons.Controls.AddRange(new Control[] { btnCancel, btnOK });

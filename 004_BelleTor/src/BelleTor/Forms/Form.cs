@@ -12,7 +12,7 @@ namespace BelleTor.Forms
     /// fields on output, and whether the viewer is asked to build the appearances. Filling or
     /// flattening fields needs a licence level, which is required of the document.
     /// </summary>
-    internal class Form
+    internal partial class Form
     {
         private readonly PdfResources document;
         private readonly FieldCollection fields;

@@ -22,7 +22,9 @@ namespace BelleTor.PageElements
 		/// <summary>
 		/// Causes the sound to play back when the page is no longer visible on the viewer app.
 		/// </summary>
-		OnPageInvisible = 2
+		OnPageInvisible = 2,
+
+		Explicit = 3
 	}
 	#endregion
 }

@@ -6,9 +6,9 @@ namespace BelleTor.PageElements
     /// <summary>
     /// The page elements of a page, a layer or a block, drawn in the order they were added.
     /// </summary>
-    internal class ElementCollection : PageElement
+    internal partial class ElementCollection : PageElement
     {
-        private readonly List<PageElement> elements = new List<PageElement>();
+        private readonly List<Graphics.BelleTor.DocumentElement> elements = new List<Graphics.BelleTor.DocumentElement>();
 
         public int Count
         {

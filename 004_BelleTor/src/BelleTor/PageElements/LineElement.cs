@@ -348,6 +348,14 @@ namespace BelleTor.PageElements
         }
 
         #endregion
+        /// <summary>
+        /// Every constructor ends here: the line carries the full license level.
+        /// </summary>
+        private void State()
+        {
+            SetFullLicenseLevel();
+        }
+
         #region draw methods
         public override void Draw(ContentWriter writer)
         {

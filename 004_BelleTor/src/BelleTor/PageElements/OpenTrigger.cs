@@ -21,7 +21,9 @@ namespace BelleTor.PageElements
 		/// <summary>
 		/// On Page visiblity action.
 		/// </summary>
-		OnPageVisible
+		OnPageVisible,
+
+		None
 	}
 	#endregion
 }

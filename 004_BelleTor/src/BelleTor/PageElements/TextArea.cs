@@ -549,7 +549,7 @@ namespace BelleTor.PageElements
 			}
 		}
 
-		internal override ModeKind GetStructureElementKind()
+		internal override ModeKind GetElementType()
 		{
 			return ModeKind.None;
 		}

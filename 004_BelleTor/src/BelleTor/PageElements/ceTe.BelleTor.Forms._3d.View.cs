@@ -77,7 +77,7 @@ namespace BelleTor.PageElements
 		/// <summary>
 		/// RenderingStyle for this view.
 		/// </summary>
-		public RenderStyle RenderingStyle
+		public ModelRenderMode RenderingStyle
 		{
 			get
 			{
@@ -92,7 +92,7 @@ namespace BelleTor.PageElements
 		/// <summary>
 		/// LightingScheme for this view.
 		/// </summary>
-		public LightingKind LightingScheme
+		public ColorTheme LightingScheme
 		{
 			get
 			{
@@ -126,7 +126,7 @@ namespace BelleTor.PageElements
 		/// <summary>
 		/// Perspective scaling for this view.
 		/// </summary>
-		public PerspectiveScale PerspectiveScaling
+		public ScalingValue PerspectiveScaling
 		{
 			get
 			{
@@ -143,7 +143,7 @@ namespace BelleTor.PageElements
 		/// <summary>
 		/// OrthographicBindingName for this view.
 		/// </summary>
-		public OrthographicBinding OrthographicBindingName
+		public SizeConstraint OrthographicBindingName
 		{
 			get
 			{
@@ -196,7 +196,7 @@ namespace BelleTor.PageElements
 				writer.WriteDictionaryClose();
 			}
 
-			if (RenderingStyle != RenderStyle.Solid)
+			if (RenderingStyle != ModelRenderMode.Solid)
 			{
 				writer.WriteName(_RM);
 				writer.WriteDictionaryOpen();
@@ -207,7 +207,7 @@ namespace BelleTor.PageElements
 				writer.WriteDictionaryClose();
 			}
 
-			if (LightingScheme != LightingKind.Primary)
+			if (LightingScheme != ColorTheme.Primary)
 			{
 				writer.WriteName(_LS);
 				writer.WriteDictionaryOpen();
@@ -263,23 +263,23 @@ namespace BelleTor.PageElements
 					writer.WriteName(_OS);
 					writer.WriteReal(_OrthographicScaling.ToString());
 					writer.WriteName(_BoundingBox);
-					if (_OrthographicBindingName == OrthographicBinding.Absoulte)
+					if (_OrthographicBindingName == SizeConstraint.Absoulte)
 					{
 						writer.WriteName(_Absolute);
 					}
-					else if (_OrthographicBindingName == OrthographicBinding.Width)
+					else if (_OrthographicBindingName == SizeConstraint.Width)
 					{
 						writer.WriteName((byte)'W');
 					}
-					else if (_OrthographicBindingName == OrthographicBinding.Height)
+					else if (_OrthographicBindingName == SizeConstraint.Height)
 					{
 						writer.WriteName((byte)'H');
 					}
-					else if (_OrthographicBindingName == OrthographicBinding.Min)
+					else if (_OrthographicBindingName == SizeConstraint.Min)
 					{
 						writer.WriteName(_Min);
 					}
-					else if (_OrthographicBindingName == OrthographicBinding.Max)
+					else if (_OrthographicBindingName == SizeConstraint.Max)
 					{
 						writer.WriteName(_Max);
 					}
@@ -294,19 +294,19 @@ namespace BelleTor.PageElements
 					{
 						writer.WriteReal(_PerspectiveScaling.ScalingNumber.ToString());
 					}
-					else if (_PerspectiveScaling.ScalingName == ScalingKind.Width)
+					else if (_PerspectiveScaling.ScalingName == SizeDimension.Width)
 					{
 						writer.WriteName((byte)'W');
 					}
-					else if (_PerspectiveScaling.ScalingName == ScalingKind.Height)
+					else if (_PerspectiveScaling.ScalingName == SizeDimension.Height)
 					{
 						writer.WriteName((byte)'H');
 					}
-					else if (_PerspectiveScaling.ScalingName == ScalingKind.Min)
+					else if (_PerspectiveScaling.ScalingName == SizeDimension.Min)
 					{
 						writer.WriteName(_Min);
 					}
-					else if (_PerspectiveScaling.ScalingName == ScalingKind.Max)
+					else if (_PerspectiveScaling.ScalingName == SizeDimension.Max)
 					{
 						writer.WriteName(_Max);
 					}
@@ -336,11 +336,11 @@ namespace BelleTor.PageElements
 		private float[] _TransformationMatrix;
 		private float _CenterOfOrbit;
 		private RgbColor _BackgroundColor;
-		private RenderStyle _RenderingStyle = RenderStyle.Solid;
-		private LightingKind _LightingScheme = LightingKind.Primary;
+		private ModelRenderMode _RenderingStyle = ModelRenderMode.Solid;
+		private ColorTheme _LightingScheme = ColorTheme.Primary;
 		private float _OrthographicScaling = 1f;
-		private PerspectiveScale _PerspectiveScaling = new PerspectiveScale(ScalingKind.Width);
-		private OrthographicBinding _OrthographicBindingName = OrthographicBinding.Absoulte;
+		private ScalingValue _PerspectiveScaling = new ScalingValue(SizeDimension.Width);
+		private SizeConstraint _OrthographicBindingName = SizeConstraint.Absoulte;
 		private float _FieldOfView;
 		private bool _PerspectiveScalingSet;
 		private bool _OrthographicScalingSet;
@@ -351,6 +351,7 @@ namespace BelleTor.PageElements
 		private static byte[] _CO = Encoding.ASCII.GetBytes("CO");
 		private static byte[] _MS = Encoding.ASCII.GetBytes("MS");
 		private static byte[] _XN = Encoding.ASCII.GetBytes("XN");
+		private static byte[] _Type = Encoding.ASCII.GetBytes("Type");
 		private static byte[] _Subtype = Encoding.ASCII.GetBytes("Subtype");
 		private static byte[] _OS = Encoding.ASCII.GetBytes("OS");
 		private static byte[] _BoundingBox = Encoding.ASCII.GetBytes("OB");

@@ -29,13 +29,13 @@ namespace Graphics.BelleTor
             writer.WriteName(fileKey);
             writer.WriteReferenceUnique(new Units.FileSpecification(this.filePath));
         }
-        writer.WriteName(PdfObject.afuc);
+        writer.WriteName(PdfObject.ActionTypeKey);
         writer.WriteName(importDataName);
         // A chained action is drawn inline, nested inside this dictionary rather than as a
         // separate object.
         if (this.NextAction != null)
         {
-            writer.WriteName(PdfObject.afud);
+            writer.WriteName(PdfObject.NextKey);
             this.NextAction.Draw(writer);
         }
         writer.WriteDictionaryClose();

@@ -312,7 +312,7 @@ namespace Graphics.BelleTor
     }
 
     [System.Serializable]
-    internal abstract class DocumentElement : System.Runtime.Serialization.ISerializable
+    internal abstract partial class DocumentElement : System.Runtime.Serialization.ISerializable
     {
         private string id;
 

@@ -4,14 +4,14 @@ namespace Security.Auth
 {
     internal interface IAuthContext
     {
-        cc.cej Algorithm { get; }
+        Org.BouncyCastle.Asn1.X509.AlgorithmIdentifier Algorithm { get; }
 
         object CryptoObject { get; }
 
         /// <summary>
         /// A new stream source is created for each key.
         /// </summary>
-        IAuthStreamSource CreateSource(fe.bir key);
+        IAuthStreamSource CreateSource(Org.BouncyCastle.Crypto.Parameters.KeyParameter key);
     }
 
     internal interface IAuthKey
@@ -37,12 +37,12 @@ namespace Security.Auth
 
     internal interface IAuthFactory
     {
-        dr.crh Create(fe.bir key, Org.BouncyCastle.Security.amb random);
+        Org.BouncyCastle.Asn1.Cms.RecipientInfo Create(Org.BouncyCastle.Crypto.Parameters.KeyParameter key, Org.BouncyCastle.Security.SecureRandom random);
     }
 
     internal interface IAuthFactoryExt
     {
-        dr.crn Create(eo.ccd parameters, cc.cej algorithm, byte[] data);
+        Org.BouncyCastle.Asn1.Cms.SignerInfo Create(Org.BouncyCastle.Asn1.DerObjectIdentifier parameters, Org.BouncyCastle.Asn1.X509.AlgorithmIdentifier algorithm, byte[] data);
     }
 
     internal enum AuthMode
@@ -58,6 +58,6 @@ namespace Security.Auth
 
     internal interface IAuthDictFactory
     {
-        dr.cqa Create(System.Collections.IDictionary values);
+        Org.BouncyCastle.Asn1.Cms.AttributeTable Create(System.Collections.IDictionary values);
     }
 }

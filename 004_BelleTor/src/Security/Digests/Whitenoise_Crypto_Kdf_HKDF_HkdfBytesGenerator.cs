@@ -4,14 +4,14 @@ namespace Security.Digests
     {
         int GetBlockSize();
 
-        Security.Drbg.axx GetUnderlyingCipher();
+        Org.BouncyCastle.Crypto.IBlockCipher GetUnderlyingCipher();
     }
 
     internal interface IDigest
     {
         string AlgorithmName { get; }
 
-        void Init(bool forEncryption, Security.Drbg.axh parameters);
+        void Init(bool forEncryption, Org.BouncyCastle.Crypto.ICipherParameters parameters);
 
         /// <summary>
         /// Associated data is added before the main bytes are processed.

@@ -1,3 +1,4 @@
+using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Math;
 
 namespace Security.Drbg
@@ -8,23 +9,23 @@ namespace Security.Drbg
 
         int DigestLength { get; }
 
-        ayw CreateCalculator();
+        IStreamCalculator CreateCalculator();
     }
 
     internal interface IRandomEngine
     {
         string AlgorithmName { get; }
 
-        void Init(bool forSigning, axh parameters);
+        void Init(bool forSigning, ICipherParameters parameters);
 
-        anj[] GenerateSignature(byte[] message);
+        BigInteger[] GenerateSignature(byte[] message);
 
-        bool VerifySignature(byte[] message, anj r, anj s);
+        bool VerifySignature(byte[] message, BigInteger r, BigInteger s);
     }
 
     internal interface IOrderedRandomEngine : IRandomEngine
     {
-        anj Order { get; }
+        BigInteger Order { get; }
 
     }
 
@@ -47,19 +48,19 @@ namespace Security.Drbg
     {
         object AlgorithmDetails { get; }
 
-        axy Create(byte[] data, int offset, int length);
+        IBlockResult Create(byte[] data, int offset, int length);
     }
 
     internal interface IDigestSourceDetails
     {
         object AlgorithmDetails { get; }
 
-        axy Create(byte[] data);
+        IBlockResult Create(byte[] data);
     }
 
     internal interface IStreamDigest
     {
-        void Init(axh parameters);
+        void Init(ICipherParameters parameters);
 
         string AlgorithmName { get; }
 
@@ -77,7 +78,7 @@ namespace Security.Drbg
         void Reset();
     }
 
-    internal interface IDigestStreamSource : ayd
+    internal interface IDigestStreamSource : IDerivationFunction
     {
         IStreamDigest CreateDigest();
     }
@@ -86,6 +87,6 @@ namespace Security.Drbg
     {
         object AlgorithmDetails { get; }
 
-        ayw CreateCalculator();
+        IStreamCalculator CreateCalculator();
     }
 }

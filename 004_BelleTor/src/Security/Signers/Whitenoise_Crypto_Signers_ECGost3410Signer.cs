@@ -5,23 +5,23 @@ namespace Security.Signers
 {
     internal interface ISigner
     {
-        anj[] Decode(anj n, byte[] encoding);
+        BigInteger[] Decode(BigInteger n, byte[] encoding);
 
-        byte[] Encode(anj n, anj r, anj s);
+        byte[] Encode(BigInteger n, BigInteger r, BigInteger s);
     }
 
     internal interface IDeterministicSigner
     {
         bool IsDeterministic { get; }
 
-        void Init(anj n, amb random);
+        void Init(BigInteger n, SecureRandom random);
 
         /// <summary>
         /// This overload takes the private value and the message, the inputs for deriving the value
         /// returned by NextK from them instead of from a random source.
         /// </summary>
-        void Init(anj n, anj d, byte[] message);
+        void Init(BigInteger n, BigInteger d, byte[] message);
 
-        anj NextK();
+        BigInteger NextK();
     }
 }

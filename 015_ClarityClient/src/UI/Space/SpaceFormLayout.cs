@@ -50,7 +50,7 @@ namespace ClarityClient.UI.Space
         /// <summary>A bar of buttons along the bottom; the first is the form's accept button if it returns OK.</summary>
         internal static FlowLayoutPanel Buttons(Form form, params Button[] buttons)
         {
-            var bar = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36, Padding = new Padding(4) };
+            var bar = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36, Padding = new System.Windows.Forms.Padding(4) };
             foreach (var b in buttons)
             {
                 b.AutoSize = true;
@@ -93,7 +93,7 @@ namespace ClarityClient.UI.Space
 
         internal static TableLayoutPanel Table(Control parent, DockStyle dock = DockStyle.Top)
         {
-            var table = new TableLayoutPanel { ColumnCount = 2, Dock = dock, AutoSize = true, Padding = new Padding(6) };
+            var table = new TableLayoutPanel { ColumnCount = 2, Dock = dock, AutoSize = true, Padding = new System.Windows.Forms.Padding(6) };
             table.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
             table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
             parent.Controls.Add(table);

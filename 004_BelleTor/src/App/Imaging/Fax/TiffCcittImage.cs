@@ -7,7 +7,7 @@ namespace App.Imaging.Fax
     internal class TiffCcittImage : ImageObjectBase
     {
         private TiffImageInfo imageInfo;
-        private IccProfile iccProfile;
+        private JpegIccProfiles.IccProfileCompressor iccProfile;
         internal TiffCcittImage(TiffImageInfo info, TiffDirectory directory) : base(directory, info.Width, info.Height)
         {
             this.imageInfo = info;
@@ -18,7 +18,7 @@ namespace App.Imaging.Fax
             }
             if (profileData != null)
             {
-                this.iccProfile = new IccProfile(profileData);
+                this.iccProfile = new JpegIccProfiles.IccProfileCompressor(profileData);
             }
         }
 

@@ -11,7 +11,7 @@ namespace App.Imaging.Fax
         private bool encodedByteAlign;
         private bool endOfLine;
         private bool twoDimensional;
-        private IccProfile iccProfile;
+        private JpegIccProfiles.IccProfileCompressor iccProfile;
         internal TiffFaxImage(TiffImageInfo info, TiffDirectory directory) : base(directory, info.Width, info.Height)
         {
             this.imageInfo = info;
@@ -47,7 +47,7 @@ namespace App.Imaging.Fax
                 }
                 total += byteCounts[i];
             }
-            if (total > Array.MaxLength - 1717)
+            if (total > 0x7FFFFFC7 - 1717)
             {
                 throw new FaxDecodeException("Image Not Supported.");
             }
@@ -81,7 +81,7 @@ namespace App.Imaging.Fax
             }
             if (profileData != null)
             {
-                this.iccProfile = new IccProfile(profileData);
+                this.iccProfile = new JpegIccProfiles.IccProfileCompressor(profileData);
             }
             byte[] output = null;
             int position = 0;

@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using Barcodes;
 using Core.BelleTor.IO;
 using Core.BelleTor.Text;
@@ -23,7 +24,7 @@ namespace BelleTor.PageElements.BarCoding
 		{
 		}
 
-		public Code93Barcode(string value, float x, float y, float height, FontSettings font, float fontSize) :
+		public Code93Barcode(string value, float x, float y, float height, PdfFont font, float fontSize) :
 			base(value, x, y, height, 1f, true, font, fontSize)
 		{
 		}
@@ -38,7 +39,7 @@ namespace BelleTor.PageElements.BarCoding
 		{
 		}
 
-		public Code93Barcode(string value, float x, float y, float height, float xDimension, FontSettings font, float fontSize) :
+		public Code93Barcode(string value, float x, float y, float height, float xDimension, PdfFont font, float fontSize) :
 			base(value, x, y, height, xDimension, true, font, fontSize)
 		{
 		}

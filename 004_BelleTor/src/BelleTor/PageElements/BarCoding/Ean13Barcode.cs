@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using System;
 using System.Collections;
 using Barcodes;
@@ -97,20 +98,20 @@ namespace BelleTor.PageElements.BarCoding
             writer.SetTextMode();
             float baseY = TextBaselineY();
             float x = X;
-            writer.SetFont(FontSettings.CourierBold, emSize * 0.75f);
+            writer.SetFont(PdfFont.CourierBold, emSize * 0.75f);
             writer.Write_Tm(x, baseY);
-            writer.WriteText(message, 0, 1, false);
+            writer.ShowText(message, 0, 1, false);
 
             x += (XDimension * 11);
             
-            writer.SetFont(FontSettings.CourierBold, emSize);
+            writer.SetFont(PdfFont.CourierBold, emSize);
             writer.Write_Tm(x, baseY);
-            writer.WriteText(message, 1, 6, false);
+            writer.ShowText(message, 1, 6, false);
 
             x += (XDimension * 46);
 
             writer.Write_Tm(x, baseY);
-            writer.WriteText(message, 7, 6, false);
+            writer.ShowText(message, 7, 6, false);
         }
     }
 }

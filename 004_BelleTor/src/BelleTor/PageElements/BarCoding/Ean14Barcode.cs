@@ -20,7 +20,7 @@ namespace BelleTor.PageElements.BarCoding
 		{
 		}
 
-		public Ean14Barcode(string value, float x, float y, float height, FontSettings font, float fontSize) :
+		public Ean14Barcode(string value, float x, float y, float height, PdfFont font, float fontSize) :
 			base(value, x, y, height, 1f, true, font, fontSize)
 		{
 		}
@@ -35,7 +35,7 @@ namespace BelleTor.PageElements.BarCoding
 		{
 		}
 
-		public Ean14Barcode(string value, float x, float y, float height, float xDimension, FontSettings font, float fontSize) :
+		public Ean14Barcode(string value, float x, float y, float height, float xDimension, PdfFont font, float fontSize) :
 			base(value, x, y, height, xDimension, true, font, fontSize)
 		{
 		}

@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using System;
 using System.Text;
 using Core.BelleTor.IO;
@@ -31,7 +32,7 @@ namespace BelleTor.PageElements.BarCoding
 
 			if (writer.Document.Tag != null)
 			{
-				StartTag(writer);
+				MarkAsBarcode(writer);
 			}
 
 			writer.SetFillColor(Color);
@@ -54,22 +55,22 @@ namespace BelleTor.PageElements.BarCoding
 				int width = 67*PixelsPerXDimension;
 				int points = 1;
 				byte[] bitmapByteArray =
-					BarCodeElement.GetBytes(
+					BarCodeElement.GetPixelData(
 					result, PixelsPerXDimension, 1,
 					result.Length, points);
 			
-					writer.DrawArgbImage(X, Y + heightDecender,
+					writer.DrawImageStripe(X, Y + heightDecender,
 						67*XDimension, heightDecender,
 						width, 1, bitmapByteArray);
 
 				System.Collections.BitArray ascender =
 					oCode.KeepNonGuardBars(line);
 				bitmapByteArray =
-					BarCodeElement.GetBytes(
+					BarCodeElement.GetPixelData(
 					ascender ,
 					PixelsPerXDimension, 1,
 					ascender.Length, points);					
-				writer.DrawArgbImage(X, Y + heightAscender,
+				writer.DrawImageStripe(X, Y + heightAscender,
 					67*XDimension, heightAscender,
 					width, 1, bitmapByteArray);
 			}
@@ -108,13 +109,13 @@ namespace BelleTor.PageElements.BarCoding
 			float xText = X + (XDimension*3);
 		
 			writer.SetTextMode();
-			writer.SetFont(FontSettings.CourierBold, fontSize);										
+			writer.SetFont(PdfFont.CourierBold, fontSize);										
 			writer.Write_Tm(xText, y);
-			writer.Write_Tj_(topText, 0, 4, false);			
+			writer.ShowText(topText, 0, 4, false);			
 			// move to the second group and print
 			xText += (XDimension*32);
 			writer.Write_Tm(xText, y);
-			writer.Write_Tj_(topText, 4, 4, false);
+			writer.ShowText(topText, 4, 4, false);
 		}
 	}
 }

@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using Barcodes;
 using Core.BelleTor.IO;
 using Core.BelleTor.Text;
@@ -23,7 +24,7 @@ namespace BelleTor.PageElements.BarCoding
 		{
 		}
 
-		public Code25Barcode(string value, float x, float y, float height, FontSettings font, float fontSize) :
+		public Code25Barcode(string value, float x, float y, float height, PdfFont font, float fontSize) :
 			base(value, x, y, height, 1f, true, font, fontSize)
 		{
 		}
@@ -38,7 +39,7 @@ namespace BelleTor.PageElements.BarCoding
 		{
 		}
 
-		public Code25Barcode(string value, float x, float y, float height, float xDimension, FontSettings font, float fontSize) :
+		public Code25Barcode(string value, float x, float y, float height, float xDimension, PdfFont font, float fontSize) :
 			base(value, x, y, height, xDimension, true, font, fontSize)
 		{
 		}
@@ -134,7 +135,7 @@ namespace BelleTor.PageElements.BarCoding
 		{
 		}
 
-		public Code39Barcode(string value, float x, float y, float height, FontSettings font, float fontSize) :
+		public Code39Barcode(string value, float x, float y, float height, PdfFont font, float fontSize) :
 			base(value, x, y, height, 1f, true, font, fontSize)
 		{
 		}
@@ -149,7 +150,7 @@ namespace BelleTor.PageElements.BarCoding
 		{
 		}
 
-		public Code39Barcode(string value, float x, float y, float height, float xDimension, FontSettings font, float fontSize) :
+		public Code39Barcode(string value, float x, float y, float height, float xDimension, PdfFont font, float fontSize) :
 			base(value, x, y, height, xDimension, true, font, fontSize)
 		{
 		}

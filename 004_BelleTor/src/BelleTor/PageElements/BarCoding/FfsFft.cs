@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using System;
 using System.Collections;
 using Barcodes;
@@ -23,7 +24,7 @@ namespace BelleTor.PageElements.BarCoding
 		{
 		}
 
-		public DeutschePostIdentcodeBarcode(string value, float x, float y, float height, FontSettings font, float fontSize) :
+		public DeutschePostIdentcodeBarcode(string value, float x, float y, float height, PdfFont font, float fontSize) :
 			base(value, x, y, height, 1f, true, font, fontSize)
 		{
 		}
@@ -38,7 +39,7 @@ namespace BelleTor.PageElements.BarCoding
 		{
 		}
 
-		public DeutschePostIdentcodeBarcode(string value, float x, float y, float height, float xDimension, FontSettings font, float fontSize) :
+		public DeutschePostIdentcodeBarcode(string value, float x, float y, float height, float xDimension, PdfFont font, float fontSize) :
 			base(value, x, y, height, xDimension, true, font, fontSize)
 		{
 		}
@@ -130,7 +131,7 @@ namespace BelleTor.PageElements.BarCoding
 		{
 		}
 
-		public DeutschePostLeitcodeBarcode(string value, float x, float y, float height, FontSettings font, float fontSize) :
+		public DeutschePostLeitcodeBarcode(string value, float x, float y, float height, PdfFont font, float fontSize) :
 			base(value, x, y, height, 1f, true, font, fontSize)
 		{
 		}
@@ -145,7 +146,7 @@ namespace BelleTor.PageElements.BarCoding
 		{
 		}
 
-		public DeutschePostLeitcodeBarcode(string value, float x, float y, float height, float xDimension, FontSettings font, float fontSize) :
+		public DeutschePostLeitcodeBarcode(string value, float x, float y, float height, float xDimension, PdfFont font, float fontSize) :
 			base(value, x, y, height, xDimension, true, font, fontSize)
 		{
 		}

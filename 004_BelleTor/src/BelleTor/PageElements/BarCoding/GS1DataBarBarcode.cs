@@ -17,30 +17,30 @@ namespace BelleTor.PageElements.BarCoding
 		private bool _Linkage;
 
 		public GS1DataBarBarcode(string value, float x, float y, float height, GS1DataBarType gs1type) : this(
-			value, x, y, height, 1.5f, true, FontSettings.Helvetica, 12.0f, gs1type){}
+			value, x, y, height, 1.5f, true, PdfFont.Helvetica, 12.0f, gs1type){}
 
 		public GS1DataBarBarcode(string value, float x, float y, float height, GS1DataBarType gs1type,
 			bool showText) : this(
-			value, x, y, height, 1.5f, showText, FontSettings.Helvetica, 12.0f, gs1type){}
+			value, x, y, height, 1.5f, showText, PdfFont.Helvetica, 12.0f, gs1type){}
 
 		public GS1DataBarBarcode(string value, float x, float y, float height, GS1DataBarType gs1type,
-			FontSettings font, float fontSize) : this(
+			PdfFont font, float fontSize) : this(
 			value, x, y, height, 1.5f, true, font, fontSize, gs1type){}
 
 		public GS1DataBarBarcode(string value, float x, float y, float height, GS1DataBarType gs1type,
 			float xDimension) : this(
-			value, x, y, height, xDimension, true, FontSettings.Helvetica, 12.0f, gs1type){}
+			value, x, y, height, xDimension, true, PdfFont.Helvetica, 12.0f, gs1type){}
 
 		public GS1DataBarBarcode(string value, float x, float y, float height, GS1DataBarType gs1type,
 			float xDimension, bool showText) : this(
-			value, x, y, height, xDimension, showText, FontSettings.Helvetica, 12.0f, gs1type){}
+			value, x, y, height, xDimension, showText, PdfFont.Helvetica, 12.0f, gs1type){}
 
 		public GS1DataBarBarcode(string value, float x, float y, float height, GS1DataBarType gs1type,
-			float xDimension, FontSettings font, float fontSize) : this(
+			float xDimension, PdfFont font, float fontSize) : this(
 			value, x, y, height, xDimension, true, font, fontSize, gs1type){}
 
 		private GS1DataBarBarcode(string value, float x, float y, float height, float xDimension,
-			bool showText, FontSettings font, float fontSize, GS1DataBarType gs1type) : base(
+			bool showText, PdfFont font, float fontSize, GS1DataBarType gs1type) : base(
 			value, x, y, height, xDimension, showText, font, fontSize)
 		{
 			_GS1Type = gs1type;
@@ -82,7 +82,7 @@ namespace BelleTor.PageElements.BarCoding
 
 			if (writer.Document.Tag != null)
 			{
-				StartTag(writer);
+				MarkAsBarcode(writer);
 			}
 
 			writer.SetFillColor(Color);
@@ -128,12 +128,12 @@ namespace BelleTor.PageElements.BarCoding
 			int pixelWidth = bars.Length * PixelsPerXDimension;
 			int pixelHeight = 1;
 			byte[] bitmapByteArray =
-				BarCodeElement.GetBytes(
+				BarCodeElement.GetPixelData(
 				bars, PixelsPerXDimension, 1,
 				bars.Length, pixelHeight);
 			// The image y is Y plus its height, so the bars span from Y to Y + barHeight.
 			yPosition += barHeight;
-			writer.DrawArgbImage(X, yPosition, symbolWidth, barHeight,
+			writer.DrawImageStripe(X, yPosition, symbolWidth, barHeight,
 				pixelWidth, pixelHeight, bitmapByteArray);
 
 			if (ShowText)
@@ -162,7 +162,7 @@ namespace BelleTor.PageElements.BarCoding
 					{
 						writer.Write_Tm(X + symbolWidth - Font.GetTextWidth(textLine, FontSize), yPosition);
 					}
-					writer.Write_Tj_(textLine.ToCharArray(), false);
+					writer.ShowText(textLine.ToCharArray(), false);
 					// Each further line sits lineHeight lower.
 					yPosition += lineHeight;
 				}

@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using System;
 using System.Collections;
 using Core.BelleTor.IO;
@@ -17,7 +18,7 @@ namespace BelleTor.PageElements.BarCoding
 			value, x, y, height, 1.0f, showText){}
 
 		public Interleaved25Barcode(string value, float x, float y, float height,
-			FontSettings font, float fontSize) : base(
+			PdfFont font, float fontSize) : base(
 			value, x, y, height, 1.0f, true, font, fontSize){}
 
 		public Interleaved25Barcode(string value, float x, float y, float height, float xDimension) : base(
@@ -28,7 +29,7 @@ namespace BelleTor.PageElements.BarCoding
 			value, x, y, height, xDimension, showText){}
 
 		public Interleaved25Barcode(string value, float x, float y, float height, float xDimension,
-			FontSettings font, float fontSize) : base(
+			PdfFont font, float fontSize) : base(
 			value, x, y, height, xDimension, true, font, fontSize){}
 
 		public override float GetSymbolWidth()
@@ -46,7 +47,7 @@ namespace BelleTor.PageElements.BarCoding
 
 			if (writer.Document.Tag != null)
 			{
-				StartTag(writer);
+				MarkAsBarcode(writer);
 			}
 
 			writer.SetFillColor(Color);
@@ -79,22 +80,22 @@ namespace BelleTor.PageElements.BarCoding
 			{
 				// The text height comes out of Height, so bars and text together keep the
 				// requested height.
-				barHeight -= GetTextHeight(encoder.BytValue, layoutWidth, out textLayout);
+				barHeight -= PrepareBarcodeText(new string(encoder.BytValue), layoutWidth, out textLayout);
 			}
 
 			int pixelWidth = bars.Length * PixelsPerXDimension;
 			int pixelHeight = 1;
 			byte[] bitmapByteArray =
-				BarCodeElement.GetBytes(
+				BarCodeElement.GetPixelData(
 				bars, PixelsPerXDimension, 1,
 				bars.Length, pixelHeight);
-			writer.DrawArgbImage(X, Y + barHeight, symbolWidth, (int)barHeight,
+			writer.DrawImageStripe(X, Y + barHeight, symbolWidth, (int)barHeight,
 				pixelWidth, pixelHeight, bitmapByteArray);
 
 			if (ShowText)
 			{
 				// The text starts right at the bottom of the bars.
-				DrawText(writer, textLayout, Y + barHeight);
+				DrawBarcodeTextAndMarkText(writer, textLayout, Y + barHeight);
 			}
 
 			if (writer.Document.Tag != null)

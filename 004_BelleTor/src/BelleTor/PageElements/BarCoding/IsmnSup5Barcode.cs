@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using System;
 using Core.BelleTor.IO;
 

@@ -26,7 +26,7 @@ namespace BelleTor.PageElements.BarCoding
 		private float rowHeight;
 		private bool showText;
 		private Color2 textColor = GrayColor.Black;
-		private FontSettings font = FontSettings.Helvetica;
+		private PdfFont font = PdfFont.Helvetica;
 		private HorizontalAlignment textAlign = HorizontalAlignment.Center;
 		private float fontSize = 12;
 		private Color2 color = GrayColor.Black;
@@ -41,23 +41,23 @@ namespace BelleTor.PageElements.BarCoding
 
 		#region Constructors
 		
-		public StackedGS1DataBarBarcode(string value, float x, float y, float rowHeight, StackedGS1DataBarType gs1type):this(value, x, y, rowHeight, 1.5f, true, FontSettings.Helvetica, 12, gs1type){}
+		public StackedGS1DataBarBarcode(string value, float x, float y, float rowHeight, StackedGS1DataBarType gs1type):this(value, x, y, rowHeight, 1.5f, true, PdfFont.Helvetica, 12, gs1type){}
 
-		public StackedGS1DataBarBarcode(string value, float x, float y, float rowHeight, StackedGS1DataBarType gs1type, bool showText):this(value, x, y, rowHeight, 1.5f, showText, FontSettings.Helvetica, 12, gs1type){}
+		public StackedGS1DataBarBarcode(string value, float x, float y, float rowHeight, StackedGS1DataBarType gs1type, bool showText):this(value, x, y, rowHeight, 1.5f, showText, PdfFont.Helvetica, 12, gs1type){}
 
-		public StackedGS1DataBarBarcode(string value, float x, float y, float rowHeight, StackedGS1DataBarType gs1type, FontSettings font, float fontSize):this(value, x, y, rowHeight, 1.5f, true, font, fontSize, gs1type){}
+		public StackedGS1DataBarBarcode(string value, float x, float y, float rowHeight, StackedGS1DataBarType gs1type, PdfFont font, float fontSize):this(value, x, y, rowHeight, 1.5f, true, font, fontSize, gs1type){}
 		
-		public StackedGS1DataBarBarcode(string value, float x, float y, float rowHeight, StackedGS1DataBarType gs1type, float xDimension):this(value, x, y, rowHeight, xDimension, true, FontSettings.Helvetica, 12, gs1type){}
+		public StackedGS1DataBarBarcode(string value, float x, float y, float rowHeight, StackedGS1DataBarType gs1type, float xDimension):this(value, x, y, rowHeight, xDimension, true, PdfFont.Helvetica, 12, gs1type){}
 
-		public StackedGS1DataBarBarcode(string value, float x, float y, float rowHeight, StackedGS1DataBarType gs1type, float xDimension, bool showText):this(value, x, y, rowHeight, xDimension, showText, FontSettings.Helvetica, 12, gs1type){}
+		public StackedGS1DataBarBarcode(string value, float x, float y, float rowHeight, StackedGS1DataBarType gs1type, float xDimension, bool showText):this(value, x, y, rowHeight, xDimension, showText, PdfFont.Helvetica, 12, gs1type){}
 
-		public StackedGS1DataBarBarcode(string value, float x, float y, float rowHeight, StackedGS1DataBarType gs1type, float xDimension, FontSettings font, float fontSize):this(value, x, y, rowHeight, xDimension, true, font, fontSize, gs1type){}
+		public StackedGS1DataBarBarcode(string value, float x, float y, float rowHeight, StackedGS1DataBarType gs1type, float xDimension, PdfFont font, float fontSize):this(value, x, y, rowHeight, xDimension, true, font, fontSize, gs1type){}
 		
 		/// <summary>
 		/// The public constructors default xDimension to 1.5, showText to true, and the font to
 		/// Helvetica at 12.
 		/// </summary>
-		private StackedGS1DataBarBarcode(string value, float x, float y, float rowHeight, float xDimension, bool showText, FontSettings font, float fontSize, StackedGS1DataBarType gs1type)
+		private StackedGS1DataBarBarcode(string value, float x, float y, float rowHeight, float xDimension, bool showText, PdfFont font, float fontSize, StackedGS1DataBarType gs1type)
 		{
 			SetStrokeWidth(3);
 			this.value = value;
@@ -199,7 +199,7 @@ namespace BelleTor.PageElements.BarCoding
         /// Get or set the Font used for the text
         /// </summary>
         /// ----------------------------------------------------------------------------------------
-		public FontSettings Font
+		public PdfFont Font
         {
             get{return font;}
 			set{font = value;}
@@ -381,12 +381,12 @@ namespace BelleTor.PageElements.BarCoding
 						rowHeight = RowHeight + 2;
 					else
 						rowHeight = RowHeight;
-					byte[] imgdata = BarCodeElement.CreateImage(code[i], PixelsPerXDimension, 1, code[i].Length, SymbolHeight);
+					byte[] imgdata = BarCodeElement.GetPixelData(code[i], PixelsPerXDimension, 1, code[i].Length, SymbolHeight);
 					// ExpandedStacked rows can differ in length, so each row uses its own width.
 					// Other types stretch every row to the first row's width.
 					if (gs1type == StackedGS1DataBarType.ExpandedStacked)
 						tmpWidth = code[i].Length * XDimension;
-					writer.DrawBitmap(X, currentY += rowHeight, tmpWidth, rowHeight, SymbolWidth, SymbolHeight, imgdata);
+					writer.DrawImageStripe(X, currentY += rowHeight, tmpWidth, rowHeight, SymbolWidth, SymbolHeight, imgdata);
 
 				}
 				else
@@ -397,10 +397,10 @@ namespace BelleTor.PageElements.BarCoding
 					rowHeight = gs1Code.SeperatorHeight * XDimension;
 					int SymbolWidth = code[i].Length/ gs1Code.SeperatorHeight;
 					int SymbolHeight = gs1Code.SeperatorHeight;
-					byte[] imgdata = BarCodeElement.CreateImage(code[i], PixelsPerXDimension, PixelsPerXDimension, code[i].Length/ gs1Code.SeperatorHeight, SymbolHeight);
+					byte[] imgdata = BarCodeElement.GetPixelData(code[i], PixelsPerXDimension, PixelsPerXDimension, code[i].Length/ gs1Code.SeperatorHeight, SymbolHeight);
 					// The pixel size is scaled by PixelsPerXDimension in both directions to match
 					// the image built just above.
-					writer.DrawBitmap(X, currentY += rowHeight, width, rowHeight, SymbolWidth* PixelsPerXDimension, SymbolHeight * PixelsPerXDimension, imgdata);
+					writer.DrawImageStripe(X, currentY += rowHeight, width, rowHeight, SymbolWidth* PixelsPerXDimension, SymbolHeight * PixelsPerXDimension, imgdata);
 				}
 			}
 
@@ -430,7 +430,7 @@ namespace BelleTor.PageElements.BarCoding
 							writer.Write_Tm(X + width - Font.GetTextWidth(line, FontSize), currentY );
 							break;
 					}
-					writer.Write_Tj_(line.ToCharArray(), false );
+					writer.ShowText(line.ToCharArray(), false );
 					// Lines are spaced one unwrapped line height apart.
 					currentY +=  unwrappedLineHeight;
 				}

@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using System.Collections;
 using Barcodes;
 using Core.BelleTor.IO;
@@ -74,6 +75,62 @@ namespace BelleTor.PageElements.BarCoding
             return Y + (XDimension * 12 * 0.72f);
         }
 
+        /// <summary>
+        /// Draws the symbol TopLineHeight() below Y with the given line of text above it, keeping
+        /// the barcode's marked content open over both unless a subclass closes it itself.
+        /// </summary>
+        internal void DrawBelowTopLine(ContentWriter writer, string text, System.Action drawSymbol)
+        {
+            bool endTag = IsEndTag;
+            IsEndTag = true;
+            float top = Y;
+            Y = top + TopLineHeight();
+            try
+            {
+                drawSymbol();
+            }
+            finally
+            {
+                Y = top;
+            }
+            // The symbol's digits leave a text object open; it is closed before the next one opens.
+            writer.SetGraphicsMode();
+            writer.SetTextMode();
+            writer.SetFont(PdfFont.Helvetica, TopLineHeight() * 0.75f);
+            writer.Write_Tm(X + XDimension * 11, top + TopLineHeight() * 0.75f);
+            writer.ShowText(text.ToCharArray(), 0, text.Length, false);
+            writer.SetGraphicsMode();
+            IsEndTag = endTag;
+            if (writer.Document.Tag != null && !endTag)
+            {
+                Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);
+            }
+        }
+
+        /// <summary>
+        /// Height of a line of text above the bars: the digits' font size (12 modules).
+        /// </summary>
+        internal float TopLineHeight()
+        {
+            return ScaledFontSize();
+        }
+
+        /// <summary>
+        /// The digits of a number written with hyphens, spaces or a prefix.
+        /// </summary>
+        internal static string DigitsOf(string value)
+        {
+            System.Text.StringBuilder digits = new System.Text.StringBuilder();
+            foreach (char c in value)
+            {
+                if (char.IsDigit(c))
+                {
+                    digits.Append(c);
+                }
+            }
+            return digits.ToString();
+        }
+
         internal void DrawCenterGuardBars(ContentWriter writer, char[] message, float refX, float w)
         {
             writer.SetGraphicsMode();
@@ -116,25 +173,25 @@ namespace BelleTor.PageElements.BarCoding
         internal void DrawFiveDigitText(ContentWriter writer, char[] message, float refX, float refY)
         {
             writer.SetTextMode();
-            writer.SetFont(FontSettings.CourierBold, ScaledFontSize());
+            writer.SetFont(PdfFont.CourierBold, ScaledFontSize());
             writer.Write_Tm(refX, DigitBaselineY() + refY);
             // Writes exactly five characters, so the message must hold at least five.
-            writer.Write_Tj_(message, 0, 5, false);
+            writer.ShowText(message, 0, 5, false);
         }
 
         internal void DrawTwoDigitText(ContentWriter writer, char[] message, float refX, float refY)
         {
             writer.SetTextMode();
-            writer.SetFont(FontSettings.CourierBold, ScaledFontSize());
+            writer.SetFont(PdfFont.CourierBold, ScaledFontSize());
             writer.Write_Tm(refX, DigitBaselineY() + refY);
-            writer.WriteText(message, 0, 2, false);
+            writer.ShowText(message, 0, 2, false);
         }
 
         internal void DrawTextObject(ContentWriter writer, TextLayout2 textBlock, float refX, float refY)
         {
             writer.SetTextMode();
             textBlock.InsertText();
-            textBlock.Draw(writer, refX, refY, TextAlign.Left, Color, false, false);
+            textBlock.Draw(writer, refX, refY, TextAlignment.Left, Color, false, false);
         }
     }
 }

@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using System;
 using System.Collections;
 using Core.BelleTor.IO;
@@ -40,7 +41,7 @@ namespace BelleTor.PageElements.BarCoding
 			
 			if(writer.Document.Tag != null)
 			{
-				BeginBarCodeTag(writer);
+				MarkAsBarcode(writer);
 			}
 
 			writer.SetFillColor(Color);
@@ -63,9 +64,9 @@ namespace BelleTor.PageElements.BarCoding
 				
 				int symbolWidth = 95*PixelsPerXDimension;
 				int symbolHeight = 1;
-				byte[] imgdata = BarCodeElement.CreateImage(encodedLeftData, PixelsPerXDimension, 1, encodedLeftData.Length, symbolHeight);
+				byte[] imgdata = BarCodeElement.GetPixelData(encodedLeftData, PixelsPerXDimension, 1, encodedLeftData.Length, symbolHeight);
 				
-				writer.DrawBitmap(this.X+XDimension*8,
+				writer.DrawImageStripe(this.X+XDimension*8,
 					this.Y+smallTickHeight,
 					95 * XDimension,
 					smallTickHeight,
@@ -74,9 +75,9 @@ namespace BelleTor.PageElements.BarCoding
 					imgdata);
 
 				BitArray encodedRightData = upcEanCode.MaskRightHalf(encodedData);
-				imgdata = BarCodeElement.CreateImage(encodedRightData, PixelsPerXDimension, 1, encodedRightData.Length, symbolHeight);
+				imgdata = BarCodeElement.GetPixelData(encodedRightData, PixelsPerXDimension, 1, encodedRightData.Length, symbolHeight);
 
-				writer.DrawBitmap(this.X+XDimension*8,
+				writer.DrawImageStripe(this.X+XDimension*8,
 					this.Y+tickHeight,
 					95 * XDimension,
 					tickHeight,
@@ -117,24 +118,24 @@ namespace BelleTor.PageElements.BarCoding
 
 			float x = this.X;
 
-			writer.SetFont(FontSettings.CourierBold, fontSize*0.75f);
+			writer.SetFont(PdfFont.CourierBold, fontSize*0.75f);
 			writer.Write_Tm(x, y );
-			writer.Write_Tj_(valueWithCheckdigit, 0, 1, false );
+			writer.ShowText(valueWithCheckdigit, 0, 1, false );
 			x += XDimension * 18;
 
-			writer.SetFont(FontSettings.CourierBold, fontSize);
+			writer.SetFont(PdfFont.CourierBold, fontSize);
 
 			writer.Write_Tm(x, y );
-			writer.Write_Tj_(valueWithCheckdigit, 1, 5, false );
+			writer.ShowText(valueWithCheckdigit, 1, 5, false );
 			x += XDimension * 39;
 			
 			writer.Write_Tm(x, y );
-			writer.Write_Tj_(valueWithCheckdigit, 6, 5, false );
+			writer.ShowText(valueWithCheckdigit, 6, 5, false );
 			x += XDimension * 48;
 			
-			writer.SetFont(FontSettings.CourierBold, fontSize*0.75f);
+			writer.SetFont(PdfFont.CourierBold, fontSize*0.75f);
 			writer.Write_Tm(x, y );
-			writer.Write_Tj_(valueWithCheckdigit, 11, 1, false );
+			writer.ShowText(valueWithCheckdigit, 11, 1, false );
 
 		}
 		#endregion

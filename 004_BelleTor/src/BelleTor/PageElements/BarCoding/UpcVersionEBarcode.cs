@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using System;
 using System.Collections;
 using Core.BelleTor.IO;
@@ -40,7 +41,7 @@ namespace BelleTor.PageElements.BarCoding
 			
 			if(writer.Document.Tag != null)
 			{
-				BeginBarCodeTag(writer);
+				MarkAsBarcode(writer);
 			}
 
 			writer.SetFillColor(Color);
@@ -62,9 +63,9 @@ namespace BelleTor.PageElements.BarCoding
 				
 				int symbolWidth = 51*PixelsPerXDimension;
 				int symbolHeight = 1;
-				byte[] imgdata = BarCodeElement.CreateImage(encodedLeftData, PixelsPerXDimension, 1, encodedLeftData.Length, symbolHeight);
+				byte[] imgdata = BarCodeElement.GetPixelData(encodedLeftData, PixelsPerXDimension, 1, encodedLeftData.Length, symbolHeight);
 				
-				writer.DrawBitmap(this.X+XDimension*8,
+				writer.DrawImageStripe(this.X+XDimension*8,
 					this.Y+smallTickHeight,
 					51 * XDimension,
 					smallTickHeight,
@@ -73,9 +74,9 @@ namespace BelleTor.PageElements.BarCoding
 					imgdata);
 
 				BitArray encodedRightData = upcEanCode.MaskRightHalf(encodedData);
-				imgdata = BarCodeElement.CreateImage(encodedRightData, PixelsPerXDimension, 1, encodedRightData.Length, symbolHeight);
+				imgdata = BarCodeElement.GetPixelData(encodedRightData, PixelsPerXDimension, 1, encodedRightData.Length, symbolHeight);
 
-				writer.DrawBitmap(this.X+XDimension*8,
+				writer.DrawImageStripe(this.X+XDimension*8,
 					this.Y+tickHeight,
 					51 * XDimension,
 					tickHeight,
@@ -115,20 +116,20 @@ namespace BelleTor.PageElements.BarCoding
 
 			float x = this.X;
 
-			writer.SetFont(FontSettings.CourierBold, fontSize*0.75f);
+			writer.SetFont(PdfFont.CourierBold, fontSize*0.75f);
 			writer.Write_Tm( x, y );
-			writer.Write_Tj_( valueWithCheckdigit, 0, 1, false );
+			writer.ShowText( valueWithCheckdigit, 0, 1, false );
 			x += XDimension * 11;
 
-			writer.SetFont(FontSettings.CourierBold, fontSize);
+			writer.SetFont(PdfFont.CourierBold, fontSize);
 
 			writer.Write_Tm( x , y );
-			writer.Write_Tj_( valueWithCheckdigit, 1, 6, false );
+			writer.ShowText( valueWithCheckdigit, 1, 6, false );
 			x += XDimension * 50;
 			
-			writer.SetFont(FontSettings.CourierBold, fontSize*0.75f);
+			writer.SetFont(PdfFont.CourierBold, fontSize*0.75f);
 			writer.Write_Tm( x, y );
-			writer.Write_Tj_( valueWithCheckdigit, 7, 1, false );
+			writer.ShowText( valueWithCheckdigit, 7, 1, false );
 		}
 		
 		#endregion

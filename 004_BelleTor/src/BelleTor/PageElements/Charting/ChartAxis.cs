@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using System;
 using System.Collections;
 using BelleTor.PageElements.Charting.Axes;
@@ -41,7 +42,7 @@ namespace BelleTor.PageElements.Charting
 
 		private Color2 lineColor = GrayColor.Black;
 
-		private LineStyle lineStyle = LineStyle.Solid;
+		private DashPattern lineStyle = DashPattern.Solid;
 
 		private float lineWidth = 1f;
 
@@ -73,7 +74,7 @@ namespace BelleTor.PageElements.Charting
 			}
 		}
 
-		public LineStyle LineStyle
+		public DashPattern LineStyle
 		{
 			get
 			{

@@ -44,3 +44,17 @@ namespace BelleTor.PageElements.Charting
         OutsideWithConnectors
     }
 }
+
+namespace BelleTor.PageElements.Charting
+{
+    /// <summary>
+    /// Where a series name is drawn in its box; Below is 0 and so the default of a label made
+    /// from its text alone. None draws nothing.
+    /// </summary>
+    internal enum SeriesNameDisplay
+    {
+        Below,
+        Above,
+        None
+    }
+}

@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using System;
 using System.ComponentModel;
 using Core.BelleTor.IO;
@@ -11,7 +12,7 @@ namespace BelleTor.PageElements.Charting
 	/// </summary>
 	internal abstract class ChartLabelBase
 	{
-		private FontSettings font;
+		private PdfFont font;
 
 		private float fontSize;
 
@@ -38,7 +39,7 @@ namespace BelleTor.PageElements.Charting
 
 		private ChartTextAlign align = ChartTextAlign.Auto;
 
-		public FontSettings Font
+		public PdfFont Font
 		{
 			get
 			{
@@ -367,7 +368,7 @@ namespace BelleTor.PageElements.Charting
 			}
 			// This uses the configured Position, not the resolved one, so Auto position with Auto
 			// alignment gives left alignment.
-			TextAlign textAlign = GetTextAlign(position);
+			TextAlignment textAlign = GetTextAlign(position);
 			textLines.Draw(writer, labelX, labelY, textAlign, color, null, 0f, false, false, false);
 			writer.ResetDimensions();
 		}
@@ -376,7 +377,7 @@ namespace BelleTor.PageElements.Charting
 		/// An explicit alignment wins. Under Auto, Above, Below and Center give centered text, Left
 		/// gives right-aligned text, and anything else gives left-aligned text.
 		/// </summary>
-		private TextAlign GetTextAlign(ChartLabelPosition labelPosition)
+		private TextAlignment GetTextAlign(ChartLabelPosition labelPosition)
 		{
 			switch (align)
 			{
@@ -386,24 +387,24 @@ namespace BelleTor.PageElements.Charting
 				case ChartLabelPosition.Above:
 				case ChartLabelPosition.Below:
 				case ChartLabelPosition.Center:
-					return TextAlign.Center;
+					return TextAlignment.Center;
 				default:
 					if (labelPosition == ChartLabelPosition.Left)
 					{
-						return TextAlign.Right;
+						return TextAlignment.Right;
 					}
-					return TextAlign.Left;
+					return TextAlignment.Left;
 				}
 			case ChartTextAlign.Left:
-				return TextAlign.Left;
+				return TextAlignment.Left;
 			case ChartTextAlign.Right:
-				return TextAlign.Right;
+				return TextAlignment.Right;
 			case ChartTextAlign.Center:
-				return TextAlign.Center;
+				return TextAlignment.Center;
 			case ChartTextAlign.Justify:
-				return TextAlign.Justify;
+				return TextAlignment.Justify;
 			default:
-				return TextAlign.Left;
+				return TextAlignment.Left;
 			}
 		}
 
@@ -516,7 +517,7 @@ namespace BelleTor.PageElements.Charting
 					x -= textWidth;
 					break;
 				}
-				TextAlign textAlign = GetTextAlign(labelPosition);
+				TextAlignment textAlign = GetTextAlign(labelPosition);
 				textLines.Draw(writer, x, y, textAlign, color, null, 0f, false, false, false);
 				writer.ResetDimensions();
 			}
@@ -526,7 +527,7 @@ namespace BelleTor.PageElements.Charting
 				writer.SetDimensionsSimpleRotate(x, y, labelAngle);
 				x -= textWidth / 2f;
 				y -= textHeight / 2f;
-				TextAlign centerAlign = GetTextAlign(position);
+				TextAlignment centerAlign = GetTextAlign(position);
 				textLines.Draw(writer, x, y, centerAlign, color, null, 0f, false, false, false);
 				writer.ResetDimensions();
 			}

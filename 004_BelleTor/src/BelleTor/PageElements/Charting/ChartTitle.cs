@@ -14,7 +14,7 @@ namespace BelleTor.PageElements.Charting{
 
 		string text;
 	
-		FontSettings font;
+		PdfFont font;
 
 		float fontSize;
 
@@ -70,7 +70,7 @@ namespace BelleTor.PageElements.Charting{
 		/// <param name="title">Title</param>
 		/// <param name="font">Font to use to draw title.</param>
 		/// <param name="fontSize">Font size.</param>
-		public ChartTitle(string title, FontSettings font, float fontSize){
+		public ChartTitle(string title, PdfFont font, float fontSize){
 			text=title;
 			this.font=font;
 			this.fontSize=fontSize;
@@ -83,7 +83,7 @@ namespace BelleTor.PageElements.Charting{
 		/// <param name="font">Font to use to draw title.</param>
 		/// <param name="fontSize">Font size.</param>
 		/// <param name="textColor">Color of the title.</param>
-		public ChartTitle(string title, FontSettings font, float fontSize,Color2 textColor){
+		public ChartTitle(string title, PdfFont font, float fontSize,Color2 textColor){
 			text=title;
 			this.font=font;
 			this.fontSize=fontSize;
@@ -117,7 +117,7 @@ namespace BelleTor.PageElements.Charting{
 		/// <summary>
 		/// Gets or sets the font that is used to draw the Title.
 		/// </summary>
-		public FontSettings Font{
+		public PdfFont Font{
 			get{
 				return font;
 			}
@@ -242,10 +242,10 @@ namespace BelleTor.PageElements.Charting{
 								  {
 
 									  if(IsMeasuring){
-										  textLines.Draw(writer,c.X+c.LeftPadding+leftPadding,c.Y+c.TopPadding+topFromChart,TextAlign.Left,textColor,null,0,false,false,false);
+										  textLines.Draw(writer,c.X+c.LeftPadding+leftPadding,c.Y+c.TopPadding+topFromChart,TextAlignment.Left,textColor,null,0,false,false,false);
 									  }
 									  else{
-										  textLines.Draw(writer,c.X+c.LeftPadding+leftPadding,c.Y+c.TopPadding+topFromChart+this.topPadding,TextAlign.Left,textColor,null,0,false,false,false);
+										  textLines.Draw(writer,c.X+c.LeftPadding+leftPadding,c.Y+c.TopPadding+topFromChart+this.topPadding,TextAlignment.Left,textColor,null,0,false,false,false);
 
 									  }
 								  }
@@ -253,12 +253,12 @@ namespace BelleTor.PageElements.Charting{
 
 									  if(IsMeasuring){
 										  textLines.Draw(writer,c.X+c.LeftPadding+leftPadding,c.Y+c.Height-(topFromChart+elementHeight+c.BottomPadding),
-											  TextAlign.Left,textColor,null,0,false,false,false);
+											  TextAlignment.Left,textColor,null,0,false,false,false);
 									  }
 									  else{
 
 										  textLines.Draw(writer,c.X+c.LeftPadding+leftPadding,c.Y+c.Height-(topFromChart+elementHeight+c.BottomPadding+this.bottomPadding),
-											  TextAlign.Left,textColor,null,0,false,false,false);
+											  TextAlignment.Left,textColor,null,0,false,false,false);
 									  }
 								  }
 
@@ -269,22 +269,22 @@ namespace BelleTor.PageElements.Charting{
 									if(location==LevelCode.ChartTop)
 									{
 										if(IsMeasuring){
-											textLines.Draw(writer,c.X+c.LeftPadding+leftPadding,c.Y+c.TopPadding+topFromChart,TextAlign.Center,textColor,null,0,false,false,false);
+											textLines.Draw(writer,c.X+c.LeftPadding+leftPadding,c.Y+c.TopPadding+topFromChart,TextAlignment.Center,textColor,null,0,false,false,false);
 										}
 										else{
-											textLines.Draw(writer,c.X+c.LeftPadding+leftPadding,c.Y+c.TopPadding+topFromChart+this.topPadding,TextAlign.Center,textColor,null,0,false,false,false);
+											textLines.Draw(writer,c.X+c.LeftPadding+leftPadding,c.Y+c.TopPadding+topFromChart+this.topPadding,TextAlignment.Center,textColor,null,0,false,false,false);
 
 										}
 									}										
 									else{
 										if(IsMeasuring){
 											textLines.Draw(writer,c.X+c.LeftPadding+leftPadding,c.Y+c.Height-(topFromChart+elementHeight+c.BottomPadding),
-												TextAlign.Center,textColor,null,0,false,false,false);
+												TextAlignment.Center,textColor,null,0,false,false,false);
 										}
 										else{
 
 											textLines.Draw(writer,c.X+c.LeftPadding+leftPadding,c.Y+c.Height-(topFromChart+elementHeight+c.BottomPadding+this.bottomPadding),
-												TextAlign.Center,textColor,null,0,false,false,false);
+												TextAlignment.Center,textColor,null,0,false,false,false);
 										}
 									}
 
@@ -295,10 +295,10 @@ namespace BelleTor.PageElements.Charting{
 								   if(location==LevelCode.ChartTop)
 								   {
 									   if(IsMeasuring){
-										   textLines.Draw(writer,c.X+c.LeftPadding+leftPadding,c.Y+c.TopPadding+topFromChart,TextAlign.Right,textColor,null,0,false,false,false);
+										   textLines.Draw(writer,c.X+c.LeftPadding+leftPadding,c.Y+c.TopPadding+topFromChart,TextAlignment.Right,textColor,null,0,false,false,false);
 									   }
 									   else{
-										   textLines.Draw(writer,c.X+c.LeftPadding+leftPadding,c.Y+c.TopPadding+topFromChart+this.topPadding,TextAlign.Right,textColor,null,0,false,false,false);
+										   textLines.Draw(writer,c.X+c.LeftPadding+leftPadding,c.Y+c.TopPadding+topFromChart+this.topPadding,TextAlignment.Right,textColor,null,0,false,false,false);
 
 									   }
 								   }										
@@ -306,12 +306,12 @@ namespace BelleTor.PageElements.Charting{
 
 									   if(IsMeasuring){
 										   textLines.Draw(writer,c.X+c.LeftPadding+leftPadding,c.Y+c.Height-(topFromChart+elementHeight+c.BottomPadding),
-											   TextAlign.Right,textColor,null,0,false,false,false);
+											   TextAlignment.Right,textColor,null,0,false,false,false);
 									   }
 									   else{
 
 										   textLines.Draw(writer,c.X+c.LeftPadding+leftPadding,c.Y+c.Height-(topFromChart+elementHeight+c.BottomPadding+this.bottomPadding),
-											   TextAlign.Right,textColor,null,0,false,false,false);
+											   TextAlignment.Right,textColor,null,0,false,false,false);
 									   }
 								   }
 
@@ -325,7 +325,7 @@ namespace BelleTor.PageElements.Charting{
 		/// neither Left nor Right stay centred.
 		/// </summary>
 		void DrawHorizontal(Core.BelleTor.IO.ContentWriter writer,float x, float y,float width){
-			TextAlign textAlign=TextAlign.Center;
+			TextAlignment textAlign=TextAlignment.Center;
 
 			if(elementWidth==1000000.0f){
 				textLines=this.font.GetTextLines(this.text.ToCharArray(),width-leftPadding-rightPadding, this.elementHeight, fontSize);
@@ -335,11 +335,11 @@ namespace BelleTor.PageElements.Charting{
 			}
 
 			if((int)align==0)
-				textAlign=TextAlign.Left;
+				textAlign=TextAlignment.Left;
 			if(align==Graphics.BelleTor.HorizontalAlignment.Right)
-				textAlign=TextAlign.Right;
+				textAlign=TextAlignment.Right;
 			if(align==Graphics.BelleTor.HorizontalAlignment.Center)
-				textAlign=TextAlign.Center;
+				textAlign=TextAlignment.Center;
 
 			textLines.Draw(writer,x,y,textAlign,textColor,null,0,false,false,false);
 		}
@@ -352,16 +352,16 @@ namespace BelleTor.PageElements.Charting{
 		/// </summary>
 		void DrawVertical(Core.BelleTor.IO.ContentWriter writer,float x, float y,float height)
 		{
-			TextAlign textAlign=TextAlign.Center;
+			TextAlignment textAlign=TextAlignment.Center;
 
 			if((int)align==0)
-				textAlign=TextAlign.Left;
+				textAlign=TextAlignment.Left;
 
 			if(align==Graphics.BelleTor.HorizontalAlignment.Right)
-				textAlign=TextAlign.Right;
+				textAlign=TextAlignment.Right;
 
 			if(align==Graphics.BelleTor.HorizontalAlignment.Center)
-				textAlign=TextAlign.Center;
+				textAlign=TextAlignment.Center;
 
 			if(elementWidth==1000000.0f){
 				textBlock=new TextBlockElement(text,x,y,height-leftPadding-rightPadding,elementHeight,font,fontSize,textAlign,textColor);

@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using Core.BelleTor.IO;
 using BelleTor.PageElements.Charting.Axes;
 using Levels;
@@ -68,7 +69,7 @@ internal class ChartTitleCollection
     /// <param name="cos">Canvas object.</param>
     /// <param name="plotArea">PlotArea object.</param>
     /// <param name="axis">YAxis object.</param>
-    internal void LayoutYAxisTitles(ContentWriter cos, PlotArea2 plotArea, ValueAxis axis)
+    internal void LayoutYAxisTitles(ContentWriter cos, PlotArea plotArea, ValueAxis axis)
     {
         // Running offset handed to each title: the sum of TitleHeight of the titles already drawn,
         // so each one is placed past the previous ones.
@@ -163,7 +164,7 @@ internal class ChartTitleCollection
     /// <param name="cos">Canvas object.</param>
     /// <param name="plotArea">PlotArea object.</param>
     /// <param name="axis">XAxis object.</param>
-    internal void LayoutXAxisTitles(ContentWriter cos, PlotArea2 plotArea, CategoryAxis axis)
+    internal void LayoutXAxisTitles(ContentWriter cos, PlotArea plotArea, CategoryAxis axis)
     {
         float titleHeight = 0f;
         CategoryAxisTitlePosition axisTitlePosition = axis.TitlePosition;
@@ -254,7 +255,7 @@ internal class ChartTitleCollection
     /// <param name="plotArea">PlotArea object.</param>
     /// <param name="axis">Level of the titles.</param>
     /// <param name="outerRadius">Outer radius of the polar plotArea</param>
-    internal void DrawTitlesReversed(ContentWriter cos, PlotArea2 plotArea, LevelCode axis, float outerRadius)
+    internal void DrawTitlesReversed(ContentWriter cos, PlotArea plotArea, LevelCode axis, float outerRadius)
     {
         // Offsets start at 0 for the last title and grow toward the first one.
         float titleHeight = 0f;
@@ -271,7 +272,7 @@ internal class ChartTitleCollection
     /// <summary>
     /// Forward counterpart of DrawTitlesReversed: the first title gets offset 0.
     /// </summary>
-    internal void DrawTitles(ContentWriter cos, PlotArea2 plotArea, LevelCode axis, float outerRadius)
+    internal void DrawTitles(ContentWriter cos, PlotArea plotArea, LevelCode axis, float outerRadius)
     {
         float titleHeight = 0f;
         //Draw starting from forward direction

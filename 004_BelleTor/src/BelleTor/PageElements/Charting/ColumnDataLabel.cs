@@ -1,10 +1,11 @@
+using Graphics.BelleTor;
 namespace BelleTor.PageElements.Charting
 {
 	/// <summary>
-	/// Derives from the DataLabel in the global namespace, not the one in this namespace. It adds a
+	/// A DataLabel that adds a
 	/// baseline location and has no percentage constructor.
 	/// </summary>
-	internal class ColumnDataLabel : global::DataLabel
+	internal class ColumnDataLabel : DataLabel
 	{
 		private ChartTextBaseline location = ChartTextBaseline.Default;
 
@@ -23,7 +24,7 @@ namespace BelleTor.PageElements.Charting
 		{
 		}
 
-		public ColumnDataLabel(FontSettings font, float fontSize, Color2 color, bool showValue)
+		public ColumnDataLabel(PdfFont font, float fontSize, Color2 color, bool showValue)
 			: base(font, fontSize, color, showValue)
 		{
 		}

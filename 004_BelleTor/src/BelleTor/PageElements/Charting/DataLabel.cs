@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 namespace BelleTor.PageElements.Charting
 {
 	/// <summary>
@@ -44,7 +45,7 @@ namespace BelleTor.PageElements.Charting
 		/// Only ShowValue can be set here. A null font or color, or a size of zero or less, is
 		/// filled later by ApplyDefaults.
 		/// </summary>
-		public DataLabel(FontSettings font, float fontSize, Color2 color, bool showValue)
+		public DataLabel(PdfFont font, float fontSize, Color2 color, bool showValue)
 		{
 			base.Font = font;
 			base.FontSize = fontSize;

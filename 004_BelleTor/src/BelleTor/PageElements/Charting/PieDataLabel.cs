@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 namespace BelleTor.PageElements.Charting
 {
 	/// <summary>
@@ -30,7 +31,7 @@ namespace BelleTor.PageElements.Charting
 		{
 		}
 
-		public PieDataLabel(FontSettings font, float fontSize, Color2 color, bool showValue)
+		public PieDataLabel(PdfFont font, float fontSize, Color2 color, bool showValue)
 			: base(font, fontSize, color, showValue)
 		{
 		}

@@ -1,8 +1,9 @@
+using Graphics.BelleTor;
 using Core.BelleTor.IO;
 namespace BelleTor.PageElements.Charting{
 	internal abstract class TickLineStyle{
 
-		private LineStyle lineStyle;
+		private DashPattern lineStyle;
 		/// <summary>
 		/// Interval, width and length start at -1 until assigned; ApplyLineStyle passes width and
 		/// color on unchanged.
@@ -30,7 +31,7 @@ namespace BelleTor.PageElements.Charting{
 		}
 
 		/// <summary>Gets or sets the style of the gridline.</summary>
-		public LineStyle LineStyle{
+		public DashPattern LineStyle{
 			get{
 				return this.lineStyle;
 			}
@@ -87,7 +88,7 @@ namespace BelleTor.PageElements.Charting{
 			a.SetLineWidth(this.width);
 			a.SetStrokeColor(this.color);
 			a.SetLineStyle(this.lineStyle);
-			a.SetLineCap(LineCap.Butt);
+			a.SetLineCap(LineCapStyle.Butt);
 		}
 
 		

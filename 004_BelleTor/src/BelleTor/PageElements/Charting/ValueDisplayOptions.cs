@@ -1,9 +1,10 @@
+using Graphics.BelleTor;
 namespace BelleTor.PageElements.Charting;
 
 /// <summary>
 /// This class defines which values are shown.
 /// </summary>
-internal class ValueDisplayOptions : LabelOptionsBase
+internal class ValueDisplayOptions : ChartLabelBase
 {
     /// <summary>
     /// Flags not passed to a constructor keep the bool default of false.

@@ -10,7 +10,7 @@ namespace Core.BelleTor.Merger{
       /// <summary>
       /// Gets or sets a value indicating the way digital signatures should be treated after merge.
       /// </summary>
-      public DigitalSignatureAction DigitalSignatures {
+      public global::BelleTor.Forms.OutputMode DigitalSignatures {
          get {
             return this.digitalSignatures;
          }
@@ -34,13 +34,13 @@ namespace Core.BelleTor.Merger{
       }
 
       /// <summary>
-      /// Gets an instance of MergeSignatureOptions with the DigitalSignatures property set to DigitalSignatureAction.Retain.
+      /// Gets an instance of MergeSignatureOptions with the DigitalSignatures property set to global::BelleTor.Forms.OutputMode.Retain.
       /// </summary>
       public static Core.BelleTor.Merger.MergeSignatureOptions RetainDigitalSignatures {
          get {
             // The only preset that keeps signatures; the default is Remove.
             var localOutput = new Core.BelleTor.Merger.MergeSignatureOptions();
-            localOutput.DigitalSignatures = DigitalSignatureAction.Retain;
+            localOutput.DigitalSignatures = global::BelleTor.Forms.OutputMode.Retain;
             return localOutput;
          }
       }
@@ -59,7 +59,7 @@ namespace Core.BelleTor.Merger{
       // Fields
       //
 
-      private DigitalSignatureAction digitalSignatures = DigitalSignatureAction.Remove;
+      private global::BelleTor.Forms.OutputMode digitalSignatures = global::BelleTor.Forms.OutputMode.Remove;
 
    }
 }

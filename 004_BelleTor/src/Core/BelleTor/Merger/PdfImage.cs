@@ -112,7 +112,7 @@ internal class PdfImage
                 // Attempt to interpret and apply transparency mask from a PDF image
                 PdfImage maskImage = new PdfImage(softMaskStream);
                 if (maskImage.width > 0 && maskImage.height > 0
-                    && (long)maskImage.width * maskImage.height <= System.Array.MaxLength
+                    && (long)maskImage.width * maskImage.height <= 0x7FFFFFC7
                     && maskImage.TryCreateExtractor())
                 {
                     maskImage.ImageExtractor.Decode(maskImage);
@@ -122,11 +122,11 @@ internal class PdfImage
                     {
                         for (int x = 0; x < maskImage.width; x++)
                         {
-                            if (maskImage.ImageExtractor.Type == ImageCodecs.KindCode.Monochrome || maskImage.ImageExtractor.Type == ImageCodecs.KindCode.Grayscale)
+                            if (maskImage.ImageExtractor.Type == ImageCodecs.KindCode.Monochrome || maskImage.ImageExtractor.Type == ImageCodecs.KindCode.Raw)
                             {
                                 pixelData[pixelIndex] = ((ImageModels.GrayImage)maskImage.ImageExtractor.Image.PixelData).ImageData[y][x].Color;
                             }
-                            else if (maskImage.ImageExtractor.Type == ImageCodecs.KindCode.Jpeg)
+                            else if (maskImage.ImageExtractor.Type == ImageCodecs.KindCode.PimgFromAdobePDF)
                             {
                                 pixelData[pixelIndex] = ((ImageModels.RgbaImage)maskImage.ImageExtractor.Image.PixelData).ImageData[y][x].Red;
                             }
@@ -208,7 +208,7 @@ internal class PdfImage
     {
         if (array[1].Resolve().PdfObjectType == PdfMerging.CodeFlags.Stream)
         {
-            App.Imaging.Fax.IccProfile profile = new App.Imaging.Fax.IccProfile(((PdfMerging.StreamObject)array[1].Resolve()).GetRawData());
+            JpegIccProfiles.IccProfileCompressor profile = new JpegIccProfiles.IccProfileCompressor(((PdfMerging.StreamObject)array[1].Resolve()).GetRawData());
 
             if (profile.Components == 3)
             {
@@ -316,7 +316,7 @@ internal class PdfImage
                 {
                     if (colorSpace == "DeviceRGB")
                     {
-                        imageExtractor = new ImageCodecs.IndexedRgbDecoder();
+                        imageExtractor = new ImageCodecs.IndexedImageDecoder();
                     }
                 }
                 else if (colorSpace == "DeviceRGB")
@@ -332,7 +332,7 @@ internal class PdfImage
                 }
                 else if (colorSpace == "DeviceGray")
                 {
-                    imageExtractor = new ImageCodecs.EightBitGrayDecoder();
+                    imageExtractor = new ImageCodecs.RawImageDecoder();
                 }
                 else if (colorSpace == "DeviceCMYK")
                 {
@@ -371,7 +371,7 @@ internal class PdfImage
             }
             else if (bitsPerComponent == 1)
             {
-                imageExtractor = new ImageCodecs.MonochromeDecoder(blackIs1);
+                imageExtractor = new ImageCodecs.MonochromeImageBuilder(blackIs1);
             }
         }
         else if (lastFilter == "FlateDecode")
@@ -382,11 +382,11 @@ internal class PdfImage
                 {
                     if (colorSpace == "DeviceRGB" || colorSpace == "Black")
                     {
-                        imageExtractor = new ImageCodecs.IndexedRgbDecoder();
+                        imageExtractor = new ImageCodecs.IndexedImageDecoder();
                     }
                     else if (colorSpace == "DeviceGray")
                     {
-                        imageExtractor = new ImageCodecs.EightBitGrayDecoder();
+                        imageExtractor = new ImageCodecs.RawImageDecoder();
                     }
                     else if (colorSpace == "DeviceCMYK")
                     {
@@ -406,7 +406,7 @@ internal class PdfImage
                 }
                 else if (colorSpace == "DeviceGray")
                 {
-                    imageExtractor = new ImageCodecs.EightBitGrayDecoder();
+                    imageExtractor = new ImageCodecs.RawImageDecoder();
                 }
                 else if (colorSpace == "DeviceCMYK")
                 {
@@ -445,12 +445,12 @@ internal class PdfImage
             }
             else if (bitsPerComponent == 1)
             {
-                imageExtractor = new ImageCodecs.MonochromeDecoder(blackIs1);
+                imageExtractor = new ImageCodecs.MonochromeImageBuilder(blackIs1);
             }
         }
         else if (lastFilter == "DCTDecode")
         {
-            imageExtractor = new ImageCodecs.JpegDecoder();
+            imageExtractor = new ImageCodecs.ImageElement();
         }
         else if (lastFilter == "JBIG2Decode")
         {
@@ -586,7 +586,7 @@ internal class PdfImage
     
     public ExtractedImage GetImage()
     {
-        if (imageExtractor.Type == ImageCodecs.KindCode.Jpeg && softMask == null)
+        if (imageExtractor.Type == ImageCodecs.KindCode.PimgFromAdobePDF && softMask == null)
         {
             return new ExtractedImage(imageData, ImageKind.Jpeg);
         }
@@ -602,7 +602,7 @@ internal class PdfImage
     /// <param name="addFileExtension">Determines if the file path contains a file extension.</param>
     public void GetImage(string filePath, bool addFileExtension = true)
     {
-        if (imageExtractor.Type == ImageCodecs.KindCode.Jpeg && softMask == null)
+        if (imageExtractor.Type == ImageCodecs.KindCode.PimgFromAdobePDF && softMask == null)
         {
             if (addFileExtension)
             {

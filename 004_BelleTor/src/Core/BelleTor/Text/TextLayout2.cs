@@ -12,7 +12,7 @@ namespace Core.BelleTor.Text
 	/// downwards: a line's YOffset is its top below the box's top, and it is written on
 	/// y + YOffset + BaseLine (less the YOffset of the first line drawn).
 	/// </summary>
-	internal abstract class TextLayout2
+	internal abstract partial class TextLayout2
 	{
 		internal enum LineCalculationMode
 		{

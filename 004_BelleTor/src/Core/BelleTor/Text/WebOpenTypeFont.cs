@@ -117,7 +117,7 @@ namespace Core.BelleTor.Text
             return openTypeFont.HmtxTable.GlyphWidths[openTypeFont.CmapTable.GetGlyphIndex(character)];
         }
 
-        internal override short GetGlyphWidth(GlyphInfo glyph)
+        internal short GetGlyphWidth(GlyphInfo glyph)
         {
             return openTypeFont.HmtxTable.GlyphWidths[glyph.CodePoint];
         }
@@ -199,6 +199,11 @@ namespace Core.BelleTor.Text
             get {
                 return openTypeFont.LineGap;
             }
+        }
+
+        internal override string BaseFontName
+        {
+            get { return openTypeFont.NameTable.Name; }
         }
 
         /// <summary>

@@ -48,6 +48,14 @@ namespace Graphics.BelleTor
         {
             get { return null; }
         }
+
+        /// <summary>
+        /// Whether content drawn on this page is tagged; only a copied page that is taggable says so.
+        /// </summary>
+        internal virtual bool IsPageTaggable
+        {
+            get { return false; }
+        }
     }
 
     /// <summary>
@@ -103,11 +111,6 @@ namespace Graphics.BelleTor
         /// </summary>
         internal int PageObjectNumber { get; set; }
 
-        internal virtual bool IsPageTaggable
-        {
-            get { return false; }
-        }
-
         /// <summary>
         /// Writes the page object. parentObjectNumber is the page-tree node holding the page,
         /// pageIndex the 1-based position and pageNumber the number within its section.
@@ -160,6 +163,14 @@ namespace Graphics.BelleTor
             writer.WriteName(ContentsName);
             writer.WriteReferenceUnique(contentWriter);
             resources.Draw(writer);
+            // The annotations the elements added while drawing (form fields, 3D models, links).
+            if (contentWriter.Annotations.Count > 0)
+            {
+                writer.WriteName(AnnotsName);
+                writer.WriteArrayOpen();
+                contentWriter.Annotations.WriteReferences(writer);
+                writer.WriteArrayClose();
+            }
         }
 
         internal virtual void BeginPage(ContentWriter writer)

@@ -11,7 +11,7 @@ namespace BelleTor.PageElements.Charting.Axes
 	internal abstract class AxisLabel
 	{
 		private string text;
-		private FontSettings font;
+		private PdfFont font;
 		private float fontSize;
 		private Color2 textColor;
 		private Core.BelleTor.Text.TextLayout2 textLines;
@@ -25,7 +25,7 @@ namespace BelleTor.PageElements.Charting.Axes
 			this.text = text;
 		}
 
-		internal AxisLabel(string text, FontSettings font, float fontSize, Color2 textColor)
+		internal AxisLabel(string text, PdfFont font, float fontSize, Color2 textColor)
 		{
 			this.text = text;
 			this.font = font;
@@ -46,7 +46,7 @@ namespace BelleTor.PageElements.Charting.Axes
 			}
 		}
 
-		public FontSettings Font
+		public PdfFont Font
 		{
 			get
 			{

@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using BelleTor.PageElements.Charting.Axes;
 using BelleTor.PageElements.Charting.Values;
 

@@ -17,7 +17,7 @@ namespace BelleTor.PageElements.Charting.Series
         /// its Position.
         /// </summary>
         float pieCount;
-		PlotArea2 plotArea;
+		PlotArea plotArea;
 		/// <summary>
 		/// Eight base colors; NextColor shifts each toward white in five brightness steps, making a
 		/// cycle of 40.
@@ -49,7 +49,7 @@ namespace BelleTor.PageElements.Charting.Series
 		int indexedStackedBarsCount;
 		int dateTimeStackedBarsCount;
 
-        internal ChartSeriesCollection(PlotArea2 plotArea)
+        internal ChartSeriesCollection(PlotArea plotArea)
 		{	
 			this.plotArea = plotArea;
 			list = new ArrayList();	

@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using System;
 using BelleTor.PageElements.Charting.Values;
 
@@ -21,17 +22,17 @@ internal class LineSeries : LineSeriesBase
     {
     }
 
-    public LineSeries(string name, Color2 color, float lineWidth, LineStyle style) : this(name, lineWidth,
+    public LineSeries(string name, Color2 color, float lineWidth, DashPattern style) : this(name, lineWidth,
         style, color, null, null)
     {
     }
 
-    public LineSeries(string name, Color2 color, float lineWidth, LineStyle style, Legend legend) : this(
+    public LineSeries(string name, Color2 color, float lineWidth, DashPattern style, Legend legend) : this(
         name, lineWidth, style, color, null, legend)
     {
     }
 
-    public LineSeries(string name, Color2 color, float lineWidth, LineStyle style, Marker marker) : this(
+    public LineSeries(string name, Color2 color, float lineWidth, DashPattern style, Marker marker) : this(
         name, lineWidth, style, color, marker, null)
     {
     }
@@ -43,7 +44,7 @@ internal class LineSeries : LineSeriesBase
     private DateTime minDate = DateTime.MinValue;
     private DateTime maxDate = DateTime.MinValue;
 
-    public LineSeries(string name, float lineWidth, LineStyle style, Color2 color, Marker marker,
+    public LineSeries(string name, float lineWidth, DashPattern style, Color2 color, Marker marker,
         Legend legend) : base(name, color, style, lineWidth, marker, legend)
     {
         StackedLineValues = new StackedLineValues(this);

@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using System;
 
 using BelleTor.PageElements.Charting.Axes;
@@ -19,9 +20,9 @@ namespace BelleTor.PageElements.Charting.Series
         public LineSeries2(String name, DateTimeXAxis xAxis, NumericYAxis yAxis) : this(name, xAxis, yAxis, LineSeriesBase2.DefaultLineWidth, LineSeriesBase2.DefaultLineStyle, null, null, null) { }
         public LineSeries2(String name, DateTimeXAxis xAxis, NumericYAxis yAxis, Color2 color) : this(name, xAxis, yAxis, LineSeriesBase2.DefaultLineWidth, LineSeriesBase2.DefaultLineStyle, color, null, null) { }
         public LineSeries2(String name, DateTimeXAxis xAxis, NumericYAxis yAxis, Color2 color, float lineWidth) : this(name, xAxis, yAxis, lineWidth, LineSeriesBase2.DefaultLineStyle, color, null, null) { }
-        public LineSeries2(String name, DateTimeXAxis xAxis, NumericYAxis yAxis, Color2 color, float lineWidth, LineStyle style) : this(name, xAxis, yAxis, lineWidth, style, color, null, null) { }
-        public LineSeries2(String name, DateTimeXAxis xAxis, NumericYAxis yAxis, Color2 color, float lineWidth, LineStyle style, Legend legend) : this(name, xAxis, yAxis, lineWidth, style, color, null, legend) { }
-        public LineSeries2(String name, DateTimeXAxis xAxis, NumericYAxis yAxis, Color2 color, float lineWidth, LineStyle style, Marker marker) : this(name, xAxis, yAxis, lineWidth, style, color, marker, null) { }
+        public LineSeries2(String name, DateTimeXAxis xAxis, NumericYAxis yAxis, Color2 color, float lineWidth, DashPattern style) : this(name, xAxis, yAxis, lineWidth, style, color, null, null) { }
+        public LineSeries2(String name, DateTimeXAxis xAxis, NumericYAxis yAxis, Color2 color, float lineWidth, DashPattern style, Legend legend) : this(name, xAxis, yAxis, lineWidth, style, color, null, legend) { }
+        public LineSeries2(String name, DateTimeXAxis xAxis, NumericYAxis yAxis, Color2 color, float lineWidth, DashPattern style, Marker marker) : this(name, xAxis, yAxis, lineWidth, style, color, marker, null) { }
 
         /// <summary>
         /// DateTime.MinValue marks "not yet set", so the first assigned date is taken as is,
@@ -34,7 +35,7 @@ namespace BelleTor.PageElements.Charting.Series
         /// Every other constructor ends here, so the values collection is always created and bound
         /// to this series.
         /// </summary>
-        public LineSeries2(String name, DateTimeXAxis xAxis, NumericYAxis yAxis, float lineWidth, LineStyle style, Color2 color, Marker marker, Legend legend)
+        public LineSeries2(String name, DateTimeXAxis xAxis, NumericYAxis yAxis, float lineWidth, DashPattern style, Color2 color, Marker marker, Legend legend)
             : base(name, xAxis, yAxis, color, style, lineWidth, marker, legend)
         {
             LineValues = new LineValues(this);

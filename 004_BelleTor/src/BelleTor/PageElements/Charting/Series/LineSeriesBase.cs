@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using BelleTor.PageElements.Charting.Values;
 
 namespace BelleTor.PageElements.Charting.Series;
@@ -13,15 +14,15 @@ internal abstract class LineSeriesBase : SeriesBase2
     /// These shared defaults are what the shorter LineSeries constructors fall back on.
     /// </summary>
     private static float defaultLineWidth = 1f;
-    private static LineStyle defaultLineStyle = LineStyle.Solid;
+    private static DashPattern defaultLineStyle = DashPattern.Solid;
     private float width;
-    private LineStyle lineStyle;
+    private DashPattern lineStyle;
     private Marker marker;
-    private LineCap lineCap;
-    private LineJoin lineJoin;
+    private LineCapStyle lineCap;
+    private LineJoinStyle lineJoin;
     private AreaDataLabel dataLabel;
 
-    internal LineSeriesBase(string name, Color2 color, LineStyle style, float lineWidth, Marker marker,
+    internal LineSeriesBase(string name, Color2 color, DashPattern style, float lineWidth, Marker marker,
         Legend legend) : base(name, color, legend)
     {
         lineStyle = style;
@@ -31,7 +32,7 @@ internal abstract class LineSeriesBase : SeriesBase2
 
     internal static float DefaultLineWidth => defaultLineWidth;
 
-    internal static LineStyle DefaultLineStyle => defaultLineStyle;
+    internal static DashPattern DefaultLineStyle => defaultLineStyle;
 
     public Marker Marker
     {
@@ -47,14 +48,14 @@ internal abstract class LineSeriesBase : SeriesBase2
         set => dataLabel = value;
     }
 
-    public LineCap LineCap
+    public LineCapStyle LineCapStyle
     {
         get => lineCap;
 
         set => lineCap = value;
     }
 
-    public LineJoin LineJoin
+    public LineJoinStyle LineJoinStyle
     {
         get => lineJoin;
 
@@ -68,7 +69,7 @@ internal abstract class LineSeriesBase : SeriesBase2
         set => width = value;
     }
 
-    public LineStyle LineStyle
+    public DashPattern LineStyle
     {
         get => lineStyle;
 

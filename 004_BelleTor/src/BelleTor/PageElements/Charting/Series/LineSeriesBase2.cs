@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using System;
 
 using Core.BelleTor.IO;
@@ -15,16 +16,16 @@ namespace BelleTor.PageElements.Charting.Series
         private LineSeriesBase m_LineValues;
         private DataLabel m_DataLabel;
         private float m_Width;
-        private LineStyle m_Style;
+        private DashPattern m_Style;
         private Marker m_Marker;
-        private LineCap m_LineCap;
-        private LineJoin m_LineJoin;
+        private LineCapStyle m_LineCap;
+        private LineJoinStyle m_LineJoin;
         /// <summary>
         /// Values are formatted as "#.##" unless this is changed, so 3.14159 shows as 3.14.
         /// </summary>
         private String m_ValueFormat = "#.##";
 
-        internal LineSeriesBase2(String name, CategoryAxis xAxis, NumericYAxis yAxis, Color2 color, LineStyle style, float lineWidth, Marker marker, Legend legend)
+        internal LineSeriesBase2(String name, CategoryAxis xAxis, NumericYAxis yAxis, Color2 color, DashPattern style, float lineWidth, Marker marker, Legend legend)
             : base(name, xAxis, yAxis, color)
         {
             // Line series are drawn in front of the axis, while the stacked plots set this to
@@ -43,7 +44,7 @@ namespace BelleTor.PageElements.Charting.Series
         }
 
         internal static float DefaultLineWidth { get { return m_DefaultLineWidth; } }
-        internal static LineStyle DefaultLineStyle { get { return m_DefaultLineStyle; } }
+        internal static DashPattern DefaultLineStyle { get { return m_DefaultLineStyle; } }
 
         public String ValueFormat
         {
@@ -66,13 +67,13 @@ namespace BelleTor.PageElements.Charting.Series
             set { m_Marker = value; }
         }
 
-        public LineCap LineCap
+        public LineCapStyle LineCapStyle
         {
             get { return m_LineCap; }
             set { m_LineCap = value; }
         }
 
-        public LineJoin LineJoin
+        public LineJoinStyle LineJoinStyle
         {
             get { return m_LineJoin; }
             set { m_LineJoin = value; }
@@ -84,7 +85,7 @@ namespace BelleTor.PageElements.Charting.Series
             set { m_Width = value; }
         }
 
-        public LineStyle LineStyle
+        public DashPattern LineStyle
         {
             get { return m_Style; }
             set { m_Style = value; }
@@ -121,6 +122,6 @@ namespace BelleTor.PageElements.Charting.Series
         }
 
         private static float m_DefaultLineWidth = 1f;
-        private static LineStyle m_DefaultLineStyle = LineStyle.Solid;
+        private static DashPattern m_DefaultLineStyle = DashPattern.Solid;
     }
 }

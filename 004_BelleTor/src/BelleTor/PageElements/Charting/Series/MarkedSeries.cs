@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using Core.BelleTor.IO;
 using BelleTor.PageElements.Charting;
 using BelleTor.PageElements.Charting.Axes;

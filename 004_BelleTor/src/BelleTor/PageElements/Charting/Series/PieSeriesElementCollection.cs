@@ -749,7 +749,7 @@ namespace BelleTor.PageElements.Charting.Series
 		{
 			// Connector labels need the running angle to draw their leader lines, and the path is
 			// stroked once after all of them.
-			if(pieSeries.DataLabelPosition == DataLabelPosition.OutsideWithConnectors)
+			if(pieSeries.DataLabelPosition == ChartLabelPlacement.OutsideWithConnectors)
 			{
 				float curAngle = 270 + pieSeries.StartAngle;
 				for(int i = 0; i < list.Count; i++)

@@ -258,7 +258,7 @@ namespace BelleTor.PageElements.Charting.Series
 				// With connectors, the label is snapped to the pie's horizontal extent at radius +
 				// 10, on the left or right, depending on which side of the centre the bisector
 				// falls. Only its Y follows the bisector.
-				if (pieSeries.DataLabelPosition == DataLabelPosition.OutsideWithConnectors)
+				if (pieSeries.DataLabelPosition == ChartLabelPlacement.OutsideWithConnectors)
 				{
 					labelX = x + (10 + radius) * Math.Cos(radians);
 					if (labelX > x)
@@ -267,7 +267,7 @@ namespace BelleTor.PageElements.Charting.Series
 						labelX = x + (radius + 10) * (float)Math.Cos(Math.PI);
 					labelY = y + (10 + radius) * Math.Sin(radians);
 				}
-				else if (pieSeries.DataLabelPosition == DataLabelPosition.Outside)
+				else if (pieSeries.DataLabelPosition == ChartLabelPlacement.Outside)
 				{
 					labelX = x + (3 + radius) * Math.Cos(radians);
 					labelY = y + (3 + radius) * Math.Sin(radians);
@@ -589,8 +589,8 @@ namespace BelleTor.PageElements.Charting.Series
 					gs.SetLineWidth(borderWidth);
 					gs.SetStrokeColor(borderColor);
 					gs.SetLineStyle(DashPattern.Solid);
-					gs.SetLineCap(LineCap.Butt);
-					gs.SetLineJoin(LineJoin.Miter);
+					gs.SetLineCap(LineCapStyle.Butt);
+					gs.SetLineJoin(LineJoinStyle.Miter);
 					gs.SetMiterLimit(2);
 					int count = (int)((sweep - (2 * sweepAdjust)) / 90);
 					if (count == 0)
@@ -679,8 +679,8 @@ namespace BelleTor.PageElements.Charting.Series
 					gs.SetLineWidth(borderWidth);
 					gs.SetStrokeColor(borderColor);
 					gs.SetLineStyle(DashPattern.Solid);
-					gs.SetLineCap(LineCap.Butt);
-					gs.SetLineJoin(LineJoin.Miter);
+					gs.SetLineCap(LineCapStyle.Butt);
+					gs.SetLineJoin(LineJoinStyle.Miter);
 					gs.SetMiterLimit(100);
 					x = (value + sweepAdjust) * Math.PI / 180;
 					y = (dynamicSweep - sweepAdjust) * Math.PI / 180;
@@ -874,7 +874,7 @@ namespace BelleTor.PageElements.Charting.Series
 				width = dataLabel.Font.GetTextWidth(labelText, dataLabel.FontSize);
 				TextLayout2 lines = dataLabel.Font.GetTextLines(labelText.ToCharArray(), width, float.MaxValue, dataLabel.FontSize);
 				height = lines.GetTextHeight();
-				if (pieSeries.DataLabelPosition == DataLabelPosition.Outside)
+				if (pieSeries.DataLabelPosition == ChartLabelPlacement.Outside)
 				{
 					x = offsetX + (3 + pieSeries.Radius) * Math.Cos(midAngle);
 					labelY = offsetY + (3 + pieSeries.Radius) * Math.Sin(midAngle);
@@ -887,7 +887,7 @@ namespace BelleTor.PageElements.Charting.Series
 					labelY = offsetY + (pieSeries.Radius / 10 * 6.67) * Math.Sin(midAngle);
 					x -= width / 2;
 				}
-				if (pieSeries.DataLabelPosition == DataLabelPosition.Outside)
+				if (pieSeries.DataLabelPosition == ChartLabelPlacement.Outside)
 				{
 					// Labels below the centre are dropped by their height scaled by the sine of
 					// the angle, and labels level with the centre by half of that, so they clear
@@ -897,7 +897,7 @@ namespace BelleTor.PageElements.Charting.Series
 					else if (labelY == offsetY)
 						labelY += height * Math.Sin(midAngle) / 2;
 				}
-				if (pieSeries.DataLabelPosition == DataLabelPosition.Outside)
+				if (pieSeries.DataLabelPosition == ChartLabelPlacement.Outside)
 					dataLabel.ayrg(gs, (float)x, (float)labelY - (height / 2), lines);
 				else
 					dataLabel.ayrg(gs, (float)x, (float)labelY - height, lines);

@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using System;
 using Imaging.Ico.Options;
 using Core.BelleTor.IO;

@@ -14,7 +14,7 @@ namespace BelleTor.PageElements.Charting.Series
 		/// element before drawing.
 		/// </summary>
 		private string caption;
-		private FontSettings font;
+		private PdfFont font;
 		private float fontSize;
 		private Color2 textColor;
 		private SeriesNameDisplay displayPosition;
@@ -42,9 +42,9 @@ namespace BelleTor.PageElements.Charting.Series
 		/// <para>Initializes a SeriesNameLabel object.</para>
 		/// </summary>
 		/// <param name="text">A <see cref="string" /> value.</param>
-		/// <param name="font">A <see cref="FontSettings" /> object.</param>
+		/// <param name="font">A <see cref="PdfFont" /> object.</param>
 		/// <param name="seriesNameDisplay">A <see cref="SeriesNameDisplay"/> value.</param>
-		public  SeriesNameLabel(string text, FontSettings font, SeriesNameDisplay seriesNameDisplay)
+		public  SeriesNameLabel(string text, PdfFont font, SeriesNameDisplay seriesNameDisplay)
 		{
 			this.caption = text;
 			this.font = font;
@@ -55,9 +55,9 @@ namespace BelleTor.PageElements.Charting.Series
 		/// </summary>
 		/// <param name="text">The data used to fill the SeriesNameLabel.</param>
 		/// <param name="textColor">A <see cref="Color2"/> value.</param>
-		/// <param name="font">A <see cref="FontSettings" /> object.</param>
+		/// <param name="font">A <see cref="PdfFont" /> object.</param>
 		/// <param name="fontSize">A <see cref="float" /> value.</param>
-		public SeriesNameLabel(string text, Color2 textColor, FontSettings font, float fontSize)
+		public SeriesNameLabel(string text, Color2 textColor, PdfFont font, float fontSize)
 		{
 			this.caption = text;
 			this.textColor = textColor;
@@ -70,10 +70,10 @@ namespace BelleTor.PageElements.Charting.Series
 		/// </summary>
 		/// <param name="text">A <see cref="string" /> value.</param>
 		/// <param name="textColor">A <see cref="Color2"/> value.</param>
-		/// <param name="font">A <see cref="FontSettings" /> object.</param>
+		/// <param name="font">A <see cref="PdfFont" /> object.</param>
 		/// <param name="fontSize">A <see cref="float" /> value.</param>
 		/// <param name="seriesNameDisplay">A <see cref="SeriesNameDisplay"/> value.</param>
-		public SeriesNameLabel(string text, Color2 textColor, FontSettings font, float fontSize,SeriesNameDisplay seriesNameDisplay)
+		public SeriesNameLabel(string text, Color2 textColor, PdfFont font, float fontSize,SeriesNameDisplay seriesNameDisplay)
 		{
 			this.caption = text;
 			this.textColor = textColor;
@@ -93,7 +93,7 @@ namespace BelleTor.PageElements.Charting.Series
 		/// <summary>
 		/// <para>Gets or sets the font to draw text with.</para>
 		/// </summary>
-		public FontSettings Font
+		public PdfFont Font
 		{
 			get { return font; }
 			set { font = value; }

@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using BelleTor.PageElements.Charting.Axes;
 
 namespace BelleTor.PageElements.Charting.Series {

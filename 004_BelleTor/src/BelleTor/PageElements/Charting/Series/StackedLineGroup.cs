@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using System;
 
 namespace BelleTor.PageElements.Charting.Series;

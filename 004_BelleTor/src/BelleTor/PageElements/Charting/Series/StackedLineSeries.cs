@@ -233,11 +233,11 @@ namespace BelleTor.PageElements.Charting.Series {
       float width;
       DashPattern lineStyle;
       Marker marker;
-      LineCap lineCap;
-      LineJoin lineJoin;
+      LineCapStyle lineCap;
+      LineJoinStyle lineJoin;
       DataLabel dataLabel;
       /// <summary>
-      /// LineCap, LineJoin and DataLabel are not set here and keep their default values until
+      /// LineCapStyle, LineJoinStyle and DataLabel are not set here and keep their default values until
       /// assigned.
       /// </summary>
       internal LineSeriesBase3(string name, Color2 color, DashPattern style, float lineWidth, Marker marker, Legend legend)
@@ -265,12 +265,12 @@ namespace BelleTor.PageElements.Charting.Series {
          get { return dataLabel; }
          set { dataLabel = value; }
       }
-      public LineCap LineCap {
+      public LineCapStyle LineCapStyle {
          get{ return this.lineCap; }
          set{ this.lineCap = value; }
       }
 
-      public  LineJoin LineJoin{
+      public  LineJoinStyle LineJoinStyle{
          get{ return this.lineJoin; }
          set{this.lineJoin = value; }
       }

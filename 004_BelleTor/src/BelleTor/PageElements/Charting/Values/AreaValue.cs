@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using Core.BelleTor.IO;
 using BelleTor.PageElements.Charting.Axes;
 using BelleTor.PageElements.Charting.Series;
@@ -63,7 +64,7 @@ internal class AreaValue
     /// </summary>
     internal void DrawUnclippedSegment(ContentWriter cos, int i, int tick)
     {
-        PlotArea2 plotArea = areaSeries.PlotArea;
+        PlotArea plotArea = areaSeries.PlotArea;
         float y1 = 0f;
         float x1 = 0f;
         CategoryAxis xAxis = areaSeries.base_GetXAxis;
@@ -123,7 +124,7 @@ internal class AreaValue
     /// </summary>
     internal void DrawClippedSegment(ContentWriter cos, int i, int tick, AreaValue nextBarVal)
     {
-        PlotArea2 plotArea = areaSeries.PlotArea;
+        PlotArea plotArea = areaSeries.PlotArea;
         float y1 = 0f;
         float x1 = 0f;
         float y2 = 0f;

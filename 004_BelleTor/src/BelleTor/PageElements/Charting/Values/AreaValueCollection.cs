@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using Core.BelleTor.IO;
 using BelleTor.PageElements.Charting.Series;
 using System;
@@ -211,7 +212,7 @@ internal abstract class AreaValueCollection
         {
             labelObjToUse = areaSeries.DataLabel;
         }
-        PlotArea2 plotArea = areaSeries.PlotArea;
+        PlotArea plotArea = areaSeries.PlotArea;
         // A point label overrides the series label and stays in effect for later points with no
         // label of their own.
         for (int i = 0; i < points.Count; i++)
@@ -269,7 +270,7 @@ internal abstract class AreaValueCollection
     /// <summary>
     /// Sets the marker color from the series once if it has none; this changes the shared marker.
     /// </summary>
-    internal void DrawAreaMarkers(PlotArea2 plotArea, ContentWriter cos)
+    internal void DrawAreaMarkers(PlotArea plotArea, ContentWriter cos)
     {
         for (int i = 0; i < points.Count; i++)
         {
@@ -299,7 +300,7 @@ internal abstract class AreaValueCollection
     {
         AreaValue areaValue = null;
         MarkedSeries series = null;
-        PlotArea2 plotArea = areaSeries.PlotArea;
+        PlotArea plotArea = areaSeries.PlotArea;
         // Pads points with zero values up to Tick + 1 entries so clipped drawing can read points[i
         // + 1]; values[0] must exist.
         if (points.Count < areaSeries.base_GetXAxis.Tick)

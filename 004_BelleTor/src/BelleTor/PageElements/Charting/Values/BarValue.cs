@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using Core.BelleTor.IO;
 using BelleTor.PageElements.Charting.Series;
 using System.Text;

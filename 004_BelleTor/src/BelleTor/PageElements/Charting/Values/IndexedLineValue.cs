@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 namespace BelleTor.PageElements.Charting.Values
 {
 	/// <summary>

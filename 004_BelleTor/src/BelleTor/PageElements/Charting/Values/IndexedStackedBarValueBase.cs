@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using System;
 using System.Text;
 using Core.BelleTor.IO;
@@ -175,21 +176,21 @@ namespace BelleTor.PageElements.Charting.Values
 				}
 				sb.Append(this._dataLabel.Suffix);
 				this._dataLabel.ApplyDefaults(this._stackedBarSeriesElement.PlotArea.Chart);
-                LabelPosition location = this._dataLabel.Location;
+                ChartTextBaseline location = this._dataLabel.Location;
                 // Default is placed as Middle.
-                if (location == LabelPosition.Default)
+                if (location == ChartTextBaseline.Default)
                 {
-                    location = LabelPosition.Middle;
+                    location = ChartTextBaseline.Middle;
                 }
                 // The x anchor starts at the bar's far end, and Middle or Base moves it back by
                 // half or the whole width. Vertically the label sits at the bar's center.
                 float buffer = this._x + this._width;
                 float height = (float)this._y + this._height / 2;
-                if (location == LabelPosition.Middle)
+                if (location == ChartTextBaseline.Middle)
                 {
                     buffer -= this._width / 2;
                 }
-                else if (location == LabelPosition.Base)
+                else if (location == ChartTextBaseline.Base)
                 {
                     buffer -= this._width;
                 }

@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using System;
 using System.Linq;
 using System.Text;
@@ -282,19 +283,19 @@ namespace BelleTor.PageElements.Charting.Values
                 //----------Draw----------------
                 this._dataLabel.ApplyDefaults(this._stackedColumnSeriesElement.PlotArea.Chart);
 
-                LabelPosition location = this._dataLabel.Location;
+                ChartTextBaseline location = this._dataLabel.Location;
                 // Default resolves to Middle. Locations not handled below keep the label at _y.
-                if (location == LabelPosition.Default)
-                    location = LabelPosition.Middle;
+                if (location == ChartTextBaseline.Default)
+                    location = ChartTextBaseline.Middle;
                 float xPosition = _x + _barWidth / 2;
                 float yPosition = _y;
                 switch (location)
                 {
-                    case LabelPosition.Middle:
+                    case ChartTextBaseline.Middle:
                         xPosition = _x + _barWidth / 2;
                         yPosition = _y + _barHeight / 2;
                         break;
-                    case LabelPosition.Base:
+                    case ChartTextBaseline.Base:
                         xPosition = _x + _barWidth / 2;
                         yPosition = _y + _barHeight;
                         break;

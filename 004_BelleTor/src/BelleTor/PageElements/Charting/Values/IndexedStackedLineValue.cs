@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using BelleTor.PageElements.Charting.Series;
 
 namespace BelleTor.PageElements.Charting.Values

@@ -149,7 +149,7 @@ namespace BelleTor.PageElements.Charting.Values
 				lChartLabel = series.DataLabel;
 			}
 
-			PlotArea2 lPlotArea = series.PlotArea;
+			PlotArea lPlotArea = series.PlotArea;
 
 			for (int iLoop = 0; iLoop < values.Count; iLoop++)
 			{
@@ -213,7 +213,7 @@ namespace BelleTor.PageElements.Charting.Values
 			}
 		}
 
-		internal void DrawMarkers(PlotArea2 plotArea, ContentWriter writer)
+		internal void DrawMarkers(PlotArea plotArea, ContentWriter writer)
 		{
 			if (series.Marker != null)
 			{
@@ -244,7 +244,7 @@ namespace BelleTor.PageElements.Charting.Values
 		/// </summary>
 		internal void DrawLines(ContentWriter writer, bool connectPoints)
 		{
-			PlotArea2 lPlotArea = series.PlotArea;
+			PlotArea lPlotArea = series.PlotArea;
 
 			if (values != null && values.Count > 0)
 			{
@@ -284,13 +284,13 @@ namespace BelleTor.PageElements.Charting.Values
 					}
 				}
 
-				if (connectPoints && series.LineStyle != LineStyle.None)
+				if (connectPoints && series.LineStyle != DashPattern.None)
 				{
 					writer.Write_S();
 				}
 
 				// Resets the line style so the markers drawn next are not dashed.
-				writer.SetLineStyle(LineStyle.Solid);
+				writer.SetLineStyle(DashPattern.Solid);
 				DrawMarkers(lPlotArea, writer);
 			}
 		}

@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using System;
 using BelleTor.PageElements;
 using BelleTor.PageElements.Charting.Axes;
@@ -150,9 +151,9 @@ namespace BelleTor.PageElements.Charting.Values
                 nsvl2._x = xe;
 
 
-                // With LineStyle.None, positions are still stored but nothing is written. Only
+                // With DashPattern.None, positions are still stored but nothing is written. Only
                 // path operators are written here, no stroke.
-                if ((this._stackedLineSeries.LineStyle != LineStyle.None))
+                if ((this._stackedLineSeries.LineStyle != DashPattern.None))
                 {
                     // draw line
                     graphicsState.Write_m_(xs, ys);
@@ -262,7 +263,7 @@ namespace BelleTor.PageElements.Charting.Values
 
                 #endregion
                 #region Write Graph
-                if ((this._stackedLineSeries.LineStyle != LineStyle.None))
+                if ((this._stackedLineSeries.LineStyle != DashPattern.None))
                 {
                     #region Y min THAN PREVIOUS VALUE
 

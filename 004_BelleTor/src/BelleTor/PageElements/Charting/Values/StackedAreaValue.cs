@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using System;
 using System.Collections;
 using Core.BelleTor.IO;
@@ -137,7 +138,7 @@ namespace BelleTor.PageElements.Charting.Values
         /// in reverse, and then fills. Height is 100 units scaled by yMax/yMin, so yMin must not be
         /// zero.
         /// </summary>
-        internal void DrawAreaPoint(ContentWriter graphicsState, PlotArea2 plotArea, int seriesIndexNumber, int k, AreaValue2 prevValue, StackedAreaChartSeries prevStackedAreaSeries, float yMin, float yMax)
+        internal void DrawAreaPoint(ContentWriter graphicsState, PlotArea plotArea, int seriesIndexNumber, int k, AreaValue2 prevValue, StackedAreaChartSeries prevStackedAreaSeries, float yMin, float yMax)
         {
             float currentX = 0;
             float currentY = 0;
@@ -232,7 +233,7 @@ namespace BelleTor.PageElements.Charting.Values
             float newX1 = 0;
             int lineX_stateFor_To = 0;
 
-            PlotArea2 plotArea = stackedAreaSeries.PlotArea;
+            PlotArea plotArea = stackedAreaSeries.PlotArea;
             CategoryAxis xAxis = stackedAreaSeries.XAxis;
             ValueAxis yAxis = stackedAreaSeries.YAxis;
             float yMin = yAxis.Minimum;

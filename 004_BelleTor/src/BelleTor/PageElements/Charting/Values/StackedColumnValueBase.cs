@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using System.Text;
 
 using Core.BelleTor.IO;
@@ -251,11 +252,11 @@ namespace BelleTor.PageElements.Charting.Values
 
                 this.dataLabel.SetFont(this.stackedBarSeriesElement.PlotArea.Chart);
 
-                LabelPosition location = this.dataLabel.Location;
+                ChartTextBaseline location = this.dataLabel.Location;
 
-                if (location == LabelPosition.Default)
+                if (location == ChartTextBaseline.Default)
                 {
-                    location = LabelPosition.Middle;
+                    location = ChartTextBaseline.Middle;
                 }
 
                 float dlx = x + singleDY / 2;
@@ -265,11 +266,11 @@ namespace BelleTor.PageElements.Charting.Values
                 // baseline. Any other location keeps the edge away from the baseline.
                 switch (location)
                 {
-                    case LabelPosition.Middle:
+                    case ChartTextBaseline.Middle:
                         dlx = x + singleDY / 2;
                         dly = remainingDynY + dataST / 2;
                         break;
-                    case LabelPosition.Base:
+                    case ChartTextBaseline.Base:
                         dlx = x + singleDY / 2;
                         dly = remainingDynY + dataST;
                         break;

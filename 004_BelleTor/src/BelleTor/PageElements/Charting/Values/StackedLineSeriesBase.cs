@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using System;
 using System.Collections;
 using System.Linq;
@@ -326,7 +327,7 @@ namespace BelleTor.PageElements.Charting.Values
 
 		internal void DrawLines(ContentWriter writer, int index, ArrayList seriesCollection)
 		{
-			PlotArea2 chartArea = stackedLineSeries.PlotArea;
+			PlotArea chartArea = stackedLineSeries.PlotArea;
 			bool condition = false;
 			if (this.positionValues != null)
 			{
@@ -416,7 +417,7 @@ namespace BelleTor.PageElements.Charting.Values
 			{
 				_defaultDataLabel = this.stackedLineSeries.DataLabel;
 			}
-			PlotArea2 chartArea = this.stackedLineSeries.PlotArea;
+			PlotArea chartArea = this.stackedLineSeries.PlotArea;
 			for (int i = 0; i < this.positionValues.Length ; i++)
 			{
 				if (this.positionValues[i] != float.MaxValue)
@@ -476,7 +477,7 @@ namespace BelleTor.PageElements.Charting.Values
 			}
 		}
 
-        internal void DrawMarkers(PlotArea2 chartArea, ContentWriter writer)
+        internal void DrawMarkers(PlotArea chartArea, ContentWriter writer)
 		{
 			if (this.stackedLineSeries.Marker != null)
 			{

@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using System;
 
 namespace BelleTor.PageElements.Charting.Values
@@ -107,7 +108,7 @@ namespace BelleTor.PageElements.Charting.Values
 			float curYPos = 0; 
 			float preXPos = 0;
 			float preYPos = 0;
-			PlotArea2 chartArea = stackedLineSeries.PlotArea;
+			PlotArea chartArea = stackedLineSeries.PlotArea;
 			BelleTor.PageElements.Charting.Axes.CategoryAxis prevXAxis = stackedLineSeries.XAxis;
 			BelleTor.PageElements.Charting.Axes.ValueAxis prevYAxis = stackedLineSeries.YAxis;
 
@@ -164,7 +165,7 @@ namespace BelleTor.PageElements.Charting.Values
 
 			int condition = 0;
 
-			PlotArea2 chartArea = stackedLineSeries.PlotArea;
+			PlotArea chartArea = stackedLineSeries.PlotArea;
 			BelleTor.PageElements.Charting.Axes.CategoryAxis prevXAxis = stackedLineSeries.XAxis;
 			BelleTor.PageElements.Charting.Axes.ValueAxis prevYAxis = stackedLineSeries.YAxis;
 

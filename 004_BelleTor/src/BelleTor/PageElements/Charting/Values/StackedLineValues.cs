@@ -1,3 +1,4 @@
+using Graphics.BelleTor;
 using System;
 using BelleTor.PageElements.Charting.Series;
 using BelleTor.PageElements.Charting.Values;

@@ -1,0 +1,50 @@
+namespace Core.BelleTor.IO
+{
+    internal partial class ContentCanvas
+    {
+        /// <summary>
+        /// An appearance stream of the given size that belongs to no form field.
+        /// </summary>
+        internal ContentCanvas(float width, float height, PdfWriter writer, App.Pdf.Writing.ChunkedBufferWriter buffer)
+            : this(null, width, height, writer, buffer)
+        {
+        }
+
+        /// <summary>
+        /// Paints an image at its own size (from its resolution) with its lower left corner at
+        /// (x, y).
+        /// </summary>
+        internal void DrawImage(Graphics.BelleTor.Imaging.ImageData2 image, float x, float y)
+        {
+            image.Draw(this, x, y, image.Width * image.ScaleX, image.Height * image.ScaleY);
+        }
+
+        /// <summary>
+        /// Leaves text mode: closes an open text object (ET) before paths are drawn.
+        /// </summary>
+        public void SetGraphicsMode()
+        {
+            if (textMode)
+            {
+                Write_ET();
+                textMode = false;
+            }
+        }
+
+        /// <summary>
+        /// Sets the fill colour from RGB components (rg).
+        /// </summary>
+        public void aujo(float r, float g, float b)
+        {
+            WriteFillRgb(r, g, b);
+        }
+
+        /// <summary>
+        /// Sets the stroke colour from RGB components (RG).
+        /// </summary>
+        public void aujp(float r, float g, float b)
+        {
+            Operator("RG", r, g, b);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Core.BelleTor.IO
+{
+    internal abstract partial class PdfWriter
+    {
+        internal void WriteString(byte[] text)
+        {
+            WriteText(text);
+        }
+    }
+}
