@@ -44,6 +44,9 @@ namespace ImageCodecs
             // The array has one slot per entry of the source array, so an item's index here
             // matches its position in the page's annotation array.
             this.items = new IAnnotationInfo[pdfArrayList.Length];
+            // The form is loaded first, so that the page's widgets are already fields when the loop
+            // below takes them.
+            AcroForm form = pdfObjectTable.Document.Form;
             for (int i = 0; i < this.items.Length; i += 1)
             {
                 // An entry given by reference is built by its own indirect object, which may
@@ -92,7 +95,7 @@ namespace ImageCodecs
                 if (this.items[i] is MergedAnnotation)
                 {
                     if (((MergedAnnotation)this.items[i]).AnnotationFormField)
-                        this.annotationFields.Add(pdfObjectTable[(IndirectReference)pdfArrayList[i]].CreateFormField((IndirectReference)pdfArrayList[i], pdfObjectTable.Document.Form));
+                        this.annotationFields.Add(pdfObjectTable[(IndirectReference)pdfArrayList[i]].CreateFormField((IndirectReference)pdfArrayList[i], form));
 
                     // An annotation counts as an attachment at most once, however many files its
                     // own data holds.

@@ -68,6 +68,24 @@ namespace Clarity.Tests.Pdf
 			Assert.Contains("(Second)", File.ReadAllText(split.Single(f => f.EndsWith("UnknownPage2.pdf")), Encoding.ASCII));
 		}
 
+		// Form fields survive the combine: a print with two signature fields on one page keeps both, the first
+		// widget of the page included, each written as a widget of that page.
+		[Fact]
+		public void Combine_KeepsEveryFormFieldOfAPage()
+		{
+			var (views, dir) = Prepare();
+			PdfSamples.Classic(Path.Combine(dir, "0.pdf"), "First");
+			PdfSamples.WithSignatureFields(Path.Combine(dir, "1.pdf"), "Signed", "Approver", "Checker");
+			PdfSamples.Classic(Path.Combine(dir, "2.pdf"), "Fourth");
+
+			var combined = PDFCombineRevitProjectOutput.CombineViewPDFs(views, dir, new PluginLogger());
+
+			Assert.Equal(2, new MergeDocument(combined).GetPage(2).Annotations.Annotations.Length);
+			var text = File.ReadAllText(combined, Encoding.ASCII);
+			Assert.Matches(@"/Subtype/Widget/Rect\[72 600 272 650\][^>]*/FT/Sig/T\(Approver\)", text);
+			Assert.Matches(@"/Subtype/Widget/Rect\[72 520 272 570\][^>]*/FT/Sig/T\(Checker\)", text);
+		}
+
 		// A damaged print is reported, not skipped: a cut-off file and a file whose startxref points nowhere.
 		[Fact]
 		public void DamagedPrint_IsReported()

@@ -28,6 +28,25 @@ namespace Clarity.Tests.Pdf
 				objects.Add("<</Length " + content.Length + ">>stream\n" + content + "\nendstream");
 			}
 			objects[1] = "<</Type/Pages/Kids[" + string.Join(" ", kids) + "]/Count " + kids.Count + ">>";
+			Write(path, objects);
+		}
+
+		/// <summary>One page with a signature field per name, each field its own widget, listed in the page's
+		/// annotations and in the catalog's AcroForm (objects 6, 7 …).</summary>
+		internal static void WithSignatureFields(string path, string pageText, params string[] fieldNames)
+		{
+			var fields = string.Join(" ", fieldNames.Select((n, i) => (i + 6) + " 0 R"));
+			var content = Content(pageText);
+			var objects = new List<string> { "<</Type/Catalog/Pages 2 0 R/AcroForm<</Fields[" + fields + "]>>>>", "<</Type/Pages/Kids[4 0 R]/Count 1>>",
+				"<</Type/Font/Subtype/Type1/BaseFont/Helvetica>>",
+				"<</Type/Page/Parent 2 0 R/MediaBox[0 0 612 792]/Resources<</Font<</F1 3 0 R>>>>/Contents 5 0 R/Annots[" + fields + "]>>",
+				"<</Length " + content.Length + ">>stream\n" + content + "\nendstream" };
+			objects.AddRange(fieldNames.Select((n, i) => "<</Type/Annot/Subtype/Widget/FT/Sig/T(" + n + ")/F 4/P 4 0 R/Rect[72 " + (600 - 80 * i) + " 272 " + (650 - 80 * i) + "]>>"));
+			Write(path, objects);
+		}
+
+		private static void Write(string path, List<string> objects)
+		{
 			var pdf = new MemoryStream();
 			pdf.Write(Ascii("%PDF-1.4\n"), 0, 9);
 			var offsets = new List<long>();

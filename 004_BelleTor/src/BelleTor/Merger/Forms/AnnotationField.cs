@@ -376,16 +376,23 @@ namespace BelleTor.Merger.Forms
         }
 
         /// <summary>
-        /// The entries of the source dictionary that the output field writes unchanged: its
-        /// additional actions when kept, and its field type.
+        /// The entries of the source dictionary that the output field writes unchanged: those of
+        /// its widget annotation. The field type and the other field entries are written by the
+        /// output field itself.
         /// </summary>
         internal void WriteCommonEntries(PdfWriter writer)
         {
-            if (fieldType != 0 && dictionary.FindValue(FieldTypeKey) != null)
+            foreach (string key in WidgetEntries)
             {
-                writer.WriteName(global::BelleTor.Forms.Annotation.FieldTypeKey);
-                dictionary.FindValue(FieldTypeKey).WriteTo(writer);
+                PdfObject2 value = dictionary.FindValue(NameObjectBase.ComputeKey(key));
+                if (value != null)
+                {
+                    writer.WriteName(key);
+                    value.WriteTo(writer);
+                }
             }
         }
+
+        private static readonly string[] WidgetEntries = { "Type", "Subtype", "Rect", "F" };
     }
 }
