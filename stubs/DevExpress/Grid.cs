@@ -1,7 +1,8 @@
 // Stand-in for the DevExpress WinForms grid (XtraGrid): GridControl, its GridView and columns, with the
 // members SpaceSetupForm calls. The grid is a DataGridView: a GridView's columns become DataGridView
-// columns bound to the GridControl's DataSource (combo box / look-up / check editors become combo box
-// and check box columns), CustomRowFilter hides rows, and InitNewRow is raised for a row the user adds.
+// columns (combo box / look-up / check editors become combo box and check box columns) showing the items
+// of the GridControl's DataSource that CustomRowFilter lets through; values the user gives are written to
+// the items, and a row the user fills in at the bottom becomes a new item (InitNewRow) of the data source.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -155,20 +156,22 @@ namespace DevExpress.XtraGrid.Views.Grid
         protected override void OnGridControlSet()
         {
             if (grid == null) return;
-            grid.UserAddedRow += (s, e) =>
+            // Combo box and check box choices are taken at once, as the editors do.
+            grid.CurrentCellDirtyStateChanged += (s, e) =>
             {
-                // The row the user started is the one above the new blank row.
-                int handle = e.Row.Index - 1;
-                if (handle >= 0) InitNewRow?.Invoke(this, new InitNewRowEventArgs(handle));
+                if (grid.IsCurrentCellDirty && !(grid.CurrentCell is DataGridViewTextBoxCell)) grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
             };
-            grid.DataBindingComplete += (s, e) => applyFilter();
+            grid.CellValueChanged += (s, e) => cellChanged(e.RowIndex, e.ColumnIndex);
         }
 
-        /// <summary>Builds the DataGridView's columns from this view's columns and binds the control's data source.</summary>
+        /// <summary>Builds the DataGridView's columns from this view's columns and fills one row for each item of
+        /// the control's data source that CustomRowFilter shows, plus a blank row for a new item.</summary>
         internal void Bind()
         {
             var g = grid;
+            _filling = true;
             g.DataSource = null;
+            g.Rows.Clear();
             g.Columns.Clear();
             _bound.Clear();
             foreach (var col in Columns.OrderBy(c => c.VisibleIndex))
@@ -194,9 +197,65 @@ namespace DevExpress.XtraGrid.Views.Grid
                 g.Columns.Add(dc);
             }
             refreshChoices();
-            g.AllowUserToAddRows = OptionsView.NewItemRowPosition != NewItemRowPosition.None;
-            g.DataSource = GridControl.DataSource;
-            applyFilter();
+            // Rows are filled here rather than bound: Mono's grid can neither hide the row it stands on nor add bound rows reliably.
+            g.AllowUserToAddRows = false;
+            if (GridControl.DataSource is IList source)
+            {
+                for (int i = 0; i < source.Count; i++)
+                {
+                    var e = new RowFilterEventArgs(i);
+                    CustomRowFilter?.Invoke(this, e);
+                    if (!e.Handled || e.Visible) addRow(source[i]);
+                }
+                if (OptionsView.NewItemRowPosition != NewItemRowPosition.None) addRow(null);
+            }
+            _filling = false;
+        }
+
+        private bool _filling;
+
+        private void addRow(object item)
+        {
+            var row = grid.Rows[grid.Rows.Add()];
+            row.Tag = item;
+            showValues(row);
+        }
+
+        private void showValues(DataGridViewRow row)
+        {
+            if (row.Tag == null) return;
+            bool filling = _filling;
+            _filling = true;
+            foreach (DataGridViewColumn c in grid.Columns)
+                row.Cells[c.Index].Value = TypeDescriptor.GetProperties(row.Tag)[c.DataPropertyName ?? ""]?.GetValue(row.Tag);
+            _filling = filling;
+        }
+
+        /// <summary>A value the user gave goes into the row's item; a value given in the blank row makes a new
+        /// item (InitNewRow), which joins the data source, and a new blank row follows.</summary>
+        private void cellChanged(int rowIndex, int columnIndex)
+        {
+            if (_filling || rowIndex < 0 || !(GridControl.DataSource is IList source)) return;
+            var row = grid.Rows[rowIndex];
+            if (row.Tag == null)
+            {
+                row.Tag = Activator.CreateInstance(ListBindingHelper.GetListItemType(source));
+                source.Add(row.Tag);
+                InitNewRow?.Invoke(this, new InitNewRowEventArgs(rowIndex));
+                _filling = true;
+                addRow(null);
+                _filling = false;
+            }
+            var property = TypeDescriptor.GetProperties(row.Tag)[grid.Columns[columnIndex].DataPropertyName ?? ""];
+            if (property != null && !property.IsReadOnly)
+            {
+                var value = row.Cells[columnIndex].Value;
+                var type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
+                if (value != null && !type.IsInstanceOfType(value))
+                    value = type.IsEnum ? Enum.Parse(type, value.ToString()) : Convert.ChangeType(value, type);
+                property.SetValue(row.Tag, value);
+            }
+            showValues(row);
         }
 
         private void refreshChoices()
@@ -219,26 +278,10 @@ namespace DevExpress.XtraGrid.Views.Grid
             }
         }
 
-        private void applyFilter()
-        {
-            var g = grid;
-            if (g == null || CustomRowFilter == null || !(GridControl.DataSource is IList list)) return;
-            var cm = g.BindingContext != null && g.DataSource != null ? g.BindingContext[g.DataSource] as CurrencyManager : null;
-            cm?.SuspendBinding();
-            for (int i = 0; i < list.Count && i < g.Rows.Count; i++)
-            {
-                if (g.Rows[i].IsNewRow) continue;
-                var e = new RowFilterEventArgs(i);
-                CustomRowFilter(this, e);
-                if (e.Handled) g.Rows[i].Visible = e.Visible;
-            }
-            cm?.ResumeBinding();
-        }
-
         public object GetRow(int rowHandle)
         {
             var g = grid;
-            return g != null && rowHandle >= 0 && rowHandle < g.Rows.Count ? g.Rows[rowHandle].DataBoundItem : null;
+            return g != null && rowHandle >= 0 && rowHandle < g.Rows.Count ? g.Rows[rowHandle].Tag : null;
         }
 
         public int[] GetSelectedRows()
@@ -246,7 +289,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             var g = grid;
             if (g == null) return new int[0];
             var rows = g.SelectedRows.Cast<DataGridViewRow>().Concat(g.SelectedCells.Cast<DataGridViewCell>().Select(c => c.OwningRow));
-            return rows.Where(r => !r.IsNewRow && r.Visible).Select(r => r.Index).Distinct().OrderBy(i => i).ToArray();
+            return rows.Where(r => r.Tag != null).Select(r => r.Index).Distinct().OrderBy(i => i).ToArray();
         }
 
         public void DeleteSelectedRows()
@@ -255,6 +298,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (GridControl.DataSource is IList list)
             {
                 foreach (var item in items) list.Remove(item);
+                Bind();
             }
         }
     }

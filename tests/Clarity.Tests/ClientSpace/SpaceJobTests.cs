@@ -237,6 +237,48 @@ namespace Clarity.Tests.ClientSpace
             }
         }
 
+        [Fact]
+        public void Setup_ParametersTab_ShowsAndAddsTheChosenCategorysMappings()
+        {
+            using (var s = new SpaceSession(_f))
+            {
+                string[] mass = null, areas = null, mappings = null;
+                Clarity.Tests.Client.ClientFixture.WhenShown<SpaceSetupForm>(form =>
+                {
+                    try
+                    {
+                        var tab = (TabPage)form.Controls.Find("tabParams", true).Single();
+                        ((TabControl)tab.Parent).SelectedTab = tab;
+                        var category = (ComboBox)form.Controls.Find("cbMappingCategory", true).Single();
+                        var grid = form.Controls.Find("gridParameters", true).Single().Controls.OfType<DataGridView>().Single();
+                        var view = (DevExpress.XtraGrid.Views.Grid.GridView)typeof(SpaceSetupForm).GetField("gridView1", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+                        Func<string[]> shown = () => grid.Rows.Cast<DataGridViewRow>().Where(r => r.Visible).Select(r => view.GetRow(r.Index))
+                            .OfType<ClarityClient.Objects.Space.ParameterMapping>().Select(m => m.CategoryName).ToArray();
+                        category.SelectedItem = "Mass";
+                        mass = shown();
+                        category.SelectedItem = "Areas";
+                        areas = shown();
+                        // A value given in the blank row adds a mapping of the chosen category.
+                        category.SelectedItem = "Rooms";
+                        var clarityField = grid.Columns.Cast<DataGridViewColumn>().Single(c => c.DataPropertyName == "ClarityParam");
+                        grid.Rows[grid.Rows.Count - 1].Cells[clarityField.Index].Value = "TargetArea";
+                        var settings = (ClarityClient.Objects.Space.SpaceSettings)typeof(SpaceSetupForm).GetField("_settings", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+                        mappings = settings.ParameterMappings.Select(m => m.CategoryName + "/" + m.ClarityParam).ToArray();
+                    }
+                    finally
+                    {
+                        form.Close();
+                    }
+                });
+
+                Assert.Equal(Result.Succeeded, s.Run(new SpaceSetupCommand()));
+
+                Assert.Empty(mass);
+                Assert.Equal(new[] { "Areas" }, areas);
+                Assert.Equal(new[] { "Rooms/Department", "Areas/Department", "Rooms/TargetArea" }, mappings);
+            }
+        }
+
         /// <summary>A one-level mass family whose instances carry the requirement id.</summary>
         private const string MassFamily = ",{\"id\":811,\"class\":\"Family\",\"name\":\"Space Mass\",\"category\":\"OST_Mass\"}" +
             ",{\"id\":812,\"class\":\"FamilySymbol\",\"name\":\"Box\",\"family\":811,\"category\":\"OST_Mass\"}";
