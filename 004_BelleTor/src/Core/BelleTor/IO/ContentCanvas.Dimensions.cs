@@ -20,6 +20,22 @@ namespace Core.BelleTor.IO
         }
 
         /// <summary>
+        /// A layout x of the element being drawn as a PDF x of this drawing space.
+        /// </summary>
+        private float PdfX(float x)
+        {
+            return dimensions.GetPdfX(x, relativeTo, ignoreMargins);
+        }
+
+        /// <summary>
+        /// A layout y (growing down the page, from the anchor's top or bottom) as a PDF y.
+        /// </summary>
+        private float PdfY(float y)
+        {
+            return dimensions.GetPdfY(y, relativeTo, ignoreMargins);
+        }
+
+        /// <summary>
         /// Moves the drawing space so that what is drawn at (0, 0) lands at (x, y) of the current
         /// space. The width and height are the new space's size; its content is not clipped.
         /// </summary>

@@ -20,15 +20,16 @@ namespace Core.BelleTor.IO
         }
 
         /// <summary>
-        /// Leaves text mode: closes an open text object (ET) before paths are drawn.
+        /// Leaves text mode: closes an open text object (ET) before paths, graphics states or the
+        /// end of the stream.
         /// </summary>
         public void SetGraphicsMode()
         {
-            if (textMode)
+            if (textObjectOpen)
             {
                 Write_ET();
-                textMode = false;
             }
+            textMode = false;
         }
 
         /// <summary>

@@ -15,6 +15,7 @@ namespace Core.BelleTor.IO
         private static readonly int ResourcesKey = NameObjectBase.ComputeKey("Resources");
 
         private bool textMode;
+        private bool textObjectOpen;
         private PdfFont font;
         private List<PdfFont> fonts;
         private List<PdfObjectBase> xObjects;
@@ -40,12 +41,15 @@ namespace Core.BelleTor.IO
         }
 
         /// <summary>
-        /// Opens a text object (BT) and switches text mode on.
+        /// Switches text mode on, opening a text object (BT) unless one is open already.
         /// </summary>
         public void SetTextMode()
         {
             textMode = true;
-            Write_BT();
+            if (!textObjectOpen)
+            {
+                Write_BT();
+            }
         }
 
         /// <summary>

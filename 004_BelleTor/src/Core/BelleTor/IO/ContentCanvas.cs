@@ -57,6 +57,7 @@ namespace Core.BelleTor.IO
 
         internal virtual void Finish()
         {
+            SetGraphicsMode();
             contents = buffer.Finish();
         }
 
@@ -112,6 +113,7 @@ namespace Core.BelleTor.IO
 
         public void Write_q_(bool padding)
         {
+            SetGraphicsMode();
             WriteRaw(padding ? "\nq\n" : "q\n");
         }
 
@@ -122,6 +124,7 @@ namespace Core.BelleTor.IO
 
         public void Write_Q(bool padding)
         {
+            SetGraphicsMode();
             WriteRaw(padding ? "\nQ\n" : "Q\n");
         }
 
@@ -234,36 +237,38 @@ namespace Core.BelleTor.IO
             Operator("k", color.C, color.M, color.Y, color.K);
         }
 
-        // Paths.
+        // Paths. Their points, like the text position of Tm, are layout coordinates (y down),
+        // placed by the state SetRelativeToState set, and written as PDF coordinates.
 
         public void Write_m_(float x, float y)
         {
-            Operator("m", x, y);
+            Operator("m", PdfX(x), PdfY(y));
         }
 
         public void Write_l_(float x, float y)
         {
-            Operator("l", x, y);
+            Operator("l", PdfX(x), PdfY(y));
         }
 
         public void Write_c(float x1, float y1, float x2, float y2, float x3, float y3)
         {
-            Operator("c", x1, y1, x2, y2, x3, y3);
+            Operator("c", PdfX(x1), PdfY(y1), PdfX(x2), PdfY(y2), PdfX(x3), PdfY(y3));
         }
 
         public void Write_v(float x2, float y2, float x3, float y3)
         {
-            Operator("v", x2, y2, x3, y3);
+            Operator("v", PdfX(x2), PdfY(y2), PdfX(x3), PdfY(y3));
         }
 
         public void Write_y(float x1, float y1, float x3, float y3)
         {
-            Operator("y", x1, y1, x3, y3);
+            Operator("y", PdfX(x1), PdfY(y1), PdfX(x3), PdfY(y3));
         }
 
         public void Write_re(float x, float y, float width, float height)
         {
-            Operator("re", x, y, width, height);
+            // (x, y) is the box's top left corner; re takes the lower left one.
+            Operator("re", PdfX(x), PdfY(y + height), width, height);
         }
 
         public void Write_h()
@@ -318,11 +323,13 @@ namespace Core.BelleTor.IO
         public void Write_BT()
         {
             WriteRaw("BT\n");
+            textObjectOpen = true;
         }
 
         public void Write_ET()
         {
             WriteRaw("ET\n");
+            textObjectOpen = false;
         }
 
         public void Write_Tc(float spacing)
@@ -361,11 +368,11 @@ namespace Core.BelleTor.IO
         }
 
         /// <summary>
-        /// Text matrix that places the text at (x, y) unrotated.
+        /// Text matrix that places the text's baseline start at the layout point (x, y) unrotated.
         /// </summary>
         public void Write_Tm(float x, float y)
         {
-            Operator("Tm", 1f, 0f, 0f, 1f, x, y);
+            Operator("Tm", 1f, 0f, 0f, 1f, PdfX(x), PdfY(y));
         }
 
         /// <summary>

@@ -143,11 +143,9 @@ namespace Core.BelleTor.IO
             float height = Dimensions.Height;
             Write_q_();
             Write_g_(new GrayColor(0.75f));
-            Write_BT();
-            WriteRaw("/F" + font + " " + Number(size) + " Tf\n");
             if (diagonal)
             {
-                // Centred along the page diagonal.
+                // Centred along the page diagonal; the matrix is set before the text object, where cm is allowed.
                 float angle = (float)Math.Atan2(height, width);
                 float cos = (float)Math.Cos(angle);
                 float sin = (float)Math.Sin(angle);
@@ -155,9 +153,10 @@ namespace Core.BelleTor.IO
                 float x = width / 2f - cos * textWidth / 2f;
                 float y = height / 2f - sin * textWidth / 2f;
                 Write_cm(cos, sin, -sin, cos, x, y);
-                Write_Td_(0f, 0f);
             }
-            else
+            Write_BT();
+            WriteRaw("/F" + font + " " + Number(size) + " Tf\n");
+            if (!diagonal)
             {
                 Write_Td_(10f, 10f);
             }
