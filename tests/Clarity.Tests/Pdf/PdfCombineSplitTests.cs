@@ -6,6 +6,7 @@ using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Telsavia.PluginAPI;
 using Clarity.TaskServerWinService;
+using BelleTor.Merger.Forms;
 using Core.BelleTor.Merger;
 using Telsavia.RevitTaskPlugins.Print_Helpers;
 using Xunit;
@@ -84,6 +85,26 @@ namespace Clarity.Tests.Pdf
 			var text = File.ReadAllText(combined, Encoding.ASCII);
 			Assert.Matches(@"/Subtype/Widget/Rect\[72 600 272 650\][^>]*/FT/Sig/T\(Approver\)", text);
 			Assert.Matches(@"/Subtype/Widget/Rect\[72 520 272 570\][^>]*/FT/Sig/T\(Checker\)", text);
+		}
+
+		// Text and choice fields survive the combine with their values, and the combined catalog's AcroForm lists them.
+		[Fact]
+		public void Combine_KeepsTextAndChoiceFieldsInTheAcroForm()
+		{
+			var (views, dir) = Prepare();
+			PdfSamples.Classic(Path.Combine(dir, "0.pdf"), "First");
+			PdfSamples.WithFields(Path.Combine(dir, "1.pdf"), "Filled", "/FT/Tx/T(Drawn)/V(J. Smith)/DA(/Helv 10 Tf 0 g)",
+				"/FT/Ch/Ff 131072/T(Status)/Opt[(Draft)(Issued)]/V(Issued)");
+			PdfSamples.Classic(Path.Combine(dir, "2.pdf"), "Fourth");
+
+			var combined = PDFCombineRevitProjectOutput.CombineViewPDFs(views, dir, new PluginLogger());
+
+			var fields = new MergeDocument(combined).Form.Fields;
+			Assert.Equal(new[] { "Drawn", "Status" }, Enumerable.Range(0, fields.Count).Select(i => fields[i].Name));
+			Assert.Equal("J. Smith", ((TextField)fields["Drawn"]).GetValue());
+			Assert.Equal("Issued", ((TextField)fields["Status"]).GetValue());
+			Assert.Equal(131072, fields["Status"].Flags);
+			Assert.Equal(10f, ((TextField)fields["Drawn"]).FontSize);
 		}
 
 		// A damaged print is reported, not skipped: a cut-off file and a file whose startxref points nowhere.

@@ -35,13 +35,19 @@ namespace Clarity.Tests.Pdf
 		/// annotations and in the catalog's AcroForm (objects 6, 7 …).</summary>
 		internal static void WithSignatureFields(string path, string pageText, params string[] fieldNames)
 		{
-			var fields = string.Join(" ", fieldNames.Select((n, i) => (i + 6) + " 0 R"));
+			WithFields(path, pageText, fieldNames.Select(n => "/FT/Sig/T(" + n + ")").ToArray());
+		}
+
+		/// <summary>As WithSignatureFields, each field's own entries (/FT, /T, /V …) given.</summary>
+		internal static void WithFields(string path, string pageText, params string[] fieldEntries)
+		{
+			var fields = string.Join(" ", fieldEntries.Select((n, i) => (i + 6) + " 0 R"));
 			var content = Content(pageText);
 			var objects = new List<string> { "<</Type/Catalog/Pages 2 0 R/AcroForm<</Fields[" + fields + "]>>>>", "<</Type/Pages/Kids[4 0 R]/Count 1>>",
 				"<</Type/Font/Subtype/Type1/BaseFont/Helvetica>>",
 				"<</Type/Page/Parent 2 0 R/MediaBox[0 0 612 792]/Resources<</Font<</F1 3 0 R>>>>/Contents 5 0 R/Annots[" + fields + "]>>",
 				"<</Length " + content.Length + ">>stream\n" + content + "\nendstream" };
-			objects.AddRange(fieldNames.Select((n, i) => "<</Type/Annot/Subtype/Widget/FT/Sig/T(" + n + ")/F 4/P 4 0 R/Rect[72 " + (600 - 80 * i) + " 272 " + (650 - 80 * i) + "]>>"));
+			objects.AddRange(fieldEntries.Select((n, i) => "<</Type/Annot/Subtype/Widget" + n + "/F 4/P 4 0 R/Rect[72 " + (600 - 80 * i) + " 272 " + (650 - 80 * i) + "]>>"));
 			Write(path, objects);
 		}
 

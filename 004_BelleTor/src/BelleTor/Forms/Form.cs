@@ -105,6 +105,47 @@ namespace BelleTor.Forms
         }
 
         /// <summary>
+        /// The catalog's /AcroForm dictionary: the top-level fields, the calculation order, the
+        /// default resources, and the appearance and signature flags that merged forms set.
+        /// </summary>
+        internal void WriteDictionary(PdfWriter writer)
+        {
+            writer.WriteDictionaryOpen();
+            writer.WriteName("Fields");
+            WriteReferences(writer, fields.Count, i => fields[i]);
+            if (CalculationOrder.Count > 0)
+            {
+                writer.WriteName("CO");
+                WriteReferences(writer, CalculationOrder.Count, i => CalculationOrder[i]);
+            }
+            if (NewResources.Count > 0)
+            {
+                WriteDefaultResources(writer);
+            }
+            if (NeedsAppearances)
+            {
+                writer.WriteName("NeedAppearances");
+                writer.WriteBoolean(true);
+            }
+            if (SignatureFlags != SignatureStatus.None)
+            {
+                writer.WriteName("SigFlags");
+                writer.WriteNumber((int)SignatureFlags);
+            }
+            writer.WriteDictionaryClose();
+        }
+
+        private static void WriteReferences(PdfWriter writer, int count, System.Func<int, Annotation> field)
+        {
+            writer.WriteArrayOpen();
+            for (int i = 0; i < count; i++)
+            {
+                writer.WriteReference(field(i));
+            }
+            writer.WriteArrayClose();
+        }
+
+        /// <summary>
         /// /DR with the registered fonts.
         /// </summary>
         internal void WriteDefaultResources(PdfWriter writer)

@@ -33,6 +33,8 @@ namespace BelleTor.Merger.Forms
         private const int WidgetName = 396773841;         // Widget
         private const int SignatureTypeName = 80487;      // Sig
         private static readonly int ButtonTypeName = NameObjectBase.ComputeKey("Btn");
+        private static readonly int TextTypeName = NameObjectBase.ComputeKey("Tx");
+        private static readonly int ChoiceTypeName = NameObjectBase.ComputeKey("Ch");
 
         private readonly AcroForm form;
         private readonly int objectNumber;
@@ -150,6 +152,10 @@ namespace BelleTor.Merger.Forms
             if (fieldType == ButtonTypeName)
             {
                 return new SourceFormField(form, objectNumber, parent, dictionary);
+            }
+            if (fieldType == TextTypeName || fieldType == ChoiceTypeName)
+            {
+                return new TextField(form, objectNumber, parent, dictionary);
             }
             return new AnnotationField(form, objectNumber, parent, dictionary);
         }

@@ -40,6 +40,11 @@ namespace Core.BelleTor.Merger
             {
                 Pages.Add(new PageMerger(document.GetPage(i), settings));
             }
+            // The source form's appearance and signature flags and calculation order carry over.
+            if (settings.FormFields && document.Form != null)
+            {
+                document.Form.ApplyFormSettings(this, settings.Resources, false);
+            }
         }
 
         internal OptionalContentProperties OCProperties { get; } = new OptionalContentProperties();

@@ -266,6 +266,11 @@ namespace Graphics.BelleTor
                 writer.WriteName(UseOutlinesName);
             }
             sections.WritePageLabels(writer);
+            if (form != null && form.Fields.Count > 0 && form.Output == global::BelleTor.Forms.DocumentOutputMode.Retain)
+            {
+                writer.WriteName("AcroForm");
+                form.WriteDictionary(writer);
+            }
             writer.WriteDictionaryClose();
             writer.WriteEndObject();
         }
