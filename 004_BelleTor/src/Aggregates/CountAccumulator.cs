@@ -114,7 +114,7 @@ internal class CountAccumulator : AggregateAccumulator
 			}
 			else
 			{
-				if(this.expression.IsNullValue(layoutElement))
+				if(this.expression.IsNull(layoutElement))
 				{
 					this.values.Add(0);
 				}
@@ -137,7 +137,7 @@ internal class CountAccumulator : AggregateAccumulator
 			}
 			else
 			{
-				if(!this.expression.IsNullValue(layoutElement))
+				if(!this.expression.IsNull(layoutElement))
 				{
 					this.counter++;
 				}
@@ -151,7 +151,7 @@ internal class CountAccumulator : AggregateAccumulator
 		{
 			// values[0] must exist, so every CommitRow needs an earlier OnStartLayout for the same
 			// row.
-			this.counter+=Expression.ParseInteger(this.values[0]);
+			this.counter+=Expression.AsInt32(this.values[0]);
 			this.values.RemoveAt(0);
 			this.Index++;
 		}
@@ -167,7 +167,7 @@ internal class CountAccumulator : AggregateAccumulator
 			if(page == this.Page)
 			{
 				this.PageLevelComputedValues.TrimToSize(); 
-				this.PageLevelComputedValues[this.PageLevelComputedValues.Count - 1] = Expression.ParseInteger(this.PageLevelComputedValues[this.PageLevelComputedValues.Count - 1]) + this.counter;
+				this.PageLevelComputedValues[this.PageLevelComputedValues.Count - 1] = Expression.AsInt32(this.PageLevelComputedValues[this.PageLevelComputedValues.Count - 1]) + this.counter;
 			}
 			else
 			{

@@ -104,7 +104,7 @@ internal class FirstAccumulator : AggregateAccumulator
 				this.values = new System.Collections.ArrayList(10);
 			}
 
-			this.values.Add(this.expression.ProcessSimpleResults(layoutElement));
+			this.values.Add(this.expression.GetObject(layoutElement));
 		}
 
 		/// <summary>
@@ -117,7 +117,7 @@ internal class FirstAccumulator : AggregateAccumulator
 			{
 				// A DBNull value is stored but does not set the flag, so a later row can still
 				// replace it.
-				this.nullValue = this.expression.ProcessSimpleResults(layoutElement);
+				this.nullValue = this.expression.GetObject(layoutElement);
 				if(!(nullValue is System.DBNull))
 				{
 					this.isMeasurementSet = true;

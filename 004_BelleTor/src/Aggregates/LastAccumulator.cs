@@ -99,7 +99,7 @@ internal class LastAccumulator : AggregateAccumulator
 				this.values = new System.Collections.ArrayList(10);
 			}
 
-			this.values.Add(this.expression.ProcessSimpleResults(layoutElement));
+			this.values.Add(this.expression.GetObject(layoutElement));
 		}
 		
 		/// <summary>
@@ -108,7 +108,7 @@ internal class LastAccumulator : AggregateAccumulator
 		/// <param name="layoutElement">The layout context of the row.</param>
 		internal override void AccumulateRow(LayoutContext layoutElement)
 		{
-			object val = this.expression.ProcessSimpleResults(layoutElement);
+			object val = this.expression.GetObject(layoutElement);
 			// A DBNull row is skipped, so the earlier value stays.
 			if(!(val is System.DBNull))
 			{

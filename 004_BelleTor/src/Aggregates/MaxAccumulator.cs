@@ -104,7 +104,7 @@ internal class MaxAccumulator : AggregateAccumulator
 			if(this.expression != null)
 			{
 				// Rows with no value never change the maximum.
-				if(this.expression.IsNullValue(layoutElement))
+				if(this.expression.IsNull(layoutElement))
 				{
 					return;
 				}
@@ -113,12 +113,12 @@ internal class MaxAccumulator : AggregateAccumulator
 			// The first value is taken without comparison.
 			if(this.lastValue is System.DBNull || this.lastValue == null)
 			{
-				this.lastValue = this.expression.ProcessSimpleNumericResults(layoutElement);
+				this.lastValue = this.expression.GetDecimal(layoutElement);
 			}
 			else
 			{
-				decimal lValue = Expression.ParseDecimal(this.lastValue);
-				decimal current = this.expression.ProcessSimpleNumericResults(layoutElement);
+				decimal lValue = Expression.AsDecimal(this.lastValue);
+				decimal current = this.expression.GetDecimal(layoutElement);
 
 				if(current > lValue)
 				{
@@ -146,7 +146,7 @@ internal class MaxAccumulator : AggregateAccumulator
 				this.values = temp;
 			}
 
-			this.values[index++] = this.expression.ProcessSimpleResults(layoutElement);
+			this.values[index++] = this.expression.GetObject(layoutElement);
 		}
 
 		/// <summary>
@@ -157,7 +157,7 @@ internal class MaxAccumulator : AggregateAccumulator
 			// DBNull rows are skipped. Other values are compared as decimals.
 			if(!(this.values[0] is System.DBNull))
 			{
-				if((this.lastValue is System.DBNull || this.lastValue == null) || Expression.ParseDecimal(this.values[0]) > Expression.ParseDecimal(this.lastValue))
+				if((this.lastValue is System.DBNull || this.lastValue == null) || Expression.AsDecimal(this.values[0]) > Expression.AsDecimal(this.lastValue))
 				{
 					this.lastValue = this.values[0];
 				}
@@ -189,7 +189,7 @@ internal class MaxAccumulator : AggregateAccumulator
 
 				// On the same page, the larger value is kept. Example: an entry of 8 and a
 				// lastValue of 12 give 12.
-				if(this.PageLevelComputedValues[this.PageLevelComputedValues.Count - 1] is DBNull || Expression.ParseDecimal(this.PageLevelComputedValues[this.PageLevelComputedValues.Count - 1]) < Expression.ParseDecimal(this.lastValue))
+				if(this.PageLevelComputedValues[this.PageLevelComputedValues.Count - 1] is DBNull || Expression.AsDecimal(this.PageLevelComputedValues[this.PageLevelComputedValues.Count - 1]) < Expression.AsDecimal(this.lastValue))
 				{
 					this.PageLevelComputedValues[this.PageLevelComputedValues.Count - 1] = this.lastValue;
 				}

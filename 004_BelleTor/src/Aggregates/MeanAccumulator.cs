@@ -73,9 +73,9 @@ internal class MeanAccumulator : AggregateAccumulator
 							object returnValue = this.pageLevelMean;
 
 							// A page with a count of zero gives DBNull instead of a division.
-							if(Expression.ParseDecimal(this.PageLevelComputedValues[1])!= decimal.Zero)
+							if(Expression.AsDecimal(this.PageLevelComputedValues[1])!= decimal.Zero)
 							{
-								this.pageLevelMean = Expression.ParseDecimal(this.PageLevelComputedValues[0])/Expression.ParseDecimal(this.PageLevelComputedValues[1]);
+								this.pageLevelMean = Expression.AsDecimal(this.PageLevelComputedValues[0])/Expression.AsDecimal(this.PageLevelComputedValues[1]);
 							}
 							else
 							{
@@ -88,9 +88,9 @@ internal class MeanAccumulator : AggregateAccumulator
 						}
 						else
 						{
-							if(Expression.ParseDecimal(this.PageLevelComputedValues[1])!= decimal.Zero)
+							if(Expression.AsDecimal(this.PageLevelComputedValues[1])!= decimal.Zero)
 							{
-								this.pageLevelMean = Expression.ParseDecimal(this.PageLevelComputedValues[0])/Expression.ParseDecimal(this.PageLevelComputedValues[1]);
+								this.pageLevelMean = Expression.AsDecimal(this.PageLevelComputedValues[0])/Expression.AsDecimal(this.PageLevelComputedValues[1]);
 							}
 							else
 							{
@@ -133,9 +133,9 @@ internal class MeanAccumulator : AggregateAccumulator
 
 								if(this.PageLevelComputedValues.Count > 1 && !this.IsFirstValue)
 								{
-									if(Expression.ParseDecimal(this.PageLevelComputedValues[1])!= decimal.Zero)
+									if(Expression.AsDecimal(this.PageLevelComputedValues[1])!= decimal.Zero)
 									{
-										this.pageLevelMean = Expression.ParseDecimal(this.PageLevelComputedValues[0])/Expression.ParseDecimal(this.PageLevelComputedValues[1]);
+										this.pageLevelMean = Expression.AsDecimal(this.PageLevelComputedValues[0])/Expression.AsDecimal(this.PageLevelComputedValues[1]);
 									}
 									else
 									{
@@ -161,9 +161,9 @@ internal class MeanAccumulator : AggregateAccumulator
 									this.PageLevelComputedValues.RemoveAt(0);
 								}
 
-								if(Expression.ParseDecimal(this.PageLevelComputedValues[1])!= decimal.Zero)
+								if(Expression.AsDecimal(this.PageLevelComputedValues[1])!= decimal.Zero)
 								{
-									this.pageLevelMean = Expression.ParseDecimal(this.PageLevelComputedValues[0])/Expression.ParseDecimal(this.PageLevelComputedValues[1]);
+									this.pageLevelMean = Expression.AsDecimal(this.PageLevelComputedValues[0])/Expression.AsDecimal(this.PageLevelComputedValues[1]);
 								}
 								else
 								{
@@ -192,10 +192,10 @@ internal class MeanAccumulator : AggregateAccumulator
 			}
 			else
 			{
-				if(!this.expression.IsNullValue(layoutElement))
+				if(!this.expression.IsNull(layoutElement))
 				{
 					this.count++;
-					this.sum += this.expression.ProcessSimpleNumericResults(layoutElement);
+					this.sum += this.expression.GetDecimal(layoutElement);
 				}
 			}
 		}
@@ -210,7 +210,7 @@ internal class MeanAccumulator : AggregateAccumulator
 			{
 				this.values = new System.Collections.ArrayList(10);
 			}
-			this.values.Add(this.expression.ProcessSimpleResults(layoutElement));
+			this.values.Add(this.expression.GetObject(layoutElement));
 		}
 
 		/// <summary>
@@ -229,7 +229,7 @@ internal class MeanAccumulator : AggregateAccumulator
 					this.count++;
 					// Values are added as decimals. DBNull rows change neither the count nor the
 					// sum.
-					this.sum += Expression.ParseDecimal(this.values[0]);					
+					this.sum += Expression.AsDecimal(this.values[0]);					
 				}
 
 				this.values.RemoveAt(0);

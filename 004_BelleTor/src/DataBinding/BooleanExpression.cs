@@ -14,7 +14,7 @@ namespace DataBinding
         { 
                 // Each overload without a cursor evaluates against the context alone, while each
                 // cursor overload reads the current data row.
-                return Expression.GetDateTime(this.GetBoolean(context));
+                return Expression.AsDateTime(this.GetBoolean(context));
          
             
         }
@@ -22,7 +22,7 @@ namespace DataBinding
         internal override System.DateTime GetDateTime(BelleTor.LayoutEngine.LayoutContext context, DataValueCursor cursor)
         { 
                 
-                return Expression.GetDateTime(this.GetBoolean(context, cursor));
+                return Expression.AsDateTime(this.GetBoolean(context, cursor));
             
             
         }
@@ -30,7 +30,7 @@ namespace DataBinding
         internal override decimal GetDecimal(BelleTor.LayoutEngine.LayoutContext context)
         { 
                 
-                return Expression.GetDecimal(this.GetBoolean(context));
+                return Expression.AsDecimal(this.GetBoolean(context));
             
             
         }
@@ -38,7 +38,7 @@ namespace DataBinding
         internal override decimal GetDecimal(BelleTor.LayoutEngine.LayoutContext context, DataValueCursor cursor)
         { 
                 
-                return Expression.GetDecimal(this.GetBoolean(context, cursor));
+                return Expression.AsDecimal(this.GetBoolean(context, cursor));
             
             
         }
@@ -46,7 +46,7 @@ namespace DataBinding
         internal override double GetDouble(BelleTor.LayoutEngine.LayoutContext context)
         { 
                 
-                return Expression.GetDouble(this.GetBoolean(context));
+                return Expression.AsDouble(this.GetBoolean(context));
             
             
         }
@@ -54,14 +54,14 @@ namespace DataBinding
         internal override double GetDouble(BelleTor.LayoutEngine.LayoutContext context, DataValueCursor cursor)
         { 
                 
-                return Expression.GetDouble(this.GetBoolean(context, cursor));
+                return Expression.AsDouble(this.GetBoolean(context, cursor));
             
             
         }
 
         internal override int GetInt32(BelleTor.LayoutEngine.LayoutContext context)
         { 
-                return Expression.GetInt32(this.GetBoolean(context));
+                return Expression.AsInt32(this.GetBoolean(context));
      
             
             
@@ -69,7 +69,7 @@ namespace DataBinding
 
         internal override int GetInt32(BelleTor.LayoutEngine.LayoutContext context, DataValueCursor cursor)
         { 
-                return Expression.GetInt32(this.GetBoolean(context, cursor));
+                return Expression.AsInt32(this.GetBoolean(context, cursor));
      
             
             

@@ -25,13 +25,13 @@ namespace DataBinding
 			this.dataName = dataName;
 		}
 
-		internal override bool IsEmpty(LayoutContext context)
+		internal override bool IsNull(LayoutContext context)
 		{
 			object obj = context.Data.FindValue(this.dataName);
 			return obj is DBNull || obj == null;
 		}
 
-		internal override bool IsEmpty(
+		internal override bool IsNull(
 			LayoutContext context, DataValueCursor replacements)
 		{
 			// Consumes a value from the cursor, so checking emptiness also moves the read
@@ -39,12 +39,12 @@ namespace DataBinding
 			return (replacements.ReadValue() == null);
 		}
 
-		internal override object GetValue(LayoutContext context)
+		internal override object GetObject(LayoutContext context)
 		{
 			return context.Data.FindValue(this.dataName);
 		}
 
-		internal override object GetValue(LayoutContext context, DataValueCursor replacements)
+		internal override object GetObject(LayoutContext context, DataValueCursor replacements)
 		{
 			// During page-level rendering the cursor restarts from its head once it has run out,
 			// so stored values can be read again.
@@ -71,67 +71,67 @@ namespace DataBinding
 
 	internal abstract class DataValueBase : Expression
 	{
-		internal override bool AsBoolean(LayoutContext context)
+		internal override bool GetBoolean(LayoutContext context)
 		{
-			return Expression.AsBoolean(this.GetValue(context));
+			return Expression.AsBoolean(this.GetObject(context));
 		}
-		internal override bool AsBoolean(LayoutContext context, DataValueCursor replacements)
+		internal override bool GetBoolean(LayoutContext context, DataValueCursor replacements)
 		{
-			return Expression.AsBoolean(this.GetValue(context, replacements));
-		}
-
-		internal override DateTime AsDateTime(LayoutContext context)
-		{
-			return Expression.AsDateTime(this.GetValue(context));
+			return Expression.AsBoolean(this.GetObject(context, replacements));
 		}
 
-		internal override DateTime AsDateTime(LayoutContext context, DataValueCursor replacements)
+		internal override DateTime GetDateTime(LayoutContext context)
 		{
-			return Expression.AsDateTime(this.GetValue(context, replacements));
+			return Expression.AsDateTime(this.GetObject(context));
 		}
 
-		internal override decimal AsDecimal(LayoutContext context)
+		internal override DateTime GetDateTime(LayoutContext context, DataValueCursor replacements)
 		{
-			return Expression.AsDecimal(this.GetValue(context));
+			return Expression.AsDateTime(this.GetObject(context, replacements));
 		}
 
-		internal override decimal AsDecimal(LayoutContext context, DataValueCursor replacements)
+		internal override decimal GetDecimal(LayoutContext context)
 		{
-			return Expression.AsDecimal(this.GetValue(context, replacements));
+			return Expression.AsDecimal(this.GetObject(context));
 		}
 
-		internal override double AsDouble(LayoutContext context)
+		internal override decimal GetDecimal(LayoutContext context, DataValueCursor replacements)
 		{
-			return Expression.AsDouble(this.GetValue(context));
+			return Expression.AsDecimal(this.GetObject(context, replacements));
 		}
 
-		internal override double AsDouble(LayoutContext context, DataValueCursor replacements)
+		internal override double GetDouble(LayoutContext context)
 		{
-			return Expression.AsDouble(this.GetValue(context, replacements));
+			return Expression.AsDouble(this.GetObject(context));
 		}
 
-		internal override int AsInt32(LayoutContext context)
+		internal override double GetDouble(LayoutContext context, DataValueCursor replacements)
 		{
-			return Expression.AsInt32(this.GetValue(context));
+			return Expression.AsDouble(this.GetObject(context, replacements));
 		}
 
-		internal override int AsInt32(LayoutContext context, DataValueCursor replacements)
+		internal override int GetInt32(LayoutContext context)
 		{
-			return Expression.AsInt32(this.GetValue(context, replacements));
+			return Expression.AsInt32(this.GetObject(context));
 		}
 
-		internal override string AsString(LayoutContext context)
+		internal override int GetInt32(LayoutContext context, DataValueCursor replacements)
 		{
-			object val = this.GetValue(context);
+			return Expression.AsInt32(this.GetObject(context, replacements));
+		}
+
+		internal override string GetString(LayoutContext context)
+		{
+			object val = this.GetObject(context);
 			if (val != null)
 				return val.ToString();
 			else
 				return null;
 		}
 
-		internal override string AsString(LayoutContext context, DataValueCursor replacements)
+		internal override string GetString(LayoutContext context, DataValueCursor replacements)
 		{
-			object val = this.GetValue(context, replacements);
+			object val = this.GetObject(context, replacements);
 			if (val != null)
 				return val.ToString();
 			else
@@ -165,7 +165,7 @@ namespace DataBinding
 			}
 		}
 
-		internal override bool IsEmpty(LayoutContext context)
+		internal override bool IsNull(LayoutContext context)
 		{
 			object valuePrimary = context.Data.FindValue(this.dataName);
 			if (valuePrimary is DBNull || valuePrimary == null)
@@ -175,20 +175,20 @@ namespace DataBinding
 			return (this.rootSegment.GetSegmentValue(valuePrimary) == null);
 		}
 
-		internal override bool IsEmpty(
+		internal override bool IsNull(
 			LayoutContext context, DataValueCursor replacements)
 		{
             return (replacements.ReadValue() == null);
 		}
 
-		internal override object GetValue(LayoutContext context)
+		internal override object GetObject(LayoutContext context)
 		{
 			object valuePrimary = context.Data.FindValue(this.dataName);
 
             return rootSegment.GetSegmentValue(valuePrimary);
 		}
 
-		internal override object GetValue(LayoutContext context, DataValueCursor replacements)
+		internal override object GetObject(LayoutContext context, DataValueCursor replacements)
 		{
 			if (context.IsPageLevelFunctionPresent)
 			{
@@ -281,69 +281,69 @@ namespace DataBinding
 	}
 
 	/// <summary>
-	/// Every conversion goes through AsInt32 then decimal, so derived types only need to supply the
+	/// Every conversion goes through GetInt32 then decimal, so derived types only need to supply the
 	/// integer value.
 	/// </summary>
 	internal abstract class ObjectValueBase : Expression
 	{
-		internal override bool AsBoolean(LayoutContext context)
+		internal override bool GetBoolean(LayoutContext context)
 		{
-			return Expression.AsBoolean(this.AsDecimal(context));
+			return Expression.AsBoolean(this.GetDecimal(context));
 		}
 
-		internal override bool AsBoolean(LayoutContext context, DataValueCursor replacements)
+		internal override bool GetBoolean(LayoutContext context, DataValueCursor replacements)
 		{
-			return Expression.AsBoolean(this.AsDecimal(context, replacements));
+			return Expression.AsBoolean(this.GetDecimal(context, replacements));
 		}
 
-		internal override DateTime AsDateTime(LayoutContext context)
+		internal override DateTime GetDateTime(LayoutContext context)
 		{
-			return Expression.AsDateTime(this.AsDecimal(context));
+			return Expression.AsDateTime(this.GetDecimal(context));
 		}
 
-		internal override DateTime AsDateTime(LayoutContext context, DataValueCursor replacements)
+		internal override DateTime GetDateTime(LayoutContext context, DataValueCursor replacements)
 		{
-			return Expression.AsDateTime(this.AsDecimal(context, replacements));
+			return Expression.AsDateTime(this.GetDecimal(context, replacements));
 		}
 
-		internal override double AsDouble(LayoutContext context)
+		internal override double GetDouble(LayoutContext context)
 		{
-			return Expression.AsDouble(this.AsDecimal(context));
+			return Expression.AsDouble(this.GetDecimal(context));
 		}
 
-		internal override double AsDouble(LayoutContext context, DataValueCursor replacements)
+		internal override double GetDouble(LayoutContext context, DataValueCursor replacements)
 		{
-			return Expression.AsDouble(this.AsDecimal(context, replacements));
+			return Expression.AsDouble(this.GetDecimal(context, replacements));
 		}
 
-		internal override decimal AsDecimal(LayoutContext context)
+		internal override decimal GetDecimal(LayoutContext context)
 		{
-			return Expression.AsDecimal(this.AsInt32(context));
+			return Expression.AsDecimal(this.GetInt32(context));
 		}
 
-		internal override decimal AsDecimal(LayoutContext context, DataValueCursor replacements)
+		internal override decimal GetDecimal(LayoutContext context, DataValueCursor replacements)
 		{
-			return Expression.AsDecimal(this.AsInt32(context, replacements));
+			return Expression.AsDecimal(this.GetInt32(context, replacements));
 		}
 
-		internal override object GetValue(LayoutContext context)
+		internal override object GetObject(LayoutContext context)
 		{
-			return this.AsDecimal(context);
+			return this.GetDecimal(context);
 		}
 
-		internal override object GetValue(LayoutContext context, DataValueCursor replacements)
+		internal override object GetObject(LayoutContext context, DataValueCursor replacements)
 		{
-			return this.AsDecimal(context, replacements);
+			return this.GetDecimal(context, replacements);
 		}
 
-		internal override string AsString(LayoutContext context)
+		internal override string GetString(LayoutContext context)
 		{
-			return AsDecimal(context).ToString();
+			return GetDecimal(context).ToString();
 		}
 
-		internal override string AsString(LayoutContext context, DataValueCursor replacements)
+		internal override string GetString(LayoutContext context, DataValueCursor replacements)
 		{
-			return AsDecimal(context, replacements).ToString();
+			return GetDecimal(context, replacements).ToString();
 		}
 	}
 }

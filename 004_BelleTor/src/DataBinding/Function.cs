@@ -1,6 +1,7 @@
 using System;
 using App.Pagination;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 
 namespace DataBinding
 {

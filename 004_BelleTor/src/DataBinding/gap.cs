@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using App.Pagination;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using BelleTor.PageElements;
 using Native.Constants;
 

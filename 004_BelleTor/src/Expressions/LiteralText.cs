@@ -1,6 +1,7 @@
 using App.Pagination;
 using DataBinding;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using Graphics.BelleTor;
 
 namespace Expressions
@@ -34,7 +35,7 @@ internal class LiteralText : StringExpression
 		/// <summary>
 		/// A literal is never null.
 		/// </summary>
-		internal override bool IsNullValue(LayoutContext context)
+		internal override bool IsNull(LayoutContext context)
 		{
 			// A literal always has a value, whatever the context.
 			return false;
@@ -43,7 +44,7 @@ internal class LiteralText : StringExpression
 		/// <summary>
 		/// A literal is never null.
 		/// </summary>
-		internal override bool IsNullValue(LayoutContext context, DataValueCursor cursor)
+		internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
 		{
 			return false;
 		}
@@ -51,7 +52,7 @@ internal class LiteralText : StringExpression
 		/// <summary>
 		/// Returns the literal text.
 		/// </summary>
-		internal override string GetText(LayoutContext context)
+		internal override string GetString(LayoutContext context)
 		{
 			// The same text is returned for every row, because it is fixed when the expression is
 			// parsed.
@@ -61,7 +62,7 @@ internal class LiteralText : StringExpression
 		/// <summary>
 		/// Returns the literal text.
 		/// </summary>
-		internal override string GetText(LayoutContext context, DataValueCursor cursor)
+		internal override string GetString(LayoutContext context, DataValueCursor cursor)
 		{
 			return this.text;
 		}
@@ -69,7 +70,7 @@ internal class LiteralText : StringExpression
 		/// <summary>
 		/// Writes nothing.
 		/// </summary>
-		internal override void WriteOutput(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
 		{
 		}
 	}

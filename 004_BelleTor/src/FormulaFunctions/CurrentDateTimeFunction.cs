@@ -1,5 +1,6 @@
 using System;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using DataBinding;
 using App.Pagination;
 using Graphics.BelleTor;
@@ -46,18 +47,18 @@ namespace FormulaFunctions
         /// </summary>
         internal override DateTime GetDateTime(LayoutContext context)
         {
-            return context.__n19fd6b5c1784d4ab67de534f().CurrentDateTime;
+            return context.GetLayoutState().CurrentDateTime;
         }
 
         internal override DateTime GetDateTime(LayoutContext context, DataValueCursor cursor)
         {
-            return context.__n19fd6b5c1784d4ab67de534f().CurrentDateTime;
+            return context.GetLayoutState().CurrentDateTime;
         }
 
         /// <summary>
         /// No operands, so there is nothing to visit.
         /// </summary>
-        internal override void Accept(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+        internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
         {
         }
 

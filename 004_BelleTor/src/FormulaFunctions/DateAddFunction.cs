@@ -1,5 +1,6 @@
 using System;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using DataBinding;
 using App.Pagination;
 using Graphics.BelleTor;
@@ -119,9 +120,9 @@ namespace FormulaFunctions
             }
         }
 
-        internal override void Accept(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+        internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
         {
-            this.dateExpression.Accept(context, cursor, element);
+            this.dateExpression.StoreValue(context, cursor, element);
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using DataBinding;
 using App.Pagination;
 using Graphics.BelleTor;
@@ -127,10 +128,10 @@ namespace FormulaFunctions
             }
        }
 
-        internal override void Accept(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+        internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
         {
-            this.firstDate.Accept(context, cursor, element);
-            this.secondDate.Accept(context, cursor, element);
+            this.firstDate.StoreValue(context, cursor, element);
+            this.secondDate.StoreValue(context, cursor, element);
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using DataBinding;
 using App.Pagination;
 using Graphics.BelleTor;
@@ -41,19 +42,19 @@ namespace FormulaFunctions
             return this.dateExpression.IsNull(context, cursor);
         }
 
-        internal override int GetInt(LayoutContext context)
+        internal override int GetInt32(LayoutContext context)
         {
             return this.dateExpression.GetDateTime(context).Day;
         }
 
-        internal override int GetInt(LayoutContext context, DataValueCursor cursor)
+        internal override int GetInt32(LayoutContext context, DataValueCursor cursor)
         {
             return this.dateExpression.GetDateTime(context, cursor).Day;
         }
 
-        internal override void Accept(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+        internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
         {
-            this.dateExpression.Accept(context, cursor, element);
+            this.dateExpression.StoreValue(context, cursor, element);
         }
 
         /// <summary>

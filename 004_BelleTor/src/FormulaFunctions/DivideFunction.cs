@@ -1,5 +1,6 @@
 using System.Collections;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using DataBinding;
 using App.Pagination;
 using Graphics.BelleTor;
@@ -103,10 +104,10 @@ namespace FormulaFunctions
             return decimal.Divide(this.dividend.GetDecimal(context, cursor), this.divisor.GetDecimal(context, cursor));
         }
 
-        internal override void Accept(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+        internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
         {
-            this.dividend.Accept(context, cursor, element);
-            this.divisor.Accept(context, cursor, element);
+            this.dividend.StoreValue(context, cursor, element);
+            this.divisor.StoreValue(context, cursor, element);
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System.Collections;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using DataBinding;
 using App.Pagination;
 using Graphics.BelleTor;
@@ -86,21 +87,21 @@ namespace FormulaFunctions
             return true;
         }
 
-        internal override bool __n4b8ffcf008d8aece14a71a6a(LayoutContext context)
+        internal override bool GetBoolean(LayoutContext context)
         {
             // decimal.Compare ignores trailing zeros, so 1.0 and 1.00 compare equal.
             return (decimal.Compare(this.left.GetDecimal(context), this.right.GetDecimal(context)) == 0);
         }
 
-        internal override bool __n4b8ffcf008d8aece14a71a6a(LayoutContext context, DataValueCursor cursor)
+        internal override bool GetBoolean(LayoutContext context, DataValueCursor cursor)
         {
             return (decimal.Compare(this.left.GetDecimal(context, cursor), this.right.GetDecimal(context, cursor)) == 0);
         }
 
-        internal override void Accept(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+        internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
         {
-            this.left.Accept(context, cursor, element);
-            this.right.Accept(context, cursor, element);
+            this.left.StoreValue(context, cursor, element);
+            this.right.StoreValue(context, cursor, element);
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using DataBinding;
 using App.Pagination;
 using Graphics.BelleTor;
@@ -50,9 +51,9 @@ namespace FormulaFunctions
             return Math.Floor(this.valueExpression.GetDouble(context, cursor));
         }
 
-        internal override void Accept(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+        internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
         {
-            this.valueExpression.Accept(context, cursor, element);
+            this.valueExpression.StoreValue(context, cursor, element);
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using DataBinding;
 using App.Pagination;
 using Graphics.BelleTor;
@@ -80,18 +81,18 @@ namespace FormulaFunctions
 
         internal override string GetString(LayoutContext context)
         {
-            return this.FormatValue(context, this.valueExpression.GetValue(context));
+            return this.FormatValue(context, this.valueExpression.GetObject(context));
         }
 
         internal override string GetString(LayoutContext context, DataValueCursor cursor)
         {
-            return this.FormatValue(context, this.valueExpression.GetValue(context, cursor));
+            return this.FormatValue(context, this.valueExpression.GetObject(context, cursor));
         }
 
         /// <summary>
         /// The operand is not visited, unlike the other functions here.
         /// </summary>
-        internal override void Accept(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+        internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
         {
         }
 

@@ -1,5 +1,6 @@
 using System;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using DataBinding;
 using App.Pagination;
 using Graphics.BelleTor;
@@ -174,10 +175,10 @@ namespace FormulaFunctions
         /// <summary>
         /// The present value operand is not visited, only rate and payment.
         /// </summary>
-        internal override void Accept(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+        internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
         {
-            this.rate.Accept(context, cursor, element);
-            this.payment.Accept(context, cursor, element);
+            this.rate.StoreValue(context, cursor, element);
+            this.payment.StoreValue(context, cursor, element);
         }
 
         /// <summary>

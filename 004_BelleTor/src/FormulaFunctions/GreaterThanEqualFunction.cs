@@ -2,6 +2,7 @@ using System.Collections;
 using App.Pagination;
 using DataBinding;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using Graphics.BelleTor;
 
 namespace FormulaFunctions
@@ -75,40 +76,40 @@ namespace FormulaFunctions
 
 
         /// <summary>
-        /// EvaluateBool is the OR of the operands' own EvaluateBool results, not the comparison.
-        /// The comparison lives in EvaluateCondition.
+        /// IsNull is the OR of the operands' own IsNull results, not the comparison.
+        /// The comparison lives in GetBoolean.
         /// </summary>
-        internal override bool EvaluateBool(LayoutContext context)
+        internal override bool IsNull(LayoutContext context)
         {
-            return leftOperand.EvaluateBool(context) || rightOperand.EvaluateBool(context);
+            return leftOperand.IsNull(context) || rightOperand.IsNull(context);
         }
 
 
-        internal override bool EvaluateBool(LayoutContext context, DataValueCursor cursor)
+        internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
         {
-            return leftOperand.EvaluateBool(context, cursor) || rightOperand.EvaluateBool(context, cursor);
+            return leftOperand.IsNull(context, cursor) || rightOperand.IsNull(context, cursor);
         }
 
 
         /// <summary>
         /// Compares exactly as decimals: 2.0 and 2 compare equal, so this returns true.
         /// </summary>
-        internal override bool EvaluateCondition(LayoutContext context)
+        internal override bool GetBoolean(LayoutContext context)
         {
-            return decimal.Compare(leftOperand.EvaluateDecimal(context), rightOperand.EvaluateDecimal(context)) >= 0;
+            return decimal.Compare(leftOperand.GetDecimal(context), rightOperand.GetDecimal(context)) >= 0;
         }
 
 
-        internal override bool EvaluateCondition(LayoutContext context, DataValueCursor cursor)
+        internal override bool GetBoolean(LayoutContext context, DataValueCursor cursor)
         {
-            return decimal.Compare(leftOperand.EvaluateDecimal(context, cursor), rightOperand.EvaluateDecimal(context, cursor)) >= 0;
+            return decimal.Compare(leftOperand.GetDecimal(context, cursor), rightOperand.GetDecimal(context, cursor)) >= 0;
         }
 
 
-        internal override void Prepare(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+        internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
         {
-            leftOperand.Prepare(context, cursor, element);
-            rightOperand.Prepare(context, cursor, element);
+            leftOperand.StoreValue(context, cursor, element);
+            rightOperand.StoreValue(context, cursor, element);
         }
 
 

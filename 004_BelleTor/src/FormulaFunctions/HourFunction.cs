@@ -2,6 +2,7 @@ using System;
 using App.Pagination;
 using DataBinding;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using Graphics.BelleTor;
 
 namespace FormulaFunctions
@@ -36,38 +37,38 @@ namespace FormulaFunctions
         /// <summary>
         /// The boolean value passes straight through from the operand, not the hour.
         /// </summary>
-        internal override bool EvaluateBool(LayoutContext context)
+        internal override bool IsNull(LayoutContext context)
         {
-            return operand.EvaluateBool(context);
+            return operand.IsNull(context);
         }
 
 
-        internal override bool EvaluateBool(LayoutContext context, DataValueCursor cursor)
+        internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
         {
-            return operand.EvaluateBool(context, cursor);
+            return operand.IsNull(context, cursor);
         }
 
 
         /// <summary>
         /// For example, 14:35 gives 14. Minutes and seconds are dropped, not rounded.
         /// </summary>
-        internal override int EvaluateInt(LayoutContext context)
+        internal override int GetInt32(LayoutContext context)
         {
-            DateTime dateTime = operand.EvaluateDateTime(context);
+            DateTime dateTime = operand.GetDateTime(context);
             return dateTime.Hour;
         }
 
 
-        internal override int EvaluateInt(LayoutContext context, DataValueCursor cursor)
+        internal override int GetInt32(LayoutContext context, DataValueCursor cursor)
         {
-            DateTime dateTime = operand.EvaluateDateTime(context, cursor);
+            DateTime dateTime = operand.GetDateTime(context, cursor);
             return dateTime.Hour;
         }
 
 
-        internal override void Prepare(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+        internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
         {
-            operand.Prepare(context, cursor, element);
+            operand.StoreValue(context, cursor, element);
         }
 
 

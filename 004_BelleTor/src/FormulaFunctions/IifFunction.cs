@@ -1,6 +1,7 @@
 using App.Pagination;
 using DataBinding;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using Graphics.BelleTor;
 
 namespace FormulaFunctions
@@ -66,72 +67,72 @@ namespace FormulaFunctions
         /// A false condition returns true when there is no false branch or when that branch
         /// evaluates true.
         /// </summary>
-        internal override bool EvaluateBool(LayoutContext context)
+        internal override bool IsNull(LayoutContext context)
         {
-            if (condition.EvaluateBool(context))
+            if (condition.IsNull(context))
             {
-                return trueValue.EvaluateBool(context);
+                return trueValue.IsNull(context);
             }
-            if (falseValue == null || falseValue.EvaluateBool(context))
+            if (falseValue == null || falseValue.IsNull(context))
             {
                 return true;
             }
-            return falseValue.EvaluateBool(context);
+            return falseValue.IsNull(context);
         }
 
 
-        internal override bool EvaluateBool(LayoutContext context, DataValueCursor cursor)
+        internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
         {
-            if (condition.EvaluateBool(context, cursor))
+            if (condition.IsNull(context, cursor))
             {
-                return trueValue.EvaluateBool(context, cursor);
+                return trueValue.IsNull(context, cursor);
             }
-            if (falseValue == null || falseValue.EvaluateBool(context, cursor))
+            if (falseValue == null || falseValue.IsNull(context, cursor))
             {
                 return true;
             }
-            return falseValue.EvaluateBool(context, cursor);
+            return falseValue.IsNull(context, cursor);
         }
 
 
         /// <summary>
         /// A false condition with no false branch returns null.
         /// </summary>
-        internal override object EvaluateObject(LayoutContext context)
+        internal override object GetObject(LayoutContext context)
         {
-            if (condition.EvaluateCondition(context))
+            if (condition.GetBoolean(context))
             {
-                return trueValue.EvaluateObject(context);
+                return trueValue.GetObject(context);
             }
             if (falseValue == null)
             {
                 return null;
             }
-            return falseValue.EvaluateObject(context);
+            return falseValue.GetObject(context);
         }
 
 
-        internal override object EvaluateObject(LayoutContext context, DataValueCursor cursor)
+        internal override object GetObject(LayoutContext context, DataValueCursor cursor)
         {
-            if (condition.EvaluateCondition(context, cursor))
+            if (condition.GetBoolean(context, cursor))
             {
-                return trueValue.EvaluateObject(context, cursor);
+                return trueValue.GetObject(context, cursor);
             }
             if (falseValue == null)
             {
                 return null;
             }
-            return falseValue.EvaluateObject(context, cursor);
+            return falseValue.GetObject(context, cursor);
         }
 
 
-        internal override void Prepare(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+        internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
         {
-            condition.Prepare(context, cursor, element);
-            trueValue.Prepare(context, cursor, element);
+            condition.StoreValue(context, cursor, element);
+            trueValue.StoreValue(context, cursor, element);
             if (falseValue != null)
             {
-                falseValue.Prepare(context, cursor, element);
+                falseValue.StoreValue(context, cursor, element);
             }
         }
 

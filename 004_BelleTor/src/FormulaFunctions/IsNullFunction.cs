@@ -1,12 +1,13 @@
 using App.Pagination;
 using DataBinding;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using Graphics.BelleTor;
 
 namespace FormulaFunctions
 {
     /// <summary>
-    /// Substitutes the replacement operand when the first operand's EvaluateBool is true. That
+    /// Substitutes the replacement operand when the first operand's IsNull is true. That
     /// boolean acts as the null test for every typed evaluation.
     /// </summary>
     internal class IsNullFunction : BooleanExpression
@@ -49,49 +50,49 @@ namespace FormulaFunctions
         /// The value operand may be evaluated twice: once as the test, and again when the test is
         /// false. Side effects of that evaluation would repeat.
         /// </summary>
-        internal override bool EvaluateBool(LayoutContext context)
+        internal override bool IsNull(LayoutContext context)
         {
             if (replacement == null)
             {
-                return value.EvaluateBool(context);
+                return value.IsNull(context);
             }
-            if (value.EvaluateBool(context))
+            if (value.IsNull(context))
             {
-                return replacement.EvaluateBool(context);
+                return replacement.IsNull(context);
             }
-            return value.EvaluateBool(context);
+            return value.IsNull(context);
         }
 
 
-        internal override bool EvaluateBool(LayoutContext context, DataValueCursor cursor)
+        internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
         {
             if (replacement == null)
             {
-                return value.EvaluateBool(context, cursor);
+                return value.IsNull(context, cursor);
             }
-            if (value.EvaluateBool(context, cursor))
+            if (value.IsNull(context, cursor))
             {
-                return replacement.EvaluateBool(context, cursor);
+                return replacement.IsNull(context, cursor);
             }
-            return value.EvaluateBool(context, cursor);
+            return value.IsNull(context, cursor);
         }
 
 
         /// <summary>
-        /// With no replacement, the condition is the value's EvaluateBool, not its
-        /// EvaluateCondition.
+        /// With no replacement, the condition is the value's IsNull, not its
+        /// GetBoolean.
         /// </summary>
-        internal override bool EvaluateCondition(LayoutContext context)
+        internal override bool GetBoolean(LayoutContext context)
         {
             if (replacement == null)
             {
-                return value.EvaluateBool(context);
+                return value.IsNull(context);
             }
-            if (value.EvaluateBool(context))
+            if (value.IsNull(context))
             {
-                return replacement.EvaluateCondition(context);
+                return replacement.GetBoolean(context);
             }
-            return value.EvaluateCondition(context);
+            return value.GetBoolean(context);
         }
 
 
@@ -99,174 +100,174 @@ namespace FormulaFunctions
         /// With no replacement, typed results come from the base class, not from the value operand.
         /// The same holds in every typed overload below.
         /// </summary>
-        internal override decimal EvaluateDecimal(LayoutContext context)
+        internal override decimal GetDecimal(LayoutContext context)
         {
             if (replacement == null)
             {
-                return base.EvaluateDecimal(context);
+                return base.GetDecimal(context);
             }
             // Example: if the value tests true and the replacement is 0, the result is 0.
             // Otherwise the value's own decimal is returned.
-            if (value.EvaluateBool(context))
+            if (value.IsNull(context))
             {
-                return replacement.EvaluateDecimal(context);
+                return replacement.GetDecimal(context);
             }
-            return value.EvaluateDecimal(context);
+            return value.GetDecimal(context);
         }
 
 
-        internal override double EvaluateDouble(LayoutContext context)
+        internal override double GetDouble(LayoutContext context)
         {
             if (replacement == null)
             {
-                return base.EvaluateDouble(context);
+                return base.GetDouble(context);
             }
-            if (value.EvaluateBool(context))
+            if (value.IsNull(context))
             {
-                return replacement.EvaluateDouble(context);
+                return replacement.GetDouble(context);
             }
-            return value.EvaluateDouble(context);
+            return value.GetDouble(context);
         }
 
 
-        internal override int EvaluateInt(LayoutContext context)
+        internal override int GetInt32(LayoutContext context)
         {
             if (replacement == null)
             {
-                return base.EvaluateInt(context);
+                return base.GetInt32(context);
             }
-            if (value.EvaluateBool(context))
+            if (value.IsNull(context))
             {
-                return replacement.EvaluateInt(context);
+                return replacement.GetInt32(context);
             }
-            return value.EvaluateInt(context);
+            return value.GetInt32(context);
         }
 
 
-        internal override object EvaluateObject(LayoutContext context)
+        internal override object GetObject(LayoutContext context)
         {
             if (replacement == null)
             {
-                return base.EvaluateObject(context);
+                return base.GetObject(context);
             }
-            if (value.EvaluateBool(context))
+            if (value.IsNull(context))
             {
-                return replacement.EvaluateObject(context);
+                return replacement.GetObject(context);
             }
-            return value.EvaluateObject(context);
+            return value.GetObject(context);
         }
 
 
-        internal override string EvaluateString(LayoutContext context)
+        internal override string GetString(LayoutContext context)
         {
             if (replacement == null)
             {
-                return base.EvaluateString(context);
+                return base.GetString(context);
             }
-            if (value.EvaluateBool(context))
+            if (value.IsNull(context))
             {
-                return replacement.EvaluateString(context);
+                return replacement.GetString(context);
             }
-            return value.EvaluateString(context);
+            return value.GetString(context);
         }
 
 
         /// <summary>
         /// The cursor overloads repeat the context-only rules for the current data row.
         /// </summary>
-        internal override bool EvaluateCondition(LayoutContext context, DataValueCursor cursor)
+        internal override bool GetBoolean(LayoutContext context, DataValueCursor cursor)
         {
             if (replacement == null)
             {
-                return value.EvaluateBool(context, cursor);
+                return value.IsNull(context, cursor);
             }
-            if (value.EvaluateBool(context, cursor))
+            if (value.IsNull(context, cursor))
             {
-                return replacement.EvaluateCondition(context, cursor);
+                return replacement.GetBoolean(context, cursor);
             }
-            return value.EvaluateCondition(context, cursor);
+            return value.GetBoolean(context, cursor);
         }
 
 
-        internal override decimal EvaluateDecimal(LayoutContext context, DataValueCursor cursor)
+        internal override decimal GetDecimal(LayoutContext context, DataValueCursor cursor)
         {
             if (replacement == null)
             {
-                return base.EvaluateDecimal(context, cursor);
+                return base.GetDecimal(context, cursor);
             }
-            if (value.EvaluateBool(context, cursor))
+            if (value.IsNull(context, cursor))
             {
-                return replacement.EvaluateDecimal(context, cursor);
+                return replacement.GetDecimal(context, cursor);
             }
-            return value.EvaluateDecimal(context, cursor);
+            return value.GetDecimal(context, cursor);
         }
 
 
-        internal override double EvaluateDouble(LayoutContext context, DataValueCursor cursor)
+        internal override double GetDouble(LayoutContext context, DataValueCursor cursor)
         {
             if (replacement == null)
             {
-                return base.EvaluateDouble(context, cursor);
+                return base.GetDouble(context, cursor);
             }
-            if (value.EvaluateBool(context, cursor))
+            if (value.IsNull(context, cursor))
             {
-                return replacement.EvaluateDouble(context, cursor);
+                return replacement.GetDouble(context, cursor);
             }
-            return value.EvaluateDouble(context, cursor);
+            return value.GetDouble(context, cursor);
         }
 
 
-        internal override int EvaluateInt(LayoutContext context, DataValueCursor cursor)
+        internal override int GetInt32(LayoutContext context, DataValueCursor cursor)
         {
             if (replacement == null)
             {
-                return base.EvaluateInt(context, cursor);
+                return base.GetInt32(context, cursor);
             }
-            if (value.EvaluateBool(context, cursor))
+            if (value.IsNull(context, cursor))
             {
-                return replacement.EvaluateInt(context, cursor);
+                return replacement.GetInt32(context, cursor);
             }
-            return value.EvaluateInt(context, cursor);
+            return value.GetInt32(context, cursor);
         }
 
 
-        internal override object EvaluateObject(LayoutContext context, DataValueCursor cursor)
+        internal override object GetObject(LayoutContext context, DataValueCursor cursor)
         {
             if (replacement == null)
             {
-                return base.EvaluateObject(context, cursor);
+                return base.GetObject(context, cursor);
             }
-            if (value.EvaluateBool(context, cursor))
+            if (value.IsNull(context, cursor))
             {
-                return replacement.EvaluateObject(context, cursor);
+                return replacement.GetObject(context, cursor);
             }
-            return value.EvaluateObject(context, cursor);
+            return value.GetObject(context, cursor);
         }
 
 
-        internal override string EvaluateString(LayoutContext context, DataValueCursor cursor)
+        internal override string GetString(LayoutContext context, DataValueCursor cursor)
         {
             if (replacement == null)
             {
-                return base.EvaluateString(context, cursor);
+                return base.GetString(context, cursor);
             }
-            if (value.EvaluateBool(context, cursor))
+            if (value.IsNull(context, cursor))
             {
-                return replacement.EvaluateString(context, cursor);
+                return replacement.GetString(context, cursor);
             }
-            return value.EvaluateString(context, cursor);
+            return value.GetString(context, cursor);
         }
 
 
         /// <summary>
         /// Prepares the replacement only when one was parsed.
         /// </summary>
-        internal override void Prepare(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+        internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
         {
-            value.Prepare(context, cursor, element);
+            value.StoreValue(context, cursor, element);
             if (replacement != null)
             {
-                replacement.Prepare(context, cursor, element);
+                replacement.StoreValue(context, cursor, element);
             }
         }
 

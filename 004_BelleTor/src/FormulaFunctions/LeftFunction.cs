@@ -1,6 +1,7 @@
 using App.Pagination;
 using DataBinding;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using Graphics.BelleTor;
 
 namespace FormulaFunctions
@@ -39,15 +40,15 @@ namespace FormulaFunctions
         }
 
 
-        internal override bool EvaluateBool(LayoutContext context)
+        internal override bool IsNull(LayoutContext context)
         {
-            return operand.EvaluateBool(context);
+            return operand.IsNull(context);
         }
 
 
-        internal override bool EvaluateBool(LayoutContext context, DataValueCursor cursor)
+        internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
         {
-            return operand.EvaluateBool(context, cursor);
+            return operand.IsNull(context, cursor);
         }
 
 
@@ -55,9 +56,9 @@ namespace FormulaFunctions
         /// Shorter strings come back whole: Left("abc", 5) is "abc" and Left("abcdef", 2) is "ab".
         /// A negative count passes the length test and reaches Substring, which throws.
         /// </summary>
-        internal override string EvaluateString(LayoutContext context)
+        internal override string GetString(LayoutContext context)
         {
-            string text = operand.EvaluateString(context);
+            string text = operand.GetString(context);
             if (text.Length <= characterCount)
             {
                 return text;
@@ -66,9 +67,9 @@ namespace FormulaFunctions
         }
 
 
-        internal override string EvaluateString(LayoutContext context, DataValueCursor cursor)
+        internal override string GetString(LayoutContext context, DataValueCursor cursor)
         {
-            string text = operand.EvaluateString(context, cursor);
+            string text = operand.GetString(context, cursor);
             if (text.Length <= characterCount)
             {
                 return text;
@@ -77,9 +78,9 @@ namespace FormulaFunctions
         }
 
 
-        internal override void Prepare(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+        internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
         {
-            operand.Prepare(context, cursor, element);
+            operand.StoreValue(context, cursor, element);
         }
 
 

@@ -1,6 +1,7 @@
 using App.Pagination;
 using DataBinding;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using Graphics.BelleTor;
 
 namespace FormulaFunctions
@@ -35,15 +36,15 @@ namespace FormulaFunctions
         /// <summary>
         /// The boolean passes through from the operand, not from the length.
         /// </summary>
-        internal override bool EvaluateBool(LayoutContext context)
+        internal override bool IsNull(LayoutContext context)
         {
-            return operand.EvaluateBool(context);
+            return operand.IsNull(context);
         }
 
 
-        internal override bool EvaluateBool(LayoutContext context, DataValueCursor cursor)
+        internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
         {
-            return operand.EvaluateBool(context, cursor);
+            return operand.IsNull(context, cursor);
         }
 
 
@@ -51,21 +52,21 @@ namespace FormulaFunctions
         /// Counts UTF-16 code units, so a character outside the BMP counts as 2. Example: "abc"
         /// gives 3.
         /// </summary>
-        internal override decimal EvaluateDecimal(LayoutContext context)
+        internal override decimal GetDecimal(LayoutContext context)
         {
-            return operand.EvaluateString(context).Length;
+            return operand.GetString(context).Length;
         }
 
 
-        internal override decimal EvaluateDecimal(LayoutContext context, DataValueCursor cursor)
+        internal override decimal GetDecimal(LayoutContext context, DataValueCursor cursor)
         {
-            return operand.EvaluateString(context, cursor).Length;
+            return operand.GetString(context, cursor).Length;
         }
 
 
-        internal override void Prepare(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+        internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
         {
-            operand.Prepare(context, cursor, element);
+            operand.StoreValue(context, cursor, element);
         }
 
 

@@ -2,6 +2,7 @@ using System.Collections;
 using App.Pagination;
 using DataBinding;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using Graphics.BelleTor;
 
 namespace FormulaFunctions
@@ -71,39 +72,39 @@ namespace FormulaFunctions
 
 
         /// <summary>
-        /// Returns the OR of the operands' booleans; the ordering test is in EvaluateCondition.
+        /// Null when either operand is null; the ordering test is in GetBoolean.
         /// </summary>
-        internal override bool EvaluateBool(LayoutContext context)
+        internal override bool IsNull(LayoutContext context)
         {
-            return leftOperand.EvaluateBool(context) || rightOperand.EvaluateBool(context);
+            return leftOperand.IsNull(context) || rightOperand.IsNull(context);
         }
 
 
-        internal override bool EvaluateBool(LayoutContext context, DataValueCursor cursor)
+        internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
         {
-            return leftOperand.EvaluateBool(context, cursor) || rightOperand.EvaluateBool(context, cursor);
+            return leftOperand.IsNull(context, cursor) || rightOperand.IsNull(context, cursor);
         }
 
 
         /// <summary>
         /// Inclusive test: 3 compared with 3 gives true, and 4 compared with 3 gives false.
         /// </summary>
-        internal override bool EvaluateCondition(LayoutContext context)
+        internal override bool GetBoolean(LayoutContext context)
         {
-            return decimal.Compare(leftOperand.EvaluateDecimal(context), rightOperand.EvaluateDecimal(context)) <= 0;
+            return decimal.Compare(leftOperand.GetDecimal(context), rightOperand.GetDecimal(context)) <= 0;
         }
 
 
-        internal override bool EvaluateCondition(LayoutContext context, DataValueCursor cursor)
+        internal override bool GetBoolean(LayoutContext context, DataValueCursor cursor)
         {
-            return decimal.Compare(leftOperand.EvaluateDecimal(context, cursor), rightOperand.EvaluateDecimal(context, cursor)) <= 0;
+            return decimal.Compare(leftOperand.GetDecimal(context, cursor), rightOperand.GetDecimal(context, cursor)) <= 0;
         }
 
 
-        internal override void Prepare(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+        internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
         {
-            leftOperand.Prepare(context, cursor, element);
-            rightOperand.Prepare(context, cursor, element);
+            leftOperand.StoreValue(context, cursor, element);
+            rightOperand.StoreValue(context, cursor, element);
         }
 
 

@@ -3,6 +3,7 @@ using System.Collections;
 using DataBinding;
 using App.Pagination;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using Graphics.BelleTor;
 
 namespace FormulaFunctions
@@ -61,33 +62,33 @@ namespace FormulaFunctions
 			operands.RemoveAt(operands.Count - 1);
 		}
 
-		internal override bool EvaluateBool(LayoutContext context) 
+		internal override bool IsNull(LayoutContext context) 
 		{
 			// The result is true when either operand reports true.
-			return (left.EvaluateBool(context) || right.EvaluateBool(context));
+			return (left.IsNull(context) || right.IsNull(context));
 		}
 
-		internal override bool EvaluateBool(LayoutContext context, DataValueCursor cursor)
+		internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
 		{
-			return (left.EvaluateBool(context, cursor) || right.EvaluateBool(context, cursor));
+			return (left.IsNull(context, cursor) || right.IsNull(context, cursor));
 		}
 
-		internal override bool AsBoolean(LayoutContext context) 
+		internal override bool GetBoolean(LayoutContext context) 
 		{
 			// The comparison is made on decimal values, so both operands must convert to decimal;
 			// dates and text are not compared as such.
-			return ((decimal.Compare(left.AsDecimal(context), right.AsDecimal(context)) < 0));
+			return ((decimal.Compare(left.GetDecimal(context), right.GetDecimal(context)) < 0));
 		}
 
-		internal override bool AsBoolean(LayoutContext context, DataValueCursor cursor)
+		internal override bool GetBoolean(LayoutContext context, DataValueCursor cursor)
 		{
-			return ((decimal.Compare(left.AsDecimal(context, cursor), right.AsDecimal(context, cursor)) < 0));
+			return ((decimal.Compare(left.GetDecimal(context, cursor), right.GetDecimal(context, cursor)) < 0));
 		}
 
-		internal override void ResolveReferences(LayoutContext context, DataValueCursor cursor, DocumentElement element) 
+		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element) 
 		{
-			left.ResolveReferences(context, cursor, element);
-			right.ResolveReferences(context, cursor, element);
+			left.StoreValue(context, cursor, element);
+			right.StoreValue(context, cursor, element);
 		}
 
 
@@ -126,30 +127,30 @@ namespace FormulaFunctions
 				parser.Position++;
 		}
 
-		internal override bool EvaluateBool(LayoutContext context)
+		internal override bool IsNull(LayoutContext context)
 		{
-			return value.EvaluateBool(context);
+			return value.IsNull(context);
 		}
 
-		internal override bool EvaluateBool(LayoutContext context, DataValueCursor cursor)
+		internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
 		{
-			return (value.EvaluateBool(context, cursor));
+			return (value.IsNull(context, cursor));
 		}
 
-		internal override int AsInt32(LayoutContext context)
+		internal override int GetInt32(LayoutContext context)
 		{
 			// The operand must convert to a DateTime; the result is the minute from 0 to 59.
-			return value.AsDateTime(context).Minute;
+			return value.GetDateTime(context).Minute;
 		}
 
-		internal override int AsInt32(LayoutContext context, DataValueCursor cursor)
+		internal override int GetInt32(LayoutContext context, DataValueCursor cursor)
 		{
-			return value.AsDateTime(context, cursor).Minute;
+			return value.GetDateTime(context, cursor).Minute;
 		}
 
-		internal override void ResolveReferences(LayoutContext context, DataValueCursor cursor, DocumentElement element) 
+		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element) 
 		{
-			value.ResolveReferences(context, cursor, element);
+			value.StoreValue(context, cursor, element);
 		}
 
 		internal static bool IsMinuteToken(char[] chars, int start, int length) 
@@ -227,32 +228,32 @@ namespace FormulaFunctions
 			operands.RemoveAt(operands.Count - 1);
 		}
 
-		internal override bool EvaluateBool(LayoutContext context) 
+		internal override bool IsNull(LayoutContext context) 
 		{
-			return (dividend.EvaluateBool(context) || divisor.EvaluateBool(context));
+			return (dividend.IsNull(context) || divisor.IsNull(context));
 		}
 
-		internal override bool EvaluateBool(LayoutContext context, DataValueCursor cursor)
+		internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
 		{
-			return (dividend.EvaluateBool(context, cursor) || divisor.EvaluateBool(context, cursor));
+			return (dividend.IsNull(context, cursor) || divisor.IsNull(context, cursor));
 		}
 
-		internal override decimal AsDecimal(LayoutContext context) 
+		internal override decimal GetDecimal(LayoutContext context) 
 		{
 			// The result of decimal.Remainder takes the sign of the dividend: -7 mod 3 gives -1,
 			// not 2. A zero divisor throws DivideByZeroException.
-			return decimal.Remainder(dividend.AsDecimal(context), divisor.AsDecimal(context));
+			return decimal.Remainder(dividend.GetDecimal(context), divisor.GetDecimal(context));
 		}
 
-		internal override decimal AsDecimal(LayoutContext context, DataValueCursor cursor)
+		internal override decimal GetDecimal(LayoutContext context, DataValueCursor cursor)
 		{
-			return decimal.Remainder(dividend.AsDecimal(context, cursor), divisor.AsDecimal(context, cursor));		
+			return decimal.Remainder(dividend.GetDecimal(context, cursor), divisor.GetDecimal(context, cursor));		
 		}
 
-		internal override void ResolveReferences(LayoutContext context, DataValueCursor cursor, DocumentElement element) 
+		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element) 
 		{
-			dividend.ResolveReferences(context, cursor, element);
-			divisor.ResolveReferences(context, cursor, element);
+			dividend.StoreValue(context, cursor, element);
+			divisor.StoreValue(context, cursor, element);
 		}
 
 		internal static bool IsModToken(char[] chars, int start, int length) 
@@ -292,30 +293,30 @@ namespace FormulaFunctions
 				parser.Position++;
 		}
 
-		internal override bool EvaluateBool(LayoutContext context)
+		internal override bool IsNull(LayoutContext context)
 		{
-			return value.EvaluateBool(context);
+			return value.IsNull(context);
 		}
 
-		internal override bool EvaluateBool(LayoutContext context, DataValueCursor cursor)
+		internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
 		{
-			return value.EvaluateBool(context, cursor);
+			return value.IsNull(context, cursor);
 		}
 
-		internal override int AsInt32(LayoutContext context)
+		internal override int GetInt32(LayoutContext context)
 		{
 			// The result is the month from 1 to 12 taken from the operand's DateTime.
-			return value.AsDateTime(context).Month;
+			return value.GetDateTime(context).Month;
 		}
 
-		internal override int AsInt32(LayoutContext context, DataValueCursor cursor)
+		internal override int GetInt32(LayoutContext context, DataValueCursor cursor)
 		{
-			return value.AsDateTime(context, cursor).Month;
+			return value.GetDateTime(context, cursor).Month;
 		}
 
-		internal override void ResolveReferences(LayoutContext context, DataValueCursor cursor, DocumentElement element) 
+		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element) 
 		{
-			value.ResolveReferences(context, cursor, element);
+			value.StoreValue(context, cursor, element);
 		}
 
 		internal static bool IsMonthToken(char[] chars, int start, int length) 
@@ -386,32 +387,32 @@ namespace FormulaFunctions
 			operands.RemoveAt(operands.Count - 1);
 		}
 
-		internal override bool EvaluateBool(LayoutContext context) 
+		internal override bool IsNull(LayoutContext context) 
 		{
-			return (left.EvaluateBool(context) || right.EvaluateBool(context));
+			return (left.IsNull(context) || right.IsNull(context));
 		}
 
-		internal override bool EvaluateBool(LayoutContext context, DataValueCursor cursor)
+		internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
 		{
-			return (left.EvaluateBool(context, cursor) || right.EvaluateBool(context, cursor));
+			return (left.IsNull(context, cursor) || right.IsNull(context, cursor));
 		}
 
-		internal override decimal AsDecimal(LayoutContext context) 
+		internal override decimal GetDecimal(LayoutContext context) 
 		{
 			// This returns the product of the two operands, and its name token is matched by
 			// IsFormatToken.
-			return decimal.Multiply(left.AsDecimal(context), right.AsDecimal(context));
+			return decimal.Multiply(left.GetDecimal(context), right.GetDecimal(context));
 		}
 
-		internal override decimal AsDecimal(LayoutContext context, DataValueCursor cursor)
+		internal override decimal GetDecimal(LayoutContext context, DataValueCursor cursor)
 		{
-			return decimal.Multiply(left.AsDecimal(context, cursor), right.AsDecimal(context, cursor));		
+			return decimal.Multiply(left.GetDecimal(context, cursor), right.GetDecimal(context, cursor));		
 		}
 
-		internal override void ResolveReferences(LayoutContext context, DataValueCursor cursor, DocumentElement element) 
+		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element) 
 		{
-			left.ResolveReferences(context, cursor, element);
-			right.ResolveReferences(context, cursor, element);
+			left.StoreValue(context, cursor, element);
+			right.StoreValue(context, cursor, element);
 		}
 
 		/// <summary>
@@ -482,29 +483,29 @@ namespace FormulaFunctions
 			operands.RemoveAt(operands.Count - 1);
 		}
 
-		internal override bool EvaluateBool(LayoutContext context) 
+		internal override bool IsNull(LayoutContext context) 
 		{
-			return (operand.EvaluateBool(context));
+			return (operand.IsNull(context));
 		}
 
-		internal override bool EvaluateBool(LayoutContext context, DataValueCursor cursor)
+		internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
 		{
-			return (operand.EvaluateBool(context, cursor));
+			return (operand.IsNull(context, cursor));
 		}
 
-		internal override decimal AsDecimal(LayoutContext context) 
+		internal override decimal GetDecimal(LayoutContext context) 
 		{
-			return decimal.Negate(operand.AsDecimal(context));
+			return decimal.Negate(operand.GetDecimal(context));
 		}
 
-		internal override decimal AsDecimal(LayoutContext context, DataValueCursor cursor)
+		internal override decimal GetDecimal(LayoutContext context, DataValueCursor cursor)
 		{
-			return decimal.Negate(operand.AsDecimal(context, cursor));
+			return decimal.Negate(operand.GetDecimal(context, cursor));
 		}
 
-		internal override void ResolveReferences(LayoutContext context, DataValueCursor cursor, DocumentElement element) 
+		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element) 
 		{
-			operand.ResolveReferences(context, cursor, element);
+			operand.StoreValue(context, cursor, element);
 		}
 
 		internal static bool IsNegateToken(char[] chars, int start, int length) 
@@ -579,31 +580,31 @@ namespace FormulaFunctions
 			operands.RemoveAt(operands.Count - 1);
 		}
 
-		internal override bool EvaluateBool(LayoutContext context) 
+		internal override bool IsNull(LayoutContext context) 
 		{
-			return (left.EvaluateBool(context) || right.EvaluateBool(context));
+			return (left.IsNull(context) || right.IsNull(context));
 		}
 
-		internal override bool EvaluateBool(LayoutContext context, DataValueCursor cursor)
+		internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
 		{
-			return (left.EvaluateBool(context, cursor) || right.EvaluateBool(context, cursor));
+			return (left.IsNull(context, cursor) || right.IsNull(context, cursor));
 		}
 
-		internal override bool AsBoolean(LayoutContext context) 
+		internal override bool GetBoolean(LayoutContext context) 
 		{
 			// Inequality is tested numerically through decimal, so 1.0 and 1 count as equal.
-			return ((decimal.Compare(left.AsDecimal(context), right.AsDecimal(context)) != 0));
+			return ((decimal.Compare(left.GetDecimal(context), right.GetDecimal(context)) != 0));
 		}
 
-		internal override bool AsBoolean(LayoutContext context, DataValueCursor cursor)
+		internal override bool GetBoolean(LayoutContext context, DataValueCursor cursor)
 		{
-			return ((decimal.Compare(left.AsDecimal(context, cursor), right.AsDecimal(context, cursor)) != 0));
+			return ((decimal.Compare(left.GetDecimal(context, cursor), right.GetDecimal(context, cursor)) != 0));
 		}
 
-		internal override void ResolveReferences(LayoutContext context, DataValueCursor cursor, DocumentElement element) 
+		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element) 
 		{
-			left.ResolveReferences(context, cursor, element);
-			right.ResolveReferences(context, cursor, element);
+			left.StoreValue(context, cursor, element);
+			right.StoreValue(context, cursor, element);
 		}
 
 		internal static bool IsNotEqualToken(char[] chars, int start, int length) 
@@ -657,30 +658,30 @@ namespace FormulaFunctions
 			operands.RemoveAt(operands.Count - 1);
 		}
 
-		internal override bool EvaluateBool(LayoutContext context) 
+		internal override bool IsNull(LayoutContext context) 
 		{
-			return (operand.EvaluateBool(context));
+			return (operand.IsNull(context));
 		}
 
-		internal override bool EvaluateBool(LayoutContext context, DataValueCursor cursor)
+		internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
 		{
-			return (operand.EvaluateBool(context, cursor));
+			return (operand.IsNull(context, cursor));
 		}
 
-		internal override bool AsBoolean(LayoutContext context) 
+		internal override bool GetBoolean(LayoutContext context) 
 		{
 			// The operand must yield a boolean; the result is its negation.
-			return !operand.AsBoolean(context);
+			return !operand.GetBoolean(context);
 		}
 
-		internal override bool AsBoolean(LayoutContext context, DataValueCursor cursor)
+		internal override bool GetBoolean(LayoutContext context, DataValueCursor cursor)
 		{
-			return !operand.AsBoolean(context, cursor);
+			return !operand.GetBoolean(context, cursor);
 		}
 
-		internal override void ResolveReferences(LayoutContext context, DataValueCursor cursor, DocumentElement element) 
+		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element) 
 		{
-			operand.ResolveReferences(context, cursor, element);
+			operand.StoreValue(context, cursor, element);
 		}
 
 		internal static bool IsNotToken(char[] chars, int start, int length) 
@@ -745,21 +746,21 @@ namespace FormulaFunctions
 			operands.RemoveAt(operands.Count - 1);
 		}
 
-		internal override bool EvaluateBool(LayoutContext context) 
+		internal override bool IsNull(LayoutContext context) 
 		{
-			return (left.EvaluateBool(context) || right.EvaluateBool(context));
+			return (left.IsNull(context) || right.IsNull(context));
 		}
 
-		internal override bool EvaluateBool(LayoutContext context, DataValueCursor cursor)
+		internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
 		{
-			return (left.EvaluateBool(context, cursor) || right.EvaluateBool(context, cursor));
+			return (left.IsNull(context, cursor) || right.IsNull(context, cursor));
 		}
 
 
-	internal override object GetValue(LayoutContext context) 
+	internal override object GetObject(LayoutContext context) 
 	{
-		object result = left.GetValue(context);
-		object other = right.GetValue(context);
+		object result = left.GetObject(context);
+		object other = right.GetObject(context);
 		// Two booleans are combined as a logical or. Any other mix is converted to Int64 and
 		// combined bitwise, so 5 or 3 gives 7. A value that cannot be converted to Int64 makes
 		// this throw.
@@ -769,10 +770,10 @@ namespace FormulaFunctions
 			return ((long)Convert.ToInt64(result) | (long)Convert.ToInt64(other));	
 	}
 
-	internal override object GetValue(LayoutContext context, DataValueCursor cursor)
+	internal override object GetObject(LayoutContext context, DataValueCursor cursor)
 	{
-		object result = left.GetValue(context, cursor);
-		object other = right.GetValue(context, cursor);
+		object result = left.GetObject(context, cursor);
+		object other = right.GetObject(context, cursor);
 		// Same rule as the overload without a cursor, with the values read from the current
 		// record.
 		if (result is bool && other is bool)
@@ -781,10 +782,10 @@ namespace FormulaFunctions
 			return ((long)Convert.ToInt64(result) | (long)Convert.ToInt64(other));	
 	}
 
-		internal override void ResolveReferences(LayoutContext context, DataValueCursor cursor, DocumentElement element) 
+		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element) 
 		{
-			left.ResolveReferences(context, cursor, element);
-			right.ResolveReferences(context, cursor, element);
+			left.StoreValue(context, cursor, element);
+			right.StoreValue(context, cursor, element);
 		}
 
 		internal static bool IsOrToken (char[] chars, int start, int length) 
@@ -857,17 +858,17 @@ namespace FormulaFunctions
 				parser.Position++;
 		}
 
-		internal override bool EvaluateBool(LayoutContext context) 
+		internal override bool IsNull(LayoutContext context) 
 		{
-			return (rate.EvaluateBool(context) || presentValue.EvaluateBool(context));
+			return (rate.IsNull(context) || presentValue.IsNull(context));
 		}
 
-		internal override bool EvaluateBool(LayoutContext context, DataValueCursor cursor)
+		internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
 		{
-			return (rate.EvaluateBool(context, cursor) || presentValue.EvaluateBool(context, cursor));
+			return (rate.IsNull(context, cursor) || presentValue.IsNull(context, cursor));
 		}
 
-internal override decimal AsDecimal(LayoutContext context)
+internal override decimal GetDecimal(LayoutContext context)
 {
 	decimal annuityFactor;
 	decimal futureAmount;
@@ -875,7 +876,7 @@ internal override decimal AsDecimal(LayoutContext context)
 	if (futureValue == null)
 		futureAmount = 0;
 	else
-		futureAmount = futureValue.AsDecimal(context);
+		futureAmount = futureValue.GetDecimal(context);
 	bool paymentAtStart;
 	// The payment type is matched only against the two hash ids, so any other keyword parsed for
 	// the fifth argument passes parsing and only fails here, when the value is evaluated.
@@ -893,31 +894,31 @@ internal override decimal AsDecimal(LayoutContext context)
 	// When the monthly rate is exactly zero the annuity formula would divide by zero, so the
 	// payment is the total to be repaid spread evenly: rate 0, 12 periods, present value 1200 and
 	// no future value gives -100.
-	if (rate.AsDecimal(context) / new decimal(12) == 0)
-		return ((-futureAmount - presentValue.AsDecimal(context)) / periods);
+	if (rate.GetDecimal(context) / new decimal(12) == 0)
+		return ((-futureAmount - presentValue.GetDecimal(context)) / periods);
 	if (paymentAtStart)
-		annuityFactor = 1 + ((rate.AsDecimal(context) / new decimal(12)));
+		annuityFactor = 1 + ((rate.GetDecimal(context) / new decimal(12)));
 	else
 		annuityFactor = 1;
 	// Math.Pow works in double, so the growth factor passes through double and back; results can
 	// differ from exact decimal arithmetic in the last digits. Example: yearly rate 0.12 over 12
 	// periods gives 1.01 to the 12th, about 1.1268.
-	decimal growth = (decimal)System.Math.Pow((double)((decimal)(rate.AsDecimal(context) / new decimal(12)) + 1), periods);
+	decimal growth = (decimal)System.Math.Pow((double)((decimal)(rate.GetDecimal(context) / new decimal(12)) + 1), periods);
 	// The yearly rate is divided by 12 to get a per-period rate. With rate 0.12, 12 periods,
 	// present value 1000, no future value and payment at the end, this gives -(1000 × 1.1268) /
 	// 0.1268 × 0.01, about -88.85; the sign is opposite to the present value.
-	return (-futureAmount - (presentValue.AsDecimal(context) * growth)) / (annuityFactor * (growth - 1)) * (rate.AsDecimal(context) / new decimal(12));
+	return (-futureAmount - (presentValue.GetDecimal(context) * growth)) / (annuityFactor * (growth - 1)) * (rate.GetDecimal(context) / new decimal(12));
 }
 
 
-internal override decimal AsDecimal(LayoutContext context, DataValueCursor cursor)
+internal override decimal GetDecimal(LayoutContext context, DataValueCursor cursor)
 {
 	decimal annuityFactor;
 	decimal futureAmount;
 	if (futureValue == null)
 		futureAmount = 0;
 	else
-		futureAmount = futureValue.AsDecimal(context, cursor);
+		futureAmount = futureValue.GetDecimal(context, cursor);
 	bool paymentAtStart;
 	switch (paymentType)
 	{
@@ -932,24 +933,24 @@ internal override decimal AsDecimal(LayoutContext context, DataValueCursor curso
 	}
 	// Same zero-rate rule as the overload without a cursor, with every argument read from the
 	// current record.
-	if (rate.AsDecimal(context, cursor) / new decimal(12) == 0)
-		return (-futureAmount - presentValue.AsDecimal(context, cursor)) / periods;
+	if (rate.GetDecimal(context, cursor) / new decimal(12) == 0)
+		return (-futureAmount - presentValue.GetDecimal(context, cursor)) / periods;
 	if (paymentAtStart)
-		annuityFactor = 1 + ((rate.AsDecimal(context, cursor) / new decimal(12)));
+		annuityFactor = 1 + ((rate.GetDecimal(context, cursor) / new decimal(12)));
 	else
 		annuityFactor = 1;
-	decimal growth = (decimal)System.Math.Pow((double)((decimal)(rate.AsDecimal(context, cursor) / new decimal(12)) + 1), periods);
-	return ((-futureAmount - (presentValue.AsDecimal(context, cursor) * growth)) / (annuityFactor * (growth - 1)) * (rate.AsDecimal(context, cursor) / new decimal(12)));
+	decimal growth = (decimal)System.Math.Pow((double)((decimal)(rate.GetDecimal(context, cursor) / new decimal(12)) + 1), periods);
+	return ((-futureAmount - (presentValue.GetDecimal(context, cursor) * growth)) / (annuityFactor * (growth - 1)) * (rate.GetDecimal(context, cursor) / new decimal(12)));
 }
 
 
 		/// <summary>
 		/// Only rate and present value have their references resolved here.
 		/// </summary>
-		internal override void ResolveReferences(LayoutContext context, DataValueCursor cursor, DocumentElement element) 
+		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element) 
 		{
-			rate.ResolveReferences(context, cursor, element);
-			presentValue.ResolveReferences(context, cursor, element);
+			rate.StoreValue(context, cursor, element);
+			presentValue.StoreValue(context, cursor, element);
 		}
 
 		internal static bool IsPmtToken(char[] chars, int start, int length) 

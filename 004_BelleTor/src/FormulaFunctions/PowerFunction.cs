@@ -2,6 +2,7 @@ using System;
 using App.Pagination;
 using DataBinding;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using Graphics.BelleTor;
 
 namespace FormulaFunctions
@@ -55,40 +56,40 @@ namespace FormulaFunctions
 			parser.Position++;
 		}
 
-		internal override bool ContainsReference(LayoutContext context)
+		internal override bool IsNull(LayoutContext context)
 		{
-			if (!baseValue.ContainsReference(context))
+			if (!baseValue.IsNull(context))
 			{
-				return exponent.ContainsReference(context);
+				return exponent.IsNull(context);
 			}
 			return true;
 		}
 
-		internal override bool ContainsReference(LayoutContext context, DataValueCursor cursor)
+		internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
 		{
-			if (!baseValue.ContainsReference(context, cursor))
+			if (!baseValue.IsNull(context, cursor))
 			{
-				return exponent.ContainsReference(context, cursor);
+				return exponent.IsNull(context, cursor);
 			}
 			return true;
 		}
 
-		internal override double EvaluateDouble(LayoutContext context)
+		internal override double GetDouble(LayoutContext context)
 		{
 			// Math.Pow gives NaN or infinity for inputs such as a negative base with a fractional
 			// exponent. It does not throw.
-			return Math.Pow(baseValue.EvaluateDouble(context), exponent.EvaluateDouble(context));
+			return Math.Pow(baseValue.GetDouble(context), exponent.GetDouble(context));
 		}
 
-		internal override double EvaluateDouble(LayoutContext context, DataValueCursor cursor)
+		internal override double GetDouble(LayoutContext context, DataValueCursor cursor)
 		{
-			return Math.Pow(baseValue.EvaluateDouble(context, cursor), exponent.EvaluateDouble(context, cursor));
+			return Math.Pow(baseValue.GetDouble(context, cursor), exponent.GetDouble(context, cursor));
 		}
 
-		internal override void Visit(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
 		{
-			baseValue.Visit(context, cursor, element);
-			exponent.Visit(context, cursor, element);
+			baseValue.StoreValue(context, cursor, element);
+			exponent.StoreValue(context, cursor, element);
 		}
 
 		/// <summary>

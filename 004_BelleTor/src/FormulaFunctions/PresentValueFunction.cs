@@ -2,6 +2,7 @@ using System;
 using App.Pagination;
 using DataBinding;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using Graphics.BelleTor;
 
 namespace FormulaFunctions
@@ -69,27 +70,27 @@ namespace FormulaFunctions
 
 		/// <summary>
 		/// Only rate and payment are checked for references. The optional future value is not
-		/// consulted here or in Visit.
+		/// consulted here or in StoreValue.
 		/// </summary>
-		internal override bool ContainsReference(LayoutContext context)
+		internal override bool IsNull(LayoutContext context)
 		{
-			if (!rate.ContainsReference(context))
+			if (!rate.IsNull(context))
 			{
-				return payment.ContainsReference(context);
+				return payment.IsNull(context);
 			}
 			return true;
 		}
 
-		internal override bool ContainsReference(LayoutContext context, DataValueCursor cursor)
+		internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
 		{
-			if (!rate.ContainsReference(context, cursor))
+			if (!rate.IsNull(context, cursor))
 			{
-				return payment.ContainsReference(context, cursor);
+				return payment.IsNull(context, cursor);
 			}
 			return true;
 		}
 
-		internal override decimal EvaluateDecimal(LayoutContext context)
+		internal override decimal GetDecimal(LayoutContext context)
 		{
 			decimal num;
 			decimal num2;
@@ -99,7 +100,7 @@ namespace FormulaFunctions
 			}
 			else
 			{
-				num2 = futureValue.EvaluateDecimal(context);
+				num2 = futureValue.GetDecimal(context);
 				num = num2;
 			}
 			BmpCompression type;
@@ -110,22 +111,22 @@ namespace FormulaFunctions
 			default:
 				throw new FormulaException("Invalid PV function detected.");
 			case 180033844:
-				type = BmpCompression.Rgb;
+				type = BmpCompression.No;
 				break;
 			case 384384250:
-				type = BmpCompression.Rle8;
+				type = BmpCompression.Yes;
 				break;
 			}
-			num4 = rate.EvaluateDecimal(context);
+			num4 = rate.GetDecimal(context);
 			// A zero rate would divide by zero in the general formula. It falls back to -(fv +
 			// payment * periods), so a payment of 100 over 12 periods gives -1200.
 			if (num4 / 12m == 0m)
 			{
-				return -(num + payment.EvaluateDecimal(context) * (decimal)periods);
+				return -(num + payment.GetDecimal(context) * (decimal)periods);
 			}
-			if (type != BmpCompression.Rgb)
+			if (type != BmpCompression.No)
 			{
-				d = 1m + rate.EvaluateDecimal(context) / 12m;
+				d = 1m + rate.GetDecimal(context) / 12m;
 			}
 			else
 			{
@@ -133,11 +134,11 @@ namespace FormulaFunctions
 			}
 			// The growth factor (1 + r/12)^periods is computed in double and cast back to decimal,
 			// so some precision is lost. A very large result overflows the decimal cast.
-			num2 = (decimal)Math.Pow((double)(1m + rate.EvaluateDecimal(context) / 12m), periods);
-			return -(num + payment.EvaluateDecimal(context) * d * ((num2 - 1m) / (rate.EvaluateDecimal(context) / 12m))) / num2;
+			num2 = (decimal)Math.Pow((double)(1m + rate.GetDecimal(context) / 12m), periods);
+			return -(num + payment.GetDecimal(context) * d * ((num2 - 1m) / (rate.GetDecimal(context) / 12m))) / num2;
 		}
 
-		internal override decimal EvaluateDecimal(LayoutContext context, DataValueCursor cursor)
+		internal override decimal GetDecimal(LayoutContext context, DataValueCursor cursor)
 		{
 			decimal num;
 			decimal num2;
@@ -147,7 +148,7 @@ namespace FormulaFunctions
 			}
 			else
 			{
-				num2 = futureValue.EvaluateDecimal(context, cursor);
+				num2 = futureValue.GetDecimal(context, cursor);
 				num = num2;
 			}
 			BmpCompression type;
@@ -158,33 +159,33 @@ namespace FormulaFunctions
 			default:
 				throw new FormulaException("Invalid PV function detected.");
 			case 180033844:
-				type = BmpCompression.Rgb;
+				type = BmpCompression.No;
 				break;
 			case 384384250:
-				type = BmpCompression.Rle8;
+				type = BmpCompression.Yes;
 				break;
 			}
-			num4 = rate.EvaluateDecimal(context, cursor);
+			num4 = rate.GetDecimal(context, cursor);
 			if (num4 / 12m == 0m)
 			{
-				return -(num + payment.EvaluateDecimal(context, cursor) * (decimal)periods);
+				return -(num + payment.GetDecimal(context, cursor) * (decimal)periods);
 			}
-			if (type != BmpCompression.Rgb)
+			if (type != BmpCompression.No)
 			{
-				d = 1m + rate.EvaluateDecimal(context, cursor) / 12m;
+				d = 1m + rate.GetDecimal(context, cursor) / 12m;
 			}
 			else
 			{
 				d = 1m;
 			}
-			num2 = (decimal)Math.Pow((double)(1m + rate.EvaluateDecimal(context, cursor) / 12m), periods);
-			return -(num + payment.EvaluateDecimal(context, cursor) * d * ((num2 - 1m) / (rate.EvaluateDecimal(context, cursor) / 12m))) / num2;
+			num2 = (decimal)Math.Pow((double)(1m + rate.GetDecimal(context, cursor) / 12m), periods);
+			return -(num + payment.GetDecimal(context, cursor) * d * ((num2 - 1m) / (rate.GetDecimal(context, cursor) / 12m))) / num2;
 		}
 
-		internal override void Visit(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
 		{
-			rate.Visit(context, cursor, element);
-			payment.Visit(context, cursor, element);
+			rate.StoreValue(context, cursor, element);
+			payment.StoreValue(context, cursor, element);
 		}
 
 		internal static bool IsPvKeyword(char[] chars, int start, int length)

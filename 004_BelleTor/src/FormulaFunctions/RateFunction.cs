@@ -2,6 +2,7 @@ using System;
 using App.Pagination;
 using DataBinding;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using Graphics.BelleTor;
 
 namespace FormulaFunctions
@@ -71,25 +72,25 @@ namespace FormulaFunctions
 			parser.Position++;
 		}
 
-		internal override bool ContainsReference(LayoutContext context)
+		internal override bool IsNull(LayoutContext context)
 		{
-			if (!payment.ContainsReference(context))
+			if (!payment.IsNull(context))
 			{
-				return presentValue.ContainsReference(context);
+				return presentValue.IsNull(context);
 			}
 			return true;
 		}
 
-		internal override bool ContainsReference(LayoutContext context, DataValueCursor cursor)
+		internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
 		{
-			if (!payment.ContainsReference(context, cursor))
+			if (!payment.IsNull(context, cursor))
 			{
-				return presentValue.ContainsReference(context, cursor);
+				return presentValue.IsNull(context, cursor);
 			}
 			return true;
 		}
 
-		internal override decimal EvaluateDecimal(LayoutContext context)
+		internal override decimal GetDecimal(LayoutContext context)
 		{
 			decimal num;
 			decimal num2;
@@ -99,7 +100,7 @@ namespace FormulaFunctions
 			}
 			else
 			{
-				num2 = futureValue.EvaluateDecimal(context);
+				num2 = futureValue.GetDecimal(context);
 				num = num2;
 			}
 			BmpCompression type;
@@ -111,10 +112,10 @@ namespace FormulaFunctions
 			default:
 				throw new FormulaException("Invalid Rate function detected.");
 			case 180033844:
-				type = BmpCompression.Rgb;
+				type = BmpCompression.No;
 				break;
 			case 384384250:
-				type = BmpCompression.Rle8;
+				type = BmpCompression.Yes;
 				break;
 			}
 			if (guess == null)
@@ -125,10 +126,10 @@ namespace FormulaFunctions
 			}
 			else
 			{
-				d = guess.EvaluateDecimal(context);
+				d = guess.GetDecimal(context);
 				num4 = d;
 			}
-			num5 = EvaluateRateEquation(num4, periods, payment.EvaluateDecimal(context), presentValue.EvaluateDecimal(context), num, type);
+			num5 = EvaluateRateEquation(num4, periods, payment.GetDecimal(context), presentValue.GetDecimal(context), num, type);
 			if (num5 > 0m)
 			{
 				d = num4 / 2m;
@@ -137,7 +138,7 @@ namespace FormulaFunctions
 			{
 				d = num4 * 2m;
 			}
-			decimal num6 = EvaluateRateEquation(d, periods, payment.EvaluateDecimal(context), presentValue.EvaluateDecimal(context), num, type);
+			decimal num6 = EvaluateRateEquation(d, periods, payment.GetDecimal(context), presentValue.GetDecimal(context), num, type);
 			while (true)
 			{
 				// Equal function values would make the secant step divide by zero. The older point
@@ -152,12 +153,12 @@ namespace FormulaFunctions
 					{
 						num4 -= -0.00001m;
 					}
-					num5 = EvaluateRateEquation(num4, periods, payment.EvaluateDecimal(context), presentValue.EvaluateDecimal(context), num, type);
+					num5 = EvaluateRateEquation(num4, periods, payment.GetDecimal(context), presentValue.GetDecimal(context), num, type);
 				}
 				// Secant step: the new rate is the x-intercept of the line through (d, num6) and
 				// (num4, num5).
 				num4 = d - (d - num4) * num6 / (num6 - num5);
-				num5 = EvaluateRateEquation(num4, periods, payment.EvaluateDecimal(context), presentValue.EvaluateDecimal(context), num, type);
+				num5 = EvaluateRateEquation(num4, periods, payment.GetDecimal(context), presentValue.GetDecimal(context), num, type);
 				// Stops only once |f| is below 1e-7. There is no iteration limit, so inputs with
 				// no root loop forever or end in a decimal overflow.
 				if (Math.Abs(num5) < 0.0000001m)
@@ -176,7 +177,7 @@ namespace FormulaFunctions
 			return num4;
 		}
 
-		internal override decimal EvaluateDecimal(LayoutContext context, DataValueCursor cursor)
+		internal override decimal GetDecimal(LayoutContext context, DataValueCursor cursor)
 		{
 			decimal num;
 			decimal num2;
@@ -186,7 +187,7 @@ namespace FormulaFunctions
 			}
 			else
 			{
-				num2 = futureValue.EvaluateDecimal(context, cursor);
+				num2 = futureValue.GetDecimal(context, cursor);
 				num = num2;
 			}
 			BmpCompression type;
@@ -198,10 +199,10 @@ namespace FormulaFunctions
 			default:
 				throw new FormulaException("Invalid Rate function detected.");
 			case 180033844:
-				type = BmpCompression.Rgb;
+				type = BmpCompression.No;
 				break;
 			case 384384250:
-				type = BmpCompression.Rle8;
+				type = BmpCompression.Yes;
 				break;
 			}
 			if (guess == null)
@@ -210,10 +211,10 @@ namespace FormulaFunctions
 			}
 			else
 			{
-				d = guess.EvaluateDecimal(context, cursor);
+				d = guess.GetDecimal(context, cursor);
 				num4 = d;
 			}
-			num5 = EvaluateRateEquation(num4, periods, payment.EvaluateDecimal(context, cursor), presentValue.EvaluateDecimal(context, cursor), num, type);
+			num5 = EvaluateRateEquation(num4, periods, payment.GetDecimal(context, cursor), presentValue.GetDecimal(context, cursor), num, type);
 			if (num5 > 0m)
 			{
 				d = num4 / 2m;
@@ -222,7 +223,7 @@ namespace FormulaFunctions
 			{
 				d = num4 * 2m;
 			}
-			decimal num6 = EvaluateRateEquation(d, periods, payment.EvaluateDecimal(context, cursor), presentValue.EvaluateDecimal(context, cursor), num, type);
+			decimal num6 = EvaluateRateEquation(d, periods, payment.GetDecimal(context, cursor), presentValue.GetDecimal(context, cursor), num, type);
 			while (true)
 			{
 				if (num6 == num5)
@@ -235,10 +236,10 @@ namespace FormulaFunctions
 					{
 						num4 -= -0.00001m;
 					}
-					num5 = EvaluateRateEquation(num4, periods, payment.EvaluateDecimal(context, cursor), presentValue.EvaluateDecimal(context, cursor), num, type);
+					num5 = EvaluateRateEquation(num4, periods, payment.GetDecimal(context, cursor), presentValue.GetDecimal(context, cursor), num, type);
 				}
 				num4 = d - (d - num4) * num6 / (num6 - num5);
-				num5 = EvaluateRateEquation(num4, periods, payment.EvaluateDecimal(context, cursor), presentValue.EvaluateDecimal(context, cursor), num, type);
+				num5 = EvaluateRateEquation(num4, periods, payment.GetDecimal(context, cursor), presentValue.GetDecimal(context, cursor), num, type);
 				if (Math.Abs(num5) < 0.0000001m)
 				{
 					break;
@@ -253,10 +254,10 @@ namespace FormulaFunctions
 			return num4;
 		}
 
-		internal override void Visit(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
 		{
-			payment.Visit(context, cursor, element);
-			presentValue.Visit(context, cursor, element);
+			payment.StoreValue(context, cursor, element);
+			presentValue.StoreValue(context, cursor, element);
 		}
 
 		internal static bool IsRateKeyword(char[] chars, int start, int length)
@@ -280,7 +281,7 @@ namespace FormulaFunctions
 			}
 			decimal num = (decimal)Math.Pow((double)(rateValue + 1m), count);
 			decimal num2;
-			if (type != BmpCompression.Rgb)
+			if (type != BmpCompression.No)
 			{
 				num2 = rateValue + 1m;
 			}

@@ -1,6 +1,7 @@
 using App.Pagination;
 using DataBinding;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using Graphics.BelleTor;
 
 namespace FormulaFunctions
@@ -43,33 +44,33 @@ namespace FormulaFunctions
 			parser.Position++;
 		}
 
-		internal override bool ContainsReference(LayoutContext context)
+		internal override bool IsNull(LayoutContext context)
 		{
 			// Only the source text is checked for references. The old and new values are not
-			// checked here or in Visit.
-			return text.ContainsReference(context);
+			// checked here or in StoreValue.
+			return text.IsNull(context);
 		}
 
-		internal override bool ContainsReference(LayoutContext context, DataValueCursor cursor)
+		internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
 		{
-			return text.ContainsReference(context, cursor);
+			return text.IsNull(context, cursor);
 		}
 
-		internal override string EvaluateString(LayoutContext context)
+		internal override string GetString(LayoutContext context)
 		{
 			// string.Replace throws when the old value is empty, and a null text throws before the
 			// call.
-			return text.EvaluateString(context).Replace(oldValue.EvaluateString(context), newValue.EvaluateString(context));
+			return text.GetString(context).Replace(oldValue.GetString(context), newValue.GetString(context));
 		}
 
-		internal override string EvaluateString(LayoutContext context, DataValueCursor cursor)
+		internal override string GetString(LayoutContext context, DataValueCursor cursor)
 		{
-			return text.EvaluateString(context, cursor).Replace(oldValue.EvaluateString(context, cursor), newValue.EvaluateString(context, cursor));
+			return text.GetString(context, cursor).Replace(oldValue.GetString(context, cursor), newValue.GetString(context, cursor));
 		}
 
-		internal override void Visit(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
 		{
-			text.Visit(context, cursor, element);
+			text.StoreValue(context, cursor, element);
 		}
 
 		internal static bool IsReplaceKeyword(char[] chars, int start, int length)

@@ -1,6 +1,7 @@
 using App.Pagination;
 using DataBinding;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using Graphics.BelleTor;
 
 namespace FormulaFunctions
@@ -34,19 +35,19 @@ namespace FormulaFunctions
 			parser.Position++;
 		}
 
-		internal override bool ContainsReference(LayoutContext context)
+		internal override bool IsNull(LayoutContext context)
 		{
-			return text.ContainsReference(context);
+			return text.IsNull(context);
 		}
 
-		internal override bool ContainsReference(LayoutContext context, DataValueCursor cursor)
+		internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
 		{
-			return text.ContainsReference(context, cursor);
+			return text.IsNull(context, cursor);
 		}
 
-		internal override string EvaluateString(LayoutContext context)
+		internal override string GetString(LayoutContext context)
 		{
-			string value = text.EvaluateString(context);
+			string value = text.GetString(context);
 			// A text no longer than n is returned whole. A negative n fails in Substring.
 			if (value.Length <= length)
 			{
@@ -56,9 +57,9 @@ namespace FormulaFunctions
 			return value.Substring(value.Length - length, length);
 		}
 
-		internal override string EvaluateString(LayoutContext context, DataValueCursor cursor)
+		internal override string GetString(LayoutContext context, DataValueCursor cursor)
 		{
-			string value = text.EvaluateString(context, cursor);
+			string value = text.GetString(context, cursor);
 			if (value.Length <= length)
 			{
 				return value;
@@ -66,9 +67,9 @@ namespace FormulaFunctions
 			return value.Substring(value.Length - length, length);
 		}
 
-		internal override void Visit(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
 		{
-			text.Visit(context, cursor, element);
+			text.StoreValue(context, cursor, element);
 		}
 
 		internal static bool IsRightKeyword(char[] chars, int start, int count)

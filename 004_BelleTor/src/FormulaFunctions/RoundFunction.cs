@@ -1,6 +1,7 @@
 using App.Pagination;
 using DataBinding;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using Graphics.BelleTor;
 
 namespace FormulaFunctions
@@ -40,31 +41,31 @@ namespace FormulaFunctions
 			parser.Position++;
 		}
 
-		internal override bool ContainsReference(LayoutContext context)
+		internal override bool IsNull(LayoutContext context)
 		{
-			return value.ContainsReference(context);
+			return value.IsNull(context);
 		}
 
-		internal override bool ContainsReference(LayoutContext context, DataValueCursor cursor)
+		internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
 		{
-			return value.ContainsReference(context, cursor);
+			return value.IsNull(context, cursor);
 		}
 
-		internal override decimal EvaluateDecimal(LayoutContext context)
+		internal override decimal GetDecimal(LayoutContext context)
 		{
 			// decimal.Round uses banker's rounding, so 2.345 rounds to 2.34. It throws when
 			// decimals is outside 0 to 28.
-			return decimal.Round(value.EvaluateDecimal(context), decimals);
+			return decimal.Round(value.GetDecimal(context), decimals);
 		}
 
-		internal override decimal EvaluateDecimal(LayoutContext context, DataValueCursor cursor)
+		internal override decimal GetDecimal(LayoutContext context, DataValueCursor cursor)
 		{
-			return decimal.Round(value.EvaluateDecimal(context, cursor), decimals);
+			return decimal.Round(value.GetDecimal(context, cursor), decimals);
 		}
 
-		internal override void Visit(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
 		{
-			value.Visit(context, cursor, element);
+			value.StoreValue(context, cursor, element);
 		}
 
 		internal static bool IsRoundKeyword(char[] chars, int start, int length)

@@ -1,6 +1,7 @@
 using App.Pagination;
 using DataBinding;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using Graphics.BelleTor;
 
 namespace FormulaFunctions
@@ -28,29 +29,29 @@ namespace FormulaFunctions
 			parser.Position++;
 		}
 
-		internal override bool ContainsReference(LayoutContext context)
+		internal override bool IsNull(LayoutContext context)
 		{
-			return value.ContainsReference(context);
+			return value.IsNull(context);
 		}
 
-		internal override bool ContainsReference(LayoutContext context, DataValueCursor cursor)
+		internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
 		{
-			return value.ContainsReference(context, cursor);
+			return value.IsNull(context, cursor);
 		}
 
-		internal override int EvaluateInt(LayoutContext context)
+		internal override int GetInt32(LayoutContext context)
 		{
-			return value.AsDateTime(context).Second;
+			return value.GetDateTime(context).Second;
 		}
 
-		internal override int EvaluateInt(LayoutContext context, DataValueCursor cursor)
+		internal override int GetInt32(LayoutContext context, DataValueCursor cursor)
 		{
-			return value.AsDateTime(context, cursor).Second;
+			return value.GetDateTime(context, cursor).Second;
 		}
 
-		internal override void Visit(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
 		{
-			value.Visit(context, cursor, element);
+			value.StoreValue(context, cursor, element);
 		}
 
 		internal static bool IsSecondKeyword(char[] chars, int start, int length)

@@ -2,6 +2,7 @@ using System;
 using App.Pagination;
 using DataBinding;
 using BelleTor.LayoutEngine;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 using Graphics.BelleTor;
 
 namespace FormulaFunctions
@@ -34,30 +35,30 @@ namespace FormulaFunctions
 			parser.Position++;
 		}
 
-		internal override bool ContainsReference(LayoutContext context)
+		internal override bool IsNull(LayoutContext context)
 		{
-			return value.ContainsReference(context);
+			return value.IsNull(context);
 		}
 
-		internal override bool ContainsReference(LayoutContext context, DataValueCursor cursor)
+		internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
 		{
-			return value.ContainsReference(context, cursor);
+			return value.IsNull(context, cursor);
 		}
 
-		internal override double EvaluateDouble(LayoutContext context)
+		internal override double GetDouble(LayoutContext context)
 		{
 			// A negative input yields NaN rather than an exception.
-			return Math.Sqrt(value.EvaluateDouble(context));
+			return Math.Sqrt(value.GetDouble(context));
 		}
 
-		internal override double EvaluateDouble(LayoutContext context, DataValueCursor cursor)
+		internal override double GetDouble(LayoutContext context, DataValueCursor cursor)
 		{
-			return Math.Sqrt(value.EvaluateDouble(context, cursor));
+			return Math.Sqrt(value.GetDouble(context, cursor));
 		}
 
-		internal override void Visit(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
 		{
-			value.Visit(context, cursor, element);
+			value.StoreValue(context, cursor, element);
 		}
 
 		internal static bool IsSqrtKeyword(char[] chars, int start, int length)

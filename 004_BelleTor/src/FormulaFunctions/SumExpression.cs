@@ -26,52 +26,52 @@ namespace FormulaFunctions
 			operands.RemoveAt(operands.Count - 1);
 		}
 
-		internal override bool ContainsReference(LayoutContext context)
+		internal override bool IsNull(LayoutContext context)
 		{
-			if (!left.ContainsReference(context))
+			if (!left.IsNull(context))
 			{
-				return right.ContainsReference(context);
+				return right.IsNull(context);
 			}
 			return true;
 		}
 
-		internal override bool ContainsReference(LayoutContext context, DataValueCursor cursor)
+		internal override bool IsNull(LayoutContext context, DataValueCursor cursor)
 		{
-			if (!left.ContainsReference(context, cursor))
+			if (!left.IsNull(context, cursor))
 			{
-				return right.ContainsReference(context, cursor);
+				return right.IsNull(context, cursor);
 			}
 			return true;
 		}
 
-		internal override object Evaluate(LayoutContext context)
+		internal override object GetObject(LayoutContext context)
 		{
-			object obj = left.Evaluate(context);
-			object obj2 = right.Evaluate(context);
+			object obj = left.GetObject(context);
+			object obj2 = right.GetObject(context);
 			// One string operand is enough to force concatenation. For example "A" + 1 gives "A1",
 			// not a numeric error.
 			if (obj is string || obj2 is string)
 			{
 				return string.Concat(obj, obj2);
 			}
-			return Expression.EvaluateDecimal(obj) + Expression.EvaluateDecimal(obj2);
+			return Expression.AsDecimal(obj) + Expression.AsDecimal(obj2);
 		}
 
-		internal override object Evaluate(LayoutContext context, DataValueCursor cursor)
+		internal override object GetObject(LayoutContext context, DataValueCursor cursor)
 		{
-			object obj = left.Evaluate(context, cursor);
-			object obj2 = right.Evaluate(context, cursor);
+			object obj = left.GetObject(context, cursor);
+			object obj2 = right.GetObject(context, cursor);
 			if (obj is string || obj2 is string)
 			{
 				return string.Concat(obj, obj2);
 			}
-			return Expression.EvaluateDecimal(obj) + Expression.EvaluateDecimal(obj2);
+			return Expression.AsDecimal(obj) + Expression.AsDecimal(obj2);
 		}
 
-		internal override void Visit(LayoutContext context, DataValueCursor cursor, DocumentElement element)
+		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
 		{
-			left.Visit(context, cursor, element);
-			right.Visit(context, cursor, element);
+			left.StoreValue(context, cursor, element);
+			right.StoreValue(context, cursor, element);
 		}
 	}
 }

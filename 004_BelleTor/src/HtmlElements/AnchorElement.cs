@@ -161,7 +161,7 @@ namespace HtmlElements
 			if(pageLayout.StackList.LevelNumber>0)
 			{
 				pageLayout.ElementStackList.Create(pageLayout.StackList.LevelNumber,pageLayout);
-				pageLayout.StackList.RemoveLevel(pageLayout.StackList.LevelNumber);
+				pageLayout.StackList.PopLevel(pageLayout.StackList.LevelNumber);
 				pageLayout.StackList.LevelNumber-=1;
 			}			
 			return(localLayoutElement);

@@ -214,7 +214,7 @@ namespace HtmlElements
 			{
 				context.ElementStackList.awvu(context.StackList.LevelNumber, context);
 
-				context.StackList.axjw(context.StackList.LevelNumber);
+				context.StackList.PopLevel(context.StackList.LevelNumber);
 
 				context.StackList.LevelNumber--;
 			}

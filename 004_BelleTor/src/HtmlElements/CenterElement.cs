@@ -145,7 +145,7 @@ namespace HtmlElements
 					entries[0] = new gi.StyleEntry(1982903832,alignStyle);
 					
 					gi.StyleEntry2 style = new gi.StyleEntry2( entries );
-					context.axis(HtmlTag.HashName,style);
+					context.PushElement(HtmlTag.HashName,style);
 					// Marks that a style level was added for this element, matching the level pop
 					// done below.
 					context.LevelAdded = true;
@@ -171,7 +171,7 @@ namespace HtmlElements
 			{
 				context.ElementStackList.awvu(context.StackList.LevelNumber, context);
 
-				context.StackList.axjw(context.StackList.LevelNumber);
+				context.StackList.PopLevel(context.StackList.LevelNumber);
 
 				context.StackList.LevelNumber--;
 			}

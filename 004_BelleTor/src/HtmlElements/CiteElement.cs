@@ -163,7 +163,7 @@ namespace HtmlElements
 				gi.StyleEntry2 entries = new gi.StyleEntry2(new gi.StyleEntry[]{
 					new gi.StyleEntry(6968946,properties)});
 		
-				context.axis(HtmlTag.HashName,entries);
+				context.PushElement(HtmlTag.HashName,entries);
 			
 				ca.TextStyle textStyle = (ca.TextStyle) span.Styles;
 			
@@ -191,7 +191,7 @@ namespace HtmlElements
 			{
 				context.ElementStackList.awvu(context.StackList.LevelNumber, context);
 
-				context.StackList.axjw(context.StackList.LevelNumber);
+				context.StackList.PopLevel(context.StackList.LevelNumber);
 
 				context.StackList.LevelNumber--;
 			}

@@ -160,7 +160,7 @@ namespace HtmlElements
             {
                 _formatter.ElementStackList.Add(
                    _formatter.StackList.LevelNumber, _formatter);
-                _formatter.StackList.Delete(_formatter.StackList.LevelNumber);
+                _formatter.StackList.PopLevel(_formatter.StackList.LevelNumber);
 
                 --_formatter.StackList.LevelNumber;
             }
@@ -492,7 +492,7 @@ namespace HtmlElements
             {
                 _formatter.ElementStackList.Add(
                    _formatter.StackList.LevelNumber, _formatter);
-                _formatter.StackList.Delete(_formatter.StackList.LevelNumber);
+                _formatter.StackList.PopLevel(_formatter.StackList.LevelNumber);
 
                 --_formatter.StackList.LevelNumber;
             }
@@ -751,7 +751,7 @@ namespace HtmlElements
             {
                 _formatter.ElementStackList.Add(
                    _formatter.StackList.LevelNumber, _formatter);
-                _formatter.StackList.Delete(_formatter.StackList.LevelNumber);
+                _formatter.StackList.PopLevel(_formatter.StackList.LevelNumber);
 
                 --_formatter.StackList.LevelNumber;
             }
@@ -1328,7 +1328,7 @@ namespace HtmlElements
             {
                 _formatter.ElementStackList.Add(
                    _formatter.StackList.LevelNumber, _formatter);
-                _formatter.StackList.Delete(_formatter.StackList.LevelNumber);
+                _formatter.StackList.PopLevel(_formatter.StackList.LevelNumber);
 
                 --_formatter.StackList.LevelNumber;
             }

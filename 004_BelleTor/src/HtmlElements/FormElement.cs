@@ -114,7 +114,7 @@ namespace HtmlElements
 			if (usagePattern.StackList.LevelNumber > 0)
 			{
 				usagePattern.ElementStackList.ReleaseLevel(usagePattern.StackList.LevelNumber, usagePattern);
-				usagePattern.StackList.RemoveLevel(usagePattern.StackList.LevelNumber);
+				usagePattern.StackList.PopLevel(usagePattern.StackList.LevelNumber);
 				usagePattern.StackList.LevelNumber = usagePattern.StackList.LevelNumber - 1;
 			}
 			return formElement;

@@ -259,7 +259,7 @@ namespace HtmlElements
 			// level.
 			if (usagePattern.StackList.LevelNumber > 0)
 			{
-				usagePattern.StackList.RemoveLevel(usagePattern.StackList.LevelNumber);
+				usagePattern.StackList.PopLevel(usagePattern.StackList.LevelNumber);
 				usagePattern.StackList.LevelNumber = usagePattern.StackList.LevelNumber - 1;
 			}
 			return hrElement;

@@ -714,7 +714,7 @@ namespace HtmlElements
 			if (styleSheet.StackList.LevelNumber > 0)
 			{
 				styleSheet.ElementStackList.AddLevelElement(styleSheet.StackList.LevelNumber, styleSheet);
-				styleSheet.StackList.RemoveAtLevel(styleSheet.StackList.LevelNumber);
+				styleSheet.StackList.PopLevel(styleSheet.StackList.LevelNumber);
 				styleSheet.StackList.LevelNumber--;
 			}
 

@@ -99,7 +99,7 @@ namespace HtmlElements
 			if (context.StackList.LevelNumber > 0)
 			{
 				context.ElementStackList.CloseLevel(context.StackList.LevelNumber, context);
-				context.StackList.RemoveLevel(context.StackList.LevelNumber);
+				context.StackList.PopLevel(context.StackList.LevelNumber);
 				context.StackList.LevelNumber--;
 			}
 			return element;

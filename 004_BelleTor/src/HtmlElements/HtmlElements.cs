@@ -125,7 +125,7 @@ internal class HeaderCellElement : TableElementBase {
 			index++;
 		}
 		Styling.StyleEntry2 styles=new Styling.StyleEntry2(entries);
-		context.PushTagStyles(HtmlTag.HashName,styles);
+		context.PushElement(HtmlTag.HashName,styles);
 		// LevelAdded tells the style context a level was pushed for this tag; BuildLayoutElement
 		// clears it again after the box styles are applied.
 		context.LevelAdded=true;
@@ -263,7 +263,7 @@ internal class HeaderCellElement : TableElementBase {
 		// Pops the style level this element added so siblings do not inherit its styles.
 		if(context.StackList.LevelNumber>0){
 			context.ElementStackList.RestoreLevel(context.StackList.LevelNumber,context);
-			context.StackList.RemoveLevel(context.StackList.LevelNumber);
+			context.StackList.PopLevel(context.StackList.LevelNumber);
 			context.StackList.LevelNumber-=1;
 		}
 		return cell;
@@ -422,7 +422,7 @@ internal class TableHeadElement : TableElementBase {
 			index++;
 		}
 		Styling.StyleEntry2 styles=new Styling.StyleEntry2(entries);
-		context.PushTagStyles(HtmlTag.HashName,styles);
+		context.PushElement(HtmlTag.HashName,styles);
 		context.LevelAdded=true;
 	}
 	/// <summary>
@@ -490,7 +490,7 @@ internal class TableHeadElement : TableElementBase {
 		}
 		if(context.StackList.LevelNumber>0){
 			context.ElementStackList.RestoreLevel(context.StackList.LevelNumber,context);
-			context.StackList.RemoveLevel(context.StackList.LevelNumber);
+			context.StackList.PopLevel(context.StackList.LevelNumber);
 			context.StackList.LevelNumber-=1;
 		}
 		return header;
@@ -970,7 +970,7 @@ internal class TableRowElement2 : TableElementBase {
 				index++;
 			}
 			Styling.StyleEntry2 styles=new Styling.StyleEntry2(entries);
-			context.PushTagStyles(HtmlTag.HashName,styles);
+			context.PushElement(HtmlTag.HashName,styles);
 			context.LevelAdded=true;
 		}
 	}
@@ -1027,7 +1027,7 @@ internal class TableRowElement2 : TableElementBase {
 		}
 		if(context.StackList.LevelNumber>0){
 			context.ElementStackList.RestoreLevel(context.StackList.LevelNumber,context);
-			context.StackList.RemoveLevel(context.StackList.LevelNumber);
+			context.StackList.PopLevel(context.StackList.LevelNumber);
 			context.StackList.LevelNumber-=1;
 		}
 		return row;

@@ -247,7 +247,7 @@ internal class BigBlock : HtmlLayoutNode
         if (context.StackList.LevelNumber > 0)
         {
             context.ElementStackList.RestoreLevel(context.StackList.LevelNumber, context);
-            context.StackList.RemoveLevel(context.StackList.LevelNumber);
+            context.StackList.PopLevel(context.StackList.LevelNumber);
             context.StackList.LevelNumber--;
         }
         return element;
@@ -381,7 +381,7 @@ internal class BlockquoteBlock : HtmlLayoutNode
         if (context.StackList.LevelNumber > 0)
         {
             context.ElementStackList.RestoreLevel(context.StackList.LevelNumber, context);
-            context.StackList.RemoveLevel(context.StackList.LevelNumber);
+            context.StackList.PopLevel(context.StackList.LevelNumber);
             context.StackList.LevelNumber--;
         }
         return element;
@@ -667,7 +667,7 @@ internal class BodyBlock : HtmlLayoutNode
         // Unlike the other blocks, the body restores and removes the current level with no
         // LevelNumber > 0 check and does not decrement LevelNumber.
         context.ElementStackList.RestoreLevel(context.StackList.LevelNumber, context);
-        context.StackList.RemoveLevel(context.StackList.LevelNumber);
+        context.StackList.PopLevel(context.StackList.LevelNumber);
         return element;
     }
 }
@@ -917,7 +917,7 @@ internal class BoldBlock : HtmlLayoutNode
         if (context.StackList.LevelNumber > 0)
         {
             context.ElementStackList.RestoreLevel(context.StackList.LevelNumber, context);
-            context.StackList.RemoveLevel(context.StackList.LevelNumber);
+            context.StackList.PopLevel(context.StackList.LevelNumber);
             context.StackList.LevelNumber--;
         }
         return element;
@@ -978,7 +978,7 @@ internal class LineBreakBlock : HtmlLayoutNode
         if (context.StackList.LevelNumber > 0)
         {
             context.ElementStackList.RestoreLevel(context.StackList.LevelNumber, context);
-            context.StackList.RemoveLevel(context.StackList.LevelNumber);
+            context.StackList.PopLevel(context.StackList.LevelNumber);
             context.StackList.LevelNumber--;
         }
         return element;
@@ -1333,7 +1333,7 @@ internal class ButtonBlock : HtmlLayoutNode
         if (context.StackList.LevelNumber > 0)
         {
             context.ElementStackList.RestoreLevel(context.StackList.LevelNumber, context);
-            context.StackList.RemoveLevel(context.StackList.LevelNumber);
+            context.StackList.PopLevel(context.StackList.LevelNumber);
             context.StackList.LevelNumber--;
         }
         return element;

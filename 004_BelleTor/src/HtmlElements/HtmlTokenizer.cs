@@ -27,7 +27,7 @@ namespace HtmlElements
 			9002
 		};
 
-		private NameHasher _hasher = new NameHasher();
+		private HashAccumulator _hasher = new HashAccumulator();
 		private int _tagValue = 1;
 		/// <summary>
 		/// The content is edited in place: decoded entities and collapsed whitespace are shifted
@@ -594,10 +594,10 @@ namespace HtmlElements
 					case 95201: decoded = 'ϖ'; break;
 					default:
 						known = false;
-						// For a name found in HtmlEntityTable.arbr, the cursor and length also
+						// For a name found in HtmlEntityTable.EntitiesByHash, the cursor and length also
 						// take in the ';'. The whole entity is then removed with nothing left in
 						// its place, and no fragment is added even when the caller asked for one.
-						if (HtmlEntityTable.arbr.ContainsKey(hash))
+						if (HtmlEntityTable.EntitiesByHash.ContainsKey(hash))
 						{
 							_xBegin++;
 							nameLength++;
@@ -914,12 +914,12 @@ namespace HtmlElements
 			_len = length;
 			for(int i = 0; i < length; i++)
 			{
-				_hasher.araw(_bytes[offset + i]);
+				_hasher.Append(_bytes[offset + i]);
 			}
-			int hash = _hasher.arav();
+			int hash = _hasher.GetHash();
 			// Resets the hasher after each use so that the next hash does not include these
 			// characters.
-			_hasher.arau();
+			_hasher.Reset();
 
 			return hash;
 		}

@@ -74,57 +74,84 @@ namespace HtmlElements
         Value21 = 21
     }
 
+    /// <summary>
+    /// Kind of an HTML list. The last member is used by no caller. The names were lost; they follow the callers.
+    /// </summary>
     internal enum FontTableC
     {
-        Value0 = 0,
+        Unordered = 0,
 
-        Value1 = 1,
+        Ordered = 1,
 
-        Value2 = 2,
+        Definition = 2,
 
-        Value3 = 3
+        Value3 = 3,
+
+        DescriptionList = Definition
     }
 
+    /// <summary>
+    /// HTML align attribute. None is the value when none was given; an image's center is Middle. The names were lost; they follow the callers.
+    /// </summary>
     internal enum FontTableD
     {
-        Value0 = 0,
+        None = 0,
 
-        Value1 = 1,
+        Left = 1,
 
-        Value2 = 2,
+        Right = 2,
 
-        Value3 = 3,
+        Center = 3,
 
-        Value4 = 4,
+        Justify = 4,
 
-        Value5 = 5,
+        Top = 5,
 
-        Value6 = 6
+        Bottom = 6,
+
+        NotSet = None,
+
+        Unspecify = None,
+
+        Middle = Center,
+
+        LEFT = Left,
+
+        RIGHT = Right,
+
+        CENTER = Center,
+
+        JUSTIFY = Justify
     }
 
+    /// <summary>
+    /// Type of an HTML input element. The names were lost; they follow the callers.
+    /// </summary>
     internal enum FontTableE
     {
-        Value0 = 0,
+        None = 0,
 
-        Value1 = 1,
+        Text = 1,
 
-        Value2 = 2,
+        Password = 2,
 
-        Value3 = 3,
+        Button = 3,
 
-        Value4 = 4,
+        Reset = 4,
 
-        Value5 = 5,
+        Submit = 5,
 
-        Value6 = 6,
+        Checkbox = 6,
 
-        Value7 = 7,
+        Radio = 7,
 
-        Value8 = 8,
+        Image = 8,
 
-        Value9 = 9,
+        File = 9,
 
-        Value10 = 10
+        Hidden = 10,
+
+        imageInput = Image
     }
 
     internal enum FontTableF
@@ -140,37 +167,43 @@ namespace HtmlElements
         Value4 = 4
     }
 
+    /// <summary>
+    /// HTML table frame attribute. The names were lost; they follow the callers.
+    /// </summary>
     internal enum FontTableG
     {
-        Value0 = 0,
+        Void = 0,
 
-        Value1 = 1,
+        Above = 1,
 
-        Value2 = 2,
+        Below = 2,
 
-        Value3 = 3,
+        Hsides = 3,
 
-        Value4 = 4,
+        Lhs = 4,
 
-        Value5 = 5,
+        Rhs = 5,
 
-        Value6 = 6,
+        Vsides = 6,
 
-        Value7 = 7,
+        Box = 7,
 
-        Value8 = 8
+        Border = 8
     }
 
+    /// <summary>
+    /// HTML table rules attribute. The names were lost; they follow the callers.
+    /// </summary>
     internal enum FontTableH
     {
-        Value0 = 0,
+        None = 0,
 
-        Value1 = 1,
+        Groups = 1,
 
-        Value2 = 2,
+        Rows = 2,
 
-        Value3 = 3,
+        Cols = 3,
 
-        Value4 = 4
+        All = 4
     }
 }

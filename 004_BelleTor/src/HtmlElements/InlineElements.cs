@@ -156,7 +156,7 @@ namespace HtmlElements
       if (!hasEntity && context.StackList.LevelNumber > 0)
       {
         context.ElementStackList.PopLevel(context.StackList.LevelNumber, context);
-        context.StackList.RemoveLevel(context.StackList.LevelNumber);
+        context.StackList.PopLevel(context.StackList.LevelNumber);
         context.StackList.LevelNumber -= 1;
       }
 
@@ -433,7 +433,7 @@ namespace HtmlElements
       if (context.StackList.LevelNumber > 0)
       {
         context.ElementStackList.PopLevel(context.StackList.LevelNumber, context);
-        context.StackList.RemoveLevel(context.StackList.LevelNumber);
+        context.StackList.PopLevel(context.StackList.LevelNumber);
         context.StackList.LevelNumber -= 1;
       }
 
@@ -606,7 +606,7 @@ namespace HtmlElements
       if (context.StackList.LevelNumber > 0)
       {
         context.ElementStackList.PopLevel(context.StackList.LevelNumber, context);
-        context.StackList.RemoveLevel(context.StackList.LevelNumber);
+        context.StackList.PopLevel(context.StackList.LevelNumber);
         context.StackList.LevelNumber -= 1;
       }
 
@@ -782,7 +782,7 @@ namespace HtmlElements
       if (context.StackList.LevelNumber > 0)
       {
         context.ElementStackList.PopLevel(context.StackList.LevelNumber, context);
-        context.StackList.RemoveLevel(context.StackList.LevelNumber);
+        context.StackList.PopLevel(context.StackList.LevelNumber);
         context.StackList.LevelNumber -= 1;
       }
 
@@ -954,7 +954,7 @@ namespace HtmlElements
       if (context.StackList.LevelNumber > 0)
       {
         context.ElementStackList.PopLevel(context.StackList.LevelNumber, context);
-        context.StackList.RemoveLevel(context.StackList.LevelNumber);
+        context.StackList.PopLevel(context.StackList.LevelNumber);
         context.StackList.LevelNumber -= 1;
       }
 

@@ -123,7 +123,7 @@ internal class InputElement : HtmlLayoutNode
 		if (bodyHtml.StackList.LevelNumber > 0)
 		{
 			bodyHtml.ElementStackList.PopLevel(bodyHtml.StackList.LevelNumber, bodyHtml);
-			bodyHtml.StackList.RemoveLevel(bodyHtml.StackList.LevelNumber);
+			bodyHtml.StackList.PopLevel(bodyHtml.StackList.LevelNumber);
 			bodyHtml.StackList.LevelNumber--;
 		}
 		return paragraph;

@@ -106,7 +106,7 @@ internal class KbdElement : HtmlLayoutNode
 		if (bodyHtml.StackList.LevelNumber > 0)
 		{
 			bodyHtml.ElementStackList.PopLevel(bodyHtml.StackList.LevelNumber, bodyHtml);
-			bodyHtml.StackList.RemoveLevel(bodyHtml.StackList.LevelNumber);
+			bodyHtml.StackList.PopLevel(bodyHtml.StackList.LevelNumber);
 			bodyHtml.StackList.LevelNumber--;
 		}
 		return wrapper;

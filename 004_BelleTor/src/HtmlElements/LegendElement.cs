@@ -85,7 +85,7 @@ internal class LegendElement : HtmlLayoutNode
 		if (bodyHtml.StackList.LevelNumber > 0)
 		{
 			bodyHtml.ElementStackList.PopLevel(bodyHtml.StackList.LevelNumber, bodyHtml);
-			bodyHtml.StackList.RemoveLevel(bodyHtml.StackList.LevelNumber);
+			bodyHtml.StackList.PopLevel(bodyHtml.StackList.LevelNumber);
 			bodyHtml.StackList.LevelNumber--;
 		}
 		return block;

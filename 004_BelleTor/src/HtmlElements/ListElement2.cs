@@ -584,7 +584,7 @@ namespace HtmlElements
                 new HashedStyleEntry<ListStyleBase>(430959576, typeValue) };
 				StyleEntry2 entry = new StyleEntry2(new StyleEntry[]
 				{ new StyleEntry(6947816, listMarker) });
-				context.AddTagStyle(HtmlTag.HashName, entry);
+				context.PushElement(HtmlTag.HashName, entry);
 				context.LevelAdded = true;
 			}
 		}
@@ -786,7 +786,7 @@ namespace HtmlElements
 			if (context.StackList.LevelNumber > 0)
 			{
 				context.ElementStackList.RestoreLevel(context.StackList.LevelNumber, context);
-				context.StackList.RemoveLevel(context.StackList.LevelNumber);
+				context.StackList.PopLevel(context.StackList.LevelNumber);
 				context.StackList.LevelNumber--;
 				int hashName2 = listTag.HashName;
 				if (hashName2 == 2595)
@@ -1078,7 +1078,7 @@ namespace HtmlElements
 				count++;
 			}
 			StyleEntry2 entry = new StyleEntry2(entries);
-			context.AddTagStyle(HtmlTag.HashName, entry);
+			context.PushElement(HtmlTag.HashName, entry);
 			context.LevelAdded = true;
 		}
 		internal override LayoutElement BuildLayoutElement(StyleContext context, LayoutElement parent)
@@ -1158,7 +1158,7 @@ namespace HtmlElements
 			if (context.StackList.LevelNumber > 0)
 			{
 				context.ElementStackList.RestoreLevel(context.StackList.LevelNumber, context);
-				context.StackList.RemoveLevel(context.StackList.LevelNumber);
+				context.StackList.PopLevel(context.StackList.LevelNumber);
 				context.StackList.LevelNumber--;
 			}
 			return blockElement;

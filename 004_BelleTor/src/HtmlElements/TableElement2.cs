@@ -259,7 +259,7 @@ namespace HtmlElements
 			if (context.StackList.LevelNumber > 0)
 			{
 				context.ElementStackList.PopLevel(context.StackList.LevelNumber, context);
-				context.StackList.RemoveLevel(context.StackList.LevelNumber);
+				context.StackList.PopLevel(context.StackList.LevelNumber);
 				context.StackList.LevelNumber -= 1;
 			}
 			return table;

@@ -580,7 +580,7 @@ internal class TextAreaElement:HtmlLayoutNode
 		if (styles.StackList.LevelNumber > 0)
 		{
 			styles.ElementStackList.RestoreLevel(styles.StackList.LevelNumber, styles);
-			styles.StackList.RemoveLevel(styles.StackList.LevelNumber);
+			styles.StackList.PopLevel(styles.StackList.LevelNumber);
 			styles.StackList.LevelNumber--;
 		}
 		return area;

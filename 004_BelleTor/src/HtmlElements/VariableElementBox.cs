@@ -114,7 +114,7 @@ internal class VariableElementBox : HtmlLayoutNode
 		if (context.StackList.LevelNumber > 0)
 		{
 			context.ElementStackList.RestoreLevel(context.StackList.LevelNumber, context);
-			context.StackList.RemoveLevel(context.StackList.LevelNumber);
+			context.StackList.PopLevel(context.StackList.LevelNumber);
 			context.StackList.LevelNumber -= 1;
 		}
 		return element;

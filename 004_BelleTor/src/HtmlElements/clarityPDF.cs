@@ -890,7 +890,7 @@ namespace HtmlElements
             if (context.StackList.LevelNumber > 0)
             {
                 context.ElementStackList.PopLevel(context.StackList.LevelNumber, context);
-                context.StackList.RemoveLevel(context.StackList.LevelNumber);
+                context.StackList.PopLevel(context.StackList.LevelNumber);
                 context.StackList.LevelNumber--;
             }
             return element;
@@ -1083,7 +1083,7 @@ namespace HtmlElements
             if (context.StackList.LevelNumber > 0)
             {
                 context.ElementStackList.PopLevel(context.StackList.LevelNumber, context);
-                context.StackList.RemoveLevel(context.StackList.LevelNumber);
+                context.StackList.PopLevel(context.StackList.LevelNumber);
                 context.StackList.LevelNumber--;
             }
             return element;
@@ -1198,7 +1198,7 @@ namespace HtmlElements
             if (context.StackList.LevelNumber > 0)
             {
                 context.ElementStackList.PopLevel(context.StackList.LevelNumber, context);
-                context.StackList.RemoveLevel(context.StackList.LevelNumber);
+                context.StackList.PopLevel(context.StackList.LevelNumber);
                 context.StackList.LevelNumber--;
             }
             return element;

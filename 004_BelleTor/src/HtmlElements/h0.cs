@@ -290,7 +290,7 @@ namespace HtmlElements
             if (context.StackList.LevelNumber > 0)
             {
                 context.ElementStackList.RemoveTagStack(context.StackList.LevelNumber, context);
-                context.StackList.RemoveTag(context.StackList.LevelNumber);
+                context.StackList.PopLevel(context.StackList.LevelNumber);
                 context.StackList.LevelNumber--;
             }
             return elementImage;

@@ -22,7 +22,7 @@ namespace App.Html.Styling
 		internal BorderDeclaration (StyleBlock block)
 		{
 			entries = new HashedStyleEntry<BorderValueBase> [20];
-			Parse (block);
+			Apply (block);
 		}
 		#endregion
 
@@ -877,7 +877,7 @@ namespace App.Html.Styling
 			return result;
 		}
 
-		internal override void Parse (StyleBlock block)
+		internal override void Apply (StyleBlock block)
 		{
 			if (block.IsSubProperty ()) {
 				int hash = block.ReadSubPropertyHash ();

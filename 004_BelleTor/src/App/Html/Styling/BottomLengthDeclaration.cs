@@ -10,7 +10,7 @@ namespace App.Html.Styling
 		#region Constructors And Destructors
 		internal BottomLengthDeclaration (StyleBlock block)
 		{
-			Parse (block);
+			Apply (block);
 		}
 		#endregion
 
@@ -33,7 +33,7 @@ namespace App.Html.Styling
 		/// A numeric value keeps its unit, and percentages are flagged. Any non-numeric value other
 		/// than "inherit", including unknown words and null, becomes auto with a zero length.
 		/// </summary>
-		internal override void Parse (StyleBlock block)
+		internal override void Apply (StyleBlock block)
 		{
 			string value = null;
 			if (block.IsNumericValue ()) {

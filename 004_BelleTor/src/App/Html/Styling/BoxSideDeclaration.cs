@@ -13,7 +13,7 @@ namespace App.Html.Styling
 
 		internal BoxSideDeclaration (StyleBlock block)
 		{
-			Parse (block);
+			Apply (block);
 		}
 		#endregion
 
@@ -22,7 +22,7 @@ namespace App.Html.Styling
 		/// Maps the value hash to a caption side. Unknown values fall back to Top, and inherit also
 		/// stores Top with Inherited set.
 		/// </summary>
-		internal override void Parse (StyleBlock block)
+		internal override void Apply (StyleBlock block)
 		{
 			switch (block.ReadValueHash ()) {
 				case 136794: 

@@ -9,7 +9,7 @@ namespace App.Html.Styling
 		#region Constructors And Destructors
 		internal ClearDeclaration (StyleBlock block)
 		{
-			Parse (block);
+			Apply (block);
 		}
 		#endregion
 
@@ -17,7 +17,7 @@ namespace App.Html.Styling
 		/// <summary>
 		/// Unknown values fall back to None. Inherit also stores None with Inherited set.
 		/// </summary>
-		internal override void Parse (StyleBlock block)
+		internal override void Apply (StyleBlock block)
 		{
 			switch (block.ReadValueHash ()) {
 				case 7021096: 

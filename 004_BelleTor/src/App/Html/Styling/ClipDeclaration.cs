@@ -10,7 +10,7 @@ namespace App.Html.Styling
 		#region Constructors And Destructors
 		internal ClipDeclaration (StyleBlock block)
 		{
-			Parse (block);
+			Apply (block);
 		}
 		#endregion
 
@@ -33,7 +33,7 @@ namespace App.Html.Styling
 		/// A rect value gives four entries, in the order of values 0 to 3 from ReadRectValues, each
 		/// converted to points.
 		/// </summary>
-		internal override void Parse (StyleBlock block)
+		internal override void Apply (StyleBlock block)
 		{
 			if (block.IsRectValue ()) {
 				clipArray = new HashedStyleEntry<LengthValue> [4];

@@ -13,7 +13,7 @@ namespace App.Html.Styling
 
 		internal CollapseDeclaration (StyleBlock block)
 		{
-			Parse (block);
+			Apply (block);
 		}
 		#endregion
 
@@ -36,7 +36,7 @@ namespace App.Html.Styling
 		/// Unknown values leave collapseValue null. The inherit hash stores Separate with Inherited
 		/// set.
 		/// </summary>
-		internal override void Parse (StyleBlock block)
+		internal override void Apply (StyleBlock block)
 		{
 			switch (block.ReadValueHash ()) {
 				case 503783202: 

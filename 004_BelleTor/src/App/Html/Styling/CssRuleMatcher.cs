@@ -152,7 +152,7 @@ namespace App.Html.Styling
                         {
                             // A repeated property is parsed again into the existing entry, so the
                             // last declaration wins.
-                            entry.PropertyValue.Parse(reader);
+                            entry.PropertyValue.Apply(reader);
                         }
                         if (entry != null)
                         {
@@ -181,7 +181,7 @@ namespace App.Html.Styling
                         }
                         else
                         {
-                            entry.PropertyValue.Parse(reader);
+                            entry.PropertyValue.Apply(reader);
                         }
                         if (entry != null)
                         {

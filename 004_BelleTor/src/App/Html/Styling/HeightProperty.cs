@@ -14,9 +14,9 @@ namespace App.Html.Styling
         }
         internal HeightProperty(StyleBlock reader)
         {
-            this.Parse(reader);
+            this.Apply(reader);
         }
-        internal override void Parse(StyleBlock reader)
+        internal override void Apply(StyleBlock reader)
         {
             string text = null;
             text = reader.ReadValue();

@@ -1,16 +1,19 @@
 namespace App.Html.Styling
 {
+    /// <summary>
+    /// CSS page-break-before/after. The names were lost; they follow the callers.
+    /// </summary>
     internal enum EnumA
     {
-        Value0 = 0,
+        Auto = 0,
 
-        Value1 = 1,
+        Always = 1,
 
-        Value2 = 2,
+        Avoid = 2,
 
-        Value3 = 3,
+        Left = 3,
 
-        Value4 = 4
+        Right = 4
     }
 
     internal enum EnumB
@@ -22,79 +25,106 @@ namespace App.Html.Styling
         Value2 = 2
     }
 
+    /// <summary>
+    /// CSS border-collapse. The names were lost; they follow the callers.
+    /// </summary>
     internal enum EnumC
     {
-        Value0 = 0,
+        Separate = 0,
 
-        Value1 = 1
+        Collapse = 1,
+
+        SEPARATE = Separate
     }
 
+    /// <summary>
+    /// CSS border-style. The names were lost; they follow the callers.
+    /// </summary>
     internal enum EnumD
     {
-        Value0 = 0,
+        None = 0,
 
-        Value1 = 1,
+        Hidden = 1,
 
-        Value2 = 2,
+        Dotted = 2,
 
-        Value3 = 3,
+        Dashed = 3,
 
-        Value4 = 4,
+        Solid = 4,
 
-        Value5 = 5,
+        Double = 5,
 
-        Value6 = 6,
+        Groove = 6,
 
-        Value7 = 7,
+        Ridge = 7,
 
-        Value8 = 8,
+        Inset = 8,
 
-        Value9 = 9
+        Outset = 9
     }
 
+    /// <summary>
+    /// CSS vertical-align. None is the value when none was given; Length and Percentage carry a value. The names were lost; they follow the callers.
+    /// </summary>
     internal enum EnumE
     {
-        Value0 = 0,
+        None = 0,
 
-        Value1 = 1,
+        Baseline = 1,
 
-        Value2 = 2,
+        Sub = 2,
 
-        Value3 = 3,
+        Super = 3,
 
-        Value4 = 4,
+        Top = 4,
 
-        Value5 = 5,
+        TextTop = 5,
 
-        Value6 = 6,
+        Middle = 6,
 
-        Value7 = 7,
+        Bottom = 7,
 
-        Value8 = 8,
+        TextBottom = 8,
 
-        Value9 = 9,
+        Length = 9,
 
-        Value10 = 10
+        Percentage = 10,
+
+        NotSet = None,
+
+        Numeral = Length,
+
+        PercentNumeral = Percentage
     }
 
+    /// <summary>
+    /// CSS text-transform. The names were lost; they follow the callers.
+    /// </summary>
     internal enum EnumF
     {
-        Value0 = 0,
+        None = 0,
 
-        Value1 = 1,
+        Capitalize = 1,
 
-        Value2 = 2,
+        Uppercase = 2,
 
-        Value3 = 3
+        Lowercase = 3,
+
+        UppperCase = Uppercase,
+
+        LowerCase = Lowercase
     }
 
+    /// <summary>
+    /// CSS white-space. The names were lost; they follow the callers.
+    /// </summary>
     internal enum EnumG
     {
-        Value0 = 0,
+        Normal = 0,
 
-        Value1 = 1,
+        Pre = 1,
 
-        Value2 = 2
+        NoWrap = 2
     }
 
     internal enum EnumH
@@ -131,22 +161,28 @@ namespace App.Html.Styling
         Value2 = 2
     }
 
+    /// <summary>
+    /// How a selector step relates to the one before it. The names were lost; they follow the callers.
+    /// </summary>
     internal enum EnumJ
     {
-        Value0 = 0,
+        None = 0,
 
-        Value1 = 1,
+        Descendant = 1,
 
-        Value2 = 2,
+        Child = 2,
 
-        Value3 = 3
+        Sibling = 3
     }
 
+    /// <summary>
+    /// Kind of a CSS selector. The names were lost; they follow the callers.
+    /// </summary>
     internal enum EnumK
     {
-        Value0 = 0,
+        CssElementSelector = 0,
 
-        Value1 = 1
+        CssClassSelector = 1
     }
 
     internal enum EnumL
@@ -220,50 +256,74 @@ namespace App.Html.Styling
         Strikethrough = LineThrough
     }
 
+    /// <summary>
+    /// CSS clear. Some callers spell the sides start, end and both. The names were lost; they follow the callers.
+    /// </summary>
     internal enum EnumO
     {
-        Value0 = 0,
+        None = 0,
 
-        Value1 = 1,
+        Left = 1,
 
-        Value2 = 2,
+        Right = 2,
 
-        Value3 = 3
+        Both = 3,
+
+        none = None,
+
+        start = Left,
+
+        end = Right,
+
+        both = Both,
+
+        Null = None
     }
 
+    /// <summary>
+    /// CSS display. The names were lost; they follow the callers.
+    /// </summary>
     internal enum EnumP
     {
-        Value0 = 0,
+        Inline = 0,
 
-        Value1 = 1,
+        Block = 1,
 
-        Value2 = 2,
+        InlineBlock = 2,
 
-        Value3 = 3,
+        ListItem = 3,
 
-        Value4 = 4,
+        RunIn = 4,
 
-        Value5 = 5,
+        Table = 5,
 
-        Value6 = 6,
+        InlineTable = 6,
 
-        Value7 = 7,
+        TableRowGroup = 7,
 
-        Value8 = 8,
+        TableHeaderGroup = 8,
 
-        Value9 = 9,
+        TableFooterGroup = 9,
 
-        Value10 = 10,
+        TableRow = 10,
 
-        Value11 = 11,
+        TableColumnGroup = 11,
 
-        Value12 = 12,
+        TableColumn = 12,
 
-        Value13 = 13,
+        TableCell = 13,
 
-        Value14 = 14,
+        None = 14,
 
-        Value15 = 15
+        Inherit = 15,
+
+        none = None,
+
+        inline = Inline,
+
+        block = Block,
+
+        inlineBlock = InlineBlock
     }
 
     internal enum EnumQ
@@ -291,26 +351,38 @@ namespace App.Html.Styling
         Value10 = 10
     }
 
+    /// <summary>
+    /// CSS float. The names were lost; they follow the callers.
+    /// </summary>
     internal enum EnumR
     {
-        Value0 = 0,
+        None = 0,
 
-        Value1 = 1,
+        Left = 1,
 
-        Value2 = 2
+        Right = 2,
+
+        none = None,
+
+        left = Left,
+
+        right = Right
     }
 
+    /// <summary>
+    /// Marquee direction. The names were lost; they follow the callers.
+    /// </summary>
     internal enum EnumS
     {
-        Value0 = 0,
+        NotSet = 0,
 
-        Value1 = 1,
+        Left = 1,
 
-        Value2 = 2,
+        Right = 2,
 
-        Value3 = 3,
+        Up = 3,
 
-        Value4 = 4
+        Down = 4
     }
 
     internal enum EnumT
@@ -324,15 +396,22 @@ namespace App.Html.Styling
         Value3 = 3
     }
 
+    /// <summary>
+    /// CSS position. The names were lost; they follow the callers.
+    /// </summary>
     internal enum EnumU
     {
-        Value0 = 0,
+        Static = 0,
 
-        Value1 = 1,
+        Relative = 1,
 
-        Value2 = 2,
+        Absolute = 2,
 
-        Value3 = 3
+        Fixed = 3,
+
+        positionRelative = Relative,
+
+        positionAbsolute = Absolute
     }
 
     internal enum EnumV
@@ -346,17 +425,20 @@ namespace App.Html.Styling
         Value3 = 3
     }
 
+    /// <summary>
+    /// A box side (caption-side and the like). The names were lost; they follow the callers.
+    /// </summary>
     internal enum EnumW
     {
-        Value0 = 0,
+        Top = 0,
 
-        Value1 = 1,
+        Right = 1,
 
-        Value2 = 2,
+        Bottom = 2,
 
-        Value3 = 3,
+        Left = 3,
 
-        Value4 = 4
+        Inherit = 4
     }
 
     internal enum EnumX
@@ -386,49 +468,64 @@ namespace App.Html.Styling
         Value4 = 4
     }
 
+    /// <summary>
+    /// Text alignment (CSS text-align, HTML align). NotSet is the value when none was given. The names were lost; they follow the callers.
+    /// </summary>
     internal enum EnumAa
     {
-        Value0 = 0,
+        NotSet = 0,
 
-        Value1 = 1,
+        Left = 1,
 
-        Value2 = 2,
+        Center = 2,
 
-        Value3 = 3,
+        Right = 3,
 
-        Value4 = 4
+        Justify = 4,
+
+        Default = NotSet,
+
+        LibraryDefaultValue = NotSet
     }
 
+    /// <summary>
+    /// CSS direction. The names were lost; they follow the callers.
+    /// </summary>
     internal enum EnumAb
     {
-        Value0 = 0,
+        Ltr = 0,
 
-        Value1 = 1
+        Rtl = 1,
+
+        LeftToRight = Ltr
     }
 
+    /// <summary>
+    /// CSS font-stretch. The last member is used by no caller. The names were lost; they follow the callers.
+    /// </summary>
     internal enum EnumAc
     {
-        Value0 = 0,
+        Normal = 0,
 
-        Value1 = 1,
+        UltraCondensed = 1,
 
-        Value2 = 2,
+        ExtraCondensed = 2,
 
-        Value3 = 3,
+        Condensed = 3,
 
-        Value4 = 4,
+        SemiCondensed = 4,
 
-        Value5 = 5,
+        SemiExpanded = 5,
 
-        Value6 = 6,
+        Expanded = 6,
 
-        Value7 = 7,
+        ExtraExpanded = 7,
 
-        Value8 = 8,
+        UltraExpanded = 8,
 
-        Value9 = 9,
+        Wider = 9,
 
-        Value10 = 10,
+        Narrower = 10,
 
         Value11 = 11
     }

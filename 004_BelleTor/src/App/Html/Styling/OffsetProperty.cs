@@ -11,9 +11,9 @@ namespace App.Html.Styling
         private LengthWithAuto leftLength;
         internal OffsetProperty(StyleBlock reader)
         {
-            Parse(reader);
+            Apply(reader);
         }
-        internal override void Parse(StyleBlock reader)
+        internal override void Apply(StyleBlock reader)
         {
             string value = null;
             if (reader.IsLengthValue())

@@ -14,7 +14,7 @@ namespace App.Html.Styling
 
 		internal SpacingDeclaration (StyleBlock block)
 		{
-			Parse (block);
+			Apply (block);
 		}
 		#endregion
 
@@ -37,7 +37,7 @@ namespace App.Html.Styling
 		/// One numeric value applies to both axes. Two give horizontal, then vertical. A '+' is
 		/// trimmed only from the first token.
 		/// </summary>
-		internal override void Parse (StyleBlock block)
+		internal override void Apply (StyleBlock block)
 		{
 			int count = 0;
 			string value = null;

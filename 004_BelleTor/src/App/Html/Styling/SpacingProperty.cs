@@ -8,24 +8,24 @@ namespace App.Html.Styling
     /// </summary>
     internal class SpacingProperty : AttributeSource
     {
-        private SpacingValue spacingLength;
+        private LengthValue3 spacingLength;
         internal SpacingProperty(StyleBlock reader)
         {
-            this.Parse(reader);
+            this.Apply(reader);
         }
-        internal override void Parse(StyleBlock reader)
+        internal override void Apply(StyleBlock reader)
         {
             string value = null;
             if (reader.IsLengthValue())
             {
                 value = reader.ReadValue().Trim();
                 LengthValue2 metric = reader.ParseLength(value);
-                spacingLength = new SpacingValue(Layout.UnitResolver.GetValueInPoints(new StyleValueHolder(metric)));
+                spacingLength = new LengthValue3(Layout.UnitResolver.GetValueInPoints(new StyleValueHolder(metric)));
                 spacingLength.MetricType = metric.PropertyUnit;
                 return;
             }
             value = reader.ReadKeyword();
-            spacingLength = new SpacingValue(Units.Length2.Convert(0f));
+            spacingLength = new LengthValue3(Units.Length2.Convert(0f));
             if (value != null)
             {
                 string text = value.ToLower();
@@ -47,7 +47,7 @@ namespace App.Html.Styling
                 spacingLength.Normal = true;
             }
         }
-        internal SpacingValue SpacingLength
+        internal LengthValue3 SpacingLength
         {
             get
             {

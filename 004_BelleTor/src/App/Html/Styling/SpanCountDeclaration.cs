@@ -10,7 +10,7 @@ namespace App.Html.Styling
 		/// <summary>
 		/// Parse and CssValue throw, so SpanCount is set only through its setter.
 		/// </summary>
-		internal override void Parse (StyleBlock block)
+		internal override void Apply (StyleBlock block)
 		{
 			throw new System.Exception ("The method or operation is not implemented.");
 		}

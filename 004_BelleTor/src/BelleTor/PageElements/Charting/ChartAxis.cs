@@ -48,6 +48,17 @@ namespace BelleTor.PageElements.Charting
 
 		private bool visible = true;
 
+		/// <summary>Length of a tick mark, outside the plot area.</summary>
+		internal const float TickLength = 3f;
+
+		private ArrayList boundSeries = new ArrayList();
+
+		private float partition;
+
+		private float zeroPosition;
+
+		private int tick;
+
 		internal AxisLabelCollection AxisLabels => labelCollection;
 
 		public float Offset
@@ -178,14 +189,148 @@ namespace BelleTor.PageElements.Charting
 
 		internal ChartAxis()
 		{
+			labelCollection = new AxisLabelCollection();
 		}
 
 		internal ChartAxis(float offset)
 		{
+			labelCollection = new AxisLabelCollection();
 			offsetAmount = offset;
 		}
 
 		internal abstract void BindSeries(SeriesBase series);
+
+		/// <summary>Points on the page per BaseInterval along the axis; set by the layout.</summary>
+		internal float Partition
+		{
+			get { return partition; }
+			set { partition = value; }
+		}
+
+		/// <summary>
+		/// Number of BaseIntervals from the axis start (less the padding) to the value 0, so a value
+		/// v lies (ZeroPosition + BaseAxisPaddingInterval + v / BaseInterval) * Partition from the
+		/// start. -Minimum / BaseInterval.
+		/// </summary>
+		internal float ZeroPosition
+		{
+			get { return zeroPosition; }
+			set { zeroPosition = value; }
+		}
+
+		/// <summary>Number of ticks (and labels) along the axis.</summary>
+		internal int Tick
+		{
+			get { return tick; }
+			set { tick = value; }
+		}
+
+		internal ArrayList BoundSeries => boundSeries;
+
+		/// <summary>Forgets the series and recomputes the range from the series still bound.</summary>
+		internal void DetachSeries(SeriesBase series)
+		{
+			boundSeries.Remove(series);
+			ResetState();
+		}
+
+		/// <summary>
+		/// Rounds the range out to whole intervals, choosing the interval first unless one was set.
+		/// With no data the range is 0 to 1.
+		/// </summary>
+		internal void RoundRange()
+		{
+			if (minimumValue > maximumValue)
+			{
+				minimumValue = 0f;
+				maximumValue = 1f;
+			}
+			if (!intervalSet)
+			{
+				ComputeBaseInterval(maximumValue - minimumValue);
+			}
+			if (baseInterval <= 0f)
+			{
+				baseInterval = 1f;
+			}
+			minimumValue = (float)Math.Floor(minimumValue / baseInterval) * baseInterval;
+			maximumValue = (float)Math.Ceiling(maximumValue / baseInterval) * baseInterval;
+			if (maximumValue <= minimumValue)
+			{
+				maximumValue = minimumValue + baseInterval;
+			}
+		}
+
+		/// <summary>
+		/// The distance between ticks in axis values: BaseInterval, except on date axes, whose
+		/// values are already slot numbers (one slot per BaseInterval of the date unit).
+		/// </summary>
+		internal virtual float ScaleInterval => baseInterval;
+
+		/// <summary>One tick per interval between Minimum and Maximum, both ends included.</summary>
+		internal void PrepareTicks()
+		{
+			tick = (int)Math.Round((maximumValue - minimumValue) / ScaleInterval) + 1;
+		}
+
+		/// <summary>Category series (columns, bars) sit between ticks: half an interval of padding.</summary>
+		internal void AdjustRange()
+		{
+			EnsureBaseAxisPadding();
+		}
+
+		/// <summary>
+		/// Sets Partition and ZeroPosition for an axis of the given length on the page, and gives the
+		/// labels their slot width.
+		/// </summary>
+		internal void ComputePartition(float length)
+		{
+			float intervals = (maximumValue - minimumValue) / ScaleInterval + 2f * baseAxisPaddingInterval;
+			partition = intervals > 0f ? length / intervals : length;
+			zeroPosition = -minimumValue / ScaleInterval;
+			for (int i = 0; i < labelCollection.Count; i++)
+			{
+				labelCollection.GetLabel(i).Partition = partition;
+			}
+		}
+
+		/// <summary>
+		/// Fills the label collection with one number label per tick unless the user gave labels,
+		/// then applies the label style and measures the labels.
+		/// </summary>
+		internal void PrepareLabels()
+		{
+			bool userLabels = false;
+			for (int i = 0; i < labelCollection.Count; i++)
+			{
+				if (!labelCollection.GetLabel(i).LabelInternal)
+				{
+					userLabels = true;
+				}
+			}
+			if (!userLabels)
+			{
+				AxisLabelCollection labels = new AxisLabelCollection();
+				for (int i = 0; i < tick; i++)
+				{
+					labels.Add(CreateLabel(i));
+				}
+				MergeAxisLabels(labels);
+			}
+			else
+			{
+				ApplyLabelDefaults();
+			}
+			labelCollection.Measure();
+		}
+
+		/// <summary>The label of tick i: its value in LabelFormat.</summary>
+		internal virtual AxisLabel CreateLabel(int index)
+		{
+			float value = minimumValue + index * baseInterval;
+			string text = labelFormat == null ? value.ToString() : value.ToString(labelFormat);
+			return new NumberLabel(text, value);
+		}
 
 		internal abstract void ResetState();
 

@@ -6,7 +6,7 @@ namespace BelleTor.PageElements.Charting
 	/// The chart-wide text settings that labels, titles and series names fall back to when they
 	/// leave their own font, size or colour unset (see ChartLabelBase.ApplyDefaults).
 	/// </summary>
-	internal class ChartElement
+	internal partial class ChartElement
 	{
 		private const float DefaultFontSize = 12f;
 

@@ -43,7 +43,7 @@ internal class ChartTitleCollection
         // If parentChart is not null it indicates titles collection is added as a Chart object's Properties.
         if (parentChart != null && title != null && parentChart != null)
         {
-            title.ayse(parentChart);
+            title.ApplyChartDefaults(parentChart);
         }
     }
 
@@ -88,7 +88,7 @@ internal class ChartTitleCollection
                     for (int i = titles.Count - 1; i >= 0; i--)
                     {
                         ChartTitle title = (ChartTitle)titles[i];
-                        title.aysk(cos, plotArea, axis, titleHeight);
+                        title.DrawYAxisTitle(cos, plotArea, axis, titleHeight);
                         titleHeight += title.TitleHeight;
                     }
 
@@ -100,7 +100,7 @@ internal class ChartTitleCollection
                     for (int i = 0; i < titles.Count; i++)
                     {
                         ChartTitle title = (ChartTitle)titles[i];
-                        title.aysk(cos, plotArea, axis, titleHeight);
+                        title.DrawYAxisTitle(cos, plotArea, axis, titleHeight);
                         titleHeight += title.TitleHeight;
                     }
                     break;
@@ -112,7 +112,7 @@ internal class ChartTitleCollection
                     for (int i = titles.Count - 1; i >= 0; i--)
                     {
                         ChartTitle title = (ChartTitle)titles[i];
-                        title.aysk(cos, plotArea, axis, titleHeight);
+                        title.DrawYAxisTitle(cos, plotArea, axis, titleHeight);
                         titleHeight += title.TitleHeight;
                     }
                     break;
@@ -123,7 +123,7 @@ internal class ChartTitleCollection
                     for (int i = 0; i < titles.Count; i++)
                     {
                         ChartTitle title = (ChartTitle)titles[i];
-                        title.aysk(cos, plotArea, axis, titleHeight);
+                        title.DrawYAxisTitle(cos, plotArea, axis, titleHeight);
                         titleHeight += title.TitleHeight;
                     }
                     break;
@@ -138,7 +138,7 @@ internal class ChartTitleCollection
                         for (int i = titles.Count - 1; i >= 0; i--)
                         {
                             ChartTitle title = (ChartTitle)titles[i];
-                            title.aysk(cos, plotArea, axis, titleHeight);
+                            title.DrawYAxisTitle(cos, plotArea, axis, titleHeight);
                             titleHeight += title.TitleHeight;
                         }
                     }
@@ -148,7 +148,7 @@ internal class ChartTitleCollection
                         for (int i = 0; i < titles.Count; i++)
                         {
                             ChartTitle title = (ChartTitle)titles[i];
-                            title.aysk(cos, plotArea, axis, titleHeight);
+                            title.DrawYAxisTitle(cos, plotArea, axis, titleHeight);
                             titleHeight += title.TitleHeight;
                         }
                     }
@@ -179,7 +179,7 @@ internal class ChartTitleCollection
                     for (int i = 0; i < titles.Count; i++)
                     {
                         ChartTitle title = (ChartTitle)titles[i];
-                        title.aysj(cos, plotArea, axis, titleHeight);
+                        title.DrawXAxisTitle(cos, plotArea, axis, titleHeight);
                         titleHeight += title.TitleHeight;
                     }
                     break;
@@ -191,7 +191,7 @@ internal class ChartTitleCollection
                     for (int i = titles.Count - 1; i >= 0; i--)
                     {
                         ChartTitle title = (ChartTitle)titles[i];
-                        title.aysj(cos, plotArea, axis, titleHeight);
+                        title.DrawXAxisTitle(cos, plotArea, axis, titleHeight);
                         titleHeight += title.TitleHeight;
                     }
                     break;
@@ -202,7 +202,7 @@ internal class ChartTitleCollection
                     for (int i = 0; i < titles.Count; i++)
                     {
                         ChartTitle title = (ChartTitle)titles[i];
-                        title.aysj(cos, plotArea, axis, titleHeight);
+                        title.DrawXAxisTitle(cos, plotArea, axis, titleHeight);
                         titleHeight += title.TitleHeight;
                     }
                     break;
@@ -213,7 +213,7 @@ internal class ChartTitleCollection
                     for (int i = titles.Count - 1; i >= 0; i--)
                     {
                         ChartTitle title = (ChartTitle)titles[i];
-                        title.aysj(cos, plotArea, axis, titleHeight);
+                        title.DrawXAxisTitle(cos, plotArea, axis, titleHeight);
                         titleHeight += title.TitleHeight;
                     }
                     break;
@@ -229,7 +229,7 @@ internal class ChartTitleCollection
                         for (int i = 0; i < titles.Count; i++)
                         {
                             ChartTitle title = (ChartTitle)titles[i];
-                            title.aysj(cos, plotArea, axis, titleHeight);
+                            title.DrawXAxisTitle(cos, plotArea, axis, titleHeight);
                             titleHeight += title.TitleHeight;
                         }
                     }
@@ -239,7 +239,7 @@ internal class ChartTitleCollection
                         for (int i = titles.Count - 1; i >= 0; i--)
                         {
                             ChartTitle title = (ChartTitle)titles[i];
-                            title.aysj(cos, plotArea, axis, titleHeight);
+                            title.DrawXAxisTitle(cos, plotArea, axis, titleHeight);
                             titleHeight += title.TitleHeight;
                         }
                     }
@@ -264,7 +264,7 @@ internal class ChartTitleCollection
         for (int i = titles.Count - 1; i >= 0; i--)
         {
             ChartTitle title = (ChartTitle)titles[i];
-            title.aysi(cos, plotArea, axis, outerRadius, titleHeight);
+            title.DrawChartTitle(cos, plotArea, axis, outerRadius, titleHeight);
             titleHeight += title.TitleHeight;
         }
     }
@@ -280,7 +280,7 @@ internal class ChartTitleCollection
         for (int i = 0; i < titles.Count; i++)
         {
             ChartTitle title = (ChartTitle)titles[i];
-            title.aysi(cos, plotArea, axis, outerRadius, titleHeight);
+            title.DrawChartTitle(cos, plotArea, axis, outerRadius, titleHeight);
             titleHeight += title.TitleHeight;
         }
     }
@@ -338,7 +338,7 @@ internal class ChartTitleCollection
                     for (int i = 0; i < titles.Count; i++)
                     {
                         title = (ChartTitle)titles[i];
-                        title.aysf(cos, parentChart, radarPosition, titleHeight, isFirstTitle);
+                        title.DrawTitleText(cos, parentChart, radarPosition, titleHeight, isFirstTitle);
                         // Only the first title drawn gets isFirstTitle true; for Bottom that is
                         // the last title in the list.
                         isFirstTitle = false;
@@ -352,7 +352,7 @@ internal class ChartTitleCollection
                     for (int i = titles.Count - 1; i >= 0; i--)
                     {
                         title = (ChartTitle)titles[i];
-                        title.aysf(cos, parentChart, radarPosition, titleHeight, isFirstTitle);
+                        title.DrawTitleText(cos, parentChart, radarPosition, titleHeight, isFirstTitle);
                         isFirstTitle = false;
                         titleHeight += title.TitleHeight;
                     }

@@ -11,12 +11,13 @@ internal enum DateTimeUnit { Year, Month, Day, Hour, Minute, Second, Undefined }
 namespace BelleTor.PageElements.Charting.Axes
 {
 	/// <summary>
-	/// Bottom is 0 and so the default anchor; Floating must be set explicitly.
+	/// Bottom is 0 and so the default anchor; Floating and Origin must be set explicitly.
 	/// </summary>
 	internal enum CategoryAxisAnchorType
 	{
 		Bottom,
 		Top,
-		Floating
+		Floating,
+		Origin
 	}
 }

@@ -17,7 +17,7 @@ namespace BelleTor.PageElements.Charting.Series
 		private Color2 borderColor;
 
 		private int position;
-		private BarDataLabel dataLabel;
+		private ColumnDataLabel dataLabel;
 
 		/// <summary>
 		/// Default 1 pt is overwritten by the constructor argument.
@@ -70,7 +70,7 @@ namespace BelleTor.PageElements.Charting.Series
 		/// <summary>
 		/// Gets or sets how the data label will appear.
 		/// </summary>
-		public BarDataLabel DataLabel
+		public ColumnDataLabel DataLabel
 		{
 			get
 			{

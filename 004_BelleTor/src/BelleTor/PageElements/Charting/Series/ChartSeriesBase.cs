@@ -4,9 +4,9 @@ using System;
 namespace BelleTor.PageElements.Charting.Series
 {
     /// <summary>
-    /// A thin base that only passes name, color and legend through to _SeriesElement.
+    /// A thin base that only passes name, color and legend through to ChartSeries.
     /// </summary>
-    class ChartSeriesBase : _SeriesElement
+    partial class ChartSeriesBase : ChartSeries
     {
         internal ChartSeriesBase(String name, Color2 color, Legend legend) : base(name, color, legend) { }
     }

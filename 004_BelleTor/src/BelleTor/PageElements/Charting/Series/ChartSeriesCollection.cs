@@ -222,9 +222,9 @@ namespace BelleTor.PageElements.Charting.Series
 				((BarSeries2)a).Position = this.dateTimeBarsCount++;
                 return;
 			}
-			else if(a is IndexedStackedColumnSeries)
+			else if(a is IndexedStackedColumnPlot)
 			{
-				((IndexedStackedColumnSeries)a).Position = this.indexedStackedColumnsCount++;
+				((IndexedStackedColumnPlot)a).Position = this.indexedStackedColumnsCount++;
 				return;
 			}
 			else if(a is DateTimeStackedColumnPlot)
@@ -232,9 +232,9 @@ namespace BelleTor.PageElements.Charting.Series
 				((DateTimeStackedColumnPlot)a).Position = this.dateTimeStackedColumnsCount++;
 				return;
 			}
-			else if(a is IndexedStackedBarSeries)
+			else if(a is IndexedStackedBarPlot)
 			{
-				((IndexedStackedBarSeries)a).Position = this.indexedStackedBarsCount++;
+				((IndexedStackedBarPlot)a).Position = this.indexedStackedBarsCount++;
 				return;
 			}
 			else if(a is DateTimeStackedBarPlot)
@@ -454,8 +454,10 @@ namespace BelleTor.PageElements.Charting.Series
 			{
 				((global::ChartSeriesCollection)a).SetAxis();
 			}
+			a.XAxis.BindSeries(a);
+			a.YAxis.BindSeries(a);
 			a.XAxis.PrepareRange(); 
-			if (a.XAxis is NumericXAxis || a.XAxis is IndexedXAxis2)
+			if (a.XAxis is NumericXAxis || a.XAxis is IndexedXAxis)
 				a.XAxis.PrepareTicks();
 			a.YAxis.PrepareYRange(); 
 			if(a.YAxis is NumericYAxis || a.YAxis is CategoryYAxis)

@@ -17,7 +17,7 @@ namespace BelleTor.PageElements.Charting.Series
 		private Color2 borderColor;
 
 		private int position;
-		private BarDataLabel dataLabel;
+		private ColumnDataLabel dataLabel;
 
 		private float borderWidth = 1;
 
@@ -67,7 +67,7 @@ namespace BelleTor.PageElements.Charting.Series
 		/// <summary>
 		/// Gets or sets how the data label will appear.
 		/// </summary>
-		public BarDataLabel DataLabel
+		public ColumnDataLabel DataLabel
 		{
 			get
 			{

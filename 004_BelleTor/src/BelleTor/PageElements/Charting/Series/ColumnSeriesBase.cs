@@ -7,11 +7,11 @@ namespace BelleTor.PageElements.Charting.Series;
 /// Shared base for column series. It holds the border styling and the stacked values object that
 /// the writes are passed on to.
 /// </summary>
-internal abstract class ColumnSeriesBase : SeriesBase2
+internal abstract class ColumnSeriesBase : ChartSeriesBase
 {
     private IndexedStackedColumnSeriesBase stackedColumnValues;
     private Color2 borderColor;
-    private ColumnLabel dataLabel;
+    private ColumnDataLabel dataLabel;
     /// <summary>
     /// Defaults to 1, but every constructor shown overwrites it with the value passed in.
     /// </summary>
@@ -31,7 +31,7 @@ internal abstract class ColumnSeriesBase : SeriesBase2
         set => borderWidth = value;
     }
 
-    public ColumnLabel DataLabel
+    public ColumnDataLabel DataLabel
     {
         get => dataLabel;
 

@@ -35,14 +35,14 @@ namespace BelleTor.PageElements.Charting.Series
 
 		public void Add(AreaChartSeries element)
 		{
-			azpm(element);
+			base_Add(element);
 		}
 
 		public AreaChartSeries this[int index]
 		{
 			get
 			{
-				return (AreaChartSeries)(azpl(index));
+				return (AreaChartSeries)(base_Get(index));
 			}
 		}
 

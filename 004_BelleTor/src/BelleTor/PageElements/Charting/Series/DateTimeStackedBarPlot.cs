@@ -18,7 +18,7 @@ namespace BelleTor.PageElements.Charting.Series
         public DateTimeStackedBarPlot(NumericXAxis numericXAxis, DateTimeYAxis dateTimeYAxis, Legend legend) : base(numericXAxis, dateTimeYAxis) { this.Legend = legend; }
         public DateTimeStackedBarPlot(NumericXAxis numericXAxis) : base(numericXAxis, null) { }
 
-        public void Add(DateTimeStackedBarSeries dateTimeStackedBarSeriesElement) { base._Add(dateTimeStackedBarSeriesElement); }
+        public void Add(DateTimeStackedBarSeries dateTimeStackedBarSeriesElement) { base_Add(dateTimeStackedBarSeriesElement); }
 
         private DateTime m_MaxTimeStamp = DateTime.MinValue;
         private DateTime m_MinTimeStamp = DateTime.MinValue;
@@ -67,7 +67,7 @@ namespace BelleTor.PageElements.Charting.Series
         /// <summary>
         /// The cast assumes items were added through Add.
         /// </summary>
-        public new DateTimeStackedBarSeries this[int index] { get { return (DateTimeStackedBarSeries)base_GetItem(index); } }
+        public new DateTimeStackedBarSeries this[int index] { get { return (DateTimeStackedBarSeries)base_Get(index); } }
         public new NumericXAxis XAxis { get { return (NumericXAxis)base_GetXAxis; } }
         public new DateTimeYAxis YAxis { get { return (DateTimeYAxis)base_GetYAxis; } }
     }

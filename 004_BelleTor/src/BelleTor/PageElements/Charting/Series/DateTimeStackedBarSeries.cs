@@ -22,7 +22,7 @@ namespace BelleTor.PageElements.Charting.Series
         public DateTimeStackedBarSeries(String name, Color2 color, float borderWidth, Color2 borderColor, Legend legend)
             : base(name, color, borderWidth, borderColor, legend)
         {
-            StackedBarValues = new StackedBarValues(this);
+            StackedBarValues = new DateTimeStackedBarValueCollection2(this);
         }
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace BelleTor.PageElements.Charting.Series
         private DateTime m_MaxTimeStamp = DateTime.MinValue;
         private DateTime m_MinTimeStamp = DateTime.MinValue;
 
-        public new StackedBarValues Values { get { return (StackedBarValues)StackedBarValues; } }
+        public new DateTimeStackedBarValueCollection2 Values { get { return (DateTimeStackedBarValueCollection2)StackedBarValues; } }
         
         internal override DateTime MaxDate
         {

@@ -21,10 +21,10 @@ namespace BelleTor.PageElements.Charting.Series
         private DateTime m_minTimeStamp = DateTime.MinValue;
         private DateTime m_maxTimeStamp = DateTime.MinValue;
 
-        public new DateTimeStackedColumnSeries this[int index] { get { return (DateTimeStackedColumnSeries)base_GetItem(index); } }
+        public new DateTimeStackedColumnSeries this[int index] { get { return (DateTimeStackedColumnSeries)base_Get(index); } }
         public new NumericYAxis YAxis { get { return (NumericYAxis)base_GetYAxis; } }
         public new DateTimeXAxis XAxis { get { return (DateTimeXAxis)base_GetXAxis; } }
-        public void Add(DateTimeStackedColumnSeries dateTimeStackedColumnSeriesElement) { base._Add(dateTimeStackedColumnSeriesElement); }
+        public void Add(DateTimeStackedColumnSeries dateTimeStackedColumnSeriesElement) { base_Add(dateTimeStackedColumnSeriesElement); }
 
         /// <summary>
         /// This only widens; DateTime.MinValue is treated as unset.

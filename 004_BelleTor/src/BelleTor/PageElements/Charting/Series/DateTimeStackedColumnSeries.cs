@@ -22,7 +22,7 @@ namespace BelleTor.PageElements.Charting.Series
         public DateTimeStackedColumnSeries(String name, Color2 color, float borderWidth, Color2 borderColor, Legend legend)
             : base(name, color, borderWidth, borderColor, legend)
         {
-            StackedColumnValues = new StackedColumnValues(this);
+            StackedColumnValues = new DateTimeStackedColumnValueCollection(this);
         }
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace BelleTor.PageElements.Charting.Series
         private DateTime m_MaxTimeStamp = DateTime.MinValue;
         private DateTime m_MinTimeStamp = DateTime.MinValue;
 
-        public new StackedColumnValues Values { get { return (StackedColumnValues)StackedColumnValues; } }
+        public new DateTimeStackedColumnValueCollection Values { get { return (DateTimeStackedColumnValueCollection)StackedColumnValues; } }
 
         /// <summary>
         /// This only grows toward later dates.

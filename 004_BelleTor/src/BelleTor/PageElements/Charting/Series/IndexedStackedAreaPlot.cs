@@ -21,7 +21,7 @@ namespace BelleTor.PageElements.Charting.Series
         public IndexedStackedAreaPlot(DateTimeXAxis xAxis, NumericYAxis yAxis, Legend legend) : base(xAxis, yAxis) { this.Legend = legend; }
         public IndexedStackedAreaPlot(NumericYAxis yAxis) : base(null, yAxis)  { }
 
-        public void Add(StackedAreaSeries2 element) { base._Add(element); }
+        public void Add(StackedAreaSeries2 element) { base_Add(element); }
 
         /// <summary>
         /// This only widens, and DateTime.MinValue counts as unset, the same rule the series use.
@@ -69,6 +69,6 @@ namespace BelleTor.PageElements.Charting.Series
         /// <summary>
         /// The cast assumes every item came through Add, which accepts only StackedAreaSeries2.
         /// </summary>
-        public new StackedAreaSeries2 this[int index] { get { return (StackedAreaSeries2)base_GetItem(index); } }
+        public new StackedAreaSeries2 this[int index] { get { return (StackedAreaSeries2)base_Get(index); } }
     }
 }

@@ -7,7 +7,7 @@ namespace BelleTor.PageElements.Charting.Series;
 /// Base for line series. It holds the stroke styling and the stacked values object that drawing is
 /// passed on to.
 /// </summary>
-internal abstract class LineSeriesBase : SeriesBase2
+internal abstract class LineSeriesBase : ChartSeriesBase
 {
     private Stacked100PercentLineSeriesBase stackedLineValues;
     /// <summary>
@@ -20,7 +20,7 @@ internal abstract class LineSeriesBase : SeriesBase2
     private Marker marker;
     private LineCapStyle lineCap;
     private LineJoinStyle lineJoin;
-    private AreaDataLabel dataLabel;
+    private DataLabel dataLabel;
 
     internal LineSeriesBase(string name, Color2 color, DashPattern style, float lineWidth, Marker marker,
         Legend legend) : base(name, color, legend)
@@ -41,7 +41,7 @@ internal abstract class LineSeriesBase : SeriesBase2
         set => marker = value;
     }
 
-    public AreaDataLabel DataLabel
+    public DataLabel DataLabel
     {
         get => dataLabel;
 

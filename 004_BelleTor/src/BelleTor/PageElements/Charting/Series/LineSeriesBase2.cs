@@ -100,7 +100,7 @@ namespace BelleTor.PageElements.Charting.Series
         /// <summary>
         /// This assumes LineValues was set by the derived constructor; otherwise the call fails.
         /// </summary>
-        internal override void RenderLineValues(ContentWriter state)
+        internal override void RenderBackground(ContentWriter state)
         {
             m_LineValues._DrawValues(state);
         }
@@ -108,7 +108,7 @@ namespace BelleTor.PageElements.Charting.Series
         /// <summary>
         /// Empty series skip layout entirely, so they get no legend sample.
         /// </summary>
-        internal override void LayoutLineSeries(ContentWriter state)
+        internal override void RenderForeground(ContentWriter state)
         {
             if (m_LineValues.Count > 0)
             {

@@ -240,7 +240,7 @@ namespace BelleTor.PageElements.Charting.Series
 			for(int i = 0; i < list.Count; i++)
 			{
 				element = (PieSlice)list[i];
-				curAngle = element.ComputeLabelAdjust(curAngle);
+				curAngle = element.CalculateLabelAdjust(curAngle);
 				if(element.LabelAdjust > maxLabelAdjust)
 					maxLabelAdjust = element.LabelAdjust;
 
@@ -402,7 +402,7 @@ namespace BelleTor.PageElements.Charting.Series
 					element = (PieSlice)list[i];
 					if(element.LabelX > this.pieSeries.XOffset)
 					{
-						if(element.GetLabelCenterY() < this.pieSeries.YOffset)
+						if(element.GetEdgeY() < this.pieSeries.YOffset)
 						{
 							if(firstIndexTopRight == -1)
 								firstIndexTopRight = i;
@@ -417,7 +417,7 @@ namespace BelleTor.PageElements.Charting.Series
 					}
 					else
 					{
-						if(element.GetLabelCenterY() < this.pieSeries.YOffset)
+						if(element.GetEdgeY() < this.pieSeries.YOffset)
 						{
 							if(firstIndexTopLeft == -1)
 								firstIndexTopLeft = i;
@@ -607,12 +607,12 @@ namespace BelleTor.PageElements.Charting.Series
 		/// Each slice uses the running angle and returns the next angle, so every slice starts
 		/// where the one before ended.
 		/// </summary>
-		internal void LayoutLabels(float xOffset,float yOffset)
+		internal void LayoutLabels(float plotLeft,float plotRight)
 		{
 			float curAngle = 270 + pieSeries.StartAngle;
 			for(int i = 0; i < list.Count; i++)
 			{
-				curAngle = ((PieSlice)list[i]).SetData(curAngle, xOffset, yOffset);
+				curAngle = ((PieSlice)list[i]).PositionConnectorLabel(curAngle, plotLeft, plotRight);
 			}
 		}
 
@@ -621,7 +621,7 @@ namespace BelleTor.PageElements.Charting.Series
             float curAngle = 270 + pieSeries.StartAngle;
             for (int i = 0; i < list.Count; i++)
             {
-                curAngle = ((PieSlice)list[i]).SetPosition(curAngle);
+                curAngle = ((PieSlice)list[i]).CalculateConnectorLabelPosition(curAngle);
             }
         }
 
@@ -630,7 +630,7 @@ namespace BelleTor.PageElements.Charting.Series
 			float curAngle = 270 + pieSeries.StartAngle;
 			for(int i = 0; i < list.Count; i++)
 			{
-				curAngle = ((PieSlice)list[i]).SetLabelCoordinates(curAngle);
+				curAngle = ((PieSlice)list[i]).CalculateOutsideLabelPosition(curAngle);
 			}
 		}
 
@@ -726,7 +726,7 @@ namespace BelleTor.PageElements.Charting.Series
 			for(int i = 0; i < list.Count; i++)
 			{
 				element = (PieSlice)list[i];
-				curAngle = element.AdjustForExplode(curAngle);
+				curAngle = element.CalculateExplodeAdjust(curAngle);
 				if(element.ExplodeAdjust > explodeAdjust)
 					explodeAdjust = element.ExplodeAdjust;
 			}
@@ -742,7 +742,7 @@ namespace BelleTor.PageElements.Charting.Series
 			float curAngle = 270 + pieSeries.StartAngle;
 			for(int i = 0; i < list.Count; i++)
 			{
-				curAngle = ((PieSlice)list[i]).DrawSlice(stream, curAngle);
+				curAngle = ((PieSlice)list[i]).Draw(stream, curAngle);
 			}
 		}
 		internal void WriteDataLabels(ContentWriter stream)
@@ -754,7 +754,7 @@ namespace BelleTor.PageElements.Charting.Series
 				float curAngle = 270 + pieSeries.StartAngle;
 				for(int i = 0; i < list.Count; i++)
 				{
-					curAngle = ((PieSlice)list[i]).DrawLabel(stream, curAngle);
+					curAngle = ((PieSlice)list[i]).DrawConnectorLabel(stream, curAngle);
 				}
 				stream.Write_S();
 			}

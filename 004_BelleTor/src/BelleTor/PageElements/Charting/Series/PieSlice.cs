@@ -14,7 +14,7 @@ namespace BelleTor.PageElements.Charting.Series
 	{
 		float sliceValue;
 		PieChartSeries pieSeries;
-		SliceDataLabel dataLabel;
+		PieDataLabel dataLabel;
 		Color2 borderColor;
 		float borderWidth, explodeLength, offsetX, offsetY, labelAdjust, explodeAdjust;
 		double midAngle;
@@ -41,7 +41,7 @@ namespace BelleTor.PageElements.Charting.Series
 		/// <param name="name">Name of the PieSlice.</param>
 		public PieSlice(float value1, string name)
 		{
-			azqv(name);
+			SetName(name);
 			sliceValue = value1;
 		}
 
@@ -74,7 +74,7 @@ namespace BelleTor.PageElements.Charting.Series
 		/// </summary>
 		/// <param name="value1">Value associated with the PieSlice.</param>
 		/// <param name="scalarDataLabel">DataLabel object describing the value for the PieSlice.</param>
-		public PieSlice(float value1, SliceDataLabel scalarDataLabel)
+		public PieSlice(float value1, PieDataLabel scalarDataLabel)
 		{
 			dataLabel = scalarDataLabel;
 			sliceValue = value1;
@@ -141,9 +141,9 @@ namespace BelleTor.PageElements.Charting.Series
 		}
 
 		/// <summary>
-		/// Gets and sets the <see cref="SliceDataLabel">DataLabel</see> object.
+		/// Gets and sets the <see cref="PieDataLabel">DataLabel</see> object.
 		/// </summary>
-		public SliceDataLabel DataLabel
+		public PieDataLabel DataLabel
 		{
 			get
 			{
@@ -237,14 +237,14 @@ namespace BelleTor.PageElements.Charting.Series
 						sb.Append(" " + percentage.ToString(pieSeries.PercentageFormat));
 					}
 				}
-				if (dataLabel.ShowElement)
+				if (dataLabel.ShowSeries)
 				{
 					if (dataLabel.ShowValue || dataLabel.ShowPercentage)
 						sb.Append(dataLabel.Separator);
 					sb.Append(" " + this.Name.Trim());
 				}
 				sb.Append(dataLabel.Suffix);
-				dataLabel.ayrf(pieSeries.PlotArea.Chart);
+				dataLabel.ApplyDefaults(pieSeries.PlotArea.Chart);
 
 				float height = 0, width = 0;
 				string drawValue = sb.ToString().Trim();
@@ -780,7 +780,7 @@ namespace BelleTor.PageElements.Charting.Series
 							sb.Append(" " + percentage.ToString(pieSeries.PercentageFormat));
 						}
 					}
-					if (dataLabel.ShowElement)
+					if (dataLabel.ShowSeries)
 					{
 						if (dataLabel.ShowValue || dataLabel.ShowPercentage)
 							sb.Append(dataLabel.Separator);
@@ -789,10 +789,10 @@ namespace BelleTor.PageElements.Charting.Series
 					sb.Append(dataLabel.Suffix);
 					labelText = sb.ToString().Trim();
 				}
-				dataLabel.ayrf(pieSeries.PlotArea.Chart);
+				dataLabel.ApplyDefaults(pieSeries.PlotArea.Chart);
 				float width = dataLabel.Font.GetTextWidth(labelText, dataLabel.FontSize);
 				TextLayout2 lines = dataLabel.Font.GetTextLines(labelText.ToCharArray(), width, float.MaxValue, dataLabel.FontSize);
-				dataLabel.ayrg(gs, labelPosX, labelPosY, lines);
+				lines.Draw(gs, labelPosX, labelPosY, TextAlignment.Left, dataLabel.Color, null, 0f, false, false, false);
 				float xPoint = (float)(x + pieSeries.Radius * Math.Cos(midAngle));
 				float yPoint = (float)(y + pieSeries.Radius * Math.Sin(midAngle));
 				gs.SetGraphicsMode();
@@ -861,7 +861,7 @@ namespace BelleTor.PageElements.Charting.Series
 							sb.Append(" " + percentage.ToString(pieSeries.PercentageFormat));
 						}
 					}
-					if (dataLabel.ShowElement)
+					if (dataLabel.ShowSeries)
 					{
 						if (dataLabel.ShowValue || dataLabel.ShowPercentage)
 							sb.Append(dataLabel.Separator);
@@ -870,7 +870,7 @@ namespace BelleTor.PageElements.Charting.Series
 					sb.Append(dataLabel.Suffix);
 					labelText = sb.ToString().Trim();
 				}
-				dataLabel.ayrf(pieSeries.PlotArea.Chart);
+				dataLabel.ApplyDefaults(pieSeries.PlotArea.Chart);
 				width = dataLabel.Font.GetTextWidth(labelText, dataLabel.FontSize);
 				TextLayout2 lines = dataLabel.Font.GetTextLines(labelText.ToCharArray(), width, float.MaxValue, dataLabel.FontSize);
 				height = lines.GetTextHeight();
@@ -898,9 +898,9 @@ namespace BelleTor.PageElements.Charting.Series
 						labelY += height * Math.Sin(midAngle) / 2;
 				}
 				if (pieSeries.DataLabelPosition == ChartLabelPlacement.Outside)
-					dataLabel.ayrg(gs, (float)x, (float)labelY - (height / 2), lines);
+					lines.Draw(gs, (float)x, (float)labelY - (height / 2), TextAlignment.Left, dataLabel.Color, null, 0f, false, false, false);
 				else
-					dataLabel.ayrg(gs, (float)x, (float)labelY - height, lines);
+					lines.Draw(gs, (float)x, (float)labelY - height, TextAlignment.Left, dataLabel.Color, null, 0f, false, false, false);
 			}
 		}
 		/// <summary>

@@ -55,6 +55,39 @@ namespace BelleTor.PageElements.Charting.Series
 			}
 		}
 
+		/// <summary>The category (X) axis; set by ChartSeriesCollection.ConfigureAxes when left null.</summary>
+		internal CategoryAxis XAxis
+		{
+			get { return xAxis; }
+			set { xAxis = value; }
+		}
+
+		internal ValueAxis YAxis
+		{
+			get { return yAxis; }
+			set { yAxis = value; }
+		}
+
+		/// <summary>The series' shapes (ChartElement.Draw pass).</summary>
+		internal virtual void RenderForeground(ContentWriter writer)
+		{
+		}
+
+		/// <summary>The series' labels, drawn after every series and the axes (ChartElement.Render pass).</summary>
+		internal virtual void RenderBackground(ContentWriter writer)
+		{
+		}
+
+		internal override void Draw(ContentWriter writer)
+		{
+			RenderForeground(writer);
+		}
+
+		internal override void Render(ContentWriter writer)
+		{
+			RenderBackground(writer);
+		}
+
 
 		/// <summary>
 		/// The setter only widens, so the maximum can never be lowered once set.
@@ -195,7 +228,7 @@ namespace BelleTor.PageElements.Charting.Series
 
 				if (lMyDateTimeType == DateTimeUnit.Undefined)
 				{
-					lMyDateTimeType = lAxisLabelData.baeb(MaxDate, MinDate);
+					lMyDateTimeType = lAxisLabelData.GetUnitForSpan(MaxDate, MinDate);
 				}
 
 				if (lMyDateTimeType != DateTimeUnit.Undefined)
@@ -241,7 +274,7 @@ namespace BelleTor.PageElements.Charting.Series
 				}
 				else
 				{
-					lMyDateTimeType = lAxisLabelData.baeb(((DateTimeXAxis)xAxis).Max, ((DateTimeXAxis)xAxis).Min);
+					lMyDateTimeType = lAxisLabelData.GetUnitForSpan(((DateTimeXAxis)xAxis).Max, ((DateTimeXAxis)xAxis).Min);
 				}
 
 				// Without a base interval, the step is derived from the axis range, or from the
@@ -250,7 +283,7 @@ namespace BelleTor.PageElements.Charting.Series
 			}
 			else
 			{
-				lMyDateTimeType = lAxisLabelData.baeb(MaxDate, MinDate);
+				lMyDateTimeType = lAxisLabelData.GetUnitForSpan(MaxDate, MinDate);
 				lPosition = iInterval / (int) GetIntervalPower(MaxDate, MinDate, lMyDateTimeType, lAxisLabelData);
 			}
 			return lPosition;
@@ -300,7 +333,7 @@ namespace BelleTor.PageElements.Charting.Series
 
 				if (lMyDateTimeType == DateTimeUnit.Undefined)
 				{
-					lMyDateTimeType = lAxisLabelData.baeb(MaxDate, MinDate);
+					lMyDateTimeType = lAxisLabelData.GetUnitForSpan(MaxDate, MinDate);
 				}
 
 				if (lMyDateTimeType != DateTimeUnit.Undefined)
@@ -344,14 +377,14 @@ namespace BelleTor.PageElements.Charting.Series
 				}
 				else
 				{
-					lMyDateTimeType = lAxisLabelData.baeb(((DateTimeYAxis)yAxis).Max, ((DateTimeYAxis)yAxis).Min);
+					lMyDateTimeType = lAxisLabelData.GetUnitForSpan(((DateTimeYAxis)yAxis).Max, ((DateTimeYAxis)yAxis).Min);
 				}
 
 				lPosition = iInterval / (int) GetIntervalPower(((DateTimeYAxis)yAxis).Max, ((DateTimeYAxis)yAxis).Min, lMyDateTimeType, lAxisLabelData);
 			}
 			else
 			{
-				lMyDateTimeType = lAxisLabelData.baeb(MaxDate, MinDate);
+				lMyDateTimeType = lAxisLabelData.GetUnitForSpan(MaxDate, MinDate);
 				lPosition = iInterval / (int) GetIntervalPower(MaxDate, MinDate, lMyDateTimeType, lAxisLabelData);
 			}
 			return lPosition;

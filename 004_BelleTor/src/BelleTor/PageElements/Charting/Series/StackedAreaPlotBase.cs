@@ -10,7 +10,7 @@ namespace BelleTor.PageElements.Charting.Series
     /// Stacks area series on top of one another and derives the axis range from the running totals
     /// at each step.
     /// </summary>
-    abstract class StackedAreaPlotBase : ChartSeriesCollection
+    abstract class StackedAreaPlotBase : global::ChartSeriesCollection
     {
         internal StackedAreaPlotBase(CategoryAxis xAxis, ValueAxis yAxis) : base(xAxis, yAxis, false) { DrawBehindAxis = true; }
 
@@ -93,7 +93,7 @@ namespace BelleTor.PageElements.Charting.Series
             }
         }
 
-        internal override void RenderSeriesValues(ContentWriter state)
+        internal override void RenderBackground(ContentWriter state)
         {
             int size = 0;
 
@@ -146,7 +146,7 @@ namespace BelleTor.PageElements.Charting.Series
             return size;
         }
 
-        internal override void LayoutSeries(ContentWriter state)
+        internal override void RenderForeground(ContentWriter state)
         {
             int size = 0;
 

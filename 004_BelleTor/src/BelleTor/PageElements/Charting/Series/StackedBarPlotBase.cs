@@ -9,7 +9,7 @@ namespace BelleTor.PageElements.Charting.Series
     /// <summary>
     /// Stacks bar series, keeping positive and negative totals apart to find the axis range.
     /// </summary>
-    abstract class StackedBarPlotBase : ChartSeriesCollection
+    abstract class StackedBarPlotBase : global::ChartSeriesCollection
     {
         private int m_AxisPos;
 
@@ -85,7 +85,7 @@ namespace BelleTor.PageElements.Charting.Series
         /// The count comes from the plot area and covers all plots of the same kind, so bars from
         /// separate plots can share the space at each slot.
         /// </summary>
-        internal override void LayoutSeries(ContentWriter state)
+        internal override void RenderForeground(ContentWriter state)
         {
             StackedBarSeriesBase[] list = _SortStackedLists();
             int count = 0;
@@ -105,7 +105,7 @@ namespace BelleTor.PageElements.Charting.Series
             }
         }
 
-        internal override void RenderSeriesValues(ContentWriter state)
+        internal override void RenderBackground(ContentWriter state)
         {
             for (int i = 0; i < SeriesLists.Count; i++)
             {
@@ -128,6 +128,20 @@ namespace BelleTor.PageElements.Charting.Series
             }
 
             return list;
+        }
+
+        /// <summary>
+        /// Number of slots of the stack: the longest PositionArray among the members, read after
+        /// _SortStackedLists has found the positions.
+        /// </summary>
+        private int _GetMaxSize()
+        {
+            int size = 0;
+            for (int i = 0; i < SeriesLists.Count; i++)
+            {
+                size = Math.Max(size, ((StackedBarSeriesBase)SeriesLists[i]).StackedBarValues.PositionArray.Length);
+            }
+            return size;
         }
     }
 }

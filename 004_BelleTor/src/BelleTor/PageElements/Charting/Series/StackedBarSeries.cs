@@ -3,7 +3,7 @@ using BelleTor.PageElements.Charting.Axes;
 
 namespace BelleTor.PageElements.Charting.Series {
    /// <summary>
-   /// IndexedStackedBarSeriesCollection represents a stacked bar series in the BelleTor Chart element with an IndexedXAxis2 in
+   /// IndexedStackedBarSeriesCollection represents a stacked bar series in the BelleTor Chart element with an IndexedXAxis in
    /// the X direction and an IndexedYAxis in the Y direction.
    /// </summary>
    class IndexedStackedBarSeriesCollection : IndexedBarSeriesCollectionBase{
@@ -14,29 +14,29 @@ namespace BelleTor.PageElements.Charting.Series {
       }
 
       /// <summary>
-      /// Constructs an IndexedStackedBarSeriesCollection object with the IndexedXAxis2 in XAxis element, and the IndexedYAxis in the YAxis element. This
+      /// Constructs an IndexedStackedBarSeriesCollection object with the IndexedXAxis in XAxis element, and the IndexedYAxis in the YAxis element. This
       /// constructor does not have a Legend; if you want to draw a Legend, please use another constructor.
       /// </summary>
-      public IndexedStackedBarSeriesCollection(IndexedXAxis2 percentageXAxis, IndexedYAxis indexedYAxis) : base(percentageXAxis, indexedYAxis) {
+      public IndexedStackedBarSeriesCollection(IndexedXAxis percentageXAxis, IndexedYAxis indexedYAxis) : base(percentageXAxis, indexedYAxis) {
 
       }
 
       /// <summary>
       /// The constructor draw Legend by legend argument.
       /// </summary>
-      /// <param name="percentageXAxis">User pass on a valid IndexedXAxis2 object which allows him to assign values to the bars in the responding series. </param>
+      /// <param name="percentageXAxis">User pass on a valid IndexedXAxis object which allows him to assign values to the bars in the responding series. </param>
       /// <param name="indexedYAxis">User pass on a valid IndexedYAxis object which allows him to assign values to the bars in the responding series.</param>
-      public IndexedStackedBarSeriesCollection(IndexedXAxis2 percentageXAxis, IndexedYAxis indexedYAxis, Legend legend) : base(percentageXAxis, indexedYAxis) {
+      public IndexedStackedBarSeriesCollection(IndexedXAxis percentageXAxis, IndexedYAxis indexedYAxis, Legend legend) : base(percentageXAxis, indexedYAxis) {
          // Assigned after base construction, so this legend takes the place of any set by the
          // base.
          this.Legend = legend;
       }
 
       /// <summary>
-      /// Constructs an IndexedStackedBarSeriesCollection object with the IndexedXAxis2 in the XAxis element. This
+      /// Constructs an IndexedStackedBarSeriesCollection object with the IndexedXAxis in the XAxis element. This
       /// constructor does not have a Legend; if you want to draw a Legend, please use another constructor.
       /// </summary>
-      public IndexedStackedBarSeriesCollection(IndexedXAxis2 percentageXAxis) : base(percentageXAxis, null) {
+      public IndexedStackedBarSeriesCollection(IndexedXAxis percentageXAxis) : base(percentageXAxis, null) {
 
       }
 
@@ -51,12 +51,12 @@ namespace BelleTor.PageElements.Charting.Series {
       }
 
       /// <summary>
-      /// Gets the IndexedXAxis2 by the XAxis element of this series. 
+      /// Gets the IndexedXAxis by the XAxis element of this series. 
       /// </summary>
-      public IndexedXAxis2 XAxis {
-         // The cast fails if the axis given to the base is not an IndexedXAxis2. It returns null
+      public IndexedXAxis XAxis {
+         // The cast fails if the axis given to the base is not an IndexedXAxis. It returns null
          // when the collection was built without an X axis.
-         get { return (IndexedXAxis2)base_GetXAxis; }
+         get { return (IndexedXAxis)base_GetXAxis; }
       }
 
       /// <summary>
@@ -104,7 +104,7 @@ namespace BelleTor.PageElements.Charting.Series {
    /// <summary>
    /// IndexedStackedBarSeries is element of IndexedStackedBarSeriesCollection element.
    /// </summary>
-   class IndexedStackedBarSeries : StackedBarSeriesElementBase{
+   class IndexedStackedBarSeries : StackedBarSeriesBase{
 
       /// <summary>
       /// Constructs an IndexedStackedBarSeries by provided name.

@@ -13,7 +13,7 @@ namespace BelleTor.PageElements.Charting.Series
     {
         private Values.StackedBarSeriesBase m_StackedBarValues;
         private Color2 m_BorderColor;
-        private BarDataLabel m_DataLabel;
+        private ColumnDataLabel m_DataLabel;
         /// <summary>
         /// This initializer is always overwritten by the constructor argument.
         /// </summary>
@@ -32,7 +32,7 @@ namespace BelleTor.PageElements.Charting.Series
             set { m_BorderWidth = value; }
         }
 
-        public BarDataLabel DataLabel
+        public ColumnDataLabel DataLabel
         {
             get { return m_DataLabel; }
             set { m_DataLabel = value; }

@@ -26,7 +26,7 @@ internal abstract class StackedColumnContainer : StackedSeriesLayout
     /// The minimum is the most negative column, found by summing only the negative values at each
     /// position. Positives never offset them. Example: values -2, 5 and -3 at one position give -5.
     /// </summary>
-    internal override void CalculateMinValue()
+    internal override void ComputeMinValue()
     {
         ColumnSeriesBase[] listArray = GetColumnSeries();
         int numberOfPositions = GetPositionCount();
@@ -55,7 +55,7 @@ internal abstract class StackedColumnContainer : StackedSeriesLayout
     /// The maximum is the largest column, found by summing only the positive values at each
     /// position. Example: 4, -1 and 6 give 10.
     /// </summary>
-    internal override void CalculateMaxValue()
+    internal override void ComputeMaxValue()
     {
         ColumnSeriesBase[] listArray = GetColumnSeries();
         int numberOfPositions = GetPositionCount();
@@ -176,5 +176,20 @@ internal abstract class StackedColumnContainer : StackedSeriesLayout
         }
 
         return listArray;
+    }
+
+    /// <summary>
+    /// Number of X slots of the stack: the longest PositionArray among the members, so it is read
+    /// after GetColumnSeries has computed the positions.
+    /// </summary>
+    private int GetPositionCount()
+    {
+        int count = 0;
+        for (int i = 0; i < SeriesLists.Count; i++)
+        {
+            count = Math.Max(count, ((ColumnSeriesBase) SeriesLists[i]).StackedColumnValues.PositionArray.Length);
+        }
+
+        return count;
     }
 }

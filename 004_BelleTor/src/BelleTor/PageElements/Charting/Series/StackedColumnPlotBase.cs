@@ -8,7 +8,7 @@ namespace BelleTor.PageElements.Charting.Series
     /// <summary>
     /// Stacks column series; positive and negative values are summed separately for the axis range.
     /// </summary>
-    abstract class StackedColumnPlotBase : ChartSeriesCollection
+    abstract class StackedColumnPlotBase : global::ChartSeriesCollection
     {
         private int m_AxisPos;
 
@@ -82,7 +82,7 @@ namespace BelleTor.PageElements.Charting.Series
         /// This uses the plot area's count of column plots of this kind, so the columns from
         /// separate plots share each slot.
         /// </summary>
-        internal override void LayoutSeries(ContentWriter state)
+        internal override void RenderForeground(ContentWriter state)
         {
             StackedColumnSeriesBase[] list = _SortStackedLists();
             int count = 0;
@@ -102,7 +102,7 @@ namespace BelleTor.PageElements.Charting.Series
             }
         }
 
-        internal override void RenderSeriesValues(ContentWriter state)
+        internal override void RenderBackground(ContentWriter state)
         {
             for (int i = 0; i < SeriesLists.Count; i++)
             {
@@ -124,6 +124,20 @@ namespace BelleTor.PageElements.Charting.Series
             }
 
             return list;
+        }
+
+        /// <summary>
+        /// Number of slots of the stack: the longest PositionArray among the members, read after
+        /// _SortStackedLists has found the positions.
+        /// </summary>
+        private int _GetMaxSize()
+        {
+            int size = 0;
+            for (int i = 0; i < SeriesLists.Count; i++)
+            {
+                size = Math.Max(size, ((StackedColumnSeriesBase)SeriesLists[i]).StackedColumnValues.PositionArray.Length);
+            }
+            return size;
         }
     }
 }

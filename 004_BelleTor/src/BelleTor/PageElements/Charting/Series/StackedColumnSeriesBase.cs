@@ -12,7 +12,7 @@ namespace BelleTor.PageElements.Charting.Series
     {
         private Values.StackedColumnSeriesBase m_StackedColumnValue;
         private Color2 m_BorderColor;
-        private BarDataLabel m_DataLabel;
+        private ColumnDataLabel m_DataLabel;
         private float m_BorderWidth = 1.0f;
         
         internal StackedColumnSeriesBase(String name, Color2 color, float borderWidth, Color2 borderColor, Legend legend) : base(name, color, legend)
@@ -27,7 +27,7 @@ namespace BelleTor.PageElements.Charting.Series
             set { m_BorderWidth = value; }
         }
 
-        public BarDataLabel DataLabel
+        public ColumnDataLabel DataLabel
         {
             get { return m_DataLabel; }
             set { m_DataLabel = value; }

@@ -35,7 +35,7 @@ internal class StackedLineChart : StackedLineGroup
     private DateTime minDate = DateTime.MinValue;
     private DateTime maxDate = DateTime.MinValue;
 
-    public LineSeries this[int index] => (LineSeries) GetSeries(index);
+    public LineSeries this[int index] => (LineSeries) base_Get(index);
 
 #pragma warning disable IDE1006 // Naming Styles
     /// <summary>
@@ -49,7 +49,7 @@ internal class StackedLineChart : StackedLineGroup
 
     public void Add(LineSeries element)
     {
-        AddSeries(element);
+        base_Add(element);
     }
 
     internal override DateTime MaxDate

@@ -37,7 +37,7 @@ internal abstract class StackedLineGroup : StackedSeriesLayout
     /// The minimum is the lowest running total reached while walking the series in order, never
     /// above 0. Example: 3, -5, 1 gives running totals 3, -2, -1, so the value is -2.
     /// </summary>
-    internal override void CalculateMinValue()
+    internal override void ComputeMinValue()
     {
         int numberOfPositions = GetMaxLinePosition();
 
@@ -67,7 +67,7 @@ internal abstract class StackedLineGroup : StackedSeriesLayout
     /// <summary>
     /// The maximum is the highest running total, never below 0. Example: 3, -5, 1 gives 3.
     /// </summary>
-    internal override void CalculateMaxValue()
+    internal override void ComputeMaxValue()
     {
         int numberOfPositions = GetMaxLinePosition();
         float[] listPositions = new float[numberOfPositions];

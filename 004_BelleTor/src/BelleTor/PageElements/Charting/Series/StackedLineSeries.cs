@@ -11,7 +11,7 @@ namespace BelleTor.PageElements.Charting.Series {
    /// Base for line collections whose series stack. At each position the values of all series are
    /// added in the order they appear in SeriesLists.
    /// </summary>
-   abstract class LineSeriesCollectionBase : ChartSeriesCollection
+   abstract class LineSeriesCollectionBase : global::ChartSeriesCollection
    {
       internal LineSeriesCollectionBase( CategoryAxis xAxis, ValueAxis yAxis ) : base (xAxis, yAxis, false){
          this.DrawBehindAxis = false;
@@ -42,7 +42,7 @@ namespace BelleTor.PageElements.Charting.Series {
       /// axis minimum therefore never goes above 0. Example: values 3, -5, 1 give running sums 3,
       /// -2, -1, so this position's minimum is -2.
       /// </summary>
-      internal override void RecalcMinValue() {
+      internal override void ComputeMinValue() {
          int maxval = GetLongestSeriesLength();
          float[] valuelines = new float[maxval];
          for(int p = 0; p < maxval; p++){
@@ -67,10 +67,10 @@ namespace BelleTor.PageElements.Charting.Series {
             }
       }
       /// <summary>
-      /// Mirror of RecalcMinValue: for each position, the highest running total, never below 0.
+      /// Mirror of ComputeMinValue: for each position, the highest running total, never below 0.
       /// Example: values 3, -5, 1 give running sums 3, -2, -1, so the result is 3.
       /// </summary>
-      internal override void CalculateMaxValue(){
+      internal override void ComputeMaxValue(){
 
          int maxval = GetLongestSeriesLength();
          float[] valuelines = new float[maxval];
@@ -100,7 +100,7 @@ namespace BelleTor.PageElements.Charting.Series {
       /// gets the whole series list and the index of each series so it can stack on the series
       /// below it.
       /// </summary>
-      internal override void DrawStackedSeries(ContentWriter writer) {
+      internal override void RenderForeground(ContentWriter writer) {
          int maxval = 0;
          for(int i = 0; i < this.SeriesLists.Count; i++){
             LineSeriesBase3 element = (LineSeriesBase3) this.SeriesLists[i];
@@ -129,7 +129,7 @@ namespace BelleTor.PageElements.Charting.Series {
       /// Draws only the data labels, and only for series that hold values. Null entries are
       /// skipped.
       /// </summary>
-      internal override void DrawSeries(ContentWriter writer) {
+      internal override void RenderBackground(ContentWriter writer) {
          int maxval = 0;
          for(int i = 0; i < this.SeriesLists.Count; i++){
                LineSeriesBase3 element = (LineSeriesBase3)this.SeriesLists[i];

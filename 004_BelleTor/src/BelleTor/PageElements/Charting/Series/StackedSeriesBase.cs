@@ -21,7 +21,7 @@ namespace BelleTor.PageElements.Charting.Series
 		/// For each position, the lowest running sum across the series becomes the stack minimum.
 		/// For example, -2, +1, -3 gives running sums -2, -1, -4, so the minimum is -4.
 		/// </summary>
-		internal override void ComputeMinStackedValue()
+		internal override void ComputeMinValue()
 		{
 			int iMax = PrepareStackedValues();
 
@@ -55,7 +55,7 @@ namespace BelleTor.PageElements.Charting.Series
 		/// Uses the same running sums but keeps the highest, floored at 0. For example, 2, -5, 1
 		/// gives 2.
 		/// </summary>
-		internal override void ComputeMaxStackedValue()
+		internal override void ComputeMaxValue()
 		{
 			int iMax = PrepareStackedValues();
 

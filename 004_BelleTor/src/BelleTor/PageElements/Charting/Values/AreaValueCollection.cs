@@ -230,7 +230,7 @@ internal abstract class AreaValueCollection
                 // rounding.
                 if (!plotArea.ClipToPlotArea || (plotArea.ClipToPlotArea && y + 0.001f >= plotArea.Y && y + 0.001f <= plotArea.Y + plotArea.Height))
                 {
-                    labelObjToUse.ayki(plotArea.Chart);
+                    labelObjToUse.ApplyDefaults(plotArea.Chart);
                     StringBuilder labelText = new StringBuilder();
                     labelText.Append(labelObjToUse.Prefix);
                     if (labelObjToUse.ShowValue)
@@ -242,11 +242,11 @@ internal abstract class AreaValueCollection
                     {
                         if (labelText.Length > 0)
                         {
-                            labelText.Append((labelObjToUse.Separator + areaSeries.base_GetXAxis.AxisLabels.bafc(i)));
+                            labelText.Append((labelObjToUse.Separator + areaSeries.base_GetXAxis.AxisLabels.GetText(i)));
                         }
                         else
                         {
-                            labelText.Append(areaSeries.base_GetXAxis.AxisLabels.bafc(i));
+                            labelText.Append(areaSeries.base_GetXAxis.AxisLabels.GetText(i));
                         }
                     }
                     if (labelObjToUse.ShowSeries)
@@ -261,7 +261,7 @@ internal abstract class AreaValueCollection
                         }
                     }
                     labelText.Append(labelObjToUse.Suffix);
-                    labelObjToUse.aykj(cos, x, y, labelText.ToString());
+                    labelObjToUse.DrawRotatedLabel(cos, x, y, labelText.ToString());
                 }
             }
         }
@@ -286,7 +286,7 @@ internal abstract class AreaValueCollection
 
                 if ((plotArea.ClipToPlotArea && y <= plotArea.Y + plotArea.Height && y >= plotArea.Y) || !plotArea.ClipToPlotArea)
                 {
-                    areaSeries.Marker.ayoq(cos, x, y);
+                    areaSeries.Marker.Draw(cos, x, y);
                 }
             }
         }

@@ -25,7 +25,7 @@ internal class BarValue
         set => color = value;
     }
 
-    public BarDataLabel DataLabel
+    public ColumnDataLabel DataLabel
     {
         set => dataLabel = value;
         get => dataLabel;
@@ -112,7 +112,7 @@ internal class BarValue
                 {
                     labelText.Append(dataLabel.Separator);
                 }
-                labelText.Append(" " + barSeries.base_GetYAxis.AxisLabels.bafc(index));
+                labelText.Append(" " + barSeries.base_GetYAxis.AxisLabels.GetText(index));
             }
             if (dataLabel.ShowSeries)
             {
@@ -123,20 +123,20 @@ internal class BarValue
                 labelText.Append(" " + barSeries.Name);
             }
             labelText.Append(dataLabel.Suffix);
-            dataLabel.ayki(barSeries.PlotArea.Chart);
+            dataLabel.ApplyDefaults(barSeries.PlotArea.Chart);
 
             float xPos = barX + barWidth;
             float yPos = barY + (barHeight / 2);
 
             bool rotated = false;
-            DataLabelLocation barLocation = dataLabel.Location;
+            ChartTextBaseline barLocation = dataLabel.Location;
             switch (barLocation)
             {
-                case DataLabelLocation.Base:
+                case ChartTextBaseline.Base:
                     xPos -= barWidth;
                     break;
 
-                case DataLabelLocation.Middle:
+                case ChartTextBaseline.Middle:
                     xPos -= barWidth / 2;
                     break;
             }
@@ -146,7 +146,7 @@ internal class BarValue
             {
                 rotated = true;
             }
-            dataLabel.aykj(cos, xPos, yPos, labelText.ToString(), true, false, rotated, dataLabel.Location);
+            dataLabel.DrawLabel(cos, xPos, yPos, labelText.ToString(), true, false, rotated, dataLabel.Location);
         }
     }
 
@@ -296,7 +296,7 @@ internal class BarValue
 
     private Color2 color;
     private BarSeries barSeries;
-    private BarDataLabel dataLabel;
+    private ColumnDataLabel dataLabel;
     private int indexed = 0;
     private float barX;
     private float barY;

@@ -11,7 +11,7 @@ namespace BelleTor.PageElements.Charting.Values
         private float value;
 		private Color2 color;
         private ColumnSeries series;
-        private BarDataLabel dataLabel;
+        private ColumnDataLabel dataLabel;
 
         private int indexed;
         private float columnWidth;
@@ -35,7 +35,7 @@ namespace BelleTor.PageElements.Charting.Values
 			set { color = value; }
 		}
 
-        public BarDataLabel DataLabel
+        public ColumnDataLabel DataLabel
         {
 			get { return dataLabel; }
 			set { dataLabel = value; }
@@ -143,7 +143,7 @@ namespace BelleTor.PageElements.Charting.Values
                         dataLabelText.Append(this.dataLabel.Separator);
                     }
 
-                    dataLabelText.Append(" " + ColumnSeries.base_GetXAxis.AxisLabels.GetBoxTextItem(position));
+                    dataLabelText.Append(" " + ColumnSeries.base_GetXAxis.AxisLabels.GetText(position));
                 }
 
                 if (this.dataLabel.ShowSeries)
@@ -158,19 +158,19 @@ namespace BelleTor.PageElements.Charting.Values
 
                 dataLabelText.Append(this.dataLabel.Suffix);
 
-                this.dataLabel.SetChart(ColumnSeries.PlotArea.Chart);
+                this.dataLabel.ApplyDefaults(ColumnSeries.PlotArea.Chart);
                 
                 float x_Axis_ColumnLocation = this.x + (this.columnWidth / 2);
                 float y_Axis_ColumnLocation = this.y;
-                DataLabelLocation cellLocation = this.dataLabel.Location;
+                ChartTextBaseline cellLocation = this.dataLabel.Location;
                 // Any other location keeps the default anchor at y, the far end of the bar.
                 switch (cellLocation)
                 {
-                    case DataLabelLocation.Middle:
+                    case ChartTextBaseline.Middle:
                         x_Axis_ColumnLocation = this.x + (this.columnWidth / 2);
                         y_Axis_ColumnLocation = this.y + (this.height / 2);
                         break;
-                    case DataLabelLocation.Base:
+                    case ChartTextBaseline.Base:
                         x_Axis_ColumnLocation = this.x + (this.columnWidth / 2);
                         y_Axis_ColumnLocation = this.y + this.height;
                         break;
@@ -183,7 +183,7 @@ namespace BelleTor.PageElements.Charting.Values
                 {
                     neagativeRotation = true;
                 }
-                this.dataLabel.DrawText(graphicsState, x_Axis_ColumnLocation, y_Axis_ColumnLocation, dataLabelText.ToString(), false, false, neagativeRotation, this.dataLabel.Location);
+                this.dataLabel.DrawLabel(graphicsState, x_Axis_ColumnLocation, y_Axis_ColumnLocation, dataLabelText.ToString(), false, false, neagativeRotation, this.dataLabel.Location);
             }
         }
 

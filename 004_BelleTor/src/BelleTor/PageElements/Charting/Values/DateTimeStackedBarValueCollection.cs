@@ -6,7 +6,7 @@ namespace BelleTor.PageElements.Charting.Values
 	/// <summary>
 	/// Represents DateTimeStackedBarValues in a date/time stacked bar series.
 	/// </summary>
-	internal class DateTimeStackedBarValueCollection : IndexedStackedBarSeriesBase
+	internal class DateTimeStackedBarValueCollection : StackedBarSeriesBase
     {
 		#region constructors
 

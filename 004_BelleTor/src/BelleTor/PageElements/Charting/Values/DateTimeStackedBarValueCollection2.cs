@@ -29,7 +29,7 @@ namespace BelleTor.PageElements.Charting.Values
             DatedAreaValue dateTimeStackedBarValue = new DatedAreaValue(value1, position);
             // The value is stored through the shared base collection with the rest of this series.
             // This method adds no ordering or duplicate check of its own.
-            this.IncludeValueToCollection(dateTimeStackedBarValue);
+            this.AddValue(dateTimeStackedBarValue);
             // The stored instance itself is returned, so a color or label the caller sets on it
             // applies to the value in the collection.
             return dateTimeStackedBarValue;
@@ -39,7 +39,7 @@ namespace BelleTor.PageElements.Charting.Values
         /// </summary>
         /// <param name="dateTimeStackedBarValue">The <see cref="BelleTor.PageElements.Charting.Values.DatedAreaValue">DatedAreaValue</see> object to add.</param>
         public void Add(DatedAreaValue dateTimeStackedBarValue)
-        { this.IncludeValueToCollection(dateTimeStackedBarValue); }
+        { this.AddValue(dateTimeStackedBarValue); }
 
     }
 }

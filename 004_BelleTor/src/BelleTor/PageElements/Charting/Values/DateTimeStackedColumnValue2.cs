@@ -24,7 +24,7 @@ namespace BelleTor.PageElements.Charting.Values
         {
             // The index is looked up by date from the series on every read, so it follows the
             // series' current date positions rather than a stored number.
-            get { return this.StackedColumnSeriesElement.GetIndexOfDateTimePosition(dateTime); }
+            get { return this.StackedColumnSeriesElement.GetIndexedPosition(dateTime); }
         }
     }
 }

@@ -29,7 +29,7 @@ namespace BelleTor.PageElements.Charting.Values
             DateTimeStackedColumnValue2 dateTimeStackedColumnValue = new DateTimeStackedColumnValue2(value1, position);
 			// The value is stored through the shared base collection with the rest of this series.
 			// This method adds no ordering or duplicate check of its own.
-			this.IncludeValueToCollection(dateTimeStackedColumnValue);
+			this.AddValue(dateTimeStackedColumnValue);
 			// The stored instance itself is returned, so a color or label the caller sets on it
 			// applies to the value in the collection.
 			return dateTimeStackedColumnValue;
@@ -39,6 +39,6 @@ namespace BelleTor.PageElements.Charting.Values
 		/// </summary>
 		/// <param name="dateTimeStackedColumnValue">The <see cref="BelleTor.PageElements.Charting.Values.DateTimeStackedColumnValue2">DateTimeStackedColumnValue2</see> object to add.</param>
 		public void Add(DateTimeStackedColumnValue2 dateTimeStackedColumnValue)
-		{ this.IncludeValueToCollection(dateTimeStackedColumnValue); }
+		{ this.AddValue(dateTimeStackedColumnValue); }
 	}
 }

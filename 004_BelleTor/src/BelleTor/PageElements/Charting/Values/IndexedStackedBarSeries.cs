@@ -4,7 +4,7 @@ namespace BelleTor.PageElements.Charting.Values
 	/// <summary>
 	/// Represents collection of <see cref="IndexedStackedBarValue"/> objects
 	/// </summary>
-	internal class IndexedStackedBarSeries : IndexedStackedBarSeriesBase
+	internal class IndexedStackedBarSeries : StackedBarSeriesBase
 	{
 		#region Methods
 		

@@ -13,9 +13,9 @@ namespace BelleTor.PageElements.Charting.Values
     internal class IndexedStackedBarValueBase
     {
 		private float _value1;
-		private FillColorBrush _color;
-		private StackedBarSeries _stackedBarSeriesElement;
-        private SeriesDataLabel _dataLabel;
+		private Color2 _color;
+		private BelleTor.PageElements.Charting.Series.StackedBarSeriesBase _stackedBarSeriesElement;
+        private ColumnDataLabel _dataLabel;
 		private int _indexed;
         private float _x;
 		private float _y;
@@ -54,7 +54,7 @@ namespace BelleTor.PageElements.Charting.Values
 		/// <summary>
 		/// Gets or sets the Color of this Bar
 		/// </summary>
-		public FillColorBrush Color
+		public Color2 Color
 		{
 			get
 			{
@@ -69,7 +69,7 @@ namespace BelleTor.PageElements.Charting.Values
 		/// <summary>
 		/// Gets or sets the DataLabel of this Bar
 		/// </summary>
-		public SeriesDataLabel DataLabel
+		public ColumnDataLabel DataLabel
 		{
 			get
 			{
@@ -83,7 +83,7 @@ namespace BelleTor.PageElements.Charting.Values
         #endregion public properties
 
         #region internal properties
-        internal StackedBarSeries StackedBarSeriesElement
+        internal BelleTor.PageElements.Charting.Series.StackedBarSeriesBase StackedBarSeriesElement
         {
             get { return this._stackedBarSeriesElement; }
             set { this._stackedBarSeriesElement = value; }
@@ -164,7 +164,7 @@ namespace BelleTor.PageElements.Charting.Values
 					{
 						sb.Append(this._dataLabel.Separator);
 					}
-					sb.Append(" " + this.StackedBarSeriesElement.YAxis.AxisLabels.GetLabel(datapoint));
+					sb.Append(" " + this.StackedBarSeriesElement.YAxis.AxisLabels.GetText(datapoint));
 				}
 				if(this._dataLabel.ShowSeries)
 				{

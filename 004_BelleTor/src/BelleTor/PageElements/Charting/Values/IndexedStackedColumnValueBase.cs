@@ -21,8 +21,8 @@ namespace BelleTor.PageElements.Charting.Values
 
         private float  _value;
 
-        private FillColorBrush _color;
-        private SeriesDataLabel _dataLabel;
+        private Color2 _color;
+        private ColumnDataLabel _dataLabel;
         private ColumnSeriesBase _stackedColumnSeriesElement;
         private int _indexed;
 
@@ -70,7 +70,7 @@ namespace BelleTor.PageElements.Charting.Values
         /// <summary>
         /// Gets or sets the color to fill the bar.
         /// </summary>
-        public  FillColorBrush Color
+        public  Color2 Color
         {
             get
             {
@@ -84,10 +84,10 @@ namespace BelleTor.PageElements.Charting.Values
 
 
         /// <summary>
-        /// Gets or sets the <see cref="SeriesDataLabel"/> instance to add to the <see cref="ColumnSeriesBase"/> instance.		
+        /// Gets or sets the <see cref="ColumnDataLabel"/> instance to add to the <see cref="ColumnSeriesBase"/> instance.		
         /// </summary>
-        /// <seealso cref="SeriesDataLabel"/>
-        public  SeriesDataLabel DataLabel
+        /// <seealso cref="ColumnDataLabel"/>
+        public  ColumnDataLabel DataLabel
         {
             get
             {
@@ -269,7 +269,7 @@ namespace BelleTor.PageElements.Charting.Values
                     if (this._dataLabel.ShowValue || this._dataLabel.ShowPercentage)
                         label.Append(this._dataLabel.Separator);
 
-                    label.Append(" " + this._stackedColumnSeriesElement.XAxis.AxisLabels.GetTextAt(index));
+                    label.Append(" " + this._stackedColumnSeriesElement.XAxis.AxisLabels.GetText(index));
                 }
                 if (this._dataLabel.ShowSeries)
                 {

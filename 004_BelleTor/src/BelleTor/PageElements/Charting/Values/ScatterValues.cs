@@ -171,7 +171,7 @@ namespace BelleTor.PageElements.Charting.Values
 					// dropped by float rounding.
 					if (!lPlotArea.ClipToPlotArea || (lPlotArea.ClipToPlotArea && lYPos + 0.001f >= lPlotArea.Y && lYPos + 0.001f <= lPlotArea.Y + lPlotArea.Height))
 					{
-						lChartLabel.ayki(lPlotArea.Chart);
+						lChartLabel.ApplyDefaults(lPlotArea.Chart);
 
 						StringBuilder lLabelText = new StringBuilder();
 						lLabelText.Append(lChartLabel.Prefix);
@@ -207,7 +207,7 @@ namespace BelleTor.PageElements.Charting.Values
 							}
 						}
 						lLabelText.Append(lChartLabel.Suffix);
-						lChartLabel.aykj(writer, lXPos, lYPos, lLabelText.ToString());
+						lChartLabel.DrawRotatedLabel(writer, lXPos, lYPos, lLabelText.ToString());
 					}
 				}
 			}
@@ -231,7 +231,7 @@ namespace BelleTor.PageElements.Charting.Values
 
 					if (!plotArea.ClipToPlotArea || (plotArea.ClipToPlotArea && lYPos + 0.001f >= plotArea.Y && lYPos + 0.001f <= plotArea.Y + plotArea.Height))
 					{
-						series.Marker.ayoq(writer, lXPos, lYPos);
+						series.Marker.Draw(writer, lXPos, lYPos);
 					}
 					
 				}
@@ -265,14 +265,14 @@ namespace BelleTor.PageElements.Charting.Values
 							ScatterValue lFromScatterValue = (ScatterValue)values[iLoop];
 							ScatterValue lToScatterValue = (ScatterValue)values[iLoop + 1];
 
-							lFromScatterValue.azne(writer, iLoop, connectPoints, lToScatterValue);
+							lFromScatterValue.DrawClippedSegment(writer, iLoop, connectPoints, lToScatterValue);
 						}
 					}
 					else
 					{
 						for ( int iLoop = 0; iLoop <= values.Count - 1; iLoop++ )
 						{
-							((ScatterValue)values[iLoop]).azne(writer, 0, connectPoints, null);
+							((ScatterValue)values[iLoop]).DrawClippedSegment(writer, 0, connectPoints, null);
 						}
 					}
 				}
@@ -280,7 +280,7 @@ namespace BelleTor.PageElements.Charting.Values
 				{
 					for (int iLoop = 0; iLoop <= values.Count - 1; iLoop++)
 					{
-						((ScatterValue)values[iLoop]).aznf(writer, iLoop, connectPoints);
+						((ScatterValue)values[iLoop]).DrawSegment(writer, iLoop, connectPoints);
 					}
 				}
 

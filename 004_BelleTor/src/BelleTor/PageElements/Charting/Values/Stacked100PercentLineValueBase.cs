@@ -18,7 +18,7 @@ namespace BelleTor.PageElements.Charting.Values
         private readonly float _value;
 
         private LineSeriesBase _stackedLineSeries;
-        private LineSeriesDataLabel _dataLabel;
+        private DataLabel _dataLabel;
 
         private float _y;							// y point
         private float _x;							//x point
@@ -45,10 +45,10 @@ namespace BelleTor.PageElements.Charting.Values
             }
         }
         /// <summary>
-        /// Gets or sets the <see cref="LineSeriesDataLabel"/> instance to add to the <see cref="LineSeriesBase"/> instance.
+        /// Gets or sets the <see cref="DataLabel"/> instance to add to the <see cref="LineSeriesBase"/> instance.
         /// </summary>
-        ///<seealso cref="LineSeriesDataLabel"/>
-        public LineSeriesDataLabel DataLabel
+        ///<seealso cref="DataLabel"/>
+        public DataLabel DataLabel
         {
             get
             {

@@ -43,7 +43,7 @@ namespace BelleTor.PageElements.Charting.Values
     {
         private float value;
         private StackedAreaChartSeries stackedAreaSeries;
-        private AreaDataLabel dataLabel;
+        private DataLabel dataLabel;
         private float barHeight;
         private float yPoint;
         private int index;
@@ -59,7 +59,7 @@ namespace BelleTor.PageElements.Charting.Values
             this.value = value1;
         }
 
-        public AreaDataLabel DataLabel
+        public DataLabel DataLabel
         {
             get { return this.dataLabel; }
             set { this.dataLabel = value; }

@@ -15,10 +15,10 @@ namespace BelleTor.PageElements.Charting.Values
 		/// Adds <see cref="StackedBarValue"/> object to list with defined value
 		/// </summary>
 		/// <param name="value1">Defined value.</param>
-		public StackedBarValueBase Add(float value1)
+		public IndexedStackedBarValueBase Add(float value1)
 		{
-			StackedBarValueBase barValue;
-			barValue = new StackedBarValueBase(value1);
+			IndexedStackedBarValueBase barValue;
+			barValue = new IndexedStackedBarValueBase(value1);
 			this.AddValue(barValue);
 			return barValue;
 		}
@@ -27,12 +27,12 @@ namespace BelleTor.PageElements.Charting.Values
 		/// Adds array of <see cref="StackedBarValue"/> object's with specified array of values to list.
 		/// </summary>
 		/// <param name="value1">An array of values.</param>
-		public StackedBarValueBase[] Add(float[] value1)
+		public IndexedStackedBarValueBase[] Add(float[] value1)
 		{
-			StackedBarValueBase[] barValues = new StackedBarValueBase[value1.Length];
+			IndexedStackedBarValueBase[] barValues = new IndexedStackedBarValueBase[value1.Length];
 			for (int count = 0; count < value1.Length; count++)
 			{
-				barValues[count] = new StackedBarValueBase(value1[count]);
+				barValues[count] = new IndexedStackedBarValueBase(value1[count]);
 				this.AddValue(barValues[count]);
 			}
 			return barValues;

@@ -4,7 +4,7 @@ namespace BelleTor.PageElements.Charting.Values
 	/// <summary>
 	/// Represents a StackedBarValue for StackedBarSeries
 	/// </summary>
-	internal class StackedBarValue : StackedBarValueBase
+	internal class StackedBarValue : IndexedStackedBarValueBase
 	{	
 		#region Fields
 

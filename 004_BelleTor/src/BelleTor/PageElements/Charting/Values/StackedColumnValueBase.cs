@@ -15,7 +15,7 @@ namespace BelleTor.PageElements.Charting.Values
     {
         private float value1;
 
-        private FillColorBrush color;
+        private Color2 color;
         /// <summary>
         /// Must be set before Layout, DrawBorder or DrawDataLabel run, because all three read the
         /// series' axes and plot area through it.
@@ -58,7 +58,7 @@ namespace BelleTor.PageElements.Charting.Values
         /// <summary>
         /// Gets or sets the color.
         /// </summary>
-        public FillColorBrush Color
+        public Color2 Color
         {
             get { return this.color; }
             set { this.color = value; }
@@ -230,7 +230,7 @@ namespace BelleTor.PageElements.Charting.Values
                     {
                         strbDataLabel.Append(this.dataLabel.Separator);
                     }
-                    strbDataLabel.Append(" " + this.stackedBarSeriesElement.XAxis.AxisLabels.GetAxisLabelAt(valueIndex));
+                    strbDataLabel.Append(" " + this.stackedBarSeriesElement.XAxis.AxisLabels.GetText(valueIndex));
                 }
 
                 // for show series.
@@ -250,7 +250,7 @@ namespace BelleTor.PageElements.Charting.Values
 
                 value = strbDataLabel.ToString();
 
-                this.dataLabel.SetFont(this.stackedBarSeriesElement.PlotArea.Chart);
+                this.dataLabel.ApplyDefaults(this.stackedBarSeriesElement.PlotArea.Chart);
 
                 ChartTextBaseline location = this.dataLabel.Location;
 
@@ -285,7 +285,7 @@ namespace BelleTor.PageElements.Charting.Values
                     isNegative = true;
                 }
 
-                this.dataLabel.onDrawDataLabel(objClsWriteBuffer, dlx, dly, value, false, true, isNegative, location);
+                this.dataLabel.DrawLabel(objClsWriteBuffer, dlx, dly, value, false, true, isNegative, location);
             }
         }
 

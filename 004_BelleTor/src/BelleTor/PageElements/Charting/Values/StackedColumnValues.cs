@@ -14,7 +14,7 @@ namespace BelleTor.PageElements.Charting.Values
         /// Initializes a new instance of the <see cref="StackedColumnValues"/> class.
         /// </summary>
         /// <param name="dateTimeStackedColumnSeriesElement"></param>
-        internal StackedColumnValues(StackedColumnSeries dateTimeStackedColumnSeriesElement)
+        internal StackedColumnValues(BelleTor.PageElements.Charting.Series.StackedColumnSeries dateTimeStackedColumnSeriesElement)
             : base(dateTimeStackedColumnSeriesElement)
         {
            
@@ -35,7 +35,7 @@ namespace BelleTor.PageElements.Charting.Values
             // Returned so the caller can configure the value just added.
             DateTimeStackedColumnValue temp = new DateTimeStackedColumnValue(value1, position);
 
-            this.AddColumn(temp);
+            this.AddValue(temp);
 
             return temp;
         }
@@ -47,7 +47,7 @@ namespace BelleTor.PageElements.Charting.Values
         /// </param>
         public void Add(DateTimeStackedColumnValue dateTimeStackedColumnValue)
         {
-            this.AddColumn(dateTimeStackedColumnValue);
+            this.AddValue(dateTimeStackedColumnValue);
         }
     }
 }

@@ -6,7 +6,7 @@ namespace BelleTor.PageElements.Charting.Values
 {
     internal class StackedLineValues : Stacked100PercentLineSeriesBase
     {
-        internal StackedLineValues(LineSeries lineSeries)
+        internal StackedLineValues(BelleTor.PageElements.Charting.Series.LineSeries lineSeries)
             : base(lineSeries)
         {
         }

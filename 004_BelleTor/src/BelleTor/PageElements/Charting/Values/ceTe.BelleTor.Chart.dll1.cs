@@ -57,7 +57,7 @@ namespace BelleTor.PageElements.Charting.Values
   /// <summary>
   /// This class represents a StackedArea Value.
   /// </summary>
-  internal class DatedAreaValue : StackedBarValueBase
+  internal class DatedAreaValue : IndexedStackedBarValueBase
   {
     private DateTime position;
     public DatedAreaValue(float value1, DateTime position)
@@ -78,7 +78,7 @@ namespace BelleTor.PageElements.Charting.Values
     {
       get
       {
-        return StackedBarSeriesElement.GetDateIndex(position);
+        return StackedBarSeriesElement.GetIndexedPosition(position);
       }
     }
   }
