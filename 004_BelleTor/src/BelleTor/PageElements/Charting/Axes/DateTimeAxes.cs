@@ -84,10 +84,25 @@ namespace BelleTor.PageElements.Charting.Axes
 
 		internal override float ScaleInterval => 1f;
 
-		/// <summary>Slot positions widen the range as on any X axis; the series' dates widen the date span.</summary>
+		/// <summary>
+		/// A series placed by date widens the range to the slots of its first and last dates, any
+		/// other one by its slot positions as on any X axis; the series' dates widen the date span.
+		/// </summary>
 		internal override void BindSeries(SeriesBase series)
 		{
-			base.BindSeries(series);
+			if (series.MinDate != DateTime.MinValue && series.XAxis == this)
+			{
+				if (!BoundSeries.Contains(series))
+				{
+					BoundSeries.Add(series);
+				}
+				minimumValue = Math.Min(minimumValue, series.CalculateXDateIndex(series.MinDate));
+				maximumValue = Math.Max(maximumValue, series.CalculateXDateIndex(series.MaxDate));
+			}
+			else
+			{
+				base.BindSeries(series);
+			}
 			if (series.MinDate != DateTime.MinValue && (minimumDate == DateTime.MinValue || series.MinDate < minimumDate))
 			{
 				minimumDate = series.MinDate;

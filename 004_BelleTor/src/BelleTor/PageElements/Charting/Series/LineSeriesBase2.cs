@@ -13,7 +13,7 @@ namespace BelleTor.PageElements.Charting.Series
     /// </summary>
     abstract class LineSeriesBase2 : NamedSeries
     {
-        private LineSeriesBase m_LineValues;
+        private LineValueCollection m_LineValues;
         private DataLabel m_DataLabel;
         private float m_Width;
         private DashPattern m_Style;
@@ -91,7 +91,7 @@ namespace BelleTor.PageElements.Charting.Series
             set { m_Style = value; }
         }
 
-        internal LineSeriesBase LineValues
+        internal LineValueCollection LineValues
         {
             get { return m_LineValues; }
             set { m_LineValues = value; }

@@ -433,7 +433,7 @@ namespace BelleTor.PageElements.Charting.Series
 
 				if (lMax - lMin >= 10)
 				{
-					lPower = labelCalculator.baec(lMax - lMin);
+					lPower = labelCalculator.GetNiceNumber(lMax - lMin);
 				}
 			}
 			return lPower;

@@ -102,7 +102,7 @@ namespace BelleTor.PageElements.Charting.Series {
    /// <summary>
    /// StackedAreaSeries3 is element of StackedAreaSeriesCollection element.
    /// </summary>
-   class StackedAreaSeries3 : StackedAreaChartSeries {
+   class StackedAreaSeries3 : StackedAreaSeriesBase {
 
       /// <summary>
       /// Constructs a StackedAreaSeries3 by provided name.

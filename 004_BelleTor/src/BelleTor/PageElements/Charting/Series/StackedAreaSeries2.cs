@@ -28,7 +28,7 @@ namespace BelleTor.PageElements.Charting.Series
         public StackedAreaSeries2(String name, Color2 color, Marker marker, Legend legend) 
             : base(name, color, marker, legend)
         {
-            StackedAreaValues = new StackedAreaValues(this);
+            StackedAreaValues = new StackedAreaValueCollection(this);
         }
 
         /// <summary>
@@ -75,6 +75,6 @@ namespace BelleTor.PageElements.Charting.Series
             }
         }
 
-        public new StackedAreaValues Values { get { return (StackedAreaValues)StackedAreaValues; } }
+        public new StackedAreaValueCollection Values { get { return (StackedAreaValueCollection)StackedAreaValues; } }
     }
 }

@@ -46,11 +46,11 @@ namespace BelleTor.PageElements.Charting.Series
 
         /// <summary>
         /// The previous non-empty series and the full list are passed down so that this area can be
-        /// stacked on top of the ones below it.
+        /// stacked on top of the ones below it; the percent layouts also pass each slot's total.
         /// </summary>
-        internal void LayoutAreaSeries(ContentWriter state, StackedAreaSeriesBase prev, int index, System.Collections.ArrayList list)
+        internal void LayoutAreaSeries(ContentWriter state, StackedAreaSeriesBase prev, int index, System.Collections.ArrayList list, float[] totals = null)
         {
-            m_StackedAreaValues._DrawValues(state, PlotArea, prev, index, list);
+            m_StackedAreaValues._DrawValues(state, PlotArea, prev, index, list, totals);
         }
     }
 }

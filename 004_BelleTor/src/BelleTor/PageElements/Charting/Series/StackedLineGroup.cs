@@ -144,7 +144,6 @@ internal abstract class StackedLineGroup : StackedSeriesLayout
             if (seriesList.StackedLineValues.Count > 0)
             {
                 seriesList.StackedLineValues.CalculateMaxPosition();
-                seriesList.StackedLineValues.CalculatePositions();
             }
 
             if (seriesList.StackedLineValues.MaxPosition > numberOfSeries)

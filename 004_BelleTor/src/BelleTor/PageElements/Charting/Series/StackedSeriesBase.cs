@@ -32,8 +32,8 @@ namespace BelleTor.PageElements.Charting.Series
 				float lNegativeIncrementTotal = 0;
 				for (int j = 0; j < base.SeriesLists.Count; j++)
 				{
-					StackedAreaChartSeries lAreaSeries = (StackedAreaChartSeries)base.SeriesLists[j];
-					lNegativeIncrementTotal = lNegativeIncrementTotal + lAreaSeries.StackedAreaValues.ayyx(i);
+					StackedAreaSeriesBase lAreaSeries = (StackedAreaSeriesBase)base.SeriesLists[j];
+					lNegativeIncrementTotal = lNegativeIncrementTotal + lAreaSeries.StackedAreaValues._GetValue(i);
 					if (lNegativeIncrementTotal < lNegativeTotal)
 					{
 						lNegativeTotal = lNegativeIncrementTotal;
@@ -66,8 +66,8 @@ namespace BelleTor.PageElements.Charting.Series
 				float lPositiveIncrementTotal = 0;
 				for (int j = 0; j < base.SeriesLists.Count; j++)
 				{
-					StackedAreaChartSeries lAreaSeries = (StackedAreaChartSeries)base.SeriesLists[j];
-					lPositiveIncrementTotal = lPositiveIncrementTotal + lAreaSeries.StackedAreaValues.ayyx(i);
+					StackedAreaSeriesBase lAreaSeries = (StackedAreaSeriesBase)base.SeriesLists[j];
+					lPositiveIncrementTotal = lPositiveIncrementTotal + lAreaSeries.StackedAreaValues._GetValue(i);
 					if (lPositiveIncrementTotal > lPositiveTotal)
 					{
 						lPositiveTotal = lPositiveIncrementTotal;
@@ -102,14 +102,14 @@ namespace BelleTor.PageElements.Charting.Series
 
 				for (int j = 0; j < base.SeriesLists.Count; j++)
 				{
-					StackedAreaChartSeries lAreaSeries = (StackedAreaChartSeries)SeriesLists[j];
-					if (lAreaSeries.StackedAreaValues.ayyx(i) < 0)
+					StackedAreaSeriesBase lAreaSeries = (StackedAreaSeriesBase)SeriesLists[j];
+					if (lAreaSeries.StackedAreaValues._GetValue(i) < 0)
 					{
-						lNegativeSubTotal = lNegativeSubTotal + lAreaSeries.StackedAreaValues.ayyx(i) * -1;
+						lNegativeSubTotal = lNegativeSubTotal + lAreaSeries.StackedAreaValues._GetValue(i) * -1;
 					}
 					else
 					{
-						lNegativeSubTotal = lNegativeSubTotal + lAreaSeries.StackedAreaValues.ayyx(i);
+						lNegativeSubTotal = lNegativeSubTotal + lAreaSeries.StackedAreaValues._GetValue(i);
 					}
 					if (lNegativeSubTotal < lPositiveTotal)
 					{
@@ -139,7 +139,7 @@ namespace BelleTor.PageElements.Charting.Series
 
 			for (int iLoop = 0; iLoop < base.SeriesLists.Count; iLoop++)
 			{
-				StackedAreaChartSeries lAreaSeries = (StackedAreaChartSeries)base.SeriesLists[iLoop];
+				StackedAreaSeriesBase lAreaSeries = (StackedAreaSeriesBase)base.SeriesLists[iLoop];
 				if (lAreaSeries.StackedAreaValues.MaxPosition > lPosMax)
 				{
 					lPosMax = lAreaSeries.StackedAreaValues.MaxPosition;
@@ -150,12 +150,12 @@ namespace BelleTor.PageElements.Charting.Series
 
 			for (int iLoop = 0; iLoop < base.SeriesLists.Count; iLoop++)
 			{
-				StackedAreaChartSeries lSeries = (StackedAreaChartSeries)base.SeriesLists[iLoop];
+				StackedAreaSeriesBase lSeries = (StackedAreaSeriesBase)base.SeriesLists[iLoop];
 				if (lSeries != null)
 				{
 					if (lSeries.StackedAreaValues.Count > 0)
 					{
-						lSeries.azqf(writer, lPositionPositiveArray);
+						lSeries.RenderStackedAreaValues(writer);
 					}
 				}
 			}
@@ -170,11 +170,11 @@ namespace BelleTor.PageElements.Charting.Series
 
 			for (int iLoop = 0; iLoop < base.SeriesLists.Count; iLoop++)
 			{
-				StackedAreaChartSeries lAreaSeries = (StackedAreaChartSeries)base.SeriesLists[iLoop];
+				StackedAreaSeriesBase lAreaSeries = (StackedAreaSeriesBase)base.SeriesLists[iLoop];
 				if (lAreaSeries.StackedAreaValues.Count > 0)
 				{
-					lAreaSeries.StackedAreaValues.ayyo();
-					lAreaSeries.StackedAreaValues.ayys();
+					lAreaSeries.StackedAreaValues._FindSlopes();
+					lAreaSeries.StackedAreaValues._ClipValues();
 				}
 
 				if (lAreaSeries.StackedAreaValues.MaxPosition > iMax)
@@ -191,11 +191,11 @@ namespace BelleTor.PageElements.Charting.Series
 			int lPosMax = 0;
 			for (int iLoop = 0; iLoop < base.SeriesLists.Count; iLoop++)
 			{
-				StackedAreaChartSeries lAreaSeries = (StackedAreaChartSeries)base.SeriesLists[iLoop];
+				StackedAreaSeriesBase lAreaSeries = (StackedAreaSeriesBase)base.SeriesLists[iLoop];
 				if (lAreaSeries.StackedAreaValues.Count > 0)
 				{
-					lAreaSeries.StackedAreaValues.ayyo();
-					lAreaSeries.StackedAreaValues.ayys();
+					lAreaSeries.StackedAreaValues._FindSlopes();
+					lAreaSeries.StackedAreaValues._ClipValues();
 				}
 
 				if (lAreaSeries.StackedAreaValues.MaxPosition > lPosMax)
@@ -208,11 +208,11 @@ namespace BelleTor.PageElements.Charting.Series
 
 			for (int iLoop = 0; iLoop < base.SeriesLists.Count; iLoop++)
 			{
-				StackedAreaChartSeries lSeries = (StackedAreaChartSeries)base.SeriesLists[iLoop];
-				StackedAreaChartSeries lBackSeries = null;
+				StackedAreaSeriesBase lSeries = (StackedAreaSeriesBase)base.SeriesLists[iLoop];
+				StackedAreaSeriesBase lBackSeries = null;
 				if (iLoop != 0)
 				{
-					lBackSeries = (StackedAreaChartSeries)base.SeriesLists[iLoop - 1];
+					lBackSeries = (StackedAreaSeriesBase)base.SeriesLists[iLoop - 1];
 
 					// Skips back past empty series so each series stacks on the nearest preceding
 					// one that has values.
@@ -223,11 +223,11 @@ namespace BelleTor.PageElements.Charting.Series
 						{
 							break;
 						}
-						lBackSeries = (StackedAreaChartSeries)base.SeriesLists[iLoop - iSubCounter];
+						lBackSeries = (StackedAreaSeriesBase)base.SeriesLists[iLoop - iSubCounter];
 						iSubCounter++;
 					}
 				}
-				lSeries.azqg(writer, lBackSeries, lPositionArray, iLoop, base.SeriesLists);
+				lSeries.LayoutAreaSeries(writer, lBackSeries, iLoop, base.SeriesLists, lPositionArray);
 			}
 
 			RenderStackedValues(writer);
@@ -237,10 +237,10 @@ namespace BelleTor.PageElements.Charting.Series
 		{
 			for (int iLoop = 0; iLoop < base.SeriesLists.Count; iLoop++)
 			{
-				StackedAreaChartSeries lSeries = (StackedAreaChartSeries)base.SeriesLists[iLoop];
+				StackedAreaSeriesBase lSeries = (StackedAreaSeriesBase)base.SeriesLists[iLoop];
 				if (lSeries.StackedAreaValues.Count > 0)
 				{
-					lSeries.StackedAreaValues.ayyv(lSeries.PlotArea, writer);
+					lSeries.StackedAreaValues._DrawDataLabels(lSeries.PlotArea, writer);
 				}
 			}
 		}
@@ -259,17 +259,17 @@ namespace BelleTor.PageElements.Charting.Series
 
 				for (int j = 0; j < base.SeriesLists.Count; j++)
 				{
-					StackedAreaChartSeries lAreaSeries = (StackedAreaChartSeries)base.SeriesLists[j];
+					StackedAreaSeriesBase lAreaSeries = (StackedAreaSeriesBase)base.SeriesLists[j];
 					if (lAreaSeries.StackedAreaValues.Count > 0)
 					{
 						float lVal;
-						if (lAreaSeries.StackedAreaValues.ayyx(i) < 0)
+						if (lAreaSeries.StackedAreaValues._GetValue(i) < 0)
 						{
-							lVal = lAreaSeries.StackedAreaValues.ayyx(i) * -1;
+							lVal = lAreaSeries.StackedAreaValues._GetValue(i) * -1;
 						}
 						else
 						{
-							lVal = lAreaSeries.StackedAreaValues.ayyx(i);
+							lVal = lAreaSeries.StackedAreaValues._GetValue(i);
 						}
 						lTotal += lVal;
 					}
@@ -290,12 +290,12 @@ namespace BelleTor.PageElements.Charting.Series
 				float lMax = 0;
 				for (int i = 0; i < base.SeriesLists.Count; i++)
 				{
-					if (base.SeriesLists[i] is StackedAreaChartSeries)
+					if (base.SeriesLists[i] is StackedAreaSeriesBase)
 					{
-						((StackedAreaChartSeries)base.SeriesLists[i]).StackedAreaValues.ayyo();
-						if (lMax < ((StackedAreaChartSeries)base.SeriesLists[i]).StackedAreaValues.MaxPosition)
+						((StackedAreaSeriesBase)base.SeriesLists[i]).StackedAreaValues._FindSlopes();
+						if (lMax < ((StackedAreaSeriesBase)base.SeriesLists[i]).StackedAreaValues.MaxPosition)
 						{
-							lMax = ((StackedAreaChartSeries)base.SeriesLists[i]).StackedAreaValues.MaxPosition;
+							lMax = ((StackedAreaSeriesBase)base.SeriesLists[i]).StackedAreaValues.MaxPosition;
 						}
 					}
 				}

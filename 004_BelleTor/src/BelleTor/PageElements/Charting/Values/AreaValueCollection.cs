@@ -94,7 +94,7 @@ internal abstract class AreaValueCollection
     {
         valueArray = new float[values.Count];
         AreaValue val = null;
-        IndexedAreaValue dateVal = null;
+        DateTimeAreaValue dateVal = null;
         Stacked100PercentAreaValue posVal = null;
         for (int i = 0; i < values.Count; i++)
         {
@@ -112,9 +112,9 @@ internal abstract class AreaValueCollection
                     valueArray[posVal.Position] = posVal.Value;
                 }
             }
-            else if (val is IndexedAreaValue)
+            else if (val is DateTimeAreaValue)
             {
-                dateVal = (IndexedAreaValue)val;
+                dateVal = (DateTimeAreaValue)val;
                 int indexed = dateVal.Indexed;
                 if (indexed < valueArray.Length)
                 {
@@ -155,9 +155,9 @@ internal abstract class AreaValueCollection
         for (int i = 0; i < values.Count; i++)
         {
             AreaValue areaVal = (AreaValue)values[i];
-            if (areaVal is IndexedAreaValue)
+            if (areaVal is DateTimeAreaValue)
             {
-                IndexedAreaValue dateVal = (IndexedAreaValue)areaVal;
+                DateTimeAreaValue dateVal = (DateTimeAreaValue)areaVal;
                 if (dateVal.Indexed == index && dateVal.Value == val)
                 {
                     return areaVal;

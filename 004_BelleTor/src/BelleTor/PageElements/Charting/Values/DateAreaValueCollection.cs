@@ -7,7 +7,7 @@ namespace BelleTor.PageElements.Charting.Values
     /// <summary>
     /// Date-keyed area values. Each add widens the y zoom range and the series date range.
     /// </summary>
-    class DateAreaValueCollection : AreaSeriesBase
+    class DateAreaValueCollection : StackedAreaSeriesBase
     {
         internal DateAreaValueCollection(AreaChartSeries areaSeries)
             : base(areaSeries)
@@ -19,7 +19,7 @@ namespace BelleTor.PageElements.Charting.Values
         {
             DateAreaValue columnValue = new DateAreaValue(value1, obj);
 
-            this.IncreaseZoomRangeOfYAxis(columnValue);
+            this.AddValue(columnValue);
 
             this.UpdateDateRange(obj);
             return columnValue;
@@ -27,7 +27,7 @@ namespace BelleTor.PageElements.Charting.Values
 
         public void Add(DateAreaValue areaValue)
         {
-            this.IncreaseZoomRangeOfYAxis(areaValue);
+            this.AddValue(areaValue);
             this.UpdateDateRange(areaValue.Position);
         }
 

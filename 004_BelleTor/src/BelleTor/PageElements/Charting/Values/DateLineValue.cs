@@ -24,7 +24,7 @@ namespace BelleTor.PageElements.Charting.Values
         {
             // Looked up by date from the line series on each read. No index is stored on the
             // value.
-            get { return this.StackedLineSeries.GetIndexOfDateTimePosition(dateTime); }
+            get { return this.StackedLineSeries.GetIndexedPosition(dateTime); }
         }
 
     }

@@ -48,7 +48,7 @@ namespace BelleTor.PageElements.Charting.Values
         {
             get
             {
-                return StackedLineSeries.GetIndex(this._position);
+                return StackedLineSeries.GetIndexedPosition(this._position);
             }
         }
         #endregion

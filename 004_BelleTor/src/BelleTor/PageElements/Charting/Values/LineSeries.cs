@@ -6,7 +6,7 @@ namespace BelleTor.PageElements.Charting.Values
 	/// <summary>
 	/// Represents collection of <see cref="LayeredLineValue"/> objects
 	/// </summary>
-	internal class LineSeries : LineSeriesBase
+	internal class LineSeries : LineValueCollection
 	{
 		#region Methods
 		

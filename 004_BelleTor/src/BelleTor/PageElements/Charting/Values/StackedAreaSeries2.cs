@@ -6,7 +6,7 @@ namespace BelleTor.PageElements.Charting.Values
 	/// <summary>
 	/// Represents collection of <see cref="StackedAreaValue"/> objects
 	/// </summary>
-	internal class StackedAreaSeries2 : AreaSeriesBase
+	internal class StackedAreaSeries2 : StackedAreaSeriesBase
 	{
 		#region Methods
 		

@@ -4,6 +4,7 @@ using System.Collections;
 using Core.BelleTor.IO;
 using BelleTor.PageElements.Charting.Axes;
 using BelleTor.PageElements.Charting.Series;
+using StackedAreaChartSeries = BelleTor.PageElements.Charting.Series.StackedAreaSeriesBase;
 
 
 namespace BelleTor.PageElements.Charting.Values
@@ -28,7 +29,7 @@ namespace BelleTor.PageElements.Charting.Values
         {
             get
             {
-                return StackedAreaSeries.ConvertDateToInt32(position);
+                return StackedAreaSeries.GetIndexedPosition(position);
             }
         }
 

@@ -338,8 +338,8 @@ namespace BelleTor.PageElements.Charting.Values
 					writer.SetLineWidth(this.stackedLineSeries.Width);
 					writer.SetStrokeColor(this.stackedLineSeries.Color);
 					writer.SetLineStyle(this.stackedLineSeries.LineStyle);
-					writer.SetLineCap(this.stackedLineSeries.LineCap);
-					writer.SetLineJoin(this.stackedLineSeries.LineJoin);
+					writer.SetLineCap(this.stackedLineSeries.LineCapStyle);
+					writer.SetLineJoin(this.stackedLineSeries.LineJoinStyle);
 
 					StackedLineValue previousLineValue = null;
 					StackedLineValue lv = null;
@@ -438,7 +438,7 @@ namespace BelleTor.PageElements.Charting.Values
 							float tolerance = 0.001f;
 							if (!chartArea.ClipToPlotArea || (chartArea.ClipToPlotArea && yPos + tolerance >= chartArea.Y && yPos + tolerance <= chartArea.Y + chartArea.Height))							
 							{
-								_defaultDataLabel.Prepare(chartArea.Chart);
+								_defaultDataLabel.ApplyDefaults(chartArea.Chart);
 								StringBuilder builder = new StringBuilder();
 								builder.Append(_defaultDataLabel.Prefix);
 								if ( _defaultDataLabel.ShowValue)
@@ -469,7 +469,7 @@ namespace BelleTor.PageElements.Charting.Values
 									}
 								}
 								builder.Append(_defaultDataLabel.Suffix);
-								_defaultDataLabel.Draw(writer, xPos, yPos, builder.ToString());
+								_defaultDataLabel.DrawLabel(writer, xPos, yPos, builder.ToString(), false, false, false, ChartTextBaseline.Default);
 							}
 						}
 					}

@@ -18,14 +18,14 @@ namespace BelleTor.PageElements.Charting.Values
         public void Add(DateTimeLineValue lineValue)
         {
 
-            this.AddStackColumn(lineValue);
+            this.AddValue(lineValue);
             this.SetDateRange(lineValue.Position);
         }
 
         public DateTimeLineValue Add(float value1, DateTime obj)
         {
             DateTimeLineValue datetimeStackedValue = new DateTimeLineValue(value1, obj);
-            this.AddStackColumn(datetimeStackedValue);
+            this.AddValue(datetimeStackedValue);
             this.SetDateRange(obj);
             return datetimeStackedValue;
         }

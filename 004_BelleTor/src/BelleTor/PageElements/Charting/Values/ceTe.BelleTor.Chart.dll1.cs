@@ -16,7 +16,7 @@ namespace BelleTor.PageElements.Charting.Values
 
   internal class StackedAreaValueCollection : StackedAreaSeriesBase
   {
-    public StackedAreaValueCollection(StackedAreaSeries2 areaSeries)
+    public StackedAreaValueCollection(BelleTor.PageElements.Charting.Series.StackedAreaSeries2 areaSeries)
       : base(areaSeries)
     {
     }
@@ -28,14 +28,14 @@ namespace BelleTor.PageElements.Charting.Values
     public PositionedAreaValue Add(float value1, DateTime obj)
     {
       PositionedAreaValue areaValue = new PositionedAreaValue(value1, obj);
-      AddDataLabel(areaValue);
+      AddValue(areaValue);
       MinMaxDate = obj;
       return areaValue;
     }
 
     public void Add(PositionedAreaValue areaValue)
     {
-      AddDataLabel(areaValue);
+      AddValue(areaValue);
       MinMaxDate = areaValue.Position;
     }
 
