@@ -108,6 +108,8 @@ namespace Clarity.Tests.TaskServer
 				var created = int.Parse(Regex.Match(parent.Logs.Single(l => l.LogEntry.Contains("sub task:")).LogEntry, @"sub task: (\d+)").Groups[1].Value);
 				var sub = _fx.Central.State.Tasks.Single(t => t.Id == created);
 				Assert.Equal(("RVT.PDF", "Plans.json", _fx.PlansModel, WebTaskStatus.New), (sub.TypeName, sub.Target, sub.AbsoluteTarget, sub.Status));
+				// The sub-task carries the parent's parameters beside its own SubTask.* ones.
+				Assert.Contains(sub.TaskParameters, p => p.Name == "View/Sheet Set To Print" && p.Value == "To Issue");
 				Assert.Contains(parent.Logs, l => l.LogEntry == "Printing View (1/1): Level 1");
 
 				Assert.Equal(1, server.Poll());

@@ -36,10 +36,6 @@ internal sealed class TaskBuilder
 		return new TaskBuilder(taskScheduleId, target, list, taskCreatorApi);
 	}
 
-	/// <summary>
-	/// Parameters starts empty, so the update loop below matches nothing and the filtered list
-	/// passed in is not stored.
-	/// </summary>
 	private TaskBuilder(string taskScheduleId, string target, List<TaskParameter> taskParameters, ITaskScheduler taskCreateApi)
 	{
 		ScheduleId = taskScheduleId;
@@ -51,6 +47,10 @@ internal sealed class TaskBuilder
 			if (itemToUpdate != null)
 			{
 				itemToUpdate.Value = taskParameter.Value;
+			}
+			else
+			{
+				Parameters.Add(taskParameter);
 			}
 		}
 		_taskCreateApi = taskCreateApi;
