@@ -39,8 +39,7 @@ namespace Clarity.DistributedTasks
 		{
 			ClarityRevitTaskServer,
 			ClarityWindowsTaskServer,
-			ClarityCloudTaskServer,
-			Revit
+			ClarityCloudTaskServer
 		}
 	}
 

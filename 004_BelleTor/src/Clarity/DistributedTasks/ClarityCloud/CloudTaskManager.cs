@@ -59,7 +59,7 @@ namespace Clarity.DistributedTasks.ClarityCloud
         {
             switch (serverType)
             {
-                case TaskDefinitions.TaskServerProcessingTypes.Revit:
+                case TaskDefinitions.TaskServerProcessingTypes.ClarityRevitTaskServer:
                     return CloudTaskServerModel.TaskServerType.Revit;
                 default:
                     return CloudTaskServerModel.TaskServerType.Windows;
