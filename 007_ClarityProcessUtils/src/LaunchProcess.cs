@@ -76,9 +76,8 @@ namespace Clarity.ProcessUtils
 
             if (string.IsNullOrEmpty(startInfo.UserName)) { throw new ApplicationException("Username to launch is not specified!"); }
 
-            // processDetails is always replaced by a fresh object here, before any of its fields
-            // are read.
-            processDetails = new CreatedProcessDetails();
+            // A caller's processDetails keeps its output handlers; a fresh object only stands in for none.
+            processDetails = processDetails ?? new CreatedProcessDetails();
 
             // Run unelevated without CreateProcessWithLogonW, as we are already running elevated and just need to drop down
             if (launchOptions.NeedsToBeNotElevated && Utilities.UserUtils.IsCurrentUserElevated())
@@ -141,6 +140,8 @@ namespace Clarity.ProcessUtils
                 {
                     log("Process started: " + p.Id);
                     processDetails.Id = p.Id;
+                    if (p.StartInfo.RedirectStandardOutput) { p.BeginOutputReadLine(); }
+                    if (p.StartInfo.RedirectStandardError) { p.BeginErrorReadLine(); }
                 }
 
                 // If the process is very, very quick but gives an error
@@ -188,6 +189,8 @@ namespace Clarity.ProcessUtils
                     {
                         log("Process started: " + p.Id);
                         processDetails.Id = p.Id;
+                        if (p.StartInfo.RedirectStandardOutput) { p.BeginOutputReadLine(); }
+                        if (p.StartInfo.RedirectStandardError) { p.BeginErrorReadLine(); }
                     }
 
                     // If the process is very, very quick but gives an error
