@@ -39,23 +39,23 @@ namespace Clarity.Tests.Pdf
 			return (views, dir);
 		}
 
-		// The printed views arrive as 0.pdf, 1.pdf … (one of two pages, one PDF 1.5 file with an object stream and a
+		// The printed views arrive as 0.pdf, 1.pdf … (two of two pages, one PDF 1.5 file with an object stream and a
 		// cross-reference stream); the combined file keeps their pages in order under a "Contents" outline whose
-		// entries point at each view's first page, and splitting it writes one file per outlined page.
+		// entries point at each view's first page, and splitting it writes one file per page.
 		[Fact]
 		public void Combine_KeepsPagesInOrderUnderContents_AndSplitWritesAFilePerOutlinedPage()
 		{
 			var (views, dir) = Prepare();
 			PdfSamples.Classic(Path.Combine(dir, "0.pdf"), "First", "Second");
 			PdfSamples.WithObjectStream(Path.Combine(dir, "1.pdf"), "Third");
-			PdfSamples.Classic(Path.Combine(dir, "2.pdf"), "Fourth");
+			PdfSamples.Classic(Path.Combine(dir, "2.pdf"), "Fourth", "Fifth");
 
 			var combined = PDFCombineRevitProjectOutput.CombineViewPDFs(views, dir, new PluginLogger());
 
 			var head = Encoding.ASCII.GetString(File.ReadAllBytes(combined).Take(1024).ToArray());
 			Assert.Contains("/Linearized", head);
 			var doc = new MergeDocument(combined);
-			Assert.Equal(4, doc.Pages.Count);
+			Assert.Equal(5, doc.Pages.Count);
 			Assert.Equal("Contents", doc.Outlines[0].Text);
 			var entries = doc.Outlines[0].ChildOutlines;
 			Assert.Equal(new[] { "Level 1", "Level 2", "A101 _ Plans" }, Enumerable.Range(0, entries.Count).Select(i => entries[i].Text));
@@ -63,10 +63,12 @@ namespace Clarity.Tests.Pdf
 
 			var split = PDFUtilities.SplitPDF(combined, Directory.CreateDirectory(Path.Combine(dir, "split")).FullName);
 
-			Assert.Equal(new[] { "A101 _ Plans.pdf", "Level 1.pdf", "Level 2.pdf", "UnknownPage2.pdf" }, split.Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
+			Assert.Equal(new[] { "A101 _ Plans.pdf", "Level 1.pdf", "Level 2.pdf", "UnknownPage2.pdf", "UnknownPage5.pdf" }, split.Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
 			Assert.All(split, f => Assert.Equal(1, new MergeDocument(f).Pages.Count));
 			Assert.Contains("(Third)", File.ReadAllText(split.Single(f => f.EndsWith("Level 2.pdf")), Encoding.ASCII));
 			Assert.Contains("(Second)", File.ReadAllText(split.Single(f => f.EndsWith("UnknownPage2.pdf")), Encoding.ASCII));
+			// A page after the last outlined one is written too.
+			Assert.Contains("(Fifth)", File.ReadAllText(split.Single(f => f.EndsWith("UnknownPage5.pdf")), Encoding.ASCII));
 		}
 
 		// Form fields survive the combine: a print with two signature fields on one page keeps both, the first

@@ -135,6 +135,12 @@ namespace Clarity.Tests.TaskServer
 				Assert.Equal(1, server.Poll());
 
 			Assert.Equal("PostProcess", (string)cloudTask["Status"]);
+			// It registered as a Revit task server.
+			using (var web = new System.Net.WebClient())
+			{
+				web.Headers["Authorization"] = "Bearer " + (string)JObject.Parse(web.UploadString(_fx.Cloud.BaseAddress + "Authentication/Authenticate", "{ \"ApiKey\": \"key\", \"ApiSecret\": \"secret\" }"))["accessToken"];
+				Assert.Equal(new[] { "Revit" }, JArray.Parse(web.DownloadString(_fx.Cloud.BaseAddress + "TaskServer")).Select(s => (string)s["serverType"]).Distinct());
+			}
 			Assert.Contains(((JArray)cloudTask["Logs"]).Select(l => (string)l), l => l.StartsWith("Wrote "));
 			// A zip under one chunk (4 MB) is sent without waiting for the answer.
 			var zipFile = Path.Combine(_fx.Folder, "cloud-uploads", "701", "701.zip");

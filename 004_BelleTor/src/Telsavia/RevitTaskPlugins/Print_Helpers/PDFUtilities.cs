@@ -125,10 +125,8 @@ namespace Telsavia.RevitTaskPlugins.Print_Helpers
 			List<string> result = new List<string>();
 			getPageNamesFromOutlines(doc, pageNames);
 
-			// Max throws when the PDF has no bookmark with a positive target page.
-			int maxPage = pageNames.Keys.ToList().Max();
 			//verify all pages are covered by Outlines
-			for(int i = 1; i < maxPage; i++)
+			for(int i = 1; i <= doc.Pages.Count; i++)
 			{
 				if(!pageNames.ContainsKey(i))
 				{
