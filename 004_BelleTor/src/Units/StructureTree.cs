@@ -17,6 +17,7 @@ namespace Units
         private static readonly byte[] KidsKey = System.Text.Encoding.ASCII.GetBytes("K");
         private static readonly byte[] ParentTreeKey = System.Text.Encoding.ASCII.GetBytes("ParentTree");
         private static readonly byte[] ParentTreeNextKeyKey = System.Text.Encoding.ASCII.GetBytes("ParentTreeNextKey");
+        private static readonly byte[] RoleMapKey = System.Text.Encoding.ASCII.GetBytes("RoleMap");
         private static readonly int ImportedKidsKey = NameObjectBase.ComputeKey("K");
 
         /// <summary>
@@ -232,6 +233,7 @@ namespace Units
             writer.WriteReferenceShallow(parentTreeNumber);
             writer.WriteName(ParentTreeNextKeyKey);
             writer.WriteNumber(GetNextKey());
+            WriteRoleMap(writer);
             writer.WriteDictionaryClose();
             writer.WriteEndObject();
             new ParentTree(this).Draw(writer);
@@ -239,6 +241,35 @@ namespace Units
             {
                 elements[i].Draw(writer);
             }
+        }
+
+        /// <summary>
+        /// Maps each custom tag name the elements use (StructureTagElement) to its standard type;
+        /// nothing is written when no element has one.
+        /// </summary>
+        private void WriteRoleMap(PdfWriter writer)
+        {
+            Dictionary<string, string> roles = new Dictionary<string, string>();
+            for (int i = 0; i < elements.Count; i++)
+            {
+                StructureTagElement tag = elements[i].TagType as StructureTagElement;
+                if (tag != null && tag.IsRoleMapped && !roles.ContainsKey(tag.ToString()))
+                {
+                    roles.Add(tag.ToString(), tag.StandardType.ToString());
+                }
+            }
+            if (roles.Count == 0)
+            {
+                return;
+            }
+            writer.WriteName(RoleMapKey);
+            writer.WriteDictionaryOpen();
+            foreach (KeyValuePair<string, string> role in roles)
+            {
+                writer.WriteName(role.Key);
+                writer.WriteName(role.Value);
+            }
+            writer.WriteDictionaryClose();
         }
 
         private int GetNextKey()

@@ -19,6 +19,7 @@ namespace Core.BelleTor.Text
         private readonly WebFontEncoder encoder;
         private readonly OpenTypeFont openTypeFont;
         private readonly bool kerning;
+        private readonly FontEmbedOptions lineBreaker = FontEmbedOptions.Universal;
 
         internal TrueTypeFont(string filePath)
             : this(filePath, false)
@@ -38,6 +39,12 @@ namespace Core.BelleTor.Text
         internal TrueTypeFont(Stream stream, int fontOffset)
             : this(stream, fontOffset, false)
         {
+        }
+
+        internal TrueTypeFont(Stream stream, FontEmbedOptions lineBreaker, bool kerning)
+            : this(stream, 0, kerning)
+        {
+            this.lineBreaker = lineBreaker;
         }
 
         private TrueTypeFont(Stream stream, int fontOffset, bool kerning)
@@ -63,6 +70,11 @@ namespace Core.BelleTor.Text
         /// forms) when a list item takes the font.
         /// </summary>
         internal bool UseCharacterShaping { get; set; }
+
+        public override FontEmbedOptions LineBreaker
+        {
+            get { return lineBreaker; }
+        }
 
         internal OpenTypeFont OutLineData
         {

@@ -3,13 +3,16 @@ namespace Graphics.BelleTor
     /// <summary>
     /// Process-wide settings of the library: the folder of the font resource files, whether
     /// imported pages fill unset page boxes the old way (copies of their fallback box), and whether
-    /// list items are measured the old way (no line gap after an item).
+    /// list items are measured the old way (no line gap after an item), and whether fonts loaded
+    /// from the embedded font resources shape their text.
     /// </summary>
     internal static class PageSettings
     {
         internal static bool UseLegacyPageDimensions { get; set; }
 
         internal static bool UseLegacyTextHeightCalculations { get; set; }
+
+        internal static bool UseCharacterShaping { get; set; }
 
         internal static string PathToFontsResourceDirectory { get; set; } = string.Empty;
     }
