@@ -92,16 +92,20 @@ namespace Fonts
 		}
 
 		/// <summary>
-		/// Writes the CMap as a stream object.
+		/// Writes the CMap as a stream object and its length as the object after it: the fonts
+		/// that write a CMap count two objects for it.
 		/// </summary>
 		internal void Write(PdfWriter writer)
 		{
 			writer.WriteBeginObject();
 			writer.WriteDictionaryOpen();
 			writer.WriteName(Graphics.BelleTor.PdfObjectBase.LengthKey);
-			writer.WriteNumber(position);
+			writer.WriteReference(writer.GetObjectNumber(1));
 			writer.WriteDictionaryClose();
 			writer.WriteStream(data, position);
+			writer.WriteEndObject();
+			writer.WriteBeginObject();
+			writer.WriteNumber(position);
 			writer.WriteEndObject();
 		}
 

@@ -150,9 +150,22 @@ namespace TextShaping
 		/// <summary>
 		/// Decomposes characters the font has no glyph for into parts it has glyphs for, puts each
 		/// run of marks in combining-class order, and (when the shaper prefers composed text)
-		/// composes a base and a following mark into one character the font has.
+		/// composes a base and a following mark into one character the font has; then gives every
+		/// glyph its index in the font's cmap (0 where the font has none).
 		/// </summary>
 		internal static void Normalize(ShapeContext context, GlyphBuffer buffer, Fonts.OpenTypeFont font)
+		{
+			NormalizeCharacters(context, buffer, font);
+			OpenTypeLayout.GlyphInfo[] info = buffer.Info;
+			for (int i = 0; i < buffer.Len; i++)
+			{
+				int glyph = 0;
+				font.TryGetGlyphIndex(info[i].CodePoint, ref glyph);
+				info[i].Glyph_index = glyph;
+			}
+		}
+
+		private static void NormalizeCharacters(ShapeContext context, GlyphBuffer buffer, Fonts.OpenTypeFont font)
 		{
 			ComplexShaperBase shaper = context.Plan.Shaper;
 			NormalizationMode mode = shaper.Normalization_preference;

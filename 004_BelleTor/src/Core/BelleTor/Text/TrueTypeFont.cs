@@ -20,6 +20,7 @@ namespace Core.BelleTor.Text
         private readonly OpenTypeFont openTypeFont;
         private readonly bool kerning;
         private readonly FontEmbedOptions lineBreaker = FontEmbedOptions.Universal;
+        private FontSubset fontSubset;
 
         internal TrueTypeFont(string filePath)
             : this(filePath, false)
@@ -204,7 +205,13 @@ namespace Core.BelleTor.Text
 
         public FontSubset GetFontSubsetter()
         {
-            return new FontSubset(openTypeFont.MaxpTable.NumberOfGlyphs);
+            // One subset for the font's life: the glyphs its text marks while pages are written
+            // are the ones embedded when the font itself is written.
+            if (fontSubset == null)
+            {
+                fontSubset = new FontSubset(openTypeFont.MaxpTable.NumberOfGlyphs);
+            }
+            return fontSubset;
         }
 
         /// <summary>

@@ -17,6 +17,7 @@ namespace Core.BelleTor.Text
         Stream fontStream;
         bool disposed;
         FontEmbedOptions lineBreaker = FontEmbedOptions.Universal;
+        FontSubset fontSubset;
 
         const uint WoffSignature = 0x774F_4646u;
         internal const uint Woff2Signature = 0x774F_4632u;
@@ -106,7 +107,13 @@ namespace Core.BelleTor.Text
         /// </summary>
         public FontSubset GetFontSubsetter()
         {
-            return new FontSubset(openTypeFont.MaxpTable.NumberOfGlyphs);
+            // One subset for the font's life: the glyphs its text marks while pages are written
+            // are the ones embedded when the font itself is written.
+            if (fontSubset == null)
+            {
+                fontSubset = new FontSubset(openTypeFont.MaxpTable.NumberOfGlyphs);
+            }
+            return fontSubset;
         }
 
         /// <summary>
