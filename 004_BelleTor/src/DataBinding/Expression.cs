@@ -13,7 +13,7 @@ namespace DataBinding
 	/// Out of the build, with the rest of the report expressions, until App/Pagination/ExpressionParser
 	/// and the report layout engine compile.
 	/// </summary>
-	internal abstract class Expression
+	internal abstract class Expression : AggregateBase
 	{
 		internal abstract bool IsNull(LayoutContext context);
 
@@ -48,6 +48,22 @@ namespace DataBinding
 		internal abstract string GetString(LayoutContext context, DataValueCursor cursor);
 
 		internal abstract void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element);
+
+		/// <summary>
+		/// As a segment of a template, an expression adds its string value; a null value adds
+		/// nothing.
+		/// </summary>
+		internal override void Render(LayoutContext context, App.Pagination.SegmentValues buffer, char[] data)
+		{
+			string text = this.GetString(context);
+			buffer.Append(text == null ? string.Empty : text);
+		}
+
+		internal override void Render(LayoutContext context, DataValueCursor cursor, App.Pagination.SegmentValues buffer, char[] data)
+		{
+			string text = this.GetString(context, cursor);
+			buffer.Append(text == null ? string.Empty : text);
+		}
 
 		private static bool IsEmptyValue(object value)
 		{

@@ -7,14 +7,14 @@ namespace DataBinding
 {
 	internal class AggregateState
 	{
-		private AggregatePageElementCollection buffer;
+		private AggregatePageElements buffer;
 		private System.Collections.Specialized.HybridDictionary values;
 
 		internal AggregateState()
 		{
 		}
 
-		internal AggregatePageElementCollection AggregatePageElementList
+		internal AggregatePageElements AggregatePageElementList
 		{
 			get
 			{

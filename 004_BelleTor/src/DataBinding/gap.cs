@@ -20,7 +20,7 @@ namespace DataBinding
 			this.Parse();
 		}
 
-		internal SegmentParser(ParseSettings processor, char[] data, int start, int length)
+		internal SegmentParser(ReportOptions processor, char[] data, int start, int length)
 		{
 			this.parser = new ExpressionParser(processor, data, start, length);
 			this.Parse();
@@ -311,7 +311,7 @@ namespace DataBinding
 
 			SegmentValues buffer = new SegmentValues(this.segments.Count);
 			this.segments.Render(context, buffer, this.parser.Data);
-			return buffer.ToCharArray();
+			return buffer.Build();
 		}
 
 		internal void Render(LayoutContext context, SegmentValues buffer)
@@ -322,7 +322,7 @@ namespace DataBinding
 		internal char[] Render(LayoutContext context, DataValueCursor replacements, SegmentValues buffer)
 		{
 			this.segments.Render(context, replacements, buffer, this.parser.Data);
-			return buffer.ToCharArray();
+			return buffer.Build();
 		}
 
 		private ExpressionParser parser;
@@ -347,7 +347,7 @@ namespace DataBinding
             // The flag makes stored values be read from the start of the cursor; it is cleared
             // afterwards so later rendering reads in order again.
             context.IsPageLevelFunctionPresent = redoFormatting;
-            base.Element.ApplyPageLevelFunction(this.segmentParser.Render(context, this.Values, this.buffer), redoFormatting);
+            base.Element.Write(this.segmentParser.Render(context, this.Values, this.buffer), redoFormatting);
             context.IsPageLevelFunctionPresent = false;
         }
 

@@ -292,6 +292,11 @@ namespace App.Pagination
 			set
 			{
 				this.count =value;
+				this.totalLength = 0;
+				for (int i = 0; i < value; i++)
+				{
+					this.totalLength += this.lengths[i];
+				}
 			}
 		}
 
@@ -490,6 +495,11 @@ namespace App.Pagination
 				this.tail = link;
 			}
 		}
+
+		internal RelationshipNode First
+		{
+			get { return this.head; }
+		}
 	}
 }
 namespace App.Pagination
@@ -505,6 +515,28 @@ namespace App.Pagination
         {
             this.position = top;
             this.tabTarget = geometry;
+        }
+
+        internal RecordRelation Next
+        {
+            get { return this.right; }
+            set { this.right = value; }
+        }
+
+        internal RecordRelation Previous
+        {
+            get { return this.left; }
+            set { this.left = value; }
+        }
+
+        internal ReportRendering.ElementRecord Record
+        {
+            get { return this.tabTarget; }
+        }
+
+        internal Units.Length2 Position
+        {
+            get { return this.position; }
         }
 
     }
@@ -533,6 +565,33 @@ namespace App.Pagination
 			this.elementId = elementId;
 			this.alignment = align;
 			this.next = null;
+		}
+
+		internal RelationshipNode Next
+		{
+			get { return this.next; }
+		}
+
+		internal short RelationshipId
+		{
+			get { return this.elementId; }
+		}
+
+		internal ReportRendering.ElementRecord Record
+		{
+			get { return this.record; }
+			set { this.record = value; }
+		}
+
+		internal Units.Length2 Offset
+		{
+			get { return this.position; }
+			set { this.position = value; }
+		}
+
+		internal ElementRelationship Alignment
+		{
+			get { return this.alignment; }
 		}
 	}
 }

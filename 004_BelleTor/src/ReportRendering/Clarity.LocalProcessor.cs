@@ -9,6 +9,7 @@ using App.Pagination;
 using Layout.PageBreaks;
 using DataBinding;
 using PdfPageNames = Graphics.BelleTor.PdfPage;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 namespace ReportRendering {
 	internal class RelationPageElement : ImageElement {
 		private RelationshipSet relationshipSet;
@@ -742,7 +743,7 @@ namespace ReportRendering {
 				}
 				// Pushes each computed total onto this page after all records have been counted.
 				for (AggregateFunction2.AggregateFunctionNode node = pageScope.AggregateFunctions.First; (node != null); node = node.Next) {
-					context.AggregateFunctionValues[node.Index].ApplyToPage(this);
+					context.AggregateFunctionValues[node.Function].OnFinishPage(this);
 				}
 			}
 		}

@@ -12,6 +12,7 @@ using Graphics.BelleTor;
 using Layout.PageBreaks;
 using Native.Constants;
 using Units;
+using LayoutContext = BelleTor.LayoutEngine.LayoutContext;
 
 namespace ReportRendering
 {
@@ -202,7 +203,7 @@ namespace ReportRendering
 					context.NextRow();
 					LayoutBody.ResetSubReports(context, this.subReport.SubReportList);
 				}
-				while (MoveNextInGroup(context, this.subReport.GroupByField.Variable.GetValue(context)));
+				while (MoveNextInGroup(context, this.subReport.GroupByField.Variable.GetObject(context)));
 			}
 			context.Data.CurrentReportData.EndGroup();
 			StorePageAggregates(context);
@@ -224,7 +225,7 @@ namespace ReportRendering
 				object value = "";
 				if (this.subReport.Query != null)
 				{
-					value = this.subReport.GroupByField.Variable.GetValue(context);
+					value = this.subReport.GroupByField.Variable.GetObject(context);
 				}
 				// A null group value stays in the group only while the new value is also null. A
 				// null new value after a non-null group value returns true, which keeps the row in
@@ -672,7 +673,7 @@ namespace ReportRendering
 				}
 				for (AggregateFunction2.AggregateFunctionNode node = pageAggregateFunctions.AggregateFunctions.First; node != null; node = node.Next)
 				{
-					((AggregateAccumulator)aggregateFunctionValues[node.Function]).AssignPage(page);
+					((AggregateAccumulator)aggregateFunctionValues[node.Function]).OnFinishPage(page);
 				}
 				if (!this.isSplitted)
 				{

@@ -20,12 +20,12 @@ internal class ColumnWrapper : AggregateBase
 		this.expression = variable;
 	}
 
-	internal override void Render(LayoutContext context, RenderState state, char[] buffer)
+	internal override void Render(BelleTor.LayoutEngine.LayoutContext context, SegmentValues state, char[] buffer)
 	{
 		this.expression.Render(context, state, buffer);
 	}
 
-	internal override void Render(LayoutContext context, DataValueCursor cursor, RenderState state, char[] buffer)
+	internal override void Render(BelleTor.LayoutEngine.LayoutContext context, DataValueCursor cursor, SegmentValues state, char[] buffer)
 	{
 		this.expression.Render(context, cursor, state, buffer);
 	}

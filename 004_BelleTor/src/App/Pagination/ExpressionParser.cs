@@ -38,7 +38,7 @@ namespace App.Pagination
 		/// Created lazily, on the first aggregate function matched, so it stays null for
 		/// expressions without aggregates.
 		/// </summary>
-		private AggregateFunctionSet reportExpressions;
+		private AggregateFunction2 reportExpressions;
 		private bool containsOperator;
 		private string defaultAggregateScopeAndReportDefaultId;
 		private bool collectionAggregateFunctions;
@@ -99,7 +99,7 @@ namespace App.Pagination
 			set { this.collectionAggregateFunctions = value; }
 		}
 
-		internal AggregateFunctionSet AggregateFunctions
+		internal AggregateFunction2 AggregateFunctions
 		{
 			get { return reportExpressions;	}
 		}
@@ -167,9 +167,9 @@ namespace App.Pagination
 		/// Reads a font name and returns a font. With a ':' suffix the font is built from a
 		/// three-digit weight (optionally followed by "italic") or from one of the style words.
 		/// Without a suffix, named fonts, then the resource provider, then base fonts are tried
-		/// before falling back to FontFactory at weight 400.
+		/// before falling back to the installed fonts (FontRegistry) at weight 400.
 		/// </summary>
-		internal FontDefinition ParseFont(LayoutContext layoutEngine)
+		internal PdfFont ParseFont(DlexDocument layoutEngine)
 		{			
 			// get the name
 			int i = start;
@@ -198,7 +198,7 @@ namespace App.Pagination
 
             string fontName = new string(expr, i, start - i);
 
-			FontDefinition font = null;
+			PdfFont font = null;
 
 			if (expr[start] == ':')
 			{
@@ -239,11 +239,11 @@ namespace App.Pagination
 				// No numeric weight was given, so bold selects 700 and anything else selects 400.
 				if (weight < 0)
 				{
-					font = FontFactory.GetInstance(fontName, (bold == true) ? 700 : 400, italic);
+					font = TextLayout.FontRegistry.ResolveFont(fontName, (bold == true) ? 700 : 400, italic ? "Italic" : "Normal", false);
 				}
 				else
 				{
-					font = FontFactory.GetInstance(fontName, weight, italic);
+					font = TextLayout.FontRegistry.ResolveFont(fontName, weight, italic ? "Italic" : "Normal", false);
 				}
 			}
 			else
@@ -273,11 +273,11 @@ namespace App.Pagination
 
 				if (weight < 0)
 				{
-					font = FontFactory.GetInstance(fontName, (bold == true) ? 700 : 400, italic);
+					font = TextLayout.FontRegistry.ResolveFont(fontName, (bold == true) ? 700 : 400, italic ? "Italic" : "Normal", false);
 				}
 				else
 				{
-					font = FontFactory.GetInstance(fontName, weight, italic);
+					font = TextLayout.FontRegistry.ResolveFont(fontName, weight, italic ? "Italic" : "Normal", false);
 				}
 			}
 
@@ -872,12 +872,12 @@ namespace App.Pagination
 		/// '(' for a function, '.' for collection.column or '[' for an indexed column; anything
 		/// else makes the name a literal.
 		/// </summary>
-		internal IExpressionNode ParseOperand()
+		internal Expression ParseOperand()
 		{
 			switch (expr[this.start])
 			{
 				case '"':
-                    return new QuotedFieldNode(this);
+                    return new LiteralText(this);
 				case '#':
 					// '#' delimits embedded expressions in record areas, so inside a field name it
 					// is rejected outright.
@@ -899,7 +899,7 @@ namespace App.Pagination
 						int collectionLen = start - startCollection;
 						start++;
 
-						return new LiteralNode(new string(expr, startCollection, collectionLen));
+						return new NamedFieldValue(new string(expr, startCollection, collectionLen));
 					}
 
 					// Tested before the name scan because the static IsAlpha also accepts digits.
@@ -923,7 +923,7 @@ namespace App.Pagination
 					// it.
 					if (start == end)
 					{
-						return new LiteralNode(new string(expr, nameStart, nameLen));
+						return new NamedFieldValue(new string(expr, nameStart, nameLen));
 					}
 
 					// Peek at the next character
@@ -939,7 +939,7 @@ namespace App.Pagination
 							return ParseIndexedColumnOfCollection(nameStart, nameLen);
 
 						default:
-							return new LiteralNode(new string(expr, nameStart, nameLen));
+							return new NamedFieldValue(new string(expr, nameStart, nameLen));
 					}
 				}
 			}
@@ -1015,7 +1015,7 @@ namespace App.Pagination
 
 		/// <summary>
 		/// A letter or digit followed by '(' is a function call, and ')' closes one, so neither
-		/// counts as an operator. Everything else is decided by CharSequenceDecoder.
+		/// counts as an operator. Everything else is decided by ExpressionFormatter.
 		/// </summary>
 		internal static bool IsOperatorBoundary(char last, char curr)
 		{
@@ -1024,14 +1024,14 @@ namespace App.Pagination
 				return false;
 			}
 			
-			return CharSequenceDecoder.IsOperatorChar(curr);
+			return ExpressionFormatter.IsOperatorChar(curr);
 		}
 
 		/// <summary>
 		/// Copies the text up to the next '#' (or to end), normalizes it and parses it with a child
 		/// parser. The cursor is left on the '#' or at end.
 		/// </summary>
-		internal IExpressionNode ParseSubExpression(bool ignorePoundSigns)
+		internal Expression ParseSubExpression(bool ignorePoundSigns)
 		{
 			int i = start;
 
@@ -1050,7 +1050,7 @@ namespace App.Pagination
 			char[] chars = new char[i - this.start];
 			System.Array.Copy(expr, this.start, chars, 0, chars.Length);
 			this.start = i;
-			CharSequenceDecoder preParser = new CharSequenceDecoder();
+			ExpressionFormatter preParser = new ExpressionFormatter();
 			chars = preParser.Normalize(chars);
 			// The child's end is the last index, matching the inclusive <= loop in
 			// ParseExpression.
@@ -1062,7 +1062,7 @@ namespace App.Pagination
 			// so it is copied back afterwards.
 			parse.reportExpressions = this.reportExpressions;
 			parse.containsOperator = true;
-			IExpressionNode valueParsed = parse.ParseExpression();
+			Expression valueParsed = parse.ParseExpression();
 
 			reportExpressions = parse.reportExpressions;
 
@@ -1074,7 +1074,7 @@ namespace App.Pagination
 		/// last entry is returned as the root. The loop stops at ',' or ')' so function nodes can
 		/// parse argument lists. An empty output list would make the final index -1.
 		/// </summary>
-		internal IExpressionNode ParseExpression()
+		internal Expression ParseExpression()
 		{
 			ArrayList output = new ArrayList(3);
 
@@ -1089,7 +1089,7 @@ namespace App.Pagination
 
 				if(IsOperatorChar(expr[start]))
 				{
-					IExpressionNode opToken = ParseOperator(output);
+					Expression opToken = ParseOperator(output);
 					if (opToken == null)
 					{
 						break;
@@ -1112,7 +1112,7 @@ namespace App.Pagination
 				}
 			}
 
-			return (IExpressionNode) output[output.Count - 1];
+			return (Expression) output[output.Count - 1];
 		}
 
 		/// <summary>
@@ -1156,15 +1156,15 @@ namespace App.Pagination
 			}
 		}
 
-		internal IExpressionNode ParseOperator(ArrayList output)
+		internal Expression ParseOperator(ArrayList output)
 		{
-			IExpressionNode opNode = null;
+			Expression opNode = null;
 			char op = expr[start];
 
 			switch(op)
 			{
 				case '+':
-					opNode = new AddNode(output);
+					opNode = new SumExpression(output);
 					start++;
 					break;				
 				case '-':
@@ -1172,15 +1172,15 @@ namespace App.Pagination
 					start++;
 					break;
 				case '*':
-					opNode = new MultiplyNode(output);
+					opNode = new FormatFunction2(output);
 					start++;
 					break;
 				case '/':
-					opNode = new DivideNode(output);
+					opNode = new DivideFunction(output);
 					start++;
 					break;
 				case '%':
-					opNode = new ModuloNode(output);
+					opNode = new ModFunction(output);
 					start++;
 					break;
 				// The pre-increment moves past '<' before testing for '='. The plain '<' branch
@@ -1188,40 +1188,40 @@ namespace App.Pagination
 				case '<':
 					if (((start != end) && (expr[++start] == '=')))
 					{
-						opNode = new LessOrEqualNode(output);
+						opNode = new LessThanEqualFunction(output);
 						start++;
 					}
 					else
 					{
-						opNode = new LessThanNode(output);
+						opNode = new LessThanFunction(output);
 					}
 					break;
 				case '>':
 					if (((start != end) && (expr[++start] == '=')))
 					{
-						opNode = new GreaterOrEqualNode(output);
+						opNode = new GreaterThanEqualFunction(output);
 						start++;
 					}
 					else
 					{
-						opNode = new GreaterThanNode(output);
+						opNode = new GreaterThanFunction(output);
 					}
 					break;
 				// Equality is written "==", so two characters are consumed.
 				case '=':
-					opNode = new EqualNode(output);
+					opNode = new EqualFunction(output);
 					start++;
 					start++;
 					break;
 				case '!':
 					if (((start != end) && (expr[++start] == '=')))
 					{
-						opNode = new NotEqualNode(output);
+						opNode = new NotEqualFunction(output);
 						start++;
 					}
 					else
 					{
-						opNode = new NotNode(output);
+						opNode = new NotFunction(output);
 					}
 					break;
 
@@ -1234,7 +1234,7 @@ namespace App.Pagination
 					start++;
 					break;
 				case '|':
-					opNode = new OrNode(output);
+					opNode = new OrFunction(output);
 					start++;
 					break;
 				case '~':
@@ -1242,7 +1242,7 @@ namespace App.Pagination
 					start++;
 					break;		
 				case '_':
-					opNode = new ConcatNode(output);
+					opNode = new NegateFunction(output);
 					start++;
 					break;
 			}
@@ -1254,7 +1254,7 @@ namespace App.Pagination
 		/// otherwise it reads up to end. The flag stays true when the text holds only digits and
 		/// spaces.
 		/// </summary>
-		internal IExpressionNode ParseLiteralText()
+		internal Expression ParseLiteralText()
 		{
 			int tempPosition = start;
 			bool onlyWhiteSpace = true;
@@ -1298,10 +1298,10 @@ namespace App.Pagination
 				}	
 			}
 
-			return new LiteralNode(new string(expr, tempPosition, start - tempPosition), onlyWhiteSpace);
+			return new NamedFieldValue(new string(expr, tempPosition, start - tempPosition), onlyWhiteSpace);
 		}
 
-		internal IExpressionNode ParseRange()
+		internal Expression ParseRange()
 		{
 			char ch = expr[this.start];
 
@@ -1407,7 +1407,7 @@ namespace App.Pagination
 		/// The column part may itself contain dots, so "a.b.c" gives collection "a" and column
 		/// "b.c".
 		/// </summary>
-		private IExpressionNode ParseColumnOfCollection(int nameStart, int nameLen)
+		private Expression ParseColumnOfCollection(int nameStart, int nameLen)
 		{
 			string collection = new string(expr, nameStart, nameLen);
 
@@ -1425,10 +1425,10 @@ namespace App.Pagination
 
 			string column = new string(expr, columnStart, start - columnStart);
 
-			return new DottedNameNode(collection, column);
+			return new PropertyPathValue(collection, column);
 		}
 
-		private IExpressionNode ParseIndexedColumnOfCollection(int nameStart, int nameLen)
+		private Expression ParseIndexedColumnOfCollection(int nameStart, int nameLen)
 		{
 			if (AttributeNode.MatchesName(expr, nameStart, nameLen))
 			{
@@ -1443,7 +1443,7 @@ namespace App.Pagination
 		/// matchers goes to the earlier one. Every non-aggregate function is checked before the
 		/// aggregate gate, so only aggregate names throw when aggregates are disabled.
 		/// </summary>
-		private IExpressionNode ParseFunction(int nameStart, int nameLen)
+		private Expression ParseFunction(int nameStart, int nameLen)
 		{
 			if (CurrentDateTimeFunction.MatchesCurrentDateTimeName(expr, nameStart, nameLen))
 			{
@@ -1460,9 +1460,9 @@ namespace App.Pagination
 				return new ScalarFunction1(this);
 			}
 
-			if (MultiplyNode.IsFormatToken(expr, nameStart, nameLen))
+			if (FormatFunction2.IsFormatToken(expr, nameStart, nameLen))
 			{
-				return new MultiplyNode(this);
+				return new FormatFunction2(this);
 			}
 
 			if (SubtractNode.MatchesName(expr, nameStart, nameLen))
@@ -1470,9 +1470,9 @@ namespace App.Pagination
 				return new SubtractNode(this);
 			}
 
-			if (DivideNode.MatchesDivideName(expr, nameStart, nameLen))
+			if (DivideFunction.MatchesDivideName(expr, nameStart, nameLen))
 			{
-				return new DivideNode(this);
+				return new DivideFunction(this);
 			}
 
 			if (LeftFunction.MatchesLeftKeyword(expr, nameStart, nameLen))
@@ -1545,9 +1545,9 @@ namespace App.Pagination
 				return new ScalarFunction9(this);
 			}
 
-			if (ConcatNode.IsNegateToken(expr, nameStart, nameLen))
+			if (NegateFunction.IsNegateToken(expr, nameStart, nameLen))
 			{
-				return new ConcatNode(this);
+				return new NegateFunction(this);
 			}
 
 			if (RoundFunction.IsRoundKeyword(expr, nameStart, nameLen))
@@ -1610,29 +1610,29 @@ namespace App.Pagination
 				return new DateDiffFunction(this);
 			}
 
-			if (GreaterThanNode.MatchesGtKeyword(expr, nameStart, nameLen))
+			if (GreaterThanFunction.MatchesGtKeyword(expr, nameStart, nameLen))
 			{
-				return new GreaterThanNode(this);
+				return new GreaterThanFunction(this);
 			}
 
-			if (LessThanNode.IsLessThanToken(expr, nameStart, nameLen))
+			if (LessThanFunction.IsLessThanToken(expr, nameStart, nameLen))
 			{
-				return new LessThanNode(this);
+				return new LessThanFunction(this);
 			}
 
-			if (EqualNode.MatchesEqualName(expr, nameStart, nameLen))
+			if (EqualFunction.MatchesEqualName(expr, nameStart, nameLen))
 			{
-				return new EqualNode(this);
+				return new EqualFunction(this);
 			}
 
-			if (GreaterOrEqualNode.MatchesGteKeyword(expr, nameStart, nameLen))
+			if (GreaterThanEqualFunction.MatchesGteKeyword(expr, nameStart, nameLen))
 			{
-				return new GreaterOrEqualNode(this);
+				return new GreaterThanEqualFunction(this);
 			}
 
-			if (LessOrEqualNode.MatchesLteKeyword(expr, nameStart, nameLen))
+			if (LessThanEqualFunction.MatchesLteKeyword(expr, nameStart, nameLen))
 			{
-				return new LessOrEqualNode(this);
+				return new LessThanEqualFunction(this);
 			}
 
 			if (IsNullFunction.MatchesIsNullKeyword(expr, nameStart, nameLen))
@@ -1675,24 +1675,24 @@ namespace App.Pagination
 				return new AndNode(this);
 			}
 
-			if (ModuloNode.IsModToken(expr, nameStart, nameLen))
+			if (ModFunction.IsModToken(expr, nameStart, nameLen))
 			{
-				return new ModuloNode(this);
+				return new ModFunction(this);
 			}
 
-			if (NotEqualNode.IsNotEqualToken(expr, nameStart, nameLen))
+			if (NotEqualFunction.IsNotEqualToken(expr, nameStart, nameLen))
 			{
-				return new NotEqualNode(this);
+				return new NotEqualFunction(this);
 			}
 
-			if (NotNode.IsNotToken(expr, nameStart, nameLen))
+			if (NotFunction.IsNotToken(expr, nameStart, nameLen))
 			{
-				return new NotNode(this);
+				return new NotFunction(this);
 			}
 
-			if (OrNode.IsOrToken(expr, nameStart, nameLen))
+			if (OrFunction.IsOrToken(expr, nameStart, nameLen))
 			{
-				return new OrNode(this);
+				return new OrFunction(this);
 			}
 
 			if (BitwiseNotNode.MatchesName(expr, nameStart, nameLen))
@@ -1718,7 +1718,7 @@ namespace App.Pagination
 			{
 				if (this.reportExpressions == null)
 				{
-					this.reportExpressions = new AggregateFunctionSet();
+					this.reportExpressions = new AggregateFunction2();
 				}
 				return new SummaryFunction1(this);
 			}
@@ -1727,7 +1727,7 @@ namespace App.Pagination
 			{
 				if (this.reportExpressions == null)
 				{
-					this.reportExpressions = new AggregateFunctionSet();
+					this.reportExpressions = new AggregateFunction2();
 				}
 				return new CountFunction(this);
 			}
@@ -1736,7 +1736,7 @@ namespace App.Pagination
 			{
 				if (this.reportExpressions == null)
 				{
-					this.reportExpressions = new AggregateFunctionSet();
+					this.reportExpressions = new AggregateFunction2();
 				}
 				return new MeanFunction(this);
 			}
@@ -1745,7 +1745,7 @@ namespace App.Pagination
 			{
 				if (this.reportExpressions == null)
 				{
-					this.reportExpressions = new AggregateFunctionSet();
+					this.reportExpressions = new AggregateFunction2();
 				}
 				return new FirstFunction(this);
 			}
@@ -1754,7 +1754,7 @@ namespace App.Pagination
 			{
 				if (this.reportExpressions == null)
 				{
-					this.reportExpressions = new AggregateFunctionSet();
+					this.reportExpressions = new AggregateFunction2();
 				}
 				return new LastFunction(this);
 			}
@@ -1763,7 +1763,7 @@ namespace App.Pagination
 			{
 				if (this.reportExpressions == null)
 				{
-					this.reportExpressions = new AggregateFunctionSet();
+					this.reportExpressions = new AggregateFunction2();
 				}
 				return new MedianFunction(this);
 			}
@@ -1772,7 +1772,7 @@ namespace App.Pagination
 			{
 				if (this.reportExpressions == null)
 				{
-					this.reportExpressions = new AggregateFunctionSet();
+					this.reportExpressions = new AggregateFunction2();
 				}
 				return new SummaryFunction2(this);
 			}
@@ -1781,7 +1781,7 @@ namespace App.Pagination
 			{
 				if (this.reportExpressions == null)
 				{
-					this.reportExpressions = new AggregateFunctionSet();
+					this.reportExpressions = new AggregateFunction2();
 				}
 				return new MaxFunction(this);
 			}
@@ -1790,7 +1790,7 @@ namespace App.Pagination
 			{
 				if (this.reportExpressions == null)
 				{
-					this.reportExpressions = new AggregateFunctionSet();
+					this.reportExpressions = new AggregateFunction2();
 				}
 				return new SummaryFunction3(this);
 			}
@@ -1799,7 +1799,7 @@ namespace App.Pagination
 			{
 				if (this.reportExpressions == null)
 				{
-					this.reportExpressions = new AggregateFunctionSet();
+					this.reportExpressions = new AggregateFunction2();
 				}
 				return new SummaryFunction4(this);
 			}

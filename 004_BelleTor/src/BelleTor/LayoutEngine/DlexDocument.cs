@@ -163,7 +163,7 @@ namespace BelleTor.LayoutEngine
             }
 
             // Moves from the document element's attributes to its first child element.
-            reader.ReadNextElement();
+            reader.CloseTag();
 
             // Read the fonts element
             if (reader.TagName == 369099151) {
@@ -174,7 +174,7 @@ namespace BelleTor.LayoutEngine
                 // element with another tag.
                 do {
                     fonts.ReadFont(reader);
-                    reader.ReadNextElement();
+                    reader.CloseTag();
                 } while (reader.TagName == 369099151);
             }
 
@@ -185,7 +185,7 @@ namespace BelleTor.LayoutEngine
                 fontFamilies = new FontFamilyCollection();
                 do {
                     fontFamilies.ReadFontFamily(reader);
-                    reader.ReadNextElement();
+                    reader.CloseTag();
                 } while (reader.TagName == 117995071);
             }
 

@@ -31,13 +31,13 @@ namespace BelleTor.LayoutEngine
 
 		private bool aggFunctionsChecked;
 
-		internal ElementCollection(LayoutScope scope, fzu dlexElements)
+		internal ElementCollection(ILayoutItem scope, fzu dlexElements)
 		{
 			// The array is sized exactly to the source count, so the first later Add triples it.
 			elements = new ReportElement[dlexElements.Count];
 			for (fyo current = dlexElements.First; current != null; current = current.Next)
 			{
-				elements[count++] = current.__nbba0cdec1c8941c452f045c9(scope);
+				elements[count++] = current.CreateLayoutElement(scope);
 			}
 		}
 

@@ -35,7 +35,7 @@ using BelleTor.LayoutEngine.Layout;
         private Graphics.BelleTor.PdfObjectBase[] templateImportedAnnotations;
         private Graphics.BelleTor.PdfObjectBase[] conditionTemplateImportedAnnotations;
 
-        internal FixedLayout(DocumentLayout2 documentLayout)
+        internal FixedLayout(DocumentLayout documentLayout)
             : base(documentLayout)
         {
         }

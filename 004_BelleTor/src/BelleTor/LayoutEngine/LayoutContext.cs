@@ -33,7 +33,7 @@ namespace BelleTor.LayoutEngine
 			get;
 		}
 
-		public abstract DocumentLayout2 DocumentLayout {
+		public abstract DocumentLayout DocumentLayout {
 			[Pure]
 			get;
 		}

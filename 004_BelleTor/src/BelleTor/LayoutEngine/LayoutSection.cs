@@ -4,20 +4,20 @@ using System.Diagnostics.Contracts;
 namespace BelleTor.LayoutEngine
 {
 	/// <summary>
-	/// A laid-out section of a DocumentLayout2. For sections reporting HasAggregateFunctionLists,
+	/// A laid-out section of a DocumentLayout. For sections reporting HasAggregateFunctionLists,
 	/// LayoutSectionList.ApplyAggregates calls FinishAggregates in the order the sections were
 	/// added.
 	/// </summary>
 	internal abstract class LayoutSection
 	{
-		private DocumentLayout2 documentLayout;
+		private DocumentLayout documentLayout;
 
-		internal LayoutSection(DocumentLayout2 documentLayout)
+		internal LayoutSection(DocumentLayout documentLayout)
 		{
 			this.documentLayout = documentLayout;
 		}
 
-		public DocumentLayout2 DocumentLayout {
+		public DocumentLayout DocumentLayout {
 			[Pure]
 			get {
 				return documentLayout;

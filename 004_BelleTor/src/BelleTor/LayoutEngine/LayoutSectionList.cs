@@ -11,13 +11,13 @@ namespace BelleTor.LayoutEngine
 	{
 		private LayoutSection[] sections;
 		private Int32 sectionCount;
-		private DocumentLayout2 documentLayout;
+		private DocumentLayout documentLayout;
 		/// <summary>
 		/// Becomes true once any added section has aggregate lists and is never reset.
 		/// </summary>
 		private Boolean hasAggregateFunctionLists;
 
-		internal LayoutSectionList(DocumentLayout2 documentLayout, Int32 count)
+		internal LayoutSectionList(DocumentLayout documentLayout, Int32 count)
 		{
 			this.documentLayout = documentLayout;
 			this.sections = new LayoutSection[count];

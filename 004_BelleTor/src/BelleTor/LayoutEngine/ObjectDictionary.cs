@@ -6,7 +6,7 @@ namespace BelleTor.LayoutEngine
 	/// <summary>
 	/// String-keyed lookup that ignores case; a missing key yields null rather than throwing.
 	/// </summary>
-	internal class ObjectDictionary : fsb
+	internal class ObjectDictionary : Data.DataSource
 	{
 		private HybridDictionary items = new HybridDictionary(caseInsensitive: true);
 
@@ -16,7 +16,7 @@ namespace BelleTor.LayoutEngine
 
 		public override object this[string key] => items[key];
 
-		internal override bool __ncdd24568efd71d7181630577(string key)
+		internal override bool HasData(string key)
 		{
 			return items.Contains(key);
 		}

@@ -52,7 +52,7 @@ namespace BelleTor.LayoutEngine
 			throw new Exception("Method operation not implemented");
 		}
 
-		internal virtual void Apply(short value, App.Pagination.fwo mode)
+		internal virtual void Apply(short value, App.Pagination.ElementRelationship mode)
 		{
 			throw new Exception("Method operation not implemented");
 		}

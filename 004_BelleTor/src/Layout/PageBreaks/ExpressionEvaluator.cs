@@ -48,16 +48,6 @@ namespace Layout.PageBreaks
             get { return aggregateFunctions; }
         }
 
-        internal override bool EvaluateCondition(LayoutContext context)
-        {
-            return expression.EvaluateCondition(context);
-        }
-
-        internal override bool EvaluateCondition(LayoutContext context, DataBinding.DataValueCursor cursor)
-        {
-            return expression.EvaluateCondition(context, cursor);
-        }
-
         internal override bool GetBoolean(LayoutContext context)
         {
             return expression.GetBoolean(context);
@@ -68,9 +58,9 @@ namespace Layout.PageBreaks
             return expression.GetBoolean(context, cursor);
         }
 
-        internal override void CollectAggregate(LayoutContext context, DataBinding.DataValueCursor cursor, Graphics.BelleTor.DocumentElement element)
+        internal override void StoreValue(LayoutContext context, DataBinding.DataValueCursor cursor, Graphics.BelleTor.DocumentElement element)
         {
-            expression.CollectAggregate(context, cursor, element);
+            expression.StoreValue(context, cursor, element);
         }
 
     }

@@ -29,11 +29,11 @@ namespace Layout.PageBreaks
 		internal Length2 GetEarliestElementTop()
 		{
             Length2 result = Length2.MaxValue;
-            for (RelationshipNode node = relationships.bftr; node != null; node = node.bfug)
+            for (RelationshipNode node = relationships.First; node != null; node = node.Next)
 			{
-				if (node.bfud != null && Length2.aisp(result, node.bfud.PageElement.Top))
+				if (node.Record != null && Length2.aisp(result, node.Record.PageElement.Top))
 				{
-					result = node.bfud.PageElement.Top;
+					result = node.Record.PageElement.Top;
 				}
 			}
 			return result;
@@ -72,22 +72,22 @@ namespace Layout.PageBreaks
         internal void LinkElements(RecordBase list)
 		{
 			ElementRecord head = list.Head;
-            for (RelationshipNode node = relationships.bftr; head != null || node != null; head = head.Next)
+            for (RelationshipNode node = relationships.First; head != null || node != null; head = head.Next)
 			{
 				if (head == null && node != null)
 				{
-					node.bfud = null;
-					node = node.bfug;
+					node.Record = null;
+					node = node.Next;
 					head = list.Head;
 				}
 				if (node == null)
 				{
 					break;
 				}
-				if (head.PageElement.RelationshipId == node.bfuc)
+				if (head.PageElement.RelationshipId == node.RelationshipId)
 				{
-					node.bfud = head;
-					node = node.bfug;
+					node.Record = head;
+					node = node.Next;
 				}
 			}
 		}

@@ -168,7 +168,7 @@ namespace Layout.PageBreaks
 			RelationshipNode lastNode = null;
 			for (int i = this.currentIndex; i < this.count; i++)
 			{
-				RelationshipNode node = this.zones[i].RelationshipList.bftr;
+				RelationshipNode node = this.zones[i].RelationshipList.First;
 				// Zones lying entirely at zero are treated as empty and ignored.
 				if (Length2.aisq(this.zones[i].Top, Length2.Zero) && Length2.aisq(this.zones[i].Bottom, Length2.Zero))
 				{
@@ -178,14 +178,14 @@ namespace Layout.PageBreaks
 				{
 					continue;
 				}
-				for (; node != null; node = node.bfug)
+				for (; node != null; node = node.Next)
 				{
 					visited = 1;
-					if (node.bfud == null)
+					if (node.Record == null)
 					{
 						continue;
 					}
-					if (columnBreak && Length2.aisp(node.bfud.PageElement.Top, y))
+					if (columnBreak && Length2.aisp(node.Record.PageElement.Top, y))
 					{
 						continue;
 					}
@@ -201,48 +201,48 @@ namespace Layout.PageBreaks
 					bool matched = false;
 					while (relation != null)
 					{
-						if (relation.bftv.PageElement.RelationshipId == node.bfuc)
+						if (relation.Record.PageElement.RelationshipId == node.RelationshipId)
 						{
 							matched = true;
-							if (Length2.aisg(relation.bftu, LayoutPartBuilder.SplitActionColumnBreak) || (object)relation.bftw.bftv == (object)relation.bftv && Length2.aisg(relation.bftw.bftu, LayoutPartBuilder.SplitActionColumnBreak))
+							if (Length2.aisg(relation.Position, LayoutPartBuilder.SplitActionColumnBreak) || (object)relation.Next.Record == (object)relation.Record && Length2.aisg(relation.Next.Position, LayoutPartBuilder.SplitActionColumnBreak))
 							{
-								relation = relation.bftw.bftw;
-								if (node.bfuf == fwo.bfuk)
+								relation = relation.Next.Next;
+								if (node.Alignment == ElementRelationship.Bottom)
 								{
 									columnBreak = true;
 								}
-								if (node.bfuf != fwo.bful)
+								if (node.Alignment != ElementRelationship.Center)
 								{
 									break;
 								}
 								outsideZone = false;
 								break;
 							}
-							if (node.bfuf == fwo.bfuk)
+							if (node.Alignment == ElementRelationship.Bottom)
 							{
-								if (Length2.aish(relation.bftw.bftu, relation.bftv.PageElement.Bottom))
+								if (Length2.aish(relation.Next.Position, relation.Record.PageElement.Bottom))
 								{
 									outsideZone = false;
 									break;
 								}
 							}
-							else if (node.bfuf == fwo.bfui)
+							else if (node.Alignment == ElementRelationship.Top)
 							{
-								if (Length2.aish(relation.bftu, relation.bftv.PageElement.Top))
+								if (Length2.aish(relation.Position, relation.Record.PageElement.Top))
 								{
 									outsideZone = false;
 									break;
 								}
 							}
-							else if (node.bfuf == fwo.bful && (Length2.aish(relation.bftu, relation.bftv.PageElement.Top) || Length2.aish(relation.bftw.bftu, relation.bftv.PageElement.Bottom)))
+							else if (node.Alignment == ElementRelationship.Center && (Length2.aish(relation.Position, relation.Record.PageElement.Top) || Length2.aish(relation.Next.Position, relation.Record.PageElement.Bottom)))
 							{
 								outsideZone = false;
 								break;
 							}
 						}
-						if (relation.bftw != null)
+						if (relation.Next != null)
 						{
-							relation = relation.bftw.bftw;
+							relation = relation.Next.Next;
 						}
 						else
 						{
@@ -280,9 +280,9 @@ namespace Layout.PageBreaks
 				if (exclusive)
 				{
 					Length2 result;
-					if (lastNode != null && lastNode.bfuf == fwo.bfui && !lastNode.bfud.PageElement.Splittable)
+					if (lastNode != null && lastNode.Alignment == ElementRelationship.Top && !lastNode.Record.PageElement.Splittable)
 					{
-						result = lastNode.bfud.PageElement.Bottom;
+						result = lastNode.Record.PageElement.Bottom;
 					}
 					else
 					{

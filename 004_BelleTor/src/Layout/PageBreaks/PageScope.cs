@@ -10,13 +10,13 @@ namespace Layout.PageBreaks
 	/// Layout scope for page-level content, whose Id is "Page"; its members are created lazily on
 	/// first access.
 	/// </summary>
-	internal class PageScope : LayoutScope
+	internal class PageScope : ILayoutItem
 	{
 		private AggregateFunction2 aggregateFunctions;
 
-		private gaf aggregatePageElements;
+		private AggregatePageElements aggregatePageElements;
 
-		private frq layoutPart;
+		private LayoutSection layoutPart;
 
 		private HybridDictionary relationships;
 
@@ -28,11 +28,11 @@ namespace Layout.PageBreaks
 		/// Reached through the interface, this creates the functions, while HasAggregateFunctions
 		/// does not create them and only reports a non-empty set.
 		/// </summary>
-		AggregateFunction2 LayoutScope.AggregateFunctions => AggregateFunctions;
+		AggregateFunction2 ILayoutItem.AggregateFunctions => AggregateFunctions;
 
-		string LayoutScope.Id => "Page";
+		string ILayoutItem.Id => "Page";
 
-		frq LayoutScope.LayoutPart => layoutPart;
+		LayoutSection ILayoutItem.LayoutPart => layoutPart;
 
 		internal AggregateFunction2 AggregateFunctions
 		{
@@ -55,13 +55,13 @@ namespace Layout.PageBreaks
 			return false;
 		}
 
-		internal gaf AggregatePageElements
+		internal AggregatePageElements AggregatePageElements
 		{
 			get
 			{
 				if (aggregatePageElements == null)
 				{
-					aggregatePageElements = new gaf();
+					aggregatePageElements = new AggregatePageElements();
 				}
 				return aggregatePageElements;
 			}
@@ -90,8 +90,8 @@ namespace Layout.PageBreaks
 		/// <summary>
 		/// Page aggregates are disallowed within a page scope itself.
 		/// </summary>
-		bool LayoutScope.AllowPageAggregateFunctions => false;
-		void LayoutScope.__nf34535b3b8e9229546d097b4(LayoutBody parentElement)
+		bool ILayoutItem.AllowPageAggregateFunctions => false;
+		void ILayoutItem.Register(LayoutBody parentElement)
 		{
 		}
 	}

@@ -33,32 +33,32 @@ namespace Native.Constants
 				switch (reader.AttributeName)
 				{
 					case 680958428:
-						this.height = Length2.FromSingle(reader.bhac());
+						this.height = Length2.FromSingle(reader.ReadFloat());
 						break;
 					case 933645608:
-						this.width = Length2.FromSingle(reader.bhac());
+						this.width = Length2.FromSingle(reader.ReadFloat());
 						break;
 					case 56:
-						this.x = Length2.FromSingle(reader.bhac());
+						this.x = Length2.FromSingle(reader.ReadFloat());
 						break;
 					case 57:
-						this.y = Length2.FromSingle(reader.bhac());
+						this.y = Length2.FromSingle(reader.ReadFloat());
 						break;
 					case 2660:
-						this.id = reader.bhao();
+						this.id = reader.ReadString();
 						break;
 					case 565869349:
-						this.angle = reader.bhac();
+						this.angle = reader.ReadFloat();
 						break;
 					case 914804069:
-						this.barcodeValue = reader.bhan();
+						this.barcodeValue = reader.ReadSegmentParser();
 						break;
 					case 383516811:
 						// float.TryParse uses the current culture, so whether "1.5" or "1,5"
 						// parses depends on the machine running the report.
 						string xDimensionText;
 						float xDimensionValue;
-						xDimensionText = reader.bhao();
+						xDimensionText = reader.ReadString();
 
 						// Unparseable text is dropped without an error. XDimension then stays
 						// null, or keeps a value parsed from an earlier occurrence.
@@ -68,16 +68,16 @@ namespace Native.Constants
 						}
 						break;
 					case 579201821:
-						this.barColor = reader.bgzp();
+						this.barColor = reader.ReadColor();
 						break;
 					case 565352942:
-						this.align = reader.bgzv();
+						this.align = reader.ReadHorizontalAlign();
 						break;
 					case 906414665:
-						this.vAlign = reader.bhaa();
+						this.vAlign = reader.ReadVerticalAlign();
 						break;
 					case 599705310:
-						this.columns = reader.bhad();
+						this.columns = reader.ReadInt();
 						break;
 					default:
 						throw new FormulaException("Aztec element contains an invalid attribute.");
@@ -88,8 +88,8 @@ namespace Native.Constants
 			// the next element.
 			if (! reader.TagClosed)
 			{
-				reader.bgzl();
-				reader.bgzl();
+				reader.CloseTag();
+				reader.CloseTag();
 			}
 		}
 
@@ -98,7 +98,7 @@ namespace Native.Constants
 			get {return this.id;}
 		}
 
-		internal override BelleTor.LayoutEngine.ReportElement __nbba0cdec1c8941c452f045c9(ILayoutItem layoutItem)
+		internal override BelleTor.LayoutEngine.ReportElement CreateLayoutElement(ILayoutItem layoutItem)
 		{
 			return new BelleTor.LayoutEngine.LayoutElements.Pdf417Element(layoutItem, this);
 		}

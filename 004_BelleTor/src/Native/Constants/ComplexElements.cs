@@ -24,7 +24,7 @@ namespace Native.Constants
 		Length2 width;
 		Length2 x;
 		Length2 y;
-		DataBinding2 dataName = null;
+		VariableReference dataName = null;
 		SegmentParser dynamicFilePath;
 		/// <summary>
 		/// Centered in both directions unless the template says otherwise.
@@ -160,7 +160,7 @@ namespace Native.Constants
 		/// <summary>
 		/// Each call builds a new layout element tied to the given layout item and this definition.
 		/// </summary>
-		internal override BelleTor.LayoutEngine.ReportElement __nbba0cdec1c8941c452f045c9(BelleTor.LayoutEngine.ILayoutItem layoutItem)
+		internal override BelleTor.LayoutEngine.ReportElement CreateLayoutElement(BelleTor.LayoutEngine.ILayoutItem layoutItem)
         {
             return new ImageLayoutElement(layoutItem, this);
         }
@@ -169,7 +169,7 @@ namespace Native.Constants
 
         internal VerticalAlign VAlign => verticalAlign;
 		
-		internal DataBinding2 DataName => dataName;
+		internal VariableReference DataName => dataName;
 
 		internal bool ExpandToFit => shrinkToFit;
 
@@ -244,7 +244,7 @@ namespace Native.Constants
                         text = state.ReadString();
                         break;
                     case 875120369:
-                        textColor = state.ReadRgbColor();
+                        textColor = state.ReadColor();
                         break;
                     case 889770711:
                         underline = state.ReadBoolean();
@@ -282,7 +282,7 @@ namespace Native.Constants
             }
         }
 		
-		internal override BelleTor.LayoutEngine.ReportElement __nbba0cdec1c8941c452f045c9(BelleTor.LayoutEngine.ILayoutItem layoutItem)
+		internal override BelleTor.LayoutEngine.ReportElement CreateLayoutElement(BelleTor.LayoutEngine.ILayoutItem layoutItem)
         {
             return new LabelLayoutElement(layoutItem, this);
         }
@@ -367,7 +367,7 @@ namespace Native.Constants
                         cap = state.ReadLineCap();
                         break;
                     case 599706610:
-                        color = state.ReadRgbColor();
+                        color = state.ReadColor();
                         break;
                     case 869505829:
                         dashStyle = state.ReadDashStyle();
@@ -385,7 +385,7 @@ namespace Native.Constants
             }
         }
 
-		internal override BelleTor.LayoutEngine.ReportElement __nbba0cdec1c8941c452f045c9(BelleTor.LayoutEngine.ILayoutItem layoutItem)
+		internal override BelleTor.LayoutEngine.ReportElement CreateLayoutElement(BelleTor.LayoutEngine.ILayoutItem layoutItem)
         {
             return new LineLayoutElement(layoutItem, this);
         }
@@ -484,10 +484,10 @@ namespace Native.Constants
                         }
                         break;
                     case 579201821:
-                        barColor = state.ReadRgbColor();
+                        barColor = state.ReadColor();
                         break;
                     case 875120369:
-                        textColor = state.ReadRgbColor();
+                        textColor = state.ReadColor();
                         break;
                     case 866165728:
                         showText = state.ReadBoolean();
@@ -520,7 +520,7 @@ namespace Native.Constants
 		
 		internal override string Id => id;
 
-		internal override BelleTor.LayoutEngine.ReportElement __nbba0cdec1c8941c452f045c9(BelleTor.LayoutEngine.ILayoutItem layoutItem)
+		internal override BelleTor.LayoutEngine.ReportElement CreateLayoutElement(BelleTor.LayoutEngine.ILayoutItem layoutItem)
         {
             return new BarcodeLayoutElement(layoutItem, this);
         }
@@ -537,7 +537,7 @@ namespace Native.Constants
 
 		internal SegmentParser BarcodeValue => barcodeValue;
 
-        internal BarcodeSymbology BarcodeType => barcodeType;
+        internal BarcodeSymbology BarcodeSymbology => barcodeType;
 
 		internal ColorSource BarColor => barColor;
 
@@ -598,7 +598,7 @@ namespace Native.Constants
             }
         }
 
-		internal override BelleTor.LayoutEngine.ReportElement __nbba0cdec1c8941c452f045c9(BelleTor.LayoutEngine.ILayoutItem layoutItem)
+		internal override BelleTor.LayoutEngine.ReportElement CreateLayoutElement(BelleTor.LayoutEngine.ILayoutItem layoutItem)
         {
             return new UrlLinkElement(layoutItem, this);
         }
@@ -655,7 +655,7 @@ namespace Native.Constants
             }
         }
 
-		internal override BelleTor.LayoutEngine.ReportElement __nbba0cdec1c8941c452f045c9(BelleTor.LayoutEngine.ILayoutItem layoutItem)
+		internal override BelleTor.LayoutEngine.ReportElement CreateLayoutElement(BelleTor.LayoutEngine.ILayoutItem layoutItem)
         {
             return new NoSplitZoneElement(layoutItem, this);
         }

@@ -29,27 +29,27 @@ internal class ContentGroupData : ReportElement {
 		while(element.WithinTag) {
 			switch(element.AttributeName) {
 				case 2660 /*ID*/: {
-					id = element.bhao();
+					id = element.ReadString();
 					break;   
 				}
 				case 121954641 /*SPLITTABLE*/: {
-					splittable = element.bhag();
+					splittable = element.ReadBoolean();
 					break;   
 				}
 				case 680958428 /*HEIGHT*/: {
-					height = Length2.FromSingle(element.bhac());
+					height = Length2.FromSingle(element.ReadFloat());
 					break;
 				}
 				case 933645608 /*WIDTH*/: {
-					width = Length2.FromSingle(element.bhac());
+					width = Length2.FromSingle(element.ReadFloat());
 					break;
 				}
 				case 56 /*X*/: {
-					x = Length2.FromSingle(element.bhac());
+					x = Length2.FromSingle(element.ReadFloat());
 					break;
 				}
 				case 57 /*Y*/: {
-					y = Length2.FromSingle(element.bhac());
+					y = Length2.FromSingle(element.ReadFloat());
 					break;
 				}
 				default: {
@@ -62,7 +62,7 @@ internal class ContentGroupData : ReportElement {
 			// Children are read only when the open tag was not closed inline. A self-closed group
 			// keeps an empty list.
 			ParseElements(element);
-			element.bgzl();
+			element.CloseTag();
 		}
    }
    
@@ -75,7 +75,7 @@ internal class ContentGroupData : ReportElement {
       // when that name comes round again.
       int terminator = elementParser.TagName;
       //end processing of open tag
-      elementParser.bgzl();
+      elementParser.CloseTag();
       // bgzl runs once after every child, whatever its type, before the tag name is compared
       // again, so each child constructor must leave the reader where that call expects it.
       while(elementParser.TagName != terminator) {
@@ -158,7 +158,7 @@ internal class ContentGroupData : ReportElement {
                throw new FormulaException("Invalid layout element.");
             }
          }
-         elementParser.bgzl();
+         elementParser.CloseTag();
       }
    }
    

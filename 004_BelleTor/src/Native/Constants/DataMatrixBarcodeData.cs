@@ -31,53 +31,53 @@ internal class DataMatrixBarcodeData : ReportElement {
 		while(element.WithinTag) {
 			switch(element.AttributeName) {
 				case 2660 /*ID*/: {
-					id = element.bhao();
+					id = element.ReadString();
 					break;   
 				}
 				case 565869349 /*ANGLE*/: {
-					angle = element.bhac();
+					angle = element.ReadFloat();
 					break;
 				}
 				case 680958428 /*HEIGHT*/: {
-					height = Length2.FromSingle(element.bhac());
+					height = Length2.FromSingle(element.ReadFloat());
 					break;   
 				}
 				case 933645608 /*WIDTH*/: {
-					width = Length2.FromSingle(element.bhac());
+					width = Length2.FromSingle(element.ReadFloat());
 					break;   
 				}
 				case 56 /*X*/: {
-					x = Length2.FromSingle(element.bhac());
+					x = Length2.FromSingle(element.ReadFloat());
 					break;   
 				}
 				case 57 /*Y*/: {
-					y = Length2.FromSingle(element.bhac());
+					y = Length2.FromSingle(element.ReadFloat());
 					break;   
 				}
 				case 914804069 /*BARCODEVALUEREF*/: {
-					barcodeValue = element.bhan();
+					barcodeValue = element.ReadSegmentParser();
 					break;   
 				}
 				// Text that float.TryParse rejects is ignored and leaves xDimension null, so the
 				// layout still loads.
 				case 383516811 /*XDIMENSION*/: {
 					float f;
-					bool success = float.TryParse(element.bhao(), out f);
+					bool success = float.TryParse(element.ReadString(), out f);
 					if(success) {
 						xDimension = f;  
 					}
 					break;   
 				}
 				case 579201821 /*BARCOLOR*/: {
-					barColor = element.bgzp();
+					barColor = element.ReadColor();
 					break;   
 				}
 				case 565352942 /*ALIGN*/: {
-					align = element.bgzv();
+					align = element.ReadHorizontalAlign();
 					break;   
 				}
 				case 906414665 /*VALIGN*/: {
-					vAlign = element.bhaa();
+					vAlign = element.ReadVerticalAlign();
 					break;   
 				}
 				default: {
@@ -89,8 +89,8 @@ internal class DataMatrixBarcodeData : ReportElement {
 		if(!element.TagClosed) {
 			// Two bgzl calls, the same pair a container makes around its child list, with no
 			// children read between them.
-			element.bgzl();
-			element.bgzl();
+			element.CloseTag();
+			element.CloseTag();
 		}
 	}
 	

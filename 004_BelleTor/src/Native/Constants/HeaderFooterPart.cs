@@ -26,15 +26,15 @@ internal class HeaderFooterPart : ReportPartBase {
 		while(element.WithinTag) {
 			switch(element.AttributeName) {
 				case 555057575 /*AUTOSPLIT*/: {
-					autoSplit = element.bhag();     
+					autoSplit = element.ReadBoolean();     
 					break;   
 				}
 				case 680958428 /*HEIGHT*/: {
-					height = Length2.FromSingle(element.bhac());
+					height = Length2.FromSingle(element.ReadFloat());
 					break;   
 				}
 				case 2660 /*ID*/: {
-					id = element.bhao();
+					id = element.ReadString();
 					break;   
 				}
 				default: {
@@ -45,7 +45,7 @@ internal class HeaderFooterPart : ReportPartBase {
 		// If the open tag has not yet been closed by the parsing code, read the child elements and close it here.
 		if(!element.TagClosed) {
 			ParseElements(element);
-			element.bgzl();
+			element.CloseTag();
 		}
 	}
 	
@@ -56,7 +56,7 @@ internal class HeaderFooterPart : ReportPartBase {
 
 		int terminator = elementParser.TagName;
 		//end processing of open tag
-		elementParser.bgzl();
+		elementParser.CloseTag();
 		while(elementParser.TagName != terminator) {
 			switch(elementParser.TagName) {
 				case 225352954 /*RECTANGLE*/: { 
@@ -155,7 +155,7 @@ internal class HeaderFooterPart : ReportPartBase {
 					throw new FormulaException("Invalid layout element.");
 				}
 			}
-			elementParser.bgzl();
+			elementParser.CloseTag();
 		}
 		elementParser.AllowPageAggregateFunctions = true;
 	}

@@ -24,15 +24,15 @@ internal class HeaderFooterSection : ReportPartBase {
 		while(element.WithinTag) {
 			switch(element.AttributeName) {
 				case 555057575 /*AUTOSPLIT*/: {
-					autoSplit = element.bhag();     
+					autoSplit = element.ReadBoolean();     
 					break;   
 				}
 				case 680958428 /*HEIGHT*/: {
-					height = Length2.FromSingle(element.bhac());
+					height = Length2.FromSingle(element.ReadFloat());
 					break;   
 				}
 				case 2660 /*ID*/: {
-					id = element.bhao();
+					id = element.ReadString();
 					break;   
 				}
 				default: {
@@ -43,7 +43,7 @@ internal class HeaderFooterSection : ReportPartBase {
 		// If the open tag has not yet been closed by the parsing code, read the child elements and close it here.
 		if(!element.TagClosed) {
 			ParseElements(element);
-			element.bgzl();
+			element.CloseTag();
 		}
    }
    
@@ -79,7 +79,7 @@ internal class HeaderFooterSection : ReportPartBase {
 		elements = new ElementList2();
 		int terminator = elementParser.TagName;
 		//end processing of open tag
-		elementParser.bgzl();
+		elementParser.CloseTag();
 		// bgzl follows every child before the tag name is compared again with the terminator.
 		while(elementParser.TagName != terminator) {
 			switch(elementParser.TagName) {
@@ -169,7 +169,7 @@ internal class HeaderFooterSection : ReportPartBase {
 					throw new FormulaException("Invalid layout element.");
 				}
 			}
-			elementParser.bgzl();
+			elementParser.CloseTag();
 		}
 		elementParser.AllowPageAggregateFunctions = true;
 	}

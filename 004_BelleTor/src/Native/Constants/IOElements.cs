@@ -53,19 +53,19 @@ namespace Native.Constants
                         this.id = parser.ReadString();
                         break;
                     case 565352942: // textAlign
-                        this.textAlign = parser.ReadHorizontalAlign();
+                        this.textAlign = parser.ReadTextAlignment();
                         break;
                     case 72417669: // autoLeading
-                        this.autoLeading = parser.ReadBool();
+                        this.autoLeading = parser.ReadBoolean();
                         break;
                     case 858022136: // cleanParagraphbreaks
-                        this.cleanParagraphbreaks = parser.ReadBool();
+                        this.cleanParagraphbreaks = parser.ReadBoolean();
                         break;
                     case 23405387: // expandable
-                        this.expandable = parser.ReadBool();
+                        this.expandable = parser.ReadBoolean();
                         break;
                     case 121954641: // splittable
-                        this.splittable = parser.ReadBool();
+                        this.splittable = parser.ReadBoolean();
                         break;
                     case 10156980: // font
                         this.font = parser.ReadFont();
@@ -86,7 +86,7 @@ namespace Native.Constants
                         this.textColor = parser.ReadColor();
                         break;
                     case 889770711: // underline
-                        this.underline = parser.ReadBool();
+                        this.underline = parser.ReadBoolean();
                         break;
                     case 906414665:  // vAlign
                         this.vAlign = parser.ReadVerticalAlign();
@@ -107,7 +107,7 @@ namespace Native.Constants
                         this.y = Length2.FromSingle(parser.ReadFloat());
                         break;
                     case 639284070: //RightToLeft
-                        this.rightToLeft = parser.ReadBool();
+                        this.rightToLeft = parser.ReadBoolean();
                         break;
                     // Any attribute code not listed here rejects the whole element. A new
                     // attribute therefore needs its own case, or layouts that use it fail to load.
@@ -120,7 +120,7 @@ namespace Native.Constants
             // steps into the element's content.
             if (!parser.TagClosed)
             {
-                parser.ReadElementStart();
+                parser.CloseTag();
 
                 // The only child this element keeps is text. When no text child is present, Text
                 // stays null.
@@ -129,11 +129,11 @@ namespace Native.Constants
                     this.text = parser.ReadText();
                     // After the text is read, this read consumes the text element's closing tag.
                     // It must come before the recordArea's own closing tag is read below.
-                    parser.ReadElementStart(); // <text>
+                    parser.CloseTag(); // <text>
                 }
 
                 // This consumes the closing tag of this element so the caller resumes after it.
-                parser.ReadElementStart(); // </TextArea>
+                parser.CloseTag(); // </TextArea>
             }
         }
 
@@ -296,7 +296,7 @@ namespace Native.Constants
         /// DataFormat stays null when the attribute is absent.
         /// </summary>
         private string dataFormat;
-        private global::DataBinding.DataBinding2 dataName;
+        private global::DataBinding.VariableReference dataName;
         private bool rightToLeft = false;
 
 
@@ -310,19 +310,19 @@ namespace Native.Constants
                         this.id = parser.ReadString();
                         break;
                     case 565352942: // textAlign
-                        this.textAlign = parser.ReadHorizontalAlign();
+                        this.textAlign = parser.ReadTextAlignment();
                         break;
                     case 72417669: // autoLeading
-                        this.autoLeading = parser.ReadBool();
+                        this.autoLeading = parser.ReadBoolean();
                         break;
                     case 858022136: // cleanParagraphbreaks
-                        this.cleanParagraphbreaks = parser.ReadBool();
+                        this.cleanParagraphbreaks = parser.ReadBoolean();
                         break;
                     case 10156980: // font
                         this.font = parser.ReadFont();
                         break;
                     case 23405387: // expandable
-                        this.expandable = parser.ReadBool();
+                        this.expandable = parser.ReadBoolean();
                         break;
                     case 649884598: // fontSize
                         this.fontSize = parser.ReadFloat();
@@ -337,13 +337,13 @@ namespace Native.Constants
                         this.paragraphSpacing = parser.ReadFloat();
                         break;
                     case 121954641: // splittable
-                        this.splittable = parser.ReadBool();
+                        this.splittable = parser.ReadBoolean();
                         break;
                     case 875120369: // textColor
                         this.textColor = parser.ReadColor();
                         break;
                     case 889770711: // underline
-                        this.underline = parser.ReadBool();
+                        this.underline = parser.ReadBoolean();
                         break;
                     case 906414665:  // vAlign
                         this.vAlign = parser.ReadVerticalAlign();
@@ -372,10 +372,10 @@ namespace Native.Constants
                     // The field name is parsed into a binding object when the element is read, not
                     // when it is rendered.
                     case 612717355: // dataName
-                        this.dataName = parser.ReadFieldName();
+                        this.dataName = parser.ReadDataDefinition();
                         break;
                     case 639284070: //RightToLeft
-                        this.rightToLeft = parser.ReadBool();
+                        this.rightToLeft = parser.ReadBoolean();
                         break;
                     default:
                         throw new FormulaException("A recordBox element contains an invalid attribute.");
@@ -386,8 +386,8 @@ namespace Native.Constants
             // the reader.
             if (!parser.TagClosed)
             {
-                parser.ReadElementStart();
-                parser.ReadElementStart();
+                parser.CloseTag();
+                parser.CloseTag();
             }
         }
 
@@ -429,7 +429,7 @@ namespace Native.Constants
             { return cleanParagraphbreaks;}
         }
 
-        internal global::DataBinding.DataBinding2 DataName
+        internal global::DataBinding.VariableReference DataName
         {
             get 
             { return dataName;}
@@ -572,7 +572,7 @@ namespace Native.Constants
                         this.borderColor = parser.ReadColor();
                         break;
                     case 284190572: // borderStyle
-                        this.borderStyle = parser.ReadBorderStyle();
+                        this.borderStyle = parser.ReadDashStyle();
                         break;
                     case 283226169: // borderWidth
                         this.borderWidth = parser.ReadFloat();
@@ -610,8 +610,8 @@ namespace Native.Constants
             // reader is advanced twice.
             if (!parser.TagClosed)
             {
-                parser.ReadElementStart();
-                parser.ReadElementStart();
+                parser.CloseTag();
+                parser.CloseTag();
             }
         }
 
@@ -791,8 +791,8 @@ namespace Native.Constants
             // The reader is advanced twice past a non-self-closed tag. No content is stored.
             if (!parser.TagClosed)
             {
-                parser.ReadElementStart();
-                parser.ReadElementStart();
+                parser.CloseTag();
+                parser.CloseTag();
             }
         }
 
@@ -840,7 +840,7 @@ namespace Native.Constants
         /// SymbolType is the enum's default value when the attribute is absent.
         /// </summary>
         private IOLayoutEngine.CheckMarkStyle symbolType;
-        private global::Layout.PageBreaks.VisibilityExpression scripting;
+        private global::Layout.PageBreaks.ExpressionEvaluator scripting;
 
         internal SymbolElement2(DlexReader parser)
         {
@@ -918,7 +918,7 @@ namespace Native.Constants
             { return symbolType; }
         }
 
-        internal global::Layout.PageBreaks.VisibilityExpression VisibilityCondition
+        internal global::Layout.PageBreaks.ExpressionEvaluator VisibilityCondition
         {
             get
             { return scripting; }

@@ -19,10 +19,10 @@ namespace Native.Constants
 				switch (reader.AttributeName)
 				{
 					case 57:
-						this.y = Length2.FromSingle(reader.bhac());
+						this.y = Length2.FromSingle(reader.ReadFloat());
 						break;
 					case 2660:
-						this.id = reader.bhao();
+						this.id = reader.ReadString();
 						break;
 					default:
 						throw new FormulaException("A pageBreak element contains an invalid attribute.");
@@ -33,12 +33,12 @@ namespace Native.Constants
 			// twice before the next element is read.
 			if (! reader.TagClosed)
 			{
-				reader.bgzl();
-				reader.bgzl();
+				reader.CloseTag();
+				reader.CloseTag();
 			}
 		}
 
-		internal override BelleTor.LayoutEngine.ReportElement __nbba0cdec1c8941c452f045c9(ILayoutItem layoutItem)
+		internal override BelleTor.LayoutEngine.ReportElement CreateLayoutElement(ILayoutItem layoutItem)
 		{
 			return new BelleTor.LayoutEngine.LayoutElements.PageBreakElement(layoutItem, this);
 		}

@@ -37,52 +37,52 @@ namespace Native.Constants
 				switch (reader.AttributeName)
 				{
 					case 2660:
-						this.id = reader.bhao();
+						this.id = reader.ReadString();
 						break;
 					case 565352942:
-						this.align = reader.bgzu();
+						this.align = reader.ReadTextAlignment();
 						break;
 					case 10156980:
-						this.font = reader.bgzx();
+						this.font = reader.ReadFont();
 						break;
 					case 649884598:
-						this.fontSize = reader.bhac();
+						this.fontSize = reader.ReadFloat();
 						break;
 					case 371015739:
-						this.pageOffset = reader.bhad();
+						this.pageOffset = reader.ReadInt();
 						break;
 					case 969890607:
-						this.pageTotalOffset = reader.bhad();
+						this.pageTotalOffset = reader.ReadInt();
 						break;
 					case 13786676:
-						this.text = reader.bhao();
+						this.text = reader.ReadString();
 						break;
 					case 875120369:
-						this.textColor = reader.bgzp();
+						this.textColor = reader.ReadColor();
 						break;
 					case 889770711:
-						this.underline = reader.bhag();
+						this.underline = reader.ReadBoolean();
 						break;
 					case 906414665:
-						this.vAlign = reader.bhaa();
+						this.vAlign = reader.ReadVerticalAlign();
 						break;
 					case 565869349:
-						this.angle = reader.bhac();
+						this.angle = reader.ReadFloat();
 						break;
 					case 680958428:
-						this.height = Length2.FromSingle(reader.bhac());
+						this.height = Length2.FromSingle(reader.ReadFloat());
 						break;
 					case 933645608:
-						this.width = Length2.FromSingle(reader.bhac());
+						this.width = Length2.FromSingle(reader.ReadFloat());
 						break;
 					case 56:
-						this.x = Length2.FromSingle(reader.bhac());
+						this.x = Length2.FromSingle(reader.ReadFloat());
 						break;
 					case 57:
-						this.y = Length2.FromSingle(reader.bhac());
+						this.y = Length2.FromSingle(reader.ReadFloat());
 						break;
 					case 639284070:
-						this.rightToLeft = reader.bhag();
+						this.rightToLeft = reader.ReadBoolean();
 						break;
 					default:
 						throw new FormulaException("A pageNumberingLabel element contains an invalid attribute.");
@@ -93,8 +93,8 @@ namespace Native.Constants
 			// the next element.
 			if (! reader.TagClosed)
 			{
-				reader.bgzl();
-				reader.bgzl();
+				reader.CloseTag();
+				reader.CloseTag();
 			}
 		}
 
@@ -102,7 +102,7 @@ namespace Native.Constants
 		/// Called when the report is built. The layout object gets this element and reads its
 		/// settings through the getters below.
 		/// </summary>
-		internal override BelleTor.LayoutEngine.ReportElement __nbba0cdec1c8941c452f045c9(ILayoutItem layoutItem)
+		internal override BelleTor.LayoutEngine.ReportElement CreateLayoutElement(ILayoutItem layoutItem)
 		{
 			return new BelleTor.LayoutEngine.LayoutElements.PageNumberingLayout(layoutItem, this);
 		}

@@ -22,19 +22,19 @@ namespace Native.Constants
 				switch (reader.AttributeName)
 				{
 					case 680958428:
-						this.height = Length2.FromSingle(reader.bhac());
+						this.height = Length2.FromSingle(reader.ReadFloat());
 						break;
 					case 933645608:
-						this.width = Length2.FromSingle(reader.bhac());
+						this.width = Length2.FromSingle(reader.ReadFloat());
 						break;
 					case 56:
-						this.x = Length2.FromSingle(reader.bhac());
+						this.x = Length2.FromSingle(reader.ReadFloat());
 						break;
 					case 57:
-						this.y = Length2.FromSingle(reader.bhac());
+						this.y = Length2.FromSingle(reader.ReadFloat());
 						break;
 					case 2660:
-						this.id = reader.bhao();
+						this.id = reader.ReadString();
 						break;
 					default:
 						throw new FormulaException("A placeHolder element contains an invalid attribute.");
@@ -45,12 +45,12 @@ namespace Native.Constants
 			// the next element.
 			if (! reader.TagClosed)
 			{
-				reader.bgzl();
-				reader.bgzl();
+				reader.CloseTag();
+				reader.CloseTag();
 			}
 		}
 
-		internal override BelleTor.LayoutEngine.ReportElement __nbba0cdec1c8941c452f045c9(ILayoutItem layoutItem)
+		internal override BelleTor.LayoutEngine.ReportElement CreateLayoutElement(ILayoutItem layoutItem)
 		{
 			return new BelleTor.LayoutEngine.LayoutElements.PlaceHolderLayout(layoutItem, this);
 		}

@@ -34,31 +34,31 @@ namespace Native.Constants
 				switch (reader.AttributeName)
 				{
 					case 680958428:
-						this.height = Length2.FromSingle(reader.bhac());
+						this.height = Length2.FromSingle(reader.ReadFloat());
 						break;
 					case 933645608:
-						this.width = Length2.FromSingle(reader.bhac());
+						this.width = Length2.FromSingle(reader.ReadFloat());
 						break;
 					case 56:
-						this.x = Length2.FromSingle(reader.bhac());
+						this.x = Length2.FromSingle(reader.ReadFloat());
 						break;
 					case 57:
-						this.y = Length2.FromSingle(reader.bhac());
+						this.y = Length2.FromSingle(reader.ReadFloat());
 						break;
 					case 2660:
-						this.id = reader.bhao();
+						this.id = reader.ReadString();
 						break;
 					case 565869349:
-						this.angle = reader.bhac();
+						this.angle = reader.ReadFloat();
 						break;
 					case 914804069:
-						this.barcodeValue = reader.bhan();
+						this.barcodeValue = reader.ReadSegmentParser();
 						break;
 					case 383516811:
 						// float.TryParse uses the current culture. Text that does not parse is
 						// ignored silently, leaving XDimension null or at an earlier value.
 						float xDimensionValue;
-						string xDimensionText = reader.bhao();
+						string xDimensionText = reader.ReadString();
 
 						if (float.TryParse(xDimensionText, out xDimensionValue))
 						{
@@ -66,13 +66,13 @@ namespace Native.Constants
 						}
 						break;
 					case 579201821:
-						this.barColor = reader.bgzp();
+						this.barColor = reader.ReadColor();
 						break;
 					case 565352942:
-						this.align = reader.bgzv();
+						this.align = reader.ReadHorizontalAlign();
 						break;
 					case 906414665:
-						this.vAlign = reader.bhaa();
+						this.vAlign = reader.ReadVerticalAlign();
 						break;
 					case 915875591:
 						// The text must match a QrVersion member name, and the match is
@@ -80,7 +80,7 @@ namespace Native.Constants
 						// unlike the x dimension above.
 						QrVersion parsedVersion;
 
-						if (! Enum.TryParse(reader.bhao(), out parsedVersion))
+						if (! Enum.TryParse(reader.ReadString(), out parsedVersion))
 							throw new FormulaException("Invalid or unsupported qrCodeVersion type specified.");
 						this.version = parsedVersion;
 						break;
@@ -92,12 +92,12 @@ namespace Native.Constants
 			// the next element.
 			if (! reader.TagClosed)
 			{
-				reader.bgzl();
-				reader.bgzl();
+				reader.CloseTag();
+				reader.CloseTag();
 			}
 		}
 
-		internal override BelleTor.LayoutEngine.ReportElement __nbba0cdec1c8941c452f045c9(ILayoutItem layoutItem)
+		internal override BelleTor.LayoutEngine.ReportElement CreateLayoutElement(ILayoutItem layoutItem)
 		{
 			return new BelleTor.LayoutEngine.LayoutElements.QrCodeLayoutElement(layoutItem, this);
 		}

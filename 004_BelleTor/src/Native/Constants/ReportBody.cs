@@ -33,8 +33,8 @@ internal class ReportBody {
 					pageLayout.bhgv(layout);
 					Add(pageLayout);
 					//end processing of open tag
-					layout.bgzl();
-					layout.bgzl();
+					layout.CloseTag();
+					layout.CloseTag();
 					break;
 				}
 			}

@@ -46,7 +46,7 @@ namespace BelleTor.LayoutEngine.Data
 					return null;
 				}
 
-				return this.assistant.GetVal( dataName, this.enumerator.Current );
+				return this.assistant.GetValue( dataName, this.enumerator.Current );
 			}
 		}
 
@@ -57,7 +57,7 @@ namespace BelleTor.LayoutEngine.Data
 				return false;
 			}
 
-			return this.assistant.Contains( dataName, enumerator.Current );
+			return this.assistant.HasValue( dataName, enumerator.Current );
 		}
 
 		public override bool HasData
@@ -81,7 +81,7 @@ namespace BelleTor.LayoutEngine.Data
 			if ( this.Query.HasAggregateFunctions )
 			{
 				// aggregate context
-				this.Query.AggregateFunctions.Update( context );
+				this.Query.AggregateFunctions.UpdateValues( context );
 			}
 
 			Type type1;

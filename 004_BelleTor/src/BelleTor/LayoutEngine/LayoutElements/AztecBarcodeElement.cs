@@ -21,7 +21,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
         private Length2 x;
         private Length2 y;
         private AztecBarcodeData aztecData;
-        private LayoutScope layoutScope;
+        private ILayoutItem layoutScope;
         private BarcodeLayingOutHandler layingOut;		
         private AztecBarcodeLaidOutHandler laidOut;
         private BarcodeValueSettingHandler valueSetting;
@@ -155,7 +155,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
         /// Aggregate functions are registered with the layout part before scope checks, so they are
         /// collected even if this element is never arranged.
         /// </summary>
-        internal AztecBarcodeElement(LayoutScope scope, AztecBarcodeData aztec)
+        internal AztecBarcodeElement(ILayoutItem scope, AztecBarcodeData aztec)
         {
             angle = aztec.Angle;
             x = aztec.X;
@@ -228,7 +228,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
                 {
                     if (barcodeValue.Segments[i].IsAggregateFunctionPresent)
                     {
-                        ((ColumnWrapper) ((object) barcodeValue.Segments[i])).Variable.RegisterAggregate(context, cursor, element);
+                        ((ColumnWrapper) ((object) barcodeValue.Segments[i])).Variable.StoreValue(context, cursor, element);
                     }
                 }
                 SegmentValues values = new SegmentValues(barcodeValue.Segments.Count);

@@ -33,7 +33,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 		
 		private BarcodeElementInfo barcodeInfo;
 		
-		private LayoutScope scope;
+		private ILayoutItem scope;
 		
 		/// <summary>
 		/// The relationship id starts at the smallest short value until the layout assigns one.
@@ -48,7 +48,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 		
 		public event BarcodeValueSetHandler ValueSet;
 		
-		internal BarcodeLayoutElement(LayoutScope scope, BarcodeElementInfo barcode)
+		internal BarcodeLayoutElement(ILayoutItem scope, BarcodeElementInfo barcode)
 			: 
 				base()
 		{
@@ -135,7 +135,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 				{
 					if ((value.Segments[i].IsAggregateFunctionPresent))
 					{
-						((ColumnWrapper)(value.Segments[i])).Variable.Evaluate(context, cursor, element);
+						((ColumnWrapper)(value.Segments[i])).Variable.StoreValue(context, cursor, element);
 					}
 				}
 				
@@ -282,28 +282,28 @@ namespace BelleTor.LayoutEngine.LayoutElements
 		/// Only the supplement symbologies are handled here, and every other type passes through
 		/// unchanged. If a template has no supplement value, the placeholder supplement given at
 		/// construction stays in place. Each cast matches the type that CreateBarcode builds for
-		/// the same BarcodeType.
+		/// the same BarcodeSymbology.
 		/// </summary>
 		private void SetSupplementValue(LayoutContext context, BarcodeElement2 element)
 		{
 			BarCodeElement barcode = element.Barcode;
-			switch (this.barcodeInfo.BarcodeType)
+			switch (this.barcodeInfo.BarcodeSymbology)
 			{
-				case BarcodeType.EAN13Supplement2:
+				case BarcodeSymbology.EAN13Supplement2:
 					if (this.barcodeInfo.SupplementValue != null)
 					{
 						((Ean13Sup2Barcode)(barcode)).SupplementalValue = this.RenderSupplementValue(this.barcodeInfo.SupplementValue, context, element);
 					}
 					break;
 
-				case BarcodeType.EAN13Supplement5:
+				case BarcodeSymbology.EAN13Supplement5:
 					if (this.barcodeInfo.SupplementValue != null)
 					{
 						((Ean13Sup5Barcode)(barcode)).SupplementalValue = this.RenderSupplementValue(this.barcodeInfo.SupplementValue, context, element);
 					}
 
 					break;
-				case BarcodeType.EAN8Supplement2:
+				case BarcodeSymbology.EAN8Supplement2:
 					if (this.barcodeInfo.SupplementValue != null)
 					{
 						((Ean8Sup2Barcode)(barcode)).SupplementalValue = this.RenderSupplementValue(this.barcodeInfo.SupplementValue, context, element);
@@ -311,7 +311,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 
 					break;
 
-				case BarcodeType.EAN8Supplement5:
+				case BarcodeSymbology.EAN8Supplement5:
 					if (this.barcodeInfo.SupplementValue != null)
 					{
 						((Ean8Sup5Barcode)(barcode)).SupplementalValue = this.RenderSupplementValue(this.barcodeInfo.SupplementValue, context, element);
@@ -319,7 +319,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 
 					break;
 
-				case BarcodeType.ISBNSupplement2:
+				case BarcodeSymbology.ISBNSupplement2:
 					if (this.barcodeInfo.SupplementValue != null)
 					{
 						((IsbnSup2Barcode)(barcode)).SupplementalValue = this.RenderSupplementValue(this.barcodeInfo.SupplementValue, context, element);
@@ -327,7 +327,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 
 					break;
 
-				case BarcodeType.ISBNSupplement5:
+				case BarcodeSymbology.ISBNSupplement5:
 					if (this.barcodeInfo.SupplementValue != null)
 					{
 						((IsbnSup5Barcode)(barcode)).SupplementalValue = this.RenderSupplementValue(this.barcodeInfo.SupplementValue, context, element);
@@ -335,7 +335,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 
 					break;
 
-				case BarcodeType.ISMNSupplement2:
+				case BarcodeSymbology.ISMNSupplement2:
 					if (this.barcodeInfo.SupplementValue != null)
 					{
 						((IsmnSup2Barcode)(barcode)).SupplementalValue = this.RenderSupplementValue(this.barcodeInfo.SupplementValue, context, element);
@@ -343,7 +343,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 
 					break;
 
-				case BarcodeType.ISMNSupplement5:
+				case BarcodeSymbology.ISMNSupplement5:
 					if (this.barcodeInfo.SupplementValue != null)
 					{
 						((IsmnSup5Barcode)(barcode)).SupplementalValue = this.RenderSupplementValue(this.barcodeInfo.SupplementValue, context, element);
@@ -351,7 +351,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 
 					break;
 
-				case BarcodeType.ISSNSupplement2:
+				case BarcodeSymbology.ISSNSupplement2:
 					if (this.barcodeInfo.SupplementValue != null)
 					{
 						((IssnSup2Barcode)(barcode)).SupplementalValue = this.RenderSupplementValue(this.barcodeInfo.SupplementValue, context, element);
@@ -359,32 +359,32 @@ namespace BelleTor.LayoutEngine.LayoutElements
 
 					break;
 
-				case BarcodeType.ISSNSupplement5:
+				case BarcodeSymbology.ISSNSupplement5:
 					if (this.barcodeInfo.SupplementValue != null)
 					{
 						((IssnSup5Barcode)(barcode)).SupplementalValue = this.RenderSupplementValue(this.barcodeInfo.SupplementValue, context, element);
 					}
 
 					break;
-				case BarcodeType.UPCVersionASupplement2:
+				case BarcodeSymbology.UPCVersionASupplement2:
 					if (this.barcodeInfo.SupplementValue != null)
 					{
 						((UpcVersionASup2Barcode)(barcode)).SupplementalValue = this.RenderSupplementValue(this.barcodeInfo.SupplementValue, context, element);
 					}
 					break;
-				case BarcodeType.UPCVersionASupplement5:
+				case BarcodeSymbology.UPCVersionASupplement5:
 					if (this.barcodeInfo.SupplementValue != null)
 					{
 						((UpcVersionASup5Barcode)(barcode)).SupplementalValue = this.RenderSupplementValue(this.barcodeInfo.SupplementValue, context, element);
 					}
 					break;
-				case BarcodeType.UPCVersionESupplement2:
+				case BarcodeSymbology.UPCVersionESupplement2:
 					if (this.barcodeInfo.SupplementValue != null)
 					{
 						((UpcVersionESup2Barcode)(barcode)).SupplementalValue = this.RenderSupplementValue(this.barcodeInfo.SupplementValue, context, element);
 					}
 					break;
-				case BarcodeType.UPCVersionESupplement5:
+				case BarcodeSymbology.UPCVersionESupplement5:
 					if (this.barcodeInfo.SupplementValue != null)
 					{
 						((UpcVersionESup5Barcode)(barcode)).SupplementalValue = this.RenderSupplementValue(this.barcodeInfo.SupplementValue, context, element);
@@ -394,16 +394,16 @@ namespace BelleTor.LayoutEngine.LayoutElements
 		}
 		
 		/// <summary>
-		/// Maps the template's BarcodeType to a BelleTor barcode, converting Length2 positions
+		/// Maps the template's BarcodeSymbology to a BelleTor barcode, converting Length2 positions
 		/// and sizes to float. The value is rendered from the current context. For aggregate values
 		/// this text is provisional and is replaced once totals are known.
 		/// </summary>
 		private BarCodeElement CreateBarcode(LayoutContext context)
 		{
 			string value = new string(this.barcodeValue.Render(context));
-			switch (this.barcodeInfo.BarcodeType)
+			switch (this.barcodeInfo.BarcodeSymbology)
 			{
-				case BarcodeType.AustraliaPost:
+				case BarcodeSymbology.AustraliaPost:
 					// For this type the height is set as a property after construction rather than
 					// passed to the constructor. The same holds for the other types that follow
 					// this pattern.
@@ -420,7 +420,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					australiaPost.TextColor = this.barcodeInfo.TextColor.GetColor(context);
 					return australiaPost;
 
-				case BarcodeType.Codabar:
+				case BarcodeSymbology.Codabar:
 					CodabarBarcode codabar = new CodabarBarcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))), ((float)(Length2.Convert(this.height))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -431,7 +431,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					codabar.TextColor = this.barcodeInfo.TextColor.GetColor(context);
 					return codabar;
 
-				case BarcodeType.Code128:
+				case BarcodeSymbology.Code128:
 					Code128Barcode code128 = new Code128Barcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))), ((float)(Length2.Convert(this.height))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -442,7 +442,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					code128.TextColor = this.barcodeInfo.TextColor.GetColor(context);
 					return code128;
 
-				case BarcodeType.Code2of5:
+				case BarcodeSymbology.Code2of5:
 					Code25Barcode code25 = new Code25Barcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))), ((float)(Length2.Convert(this.height))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -453,7 +453,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					code25.TextColor = this.barcodeInfo.TextColor.GetColor(context);
 					return code25;
 
-				case BarcodeType.Code3of9:
+				case BarcodeSymbology.Code3of9:
 					Code39Barcode code39 = new Code39Barcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))), ((float)(Length2.Convert(this.height))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -464,7 +464,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					code39.TextColor = this.barcodeInfo.TextColor.GetColor(context);
 					return code39;
 
-				case BarcodeType.Code11:
+				case BarcodeSymbology.Code11:
 					Code11Barcode code11 = new Code11Barcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))), ((float)(Length2.Convert(this.height))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -475,7 +475,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					code11.TextColor = this.barcodeInfo.TextColor.GetColor(context);
 					return code11;
 
-				case BarcodeType.Code93:
+				case BarcodeSymbology.Code93:
 					Code93Barcode code93 = new Code93Barcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))), ((float)(Length2.Convert(this.height))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -486,7 +486,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					code93.TextColor = this.barcodeInfo.TextColor.GetColor(context);
 					return code93;
 
-				case BarcodeType.DeutschePostIdentcode:
+				case BarcodeSymbology.DeutschePostIdentcode:
 					DeutschePostIdentcodeBarcode identcode = new DeutschePostIdentcodeBarcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))), ((float)(Length2.Convert(this.height))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -497,7 +497,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					identcode.TextColor = this.barcodeInfo.TextColor.GetColor(context);
 					return identcode;
 
-				case BarcodeType.DeutschePostLeitcode:
+				case BarcodeSymbology.DeutschePostLeitcode:
 					DeutschePostLeitcodeBarcode leitcode = new DeutschePostLeitcodeBarcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))), ((float)(Length2.Convert(this.height))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -508,7 +508,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					leitcode.TextColor = this.barcodeInfo.TextColor.GetColor(context);
 					return leitcode;
 
-				case BarcodeType.EAN13:
+				case BarcodeSymbology.EAN13:
 					// This branch sets no height, ShowText or TextColor. The EAN, ISBN, ISMN, ISSN
 					// and UPC branches below likewise set only some of these.
 					Ean13Barcode ean13 = new Ean13Barcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
@@ -519,7 +519,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					ean13.Color = this.barcodeInfo.BarColor.GetColor(context);
 					return ean13;
 
-				case BarcodeType.EAN13Supplement2:
+				case BarcodeSymbology.EAN13Supplement2:
 					Ean13Sup2Barcode ean13Sup2 = new Ean13Sup2Barcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -528,7 +528,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					ean13Sup2.Color = this.barcodeInfo.BarColor.GetColor(context);
 					return ean13Sup2;
 
-				case BarcodeType.EAN13Supplement5:
+				case BarcodeSymbology.EAN13Supplement5:
 					Ean13Sup5Barcode ean13Sup5 = new Ean13Sup5Barcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -537,7 +537,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					ean13Sup5.Color = this.barcodeInfo.BarColor.GetColor(context);
 					return ean13Sup5;
 
-				case BarcodeType.EAN14:
+				case BarcodeSymbology.EAN14:
 					Ean14Barcode ean14 = new Ean14Barcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))), ((float)(Length2.Convert(this.height))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -548,7 +548,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					ean14.TextColor = this.barcodeInfo.TextColor.GetColor(context);
 					return ean14;
 
-				case BarcodeType.EAN8:
+				case BarcodeSymbology.EAN8:
 					Ean8Barcode ean8 = new Ean8Barcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -557,7 +557,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					ean8.Color = this.barcodeInfo.BarColor.GetColor(context);
 					return ean8;
 
-				case BarcodeType.EAN8Supplement2:
+				case BarcodeSymbology.EAN8Supplement2:
 					Ean8Sup2Barcode ean8Sup2 = new Ean8Sup2Barcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -566,7 +566,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					ean8Sup2.Color = this.barcodeInfo.BarColor.GetColor(context);
 					return ean8Sup2;
 
-				case BarcodeType.EAN8Supplement5:
+				case BarcodeSymbology.EAN8Supplement5:
 					Ean8Sup5Barcode ean8Sup5 = new Ean8Sup5Barcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -575,7 +575,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					ean8Sup5.Color = this.barcodeInfo.BarColor.GetColor(context);
 					return ean8Sup5;
 
-				case BarcodeType.GS1Databar:
+				case BarcodeSymbology.GS1Databar:
 					GS1DataBarBarcode gs1DataBar = new GS1DataBarBarcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))), ((float)(Length2.Convert(this.height))), this.barcodeInfo.GS1DataBarType);
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -586,7 +586,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					gs1DataBar.TextColor = this.barcodeInfo.TextColor.GetColor(context);
 					return gs1DataBar;
 
-				case BarcodeType.IATA2of5:
+				case BarcodeSymbology.IATA2of5:
 					Iata25Barcode iata25 = new Iata25Barcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))), ((float)(Length2.Convert(this.height))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -597,7 +597,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					iata25.TextColor = this.barcodeInfo.TextColor.GetColor(context);
 					return iata25;
 
-				case BarcodeType.IntelligentMailBarcode:
+				case BarcodeSymbology.IntelligentMailBarcode:
 					IntelligentMailBarcode intelligentMail = new IntelligentMailBarcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
 					intelligentMail.Height = ((float)(Length2.Convert(this.height)));
 					if ((this.barcodeInfo.XDimension.HasValue))
@@ -609,7 +609,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					intelligentMail.TextColor = this.barcodeInfo.TextColor.GetColor(context);
 					return intelligentMail;
 
-				case BarcodeType.Interleaved2of5:
+				case BarcodeSymbology.Interleaved2of5:
 					Interleaved25Barcode interleaved25 = new Interleaved25Barcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))), ((float)(Length2.Convert(this.height))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -620,7 +620,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					interleaved25.TextColor = this.barcodeInfo.TextColor.GetColor(context);
 					return interleaved25;
 
-				case BarcodeType.ISBN:
+				case BarcodeSymbology.ISBN:
 					IsbnBarcode isbn = new IsbnBarcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -630,7 +630,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					isbn.ShowText = this.barcodeInfo.ShowText;
 					return isbn;
 
-				case BarcodeType.ISBNSupplement2:
+				case BarcodeSymbology.ISBNSupplement2:
 					// The supplement starts as a single space because these constructors require
 					// one. SetSupplementValue replaces it when the template supplies a supplement
 					// value.
@@ -643,7 +643,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					isbnSup2.ShowText = this.barcodeInfo.ShowText;
 					return isbnSup2;
 
-				case BarcodeType.ISBNSupplement5:
+				case BarcodeSymbology.ISBNSupplement5:
 					IsbnSup5Barcode isbnSup5 = new IsbnSup5Barcode(value, " ", ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -653,7 +653,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					isbnSup5.ShowText = this.barcodeInfo.ShowText;
 					return isbnSup5;
 
-				case BarcodeType.ISMN:
+				case BarcodeSymbology.ISMN:
 					IsmnBarcode ismn = new IsmnBarcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -663,7 +663,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					ismn.ShowText = this.barcodeInfo.ShowText;
 					return ismn;
 
-				case BarcodeType.ISMNSupplement2:
+				case BarcodeSymbology.ISMNSupplement2:
 					IsmnSup2Barcode ismnSup2 = new IsmnSup2Barcode(value, " ", ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -673,7 +673,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					ismnSup2.ShowText = this.barcodeInfo.ShowText;
 					return ismnSup2;
 
-				case BarcodeType.ISMNSupplement5:
+				case BarcodeSymbology.ISMNSupplement5:
 					IsmnSup5Barcode ismnSup5 = new IsmnSup5Barcode(value, " ", ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -683,7 +683,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					ismnSup5.ShowText = this.barcodeInfo.ShowText;
 					return ismnSup5;
 
-				case BarcodeType.ISSN:
+				case BarcodeSymbology.ISSN:
 					IssnBarcode issn = new IssnBarcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -693,7 +693,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					issn.ShowText = this.barcodeInfo.ShowText;
 					return issn;
 
-				case BarcodeType.ISSNSupplement2:
+				case BarcodeSymbology.ISSNSupplement2:
 					IssnSup2Barcode issnSup2 = new IssnSup2Barcode(value, " ", ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -702,7 +702,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					issnSup2.Color = this.barcodeInfo.BarColor.GetColor(context);
 					issnSup2.ShowText = this.barcodeInfo.ShowText;
 					return issnSup2;
-				case BarcodeType.ISSNSupplement5:
+				case BarcodeSymbology.ISSNSupplement5:
 					IssnSup5Barcode issnSup5 = new IssnSup5Barcode(value, " ", ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -712,7 +712,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					issnSup5.ShowText = this.barcodeInfo.ShowText;
 					return issnSup5;
 
-				case BarcodeType.ITF14:
+				case BarcodeSymbology.ITF14:
 					Itf14Barcode itf14 = new Itf14Barcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))), ((float)(Length2.Convert(this.height))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -723,7 +723,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					itf14.TextColor = this.barcodeInfo.TextColor.GetColor(context);
 					return itf14;
 
-				case BarcodeType.KIX:
+				case BarcodeSymbology.KIX:
 					KixBarcode kix = new KixBarcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
 					kix.Height = ((float)(Length2.Convert(this.height)));
 					if ((this.barcodeInfo.XDimension.HasValue))
@@ -735,7 +735,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					kix.TextColor = this.barcodeInfo.TextColor.GetColor(context);
 					return kix;
 
-				case BarcodeType.MSIBarcode:
+				case BarcodeSymbology.MSIBarcode:
 					MsiBarcode msi = new MsiBarcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))), ((float)(Length2.Convert(this.height))));
 					if ((this.barcodeInfo.XDimension.HasValue))
 					{
@@ -746,7 +746,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					msi.TextColor = this.barcodeInfo.TextColor.GetColor(context);
 					return msi;
 
-				case BarcodeType.Postnet:
+				case BarcodeSymbology.Postnet:
 					PostnetBarcode postnet = new PostnetBarcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
 					postnet.Height = ((float)(Length2.Convert(this.height)));
 					if ((this.barcodeInfo.XDimension.HasValue))
@@ -756,7 +756,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					postnet.Color = this.barcodeInfo.BarColor.GetColor(context);
 					return postnet;
 
-				case BarcodeType.RM4SCCBarcode:
+				case BarcodeSymbology.RM4SCCBarcode:
 					Rm4sccBarcode rm4scc = new Rm4sccBarcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
 					rm4scc.Height = ((float)(Length2.Convert(this.height)));
 					if ((this.barcodeInfo.XDimension.HasValue))
@@ -768,7 +768,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					rm4scc.TextColor = this.barcodeInfo.TextColor.GetColor(context);
 					return rm4scc;
 
-				case BarcodeType.SingaporePost:
+				case BarcodeSymbology.SingaporePost:
 					SingaporePostBarcode singaporePost = new SingaporePostBarcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
 					singaporePost.Height = ((float)(Length2.Convert(this.height)));
 					if ((this.barcodeInfo.XDimension.HasValue))
@@ -780,7 +780,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					singaporePost.TextColor = this.barcodeInfo.TextColor.GetColor(context);
 					return singaporePost;
 
-				case BarcodeType.StackedGS1Databar:
+				case BarcodeSymbology.StackedGS1Databar:
 					SingaporePostBarcode stackedGs1DataBar = new SingaporePostBarcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
 					stackedGs1DataBar.Height = ((float)(Length2.Convert(this.height)));
 					if ((this.barcodeInfo.XDimension.HasValue))
@@ -791,7 +791,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					stackedGs1DataBar.ShowText = this.barcodeInfo.ShowText;
 					stackedGs1DataBar.TextColor = this.barcodeInfo.TextColor.GetColor(context);
 					return stackedGs1DataBar;
-				case BarcodeType.UPCVersionA:
+				case BarcodeSymbology.UPCVersionA:
 					UpcVersionABarcode upcA = new UpcVersionABarcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
 					upcA.Height = ((float)(Length2.Convert(this.height)));
 					if ((this.barcodeInfo.XDimension.HasValue))
@@ -800,7 +800,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					}
 					upcA.Color = this.barcodeInfo.BarColor.GetColor(context);
 					return upcA;
-				case BarcodeType.UPCVersionASupplement2:
+				case BarcodeSymbology.UPCVersionASupplement2:
 					UpcVersionASup2Barcode upcASup2 = new UpcVersionASup2Barcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
 					upcASup2.Height = ((float)(Length2.Convert(this.height)));
 					if ((this.barcodeInfo.XDimension.HasValue))
@@ -809,7 +809,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					}
 					upcASup2.Color = this.barcodeInfo.BarColor.GetColor(context);
 					return upcASup2;
-				case BarcodeType.UPCVersionASupplement5:
+				case BarcodeSymbology.UPCVersionASupplement5:
 					UpcVersionASup5Barcode upcASup5 = new UpcVersionASup5Barcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
 					upcASup5.Height = ((float)(Length2.Convert(this.height)));
 					if ((this.barcodeInfo.XDimension.HasValue))
@@ -818,7 +818,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					}
 					upcASup5.Color = this.barcodeInfo.BarColor.GetColor(context);
 					return upcASup5;
-				case BarcodeType.UPCVersionE:
+				case BarcodeSymbology.UPCVersionE:
 					UpcVersionEBarcode upcE = new UpcVersionEBarcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
 					upcE.Height = ((float)(Length2.Convert(this.height)));
 					if ((this.barcodeInfo.XDimension.HasValue))
@@ -827,7 +827,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					}
 					upcE.Color = this.barcodeInfo.BarColor.GetColor(context);
 					return upcE;
-				case BarcodeType.UPCVersionESupplement2:
+				case BarcodeSymbology.UPCVersionESupplement2:
 					UpcVersionESup2Barcode upcESup2 = new UpcVersionESup2Barcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
 					upcESup2.Height = ((float)(Length2.Convert(this.height)));
 					if ((this.barcodeInfo.XDimension.HasValue))
@@ -836,7 +836,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					}
 					upcESup2.Color = this.barcodeInfo.BarColor.GetColor(context);
 					return upcESup2;
-				case BarcodeType.UPCVersionESupplement5:
+				case BarcodeSymbology.UPCVersionESupplement5:
 					UpcVersionESup5Barcode upcESup5 = new UpcVersionESup5Barcode(value, ((float)(Length2.Convert(this.x))), ((float)(Length2.Convert(this.y))));
 					upcESup5.Height = ((float)(Length2.Convert(this.height)));
 					if ((this.barcodeInfo.XDimension.HasValue))
@@ -846,9 +846,9 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					upcESup5.Color = this.barcodeInfo.BarColor.GetColor(context);
 					return upcESup5;
 				default:
-					// Any BarcodeType without a branch stops layout with a LayoutException that
+					// Any BarcodeSymbology without a branch stops layout with a LayoutException that
 					// names the type.
-					throw new LayoutException((("Barcode type " + this.barcodeInfo.BarcodeType.ToString()) + " not supported."));
+					throw new LayoutException((("Barcode type " + this.barcodeInfo.BarcodeSymbology.ToString()) + " not supported."));
 			}
 		}
 		

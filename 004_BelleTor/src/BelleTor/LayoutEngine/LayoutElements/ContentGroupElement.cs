@@ -20,7 +20,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
         private bool hasRelationships;
         private short relationshipId=short.MinValue;
 
-		internal ContentGroupElement(LayoutScope scope, ContentGroupData contentGroup)
+		internal ContentGroupElement(ILayoutItem scope, ContentGroupData contentGroup)
 		{
             x = contentGroup.X;
             y = contentGroup.Y;

@@ -26,7 +26,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
         /// to elements still holding this value.
         /// </summary>
         private short relationshipId=short.MinValue;
-        private LayoutScope layoutScope;
+        private ILayoutItem layoutScope;
         private BarcodeLayingOutHandler layingOut;		
         private DataMatrixLaidOutHandler laidOut;
         private BarcodeValueSettingHandler valueSetting;
@@ -155,7 +155,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
         /// Aggregate functions are registered with the layout part before scope checks, so they are
         /// collected even if this element is never arranged.
         /// </summary>
-        internal DataMatrixElement(LayoutScope scope, DataMatrixBarcodeData dataMatrix)
+        internal DataMatrixElement(ILayoutItem scope, DataMatrixBarcodeData dataMatrix)
         {
             angle = dataMatrix.Angle;
             x = dataMatrix.X;
@@ -228,7 +228,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
                 {
                     if (barcodeValue.Segments[i].IsAggregateFunctionPresent)
                     {
-                        ((ColumnWrapper) ((object) barcodeValue.Segments[i])).Variable.RegisterAggregate(context, cursor, element);
+                        ((ColumnWrapper) ((object) barcodeValue.Segments[i])).Variable.StoreValue(context, cursor, element);
                     }
                 }
                 SegmentValues values = new SegmentValues(barcodeValue.Segments.Count);

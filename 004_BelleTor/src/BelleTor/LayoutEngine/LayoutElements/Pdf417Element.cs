@@ -144,7 +144,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					// Only segments that hold an aggregate function register a field, and such
 					// segments are cast to ColumnWrapper.
 					if (barcodeValue.Segments[i].IsAggregateFunctionPresent)
-						((App.Pagination.ColumnWrapper)barcodeValue.Segments[i]).Variable.RegisterAggregateField(
+						((App.Pagination.ColumnWrapper)barcodeValue.Segments[i]).Variable.StoreValue(
 							layoutWriter,
 							aggregateFieldContainer,
 							fedBarcode

@@ -107,7 +107,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 				{
 					if (value.Segments[i].IsAggregateFunctionPresent)
 					{
-						((App.Pagination.ColumnWrapper)value.Segments[i]).Variable.TrackAggregate(layoutContext, cursor, qrCodeElement);
+						((App.Pagination.ColumnWrapper)value.Segments[i]).Variable.StoreValue(layoutContext, cursor, qrCodeElement);
 					}
 				}
 				values = new App.Pagination.SegmentValues(value.Segments.Count);

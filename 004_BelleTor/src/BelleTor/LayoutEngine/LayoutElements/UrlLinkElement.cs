@@ -130,7 +130,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					// Only segments that hold an aggregate function register a field, and such
 					// segments are cast to ColumnWrapper.
 					if (urlParser.Segments[i].IsAggregateFunctionPresent)
-						((App.Pagination.ColumnWrapper)urlParser.Segments[i]).Variable.RegisterAggregateField(
+						((App.Pagination.ColumnWrapper)urlParser.Segments[i]).Variable.StoreValue(
 							layoutWriter,
 							aggregateFieldContainer,
 							fedLink

@@ -15,10 +15,10 @@ namespace BelleTor.LayoutEngine.Data
 
 		/// <summary>
 		/// A name that is null, empty or unknown to this source is resolved by the document layout
-		/// instead. A null result gives null. A DataList is returned as is, other enumerables are
+		/// instead. A null result gives null. A RecordSet is returned as is, other enumerables are
 		/// wrapped, and a single object becomes a one-item list.
 		/// </summary>
-		internal virtual DataList GetDataList(String id, String dataName, LayoutContext context)
+		internal virtual RecordSet GetDataList(String id, String dataName, LayoutContext context)
 		{
 			Object data;
 
@@ -32,12 +32,12 @@ namespace BelleTor.LayoutEngine.Data
 				return null;
 			}
 
-			if (data is DataList) {
-				return (DataList)data;
+			if (data is RecordSet) {
+				return (RecordSet)data;
 			} else if (data is IEnumerable) {
-				return new DataEnumerable((IEnumerable)data);
+				return new EnumerableRecordSet((IEnumerable)data);
 			} else {
-				return new DataEnumerable(new Object[] {data});
+				return new EnumerableRecordSet(new Object[] {data});
 			}
 		}
 	}
