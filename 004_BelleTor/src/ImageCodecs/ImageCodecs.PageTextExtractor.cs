@@ -2,7 +2,7 @@ namespace ImageCodecs {
     using Graphics.BelleTor;
     using Core.BelleTor.Merger;
     using PdfMerging;
-    using en;
+    using FormMerging;
     using System;
     using System.Collections;
     using System.Collections.Generic;
@@ -148,10 +148,10 @@ namespace ImageCodecs {
                     }
                     if (fontResources[fontList[fontName]] != null)
                     {
-                        fontObject = ((FontResource)fontResources[fontList[fontName]]).FontObject;
+                        fontObject = ((FontDecoderBase)fontResources[fontList[fontName]]).FontObject;
                         ascent = fontObject.GetAscender(cfs);
                         descent = fontObject.GetDescender(cfs);
-                        txt = ((FontResource)fontResources[fontList[fontName]]).DecodeText(ch);
+                        txt = ((FontDecoderBase)fontResources[fontList[fontName]]).DecodeText(ch);
                         if (txt != null)
                         {
                             prevCharWidth = CharWidth;
@@ -447,8 +447,8 @@ namespace ImageCodecs {
             {
                 cfs = ch.FontSize;
             }
-            float ascent1 = ((FontResource)fontResources[fontList[fontName]]).FontObject.GetAscender(cfs);
-            float descent1 = ((FontResource)fontResources[fontList[fontName]]).FontObject.GetDescender(cfs);
+            float ascent1 = ((FontDecoderBase)fontResources[fontList[fontName]]).FontObject.GetAscender(cfs);
+            float descent1 = ((FontDecoderBase)fontResources[fontList[fontName]]).FontObject.GetDescender(cfs);
             float startCoordinate = Pos + (ascent1 * 0.25f);
           
             if (Pos == 0 || (int)Pos == (int)yPos)
@@ -503,24 +503,24 @@ namespace ImageCodecs {
                         switch (dict.Subtype)
                         {
                             case ProcessStateCode.TrueType:
-                                OtherFontObject tt = new OtherFontObject();
-                                tt.Load(imglink);
+                                TypeOneFontDecoder tt = new TypeOneFontDecoder();
+                                tt.ReadFontDictionary(imglink);
                                 fontResources.Add(fontkey, tt);
                                 break;
                             case ProcessStateCode.Type0:
                             case ProcessStateCode.Type1:
-                                SimpleFontObject mtype = new SimpleFontObject();
-                                mtype.Load(imglink);
+                                SimpleFontDecoder mtype = new SimpleFontDecoder();
+                                mtype.ReadFontDictionary(imglink);
                                 fontResources.Add(fontkey, mtype);
                                 break;
                             case ProcessStateCode.CIDFontType0:
-                                CidFontObject ttd = new CidFontObject();
-                                ttd.Load(imglink);
+                                SimpleFontDecoder ttd = new SimpleFontDecoder();
+                                ttd.ReadFontDictionary(imglink);
                                 fontResources.Add(fontkey, ttd);
                                 break;
                             case ProcessStateCode.CIDFontType2:
-                                TrueTypeFontObject tt2 = new TrueTypeFontObject();
-                                tt2.Load(imglink);
+                                SimpleFontDecoder tt2 = new SimpleFontDecoder();
+                                tt2.ReadFontDictionary(imglink);
                                 fontResources.Add(fontkey, tt2);
                                 break;
                         }
@@ -558,24 +558,24 @@ namespace ImageCodecs {
                         switch (dict.Subtype)
                         {
                             case ProcessStateCode.TrueType:
-                                OtherFontObject tt = new OtherFontObject();
-                                tt.Load(imglink);
+                                TypeOneFontDecoder tt = new TypeOneFontDecoder();
+                                tt.ReadFontDictionary(imglink);
                                 fontResources.Add(fontkey, tt);
                                 break;
                             case ProcessStateCode.Type0:
                             case ProcessStateCode.Type1:
-                                SimpleFontObject mtype = new SimpleFontObject();
-                                mtype.Load(imglink);
+                                SimpleFontDecoder mtype = new SimpleFontDecoder();
+                                mtype.ReadFontDictionary(imglink);
                                 fontResources.Add(fontkey, mtype);
                                 break;
                             case ProcessStateCode.CIDFontType0:
-                                CidFontObject ttd = new CidFontObject();
-                                ttd.Load(imglink);
+                                SimpleFontDecoder ttd = new SimpleFontDecoder();
+                                ttd.ReadFontDictionary(imglink);
                                 fontResources.Add(fontkey, ttd);
                                 break;
                             case ProcessStateCode.CIDFontType2:
-                                TrueTypeFontObject tt2 = new TrueTypeFontObject();
-                                tt2.Load(imglink);
+                                SimpleFontDecoder tt2 = new SimpleFontDecoder();
+                                tt2.ReadFontDictionary(imglink);
                                 fontResources.Add(fontkey, tt2);
                                 break;
                         }
@@ -711,10 +711,10 @@ namespace ImageCodecs {
                 }
                 if (fontList[fontName] != null && fontResources[fontList[fontName]] != null)
                 {
-                    PdfFont fontObject = ((FontResource)fontResources[fontList[fontName]]).FontObject;
+                    PdfFont fontObject = ((FontDecoderBase)fontResources[fontList[fontName]]).FontObject;
                     float ascent = fontObject.GetAscender(currentFontSize);
                     float descent = fontObject.GetDescender(currentFontSize);
-                    string text = ((FontResource)fontResources[fontList[fontName]]).DecodeText(tempList[i2]);
+                    string text = ((FontDecoderBase)fontResources[fontList[fontName]]).DecodeText(tempList[i2]);
                     Text = tempList[i2].PositionY;
                     float height = (float)Text;
                     float startCoordinate = height + (ascent * 0.25f);

@@ -38,6 +38,11 @@ namespace Core.BelleTor.IO
 
         internal AnnotationList Annotations { get; } = new AnnotationList();
 
+        /// <summary>
+        /// Transparency group of the page, set by an imported page that has one.
+        /// </summary>
+        internal Core.BelleTor.Merger.PageGroup PageGroup { get; set; }
+
         internal int PageNumber
         {
             get { return pageNumber; }

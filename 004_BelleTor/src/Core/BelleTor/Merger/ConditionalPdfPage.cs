@@ -20,6 +20,7 @@ namespace Core.BelleTor.Merger
         private PageAnnotations annotations;
         private PdfArray annotationArray;
         private PdfDictionary additionalActions;
+        private PdfDictionary pageGroup;
         private string tabs;
         private int rotation = -1;
         private bool includesStructParent;
@@ -54,6 +55,9 @@ namespace Core.BelleTor.Merger
                     case "Tabs":
                         tabs = ((NameObjectBase)entry.Value.Resolve()).GetName();
                         entry.Include = false;
+                        break;
+                    case "Group":
+                        pageGroup = entry.Value.Resolve() as PdfDictionary;
                         break;
                     case "StructParents":
                         includesStructParent = true;
@@ -136,6 +140,14 @@ namespace Core.BelleTor.Merger
         internal PdfDictionary PageAdditionalAction
         {
             get { return additionalActions; }
+        }
+
+        /// <summary>
+        /// The page's transparency group (/Group), null when it has none.
+        /// </summary>
+        internal PdfDictionary PageGroup
+        {
+            get { return pageGroup; }
         }
 
         internal string Tabs

@@ -111,7 +111,7 @@ namespace Core.BelleTor.Merger
 			this.scaleX = scale;
 			this.scaleY = scale;
 
-            this.AddLicenseLevel(contents.PdfPage.bbzp());
+            this.AddLicenseLevel(contents.PdfPage.GetRequiredLicenseLevel());
         }
 
 		#endregion
@@ -327,7 +327,7 @@ namespace Core.BelleTor.Merger
 
             // The form is written only when this returns non-null. Otherwise only the empty q/Q
             // pair is written.
-            if (contents.PdfPage.PageContents.bdep() != null)
+            if (contents.PdfPage.Contents != null)
             {
                 writer.Write_Do(contents);
             }

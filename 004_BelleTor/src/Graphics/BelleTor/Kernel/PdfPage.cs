@@ -163,6 +163,10 @@ namespace Graphics.BelleTor
             writer.WriteName(ContentsName);
             writer.WriteReferenceUnique(contentWriter);
             resources.Draw(writer);
+            if (contentWriter.PageGroup != null)
+            {
+                contentWriter.PageGroup.Draw(writer);
+            }
             // The annotations the elements added while drawing (form fields, 3D models, links).
             if (contentWriter.Annotations.Count > 0)
             {
