@@ -93,7 +93,7 @@ namespace FormAppearance
 			float height = bjkc;
 			// Holds twice the border width (2 when no style), so it doubles as the text inset.
 			float borderWidth = ((listBox.BorderStyle != null) ? (listBox.BorderStyle.BorderWidth * 2f) : 2f);
-			string[] items = listBox.__n4245cd8c8b0017b6aee03369();
+			string[] items = listBox.GetItemNames();
 			string longestItem = GetLongestItem(items);
 			if (font != null)
 			{
@@ -150,7 +150,7 @@ namespace FormAppearance
 				}
 				for (int i = 0; i < values.Length; i++)
 				{
-					int selected = listBox.__n554f995fb9f8168c3154101e(values[i]);
+					int selected = listBox.GetItemIndex(values[i]);
 					if (selected == -1)
 					{
 						continue;
@@ -208,7 +208,7 @@ namespace FormAppearance
 			Write_Tf(font, fontSize);
 			textColor.DrawFill(this);
 			Write_Td_(textX, textY);
-			aujq(items[firstItem].ToCharArray());
+			WriteTextChars(items[firstItem].ToCharArray());
 			Write_ET();
 			// Stops at the visible line count or the end of the list, whichever comes first.
 			for (int j = 1; j < lineCount && firstItem < items.Length - 1; j++)
@@ -216,7 +216,7 @@ namespace FormAppearance
 				textY -= lineHeight;
 				Write_BT();
 				Write_Td_(textX, textY);
-				aujq(items[++firstItem].ToCharArray());
+				WriteTextChars(items[++firstItem].ToCharArray());
 				Write_ET();
 			}
 			Write_Q();

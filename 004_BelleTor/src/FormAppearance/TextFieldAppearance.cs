@@ -128,7 +128,7 @@ namespace FormAppearance
 			// A zero or missing border width is treated as 1 so padding and clipping never
 			// collapse to nothing.
 			float borderWidth = ((textField.BorderStyle != null) ? ((textField.BorderStyle.BorderWidth == 0f) ? 1f : textField.BorderStyle.BorderWidth) : 1f);
-			string[] items = textField.__n4245cd8c8b0017b6aee03369();
+			string[] items = textField.GetItemNames();
 			string longestItem = GetLongestItem(items);
 			// A font size of zero or less means auto-size, fitted to the longest item within the
 			// inner box.
@@ -169,7 +169,7 @@ namespace FormAppearance
 			}
 			else
 			{
-				aujq(EditedValue.ToCharArray());
+				WriteTextChars(EditedValue.ToCharArray());
 			}
 			Write_ET();
 			Write_Q();

@@ -679,7 +679,7 @@ namespace FormAppearance
                 this.SetFont(font, fontSize);
                 this.SetFillColor(textColor);
                 this.Write_Td_(x, y);
-                this.aujq(value);
+                this.WriteTextChars(value);
                 this.Write_ET();
             }
             else if ((flags & 16777216) == 16777216)
@@ -760,7 +760,7 @@ namespace FormAppearance
                     };
                     x = cellOffset + cellWidth - font.GetGlyphWidth(value[i]) * fontSize / 1000f / 2f + previousHalfWidth;
                     this.Write_Td_(x, y);
-                    this.aujq(character);
+                    this.WriteTextChars(character);
                     previousHalfWidth = font.GetGlyphWidth(value[i]) * fontSize / 1000f / 2f;
                     y = 0;
                     cellOffset = 0;
@@ -812,7 +812,7 @@ namespace FormAppearance
                 this.SetFont(font, fontSize);
                 this.SetFillColor(textColor);
                 this.Write_Td_(x, y);
-                this.aujq(value);
+                this.WriteTextChars(value);
                 this.Write_ET();
             }
             else

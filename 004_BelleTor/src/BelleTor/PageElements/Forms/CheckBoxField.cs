@@ -28,7 +28,7 @@ namespace BelleTor.PageElements.Forms {
             base.Draw(writer);
             label.Draw(writer);
         }
-        internal override float ComputeHeight(float maxHeight)
+        internal override float GetRemainingHeight(float maxHeight)
         {
             // Places the label to the right of the box. For example, with X 50, Width 12 and an
             // offset of 10, the label starts at 72. Label width shrinks by Width plus offset on
@@ -44,9 +44,9 @@ namespace BelleTor.PageElements.Forms {
         /// <summary>
         /// After the base move, the label takes the field's new Y. The field's X is reset to 0.
         /// </summary>
-        internal override void Reposition(float offset)
+        internal override void SetRemainingHeight(float offset)
         {
-            base.Reposition(offset);
+            base.SetRemainingHeight(offset);
             label.Y=Y;
             X=0f;
         }

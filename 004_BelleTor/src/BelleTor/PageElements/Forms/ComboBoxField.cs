@@ -1,6 +1,7 @@
 using System;
 using BelleTor.Forms;
 using Core.BelleTor.IO;
+using Graphics.BelleTor;
 using RichText;
 using Units;
 

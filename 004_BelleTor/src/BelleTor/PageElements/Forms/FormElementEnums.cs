@@ -26,13 +26,14 @@ namespace BelleTor.PageElements.Forms
     }
 
     /// <summary>
-    /// The mark a check box or radio button draws when it is on.
+    /// The mark a check box or radio button draws when it is on; the value is the mark's
+    /// character code in ZapfDingbats, which the appearance draws it with.
     /// </summary>
     internal enum FormSymbol
     {
-        Check,
-        Circle,
-        Cross
+        Check = 52,
+        Circle = 108,
+        Cross = 56
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 using Core.BelleTor.IO;
+using Graphics.BelleTor;
 using BelleTor.Forms;
 using RichText;
 using Units;
@@ -172,10 +173,10 @@ namespace BelleTor.PageElements.Forms
                 _llx = writer.Dimensions.GetPdfX(X + Width, RelativeTo, IgnoreMargins);
                 _lly = writer.Dimensions.GetPdfY(Y + Height, RelativeTo, IgnoreMargins);
             }
-            BoundingBox2 _rect = writer.Dimensions.GetRotatedBoundingBox(_urx, _ury, _llx, _lly);
+            BoundingBox2 _rect = writer.Dimensions.GetBoundingBox(_urx, _ury, _llx, _lly);
             // The combined angle decides which axis of the rotated box is the widget's width. At
             // 90 or 270 the box's vertical extent becomes the width.
-            if ((Rotate + writer.Page.Rotate + writer.Dimensions.GetYScaleFlag()) % 360 == 90 || (Rotate + writer.Page.Rotate + writer.Dimensions.GetYScaleFlag()) % 360 == 270)
+            if ((Rotate + writer.Page.Rotate + writer.Dimensions.GetTransformationGroupAngle()) % 360 == 90 || (Rotate + writer.Page.Rotate + writer.Dimensions.GetTransformationGroupAngle()) % 360 == 270)
             {
                 _w = _rect.maxY - _rect.minY;
                 _h = _rect.maxX - _rect.minX;
@@ -187,7 +188,7 @@ namespace BelleTor.PageElements.Forms
             }
             ListBoxWidget _list = new ListBoxWidget(name, this, _w, _h, _rect.minY, _rect.minX, _rect.maxX, _rect.maxY, writer.PageNumber);
             _list.PageAngle = writer.Page.Rotate;
-            _list.TransformationGroupAngle = writer.Dimensions.GetYScaleFlag();
+            _list.TransformationGroupAngle = writer.Dimensions.GetTransformationGroupAngle();
             return _list;
         }
 

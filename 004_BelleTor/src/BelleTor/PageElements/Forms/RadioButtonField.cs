@@ -1,14 +1,23 @@
 namespace BelleTor.PageElements.Forms {
     /// <summary>
-    /// Check box with a text label that is placed beside it and drawn after it.
+    /// Radio button with a text label that is placed beside it and drawn after it.
     /// </summary>
-    internal class RadioButtonField : Graphics.BelleTor.DocumentElement {
+    internal class RadioButtonField : FormElement {
         private TextBlockElement label;
         private float labelOffset = 10;
         internal RadioButtonField(string name, float x, float y, float width, float height, string labelText) : base(name, x, y, width, height) {
             // The label starts on the same rectangle as the box. GetRemainingHeight later moves it and
             // narrows it.
             label = new TextBlockElement(labelText, x, y, width, height);
+            Symbol = FormSymbol.Circle;
+        }
+        /// <summary>
+        /// Radio (32768) and NoToggleToOff (16384) on top of the check box's flags.
+        /// </summary>
+        internal override int Flag {
+            get {
+                return base.Flag | 49152;
+            }
         }
         public TextBlockElement Label {
             get {

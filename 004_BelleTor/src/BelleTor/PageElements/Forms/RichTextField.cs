@@ -76,8 +76,8 @@ namespace BelleTor.PageElements.Forms
                 _llx = writer.Dimensions.GetPdfX(X + Width, RelativeTo, IgnoreMargins);
                 _lly = writer.Dimensions.GetPdfY(Y + Height, RelativeTo, IgnoreMargins);
             }
-            BoundingBox2 _rect = writer.Dimensions.GetRotatedBoundingBox(llx, lly, _llx, _lly);
-            if ((Rotate + writer.Page.Rotate + writer.Dimensions.GetYScaleFlag()) % 360 == 90 || (Rotate + writer.Page.Rotate + writer.Dimensions.GetYScaleFlag()) % 360 == 270)
+            BoundingBox2 _rect = writer.Dimensions.GetBoundingBox(llx, lly, _llx, _lly);
+            if ((Rotate + writer.Page.Rotate + writer.Dimensions.GetTransformationGroupAngle()) % 360 == 90 || (Rotate + writer.Page.Rotate + writer.Dimensions.GetTransformationGroupAngle()) % 360 == 270)
             {
                 _w = _rect.maxY - _rect.minY;
                 _h = _rect.maxX - _rect.minX;
@@ -89,7 +89,7 @@ namespace BelleTor.PageElements.Forms
             }
             FormFieldHost _txtDict = new FormFieldHost(name, this, _w, _h, _rect.minY, _rect.minX, _rect.maxX, _rect.maxY, writer.PageNumber);
             _txtDict.PageAngle = writer.Page.Rotate;
-            _txtDict.TransformationGroupAngle = writer.Dimensions.GetYScaleFlag();
+            _txtDict.TransformationGroupAngle = writer.Dimensions.GetTransformationGroupAngle();
             return _txtDict;
         }
         public override void Draw(ContentWriter writer)

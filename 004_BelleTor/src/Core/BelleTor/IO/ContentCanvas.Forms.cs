@@ -97,5 +97,19 @@ namespace Core.BelleTor.IO
         {
             Finish();
         }
+
+        /// <summary>
+        /// The fonts a field's text may be drawn in: an embedded copy first, then the original
+        /// font (either may be null).
+        /// </summary>
+        internal System.Collections.Generic.List<PdfFont> Fonts { get; set; }
+
+        /// <summary>
+        /// Shows the text (Tj) in the current font's encoding, right to left when asked.
+        /// </summary>
+        internal void Write_Tj_(char[] text, bool rightToLeft)
+        {
+            ShowText(text, 0, text.Length, rightToLeft);
+        }
     }
 }

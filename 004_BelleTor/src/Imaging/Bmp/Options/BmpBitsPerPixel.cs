@@ -27,6 +27,10 @@ namespace Imaging.Bmp.Options
 
         TextField = Value4,
 
+        ComboBox = Value5,
+
+        ListBox = Value6,
+
         Signature = Value7
     }
 }
