@@ -929,6 +929,14 @@ namespace Graphics.BelleTor
 			}
 		}
 
+		/// <summary>
+		/// The page itself lies in no transformation group.
+		/// </summary>
+		internal override int GetTransformationGroupAngle()
+		{
+			return 0;
+		}
+
 		internal override void WriteRotationMatrix(ContentCanvas canvas)
 		{
 		}

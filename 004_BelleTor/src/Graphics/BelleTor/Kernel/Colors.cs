@@ -109,6 +109,18 @@ namespace Graphics.BelleTor
             writer.Write_rg_(this);
         }
 
+        // A device colour needs no resources, so it is written on any canvas (an appearance
+        // stream too), not only on a page.
+        public override void DrawStroke(ContentCanvas writer)
+        {
+            writer.Write_RG(this);
+        }
+
+        public override void DrawFill(ContentCanvas writer)
+        {
+            writer.Write_rg_(this);
+        }
+
         internal override RgbColor ToRgb()
         {
             return this;
@@ -313,6 +325,18 @@ namespace Graphics.BelleTor
             writer.Write_g_(this);
         }
 
+        // A device colour needs no resources, so it is written on any canvas (an appearance
+        // stream too), not only on a page.
+        public override void DrawStroke(ContentCanvas writer)
+        {
+            writer.Write_G(this);
+        }
+
+        public override void DrawFill(ContentCanvas writer)
+        {
+            writer.Write_g_(this);
+        }
+
         internal override RgbColor ToRgb()
         {
             return new RgbColor(gray, gray, gray);
@@ -379,6 +403,18 @@ namespace Graphics.BelleTor
         }
 
         public override void DrawFill(ContentWriter writer)
+        {
+            writer.Write_k(this);
+        }
+
+        // A device colour needs no resources, so it is written on any canvas (an appearance
+        // stream too), not only on a page.
+        public override void DrawStroke(ContentCanvas writer)
+        {
+            writer.Write_K(this);
+        }
+
+        public override void DrawFill(ContentCanvas writer)
         {
             writer.Write_k(this);
         }
