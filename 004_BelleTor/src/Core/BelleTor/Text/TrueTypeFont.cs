@@ -19,6 +19,8 @@ namespace Core.BelleTor.Text
         private readonly WebFontEncoder encoder;
         private readonly OpenTypeFont openTypeFont;
         private readonly bool kerning;
+        private readonly FontEmbedOptions lineBreaker = FontEmbedOptions.Universal;
+        private FontSubset fontSubset;
 
         internal TrueTypeFont(string filePath)
             : this(filePath, false)
@@ -38,6 +40,12 @@ namespace Core.BelleTor.Text
         internal TrueTypeFont(Stream stream, int fontOffset)
             : this(stream, fontOffset, false)
         {
+        }
+
+        internal TrueTypeFont(Stream stream, FontEmbedOptions lineBreaker, bool kerning)
+            : this(stream, 0, kerning)
+        {
+            this.lineBreaker = lineBreaker;
         }
 
         private TrueTypeFont(Stream stream, int fontOffset, bool kerning)
@@ -63,6 +71,11 @@ namespace Core.BelleTor.Text
         /// forms) when a list item takes the font.
         /// </summary>
         internal bool UseCharacterShaping { get; set; }
+
+        public override FontEmbedOptions LineBreaker
+        {
+            get { return lineBreaker; }
+        }
 
         internal OpenTypeFont OutLineData
         {
@@ -192,7 +205,13 @@ namespace Core.BelleTor.Text
 
         public FontSubset GetFontSubsetter()
         {
-            return new FontSubset(openTypeFont.MaxpTable.NumberOfGlyphs);
+            // One subset for the font's life: the glyphs its text marks while pages are written
+            // are the ones embedded when the font itself is written.
+            if (fontSubset == null)
+            {
+                fontSubset = new FontSubset(openTypeFont.MaxpTable.NumberOfGlyphs);
+            }
+            return fontSubset;
         }
 
         /// <summary>
