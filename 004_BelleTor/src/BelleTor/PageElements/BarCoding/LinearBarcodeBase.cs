@@ -16,6 +16,8 @@ namespace BelleTor.PageElements.BarCoding
 
 		private float fontSize;
 
+		private Color2 textColor;
+
 		protected LinearBarcodeBase(string value, float x, float y, float height, float xDimension)
 			: this(value, x, y, height, xDimension, true)
 		{
@@ -53,6 +55,15 @@ namespace BelleTor.PageElements.BarCoding
 		}
 
 		/// <summary>
+		/// Colour of the human-readable text; while unset the text takes the bar colour.
+		/// </summary>
+		public Color2 TextColor
+		{
+			get { return textColor ?? Color; }
+			set { textColor = value; }
+		}
+
+		/// <summary>
 		/// Lays the text out in a box of the given width and returns the height it needs.
 		/// </summary>
 		internal float PrepareBarcodeText(string text, float width, out TextLayout2 textBlock)
@@ -66,8 +77,40 @@ namespace BelleTor.PageElements.BarCoding
 		/// </summary>
 		internal void DrawBarcodeTextAndMarkText(ContentWriter writer, TextLayout2 textBlock, float y)
 		{
-			textBlock.Draw(writer, X, y, TextAlignment.Center, Color, false, false);
+			textBlock.Draw(writer, X, y, TextAlignment.Center, TextColor, false, false);
 			writer.SetGraphicsMode();
+		}
+
+		/// <summary>
+		/// Draws encoded bars width points wide with the text under them when ShowText is set,
+		/// inside the barcode's marked content, as the linear barcodes of this folder do.
+		/// </summary>
+		internal void DrawBarsAndText(ContentWriter writer, System.Collections.BitArray code, float width, string text)
+		{
+			writer.SetGraphicsMode();
+			if (writer.Document.Tag != null)
+			{
+				MarkAsBarcode(writer);
+			}
+			writer.SetFillColor(Color);
+			float height = Height;
+			TextLayout2 textBlock = null;
+			if (ShowText)
+			{
+				float textWidth = Font.GetTextWidth(text, FontSize);
+				height -= PrepareBarcodeText(text, width < textWidth ? textWidth : width, out textBlock);
+			}
+			byte[] pixels = BarCodeElement.GetPixelData(code, PixelsPerXDimension, 1, code.Length, 1);
+			writer.DrawImageStripe(X, Y + height, width, (int)height, code.Length * PixelsPerXDimension, 1, pixels);
+			if (ShowText)
+			{
+				DrawBarcodeTextAndMarkText(writer, textBlock, Y + height);
+			}
+			if (writer.Document.Tag != null)
+			{
+				writer.SetGraphicsMode();
+				Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);
+			}
 		}
 	}
 }

@@ -16,8 +16,20 @@ namespace BelleTor.PageElements.BarCoding
         /// Default height is 72 points and module width is 1 point. The scale multiplies both, so a
         /// scale of 0.5 gives 36 and 0.5.
         /// </summary>
+        private bool showText = true;
+
         protected UpcABarCodeBase(string value, float x, float y) : base(value, x, y, 72, 1)
         {
+        }
+
+        /// <summary>
+        /// Whether the line of text above the bars (the "ISBN …" line of the book and serial
+        /// numbers) is drawn; the digits under the bars always are.
+        /// </summary>
+        public bool ShowText
+        {
+            get { return showText; }
+            set { showText = value; }
         }
 
         protected UpcABarCodeBase(string value, float x, float y, float scale) : base(value, x, y, 72*scale, 1*scale)
@@ -95,11 +107,14 @@ namespace BelleTor.PageElements.BarCoding
             }
             // The symbol's digits leave a text object open; it is closed before the next one opens.
             writer.SetGraphicsMode();
-            writer.SetTextMode();
-            writer.SetFont(PdfFont.Helvetica, TopLineHeight() * 0.75f);
-            writer.Write_Tm(X + XDimension * 11, top + TopLineHeight() * 0.75f);
-            writer.ShowText(text.ToCharArray(), 0, text.Length, false);
-            writer.SetGraphicsMode();
+            if (showText)
+            {
+                writer.SetTextMode();
+                writer.SetFont(PdfFont.Helvetica, TopLineHeight() * 0.75f);
+                writer.Write_Tm(X + XDimension * 11, top + TopLineHeight() * 0.75f);
+                writer.ShowText(text.ToCharArray(), 0, text.Length, false);
+                writer.SetGraphicsMode();
+            }
             IsEndTag = endTag;
             if (writer.Document.Tag != null && !endTag)
             {
