@@ -10,7 +10,7 @@ namespace App.Tables
 	{
 		internal int startNumber;
 		internal int pageOffset;
-		internal BelleTor.PageElements.NumberingStyle numberStyle;
+		internal BelleTor.PageElements.ListNumberingStyle numberStyle;
 		internal ModeCode prefixType;
 		internal int paddingWidth;
 		internal char padChar;
@@ -38,7 +38,7 @@ namespace App.Tables
 			this.paddingWidth = Start;
 		}
 
-		internal PageNumberLabel(int Index, int Length, BelleTor.PageElements.NumberingStyle style, ModeCode merge) : this(Index, Length, style, merge, 0, '0')
+		internal PageNumberLabel(int Index, int Length, BelleTor.PageElements.ListNumberingStyle style, ModeCode merge) : this(Index, Length, style, merge, 0, '0')
 		{
 		}
 
@@ -46,13 +46,13 @@ namespace App.Tables
 		{
 			this.startNumber = Index;
 			this.pageOffset = Length;
-			this.numberStyle = BelleTor.PageElements.NumberingStyle.None;
+			this.numberStyle = BelleTor.PageElements.ListNumberingStyle.None;
 			this.prefixType = ModeCode.None;
 			this.paddingWidth = 0;
 			this.padChar = '0';
 		}
 
-		internal PageNumberLabel(int Index, int Length, BelleTor.PageElements.NumberingStyle style, ModeCode merge, int start, char separator)
+		internal PageNumberLabel(int Index, int Length, BelleTor.PageElements.ListNumberingStyle style, ModeCode merge, int start, char separator)
 		{
 			this.startNumber = Index;
 			this.pageOffset = Length;
@@ -66,26 +66,26 @@ namespace App.Tables
 		/// <summary>
 		/// Maps a style letter to a numbering style; an unknown letter yields Numeric.
 		/// </summary>
-		private static BelleTor.PageElements.NumberingStyle ParseNumberStyle(char Style)
+		private static BelleTor.PageElements.ListNumberingStyle ParseNumberStyle(char Style)
 		{
 			switch (Style)
 			{
 				case '1':
-					return BelleTor.PageElements.NumberingStyle.Numeric;
+					return BelleTor.PageElements.ListNumberingStyle.Numeric;
 				case 'A':
-					return BelleTor.PageElements.NumberingStyle.AlphabeticUpperCase;
+					return BelleTor.PageElements.ListNumberingStyle.AlphabeticUpperCase;
 				case 'a':
-					return BelleTor.PageElements.NumberingStyle.AlphabeticLowerCase;
+					return BelleTor.PageElements.ListNumberingStyle.AlphabeticLowerCase;
 				case 'i':
-					return BelleTor.PageElements.NumberingStyle.RomanLowerCase;
+					return BelleTor.PageElements.ListNumberingStyle.RomanLowerCase;
 				case 'I':
-					return BelleTor.PageElements.NumberingStyle.RomanUpperCase;
+					return BelleTor.PageElements.ListNumberingStyle.RomanUpperCase;
 				case 'B':
-					return BelleTor.PageElements.NumberingStyle.ShortenedAlphabeticUpperCase;
+					return BelleTor.PageElements.ListNumberingStyle.ShortenedAlphabeticUpperCase;
 				case 'b':
-					return BelleTor.PageElements.NumberingStyle.ShortenedAlphabeticLowerCase;
+					return BelleTor.PageElements.ListNumberingStyle.ShortenedAlphabeticLowerCase;
 				default:
-					return BelleTor.PageElements.NumberingStyle.Numeric;
+					return BelleTor.PageElements.ListNumberingStyle.Numeric;
 			}
 		}
 	}

@@ -1,3 +1,5 @@
+using Graphics.BelleTor;
+
 namespace BelleTor.PageElements
 {
     /// <summary>
@@ -13,10 +15,10 @@ namespace BelleTor.PageElements
         private float borderWidth;
         private Color2 fillColor;
         private Color2 borderColor;
-        private LineStyle borderStyle;
+        private DashPattern borderStyle;
         private static Color2 DefaultFillColor = null;
         private static Color2 DefaultBorderColor = GrayColor.Black;
-        private static LineStyle DefaultBorderStyle = LineStyle.Solid;
+        private static DashPattern DefaultBorderStyle = DashPattern.Solid;
         /// <summary>
         /// The usual factor for approximating a quarter circle with one cubic Bezier curve,
         /// 4(√2−1)/3. For a radius of 100, the control points sit 55.23 from the axis points.
@@ -31,12 +33,12 @@ namespace BelleTor.PageElements
         public CircleElement(float x, float y, float radius) : this(x, y, radius, radius, DefaultBorderColor, DefaultFillColor, DefaultBorderWidth, DefaultBorderStyle) { }
         public CircleElement(float x, float y, float radiusX, float radiusY) : this(x, y, radiusX, radiusY, DefaultBorderColor, DefaultFillColor, DefaultBorderWidth, DefaultBorderStyle) { }
         public CircleElement(float x, float y, float radius, Color2 borderColor) : this(x, y, radius, radius, borderColor, DefaultFillColor, DefaultBorderWidth, DefaultBorderStyle) { }
-        public CircleElement(float x, float y, float radius, float borderWidth, LineStyle borderStyle) : this(x, y, radius, radius, DefaultBorderColor, DefaultFillColor, borderWidth, borderStyle) { }
-        public CircleElement(float x, float y, float radius, Color2 borderColor, float borderWidth, LineStyle borderStyle) : this(x, y, radius, radius, borderColor, DefaultFillColor, borderWidth, borderStyle) { }
+        public CircleElement(float x, float y, float radius, float borderWidth, DashPattern borderStyle) : this(x, y, radius, radius, DefaultBorderColor, DefaultFillColor, borderWidth, borderStyle) { }
+        public CircleElement(float x, float y, float radius, Color2 borderColor, float borderWidth, DashPattern borderStyle) : this(x, y, radius, radius, borderColor, DefaultFillColor, borderWidth, borderStyle) { }
         public CircleElement(float x, float y, float radius, Color2 borderColor, Color2 fillColor) : this(x, y, radius, radius, borderColor, fillColor, DefaultBorderWidth, DefaultBorderStyle) { }
         public CircleElement(float x, float y, float radius, Color2 borderColor, Color2 fillColor, float borderWidth) : this(x, y, radius, radius, borderColor, fillColor, borderWidth, DefaultBorderStyle) { }
-        public CircleElement(float x, float y, float radius, Color2 borderColor, Color2 fillColor, float borderWidth, LineStyle borderStyle) : this(x, y, radius, radius, borderColor, fillColor, borderWidth, borderStyle) { }
-        public CircleElement(float x, float y, float radiusX, float radiusY, Color2 borderColor, Color2 fillColor, float borderWidth, LineStyle borderStyle)
+        public CircleElement(float x, float y, float radius, Color2 borderColor, Color2 fillColor, float borderWidth, DashPattern borderStyle) : this(x, y, radius, radius, borderColor, fillColor, borderWidth, borderStyle) { }
+        public CircleElement(float x, float y, float radiusX, float radiusY, Color2 borderColor, Color2 fillColor, float borderWidth, DashPattern borderStyle)
         {
             this.centerX = x;
             this.centerY = y;
@@ -53,7 +55,7 @@ namespace BelleTor.PageElements
             this.borderWidth = borderWidth;
             this.borderStyle = borderStyle;
         }
-        public LineStyle BorderStyle
+        public DashPattern BorderStyle
         {
             get
             {
@@ -194,7 +196,7 @@ namespace BelleTor.PageElements
             }
             // A None border style turns stroking off after the settings above have been chosen,
             // even when the width is positive.
-            if (this.borderStyle == LineStyle.None)
+            if (this.borderStyle == DashPattern.None)
             {
                 stroke = false;
             }

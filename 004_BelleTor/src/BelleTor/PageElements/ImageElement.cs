@@ -1,4 +1,5 @@
 using Core.BelleTor.IO;
+using Graphics.BelleTor;
 
 namespace BelleTor.PageElements;
 
@@ -14,13 +15,13 @@ internal class ImageElement : PageElementBase, ISizedElement, IPositionedElement
 
     private Color2 borderColor;
 
-    private LineStyle borderStyle;
+    private DashPattern borderStyle;
 
     private static Color2 DefaultFillColor = null;
 
     private static Color2 DefaultBorderColor = GrayColor.Black;
 
-    private static LineStyle DefaultBorderStyle = LineStyle.Solid;
+    private static DashPattern DefaultBorderStyle = DashPattern.Solid;
 
     private const float DefaultBorderWidth = 1f;
 
@@ -49,12 +50,12 @@ internal class ImageElement : PageElementBase, ISizedElement, IPositionedElement
     {
     }
 
-    public ImageElement(float x, float y, float width, float height, float borderWidth, LineStyle borderStyle)
+    public ImageElement(float x, float y, float width, float height, float borderWidth, DashPattern borderStyle)
         : this(x, y, width, height, DefaultBorderColor, DefaultFillColor, borderWidth, borderStyle)
     {
     }
 
-    public ImageElement(float x, float y, float width, float height, Color2 borderColor, float borderWidth, LineStyle borderStyle)
+    public ImageElement(float x, float y, float width, float height, Color2 borderColor, float borderWidth, DashPattern borderStyle)
         : this(x, y, width, height, borderColor, DefaultFillColor, borderWidth, borderStyle)
     {
     }
@@ -72,7 +73,7 @@ internal class ImageElement : PageElementBase, ISizedElement, IPositionedElement
     /// <summary>
     /// All other constructors chain here with defaults: black solid border of width 1, no fill.
     /// </summary>
-    public ImageElement(float x, float y, float width, float height, Color2 borderColor, Color2 fillColor, float borderWidth, LineStyle borderStyle)
+    public ImageElement(float x, float y, float width, float height, Color2 borderColor, Color2 fillColor, float borderWidth, DashPattern borderStyle)
         : base(x, y, height)
     {
         this.width = width;
@@ -89,7 +90,7 @@ internal class ImageElement : PageElementBase, ISizedElement, IPositionedElement
             this.borderWidth = borderWidth;
         }
         this.borderStyle = borderStyle;
-        this.InitializeElement();
+        this.SetFullLicenseLevel();
     }
 
     /// <summary>
@@ -105,10 +106,10 @@ internal class ImageElement : PageElementBase, ISizedElement, IPositionedElement
         this.borderWidth = original.borderWidth;
         this.borderWidth = original.borderWidth;
         this.borderStyle = original.borderStyle;
-        this.InitializeElement();
+        this.SetFullLicenseLevel();
     }
 
-    public LineStyle BorderStyle
+    public DashPattern BorderStyle
     {
         get
         {
@@ -212,7 +213,7 @@ internal class ImageElement : PageElementBase, ISizedElement, IPositionedElement
             writer.SetLineWidth(this.borderWidth);
             writer.SetStrokeColor(this.borderColor);
             writer.SetLineStyle(this.borderStyle);
-            writer.SetLineCap(LineCap.Butt);
+            writer.SetLineCap(LineCapStyle.Butt);
             writer.SetFillColor(this.fillColor);
             stroke = true;
             fill = true;
@@ -222,7 +223,7 @@ internal class ImageElement : PageElementBase, ISizedElement, IPositionedElement
             writer.SetLineWidth(this.borderWidth);
             writer.SetStrokeColor(this.borderColor);
             writer.SetLineStyle(this.borderStyle);
-            writer.SetLineCap(LineCap.Butt);
+            writer.SetLineCap(LineCapStyle.Butt);
             stroke = true;
             fill = false;
         }
@@ -241,7 +242,7 @@ internal class ImageElement : PageElementBase, ISizedElement, IPositionedElement
             draw = false;
         }
         // This runs after the branches, so a filled shape with style None is painted fill only.
-        if (this.borderStyle == LineStyle.None)
+        if (this.borderStyle == DashPattern.None)
         {
             stroke = false;
         }

@@ -118,7 +118,7 @@ namespace Graphics.BelleTor
 		/// Looks up a web font in WebFontCatalog by family name, passing the name through
 		/// unchanged.
 		/// </summary>
-		public static WebFontDefinition Google(string familyName) {
+		public static WebFonts.WebFontDefinition Google(string familyName) {
 			return WebFonts.WebFontCatalog.GetFontByFamilyName(familyName);
 		}
 

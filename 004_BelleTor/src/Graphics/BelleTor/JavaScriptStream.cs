@@ -121,7 +121,7 @@ namespace Graphics.BelleTor
         BufferChunk concatenationBuffer = contentBuffer.ReserveSpace(strInput.Length);
         for (int i = 0; i < strInput.Length; i++)
         {
-            byte num2 = utf7Writer.biip(strInput[i]);
+            byte num2 = utf7Writer.EncodeChar(strInput[i]);
             if (num2 == 0)
             {
                 return this.EncodeScriptUnicode(strInput, utf7Writer);

@@ -94,6 +94,24 @@ namespace Core.BelleTor.IO
 
         internal ChunkedBufferWriter AnnotationContentBuffer { get; } = new ChunkedBufferWriter(16384, null);
 
+        private TempFileStore compressedStore;
+
+        /// <summary>
+        /// A filter that deflates a content buffer (ChunkedBufferWriter.ProcessWith) into the
+        /// writer's temporary file, which is made on first use; each call gives a new filter.
+        /// </summary>
+        internal StreamFilter CompressedBuffer
+        {
+            get
+            {
+                if (compressedStore == null)
+                {
+                    compressedStore = new TempFileStore(System.IO.Path.GetTempPath());
+                }
+                return new DeflateStreamFilter(compressedStore);
+            }
+        }
+
         internal ImageCodecs.PageAnnotations CurrentAnnotationList { get; set; }
 
         internal int CurrentAnnotationIndex { get; set; }

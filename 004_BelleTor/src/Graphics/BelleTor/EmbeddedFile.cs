@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using System.Text;
+
+namespace Graphics.BelleTor
+{
+	/// <summary>
+	/// A file to attach to the document (EmbeddedFileObject writes it): its bytes, its name, a
+	/// description, the MIME type and the modification date written with it, and how it relates to
+	/// the document (AFRelationship, for PDF/A-3).
+	/// </summary>
+	internal class EmbeddedFile
+	{
+		private string fileName;
+		private byte[] fileData;
+		private DateTime modifyDate;
+		private string description = string.Empty;
+		private string mimeType;
+		private DescriptionKind relation = DescriptionKind.Unspecified;
+
+		public EmbeddedFile(string filePath)
+			: this(Path.GetFileName(filePath), File.ReadAllBytes(filePath), File.GetLastWriteTime(filePath))
+		{
+		}
+
+		public EmbeddedFile(string fileName, byte[] data, DateTime dateTime)
+		{
+			this.fileName = fileName;
+			this.fileData = data;
+			this.modifyDate = dateTime;
+		}
+
+		public string FileName
+		{
+			get { return fileName; }
+			set { fileName = value; }
+		}
+
+		public byte[] FileData
+		{
+			get { return fileData; }
+		}
+
+		/// <summary>DateTime.MinValue or MaxValue leaves the date out.</summary>
+		public DateTime ModiyDate
+		{
+			get { return modifyDate; }
+			set { modifyDate = value; }
+		}
+
+		public string Description
+		{
+			get { return description; }
+			set { description = value; }
+		}
+
+		public string MimeType
+		{
+			get { return mimeType; }
+			set { mimeType = value; }
+		}
+
+		public DescriptionKind Relation
+		{
+			get { return relation; }
+			set { relation = value; }
+		}
+
+		/// <summary>
+		/// The name for the file specification's F entry: characters outside printable ASCII, and
+		/// the path separators, become '_'.
+		/// </summary>
+		internal string GetSafeFileName()
+		{
+			StringBuilder builder = new StringBuilder(fileName.Length);
+			foreach (char c in fileName)
+			{
+				builder.Append(c < 32 || c > 126 || c == '/' || c == '\\' || c == ':' ? '_' : c);
+			}
+			return builder.ToString();
+		}
+	}
+}
