@@ -65,7 +65,7 @@ namespace Units
 			{
 				writer.WriteName(72);
 				writer.WriteRawByte(32);
-				writer.WriteFlagValue();
+				writer.WriteBoolean(hasFlag);
 			}
 		}
 	}

@@ -57,5 +57,32 @@ namespace Core.BelleTor.IO
         {
             WriteRaw("/Artifact BMC\n");
         }
+
+        // Entries of a marked-content property list, such as the /BBox array BoundingBox writes.
+
+        internal void WriteName(byte[] name)
+        {
+            WriteRaw("/" + System.Text.Encoding.ASCII.GetString(name));
+        }
+
+        internal void WriteArrayOpen()
+        {
+            WriteRaw("[");
+        }
+
+        internal void WriteNumber(float value)
+        {
+            WriteRaw(Number(value));
+        }
+
+        internal void WriteSpace()
+        {
+            WriteRaw(" ");
+        }
+
+        internal void WriteArrayClose()
+        {
+            WriteRaw("]");
+        }
     }
 }
