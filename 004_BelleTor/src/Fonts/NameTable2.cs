@@ -7,7 +7,8 @@ namespace Fonts
 	/// The names FontRegistry indexes fonts by, read from a font's name table: family (name 1),
 	/// full name (4), PostScript name (6) and preferred family (16). Windows (platform 3)
 	/// UTF-16 strings are preferred, Macintosh (platform 1) Roman strings are the fallback; a
-	/// name the table lacks is empty.
+	/// name the table lacks is empty. Names are kept without spaces, the form FontRegistry looks
+	/// them up by ("LiberationSans").
 	/// </summary>
 	internal class NameTable2 : LayoutTable
 	{
@@ -51,11 +52,11 @@ namespace Fonts
 				}
 				if (platform == 3)
 				{
-					return Encoding.BigEndianUnicode.GetString(Data, offset, length).Trim();
+					return Encoding.BigEndianUnicode.GetString(Data, offset, length).Replace(" ", string.Empty);
 				}
 				if (platform == 1 && macName == null)
 				{
-					macName = Encoding.ASCII.GetString(Data, offset, length).Trim();
+					macName = Encoding.ASCII.GetString(Data, offset, length).Replace(" ", string.Empty);
 				}
 			}
 			return macName ?? string.Empty;

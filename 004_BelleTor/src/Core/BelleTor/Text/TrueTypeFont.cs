@@ -57,8 +57,16 @@ namespace Core.BelleTor.Text
             encoder.OutLineData = openTypeFont;
         }
 
+        /// <summary>
+        /// A file that is not found as given is looked for in the font resource folder (as
+        /// FontRegistry names its folder fonts by file name).
+        /// </summary>
         private static Stream ReadFile(string filePath)
         {
+            if (!File.Exists(filePath))
+            {
+                filePath = Path.Combine(PageSettings.PathToFontsResourceDirectory, Path.GetFileName(filePath));
+            }
             if (!File.Exists(filePath))
             {
                 throw new WebFontException("True type font file could not be found.");
