@@ -600,7 +600,7 @@ namespace Barcodes
 			
 			// Encode fixed prefix fixed codeword to compaction mode
 			youPdfEncoder = new TextCompaction();
-			id = youPdfEncoder.afjf(Encoding.ASCII.GetBytes(txt));
+			id = youPdfEncoder.ConvertBase900Decimal(Encoding.ASCII.GetBytes(txt));
 			newid1 = new int[id.Length + 1];
 			// Codeword 928 starts the macro control block, and the compacted segment index follows
 			// it.
@@ -632,7 +632,7 @@ namespace Barcodes
 				// Only the first two compacted words of the five-digit count are kept after the
 				// 923,1 marker. This gives the segment count field a fixed four words, which zx
 				// accounts for.
-				System.Array.Copy((youPdfEncoder.afjf(Encoding.ASCII.GetBytes(segmentCount))), 0, segCount, 2, 2);
+				System.Array.Copy((youPdfEncoder.ConvertBase900Decimal(Encoding.ASCII.GetBytes(segmentCount))), 0, segCount, 2, 2);
 				zx = zx + 4;
 			}
 			if (errorCorrectionLevel == 9)
@@ -764,7 +764,7 @@ namespace Barcodes
 			int[] tempfile;
 			if (fileName != null)
 			{
-				tempfile = funclib.afsw(Encoding.ASCII.GetBytes(this.fileName));
+				tempfile = funclib.EncodeText(Encoding.ASCII.GetBytes(this.fileName));
 				// Each field is written as 923 followed by a field number (0 name, 2 time stamp, 3
 				// sender, 4 address, 5 size, 6 checksum) and then its compacted content.
 				fixedCodeWords[index++] = 923;
@@ -781,7 +781,7 @@ namespace Barcodes
 				// This counts 100-nanosecond ticks of local time since 1970, written as decimal
 				// text.
 				long timeticks = DateTime.Now.Ticks - new System.DateTime(1970, 1, 1).Ticks;
-				tempfile = enc.afjf(Encoding.ASCII.GetBytes(timeticks.ToString()));
+				tempfile = enc.ConvertBase900Decimal(Encoding.ASCII.GetBytes(timeticks.ToString()));
 				fixedCodeWords[index++] = 923;
 				fixedCodeWords[index++] = 2;
 				for (int j = index; j < (index + tempfile.Length); j++)
@@ -793,7 +793,7 @@ namespace Barcodes
 			}
 			if (this.sender != null)
 			{
-				tempfile = funclib.afsw(Encoding.ASCII.GetBytes(this.sender));
+				tempfile = funclib.EncodeText(Encoding.ASCII.GetBytes(this.sender));
 				fixedCodeWords[index++] = 923;
 				fixedCodeWords[index++] = 3;
 				for (int j = index; j < (index + tempfile.Length); j++)
@@ -805,7 +805,7 @@ namespace Barcodes
 			}
 			if (this.address != null)
 			{
-				tempfile = funclib.afsw(Encoding.ASCII.GetBytes(this.address));
+				tempfile = funclib.EncodeText(Encoding.ASCII.GetBytes(this.address));
 				fixedCodeWords[index++] = 923;
 				fixedCodeWords[index++] = 4;
 				for (int j = index; j < (index + tempfile.Length); j++)
@@ -819,7 +819,7 @@ namespace Barcodes
 			{
 				// The size written is the length of the whole source, not of one segment.
 				fileSize = Values.Length;
-				tempfile = enc.afjf(Encoding.ASCII.GetBytes(new StringBuilder().Append(fileSize).ToString()));
+				tempfile = enc.ConvertBase900Decimal(Encoding.ASCII.GetBytes(new StringBuilder().Append(fileSize).ToString()));
 				fixedCodeWords[index++] = 923;
 				fixedCodeWords[index++] = 5;
 				for (int j = index; j < (index + tempfile.Length); j++)
@@ -852,7 +852,7 @@ namespace Barcodes
 				// Because temp2 is a short, a set top bit makes it negative. Abs turns that into
 				// its magnitude before it is written as text.
 				checksum = System.Math.Abs((long)temp2);
-				tempfile = enc.afjf(Encoding.ASCII.GetBytes(checksum.ToString()));
+				tempfile = enc.ConvertBase900Decimal(Encoding.ASCII.GetBytes(checksum.ToString()));
 				fixedCodeWords[index++] = 923;
 				fixedCodeWords[index++] = 6;
 				for (int j = index; j < (index + tempfile.Length); j++)
@@ -894,7 +894,7 @@ namespace Barcodes
 			}
 			// encode fixed prefix fixed codeword to compaction mode
 			var youPdfEncoder = new TextCompaction();
-			var id = youPdfEncoder.afjf(Encoding.ASCII.GetBytes(txt));
+			var id = youPdfEncoder.ConvertBase900Decimal(Encoding.ASCII.GetBytes(txt));
 			var newid1 = new int[id.Length + 1];
 			newid1[0] = 928;
 			Array.Copy(id, 0, newid1, 1, id.Length);
@@ -963,7 +963,7 @@ namespace Barcodes
 				}
 				segCount[0] = 923;
 				segCount[1] = 1;
-				System.Array.Copy(youPdfEncoder.afjf(Encoding.ASCII.GetBytes(segmentCount)), 0, segCount, 2, 2);
+				System.Array.Copy(youPdfEncoder.ConvertBase900Decimal(Encoding.ASCII.GetBytes(segmentCount)), 0, segCount, 2, 2);
 				zx = zx + 4;
 			}
 			
@@ -1220,7 +1220,7 @@ namespace Barcodes
 				TextCompaction youPdfEncoder = new TextCompaction();
 				segCount[0] = 923;
 				segCount[1] = 1;
-				System.Array.Copy(youPdfEncoder.afjf(Encoding.ASCII.GetBytes(segmentCount)), 0, segCount, 2, 2);
+				System.Array.Copy(youPdfEncoder.ConvertBase900Decimal(Encoding.ASCII.GetBytes(segmentCount)), 0, segCount, 2, 2);
 
 				//replace the segment count codewords following the last 923 / 1 pair
 				for (int i = this.paddedCodeWords.Length - 1; i >= 0; i--)
