@@ -184,19 +184,19 @@ namespace BelleTor.PageElements.BarCoding
 			switch (encodingType)
 			{
 				case DataMatrixEncodingType.C40:
-					UpperCaseEncoder c40 = new UpperCaseEncoder(0, true, false, Enumerations.ISO15434EncodationSchemes.Ascii, true);
+					UpperCaseEncoder c40 = new UpperCaseEncoder(0, false, true, Enumerations.ISO15434EncodationSchemes.Ascii, true);
 					return Unlatched(c40, c40.EncodeUpperCase(bytes, processTilde, codeWords));
 				case DataMatrixEncodingType.Text:
-					LowerCaseEncoder text = new LowerCaseEncoder(0, true, false, Enumerations.ISO15434EncodationSchemes.Ascii, true);
+					LowerCaseEncoder text = new LowerCaseEncoder(0, false, true, Enumerations.ISO15434EncodationSchemes.Ascii, true);
 					return Unlatched(text, text.EncodeLowerCase(bytes, processTilde, codeWords));
 				case DataMatrixEncodingType.AnsiX12:
 					ModeSwitchingEncoder x12 = new ModeSwitchingEncoder(0, false, true, Enumerations.ISO15434EncodationSchemes.Ascii, true);
 					return Unlatched(x12, x12.EncodeText(bytes, processTilde, codeWords));
 				case DataMatrixEncodingType.Base256:
-					ByteEncoder base256 = new ByteEncoder(0, true, false, Enumerations.ISO15434EncodationSchemes.Ascii, true);
+					ByteEncoder base256 = new ByteEncoder(0, false, true, Enumerations.ISO15434EncodationSchemes.Ascii, true);
 					return base256.EncodeBytes(bytes, true, processTilde, codeWords, 0);
 				case DataMatrixEncodingType.DoubleDigit:
-					NumericEncoder numeric = new NumericEncoder(0, true, false, true);
+					NumericEncoder numeric = new NumericEncoder(0, false, true, true);
 					return numeric.EncodeNumeric(bytes, processTilde, codeWords);
 				default:
 					DigitPairEncoder ascii = new DigitPairEncoder(0, false, true, true);
