@@ -166,13 +166,20 @@ namespace Barcodes
 			{
 				return contents.ToString();
 			}
-			string value = contents.ToString();
+			return Fnc1 + JoinElementStrings(contents.ToString(), Fnc1);
+		}
+
+		/// <summary>
+		/// GS1 element strings written "(AI)data(AI)data" joined for a symbol: the parentheses
+		/// dropped, and the separator after each field whose AI has no fixed length (a value
+		/// without parentheses is taken as it is).
+		/// </summary>
+		internal static string JoinElementStrings(string value, char separator)
+		{
 			StringBuilder result = new StringBuilder();
-			result.Append(Fnc1);
 			if (value.IndexOf('(') < 0)
 			{
-				result.Append(value);
-				return result.ToString();
+				return value;
 			}
 			int position = 0;
 			bool needsSeparator = false;
@@ -180,7 +187,7 @@ namespace Barcodes
 			{
 				if (value[position] != '(')
 				{
-					throw new BarcodeDataException("A GS1-128 value starts each field with its application identifier in parentheses.");
+					throw new BarcodeDataException("A GS1 value starts each field with its application identifier in parentheses.");
 				}
 				int close = value.IndexOf(')', position);
 				if (close < 0)
@@ -195,7 +202,7 @@ namespace Barcodes
 				}
 				if (needsSeparator)
 				{
-					result.Append(Fnc1);
+					result.Append(separator);
 				}
 				string field = value.Substring(close + 1, next - close - 1);
 				result.Append(identifier).Append(field);

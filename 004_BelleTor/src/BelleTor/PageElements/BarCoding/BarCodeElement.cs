@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using Core.BelleTor.IO;
 using Graphics.BelleTor;
 
@@ -128,6 +129,34 @@ namespace BelleTor.PageElements.BarCoding
 				}
 			}
 			return data;
+		}
+	
+		/// <summary>
+		/// The pieces a barcode's text wraps between: each GS1 element string "(AI)data", or
+		/// without application identifiers each word with the space after it.
+		/// </summary>
+		internal static List<string> CreateLines(string text)
+		{
+			List<string> pieces = new List<string>();
+			int start = 0;
+			for (int i = 1; i <= text.Length; i++)
+			{
+				bool split = i == text.Length || (text[i] == '(' ? true : text.IndexOf('(') < 0 && text[i - 1] == ' ');
+				if (split)
+				{
+					pieces.Add(text.Substring(start, i - start));
+					start = i;
+				}
+			}
+			return pieces;
+		}
+
+		/// <summary>
+		/// Height of a line of barcode text: the font's default leading.
+		/// </summary>
+		internal static float GetLineHeight(float fontSize, PdfFont font)
+		{
+			return font.GetDefaultLeading(fontSize);
 		}
 	}
 }

@@ -4,13 +4,15 @@ using System.Text;
 namespace BelleTor.PageElements.BarCoding
 {
 	/// <summary>
-	/// Only Stacked is numbered; the rest follow as 1 and 2.
+	/// Only Stacked is numbered; the rest follow as 1, 2 and 3 (GS1-128 with a CC-C composite
+	/// component, whose third row is drawn 2 points taller).
 	/// </summary>
 	internal enum StackedGS1DataBarType
 	{
 		Stacked = 0,
 		StackedOmnidirectional,
 		ExpandedStacked,
+		GS1128_CC_C,
 	}
 
 	internal enum ChecksumOption

@@ -1,4 +1,5 @@
 using Barcodes;
+using Graphics.BelleTor;
 using Core.BelleTor.IO;
 using Core.BelleTor.Text;
 using System;

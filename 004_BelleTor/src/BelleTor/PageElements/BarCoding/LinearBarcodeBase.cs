@@ -18,6 +18,8 @@ namespace BelleTor.PageElements.BarCoding
 
 		private Color2 textColor;
 
+		private HorizontalAlignment textAlign = HorizontalAlignment.Center;
+
 		protected LinearBarcodeBase(string value, float x, float y, float height, float xDimension)
 			: this(value, x, y, height, xDimension, true)
 		{
@@ -61,6 +63,40 @@ namespace BelleTor.PageElements.BarCoding
 		{
 			get { return textColor ?? Color; }
 			set { textColor = value; }
+		}
+
+		/// <summary>
+		/// Alignment of the text lines under the bars (GS1 DataBar).
+		/// </summary>
+		public HorizontalAlignment TextAlign
+		{
+			get { return textAlign; }
+			set { textAlign = value; }
+		}
+
+		/// <summary>
+		/// Wraps the text to the width between its pieces (BarCodeElement.CreateLines), a piece
+		/// wider than the width standing alone, and returns the height of the lines.
+		/// </summary>
+		internal float GetTextLinesHeight(string text, float width, out System.Collections.Generic.List<string> lines, out float lineHeight)
+		{
+			lines = new System.Collections.Generic.List<string>();
+			lineHeight = BarCodeElement.GetLineHeight(fontSize, font);
+			string line = string.Empty;
+			foreach (string piece in BarCodeElement.CreateLines(text))
+			{
+				if (line.Length > 0 && font.GetTextWidth(line + piece, fontSize) > width)
+				{
+					lines.Add(line);
+					line = string.Empty;
+				}
+				line += piece;
+			}
+			if (line.Length > 0)
+			{
+				lines.Add(line);
+			}
+			return lines.Count * lineHeight;
 		}
 
 		/// <summary>

@@ -514,6 +514,15 @@ namespace BelleTor.PageElements.BarCoding
 		}
 		#endregion
 
+		/// <summary>
+		/// Sets the pixels per module of the generated bitmaps (PixelsPerXDimension); a
+		/// separator's bitmap has as many rows as the encoder's separator height, 3.
+		/// </summary>
+		private void SetStrokeWidth(int pixelsPerModule)
+		{
+			pixelsPerXDimension = pixelsPerModule;
+		}
+
 		#region PageElement methods and properties
 		
 		/// <summary>

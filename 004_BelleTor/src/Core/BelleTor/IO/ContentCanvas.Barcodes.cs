@@ -24,6 +24,14 @@ namespace Core.BelleTor.IO
         }
 
         /// <summary>
+        /// Shows a whole line of barcode text.
+        /// </summary>
+        public void ShowText(char[] text, bool rightToLeft)
+        {
+            ShowText(text, 0, text.Length, rightToLeft);
+        }
+
+        /// <summary>
         /// Resets the text state that earlier text may have changed: character and word spacing,
         /// horizontal scaling and rise.
         /// </summary>
