@@ -15,12 +15,12 @@ namespace PageFilters
 	class EvenPageFilter : Condition
 	{
 
-		internal override bool IsMatch(ReportRendering.PageTemplateContainer container, ContentWriter contentWriter)
+		internal override bool Evaluate(ReportRendering.PageTemplateContainer container, ContentWriter contentWriter)
 		{
 			return contentWriter.PageNumber % 2 == 0;
 		}
 
-		internal override bool IsMatch(ReportRendering.SubReportElement subReport, ContentWriter contentWriter)
+		internal override bool Evaluate(ReportRendering.SubReportElement subReport, ContentWriter contentWriter)
 		{
 			return contentWriter.PageNumber % 2 == 0;
 		}
@@ -29,7 +29,7 @@ namespace PageFilters
 		/// This overload tests the index it is given rather than the content writer, with the same
 		/// 1-based meaning.
 		/// </summary>
-		internal override bool IsMatch(ReportRendering.PageTemplateContainer container, PdfWriter pdfWriter, int i)
+		internal override bool Evaluate(ReportRendering.PageTemplateContainer container, PdfWriter pdfWriter, int i)
 		{
 			return i % 2 == 0;
 		}
@@ -41,12 +41,12 @@ namespace PageFilters
 	class FirstPageFilter : Condition
 	{
 
-		internal override bool IsMatch(ReportRendering.PageTemplateContainer container, ContentWriter contentWriter)
+		internal override bool Evaluate(ReportRendering.PageTemplateContainer container, ContentWriter contentWriter)
 		{
 			return contentWriter.PageNumber == 1;
 		}
 
-		internal override bool IsMatch(ReportRendering.PageTemplateContainer container, PdfWriter pdfWriter, int i)
+		internal override bool Evaluate(ReportRendering.PageTemplateContainer container, PdfWriter pdfWriter, int i)
 		{
 			return i == 1;
 		}
@@ -58,14 +58,14 @@ namespace PageFilters
 	class LastPageFilter : Condition
 	{
 
-		internal override bool IsMatch(ReportRendering.PageTemplateContainer container, ContentWriter contentWriter)
+		internal override bool Evaluate(ReportRendering.PageTemplateContainer container, ContentWriter contentWriter)
 		{
 			// Compares against Pages.Count at call time, so the result depends on how many pages
 			// exist at that moment.
 			return contentWriter.PageNumber == contentWriter.DocumentWriter.Document.Pages.Count;
 		}
 
-		internal override bool IsMatch(ReportRendering.PageTemplateContainer container, PdfWriter pdfWriter, int i)
+		internal override bool Evaluate(ReportRendering.PageTemplateContainer container, PdfWriter pdfWriter, int i)
 		{
 			return i == pdfWriter.Document.Pages.Count;
 		}
@@ -77,7 +77,7 @@ namespace PageFilters
 	class MiddlePageFilter : Condition
 	{
 
-		internal override bool IsMatch(ReportRendering.PageTemplateContainer container, ContentWriter contentWriter)
+		internal override bool Evaluate(ReportRendering.PageTemplateContainer container, ContentWriter contentWriter)
 		{
 			// Excludes both the first and last page. A document of one or two pages has no middle
 			// page.
@@ -86,7 +86,7 @@ namespace PageFilters
 			;
 		}
 
-		internal override bool IsMatch(ReportRendering.PageTemplateContainer container, PdfWriter pdfWriter, int i)
+		internal override bool Evaluate(ReportRendering.PageTemplateContainer container, PdfWriter pdfWriter, int i)
 		{
 			return (i != 1)
 				&& !(i == pdfWriter.Document.Pages.Count)
@@ -99,17 +99,17 @@ namespace PageFilters
 {
 	class OddPageFilter : Condition
 	{
-		internal override bool IsMatch(ReportRendering.PageTemplateContainer container, ContentWriter contentWriter)
+		internal override bool Evaluate(ReportRendering.PageTemplateContainer container, ContentWriter contentWriter)
 		{
 			return contentWriter.PageNumber % 2 == 1;
 		}
 		
-		internal override bool IsMatch(ReportRendering.SubReportElement subReport, ContentWriter contentWriter)
+		internal override bool Evaluate(ReportRendering.SubReportElement subReport, ContentWriter contentWriter)
 		{
 			return contentWriter.PageNumber % 2 == 1;
 		}
 		
-		internal override bool IsMatch(ReportRendering.PageTemplateContainer container, PdfWriter pdfWriter, int i)
+		internal override bool Evaluate(ReportRendering.PageTemplateContainer container, PdfWriter pdfWriter, int i)
 		{
 			return i % 2 == 1;
 		}
@@ -123,17 +123,17 @@ namespace PageFilters
 	/// </summary>
 	class FirstLayoutPartFilter : Condition
 	{
-		internal override bool IsMatch(ReportRendering.PageTemplateContainer container, ContentWriter contentWriter)
+		internal override bool Evaluate(ReportRendering.PageTemplateContainer container, ContentWriter contentWriter)
 		{
 			return container.LayoutPartFirstPage;
 		}
 		
-		internal override bool IsMatch(ReportRendering.SubReportElement subReport, ContentWriter contentWriter)
+		internal override bool Evaluate(ReportRendering.SubReportElement subReport, ContentWriter contentWriter)
 		{
 			return subReport.IsFirstPageSubReport;
 		}
 		
-		internal override bool IsMatch(ReportRendering.PageTemplateContainer container, PdfWriter pdfWriter, int i)
+		internal override bool Evaluate(ReportRendering.PageTemplateContainer container, PdfWriter pdfWriter, int i)
 		{
 			return container.LayoutPartFirstPage;
 		}
@@ -143,17 +143,17 @@ namespace PageFilters
 {
 	class LastLayoutPartFilter : Condition
 	{
-		internal override bool IsMatch(ReportRendering.PageTemplateContainer container, ContentWriter contentWriter)
+		internal override bool Evaluate(ReportRendering.PageTemplateContainer container, ContentWriter contentWriter)
 		{
 			return container.LayoutPartLastPage;
 		}
 		
-		internal override bool IsMatch(ReportRendering.SubReportElement subReport, ContentWriter contentWriter)
+		internal override bool Evaluate(ReportRendering.SubReportElement subReport, ContentWriter contentWriter)
 		{
 			return subReport.IsLastPageSubReport;
 		}
 		
-		internal override bool IsMatch(ReportRendering.PageTemplateContainer container, PdfWriter pdfWriter, int i)
+		internal override bool Evaluate(ReportRendering.PageTemplateContainer container, PdfWriter pdfWriter, int i)
 		{
 			return container.LayoutPartLastPage;
 		}
@@ -163,20 +163,20 @@ namespace PageFilters
 {
 	class InnerLayoutPartFilter : Condition
 	{	
-		internal override bool IsMatch(ReportRendering.PageTemplateContainer container, ContentWriter contentWriter)
+		internal override bool Evaluate(ReportRendering.PageTemplateContainer container, ContentWriter contentWriter)
 		{
 			// A part whose single page is both first and last never matches.
 			return !container.LayoutPartFirstPage
 				&& !container.LayoutPartLastPage;
 		}
 		
-		internal override bool IsMatch(ReportRendering.SubReportElement subReport, ContentWriter contentWriter)
+		internal override bool Evaluate(ReportRendering.SubReportElement subReport, ContentWriter contentWriter)
 		{
 			return !subReport.IsFirstPageSubReport
 				&& !subReport.IsLastPageSubReport;
 		}
 		
-		internal override bool IsMatch(ReportRendering.PageTemplateContainer container, PdfWriter pdfWriter, int i)
+		internal override bool Evaluate(ReportRendering.PageTemplateContainer container, PdfWriter pdfWriter, int i)
 		{
 			return !container.LayoutPartFirstPage
 				&& !container.LayoutPartLastPage;

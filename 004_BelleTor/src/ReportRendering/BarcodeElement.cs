@@ -31,7 +31,7 @@ internal class BarcodeElement : PageElementBase, IBarcodeRenderer
 
 	internal override short RelationshipId => this.relationshipId;
 
-	void IBarcodeRenderer.ApplyValue(char[] value, bool update)
+	void IBarcodeRenderer.Write(char[] value, bool update)
 	{
 		// The layout element adjusts the value before the barcode receives it. The adjusted value
 		// is then reported back to the layout element.

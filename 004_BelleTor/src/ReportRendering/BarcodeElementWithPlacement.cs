@@ -31,7 +31,7 @@ internal class BarcodeElementWithPlacement : PageElementBase, IBarcodeRenderer
 
 	internal override short RelationshipId => this.relationshipId;
 
-	void IBarcodeRenderer.ApplyValue(char[] value, bool update)
+	void IBarcodeRenderer.Write(char[] value, bool update)
 	{
 		// The layout element adjusts the value first and is notified with the adjusted value after
 		// the barcode has stored it.

@@ -52,7 +52,7 @@ internal class ColumnRecordList : RecordList
 	{
 		// Any column layout other than over-then-down falls through to down-then-over, which needs
 		// the per-column counts set through ColumnReference.
-		if (this.layoutInfo.ColumnLayout == NativeCodes.OverThenDown)
+		if (this.layoutInfo.ColumnLayout == NativeCodes.FixedHeight)
 		{
 			return this.ArrangeOverThenDown(writer, top);
 		}
@@ -64,7 +64,7 @@ internal class ColumnRecordList : RecordList
 		// Stored so that later calls to Arrange without a left position keep using this column
 		// offset.
 		this.columnOffset = left;
-		if (this.layoutInfo.ColumnLayout == NativeCodes.OverThenDown)
+		if (this.layoutInfo.ColumnLayout == NativeCodes.FixedHeight)
 		{
 			return this.ArrangeOverThenDown(writer, top);
 		}
@@ -263,7 +263,7 @@ internal class ColumnRecordList : RecordList
 	internal Length2 MeasureByColumn()
 	{
 		Length2 height = Length2.Zero;
-		if (this.layoutInfo.ColumnLayout == NativeCodes.OverThenDown)
+		if (this.layoutInfo.ColumnLayout == NativeCodes.FixedHeight)
 		{
 			RecordBase record = this.Head_S;
 			Length2 rowSpacing = this.layoutInfo.RowSpacing;
@@ -320,7 +320,7 @@ internal class ColumnRecordList : RecordList
 	internal Length2 MeasureByRowWithSplits()
 	{
 		Length2 height = Length2.Zero;
-		if (this.layoutInfo.ColumnLayout == NativeCodes.OverThenDown)
+		if (this.layoutInfo.ColumnLayout == NativeCodes.FixedHeight)
 		{
 			RecordBase record = this.Head_S;
 			Length2 rowSpacing = this.layoutInfo.RowSpacing;

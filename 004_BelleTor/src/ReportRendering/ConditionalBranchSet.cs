@@ -31,7 +31,7 @@ internal class ConditionalBranchSet
 	{
 		for (int i = 0; i < this.branches.Length; i++)
 		{
-			if (this.branches[i].Condition.IsMet(container, writer))
+			if (this.branches[i].Condition.Evaluate(container, writer))
 			{
 				index = i;
 				return this.branches[i];
@@ -47,7 +47,7 @@ internal class ConditionalBranchSet
 	{
 		for (int i = 0; i < this.branches.Length; i++)
 		{
-			if (this.branches[i].Condition.IsMet(container, writer, pageNumber))
+			if (this.branches[i].Condition.Evaluate(container, writer, pageNumber))
 			{
 				return this.branches[i];
 			}
@@ -59,7 +59,7 @@ internal class ConditionalBranchSet
 	{
 		for (int i = 0; i < this.branches.Length; i++)
 		{
-			if (this.branches[i].Condition.IsMet(subReport, writer))
+			if (this.branches[i].Condition.Evaluate(subReport, writer))
 			{
 				index = i;
 				return this.branches[i];

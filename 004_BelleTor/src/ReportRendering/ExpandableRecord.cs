@@ -105,10 +105,10 @@ internal class ExpandableRecord : RecordBase
 		if (this.expanders != null && this.expanders.HasExpanders)
 		{
 			ExpansionState state = new ExpansionState();
-			this.expanders.CollectExpansions(state);
+			this.expanders.ExpandAll(state);
 			if (state.HasExpansion)
 			{
-				DrawContext drawContext = state.CreateDrawContext();
+				DrawContext drawContext = state.Build();
 				for (ElementRecord element = base.Head; element != null; element = element.Next)
 				{
 					element.PageElement.ApplyState(drawContext);
@@ -132,7 +132,7 @@ internal class ExpandableRecord : RecordBase
 				}
 				// Height grows last, after every position has been moved according to the
 				// expansion state.
-				base.Height = base.Height + drawContext.TotalExpansion();
+				base.Height = base.Height + drawContext.GetFinalExpansion();
 			}
 		}
 	}

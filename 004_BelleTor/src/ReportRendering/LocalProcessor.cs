@@ -187,12 +187,12 @@ namespace ReportRendering
         /// Grows the element to fit its text. It records the extra height as an expansion between
         /// the old top and bottom so that elements below can be moved down by that amount.
         /// </summary>
-        void IExpandableElement.Expand(ExpansionState state)
+        void IExpandableElement.Render(ExpansionState state)
         {
             float requiredHeight = new ShapeElement.TextLines(this, InternalText.ToCharArray(), 0).GetRequiredHeight(0);
             if (requiredHeight > Height)
             {
-                state.AddExpansion(Length2.Convert(Y), Length2.Convert(Y + Height), Length2.Convert(requiredHeight - Height));
+                state.Append(Length2.Convert(Y), Length2.Convert(Y + Height), Length2.Convert(requiredHeight - Height));
                 Height = requiredHeight;
             }
         }
@@ -201,7 +201,7 @@ namespace ReportRendering
         /// A new value invalidates the parsed lines. Without this, the old text's line layout would
         /// be reused.
         /// </summary>
-        void IBarcodeRenderer.SetValue(char[] text, bool isSplit)
+        void IBarcodeRenderer.Write(char[] text, bool isSplit)
         {
             TextParsed = false;
             InternalText = new string(text);
@@ -692,8 +692,8 @@ namespace ReportRendering
         /// </summary>
         internal override void ApplyState(DrawContext context)
         {
-            TPointY1 = Length2.Add(TPointY1, context.GetOffset(TPointY1));
-            TPointY2 = Length2.Add(TPointY2, context.GetOffset(TPointY2));
+            TPointY1 = Length2.Add(TPointY1, context.GetExpansion(TPointY1));
+            TPointY2 = Length2.Add(TPointY2, context.GetExpansion(TPointY2));
         }
 
         /// <summary>
@@ -837,7 +837,7 @@ namespace ReportRendering
         /// The raw value passes through the layout element's value setting before the barcode uses
         /// it. Listeners are told about the final text.
         /// </summary>
-        void IBarcodeRenderer.SetValue(char[] text, bool isSplit)
+        void IBarcodeRenderer.Write(char[] text, bool isSplit)
         {
             text = layoutElement.ApplyValueSetting(text);
             Barcode.Value = new string(text);
@@ -885,7 +885,7 @@ namespace BelleTor.LayoutEngine.Layout
         /// The link target is taken from the incoming text through the layout element's URL
         /// setting, and listeners are told about it.
         /// </summary>
-        void IBarcodeRenderer.SetValue(Char[] text, Boolean isSplit)
+        void IBarcodeRenderer.Write(Char[] text, Boolean isSplit)
         {
             url = linkElement.ApplyUrlSetting(text);
             linkElement.RaiseUrlSet(url, this);
@@ -959,7 +959,7 @@ namespace ReportRendering
             get { return relationshipId; }
         }
 
-        void IBarcodeRenderer.SetValue(Char[] text, Boolean isSplit)
+        void IBarcodeRenderer.Write(Char[] text, Boolean isSplit)
         {
             text = layoutElement.ApplyValueSetting(text);
             Barcode.Value = new string(text);
@@ -1000,7 +1000,7 @@ namespace ReportRendering
             get { return relationshipId; }
         }
 
-        void IBarcodeRenderer.SetValue(Char[] text, Boolean isSplit)
+        void IBarcodeRenderer.Write(Char[] text, Boolean isSplit)
         {
             text = layoutElement.ApplyValueSetting(text);
             // The QR code is rebuilt from the processed text with automatic encoding and the

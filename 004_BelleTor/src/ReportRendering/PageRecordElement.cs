@@ -48,7 +48,6 @@ internal class PageRecordElement : DocumentElement, IExpandableElement
 
 	private PageRecordElement(PageRecordElement source)
 	{
-		this.Initialize();
 		// This value is overwritten a few lines below. A value of -32768 means no relationship,
 		// and AdjustHeight treats it as an immediate column break.
 		this.relationshipId = -32768;
@@ -65,7 +64,6 @@ internal class PageRecordElement : DocumentElement, IExpandableElement
 
 	internal PageRecordElement(Length2 left, Length2 top, Length2 height, bool splittable, short relationshipId, bool splitOption, global::BelleTor.LayoutEngine.ElementCollection layoutElements)
 	{
-		this.Initialize();
 		this.relationshipId = -32768;
 		this.left = left;
 		this.top = top;
@@ -81,7 +79,7 @@ internal class PageRecordElement : DocumentElement, IExpandableElement
 		this.record.DrawElements(writer, this.left, this.top);
 	}
 
-	void IExpandableElement.Expand(ExpansionState state)
+	void IExpandableElement.Render(ExpansionState state)
 	{
 		Length2 previousHeight = this.record.Height;
 		this.record.ApplyExpansions();
@@ -89,13 +87,13 @@ internal class PageRecordElement : DocumentElement, IExpandableElement
 		{
 			// Reports only the growth, covering the original span from top to top + previous
 			// height, so the elements below can be pushed down.
-			state.AddExpansion(this.top, this.top + previousHeight, this.record.Height - previousHeight);
+			state.Append(this.top, this.top + previousHeight, this.record.Height - previousHeight);
 		}
 	}
 
 	internal override void ApplyState(DrawContext context)
 	{
-		this.top += context.OffsetAt(this.top);
+		this.top += context.GetExpansion(this.top);
 	}
 
 	/// <summary>
@@ -164,7 +162,7 @@ internal class PageRecordElement : DocumentElement, IExpandableElement
 				// its own remaining space. The flag ends up holding the last sub-report's result
 				// only.
 				expanded = ((SubReportElement)(object)element.PageElement).TrySplitIntoColumns(available - element.PageElement.Top, limit, true);
-				this.record.Expanders.Add((SubReportElement)(object)element.PageElement);
+				this.record.Expanders.AddExpander((SubReportElement)(object)element.PageElement);
 			}
 			element = element.Next;
 		}
@@ -174,7 +172,7 @@ internal class PageRecordElement : DocumentElement, IExpandableElement
 		}
 	}
 
-	internal override void Shift(Length2 offset)
+	internal override void MoveUp(Length2 offset)
 	{
 		// Moves the element up by the height consumed on the previous page.
 		this.top -= offset;

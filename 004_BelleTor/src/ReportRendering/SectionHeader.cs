@@ -20,7 +20,7 @@ namespace ReportRendering
 		{
 			this._elements = new ExpandableRecord(Units.Length2.FromSingle(sectionHeader.Height));
 			if(sectionHeader.DefaultElements != null)
-				sectionHeader.DefaultElements.AddElements(this._elements, metrics);
+				sectionHeader.DefaultElements.Render(this._elements, metrics);
 
 			if(sectionHeader.ConditionalHeaders != null)
 				this._conditionalElements = new ConditionalBranchSet(metrics, this._elements, sectionHeader.ConditionalHeaders);

@@ -65,7 +65,6 @@ namespace ReportRendering
 
 		internal SubReportElement(LayoutBody subReport, bool layoutFlag)
 		{
-			InitializeElement();
 			this.subReport = subReport;
 			this.x = (Length2)subReport.X;
 			this.y = (Length2)subReport.Y;
@@ -80,7 +79,6 @@ namespace ReportRendering
 		/// </summary>
 		internal SubReportElement(Length2 top, LayoutBody subReport, Length2 recordsHeight)
 		{
-			InitializeElement();
 			this.subReport = subReport;
 			this.x = (Length2)subReport.X;
 			this.y = top;
@@ -94,7 +92,6 @@ namespace ReportRendering
 		/// </summary>
 		internal SubReportElement(SubReportElement source)
 		{
-			InitializeElement();
 			this.x = source.x;
 			this.y = source.y;
 			this.subReport = source.subReport;
@@ -158,7 +155,7 @@ namespace ReportRendering
 					context.NextRow();
 					// Nested sub-reports are reset after each row so the next row opens their data
 					// afresh.
-					LayoutBody.ResetSubReports(context, this.subReport.SubReportList);
+					LayoutBody.WriteSubReports(context, this.subReport.SubReportList);
 				}
 				while (context.Data.CurrentReportData.MoveNext(context));
 			}
@@ -201,7 +198,7 @@ namespace ReportRendering
 					record.IndexNumber = ++i;
 					this.records.AddRecord(record);
 					context.NextRow();
-					LayoutBody.ResetSubReports(context, this.subReport.SubReportList);
+					LayoutBody.WriteSubReports(context, this.subReport.SubReportList);
 				}
 				while (MoveNextInGroup(context, this.subReport.GroupByField.Variable.GetObject(context)));
 			}
@@ -395,11 +392,11 @@ namespace ReportRendering
 		/// growth is the measured height, plus header and footer, minus the design height. Example:
 		/// design 100, records 250, header plus footer 30 gives growth 180.
 		/// </summary>
-		void IExpandableElement.RegisterExpansion(ExpansionState state)
+		void IExpandableElement.Render(ExpansionState state)
 		{
 			if (this.records == null)
 			{
-				state.AddExpansion((Length2)this.subReport.Y, (Length2)this.subReport.Y + (Length2)this.subReport.Height, -(Length2)this.subReport.Height);
+				state.Append((Length2)this.subReport.Y, (Length2)this.subReport.Y + (Length2)this.subReport.Height, -(Length2)this.subReport.Height);
 				return;
 			}
 			if (this.columnRecords != null)
@@ -407,16 +404,16 @@ namespace ReportRendering
 				// For column layouts the expansion is anchored at the current Top, because
 				// initialHeight was reset by TrySplitIntoColumns.
 				this.height = this.height + (Length2)(this.subReport.Header.Height + this.subReport.Footer.Height);
-				state.AddExpansion(this.Top, this.Top + this.initialHeight, this.height - this.initialHeight);
+				state.Append(this.Top, this.Top + this.initialHeight, this.height - this.initialHeight);
 				return;
 			}
 			this.height = this.height + (Length2)(this.subReport.Header.Height + this.subReport.Footer.Height);
-			state.AddExpansion((Length2)this.subReport.Y, (Length2)this.subReport.Y + (Length2)this.subReport.Height, this.height - this.initialHeight);
+			state.Append((Length2)this.subReport.Y, (Length2)this.subReport.Y + (Length2)this.subReport.Height, this.height - this.initialHeight);
 		}
 
 		internal override void ApplyState(DrawContext context)
 		{
-			this.y = this.y + context.GetOffset(this.y);
+			this.y = this.y + context.GetExpansion(this.y);
 		}
 
 		/// <summary>

@@ -19,7 +19,7 @@ namespace ReportRendering
 			this.defaultRecord = new ExpandableRecord((Length2)footer.Height);
 			if (footer.DefaultElements != null)
 			{
-				footer.DefaultElements.LayoutInto(this.defaultRecord, context);
+				footer.DefaultElements.Render(this.defaultRecord, context);
 			}
 			if (footer.ConditionalFooters != null)
 			{

@@ -21,7 +21,7 @@ namespace ReportRendering
             this._template = template;
             _defaultElements = new ElementCollection();
             if (template.DefaultElements != null)
-                template.DefaultElements.AddElements(this._defaultElements, metrics);
+                template.DefaultElements.Render(this._defaultElements, metrics);
 
             if (template.ConditionalTemplates != null)
                 this._conditionalElements = new ConditionalBranchSet(metrics, this._defaultElements, template.ConditionalTemplates);

@@ -24,7 +24,7 @@ namespace App.Pagination
 
 		private Length2 layoutCutoff;
 
-		private PageOptions pageOptions;
+		private ReportPart pageOptions;
 
 		private int lastRegionIndex;
 
@@ -40,7 +40,7 @@ namespace App.Pagination
 		/// <summary>
 		/// Splits a record over pages and adds those pages to the document
 		/// </summary>
-		internal void SplitAndLayout(RecordList Record, FixedLayout PageCreator, LayoutContext PageArray, PageOptions PageProperties, bool IsReference_t, bool StartFirstColumn)
+		internal void SplitAndLayout(RecordList Record, FixedLayout PageCreator, LayoutContext PageArray, ReportPart PageProperties, bool IsReference_t, bool StartFirstColumn)
 		{
 			// Holds one record list until SplitIntoRegions replaces it with its region list.
 			records = new RecordList[1];
@@ -61,7 +61,7 @@ namespace App.Pagination
 				} else {
 					LayoutWithPageBreaks(IsReference_t);
 				}
-			} else if (PageCreator.Detail.AutoSplit && ((LayoutInfo)PageCreator).ColumnLayout != NativeCodes.FixedColumns) {
+			} else if (PageCreator.Detail.AutoSplit && ((LayoutInfo)PageCreator).ColumnLayout != NativeCodes.FixedHeight) {
 				LayoutAutoSplitColumns(IsReference_t);
 			} else {
 				LayoutColumns(IsReference_t);
@@ -72,10 +72,10 @@ namespace App.Pagination
 		{
 			switch (layout.ColumnLayout)
 			{
-				case NativeCodes.BalancedColumns:
+				case NativeCodes.Balanced:
 					LayoutBalancedRows(IsReference_t);
 					break;
-				case NativeCodes.FlowingColumns:
+				case NativeCodes.Flowing:
 					LayoutFlowingElements(IsReference_t);
 					break;
 			}
@@ -89,13 +89,13 @@ namespace App.Pagination
 				default:
 					// Any layout other than balanced or fixed produces no pages unless it is
 					// flowing.
-					if (columnLayout == NativeCodes.FlowingColumns)
+					if (columnLayout == NativeCodes.Flowing)
 						LayoutColumnsWithSoftBreaks(IsReference_t);
 					break;
-				case NativeCodes.BalancedColumns:
+				case NativeCodes.Balanced:
 					LayoutBalancedColumns();
 					break;
-				case NativeCodes.FixedColumns:
+				case NativeCodes.FixedHeight:
 					LayoutFixedColumns();
 					break;
 			}
@@ -121,7 +121,7 @@ namespace App.Pagination
 				if (index > 0) {
 					AddToPage(ref page, columns);
 				} else {
-					page = pageCreator.CreatePage(columns, pageOptions);
+					page = pageCreator.CreatePartHandler(columns, pageOptions);
 					page.LayoutPartFirstPage = true;
 					context.Document.Pages.Add(page);
 				}
@@ -154,7 +154,7 @@ namespace App.Pagination
 				if (index > 0) {
 					AddToPage(ref page, columns);
 				} else {
-					page = pageCreator.CreatePage(columns, pageOptions);
+					page = pageCreator.CreatePartHandler(columns, pageOptions);
 					page.LayoutPartFirstPage = true;
 					context.Document.Pages.Add(page);
 				}
@@ -188,7 +188,7 @@ namespace App.Pagination
 				if (index > 0 && page != null) {
 					AddToPage(ref page, columns);
 				} else {
-					page = pageCreator.CreatePage(columns, pageOptions);
+					page = pageCreator.CreatePartHandler(columns, pageOptions);
 					page.LayoutPartFirstPage = true;
 					context.Document.Pages.Add(page);
 				}
@@ -221,7 +221,7 @@ namespace App.Pagination
 				if (index > 0) {
 					AddToPage(ref page, columns);
 				} else {
-					page = pageCreator.CreatePage(columns, pageOptions);
+					page = pageCreator.CreatePartHandler(columns, pageOptions);
 					page.LayoutPartFirstPage = true;
 					context.Document.Pages.Add(page);
 				}
@@ -283,7 +283,7 @@ namespace App.Pagination
 				if (index > 0) {
 					AddToPage(ref page, columns);
 				} else {
-					page = pageCreator.CreatePage(columns, pageOptions);
+					page = pageCreator.CreatePartHandler(columns, pageOptions);
 					page.LayoutPartFirstPage = true;
 					context.Document.Pages.Add(page);
 				}
@@ -316,7 +316,7 @@ namespace App.Pagination
 			ColumnFlowLayout flowLayout = new ColumnFlowLayout(layoutCutoff, pageCreator, allowTableHeaderSplitting);
 			// The first page is created before the loop, so it exists even when every region is
 			// empty.
-			ReportPage page = pageCreator.CreatePage(records[index], pageOptions);
+			ReportPage page = pageCreator.CreatePartHandler(records[index], pageOptions);
 			page.LayoutPartFirstPage = true;
 			context.Document.Pages.Add(page);
 			while (index <= lastRegionIndex) {
@@ -346,7 +346,7 @@ namespace App.Pagination
 			RecordList current = null;
 			RecordList Record = null;
 			ColumnFlowLayout flowLayout = new ColumnFlowLayout(layoutCutoff, pageCreator, allowTableHeaderSplitting);
-			ReportPage page = pageCreator.CreatePage(records[index], pageOptions);
+			ReportPage page = pageCreator.CreatePartHandler(records[index], pageOptions);
 			page.LayoutPartFirstPage = true;
 			context.Document.Pages.Add(page);
 			while (index <= lastRegionIndex) {
@@ -377,7 +377,7 @@ namespace App.Pagination
 			if (Page.RecordList.Head_S == null) {
 				Page.RecordList = SplitRecords;
 			} else {
-				Page = pageCreator.CreatePage(SplitRecords, pageOptions);
+				Page = pageCreator.CreatePartHandler(SplitRecords, pageOptions);
 				context.Document.Pages.Add(Page);
 			}
 		}

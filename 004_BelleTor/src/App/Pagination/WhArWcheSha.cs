@@ -252,13 +252,13 @@ namespace App.Pagination
           {
             // The second argument says whether the column is still empty. MinValue means no usable
             // break lies within the remaining height.
-            breakPosition = current.SoftBreaks.GetBreakPosition(remaining, rowsInColumn == 0);
+            breakPosition = current.SoftBreaks.NextAtOrBelow(remaining, rowsInColumn == 0);
             if (breakPosition == Length2.MinValue)
             {
               // Breaks are reset only for a record that cannot fit even a full column and has not
               // been split before. This lets a later attempt look for breaks again.
               if (current.Height > this.availableHeight && !current.SplitedRecord)
-                current.SoftBreaks.ResetBreaks();
+                current.SoftBreaks.Restore();
             }
             else
             {
@@ -320,7 +320,7 @@ namespace App.Pagination
             list.ColumnReference = columns;
             remainder = new ColumnRecordList(current, this.layoutInfo);
             if (hasSoftBreaks && current.Height > this.availableHeight && !current.SplitedRecord)
-              current.SoftBreaks.ResetBreaks();
+              current.SoftBreaks.Restore();
             return false;
           }
           if (this.layoutInfo.DetailPart != null && this.layoutInfo.DetailPart.HasSubReportWithColumns)
@@ -940,7 +940,7 @@ namespace App.Pagination
           else
             resolved = ((SubReportElement) (object) element.PageElement).TrySplitIntoColumns(height - element.PageElement.Top, targetHeight, finalSplit);
           found = true;
-          ((ExpandableRecord) (object) record).Expanders.Add((SubReportElement) (object) element.PageElement);
+          ((ExpandableRecord) (object) record).Expanders.AddExpander((SubReportElement) (object) element.PageElement);
         }
       }
       if (resolved)
@@ -965,7 +965,7 @@ namespace App.Pagination
         {
           if (hasSoftBreaks)
           {
-            remaining = current.SoftBreaks.GetBreakPosition(remaining, lastAdded == null);
+            remaining = current.SoftBreaks.NextAtOrBelow(remaining, lastAdded == null);
             if (remaining == Length2.MinValue)
             {
               if (lastAdded == null)
@@ -976,7 +976,7 @@ namespace App.Pagination
               // page, its breaks are reset for the next page.
               remainder = ColumnFlowLayout.AttachOrCreate(this.forceNewList, current, list, this.layoutInfo);
               if (current.Height > this.availableHeight && remainder != null)
-                current.SoftBreaks.ResetBreaks();
+                current.SoftBreaks.Restore();
             }
             else
             {

@@ -86,7 +86,7 @@ namespace App.Pagination
 					// pass is final.
 					if (movedToStart)
 						break;
-					zoneCutoff = Record.NoSplitZones.FindCutoff(splitList, RecordMoveY, movedToZone);
+					zoneCutoff = Record.NoSplitZones.FindSplitPoint(splitList, RecordMoveY, movedToZone);
 					// Stop once the zone search returns the current cutoff, because a further pass
 					// would repeat the same result.
 					if (!Length2.AreNotEqual(zoneCutoff, RecordMoveY))
@@ -148,7 +148,7 @@ namespace App.Pagination
 			}
 
 			if (Record.NoSplitZones != null && Record.NoSplitZones.Count > 0)
-				Record.NoSplitZones.AttachRecord(Record);
+				Record.NoSplitZones.LinkElements(Record);
 		}
 
 		/// <summary>
@@ -262,7 +262,7 @@ namespace App.Pagination
 			if (FirstRecord.Head == null) {
 				SecondRecord.Height = Record.Height;
 			} else if (SecondRecord.NoSplitZones != null) {
-				SecondRecord.NoSplitZones.SetSplitHeight(FirstRecord.Height);
+				SecondRecord.NoSplitZones.AdvanceTo(FirstRecord.Height);
 			}
 
 			// An empty first part that is not at the start, or still has split candidates, is left
@@ -279,11 +279,11 @@ namespace App.Pagination
 			if (SecondRecord.Head != null && Length2.AreNotEqual(fragmentCutoff, Length2.MaxValue) && Length2.GreaterThan(fragmentCutoff, zero) && Length2.LessThan(fragmentCutoff, secondTop))
 			{
 				if (SecondRecord.PageBreaks != null)
-					SecondRecord.PageBreaks.Rebase(fragmentCutoff);
+					SecondRecord.PageBreaks.ShiftBy(fragmentCutoff);
 				if (SecondRecord.SoftBreaks != null)
-					SecondRecord.SoftBreaks.Rebase(fragmentCutoff);
+					SecondRecord.SoftBreaks.ShiftBy(fragmentCutoff);
 				if (SecondRecord.NoSplitZones != null)
-					SecondRecord.NoSplitZones.Rebase(ResolveCutoff(referenceRange, fragmentCutoff, SecondRecord.NoSplitZones.CurrentNoSplitZoneTop));
+					SecondRecord.NoSplitZones.ShiftZones(ResolveCutoff(referenceRange, fragmentCutoff, SecondRecord.NoSplitZones.CurrentNoSplitZoneTop));
 				element = SecondRecord.Head;
 				while (element != null) {
 					Length2 rebaseY = ResolveCutoff(referenceRange, fragmentCutoff, element.PageElement.Top);
@@ -292,12 +292,12 @@ namespace App.Pagination
 					if (Length2.LessThan(element.PageElement.Top, zero)) {
 						// Multiplying by 1 leaves the value unchanged; only the sign flip has
 						// effect.
-						element.PageElement.Rebase(Length2.FromPoints(0f - (float)Length2.ToPoints(element.PageElement.Top) * 1f));
+						element.PageElement.MoveUpAfterSplit(Length2.FromPoints(0f - (float)Length2.ToPoints(element.PageElement.Top) * 1f));
 					} else if (Length2.AreNotEqual(element.PageElement.Top, zero)) {
 						if (Length2.GreaterThanOrEqual(element.PageElement.Top, rebaseY)) {
-							element.PageElement.Rebase(rebaseY);
+							element.PageElement.MoveUpAfterSplit(rebaseY);
 						} else {
-							element.PageElement.Rebase(element.PageElement.Top);
+							element.PageElement.MoveUpAfterSplit(element.PageElement.Top);
 						}
 					}
 
@@ -306,13 +306,13 @@ namespace App.Pagination
 
 				// With deferred elements, their own span is added to the rest height. E.g. height
 				// 500, cut 200, deferred top 260: 300 + 60 = 360.
-				if (Length2.GreaterThan(referenceRange.Top, Length2.MinValue))
+				if (Length2.GreaterThan(referenceRange.Start, Length2.MinValue))
 				{
-					if (Length2.GreaterThan(referenceRange.Top, fragmentCutoff))
+					if (Length2.GreaterThan(referenceRange.Start, fragmentCutoff))
 					{
-						SecondRecord.Height = Length2.Add(Length2.Subtract(Record.Height, fragmentCutoff), Length2.Subtract(referenceRange.Top, fragmentCutoff));
+						SecondRecord.Height = Length2.Add(Length2.Subtract(Record.Height, fragmentCutoff), Length2.Subtract(referenceRange.Start, fragmentCutoff));
 					} else {
-						SecondRecord.Height = Length2.Add(Length2.Subtract(Record.Height, fragmentCutoff), Length2.Subtract(fragmentCutoff, referenceRange.Top));
+						SecondRecord.Height = Length2.Add(Length2.Subtract(Record.Height, fragmentCutoff), Length2.Subtract(fragmentCutoff, referenceRange.Start));
 					}
 				} else if (Length2.GreaterThan(Length2.Add(SecondRecord.Height, Length2.Subtract(RecordMoveY, fragmentCutoff)), zero)) {
 					SecondRecord.Height = Length2.Add(SecondRecord.Height, Length2.Subtract(RecordMoveY, fragmentCutoff));
@@ -320,30 +320,30 @@ namespace App.Pagination
 
 			} else {
 				if (SecondRecord.PageBreaks != null)
-					SecondRecord.PageBreaks.Rebase(secondTop);
+					SecondRecord.PageBreaks.ShiftBy(secondTop);
 				if (SecondRecord.SoftBreaks != null)
-					SecondRecord.SoftBreaks.Rebase(secondTop);
+					SecondRecord.SoftBreaks.ShiftBy(secondTop);
 				if (SecondRecord.NoSplitZones != null)
-					SecondRecord.NoSplitZones.Rebase(ResolveCutoff(referenceRange, secondTop, SecondRecord.NoSplitZones.CurrentNoSplitZoneTop));
+					SecondRecord.NoSplitZones.ShiftZones(ResolveCutoff(referenceRange, secondTop, SecondRecord.NoSplitZones.CurrentNoSplitZoneTop));
 				element = SecondRecord.Head;
 				while (element != null) {
 					Length2 rebaseY2 = ResolveCutoff(referenceRange, secondTop, element.PageElement.Top);
 					if (Length2.GreaterThanOrEqual(element.PageElement.Top, rebaseY2)) {
-						element.PageElement.Rebase(rebaseY2);
+						element.PageElement.MoveUpAfterSplit(rebaseY2);
 					} else {
-						element.PageElement.Rebase(element.PageElement.Top);
+						element.PageElement.MoveUpAfterSplit(element.PageElement.Top);
 					}
 
 					element = element.Next;
 				}
 
-				if (Length2.GreaterThan(referenceRange.Top, Length2.MinValue))
+				if (Length2.GreaterThan(referenceRange.Start, Length2.MinValue))
 				{
-					if (Length2.GreaterThan(referenceRange.Top, secondTop))
+					if (Length2.GreaterThan(referenceRange.Start, secondTop))
 					{
-						SecondRecord.Height = Length2.Add(Length2.Subtract(Record.Height, secondTop), Length2.Subtract(referenceRange.Top, secondTop));
+						SecondRecord.Height = Length2.Add(Length2.Subtract(Record.Height, secondTop), Length2.Subtract(referenceRange.Start, secondTop));
 					} else {
-						SecondRecord.Height = Length2.Add(Length2.Subtract(Record.Height, secondTop), Length2.Subtract(secondTop, referenceRange.Top));
+						SecondRecord.Height = Length2.Add(Length2.Subtract(Record.Height, secondTop), Length2.Subtract(secondTop, referenceRange.Start));
 					}
 				} else {
 					// E.g. height 500 and first moved element at 180 give a second part of 320.
@@ -381,11 +381,11 @@ namespace App.Pagination
 		/// </summary>
 		private static Length2 ResolveCutoff(RangePair Res_t, Length2 RecordCutoffY, Length2 PETop)
 		{
-			if (Length2.AreEqual(Res_t.Top, Length2.MinValue))
+			if (Length2.AreEqual(Res_t.Start, Length2.MinValue))
 				return RecordCutoffY;
-			if (!Length2.GreaterThanOrEqual(PETop, Res_t.Bottom))
+			if (!Length2.GreaterThanOrEqual(PETop, Res_t.End))
 				return RecordCutoffY;
-			return Res_t.Top;
+			return Res_t.Start;
 		}
 
 		/// <summary>
@@ -396,11 +396,11 @@ namespace App.Pagination
 		{
 			RangePair range = new RangePair(((ElementRecord)ReferenceElements[0]).PageElement.Top, ((ElementRecord)ReferenceElements[0]).PageElement.Bottom);
 			for (int index = 1; index < ReferenceElements.Count; index++) {
-				if (Length2.GreaterThan(range.Top, ((ElementRecord)ReferenceElements[index]).PageElement.Top)) {
-					range.Top = ((ElementRecord)ReferenceElements[index]).PageElement.Top;
+				if (Length2.GreaterThan(range.Start, ((ElementRecord)ReferenceElements[index]).PageElement.Top)) {
+					range.Start = ((ElementRecord)ReferenceElements[index]).PageElement.Top;
 				}
-				if (Length2.GreaterThan(range.Bottom, ((ElementRecord)ReferenceElements[index]).PageElement.Bottom)) {
-					range.Bottom = ((ElementRecord)ReferenceElements[index]).PageElement.Bottom;
+				if (Length2.GreaterThan(range.End, ((ElementRecord)ReferenceElements[index]).PageElement.Bottom)) {
+					range.End = ((ElementRecord)ReferenceElements[index]).PageElement.Bottom;
 				}
 			}
 

@@ -18,7 +18,7 @@ namespace BelleTor.LayoutEngine
 	{
 		private DlexDocument dlexDocument;
 		private LayoutSectionList layoutParts;
-		private Dictionary<string, ILayoutItem> scopes = new Dictionary<string, ILayoutItem>(StringComparer.Ordinal);
+		private Dictionary<string, object> scopes = new Dictionary<string, object>(StringComparer.Ordinal);
 		private Dictionary<string, ReportElement> elements = new Dictionary<string, ReportElement>(StringComparer.Ordinal);
 		private Dictionary<string, AggregateQuery> queries = new Dictionary<string, AggregateQuery>(StringComparer.Ordinal);
 		private IFormatProvider formatProvider = CultureInfo.CurrentCulture;
@@ -89,10 +89,10 @@ namespace BelleTor.LayoutEngine
 		}
 
 		/// <summary>
-		/// Registers the report part, header, footer or template that an id names (the scope of
-		/// aggregate functions naming it).
+		/// Registers the report part, header, footer or template that an id names (report parts
+		/// are the scopes aggregate functions may name).
 		/// </summary>
-		internal void RegisterId(string id, ILayoutItem item)
+		internal void RegisterId(string id, object item)
 		{
 			if (id == null || id.Length == 0)
 			{
@@ -107,12 +107,12 @@ namespace BelleTor.LayoutEngine
 
 		internal ILayoutItem GetScope(string id)
 		{
-			ILayoutItem item;
-			if (id == null || !this.scopes.TryGetValue(id, out item))
+			object item;
+			if (id == null || !this.scopes.TryGetValue(id, out item) || !(item is ILayoutItem))
 			{
 				throw new LayoutException("The scope " + id + " does not exist in the layout.");
 			}
-			return item;
+			return (ILayoutItem)item;
 		}
 
 		/// <summary>

@@ -31,11 +31,11 @@ namespace BelleTor.LayoutEngine
 
 		private bool aggFunctionsChecked;
 
-		internal ElementCollection(ILayoutItem scope, fzu dlexElements)
+		internal ElementCollection(ILayoutItem scope, Native.Constants.ElementList2 dlexElements)
 		{
 			// The array is sized exactly to the source count, so the first later Add triples it.
 			elements = new ReportElement[dlexElements.Count];
-			for (fyo current = dlexElements.First; current != null; current = current.Next)
+			for (Native.Constants.ReportElement current = dlexElements.First; current != null; current = current.Next)
 			{
 				elements[count++] = current.CreateLayoutElement(scope);
 			}

@@ -135,7 +135,7 @@ namespace Layout.PageBreaks
 			for (int i = 0; i < count; i++)
 			{
 				ref Length2 reference = ref breakPoints[i];
-				reference = Length2.aisi(reference, pdfDisplayDirection.aoqt().aoqh(breakPoints[i]));
+				reference = Length2.aisi(reference, pdfDisplayDirection.Build().GetExpansion(breakPoints[i]));
 			}
 		}
 

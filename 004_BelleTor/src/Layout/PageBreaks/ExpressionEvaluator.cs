@@ -48,6 +48,16 @@ namespace Layout.PageBreaks
             get { return aggregateFunctions; }
         }
 
+        internal override bool IsNull(LayoutContext context)
+        {
+            return expression.IsNull(context);
+        }
+
+        internal override bool IsNull(LayoutContext context, DataBinding.DataValueCursor cursor)
+        {
+            return expression.IsNull(context, cursor);
+        }
+
         internal override bool GetBoolean(LayoutContext context)
         {
             return expression.GetBoolean(context);

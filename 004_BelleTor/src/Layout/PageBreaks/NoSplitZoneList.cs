@@ -91,9 +91,9 @@ namespace Layout.PageBreaks
 			{
 				bottom = zones[i].Bottom;
 				NoSplitZone zone = zones[i];
-				zone.Top = Length2.aisi(zone.Top, pdfDisplayDirection.aoqt().aoqh(zones[i].Top));
+				zone.Top = Length2.aisi(zone.Top, pdfDisplayDirection.Build().GetExpansion(zones[i].Top));
 				NoSplitZone sameZone = zones[i];
-				sameZone.Bottom = Length2.aisi(sameZone.Bottom, pdfDisplayDirection.aoqt().aoqh(bottom));
+				sameZone.Bottom = Length2.aisi(sameZone.Bottom, pdfDisplayDirection.Build().GetExpansion(bottom));
 			}
 		}
 

@@ -85,7 +85,7 @@ internal class ContentGroupData : ReportElement {
                break;
             }
             case 937732022: {
-               elements.Add(new ImageElement(elementParser));
+               elements.Add(new ImageElement2(elementParser));
                break;
             }
             case 699800037: {

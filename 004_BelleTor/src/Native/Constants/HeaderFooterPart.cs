@@ -64,7 +64,7 @@ internal class HeaderFooterPart : ReportPartBase {
 					break;
 				}
 				case 937732022: {
-					elements.Add(new ImageElement(elementParser));
+					elements.Add(new ImageElement2(elementParser));
 					break;
 				}
 				case 699800037: {

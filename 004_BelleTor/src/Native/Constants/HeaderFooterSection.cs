@@ -88,7 +88,7 @@ internal class HeaderFooterSection : ReportPartBase {
 					break;
 				}
 				case 937732022: {
-					elements.Add(new ImageElement(elementParser));
+					elements.Add(new ImageElement2(elementParser));
 					break;
 				}
 				case 699800037: {

@@ -182,7 +182,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
             {
                 // Scopes without page aggregate support must pass FixedLayout validation or
                 // construction fails for this element id.
-                FixedLayout.ValidateScope(scope, aztec.Id);
+                FixedLayout.AddDetailElementId(scope, aztec.Id);
             }        
         }
 
@@ -198,7 +198,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
             {
                 barcode.XDimension = aztecData.XDimension.Value;
             }
-            barcode.Color = aztecData.BarColor.Resolve(context);
+            barcode.Color = aztecData.BarColor.GetColor(context);
             // Without a value source nothing is added and no events are raised, although the
             // barcode object was already built.
             if (barcodeValue == null)

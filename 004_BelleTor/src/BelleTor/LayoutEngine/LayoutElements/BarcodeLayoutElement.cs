@@ -85,7 +85,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 			}
 			else
 			{
-				FixedLayout.CheckPageAggregates(scope, barcode.Id);
+				FixedLayout.AddDetailElementId(scope, barcode.Id);
 			}
 
 		}

@@ -32,7 +32,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
             scope.LayoutPart.DocumentLayout.RegisterElement(contentGroup.Id, this); 
             if (!scope.AllowPageAggregateFunctions)
             {
-                FixedLayout.ValidateScope(scope, contentGroup.Id);
+                FixedLayout.AddDetailElementId(scope, contentGroup.Id);
             }
 		}
 
@@ -59,7 +59,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
                 }
                 pageRecord.SetRelationshipId = relationshipId;
                 record.AddElement( (DocumentElement) ((object) pageRecord));
-                record.Expanders.Add(pageRecord);
+                record.Expanders.AddExpander(pageRecord);
             }
         }
 

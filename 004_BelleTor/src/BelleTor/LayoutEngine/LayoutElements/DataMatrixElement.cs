@@ -182,7 +182,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
             {
                 // Scopes without page aggregate support must pass FixedLayout validation or
                 // construction fails for this element id.
-                FixedLayout.ValidateScope(scope, dataMatrix.Id);
+                FixedLayout.AddDetailElementId(scope, dataMatrix.Id);
             }
         }
 
@@ -194,7 +194,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
         {
             SegmentParser barcodeValue = dataMatrixData.BarcodeValue;
             BarcodeWithPlacement barcode = new BarcodeWithPlacement("", (float) Length2.Convert(dataMatrixData.X), (float) Length2.Convert(dataMatrixData.Y));
-            barcode.Color = dataMatrixData.BarColor.Resolve(context);
+            barcode.Color = dataMatrixData.BarColor.GetColor(context);
             if (dataMatrixData.XDimension.HasValue)
             {
                 barcode.XDimension = dataMatrixData.XDimension.Value;

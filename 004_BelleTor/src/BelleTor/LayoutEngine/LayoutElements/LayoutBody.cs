@@ -121,7 +121,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 				dataElementLayout.AddElement((global::Graphics.BelleTor.DocumentElement)layout);
 
 			// set the callback for updating layout information after all records are complete
-			dataElementLayout.Expanders.Add(layout);
+			dataElementLayout.Expanders.AddExpander(layout);
 		}
 
 		/// <summary>

@@ -112,7 +112,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					this.source.Columns, 
 					this.source.XDimension == null ? 1.0f : (float)this.source.XDimension.Value); 
 			// The colour is evaluated against the layout writer on each arrange.
-			element.Color = this.source.BarColor.Evaluate(layoutWriter);
+			element.Color = this.source.BarColor.GetColor(layoutWriter);
 			if (this.source.XDimension != null)
 				element.XDimension = this.source.XDimension.Value;
 			
