@@ -339,7 +339,7 @@ namespace ReportRendering {
 					// Links are imported once per report and cached on the report, so every page
 					// reuses the same annotation objects instead of importing copies again.
 					if ((part.Report.TemplateImportedAnnotations == null)) {
-						this.importedAnnotations = this.templatePage.Annotations.Import(part.Report.PreserveTemplateLinks, this.templatePage.PageIndex);
+						this.importedAnnotations = this.templatePage.Annotations.CollectAnnotations(part.Report.PreserveTemplateLinks, this.templatePage.PageIndex);
 						part.Report.TemplateImportedAnnotations = this.importedAnnotations;
 					}
 					else {
@@ -368,7 +368,7 @@ namespace ReportRendering {
 						// Conditional templates share a single cache, so the first conditional
 						// page to import links fixes the set that later conditional pages use.
 						if ((this.ReportPartWriter.Report.ConditionTemplateImportedAnnotations == null)) {
-							this.importedAnnotations = this.templatePage.Annotations.Import(this.ReportPartWriter.Report.PreserveTemplateLinks, this.templatePage.PageIndex);
+							this.importedAnnotations = this.templatePage.Annotations.CollectAnnotations(this.ReportPartWriter.Report.PreserveTemplateLinks, this.templatePage.PageIndex);
 							this.ReportPartWriter.Report.ConditionTemplateImportedAnnotations = this.importedAnnotations;
 						}
 						else {
@@ -470,7 +470,7 @@ namespace ReportRendering {
 				}
 				else {
 					if ((this.templatePage.Contents.PdfObjectType == CodeFlags.Stream)) {
-						this.templatePage.Contents.Write(writer);
+						this.templatePage.Contents.WriteTo(writer);
 					}
 				}
 			}

@@ -19,9 +19,9 @@ namespace ReportRendering
     internal class FixedPageContainer : PageTemplateContainer
     {
         private ElementCollection elements;
-        private FixedPageLayout fixedPage;
+        private AggregatePageLayout fixedPage;
 
-        internal FixedPageContainer(FixedPageLayout fixedPage, ElementCollection elements) : base(fixedPage.PageDimensions)
+        internal FixedPageContainer(AggregatePageLayout fixedPage, ElementCollection elements) : base(fixedPage.PageDimensions)
         {
             this.elements = elements;
             this.fixedPage = fixedPage;
@@ -54,7 +54,7 @@ namespace ReportRendering
             elements.DrawElements(writer);
         }
 
-        internal FixedPageLayout FixedPage
+        internal AggregatePageLayout FixedPage
         {
             get { return fixedPage; }
         }
@@ -62,7 +62,7 @@ namespace ReportRendering
 
     internal class PageTemplateContainer : PdfPage
     {
-        private LayoutTemplate template;
+        private TemplateSection template;
         private bool layoutPartFirstPage;
         private bool layoutPartLastPage;
 
@@ -85,7 +85,7 @@ namespace ReportRendering
             base.BeginPage(writer);
             if (template != null)
             {
-                template.DrawOnPage(this, writer);
+                template.LayoutRecord(this, writer);
             }
         }
 
@@ -116,7 +116,7 @@ namespace ReportRendering
             base.BeginPage(writer);
             if (template != null)
             {
-                template.DrawOnPage(this, writer);
+                template.LayoutRecord(this, writer);
             }
             if (hasTemplate || PdfPageStrElement != null)
             {
@@ -149,7 +149,7 @@ namespace ReportRendering
             }
         }
 
-        internal LayoutTemplate Template
+        internal TemplateSection Template
         {
             get { return template; }
         }
@@ -297,7 +297,7 @@ namespace ReportRendering
         /// The page takes the template's rotation. Template links are copied only when the layout
         /// asks to keep them.
         /// </summary>
-        internal TemplatePage(FixedPageLayout fixedPage, ElementCollection elements) : base(fixedPage, elements)
+        internal TemplatePage(AggregatePageLayout fixedPage, ElementCollection elements) : base(fixedPage, elements)
         {
             templatePage = fixedPage.Template;
             if (templatePage != null)
@@ -305,7 +305,7 @@ namespace ReportRendering
                 Rotate = templatePage.GetRotation();
                 if (templatePage.Annotations != null && fixedPage.PreserveTemplateLinks)
                 {
-                    templateAnnotations = templatePage.Annotations.CopyAnnotations(fixedPage.PreserveTemplateLinks, templatePage.PageIndex);
+                    templateAnnotations = templatePage.Annotations.CollectAnnotations(fixedPage.PreserveTemplateLinks, templatePage.PageIndex);
                 }
             }
         }
@@ -365,11 +365,11 @@ namespace ReportRendering
             {
                 if (templatePage.Contents.PdfObjectType == CodeFlags.Array)
                 {
-                    ((PdfArray)(object)templatePage.Contents).WriteElements(writer);
+                    ((PdfArray)(object)templatePage.Contents).WriteItems(writer);
                 }
                 else if (templatePage.Contents.PdfObjectType == CodeFlags.Reference)
                 {
-                    templatePage.Contents.Write(writer);
+                    templatePage.Contents.WriteTo(writer);
                 }
             }
             writer.WriteReferenceUnique(contentWriter);
@@ -435,12 +435,12 @@ namespace ReportRendering
             ContentWriter templateWriter = new ContentWriter(this, resources, writer, writer.ContentBuffer, pageNumber, pageTotal);
             if (writer.Document.Tag != null)
             {
-                templateWriter.WriteTagStart(structureElement.TagType);
+                templateWriter.BeginTaggedContent(structureElement.TagType);
                 // The MCID is advanced before it is written. The content writer then continues
                 // from the same counter so MCIDs on this page stay unique.
                 templateWriter.McidPageElement = templateWriter.McidPageElement + 1;
-                templateWriter.WriteMcid(templateWriter.McidPageElement);
-                templateWriter.WriteTagPropertiesEnd();
+                templateWriter.WriteMarkedContentId(templateWriter.McidPageElement);
+                templateWriter.EndTaggedContentProperties();
             }
             Dimensions.WriteSaveRotation(templateWriter);
             WriteTemplateTransform(templateWriter);
@@ -448,10 +448,10 @@ namespace ReportRendering
             contentWriter.Write_Q(false);
             if (writer.Document.Tag != null)
             {
-                contentWriter.WriteTagEnd();
+                contentWriter.EndTaggedContent();
                 writer.Document.StructureTreeRoot.AddElement(structureElement);
                 contentWriter.McidPageElement = templateWriter.McidPageElement;
-                structureElement.KEntryList.Append(new McidReference(templateWriter.McidPageElement, StructParent, 0, writer.DrawOrder));
+                structureElement.KEntryList.Add(new McidReference(templateWriter.McidPageElement, StructParent, 0, writer.DrawOrder));
                 writer.Document.StructureTreeRoot.RegisterMarkedContent(StructParent, templateWriter.McidPageElement, structureElement);
                 contentWriter.ContainerTag = figure;
             }
@@ -477,11 +477,11 @@ namespace ReportRendering
             {
                 if (templatePage.Contents.PdfObjectType == CodeFlags.Array)
                 {
-                    ((PdfArray)(object)templatePage.Contents).WriteElements(writer);
+                    ((PdfArray)(object)templatePage.Contents).WriteItems(writer);
                 }
                 else if (templatePage.Contents.PdfObjectType == CodeFlags.Reference)
                 {
-                    templatePage.Contents.Write(writer);
+                    templatePage.Contents.WriteTo(writer);
                 }
             }
             writer.WriteReferenceUnique(contentWriter);
@@ -586,16 +586,16 @@ namespace ReportRendering
             {
                 if (templatePage.Resources != null)
                 {
-                    templatePage.Resources.Draw(writer);
+                    templatePage.Resources.WriteResources(writer);
                 }
             }
             else if (templatePage.Resources == null)
             {
-                resources.Draw(writer);
+                resources.WriteResources(writer);
             }
             else
             {
-                templatePage.Resources.Draw(writer, resources);
+                templatePage.Resources.WriteResources(writer, resources);
             }
         }
 
@@ -624,7 +624,7 @@ namespace ReportRendering
         }
     }
 
-    internal class FixedText : TextBlockElement
+    internal class FixedText : TextArea
     {
         /// <summary>
         /// short.MinValue marks an element that has no relationship id until SetRelationshipId is
@@ -856,10 +856,10 @@ namespace BelleTor.LayoutEngine.Layout
     internal class UrlLinkElement : PageElementBase, IBarcodeRenderer
     {
         private short relationshipId;
-        private LinkLayoutElement linkElement;
+        private BelleTor.LayoutEngine.LayoutElements.UrlLinkElement linkElement;
         private String url;
 
-        internal UrlLinkElement(LinkLayoutElement link, String url) : base(link.X, link.Y, link.Height)
+        internal UrlLinkElement(BelleTor.LayoutEngine.LayoutElements.UrlLinkElement link, String url) : base(link.X, link.Y, link.Height)
         {
             linkElement = link;
             this.url = url;
@@ -934,10 +934,10 @@ namespace ReportRendering
     internal class BarcodeLinkElement : PageElementBase, IBarcodeRenderer
     {
         private short relationshipId;
-        private Pdf417LayoutElement layoutElement;
+        private BelleTor.LayoutEngine.LayoutElements.Pdf417Element layoutElement;
         private Pdf417Barcode barcode;
 
-        internal BarcodeLinkElement(Pdf417Barcode barcode, Pdf417LayoutElement link) : base(link.X, link.Y, link.Height)
+        internal BarcodeLinkElement(Pdf417Barcode barcode, BelleTor.LayoutEngine.LayoutElements.Pdf417Element link) : base(link.X, link.Y, link.Height)
         {
             Barcode = barcode;
             layoutElement = link;

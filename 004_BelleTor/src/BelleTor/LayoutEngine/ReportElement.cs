@@ -59,7 +59,7 @@ namespace BelleTor.LayoutEngine
 
 		internal virtual ushort ElementTypeId => 0;
 
-		internal void AlignHorizontal(BarCodeElement barcode, BulletAlignment barcodeAlign, float Width)
+		internal void AlignHorizontal(BarCodeElement barcode, Graphics.BelleTor.HorizontalAlignment barcodeAlign, float Width)
 		{
 			float symbolWidth = barcode.GetSymbolWidth();
 			float x = ComputeAlignedX(barcode.X, barcodeAlign, Width, symbolWidth);
@@ -69,16 +69,16 @@ namespace BelleTor.LayoutEngine
 		/// <summary>
 		/// A narrower area than the symbol makes the offset negative, moving the barcode up.
 		/// </summary>
-		internal void AlignVertical(BarCode2DElement barcode, dda barcodeAlign, float Height)
+		internal void AlignVertical(BarCode2DElement barcode, Graphics.BelleTor.VerticalAlign barcodeAlign, float Height)
 		{
 			float symbolHeight = barcode.GetSymbolHeight();
 			float y = barcode.Y;
 			switch (barcodeAlign)
 			{
-				case dda.Center:
+				case Graphics.BelleTor.VerticalAlign.Center:
 					y += (Height - symbolHeight) / 2f;
 					break;
-				case dda.Bottom:
+				case Graphics.BelleTor.VerticalAlign.Bottom:
 					y = y + Height - symbolHeight;
 					break;
 			}
@@ -89,22 +89,22 @@ namespace BelleTor.LayoutEngine
 		/// Left or any other alignment keeps X. Example: X=10, Width=100, symbol 40 gives Center 40
 		/// and Right 70.
 		/// </summary>
-		internal float ComputeAlignedX(float X, BulletAlignment barcodeAlign, float Width, float symbolWidth)
+		internal float ComputeAlignedX(float X, Graphics.BelleTor.HorizontalAlignment barcodeAlign, float Width, float symbolWidth)
 		{
 			float result = X;
 			switch (barcodeAlign)
 			{
-				case BulletAlignment.Center:
+				case Graphics.BelleTor.HorizontalAlignment.Center:
 					result = X + (Width - symbolWidth) / 2f;
 					break;
-				case BulletAlignment.Right:
+				case Graphics.BelleTor.HorizontalAlignment.Right:
 					result = X + Width - symbolWidth;
 					break;
 			}
 			return result;
 		}
 
-		internal void AlignHorizontal(BarCode2DElement barcode, BulletAlignment barcodeAlign, float Width)
+		internal void AlignHorizontal(BarCode2DElement barcode, Graphics.BelleTor.HorizontalAlignment barcodeAlign, float Width)
 		{
 			float symbolWidth = barcode.GetSymbolWidth();
 			float x = ComputeAlignedX(barcode.X, barcodeAlign, Width, symbolWidth);

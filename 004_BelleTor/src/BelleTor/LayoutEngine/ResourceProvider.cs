@@ -25,7 +25,7 @@ namespace BelleTor.LayoutEngine
 			return null;
 		}
 
-		public virtual def GetFontFamily(string name)
+		public virtual Graphics.BelleTor.FontFamily GetFontFamily(string name)
 		{
 			return null;
 		}

@@ -210,7 +210,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
             // LaidOut is not raised.
             if (layingOut != null)
             {
-                LayingOutEventArgs layingOutArgs = new LayingOutEventArgs(context);
+                ElementOverflowArgs layingOutArgs = new ElementOverflowArgs(context);
                 layingOut(this, layingOutArgs);
                 if (!layingOutArgs.Layout)
                 {
@@ -274,7 +274,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
                 element.Barcode.SetValue(new string(characters));
                 // Left and Top are the defaults, so only other alignments shift the barcode within
                 // Width or Height.
-                if (aztecData.Align != HorizontalAlign.Left)
+                if (aztecData.Align != Graphics.BelleTor.HorizontalAlignment.Left)
                 {
                     base.AlignHorizontal((BarCode2DElement) barcode, aztecData.Align, (float) Length2.Convert(aztecData.Width));
                 }

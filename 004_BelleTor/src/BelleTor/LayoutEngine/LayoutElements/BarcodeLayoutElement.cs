@@ -106,7 +106,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 
 			if ((this.LayingOut != null))
 			{
-				LayingOutEventArgs layingOutArgs = new LayingOutEventArgs(context);
+				ElementOverflowArgs layingOutArgs = new ElementOverflowArgs(context);
 				this.LayingOut(this, layingOutArgs);
 				
 				// A handler can cancel layout. In that case nothing is added to the page, and

@@ -210,7 +210,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
             // LaidOut is not raised.
             if (layingOut != null)
             {
-                LayingOutEventArgs layingOutArgs = new LayingOutEventArgs(context);
+                ElementOverflowArgs layingOutArgs = new ElementOverflowArgs(context);
                 layingOut(this, layingOutArgs);
                 if (!layingOutArgs.Layout)
                 {
@@ -276,7 +276,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
                 element.Barcode.SetValue(text);
                 // Left and Top are the defaults, so only other alignments shift the barcode within
                 // Width or Height.
-                if (dataMatrixData.Align != HorizontalAlign.Left)
+                if (dataMatrixData.Align != Graphics.BelleTor.HorizontalAlignment.Left)
                 {
                     base.AlignHorizontal((BarCode2DElement) barcode, dataMatrixData.Align, (float) Length2.Convert(dataMatrixData.Width));
                 }

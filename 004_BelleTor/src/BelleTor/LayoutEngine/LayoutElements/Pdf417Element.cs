@@ -217,7 +217,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 				fedBarcode.Barcode.Value = value;
 				// Left and top alignment keep the given position. Other values align within the
 				// source width and height.
-				if (this.source.Align != Graphics.BelleTor.HorizontalAlign.Left)
+				if (this.source.Align != Graphics.BelleTor.HorizontalAlignment.Left)
 					AlignHorizontal(element, this.source.Align, (float)Units.Length2.ToDouble(this.source.Width));
 				if (this.source.VAlign != Graphics.BelleTor.VerticalAlign.Top)
 					AlignVertical(element, this.source.VAlign, (float)Units.Length2.ToDouble(this.source.Height));

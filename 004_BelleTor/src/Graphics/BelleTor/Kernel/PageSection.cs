@@ -60,6 +60,12 @@ namespace Graphics.BelleTor
             set { template = value; }
         }
 
+        /// <summary>
+        /// Elements stamped over the section's pages, as the document's StampTemplate is over all
+        /// pages.
+        /// </summary>
+        public PageElementContainer StampTemplate { get; set; }
+
         internal int PageIndex
         {
             get { return pageIndex; }
