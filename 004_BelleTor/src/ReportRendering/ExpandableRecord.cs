@@ -49,7 +49,7 @@ internal class ExpandableRecord : RecordBase
 		this.indexNumber = -1;
 	}
 
-	internal void RegisterInto(LayoutSettings settings, LayoutContext context)
+	internal void RegisterInto(BelleTor.LayoutEngine.DetailSection settings, LayoutContext context)
 	{
 		if (settings.HasElements)
 		{

@@ -893,7 +893,7 @@ namespace BelleTor.LayoutEngine.Layout
 
         protected override void DrawRotated(ContentWriter writer)
         {
-            RectangleElement link = new RectangleElement(linkElement.X, linkElement.Y, linkElement.Width, linkElement.Height, new UrlAction(url));
+            RectangleElement link = new RectangleElement(linkElement.X, linkElement.Y, linkElement.Width, linkElement.Height, new UriAction(url));
             link.Draw(writer);
         }
     }

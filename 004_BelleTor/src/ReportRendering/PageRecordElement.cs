@@ -48,6 +48,7 @@ internal class PageRecordElement : DocumentElement, IExpandableElement
 
 	private PageRecordElement(PageRecordElement source)
 	{
+		this.SetFullLicenseLevel();
 		// This value is overwritten a few lines below. A value of -32768 means no relationship,
 		// and AdjustHeight treats it as an immediate column break.
 		this.relationshipId = -32768;
@@ -64,6 +65,7 @@ internal class PageRecordElement : DocumentElement, IExpandableElement
 
 	internal PageRecordElement(Length2 left, Length2 top, Length2 height, bool splittable, short relationshipId, bool splitOption, global::BelleTor.LayoutEngine.ElementCollection layoutElements)
 	{
+		this.SetFullLicenseLevel();
 		this.relationshipId = -32768;
 		this.left = left;
 		this.top = top;

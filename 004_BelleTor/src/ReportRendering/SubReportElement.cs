@@ -65,6 +65,7 @@ namespace ReportRendering
 
 		internal SubReportElement(LayoutBody subReport, bool layoutFlag)
 		{
+			SetFullLicenseLevel();
 			this.subReport = subReport;
 			this.x = (Length2)subReport.X;
 			this.y = (Length2)subReport.Y;
@@ -79,6 +80,7 @@ namespace ReportRendering
 		/// </summary>
 		internal SubReportElement(Length2 top, LayoutBody subReport, Length2 recordsHeight)
 		{
+			SetFullLicenseLevel();
 			this.subReport = subReport;
 			this.x = (Length2)subReport.X;
 			this.y = top;
@@ -92,6 +94,7 @@ namespace ReportRendering
 		/// </summary>
 		internal SubReportElement(SubReportElement source)
 		{
+			SetFullLicenseLevel();
 			this.x = source.x;
 			this.y = source.y;
 			this.subReport = source.subReport;

@@ -24,13 +24,13 @@ internal class ReportBody {
 			switch(tagName) {
 				case 12720613: {
 					ColumnLayout columnLayout = new ColumnLayout();
-					columnLayout.bgvc(layout);
+					columnLayout.Read(layout);
 					Add(columnLayout);
 					break;
 				}
 				case 848759750: {
 					PageLayout pageLayout = new PageLayout();
-					pageLayout.bhgv(layout);
+					pageLayout.Read(layout);
 					Add(pageLayout);
 					//end processing of open tag
 					layout.CloseTag();

@@ -25,7 +25,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 		/// </summary>
 		private short relationshipId = Int16.MinValue;
 		private GroupHeader header;
-		private DetailDefinition detail;
+		private DetailSection detail;
 		private FooterDefinition footer;
 		private DataBinding.AggregateQuery query;
         private DataBinding.AggregateFunction2 aggregateFunctions;
@@ -72,7 +72,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 			allowPageAggregateFunctions = true;
 			this.header = new GroupHeader(this, subReport.Header); 
 			allowPageAggregateFunctions = false;
-			this.detail = new DetailDefinition(subReport.Detail, this);
+			this.detail = new DetailSection(subReport.Detail, this);
 			allowPageAggregateFunctions = true;
 			this.footer = new FooterDefinition(this, subReport.Footer); 
 			scope.LayoutPart.DocumentLayout.AddLayoutElement(subReport.Id, this);
@@ -379,7 +379,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 		/// Gets or sets the sub report detail.
 		/// </summary>
 		/// <value>The sub report details.</value>
-		public DetailDefinition Detail
+		public DetailSection Detail
 		{
 			get
 			{
