@@ -165,7 +165,7 @@ namespace DataBinding
 		{
 			for (AggregateFunctionNode node = this.first; node != null; node = node.Next)
 			{
-				AggregateAccumulator accumulator = part.Context.AggregateFunctionValues[node.Function];
+				AggregateAccumulator accumulator = part.AggregateFunctionValues[node.Function];
 				if (accumulator != null)
 				{
 					accumulator.Index = 0;
@@ -385,7 +385,7 @@ namespace DataBinding
 		/// </summary>
 		internal void Reset(App.Pagination.ReportPart part, bool redoFormatting)
 		{
-			this.Write(part.Context, redoFormatting);
+			this.Write(part, redoFormatting);
 		}
 	}
 

@@ -357,10 +357,10 @@ namespace App.Pagination
             //aggregate page element lists...  
             for (int i = 0; i < layoutParts.Count; i++)
             {
-                // Only ReportDefinition parts carry page aggregate elements.
-                if (layoutParts[i] is ReportDefinition)
+                // Only fixed pages (AggregatePageLayout) carry their own aggregate elements.
+                if (layoutParts[i] is AggregatePageLayout)
                 {
-                    ReportDefinition report = (ReportDefinition)layoutParts[i];
+                    AggregatePageLayout report = (AggregatePageLayout)layoutParts[i];
 
                     if (report.AggregatePageElements != null)
                     {
@@ -420,7 +420,7 @@ namespace App.Pagination
         }
 
          /// <summary>
-         /// This context does not support alternate rows, row reset, page width or template; any
+         /// This context does not support alternate rows, row reset or advance, page width or template; any
          /// access throws.
          /// </summary>
          internal override AlternateRowKind AlternateRow
@@ -436,6 +436,11 @@ namespace App.Pagination
         }
 
         internal override void ResetRowState()
+        {
+            throw new Exception("The method or operation is not implemented.");
+        }
+
+        internal override void NextRow()
         {
             throw new Exception("The method or operation is not implemented.");
         }

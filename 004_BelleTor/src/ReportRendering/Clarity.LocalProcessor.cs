@@ -176,10 +176,10 @@ namespace ReportRendering {
 		private ElementCollection defaultElements;
 		private ConditionalBranchSet conditionalFooters;
 		
-		internal FooterRenderer(LayoutContext context, FooterSection footer) {
+		internal FooterRenderer(LayoutContext context, BelleTor.LayoutEngine.PageFooter footer) {
 			this.defaultElements = new ElementCollection();
 			if ((footer.DefaultElements != null)) {
-				footer.DefaultElements.BuildInto(this.defaultElements, context);
+				footer.DefaultElements.Render(this.defaultElements, context);
 			}
 			if ((footer.ConditionalFooters != null)) {
 				this.conditionalFooters = new ConditionalBranchSet(context, this.defaultElements, footer.ConditionalFooters);
@@ -254,10 +254,10 @@ namespace ReportRendering {
 		private ElementCollection defaultElements;
 		private ConditionalBranchSet conditionalHeaders;
 		
-		internal HeaderRenderer(LayoutContext context, HeaderSection header) {
+		internal HeaderRenderer(LayoutContext context, BelleTor.LayoutEngine.PageHeader header) {
 			this.defaultElements = new ElementCollection();
 			if ((header.DefaultElements != null)) {
-				header.DefaultElements.BuildInto(this.defaultElements, context);
+				header.DefaultElements.Render(this.defaultElements, context);
 			}
 			if ((header.ConditionalHeaders != null)) {
 				this.conditionalHeaders = new ConditionalBranchSet(context, this.defaultElements, header.ConditionalHeaders);

@@ -1,4 +1,5 @@
 using System.Collections;
+using Aggregates;
 using System.Collections.Specialized;
 using App.Pagination;
 using App.Tables;
@@ -25,7 +26,7 @@ namespace ReportRendering
 	{
 		private LayoutBody subReport;
 
-		private SubReportHeader header;
+		private HeaderSection header;
 
 		private SubReportFooter footer;
 
@@ -142,7 +143,7 @@ namespace ReportRendering
 			// The data is opened before the header and footer are built, so their expressions read
 			// this sub-report's data.
 			context.Data.OpenSubReportData(this.subReport.Id, this.subReport.DataName, context);
-			this.header = new SubReportHeader(context, this.subReport.Header);
+			this.header = new HeaderSection(context, this.subReport.Header);
 			this.footer = new SubReportFooter(context, this.subReport.Footer);
 			if (context.Data.CurrentReportData.HasData)
 			{
@@ -186,7 +187,7 @@ namespace ReportRendering
 
 		private void LayoutGrouped(LayoutContext context)
 		{
-			this.header = new SubReportHeader(context, this.subReport.Header);
+			this.header = new HeaderSection(context, this.subReport.Header);
 			this.footer = new SubReportFooter(context, this.subReport.Footer);
 			if (context.Data.CurrentReportData.HasData)
 			{
@@ -327,7 +328,7 @@ namespace ReportRendering
 				PdfPage page = null;
 				if (writer != null)
 				{
-					page = writer.Page;
+					page = writer.Page as PdfPage;
 				}
 				HybridDictionary aggregateFunctionValues = this.LayoutSubReportPageValues.AggregateFunctionValues;
 				PageScope pageAggregateFunctions = this.SubReport.PageAggregateFunctions;
@@ -365,7 +366,7 @@ namespace ReportRendering
 			}
 		}
 
-		internal SubReportHeader Header
+		internal HeaderSection Header
 		{
 			set
 			{
@@ -516,7 +517,7 @@ namespace ReportRendering
 				this.savedRecords = null;
 			}
 			Length2 splitHeight = (Length2)0f;
-			SubReportHeader savedHeader = this.header;
+			HeaderSection savedHeader = this.header;
 			SubReportFooter savedFooter = this.footer;
 			if (this.header != null)
 			{

@@ -85,8 +85,8 @@ namespace BelleTor.LayoutEngine
 		}
 
 		/// <summary>
-		/// Lays the elements out on one page, added to the document, and writes the elements
-		/// waiting for totals once they are known.
+		/// Lays the elements out on one page, added to the document; the elements waiting for
+		/// totals are written by the run once every part is laid out.
 		/// </summary>
 		internal override void ApplyLayout(App.Pagination.LayoutContext context)
 		{
@@ -96,10 +96,6 @@ namespace BelleTor.LayoutEngine
 				? new ReportRendering.FixedPageContainer(this, pageElements)
 				: new ReportRendering.TemplatePage(this, pageElements);
 			context.Document.Pages.Add(page);
-			if (this.aggregatePageElements != null && this.aggregatePageElements.Count > 0)
-			{
-				this.aggregatePageElements.Write(context, false);
-			}
 		}
 
 		internal override AggregateFunctionList AggregateFunctionLists

@@ -40,6 +40,11 @@ namespace BelleTor.LayoutEngine
 
 		internal abstract void ResetRowState();
 
+		/// <summary>
+		/// Moves the row alternation on to the next record.
+		/// </summary>
+		internal abstract void NextRow();
+
 		internal abstract AlternateRowKind AlternateRow {
 			[Pure]
 			get;

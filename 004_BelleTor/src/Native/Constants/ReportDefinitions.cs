@@ -48,6 +48,13 @@ internal class PartInfo {
    ElementList2 elements;
    ConditionalPartList conditionalParts;
    
+   /// <summary>
+   /// An empty part, for a report that has none of this kind.
+   /// </summary>
+   internal PartInfo() {
+      this.elements = new ElementList2();
+   }
+   
    internal PartInfo(DlexReader reader) {
       HeaderFooterPart part = new HeaderFooterPart(reader);
       this.id = part.Id;
@@ -81,6 +88,8 @@ internal class PartInfo {
 /// The header of a report, shown at the top of each of its pages.
 /// </summary>
 internal class PageHeaderInfo : PartInfo {
+   internal PageHeaderInfo() {}
+   
    internal PageHeaderInfo(DlexReader reader) : base(reader) {}
    
    internal ConditionalPartList ConditionalHeaders {
@@ -92,6 +101,8 @@ internal class PageHeaderInfo : PartInfo {
 /// The footer of a report, shown at the bottom of each of its pages.
 /// </summary>
 internal class PageFooterInfo : PartInfo {
+   internal PageFooterInfo() {}
+   
    internal PageFooterInfo(DlexReader reader) : base(reader) {}
    
    internal ConditionalPartList ConditionalFooters {
@@ -103,6 +114,8 @@ internal class PageFooterInfo : PartInfo {
 /// The header of a sub-report (a group).
 /// </summary>
 internal class GroupHeaderInfo : PartInfo {
+   internal GroupHeaderInfo() {}
+   
    internal GroupHeaderInfo(DlexReader reader) : base(reader) {}
    
    internal ConditionalPartList ConditionalHeaders {
@@ -114,6 +127,8 @@ internal class GroupHeaderInfo : PartInfo {
 /// The footer of a sub-report (a group).
 /// </summary>
 internal class GroupFooterInfo : PartInfo {
+   internal GroupFooterInfo() {}
+   
    internal GroupFooterInfo(DlexReader reader) : base(reader) {}
    
    internal ConditionalPartList ConditionalFooters {
@@ -348,6 +363,12 @@ internal class PageLayout : PageItem {
       if(detail == null) {
          throw new FormulaException("The report " + id + " has no detail.");
       }
+      if(header == null) {
+         header = new PageHeaderInfo();
+      }
+      if(footer == null) {
+         footer = new PageFooterInfo();
+      }
    }
    
    internal override void Render(LayoutSectionList driver) {
@@ -570,6 +591,12 @@ internal class FieldElement : ReportElement {
       }
       if(detail == null) {
          throw new FormulaException("The sub-report " + id + " has no detail.");
+      }
+      if(header == null) {
+         header = new GroupHeaderInfo();
+      }
+      if(footer == null) {
+         footer = new GroupFooterInfo();
       }
    }
    
