@@ -35,7 +35,7 @@ namespace ReportRendering {
 		}
 		
 		internal override void ApplyState(App.Tables.DrawContext context) {
-			this.ApplyLayout(context);
+			this.TransformBounds(context);
 		}
 		
 		protected override void DrawRotated(ContentWriter writer) {
@@ -146,7 +146,7 @@ namespace ReportRendering {
 			this.relationshipId = id;
 		}
 		
-		internal override DocumentElement CopyElement() {
+		internal override DocumentElement Clone() {
 			RelationPageElement copy = new RelationPageElement(this, this.TPointY, this.TPointHeight);
 			copy.relationshipId = this.relationshipId;
 			copy.relationshipSet = this.relationshipSet;
@@ -419,7 +419,7 @@ namespace ReportRendering {
 				primaryWriter.WriteMarkedContentId(primaryWriter.McidPageElement);
 				primaryWriter.EndTaggedContentProperties();
 			}
-			this.Dimensions.PositionColumns(primaryWriter);
+			this.Dimensions.WriteSaveRotation(primaryWriter);
 			this.renderPdfPage(primaryWriter);
 			ContentWriter secondaryWriter = new ContentWriter(this, contentStream, writer, writer.SecondaryContentBuffer, pageNumber, pageCount);
 			// Emits the Q that pairs with the transform state from the primary stream, so the
@@ -429,7 +429,7 @@ namespace ReportRendering {
 				secondaryWriter.EndTaggedContent();
 				writer.Document.StructureTreeRoot.AddElement(this.pageStructElement);
 				secondaryWriter.McidPageElement = primaryWriter.McidPageElement;
-				this.pageStructElement.KEntryList.Add(new MarkedContentEntry(primaryWriter.McidPageElement, this.StructParent, 0, writer.DrawOrder));
+				this.pageStructElement.KEntryList.Add(new McidReference(primaryWriter.McidPageElement, this.StructParent, 0, writer.DrawOrder));
 				writer.Document.StructureTreeRoot.AddMarkedContent(this.StructParent, primaryWriter.McidPageElement, this.pageStructElement);
 				secondaryWriter.ContainerTag = contentTag;
 			}
@@ -577,7 +577,7 @@ namespace ReportRendering {
 		private void renderPdfPageResource(PdfWriter writer, ContentStream contentStream) {
 			if ((contentStream == null)) {
 				if ((this.templatePage.Resources != null)) {
-					this.templatePage.Resources.Write(writer);
+					this.templatePage.Resources.WriteResources(writer);
 				}
 			}
 			else {
@@ -585,7 +585,7 @@ namespace ReportRendering {
 					contentStream.Draw(writer);
 				}
 				else {
-					this.templatePage.Resources.Write(writer, contentStream);
+					this.templatePage.Resources.WriteResources(writer, contentStream);
 				}
 			}
 		}

@@ -171,7 +171,7 @@ namespace ReportRendering
             splittable = source.Splittable;
         }
 
-        internal SplittableText(TextAreaLayoutElement layoutElement, char[] text) : base(layoutElement, text)
+        internal SplittableText(BelleTor.LayoutEngine.LayoutElements.TextArea layoutElement, char[] text) : base(layoutElement, text)
         {
             relationshipId = layoutElement.RelationshipId;
             splittable = layoutElement.Splittable;
@@ -591,7 +591,7 @@ namespace ReportRendering
             }
             else if (templatePage.Resources == null)
             {
-                resources.WriteResources(writer);
+                resources.Draw(writer);
             }
             else
             {
@@ -624,7 +624,7 @@ namespace ReportRendering
         }
     }
 
-    internal class FixedText : TextArea
+    internal class FixedText : BelleTor.PageElements.TextBlockElement
     {
         /// <summary>
         /// short.MinValue marks an element that has no relationship id until SetRelationshipId is

@@ -18,7 +18,7 @@ internal abstract partial class RecordBase : ElementCollection
 		ExpandableRecord copy = new ExpandableRecord(this.Height);
 		for (; element != null; element = element.Next)
 		{
-			copy.AddElement(element.Clone());
+			copy.AddElement(element.CloneNode());
 		}
 		copy.IndexNumber = this.IndexNumber;
 		return copy;

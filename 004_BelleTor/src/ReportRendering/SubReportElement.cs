@@ -290,7 +290,7 @@ namespace ReportRendering
 			if (this.header != null)
 			{
 				writer.SetDimensionsShift((float)this.x, (float)top, 0f, 0f);
-				this.header.DrawHeader(this, writer);
+				this.header.LayoutRecord(this, writer);
 				writer.ResetDimensions();
 			}
 			if (writer.Document.Tag != null)

@@ -439,9 +439,17 @@ namespace BelleTor.LayoutEngine
 		}
 
 		/// <summary>
-		/// The text content of the current start tag, up to its end tag, which is taken.
+		/// The text content of the current start tag, up to its end tag (which is taken), as a
+		/// template with "#expression#" parts.
 		/// </summary>
-		internal string ReadText()
+		internal SegmentParser ReadText()
+		{
+			string value = this.ReadContent();
+			App.Pagination.ReportOptions options = new App.Pagination.ReportOptions(this.defaultScope, this.allowPageAggregateFunctions);
+			return new SegmentParser(options, Terminated(value), 0, value.Length);
+		}
+
+		private string ReadContent()
 		{
 			Token token = this.Current;
 			if (token == null || token.Kind != TokenKind.Start || token.SelfClosed)

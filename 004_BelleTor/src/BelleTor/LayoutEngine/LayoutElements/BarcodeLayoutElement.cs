@@ -90,7 +90,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 
 		}
 		
-		internal override void Arrange(ElementCollection elements, LayoutContext context)
+		internal override void Arrange(ReportRendering.ElementCollection elements, LayoutContext context)
 		{
 			
 			SegmentParser value = this.barcodeInfo.BarcodeValue;
