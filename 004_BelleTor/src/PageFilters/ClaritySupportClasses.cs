@@ -542,6 +542,7 @@ namespace App.Pagination
         internal Units.Length2 Position
         {
             get { return this.position; }
+            set { this.position = value; }
         }
 
     }

@@ -841,7 +841,7 @@ namespace ReportRendering
         {
             text = layoutElement.ApplyValueSetting(text);
             Barcode.Value = new string(text);
-            layoutElement.RaiseValueSet(text, this);
+            layoutElement.NotifyValueSet(text, this);
         }
 
         protected override void DrawRotated(ContentWriter writer)
@@ -887,7 +887,7 @@ namespace BelleTor.LayoutEngine.Layout
         /// </summary>
         void IBarcodeRenderer.Write(Char[] text, Boolean isSplit)
         {
-            url = linkElement.ApplyUrlSetting(text);
+            url = linkElement.ResolveUrl(text);
             linkElement.RaiseUrlSet(url, this);
         }
 
@@ -900,7 +900,7 @@ namespace BelleTor.LayoutEngine.Layout
 }
 namespace ReportRendering
 {
-    internal class RotatedText : RotatedTextArea
+    internal class RotatedText : BelleTor.PageElements.PageNumberingLabelElement
     {
         private short relationshipId = Int16.MinValue;
 
@@ -1006,7 +1006,7 @@ namespace ReportRendering
             // The QR code is rebuilt from the processed text with automatic encoding and the
             // version set on the layout element.
             Barcode.SetData(new String(text), QrEncoding.Auto, layoutElement.DlexQrCode.Version);
-            layoutElement.RaiseValueSet(text, this);
+            layoutElement.NotifyValueSet(text, this);
         }
 
         protected override void DrawRotated(ContentWriter writer)

@@ -180,7 +180,7 @@ namespace App.Pagination
 			// split alone; it and its paired bottom node are dropped, and the top-most such
 			// element becomes a second removal point.
 			if (IsReference) {
-				for (ChainNode node = SplitElementList.Head; node != null; node = node.Next) {
+				for (RecordRelation node = SplitElementList.Head; node != null; node = node.Next) {
 					if (node.Record.PageElement.HasRelation && !((RelationPageElement)node.Record.PageElement).HasRelatedRecord(SplitElementList)) {
 						// Keeps the smallest top among related elements that lost their partner.
 						if ((Length2.AreEqual(relationTop, Length2.MinValue) || Length2.GreaterThan(relationTop, node.Record.PageElement.Top)))
@@ -207,7 +207,7 @@ namespace App.Pagination
 			// matching node means the element goes to the first part.
 			ElementRecord element = Record.Head;
 			SplitElementList.ResetCursor();
-			ChainNode splitR = SplitElementList.ReadNext();
+			RecordRelation splitR = SplitElementList.ReadNext();
 			Length2 fragmentCutoff = Length2.MaxValue;
 			Length2 secondTop = Length2.MaxValue;
 			ElementRecord nextElement;
@@ -426,7 +426,7 @@ namespace App.Pagination
 		{
 			Length2 splitTop = Length2.MinValue;
 			SplitElementList.ResetCursor();
-			ChainNode splitR;
+			RecordRelation splitR;
 			while ((splitR = SplitElementList.ReadNext()) != null) {
 				// Two nodes for one element mean it ends above the cutoff and needs no split; skip
 				// the pair.
@@ -447,7 +447,7 @@ namespace App.Pagination
 						if (Start) {
 							// A subreport that is already past its first column is broken at the
 							// column instead of being moved.
-							if (element.PageElement.PageElementType == PageElementType.SubReport) {
+							if (element.PageElement.PageElementType == 239) {
 								SubReportElement Row = (SubReportElement)element.PageElement;
 								if (Row.ColumnRecordList != null && Row.ColumnRecordListIndex > 0)
 								{

@@ -295,7 +295,7 @@ namespace Layout.PageBreaks
 					return y;
 				}
 				// 0.0001 is subtracted so that the break falls strictly above the zone.
-				Length2 aboveZone = Length2.aisj(zones[lastZone].Top, Length2.aiss(0.0001));
+				Length2 aboveZone = Length2.aisj(zones[lastZone].Top, Length2.aiss(0.0001f));
 				if (!Length2.aisg(aboveZone, Length2.MaxValue))
 				{
 					return aboveZone;

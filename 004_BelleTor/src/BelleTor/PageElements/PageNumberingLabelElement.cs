@@ -1,19 +1,18 @@
-using BelleTor.PageElements;
 using Graphics.BelleTor;
 
-namespace ReportRendering
+namespace BelleTor.PageElements
 {
 	/// <summary>
-	/// A text area of a report that may be turned and show page numbers: the page number and
-	/// the page total shown are offset by PageOffset and PageTotalOffset (for reports whose
+	/// The text area of a report's page-numbering label, which may be turned: PageOffset and
+	/// PageTotalOffset are added to the page number and page total it is given (for reports whose
 	/// numbering continues another document).
 	/// </summary>
-	internal class RotatedTextArea : TextArea
+	internal class PageNumberingLabelElement : TextArea
 	{
 		private int pageOffset;
 		private int pageTotalOffset;
 
-		internal RotatedTextArea(string text, float x, float y, float width, float height, PdfFont font, float fontSize, TextAlignment align, Color2 textColor, bool rightToLeft)
+		internal PageNumberingLabelElement(string text, float x, float y, float width, float height, PdfFont font, float fontSize, TextAlignment align, Color2 textColor, bool rightToLeft)
 			: base(text, x, y, width, height, font, fontSize, align, textColor)
 		{
 			RightToLeft = rightToLeft;
