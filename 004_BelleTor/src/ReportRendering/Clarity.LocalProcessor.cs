@@ -35,7 +35,7 @@ namespace ReportRendering {
 		}
 		
 		internal override void ApplyState(App.Tables.DrawContext context) {
-			this.ApplyLayout(context);
+			this.TransformBounds(context);
 		}
 		
 		protected override void DrawRotated(ContentWriter writer) {
@@ -146,7 +146,7 @@ namespace ReportRendering {
 			this.relationshipId = id;
 		}
 		
-		internal override DocumentElement CopyElement() {
+		internal override DocumentElement Clone() {
 			RelationPageElement copy = new RelationPageElement(this, this.TPointY, this.TPointHeight);
 			copy.relationshipId = this.relationshipId;
 			copy.relationshipSet = this.relationshipSet;
@@ -176,10 +176,10 @@ namespace ReportRendering {
 		private ElementCollection defaultElements;
 		private ConditionalBranchSet conditionalFooters;
 		
-		internal FooterRenderer(LayoutContext context, FooterSection footer) {
+		internal FooterRenderer(LayoutContext context, BelleTor.LayoutEngine.PageFooter footer) {
 			this.defaultElements = new ElementCollection();
 			if ((footer.DefaultElements != null)) {
-				footer.DefaultElements.BuildInto(this.defaultElements, context);
+				footer.DefaultElements.Render(this.defaultElements, context);
 			}
 			if ((footer.ConditionalFooters != null)) {
 				this.conditionalFooters = new ConditionalBranchSet(context, this.defaultElements, footer.ConditionalFooters);
@@ -254,10 +254,10 @@ namespace ReportRendering {
 		private ElementCollection defaultElements;
 		private ConditionalBranchSet conditionalHeaders;
 		
-		internal HeaderRenderer(LayoutContext context, HeaderSection header) {
+		internal HeaderRenderer(LayoutContext context, BelleTor.LayoutEngine.PageHeader header) {
 			this.defaultElements = new ElementCollection();
 			if ((header.DefaultElements != null)) {
-				header.DefaultElements.BuildInto(this.defaultElements, context);
+				header.DefaultElements.Render(this.defaultElements, context);
 			}
 			if ((header.ConditionalHeaders != null)) {
 				this.conditionalHeaders = new ConditionalBranchSet(context, this.defaultElements, header.ConditionalHeaders);
@@ -339,7 +339,7 @@ namespace ReportRendering {
 					// Links are imported once per report and cached on the report, so every page
 					// reuses the same annotation objects instead of importing copies again.
 					if ((part.Report.TemplateImportedAnnotations == null)) {
-						this.importedAnnotations = this.templatePage.Annotations.Import(part.Report.PreserveTemplateLinks, this.templatePage.PageIndex);
+						this.importedAnnotations = this.templatePage.Annotations.CollectAnnotations(part.Report.PreserveTemplateLinks, this.templatePage.PageIndex);
 						part.Report.TemplateImportedAnnotations = this.importedAnnotations;
 					}
 					else {
@@ -368,7 +368,7 @@ namespace ReportRendering {
 						// Conditional templates share a single cache, so the first conditional
 						// page to import links fixes the set that later conditional pages use.
 						if ((this.ReportPartWriter.Report.ConditionTemplateImportedAnnotations == null)) {
-							this.importedAnnotations = this.templatePage.Annotations.Import(this.ReportPartWriter.Report.PreserveTemplateLinks, this.templatePage.PageIndex);
+							this.importedAnnotations = this.templatePage.Annotations.CollectAnnotations(this.ReportPartWriter.Report.PreserveTemplateLinks, this.templatePage.PageIndex);
 							this.ReportPartWriter.Report.ConditionTemplateImportedAnnotations = this.importedAnnotations;
 						}
 						else {
@@ -419,7 +419,7 @@ namespace ReportRendering {
 				primaryWriter.WriteMarkedContentId(primaryWriter.McidPageElement);
 				primaryWriter.EndTaggedContentProperties();
 			}
-			this.Dimensions.PositionColumns(primaryWriter);
+			this.Dimensions.WriteSaveRotation(primaryWriter);
 			this.renderPdfPage(primaryWriter);
 			ContentWriter secondaryWriter = new ContentWriter(this, contentStream, writer, writer.SecondaryContentBuffer, pageNumber, pageCount);
 			// Emits the Q that pairs with the transform state from the primary stream, so the
@@ -429,7 +429,7 @@ namespace ReportRendering {
 				secondaryWriter.EndTaggedContent();
 				writer.Document.StructureTreeRoot.AddElement(this.pageStructElement);
 				secondaryWriter.McidPageElement = primaryWriter.McidPageElement;
-				this.pageStructElement.KEntryList.Add(new MarkedContentEntry(primaryWriter.McidPageElement, this.StructParent, 0, writer.DrawOrder));
+				this.pageStructElement.KEntryList.Add(new McidReference(primaryWriter.McidPageElement, this.StructParent, 0, writer.DrawOrder));
 				writer.Document.StructureTreeRoot.AddMarkedContent(this.StructParent, primaryWriter.McidPageElement, this.pageStructElement);
 				secondaryWriter.ContainerTag = contentTag;
 			}
@@ -470,7 +470,7 @@ namespace ReportRendering {
 				}
 				else {
 					if ((this.templatePage.Contents.PdfObjectType == CodeFlags.Stream)) {
-						this.templatePage.Contents.Write(writer);
+						this.templatePage.Contents.WriteTo(writer);
 					}
 				}
 			}
@@ -577,7 +577,7 @@ namespace ReportRendering {
 		private void renderPdfPageResource(PdfWriter writer, ContentStream contentStream) {
 			if ((contentStream == null)) {
 				if ((this.templatePage.Resources != null)) {
-					this.templatePage.Resources.Write(writer);
+					this.templatePage.Resources.WriteResources(writer);
 				}
 			}
 			else {
@@ -585,7 +585,7 @@ namespace ReportRendering {
 					contentStream.Draw(writer);
 				}
 				else {
-					this.templatePage.Resources.Write(writer, contentStream);
+					this.templatePage.Resources.WriteResources(writer, contentStream);
 				}
 			}
 		}

@@ -19,9 +19,9 @@ namespace ReportRendering
     internal class FixedPageContainer : PageTemplateContainer
     {
         private ElementCollection elements;
-        private FixedPageLayout fixedPage;
+        private AggregatePageLayout fixedPage;
 
-        internal FixedPageContainer(FixedPageLayout fixedPage, ElementCollection elements) : base(fixedPage.PageDimensions)
+        internal FixedPageContainer(AggregatePageLayout fixedPage, ElementCollection elements) : base(fixedPage.PageDimensions)
         {
             this.elements = elements;
             this.fixedPage = fixedPage;
@@ -54,7 +54,7 @@ namespace ReportRendering
             elements.DrawElements(writer);
         }
 
-        internal FixedPageLayout FixedPage
+        internal AggregatePageLayout FixedPage
         {
             get { return fixedPage; }
         }
@@ -62,7 +62,7 @@ namespace ReportRendering
 
     internal class PageTemplateContainer : PdfPage
     {
-        private LayoutTemplate template;
+        private TemplateSection template;
         private bool layoutPartFirstPage;
         private bool layoutPartLastPage;
 
@@ -85,7 +85,7 @@ namespace ReportRendering
             base.BeginPage(writer);
             if (template != null)
             {
-                template.DrawOnPage(this, writer);
+                template.LayoutRecord(this, writer);
             }
         }
 
@@ -116,7 +116,7 @@ namespace ReportRendering
             base.BeginPage(writer);
             if (template != null)
             {
-                template.DrawOnPage(this, writer);
+                template.LayoutRecord(this, writer);
             }
             if (hasTemplate || PdfPageStrElement != null)
             {
@@ -149,7 +149,7 @@ namespace ReportRendering
             }
         }
 
-        internal LayoutTemplate Template
+        internal TemplateSection Template
         {
             get { return template; }
         }
@@ -171,7 +171,7 @@ namespace ReportRendering
             splittable = source.Splittable;
         }
 
-        internal SplittableText(TextAreaLayoutElement layoutElement, char[] text) : base(layoutElement, text)
+        internal SplittableText(BelleTor.LayoutEngine.LayoutElements.TextArea layoutElement, char[] text) : base(layoutElement, text)
         {
             relationshipId = layoutElement.RelationshipId;
             splittable = layoutElement.Splittable;
@@ -187,12 +187,12 @@ namespace ReportRendering
         /// Grows the element to fit its text. It records the extra height as an expansion between
         /// the old top and bottom so that elements below can be moved down by that amount.
         /// </summary>
-        void IExpandableElement.Expand(ExpansionState state)
+        void IExpandableElement.Render(ExpansionState state)
         {
             float requiredHeight = new ShapeElement.TextLines(this, InternalText.ToCharArray(), 0).GetRequiredHeight(0);
             if (requiredHeight > Height)
             {
-                state.AddExpansion(Length2.Convert(Y), Length2.Convert(Y + Height), Length2.Convert(requiredHeight - Height));
+                state.Append(Length2.Convert(Y), Length2.Convert(Y + Height), Length2.Convert(requiredHeight - Height));
                 Height = requiredHeight;
             }
         }
@@ -201,7 +201,7 @@ namespace ReportRendering
         /// A new value invalidates the parsed lines. Without this, the old text's line layout would
         /// be reused.
         /// </summary>
-        void IBarcodeRenderer.SetValue(char[] text, bool isSplit)
+        void IBarcodeRenderer.Write(char[] text, bool isSplit)
         {
             TextParsed = false;
             InternalText = new string(text);
@@ -297,7 +297,7 @@ namespace ReportRendering
         /// The page takes the template's rotation. Template links are copied only when the layout
         /// asks to keep them.
         /// </summary>
-        internal TemplatePage(FixedPageLayout fixedPage, ElementCollection elements) : base(fixedPage, elements)
+        internal TemplatePage(AggregatePageLayout fixedPage, ElementCollection elements) : base(fixedPage, elements)
         {
             templatePage = fixedPage.Template;
             if (templatePage != null)
@@ -305,7 +305,7 @@ namespace ReportRendering
                 Rotate = templatePage.GetRotation();
                 if (templatePage.Annotations != null && fixedPage.PreserveTemplateLinks)
                 {
-                    templateAnnotations = templatePage.Annotations.CopyAnnotations(fixedPage.PreserveTemplateLinks, templatePage.PageIndex);
+                    templateAnnotations = templatePage.Annotations.CollectAnnotations(fixedPage.PreserveTemplateLinks, templatePage.PageIndex);
                 }
             }
         }
@@ -365,11 +365,11 @@ namespace ReportRendering
             {
                 if (templatePage.Contents.PdfObjectType == CodeFlags.Array)
                 {
-                    ((PdfArray)(object)templatePage.Contents).WriteElements(writer);
+                    ((PdfArray)(object)templatePage.Contents).WriteItems(writer);
                 }
                 else if (templatePage.Contents.PdfObjectType == CodeFlags.Reference)
                 {
-                    templatePage.Contents.Write(writer);
+                    templatePage.Contents.WriteTo(writer);
                 }
             }
             writer.WriteReferenceUnique(contentWriter);
@@ -435,12 +435,12 @@ namespace ReportRendering
             ContentWriter templateWriter = new ContentWriter(this, resources, writer, writer.ContentBuffer, pageNumber, pageTotal);
             if (writer.Document.Tag != null)
             {
-                templateWriter.WriteTagStart(structureElement.TagType);
+                templateWriter.BeginTaggedContent(structureElement.TagType);
                 // The MCID is advanced before it is written. The content writer then continues
                 // from the same counter so MCIDs on this page stay unique.
                 templateWriter.McidPageElement = templateWriter.McidPageElement + 1;
-                templateWriter.WriteMcid(templateWriter.McidPageElement);
-                templateWriter.WriteTagPropertiesEnd();
+                templateWriter.WriteMarkedContentId(templateWriter.McidPageElement);
+                templateWriter.EndTaggedContentProperties();
             }
             Dimensions.WriteSaveRotation(templateWriter);
             WriteTemplateTransform(templateWriter);
@@ -448,10 +448,10 @@ namespace ReportRendering
             contentWriter.Write_Q(false);
             if (writer.Document.Tag != null)
             {
-                contentWriter.WriteTagEnd();
+                contentWriter.EndTaggedContent();
                 writer.Document.StructureTreeRoot.AddElement(structureElement);
                 contentWriter.McidPageElement = templateWriter.McidPageElement;
-                structureElement.KEntryList.Append(new McidReference(templateWriter.McidPageElement, StructParent, 0, writer.DrawOrder));
+                structureElement.KEntryList.Add(new McidReference(templateWriter.McidPageElement, StructParent, 0, writer.DrawOrder));
                 writer.Document.StructureTreeRoot.RegisterMarkedContent(StructParent, templateWriter.McidPageElement, structureElement);
                 contentWriter.ContainerTag = figure;
             }
@@ -477,11 +477,11 @@ namespace ReportRendering
             {
                 if (templatePage.Contents.PdfObjectType == CodeFlags.Array)
                 {
-                    ((PdfArray)(object)templatePage.Contents).WriteElements(writer);
+                    ((PdfArray)(object)templatePage.Contents).WriteItems(writer);
                 }
                 else if (templatePage.Contents.PdfObjectType == CodeFlags.Reference)
                 {
-                    templatePage.Contents.Write(writer);
+                    templatePage.Contents.WriteTo(writer);
                 }
             }
             writer.WriteReferenceUnique(contentWriter);
@@ -586,7 +586,7 @@ namespace ReportRendering
             {
                 if (templatePage.Resources != null)
                 {
-                    templatePage.Resources.Draw(writer);
+                    templatePage.Resources.WriteResources(writer);
                 }
             }
             else if (templatePage.Resources == null)
@@ -595,7 +595,7 @@ namespace ReportRendering
             }
             else
             {
-                templatePage.Resources.Draw(writer, resources);
+                templatePage.Resources.WriteResources(writer, resources);
             }
         }
 
@@ -624,7 +624,7 @@ namespace ReportRendering
         }
     }
 
-    internal class FixedText : TextBlockElement
+    internal class FixedText : BelleTor.PageElements.TextBlockElement
     {
         /// <summary>
         /// short.MinValue marks an element that has no relationship id until SetRelationshipId is
@@ -692,8 +692,8 @@ namespace ReportRendering
         /// </summary>
         internal override void ApplyState(DrawContext context)
         {
-            TPointY1 = Length2.Add(TPointY1, context.GetOffset(TPointY1));
-            TPointY2 = Length2.Add(TPointY2, context.GetOffset(TPointY2));
+            TPointY1 = Length2.Add(TPointY1, context.GetExpansion(TPointY1));
+            TPointY2 = Length2.Add(TPointY2, context.GetExpansion(TPointY2));
         }
 
         /// <summary>
@@ -837,11 +837,11 @@ namespace ReportRendering
         /// The raw value passes through the layout element's value setting before the barcode uses
         /// it. Listeners are told about the final text.
         /// </summary>
-        void IBarcodeRenderer.SetValue(char[] text, bool isSplit)
+        void IBarcodeRenderer.Write(char[] text, bool isSplit)
         {
             text = layoutElement.ApplyValueSetting(text);
             Barcode.Value = new string(text);
-            layoutElement.RaiseValueSet(text, this);
+            layoutElement.NotifyValueSet(text, this);
         }
 
         protected override void DrawRotated(ContentWriter writer)
@@ -856,10 +856,10 @@ namespace BelleTor.LayoutEngine.Layout
     internal class UrlLinkElement : PageElementBase, IBarcodeRenderer
     {
         private short relationshipId;
-        private LinkLayoutElement linkElement;
+        private BelleTor.LayoutEngine.LayoutElements.UrlLinkElement linkElement;
         private String url;
 
-        internal UrlLinkElement(LinkLayoutElement link, String url) : base(link.X, link.Y, link.Height)
+        internal UrlLinkElement(BelleTor.LayoutEngine.LayoutElements.UrlLinkElement link, String url) : base(link.X, link.Y, link.Height)
         {
             linkElement = link;
             this.url = url;
@@ -885,22 +885,22 @@ namespace BelleTor.LayoutEngine.Layout
         /// The link target is taken from the incoming text through the layout element's URL
         /// setting, and listeners are told about it.
         /// </summary>
-        void IBarcodeRenderer.SetValue(Char[] text, Boolean isSplit)
+        void IBarcodeRenderer.Write(Char[] text, Boolean isSplit)
         {
-            url = linkElement.ApplyUrlSetting(text);
+            url = linkElement.ResolveUrl(text);
             linkElement.RaiseUrlSet(url, this);
         }
 
         protected override void DrawRotated(ContentWriter writer)
         {
-            RectangleElement link = new RectangleElement(linkElement.X, linkElement.Y, linkElement.Width, linkElement.Height, new UrlAction(url));
+            RectangleElement link = new RectangleElement(linkElement.X, linkElement.Y, linkElement.Width, linkElement.Height, new UriAction(url));
             link.Draw(writer);
         }
     }
 }
 namespace ReportRendering
 {
-    internal class RotatedText : RotatedTextArea
+    internal class RotatedText : BelleTor.PageElements.PageNumberingLabelElement
     {
         private short relationshipId = Int16.MinValue;
 
@@ -934,10 +934,10 @@ namespace ReportRendering
     internal class BarcodeLinkElement : PageElementBase, IBarcodeRenderer
     {
         private short relationshipId;
-        private Pdf417LayoutElement layoutElement;
+        private BelleTor.LayoutEngine.LayoutElements.Pdf417Element layoutElement;
         private Pdf417Barcode barcode;
 
-        internal BarcodeLinkElement(Pdf417Barcode barcode, Pdf417LayoutElement link) : base(link.X, link.Y, link.Height)
+        internal BarcodeLinkElement(Pdf417Barcode barcode, BelleTor.LayoutEngine.LayoutElements.Pdf417Element link) : base(link.X, link.Y, link.Height)
         {
             Barcode = barcode;
             layoutElement = link;
@@ -959,7 +959,7 @@ namespace ReportRendering
             get { return relationshipId; }
         }
 
-        void IBarcodeRenderer.SetValue(Char[] text, Boolean isSplit)
+        void IBarcodeRenderer.Write(Char[] text, Boolean isSplit)
         {
             text = layoutElement.ApplyValueSetting(text);
             Barcode.Value = new string(text);
@@ -1000,13 +1000,13 @@ namespace ReportRendering
             get { return relationshipId; }
         }
 
-        void IBarcodeRenderer.SetValue(Char[] text, Boolean isSplit)
+        void IBarcodeRenderer.Write(Char[] text, Boolean isSplit)
         {
             text = layoutElement.ApplyValueSetting(text);
             // The QR code is rebuilt from the processed text with automatic encoding and the
             // version set on the layout element.
             Barcode.SetData(new String(text), QrEncoding.Auto, layoutElement.DlexQrCode.Version);
-            layoutElement.RaiseValueSet(text, this);
+            layoutElement.NotifyValueSet(text, this);
         }
 
         protected override void DrawRotated(ContentWriter writer)

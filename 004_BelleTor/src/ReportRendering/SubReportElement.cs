@@ -1,4 +1,5 @@
 using System.Collections;
+using Aggregates;
 using System.Collections.Specialized;
 using App.Pagination;
 using App.Tables;
@@ -25,7 +26,7 @@ namespace ReportRendering
 	{
 		private LayoutBody subReport;
 
-		private SubReportHeader header;
+		private HeaderSection header;
 
 		private SubReportFooter footer;
 
@@ -65,7 +66,7 @@ namespace ReportRendering
 
 		internal SubReportElement(LayoutBody subReport, bool layoutFlag)
 		{
-			InitializeElement();
+			SetFullLicenseLevel();
 			this.subReport = subReport;
 			this.x = (Length2)subReport.X;
 			this.y = (Length2)subReport.Y;
@@ -80,7 +81,7 @@ namespace ReportRendering
 		/// </summary>
 		internal SubReportElement(Length2 top, LayoutBody subReport, Length2 recordsHeight)
 		{
-			InitializeElement();
+			SetFullLicenseLevel();
 			this.subReport = subReport;
 			this.x = (Length2)subReport.X;
 			this.y = top;
@@ -94,7 +95,7 @@ namespace ReportRendering
 		/// </summary>
 		internal SubReportElement(SubReportElement source)
 		{
-			InitializeElement();
+			SetFullLicenseLevel();
 			this.x = source.x;
 			this.y = source.y;
 			this.subReport = source.subReport;
@@ -142,7 +143,7 @@ namespace ReportRendering
 			// The data is opened before the header and footer are built, so their expressions read
 			// this sub-report's data.
 			context.Data.OpenSubReportData(this.subReport.Id, this.subReport.DataName, context);
-			this.header = new SubReportHeader(context, this.subReport.Header);
+			this.header = new HeaderSection(context, this.subReport.Header);
 			this.footer = new SubReportFooter(context, this.subReport.Footer);
 			if (context.Data.CurrentReportData.HasData)
 			{
@@ -158,7 +159,7 @@ namespace ReportRendering
 					context.NextRow();
 					// Nested sub-reports are reset after each row so the next row opens their data
 					// afresh.
-					LayoutBody.ResetSubReports(context, this.subReport.SubReportList);
+					LayoutBody.WriteSubReports(context, this.subReport.SubReportList);
 				}
 				while (context.Data.CurrentReportData.MoveNext(context));
 			}
@@ -186,7 +187,7 @@ namespace ReportRendering
 
 		private void LayoutGrouped(LayoutContext context)
 		{
-			this.header = new SubReportHeader(context, this.subReport.Header);
+			this.header = new HeaderSection(context, this.subReport.Header);
 			this.footer = new SubReportFooter(context, this.subReport.Footer);
 			if (context.Data.CurrentReportData.HasData)
 			{
@@ -201,7 +202,7 @@ namespace ReportRendering
 					record.IndexNumber = ++i;
 					this.records.AddRecord(record);
 					context.NextRow();
-					LayoutBody.ResetSubReports(context, this.subReport.SubReportList);
+					LayoutBody.WriteSubReports(context, this.subReport.SubReportList);
 				}
 				while (MoveNextInGroup(context, this.subReport.GroupByField.Variable.GetObject(context)));
 			}
@@ -289,7 +290,7 @@ namespace ReportRendering
 			if (this.header != null)
 			{
 				writer.SetDimensionsShift((float)this.x, (float)top, 0f, 0f);
-				this.header.DrawHeader(this, writer);
+				this.header.LayoutRecord(this, writer);
 				writer.ResetDimensions();
 			}
 			if (writer.Document.Tag != null)
@@ -327,7 +328,7 @@ namespace ReportRendering
 				PdfPage page = null;
 				if (writer != null)
 				{
-					page = writer.Page;
+					page = writer.Page as PdfPage;
 				}
 				HybridDictionary aggregateFunctionValues = this.LayoutSubReportPageValues.AggregateFunctionValues;
 				PageScope pageAggregateFunctions = this.SubReport.PageAggregateFunctions;
@@ -365,7 +366,7 @@ namespace ReportRendering
 			}
 		}
 
-		internal SubReportHeader Header
+		internal HeaderSection Header
 		{
 			set
 			{
@@ -395,11 +396,11 @@ namespace ReportRendering
 		/// growth is the measured height, plus header and footer, minus the design height. Example:
 		/// design 100, records 250, header plus footer 30 gives growth 180.
 		/// </summary>
-		void IExpandableElement.RegisterExpansion(ExpansionState state)
+		void IExpandableElement.Render(ExpansionState state)
 		{
 			if (this.records == null)
 			{
-				state.AddExpansion((Length2)this.subReport.Y, (Length2)this.subReport.Y + (Length2)this.subReport.Height, -(Length2)this.subReport.Height);
+				state.Append((Length2)this.subReport.Y, (Length2)this.subReport.Y + (Length2)this.subReport.Height, -(Length2)this.subReport.Height);
 				return;
 			}
 			if (this.columnRecords != null)
@@ -407,16 +408,16 @@ namespace ReportRendering
 				// For column layouts the expansion is anchored at the current Top, because
 				// initialHeight was reset by TrySplitIntoColumns.
 				this.height = this.height + (Length2)(this.subReport.Header.Height + this.subReport.Footer.Height);
-				state.AddExpansion(this.Top, this.Top + this.initialHeight, this.height - this.initialHeight);
+				state.Append(this.Top, this.Top + this.initialHeight, this.height - this.initialHeight);
 				return;
 			}
 			this.height = this.height + (Length2)(this.subReport.Header.Height + this.subReport.Footer.Height);
-			state.AddExpansion((Length2)this.subReport.Y, (Length2)this.subReport.Y + (Length2)this.subReport.Height, this.height - this.initialHeight);
+			state.Append((Length2)this.subReport.Y, (Length2)this.subReport.Y + (Length2)this.subReport.Height, this.height - this.initialHeight);
 		}
 
 		internal override void ApplyState(DrawContext context)
 		{
-			this.y = this.y + context.GetOffset(this.y);
+			this.y = this.y + context.GetExpansion(this.y);
 		}
 
 		/// <summary>
@@ -516,7 +517,7 @@ namespace ReportRendering
 				this.savedRecords = null;
 			}
 			Length2 splitHeight = (Length2)0f;
-			SubReportHeader savedHeader = this.header;
+			HeaderSection savedHeader = this.header;
 			SubReportFooter savedFooter = this.footer;
 			if (this.header != null)
 			{

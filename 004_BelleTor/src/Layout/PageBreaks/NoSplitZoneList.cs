@@ -91,9 +91,9 @@ namespace Layout.PageBreaks
 			{
 				bottom = zones[i].Bottom;
 				NoSplitZone zone = zones[i];
-				zone.Top = Length2.aisi(zone.Top, pdfDisplayDirection.aoqt().aoqh(zones[i].Top));
+				zone.Top = Length2.aisi(zone.Top, pdfDisplayDirection.Build().GetExpansion(zones[i].Top));
 				NoSplitZone sameZone = zones[i];
-				sameZone.Bottom = Length2.aisi(sameZone.Bottom, pdfDisplayDirection.aoqt().aoqh(bottom));
+				sameZone.Bottom = Length2.aisi(sameZone.Bottom, pdfDisplayDirection.Build().GetExpansion(bottom));
 			}
 		}
 
@@ -295,7 +295,7 @@ namespace Layout.PageBreaks
 					return y;
 				}
 				// 0.0001 is subtracted so that the break falls strictly above the zone.
-				Length2 aboveZone = Length2.aisj(zones[lastZone].Top, Length2.aiss(0.0001));
+				Length2 aboveZone = Length2.aisj(zones[lastZone].Top, Length2.aiss(0.0001f));
 				if (!Length2.aisg(aboveZone, Length2.MaxValue))
 				{
 					return aboveZone;

@@ -64,7 +64,7 @@ internal class HeaderFooterPart : ReportPartBase {
 					break;
 				}
 				case 937732022: {
-					elements.Add(new ImageElement(elementParser));
+					elements.Add(new ImageElement2(elementParser));
 					break;
 				}
 				case 699800037: {
@@ -118,7 +118,7 @@ internal class HeaderFooterPart : ReportPartBase {
 					break;
 				}
                 case 863253865: {
-                    elements.Add(new PageBreakElement3(elementParser));
+                    elements.Add(new PageBreakElement2(elementParser));
                     break;
                 }
 				case 870766723: {

@@ -85,12 +85,12 @@ namespace BelleTor.LayoutEngine.LayoutElements
 			}
 			else
 			{
-				FixedLayout.CheckPageAggregates(scope, barcode.Id);
+				FixedLayout.AddDetailElementId(scope, barcode.Id);
 			}
 
 		}
 		
-		internal override void Arrange(ElementCollection elements, LayoutContext context)
+		internal override void Arrange(ReportRendering.ElementCollection elements, LayoutContext context)
 		{
 			
 			SegmentParser value = this.barcodeInfo.BarcodeValue;
@@ -106,7 +106,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 
 			if ((this.LayingOut != null))
 			{
-				LayingOutEventArgs layingOutArgs = new LayingOutEventArgs(context);
+				ElementOverflowArgs layingOutArgs = new ElementOverflowArgs(context);
 				this.LayingOut(this, layingOutArgs);
 				
 				// A handler can cancel layout. In that case nothing is added to the page, and

@@ -182,7 +182,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
             {
                 // Scopes without page aggregate support must pass FixedLayout validation or
                 // construction fails for this element id.
-                FixedLayout.ValidateScope(scope, dataMatrix.Id);
+                FixedLayout.AddDetailElementId(scope, dataMatrix.Id);
             }
         }
 
@@ -194,7 +194,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
         {
             SegmentParser barcodeValue = dataMatrixData.BarcodeValue;
             BarcodeWithPlacement barcode = new BarcodeWithPlacement("", (float) Length2.Convert(dataMatrixData.X), (float) Length2.Convert(dataMatrixData.Y));
-            barcode.Color = dataMatrixData.BarColor.Resolve(context);
+            barcode.Color = dataMatrixData.BarColor.GetColor(context);
             if (dataMatrixData.XDimension.HasValue)
             {
                 barcode.XDimension = dataMatrixData.XDimension.Value;
@@ -210,7 +210,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
             // LaidOut is not raised.
             if (layingOut != null)
             {
-                LayingOutEventArgs layingOutArgs = new LayingOutEventArgs(context);
+                ElementOverflowArgs layingOutArgs = new ElementOverflowArgs(context);
                 layingOut(this, layingOutArgs);
                 if (!layingOutArgs.Layout)
                 {
@@ -276,7 +276,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
                 element.Barcode.SetValue(text);
                 // Left and Top are the defaults, so only other alignments shift the barcode within
                 // Width or Height.
-                if (dataMatrixData.Align != HorizontalAlign.Left)
+                if (dataMatrixData.Align != Graphics.BelleTor.HorizontalAlignment.Left)
                 {
                     base.AlignHorizontal((BarCode2DElement) barcode, dataMatrixData.Align, (float) Length2.Convert(dataMatrixData.Width));
                 }
