@@ -10,7 +10,7 @@ namespace App.Imaging.Fax
     {
         private TiffImageInfo imageInfo;
         private byte[] data;
-        private IccProfile iccProfile;
+        private JpegIccProfiles.IccProfileCompressor iccProfile;
         private int colorSpace;
         private byte[] colorMap;
         private byte[] pixels;
@@ -75,7 +75,7 @@ namespace App.Imaging.Fax
             if (byteCounts != null)
             {
                 long pixelCount = (long)info.Height * info.Width * info.Components;
-                if (pixelCount < 0L || pixelCount > Array.MaxLength || offsets == null || offsets.Length < byteCounts.Length)
+                if (pixelCount < 0L || pixelCount > int.MaxValue || offsets == null || offsets.Length < byteCounts.Length)
                 {
                     throw new FaxDecodeException("Image Not Supported.");
                 }
@@ -101,24 +101,24 @@ namespace App.Imaging.Fax
                     }
                     try
                     {
-                        LzwDecoder decoder = new LzwDecoder(stripData);
-                        decoder.Decode();
-                        byte[] decoded = new byte[decoder.GetWidth() * decoder.GetHeight() * decoder.GetComponentCount()];
+                        LzwDecoder decoder = new LzwDecoder(new System.IO.MemoryStream(stripData));
+                        decoder.decodeHeader();
+                        byte[] decoded = new byte[decoder.getImageWidth() * decoder.getImageHeight() * decoder.getComponentCount()];
                         if (info.PhotometricInterpretation == 2)
                         {
-                            decoder.ReadRgb(decoded, decoder.GetWidth() * decoder.GetComponentCount(), decoder.GetTransform());
+                            decoder.decodeImageRgb(decoded, decoder.getImageWidth() * decoder.getComponentCount(), decoder.getColorTransform());
                         }
                         else if (info.PhotometricInterpretation == 3 || info.PhotometricInterpretation == 1)
                         {
-                            decoder.ReadGray(decoded, decoder.GetWidth() * decoder.GetComponentCount(), decoder.GetTransform());
+                            decoder.decodeImageGrayscale(decoded, decoder.getImageWidth() * decoder.getComponentCount(), decoder.getColorTransform());
                         }
                         else if (info.PhotometricInterpretation == 5)
                         {
-                            decoder.ReadCmyk(decoded, decoder.GetWidth() * decoder.GetComponentCount(), decoder.GetTransform());
+                            decoder.decodeImageCmyk(decoded, decoder.getImageWidth() * decoder.getComponentCount(), decoder.getColorTransform());
                         }
                         else if (info.PhotometricInterpretation == 6)
                         {
-                            decoder.ReadYCbCr(decoded, decoder.GetWidth() * decoder.GetComponentCount(), decoder.GetTransform());
+                            decoder.decodeImageRgb(decoded, decoder.getImageWidth() * decoder.getComponentCount(), decoder.getColorTransform());
                         }
                         if (this.tileWidth > 0U)
                         {
@@ -138,7 +138,7 @@ namespace App.Imaging.Fax
             }
             if (profileData != null)
             {
-                this.iccProfile = new IccProfile(profileData);
+                this.iccProfile = new JpegIccProfiles.IccProfileCompressor(profileData);
             }
             if (exifOffset != 0U)
             {
