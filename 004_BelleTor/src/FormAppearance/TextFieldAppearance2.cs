@@ -215,8 +215,8 @@ namespace FormAppearance
                 startY = 0;
                 foreach (RichText.TextLineGroup current in textRuns)
                 {
-                    current.aygn(maxWidthAvailable, startY, bjkb, startX, offsetY);
-                    offsetY += current.aygv();
+                    current.Layout(maxWidthAvailable, startY, bjkb, startX, offsetY);
+                    offsetY += current.MaxHeight();
                 }
             }
             Write_Q();
@@ -241,7 +241,7 @@ namespace FormAppearance
             textRun = new RichText.TextLineGroup(this);
             foreach (RichText.TextTag current in richTextField.Tags)
             {
-                current.__n7fe03d93eda3b020e2e876c3(richTextField);
+                current.LayoutContent(richTextField);
                 // textRun is passed by ref, so LayoutTag may swap it for a new group when text
                 // wraps. The value after the call is discarded because of the reset that follows.
                 this.LayoutTag(richTextField, current, null, borderWidth, ref availableWidth, extraWidth, extraHeight, list, ref textRun);
@@ -286,7 +286,7 @@ namespace FormAppearance
                 availableHeight = base.bjkc - base.BorderWidth * 2;
                 if (base.FormField.BorderStyle != null)
                 {
-                    borderWidth = base.FormField.BorderStyle.BorderWidth;
+                    borderWidth = (int)base.FormField.BorderStyle.BorderWidth;
                 }
                 BelleTor.Forms.FieldAlignment formFieldAlign;
                 formFieldAlign = textField.FormFieldAlign;
@@ -359,7 +359,7 @@ namespace FormAppearance
                     availableWidth = totalAvailableWidth - borderSize * 2f;
                     lineOffset = borderSize * (borderSize / 2f);
                 }
-                textLines = tag.__nbbdd1df1f30079689eb3ec85(availableWidth, availableHeight);
+                textLines = tag.CreateTextAt(availableWidth, availableHeight);
                 // When the tag starts mid-line, meaning the width is less than the full inner
                 // width, and wraps to more than one line, only its first line stays on the current
                 // line; the rest is re-laid out at full width in a new group.
@@ -408,7 +408,7 @@ namespace FormAppearance
                         // narrower width.
                         allText = allText.Substring(0, startOfPrevLineBeforeSplit);
                         textLines = font.GetTextLines(allText.ToCharArray(), availableWidth, tag.FontSize);
-                        textLines.ajcq();
+                        textLines.EnsureLayout();
                         textRun.Elements.Add(new RichText.TextElement(textLines, tag));
                         if (!textRun.Added)
                         {
@@ -431,7 +431,7 @@ namespace FormAppearance
                         RichText.StyledText styledText;
                         styledText = new RichText.StyledText(remainingText, tag.Style);
                         styledText.Font = font;
-                        styledText.__n7fe03d93eda3b020e2e876c3(richTextField);
+                        styledText.LayoutContent(richTextField);
                         textLines = font.GetTextLines(remainingText.ToCharArray(), totalAvailableWidth, tag.FontSize);
                         textRun = new RichText.TextLineGroup(this);
                         textRun.Elements.Add(new RichText.TextElement(textLines, styledText));
@@ -448,7 +448,7 @@ namespace FormAppearance
                 // the tag out again at availableWidth.
                 if (textLines == null)
                 {
-                    textLines = tag.__nbbdd1df1f30079689eb3ec85(availableWidth, availableHeight);
+                    textLines = tag.CreateTextAt(availableWidth, availableHeight);
                     textRun.Elements.Add(new RichText.TextElement(textLines, tag));
                 }
                 else if (nextTag != null && !tag.IsContainsSpaceOnly && this.CanJoinNextTag(textLines, nextTag, availableWidth))
@@ -462,7 +462,7 @@ namespace FormAppearance
                     string leftOverText;
                     leftOverText = new string(text, leftOverTextStart, leftOverTextLength);
                     textLines.Lines[lastLineIndex] = null;
-                    textLines.ajed(1);
+                    textLines.RemoveLastLines(1);
                     // The tag is added only if the group is empty, which avoids adding the same
                     // element twice.
                     if (textRun.Elements.Count == 0)
@@ -481,9 +481,9 @@ namespace FormAppearance
                     RichText.StyledText leftOverStyledText;
                     leftOverStyledText = new RichText.StyledText(leftOverText, tag.Style);
                     leftOverStyledText.Font = font;
-                    leftOverStyledText.__n7fe03d93eda3b020e2e876c3(richTextField);
+                    leftOverStyledText.LayoutContent(richTextField);
                     textLines = font.GetTextLines(leftOverText.ToCharArray(), totalAvailableWidth, tag.FontSize);
-                    textLines.ajcq();
+                    textLines.EnsureLayout();
                     textRun.Elements.Add(new RichText.TextElement(textLines, leftOverStyledText));
                 }
                 else if (!textRun.NewLineCreatedBecauseOfWidthChanges)
@@ -545,7 +545,7 @@ namespace FormAppearance
             result = 0;
             if (textLines.VisibleLineCount > 0)
             {
-                result = ((textLines.VisibleLineCount == 1) ? textLines.__n6601e7f5cc797f8c017ed7b0(0) : textLines.__n6601e7f5cc797f8c017ed7b0(textLines.VisibleLineCount - 1));
+                result = ((textLines.VisibleLineCount == 1) ? textLines.MeasureLine(0) : textLines.MeasureLine(textLines.VisibleLineCount - 1));
             }
             return availableWidth - result;
         }
@@ -568,7 +568,7 @@ namespace FormAppearance
         private bool CanJoinNextTag(Core.BelleTor.Text.TextLayout2 textLines, RichText.TextTag nextTag, float maxWidthAvailable)
         {
             float lastLineWidth;
-            lastLineWidth = textLines.__n6601e7f5cc797f8c017ed7b0(textLines.VisibleLineCount - 1);
+            lastLineWidth = textLines.MeasureLine(textLines.VisibleLineCount - 1);
             return textLines.VisibleLineCount > 1 && nextTag != null && lastLineWidth + nextTag.FirstWordWidth < maxWidthAvailable;
         }
 
@@ -595,7 +595,7 @@ namespace FormAppearance
             borderWidth = 1;
             if (this.FormField.BorderStyle != null)
             {
-                borderWidth = this.FormField.BorderStyle.BorderWidth;
+                borderWidth = (int)this.FormField.BorderStyle.BorderWidth;
             }
             BelleTor.Forms.FieldAlignment formFieldAlign;
             formFieldAlign = this.textField.FormFieldAlign;
@@ -863,7 +863,7 @@ namespace FormAppearance
                         contentWidth = base.bjkb - horizontalPadding;
                         y = borderSize * 2f - boxBottom * fontSize / 1000f;
                     }
-                    textLines = font.ahfr(value, contentWidth, contentHeight, fontSize, lineSpacing);
+                    textLines = font.GetFormattedText(value, contentWidth, contentHeight, fontSize, lineSpacing);
                     // If the starting y leaves no room for the last line, it falls back to the
                     // border width.
                     if (y > contentHeight - textLines.LastLineLeading + 0.001f)
@@ -904,7 +904,7 @@ namespace FormAppearance
                         }
                         y = borderSize * 2f + font.GetDefaultLeading(fontSize) / 2f;
                     }
-                    textLines = font.ahfr(value, contentWidth, contentHeight, fontSize, lineSpacing);
+                    textLines = font.GetFormattedText(value, contentWidth, contentHeight, fontSize, lineSpacing);
                     if (textLines.Leading + y > contentHeight - borderSize * 2f && y > contentHeight - textLines.LastLineLeading + 0.001f)
                     {
                         y = contentHeight - textLines.LastLineLeading + 0.001f;
@@ -940,7 +940,7 @@ namespace FormAppearance
                     // The spacing adds half the gap between the glyph box height and the default
                     // leading, whichever of the two is larger.
                     lineSpacing = (boxHeight > defaultLeading) ? ((boxHeight - defaultLeading) / 2f) : ((defaultLeading - boxHeight) / 2f);
-                    textLines = font.ahfr(value, contentWidth, contentHeight, fontSize, defaultLeading + lineSpacing);
+                    textLines = font.GetFormattedText(value, contentWidth, contentHeight, fontSize, defaultLeading + lineSpacing);
                     if (y > contentHeight - textLines.LastLineLeading + 0.001f)
                     {
                         y = borderSize;
@@ -951,7 +951,7 @@ namespace FormAppearance
                 {
                     if (formFieldAlign != BelleTor.Forms.FieldAlignment.Right)
                     {
-                        textLines.__ne55d82e52d7c4f9c0119868b(this, x, y, Graphics.BelleTor.TextAlignment.Left, textColor, null, 0f, false, false, false);
+                        textLines.Draw(this, x, y, Graphics.BelleTor.TextAlignment.Left, textColor, null, 0f, false, false, false);
                     }
                     else
                     {
@@ -962,7 +962,7 @@ namespace FormAppearance
                 }
                 else
                 {
-                    textLines.__ne55d82e52d7c4f9c0119868b(this, x, y, Graphics.BelleTor.TextAlignment.Center, textColor, null, 0f, false, false, false);
+                    textLines.Draw(this, x, y, Graphics.BelleTor.TextAlignment.Center, textColor, null, 0f, false, false, false);
                 }
             }
             this.Write_Q();
@@ -1327,7 +1327,7 @@ namespace FormAppearance
                 }
                 else
                 {
-                    textLines = font.ahfr(text, widthNoPadding, heightNoPadding, size, lineSpacing);
+                    textLines = font.GetFormattedText(text, widthNoPadding, heightNoPadding, size, lineSpacing);
                 }
 
                 if (textLines.HasOverflow())

@@ -59,7 +59,7 @@ namespace RichText
 				// Elements are moved onto the tallest baseline only if a later element raised it.
 				if (hasBaseLineToMove)
 				{
-					item.Lines.ajee(tempBaseLine);
+					item.Lines.SetBaseLine(tempBaseLine);
 				}
 
 				item.DrawLine(appearance, width, pointX, pointY, left, defHeight);
@@ -69,17 +69,17 @@ namespace RichText
 			}
 		}
 
-		private void ApplyFieldAlignment(HorizontalAlignment alignment, TextElement item)
+		private void ApplyFieldAlignment(BelleTor.Forms.FieldAlignment alignment, TextElement item)
 		{
 			// Left field alignment changes nothing, and alignment set in the markup always wins.
-			if (alignment != HorizontalAlignment.Left && !item.Style.IsAlignFromXml)
+			if (alignment != BelleTor.Forms.FieldAlignment.Left && !item.Style.IsAlignFromXml)
 			{
 				switch (alignment)
 				{
-					case HorizontalAlignment.Center:
+					case BelleTor.Forms.FieldAlignment.Center:
 						item.Style.Align = TextAlignment.Center;
 						break;
-					case HorizontalAlignment.Right:
+					case BelleTor.Forms.FieldAlignment.Right:
 						item.Style.Align = TextAlignment.Right;
 						break;
 

@@ -74,7 +74,8 @@ namespace RichText
     /// </summary>
     internal class TextTag
     {
-        private TextStyle _style;
+        // A tag without a style attribute has the default style.
+        private TextStyle _style = new TextStyle();
         private string _text;
         private float _contentWidth;
         private float _firstWordWidth;
@@ -312,21 +313,21 @@ namespace RichText
             PdfFont _font = null;
             if (_name != null && _weight != -1 && _style != null)
             {
-                _font = fonts.GetFont(_name, _weight, _style);
+                _font = TextLayout.FontRegistry.ResolveFont(_name, _weight, _style, PageSettings.UseCharacterShaping);
             }
             else
             {
                 _font = parent.Font;
             }
             // If no font is found, a fixed family is tried with the same weight and style (which
-            // may still be -1 or null), then the registry default.
+            // may still be -1 or null), then the field's own font.
             if (_font == null)
             {
                 _name = "LiberationSans";
                 _font = TextLayout.FontRegistry.ResolveFont(_name, _weight, _style, PageSettings.UseCharacterShaping);
                 if (_font == null)
                 {
-                    _font = fonts.DefaultFont.Font;
+                    _font = parent.Font;
                 }
             }
             return _font;
@@ -374,7 +375,7 @@ namespace RichText
                             _isContainsSpaceOnly = true;
                         }
                     }
-                    _contentWidth = _font.MeasureString(Text.ToCharArray(), 0, Text.Length, _fontSize);
+                    _contentWidth = _font.GetTextWidth(Text.ToCharArray(), 0, Text.Length, _fontSize);
                     _contentHeight = _font.GetDefaultLeading(_fontSize);
                     _baseline = _font.GetBaseLine(_fontSize, _contentHeight);
                     // The search starts at index 1, so a leading space does not end the first
@@ -395,7 +396,7 @@ namespace RichText
                     {
                         _index = _text.Length;
                     }
-                    _firstWordWidth = _font.MeasureString(Text.ToCharArray(), 0, _index, _fontSize);
+                    _firstWordWidth = _font.GetTextWidth(Text.ToCharArray(), 0, _index, _fontSize);
                 }
                 // Parent style is pushed down before each child lays out, so the child's font
                 // resolution sees it. The total width is this run's text plus every child's total.
@@ -451,7 +452,6 @@ namespace RichText
             descent = font.BoundingBoxBottom;
         }
 
-        private Layout.FontRegistry fonts = new Layout.FontRegistry();
     }
 
     /// <summary>

@@ -288,13 +288,13 @@ namespace RichText
                 if (this.richTextField.BorderColor != null)
                 {
                     writer.WriteName(BelleTor.Forms.Annotation.BorderColorKey);
-                    this.richTextField.BorderColor.WriteTo(writer);
+                    this.richTextField.BorderColor.WriteColorArray(writer);
                     hasColors = true;
                 }
                 if (this.richTextField.BackgroundColor != null)
                 {
                     writer.WriteName(BelleTor.Forms.Annotation.BackgroundColorKey);
-                    this.richTextField.BackgroundColor.WriteTo(writer);
+                    this.richTextField.BackgroundColor.WriteColorArray(writer);
                     hasColors = true;
                 }
                 writer.WriteDictionaryClose();

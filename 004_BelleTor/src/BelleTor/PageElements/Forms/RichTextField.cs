@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using Core.BelleTor.IO;
+using Graphics.BelleTor;
 using BelleTor.Forms;
 using RichText;
 using Units;
@@ -116,7 +117,7 @@ namespace BelleTor.PageElements.Forms
                     }
                     else
                     {
-                        ((TextFieldWidget)_obj).TextField = this;
+                        ((FormFieldHost)_obj).RichTextField = this;
                         _richText.Name = "";
                         _obj.ChildFields.Add(_richText);
                     }

@@ -105,6 +105,14 @@ namespace Core.BelleTor.IO
         internal System.Collections.Generic.List<PdfFont> Fonts { get; set; }
 
         /// <summary>
+        /// Sets a dash pattern of equal dashes and gaps of the given length (d).
+        /// </summary>
+        internal void Write_d(float dash, float phase)
+        {
+            WriteRaw("[" + Number(dash) + "] " + Number(phase) + " d\n");
+        }
+
+        /// <summary>
         /// Shows the text (Tj) in the current font's encoding, right to left when asked.
         /// </summary>
         internal void Write_Tj_(char[] text, bool rightToLeft)

@@ -170,10 +170,13 @@ namespace Core.BelleTor.Text
 			get { return BaseLine - font.GetDescender(fontSize); }
 		}
 
-		/// <summary>Distance from a line's top to its baseline.</summary>
+		/// <summary>
+		/// Distance from a line's top to its baseline; a rich-text run set beside a taller one
+		/// takes that one's (SetBaseLine).
+		/// </summary>
 		internal float BaseLine
 		{
-			get { return font.GetBaseLine(fontSize, Leading); }
+			get { return baseLineSet ? baseLine : font.GetBaseLine(fontSize, Leading); }
 		}
 
 		internal float ParagraphIndent
@@ -418,11 +421,14 @@ namespace Core.BelleTor.Text
 			return lines[line].GetWidth(fontSize);
 		}
 
-		internal float GetMaxWidth(int lineCount)
+		/// <summary>
+		/// Width of the widest line from startLine on.
+		/// </summary>
+		internal float GetMaxWidth(int startLine)
 		{
 			SetLines(false);
 			float max = 0;
-			for (int i = 0; i < lineCount && i < lines.Count; i++)
+			for (int i = startLine; i < lines.Count; i++)
 			{
 				max = Math.Max(max, MeasureLine(i));
 			}

@@ -64,6 +64,16 @@ namespace Graphics.BelleTor
         }
 
         /// <summary>
+        /// The lines of text in a box of width by height, leading apart.
+        /// </summary>
+        internal TextLayout2 GetFormattedText(char[] text, float width, float height, float fontSize, float leading)
+        {
+            TextLayout2 lines = GetTextLines(text, width, height, fontSize);
+            lines.Leading = leading;
+            return lines;
+        }
+
+        /// <summary>
         /// The lines laid out again by this font's line breaker, which shapes the glyphs of an
         /// OpenType-based font.
         /// </summary>
