@@ -83,6 +83,11 @@ namespace App.Imaging.Fax
             {
                 return this.SeekTag(tag);
             }
+            // The entries are sorted: a tag below the current one is looked for from the start.
+            if (tag < this.currentTag)
+            {
+                this.ResetToFirstEntry();
+            }
             while (this.currentTag < tag && this.currentIndex < this.entryCount - 1)
             {
                 this.currentIndex += 1;
