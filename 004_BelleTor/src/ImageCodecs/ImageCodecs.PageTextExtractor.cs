@@ -486,7 +486,7 @@ namespace ImageCodecs {
             while (imglink != null)
             {
                 PdfDictionary dict = null;
-                if (imglink.Value.PdfObjectType == CodeFlags.PdfDictionary)
+                if (imglink.Value.Resolve().PdfObjectType == CodeFlags.PdfDictionary)
                 {
                     dict = (PdfDictionary)imglink.Value.Resolve();
                     fontkey = fonImgName[count];
@@ -546,7 +546,7 @@ namespace ImageCodecs {
             while (imglink != null)
             {
                 PdfDictionary dict = null;
-                if (imglink.Value.PdfObjectType == CodeFlags.PdfDictionary)
+                if (imglink.Value.Resolve().PdfObjectType == CodeFlags.PdfDictionary)
                 {
                     dict = (PdfDictionary)imglink.Value.Resolve();
                     fontkey = (string)fontbase[imglink.Key.GetName()+fontname];
