@@ -7,7 +7,7 @@ namespace App.Imaging.Fax {
     internal class Group4ImageObject : ImageObjectBase {
         private TiffImageInfo imageInfo;
         private StripDecoder stripDecoder;
-        private IccProfile iccProfile;
+        private JpegIccProfiles.IccProfileCompressor iccProfile;
 
         internal Group4ImageObject(TiffImageInfo info, TiffDirectory directory) : base(directory, info.Width, info.Height) {
             uint options = 0;
@@ -23,66 +23,66 @@ namespace App.Imaging.Fax {
                 profileData = directory.ReadBytes();
             }
             if (profileData != null) {
-                iccProfile = new IccProfile(profileData);
+                iccProfile = new JpegIccProfiles.IccProfileCompressor(profileData);
             }
         }
 
-        protected override byte[] Decode(TiffDirectory directory, uint[] offsets, uint[] byteCounts, bool option) {
+        protected override byte[] DecodeStrip(TiffDirectory directory, uint[] offsets, uint[] byteCounts, bool option) {
             if (offsets.Length == 1) {
                 if (byteCounts[0] == 0 || base.RowsPerStrip <= 0) {
-                    return base.Decode(directory, offsets, byteCounts, option);
+                    return base.DecodeStrip(directory, offsets, byteCounts, option);
                 }
             }
             stripDecoder = new StripDecoder(directory, offsets, byteCounts, option, base.Width, base.Height, base.RowsPerStrip);
             return stripDecoder.Data;
         }
 
-        internal override void WriteContent(PdfWriter writer) {
+        internal override void WriteObject(PdfWriter writer) {
             writer.WriteBeginObject();
             writer.WriteDictionaryOpen();
-            writer.WriteName(PdfImageNames.Type);
-            writer.WriteName(PdfImageNames.XObject);
-            writer.WriteName(PdfImageNames.Subtype);
-            writer.WriteName(PdfImageNames.Image);
+            writer.WriteName(PdfObjectBase.TypeKey);
+            writer.WriteName(PdfObjectBase.XObjectName);
+            writer.WriteName(PdfObjectBase.SubtypeKey);
+            writer.WriteName(PdfImageNames.ImageName);
             if (imageInfo.Interpolate) {
-                writer.WriteName(PdfImageNames.Interpolate);
+                writer.WriteName(PdfImageNames.InterpolateName);
                 writer.WriteBoolean(value: true);
             }
-            writer.WriteName(PdfImageNames.Width);
+            writer.WriteName(PdfImageNames.WidthName);
             writer.WriteNumber(imageInfo.Width);
-            writer.WriteName(PdfImageNames.Height);
+            writer.WriteName(PdfImageNames.HeightName);
             writer.WriteNumber(imageInfo.Height);
-            writer.WriteName(PdfImageNames.BitsPerComponent);
+            writer.WriteName(PdfImageNames.BitsPerComponentName);
             writer.WriteNumber1();
-            writer.WriteName(PdfImageNames.ColorSpace);
+            writer.WriteName(PdfImageNames.ColorSpaceName);
             if (iccProfile != null && iccProfile.Components == 1) {
                 writer.WriteArrayOpen();
-                writer.WriteName(PdfImageNames.ICCBased);
+                writer.WriteName(PdfImageNames.IccBasedName);
                 writer.WriteReference(iccProfile.CompressedIccProfile);
                 writer.WriteArrayClose();
             } else {
-                writer.WriteName(PdfImageNames.DeviceGray);
+                writer.WriteName(PdfImageNames.DeviceGrayName);
             }
-            writer.WriteName(PdfImageNames.Filter);
-            writer.WriteName(PdfImageNames.CCITTFaxDecode);
-            writer.WriteName(PdfImageNames.DecodeParms);
+            writer.WriteName(PdfObjectBase.FilterKey);
+            writer.WriteName(PdfImageNames.CcittFaxDecodeName);
+            writer.WriteName(PdfImageNames.DecodeParmsName);
             writer.WriteDictionaryOpen();
             writer.WriteName((byte)'K');
             writer.WriteNumberNeg1();
-            writer.WriteName(PdfImageNames.Columns);
+            writer.WriteName(PdfImageNames.ColumnsName);
             writer.WriteNumber(imageInfo.Width);
             if (BlackIsOne) {
-                writer.WriteName(PdfImageNames.BlackIs1);
+                writer.WriteName(PdfImageNames.BlackIs1Name);
                 writer.WriteBoolean(value: true);
             }
             writer.WriteDictionaryClose();
             if (stripDecoder == null) {
-                writer.WriteName(PdfImageNames.Length);
-                writer.WriteLength(GetData().Length);
+                writer.WriteName(PdfObjectBase.LengthKey);
+                writer.WriteLength(GetImageData().Length);
                 writer.WriteDictionaryClose();
-                writer.WriteStream(GetData(), GetData().Length);
+                writer.WriteStream(GetImageData(), GetImageData().Length);
             } else {
-                writer.WriteName(PdfImageNames.Length);
+                writer.WriteName(PdfObjectBase.LengthKey);
                 writer.WriteLength(stripDecoder.Length);
                 writer.WriteDictionaryClose();
                 writer.WriteStream(stripDecoder.Data, stripDecoder.Length);

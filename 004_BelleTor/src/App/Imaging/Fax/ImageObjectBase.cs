@@ -19,7 +19,8 @@ namespace App.Imaging.Fax
             this.width = width;
             this.height = height;
             rowsPerStrip = directory.FindTag(278U) ? (int)directory.ReadUnsignedValue() : height;
-            blackIsOne = directory.FindTag(262U) && directory.ReadShortValue() == 0;
+            // BlackIsZero (1) stores the coded white runs as black: the PDF filter inverts them (BlackIs1).
+            blackIsOne = directory.FindTag(262U) && directory.ReadShortValue() == 1;
             bool reverseBits = directory.FindTag(266U) && directory.ReadShortValue() == 2;
             uint[] offsets = directory.FindTag(273U) ? directory.ReadIntArray() : null;
             uint[] byteCounts = directory.FindTag(279U) ? directory.ReadIntArray() : null;
