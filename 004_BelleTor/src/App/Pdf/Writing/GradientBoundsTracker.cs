@@ -49,7 +49,7 @@ internal class GradientBoundsTracker
 		}
 		if (fillGradient != null)
 		{
-			fillGradient.agcv();
+			fillGradient.CreatePattern();
 			fillGradient.DrawFill(writer);
 			if (fillGradient == strokeGradient)
 			{
@@ -57,13 +57,13 @@ internal class GradientBoundsTracker
 			}
 			else if (strokeGradient != null)
 			{
-				strokeGradient.agcv();
+				strokeGradient.CreatePattern();
 				strokeGradient.DrawStroke(writer);
 			}
 		}
 		else if (strokeGradient != null)
 		{
-			strokeGradient.agcv();
+			strokeGradient.CreatePattern();
 			strokeGradient.DrawStroke(writer);
 		}
 		boundsPending = false;
@@ -370,7 +370,7 @@ internal class GradientBoundsTracker
 			endX = maxX;
 			startY = minY;
 			endY = maxY;
-			gradient.agcw().agdq((float)startX, (float)startY, (float)endX, (float)endY);
+			gradient.SetAxis((float)startX, (float)startY, (float)endX, (float)endY);
 			return;
 		}
 		float angle = gradient.Angle;
@@ -507,7 +507,7 @@ internal class GradientBoundsTracker
 			startY = bottom;
 			endY = top;
 		}
-		gradient.agcw().agdq((float)startX, (float)startY, (float)endX, (float)endY);
+		gradient.SetAxis((float)startX, (float)startY, (float)endX, (float)endY);
 	}
 }
 }

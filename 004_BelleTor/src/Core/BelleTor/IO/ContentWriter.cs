@@ -75,6 +75,22 @@ namespace Core.BelleTor.IO
             WriteRaw("/C" + resources.ColorSpaces.Add(colorSpace) + " cs\n");
         }
 
+        /// <summary>
+        /// Selects a pattern (a gradient) as the stroking colour.
+        /// </summary>
+        internal void SetStrokePattern(PdfObjectBase pattern)
+        {
+            WriteRaw("/Pattern CS /P" + resources.Patterns.Add(pattern) + " SCN\n");
+        }
+
+        /// <summary>
+        /// Selects a pattern (a gradient) as the filling colour.
+        /// </summary>
+        internal void SetFillPattern(PdfObjectBase pattern)
+        {
+            WriteRaw("/Pattern cs /P" + resources.Patterns.Add(pattern) + " scn\n");
+        }
+
         public void Write_SCN(SeparationColor color)
         {
             WriteRaw(Number(color.Tint) + " SCN\n");
