@@ -22,7 +22,7 @@ namespace ClarityClient.UI
         internal readonly TextBox tbEmail = new TextBox { Width = 180 };
         internal readonly TextBox tbDescription = new TextBox { Width = 260 };
         internal readonly Button btnRun = new Button { Text = "Run Checks" };
-        internal readonly Button btnSend = new Button { Text = "Send to Support" };
+        internal readonly Button btnSend = new Button { Text = "Send to Support", AutoSize = true };
         internal readonly Button btnClose = new Button { Text = "Close", DialogResult = DialogResult.Cancel };
 
         public DiagnosticsForm(UIApplication uiApp)
@@ -33,7 +33,7 @@ namespace ClarityClient.UI
             ClientSize = new System.Drawing.Size(700, 480);
             btnRun.Click += (s, e) => tbReport.Text = RunChecks();
             btnSend.Click += (s, e) => sendToSupport();
-            var bar = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 35 };
+            var bar = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true };
             bar.Controls.AddRange(new Control[] { new Label { Text = "Your e-mail", AutoSize = true }, tbEmail, new Label { Text = "Problem", AutoSize = true }, tbDescription, btnRun, btnSend, btnClose });
             Controls.Add(tbReport);
             Controls.Add(bar);

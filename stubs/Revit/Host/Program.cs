@@ -243,8 +243,20 @@ namespace RevitHost
             var command = (IExternalCommand)Activator.CreateInstance(commandType);
             string message = "";
             var elements = new ElementSet();
-            var result = command.Execute(new ExternalCommandData(uiApp), ref message, elements);
-            Console.WriteLine(commandType.FullName + ": " + result + (string.IsNullOrEmpty(message) ? "" : " (" + message + ")"));
+            try
+            {
+                var result = command.Execute(new ExternalCommandData(uiApp), ref message, elements);
+                Console.WriteLine(commandType.FullName + ": " + result + (string.IsNullOrEmpty(message) ? "" : " (" + message + ")"));
+            }
+            finally
+            {
+                // As Revit does, a transaction that the command left open is rolled back.
+                foreach (var d in uiApp.Application.Documents)
+                {
+                    var name = d.RollBackOpenTransaction();
+                    if (name != null) Console.WriteLine("Rolled back the open transaction \"" + name + "\" in " + d.Title);
+                }
+            }
         }
 
         private static List<ManifestEntry> ReadManifest(string path)

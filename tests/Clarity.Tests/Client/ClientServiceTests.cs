@@ -76,9 +76,11 @@ namespace Clarity.Tests.Client
             controller.AddHostToFile(ClientFixture.RevitServerHost);
             _f.UIApp.Application.CurrentRevitServerAccelerator = ClientFixture.RevitServerHost;
             string report = null;
+            bool buttonsShown = false;
             ClientFixture.WhenShown<DiagnosticsForm>(form =>
             {
                 report = form.tbReport.Text;
+                buttonsShown = new[] { form.btnSend, form.btnClose }.All(b => form.ClientRectangle.Contains(form.RectangleToClient(b.Parent.RectangleToScreen(b.Bounds))));
                 form.Close();
             });
             try
@@ -92,6 +94,7 @@ namespace Clarity.Tests.Client
                 if (!listed)
                     File.WriteAllLines(Controller.RSNFile, controller.GetHostServers().Where(h => h != ClientFixture.RevitServerHost));
             }
+            Assert.True(buttonsShown);
             Assert.Contains("manifest: clarity-standin 21.2.0", report);
             Assert.Contains("local service alive: True", report);
             Assert.Contains(ClientFixture.RevitServerHost + " model service alive: True", report);

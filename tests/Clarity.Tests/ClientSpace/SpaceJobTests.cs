@@ -217,10 +217,12 @@ namespace Clarity.Tests.ClientSpace
         {
             using (var s = new SpaceSession(_f, linked: false))
             {
+                string shown = null;
                 Clarity.Tests.Client.ClientFixture.WhenShown<SpaceSetupForm>(form =>
                 {
                     var projects = (ComboBox)form.Controls.Find("cbProjectSelection", true).Single();
                     projects.SelectedItem = projects.Items.Cast<object>().Skip(1).Single(p => (string)p.GetType().GetProperty("Name").GetValue(p) == "Hospital Wing");
+                    shown = projects.GetItemText(projects.SelectedItem);
                     click(form, "btnConnect");
                     // OK saves the link, then opens the WPF dock pane, which Mono lacks: its error report is closed.
                     Clarity.Tests.Client.ClientFixture.WhenShown<Form>(report => report.Close(), report => !(report is SpaceSetupForm));
@@ -230,6 +232,7 @@ namespace Clarity.Tests.ClientSpace
 
                 Assert.Equal(Result.Succeeded, s.Run(new SpaceSetupCommand()));
 
+                Assert.Equal("Hospital Wing", shown);
                 var settings = new SpaceSettingsController().ReadSettingsFromModel(s.Doc);
                 Assert.Equal(SpaceSession.ProjectId, settings.ProjectExternalId);
                 Assert.Equal("Hospital Wing", settings.ProjectName);

@@ -224,6 +224,7 @@ namespace ClarityClient.UI.Space
             // 
             this.cbProjectSelection.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
+            this.cbProjectSelection.DisplayMember = "Name";
             this.cbProjectSelection.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.cbProjectSelection.FormattingEnabled = true;
             this.cbProjectSelection.Location = new System.Drawing.Point(201, 59);

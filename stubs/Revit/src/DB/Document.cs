@@ -206,6 +206,14 @@ namespace Autodesk.Revit.DB
             _open.Undo.Add(undo);
         }
 
+        /// <summary>Rolls back the transaction left open, if any (host use: Revit does so when a command ends); returns its name.</summary>
+        public string RollBackOpenTransaction()
+        {
+            var t = _open;
+            t?.RollBack();
+            return t?.GetName();
+        }
+
         internal void Begin(Transaction t)
         {
             if (_open != null) throw new Exceptions.InvalidOperationException("A transaction is already open in the document.");
