@@ -59,7 +59,7 @@ namespace HtmlElements
 		/// <returns>
 		/// None.
 		/// </returns>
-		protected internal override void __n6529e01cd5c6e5abdd47580b()
+		protected internal override void ParseContents()
 		{
 			while (!Parser.IsEmpty)
 			{
@@ -74,9 +74,9 @@ namespace HtmlElements
 						return;
 					}
 
-					__nec28946f0646aed684c0ae82(Parser.TagName);
+					HandleTag(Parser.TagName);
 
-					aqrl(Parser.TagName);
+					AddChildElement(Parser.TagName);
 				}
 				else
 				{
@@ -92,7 +92,7 @@ namespace HtmlElements
 								Parser.SetPosition(position);
 								return;
 							case 1977:
-								__nec28946f0646aed684c0ae82(Parser.TagName);
+								HandleTag(Parser.TagName);
 								continue;
 							
 							case 3418:
@@ -102,14 +102,14 @@ namespace HtmlElements
 								return;
 							
 							default:	
-								aqrj(Parser.TagName);
+								HandleEndTag(Parser.TagName);
 								continue;
 						}
 					}
 				
 					if (Parser.TextContent)
 					{
-						aqrk();
+						HandleText();
 						continue;
 					}
 				}

@@ -43,7 +43,7 @@ namespace HtmlElements
 			// The content is parsed straight away, so the tokenizer has moved past the caption
 			// body before this constructor returns.
 			contents = new CaptionContents(tokenizer,parentContents.TagList,context);
-			contents.__n6529e01cd5c6e5abdd47580b();
+			contents.ParseContents();
 		}
 		 
 		

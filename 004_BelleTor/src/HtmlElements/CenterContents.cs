@@ -33,7 +33,7 @@ namespace HtmlElements
 		/// <returns>
 		/// None.
 		/// </returns>
-		protected internal override void __n6529e01cd5c6e5abdd47580b()
+		protected internal override void ParseContents()
 		{
 			while (!Parser.IsEmpty)
 			{
@@ -47,9 +47,9 @@ namespace HtmlElements
 					{
 						Parser.ParentCount++;
 					}
-					__nec28946f0646aed684c0ae82(Parser.TagName);
+					HandleTag(Parser.TagName);
 					
-					aqrl(Parser.TagName);
+					AddChildElement(Parser.TagName);
 				}
 				else
 				{
@@ -66,12 +66,12 @@ namespace HtmlElements
 							{
 								Parser.ParentCount--;
 							}
-							aqrj(Parser.TagName);
+							HandleEndTag(Parser.TagName);
 							return;
 
 							case 1977:
 								
-								__nec28946f0646aed684c0ae82(Parser.TagName);
+								HandleTag(Parser.TagName);
 					
 								continue;
 							
@@ -81,14 +81,14 @@ namespace HtmlElements
 								return;
 					
 							default:	
-								aqrj(Parser.TagName);
+								HandleEndTag(Parser.TagName);
 								continue;
 						}
 					}
 
 					if (Parser.TextContent)
 					{
-						aqrk();
+						HandleText();
 						continue;
 					}
 				}

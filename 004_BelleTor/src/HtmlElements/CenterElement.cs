@@ -41,7 +41,7 @@ namespace HtmlElements
 			centerTag = tag;
 			
 			contents = new CenterContents(tokenizer,tagList,context);
-			contents.__n6529e01cd5c6e5abdd47580b();
+			contents.ParseContents();
 		}
 		 
 		

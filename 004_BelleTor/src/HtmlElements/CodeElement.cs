@@ -42,7 +42,7 @@ namespace HtmlElements
 			
 			codeTag = tag;
 			contents = new BodyContentParser(tokenizer,tagList,context);
-			contents.__n6529e01cd5c6e5abdd47580b();
+			contents.ParseContents();
 		}
 		
 		

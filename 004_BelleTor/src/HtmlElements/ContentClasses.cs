@@ -292,8 +292,8 @@ namespace HtmlElements
                         ++Parser.ParentCount;
                     }
 
-                    TagContentTagHandler(Parser.TagName);
-                    AddContentParent(Parser.TagName);
+                    HandleTag(Parser.TagName);
+                    AddChildElement(Parser.TagName);
                 }
                 else if (Parser.TagClosed)
                 {
@@ -306,13 +306,13 @@ namespace HtmlElements
                             {
                                 --Parser.ParentCount;
                             }
-                            AddContentParentEnd(hashName);
+                            HandleEndTag(hashName);
                             return;
 
                         // An end tag with hash 1977 is sent to the start-tag handler rather than
                         // closing a parent.
                         case 1977:
-                            TagContentTagHandler(hashName);
+                            HandleTag(hashName);
                             continue;
 
                         // These two end tags stop div parsing without being consumed as a div
@@ -322,7 +322,7 @@ namespace HtmlElements
                             return;
 
                         default:
-                            AddContentParentEnd(hashName);
+                            HandleEndTag(hashName);
                             continue;
                     }
                 }
@@ -330,7 +330,7 @@ namespace HtmlElements
                 {
                     if (Parser.TextContent)
                     {
-                        AddContentWord();
+                        HandleText();
                     }
                 }
             }
@@ -530,7 +530,7 @@ namespace HtmlElements
                         return;
                     }
 
-                    TagContentTagHandler(Parser.TagName);
+                    HandleTag(Parser.TagName);
                 }
                 else if (Parser.TagClosed)
                 {
@@ -544,13 +544,13 @@ namespace HtmlElements
                     {
                         return;
                     }
-                    AddContentParentEnd(Parser.TagName);
+                    HandleEndTag(Parser.TagName);
                 }
                 else
                 {
                     if (Parser.TextContent)
                     {
-                        AddContentWord();
+                        HandleText();
                     }
                 }
             }
@@ -1361,8 +1361,8 @@ namespace HtmlElements
                         ++Parser.ParentCount;
                     }
 
-                    TagContentTagHandler(Parser.TagName);
-                    AddContentParent(Parser.TagName);
+                    HandleTag(Parser.TagName);
+                    AddChildElement(Parser.TagName);
                 }
                 else if (Parser.TagClosed)
                 {
@@ -1371,7 +1371,7 @@ namespace HtmlElements
                     switch (hashName)
                     {
                         case 1977:
-                            TagContentTagHandler(hashName);
+                            HandleTag(hashName);
                             continue;
 
                         case 899925938:
@@ -1379,11 +1379,11 @@ namespace HtmlElements
                             {
                                 --Parser.ParentCount;
                             }
-                            AddContentParentEnd(hashName);
+                            HandleEndTag(hashName);
                             return;
 
                         default:
-                            AddContentParentEnd(hashName);
+                            HandleEndTag(hashName);
                             continue;
                     }
                 }
@@ -1391,7 +1391,7 @@ namespace HtmlElements
                 {
                     if (Parser.TextContent)
                     {
-                        AddContentWord();
+                        HandleText();
                     }
                 }
             }

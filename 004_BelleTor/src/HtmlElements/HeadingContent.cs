@@ -53,8 +53,8 @@ namespace HtmlElements
 					{
 						break;
 					}
-					CheckImpliedEndTag(this.Parser.TagName);
-					ParseStartTag(this.Parser.TagName);
+					HandleTag(this.Parser.TagName);
+					AddChildElement(this.Parser.TagName);
 				}
 				else if (this.Parser.TagClosed)
 				{
@@ -62,12 +62,12 @@ namespace HtmlElements
 					// inside an h1 does not.
 					if (this.Parser.TagName == this.headingTag.HashName)
 					{	//returns aftern encountering closing tag.
-						ParseEndTag(this.Parser.TagName);
+						HandleEndTag(this.Parser.TagName);
 						break;
 					}
 					if (this.Parser.TagName == 1977)
 					{
-						CheckImpliedEndTag(Parser.TagName);
+						HandleTag(Parser.TagName);
 						continue;
 					}
 					else if (this.Parser.TagName == 11228793 || this.Parser.TagName == 3418)
@@ -78,7 +78,7 @@ namespace HtmlElements
 					}
 					else if (TagList.ContainsHash(this.Parser.TagName))
 					{
-						ParseEndTag(this.Parser.TagName);
+						HandleEndTag(this.Parser.TagName);
 						continue;
 					}
 					else
@@ -91,7 +91,7 @@ namespace HtmlElements
 				}
 				else if (this.Parser.TextContent)
 				{
-					ParseText();
+					HandleText();
 				}
 			}
 		}

@@ -405,8 +405,8 @@ internal class BlockquoteContent : ElementList
                     // depth instead of closing these contents.
                     base.Parser.ParentCount++;
                 }
-                CloseImpliedTags(base.Parser.TagName);
-                AddElement(base.Parser.TagName);
+                HandleTag(base.Parser.TagName);
+                AddChildElement(base.Parser.TagName);
             }
             else if (base.Parser.TagClosed)
             {
@@ -434,7 +434,7 @@ internal class BlockquoteContent : ElementList
                     // implied tags and parsing goes on. It is never treated as the end of these
                     // contents.
                     case 1977:
-                        CloseImpliedTags(base.Parser.TagName);
+                        HandleTag(base.Parser.TagName);
                         continue;
                     default:
                         HandleEndTag(base.Parser.TagName);
@@ -443,7 +443,7 @@ internal class BlockquoteContent : ElementList
             }
             else if (base.Parser.TextContent)
             {
-                AddTextContent();
+                HandleText();
             }
         }
     }
@@ -680,8 +680,8 @@ internal class BodyContent : ElementList
             base.Parser.ReadNextToken();
             if (base.Parser.StartTag)
             {
-                CloseImpliedTags(base.Parser.TagName);
-                AddElement(base.Parser.TagName);
+                HandleTag(base.Parser.TagName);
+                AddChildElement(base.Parser.TagName);
             }
             else if (base.Parser.TagClosed)
             {
@@ -692,14 +692,14 @@ internal class BodyContent : ElementList
                     case 11228793:
                         return;
                     case 1977:
-                        CloseImpliedTags(base.Parser.TagName);
+                        HandleTag(base.Parser.TagName);
                         continue;
                 }
                 HandleEndTag(base.Parser.TagName);
             }
             else if (base.Parser.TextContent)
             {
-                AddTextContent();
+                HandleText();
             }
         }
     }
@@ -1354,8 +1354,8 @@ internal class ButtonContent : ElementList
                 {
                     break;
                 }
-                CloseImpliedTags(base.Parser.TagName);
-                AddElement(base.Parser.TagName);
+                HandleTag(base.Parser.TagName);
+                AddChildElement(base.Parser.TagName);
             }
             else if (base.Parser.TagClosed)
             {
@@ -1365,7 +1365,7 @@ internal class ButtonContent : ElementList
                         CloseContents();
                         return;
                     case 1977:
-                        CloseImpliedTags(base.Parser.TagName);
+                        HandleTag(base.Parser.TagName);
                         continue;
                     // An end tag with hash 3418, or the body end tag, ends the button contents
                     // without closing them and leaves that tag for the enclosing parser.
@@ -1381,7 +1381,7 @@ internal class ButtonContent : ElementList
             }
             else if (base.Parser.TextContent)
             {
-                AddTextContent();
+                HandleText();
             }
         }
     }

@@ -650,7 +650,7 @@ namespace HtmlElements
 					target.HasEntity = true;
 					TextFragment fragment = new TextFragment(_bytes, fragmentStart, fragmentLength, target.TagList);
 					fragment.HasDejaVuFontEntity = isSymbol;
-					target.Contents.aqpb(fragment);
+					target.Contents.Add(fragment);
 					_lastWasEntity = true;
 					// The fragment already holds the decoded character, so the cursor moves past
 					// it.
@@ -1021,7 +1021,7 @@ namespace HtmlElements
 		{
 			// Nothing is added for empty text or when the list has no tag list.
 			if (length > 0 && htmlContentArea.TagList != null)
-				htmlContentArea.aqpb(new TextFragment(_bytes, start, length, htmlContentArea.TagList.aryw()));
+				htmlContentArea.Add(new TextFragment(_bytes, start, length, htmlContentArea.TagList.Clone()));
 		}
 
         private void TokenizeHardReturn(int start, int length, ElementList htmlContentArea, bool isEndsWithHardReturn)
@@ -1029,9 +1029,9 @@ namespace HtmlElements
 			TextNode textHardReturnEntry = null;
 			if (length > 0 && htmlContentArea.TagList != null)
 			{
-				textHardReturnEntry = new TextNode(_bytes, start, length, htmlContentArea.TagList.aryw());
+				textHardReturnEntry = new TextNode(_bytes, start, length, htmlContentArea.TagList.Clone());
 				textHardReturnEntry.IsEndsWithHardReturn = isEndsWithHardReturn;
-				htmlContentArea.aqpb(textHardReturnEntry);
+				htmlContentArea.Add(textHardReturnEntry);
 				return;
 			}
 
@@ -1041,7 +1041,7 @@ namespace HtmlElements
 			{
 				textHardReturnEntry = new TextNode(_bytes, 0, 0, null);
 				textHardReturnEntry.IsEndsWithHardReturn = isEndsWithHardReturn;
-				htmlContentArea.aqpb(textHardReturnEntry);
+				htmlContentArea.Add(textHardReturnEntry);
 				_keepPreLine = false;
 			}
 		}
@@ -1954,7 +1954,7 @@ namespace HtmlElements
 			if (_preTextLineCount > 0 && _keepPreLine)
 			{
 				LineBreakTag entry = new LineBreakTag(0x7b1);
-				htmlContentArea.aqpb(new LineBreakBlock(entry));
+				htmlContentArea.Add(new LineBreakBlock(entry));
 				_keepPreLine = false;
 			}
 			else
@@ -2174,7 +2174,7 @@ namespace HtmlElements
 
 			// Any whitespace that is skipped adds one empty style entry to the list.
 			if (count >= 1)
-				htmlContentArea.aqpb(new StyleContextElement());
+				htmlContentArea.Add(new StyleContextElement());
 		}
 
 		internal void SkipTagContents(int tagName)

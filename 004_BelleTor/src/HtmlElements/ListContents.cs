@@ -31,8 +31,8 @@ internal class ListContents : ElementList
 					Parser.SetPosition(position);
 					break;
 				}
-				HandleLineBreak(Parser.TagName);
-				AddElement(Parser.TagName);
+				HandleTag(Parser.TagName);
+				AddChildElement(Parser.TagName);
 			}
 			else if (Parser.TagClosed)
 			{
@@ -52,14 +52,14 @@ internal class ListContents : ElementList
 					}
 					if (Parser.TagName == 1977)
 					{
-						HandleLineBreak(Parser.TagName);
+						HandleTag(Parser.TagName);
 					}
-					CloseTag(Parser.TagName);
+					HandleEndTag(Parser.TagName);
 				}
 			}
 			else if (Parser.TextContent)
 			{
-				AddTextContent();
+				HandleText();
 			}
 		}
 	}

@@ -842,7 +842,7 @@ namespace HtmlElements
 				}
 				else if (Parser.TextContent)
 				{
-					HandleTextContent();
+					HandleText();
 				}
 			}
 		}
@@ -1210,7 +1210,7 @@ namespace HtmlElements
 				}
 				else if (Parser.TextContent)
 				{
-					HandleTextContent();
+					HandleText();
 				}
 			}
 		}

@@ -174,8 +174,8 @@ namespace HtmlElements
 					{
 						break;
 					}
-					this.AddTagElement(this.Parser.TagName);
-					this.ProcessNestedTag(this.Parser.TagName);
+					this.HandleTag(this.Parser.TagName);
+					this.AddChildElement(this.Parser.TagName);
 				}
 				else if (this.Parser.TagClosed)
 				{
@@ -183,10 +183,10 @@ namespace HtmlElements
 					{
 					// Tag 1977 is added as an element even when it appears as a closing tag.
 					case 1977:
-						this.AddTagElement(this.Parser.TagName);
+						this.HandleTag(this.Parser.TagName);
 						continue;
 					case 33:
-						this.CloseTag(33);
+						this.HandleEndTag(33);
 						return;
 					case 3418:
 					// These two closing tags stop the loop.
@@ -197,21 +197,21 @@ namespace HtmlElements
 						// on.
 						if (this.TagList.ContainsHash(this.Parser.TagName))
 						{
-							this.CloseTag(this.Parser.TagName);
+							this.HandleEndTag(this.Parser.TagName);
 							continue;
 						}
 						if (this.IsEndingTag(this.Parser.TagName, position))
 						{
 							return;
 						}
-						this.CloseTag(this.Parser.TagName);
+						this.HandleEndTag(this.Parser.TagName);
 						continue;
 					}
 					break;
 				}
 				else if (this.Parser.TextContent)
 				{
-					this.AddTextContent();
+					this.HandleText();
 				}
 			}
 		}

@@ -374,7 +374,7 @@ namespace HtmlElements
 					{
 						this.Parser.ParentCount += 1;
 					}
-					this.AddTagElement(this.Parser.TagName);
+					this.HandleStartTag(this.Parser.TagName);
 				}
 				else if (this.Parser.TagClosed)
 				{
@@ -385,23 +385,23 @@ namespace HtmlElements
 						{
 							this.Parser.ParentCount -= 1;
 						}
-						this.CloseTag(this.Parser.TagName);
+						this.HandleEndTag(this.Parser.TagName);
 						return;
 					case 1977:
-						this.AddTagElement(this.Parser.TagName);
+						this.HandleStartTag(this.Parser.TagName);
 						continue;
 					case 3418:
 					case 11228793:
 						break;
 					default:
-						this.CloseTag(this.Parser.TagName);
+						this.HandleEndTag(this.Parser.TagName);
 						continue;
 					}
 					break;
 				}
 				else if (this.Parser.TextContent)
 				{
-					this.AddTextContent();
+					this.HandleText();
 				}
 			}
 		}

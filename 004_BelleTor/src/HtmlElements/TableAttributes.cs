@@ -81,7 +81,7 @@ namespace HtmlElements
                         paddingText = tokenizer.ReadAttributeValue();
                         if ((paddingText != null) && paddingText.Length > 0)
                         {
-                            cellPadding = new StyleValueHolder(styleContext.Parser.awqo(paddingText));
+                            cellPadding = new StyleValueHolder(styleContext.Parser.ParseLength(paddingText));
                             if ((cellPadding.Value.PropertyUnit) != EnumH.px)
                             {
                                 cellPadding = new StyleValueHolder(new LengthValue2(EnumH.px, cellPadding.Value.PropertyValue));
@@ -98,7 +98,7 @@ namespace HtmlElements
                             spacingText = tokenizer.ReadAttributeValue();
                             if ((spacingText != null) && spacingText.Length > 0)
                             {
-                                spacingValue = new StyleValueHolder(styleContext.Parser.awqo(spacingText));
+                                spacingValue = new StyleValueHolder(styleContext.Parser.ParseLength(spacingText));
                                 // The value is truncated to whole pixels.
                                 cellSpacing = (int)spacingValue.Value.PropertyValue;
                             }
@@ -140,7 +140,7 @@ namespace HtmlElements
                             widthText = tokenizer.ReadAttributeValue();
                             if ((widthText != null) && widthText.Length > 0)
                             {
-                                width = new StyleValueHolder(styleContext.Parser.awqo(widthText));
+                                width = new StyleValueHolder(styleContext.Parser.ParseLength(widthText));
                                 if (width.Value.PropertyUnit != EnumH.px)
                                 {
                                     if (width.Value.PropertyUnit != EnumH.per)

@@ -86,7 +86,7 @@ namespace HtmlElements
 					}
 					if (!skipped)
 					{
-						ProcessTag(Parser.TagName);
+						HandleStartTag(Parser.TagName);
 					}
 				}
 				else if (Parser.TagClosed)
@@ -114,7 +114,7 @@ namespace HtmlElements
 			}
 		}
 		
-		protected internal override void ProcessTag(int tagName)
+		protected internal override void HandleStartTag(int tagName)
 		{
 			switch (tagName)
 			{
@@ -136,7 +136,7 @@ namespace HtmlElements
 				AddDataCell(new TableDataCell(Parser, styleContext));
 				return;
 			}
-			parentContents.ProcessTag(tagName);
+			parentContents.HandleStartTag(tagName);
 		}
 	}
 }

@@ -56,7 +56,7 @@ namespace HtmlElements
 							Parser.SkipTagContents(Parser.TagName);
 							continue;
 						default:
-							ProcessTag(Parser.TagName);
+							HandleStartTag(Parser.TagName);
 							continue;
 					}
 				}
@@ -70,7 +70,7 @@ namespace HtmlElements
 					// This end tag is handled like a start tag instead of closing an element.
 					if (Parser.TagName == 1977)
 					{
-						ProcessTag(Parser.TagName);
+						HandleStartTag(Parser.TagName);
 					}
 					else
 					{

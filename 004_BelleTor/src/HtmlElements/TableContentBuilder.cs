@@ -17,7 +17,7 @@ namespace HtmlElements
             styleContext = context;
             inlineContents = new ElementList(tokenizer, parentList, context);
         }
-        protected internal override void __n6529e01cd5c6e5abdd47580b()
+        protected internal override void ParseContents()
         {
             while (!Parser.IsEmpty)
             {
@@ -32,7 +32,7 @@ namespace HtmlElements
                         Parser.SetPosition(position);
                         return;
                     }
-                    DispatchTag(Parser.TagName);
+                    HandleStartTag(Parser.TagName);
                 }
                 else if (Parser.TagClosed)
                 {
@@ -45,23 +45,23 @@ namespace HtmlElements
                             Parser.SkipToTagClose();
                             if ((pendingRow) is not null)
                             {
-                                aqpb(pendingRow);
+                                Add(pendingRow);
                             }
 
                             return;
                         default:
-                            inlineContents.aqrj(Parser.TagName);
+                            inlineContents.HandleEndTag(Parser.TagName);
                             break;
                     }
                 }
                 else if (Parser.TextContent)
                 {
-                    inlineContents.aqrk();
+                    inlineContents.HandleText();
                 }
 
             }
         }
-        protected internal override void DispatchTag(int tagName)
+        protected internal override void HandleStartTag(int tagName)
         {
             switch (tagName)
             {
@@ -75,7 +75,7 @@ namespace HtmlElements
                     // A new tr closes any implicit row made from loose cells before it.
                     if ((pendingRow) is not null)
                     {
-                        aqpb(pendingRow);
+                        Add(pendingRow);
                         pendingRow = null;
                     }
 
@@ -117,7 +117,7 @@ namespace HtmlElements
                 pendingRow = new TableRowElement2(new TableRowElement3(Parser, styleContext));
             }
 
-            pendingRow.Contents.aqpb(cell);
+            pendingRow.Contents.Add(cell);
         }
         private void AddHeaderCell(HeaderCell tag)
         {
@@ -127,43 +127,43 @@ namespace HtmlElements
                 pendingRow = new TableRowElement2(new TableRowElement3(Parser, styleContext));
             }
 
-            pendingRow.Contents.aqpb(cell);
+            pendingRow.Contents.Add(cell);
         }
         private void AddRow(TableRowElement3 tag)
         {
             TableRowElement2 row = new TableRowElement2(tag, Parser, inlineContents, styleContext);
-            aqpb(row);
+            Add(row);
         }
         private void AddCol(ColTag tag)
         {
             ColElement column = new ColElement(tag, Parser, inlineContents);
-            aqpb(column);
+            Add(column);
         }
         private void AddBody(TableBodyElement tag)
         {
             TableElement2 body = new TableElement2(tag, Parser, inlineContents, styleContext);
-            aqpb(body);
+            Add(body);
         }
         private void AddFooter(TableFooterTag tag)
         {
             TableFooterElement footer = new TableFooterElement(tag, Parser, inlineContents, styleContext);
-            aqpb(footer);
+            Add(footer);
         }
         private void AddHead(TableHeadSection tag)
         {
             TableHeadElement head = new TableHeadElement(tag, Parser, inlineContents, styleContext);
-            aqpb(head);
+            Add(head);
         }
 
         private void AddCaption(CaptionTag tag)
         {
             CaptionElement caption = new CaptionElement(tag, Parser, inlineContents, styleContext);
-            aqpb(caption);
+            Add(caption);
         }
         private void AddColGroup(ColGroupTag tag)
         {
             ColGroupElement columnGroup = new ColGroupElement(tag, Parser, inlineContents, styleContext);
-            aqpb(columnGroup);
+            Add(columnGroup);
         }
     }
 }

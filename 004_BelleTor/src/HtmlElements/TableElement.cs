@@ -25,7 +25,7 @@ namespace HtmlElements
         {
             tableTag = tag;
             tableContents = new TableContentBuilder(tokenizer, parentList, styleContext);
-            tableContents.__n6529e01cd5c6e5abdd47580b();
+            tableContents.ParseContents();
         }
         internal override ElementList Contents
         {
@@ -944,7 +944,7 @@ namespace HtmlElements
                         table.MarqueeEnable = true;
                         if ((table.MarqueeDirection))
                         {
-                            table.__nafb525ebca6eb50df58adaee();
+                            table.GetMaxNonBreakableContentWidth();
                             table.Arrange();
                         }
                         else
@@ -956,7 +956,7 @@ namespace HtmlElements
                     }
                     else
                     {
-                        table.__nafb525ebca6eb50df58adaee();
+                        table.GetMaxNonBreakableContentWidth();
                         table.Arrange();
                     }
 

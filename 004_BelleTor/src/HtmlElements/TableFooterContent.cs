@@ -107,7 +107,7 @@ internal class TableFooterContent:ElementList
                     break;
                 }
 					
-				DispatchStartTag(Parser.TagName);
+				HandleStartTag(Parser.TagName);
 			}
 			else
 			{
@@ -131,12 +131,12 @@ internal class TableFooterContent:ElementList
 						break;
 					}
 						
-					CloseTag(Parser.TagName);
+					HandleEndTag(Parser.TagName);
                 } 
 				else if (Parser.TextContent)
 				{
 					// Text between rows is handed to the table body.
-					tableBody.HandleTextContent();
+					tableBody.HandleText();
 				}
 			}
 		}
@@ -147,7 +147,7 @@ internal class TableFooterContent:ElementList
 	/// open tag : th, tr, td; other tags go to the table body
 	/// </summary>
 	/// <param name="tagName">tag</param>
-	protected internal override void DispatchStartTag( int tagName)
+	protected internal override void HandleStartTag( int tagName)
 	{
 		switch (tagName)
 		{
@@ -175,7 +175,7 @@ internal class TableFooterContent:ElementList
 			default:
 			{
 				// Tags that are not th, tr or td are handled by the table body.
-				tableBody.DispatchStartTag( tagName);
+				tableBody.HandleStartTag( tagName);
 				break;
 			}
 		}

@@ -164,7 +164,7 @@ namespace HtmlElements
                         Parser.SetPosition(position);
                         break;
                     }
-                    ForwardTag(Parser.TagName);
+                    HandleStartTag(Parser.TagName);
                 }
                 else if (Parser.TagClosed)
                 {
@@ -183,14 +183,14 @@ namespace HtmlElements
                 }
                 else if (Parser.TextContent)
                 {
-                    parent.AddTextContent();
+                    parent.HandleText();
                 }
             }
         }
 
-        protected internal override void ForwardTag(int tagName)
+        protected internal override void HandleStartTag(int tagName)
         {
-            parent.ForwardTag(tagName);
+            parent.HandleStartTag(tagName);
         }
 
         /// <summary>
@@ -405,7 +405,7 @@ namespace HtmlElements
                         Parser.SetPosition(position);
                         break;
                     }
-                    ForwardTag(Parser.TagName);
+                    HandleStartTag(Parser.TagName);
                 }
                 else if (Parser.TagClosed)
                 {
@@ -424,7 +424,7 @@ namespace HtmlElements
                 }
                 else if (Parser.TextContent)
                 {
-                    parent.AddTextContent();
+                    parent.HandleText();
                 }
             }
         }
@@ -433,7 +433,7 @@ namespace HtmlElements
         /// Col tags become children of this group. Everything else goes to the enclosing list, so
         /// stray content inside a colgroup is not kept as the group's content.
         /// </summary>
-        protected internal override void ForwardTag(int tagName)
+        protected internal override void HandleStartTag(int tagName)
         {
             if (tagName == 165445)
             {
@@ -441,7 +441,7 @@ namespace HtmlElements
             }
             else
             {
-                parent.ForwardTag(tagName);
+                parent.HandleStartTag(tagName);
             }
         }
 
@@ -473,7 +473,7 @@ namespace HtmlElements
             // The col node is built on the same tokenizer, so its constructor parses forward from
             // the current position before the loop here continues.
             ColElement node = new ColElement(tag, Parser, parent);
-            AddNode(node);
+            Add(node);
         }
     }
 
@@ -923,7 +923,7 @@ namespace HtmlElements
                         Parser.SetPosition(position);
                         break;
                     }
-                    ForwardTag(Parser.TagName);
+                    HandleStartTag(Parser.TagName);
                     // The start tag is tracked after forwarding, so the tag is recorded only once
                     // the node has been added.
                     TrackStartTag(Parser.TagName);
@@ -946,7 +946,7 @@ namespace HtmlElements
                 }
                 else if (Parser.TextContent)
                 {
-                    AddTextContent();
+                    HandleText();
                 }
             }
         }

@@ -559,7 +559,7 @@ namespace HtmlElements
                     // The matching end tag closes this element and stops the loop.
                     if (Parser.TagName == this.tokenName)
                     {
-                        CloseElement(tokenName);
+                        HandleEndTag(tokenName);
                         break;
                     }
                     else if (Parser.TagName == 1977)
@@ -569,7 +569,7 @@ namespace HtmlElements
                     else if (Parser.TagName != 11228793
                         && Parser.TagName != 3418)
                     {
-                        CloseElement(tokenName);
+                        HandleEndTag(tokenName);
                         break;
                     }
                     else
@@ -583,7 +583,7 @@ namespace HtmlElements
                     // loop stops and leaves the text token for the caller.
                     if (TagList.ContainsHash(this.tokenName))
                     {
-                        AddTextElement();
+                        HandleText();
                         // Clears the flag so the same text is not taken again.
                         Parser.TextContent = false;
                     }

@@ -76,7 +76,7 @@ namespace Layout{
 
 		#region Internal-Methods
 
-		internal override Units.Length2 GetMaxNonBreakableWidth(){
+		internal override Units.Length2 GetMaxNonBreakableContentWidth(){
 			EnsureMaxNonBreakableWidth();			
 			return MaxNonBreakableContentWidth;
 

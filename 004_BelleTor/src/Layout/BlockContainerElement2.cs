@@ -30,7 +30,7 @@ namespace Layout
 		}
 
 		internal override int Id{get{return 34721;}}
-        internal override Length2 GetMaxNonBreakableWidth()
+        internal override Length2 GetMaxNonBreakableContentWidth()
         {
             EnsureMaxNonBreakableWidth();
             return MaxNonBreakableContentWidth;

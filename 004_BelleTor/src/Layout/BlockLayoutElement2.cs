@@ -121,7 +121,7 @@ namespace Layout
             LayoutPositionElement.IsBlockElement = isBlockElement;
             if (Lines != null)
             {
-                LayoutPositionElement.Lines = Lines.avcn();
+                LayoutPositionElement.Lines = Lines.Clone();
             }
             return LayoutPositionElement;
         }

@@ -140,11 +140,11 @@ namespace Layout
                 Lines.SplittedLineList = null;
                 Lines.LayoutLines(a, b, this, x);
                 isLaidOut = true;
-                Height = Units.Length2.aisi(Lines.Height, BoxModel.atys());
+                Height = Units.Length2.aisi(Lines.Height, BoxModel.GetTopEdge());
                 Units.Length2 y = Units.Length2.Zero;
-                Units.Length2 z = Units.Length2.aisi(BoxModel.atys(), BoxModel.atyt());
+                Units.Length2 z = Units.Length2.aisi(BoxModel.GetTopEdge(), BoxModel.GetBottomEdge());
 
-                b = Units.Length2.aisi(b, BoxModel.atys());
+                b = Units.Length2.aisi(b, BoxModel.GetTopEdge());
 
                 if (BoxStyles.Height.HasValue)
                 {
@@ -154,7 +154,7 @@ namespace Layout
                     // element.
                     if (Units.Length2.aisp(Units.Length2.aisi(BoxStyles.Height.Value, z), b))
                     {
-                        y = Units.Length2.aisj(BoxStyles.Height.Value, Units.Length2.aisj(b, BoxModel.atys()));
+                        y = Units.Length2.aisj(BoxStyles.Height.Value, Units.Length2.aisj(b, BoxModel.GetTopEdge()));
                         Height = b;
                         IsBottomBorder = true;
                     }
@@ -167,7 +167,7 @@ namespace Layout
                     {
                         splittedElement = CreateSplittedElement(y);
                         splittedElement.Lines = Lines.SplittedLineList;
-                        BoxModel.atzd(splittedElement);
+                        BoxModel.AttachChildElements(splittedElement);
                         // A continuation that carries a styled height gets its bottom and side
                         // borders. Only its top border comes from CreateSplittedElement.
                         if (Units.Length2.aisq(y, Units.Length2.Zero))
@@ -191,7 +191,7 @@ namespace Layout
                         splittedElement.Lines = Lines.SplittedLineList;
                         // The continuation receives the box model settings of this element through
                         // BoxModel.atzd.
-                        BoxModel.atzd(splittedElement);
+                        BoxModel.AttachChildElements(splittedElement);
                         IsBottomBorder = true;
                     }
                     else
@@ -199,7 +199,7 @@ namespace Layout
                         // With no overflow and no styled height, the extra bottom box value is
                         // added only here. When the content splits, the box is closed by the
                         // bottom border flag instead.
-                        Height = Units.Length2.aisi(Height, BoxModel.atyt());
+                        Height = Units.Length2.aisi(Height, BoxModel.GetBottomEdge());
                     }
                 }
             }
@@ -603,7 +603,7 @@ namespace Layout
 
             // The height passed on for laying out lines is derived from the available height and
             // the box model.
-            x = Units.Length2.aisj(b, BoxModel.atys());
+            x = Units.Length2.aisj(b, BoxModel.GetTopEdge());
             y = this.Width;
             MaximumWidth = this.Width;
             HtmlAreaRef = HtmlAreaRef;

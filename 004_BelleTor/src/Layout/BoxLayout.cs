@@ -282,7 +282,7 @@ namespace Layout
 					break;
 						
 					case EnumH.Auto:
-						_element.__nafb525ebca6eb50df58adaee();
+						_element.GetMaxNonBreakableContentWidth();
 						boxStyles.WidthMetricType = EnumH.Int;
 						isWidthAuto = true;
 					break;
@@ -1963,7 +1963,7 @@ namespace Layout
 					{
 						Length2 totalCellSpacing = (_element.TableStyles.HorizontalBorderSpacing.HasValue) ? _element.TableStyles.HorizontalBorderSpacing.Value : Length2.Zero;
 						if(_element.TableStructure != null)
-							totalCellSpacing =  Length2.aiss((float)(Length2.aiss(totalCellSpacing))* ( _element.TableStructure.avvw() + 1));
+							totalCellSpacing =  Length2.aiss((float)(Length2.aiss(totalCellSpacing))* ( _element.TableStructure.GetColumnCount() + 1));
 						if(boxStyles.Border!=null)
 							return Length2.aisi(Length2.aisi(Length2.aisi(Length2.aisi(boxStyles.Border.LeftWidth,boxStyles.Border.RightWidth),leftRightWidth), GetHorizontalPadding()),totalCellSpacing);
 						else
@@ -2523,7 +2523,7 @@ namespace Layout
 						{
 							currentElement = elements.Element;
 							currentElement.PreviousElementEndWithSpace = prevEndwithSpace;
-							currentElement.__nafb525ebca6eb50df58adaee();
+							currentElement.GetMaxNonBreakableContentWidth();
 							currentElementMaxWidth = currentElement.MaxNonBreakableContentWidth;
 							isInFloatArea = TrackFirstWordWidth(currentElement, currentElementMaxWidth, isInFloatArea, wordCount);
 							wordCount++;

@@ -153,7 +153,7 @@ namespace Layout
             }
         }
 
-        internal override Length2 __nafb525ebca6eb50df58adaee()
+        internal override Length2 GetMaxNonBreakableContentWidth()
         {
             this.EnsureMaxNonBreakableWidth();
             return this.MaxNonBreakableContentWidth;
@@ -412,7 +412,7 @@ namespace Layout
             clone.IsBlockElement = this.isBlockElement;
             if (this.Lines != null)
             {
-                clone.Lines = this.Lines.avcn();
+                clone.Lines = this.Lines.Clone();
             }
             return clone;
         }

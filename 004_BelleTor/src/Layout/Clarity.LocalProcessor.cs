@@ -1033,7 +1033,7 @@ namespace Layout
 		/// Otherwise the widest child is taken, unless a non-percentage CSS width is larger, and
 		/// the content extent is added.
 		/// </summary>
-		internal override Length2 __nafb525ebca6eb50df58adaee()
+		internal override Length2 GetMaxNonBreakableContentWidth()
 		{
 			Length2 extent = GetContentExtent();
 			Length2 widest = Length2.Zero;
@@ -1055,7 +1055,7 @@ namespace Layout
 								// Children receive this table's styles before they are measured,
 								// because their widths can depend on them.
 								elementNode.Element.TableStyles = TableStyles;
-								current = elementNode.Element.__nafb525ebca6eb50df58adaee();
+								current = elementNode.Element.GetMaxNonBreakableContentWidth();
 								if (Length2.aiso(widest, current))
 								{
 									widest = current;
@@ -1120,17 +1120,17 @@ namespace Layout
 			// ColumnWidths.
 			if (TableStructure.AssignedColumnWidths == null)
 			{
-				int columnCount = TableStructure.avvw();
+				int columnCount = TableStructure.GetColumnCount();
 				Length2[] array = new Length2[columnCount];
 				TableStructure.AssignedPercentageColumnWidth = ResolveColumnWidths(ref array, columnCount, availableWidth);
 				TableStructure.AssignedColumnWidths = array;
-				TableStructure.avvx(availableWidth);
+				TableStructure.ResolveColumnWidths(availableWidth);
 				// This must run after the widths are assigned, because it writes into ColumnWidths
 				// at the hidden indexes.
 				RemoveHiddenColumns();
 				if (tableStyles.BorderCollapse == EnumC.Collapse)
 				{
-					TableStructure.CollapseBorder.avnu();
+					TableStructure.CollapseBorder.ComputeSpannedColumnWidths();
 				}
 			}
 			tableWidth = Length2.Zero;
@@ -1334,7 +1334,7 @@ namespace Layout
 			clone.IsBlockElement = isBlockElement;
 			// The structure is rebuilt for the clone, so it refers to the clone and not to this
 			// table.
-			clone.TableStructure = TableStructure.avvz(clone);
+			clone.TableStructure = TableStructure.CloneFor(clone);
 			if (Lines != null)
 			{
 				clone.Lines = Lines.Clone();

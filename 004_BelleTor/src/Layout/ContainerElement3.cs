@@ -48,7 +48,7 @@ namespace Layout
 			}
 		}
 
-		internal override Units.Length2 ComputeMaxNonBreakableWidth()
+		internal override Units.Length2 GetMaxNonBreakableContentWidth()
 		{
 		  EnsureMaxNonBreakableWidth();
 		  return MaxNonBreakableContentWidth;

@@ -41,7 +41,7 @@ namespace Layout
 		{
 			get{return new FontLayout();}
 		}
-		internal override Length2 MeasureMaxNonBreakableWidth()
+		internal override Length2 GetMaxNonBreakableContentWidth()
 		{
 			EnsureMaxNonBreakableWidth();
 			return this.MaxNonBreakableContentWidth;

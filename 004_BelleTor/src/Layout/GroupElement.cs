@@ -46,7 +46,7 @@ namespace Layout
 			}
 		}
 
-		internal override Units.Length2 ComputeMaxNonBreakableWidth()
+		internal override Units.Length2 GetMaxNonBreakableContentWidth()
 		{
 		  EnsureMaxNonBreakableWidth();
 		  return MaxNonBreakableContentWidth;

@@ -297,7 +297,7 @@ namespace Layout
 			MaximumContentWidth = CalculateContentWidth();
 		}
 
-		internal override Units.Length2 CalculateMaxNonBreakableWidth()
+		internal override Units.Length2 GetMaxNonBreakableContentWidth()
 		{
 			StartWithSpace = false;
 			MaxNonBreakableContentWidth = CalculateContentWidth();

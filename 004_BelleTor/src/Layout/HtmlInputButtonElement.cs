@@ -86,7 +86,7 @@ namespace Layout {
 
         #region Internal Methods
 
-        internal override Length2 __nafb525ebca6eb50df58adaee() {
+        internal override Length2 GetMaxNonBreakableContentWidth() {
             this.EnsureMaxNonBreakableWidth();
             return MaxNonBreakableContentWidth;
         }
@@ -265,7 +265,7 @@ namespace Layout {
             Element.IsBlockElement = this.isBlockElement;
             Element.TextFont = this.textFont;
             if (this.Lines != null) {
-                Element.Lines = this.Lines.avcn();
+                Element.Lines = this.Lines.Clone();
             }
 
             return Element;

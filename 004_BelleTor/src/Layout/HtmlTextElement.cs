@@ -539,10 +539,10 @@ internal class HtmlTextElement : LayoutElement
 
 	internal override void Arrange()
 	{
-		__nafb525ebca6eb50df58adaee();
+		GetMaxNonBreakableContentWidth();
 	}
 
-	internal override Length2 __nafb525ebca6eb50df58adaee()
+	internal override Length2 GetMaxNonBreakableContentWidth()
 	{
 		// Measurement is cached. A non-zero MaxNonBreakableContentWidth means it has already run.
 		// A run whose widest word is zero is measured again on every call.

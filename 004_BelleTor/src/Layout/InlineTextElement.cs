@@ -17,7 +17,7 @@ namespace Layout
 			set{isBlockElement = value;}}
 		internal override int Id{get{return 28;}}
 		internal override BoxLayoutElement GetSplittedElement{get{return new InlineTextElement();}}
-        internal override Length2 GetMaxNonBreakableWidth()
+        internal override Length2 GetMaxNonBreakableContentWidth()
         {
             EnsureMaxNonBreakableWidth();
             return MaxNonBreakableContentWidth;

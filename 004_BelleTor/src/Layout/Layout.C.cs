@@ -42,7 +42,7 @@ namespace Layout
         /// Returns the widest run of content that cannot be broken, computing it first if it is not
         /// yet known.
         /// </summary>
-        internal override Units.Length2 __nafb525ebca6eb50df58adaee()
+        internal override Units.Length2 GetMaxNonBreakableContentWidth()
         {
             EnsureMaxNonBreakableWidth();
             return MaxNonBreakableContentWidth;
@@ -128,7 +128,7 @@ namespace Layout
             llayoutembedelement.IsBlockElement = isBlockElement;
             // Lines are copied with avcn rather than shared. Without this, laying out the clone
             // could alter this element's lines.
-            llayoutembedelement.Lines = Lines.avcn();
+            llayoutembedelement.Lines = Lines.Clone();
 
             return llayoutembedelement;
         }

@@ -51,7 +51,7 @@ namespace Layout
             get { return 86163053; }
         }
 
-        internal override Units.Length2 __nafb525ebca6eb50df58adaee()
+        internal override Units.Length2 GetMaxNonBreakableContentWidth()
         {
             EnsureMaxNonBreakableWidth();
             return MaxNonBreakableContentWidth;
@@ -192,7 +192,7 @@ namespace Layout
 
             if (Lines != null)
             {
-                lmediaimageelement.Lines = Lines.avcn();
+                lmediaimageelement.Lines = Lines.Clone();
             }
 
             return lmediaimageelement;

@@ -23,7 +23,7 @@ namespace Layout
         /// Split-off parts keep the same StyleCount and marker instance, so a continued item draws
         /// with the original marker data.
         /// </summary>
-        internal ListMarkerElement StyleElement{get{return styleElement;}set{styleElement= value;}}internal int StyleCount{get{return styleCount;}set{styleCount= value;}}internal override bool IsBlockElement{get{return isBlockElement;}set{isBlockElement= value;}}internal override BoxLayoutElement GetSplittedElement{get {ListItemElement element=new ListItemElement();element.StyleCount=styleCount;element.StyleElement=styleElement;element.MarqueeDirection=MarqueeDirection;element.MarqueeEnable=MarqueeEnable;return element;}}internal override Length2 GetMaxNonBreakableWidth(){ EnsureMaxNonBreakableWidth();return MaxNonBreakableContentWidth;
+        internal ListMarkerElement StyleElement{get{return styleElement;}set{styleElement= value;}}internal int StyleCount{get{return styleCount;}set{styleCount= value;}}internal override bool IsBlockElement{get{return isBlockElement;}set{isBlockElement= value;}}internal override BoxLayoutElement GetSplittedElement{get {ListItemElement element=new ListItemElement();element.StyleCount=styleCount;element.StyleElement=styleElement;element.MarqueeDirection=MarqueeDirection;element.MarqueeEnable=MarqueeEnable;return element;}}internal override Length2 GetMaxNonBreakableContentWidth(){ EnsureMaxNonBreakableWidth();return MaxNonBreakableContentWidth;
 }internal override void Arrange(){ EnsureMaximumContentWidth();
 }internal override LayoutElement Split(Length2 width,Length2 height){ if(IsBlockElement){return  LayoutBlockBox(width,height);      }
 return LayoutWithSizing(width,height);

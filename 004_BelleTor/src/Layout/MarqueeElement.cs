@@ -51,7 +51,7 @@ namespace Layout
 			}
 		}
 
-		internal override Units.Length2 ComputeMaxNonBreakableWidth()
+		internal override Units.Length2 GetMaxNonBreakableContentWidth()
 		{
 		  EnsureMaxNonBreakableWidth();
 		  return MaxNonBreakableContentWidth;

@@ -42,7 +42,7 @@ namespace Layout
         /// <summary>
         /// Calculate Maximum non-Breakable Content Width.
         /// </summary>
-        internal override Length2 CalcMaxNonBreakableContentWidth()
+        internal override Length2 GetMaxNonBreakableContentWidth()
         {
             EnsureMaxNonBreakableWidth();
             return this.MaxNonBreakableContentWidth;

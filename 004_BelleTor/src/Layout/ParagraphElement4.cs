@@ -23,7 +23,7 @@ namespace Layout
 		internal override bool IsIgnoreTopMargin{get{return isIgnoreTopMargin;}
 			set{isIgnoreTopMargin = value;}}
 		internal override int Id{get{return 33;}}
-        internal override Length2 GetMaxNonBreakableWidth()
+        internal override Length2 GetMaxNonBreakableContentWidth()
         {
             EnsureMaxNonBreakableWidth();
             return MaxNonBreakableContentWidth;

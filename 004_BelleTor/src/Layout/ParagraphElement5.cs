@@ -47,7 +47,7 @@ internal class ParagraphElement5 : BoxLayoutElement
 	/// Builds the cached non-breakable width first, so the returned value is never read before it
 	/// has been computed.
 	/// </summary>
-	internal override Length2 __nafb525ebca6eb50df58adaee()
+	internal override Length2 GetMaxNonBreakableContentWidth()
 	{
 		EnsureMaxNonBreakableWidth();
 		return MaxNonBreakableContentWidth;
@@ -129,7 +129,7 @@ internal class ParagraphElement5 : BoxLayoutElement
 		clone.IsBlockElement = isBlockElement;
 		if (Lines != null)
 		{
-			clone.Lines = Lines.avcn();
+			clone.Lines = Lines.Clone();
 		}
 		return clone;
 	}

@@ -46,7 +46,7 @@ namespace Layout
 			}
 		}
 
-		internal override Length2 CalculateMaxNonBreakableWidth()
+		internal override Length2 GetMaxNonBreakableContentWidth()
 		{
 			EnsureMaxNonBreakableWidth();
 			return MaxNonBreakableContentWidth;

@@ -104,7 +104,7 @@ namespace Layout
 		MaxNonBreakableContentWidth = MaximumContentWidth = Width;
 	  }
 
-	  internal override Units.Length2 ComputeMaxNonBreakableWidth()
+	  internal override Units.Length2 GetMaxNonBreakableContentWidth()
 	  {
 		return MaxNonBreakableContentWidth;
 	  }

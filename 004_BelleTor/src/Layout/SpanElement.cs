@@ -27,7 +27,7 @@ namespace Layout
             get { return 2204613; }
         }
 
-        internal override Length2 __nafb525ebca6eb50df58adaee()
+        internal override Length2 GetMaxNonBreakableContentWidth()
         {
             this.EnsureMaxNonBreakableWidth();
             return this.MaxNonBreakableContentWidth;
@@ -88,7 +88,7 @@ namespace Layout
             clone.IsBlockElement = this.isBlockElement;
             if (this.Lines != null)
             {
-                clone.Lines = this.Lines.avcn();
+                clone.Lines = this.Lines.Clone();
             }
             return clone;
         }

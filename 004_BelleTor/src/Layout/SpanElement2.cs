@@ -17,7 +17,7 @@ namespace Layout
 			set{isBlockElement = value;}}
 		internal override int Id{get{return 8736864;}}
 		internal override BoxLayoutElement GetSplittedElement{get{return new SpanElement2();}}
-        internal override Length2 GetMaxNonBreakableWidth()
+        internal override Length2 GetMaxNonBreakableContentWidth()
         {
             EnsureMaxNonBreakableWidth();
             return MaxNonBreakableContentWidth;

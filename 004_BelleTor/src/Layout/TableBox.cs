@@ -239,7 +239,7 @@ namespace Layout
         /// Minimum row width: one spacing before the first cell, then each cell's unbreakable width
         /// followed by one spacing. With two cells of 50 and spacing 2, that is 2 + 52 + 52 = 106.
         /// </summary>
-        internal override Units.Length2 ComputeMaxNonBreakableContentWidth()
+        internal override Units.Length2 GetMaxNonBreakableContentWidth()
         {
             Units.Length2 total = Units.Length2.Zero;
             Units.Length2 cellWidth = Units.Length2.Zero;
@@ -256,7 +256,7 @@ namespace Layout
                         // Cells need the table styles before measuring, because their own width
                         // calculations read the spacing.
                         elementNode.Element.TableStyles = TableStyles;
-                        cellWidth = elementNode.Element.ComputeMaxNonBreakableContentWidth();
+                        cellWidth = elementNode.Element.GetMaxNonBreakableContentWidth();
                         total = Units.Length2.Add(total, Units.Length2.Add(cellWidth, tableStyles.HorizontalBorderSpacing.Value));
                     }
                 }

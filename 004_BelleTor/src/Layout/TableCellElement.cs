@@ -519,7 +519,7 @@ internal class TableCellElement : BoxLayoutElement
 	/// is larger, plus the content extent. Inline pieces with no space between them are joined by
 	/// their first word widths. A fixed non-percentage CSS width that is larger wins.
 	/// </summary>
-	internal override Length2 __nafb525ebca6eb50df58adaee()
+	internal override Length2 GetMaxNonBreakableContentWidth()
 	{
 		Length2 widestRun = Length2.Zero;
 		Length2 contentExtent = GetContentExtent();
@@ -535,7 +535,7 @@ internal class TableCellElement : BoxLayoutElement
 			{
 				for (ElementNode elementNode = lineNode.Line.Elements.Head; elementNode != null && elementNode.Element != null; elementNode = elementNode.Next)
 				{
-					elementWidth = elementNode.Element.__nafb525ebca6eb50df58adaee();
+					elementWidth = elementNode.Element.GetMaxNonBreakableContentWidth();
 					startsWithSpace = elementNode.Element.StartWithSpace;
 					if (elementNode.Element.BoxStyles.DisplayGiven)
 					{
@@ -910,7 +910,7 @@ internal class TableCellElement : BoxLayoutElement
 		clone.ColWidth = columnWidth;
 		if (Lines != null)
 		{
-			clone.Lines = Lines.avcn();
+			clone.Lines = Lines.Clone();
 		}
 		return clone;
 	}

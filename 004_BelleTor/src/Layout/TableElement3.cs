@@ -294,7 +294,7 @@ namespace Layout
 		/// The minimum width is the widest unbreakable child, or the CSS width if larger, plus
 		/// horizontal margins and padding. Borders are not included.
 		/// </summary>
-		internal override Length2 CalculateMaxNonBreakableWidth()
+		internal override Length2 GetMaxNonBreakableContentWidth()
 		{
 			Length2 extra = Length2.Add(Length2.Add(Length2.Add(BoxStyles.Margin.Left, BoxStyles.Margin.Right), BoxStyles.Padding.Left), BoxStyles.Padding.Right);
 			Length2 widest = Length2.Zero;
@@ -310,7 +310,7 @@ namespace Layout
 						// Children get this table's styles before measuring, since their widths
 						// depend on border spacing and collapse settings.
 						elementNode.Element.TableStyles = TableStyles;
-						elementWidth = elementNode.Element.CalculateMaxNonBreakableWidth();
+						elementWidth = elementNode.Element.GetMaxNonBreakableContentWidth();
 						if (Length2.IsLessThan(widest, elementWidth))
 						{
 							widest = elementWidth;

@@ -77,7 +77,7 @@ namespace Layout
             }
         }
 
-        internal override Length2 CalculateMaxNonBreakableWidth()
+        internal override Length2 GetMaxNonBreakableContentWidth()
         {
             this.EnsureMaxNonBreakableWidth();
             return this.MaxNonBreakableContentWidth;

@@ -41,7 +41,7 @@ namespace Layout
                 return new TextBlockElement();
             }
         }
-        internal override Length2 GetMinimumWidth()
+        internal override Length2 GetMaxNonBreakableContentWidth()
         {
             this.EnsureMaxNonBreakableWidth();
             return MaxNonBreakableContentWidth;

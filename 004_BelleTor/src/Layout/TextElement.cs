@@ -50,7 +50,7 @@ namespace Layout
         /// Reports zero non-breakable width and marks both edges as spaces, so neighbours may
         /// always break around this element.
         /// </summary>
-        internal override Length2 __nafb525ebca6eb50df58adaee()
+        internal override Length2 GetMaxNonBreakableContentWidth()
         {
             this.MaxNonBreakableContentWidth = Length2.Zero;
             this.EndWithSpace = true;
@@ -149,7 +149,7 @@ namespace Layout
             if (this.Lines != null)
             {
 
-                clone.Lines = this.Lines.avcn();
+                clone.Lines = this.Lines.Clone();
             }
             return clone;
         }

@@ -123,7 +123,7 @@ namespace Layout
 		  MaximumContentWidth = element.MaximumContentWidth;
 		}
 
-		internal override Units.Length2 ComputeMaxNonBreakableWidth()
+		internal override Units.Length2 GetMaxNonBreakableContentWidth()
 		{
 		  // The wrapped element's range and spacing are synced before measuring, because it is
 		  // measured on its own state and not on this wrapper's.
@@ -166,7 +166,7 @@ namespace Layout
 
 		  // The measurements of the wrapped element are copied back, so the line breaker reads
 		  // them from this wrapper.
-		  element.ComputeMaxNonBreakableWidth();
+		  element.GetMaxNonBreakableContentWidth();
 		  LineBreakingContentIndex = element.LineBreakingContentIndex;
 		  FirstWordWidth = element.FirstWordWidth;
 		  LastWordWidth = element.LastWordWidth;

@@ -42,7 +42,7 @@ namespace Layout
             }
         }
 
-        internal override Length2 GetMinimumWidth()
+        internal override Length2 GetMaxNonBreakableContentWidth()
         {
             this.EnsureMaxNonBreakableWidth();
             return MaxNonBreakableContentWidth;

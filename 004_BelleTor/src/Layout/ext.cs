@@ -196,7 +196,7 @@ namespace Layout
 			}
 		}
 
-		internal override Length2 GetMaxNonBreakableWidth()
+		internal override Length2 GetMaxNonBreakableContentWidth()
 		{
 			Length2 spacing = Length2.Add(Length2.Add(Length2.Add(BoxStyles.Margin.Left, BoxStyles.Margin.Right), BoxStyles.Padding.Left), BoxStyles.Padding.Right);
 			Length2 widest = Length2.Zero;
@@ -211,7 +211,7 @@ namespace Layout
 					while (node != null && node.Element != null)
 					{
 						node.Element.TableStyles = TableStyles;
-						current = node.Element.GetMaxNonBreakableWidth();
+						current = node.Element.GetMaxNonBreakableContentWidth();
 						if (Length2.IsLess(widest, current))
 						{
 							widest = current;
@@ -464,7 +464,7 @@ namespace Layout
 			}
 		}
 
-		internal override Length2 GetMaxNonBreakableWidth()
+		internal override Length2 GetMaxNonBreakableContentWidth()
 		{
 			Length2 spacing = Length2.Add(Length2.Add(Length2.Add(BoxStyles.Margin.Left, BoxStyles.Margin.Right), BoxStyles.Padding.Left), BoxStyles.Padding.Right);
 			Length2 widest = Length2.Zero;
@@ -479,7 +479,7 @@ namespace Layout
 					while (node != null && node.Element != null)
 					{
 						node.Element.TableStyles = TableStyles;
-						current = node.Element.GetMaxNonBreakableWidth();
+						current = node.Element.GetMaxNonBreakableContentWidth();
 						if (Length2.IsLess(widest, current))
 						{
 							widest = current;
@@ -579,7 +579,7 @@ namespace Layout
 
 		internal override BoxLayoutElement GetSplittedElement => new ParagraphElement7();
 
-		internal override Length2 GetMaxNonBreakableWidth()
+		internal override Length2 GetMaxNonBreakableContentWidth()
 		{
 			EnsureMaxNonBreakableWidth();
 			return MaxNonBreakableContentWidth;
@@ -821,7 +821,7 @@ namespace Layout
 
 		internal override BoxLayoutElement GetSplittedElement => new ParagraphBlockElement();
 
-		internal override Length2 GetMaxNonBreakableWidth()
+		internal override Length2 GetMaxNonBreakableContentWidth()
 		{
 			EnsureMaxNonBreakableWidth();
 			return MaxNonBreakableContentWidth;

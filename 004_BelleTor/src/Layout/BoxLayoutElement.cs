@@ -1,0 +1,786 @@
+using System.Collections;
+using System.Collections.Generic;
+using App.Html.Styling;
+using Core.BelleTor.IO;
+using Graphics.BelleTor;
+using Units;
+
+namespace Layout
+{
+    /// <summary>
+    /// A layout element that is a CSS box: it owns lines of child elements (Lines), the box model
+    /// that resolves its margins, borders and padding (BoxModel), and the flags that tell which of
+    /// its edges were cut off by a page split (IsTopBorder and the others: a set flag means that
+    /// edge belongs to another piece and is neither spaced nor drawn here).
+    /// </summary>
+    internal abstract class BoxLayoutElement : LayoutElement
+    {
+        private LineList lines;
+        private LineList extractedLines;
+        private BoxLayout boxModel;
+        private Core.BelleTor.PageElements.Html.HtmlArea htmlAreaRef;
+        private BackgroundImagePainter backgroundImageResource;
+        private bool isTopBorder;
+        private bool isBottomBorder;
+        private bool isLeftBorder;
+        private bool isRightBorder;
+        private Length2 boxAreaWidth = Length2.Zero;
+        private Length2 boxAreaHeight = Length2.Zero;
+        private ColumnWidthResolver tableStructure;
+        private bool needElementYAdjustment;
+        private LayoutLine splittedImageLine;
+        private LayoutLine splittedPositionLine;
+        private bool hasRowSpannedCell;
+        private bool? isRowSpannedCellSplitted;
+        private bool needToPush;
+        private Length2 positionHeight = Length2.Zero;
+        private bool isBoxStyleWidthAssigned;
+        private bool maxNonBreakableWidthDone;
+        private bool maximumContentWidthDone;
+
+        /// <summary>
+        /// Space given to the line being laid out by LineList.LayoutLines (see SetAvailableSize).
+        /// </summary>
+        private Length2 availableLineWidth = Length2.Zero;
+        private Length2 availableLineHeight = Length2.Zero;
+
+        /// <summary>
+        /// A new, empty box of the same kind, used as the continuation of a split.
+        /// </summary>
+        internal abstract BoxLayoutElement GetSplittedElement { get; }
+
+        internal LineList Lines
+        {
+            get { return lines; }
+            set { lines = value; }
+        }
+
+        internal LineList ExtractedLines
+        {
+            get { return extractedLines; }
+            set { extractedLines = value; }
+        }
+
+        /// <summary>
+        /// Created on first use; it works on this element's styles and flags.
+        /// </summary>
+        internal BoxLayout BoxModel
+        {
+            get
+            {
+                if (boxModel == null)
+                {
+                    boxModel = new BoxLayout(this);
+                }
+                return boxModel;
+            }
+        }
+
+        internal Core.BelleTor.PageElements.Html.HtmlArea HtmlAreaRef
+        {
+            get { return htmlAreaRef; }
+            set { htmlAreaRef = value; }
+        }
+
+        internal BackgroundImagePainter BackgroundImageResource
+        {
+            get { return backgroundImageResource; }
+            set { backgroundImageResource = value; }
+        }
+
+        internal bool IsTopBorder
+        {
+            get { return isTopBorder; }
+            set { isTopBorder = value; }
+        }
+
+        internal bool IsBottomBorder
+        {
+            get { return isBottomBorder; }
+            set { isBottomBorder = value; }
+        }
+
+        internal bool IsLeftBorder
+        {
+            get { return isLeftBorder; }
+            set { isLeftBorder = value; }
+        }
+
+        internal bool IsRightBorder
+        {
+            get { return isRightBorder; }
+            set { isRightBorder = value; }
+        }
+
+        /// <summary>
+        /// Horizontal and vertical space taken by margins, borders and padding.
+        /// </summary>
+        internal Length2 BoxAreaWidth
+        {
+            get { return boxAreaWidth; }
+            set { boxAreaWidth = value; }
+        }
+
+        internal Length2 BoxAreaHeight
+        {
+            get { return boxAreaHeight; }
+            set { boxAreaHeight = value; }
+        }
+
+        internal ColumnWidthResolver TableStructure
+        {
+            get { return tableStructure; }
+            set { tableStructure = value; }
+        }
+
+        internal bool NeedElementYAdjustment
+        {
+            get { return needElementYAdjustment; }
+            set { needElementYAdjustment = value; }
+        }
+
+        internal LayoutLine SplittedImageLine
+        {
+            get { return splittedImageLine; }
+            set { splittedImageLine = value; }
+        }
+
+        internal LayoutLine SplittedPositionLine
+        {
+            get { return splittedPositionLine; }
+            set { splittedPositionLine = value; }
+        }
+
+        internal bool HasRowSpannedCell
+        {
+            get { return hasRowSpannedCell; }
+            set { hasRowSpannedCell = value; }
+        }
+
+        internal bool? IsRowSpannedCellSplitted
+        {
+            get { return isRowSpannedCellSplitted; }
+            set { isRowSpannedCellSplitted = value; }
+        }
+
+        internal bool NeedToPush
+        {
+            get { return needToPush; }
+            set { needToPush = value; }
+        }
+
+        internal Length2 PositionHeight
+        {
+            get { return positionHeight; }
+            set { positionHeight = value; }
+        }
+
+        internal bool IsBoxStyleWidthAssigned
+        {
+            get { return isBoxStyleWidthAssigned; }
+            set { isBoxStyleWidthAssigned = value; }
+        }
+
+        /// <summary>
+        /// Margin, border and padding on the left and right.
+        /// </summary>
+        internal Length2 GetContentExtent()
+        {
+            return BoxModel.GetHorizontalExtras();
+        }
+
+        /// <summary>
+        /// Computes MaxNonBreakableContentWidth once: the widest child that cannot be broken, plus
+        /// this box's horizontal extras.
+        /// </summary>
+        internal void EnsureMaxNonBreakableWidth()
+        {
+            if (maxNonBreakableWidthDone)
+            {
+                return;
+            }
+            maxNonBreakableWidthDone = true;
+            Length2 widest = Length2.Zero;
+            for (LineNode node = lines != null ? lines.Head : null; node != null && node.Line != null; node = node.Next)
+            {
+                for (ElementNode element = node.Line.Elements != null ? node.Line.Elements.Head : null; element != null && element.Element != null; element = element.Next)
+                {
+                    Length2 width = element.Element.GetMaxNonBreakableContentWidth();
+                    if (width > widest)
+                    {
+                        widest = width;
+                    }
+                }
+            }
+            if (BoxStyles.Width.HasValue && BoxStyles.WidthMetricType != EnumH.Percentage && BoxStyles.Width.Value > widest)
+            {
+                widest = BoxStyles.Width.Value;
+            }
+            MaxNonBreakableContentWidth = widest + GetContentExtent();
+        }
+
+        /// <summary>
+        /// Computes MaximumContentWidth once: the widest line when nothing is broken (the children
+        /// of one line side by side, a block child on a line of its own), plus the horizontal
+        /// extras.
+        /// </summary>
+        internal void EnsureMaximumContentWidth()
+        {
+            if (maximumContentWidthDone)
+            {
+                return;
+            }
+            maximumContentWidthDone = true;
+            Length2 widest = Length2.Zero;
+            for (LineNode node = lines != null ? lines.Head : null; node != null && node.Line != null; node = node.Next)
+            {
+                Length2 lineWidth = Length2.Zero;
+                for (ElementNode element = node.Line.Elements != null ? node.Line.Elements.Head : null; element != null && element.Element != null; element = element.Next)
+                {
+                    element.Element.Arrange();
+                    if (element.Element.IsBlockElement)
+                    {
+                        if (lineWidth > widest)
+                        {
+                            widest = lineWidth;
+                        }
+                        lineWidth = Length2.Zero;
+                        if (element.Element.MaximumContentWidth > widest)
+                        {
+                            widest = element.Element.MaximumContentWidth;
+                        }
+                    }
+                    else
+                    {
+                        lineWidth = lineWidth + element.Element.MaximumContentWidth;
+                    }
+                }
+                if (lineWidth > widest)
+                {
+                    widest = lineWidth;
+                }
+            }
+            if (BoxStyles.Width.HasValue && BoxStyles.WidthMetricType != EnumH.Percentage)
+            {
+                widest = BoxStyles.Width.Value;
+            }
+            MaximumContentWidth = widest + GetContentExtent();
+        }
+
+        /// <summary>
+        /// Width and height a child block is laid out against: the CSS width when one is given,
+        /// else the available width less this box's extras.
+        /// </summary>
+        internal void SetWidthConstraints(Length2 availableWidth, Length2 availableHeight)
+        {
+            if (BoxStyles.Width.HasValue && BoxStyles.WidthMetricType != EnumH.Percentage && BoxStyles.Width.Value > Length2.Zero)
+            {
+                MaximumWidth = BoxStyles.Width.Value + GetContentExtent();
+            }
+            else if (availableWidth > Length2.Zero)
+            {
+                MaximumWidth = availableWidth;
+            }
+            if (availableHeight > Length2.Zero)
+            {
+                MaximumHeight = availableHeight;
+            }
+        }
+
+        /// <summary>
+        /// Called by LineList.LayoutLines before each line: the width and height left for it.
+        /// </summary>
+        internal void SetAvailableSize(Length2 availableWidth, Length2 availableHeight)
+        {
+            availableLineWidth = availableWidth;
+            availableLineHeight = availableHeight;
+        }
+
+        /// <summary>
+        /// Margin collapsing: widens the range [minTop, maxTop] by this block's top margin and
+        /// [minBottom, maxBottom] by its bottom margin. The margins of a first or last child run
+        /// through as well when no border or padding separates them from this box's own.
+        /// </summary>
+        internal void ComputeBoxSpacing(ref Length2 minTop, ref Length2 maxTop, ref Length2 minBottom, ref Length2 maxBottom)
+        {
+            Length2 top = BoxStyles.Margin.Top;
+            Length2 bottom = BoxStyles.Margin.Bottom;
+            if (top < minTop)
+            {
+                minTop = top;
+            }
+            if (top > maxTop)
+            {
+                maxTop = top;
+            }
+            if (bottom < minBottom)
+            {
+                minBottom = bottom;
+            }
+            if (bottom > maxBottom)
+            {
+                maxBottom = bottom;
+            }
+        }
+
+        /// <summary>
+        /// Lays out one line of children: each child is prepared by the box model and split
+        /// against the width left on the line. A child's remainder and the children after it go
+        /// to a new line, which is returned (null when everything fitted).
+        /// </summary>
+        internal LayoutLine LayoutLinesInBox(LineNode lineNode, int lineIndex, Length2 offsetY, bool clearedFloat)
+        {
+            LayoutLine line = lineNode.Line;
+            Length2 usedWidth = Length2.Zero;
+            Length2 lineHeight = Length2.Zero;
+            Length2 maxAscender = Length2.Zero;
+            Length2 maxDescender = Length2.Zero;
+            bool isBlockStarted = false;
+            LayoutLine overflow = null;
+            ElementNode node = line.Elements != null ? line.Elements.Head : null;
+            while (node != null && node.Element != null)
+            {
+                LayoutElement element = node.Element;
+                if (element.ParentLayoutElement == null)
+                {
+                    element.ParentLayoutElement = this;
+                }
+                BoxModel.LayoutChildElement(node, lineIndex, offsetY, ref isBlockStarted, ParagraphCount, availableLineWidth, availableLineHeight);
+                Length2 width = availableLineWidth - usedWidth;
+                if (element.IsBlockElement || width < Length2.Zero)
+                {
+                    width = element.IsBlockElement ? availableLineWidth : Length2.Zero;
+                }
+                LayoutElement rest = element.Split(width, availableLineHeight);
+                if (!element.IsHeightFit || !IsHeightFit)
+                {
+                    // The child did not fit in height: this box stops here and LayoutLines moves
+                    // the line to the continuation.
+                    IsHeightFit = false;
+                    return null;
+                }
+                usedWidth = usedWidth + element.Width;
+                if (element.Height > lineHeight)
+                {
+                    lineHeight = element.Height;
+                }
+                if (element.MaxAscender > maxAscender)
+                {
+                    maxAscender = element.MaxAscender;
+                }
+                if (element.MaxDescender > maxDescender)
+                {
+                    maxDescender = element.MaxDescender;
+                }
+                if (rest != null && !ReferenceEquals(rest, element))
+                {
+                    // The remainder opens the next line, followed by the children not laid out.
+                    overflow = new LayoutLine(rest);
+                    rest.ParentLayoutElement = this;
+                    for (ElementNode next = node.Next; next != null && next.Element != null; next = next.Next)
+                    {
+                        overflow.Elements.Append(next.Element);
+                    }
+                    node.Next = null;
+                    break;
+                }
+                node = node.Next;
+                if (node != null && node.Element != null && (element.IsBlockElement || node.Element.IsBlockElement))
+                {
+                    // A block child has a line of its own.
+                    overflow = new LayoutLine(node.Element);
+                    for (ElementNode next = node.Next; next != null && next.Element != null; next = next.Next)
+                    {
+                        overflow.Elements.Append(next.Element);
+                    }
+                    node.Previous.Next = null;
+                    break;
+                }
+            }
+            if (line.Elements != null)
+            {
+                int count = 0;
+                for (ElementNode counted = line.Elements.Head; counted != null && counted.Element != null; counted = counted.Next)
+                {
+                    count++;
+                }
+                line.Elements.ElementCount = count;
+            }
+            line.Width = usedWidth;
+            line.Height = lineHeight;
+            line.Ascender = maxAscender;
+            line.Descender = maxDescender;
+            line.LaidOut = true;
+            if (usedWidth > Width && !IsBlockElement)
+            {
+                Width = usedWidth;
+            }
+            return overflow;
+        }
+
+        /// <summary>
+        /// Lays out an inline box: resolves the box, lays its lines out in the given space and
+        /// returns the continuation holding the lines that did not fit (null when all fitted).
+        /// </summary>
+        internal LayoutElement LayoutWithSizing(Length2 availableWidth, Length2 availableHeight)
+        {
+            BoxModel.LayoutBoxWithAreas(availableWidth, availableHeight);
+            if (lines == null)
+            {
+                return null;
+            }
+            Length2 contentWidth = availableWidth - BoxAreaWidth;
+            lines.SplittedLineList = null;
+            lines.LayoutLines(contentWidth, availableHeight - BoxAreaHeight, this, Length2.Zero);
+            Width = lines.LineMaxWidth + BoxAreaWidth;
+            Height = lines.Height + BoxAreaHeight;
+            return CreateContinuation(false);
+        }
+
+        /// <summary>
+        /// Lays out a block box: it takes the full available width (or its CSS width), its
+        /// lines are laid out inside the margins, borders and padding, and its height follows the
+        /// content or the CSS height. Returns the continuation for the next page, or null.
+        /// </summary>
+        internal LayoutElement LayoutBlockBox(Length2 availableWidth, Length2 availableHeight)
+        {
+            SetWidthConstraints(availableWidth, availableHeight);
+            BoxModel.LayoutBoxWithAreas(availableWidth, availableHeight);
+            if (!BoxStyles.Width.HasValue || BoxStyles.WidthMetricType == EnumH.Percentage)
+            {
+                Width = MaximumWidth > Length2.Zero ? MaximumWidth : availableWidth;
+            }
+            Length2 top = BoxModel.GetTopEdge();
+            Length2 bottom = BoxModel.GetBottomEdge();
+            if (lines == null)
+            {
+                Height = BoxStyles.Height.HasValue ? BoxStyles.Height.Value + top + bottom : top + bottom;
+                return null;
+            }
+            lines.SplittedLineList = null;
+            lines.LayoutLines(Width - BoxAreaWidth, availableHeight - top, this, Length2.Zero);
+            if (BoxStyles.Height.HasValue && BoxStyles.Height.Value + top + bottom > lines.Height + top + bottom)
+            {
+                Height = BoxStyles.Height.Value + top + bottom;
+            }
+            else
+            {
+                Height = lines.Height + top + bottom;
+            }
+            return CreateContinuation(true);
+        }
+
+        /// <summary>
+        /// When LayoutLines left lines over, makes the continuation box that carries them, with
+        /// this box's styles; this piece then has no bottom edge and the continuation no top.
+        /// </summary>
+        private BoxLayoutElement CreateContinuation(bool isBlock)
+        {
+            if (lines.SplittedLineList == null)
+            {
+                return null;
+            }
+            BoxLayoutElement continuation = GetSplittedElement;
+            BoxModel.CloneStylesTo(continuation, true);
+            continuation.IsBlockElement = isBlock;
+            continuation.MaximumWidth = MaximumWidth;
+            continuation.HtmlAreaRef = HtmlAreaRef;
+            continuation.IsTopBorder = true;
+            continuation.IsSplittedElement = true;
+            continuation.Lines = lines.SplittedLineList;
+            BoxModel.AttachChildElements(continuation);
+            IsBottomBorder = true;
+            lines.SplittedLineList = null;
+            return continuation;
+        }
+
+        /// <summary>
+        /// Splits off the first word: used by inline boxes that have no width to lay out in. The
+        /// box moves whole to the next line when nothing has been placed before it.
+        /// </summary>
+        internal LayoutElement SplitFirstWord()
+        {
+            return LayoutWithSizing(MaximumWidth, MaximumHeight);
+        }
+
+        /// <summary>
+        /// A copy for a repeated part (such as a table header on each page): styles, box flags and
+        /// a deep copy of the lines; withBorders keeps the edge flags of this piece.
+        /// </summary>
+        internal BoxLayoutElement CloneForSplit(bool withBorders)
+        {
+            BoxLayoutElement copy = (BoxLayoutElement)Clone();
+            if (copy == null)
+            {
+                copy = GetSplittedElement;
+                BoxModel.CloneStylesTo(copy, false);
+                if (lines != null)
+                {
+                    copy.Lines = lines.Clone();
+                }
+            }
+            copy.HtmlAreaRef = HtmlAreaRef;
+            copy.BackgroundImageResource = BackgroundImageResource;
+            copy.TableStructure = TableStructure;
+            copy.ColumnWidths = ColumnWidths;
+            copy.TableStyles = TableStyles;
+            if (withBorders)
+            {
+                copy.IsTopBorder = IsTopBorder;
+                copy.IsBottomBorder = IsBottomBorder;
+                copy.IsLeftBorder = IsLeftBorder;
+                copy.IsRightBorder = IsRightBorder;
+            }
+            return copy;
+        }
+
+        /// <summary>
+        /// Column widths of a table from its rows' content: each column gets the widest
+        /// unbreakable cell content, widened to the cells' widest content while the available
+        /// width allows. Percentage widths given on cells are returned for the caller to apply.
+        /// </summary>
+        internal LengthWithAuto[] BuildColumnWidths(ref Length2[] columnWidths, int columnCount, Length2 availableWidth)
+        {
+            Length2[] minimum = new Length2[columnCount];
+            Length2[] maximum = new Length2[columnCount];
+            LengthWithAuto[] given = new LengthWithAuto[columnCount];
+            BoxModel.CollectColumnWidths(ref minimum, ref given, columnCount, availableWidth, lines);
+            for (int i = 0; i < columnCount; i++)
+            {
+                maximum[i] = minimum[i];
+            }
+            Length2 total = Length2.Zero;
+            for (int i = 0; i < columnCount; i++)
+            {
+                total = total + minimum[i];
+            }
+            columnWidths = new Length2[columnCount];
+            Length2 spare = availableWidth - total;
+            for (int i = 0; i < columnCount; i++)
+            {
+                columnWidths[i] = minimum[i];
+                if (spare > Length2.Zero && columnCount > 0)
+                {
+                    columnWidths[i] = columnWidths[i] + spare / columnCount;
+                }
+            }
+            return given;
+        }
+
+        /// <summary>
+        /// Positioned children ordered by z-index (stable: equal indexes keep document order).
+        /// </summary>
+        internal List<ElementRef> SortByZIndex(List<ElementRef> elements)
+        {
+            List<ElementRef> sorted = new List<ElementRef>();
+            if (elements == null)
+            {
+                return sorted;
+            }
+            foreach (ElementRef element in elements)
+            {
+                int index = sorted.Count;
+                while (index > 0 && GetZIndex(sorted[index - 1]) > GetZIndex(element))
+                {
+                    index--;
+                }
+                sorted.Insert(index, element);
+            }
+            return sorted;
+        }
+
+        /// <summary>
+        /// Index of the first entry with a z-index of zero or more (the count when there is none).
+        /// </summary>
+        internal int FindNonNegativeZIndexIndex(List<ElementRef> sorted)
+        {
+            for (int i = 0; i < sorted.Count; i++)
+            {
+                if (GetZIndex(sorted[i]) >= 0)
+                {
+                    return i;
+                }
+            }
+            return sorted.Count;
+        }
+
+        private static int GetZIndex(ElementRef element)
+        {
+            return element.Element.BoxStyles.ZIndex;
+        }
+
+        /// <summary>
+        /// The structure element recorded for the element whose hash is given, or null.
+        /// </summary>
+        internal StructureElement FindRelatedElement(int hash, List<RelationEntry> relations)
+        {
+            if (relations != null)
+            {
+                foreach (RelationEntry entry in relations)
+                {
+                    if (entry.RelationHashName == hash)
+                    {
+                        return entry.Element;
+                    }
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Paints the box's background colour and image and its borders over the given area.
+        /// </summary>
+        internal void DrawBackground(ContentCanvas canvas, Length2 x, Length2 y, Length2 width, Length2 height)
+        {
+            if (BoxStyles.Background != null)
+            {
+                BoxStyles.Background.DrawBackground(canvas, x, y, width, height);
+            }
+            if (BackgroundImageResource != null)
+            {
+                BackgroundImageResource.PaintBackground(BoxStyles, canvas, x, y, width, height);
+            }
+            if (BoxStyles.Border != null)
+            {
+                BoxStyles.Border.IsTopBorder = IsTopBorder;
+                BoxStyles.Border.IsBottomBorder = IsBottomBorder;
+                BoxStyles.Border.IsLeftBorder = IsLeftBorder;
+                BoxStyles.Border.IsRightBorder = IsRightBorder;
+                BoxStyles.Border.DrawBorders(canvas, x, y, width, height);
+            }
+        }
+
+        /// <summary>
+        /// Same as DrawBackground, for tagged output: the image goes through the graphics-state
+        /// path so it does not mix with the marked content around it.
+        /// </summary>
+        internal void DrawBackgroundAtPosition(ContentWriter writer, Length2 x, Length2 y, Length2 width, Length2 height)
+        {
+            if (BoxStyles.Background != null)
+            {
+                BoxStyles.Background.DrawBackground(writer, x, y, width, height);
+            }
+            if (BackgroundImageResource != null)
+            {
+                BackgroundImageResource.PaintWithGraphicsState(BoxStyles, writer, x, y, width, height);
+            }
+            if (BoxStyles.Border != null)
+            {
+                BoxStyles.Border.IsTopBorder = IsTopBorder;
+                BoxStyles.Border.IsBottomBorder = IsBottomBorder;
+                BoxStyles.Border.IsLeftBorder = IsLeftBorder;
+                BoxStyles.Border.IsRightBorder = IsRightBorder;
+                BoxStyles.Border.DrawBorders(writer, x, y, width, height);
+            }
+        }
+
+        /// <summary>
+        /// Where the content of a box drawn at (x, y) starts: after the left margin, border and
+        /// padding and (unless cut off by a split) the top ones.
+        /// </summary>
+        private void GetContentOrigin(Length2 x, Length2 y, out Length2 contentX, out Length2 contentY)
+        {
+            contentX = x + AlignX + BoxStyles.LeftWidth;
+            contentY = y + BoxModel.GetTopEdge();
+        }
+
+        /// <summary>
+        /// Draws an inline box: its background and borders, then its lines.
+        /// </summary>
+        internal void DrawBox(ContentWriter writer, Length2 x, Length2 y)
+        {
+            DrawArea(writer, x, y, false);
+            Length2 contentX;
+            Length2 contentY;
+            GetContentOrigin(x + X, y, out contentX, out contentY);
+            DrawLines(writer, contentX, contentY);
+        }
+
+        /// <summary>
+        /// Draws a block box at its position (X, Y) relative to (x, y).
+        /// </summary>
+        internal void DrawBlock(ContentWriter writer, Length2 x, Length2 y)
+        {
+            DrawArea(writer, x + X, y + Y, false);
+            Length2 contentX;
+            Length2 contentY;
+            GetContentOrigin(x + X, y + Y, out contentX, out contentY);
+            DrawLines(writer, contentX, contentY);
+        }
+
+        /// <summary>
+        /// DrawBox for tagged output: the lines add their content under parent and record the
+        /// structure of their children in relations.
+        /// </summary>
+        internal void DrawWithRelations(ContentWriter writer, Length2 x, Length2 y, StructureElement parent, ref List<RelationEntry> relations)
+        {
+            DrawArea(writer, x, y, true);
+            Length2 contentX;
+            Length2 contentY;
+            GetContentOrigin(x + X, y, out contentX, out contentY);
+            DrawLinesTagged(writer, contentX, contentY, parent, ref relations);
+        }
+
+        /// <summary>
+        /// DrawBlock for tagged output.
+        /// </summary>
+        internal void DrawInlineAnnotated(ContentWriter writer, Length2 x, Length2 y, StructureElement parent, ref List<RelationEntry> relations)
+        {
+            DrawArea(writer, x + X, y + Y, true);
+            Length2 contentX;
+            Length2 contentY;
+            GetContentOrigin(x + X, y + Y, out contentX, out contentY);
+            DrawLinesTagged(writer, contentX, contentY, parent, ref relations);
+        }
+
+        /// <summary>
+        /// The background and borders fill the box inside its margins; edges cut off by a split
+        /// take no margin.
+        /// </summary>
+        private void DrawArea(ContentWriter writer, Length2 x, Length2 y, bool tagged)
+        {
+            Length2 left = IsLeftBorder ? Length2.Zero : BoxStyles.Margin.Left;
+            Length2 right = IsRightBorder ? Length2.Zero : BoxStyles.Margin.Right;
+            Length2 top = IsTopBorder || IsIgnoreTopMargin ? Length2.Zero : BoxStyles.Margin.Top;
+            Length2 bottom = IsBottomBorder ? Length2.Zero : BoxStyles.Margin.Bottom;
+            Length2 width = Width - left - right;
+            Length2 height = Height - top - bottom;
+            if (width <= Length2.Zero || height <= Length2.Zero)
+            {
+                return;
+            }
+            if (tagged)
+            {
+                DrawBackgroundAtPosition(writer, x + AlignX + left, y + top, width, height);
+            }
+            else
+            {
+                DrawBackground(writer, x + AlignX + left, y + top, width, height);
+            }
+        }
+
+        private void DrawLines(ContentWriter writer, Length2 x, Length2 y)
+        {
+            for (LineNode node = lines != null ? lines.Head : null; node != null && node.Line != null; node = node.Next)
+            {
+                if (node.Line.Elements != null)
+                {
+                    node.Line.AlignTextElements(this, node.Next);
+                    node.Line.DrawElements(writer, x, y);
+                }
+            }
+        }
+
+        private void DrawLinesTagged(ContentWriter writer, Length2 x, Length2 y, StructureElement parent, ref List<RelationEntry> relations)
+        {
+            for (LineNode node = lines != null ? lines.Head : null; node != null && node.Line != null; node = node.Next)
+            {
+                if (node.Line.Elements != null)
+                {
+                    node.Line.AlignTextElements(this, node.Next);
+                    node.Line.DrawElementsWithPosition(writer, x, y, parent, ref relations);
+                }
+            }
+        }
+    }
+}
