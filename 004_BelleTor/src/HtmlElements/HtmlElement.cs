@@ -163,7 +163,7 @@ namespace HtmlElements
 	{
 		internal override FontTableA ContentID
 		{
-			get { return FontTableA.br; }
+			get { return FontTableA.LineBreak; }
 		}
 
 		internal override LayoutElement BuildLayoutElement(StyleContext styleSheet, LayoutElement parentElement)

@@ -1,77 +1,40 @@
 namespace HtmlElements
 {
+    /// <summary>
+    /// What an HTML content node is, where its parent has to treat it apart (HtmlLayoutNode.ContentID).
+    /// </summary>
     internal enum FontTableA
     {
-        Value0 = 0,
-
-        Value1 = 1,
-
-        Value2 = 2,
-
-        Value3 = 3,
-
-        Value4 = 4,
-
-        Value5 = 5,
-
-        Value6 = 6,
-
-        Value7 = 7,
-
-        Value8 = 8,
-
-        Value9 = 9,
-
-        Value10 = 10,
-
-        Value11 = 11
+        Undefined = 0,
+        LineBreak = 1,
+        Crlf = 2,
+        WhiteSpace = 3,
+        Caption = 4,
+        Col = 5,
+        ColGroup = 6,
+        HeaderCell = 7,
+        TableCell = 8,
+        TableRow = 9,
+        TableBody = 10,
+        TFootAndTBody = 11,
     }
 
+    /// <summary>
+    /// List marker style (HTML type attribute, CSS list-style-type): NotSet until one is given.
+    /// </summary>
     internal enum FontTableB
     {
-        Value0 = 0,
-
-        Value1 = 1,
-
-        Value2 = 2,
-
-        Value3 = 3,
-
-        Value4 = 4,
-
-        Value5 = 5,
-
-        Value6 = 6,
-
-        Value7 = 7,
-
-        Value8 = 8,
-
-        Value9 = 9,
-
-        Value10 = 10,
-
-        Value11 = 11,
-
-        Value12 = 12,
-
-        Value13 = 13,
-
-        Value14 = 14,
-
-        Value15 = 15,
-
-        Value16 = 16,
-
-        Value17 = 17,
-
-        Value18 = 18,
-
-        Value19 = 19,
-
-        Value20 = 20,
-
-        Value21 = 21
+        NotSet = 0,
+        None = 1,
+        Disc = 2,
+        Circle = 3,
+        Square = 4,
+        Decimal = 5,
+        LowerAlpha = 6,
+        UpperAlpha = 7,
+        LowerRoman = 8,
+        UpperRoman = 9,
+        WingDing = 10,
     }
 
     /// <summary>
@@ -154,17 +117,13 @@ namespace HtmlElements
         imageInput = Image
     }
 
+    /// <summary>
+    /// Kind of an embedded object's content.
+    /// </summary>
     internal enum FontTableF
     {
-        Value0 = 0,
-
-        Value1 = 1,
-
-        Value2 = 2,
-
-        Value3 = 3,
-
-        Value4 = 4
+        Unknown = 0,
+        Image = 1,
     }
 
     /// <summary>

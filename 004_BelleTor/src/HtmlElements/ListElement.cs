@@ -77,9 +77,9 @@ internal class ListElement : HtmlLayoutNode
 			// When neither this item nor its parent list (element id 2595) set a marker, the
 			// marker is chosen by nesting depth: 1 gives circle, 2 gives square, and any other
 			// depth gives disc. If the parent list did set a marker, the item copies it.
-			if (textStyle.ListLayoutStyle.ListType == FontTableB.Default && fixedLayoutElement.Id == 2595)
+			if (textStyle.ListLayoutStyle.ListType == FontTableB.NotSet && fixedLayoutElement.Id == 2595)
 			{
-				if (((TextStyle)fixedLayoutElement.Styles).ListLayoutStyle.ListType == FontTableB.Default)
+				if (((TextStyle)fixedLayoutElement.Styles).ListLayoutStyle.ListType == FontTableB.NotSet)
 				{
 					switch (fixedLayoutElement.NestedLevel)
 					{
@@ -128,7 +128,7 @@ internal class ListElement : HtmlLayoutNode
 			ListMarker marker = new ListMarker();
 			ListStyleImageValue paramValue = new ListStyleImageValue(null);
 			ListStylePositionValue paramValue2 = new ListStylePositionValue(EnumY.Outside);
-			ListStyleTypeValue paramValue3 = new ListStyleTypeValue(FontTableB.Default);
+			ListStyleTypeValue paramValue3 = new ListStyleTypeValue(FontTableB.NotSet);
 			// Only marker types up to Square are kept; any later type falls back to Default.
 			if (listItemTag.Type <= FontTableB.Square)
 			{

@@ -243,7 +243,7 @@ namespace HtmlElements
                 for (int index = 0; index < Contents.Count; index++)
                 {
                     FontTableA contentId = Contents[index].ContentID;
-                    if ((contentId == FontTableA.Colgroup) || (contentId == FontTableA.Col))
+                    if ((contentId == FontTableA.ColGroup) || (contentId == FontTableA.Col))
                     {
                         ((TableElementBase)Contents[index]).TableIndex = TableIndex;
                         if ((groupCount) == 0)

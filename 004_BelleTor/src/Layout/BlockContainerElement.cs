@@ -138,7 +138,7 @@ namespace Layout{
 			
 			// Only complete or partial results are recorded, so later parts can find this
 			// element's structure entry by its hash code.
-			if(Relation==ResultKind.Complete || Relation==ResultKind.Partial){
+			if(Relation==ResultKind.None || Relation==ResultKind.First){
 				relations.Add(new RelationEntry(GetHashCode(),tstruct));
 			}
 

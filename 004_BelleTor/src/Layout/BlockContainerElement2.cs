@@ -70,7 +70,7 @@ namespace Layout
             // A new paragraph tag is always made, even when the parent is already a paragraph.
             StructureElement paragraph = new StructureElement(StructureTagType.Paragraph, true);
             paragraph.Parent = parentElement;
-            if (Relation == ResultKind.Source || Relation == ResultKind.Target)
+            if (Relation == ResultKind.None || Relation == ResultKind.First)
             {
                 relations.Add(new RelationEntry(GetHashCode(), paragraph));
             }

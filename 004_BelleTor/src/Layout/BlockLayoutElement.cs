@@ -86,7 +86,7 @@ internal class BlockLayoutElement : BoxLayoutElement
 		}
 		// Only the first part of a split element records a relation, so continuations share the
 		// one structure entry.
-		if (base.Relation == ResultKind.NONE || base.Relation == ResultKind.START)
+		if (base.Relation == ResultKind.None || base.Relation == ResultKind.First)
 		{
 			ToBeAddDtLayout.Add(new RelationEntry(GetHashCode(), paragraph));
 		}

@@ -87,7 +87,7 @@ namespace Layout
             {
                 paragraphElement = parent;
             }
-            if (Relation == ResultKind.SelfRelative || Relation == ResultKind.ParentRelative)
+            if (Relation == ResultKind.None || Relation == ResultKind.First)
             {
                 relations.Add(new RelationEntry(GetHashCode(), paragraphElement));
             }

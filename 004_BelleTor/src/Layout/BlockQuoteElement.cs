@@ -107,7 +107,7 @@ namespace Layout
             }
             // The tag is registered only for an unsplit element or the first part of a split, so
             // continuation parts do not record a duplicate entry.
-            if (Relation == ResultKind.None || Relation == ResultKind.Start)
+            if (Relation == ResultKind.None || Relation == ResultKind.First)
             {
                 reLayoutTagContents.Add(new RelationEntry(this.GetHashCode(), belleTorTaggedParent));
             }

@@ -305,8 +305,8 @@ namespace Layout
             if (figure.AlternateText == null)
             {
                 // Without a name attribute the alternate text becomes "Button" followed by the
-                // result of HtmlArea.arcj(2).
-                figure.AlternateText = "Button" + HtmlArea.arcj(2);
+                // result of HtmlArea.GetNextId(2).
+                figure.AlternateText = "Button" + HtmlArea.GetNextId(2);
             }
             figure.Parent = structure;
             this.BoxStyles.Border.IsRightBorder = this.IsRightBorder;

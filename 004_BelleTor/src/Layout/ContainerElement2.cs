@@ -71,7 +71,7 @@ namespace Layout
             }
             // Only Normal and Next fragments record a relation, keyed by this instance's hash
             // code.
-            if (this.Relation == ResultKind.Normal || this.Relation == ResultKind.Next)
+            if (this.Relation == ResultKind.None || this.Relation == ResultKind.First)
             {
                 relations.Add(new RelationEntry(this.GetHashCode(), paragraph));
             }

@@ -82,7 +82,7 @@ namespace Layout
 				tag = temp;
 			}
 			// Only parent or child elements are recorded, keyed by this element's hash code.
-			if(this.Relation == ResultKind.Parent || this.Relation == ResultKind.Child)
+			if(this.Relation == ResultKind.First || this.Relation == ResultKind.None)
 			{
 				relations.Add(new RelationEntry(GetHashCode(), tag));
 			}

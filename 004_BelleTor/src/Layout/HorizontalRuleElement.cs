@@ -249,7 +249,7 @@ namespace Layout
 
 			StructureElement tstruct = new StructureElement(new StructureTagElement("HR", StructureTagType.Figure), true);
 			// Alternate text gets a generated suffix, so each rule's description is unique.
-			tstruct.AlternateText="Hr"+HtmlArea.GenerateId(13);
+			tstruct.AlternateText="Hr"+HtmlArea.GetNextId(13);
 			tstruct.Parent = parent;
 			writer.DocumentWriter.DrawOrder ++;
 			tstruct.BeginMarkedContent(writer);

@@ -411,7 +411,7 @@ namespace Layout
 				if (styles.Alt != null)
 				{
 					altTextWidth = (float)Units.Length2.ToDouble(TextLayoutHelper.MeasureTextWidth(styles.Alt.ToCharArray(), 0, styles.Alt.Length, 0f, 0f, styles.AltTextFont, 11f));
-					Height = TextLayoutHelper.ComputeLineHeight(styles.AltTextFont, 11f, null, ResultCode.Top);
+					Height = TextLayoutHelper.ComputeLineHeight(styles.AltTextFont, 11f, null, ResultCode.Normal);
 				}
 				Units.Length2? width = BoxStyles.Width;
 				if (!width.HasValue)
@@ -777,7 +777,7 @@ namespace Layout
 				// still carries some.
 				if (InputElementType == HtmlElements.FontTableE.imageInput && styles.Alt == null)
 				{
-					figure.AlternateText = "InputImage" + Core.BelleTor.PageElements.Html.HtmlArea.GenerateRandomText(11);
+					figure.AlternateText = "InputImage" + Core.BelleTor.PageElements.Html.HtmlArea.GetNextId(11);
 				}
 				figure.ApplyPadding(writer, (float)Units.Length2.ToDouble(backgroundX), (float)Units.Length2.ToDouble(Y), width, height);
 				Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);

@@ -179,7 +179,7 @@ namespace Layout {
                 LTy = Length2.aisi(LTy, BoxStyles.Margin.Top);
             }
 
-            if (this.Relation == ResultKind.Inline || this.Relation == ResultKind.Normal) {
+            if (this.Relation == ResultKind.First || this.Relation == ResultKind.None) {
                 Relations.Add(new RelationEntry(this.GetHashCode(), TagParent));
             }
 
@@ -209,13 +209,13 @@ namespace Layout {
                     // suffix.
                     if (Tag.AlternateText == null) {
                         if (this.InputElementType == FontTableE.Button) {
-                            Tag.AlternateText = "InputButton" + (Core.BelleTor.PageElements.Html.HtmlArea.arcj(6));
+                            Tag.AlternateText = "InputButton" + (Core.BelleTor.PageElements.Html.HtmlArea.GetNextId(6));
                         }
                         else if (this.InputElementType == FontTableE.Reset) {
-                            Tag.AlternateText = "InputReset" + (Core.BelleTor.PageElements.Html.HtmlArea.arcj(7));
+                            Tag.AlternateText = "InputReset" + (Core.BelleTor.PageElements.Html.HtmlArea.GetNextId(7));
                         }
                         else {
-                            Tag.AlternateText = "InputSubmit" + (Core.BelleTor.PageElements.Html.HtmlArea.arcj(8));
+                            Tag.AlternateText = "InputSubmit" + (Core.BelleTor.PageElements.Html.HtmlArea.GetNextId(8));
                         }
                     }
 

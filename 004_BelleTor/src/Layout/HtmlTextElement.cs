@@ -821,7 +821,7 @@ internal class HtmlTextElement : LayoutElement
 			}
 			if (ParentLineHeight.HasValue)
 			{
-				if (styles.LineHeight.LineHeightMetricType != ResultCode.Multiple)
+				if (styles.LineHeight.LineHeightMetricType != ResultCode.Number)
 				{
 					styles.LineHeight.ActualLineHeight = lineHeight;
 				}
@@ -1054,7 +1054,7 @@ internal class HtmlTextElement : LayoutElement
 		LineGap = textFont.Font.GetLineGap(fontSize);
 		if (ParentLineHeight.HasValue)
 		{
-			if (styles.LineHeight.LineHeightMetricType != ResultCode.Multiple)
+			if (styles.LineHeight.LineHeightMetricType != ResultCode.Number)
 			{
 				styles.LineHeight.ActualLineHeight = lineHeight;
 			}

@@ -85,7 +85,7 @@ namespace Layout
             }
             // Relatively positioned boxes record their tag against this instance's hash code, so a
             // later lookup has to use the same instance.
-            if (Relation == ResultKind.SelfRelative || Relation == ResultKind.ParentRelative)
+            if (Relation == ResultKind.None || Relation == ResultKind.First)
             {
                 relations.Add(new RelationEntry(GetHashCode(), paragraphElement));
             }

@@ -61,7 +61,7 @@ namespace Layout
                 paragraph.Parent = parentElement;
             }
 
-            if (Relation == ResultKind.Source || Relation == ResultKind.Target)
+            if (Relation == ResultKind.None || Relation == ResultKind.First)
             {
                 relations.Add(new RelationEntry(GetHashCode(), paragraph));
             }

@@ -104,7 +104,7 @@ namespace Layout
             }
             // Only the first and last pieces of a split element are recorded, so the pieces can be
             // tied together in the tag tree.
-            if ((Relation == ResultKind.First) || (Relation == ResultKind.Last))
+            if ((Relation == ResultKind.First) || (Relation == ResultKind.None))
             {
                 relations.Add(new RelationEntry(GetHashCode(), lassociatedelement));
             }

@@ -146,7 +146,7 @@ namespace Layout
             // gets its own slot in the drawing sequence.
             writer.DocumentWriter.DrawOrder++;
             lassociatedelement.BeginMarkedContent(writer);
-            if ((Relation == ResultKind.First) || (Relation == ResultKind.Last))
+            if ((Relation == ResultKind.First) || (Relation == ResultKind.None))
             {
                 relations.Add(new RelationEntry(GetHashCode(), lassociatedelement));
             }

@@ -41,7 +41,7 @@ if(Id==2585){listElement=new StructureElement(new StructureTagElement("OL",Struc
 }
 listElement.Parent=parent;
 // A continuation fragment registers its List element so it can be merged with the earlier part.
-if(Relation==ResultKind.AppendToPrevious||Relation==ResultKind.AppendToPreviousStyle){relations.Add(new RelationEntry(GetHashCode(),listElement));
+if(Relation==ResultKind.None||Relation==ResultKind.First){relations.Add(new RelationEntry(GetHashCode(),listElement));
 }
 // A list with no lines still emits an empty marked-content section so its structure element has
 // content.

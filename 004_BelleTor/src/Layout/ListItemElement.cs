@@ -36,7 +36,7 @@ StructureElement listBody=new StructureElement(StructureTagType.ListBody,true);
 listBody.Parent=listItem;
 // An item continuing a previous fragment registers its ListBody under this object's hash so the
 // parts can be linked in the structure tree.
-if(Relation==ResultKind.AppendToPrevious||Relation==ResultKind.AppendToPreviousStyle){relations.Add( new RelationEntry(GetHashCode(),listBody));
+if(Relation==ResultKind.None||Relation==ResultKind.First){relations.Add( new RelationEntry(GetHashCode(),listBody));
 }
 DrawInlineAnnotated(writer,x,y,listBody,ref relations);
 }internal override LayoutElement Clone(){ ListItemElement  copy=new ListItemElement();

@@ -8,7 +8,7 @@ namespace Layout
     /// URL.
     /// </summary>
     internal class ListStyleInfo
-    {private FontTableB listType=FontTableB.Unordered;
+    {private FontTableB listType=FontTableB.NotSet;
 
 private EnumY listPosition=EnumY.outside;
 

@@ -90,7 +90,7 @@ namespace Layout
             }
             // Only Normal and Next fragments record a relation keyed by the object's hash code, so
             // other fragment kinds add no entry.
-            if (this.Relation == ResultKind.Normal || this.Relation == ResultKind.Next)
+            if (this.Relation == ResultKind.None || this.Relation == ResultKind.First)
             {
                 relations.Add(new RelationEntry(this.GetHashCode(), paragraph));
             }

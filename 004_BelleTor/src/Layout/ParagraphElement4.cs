@@ -89,7 +89,7 @@ namespace Layout
 
             // Both the Source and the Target ends of a relation register this element's hash code
             // against its paragraph tag.
-            if (Relation == ResultKind.Source || Relation == ResultKind.Target)
+            if (Relation == ResultKind.None || Relation == ResultKind.First)
             {
                 relations.Add(new RelationEntry(GetHashCode(), paragraph));
             }

@@ -97,7 +97,7 @@ internal class ParagraphElement5 : BoxLayoutElement
 		}
 		// Only source-side elements register a relation, keyed by this instance's hash code, so a
 		// target can later find the paragraph's tag.
-		if (Relation == ResultKind.Source || Relation == ResultKind.Both)
+		if (Relation == ResultKind.None || Relation == ResultKind.First)
 		{
 			relations.Add(new RelationEntry(GetHashCode(), paragraph));
 		}

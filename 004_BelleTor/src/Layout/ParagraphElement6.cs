@@ -91,7 +91,7 @@ namespace Layout
 			{
 				paragraph = parent;
 			}
-			if (Relation == ResultKind.Source || Relation == ResultKind.Target)
+			if (Relation == ResultKind.None || Relation == ResultKind.First)
 			{
 				list.Add(new RelationEntry(GetHashCode(), paragraph));
 			}

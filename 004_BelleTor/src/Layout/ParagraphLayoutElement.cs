@@ -112,7 +112,7 @@ namespace Layout
 
             // The relation is recorded only for the current or starting piece, so continuation
             // pieces do not add duplicate entries.
-            if (Relation == ResultKind.Current || Relation == ResultKind.Start)
+            if (Relation == ResultKind.None || Relation == ResultKind.First)
             {
                 relations.Add(new RelationEntry(GetHashCode(), newOwner));
             }

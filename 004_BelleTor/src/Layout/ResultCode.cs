@@ -1,13 +1,12 @@
 namespace Layout;
-
 /// <summary>
-/// int-backed codes 0 to 4.
+/// How a line height (or a font size) is given: normal (the font's own leading), a number that
+/// multiplies the font size, a percentage, or a length.
 /// </summary>
 internal enum ResultCode : int
 {
-    Code0 = 0,
-    Code1 = 1,
-    Code2 = 2,
-    Code3 = 3,
-    Code4 = 4,
+    Normal = 0,
+    Number = 1,
+    Percentage = 2,
+    Length = 3,
 }

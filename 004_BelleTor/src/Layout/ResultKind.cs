@@ -1,11 +1,12 @@
 namespace Layout;
-
 /// <summary>
-/// int-backed kinds 0 to 2.
+/// Which piece of a split box an element is (LayoutElement.Relation): the whole box, the first
+/// piece, or a later piece. The whole box and the first piece register the box's structure
+/// element for the pieces that follow.
 /// </summary>
 internal enum ResultKind : int
 {
-    Kind0 = 0,
-    Kind1 = 1,
-    Kind2 = 2,
+    None = 0,
+    First = 1,
+    Continuation = 2,
 }

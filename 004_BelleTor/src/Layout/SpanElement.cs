@@ -69,7 +69,7 @@ namespace Layout
             }
             // Relations are recorded only for Normal and Next fragments, keyed by this instance's
             // hash code.
-            if (this.Relation == ResultKind.Normal || this.Relation == ResultKind.Next)
+            if (this.Relation == ResultKind.None || this.Relation == ResultKind.First)
             {
                 relations.Add(new RelationEntry(this.GetHashCode(), paragraph));
             }

@@ -371,7 +371,7 @@ namespace Layout
                 spacing = tableStyles.HorizontalBorderSpacing.Value;
             }
             y = Units.Length2.Add(y, adjustedHeight);
-            if (Relation == ResultKind.None || Relation == ResultKind.Parent)
+            if (Relation == ResultKind.None || Relation == ResultKind.First)
             {
                 // The row's structure element is recorded under this box's hash code. That lets
                 // later continuation pieces of the same row find it again rather than creating a

@@ -823,7 +823,7 @@ internal class TableCellElement : BoxLayoutElement
 		Length2 boxHeight = Length2.aisj(Length2.aisj(Height, BoxStyles.Margin.Top), BoxStyles.Margin.Bottom);
 		Length2 boxWidth = Length2.aisj(Length2.aisj(Width, BoxStyles.Margin.Left), BoxStyles.Margin.Right);
 		Length2 lineY = y;
-		if (Relation == ResultKind.Source || Relation == ResultKind.Both)
+		if (Relation == ResultKind.None || Relation == ResultKind.First)
 		{
 			relations.Add(new RelationEntry(GetHashCode(), cellElement));
 		}

@@ -269,7 +269,7 @@ namespace Layout
 			DrawTaggedBackground(writer, x, y, spacing);
 			// Source and target elements record their tag by hash code so relations between them
 			// can be resolved after drawing.
-			if (Relation == ResultKind.Source || Relation == ResultKind.Target)
+			if (Relation == ResultKind.None || Relation == ResultKind.First)
 			{
 				list.Add(new RelationEntry(GetHashCode(), rowGroup));
 			}

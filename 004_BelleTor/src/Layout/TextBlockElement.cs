@@ -83,7 +83,7 @@ namespace Layout
 
             // The relation is recorded only for an unsplit element or the first split piece, so
             // the later pieces share its tag.
-            if (this.Relation == ResultKind.Unspecified || this.Relation == ResultKind.First)
+            if (this.Relation == ResultKind.None || this.Relation == ResultKind.First)
             {
                 relations.Add(new RelationEntry(GetHashCode(), paragraph));
 

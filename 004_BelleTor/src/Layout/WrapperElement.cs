@@ -84,7 +84,7 @@ namespace Layout
             }
             // Only an unsplit element or the first split piece adds a relation, so the
             // continuations map to the first piece's tag.
-            if (this.Relation == ResultKind.Unspecified || this.Relation == ResultKind.First)
+            if (this.Relation == ResultKind.None || this.Relation == ResultKind.First)
             {
                 relations.Add(new RelationEntry(GetHashCode(), paragraph));
 

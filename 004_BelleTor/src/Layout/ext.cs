@@ -180,7 +180,7 @@ namespace Layout
 				Parent = parent
 			};
 			RenderBackground(writer, x, y);
-			if (Relation == ResultKind.SPLITBEGIN || Relation == ResultKind.UNSPLIT)
+			if (Relation == ResultKind.First || Relation == ResultKind.None)
 			{
 				relations.Add(new RelationEntry(GetHashCode(), item));
 			}
@@ -448,7 +448,7 @@ namespace Layout
 				Parent = parent
 			};
 			RenderBackground(writer, x, y);
-			if (Relation == ResultKind.SPLITBEGIN || Relation == ResultKind.UNSPLIT)
+			if (Relation == ResultKind.First || Relation == ResultKind.None)
 			{
 				relations.Add(new RelationEntry(GetHashCode(), item));
 			}
@@ -614,7 +614,7 @@ namespace Layout
 			{
 				element = parent;
 			}
-			if (Relation == ResultKind.SPLITBEGIN || Relation == ResultKind.UNSPLIT)
+			if (Relation == ResultKind.First || Relation == ResultKind.None)
 			{
 				relations.Add(new RelationEntry(GetHashCode(), element));
 			}
@@ -861,7 +861,7 @@ namespace Layout
 			{
 				element = parent;
 			}
-			if (Relation == ResultKind.SPLITBEGIN || Relation == ResultKind.UNSPLIT)
+			if (Relation == ResultKind.First || Relation == ResultKind.None)
 			{
 				relations.Add(new RelationEntry(GetHashCode(), element));
 			}
