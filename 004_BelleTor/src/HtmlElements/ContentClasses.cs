@@ -958,7 +958,7 @@ namespace HtmlElements
 
                                 if (dtUsed)
                                 {
-                                    hlc.Elements.Add(_ele);
+                                    hlc.Elements.Append(_ele);
                                 }
 
                                 if (tl == null)
@@ -1001,7 +1001,7 @@ namespace HtmlElements
                             {
                                 if (hlc != null)
                                 {
-                                    hlc.Elements.Add(_ele);
+                                    hlc.Elements.Append(_ele);
                                 }
                                 else
                                 {
@@ -1056,7 +1056,7 @@ namespace HtmlElements
                         {
                             if (hlc != null)
                             {
-                                hlc.Elements.Add(_ele);
+                                hlc.Elements.Append(_ele);
                             }
                             else
                             {

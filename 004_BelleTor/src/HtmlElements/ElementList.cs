@@ -51,6 +51,15 @@ namespace HtmlElements
         {
         }
 
+        /// <summary>
+        /// Content that holds only structure (table rows and columns): its text and inline tags
+        /// go to the enclosing content, so it has no tag list of its own.
+        /// </summary>
+        internal ElementList(HtmlTokenizer parser)
+        {
+            this.parser = parser;
+        }
+
         internal ElementList(HtmlTokenizer parser, ElementList2 tagList, StyleContext context)
         {
             this.parser = parser;

@@ -16,7 +16,7 @@ namespace HtmlElements
 		
 		internal int modificationCount;
 		
-		internal ElementNode head = new ElementNode(null, null, null);
+		internal TagNode head = new TagNode(null, null, null);
 		
 		internal ElementList2()
 		{
@@ -43,7 +43,7 @@ namespace HtmlElements
 			ElementList2 list = new ElementList2();
 			if (Count > 0)
 			{
-				for (ElementNode node = head.NextNode; node != head; node = node.NextNode)
+				for (TagNode node = head.NextNode; node != head; node = node.NextNode)
 				{
 					list.Add(node.CurrentNode);
 				}
@@ -57,15 +57,15 @@ namespace HtmlElements
 		/// </summary>
 		internal void Insert(int index, HtmlTagBase tag)
 		{
-			ElementNode newNode;
+			TagNode newNode;
 			if (index == count)
 			{
-				newNode = new ElementNode(tag, head, head.PreviousNode);
+				newNode = new TagNode(tag, head, head.PreviousNode);
 			}
 			else
 			{
-				ElementNode next = NodeAt(index);
-				newNode = new ElementNode(tag, next, next.PreviousNode);
+				TagNode next = NodeAt(index);
+				newNode = new TagNode(tag, next, next.PreviousNode);
 			}
 			newNode.PreviousNode.NextNode = newNode;
 			newNode.NextNode.PreviousNode = newNode;
@@ -77,7 +77,7 @@ namespace HtmlElements
 		{
 			// Walks backwards, so when several tags share a hash the most recently added one is
 			// removed.
-			for (ElementNode node = head.PreviousNode; node != head; node = node.PreviousNode)
+			for (TagNode node = head.PreviousNode; node != head; node = node.PreviousNode)
 			{
 				if (node.CurrentNode.HashName == hashName)
 				{
@@ -87,7 +87,7 @@ namespace HtmlElements
 			}
 		}
 		
-		internal void RemoveNode(ElementNode node)
+		internal void RemoveNode(TagNode node)
 		{
 			// The sentinel is never unlinked, so count cannot drop below zero through this path.
 			if (node != head)
@@ -99,13 +99,13 @@ namespace HtmlElements
 			}
 		}
 		
-		internal ElementNode NodeAt(int index)
+		internal TagNode NodeAt(int index)
 		{
 			if (index < 0 || count <= index)
 			{
 				throw new ColorException("Index out of bounds.");
 			}
-			ElementNode node = head;
+			TagNode node = head;
 			// Walks from whichever end is nearer; with count 10 and index 7 it steps back three
 			// times from the sentinel.
 			if (index < count / 2)
@@ -129,7 +129,7 @@ namespace HtmlElements
 		{
 			// Stops at the sentinel by its null tag rather than by reference, so an empty list
 			// returns false at once.
-			for (ElementNode node = head.NextNode; node.CurrentNode != null; node = node.NextNode)
+			for (TagNode node = head.NextNode; node.CurrentNode != null; node = node.NextNode)
 			{
 				if (node.CurrentNode.HashName == hashName)
 				{

@@ -182,7 +182,7 @@ namespace HtmlElements
 				borderTopColor = new BorderColorValue("#808080");
 				borderBottomColor = new BorderColorValue("#808080");
 			}
-			borderWidth = new BorderWidthValue(Length2.FromPoints(.75));
+			borderWidth = new BorderWidthValue(Length2.FromPoints(.75f));
 			borderArray.ArrayValues[0] = new HashedStyleEntry<BorderValueBase>(548864878, borderType);
 			borderArray.ArrayValues[1] = new HashedStyleEntry<BorderValueBase>(663309508, borderWidth);
 			borderArray.ArrayValues[2] = new HashedStyleEntry<BorderValueBase>(1274012590, borderType);

@@ -42,7 +42,7 @@ internal class HeaderCellElement : TableElementBase {
 		Styling.BackgroundRule background=null;
 		Styling.ColumnWidth width=null;
 		Styling.HeightRule height=null;
-		Styling.WhiteSpaceRule whiteSpace=null;
+		Styling.WhiteSpaceProperty whiteSpace=null;
 		if(headerCell.Align!=Styling.EnumAa.NotSet){
 			textAlign=new Styling.TextAlignStyle();
 			textAlign.TextAlignValue=new Styling.TextAlignValue(headerCell.Align);
@@ -91,7 +91,7 @@ internal class HeaderCellElement : TableElementBase {
 			count++;
 		}
 		if(headerCell.NoWrap){
-			whiteSpace=new Styling.WhiteSpaceRule();
+			whiteSpace=new Styling.WhiteSpaceProperty();
 			whiteSpace.SpaceValue=new Styling.WhiteSpaceValue(Styling.EnumG.NoWrap);
 			count++;
 		}
@@ -894,7 +894,7 @@ internal class TableRowElement2 : TableElementBase {
 					element.ParentLayoutElement=row;
 					columnIndex+=((Layout.TextStyle)element.Styles).ColSpan;
 					if(line!=null){
-						line.Elements.AddElement(element);
+						line.Elements.Append(element);
 					} else {
 						line=new Layout.LayoutLine(element);
 					}

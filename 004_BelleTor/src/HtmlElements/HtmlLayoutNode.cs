@@ -134,7 +134,7 @@ namespace HtmlElements
 			// The placeholder has no lines of its own; it only reserves the slot in the flow for
 			// the positioned element.
 			layoutElementHolder.Lines=null;
-			LayoutNode.ExtractedLines.Current.Line.Elements.Add(layoutElementHolder);
+			LayoutNode.ExtractedLines.Current.Line.Elements.Append(layoutElementHolder);
 
 			ExtractedLineList=new LineList(ExtractedLine);
 			ExtractedLine=null;
@@ -162,7 +162,7 @@ namespace HtmlElements
 
 					if(LayoutElement.BoxStyles.IsStackingChild && LayoutNode.BoxStyles.IsStackingParent)
 					{
-						LayoutNode.ExtractedLines.Current.Line.Elements.Add(LayoutElement);
+						LayoutNode.ExtractedLines.Current.Line.Elements.Append(LayoutElement);
 					}
 					else
 					{
@@ -170,11 +170,11 @@ namespace HtmlElements
 						// does not change where the child is placed.
 						if(LayoutNode.BoxStyles.Position==EnumU.undefined)
 						{
-							LayoutNode.ExtractedLines.Current.Line.Elements.Add(LayoutElement);
+							LayoutNode.ExtractedLines.Current.Line.Elements.Append(LayoutElement);
 						}
 						else
 						{
-							LayoutNode.ExtractedLines.Current.Line.Elements.Add(LayoutElement);
+							LayoutNode.ExtractedLines.Current.Line.Elements.Append(LayoutElement);
 						}
 						//We need to set the above property to prevent the current line from being drawn
 						//twice, the first drawing because the Table containing this absolutely positoned
@@ -189,7 +189,7 @@ namespace HtmlElements
 						}
 						else
 						{
-							ExtractedLine.Elements.Add(LayoutElement);
+							ExtractedLine.Elements.Append(LayoutElement);
 						}
 						//We need to set the above property to prevent the current line from being considdered
 						//in the layout. We want the line to be extracted because we want to draw it
@@ -221,7 +221,7 @@ namespace HtmlElements
 				layoutElementHolder.IsInFlowElementHolder=LayoutElement.IsInFlowElement=true;
 				layoutElementHolder.BoxStyles=LayoutElement.BoxStyles;
 				layoutElementHolder.Lines=null;
-				LayoutNode.ExtractedLines.Current.Line.Elements.Add(layoutElementHolder);
+				LayoutNode.ExtractedLines.Current.Line.Elements.Append(layoutElementHolder);
 
 				// A block element, or the absence of a pending line, starts a fresh line; the
 				// pending line, if any, is flushed to the list first so its order is kept.
@@ -243,7 +243,7 @@ namespace HtmlElements
 				}
 				else	//This Table is inline with other elements, so just add it to the list
 				{
-					ExtractedLine.Elements.Add(LayoutElement);
+					ExtractedLine.Elements.Append(LayoutElement);
 				}
 
 				//We need to set the line containing the super-imposed Table to be a block element
@@ -475,7 +475,7 @@ namespace HtmlElements
 					// that element is the one built here.
 					LayoutElement layoutElement=Contents[curIndex].BuildLayoutElement(pageLayout,LayoutElement);
 					layoutElement.ParentLayoutElement=LayoutElement;
-					Line.Elements.Add(layoutElement);
+					Line.Elements.Append(layoutElement);
 					status=true;
 				}
 			}
@@ -730,7 +730,7 @@ namespace HtmlElements
 
 								if(ExtractedLines!=null)
 								{
-									ExtractedLines.Elements.Add(layoutComponentSecond);
+									ExtractedLines.Elements.Append(layoutComponentSecond);
 								}
 								else
 								{
@@ -842,7 +842,7 @@ namespace HtmlElements
 								layoutElement.PositionIdentifier=PositionIdentifierCount;
 								// need to account for stacking in the manner by which it was recieved/drawn
 								// from the parent
-								LayoutElement.ExtractedLines.Current.Line.Elements.Add(layoutElement);
+								LayoutElement.ExtractedLines.Current.Line.Elements.Append(layoutElement);
 								LayoutElement.ExtractedLines.Current.Line.IsContainsPositionNoNeedToDraw=true;
 								ExtractedLine.IsContainsPositionNoNeedToLayout=true;
 
@@ -947,7 +947,7 @@ namespace HtmlElements
 								// the line is flushed and floating state is reset.
 								if(isFloatLine)
 								{
-									ExtractedLine.Elements.Add(layoutElement);
+									ExtractedLine.Elements.Append(layoutElement);
 									ExtractedLine.HasFloatElement=isFloatLine;
 								}
 								else
@@ -1030,7 +1030,7 @@ namespace HtmlElements
 											(NodeIndex+1)>=count || !IsLineBreakingTag(NodeIndex+1)) &&
 											isPositionHolderSet==false)
 										{
-											ExtractedLine.Elements.Add(layoutElement);
+											ExtractedLine.Elements.Append(layoutElement);
 										}
 									}
 								}
@@ -1083,7 +1083,7 @@ namespace HtmlElements
 								{
 									if(ExtractedLine!=null)
 									{
-										ExtractedLine.Elements.Add(layoutElement);
+										ExtractedLine.Elements.Append(layoutElement);
 									}
 									else
 									{

@@ -1131,11 +1131,11 @@ internal class ButtonBlock : HtmlLayoutNode
             }
             if (!button.BoxStyles.Padding.TopGiven)
             {
-                button.BoxStyles.Padding.Top = Length2.FromPoints(0.75);
+                button.BoxStyles.Padding.Top = Length2.FromPoints(0.75f);
             }
             if (!button.BoxStyles.Padding.BottomGiven)
             {
-                button.BoxStyles.Padding.Bottom = Length2.FromPoints(0.75);
+                button.BoxStyles.Padding.Bottom = Length2.FromPoints(0.75f);
             }
         }
         else
@@ -1153,16 +1153,16 @@ internal class ButtonBlock : HtmlLayoutNode
         if (!button.BoxStyles.BorderGiven)
         {
             CssBorder border = new CssBorder();
-            Length2 width = Length2.FromPoints(0.75);
+            Length2 width = Length2.FromPoints(0.75f);
             string borderColor = "#707070";
             border.ApplyStyleEntries(CreateDefaultBorder(width, borderColor).ArrayValues);
             border.IsDefaultStyle = true;
             button.BoxStyles.Border = border;
             button.BoxStyles.BorderGiven = true;
-            button.BoxStyles.Padding.Top = Length2.Add(button.BoxStyles.Padding.Top, Length2.FromPoints(0.75));
-            button.BoxStyles.Padding.Bottom = Length2.Add(button.BoxStyles.Padding.Bottom, Length2.FromPoints(0.75));
-            button.BoxStyles.Padding.Right = Length2.Add(button.BoxStyles.Padding.Right, Length2.FromPoints(0.75));
-            button.BoxStyles.Padding.Left = Length2.Add(button.BoxStyles.Padding.Left, Length2.FromPoints(0.75));
+            button.BoxStyles.Padding.Top = Length2.Add(button.BoxStyles.Padding.Top, Length2.FromPoints(0.75f));
+            button.BoxStyles.Padding.Bottom = Length2.Add(button.BoxStyles.Padding.Bottom, Length2.FromPoints(0.75f));
+            button.BoxStyles.Padding.Right = Length2.Add(button.BoxStyles.Padding.Right, Length2.FromPoints(0.75f));
+            button.BoxStyles.Padding.Left = Length2.Add(button.BoxStyles.Padding.Left, Length2.FromPoints(0.75f));
         }
 
         // The default grey background colour is applied unless a colour was already set. An
@@ -1181,22 +1181,22 @@ internal class ButtonBlock : HtmlLayoutNode
         BoxMetrics margin = button.BoxStyles.Margin;
         if (margin.IsDefaultBottom)
         {
-            margin.Bottom = Length2.FromPoints(0.25);
+            margin.Bottom = Length2.FromPoints(0.25f);
             margin.BottomMetricType = EnumH.Point;
         }
         if (margin.IsDefaultTop)
         {
-            margin.Top = Length2.FromPoints(0.25);
+            margin.Top = Length2.FromPoints(0.25f);
             margin.TopMetricType = EnumH.Point;
         }
         if (margin.IsDefaultLeft)
         {
-            margin.Left = Length2.FromPoints(0.25);
+            margin.Left = Length2.FromPoints(0.25f);
             margin.LeftMetricType = EnumH.Point;
         }
         if (margin.IsDefaultRight)
         {
-            margin.Right = Length2.FromPoints(0.25);
+            margin.Right = Length2.FromPoints(0.25f);
             margin.RightMetricType = EnumH.Point;
         }
     }
@@ -1209,7 +1209,7 @@ internal class ButtonBlock : HtmlLayoutNode
     {
         PaddingArrayRule padding = new PaddingArrayRule();
         MetricLength horizontal = new MetricLength(Length2.FromPoints(6f));
-        MetricLength vertical = new MetricLength(Length2.FromPoints(0.75));
+        MetricLength vertical = new MetricLength(Length2.FromPoints(0.75f));
         horizontal.MetricType = EnumH.Point;
         vertical.MetricType = EnumH.Point;
         padding.Array[0] = new HashedStyleEntry<MetricLength>(136794, vertical);

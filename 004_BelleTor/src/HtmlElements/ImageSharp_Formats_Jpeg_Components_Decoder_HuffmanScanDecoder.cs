@@ -114,6 +114,8 @@ namespace HtmlElements
 
         Hidden = 10,
 
+        TextArea = 11,
+
         imageInput = Image
     }
 

@@ -551,7 +551,7 @@ namespace HtmlElements
     /// </summary>
     internal override LayoutElement BuildLayoutElement(StyleContext context, LayoutElement parentElement)
     {
-      MarqueeElement element = new MarqueeElement();
+      Layout.MarqueeElement element = new Layout.MarqueeElement();
       context.PushElement(HtmlTag);
       context.ApplyStyles(element);
       TextStyle textStyle = (TextStyle)element.Styles;

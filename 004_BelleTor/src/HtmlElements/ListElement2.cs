@@ -46,7 +46,7 @@ namespace HtmlElements
 		/// Groups the parsed children into layout lines for the list, attaching markers to items
 		/// and collapsing the list's margins with its first and last child.
 		/// </summary>
-		private void LayoutListItems(ListElement list, StyleContext context, bool hideMarker, ListMarkerElement marker, string imageUrl)
+		private void LayoutListItems(Layout.ListElement list, StyleContext context, bool hideMarker, ListMarkerElement marker, string imageUrl)
 		{
 			LayoutLine currentLine = null;
 			LineList lines = null;
@@ -210,7 +210,7 @@ namespace HtmlElements
 								// is closed.
 								if (lastWasFloating)
 								{
-									currentLine.Elements.Add(element);
+									currentLine.Elements.Append(element);
 								}
 								if (lines == null)
 								{
@@ -315,7 +315,7 @@ namespace HtmlElements
 										// not added to the current line.
 										if ((Contents[index].ContentID != FontTableA.WhiteSpace || index + 1 >= count || !IsLineBreakingTag(index + 1)) && !handled)
 										{
-											currentLine.Elements.Add(element);
+											currentLine.Elements.Append(element);
 										}
 									}
 								}
@@ -356,7 +356,7 @@ namespace HtmlElements
 								{
 									if (currentLine != null)
 									{
-										currentLine.Elements.Add(element);
+										currentLine.Elements.Append(element);
 									}
 									else
 									{
@@ -478,7 +478,7 @@ namespace HtmlElements
 			holder.IsInFlowElementHolder = (element.IsInFlowElement = true);
 			holder.BoxStyles = element.BoxStyles;
 			holder.Lines = null;
-			parent.ExtractedLines.Current.Line.Elements.Add(holder);
+			parent.ExtractedLines.Current.Line.Elements.Append(holder);
 			lines = new LineList(currentLine);
 			currentLine = null;
 		}
@@ -496,15 +496,15 @@ namespace HtmlElements
 				{
 					if (element.BoxStyles.IsStackingChild && parent.BoxStyles.IsStackingParent)
 					{
-						parent.ExtractedLines.Current.Line.Elements.Add(element);
+						parent.ExtractedLines.Current.Line.Elements.Append(element);
 					}
 					else if (parent.BoxStyles.Position == EnumU.Static)
 					{
-						parent.ExtractedLines.Current.Line.Elements.Add(element);
+						parent.ExtractedLines.Current.Line.Elements.Append(element);
 					}
 					else
 					{
-						parent.ExtractedLines.Current.Line.Elements.Add(element);
+						parent.ExtractedLines.Current.Line.Elements.Append(element);
 					}
 				}
 				else
@@ -526,7 +526,7 @@ namespace HtmlElements
 				holder.IsInFlowElementHolder = (element.IsInFlowElement = true);
 				holder.BoxStyles = element.BoxStyles;
 				holder.Lines = null;
-				parent.ExtractedLines.Current.Line.Elements.Add(holder);
+				parent.ExtractedLines.Current.Line.Elements.Append(holder);
 				// A block element or a missing line starts a new line; the old line, if any, is
 				// appended first.
 				if (currentLine == null || element.IsBlockElement)
@@ -546,7 +546,7 @@ namespace HtmlElements
 				}
 				else
 				{
-					currentLine.Elements.Add(element);
+					currentLine.Elements.Append(element);
 				}
 				currentLine.IsContainBlockElement = true;
 				if (lines != null)
@@ -594,7 +594,7 @@ namespace HtmlElements
 		/// </summary>
 		internal override LayoutElement BuildLayoutElement(StyleContext context, LayoutElement parent)
 		{
-			ListElement listElement = new ListElement(HtmlTag.HashName);
+			Layout.ListElement listElement = new Layout.ListElement(HtmlTag.HashName);
 			AddListStyleRule(context);
 			context.PushElement(HtmlTag);
 			context.ApplyStyles(listElement);
@@ -1448,12 +1448,12 @@ namespace HtmlElements
 	/// Node of a doubly linked list of tags; next and previous links can be changed, the held tag
 	/// cannot.
 	/// </summary>
-	internal class ElementNode
+	internal class TagNode
 	{
 		private HtmlTagBase currentNode;
-		private ElementNode nextNode;
-		private ElementNode previousNode;
-		internal ElementNode(HtmlTagBase current, ElementNode next, ElementNode previous)
+		private TagNode nextNode;
+		private TagNode previousNode;
+		internal TagNode(HtmlTagBase current, TagNode next, TagNode previous)
 		{
 			currentNode = current;
 			nextNode = next;
@@ -1466,7 +1466,7 @@ namespace HtmlElements
 				return currentNode;
 			}
 		}
-		internal ElementNode NextNode
+		internal TagNode NextNode
 		{
 			get
 			{
@@ -1477,7 +1477,7 @@ namespace HtmlElements
 				nextNode = value;
 			}
 		}
-		internal ElementNode PreviousNode
+		internal TagNode PreviousNode
 		{
 			get
 			{

@@ -151,7 +151,7 @@ namespace HtmlElements
 									{
 										index++;
 									}
-									line.Elements.AddElement(child);
+									line.Elements.Append(child);
 								}
 								else
 								{
@@ -179,7 +179,7 @@ namespace HtmlElements
 								{
 									if (line != null)
 									{
-										line.Elements.AddElement(child);
+										line.Elements.Append(child);
 									}
 									else
 									{

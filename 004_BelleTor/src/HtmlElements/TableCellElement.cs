@@ -70,7 +70,7 @@ namespace HtmlElements
 			BackgroundRule background = null;
 			ColumnWidth width = null;
 			HeightRule height = null;
-			WhiteSpaceRule whiteSpace = null;
+			WhiteSpaceProperty whiteSpace = null;
 			if (cellTag.Align != EnumAa.NotSet)
 			{
 				textAlign = new TextAlignStyle();
@@ -122,7 +122,7 @@ namespace HtmlElements
 			}
 			if (cellTag.NoWrap)
 			{
-				whiteSpace = new WhiteSpaceRule();
+				whiteSpace = new WhiteSpaceProperty();
 				whiteSpace.SpaceValue = new WhiteSpaceValue(EnumG.NoWrap);
 				count++;
 			}
@@ -167,7 +167,7 @@ namespace HtmlElements
 		{
 			StyleResolver.AdjustFontSize(cell);
 			StyleResolver.UpdateLineHeight(cell, context);
-			UnitResolver.ResolveAllUnits(cell.Styles, cell.BoxStyles, isBlock);
+			UnitResolver.ResolveAllUnits((TextStyle)cell.Styles, cell.BoxStyles, isBlock);
 			if (cell.BoxStyles.Background.IsOwnStyle && cell.BoxStyles.Background.ImageUrl != null)
 			{
 				cell.BackgroundImageResource = ImageCache.LoadImage(context, cell.BoxStyles.Background.ImageUrl, context.BaseHtmlPath);
@@ -243,8 +243,8 @@ namespace HtmlElements
 				cell.BoxStyles.Padding = spacing;
 				cell.BoxStyles.PaddingGiven = true;
 			}
-			cell.Styles.ColSpan = cellTag.ColSpan;
-			cell.Styles.RowSpan = cellTag.RowSpan;
+			((TextStyle)cell.Styles).ColSpan = cellTag.ColSpan;
+			((TextStyle)cell.Styles).RowSpan = cellTag.RowSpan;
 		}
 		
 		internal override LayoutElement BuildLayoutElement(StyleContext context, LayoutElement parent)
@@ -253,7 +253,7 @@ namespace HtmlElements
 			PushCellStyles(context);
 			context.PushElement(HtmlTag);
 			context.ApplyStyles(layoutCell);
-			TextStyle textStyle = layoutCell.Styles;
+			TextStyle textStyle = (TextStyle)layoutCell.Styles;
 			layoutCell.BoxStyles.Border.TextColor = textStyle.TextColor;
 			layoutCell.RowIndex = RowIndex;
 			layoutCell.TableIndex = TableIndex;

@@ -212,7 +212,7 @@ namespace HtmlElements
 			PushBodyStyles(context);
 			context.PushElement(HtmlTag);
 			context.ApplyStyles(table);
-			TextStyle textStyle = table.Styles;
+			TextStyle textStyle = (TextStyle)table.Styles;
 			table.BoxStyles.Border.TextColor = textStyle.TextColor;
 			context.ApplyBoxStyles(table);
 			bool visible = true;

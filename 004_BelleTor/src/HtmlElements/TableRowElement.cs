@@ -69,7 +69,7 @@ namespace HtmlElements
 			ParagraphElement6 paragraph = new ParagraphElement6();
 			context.PushElement(HtmlTag);
 			context.ApplyStyles(paragraph);
-			TextStyle textStyle = paragraph.Styles;
+			TextStyle textStyle = (TextStyle)paragraph.Styles;
 			paragraph.BoxStyles.Border.TextColor = textStyle.TextColor;
 			// When the content is marked invalid, box styles are not applied and the paragraph
 			// keeps default box styling.

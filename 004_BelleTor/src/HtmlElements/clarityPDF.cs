@@ -121,7 +121,7 @@ namespace HtmlElements
             StyleResolver.AdjustFontSize(cell);
             StyleResolver.UpdateLineHeight(cell, context);
             TextStyle style = (TextStyle)(object)cell.Styles;
-            UnitResolver.ResolveAllUnits(style, cell.BoxStyles, holdElementWidth: false);
+            UnitResolver.ResolveAllUnits(style, cell.BoxStyles, false);
             if (cell.BoxStyles.Background.IsOwnStyle && cell.BoxStyles.Background.ImageUrl != null)
             {
                 cell.BackgroundImageResource = ImageCache.LoadImage(context, cell.BoxStyles.Background.ImageUrl, context.BaseHtmlPath);
@@ -333,7 +333,7 @@ namespace HtmlElements
             StyleResolver.AdjustFontSize(cell);
             StyleResolver.UpdateLineHeight(cell, context);
             TextStyle style = (TextStyle)(object)cell.Styles;
-            UnitResolver.ResolveAllUnits(style, cell.BoxStyles, holdElementWidth: false);
+            UnitResolver.ResolveAllUnits(style, cell.BoxStyles, false);
             if (cell.BoxStyles.Background.IsOwnStyle && cell.BoxStyles.Background.ImageUrl != null)
             {
                 cell.BackgroundImageResource = ImageCache.LoadImage(context, cell.BoxStyles.Background.ImageUrl, context.BaseHtmlPath);

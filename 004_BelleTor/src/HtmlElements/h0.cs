@@ -145,7 +145,7 @@ namespace HtmlElements
                 }
                 else if (image.HeightGiven)
                 {
-                    styles.Height = Length2.FromValue(0.75);
+                    styles.Height = Length2.FromValue(0.75f);
                     styles.HeightMetricType = image.Height.MetricType;
                 }
             }

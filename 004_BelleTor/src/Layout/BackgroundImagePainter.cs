@@ -349,40 +349,40 @@ internal class BackgroundImagePainter
         switch (style.Background.PositionType)
         {
             case EnumQ.LeftTop:
-                style.Background.X = (Length2)0f;
-                style.Background.Y = (Length2)0f;
+                style.Background.OffsetX = (Length2)0f;
+                style.Background.OffsetY = (Length2)0f;
                 break;
             case EnumQ.CenterTop:
-                style.Background.X = (Length2)50f;
-                style.Background.Y = (Length2)0f;
+                style.Background.OffsetX = (Length2)50f;
+                style.Background.OffsetY = (Length2)0f;
                 break;
             case EnumQ.RightTop:
-                style.Background.X = (Length2)100f;
-                style.Background.Y = (Length2)0f;
+                style.Background.OffsetX = (Length2)100f;
+                style.Background.OffsetY = (Length2)0f;
                 break;
             case EnumQ.LeftBottom:
-                style.Background.X = (Length2)0f;
-                style.Background.Y = (Length2)100f;
+                style.Background.OffsetX = (Length2)0f;
+                style.Background.OffsetY = (Length2)100f;
                 break;
             case EnumQ.RightBottom:
-                style.Background.X = (Length2)100f;
-                style.Background.Y = (Length2)100f;
+                style.Background.OffsetX = (Length2)100f;
+                style.Background.OffsetY = (Length2)100f;
                 break;
             case EnumQ.CenterBottom:
-                style.Background.X = (Length2)50f;
-                style.Background.Y = (Length2)100f;
+                style.Background.OffsetX = (Length2)50f;
+                style.Background.OffsetY = (Length2)100f;
                 break;
             case EnumQ.LeftCenter:
-                style.Background.X = (Length2)0f;
-                style.Background.Y = (Length2)50f;
+                style.Background.OffsetX = (Length2)0f;
+                style.Background.OffsetY = (Length2)50f;
                 break;
             case EnumQ.RightCenter:
-                style.Background.X = (Length2)100f;
-                style.Background.Y = (Length2)50f;
+                style.Background.OffsetX = (Length2)100f;
+                style.Background.OffsetY = (Length2)50f;
                 break;
             case EnumQ.CenterCenter:
-                style.Background.X = (Length2)50f;
-                style.Background.Y = (Length2)50f;
+                style.Background.OffsetX = (Length2)50f;
+                style.Background.OffsetY = (Length2)50f;
                 break;
             case EnumQ.Specified: // user specifies a position
                 break;
@@ -491,8 +491,8 @@ internal class BackgroundImagePainter
         Length2 imageWidth = (Length2)(imageData.Width * .75f);
         Length2 imageHeight = (Length2)(imageData.Height * .75f);
 
-        Length2 positionY = style.Background.Y;
-        Length2 positionX = style.Background.X;
+        Length2 positionY = style.Background.OffsetY;
+        Length2 positionX = style.Background.OffsetX;
 
         Length2 clipX = Length2.Zero;
         Length2 clipY = Length2.Zero;
@@ -571,8 +571,8 @@ internal class BackgroundImagePainter
         Length2 clipX = Length2.Zero;
         Length2 clipY = Length2.Zero;
 
-        Length2 positionY = style.Background.Y;
-        Length2 positionX = style.Background.X;
+        Length2 positionY = style.Background.OffsetY;
+        Length2 positionX = style.Background.OffsetX;
 
         // cleared when the offset leaves nothing of the image to draw.
         bool canDraw = true;
@@ -584,8 +584,8 @@ internal class BackgroundImagePainter
             if (style.Background.Position.YUnit == EnumH.Percent)
             {
                 // computes yOffset before subtracting from new height
-                positionY = (Length2)((float)height * (float)style.Background.Y) / 100;
-                clipY = (Length2)((float)sliceHeight * (float)style.Background.Y) / 100;
+                positionY = (Length2)((float)height * (float)style.Background.OffsetY) / 100;
+                clipY = (Length2)((float)sliceHeight * (float)style.Background.OffsetY) / 100;
 
                 if (positionY >= clipY)
                 {
@@ -636,8 +636,8 @@ internal class BackgroundImagePainter
                 if (style.Background.Position.XUnit == EnumH.Percent)
                 {
                     // computes xOffset before subtracting from new width
-                    positionX = (Length2)((float)width * (float)style.Background.X) / 100;
-                    clipX = (Length2)((float)sliceWidth * (float)style.Background.X) / 100;
+                    positionX = (Length2)((float)width * (float)style.Background.OffsetX) / 100;
+                    clipX = (Length2)((float)sliceWidth * (float)style.Background.OffsetX) / 100;
 
                     if (positionX >= clipX)
                     {
@@ -760,8 +760,8 @@ internal class BackgroundImagePainter
         Length2 clipX = Length2.Zero;
         Length2 clipY = Length2.Zero;
 
-        Length2 positionY = style.Background.Y;
-        Length2 positionX = style.Background.X;
+        Length2 positionY = style.Background.OffsetY;
+        Length2 positionX = style.Background.OffsetX;
 
         // cleared when the offset leaves nothing of the image to draw.
         bool canDraw = true;
@@ -772,8 +772,8 @@ internal class BackgroundImagePainter
             if (style.Background.Position.XUnit == EnumH.Percent)
             {
                 // computes xOffset before subtracting from new width
-                positionX = (Length2)((float)width * (float)style.Background.X) / 100;
-                clipX = (Length2)((float)sliceWidth * (float)style.Background.X) / 100;
+                positionX = (Length2)((float)width * (float)style.Background.OffsetX) / 100;
+                clipX = (Length2)((float)sliceWidth * (float)style.Background.OffsetX) / 100;
 
                 if (positionX >= clipX)
                 {
@@ -822,8 +822,8 @@ internal class BackgroundImagePainter
                 if (style.Background.Position.YUnit == EnumH.Percent)
                 {
                     // computes yOffset before subtracting from new height
-                    positionY = (Length2)((float)height * (float)style.Background.Y) / 100;
-                    clipY = (Length2)((float)sliceHeight * (float)style.Background.Y) / 100;
+                    positionY = (Length2)((float)height * (float)style.Background.OffsetY) / 100;
+                    clipY = (Length2)((float)sliceHeight * (float)style.Background.OffsetY) / 100;
 
                     if (positionY >= clipY)
                     {
@@ -917,8 +917,8 @@ internal class BackgroundImagePainter
             Length2 boxOffsetX = Length2.Zero;
             Length2 boxOffsetY = Length2.Zero;
 
-            positionY = style.Background.Y;
-            positionX = style.Background.X;
+            positionY = style.Background.OffsetY;
+            positionX = style.Background.OffsetX;
 
             // cache new width and height values
             sliceWidth = imageWidth;
@@ -1097,8 +1097,8 @@ internal class BackgroundImagePainter
         Length2 sliceWidth = imageWidth;
         Length2 sliceHeight = imageHeight;
 
-        Length2 positionY = style.Background.Y;
-        Length2 positionX = style.Background.X;
+        Length2 positionY = style.Background.OffsetY;
+        Length2 positionX = style.Background.OffsetX;
         // These start out swapped (height for X, width for Y), but ComputePercentOffsets
         // overwrites both when the units are percent.
         Length2 boxOffsetX = height;

@@ -168,7 +168,7 @@ namespace Layout{
 			temp.IsBlockElement=isBlockElement;
 			if(Lines!=null)
 			{
-				temp.Lines = Lines.Copy();
+				temp.Lines = Lines.Clone();
 			}
 			return temp;
 		}

@@ -110,7 +110,7 @@ internal class BlockLayoutElement : BoxLayoutElement
 		// Lines are copied only when laid out; an unarranged clone keeps Lines null.
 		if (Lines != null)
 		{
-			obj.Lines = Lines.Copy();
+			obj.Lines = Lines.Clone();
 		}
 		return obj;
 	}

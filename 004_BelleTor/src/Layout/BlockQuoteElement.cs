@@ -135,7 +135,7 @@ namespace Layout
         {
             BlockQuoteElement bq = new BlockQuoteElement();
             bq.ParentLayoutElement = base.ParentLayoutElement;
-            bq.Styles = (TextStyle)base.Styles.Clone();
+            bq.Styles = (TextStyle)Styles.Clone();
             bq.BoxStyles = (BoxStyle)base.BoxStyles.Clone();
             bq.IsBlockElement = this.isBlockElement;
 

@@ -49,9 +49,9 @@ namespace Layout
 					}
 					// Jump to the last column the cell covers, so the neighbour compared is the
 					// cell just past the span, not a slot inside it.
-					if (cellGrid[i][j].Styles.ColSpan > 1)
+					if (((TextStyle)cellGrid[i][j].Styles).ColSpan > 1)
 					{
-						j += cellGrid[i][j].Styles.ColSpan - 1;
+						j += ((TextStyle)cellGrid[i][j].Styles).ColSpan - 1;
 					}
 					// After the jump the span may reach the last column. There is no right
 					// neighbour then, and that edge belongs to ResolveRightOuterBorder.
@@ -84,7 +84,7 @@ namespace Layout
 					}
 					// Pairs that involve a row span are handled after this pass, because the
 					// neighbour at this row is not the whole edge.
-					if (ehBaseTableElement.Styles.RowSpan != 1 || ehBaseTableElement2.Styles.RowSpan != 1)
+					if (((TextStyle)ehBaseTableElement.Styles).RowSpan != 1 || ((TextStyle)ehBaseTableElement2.Styles).RowSpan != 1)
 					{
 						continue;
 					}
@@ -163,9 +163,9 @@ namespace Layout
 					}
 					// Skip to the last row the cell covers, so it is compared with the first cell
 					// below the span.
-					if (cellGrid[j][i].Styles.RowSpan > 1)
+					if (((TextStyle)cellGrid[j][i].Styles).RowSpan > 1)
 					{
-						j += cellGrid[j][i].Styles.RowSpan - 1;
+						j += ((TextStyle)cellGrid[j][i].Styles).RowSpan - 1;
 					}
 					if (j >= cellGrid.Length - 1)
 					{
@@ -190,7 +190,7 @@ namespace Layout
 						ehBaseTableElement.BoxStyles.Border.OriginalBottomColor = ehBaseTableElement.BoxStyles.Border.BottomColor;
 						continue;
 					}
-					if (ehBaseTableElement.Styles.ColSpan != 1 || ehBaseTableElement2.Styles.ColSpan != 1)
+					if (((TextStyle)ehBaseTableElement.Styles).ColSpan != 1 || ((TextStyle)ehBaseTableElement2.Styles).ColSpan != 1)
 					{
 						continue;
 					}
@@ -701,27 +701,27 @@ namespace Layout
 					// RowIndex + RowSpan - 1 is the last row of a span. Example: RowIndex 2 and
 					// RowSpan 3 end at row 4. On that row the right cell's left edge is marked
 					// final.
-					if ((hTMLTableCellBaseMergedElement.Styles.RowSpan > 1 && hTMLTableCellBaseMergedElement2.Styles.RowSpan == 1) || (hTMLTableCellBaseMergedElement.Styles.RowSpan > 1 && hTMLTableCellBaseMergedElement2.Styles.RowSpan > 1 && i == hTMLTableCellBaseMergedElement2.Styles.RowSpan + hTMLTableCellBaseMergedElement2.RowIndex - 1))
+					if ((((TextStyle)hTMLTableCellBaseMergedElement.Styles).RowSpan > 1 && ((TextStyle)hTMLTableCellBaseMergedElement2.Styles).RowSpan == 1) || (((TextStyle)hTMLTableCellBaseMergedElement.Styles).RowSpan > 1 && ((TextStyle)hTMLTableCellBaseMergedElement2.Styles).RowSpan > 1 && i == ((TextStyle)hTMLTableCellBaseMergedElement2.Styles).RowSpan + hTMLTableCellBaseMergedElement2.RowIndex - 1))
 					{
-						if (hTMLTableCellBaseMergedElement2.Styles.RowSpan > 1 && i == hTMLTableCellBaseMergedElement2.Styles.RowSpan + hTMLTableCellBaseMergedElement2.RowIndex - 1)
+						if (((TextStyle)hTMLTableCellBaseMergedElement2.Styles).RowSpan > 1 && i == ((TextStyle)hTMLTableCellBaseMergedElement2.Styles).RowSpan + hTMLTableCellBaseMergedElement2.RowIndex - 1)
 						{
 							hTMLTableCellBaseMergedElement2.BoxStyles.Border.IsOriginalLeftBorderReplaced = true;
 						}
 						oHtmlTableLengthProperty = ResolveSharedLeftBorder(hTMLTableCellBaseMergedElement, hTMLTableCellBaseMergedElement2);
 					}
-					else if ((hTMLTableCellBaseMergedElement.Styles.RowSpan == 1 && hTMLTableCellBaseMergedElement2.Styles.RowSpan > 1) || (hTMLTableCellBaseMergedElement.Styles.RowSpan > 1 && hTMLTableCellBaseMergedElement2.Styles.RowSpan > 1 && i == hTMLTableCellBaseMergedElement.Styles.RowSpan + hTMLTableCellBaseMergedElement.RowIndex - 1))
+					else if ((((TextStyle)hTMLTableCellBaseMergedElement.Styles).RowSpan == 1 && ((TextStyle)hTMLTableCellBaseMergedElement2.Styles).RowSpan > 1) || (((TextStyle)hTMLTableCellBaseMergedElement.Styles).RowSpan > 1 && ((TextStyle)hTMLTableCellBaseMergedElement2.Styles).RowSpan > 1 && i == ((TextStyle)hTMLTableCellBaseMergedElement.Styles).RowSpan + hTMLTableCellBaseMergedElement.RowIndex - 1))
 					{
-						if (hTMLTableCellBaseMergedElement.Styles.RowSpan > 1 && i == hTMLTableCellBaseMergedElement.Styles.RowSpan + hTMLTableCellBaseMergedElement.RowIndex - 1)
+						if (((TextStyle)hTMLTableCellBaseMergedElement.Styles).RowSpan > 1 && i == ((TextStyle)hTMLTableCellBaseMergedElement.Styles).RowSpan + hTMLTableCellBaseMergedElement.RowIndex - 1)
 						{
 							hTMLTableCellBaseMergedElement.BoxStyles.Border.IsOriginalRightBorderReplaced = true;
 						}
 						oHtmlTableLengthProperty = ResolveSharedRightBorder(hTMLTableCellBaseMergedElement, hTMLTableCellBaseMergedElement2);
 					}
-					else if (hTMLTableCellBaseMergedElement.Styles.RowSpan > 1 && hTMLTableCellBaseMergedElement2.Styles.RowSpan > 1)
+					else if (((TextStyle)hTMLTableCellBaseMergedElement.Styles).RowSpan > 1 && ((TextStyle)hTMLTableCellBaseMergedElement2.Styles).RowSpan > 1)
 					{
 						// Both cells span rows and neither ends on this row. The cell whose span
 						// ends first has its side resolved and marked.
-						if (hTMLTableCellBaseMergedElement.RowIndex + hTMLTableCellBaseMergedElement.Styles.RowSpan < hTMLTableCellBaseMergedElement2.RowIndex + hTMLTableCellBaseMergedElement2.Styles.RowSpan)
+						if (hTMLTableCellBaseMergedElement.RowIndex + ((TextStyle)hTMLTableCellBaseMergedElement.Styles).RowSpan < hTMLTableCellBaseMergedElement2.RowIndex + ((TextStyle)hTMLTableCellBaseMergedElement2.Styles).RowSpan)
 						{
 							oHtmlTableLengthProperty = ResolveSharedRightBorder(hTMLTableCellBaseMergedElement, hTMLTableCellBaseMergedElement2, isOriginalBorder: true);
 						}
@@ -869,27 +869,27 @@ namespace Layout
 					}
 					// ColumnIndex + ColSpan - 1 is the last column of a span. The extra comparison
 					// also catches a lower span that ends before the upper one.
-					if ((hTMLTableCellBaseMergedElement.Styles.ColSpan > 1 && hTMLTableCellBaseMergedElement2.Styles.ColSpan == 1) || (hTMLTableCellBaseMergedElement.Styles.ColSpan > 1 && hTMLTableCellBaseMergedElement2.Styles.ColSpan > 1 && (i == hTMLTableCellBaseMergedElement2.Styles.ColSpan + hTMLTableCellBaseMergedElement2.ColumnIndex - 1 || hTMLTableCellBaseMergedElement.ColumnIndex + hTMLTableCellBaseMergedElement.Styles.ColSpan > hTMLTableCellBaseMergedElement2.ColumnIndex + hTMLTableCellBaseMergedElement2.Styles.ColSpan)))
+					if ((((TextStyle)hTMLTableCellBaseMergedElement.Styles).ColSpan > 1 && ((TextStyle)hTMLTableCellBaseMergedElement2.Styles).ColSpan == 1) || (((TextStyle)hTMLTableCellBaseMergedElement.Styles).ColSpan > 1 && ((TextStyle)hTMLTableCellBaseMergedElement2.Styles).ColSpan > 1 && (i == ((TextStyle)hTMLTableCellBaseMergedElement2.Styles).ColSpan + hTMLTableCellBaseMergedElement2.ColumnIndex - 1 || hTMLTableCellBaseMergedElement.ColumnIndex + ((TextStyle)hTMLTableCellBaseMergedElement.Styles).ColSpan > hTMLTableCellBaseMergedElement2.ColumnIndex + ((TextStyle)hTMLTableCellBaseMergedElement2.Styles).ColSpan)))
 					{
-						if (hTMLTableCellBaseMergedElement2.Styles.ColSpan > 1 && (i == hTMLTableCellBaseMergedElement2.Styles.ColSpan + hTMLTableCellBaseMergedElement2.ColumnIndex - 1 || hTMLTableCellBaseMergedElement.ColumnIndex + hTMLTableCellBaseMergedElement.Styles.ColSpan > hTMLTableCellBaseMergedElement2.ColumnIndex + hTMLTableCellBaseMergedElement2.Styles.ColSpan))
+						if (((TextStyle)hTMLTableCellBaseMergedElement2.Styles).ColSpan > 1 && (i == ((TextStyle)hTMLTableCellBaseMergedElement2.Styles).ColSpan + hTMLTableCellBaseMergedElement2.ColumnIndex - 1 || hTMLTableCellBaseMergedElement.ColumnIndex + ((TextStyle)hTMLTableCellBaseMergedElement.Styles).ColSpan > hTMLTableCellBaseMergedElement2.ColumnIndex + ((TextStyle)hTMLTableCellBaseMergedElement2.Styles).ColSpan))
 						{
 							hTMLTableCellBaseMergedElement2.BoxStyles.Border.IsOriginalTopBorderReplaced = true;
 						}
 						oHtmlTableLengthProperty = ResolveSharedTopBorder(hTMLTableCellBaseMergedElement, hTMLTableCellBaseMergedElement2, isOriginalBorder: true);
 						isSpanResolved = true;
 					}
-					else if ((hTMLTableCellBaseMergedElement.Styles.ColSpan == 1 && hTMLTableCellBaseMergedElement2.Styles.ColSpan > 1) || (hTMLTableCellBaseMergedElement.Styles.ColSpan > 1 && hTMLTableCellBaseMergedElement2.Styles.ColSpan > 1 && (i == hTMLTableCellBaseMergedElement.Styles.ColSpan + hTMLTableCellBaseMergedElement.ColumnIndex - 1 || hTMLTableCellBaseMergedElement.ColumnIndex + hTMLTableCellBaseMergedElement.Styles.ColSpan < hTMLTableCellBaseMergedElement2.ColumnIndex + hTMLTableCellBaseMergedElement2.Styles.ColSpan)))
+					else if ((((TextStyle)hTMLTableCellBaseMergedElement.Styles).ColSpan == 1 && ((TextStyle)hTMLTableCellBaseMergedElement2.Styles).ColSpan > 1) || (((TextStyle)hTMLTableCellBaseMergedElement.Styles).ColSpan > 1 && ((TextStyle)hTMLTableCellBaseMergedElement2.Styles).ColSpan > 1 && (i == ((TextStyle)hTMLTableCellBaseMergedElement.Styles).ColSpan + hTMLTableCellBaseMergedElement.ColumnIndex - 1 || hTMLTableCellBaseMergedElement.ColumnIndex + ((TextStyle)hTMLTableCellBaseMergedElement.Styles).ColSpan < hTMLTableCellBaseMergedElement2.ColumnIndex + ((TextStyle)hTMLTableCellBaseMergedElement2.Styles).ColSpan)))
 					{
-						if (hTMLTableCellBaseMergedElement.Styles.ColSpan > 1 && (i == hTMLTableCellBaseMergedElement.Styles.ColSpan + hTMLTableCellBaseMergedElement.ColumnIndex - 1 || hTMLTableCellBaseMergedElement.ColumnIndex + hTMLTableCellBaseMergedElement.Styles.ColSpan < hTMLTableCellBaseMergedElement2.ColumnIndex + hTMLTableCellBaseMergedElement2.Styles.ColSpan))
+						if (((TextStyle)hTMLTableCellBaseMergedElement.Styles).ColSpan > 1 && (i == ((TextStyle)hTMLTableCellBaseMergedElement.Styles).ColSpan + hTMLTableCellBaseMergedElement.ColumnIndex - 1 || hTMLTableCellBaseMergedElement.ColumnIndex + ((TextStyle)hTMLTableCellBaseMergedElement.Styles).ColSpan < hTMLTableCellBaseMergedElement2.ColumnIndex + ((TextStyle)hTMLTableCellBaseMergedElement2.Styles).ColSpan))
 						{
 							hTMLTableCellBaseMergedElement.BoxStyles.Border.IsOriginalBottomBorderReplaced = true;
 						}
 						oHtmlTableLengthProperty = ResolveSharedBottomBorder(hTMLTableCellBaseMergedElement, hTMLTableCellBaseMergedElement2, isOriginalBorder: true);
 						isSpanResolved = true;
 					}
-					else if (hTMLTableCellBaseMergedElement.Styles.ColSpan > 1 && hTMLTableCellBaseMergedElement2.Styles.ColSpan > 1)
+					else if (((TextStyle)hTMLTableCellBaseMergedElement.Styles).ColSpan > 1 && ((TextStyle)hTMLTableCellBaseMergedElement2.Styles).ColSpan > 1)
 					{
-						if (hTMLTableCellBaseMergedElement.ColumnIndex + hTMLTableCellBaseMergedElement.Styles.ColSpan < hTMLTableCellBaseMergedElement2.ColumnIndex + hTMLTableCellBaseMergedElement2.Styles.ColSpan)
+						if (hTMLTableCellBaseMergedElement.ColumnIndex + ((TextStyle)hTMLTableCellBaseMergedElement.Styles).ColSpan < hTMLTableCellBaseMergedElement2.ColumnIndex + ((TextStyle)hTMLTableCellBaseMergedElement2.Styles).ColSpan)
 						{
 							oHtmlTableLengthProperty = ResolveSharedBottomBorder(hTMLTableCellBaseMergedElement, hTMLTableCellBaseMergedElement2, isOriginalBorder: true);
 						}
@@ -1062,7 +1062,7 @@ namespace Layout
 					{
 						ApplyColumnGroupLeftBorder(hTMLTableCellBaseMergedElement, hTMLTableColGroupElement, isOriginalBorderWidth);
 					}
-					if (hTMLTableCellBaseMergedElement.ColumnIndex + hTMLTableCellBaseMergedElement.Styles.ColSpan - 1 == columnIndex)
+					if (hTMLTableCellBaseMergedElement.ColumnIndex + ((TextStyle)hTMLTableCellBaseMergedElement.Styles).ColSpan - 1 == columnIndex)
 					{
 						ApplyColumnGroupRightBorder(hTMLTableCellBaseMergedElement, hTMLTableColGroupElement, isOriginalBorderWidth);
 					}
@@ -1301,7 +1301,7 @@ namespace Layout
 					if (cellGrid[i][column] != null && !cellGrid[i][column].EmptyElement)
 					{
 						Length2 oHtmlTableLengthProperty = (Length2)rowGroupElement.ColumnWidths[column];
-						int colSpan = cellGrid[i][column].Styles.ColSpan;
+						int colSpan = ((TextStyle)cellGrid[i][column].Styles).ColSpan;
 						if (colSpan > 1)
 						{
 							for (int j = column + 1; j < column + colSpan; j++)

@@ -438,7 +438,7 @@ namespace Layout
             obj.IsBlockElement = this.IsBlockElement;
 
             if (Lines != null)
-                obj.Lines = this.Lines.CloneStyleObject();
+                obj.Lines = this.Lines.Clone();
             return obj;
         }
         #endregion

@@ -1206,11 +1206,11 @@ namespace Layout
 			Length2 result = Length2.Zero;
 			if(row.OwnBoundingStructure.BoundingElementList.Count > 0)
 			{
-				result = row.OwnBoundingStructure.atcc(height);
+				result = row.OwnBoundingStructure.GetPendingHeight(height);
 			}
 			else if(row.ParentBoundingElement.BoundingElementList.Count > 0)
 			{
-				result = row.ParentBoundingElement.atcc(height);
+				result = row.ParentBoundingElement.GetPendingHeight(height);
 			}
 			return result;
 		}

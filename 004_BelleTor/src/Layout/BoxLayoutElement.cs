@@ -45,9 +45,13 @@ namespace Layout
         private Length2 availableLineHeight = Length2.Zero;
 
         /// <summary>
-        /// A new, empty box of the same kind, used as the continuation of a split.
+        /// A new, empty box of the same kind, used as the continuation of a split. Null here: a box
+        /// that is never continued on another page (it fits or moves whole) has none.
         /// </summary>
-        internal abstract BoxLayoutElement GetSplittedElement { get; }
+        internal virtual BoxLayoutElement GetSplittedElement
+        {
+            get { return null; }
+        }
 
         internal LineList Lines
         {
@@ -422,7 +426,7 @@ namespace Layout
         /// Lays out an inline box: resolves the box, lays its lines out in the given space and
         /// returns the continuation holding the lines that did not fit (null when all fitted).
         /// </summary>
-        internal LayoutElement LayoutWithSizing(Length2 availableWidth, Length2 availableHeight)
+        internal BoxLayoutElement LayoutWithSizing(Length2 availableWidth, Length2 availableHeight)
         {
             BoxModel.LayoutBoxWithAreas(availableWidth, availableHeight);
             if (lines == null)
@@ -442,7 +446,7 @@ namespace Layout
         /// lines are laid out inside the margins, borders and padding, and its height follows the
         /// content or the CSS height. Returns the continuation for the next page, or null.
         /// </summary>
-        internal LayoutElement LayoutBlockBox(Length2 availableWidth, Length2 availableHeight)
+        internal BoxLayoutElement LayoutBlockBox(Length2 availableWidth, Length2 availableHeight)
         {
             SetWidthConstraints(availableWidth, availableHeight);
             BoxModel.LayoutBoxWithAreas(availableWidth, availableHeight);
@@ -481,6 +485,12 @@ namespace Layout
                 return null;
             }
             BoxLayoutElement continuation = GetSplittedElement;
+            if (continuation == null)
+            {
+                // A box without continuations moves to the next page whole.
+                IsHeightFit = false;
+                return this;
+            }
             BoxModel.CloneStylesTo(continuation, true);
             continuation.IsBlockElement = isBlock;
             continuation.MaximumWidth = MaximumWidth;
@@ -498,7 +508,7 @@ namespace Layout
         /// Splits off the first word: used by inline boxes that have no width to lay out in. The
         /// box moves whole to the next line when nothing has been placed before it.
         /// </summary>
-        internal LayoutElement SplitFirstWord()
+        internal BoxLayoutElement SplitFirstWord()
         {
             return LayoutWithSizing(MaximumWidth, MaximumHeight);
         }

@@ -146,7 +146,7 @@ namespace Layout
                 x = Length2.aisi(x, this.BoxStyles.Padding.Left);
                 // The left border width is added only when a left border style is present, but the
                 // left padding is always added.
-                if (this.BoxStyles.Border.LeftStyle != BorderStyle.None)
+                if (this.BoxStyles.Border.LeftStyle != EnumD.None)
                 {
                     x = Length2.aisi(x, this.BoxStyles.Border.LeftWidth);
                 }

@@ -404,7 +404,7 @@ namespace Layout
 				y = Length2.aisi(y, captionHeights[0]);
 				height = Length2.aisj(Length2.aisj(Height, BoxStyles.Margin.Top), BoxStyles.Margin.Bottom);
 				height = Length2.aisj(height, captionHeights[0]);
-				BoxStyles.Border.atkd(writer, x, y, tableWidth, height);
+				BoxStyles.Border.DrawBorders(writer, x, y, tableWidth, height);
 			}
 		}
 
@@ -482,13 +482,13 @@ namespace Layout
 			}
 			top = Length2.aisi(top, captionHeights[0]);
 			height = Length2.aisj(Length2.aisj(height, captionHeights[0]), captionHeights[1]);
-			BoxStyles.Background.aszv(writer, left, top, width, height);
+			BoxStyles.Background.DrawBackground(writer, left, top, width, height);
 			if (BackgroundImageResource != null)
 			{
 				// This threshold compares tableWidth against the same marker value that is used
 				// for hidden columns. When the check passes, the image is sized from the CSS width
 				// if one is given, and from Width otherwise.
-				if (Length2.aisg(tableWidth, Length2.aiss(1.5)))
+				if (Length2.aisg(tableWidth, Length2.aiss(1.5f)))
 				{
 					if (BoxStyles.Width.HasValue)
 					{
@@ -500,7 +500,7 @@ namespace Layout
 					}
 				}
 				BackgroundImageResource.IsBlockElementResource = IsBlockElement;
-				BackgroundImageResource.auny(BoxStyles, (ContentCanvas)writer, left, top, width, height);
+				BackgroundImageResource.PaintBackground(BoxStyles, (ContentCanvas)writer, left, top, width, height);
 			}
 		}
 
@@ -545,10 +545,10 @@ namespace Layout
 			}
 			top = Length2.aisi(top, captionHeights[0]);
 			height = Length2.aisj(Length2.aisj(height, captionHeights[0]), captionHeights[1]);
-			BoxStyles.Background.aszv(writer, left, top, width, height);
+			BoxStyles.Background.DrawBackground(writer, left, top, width, height);
 			if (BackgroundImageResource != null)
 			{
-				if (Length2.aisg(tableWidth, Length2.aiss(1.5)))
+				if (Length2.aisg(tableWidth, Length2.aiss(1.5f)))
 				{
 					if (BoxStyles.Width.HasValue)
 					{
@@ -560,7 +560,7 @@ namespace Layout
 					}
 				}
 				BackgroundImageResource.IsBlockElementResource = IsBlockElement;
-				BackgroundImageResource.aunz(BoxStyles, writer, left, top, width, height);
+				BackgroundImageResource.PaintWithGraphicsState(BoxStyles, writer, left, top, width, height);
 			}
 		}
 
@@ -573,7 +573,7 @@ namespace Layout
 				// Hidden columns keep their slot in ColumnWidths, so the remaining indexes do not
 				// shift. The marker value written here is what later loops see, and
 				// ResolveTableWidth separately skips these indexes through hiddenColumns.
-				ColumnWidths[hiddenColumns[i]] = Length2.aiss(-1.5);
+				ColumnWidths[hiddenColumns[i]] = Length2.aiss(-1.5f);
 			}
 		}
 

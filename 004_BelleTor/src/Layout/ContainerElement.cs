@@ -112,7 +112,7 @@ namespace Layout
         {
             ContainerElement marquee = new ContainerElement();
             marquee.ParentLayoutElement = base.ParentLayoutElement;
-            marquee.Styles = (TextStyle)base.Styles.Clone();
+            marquee.Styles = (TextStyle)Styles.Clone();
             marquee.BoxStyles = (BoxStyle)base.BoxStyles.Clone();
             marquee.IsBlockElement = IsBlockElement;
             if (Lines != null)

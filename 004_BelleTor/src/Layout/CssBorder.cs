@@ -3405,13 +3405,13 @@ namespace Layout
 		/// Sides default to width Length2.aiss(2.25) in black. ApplyStyleEntries replaces these
 		/// only for sides that have entries, except colours, which always fall back to textColor.
 		/// </summary>
-		private Length2 topWidth = Length2.aiss(2.25);
+		private Length2 topWidth = Length2.aiss(2.25f);
 
-		private Length2 bottomWidth = Length2.aiss(2.25);
+		private Length2 bottomWidth = Length2.aiss(2.25f);
 
-		private Length2 leftWidth = Length2.aiss(2.25);
+		private Length2 leftWidth = Length2.aiss(2.25f);
 
-		private Length2 rightWidth = Length2.aiss(2.25);
+		private Length2 rightWidth = Length2.aiss(2.25f);
 
 		private EnumD topStyle;
 

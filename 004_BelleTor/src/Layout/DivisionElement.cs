@@ -130,7 +130,7 @@ namespace Layout
                 // ExtractedLines is shared by reference with the clone. Only Lines is
                 // style-cloned.
                 obj.ExtractedLines = this.ExtractedLines;
-                obj.Lines = this.Lines.CloneStyleObject();
+                obj.Lines = this.Lines.Clone();
             }
             return obj;
         }

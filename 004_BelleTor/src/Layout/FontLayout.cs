@@ -101,7 +101,7 @@ namespace Layout
 			clone.IsBlockElement = this.isBlockElement;
 			if(this.Lines != null)
 			{
-				clone.Lines = this.Lines.Copy();
+				clone.Lines = this.Lines.Clone();
 			}
 			return clone;
 		}

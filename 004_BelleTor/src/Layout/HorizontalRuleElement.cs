@@ -96,24 +96,24 @@ namespace Layout
             Units.Length2 tempwidth = width;
             Units.Length2 tempheight = height;
 
-            if (BoxStyles.Border.LeftStyle != BorderLineStyle.None)
+            if (BoxStyles.Border.LeftStyle != EnumD.None)
             {
               tempx=Units.Length2.Add(tempx,BoxStyles.Border.LeftWidth);
               tempwidth=Units.Length2.Subtract(tempwidth,BoxStyles.Border.LeftWidth);
             }
 
-            if (BoxStyles.Border.TopStyle != BorderLineStyle.None) 
+            if (BoxStyles.Border.TopStyle != EnumD.None) 
           {
             tempy = Units.Length2.Add(tempy,BoxStyles.Border.TopWidth); 
             tempheight=Units.Length2.Subtract(tempheight,BoxStyles.Border.TopWidth);
           }
 
-            if (BoxStyles.Border.RightStyle != BorderLineStyle.None)
+            if (BoxStyles.Border.RightStyle != EnumD.None)
             {
                 tempwidth = Units.Length2.Subtract(tempwidth,BoxStyles.Border.RightWidth);
             }
 
-            if (BoxStyles.Border.BottomStyle != BorderLineStyle.None)
+            if (BoxStyles.Border.BottomStyle != EnumD.None)
             {
                 tempheight = Units.Length2.Subtract(tempheight,BoxStyles.Border.BottomWidth);
             }
@@ -268,7 +268,7 @@ namespace Layout
 			temp.IsBlockElement=isBlockElement;
 			if(Lines!=null)
 			{
-				temp.Lines = Lines.Copy();
+				temp.Lines = Lines.Clone();
 			}
 			return temp;
 		}

@@ -132,7 +132,7 @@ namespace Layout
 
 		private void PaintBackground(Core.BelleTor.IO.ContentWriter writer, Units.Length2 x, Units.Length2 y, Units.Length2 width, Units.Length2 height)
 		{
-			BoxStyles.Background.Draw(writer, x, y, width, height);
+			BoxStyles.Background.DrawBackground(writer, x, y, width, height);
 			if (backgroundImage == null)
 			{
 				return;
@@ -155,7 +155,7 @@ namespace Layout
 
 		private void PaintBackgroundWithState(Core.BelleTor.IO.ContentWriter writer, Units.Length2 x, Units.Length2 y, Units.Length2 width, Units.Length2 height)
 		{
-			BoxStyles.Background.Draw(writer, x, y, width, height);
+			BoxStyles.Background.DrawBackground(writer, x, y, width, height);
 			if (backgroundImage == null)
 			{
 				return;
@@ -475,7 +475,7 @@ namespace Layout
 			}
 			BoxStyles.Border.IsBottomBorder = isUpperPart;
 			BoxStyles.Border.IsTopBorder = isLowerPart;
-			BoxStyles.Border.Draw(writer, x, borderY, Units.Length2.Subtract(Width, horizontalMargin), Units.Length2.Subtract(Height, verticalMargin));
+			BoxStyles.Border.DrawBorders(writer, x, borderY, Units.Length2.Subtract(Width, horizontalMargin), Units.Length2.Subtract(Height, verticalMargin));
 			PaintBackground(writer, Units.Length2.Add(Units.Length2.Add(backgroundX, BoxStyles.Margin.Left), BoxStyles.Border.LeftWidth), Units.Length2.Add(Units.Length2.Add(borderY, BoxStyles.Margin.Top), BoxStyles.Border.TopWidth), Units.Length2.Subtract(Width, horizontalMargin), Units.Length2.Subtract(Height, verticalMargin));
 			switch (BoxStyles.Position)
 			{
@@ -651,7 +651,7 @@ namespace Layout
 				}
 				BoxStyles.Border.IsBottomBorder = isUpperPart;
 				BoxStyles.Border.IsTopBorder = isLowerPart;
-				BoxStyles.Border.Draw(writer, x, borderY, Units.Length2.Subtract(Width, horizontalMargin), Units.Length2.Subtract(Height, verticalMargin));
+				BoxStyles.Border.DrawBorders(writer, x, borderY, Units.Length2.Subtract(Width, horizontalMargin), Units.Length2.Subtract(Height, verticalMargin));
 				PaintBackgroundWithState(writer, Units.Length2.Add(Units.Length2.Add(backgroundX, BoxStyles.Margin.Left), BoxStyles.Border.LeftWidth), Units.Length2.Add(Units.Length2.Add(borderY, BoxStyles.Margin.Top), BoxStyles.Border.TopWidth), Units.Length2.Subtract(Width, horizontalMargin), Units.Length2.Subtract(Height, verticalMargin));
 				switch (BoxStyles.Position)
 				{

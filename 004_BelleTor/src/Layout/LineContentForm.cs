@@ -173,7 +173,7 @@ namespace Layout
 			Units.Length2 tempWidth = Units.Length2.Subtract(element.Width,horizontalMargin);
 			Units.Length2 tempHeight = Units.Length2.Subtract(element.Height,verticalMargin);
 			element.DrawBackground(this, Units.Length2.Zero, Units.Length2.Zero, tempWidth, tempHeight);
-			if(box.Border.LeftStyle != BorderLineStyle.None)
+			if(box.Border.LeftStyle != EnumD.None)
 			{
 				currentX = Units.Length2.Add(currentX, box.Border.LeftWidth);
 			}
@@ -187,7 +187,7 @@ namespace Layout
 			// was given.
 			currentY = Units.Length2.Add(currentY,box.Padding.Top);
 			
-			if(box.BorderGiven && box.Border.TopStyle != BorderLineStyle.None){
+			if(box.BorderGiven && box.Border.TopStyle != EnumD.None){
 				currentY = Units.Length2.Add(currentY, box.Border.TopWidth);
 			}
 		}

@@ -779,7 +779,7 @@ internal class LineList
 
         // Each pass finds the next float bottom below baseYPos and reprocesses floats there. The
         // loop ends when width is enough or no height is left.
-        while (Length2.aisq(availableWidth, Length2.aiss(0.75)) && Length2.aisp(availableHeight, Length2.Zero))
+        while (Length2.aisq(availableWidth, Length2.aiss(0.75f)) && Length2.aisp(availableHeight, Length2.Zero))
         {
             yPos = boundingElement.GetFloatClearanceBottom(baseYPos, representElement.MaximumWidth, ref isCheckLineFitApplied);
             boundingElement.ProcessFloatsAt(yPos, ref availableWidth, representElement.MaximumWidth, representElement);
@@ -828,7 +828,7 @@ internal class LineList
 
         // No usable width anywhere. The list is emptied and the box's borders, padding and margins
         // are zeroed before returning false.
-        if (Length2.aisq(availableWidth, Length2.aiss(0.75)))
+        if (Length2.aisq(availableWidth, Length2.aiss(0.75f)))
         {
             this.ResetBoxStyles(representElement);
             return false;
@@ -1896,6 +1896,20 @@ internal class LineList
         newElement.Previous = this.current;
         this.current = newElement;
         this.lineCount++;
+    }
+
+    /// <summary>
+    /// Clears the layout results of every line (their elements stay), so the list can be laid
+    /// out again.
+    /// </summary>
+    internal void Reset()
+    {
+        for (LineNode node = this.Head; node != null && node.Line != null; node = node.Next)
+        {
+            node.Line.ResetLineState();
+        }
+        this.height = Length2.Zero;
+        this.splittedLineList = null;
     }
 
     /// <summary>

@@ -63,7 +63,7 @@ copy.IsBlockElement=isBlockElement;
 copy.ListStyleType=listStyleType;
 copy.ListType=listType;
 copy.IsIgnoreTopMargin=isIgnoreTopMargin;
-if( Lines!=null){copy.Lines=Lines.Copy();
+if( Lines!=null){copy.Lines=Lines.Clone();
 }
 return copy;
 }}

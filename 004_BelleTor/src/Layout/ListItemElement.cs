@@ -49,7 +49,7 @@ copy.StyleCount=styleCount;
 // original's state.
 if(styleElement!=null){copy.StyleElement= (ListMarkerElement)styleElement.Clone();
 }
-if(Lines!=null){copy.Lines=Lines.Copy();
+if(Lines!=null){copy.Lines=Lines.Clone();
 }
 return copy;
 }}

@@ -110,7 +110,7 @@ namespace Layout
             obj.BoxStyles = (BoxStyle)this.BoxStyles.Clone();
             obj.IsBlockElement = this.IsBlockElement;
             if (Lines != null)
-                obj.Lines = this.Lines.CloneStyleObject();
+                obj.Lines = this.Lines.Clone();
             return obj;
         }
         #endregion

@@ -436,7 +436,7 @@ namespace Layout
             }
             if (BackgroundImageResource != null)
             {
-                BackgroundImageResource.Draw(BoxStyles, (Core.BelleTor.IO.ContentCanvas)writer, x, y, width, height);
+                BackgroundImageResource.PaintBackground(BoxStyles, (Core.BelleTor.IO.ContentCanvas)writer, x, y, width, height);
             }
         }
 
@@ -482,7 +482,7 @@ namespace Layout
             }
             if (BackgroundImageResource != null)
             {
-                BackgroundImageResource.DrawTagged(BoxStyles, writer, x, y, width, height);
+                BackgroundImageResource.PaintWithGraphicsState(BoxStyles, writer, x, y, width, height);
             }
         }
 

@@ -170,7 +170,7 @@ internal class TableCellElement : BoxLayoutElement
 		FillBackground(writer, x, y, width, height);
 		if (BackgroundImageResource != null)
 		{
-			BackgroundImageResource.auny(BoxStyles, (ContentCanvas)writer, x, y, width, height);
+			BackgroundImageResource.PaintBackground(BoxStyles, (ContentCanvas)writer, x, y, width, height);
 		}
 	}
 
@@ -225,7 +225,7 @@ internal class TableCellElement : BoxLayoutElement
 		FillBackground(writer, x, y, width, height);
 		if (BackgroundImageResource != null)
 		{
-			BackgroundImageResource.aunz(BoxStyles, writer, x, y, width, height);
+			BackgroundImageResource.PaintWithGraphicsState(BoxStyles, writer, x, y, width, height);
 		}
 	}
 
@@ -653,7 +653,7 @@ internal class TableCellElement : BoxLayoutElement
 		// wide.
 		if (Length2.aisg(widestRun, Length2.Zero))
 		{
-			widestRun = Length2.aiss(0.001);
+			widestRun = Length2.aiss(0.001f);
 		}
 		if (Length2.aisp(currentRun, widestRun))
 		{
@@ -727,7 +727,7 @@ internal class TableCellElement : BoxLayoutElement
 				{
 					leftBorder = BoxStyles.Border.LeftWidth;
 				}
-				BoxStyles.Border.atkd(writer, x, boxY, boxWidth, boxHeight);
+				BoxStyles.Border.DrawBorders(writer, x, boxY, boxWidth, boxHeight);
 			}
 			else
 			{
@@ -778,7 +778,7 @@ internal class TableCellElement : BoxLayoutElement
 			DrawBackground(writer, x, boxY, boxWidth, boxHeight);
 			if (tableStyles.BorderCollapse != EnumC.Collapse)
 			{
-				BoxStyles.Border.atkd(writer, x, boxY, boxWidth, boxHeight);
+				BoxStyles.Border.DrawBorders(writer, x, boxY, boxWidth, boxHeight);
 			}
 		}
 		X = x;
@@ -837,7 +837,7 @@ internal class TableCellElement : BoxLayoutElement
 				{
 					leftBorder = BoxStyles.Border.LeftWidth;
 				}
-				BoxStyles.Border.atkd(writer, x, boxY, boxWidth, boxHeight);
+				BoxStyles.Border.DrawBorders(writer, x, boxY, boxWidth, boxHeight);
 			}
 			else
 			{
@@ -886,7 +886,7 @@ internal class TableCellElement : BoxLayoutElement
 			RenderBackground(writer, x, boxY, boxWidth, boxHeight);
 			if (tableStyles.BorderCollapse != EnumC.Collapse)
 			{
-				BoxStyles.Border.atkd(writer, x, boxY, boxWidth, boxHeight);
+				BoxStyles.Border.DrawBorders(writer, x, boxY, boxWidth, boxHeight);
 			}
 			// A cell with no lines would otherwise leave no mark in the structure tree, so the
 			// empty TD or TH is written explicitly with the next draw order.

@@ -120,7 +120,7 @@ namespace Layout
 			// is painted, and the image never covers a drawn border.
 			if ( this.tableStyles.BorderCollapse == EnumC.Collapse )
 			{
-				if ( this.BoxStyles.Border.LeftStyle != BorderStyle.None )
+				if ( this.BoxStyles.Border.LeftStyle != EnumD.None )
 				{
 					width = Length2.aisj( width, this.BoxStyles.Border.LeftWidth );
 					// A left border moves the start of the painted area right by its width as well
@@ -130,19 +130,19 @@ namespace Layout
 
 				}
 
-				if ( this.BoxStyles.Border.RightStyle != BorderStyle.None )
+				if ( this.BoxStyles.Border.RightStyle != EnumD.None )
 				{
 					width = Length2.aisj( width, this.BoxStyles.Border.RightWidth );
 				}
 
-				if ( this.BoxStyles.Border.TopStyle != BorderStyle.None )
+				if ( this.BoxStyles.Border.TopStyle != EnumD.None )
 				{
 					height = Length2.aisj( height, this.BoxStyles.Border.TopWidth );
 					// A top border likewise moves the start of the area down by its width.
 					y = Length2.aisi( y, this.BoxStyles.Border.TopWidth );
 				}
 
-				if ( this.BoxStyles.Border.BottomStyle != BorderStyle.None )
+				if ( this.BoxStyles.Border.BottomStyle != EnumD.None )
 				{
 					height = Length2.aisj( height, this.BoxStyles.Border.BottomWidth );
 				}
@@ -152,7 +152,7 @@ namespace Layout
 			// above.
 			if ( this.BackgroundImageResource != null )
 			{
-				this.BackgroundImageResource.auny( this.BoxStyles, (ContentCanvas)writer, x, y, width, height );
+				this.BackgroundImageResource.PaintBackground( this.BoxStyles, (ContentCanvas)writer, x, y, width, height );
 
 			}
 		}
@@ -169,25 +169,25 @@ namespace Layout
 
 			if ( this.tableStyles.BorderCollapse == EnumC.Collapse )
 			{
-				if ( this.BoxStyles.Border.LeftStyle != BorderStyle.None )
+				if ( this.BoxStyles.Border.LeftStyle != EnumD.None )
 				{
 					width = Length2.aisj( width, this.BoxStyles.Border.LeftWidth );
 					x = Length2.aisi( x, this.BoxStyles.Border.LeftWidth );
 
 				}
 
-				if ( this.BoxStyles.Border.RightStyle != BorderStyle.None )
+				if ( this.BoxStyles.Border.RightStyle != EnumD.None )
 				{
 					width = Length2.aisj( width, this.BoxStyles.Border.RightWidth );
 				}
 
-				if ( this.BoxStyles.Border.TopStyle != BorderStyle.None )
+				if ( this.BoxStyles.Border.TopStyle != EnumD.None )
 				{
 					height = Length2.aisj( height, this.BoxStyles.Border.TopWidth );
 					y = Length2.aisi( y, this.BoxStyles.Border.TopWidth );
 				}
 
-				if ( this.BoxStyles.Border.BottomStyle != BorderStyle.None )
+				if ( this.BoxStyles.Border.BottomStyle != EnumD.None )
 				{
 					height = Length2.aisj( height, this.BoxStyles.Border.BottomWidth );
 				}
@@ -195,7 +195,7 @@ namespace Layout
 
 			if ( this.BackgroundImageResource != null )
 			{
-				this.BackgroundImageResource.aunz( this.BoxStyles, writer, x, y, width, height );
+				this.BackgroundImageResource.PaintWithGraphicsState( this.BoxStyles, writer, x, y, width, height );
 
 			}
 		}

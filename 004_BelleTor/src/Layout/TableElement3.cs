@@ -145,19 +145,19 @@ namespace Layout
 			Length2 height = GetAdjustedHeight(spacing);
 			if (tableStyleSet.BorderCollapse == EnumC.Collapse)
 			{
-				if (BoxStyles.Border.LeftStyle != BorderStyleType.None)
+				if (BoxStyles.Border.LeftStyle != EnumD.None)
 				{
 					width = Length2.Subtract(width, BoxStyles.Border.LeftWidth);
 				}
-				if (BoxStyles.Border.RightStyle != BorderStyleType.None)
+				if (BoxStyles.Border.RightStyle != EnumD.None)
 				{
 					width = Length2.Subtract(width, BoxStyles.Border.RightWidth);
 				}
-				if (BoxStyles.Border.TopStyle != BorderStyleType.None)
+				if (BoxStyles.Border.TopStyle != EnumD.None)
 				{
 					height = Length2.Subtract(height, BoxStyles.Border.TopWidth);
 				}
-				if (BoxStyles.Border.BottomStyle != BorderStyleType.None)
+				if (BoxStyles.Border.BottomStyle != EnumD.None)
 				{
 					height = Length2.Subtract(height, BoxStyles.Border.BottomWidth);
 				}
@@ -168,7 +168,7 @@ namespace Layout
 			}
 			if (BackgroundImageResource != null)
 			{
-				BackgroundImageResource.Draw(BoxStyles, (ContentCanvas)writer, x, y, width, height);
+				BackgroundImageResource.PaintBackground(BoxStyles, (ContentCanvas)writer, x, y, width, height);
 			}
 		}
 
@@ -182,19 +182,19 @@ namespace Layout
 			Length2 height = GetAdjustedHeight(spacing);
 			if (tableStyleSet.BorderCollapse == EnumC.Collapse)
 			{
-				if (BoxStyles.Border.LeftStyle != BorderStyleType.None)
+				if (BoxStyles.Border.LeftStyle != EnumD.None)
 				{
 					width = Length2.Subtract(width, BoxStyles.Border.LeftWidth);
 				}
-				if (BoxStyles.Border.RightStyle != BorderStyleType.None)
+				if (BoxStyles.Border.RightStyle != EnumD.None)
 				{
 					width = Length2.Subtract(width, BoxStyles.Border.RightWidth);
 				}
-				if (BoxStyles.Border.TopStyle != BorderStyleType.None)
+				if (BoxStyles.Border.TopStyle != EnumD.None)
 				{
 					height = Length2.Subtract(height, BoxStyles.Border.TopWidth);
 				}
-				if (BoxStyles.Border.BottomStyle != BorderStyleType.None)
+				if (BoxStyles.Border.BottomStyle != EnumD.None)
 				{
 					height = Length2.Subtract(height, BoxStyles.Border.BottomWidth);
 				}
@@ -205,7 +205,7 @@ namespace Layout
 			}
 			if (BackgroundImageResource != null)
 			{
-				BackgroundImageResource.DrawTagged(BoxStyles, writer, x, y, width, height);
+				BackgroundImageResource.PaintWithGraphicsState(BoxStyles, writer, x, y, width, height);
 			}
 		}
 

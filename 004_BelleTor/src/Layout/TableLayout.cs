@@ -191,7 +191,7 @@ namespace Layout
 			if(Units.Length2.aisq(maxWidth, x))
 			{
 				for(int colCount=0; colCount < columnWidths.Length; ++colCount)
-					columnWidths[colCount]=Units.Length2.aisi(maxColumnWidths[colCount], Units.Length2.aiss(((double) 0.0001)));
+					columnWidths[colCount]=Units.Length2.aisi(maxColumnWidths[colCount], Units.Length2.aiss(((float) 0.0001)));
 
 				return;
 			}
@@ -205,7 +205,7 @@ namespace Layout
 				for(int colCount=0; colCount < minColumnWidths.Length; ++colCount)
 				{
 					float diffMxlMnbw=(float) Units.Length2.aiss(Units.Length2.aisj(maxColumnWidths[colCount], minColumnWidths[colCount]));
-					columnWidths[colCount]=Units.Length2.aisi(Units.Length2.aiss(((float) Units.Length2.aiss(minColumnWidths[colCount])+(diffMxlMnbw*(diffAvailableWidthMnbw/diffMxwMnbw)))), Units.Length2.aiss(((double) 0.0001)));
+					columnWidths[colCount]=Units.Length2.aisi(Units.Length2.aiss(((float) Units.Length2.aiss(minColumnWidths[colCount])+(diffMxlMnbw*(diffAvailableWidthMnbw/diffMxwMnbw)))), Units.Length2.aiss(((float) 0.0001)));
 				}
 			}
 		}

@@ -156,10 +156,10 @@ namespace Layout
                     borderCollapse = ((App.Html.Styling.CollapseDeclaration)source).CollapseValue.CollapseValue;
                     break;
                 case 1005822593:
-                    tableLayout = ((App.Html.Styling.TableLayoutDeclaration)source).LayoutValue.LayoutStyle;
+                    tableLayout = ((App.Html.Styling.TableLayoutProperty)source).LayoutValue.LayoutStyle;
                     break;
                 case 2066421648:
-                    emptyCells = ((App.Html.Styling.EmptyCellsDeclaration)source).CellValue.Type;
+                    emptyCells = ((App.Html.Styling.CellValueProperty)source).CellValue.Type;
                     break;
                 case 275611842:
                     captionSide = ((App.Html.Styling.BoxSideDeclaration)source).SideValue.CaptionValue;

@@ -111,7 +111,7 @@ namespace Layout
             // new instance is inline.
             obj.IsBlockElement = this.IsBlockElement;
             if (Lines != null)
-                obj.Lines = this.Lines.CloneStyleObject();
+                obj.Lines = this.Lines.Clone();
             return obj;
         }
         #endregion

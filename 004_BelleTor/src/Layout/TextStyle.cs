@@ -15,7 +15,7 @@ namespace Layout
     {
         internal TextStyle()
         {
-            font = new FontSettings();
+            font = new FontStyleState();
             listLayoutStyle = new ListStyleInfo();
             whiteSpace = EnumG.Normal;
             textDirection = EnumAb.LeftToRight;
@@ -42,7 +42,7 @@ namespace Layout
             parentFontWeight = 0;
         }
 
-        private FontSettings font;
+        private FontStyleState font;
         private EnumAb textDirection;
         private EnumAc fontStretch;
         private EnumA pageBreakBefore;
@@ -105,19 +105,19 @@ namespace Layout
             switch (attributeCode)
             {
                 case 40160150: // white-space
-                    this.whiteSpace = ((WhiteSpaceAttribute)attributeValue).SpaceValue.Type;
+                    this.whiteSpace = ((WhiteSpaceProperty)attributeValue).SpaceValue.Type;
                     break;
 
                 case 67814465: // direction
-                    this.textDirection = ((DirectionAttribute)attributeValue).TextDirection.Value;
+                    this.textDirection = ((TextDirectionProperty)attributeValue).TextDirection.Value;
                     break;
 
                 case 136941815: // font-stretch
-                    this.fontStretch = ((FontStretchAttribute)attributeValue).Stretch.Type;
+                    this.fontStretch = ((StretchProperty)attributeValue).Stretch.Type;
                     break;
 
                 case 272801619: // page-break-after
-                    this.pageBreakAfter = ((PageBreakAfterAttribute)attributeValue).After.PageBreak;
+                    this.pageBreakAfter = ((DisplayProperty)attributeValue).After.PageBreak;
                     break;
 
                 case 31536467: // page-break-before
@@ -129,7 +129,7 @@ namespace Layout
                     if (((SpacingProperty)attributeValue).SpacingLength.Normal)
                         break;
 
-                    SpacingValue lengthValue = ((SpacingProperty)attributeValue).SpacingLength;
+                    LengthValue3 lengthValue = ((SpacingProperty)attributeValue).SpacingLength;
                     this.letterSpace = lengthValue.Length;
                     this.letterSpaceUnitType = lengthValue.MetricType;
                     break;
@@ -189,24 +189,24 @@ namespace Layout
                     break;
 
                 case 587060291: // word-spacing
-                    if (((WordSpacingAttribute)attributeValue).SpacingLength.Normal)
+                    if (((LetterSpacingProperty)attributeValue).SpacingLength.Normal)
                         break;
 
-                    SpacingValue spacingValue = ((WordSpacingAttribute)attributeValue).SpacingLength;
+                    LengthValue3 spacingValue = ((LetterSpacingProperty)attributeValue).SpacingLength;
                     this.wordSpace = spacingValue.Length;
                     this.wordSpaceUnitType = spacingValue.MetricType;
                     break;
 
                 case 633671921: // text-decoration
-                    int typeCount = ((TextDecorationAttribute)attributeValue).DecorationValue.Length;
+                    int typeCount = ((TextDecorationProperty)attributeValue).DecorationValue.Length;
                     // Null entries keep the enum default. The decoration is only marked as set if
                     // at least one entry is non-null.
                     this.textDecoration = new EnumN[typeCount];
                     for (int i = 0; i < typeCount; i++)
                     {
-                        if (((TextDecorationAttribute)attributeValue).DecorationValue[i] != null)
+                        if (((TextDecorationProperty)attributeValue).DecorationValue[i] != null)
                         {
-                            this.textDecoration[i] = ((TextDecorationAttribute)attributeValue).DecorationValue[i].Type;
+                            this.textDecoration[i] = ((TextDecorationProperty)attributeValue).DecorationValue[i].Type;
                             this.isDefaultTextDecoration = false;
                         }
                     }
@@ -218,7 +218,7 @@ namespace Layout
                     break;
 
                 case 2098498396: // text-transform
-                    this.textTransform = ((TextTransformAttribute)attributeValue).TextTransformType.Type;
+                    this.textTransform = ((TextTransformProperty)attributeValue).TextTransformType.Type;
                     break;
 
                 case 1652275116: // line-height
@@ -227,7 +227,7 @@ namespace Layout
 
                 case 6968946: // font
                     this.textFont = (ResourceReference)attributeValue;
-                    this.font.ApplyFontFamily(textFont.Array);
+                    this.font.ApplyCssProperties(textFont.Array);
                     this.font.IsDefaultValue = false;
                     break;
 
@@ -237,14 +237,14 @@ namespace Layout
                     break;
 
                 case 1688661191: // font-size-adjust
-                    if (((FontSizeAdjustAttribute)attributeValue).SizeAdjustValue.None)
+                    if (((SizeAdjustProperty)attributeValue).SizeAdjustValue.None)
                         break;
-                    this.fontSizeAdjust = ((FontSizeAdjustAttribute)attributeValue).SizeAdjustValue.Length;
+                    this.fontSizeAdjust = ((SizeAdjustProperty)attributeValue).SizeAdjustValue.Length;
                     break;
 
                 case 1982853278: // text-indent
-                    this.textIndent = ((TextIndentAttribute)attributeValue).Indent.Length;
-                    this.textIndentMetricType = ((TextIndentAttribute)attributeValue).Indent.MetricType;
+                    this.textIndent = ((TextIndentProperty)attributeValue).Indent.Length;
+                    this.textIndentMetricType = ((TextIndentProperty)attributeValue).Indent.MetricType;
                     break;
 
                 default:
@@ -255,7 +255,7 @@ namespace Layout
         /// <summary>
         /// Gets or sets the font of the element with the specified font.
         /// </summary>
-        internal FontSettings Font
+        internal FontStyleState Font
         {
             get { return font; }
             set { font = value; }
@@ -500,7 +500,7 @@ namespace Layout
         internal override StyleBase Clone()
         {
             TextStyle eleStyl = new TextStyle();
-            eleStyl.Font = this.Font.Copy();
+            eleStyl.Font = this.Font.CloneSettings();
             eleStyl.TextFont = this.TextFont;
             eleStyl.ListLayoutStyle = this.ListLayoutStyle.Copy();
             eleStyl.WhiteSpace = this.WhiteSpace;

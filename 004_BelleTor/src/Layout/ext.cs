@@ -88,19 +88,19 @@ namespace Layout
 			Length2 height = Height;
 			if (tableStyles.BorderCollapse == EnumC.SEPARATE)
 			{
-				if (BoxStyles.Border.LeftStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.LeftStyle != EnumD.None)
 				{
 					width = Length2.Combine(width, BoxStyles.Border.LeftWidth);
 				}
-				if (BoxStyles.Border.RightStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.RightStyle != EnumD.None)
 				{
 					width = Length2.Combine(width, BoxStyles.Border.RightWidth);
 				}
-				if (BoxStyles.Border.TopStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.TopStyle != EnumD.None)
 				{
 					height = Length2.Combine(height, BoxStyles.Border.TopWidth);
 				}
-				if (BoxStyles.Border.BottomStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.BottomStyle != EnumD.None)
 				{
 					height = Length2.Combine(height, BoxStyles.Border.BottomWidth);
 				}
@@ -111,7 +111,7 @@ namespace Layout
 			}
 			if (BackgroundImageResource != null)
 			{
-				BackgroundImageResource.DrawBackground(BoxStyles, (ContentCanvas)writer, x, y, width, height);
+				BackgroundImageResource.PaintBackground(BoxStyles, (ContentCanvas)writer, x, y, width, height);
 			}
 		}
 
@@ -121,19 +121,19 @@ namespace Layout
 			Length2 height = Height;
 			if (tableStyles.BorderCollapse == EnumC.SEPARATE)
 			{
-				if (BoxStyles.Border.LeftStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.LeftStyle != EnumD.None)
 				{
 					width = Length2.Combine(width, BoxStyles.Border.LeftWidth);
 				}
-				if (BoxStyles.Border.RightStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.RightStyle != EnumD.None)
 				{
 					width = Length2.Combine(width, BoxStyles.Border.RightWidth);
 				}
-				if (BoxStyles.Border.TopStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.TopStyle != EnumD.None)
 				{
 					height = Length2.Combine(height, BoxStyles.Border.TopWidth);
 				}
-				if (BoxStyles.Border.BottomStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.BottomStyle != EnumD.None)
 				{
 					height = Length2.Combine(height, BoxStyles.Border.BottomWidth);
 				}
@@ -144,7 +144,7 @@ namespace Layout
 			}
 			if (BackgroundImageResource != null)
 			{
-				BackgroundImageResource.RenderBackground(BoxStyles, writer, x, y, width, height);
+				BackgroundImageResource.PaintWithGraphicsState(BoxStyles, writer, x, y, width, height);
 			}
 		}
 
@@ -168,7 +168,7 @@ namespace Layout
 			LineNode line = Lines.Head;
 			while (line != null && line.Line != null)
 			{
-				line.Line.Draw(writer, x, y);
+				line.Line.DrawElements(writer, x, y);
 				line = line.Next;
 			}
 		}
@@ -191,7 +191,7 @@ namespace Layout
 			LineNode line = Lines.Head;
 			while (line != null && line.Line != null)
 			{
-				line.Line.Render(writer, x, y, item, ref relations);
+				line.Line.DrawElementsWithPosition(writer, x, y, item, ref relations);
 				line = line.Next;
 			}
 		}
@@ -356,19 +356,19 @@ namespace Layout
 			Length2 height = Height;
 			if (tableStyles.BorderCollapse == EnumC.SEPARATE)
 			{
-				if (BoxStyles.Border.LeftStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.LeftStyle != EnumD.None)
 				{
 					width = Length2.Combine(width, BoxStyles.Border.LeftWidth);
 				}
-				if (BoxStyles.Border.RightStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.RightStyle != EnumD.None)
 				{
 					width = Length2.Combine(width, BoxStyles.Border.RightWidth);
 				}
-				if (BoxStyles.Border.TopStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.TopStyle != EnumD.None)
 				{
 					height = Length2.Combine(height, BoxStyles.Border.TopWidth);
 				}
-				if (BoxStyles.Border.BottomStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.BottomStyle != EnumD.None)
 				{
 					height = Length2.Combine(height, BoxStyles.Border.BottomWidth);
 				}
@@ -379,7 +379,7 @@ namespace Layout
 			}
 			if (BackgroundImageResource != null)
 			{
-				BackgroundImageResource.DrawBackground(BoxStyles, (ContentCanvas)writer, x, y, width, height);
+				BackgroundImageResource.PaintBackground(BoxStyles, (ContentCanvas)writer, x, y, width, height);
 			}
 		}
 
@@ -389,19 +389,19 @@ namespace Layout
 			Length2 height = Height;
 			if (tableStyles.BorderCollapse == EnumC.SEPARATE)
 			{
-				if (BoxStyles.Border.LeftStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.LeftStyle != EnumD.None)
 				{
 					width = Length2.Combine(width, BoxStyles.Border.LeftWidth);
 				}
-				if (BoxStyles.Border.RightStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.RightStyle != EnumD.None)
 				{
 					width = Length2.Combine(width, BoxStyles.Border.RightWidth);
 				}
-				if (BoxStyles.Border.TopStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.TopStyle != EnumD.None)
 				{
 					height = Length2.Combine(height, BoxStyles.Border.TopWidth);
 				}
-				if (BoxStyles.Border.BottomStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.BottomStyle != EnumD.None)
 				{
 					height = Length2.Combine(height, BoxStyles.Border.BottomWidth);
 				}
@@ -412,7 +412,7 @@ namespace Layout
 			}
 			if (BackgroundImageResource != null)
 			{
-				BackgroundImageResource.RenderBackground(BoxStyles, writer, x, y, width, height);
+				BackgroundImageResource.PaintWithGraphicsState(BoxStyles, writer, x, y, width, height);
 			}
 		}
 
@@ -436,7 +436,7 @@ namespace Layout
 			LineNode line = Lines.Head;
 			while (line != null && line.Line != null)
 			{
-				line.Line.Draw(writer, x, y);
+				line.Line.DrawElements(writer, x, y);
 				line = line.Next;
 			}
 		}
@@ -459,7 +459,7 @@ namespace Layout
 			LineNode line = Lines.Head;
 			while (line != null && line.Line != null)
 			{
-				line.Line.Render(writer, x, y, item, ref relations);
+				line.Line.DrawElementsWithPosition(writer, x, y, item, ref relations);
 				line = line.Next;
 			}
 		}
