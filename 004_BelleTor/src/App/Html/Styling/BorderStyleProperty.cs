@@ -4,15 +4,15 @@ namespace App.Html.Styling {
         private PageBreakValue pageBreak;
 
         internal BorderStyleProperty(StyleBlock block) {
-            ApplyParsedValue(block);
+            Apply(block);
         }
 
-        internal override void ApplyParsedValue(
+        internal override void Apply(
             StyleBlock block) 
     	{
             // Each case value is a keyword code from the parser; anything unrecognised falls back
             // to Auto, so the field is never left null after construction.
-            switch (block.awpu())
+            switch (block.ReadKeywordHash())
             {
                 case 6662337:
                     pageBreak = new PageBreakValue(EnumA.Auto);

@@ -4,15 +4,15 @@ namespace App.Html.Styling {
         private EmptyStyle style;
 
         internal BorderWidthProperty(StyleBlock block) {
-            ApplyParsedValue(block);
+            Apply(block);
         }
 
-        internal override void ApplyParsedValue(
+        internal override void Apply(
             StyleBlock block) 
     	{
             // Every branch stores an empty style, so the keyword only matters for the inherit
             // case, which sets the Inherited flag.
-            switch (block.awpu())
+            switch (block.ReadKeywordHash())
             {
                 case 6662337:
                     style=new EmptyStyle();

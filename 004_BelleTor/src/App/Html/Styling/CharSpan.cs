@@ -185,7 +185,7 @@ namespace App.Html.Styling {
         private StyleStack stack;
         private System.Collections.Generic.List<StyleRule> relatedRules=
                                    new System.Collections.Generic.List<StyleRule>();
-        private eqw elementStack;
+        private StackTracker elementStack;
         private ReplaceStack replaceStack;
         private System.Collections.Generic.List<StyleStack> colGroupStacks=
                                       new System.Collections.Generic.List<StyleStack>(); 
@@ -244,7 +244,7 @@ namespace App.Html.Styling {
             get { return colGroupStacks; }
         }
 
-        internal eqw ElementStackList {
+        internal StackTracker ElementStackList {
             get { return elementStack;}
         }
 
@@ -331,7 +331,7 @@ namespace App.Html.Styling {
             {
                 
                 bool flag;
-                Selector[] selectorStack=block.awoy(out flag);
+                Selector[] selectorStack=block.ReadSelectors(out flag);
                 if (selectorStack != null) {
                     if (flag) {
                         System.Collections.Generic.List<Selector> simpleSelectors =
@@ -379,11 +379,11 @@ namespace App.Html.Styling {
                         if (simpleStyles != null) {
                             System.Array.Copy(simpleStyles,0,allStyles,ruleCount,simpleStyles.Length);
                         }
-                        epy.awrh(block,allStyles);
+                        SelectorBinder.BindSelectors(block,allStyles);
                     }
                     else {
                         StyleEntry2[] styles=AddSimpleStyles(selectorStack);
-                        epy.awrh(block,styles);
+                        SelectorBinder.BindSelectors(block,styles);
                     }
                 }
             }
@@ -448,7 +448,7 @@ namespace App.Html.Styling {
                     ruleTree=new RuleTree();
                 }
                 else {
-                    existing=ruleTree.__n95bcef73445be1a09dfc1d51
+                    existing=ruleTree.FindRules
                                                (selector.SelectorHash);
                 }
                 StyleEntry2 style =
@@ -520,9 +520,9 @@ namespace App.Html.Styling {
                 parser=new StyleBlock(chars,start,length);
             }
             else {
-                parser.awox(chars,start,length);
+                parser.Load(chars,start,length);
             }
-            return parser.awqt();
+            return parser.ReadDeclarations();
         }
 
         /// <summary>
@@ -538,7 +538,7 @@ namespace App.Html.Styling {
             }
 
             StyleSet simpleStyles =MatchSimpleSelectors(tag);
-            elementStack.awvt(tag,stack.LevelNumber);
+            elementStack.Push(tag,stack.LevelNumber);
             System.Collections.Generic.List<StyleEntry2> relatedStyles;
             // Related rules need at least one outer element, so the root element skips them.
             if((elementStack.Top.Previous!= null)) {
@@ -702,7 +702,7 @@ namespace App.Html.Styling {
                         i++) {
                 prop=stack.Resolve(attrCodes[i],element);
                 if(prop != null) {
-                    element.Styles.__ned799e7a9e6a2672740451f0(
+                    element.Styles.AddNode(
                         prop.HashName,prop.PropertyValue);
                 }
             }
@@ -743,7 +743,7 @@ namespace App.Html.Styling {
                             prop=stack.Resolve(codes[i],element);
                         }
                         if(prop != null) {
-                            element.BoxStyles.__ned799e7a9e6a2672740451f0(
+                            element.BoxStyles.AddNode(
                                 prop.HashName,
                                 prop.PropertyValue);
                         }
@@ -751,22 +751,22 @@ namespace App.Html.Styling {
                     return;
                 case 3034:
                 case 3418:
-                    tableIndex=((TableCellElement)element).TableIndex;
+                    tableIndex=((Layout.TableCellElement)element).TableIndex;
                     stack.ColGroupStackList= 
                         colGroupStacks[tableIndex];
-                    int columnIndex=((TableCellElement)element).ColumnIndex;
+                    int columnIndex=((Layout.TableCellElement)element).ColumnIndex;
                     for (int i=0; i < codes.Length; i++) {
                         prop=stack.Resolve(
                           codes[i],element);
                         if(prop != null) {
-                            element.BoxStyles.__ned799e7a9e6a2672740451f0(
+                            element.BoxStyles.AddNode(
                                 prop.HashName,prop.PropertyValue);
                         }
                     }
                     if(stack.ColGroupStackList != null) {
                         ColumnWidth width=stack.GetWidth(795562982,columnIndex);
                         if(width!= null) {
-                            ((TableCellElement)element).ColWidth=width;
+                            ((Layout.TableCellElement)element).ColWidth=width;
                         }
                     }
                     break;
@@ -775,7 +775,7 @@ namespace App.Html.Styling {
                         prop=stack.Resolve(
                           codes[i],element);
                         if(prop != null) {
-                            element.BoxStyles.__ned799e7a9e6a2672740451f0(
+                            element.BoxStyles.AddNode(
                                 prop.HashName,prop.PropertyValue);
                         }
                     }
@@ -788,7 +788,7 @@ namespace App.Html.Styling {
                         prop=stack.Resolve(
                           codes[i],element);
                         if(prop != null) {
-                            element.BoxStyles.__ned799e7a9e6a2672740451f0(
+                            element.BoxStyles.AddNode(
                                 prop.HashName,prop.PropertyValue);
                         }
                     }
@@ -803,7 +803,7 @@ namespace App.Html.Styling {
             for (int i=0; i < codes.Length; i++) {
                 prop=stack.Resolve(codes[i],element);
                 if(prop != null) {
-                    element.TableStyles.__ned799e7a9e6a2672740451f0(
+                    element.TableStyles.AddNode(
                         prop.HashName,prop.PropertyValue);
                 }
             }
@@ -817,7 +817,7 @@ namespace App.Html.Styling {
             matcher=new CssRuleMatcher(this,parser);
             System.Collections.Generic.List<StyleEntry2> 
                 defaultStyles= matcher.MatchRules(DefaultSelectorHash);
-            elementStack=new eqw();
+            elementStack=new StackTracker();
             replaceStack=new ReplaceStack();
             if (defaultStyles == null) {
                 stack=new StyleStack(null);

@@ -20,7 +20,7 @@ namespace App.Html.Styling
         private int levelNumber;
         /// <summary>
         /// The current element's own declarations. When the last slot has hash 1210592242, its
-        /// ChildIndexValue index splits the array: entries before the index are normal, entries
+        /// IndexValue index splits the array: entries before the index are normal, entries
         /// from the index up to that last slot are important.
         /// </summary>
         private StyleEntry[] elementValues;
@@ -497,7 +497,7 @@ namespace App.Html.Styling
         }
 
         /// <summary>
-        /// Searches only the important part of each frame, from the ChildIndexValue index to the
+        /// Searches only the important part of each frame, from the IndexValue index to the
         /// end, and stops at the first frame with data below the level. On a match, frame is
         /// advanced past the hit so that a later call resumes beyond it.
         /// </summary>
@@ -517,7 +517,7 @@ namespace App.Html.Styling
                     // no important section and are skipped.
                     if (element.Length != 0 && element[element.Length - 1].HashName == 1210592242)
                     {
-                        for (int i = ((ChildIndexValue)element[element.Length - 1].PropertyValue).Index; i < element.Length; i++)
+                        for (int i = ((IndexValue)element[element.Length - 1].PropertyValue).Index; i < element.Length; i++)
                         {
                             if (element[i].HashName == hashName)
                             {
@@ -551,9 +551,9 @@ namespace App.Html.Styling
                     StyleEntry[] element = frame.Data.Element;
                     if (element.Length != 0)
                     {
-                        if (element[^1].HashName == 1210592242)
+                        if (element[element.Length - 1].HashName == 1210592242)
                         {
-                            num = ((ChildIndexValue)element[^1].PropertyValue).Index;
+                            num = ((IndexValue)element[element.Length - 1].PropertyValue).Index;
                         }
                         for (int i = num; i < element.Length; i++)
                         {
@@ -576,7 +576,7 @@ namespace App.Html.Styling
             // before the marker slot.
             if (elementValues != null && elementValues.Length > 1 && elementValues[elementValues.Length - 1] != null && elementValues[elementValues.Length - 1].HashName == 1210592242)
             {
-                for (int i = ((ChildIndexValue)elementValues[elementValues.Length - 1].PropertyValue).Index; i < elementValues.Length - 1; i++)
+                for (int i = ((IndexValue)elementValues[elementValues.Length - 1].PropertyValue).Index; i < elementValues.Length - 1; i++)
                 {
                     if (elementValues[i].HashName == hashName)
                     {
@@ -608,7 +608,7 @@ namespace App.Html.Styling
                     {
                         if (element[element.Length - 1].HashName == 1210592242)
                         {
-                            num = ((ChildIndexValue)element[element.Length - 1].PropertyValue).Index;
+                            num = ((IndexValue)element[element.Length - 1].PropertyValue).Index;
                         }
                         for (int i = 0; i < num; i++)
                         {
@@ -634,7 +634,7 @@ namespace App.Html.Styling
                 // Null slots are tolerated in the own-values array but not in frame arrays.
                 if (elementValues.Length != 0 && elementValues[elementValues.Length - 1] != null && elementValues[elementValues.Length - 1].HashName == 1210592242)
                 {
-                    num = ((ChildIndexValue)elementValues[elementValues.Length - 1].PropertyValue).Index;
+                    num = ((IndexValue)elementValues[elementValues.Length - 1].PropertyValue).Index;
                 }
                 for (int i = 0; i < num; i++)
                 {
@@ -1027,7 +1027,7 @@ namespace App.Html.Styling
                         {
                             if (element[element.Length - 1].HashName == 1210592242)
                             {
-                                num = ((ChildIndexValue)element[element.Length - 1].PropertyValue).Index;
+                                num = ((IndexValue)element[element.Length - 1].PropertyValue).Index;
                             }
                             for (int i = 0; i < num; i++)
                             {
@@ -1088,7 +1088,7 @@ namespace App.Html.Styling
                         StyleEntry[] element = previous.Data.Element;
                         if (element.Length != 0 && element[element.Length - 1].HashName == 1210592242)
                         {
-                            for (int i = ((ChildIndexValue)element[element.Length - 1].PropertyValue).Index; i < element.Length; i++)
+                            for (int i = ((IndexValue)element[element.Length - 1].PropertyValue).Index; i < element.Length; i++)
                             {
                                 if (element[i].HashName != hashName)
                                 {
@@ -1138,7 +1138,7 @@ namespace App.Html.Styling
                         StyleEntry[] element = frame.Data.Element;
                         if (element.Length != 0 && element[element.Length - 1].HashName == 1210592242)
                         {
-                            for (int i = ((ChildIndexValue)element[element.Length - 1].PropertyValue).Index; i < element.Length; i++)
+                            for (int i = ((IndexValue)element[element.Length - 1].PropertyValue).Index; i < element.Length; i++)
                             {
                                 if (element[i].HashName == hashName)
                                 {
@@ -1173,7 +1173,7 @@ namespace App.Html.Styling
                         {
                             if (element[element.Length - 1].HashName == 1210592242)
                             {
-                                num = ((ChildIndexValue)element[element.Length - 1].PropertyValue).Index;
+                                num = ((IndexValue)element[element.Length - 1].PropertyValue).Index;
                             }
                             for (int i = 0; i < num; i++)
                             {
@@ -1323,7 +1323,7 @@ namespace App.Html.Styling
                         ResourceReference fontValue = (ResourceReference)resolved.PropertyValue;
                         // Important: resolved must already hold a value of the same type, or the
                         // cast fails.
-                        resolved.PropertyValue = (value ? fontValue.awxk((ResourceReference)entry.PropertyValue) : fontValue.awxl((ResourceReference)entry.PropertyValue));
+                        resolved.PropertyValue = (value ? fontValue.ResolveInherited((ResourceReference)entry.PropertyValue) : fontValue.ExcludeOverridden((ResourceReference)entry.PropertyValue));
                         break;
                     }
                 case 148235845:
@@ -1335,19 +1335,19 @@ namespace App.Html.Styling
                 case 254664735:
                     {
                         MarginArrayRule marginValue = (MarginArrayRule)resolved.PropertyValue;
-                        resolved.PropertyValue = (value ? marginValue.axbl((MarginArrayRule)entry.PropertyValue) : marginValue.axbm((MarginArrayRule)entry.PropertyValue));
+                        resolved.PropertyValue = (value ? marginValue.ResolveInherited((MarginArrayRule)entry.PropertyValue) : marginValue.MergeEntries((MarginArrayRule)entry.PropertyValue));
                         break;
                     }
                 case 265770411:
                     {
                         PaddingArrayRule paddingValue = (PaddingArrayRule)resolved.PropertyValue;
-                        resolved.PropertyValue = (value ? paddingValue.axdc((PaddingArrayRule)entry.PropertyValue) : paddingValue.axdd((PaddingArrayRule)entry.PropertyValue));
+                        resolved.PropertyValue = (value ? paddingValue.ResolveInherited((PaddingArrayRule)entry.PropertyValue) : paddingValue.MergeEntries((PaddingArrayRule)entry.PropertyValue));
                         break;
                     }
                 case 1617181893:
                     {
                         BackgroundRule backgroundValue = (BackgroundRule)resolved.PropertyValue;
-                        resolved.PropertyValue = (value ? backgroundValue.awft((BackgroundRule)entry.PropertyValue) : backgroundValue.awfu((BackgroundRule)entry.PropertyValue));
+                        resolved.PropertyValue = (value ? backgroundValue.ResolveInherited((BackgroundRule)entry.PropertyValue) : backgroundValue.ExcludeOverridden((BackgroundRule)entry.PropertyValue));
                         break;
                     }
             }
@@ -1358,17 +1358,17 @@ namespace App.Html.Styling
             switch (entry.HashName)
             {
                 case 6947816:
-                    return ((ListMarker)entry.PropertyValue).axaw();
+                    return ((ListMarker)entry.PropertyValue).HasInheritedEntry();
                 case 6968946:
-                    return ((ResourceReference)entry.PropertyValue).awxi();
+                    return ((ResourceReference)entry.PropertyValue).HasInheritedEntry();
                 case 148235845:
                     return ((BorderDeclaration)entry.PropertyValue).HasInheritedEntry();
                 case 254664735:
-                    return ((MarginArrayRule)entry.PropertyValue).axbk();
+                    return ((MarginArrayRule)entry.PropertyValue).HasInheritedEntry();
                 case 265770411:
-                    return ((PaddingArrayRule)entry.PropertyValue).axdb();
+                    return ((PaddingArrayRule)entry.PropertyValue).HasInheritedEntry();
                 case 1617181893:
-                    return ((BackgroundRule)entry.PropertyValue).awfs();
+                    return ((BackgroundRule)entry.PropertyValue).HasInheritedEntry();
                 default:
                     return false;
             }
@@ -1394,7 +1394,7 @@ namespace App.Html.Styling
                     StyleEntry[] element = frame.Data.Element;
                     if (element.Length != 0 && element[element.Length - 1].HashName == 1210592242)
                     {
-                        for (int i = ((ChildIndexValue)element[element.Length - 1].PropertyValue).Index; i < element.Length; i++)
+                        for (int i = ((IndexValue)element[element.Length - 1].PropertyValue).Index; i < element.Length; i++)
                         {
                             // Null property values are skipped here, unlike in the Find methods.
                             if (element[i].HashName == hashName && element[i].PropertyValue != null)
@@ -1446,7 +1446,7 @@ namespace App.Html.Styling
                     {
                         if (displayValueArr[displayValueArr.Length - 1].HashName == 1210592242)
                         {
-                            num = ((ChildIndexValue)displayValueArr[displayValueArr.Length - 1].PropertyValue).Index;
+                            num = ((IndexValue)displayValueArr[displayValueArr.Length - 1].PropertyValue).Index;
                         }
                         for (int i = 0; i < num; i++)
                         {
@@ -1492,13 +1492,13 @@ namespace App.Html.Styling
                 case 6947816:
                     {
                         ListMarker marker = new ListMarker();
-                        combined.PropertyValue = marker.axax((ListMarker)first.PropertyValue, (ListMarker)second.PropertyValue);
+                        combined.PropertyValue = marker.MergeEntries((ListMarker)first.PropertyValue, (ListMarker)second.PropertyValue);
                         break;
                     }
                 case 6968946:
                     {
                         ResourceReference fontValue = new ResourceReference();
-                        combined.PropertyValue = fontValue.awxk((ResourceReference)first.PropertyValue, (ResourceReference)second.PropertyValue);
+                        combined.PropertyValue = fontValue.MergeEntries((ResourceReference)first.PropertyValue, (ResourceReference)second.PropertyValue);
                         break;
                     }
                 case 148235845:
@@ -1510,19 +1510,19 @@ namespace App.Html.Styling
                 case 254664735:
                     {
                         MarginArrayRule marginValue = new MarginArrayRule();
-                        combined.PropertyValue = marginValue.axbl((MarginArrayRule)first.PropertyValue, (MarginArrayRule)second.PropertyValue);
+                        combined.PropertyValue = marginValue.CombineEntries((MarginArrayRule)first.PropertyValue, (MarginArrayRule)second.PropertyValue);
                         break;
                     }
                 case 265770411:
                     {
                         PaddingArrayRule paddingValue = new PaddingArrayRule();
-                        combined.PropertyValue = paddingValue.axdc((PaddingArrayRule)first.PropertyValue, (PaddingArrayRule)second.PropertyValue);
+                        combined.PropertyValue = paddingValue.CombineEntries((PaddingArrayRule)first.PropertyValue, (PaddingArrayRule)second.PropertyValue);
                         break;
                     }
                 case 1617181893:
                     {
                         BackgroundRule backgroundValue = new BackgroundRule();
-                        combined.PropertyValue = backgroundValue.awft((BackgroundRule)first.PropertyValue, (BackgroundRule)second.PropertyValue);
+                        combined.PropertyValue = backgroundValue.MergeEntries((BackgroundRule)first.PropertyValue, (BackgroundRule)second.PropertyValue);
                         break;
                     }
             }
@@ -1549,7 +1549,7 @@ namespace App.Html.Styling
                     array = frame.Data.Element;
                     if (array.Length != 0 && array[array.Length - 1].HashName == 1210592242)
                     {
-                        for (int i = ((ChildIndexValue)array[array.Length - 1].PropertyValue).Index; i < array.Length; i++)
+                        for (int i = ((IndexValue)array[array.Length - 1].PropertyValue).Index; i < array.Length; i++)
                         {
                             if (array[i].HashName == hashName && !array[i].PropertyValue.CssValue.Inherited)
                             {
@@ -1582,7 +1582,7 @@ namespace App.Html.Styling
                     {
                         if (array[array.Length - 1].HashName == 1210592242)
                         {
-                            num = ((ChildIndexValue)array[array.Length - 1].PropertyValue).Index;
+                            num = ((IndexValue)array[array.Length - 1].PropertyValue).Index;
                         }
                         for (int i = 0; i < num; i++)
                         {
@@ -1619,7 +1619,7 @@ namespace App.Html.Styling
                     array = frame.Data.Element;
                     if (array.Length != 0 && array[array.Length - 1].HashName == 1210592242)
                     {
-                        for (int i = ((ChildIndexValue)array[array.Length - 1].PropertyValue).Index; i < array.Length; i++)
+                        for (int i = ((IndexValue)array[array.Length - 1].PropertyValue).Index; i < array.Length; i++)
                         {
                             if (array[i].HashName == hashName)
                             {
@@ -1627,15 +1627,13 @@ namespace App.Html.Styling
                                 switch (hashName)
                                 {
                                     case 6968946:
-                                        if (((ResourceReference)array[i].PropertyValue).awxn(2163680, ((ResourceReference)array[i].PropertyValue).Array) && !((ResourceReference)array[i].PropertyValue).awxj(2163680))
+                                        if (((ResourceReference)array[i].PropertyValue).ContainsEntry(2163680, ((ResourceReference)array[i].PropertyValue).Array) && !((ResourceReference)array[i].PropertyValue).IsInherited(2163680))
                                         {
                                             return true;
                                         }
                                         break;
                                     case 1617181893:
-                                        // The second test casts a BackgroundRule value to
-                                        // ResourceReference.
-                                        if (!((BackgroundRule)array[i].PropertyValue).awfr(137106767, ((BackgroundRule)array[i].PropertyValue).BackgroundArray) && !((ResourceReference)array[i].PropertyValue).awxj(137106767))
+                                        if (!((BackgroundRule)array[i].PropertyValue).IsEntryMissing(137106767, ((BackgroundRule)array[i].PropertyValue).BackgroundArray) && !((BackgroundRule)array[i].PropertyValue).IsInherited(137106767))
                                         {
                                             return true;
                                         }
@@ -1674,7 +1672,7 @@ namespace App.Html.Styling
                     {
                         if (array[array.Length - 1].HashName == 1210592242)
                         {
-                            num = ((ChildIndexValue)array[array.Length - 1].PropertyValue).Index;
+                            num = ((IndexValue)array[array.Length - 1].PropertyValue).Index;
                         }
                         for (int i = 0; i < num; i++)
                         {
@@ -1684,13 +1682,13 @@ namespace App.Html.Styling
                                 switch (hashName)
                                 {
                                     case 6968946:
-                                        if (((ResourceReference)array[i].PropertyValue).awxn(2163680, ((ResourceReference)array[i].PropertyValue).Array) && !((ResourceReference)array[i].PropertyValue).awxj(2163680))
+                                        if (((ResourceReference)array[i].PropertyValue).ContainsEntry(2163680, ((ResourceReference)array[i].PropertyValue).Array) && !((ResourceReference)array[i].PropertyValue).IsInherited(2163680))
                                         {
                                             return true;
                                         }
                                         break;
                                     case 1617181893:
-                                        if (!((BackgroundRule)array[i].PropertyValue).awfr(137106767, ((BackgroundRule)array[i].PropertyValue).BackgroundArray) && !((ResourceReference)array[i].PropertyValue).awxj(137106767))
+                                        if (!((BackgroundRule)array[i].PropertyValue).IsEntryMissing(137106767, ((BackgroundRule)array[i].PropertyValue).BackgroundArray) && !((BackgroundRule)array[i].PropertyValue).IsInherited(137106767))
                                         {
                                             return true;
                                         }

@@ -494,7 +494,7 @@ namespace App.Html.Styling
 			{
 				// Any keyword other than "inherit", and a missing token, ends with None set.
 				// "inherit" leaves None false.
-				text = block.ReadToken();
+				text = block.ReadValue();
 				this.height = new AbsoluteLength(Length2.FromSingle(0f));
 				if (text != null)
 				{
@@ -656,7 +656,7 @@ namespace App.Html.Styling
 			{
 				// As with max height, anything but "inherit", including a missing token, ends with
 				// None set.
-				text = block.ReadToken();
+				text = block.ReadValue();
 				this.width = new AbsoluteLength(Length2.FromSingle(0f));
 				if (text != null)
 				{

@@ -109,7 +109,7 @@ namespace App.Html.Styling
                 array = new StyleEntry[normalCount + importantCount + 1];
                 Array.Copy(normalEntries, 0, array, 0, normalCount);
                 Array.Copy(importantEntries, 0, array, normalCount, importantCount);
-                array[array.Length - 1] = new StyleEntry(1210592242, new ChildIndexValue(normalCount));
+                array[array.Length - 1] = new StyleEntry(1210592242, new IndexValue(normalCount));
                 rule.Element = array;
                 return;
             }

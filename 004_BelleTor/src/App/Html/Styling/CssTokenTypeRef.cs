@@ -190,7 +190,7 @@ namespace App.Html.Styling
                 {
                     while (_top != null && _top.LevelNumber == level)
                     {
-                        context.ReplaceStack.Add(_top);
+                        context.ReplaceStack.Push(_top);
                         _top = _top.Previous;
                     }
                 }
@@ -200,7 +200,7 @@ namespace App.Html.Styling
                     entry = entry.Previous;
                     while (entry != null && entry.LevelNumber == level)
                     {
-                        context.ReplaceStack.Add(entry);
+                        context.ReplaceStack.Push(entry);
                         entry = entry.Previous;
                     }
                     _top.Previous = entry;

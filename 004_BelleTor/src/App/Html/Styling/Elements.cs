@@ -478,7 +478,7 @@ namespace App.Html.Styling
     /// </summary>
     internal abstract class LengthHolder : ValueBase
     {
-        internal virtual LengthMeasure LengthValue
+        internal virtual AbsoluteLength LengthValue
         {
             get
             {
@@ -489,7 +489,7 @@ namespace App.Html.Styling
 
     internal abstract class AlternateLengthHolder : ValueBase
     {
-        internal virtual LengthSpec LengthValue
+        internal virtual RelativeLength LengthValue
         {
             get
             {
@@ -500,7 +500,7 @@ namespace App.Html.Styling
 
     internal abstract class TypeHolder : ValueBase
     {
-        internal virtual StyleType2 Type
+        internal virtual KeywordValue2 Type
         {
             get
             {

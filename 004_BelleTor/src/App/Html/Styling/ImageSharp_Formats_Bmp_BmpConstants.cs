@@ -16,13 +16,22 @@ namespace App.Html.Styling
         Right = 4
     }
 
+    /// <summary>
+    /// CSS visibility. Inherit is a value of its own: a switch tells it apart from Visible.
+    /// </summary>
     internal enum EnumB
     {
-        Value0 = 0,
+        Visible = 0,
 
-        Value1 = 1,
+        Hidden = 1,
 
-        Value2 = 2
+        Collapse = 2,
+
+        Inherit = 3,
+
+        hidden = Hidden,
+
+        collapse = Collapse
     }
 
     /// <summary>
@@ -60,7 +69,13 @@ namespace App.Html.Styling
 
         Inset = 8,
 
-        Outset = 9
+        Outset = 9,
+
+        NotSet = None,
+
+        TablePermanent = Hidden,
+
+        Black = Solid
     }
 
     /// <summary>
@@ -127,38 +142,84 @@ namespace App.Html.Styling
         NoWrap = 2
     }
 
+    /// <summary>
+    /// Unit of a CSS length. Auto is the default (no unit, a keyword or nothing given); Number is
+    /// a bare number, which converts as pixels where a length is needed. Int and Length mark a
+    /// value already in points.
+    /// </summary>
     internal enum EnumH
     {
-        Value0 = 0,
+        Auto = 0,
 
-        Value1 = 1,
+        Number = 1,
 
-        Value2 = 2,
+        Percent = 2,
 
-        Value3 = 3,
+        Ems = 3,
 
-        Value4 = 4,
+        Exs = 4,
 
-        Value5 = 5,
+        Pixel = 5,
 
-        Value6 = 6,
+        Points = 6,
 
-        Value7 = 7,
+        Centimeters = 7,
 
-        Value8 = 8,
+        Millimeters = 8,
 
-        Value9 = 9,
+        Inches = 9,
 
-        Value10 = 10
+        Picas = 10,
+
+        None = Auto,
+
+        keyword = Auto,
+
+        auto = Auto,
+
+        Undefined = Auto,
+
+        Unset = Auto,
+
+        Unspecified = Auto,
+
+        DefaultMetricType = Auto,
+
+        Percentage = Percent,
+
+        percent = Percent,
+
+        per = Percent,
+
+        Em = Ems,
+
+        Ex = Exs,
+
+        Px = Pixel,
+
+        px = Pixel,
+
+        Point = Points,
+
+        Pt = Points,
+
+        pt = Points,
+
+        Int = Points,
+
+        Length = Points
     }
 
+    /// <summary>
+    /// CSS font-variant.
+    /// </summary>
     internal enum EnumI
     {
-        Value0 = 0,
+        Normal = 0,
 
-        Value1 = 1,
+        SmallCaps = 1,
 
-        Value2 = 2
+        Inherit = 2
     }
 
     /// <summary>
@@ -185,13 +246,16 @@ namespace App.Html.Styling
         CssClassSelector = 1
     }
 
+    /// <summary>
+    /// CSS background-attachment; Stretch fits the image to the box.
+    /// </summary>
     internal enum EnumL
     {
-        Value0 = 0,
+        Scroll = 0,
 
-        Value1 = 1,
+        Fixed = 1,
 
-        Value2 = 2
+        Stretch = 2
     }
 
     /// <summary>
@@ -230,7 +294,15 @@ namespace App.Html.Styling
 
         Weight900 = 900,
 
-        Inherit = 4
+        Inherit = 4,
+
+        Hundred = Weight100,
+
+        _400 = Weight400,
+
+        Value700 = Weight700,
+
+        Ninehundred = Weight900
     }
 
     /// <summary>
@@ -326,29 +398,43 @@ namespace App.Html.Styling
         inlineBlock = InlineBlock
     }
 
+    /// <summary>
+    /// CSS background-position: the nine keyword places, Specified (lengths or percentages) and
+    /// Custom. The default place is left top (0% 0%).
+    /// </summary>
     internal enum EnumQ
     {
-        Value0 = 0,
+        LeftTop = 0,
 
-        Value1 = 1,
+        CenterTop = 1,
 
-        Value2 = 2,
+        RightTop = 2,
 
-        Value3 = 3,
+        LeftBottom = 3,
 
-        Value4 = 4,
+        RightBottom = 4,
 
-        Value5 = 5,
+        CenterBottom = 5,
 
-        Value6 = 6,
+        LeftCenter = 6,
 
-        Value7 = 7,
+        RightCenter = 7,
 
-        Value8 = 8,
+        CenterCenter = 8,
 
-        Value9 = 9,
+        Specified = 9,
 
-        Value10 = 10
+        Custom = 10,
+
+        Default = LeftTop,
+
+        Unspecified = LeftTop,
+
+        Null = LeftTop,
+
+        Left = LeftTop,
+
+        Length = Specified
     }
 
     /// <summary>
@@ -361,6 +447,8 @@ namespace App.Html.Styling
         Left = 1,
 
         Right = 2,
+
+        Center = 3,
 
         none = None,
 
@@ -385,15 +473,24 @@ namespace App.Html.Styling
         Down = 4
     }
 
+    /// <summary>
+    /// Which margins of a child collapse into its parent (BoxStyle.CollapseMargin).
+    /// </summary>
     internal enum EnumT
     {
-        Value0 = 0,
+        Bottom = 0,
 
-        Value1 = 1,
+        Top = 1,
 
-        Value2 = 2,
+        Both = 2,
 
-        Value3 = 3
+        None = 3,
+
+        ApplyChildStyle = Both,
+
+        PositionHolder = Both,
+
+        ApplyGrandchildStyle = Top
     }
 
     /// <summary>
@@ -411,18 +508,46 @@ namespace App.Html.Styling
 
         positionRelative = Relative,
 
-        positionAbsolute = Absolute
+        positionAbsolute = Absolute,
+
+        undefined = Static,
+
+        GloballyRelative = Fixed
     }
 
+    /// <summary>
+    /// Which offsets a positioned box was given: left/right (horizontal), top/bottom (vertical) or
+    /// both. The other names are the ones callers use for the two single-axis values.
+    /// </summary>
     internal enum EnumV
     {
-        Value0 = 0,
+        None = 0,
 
-        Value1 = 1,
+        Horizontal = 1,
 
-        Value2 = 2,
+        Vertical = 2,
 
-        Value3 = 3
+        Both = 3,
+
+        Right = Horizontal,
+
+        Bottom = Vertical,
+
+        relative = Horizontal,
+
+        absolute = Vertical,
+
+        RelativeParent = Horizontal,
+
+        AbsoluteParent = Vertical,
+
+        ParentElement = Horizontal,
+
+        BrowserWindow = Vertical,
+
+        contentBox = Horizontal,
+
+        borderBox = Vertical
     }
 
     /// <summary>
@@ -438,34 +563,58 @@ namespace App.Html.Styling
 
         Left = 3,
 
-        Inherit = 4
+        Inherit = 4,
+
+        None = 5,
+
+        Normal = 6
     }
 
+    /// <summary>
+    /// CSS empty-cells: Normal (show) or Auto (hide).
+    /// </summary>
     internal enum EnumX
     {
-        Value0 = 0,
+        Normal = 0,
 
-        Value1 = 1
+        Auto = 1,
+
+        Show = Normal
     }
 
+    /// <summary>
+    /// CSS list-style-position.
+    /// </summary>
     internal enum EnumY
     {
-        Value0 = 0,
+        Outside = 0,
 
-        Value1 = 1
+        Inside = 1,
+
+        outside = Outside
     }
 
+    /// <summary>
+    /// CSS background-repeat; Off draws no image tiles. Repeating along the top or left edge, or
+    /// from the left top corner, are the repeat-x, repeat-y and repeat values.
+    /// </summary>
     internal enum EnumZ
     {
-        Value0 = 0,
+        Repeat = 0,
 
-        Value1 = 1,
+        NoRepeat = 1,
 
-        Value2 = 2,
+        RepeatX = 2,
 
-        Value3 = 3,
+        RepeatY = 3,
 
-        Value4 = 4
+        Off = 4,
+
+        LeftTop = Repeat,
+
+        Top = RepeatX,
+
+        Left = RepeatY
     }
 
     /// <summary>

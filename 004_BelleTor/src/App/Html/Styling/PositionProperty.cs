@@ -5,44 +5,44 @@ using Units;
 namespace App.Html.Styling {
     internal class PositionProperty:AttributeSource
     {
-        private epw position;
+        private TypeValue2 position;
 
         internal PositionProperty(StyleBlock block) {
-            ApplyParsedValue(block);
+            Apply(block);
         }
 
-        internal override void ApplyParsedValue(
+        internal override void Apply(
             StyleBlock block) 
     	{
             // Unknown or missing keywords fall back to Static, so PositionValue is never null once
             // constructed.
-            switch (block.awpu())
+            switch (block.ReadKeywordHash())
             {
                 case 258479786:
-                    position = new epw(EnumU.Static);
+                    position = new TypeValue2(EnumU.Static);
                     return;
                 case 677839623:
-                    position = new epw(EnumU.Absolute);
+                    position = new TypeValue2(EnumU.Absolute);
                     return;
                 case 891372530:
-                    position = new epw(EnumU.Fixed);
+                    position = new TypeValue2(EnumU.Fixed);
                     return;
                 case 436701568:
-                    position = new epw(EnumU.Relative);
+                    position = new TypeValue2(EnumU.Relative);
                     return;
                 // The inherit code stores Static plus the Inherited flag; the flag, not the value,
                 // says to take the parent's position.
                 case 505607249:
-                    position = new epw(EnumU.Static);
+                    position = new TypeValue2(EnumU.Static);
                     position.Inherited = true;
                     return;
                 default:
-                    position = new epw(EnumU.Static);
+                    position = new TypeValue2(EnumU.Static);
                     return;
             }
         }
 
-        internal epw PositionValue
+        internal TypeValue2 PositionValue
         {
             get { return position; }
         }
@@ -366,7 +366,7 @@ namespace App.Html.Styling {
         /// it. Returns this rule's style list when all steps succeed, else null. The element stack
         /// must already hold the current element.
         /// </summary>
-        internal StyleEntry2 Resolve(eqw elementStack,ReplaceStack replaceStack,CssRuleMatcher ruleMatcher) {
+        internal StyleEntry2 Resolve(StackTracker elementStack,ReplaceStack replaceStack,CssRuleMatcher ruleMatcher) {
             matcher=ruleMatcher;
             StackEntry current=elementStack.Top;
             StackEntry candidate=elementStack.Top.Previous;
@@ -451,19 +451,19 @@ namespace App.Html.Styling {
         private LengthWithAuto lengthValue;
 
         internal LengthProperty(StyleBlock block) {
-            ApplyParsedValue(block);
+            Apply(block);
         }
 
-        internal override void ApplyParsedValue(
+        internal override void Apply(
             StyleBlock block) 
     	{
             // An explicit length is converted to points and keeps its unit, with percentages
             // flagged. A keyword or missing value gives zero with Auto or Inherited set.
             string text=null;
-            if(block.awqi()) {
-                text=block.awqf().Trim();
+            if(block.IsLengthValue()) {
+                text=block.ReadValue().Trim();
                 LengthValue2 length =
-                                                        block.awqo(text);
+                                                        block.ParseLength(text);
                 lengthValue=new LengthWithAuto(UnitResolver.GetValueInPoints(new StyleValueHolder(length)));
                 lengthValue.MetricType=length.PropertyUnit;
                 if (length.PropertyUnit==EnumH.Percentage) {
@@ -471,7 +471,7 @@ namespace App.Html.Styling {
                 }
             }
             else {
-                text=block.awps();
+                text=block.ReadKeyword();
                 lengthValue=new LengthWithAuto(Length2.aiss(0f));
                 if (text!=null) {
                     switch (text.ToLower()) {

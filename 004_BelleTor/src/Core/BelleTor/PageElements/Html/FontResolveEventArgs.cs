@@ -1,5 +1,6 @@
 using System;
 using BelleTor.PageElements;
+using Layout;
 
 namespace Core.BelleTor.PageElements.Html
 {
@@ -9,8 +10,8 @@ namespace Core.BelleTor.PageElements.Html
     /// </summary>
     internal class FontResolveEventArgs : System.EventArgs
     {
-        private FontSettings font;
-        public FontSettings Font
+        private FontStyleState font;
+        public FontStyleState Font
         {
             get { return font; }
             set { font = value; }
