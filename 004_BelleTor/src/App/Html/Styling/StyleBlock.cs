@@ -37,6 +37,7 @@ namespace App.Html.Styling
         private int position;
         private int end;
         private bool inValue;
+        private bool blockOpen;
         private int valueEnd;
         private int declarationEnd;
         private bool hasSubProperty;
@@ -102,6 +103,7 @@ namespace App.Html.Styling
             position = start;
             end = Math.Min(start + length, chars.Length);
             inValue = false;
+            blockOpen = false;
             hasSubProperty = false;
         }
 
@@ -184,16 +186,24 @@ namespace App.Html.Styling
             if (position < end && buffer[position] == '{')
             {
                 position++;
+                blockOpen = true;
                 return position;
             }
+            blockOpen = false;
             return -1;
         }
 
         /// <summary>
         /// Index of the '}' that closes the block ReadStartIndex opened; the reader moves past it.
+        /// When ReadStartIndex found no block, -1 and the reader stays.
         /// </summary>
         internal int ReadLength()
         {
+            if (!blockOpen)
+            {
+                return -1;
+            }
+            blockOpen = false;
             int close = FindClose(position);
             position = Math.Min(close + 1, end);
             return close;
