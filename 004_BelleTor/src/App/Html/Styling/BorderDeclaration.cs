@@ -149,6 +149,7 @@ namespace App.Html.Styling
 					}
 					 else {
 						value = block.ReadColorFunction ();
+						block.SkipValue ();
 					}
 
 					BorderColorValue color = new BorderColorValue (NormalizeColor (value));
