@@ -212,7 +212,7 @@ namespace HtmlElements
 			// the stack depth stays balanced.
 			if(context.StackList.LevelNumber >0)
 			{
-				context.ElementStackList.awvu(context.StackList.LevelNumber, context);
+				context.ElementStackList.Pop(context.StackList.LevelNumber, context);
 
 				context.StackList.PopLevel(context.StackList.LevelNumber);
 

@@ -169,7 +169,7 @@ namespace HtmlElements
 
 			if(context.StackList.LevelNumber >0)
 			{
-				context.ElementStackList.awvu(context.StackList.LevelNumber, context);
+				context.ElementStackList.Pop(context.StackList.LevelNumber, context);
 
 				context.StackList.PopLevel(context.StackList.LevelNumber);
 

@@ -189,7 +189,7 @@ namespace HtmlElements
 			// hidden path.
 			if(context.StackList.LevelNumber >0)
 			{
-				context.ElementStackList.awvu(context.StackList.LevelNumber, context);
+				context.ElementStackList.Pop(context.StackList.LevelNumber, context);
 
 				context.StackList.PopLevel(context.StackList.LevelNumber);
 

@@ -158,7 +158,7 @@ namespace HtmlElements
 
             if (_formatter.StackList.LevelNumber > 0)
             {
-                _formatter.ElementStackList.Add(
+                _formatter.ElementStackList.Pop(
                    _formatter.StackList.LevelNumber, _formatter);
                 _formatter.StackList.PopLevel(_formatter.StackList.LevelNumber);
 
@@ -490,7 +490,7 @@ namespace HtmlElements
 
             if (_formatter.StackList.LevelNumber > 0)
             {
-                _formatter.ElementStackList.Add(
+                _formatter.ElementStackList.Pop(
                    _formatter.StackList.LevelNumber, _formatter);
                 _formatter.StackList.PopLevel(_formatter.StackList.LevelNumber);
 
@@ -749,7 +749,7 @@ namespace HtmlElements
 
             if (_formatter.StackList.LevelNumber > 0)
             {
-                _formatter.ElementStackList.Add(
+                _formatter.ElementStackList.Pop(
                    _formatter.StackList.LevelNumber, _formatter);
                 _formatter.StackList.PopLevel(_formatter.StackList.LevelNumber);
 
@@ -1326,7 +1326,7 @@ namespace HtmlElements
             // balanced.
             if (_formatter.StackList.LevelNumber > 0)
             {
-                _formatter.ElementStackList.Add(
+                _formatter.ElementStackList.Pop(
                    _formatter.StackList.LevelNumber, _formatter);
                 _formatter.StackList.PopLevel(_formatter.StackList.LevelNumber);
 

@@ -180,6 +180,14 @@ namespace HtmlElements
             }
         }
 
+        /// <summary>
+        /// Inserts a node before the one at index.
+        /// </summary>
+        internal void AddBefore(HtmlLayoutNode node, int index)
+        {
+            nodes.Insert(index, node);
+        }
+
         internal void RemoveAt(int index)
         {
             nodes.RemoveAt(index);

@@ -367,7 +367,7 @@ namespace HtmlElements
 			// run on every path, including display:none.
 			if (usagePattern.StackList.LevelNumber > 0)
 			{
-				usagePattern.ElementStackList.ReleaseLevel(usagePattern.StackList.LevelNumber, usagePattern);
+				usagePattern.ElementStackList.Pop(usagePattern.StackList.LevelNumber, usagePattern);
 				usagePattern.StackList.PopLevel(usagePattern.StackList.LevelNumber);
 				usagePattern.StackList.LevelNumber = usagePattern.StackList.LevelNumber - 1;
 			}

@@ -144,7 +144,7 @@ namespace HtmlElements
 				// The heading font must be pushed before AdjustFontSize and before the margins,
 				// which may depend on the font size.
 				ApplyHeadingFont(heading, usagePattern);
-				boxStyle.Margin.ApplyHeadingMargins(heading.Id);
+				boxStyle.Margin.ApplyHeadingDefaults(heading.Id);
 				StyleResolver.AdjustFontSize(heading);
 				StyleResolver.UpdateLineHeight(heading, usagePattern);
 				UnitResolver.ResolveAllUnits(htmlElementStyles, heading.BoxStyles, isInline);
@@ -161,7 +161,7 @@ namespace HtmlElements
 			// pushed as well.
 			if (usagePattern.StackList.LevelNumber > 0)
 			{
-				usagePattern.ElementStackList.ReleaseLevel(usagePattern.StackList.LevelNumber, usagePattern);
+				usagePattern.ElementStackList.Pop(usagePattern.StackList.LevelNumber, usagePattern);
 				usagePattern.StackList.PopLevel(usagePattern.StackList.LevelNumber);
 				usagePattern.StackList.LevelNumber = usagePattern.StackList.LevelNumber - 1;
 			}

@@ -98,7 +98,7 @@ namespace HtmlElements
 			// whether or not the element was displayed.
 			if (context.StackList.LevelNumber > 0)
 			{
-				context.ElementStackList.CloseLevel(context.StackList.LevelNumber, context);
+				context.ElementStackList.Pop(context.StackList.LevelNumber, context);
 				context.StackList.PopLevel(context.StackList.LevelNumber);
 				context.StackList.LevelNumber--;
 			}

@@ -100,7 +100,7 @@ namespace HtmlElements
 			// Pops the style level opened for this element, even when it was dropped.
 			if (styleSheet.StackList.LevelNumber > 0)
 			{
-				styleSheet.ElementStackList.AddLevelElement(styleSheet.StackList.LevelNumber, styleSheet);
+				styleSheet.ElementStackList.Pop(styleSheet.StackList.LevelNumber, styleSheet);
 				styleSheet.StackList.PopLevel(styleSheet.StackList.LevelNumber);
 				styleSheet.StackList.LevelNumber--;
 			}

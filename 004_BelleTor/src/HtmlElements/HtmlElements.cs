@@ -262,7 +262,7 @@ internal class HeaderCellElement : TableElementBase {
 		}
 		// Pops the style level this element added so siblings do not inherit its styles.
 		if(context.StackList.LevelNumber>0){
-			context.ElementStackList.RestoreLevel(context.StackList.LevelNumber,context);
+			context.ElementStackList.Pop(context.StackList.LevelNumber,context);
 			context.StackList.PopLevel(context.StackList.LevelNumber);
 			context.StackList.LevelNumber-=1;
 		}
@@ -489,7 +489,7 @@ internal class TableHeadElement : TableElementBase {
 			header.TableStyles=ParentTableStyle;
 		}
 		if(context.StackList.LevelNumber>0){
-			context.ElementStackList.RestoreLevel(context.StackList.LevelNumber,context);
+			context.ElementStackList.Pop(context.StackList.LevelNumber,context);
 			context.StackList.PopLevel(context.StackList.LevelNumber);
 			context.StackList.LevelNumber-=1;
 		}
@@ -1026,7 +1026,7 @@ internal class TableRowElement2 : TableElementBase {
 			row.TableStyles=ParentTableStyle;
 		}
 		if(context.StackList.LevelNumber>0){
-			context.ElementStackList.RestoreLevel(context.StackList.LevelNumber,context);
+			context.ElementStackList.Pop(context.StackList.LevelNumber,context);
 			context.StackList.PopLevel(context.StackList.LevelNumber);
 			context.StackList.LevelNumber-=1;
 		}

@@ -246,7 +246,7 @@ internal class BigBlock : HtmlLayoutNode
         // inherit its styles. It runs even when the element is hidden.
         if (context.StackList.LevelNumber > 0)
         {
-            context.ElementStackList.RestoreLevel(context.StackList.LevelNumber, context);
+            context.ElementStackList.Pop(context.StackList.LevelNumber, context);
             context.StackList.PopLevel(context.StackList.LevelNumber);
             context.StackList.LevelNumber--;
         }
@@ -380,7 +380,7 @@ internal class BlockquoteBlock : HtmlLayoutNode
         }
         if (context.StackList.LevelNumber > 0)
         {
-            context.ElementStackList.RestoreLevel(context.StackList.LevelNumber, context);
+            context.ElementStackList.Pop(context.StackList.LevelNumber, context);
             context.StackList.PopLevel(context.StackList.LevelNumber);
             context.StackList.LevelNumber--;
         }
@@ -417,7 +417,7 @@ internal class BlockquoteContent : ElementList
                         // contents, so the list is closed and parsing stops.
                         if (base.Parser.ParentCount == 1)
                         {
-                            CloseContents();
+                            HandleEndTag(base.Parser.TagName);
                             return;
                         }
                         // A nested blockquote end tag drops the depth by one, is passed on as an
@@ -666,13 +666,30 @@ internal class BodyBlock : HtmlLayoutNode
         }
         // Unlike the other blocks, the body restores and removes the current level with no
         // LevelNumber > 0 check and does not decrement LevelNumber.
-        context.ElementStackList.RestoreLevel(context.StackList.LevelNumber, context);
+        context.ElementStackList.Pop(context.StackList.LevelNumber, context);
         context.StackList.PopLevel(context.StackList.LevelNumber);
         return element;
     }
 }
 internal class BodyContent : ElementList
 {
+    private BodyTag body;
+
+    /// <summary>
+    /// The body tag whose content this is.
+    /// </summary>
+    internal BodyTag Body
+    {
+        get
+        {
+            return body;
+        }
+        set
+        {
+            body = value;
+        }
+    }
+
     protected internal override void ParseContents()
     {
         while (!base.Parser.IsEmpty)
@@ -916,7 +933,7 @@ internal class BoldBlock : HtmlLayoutNode
         }
         if (context.StackList.LevelNumber > 0)
         {
-            context.ElementStackList.RestoreLevel(context.StackList.LevelNumber, context);
+            context.ElementStackList.Pop(context.StackList.LevelNumber, context);
             context.StackList.PopLevel(context.StackList.LevelNumber);
             context.StackList.LevelNumber--;
         }
@@ -977,7 +994,7 @@ internal class LineBreakBlock : HtmlLayoutNode
         }
         if (context.StackList.LevelNumber > 0)
         {
-            context.ElementStackList.RestoreLevel(context.StackList.LevelNumber, context);
+            context.ElementStackList.Pop(context.StackList.LevelNumber, context);
             context.StackList.PopLevel(context.StackList.LevelNumber);
             context.StackList.LevelNumber--;
         }
@@ -1263,10 +1280,10 @@ internal class ButtonBlock : HtmlLayoutNode
         HashedStyleEntry<BackgroundValueBase>[] entries = new HashedStyleEntry<BackgroundValueBase>[5]
         {
             new HashedStyleEntry<BackgroundValueBase>(510035525, new BackgroundColorValue(color)),
-            null,
-            null,
-            null,
-            null
+            default(HashedStyleEntry<BackgroundValueBase>),
+            default(HashedStyleEntry<BackgroundValueBase>),
+            default(HashedStyleEntry<BackgroundValueBase>),
+            default(HashedStyleEntry<BackgroundValueBase>)
         };
         backgroundRule.BackgroundArray = entries;
         BackgroundStyle background = new BackgroundStyle();
@@ -1332,7 +1349,7 @@ internal class ButtonBlock : HtmlLayoutNode
         }
         if (context.StackList.LevelNumber > 0)
         {
-            context.ElementStackList.RestoreLevel(context.StackList.LevelNumber, context);
+            context.ElementStackList.Pop(context.StackList.LevelNumber, context);
             context.StackList.PopLevel(context.StackList.LevelNumber);
             context.StackList.LevelNumber--;
         }
@@ -1362,7 +1379,7 @@ internal class ButtonContent : ElementList
                 switch (base.Parser.TagName)
                 {
                     case 426354867:
-                        CloseContents();
+                        HandleEndTag(base.Parser.TagName);
                         return;
                     case 1977:
                         HandleTag(base.Parser.TagName);

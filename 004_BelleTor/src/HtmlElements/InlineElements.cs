@@ -155,7 +155,7 @@ namespace HtmlElements
       // the display:none path.
       if (!hasEntity && context.StackList.LevelNumber > 0)
       {
-        context.ElementStackList.PopLevel(context.StackList.LevelNumber, context);
+        context.ElementStackList.Pop(context.StackList.LevelNumber, context);
         context.StackList.PopLevel(context.StackList.LevelNumber);
         context.StackList.LevelNumber -= 1;
       }
@@ -432,7 +432,7 @@ namespace HtmlElements
       // the style stack stays balanced across siblings.
       if (context.StackList.LevelNumber > 0)
       {
-        context.ElementStackList.PopLevel(context.StackList.LevelNumber, context);
+        context.ElementStackList.Pop(context.StackList.LevelNumber, context);
         context.StackList.PopLevel(context.StackList.LevelNumber);
         context.StackList.LevelNumber -= 1;
       }
@@ -605,7 +605,7 @@ namespace HtmlElements
 
       if (context.StackList.LevelNumber > 0)
       {
-        context.ElementStackList.PopLevel(context.StackList.LevelNumber, context);
+        context.ElementStackList.Pop(context.StackList.LevelNumber, context);
         context.StackList.PopLevel(context.StackList.LevelNumber);
         context.StackList.LevelNumber -= 1;
       }
@@ -781,7 +781,7 @@ namespace HtmlElements
 
       if (context.StackList.LevelNumber > 0)
       {
-        context.ElementStackList.PopLevel(context.StackList.LevelNumber, context);
+        context.ElementStackList.Pop(context.StackList.LevelNumber, context);
         context.StackList.PopLevel(context.StackList.LevelNumber);
         context.StackList.LevelNumber -= 1;
       }
@@ -953,7 +953,7 @@ namespace HtmlElements
 
       if (context.StackList.LevelNumber > 0)
       {
-        context.ElementStackList.PopLevel(context.StackList.LevelNumber, context);
+        context.ElementStackList.Pop(context.StackList.LevelNumber, context);
         context.StackList.PopLevel(context.StackList.LevelNumber);
         context.StackList.LevelNumber -= 1;
       }

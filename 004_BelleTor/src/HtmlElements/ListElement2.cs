@@ -94,7 +94,7 @@ namespace HtmlElements
 							{
 								if (element.BoxStyles.PositionOffset == EnumV.Right || element.BoxStyles.PositionOffset == EnumV.Bottom)
 								{
-									list.ExtractedLines.Current.Line.Elements.Add(element);
+									list.ExtractedLines.Current.Line.Elements.Append(element);
 									currentLine = null;
 								}
 								else
@@ -785,7 +785,7 @@ namespace HtmlElements
 			}
 			if (context.StackList.LevelNumber > 0)
 			{
-				context.ElementStackList.RestoreLevel(context.StackList.LevelNumber, context);
+				context.ElementStackList.Pop(context.StackList.LevelNumber, context);
 				context.StackList.PopLevel(context.StackList.LevelNumber);
 				context.StackList.LevelNumber--;
 				int hashName2 = listTag.HashName;
@@ -815,6 +815,22 @@ namespace HtmlElements
 			listTag = tag;
 			styleContext = context;
 		}
+		/// <summary>
+		/// An item of the list: li, or dt and dd in a definition list. Each node reads its own
+		/// content.
+		/// </summary>
+		private void AddListItem(ListTagBase list, ListItemTag tag)
+		{
+			Add(new ListElement(list, tag, TagList, Parser, styleContext));
+		}
+		private void AddDefinitionTerm(ListTagBase list, DefinitionTermElement tag)
+		{
+			Add(new DefinitionTermContainer(list, tag, TagList, Parser, styleContext));
+		}
+		private void AddDefinitionDescription(ListTagBase list, DdTag tag)
+		{
+			Add(new DdElement(list, tag, TagList, Parser, styleContext));
+		}
 		protected internal override void ParseContents()
 		{
 			while (!Parser.IsEmpty)
@@ -823,7 +839,7 @@ namespace HtmlElements
 				if (Parser.StartTag)
 				{
 					HandleStartTag(Parser.TagName);
-					RegisterStartTag(Parser.TagName);
+					AddChildElement(Parser.TagName);
 				}
 				else if (Parser.TagClosed)
 				{
@@ -1157,7 +1173,7 @@ namespace HtmlElements
 			}
 			if (context.StackList.LevelNumber > 0)
 			{
-				context.ElementStackList.RestoreLevel(context.StackList.LevelNumber, context);
+				context.ElementStackList.Pop(context.StackList.LevelNumber, context);
 				context.StackList.PopLevel(context.StackList.LevelNumber);
 				context.StackList.LevelNumber--;
 			}
@@ -1182,7 +1198,7 @@ namespace HtmlElements
 						Parser.ParentCount++;
 					}
 					HandleStartTag(Parser.TagName);
-					RegisterStartTag(Parser.TagName);
+					AddChildElement(Parser.TagName);
 				}
 				else if (Parser.TagClosed)
 				{

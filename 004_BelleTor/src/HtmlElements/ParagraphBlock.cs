@@ -127,7 +127,7 @@ namespace HtmlElements
 				{
 					// Default paragraph margins apply only to block display; inline paragraphs
 					// keep the margins they have.
-					boxStyle.Margin.ApplyElementDefaults(new int?(element.Id));
+					boxStyle.Margin.ApplyHeadingDefaults(new int?(element.Id));
 				}
 				element.ParentLayoutElement = parent;
 				StyleResolver.AdjustFontSize(element);
@@ -141,7 +141,7 @@ namespace HtmlElements
 			}
 			if (context.StackList.LevelNumber > 0)
 			{
-				context.ElementStackList.RemoveLevel(context.StackList.LevelNumber, context);
+				context.ElementStackList.Pop(context.StackList.LevelNumber, context);
 				context.StackList.PopLevel(context.StackList.LevelNumber);
 				context.StackList.LevelNumber -= 1;
 			}

@@ -286,7 +286,7 @@ namespace HtmlElements
 				element.ParentLayoutElement = parent;
 				if (!isInline)
 				{
-					boxStyle.Margin.ApplyElementDefaults(new int?(element.Id));
+					boxStyle.Margin.ApplyHeadingDefaults(new int?(element.Id));
 				}
 				ResourceReference resource = StyleResolver.GetElementProperties(element);
 				if (resource != null)
@@ -301,7 +301,7 @@ namespace HtmlElements
 				// Default margins are applied a second time, after font sizes are resolved.
 				if (boxStyle.Display != EnumP.Inline)
 				{
-					boxStyle.Margin.ApplyElementDefaults(new int?(element.Id));
+					boxStyle.Margin.ApplyHeadingDefaults(new int?(element.Id));
 				}
 				Layout.UnitResolver.ResolveAllUnits(style, boxStyle, isInline);
 				if (boxStyle.Background.ImageUrl != null)
@@ -343,7 +343,7 @@ namespace HtmlElements
 			}
 			if (context.StackList.LevelNumber > 0)
 			{
-				context.ElementStackList.RemoveLevel(context.StackList.LevelNumber, context);
+				context.ElementStackList.Pop(context.StackList.LevelNumber, context);
 				context.StackList.PopLevel(context.StackList.LevelNumber);
 				context.StackList.LevelNumber -= 1;
 			}

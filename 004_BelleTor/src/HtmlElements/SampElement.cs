@@ -120,7 +120,7 @@ namespace HtmlElements
 			// dropped, so the stack stays balanced.
 			if (styleSheet.StackList.LevelNumber > 0)
 			{
-				styleSheet.ElementStackList.AddLevelElement(styleSheet.StackList.LevelNumber, styleSheet);
+				styleSheet.ElementStackList.Pop(styleSheet.StackList.LevelNumber, styleSheet);
 				styleSheet.StackList.PopLevel(styleSheet.StackList.LevelNumber);
 				styleSheet.StackList.LevelNumber--;
 			}

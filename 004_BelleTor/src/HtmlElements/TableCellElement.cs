@@ -283,7 +283,7 @@ namespace HtmlElements
 			if (visible)
 			{
 				// Cell margins are discarded, and percentage heights are dropped to auto.
-				layoutCell.BoxStyles.Margin.Clear();
+				layoutCell.BoxStyles.Margin.Reset();
 				Length2? cellHeight = boxStyle.Height;
 				if (cellHeight.HasValue && boxStyle.HeightMetricType == EnumH.Percentage)
 				{
@@ -311,7 +311,7 @@ namespace HtmlElements
 			// Pops the level pushed for this cell so later cells start from the row's styles.
 			if (context.StackList.LevelNumber > 0)
 			{
-				context.ElementStackList.PopLevel(context.StackList.LevelNumber, context);
+				context.ElementStackList.Pop(context.StackList.LevelNumber, context);
 				context.StackList.PopLevel(context.StackList.LevelNumber);
 				context.StackList.LevelNumber -= 1;
 			}

@@ -979,7 +979,7 @@ namespace HtmlElements
             // styles. This runs even when table is null.
             if ((styleContext.StackList.LevelNumber) > 0)
             {
-                styleContext.ElementStackList.awvu(styleContext.StackList.LevelNumber, styleContext);
+                styleContext.ElementStackList.Pop(styleContext.StackList.LevelNumber, styleContext);
                 styleContext.StackList.PopLevel(styleContext.StackList.LevelNumber);
                 styleContext.StackList.LevelNumber -= 1;
             }

@@ -258,7 +258,7 @@ namespace HtmlElements
 			// Pops the level pushed for this body so sibling elements do not inherit its styles.
 			if (context.StackList.LevelNumber > 0)
 			{
-				context.ElementStackList.PopLevel(context.StackList.LevelNumber, context);
+				context.ElementStackList.Pop(context.StackList.LevelNumber, context);
 				context.StackList.PopLevel(context.StackList.LevelNumber);
 				context.StackList.LevelNumber -= 1;
 			}

@@ -311,7 +311,7 @@ private TableFooterTag tag;
         }
         if (styles.StackList.LevelNumber > 0)
         {
-            styles.ElementStackList.RestoreLevel(styles.StackList.LevelNumber, styles);
+            styles.ElementStackList.Pop(styles.StackList.LevelNumber, styles);
             styles.StackList.PopLevel(styles.StackList.LevelNumber);
             styles.StackList.LevelNumber--;
         }

@@ -121,7 +121,7 @@ namespace HtmlElements
 			// Pops the levels pushed here, even when the paragraph was hidden.
 			if (context.StackList.LevelNumber > 0)
 			{
-				context.ElementStackList.PopLevel(context.StackList.LevelNumber, context);
+				context.ElementStackList.Pop(context.StackList.LevelNumber, context);
 				context.StackList.PopLevel(context.StackList.LevelNumber);
 				context.StackList.LevelNumber -= 1;
 			}

@@ -137,7 +137,7 @@ internal class UnderlineElementBox : HtmlLayoutNode
 		// styles.
 		if (context.StackList.LevelNumber > 0)
 		{
-			context.ElementStackList.RestoreLevel(context.StackList.LevelNumber, context);
+			context.ElementStackList.Pop(context.StackList.LevelNumber, context);
 			context.StackList.PopLevel(context.StackList.LevelNumber);
 			context.StackList.LevelNumber -= 1;
 		}

@@ -113,7 +113,7 @@ internal class VariableElementBox : HtmlLayoutNode
 		// Removes the level added for this element so its styles do not leak into siblings.
 		if (context.StackList.LevelNumber > 0)
 		{
-			context.ElementStackList.RestoreLevel(context.StackList.LevelNumber, context);
+			context.ElementStackList.Pop(context.StackList.LevelNumber, context);
 			context.StackList.PopLevel(context.StackList.LevelNumber);
 			context.StackList.LevelNumber -= 1;
 		}

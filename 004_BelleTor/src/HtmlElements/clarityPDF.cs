@@ -889,7 +889,7 @@ namespace HtmlElements
             // hidden, so the stack depth stays balanced.
             if (context.StackList.LevelNumber > 0)
             {
-                context.ElementStackList.PopLevel(context.StackList.LevelNumber, context);
+                context.ElementStackList.Pop(context.StackList.LevelNumber, context);
                 context.StackList.PopLevel(context.StackList.LevelNumber);
                 context.StackList.LevelNumber--;
             }
@@ -926,7 +926,7 @@ namespace HtmlElements
                     HandleStartTag(Parser.TagName);
                     // The start tag is tracked after forwarding, so the tag is recorded only once
                     // the node has been added.
-                    TrackStartTag(Parser.TagName);
+                    AddChildElement(Parser.TagName);
                 }
                 else if (Parser.TagClosed)
                 {
@@ -1082,7 +1082,7 @@ namespace HtmlElements
             }
             if (context.StackList.LevelNumber > 0)
             {
-                context.ElementStackList.PopLevel(context.StackList.LevelNumber, context);
+                context.ElementStackList.Pop(context.StackList.LevelNumber, context);
                 context.StackList.PopLevel(context.StackList.LevelNumber);
                 context.StackList.LevelNumber--;
             }
@@ -1197,7 +1197,7 @@ namespace HtmlElements
             // The level pop runs even when the element was hidden, so push and pop stay paired.
             if (context.StackList.LevelNumber > 0)
             {
-                context.ElementStackList.PopLevel(context.StackList.LevelNumber, context);
+                context.ElementStackList.Pop(context.StackList.LevelNumber, context);
                 context.StackList.PopLevel(context.StackList.LevelNumber);
                 context.StackList.LevelNumber--;
             }

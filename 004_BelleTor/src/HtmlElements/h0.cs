@@ -289,7 +289,7 @@ namespace HtmlElements
             // returned, so the push above and this pop stay paired.
             if (context.StackList.LevelNumber > 0)
             {
-                context.ElementStackList.RemoveTagStack(context.StackList.LevelNumber, context);
+                context.ElementStackList.Pop(context.StackList.LevelNumber, context);
                 context.StackList.PopLevel(context.StackList.LevelNumber);
                 context.StackList.LevelNumber--;
             }

@@ -96,24 +96,24 @@ namespace Layout
             Units.Length2 tempwidth = width;
             Units.Length2 tempheight = height;
 
-            if (BoxStyles.Border.LeftStyle != EnumD.None)
+            if (BoxStyles.Border.LeftStyle != App.Html.Styling.EnumD.None)
             {
               tempx=Units.Length2.Add(tempx,BoxStyles.Border.LeftWidth);
               tempwidth=Units.Length2.Subtract(tempwidth,BoxStyles.Border.LeftWidth);
             }
 
-            if (BoxStyles.Border.TopStyle != EnumD.None) 
+            if (BoxStyles.Border.TopStyle != App.Html.Styling.EnumD.None) 
           {
             tempy = Units.Length2.Add(tempy,BoxStyles.Border.TopWidth); 
             tempheight=Units.Length2.Subtract(tempheight,BoxStyles.Border.TopWidth);
           }
 
-            if (BoxStyles.Border.RightStyle != EnumD.None)
+            if (BoxStyles.Border.RightStyle != App.Html.Styling.EnumD.None)
             {
                 tempwidth = Units.Length2.Subtract(tempwidth,BoxStyles.Border.RightWidth);
             }
 
-            if (BoxStyles.Border.BottomStyle != EnumD.None)
+            if (BoxStyles.Border.BottomStyle != App.Html.Styling.EnumD.None)
             {
                 tempheight = Units.Length2.Subtract(tempheight,BoxStyles.Border.BottomWidth);
             }
@@ -237,7 +237,7 @@ namespace Layout
                     break;
             }
 
-            BoxStyles.Border.DrawBorder(writer, x, y, MaximumWidth, Units.Length2.Subtract(Height,verticalMargin));
+            BoxStyles.Border.DrawBorders(writer, x, y, MaximumWidth, Units.Length2.Subtract(Height,verticalMargin));
 
 
             DrawWithinBorder(writer, x, y , MaximumWidth, Units.Length2.Subtract(Height,verticalMargin));

@@ -532,11 +532,11 @@ namespace Layout
 						{
 							clipHeight = height - (float)Units.Length2.ToDouble(BoxStyles.Clip.Top);
 						}
-						writer.SetClip(pdfX + (float)Units.Length2.ToDouble(BoxStyles.Clip.Left), pdfY + (visibleHeight - clipHeight - (float)Units.Length2.ToDouble(BoxStyles.Clip.Top)), (float)Units.Length2.ToDouble(Units.Length2.Subtract(BoxStyles.Clip.Right, BoxStyles.Clip.Left)), clipHeight);
+						writer.SetClipRectangle(pdfX + (float)Units.Length2.ToDouble(BoxStyles.Clip.Left), pdfY + (visibleHeight - clipHeight - (float)Units.Length2.ToDouble(BoxStyles.Clip.Top)), (float)Units.Length2.ToDouble(Units.Length2.Subtract(BoxStyles.Clip.Right, BoxStyles.Clip.Left)), clipHeight);
 					}
 					else
 					{
-						writer.SetClip(pdfX + (float)Units.Length2.ToDouble(BoxStyles.Clip.Left), pdfY + (visibleHeight - clipHeight - (float)Units.Length2.ToDouble(BoxStyles.Clip.Top)), 0f, 0f);
+						writer.SetClipRectangle(pdfX + (float)Units.Length2.ToDouble(BoxStyles.Clip.Left), pdfY + (visibleHeight - clipHeight - (float)Units.Length2.ToDouble(BoxStyles.Clip.Top)), 0f, 0f);
 					}
 				}
 				// The image is scaled to its full unsplit height and then shifted down by the part
@@ -590,7 +590,7 @@ namespace Layout
 				writer.Write_re((float)Units.Length2.ToDouble(x) + 5f, (float)Units.Length2.ToDouble(y) + 5f, (float)Units.Length2.ToDouble(iconWidth) - 10f, (float)Units.Length2.ToDouble(iconHeight) - 10f);
 				writer.Write_S();
 				writer.SetStrokeColor(Graphics.BelleTor.RgbColor.Red);
-				writer.SetLineCap(Graphics.BelleTor.LineCap.Round);
+				writer.SetLineCap(Graphics.BelleTor.LineCapStyle.Round);
 				writer.SetLineWidth(2f);
 				writer.Write_m_((float)Units.Length2.ToDouble(x) + 8f, (float)Units.Length2.ToDouble(y) + 8f);
 				writer.Write_l_((float)Units.Length2.ToDouble(Units.Length2.Add(x, iconWidth)) - 8f, (float)Units.Length2.ToDouble(Units.Length2.Add(y, iconHeight)) - 8f);
@@ -700,11 +700,11 @@ namespace Layout
 							{
 								clipHeight = height - (float)Units.Length2.ToDouble(BoxStyles.Clip.Top);
 							}
-							writer.SetClip(pdfX + (float)Units.Length2.ToDouble(BoxStyles.Clip.Left), pdfY + (visibleHeight - clipHeight - (float)Units.Length2.ToDouble(BoxStyles.Clip.Top)), (float)Units.Length2.ToDouble(Units.Length2.Subtract(BoxStyles.Clip.Right, BoxStyles.Clip.Left)), clipHeight);
+							writer.SetClipRectangle(pdfX + (float)Units.Length2.ToDouble(BoxStyles.Clip.Left), pdfY + (visibleHeight - clipHeight - (float)Units.Length2.ToDouble(BoxStyles.Clip.Top)), (float)Units.Length2.ToDouble(Units.Length2.Subtract(BoxStyles.Clip.Right, BoxStyles.Clip.Left)), clipHeight);
 						}
 						else
 						{
-							writer.SetClip(pdfX + (float)Units.Length2.ToDouble(BoxStyles.Clip.Left), pdfY + (visibleHeight - clipHeight - (float)Units.Length2.ToDouble(BoxStyles.Clip.Top)), 0f, 0f);
+							writer.SetClipRectangle(pdfX + (float)Units.Length2.ToDouble(BoxStyles.Clip.Left), pdfY + (visibleHeight - clipHeight - (float)Units.Length2.ToDouble(BoxStyles.Clip.Top)), 0f, 0f);
 						}
 					}
 					writer.Write_cm(width, 0f, 0f, originalImageHeight.Value, pdfX, pdfY - (originalImageHeight.Value - visibleHeight) + (float)Units.Length2.ToDouble(imageData.ClipStartY));
@@ -749,7 +749,7 @@ namespace Layout
 						writer.Write_re((float)Units.Length2.ToDouble(x) + 5f, (float)Units.Length2.ToDouble(y) + 5f, (float)Units.Length2.ToDouble(iconWidth) - 10f, (float)Units.Length2.ToDouble(iconHeight) - 10f);
 						writer.Write_S();
 						writer.SetStrokeColor(Graphics.BelleTor.RgbColor.Red);
-						writer.SetLineCap(Graphics.BelleTor.LineCap.Round);
+						writer.SetLineCap(Graphics.BelleTor.LineCapStyle.Round);
 						writer.SetLineWidth(2f);
 						writer.Write_m_((float)Units.Length2.ToDouble(x) + 8f, (float)Units.Length2.ToDouble(y) + 8f);
 						writer.Write_l_((float)Units.Length2.ToDouble(Units.Length2.Add(x, iconWidth)) - 8f, (float)Units.Length2.ToDouble(Units.Length2.Add(y, iconHeight)) - 8f);
@@ -802,7 +802,7 @@ namespace Layout
 			{
 				if (ParentBoundingElement.BoundingRightElementList.Count >= 1)
 				{
-					Units.Length2 boundary = ParentBoundingElement.GetRightBoundary(y, rightEdge);
+					Units.Length2 boundary = ParentBoundingElement.GetRightFloatLeftEdge(y, rightEdge);
 					if (Units.Length2.Equal(boundary, Units.Length2.Zero))
 					{
 						boundary = rightEdge;
@@ -817,7 +817,7 @@ namespace Layout
 			}
 			}
 			Y = y;
-			ParentBoundingElement.AddBoundingElement(this);
+			ParentBoundingElement.AddElement(this);
 			return currentX;
 		}
 

@@ -144,7 +144,7 @@ namespace Layout {
                         LayoutLine FirstLine = Line.Line;
                         LTy = Length2.aisi(Length2.aisi(LTy, TextY), FirstLine.Ascender);
                         LTy = Length2.aisj(Length2.aisj(LTy, Ascender), BoxStyles.Padding.Top);
-                        if (BoxStyles.BorderGiven && BoxStyles.Border.TopStyle != cgi.None) {
+                        if (BoxStyles.BorderGiven && BoxStyles.Border.TopStyle != App.Html.Styling.EnumD.None) {
                             LTy = Length2.aisj(LTy, BoxStyles.Border.TopWidth);
                         }
                     }
@@ -233,7 +233,7 @@ namespace Layout {
                         LayoutLine FirstLine = Line.Line;
                         LTy = Length2.aisi(Length2.aisi(LTy, TextY), FirstLine.Ascender);
                         LTy = Length2.aisj(Length2.aisj(LTy, Ascender), BoxStyles.Padding.Top);
-                        if (BoxStyles.BorderGiven && BoxStyles.Border.TopStyle != cgi.None) {
+                        if (BoxStyles.BorderGiven && BoxStyles.Border.TopStyle != App.Html.Styling.EnumD.None) {
                             LTy = Length2.aisj(LTy, BoxStyles.Border.TopWidth);
                         }
                     }

@@ -10,6 +10,7 @@ using System.Linq;
 using System.Text;
 using TextLayout;
 using TextShaping;
+using GlyphBuffer = OpenTypeLayout.GlyphBuffer;
 using Units;
 using StructureElement = Graphics.BelleTor.StructureElement;
 
@@ -361,7 +362,7 @@ internal class HtmlTextElement : LayoutElement
 			{
 				writer.SetGraphicsMode();
 				writer.SetLineWidth(fontSize * 0.05f);
-				writer.SetLineCap(ddc.Butt);
+				writer.SetLineCap(LineCapStyle.Butt);
 				writer.SetStrokeColor(styles.TextColor);
 				writer.Write_m_(x, y);
 				writer.Write_l_(x + (float)Width, y);
@@ -408,10 +409,10 @@ internal class HtmlTextElement : LayoutElement
 				PdfDocumentHelper.EndMarkedContent(writer);
 				writer.SetGraphicsMode();
 				isTagged = false;
-				dag.BeginMarkedContent(writer);
+				ArtifactElement.BeginMarkedContent(writer);
 				writer.SetGraphicsMode();
 				writer.SetLineWidth(fontSize * 0.05f);
-				writer.SetLineCap(ddc.Butt);
+				writer.SetLineCap(LineCapStyle.Butt);
 				writer.SetStrokeColor(styles.TextColor);
 				writer.Write_m_(x, y);
 				writer.Write_l_(x + (float)Width, y);
@@ -642,11 +643,11 @@ internal class HtmlTextElement : LayoutElement
 						// counted from glyphStartIndex, resets the running sum instead.
 						if (glyphPosition - glyphStartIndex > 0 && glyphPosition < glyphs.Length)
 						{
-							glyphWidth += font.Font.__n74e8946f35d62f1acaa20f3b(glyphs[glyphIndex]) + glyphs[glyphIndex].x_offset;
+							glyphWidth += font.Font.GetGlyphAdvance(glyphs[glyphIndex]) + glyphs[glyphIndex].x_offset;
 						}
 						else
 						{
-							glyphWidth = font.Font.__n74e8946f35d62f1acaa20f3b(glyphs[glyphIndex]);
+							glyphWidth = font.Font.GetGlyphAdvance(glyphs[glyphIndex]);
 						}
 						wordWidth += letterSpace;
 						wordGlyphCount++;
@@ -655,7 +656,7 @@ internal class HtmlTextElement : LayoutElement
 					{
 						glyphWidth = glyphWidth * fontSize / 1000f;
 						wordWidth += glyphWidth;
-						spaceWidth = font.Font.__n74e8946f35d62f1acaa20f3b(glyphs[glyphIndex]) * fontSize / 1000f;
+						spaceWidth = font.Font.GetGlyphAdvance(glyphs[glyphIndex]) * fontSize / 1000f;
 						if (wordStart == startIndex)
 						{
 							FirstWordWidth = wordWidth;
@@ -986,7 +987,7 @@ internal class HtmlTextElement : LayoutElement
 		Length = ExpandTabs(Length);
 		if (!styles.Font.IsDefaultFontName)
 		{
-			GlyphBuffer glyphs = textFont.Font.Encoder.__n41c1f8e2de8510712b7ebcd6(text, startIndex, Length, true, null);
+			GlyphBuffer glyphs = textFont.Font.Encoder.ShapeText(text, startIndex, Length, true, null);
 			AddGlyphs(glyphs, textFont);
 			return;
 		}
@@ -1015,7 +1016,7 @@ internal class HtmlTextElement : LayoutElement
 
 	private void EncodeRun(FontSet font, int start, int length, ref int end)
 	{
-		GlyphBuffer glyphs = font.Font.Encoder.__naae54ddecb7ae380020bc9de(text, start, length, ref end);
+		GlyphBuffer glyphs = font.Font.Encoder.ShapeFirstRun(text, start, length, ref end);
 		AddGlyphs(glyphs, font);
 	}
 
@@ -1304,7 +1305,7 @@ internal class HtmlTextElement : LayoutElement
 				}
 				else
 				{
-					writer.aujq(glyphs, scriptStart, scriptLength, wordSpace);
+					writer.writeGlyphInfoLine(glyphs, scriptStart, scriptLength, wordSpace);
 				}
 				if (styles.TextDecoration.Length >= 1)
 				{
@@ -1372,7 +1373,7 @@ internal class HtmlTextElement : LayoutElement
 				}
 				else
 				{
-					writer.aujq(glyphs, scriptStart, scriptLength, wordSpace);
+					writer.writeGlyphInfoLine(glyphs, scriptStart, scriptLength, wordSpace);
 				}
 			}
 			x = x + (Length2)contentGlyphs.ContentWidth[i];
@@ -1459,7 +1460,7 @@ internal class HtmlTextElement : LayoutElement
 						isTagged = true;
 					}
 				}
-				writer.aujq(glyphs, scriptStart, scriptLength, wordSpace);
+				writer.writeGlyphInfoLine(glyphs, scriptStart, scriptLength, wordSpace);
 				if (styles.TextDecoration.Length >= 1 && isMarkedContent)
 				{
 					DrawTaggedTextDecoration(writer, (float)x, (float)y, decorationElement, ref isTagged, textRise);

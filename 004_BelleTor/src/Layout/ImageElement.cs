@@ -134,7 +134,7 @@ namespace Layout
                             // Takes the text between the first '(' and the last character,
                             // assuming the value ends with ')'. For example "rgb(255, 128, 0)"
                             // yields the parts "255", " 128" and " 0".
-                            string[] rgb_parts = tmp_val.Substring(tmp_val.IndexOf('(') + 1, tmp_val.Length - (tmp_val.IndexOf('(') + 1) - 1).Split(",");
+                            string[] rgb_parts = tmp_val.Substring(tmp_val.IndexOf('(') + 1, tmp_val.Length - (tmp_val.IndexOf('(') + 1) - 1).Split(',');
 
                             float[] float_parts = new float[rgb_parts.Length];
                             for (int index = 0; index < rgb_parts.Length; index++)

@@ -123,7 +123,7 @@ namespace Layout
 						// Each run opens its own text object and sets its text matrix, so the
 						// start of every run is placed on its own.
 						Write_Tm((float)Units.Length2.ToPoints(x),(float)Units.Length2.ToPoints(ltrs));
-						WriteGlyphInformation(gpi, startIndex, contentLength,wordSpace);
+						writeGlyphInfoLine(gpi, startIndex, contentLength,wordSpace);
 					}
 				}
 			}
@@ -173,7 +173,7 @@ namespace Layout
 			Units.Length2 tempWidth = Units.Length2.Subtract(element.Width,horizontalMargin);
 			Units.Length2 tempHeight = Units.Length2.Subtract(element.Height,verticalMargin);
 			element.DrawBackground(this, Units.Length2.Zero, Units.Length2.Zero, tempWidth, tempHeight);
-			if(box.Border.LeftStyle != EnumD.None)
+			if(box.Border.LeftStyle != App.Html.Styling.EnumD.None)
 			{
 				currentX = Units.Length2.Add(currentX, box.Border.LeftWidth);
 			}
@@ -187,7 +187,7 @@ namespace Layout
 			// was given.
 			currentY = Units.Length2.Add(currentY,box.Padding.Top);
 			
-			if(box.BorderGiven && box.Border.TopStyle != EnumD.None){
+			if(box.BorderGiven && box.Border.TopStyle != App.Html.Styling.EnumD.None){
 				currentY = Units.Length2.Add(currentY, box.Border.TopWidth);
 			}
 		}
@@ -279,7 +279,7 @@ namespace Layout
 				writer.WriteName(PdfObjectBase.FontName);
 				writer.WriteDictionaryOpen();
 				writer.WriteName(font.Font.BaseFontName);
-				font.Font.DrawReference(writer);
+				writer.WriteReference(font.Font);
 				writer.WriteDictionaryClose();
 			}
 
@@ -327,7 +327,7 @@ namespace Layout
 			byte[] data=new byte[temp.Length];
 			// The 10 extra bytes cover the two spaces, the font size, the operator and the
 			// newline.
-			App.Pdf.Writing.BufferChunk chunk= Buffer.Allocate(data.Length + 10);
+			App.Pdf.Writing.BufferChunk chunk= Buffer.ReserveSpace(data.Length + 10);
 			System.Text.Encoding.ASCII.GetBytes(temp, 0, temp.Length, data, 0);
 			chunk.WriteBytes(data);
 			chunk.WriteByte(32);
@@ -337,8 +337,8 @@ namespace Layout
 			chunk.WriteByte(102);
 			chunk.WriteByte(10);
 
-			State.Font=font;
-			State.FontSize=fontSize;
+			Font=font;
+			this.fontSize=fontSize;
 		}
 		#endregion
 

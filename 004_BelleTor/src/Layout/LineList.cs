@@ -590,7 +590,7 @@ internal class LineList
         Length2 topMargin = Length2.Zero;
         Length2 spacingOffset = Length2.Zero;
         bool isTrue = true;
-        if (representElement.BoxStyles.Position == EnumU.t)
+        if (representElement.BoxStyles.Position == EnumU.Absolute)
         {
             topMargin = representElement.BoxStyles.Top != null ? (Length2)representElement.BoxStyles.Top : Length2.Zero;
         }
@@ -617,7 +617,7 @@ internal class LineList
         // not worked out again and the passed availableWidth is used as is.
         if (!representElement.IsNeedsToQuery)
         {
-            if (representElement.BoxStyles.Position != EnumU.t && representElement.Id != 3418 && representElement.Id != 3034)
+            if (representElement.BoxStyles.Position != EnumU.Absolute && representElement.Id != 3418 && representElement.Id != 3034)
             {
                 leftWidth = representElement.ParentBoundingElement.GetLeftClearance(Length2.aisi(Length2.aisi(Length2.aisi(Length2.aisi(representElement.Y, yPos), representElement.ClearY), topMargin), spacingOffset));
                 rightWidth = representElement.ParentBoundingElement.GetRightClearance(Length2.aisi(Length2.aisi(Length2.aisi(Length2.aisi(representElement.Y, yPos), representElement.ClearY), topMargin), spacingOffset), representElement);
@@ -868,7 +868,7 @@ internal class LineList
     {
         if (representElement != null)
         {
-            if (representElement.BoxStyles.Position == EnumU.t)
+            if (representElement.BoxStyles.Position == EnumU.Absolute)
             {
                 return true;
             }
@@ -1846,25 +1846,25 @@ internal class LineList
     }
 
     /// <summary>
-    /// True only for the listed ids when the box is not positioned as EnumU.u, not floated as
-    /// EnumR.a or EnumR.d, and not displayed as EnumP.a. Only these skip the float fit check when
+    /// True only for the listed ids when the box is not positioned as EnumU.Fixed, not floated as
+    /// EnumR.Left or EnumR.Right, and not displayed as EnumP.Block. Only these skip the float fit check when
     /// width is positive.
     /// </summary>
     private bool IsLineBreakAvailable(LayoutElement representElement)
     {
-        if (representElement.BoxStyles.Position == EnumU.u)
+        if (representElement.BoxStyles.Position == EnumU.Fixed)
         {
             return false;
         }
 
         EnumR cssFloat = representElement.BoxStyles.Float;
-        if (cssFloat == EnumR.a || cssFloat == EnumR.d)
+        if (cssFloat == EnumR.Left || cssFloat == EnumR.Right)
         {
             return false;
         }
 
         EnumP? cssDisplay = representElement.BoxStyles.Display;
-        if (cssDisplay != null && cssDisplay == EnumP.a)
+        if (cssDisplay != null && cssDisplay == EnumP.Block)
         {
             return false;
         }
@@ -2043,8 +2043,8 @@ internal class LineList
         bool spanBaseLineAlign = false;
         bool isCheckLineFitApplied = false;
         bool moveInlineToNextPage = false;
-        EnumA newPageBreakDecision = EnumA.c;
-        EnumA tmpNewPageBreakDecision = EnumA.c;
+        EnumA newPageBreakDecision = EnumA.Auto;
+        EnumA tmpNewPageBreakDecision = EnumA.Auto;
         LayoutLine nextLine = null;
         Length2 borderHeight = Length2.Zero;
         bool isid4Head = representElement.HtmlAreaRef.BodyLayoutElement.GetRequiredHeightEnable;
@@ -2078,12 +2078,12 @@ internal class LineList
                     else
                     {
                         // With more than one element, the line is skipped only when every element
-                        // has position EnumU.t. One other element makes it lay out normally.
+                        // has position EnumU.Absolute. One other element makes it lay out normally.
                         bool positionedLine = true;
                         ElementNode eachElement = eachLine.Elements.Head;
                         while (eachElement != null)
                         {
-                            if (eachElement.Element.BoxStyles.Position != EnumU.t)
+                            if (eachElement.Element.BoxStyles.Position != EnumU.Absolute)
                             {
                                 positionedLine = false;
                                 break;
@@ -2126,8 +2126,8 @@ internal class LineList
                 eachLine.GetPageBreakStyles(ref tmpNewPageBreakDecision, ref newPageBreakDecision);
                 // A break-before is honoured only when this is not the first block line or the
                 // box's vertical position has moved from the page height. Otherwise the decision
-                // is reset to EnumA.c so the first line is not pushed to an empty page.
-                if (tmpNewPageBreakDecision == EnumA.a)
+                // is reset to EnumA.Auto so the first line is not pushed to an empty page.
+                if (tmpNewPageBreakDecision == EnumA.Always)
                 {
                     eachLine.SetPageBreakBefore();
                     if (totalLineCount > 1 || Length2.aiso(baseYPos, representElement.ActualPageHeight))
@@ -2143,13 +2143,13 @@ internal class LineList
                     }
                     else
                     {
-                        tmpNewPageBreakDecision = EnumA.c;
+                        tmpNewPageBreakDecision = EnumA.Auto;
                     }
                 }
 
                 // This rechecks the decision because the first-line case above may have cleared
-                // EnumA.a to EnumA.c.
-                if (tmpNewPageBreakDecision != EnumA.a)
+                // EnumA.Always to EnumA.Auto.
+                if (tmpNewPageBreakDecision != EnumA.Always)
                 {
                     // PrepareLine must run before ApplyRowSpacing. It links PreviousLine, which
                     // ApplyRowSpacing tests, and it sets the line's Y that the spacing then
@@ -2241,7 +2241,7 @@ internal class LineList
                                 minTop = Length2.aisi(minTop, eachLine.Height);
                             }
 
-                            if (newPageBreakDecision == EnumA.a)
+                            if (newPageBreakDecision == EnumA.Always)
                             {
                                 eachLine.SetPageBreakAfter();
                                 // On the last line of a non-11228793 box, a break-after is pushed
@@ -2249,7 +2249,7 @@ internal class LineList
                                 // move.
                                 if (lineNextItem.Next == null && representElement.Id != 11228793)
                                 {
-                                    ((TextStyle)representElement.Styles).PageBreakAfter = EnumA.a;
+                                    ((TextStyle)representElement.Styles).PageBreakAfter = EnumA.Always;
                                 }
                                 else
                                 {
@@ -2403,8 +2403,8 @@ internal class LineList
                         lineNextItem = lineNextItem != null ? lineNextItem.Next : null;
                     }
 
-                    newPageBreakDecision = EnumA.c;
-                    tmpNewPageBreakDecision = EnumA.c;
+                    newPageBreakDecision = EnumA.Auto;
+                    tmpNewPageBreakDecision = EnumA.Auto;
                 }
                 else
                 {

@@ -329,9 +329,9 @@ namespace Layout
                     // The x_offset of each glyph is added except for the first glyph of the
                     // script.
                     if (position - scriptStartPosition > 0 && position < ss.Length)
-                        currentWordWidth = Length2.Add(currentWordWidth, Length2.Convert((float)(font.Font.GetAdvanceWidth(ss[position]) + ss[position].x_offset)));
+                        currentWordWidth = Length2.Add(currentWordWidth, Length2.Convert((float)(font.Font.GetGlyphAdvance(ss[position]) + ss[position].x_offset)));
                     else
-                        currentWordWidth = Length2.Add(currentWordWidth, Length2.Convert((float)font.Font.GetAdvanceWidth(ss[position])));
+                        currentWordWidth = Length2.Add(currentWordWidth, Length2.Convert((float)font.Font.GetGlyphAdvance(ss[position])));
                     currentLineLength++;
 
                     position++;
@@ -371,7 +371,7 @@ namespace Layout
                     case 45:
                         if (position < ss.Length)
                         {
-                            previousSpaceWidth = Length2.Convert((float)font.Font.GetAdvanceWidth(ss[position]));
+                            previousSpaceWidth = Length2.Convert((float)font.Font.GetGlyphAdvance(ss[position]));
                             previousSpaceWidth = Length2.Convert((float)Length2.Convert(previousSpaceWidth) * fontSize / 1000);
                             previousSpaceWidth = Length2.Add(previousSpaceWidth, Length2.Convert(wordSpace + letterSpace));
                             whiteSpaceSize = previousSpaceWidth;
@@ -444,7 +444,7 @@ namespace Layout
                             {
                                 // Any other quote or bracket is measured as part of the current
                                 // word and counted as a character.
-                                Length2 symbolWidth = Length2.Convert((float)font.Font.GetAdvanceWidth(ss[position]));
+                                Length2 symbolWidth = Length2.Convert((float)font.Font.GetGlyphAdvance(ss[position]));
                                 currentWordWidth = Length2.Add(currentWordWidth, Length2.Convert((float)Length2.Convert(symbolWidth) * fontSize / 1000 + 0.001f));
                                 lineWidth = currentWordWidth;
                                 position++;
