@@ -203,7 +203,7 @@ namespace App.Html.Styling {
         /// <summary>
         /// The font list is static, so every context shares it.
         /// </summary>
-        private static Layout.ekq fontList=new Layout.ekq();
+        private static Layout.FontCache fontList=new Layout.FontCache();
         private System.Collections.Generic.List<int> imagePathHashes;
         private System.Collections.Generic.List<int> fontPathHashes;
         private Core.BelleTor.PageElements.Html.HtmlArea _htmlAreaRef; internal Core.BelleTor.PageElements.Html.HtmlArea HtmlAreaRef
@@ -237,7 +237,7 @@ namespace App.Html.Styling {
         /// </summary>
         ~StyleContext() {
             ImageCache.ReleaseImages(this);
-            ekq.aufu(this);
+            FontCache.ReleaseFonts(this);
         }
 
         internal System.Collections.Generic.List<StyleStack> ColGroupStackList {
@@ -248,7 +248,7 @@ namespace App.Html.Styling {
             get { return elementStack;}
         }
 
-        internal Layout.ekq FontList  {
+        internal Layout.FontCache FontList  {
             get { return fontList;}
         }
 
