@@ -144,17 +144,12 @@ internal class BackgroundImagePainter
     }
 
     /// <summary>
-    /// Same as PaintBackground, but it first switches the canvas to graphics mode and resets the
-    /// float format around the drawing.
+    /// Same as PaintBackground, but it first switches the canvas to graphics mode (the tagged
+    /// path, where text mode may still be open).
     /// </summary>
     internal void PaintWithGraphicsState(BoxStyle boxStyle, ContentCanvas canvas, Length2 x, Length2 y, Length2 width, Length2 height)
     {
         canvas.SetGraphicsMode();
-        // floats must be reset before drawing the image b/c, as of
-        // the time of this writing, the writer object had been
-        // handling the conversion for the entirety of the content
-        // stream
-        FloatFormatState.Reset((ContentWriter)(object)canvas);
 
         style = boxStyle;
 
@@ -170,7 +165,6 @@ internal class BackgroundImagePainter
             }
         }
 
-        PdfDocumentHelper.RestoreFloatFormat((ContentWriter)(object)canvas);
     }
 
     // Draws a single image tile.

@@ -1,3 +1,4 @@
+using TextLayout;
 using Graphics.BelleTor;
 
 namespace Layout

@@ -244,7 +244,7 @@ namespace Layout {
                 ImageShapeObject.__n0b30c85d1d94a707d1343586();
 
                 Writer.Write_q_();
-                Writer.Write_cm(1, 0, 0, 1, Writer.Dimensions.__n34c0fa542d09ba82224f386e((float)Length2.aiss(LineElementX)), Writer.Dimensions.__n36662a33399f6dbcc97ec709((float)Length2.aiss(Length2.aisi(LTy, Height))));
+                Writer.Write_cm(1, 0, 0, 1, Writer.Dimensions.GetPdfX((float)Length2.aiss(LineElementX)), Writer.Dimensions.GetPdfY((float)Length2.aiss(Length2.aisi(LTy, Height))));
                 Writer.Write_Do(ImageShapeObject);
                 Writer.Write_Q();
 

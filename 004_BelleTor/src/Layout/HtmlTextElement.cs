@@ -74,7 +74,7 @@ internal class HtmlTextElement : LayoutElement
 		{
 			styles = (TextStyle)value;
 			ResolveRelativeFontWeight(ref styles);
-			textFont = styleSheet.FontList.aufy(styles, styleSheet);
+			textFont = styleSheet.FontList.GetFont(styles, styleSheet);
 		}
 	}
 
@@ -533,7 +533,7 @@ internal class HtmlTextElement : LayoutElement
 		if (familyNames != null && familyNames.Count > 1)
 		{
 			string fontFamilyName = familyNames[0];
-			return styleSheet.FontList.aufy(fontFamilyName, styles, styleSheet);
+			return styleSheet.FontList.GetFont(fontFamilyName, styles, styleSheet);
 		}
 		return styleSheet.FontList.DefaultFont;
 	}
@@ -1095,12 +1095,12 @@ internal class HtmlTextElement : LayoutElement
 			char[] value;
 			if (pageNumberSegments[i].TextSegment.UsesSectionTotals)
 			{
-				int sectionTotal = writer.DocumentWriter.biin();
-				value = pageNumberSegments[i].TextSegment.aqji(writer.DocumentWriter.CurrentSection, ref length, writer.PageNumber, writer.Document.Pages.Count, writer.SectionPageNumber, sectionTotal);
+				int sectionTotal = writer.DocumentWriter.GetSectionPageCount();
+				value = pageNumberSegments[i].TextSegment.GetText(writer.DocumentWriter.CurrentSection, ref length, writer.PageNumber, writer.Document.Pages.Count, writer.SectionPageNumber, sectionTotal);
 			}
 			else
 			{
-				value = pageNumberSegments[i].TextSegment.aqji(writer.DocumentWriter.CurrentSection, ref length, writer.PageNumber, writer.Document.Pages.Count, writer.SectionPageNumber);
+				value = pageNumberSegments[i].TextSegment.GetText(writer.DocumentWriter.CurrentSection, ref length, writer.PageNumber, writer.Document.Pages.Count, writer.SectionPageNumber);
 			}
 			stringBuilder.Append(value, 0, length);
 			segmentEnd = pageNumberSegments[i].StartIndexInHtmlText + pageNumberSegments[i].Length;
@@ -1161,12 +1161,12 @@ internal class HtmlTextElement : LayoutElement
 			char[] value;
 			if (pageNumberSegments[i].TextSegment.UsesSectionTotals)
 			{
-				int sectionTotal = writer.DocumentWriter.biin();
-				value = pageNumberSegments[i].TextSegment.aqji(writer.DocumentWriter.CurrentSection, ref length, writer.PageNumber, writer.Document.Pages.Count, writer.SectionPageNumber, sectionTotal);
+				int sectionTotal = writer.DocumentWriter.GetSectionPageCount();
+				value = pageNumberSegments[i].TextSegment.GetText(writer.DocumentWriter.CurrentSection, ref length, writer.PageNumber, writer.Document.Pages.Count, writer.SectionPageNumber, sectionTotal);
 			}
 			else
 			{
-				value = pageNumberSegments[i].TextSegment.aqji(writer.DocumentWriter.CurrentSection, ref length, writer.PageNumber, writer.Document.Pages.Count, writer.SectionPageNumber);
+				value = pageNumberSegments[i].TextSegment.GetText(writer.DocumentWriter.CurrentSection, ref length, writer.PageNumber, writer.Document.Pages.Count, writer.SectionPageNumber);
 			}
 			stringBuilder.Append(value, 0, length);
 			segmentEnd = pageNumberSegments[i].StartIndexInHtmlText + pageNumberSegments[i].Length;
@@ -1206,12 +1206,12 @@ internal class HtmlTextElement : LayoutElement
 			char[] value;
 			if (pageNumberSegments[i].TextSegment.UsesSectionTotals)
 			{
-				int sectionTotal = writer.DocumentWriter.biin();
-				value = pageNumberSegments[i].TextSegment.aqji(writer.DocumentWriter.CurrentSection, ref length, writer.PageNumber, writer.Document.Pages.Count, writer.SectionPageNumber, sectionTotal);
+				int sectionTotal = writer.DocumentWriter.GetSectionPageCount();
+				value = pageNumberSegments[i].TextSegment.GetText(writer.DocumentWriter.CurrentSection, ref length, writer.PageNumber, writer.Document.Pages.Count, writer.SectionPageNumber, sectionTotal);
 			}
 			else
 			{
-				value = pageNumberSegments[i].TextSegment.aqji(writer.DocumentWriter.CurrentSection, ref length, writer.PageNumber, writer.Document.Pages.Count, writer.SectionPageNumber);
+				value = pageNumberSegments[i].TextSegment.GetText(writer.DocumentWriter.CurrentSection, ref length, writer.PageNumber, writer.Document.Pages.Count, writer.SectionPageNumber);
 			}
 			stringBuilder.Append(value, 0, length);
 			segmentEnd = pageNumberSegments[i].StartIndexInHtmlText + pageNumberSegments[i].Length;

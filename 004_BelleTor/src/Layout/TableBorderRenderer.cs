@@ -1051,7 +1051,7 @@ internal class TableBorderRenderer
 				else
 				{
 					graphicPage.SetStrokeColor(new RgbColor(r, g, b));
-					graphicPage.SetFillRgb(r, g, b);
+					graphicPage.SetFillColor(new RgbColor(r, g, b));
 				}
 			}
 			else
