@@ -43,7 +43,7 @@ namespace HtmlElements
 			// The content is parsed straight away, so the tokenizer has moved past the caption
 			// body before this constructor returns.
 			contents = new CaptionContents(tokenizer,parentContents.TagList,context);
-			contents.__n6529e01cd5c6e5abdd47580b();
+			contents.ParseContents();
 		}
 		 
 		
@@ -212,7 +212,7 @@ namespace HtmlElements
 			// the stack depth stays balanced.
 			if(context.StackList.LevelNumber >0)
 			{
-				context.ElementStackList.awvu(context.StackList.LevelNumber, context);
+				context.ElementStackList.Pop(context.StackList.LevelNumber, context);
 
 				context.StackList.PopLevel(context.StackList.LevelNumber);
 

@@ -42,7 +42,7 @@ namespace HtmlElements
 			
 			codeTag = tag;
 			contents = new BodyContentParser(tokenizer,tagList,context);
-			contents.__n6529e01cd5c6e5abdd47580b();
+			contents.ParseContents();
 		}
 		
 		
@@ -207,7 +207,7 @@ namespace HtmlElements
 			// across sibling elements.
 			if(context.StackList.LevelNumber >0)
 			{
-				context.ElementStackList.awvu(context.StackList.LevelNumber, context);
+				context.ElementStackList.Pop(context.StackList.LevelNumber, context);
 
 				context.StackList.PopLevel(context.StackList.LevelNumber);
 

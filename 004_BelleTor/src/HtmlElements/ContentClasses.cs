@@ -158,7 +158,7 @@ namespace HtmlElements
 
             if (_formatter.StackList.LevelNumber > 0)
             {
-                _formatter.ElementStackList.Add(
+                _formatter.ElementStackList.Pop(
                    _formatter.StackList.LevelNumber, _formatter);
                 _formatter.StackList.PopLevel(_formatter.StackList.LevelNumber);
 
@@ -292,8 +292,8 @@ namespace HtmlElements
                         ++Parser.ParentCount;
                     }
 
-                    TagContentTagHandler(Parser.TagName);
-                    AddContentParent(Parser.TagName);
+                    HandleTag(Parser.TagName);
+                    AddChildElement(Parser.TagName);
                 }
                 else if (Parser.TagClosed)
                 {
@@ -306,13 +306,13 @@ namespace HtmlElements
                             {
                                 --Parser.ParentCount;
                             }
-                            AddContentParentEnd(hashName);
+                            HandleEndTag(hashName);
                             return;
 
                         // An end tag with hash 1977 is sent to the start-tag handler rather than
                         // closing a parent.
                         case 1977:
-                            TagContentTagHandler(hashName);
+                            HandleTag(hashName);
                             continue;
 
                         // These two end tags stop div parsing without being consumed as a div
@@ -322,7 +322,7 @@ namespace HtmlElements
                             return;
 
                         default:
-                            AddContentParentEnd(hashName);
+                            HandleEndTag(hashName);
                             continue;
                     }
                 }
@@ -330,7 +330,7 @@ namespace HtmlElements
                 {
                     if (Parser.TextContent)
                     {
-                        AddContentWord();
+                        HandleText();
                     }
                 }
             }
@@ -490,7 +490,7 @@ namespace HtmlElements
 
             if (_formatter.StackList.LevelNumber > 0)
             {
-                _formatter.ElementStackList.Add(
+                _formatter.ElementStackList.Pop(
                    _formatter.StackList.LevelNumber, _formatter);
                 _formatter.StackList.PopLevel(_formatter.StackList.LevelNumber);
 
@@ -530,7 +530,7 @@ namespace HtmlElements
                         return;
                     }
 
-                    TagContentTagHandler(Parser.TagName);
+                    HandleTag(Parser.TagName);
                 }
                 else if (Parser.TagClosed)
                 {
@@ -544,13 +544,13 @@ namespace HtmlElements
                     {
                         return;
                     }
-                    AddContentParentEnd(Parser.TagName);
+                    HandleEndTag(Parser.TagName);
                 }
                 else
                 {
                     if (Parser.TextContent)
                     {
-                        AddContentWord();
+                        HandleText();
                     }
                 }
             }
@@ -749,7 +749,7 @@ namespace HtmlElements
 
             if (_formatter.StackList.LevelNumber > 0)
             {
-                _formatter.ElementStackList.Add(
+                _formatter.ElementStackList.Pop(
                    _formatter.StackList.LevelNumber, _formatter);
                 _formatter.StackList.PopLevel(_formatter.StackList.LevelNumber);
 
@@ -958,7 +958,7 @@ namespace HtmlElements
 
                                 if (dtUsed)
                                 {
-                                    hlc.Elements.Add(_ele);
+                                    hlc.Elements.Append(_ele);
                                 }
 
                                 if (tl == null)
@@ -1001,7 +1001,7 @@ namespace HtmlElements
                             {
                                 if (hlc != null)
                                 {
-                                    hlc.Elements.Add(_ele);
+                                    hlc.Elements.Append(_ele);
                                 }
                                 else
                                 {
@@ -1056,7 +1056,7 @@ namespace HtmlElements
                         {
                             if (hlc != null)
                             {
-                                hlc.Elements.Add(_ele);
+                                hlc.Elements.Append(_ele);
                             }
                             else
                             {
@@ -1326,7 +1326,7 @@ namespace HtmlElements
             // balanced.
             if (_formatter.StackList.LevelNumber > 0)
             {
-                _formatter.ElementStackList.Add(
+                _formatter.ElementStackList.Pop(
                    _formatter.StackList.LevelNumber, _formatter);
                 _formatter.StackList.PopLevel(_formatter.StackList.LevelNumber);
 
@@ -1361,8 +1361,8 @@ namespace HtmlElements
                         ++Parser.ParentCount;
                     }
 
-                    TagContentTagHandler(Parser.TagName);
-                    AddContentParent(Parser.TagName);
+                    HandleTag(Parser.TagName);
+                    AddChildElement(Parser.TagName);
                 }
                 else if (Parser.TagClosed)
                 {
@@ -1371,7 +1371,7 @@ namespace HtmlElements
                     switch (hashName)
                     {
                         case 1977:
-                            TagContentTagHandler(hashName);
+                            HandleTag(hashName);
                             continue;
 
                         case 899925938:
@@ -1379,11 +1379,11 @@ namespace HtmlElements
                             {
                                 --Parser.ParentCount;
                             }
-                            AddContentParentEnd(hashName);
+                            HandleEndTag(hashName);
                             return;
 
                         default:
-                            AddContentParentEnd(hashName);
+                            HandleEndTag(hashName);
                             continue;
                     }
                 }
@@ -1391,7 +1391,7 @@ namespace HtmlElements
                 {
                     if (Parser.TextContent)
                     {
-                        AddContentWord();
+                        HandleText();
                     }
                 }
             }

@@ -246,7 +246,7 @@ internal class BigBlock : HtmlLayoutNode
         // inherit its styles. It runs even when the element is hidden.
         if (context.StackList.LevelNumber > 0)
         {
-            context.ElementStackList.RestoreLevel(context.StackList.LevelNumber, context);
+            context.ElementStackList.Pop(context.StackList.LevelNumber, context);
             context.StackList.PopLevel(context.StackList.LevelNumber);
             context.StackList.LevelNumber--;
         }
@@ -380,7 +380,7 @@ internal class BlockquoteBlock : HtmlLayoutNode
         }
         if (context.StackList.LevelNumber > 0)
         {
-            context.ElementStackList.RestoreLevel(context.StackList.LevelNumber, context);
+            context.ElementStackList.Pop(context.StackList.LevelNumber, context);
             context.StackList.PopLevel(context.StackList.LevelNumber);
             context.StackList.LevelNumber--;
         }
@@ -405,8 +405,8 @@ internal class BlockquoteContent : ElementList
                     // depth instead of closing these contents.
                     base.Parser.ParentCount++;
                 }
-                CloseImpliedTags(base.Parser.TagName);
-                AddElement(base.Parser.TagName);
+                HandleTag(base.Parser.TagName);
+                AddChildElement(base.Parser.TagName);
             }
             else if (base.Parser.TagClosed)
             {
@@ -417,7 +417,7 @@ internal class BlockquoteContent : ElementList
                         // contents, so the list is closed and parsing stops.
                         if (base.Parser.ParentCount == 1)
                         {
-                            CloseContents();
+                            HandleEndTag(base.Parser.TagName);
                             return;
                         }
                         // A nested blockquote end tag drops the depth by one, is passed on as an
@@ -434,7 +434,7 @@ internal class BlockquoteContent : ElementList
                     // implied tags and parsing goes on. It is never treated as the end of these
                     // contents.
                     case 1977:
-                        CloseImpliedTags(base.Parser.TagName);
+                        HandleTag(base.Parser.TagName);
                         continue;
                     default:
                         HandleEndTag(base.Parser.TagName);
@@ -443,7 +443,7 @@ internal class BlockquoteContent : ElementList
             }
             else if (base.Parser.TextContent)
             {
-                AddTextContent();
+                HandleText();
             }
         }
     }
@@ -666,13 +666,30 @@ internal class BodyBlock : HtmlLayoutNode
         }
         // Unlike the other blocks, the body restores and removes the current level with no
         // LevelNumber > 0 check and does not decrement LevelNumber.
-        context.ElementStackList.RestoreLevel(context.StackList.LevelNumber, context);
+        context.ElementStackList.Pop(context.StackList.LevelNumber, context);
         context.StackList.PopLevel(context.StackList.LevelNumber);
         return element;
     }
 }
 internal class BodyContent : ElementList
 {
+    private BodyTag body;
+
+    /// <summary>
+    /// The body tag whose content this is.
+    /// </summary>
+    internal BodyTag Body
+    {
+        get
+        {
+            return body;
+        }
+        set
+        {
+            body = value;
+        }
+    }
+
     protected internal override void ParseContents()
     {
         while (!base.Parser.IsEmpty)
@@ -680,8 +697,8 @@ internal class BodyContent : ElementList
             base.Parser.ReadNextToken();
             if (base.Parser.StartTag)
             {
-                CloseImpliedTags(base.Parser.TagName);
-                AddElement(base.Parser.TagName);
+                HandleTag(base.Parser.TagName);
+                AddChildElement(base.Parser.TagName);
             }
             else if (base.Parser.TagClosed)
             {
@@ -692,14 +709,14 @@ internal class BodyContent : ElementList
                     case 11228793:
                         return;
                     case 1977:
-                        CloseImpliedTags(base.Parser.TagName);
+                        HandleTag(base.Parser.TagName);
                         continue;
                 }
                 HandleEndTag(base.Parser.TagName);
             }
             else if (base.Parser.TextContent)
             {
-                AddTextContent();
+                HandleText();
             }
         }
     }
@@ -916,7 +933,7 @@ internal class BoldBlock : HtmlLayoutNode
         }
         if (context.StackList.LevelNumber > 0)
         {
-            context.ElementStackList.RestoreLevel(context.StackList.LevelNumber, context);
+            context.ElementStackList.Pop(context.StackList.LevelNumber, context);
             context.StackList.PopLevel(context.StackList.LevelNumber);
             context.StackList.LevelNumber--;
         }
@@ -977,7 +994,7 @@ internal class LineBreakBlock : HtmlLayoutNode
         }
         if (context.StackList.LevelNumber > 0)
         {
-            context.ElementStackList.RestoreLevel(context.StackList.LevelNumber, context);
+            context.ElementStackList.Pop(context.StackList.LevelNumber, context);
             context.StackList.PopLevel(context.StackList.LevelNumber);
             context.StackList.LevelNumber--;
         }
@@ -1131,11 +1148,11 @@ internal class ButtonBlock : HtmlLayoutNode
             }
             if (!button.BoxStyles.Padding.TopGiven)
             {
-                button.BoxStyles.Padding.Top = Length2.FromPoints(0.75);
+                button.BoxStyles.Padding.Top = Length2.FromPoints(0.75f);
             }
             if (!button.BoxStyles.Padding.BottomGiven)
             {
-                button.BoxStyles.Padding.Bottom = Length2.FromPoints(0.75);
+                button.BoxStyles.Padding.Bottom = Length2.FromPoints(0.75f);
             }
         }
         else
@@ -1153,16 +1170,16 @@ internal class ButtonBlock : HtmlLayoutNode
         if (!button.BoxStyles.BorderGiven)
         {
             CssBorder border = new CssBorder();
-            Length2 width = Length2.FromPoints(0.75);
+            Length2 width = Length2.FromPoints(0.75f);
             string borderColor = "#707070";
             border.ApplyStyleEntries(CreateDefaultBorder(width, borderColor).ArrayValues);
             border.IsDefaultStyle = true;
             button.BoxStyles.Border = border;
             button.BoxStyles.BorderGiven = true;
-            button.BoxStyles.Padding.Top = Length2.Add(button.BoxStyles.Padding.Top, Length2.FromPoints(0.75));
-            button.BoxStyles.Padding.Bottom = Length2.Add(button.BoxStyles.Padding.Bottom, Length2.FromPoints(0.75));
-            button.BoxStyles.Padding.Right = Length2.Add(button.BoxStyles.Padding.Right, Length2.FromPoints(0.75));
-            button.BoxStyles.Padding.Left = Length2.Add(button.BoxStyles.Padding.Left, Length2.FromPoints(0.75));
+            button.BoxStyles.Padding.Top = Length2.Add(button.BoxStyles.Padding.Top, Length2.FromPoints(0.75f));
+            button.BoxStyles.Padding.Bottom = Length2.Add(button.BoxStyles.Padding.Bottom, Length2.FromPoints(0.75f));
+            button.BoxStyles.Padding.Right = Length2.Add(button.BoxStyles.Padding.Right, Length2.FromPoints(0.75f));
+            button.BoxStyles.Padding.Left = Length2.Add(button.BoxStyles.Padding.Left, Length2.FromPoints(0.75f));
         }
 
         // The default grey background colour is applied unless a colour was already set. An
@@ -1181,22 +1198,22 @@ internal class ButtonBlock : HtmlLayoutNode
         BoxMetrics margin = button.BoxStyles.Margin;
         if (margin.IsDefaultBottom)
         {
-            margin.Bottom = Length2.FromPoints(0.25);
+            margin.Bottom = Length2.FromPoints(0.25f);
             margin.BottomMetricType = EnumH.Point;
         }
         if (margin.IsDefaultTop)
         {
-            margin.Top = Length2.FromPoints(0.25);
+            margin.Top = Length2.FromPoints(0.25f);
             margin.TopMetricType = EnumH.Point;
         }
         if (margin.IsDefaultLeft)
         {
-            margin.Left = Length2.FromPoints(0.25);
+            margin.Left = Length2.FromPoints(0.25f);
             margin.LeftMetricType = EnumH.Point;
         }
         if (margin.IsDefaultRight)
         {
-            margin.Right = Length2.FromPoints(0.25);
+            margin.Right = Length2.FromPoints(0.25f);
             margin.RightMetricType = EnumH.Point;
         }
     }
@@ -1209,7 +1226,7 @@ internal class ButtonBlock : HtmlLayoutNode
     {
         PaddingArrayRule padding = new PaddingArrayRule();
         MetricLength horizontal = new MetricLength(Length2.FromPoints(6f));
-        MetricLength vertical = new MetricLength(Length2.FromPoints(0.75));
+        MetricLength vertical = new MetricLength(Length2.FromPoints(0.75f));
         horizontal.MetricType = EnumH.Point;
         vertical.MetricType = EnumH.Point;
         padding.Array[0] = new HashedStyleEntry<MetricLength>(136794, vertical);
@@ -1263,10 +1280,10 @@ internal class ButtonBlock : HtmlLayoutNode
         HashedStyleEntry<BackgroundValueBase>[] entries = new HashedStyleEntry<BackgroundValueBase>[5]
         {
             new HashedStyleEntry<BackgroundValueBase>(510035525, new BackgroundColorValue(color)),
-            null,
-            null,
-            null,
-            null
+            default(HashedStyleEntry<BackgroundValueBase>),
+            default(HashedStyleEntry<BackgroundValueBase>),
+            default(HashedStyleEntry<BackgroundValueBase>),
+            default(HashedStyleEntry<BackgroundValueBase>)
         };
         backgroundRule.BackgroundArray = entries;
         BackgroundStyle background = new BackgroundStyle();
@@ -1332,7 +1349,7 @@ internal class ButtonBlock : HtmlLayoutNode
         }
         if (context.StackList.LevelNumber > 0)
         {
-            context.ElementStackList.RestoreLevel(context.StackList.LevelNumber, context);
+            context.ElementStackList.Pop(context.StackList.LevelNumber, context);
             context.StackList.PopLevel(context.StackList.LevelNumber);
             context.StackList.LevelNumber--;
         }
@@ -1354,18 +1371,18 @@ internal class ButtonContent : ElementList
                 {
                     break;
                 }
-                CloseImpliedTags(base.Parser.TagName);
-                AddElement(base.Parser.TagName);
+                HandleTag(base.Parser.TagName);
+                AddChildElement(base.Parser.TagName);
             }
             else if (base.Parser.TagClosed)
             {
                 switch (base.Parser.TagName)
                 {
                     case 426354867:
-                        CloseContents();
+                        HandleEndTag(base.Parser.TagName);
                         return;
                     case 1977:
-                        CloseImpliedTags(base.Parser.TagName);
+                        HandleTag(base.Parser.TagName);
                         continue;
                     // An end tag with hash 3418, or the body end tag, ends the button contents
                     // without closing them and leaves that tag for the enclosing parser.
@@ -1381,7 +1398,7 @@ internal class ButtonContent : ElementList
             }
             else if (base.Parser.TextContent)
             {
-                AddTextContent();
+                HandleText();
             }
         }
     }

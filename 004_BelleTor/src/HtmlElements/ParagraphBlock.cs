@@ -127,7 +127,7 @@ namespace HtmlElements
 				{
 					// Default paragraph margins apply only to block display; inline paragraphs
 					// keep the margins they have.
-					boxStyle.Margin.ApplyElementDefaults(new int?(element.Id));
+					boxStyle.Margin.ApplyHeadingDefaults(new int?(element.Id));
 				}
 				element.ParentLayoutElement = parent;
 				StyleResolver.AdjustFontSize(element);
@@ -141,7 +141,7 @@ namespace HtmlElements
 			}
 			if (context.StackList.LevelNumber > 0)
 			{
-				context.ElementStackList.RemoveLevel(context.StackList.LevelNumber, context);
+				context.ElementStackList.Pop(context.StackList.LevelNumber, context);
 				context.StackList.PopLevel(context.StackList.LevelNumber);
 				context.StackList.LevelNumber -= 1;
 			}
@@ -174,8 +174,8 @@ namespace HtmlElements
 					{
 						break;
 					}
-					this.AddTagElement(this.Parser.TagName);
-					this.ProcessNestedTag(this.Parser.TagName);
+					this.HandleTag(this.Parser.TagName);
+					this.AddChildElement(this.Parser.TagName);
 				}
 				else if (this.Parser.TagClosed)
 				{
@@ -183,10 +183,10 @@ namespace HtmlElements
 					{
 					// Tag 1977 is added as an element even when it appears as a closing tag.
 					case 1977:
-						this.AddTagElement(this.Parser.TagName);
+						this.HandleTag(this.Parser.TagName);
 						continue;
 					case 33:
-						this.CloseTag(33);
+						this.HandleEndTag(33);
 						return;
 					case 3418:
 					// These two closing tags stop the loop.
@@ -197,21 +197,21 @@ namespace HtmlElements
 						// on.
 						if (this.TagList.ContainsHash(this.Parser.TagName))
 						{
-							this.CloseTag(this.Parser.TagName);
+							this.HandleEndTag(this.Parser.TagName);
 							continue;
 						}
 						if (this.IsEndingTag(this.Parser.TagName, position))
 						{
 							return;
 						}
-						this.CloseTag(this.Parser.TagName);
+						this.HandleEndTag(this.Parser.TagName);
 						continue;
 					}
 					break;
 				}
 				else if (this.Parser.TextContent)
 				{
-					this.AddTextContent();
+					this.HandleText();
 				}
 			}
 		}

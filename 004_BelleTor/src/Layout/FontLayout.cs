@@ -41,7 +41,7 @@ namespace Layout
 		{
 			get{return new FontLayout();}
 		}
-		internal override Length2 MeasureMaxNonBreakableWidth()
+		internal override Length2 GetMaxNonBreakableContentWidth()
 		{
 			EnsureMaxNonBreakableWidth();
 			return this.MaxNonBreakableContentWidth;
@@ -82,7 +82,7 @@ namespace Layout
 				tag = temp;
 			}
 			// Only parent or child elements are recorded, keyed by this element's hash code.
-			if(this.Relation == ResultKind.Parent || this.Relation == ResultKind.Child)
+			if(this.Relation == ResultKind.First || this.Relation == ResultKind.None)
 			{
 				relations.Add(new RelationEntry(GetHashCode(), tag));
 			}
@@ -101,7 +101,7 @@ namespace Layout
 			clone.IsBlockElement = this.isBlockElement;
 			if(this.Lines != null)
 			{
-				clone.Lines = this.Lines.Copy();
+				clone.Lines = this.Lines.Clone();
 			}
 			return clone;
 		}

@@ -132,7 +132,7 @@ namespace Layout
 
 		private void PaintBackground(Core.BelleTor.IO.ContentWriter writer, Units.Length2 x, Units.Length2 y, Units.Length2 width, Units.Length2 height)
 		{
-			BoxStyles.Background.Draw(writer, x, y, width, height);
+			BoxStyles.Background.DrawBackground(writer, x, y, width, height);
 			if (backgroundImage == null)
 			{
 				return;
@@ -155,7 +155,7 @@ namespace Layout
 
 		private void PaintBackgroundWithState(Core.BelleTor.IO.ContentWriter writer, Units.Length2 x, Units.Length2 y, Units.Length2 width, Units.Length2 height)
 		{
-			BoxStyles.Background.Draw(writer, x, y, width, height);
+			BoxStyles.Background.DrawBackground(writer, x, y, width, height);
 			if (backgroundImage == null)
 			{
 				return;
@@ -297,7 +297,7 @@ namespace Layout
 			MaximumContentWidth = CalculateContentWidth();
 		}
 
-		internal override Units.Length2 CalculateMaxNonBreakableWidth()
+		internal override Units.Length2 GetMaxNonBreakableContentWidth()
 		{
 			StartWithSpace = false;
 			MaxNonBreakableContentWidth = CalculateContentWidth();
@@ -411,7 +411,7 @@ namespace Layout
 				if (styles.Alt != null)
 				{
 					altTextWidth = (float)Units.Length2.ToDouble(TextLayoutHelper.MeasureTextWidth(styles.Alt.ToCharArray(), 0, styles.Alt.Length, 0f, 0f, styles.AltTextFont, 11f));
-					Height = TextLayoutHelper.ComputeLineHeight(styles.AltTextFont, 11f, null, ResultCode.Top);
+					Height = TextLayoutHelper.ComputeLineHeight(styles.AltTextFont, 11f, null, ResultCode.Normal);
 				}
 				Units.Length2? width = BoxStyles.Width;
 				if (!width.HasValue)
@@ -475,7 +475,7 @@ namespace Layout
 			}
 			BoxStyles.Border.IsBottomBorder = isUpperPart;
 			BoxStyles.Border.IsTopBorder = isLowerPart;
-			BoxStyles.Border.Draw(writer, x, borderY, Units.Length2.Subtract(Width, horizontalMargin), Units.Length2.Subtract(Height, verticalMargin));
+			BoxStyles.Border.DrawBorders(writer, x, borderY, Units.Length2.Subtract(Width, horizontalMargin), Units.Length2.Subtract(Height, verticalMargin));
 			PaintBackground(writer, Units.Length2.Add(Units.Length2.Add(backgroundX, BoxStyles.Margin.Left), BoxStyles.Border.LeftWidth), Units.Length2.Add(Units.Length2.Add(borderY, BoxStyles.Margin.Top), BoxStyles.Border.TopWidth), Units.Length2.Subtract(Width, horizontalMargin), Units.Length2.Subtract(Height, verticalMargin));
 			switch (BoxStyles.Position)
 			{
@@ -532,11 +532,11 @@ namespace Layout
 						{
 							clipHeight = height - (float)Units.Length2.ToDouble(BoxStyles.Clip.Top);
 						}
-						writer.SetClip(pdfX + (float)Units.Length2.ToDouble(BoxStyles.Clip.Left), pdfY + (visibleHeight - clipHeight - (float)Units.Length2.ToDouble(BoxStyles.Clip.Top)), (float)Units.Length2.ToDouble(Units.Length2.Subtract(BoxStyles.Clip.Right, BoxStyles.Clip.Left)), clipHeight);
+						writer.SetClipRectangle(pdfX + (float)Units.Length2.ToDouble(BoxStyles.Clip.Left), pdfY + (visibleHeight - clipHeight - (float)Units.Length2.ToDouble(BoxStyles.Clip.Top)), (float)Units.Length2.ToDouble(Units.Length2.Subtract(BoxStyles.Clip.Right, BoxStyles.Clip.Left)), clipHeight);
 					}
 					else
 					{
-						writer.SetClip(pdfX + (float)Units.Length2.ToDouble(BoxStyles.Clip.Left), pdfY + (visibleHeight - clipHeight - (float)Units.Length2.ToDouble(BoxStyles.Clip.Top)), 0f, 0f);
+						writer.SetClipRectangle(pdfX + (float)Units.Length2.ToDouble(BoxStyles.Clip.Left), pdfY + (visibleHeight - clipHeight - (float)Units.Length2.ToDouble(BoxStyles.Clip.Top)), 0f, 0f);
 					}
 				}
 				// The image is scaled to its full unsplit height and then shifted down by the part
@@ -590,7 +590,7 @@ namespace Layout
 				writer.Write_re((float)Units.Length2.ToDouble(x) + 5f, (float)Units.Length2.ToDouble(y) + 5f, (float)Units.Length2.ToDouble(iconWidth) - 10f, (float)Units.Length2.ToDouble(iconHeight) - 10f);
 				writer.Write_S();
 				writer.SetStrokeColor(Graphics.BelleTor.RgbColor.Red);
-				writer.SetLineCap(Graphics.BelleTor.LineCap.Round);
+				writer.SetLineCap(Graphics.BelleTor.LineCapStyle.Round);
 				writer.SetLineWidth(2f);
 				writer.Write_m_((float)Units.Length2.ToDouble(x) + 8f, (float)Units.Length2.ToDouble(y) + 8f);
 				writer.Write_l_((float)Units.Length2.ToDouble(Units.Length2.Add(x, iconWidth)) - 8f, (float)Units.Length2.ToDouble(Units.Length2.Add(y, iconHeight)) - 8f);
@@ -651,7 +651,7 @@ namespace Layout
 				}
 				BoxStyles.Border.IsBottomBorder = isUpperPart;
 				BoxStyles.Border.IsTopBorder = isLowerPart;
-				BoxStyles.Border.Draw(writer, x, borderY, Units.Length2.Subtract(Width, horizontalMargin), Units.Length2.Subtract(Height, verticalMargin));
+				BoxStyles.Border.DrawBorders(writer, x, borderY, Units.Length2.Subtract(Width, horizontalMargin), Units.Length2.Subtract(Height, verticalMargin));
 				PaintBackgroundWithState(writer, Units.Length2.Add(Units.Length2.Add(backgroundX, BoxStyles.Margin.Left), BoxStyles.Border.LeftWidth), Units.Length2.Add(Units.Length2.Add(borderY, BoxStyles.Margin.Top), BoxStyles.Border.TopWidth), Units.Length2.Subtract(Width, horizontalMargin), Units.Length2.Subtract(Height, verticalMargin));
 				switch (BoxStyles.Position)
 				{
@@ -700,11 +700,11 @@ namespace Layout
 							{
 								clipHeight = height - (float)Units.Length2.ToDouble(BoxStyles.Clip.Top);
 							}
-							writer.SetClip(pdfX + (float)Units.Length2.ToDouble(BoxStyles.Clip.Left), pdfY + (visibleHeight - clipHeight - (float)Units.Length2.ToDouble(BoxStyles.Clip.Top)), (float)Units.Length2.ToDouble(Units.Length2.Subtract(BoxStyles.Clip.Right, BoxStyles.Clip.Left)), clipHeight);
+							writer.SetClipRectangle(pdfX + (float)Units.Length2.ToDouble(BoxStyles.Clip.Left), pdfY + (visibleHeight - clipHeight - (float)Units.Length2.ToDouble(BoxStyles.Clip.Top)), (float)Units.Length2.ToDouble(Units.Length2.Subtract(BoxStyles.Clip.Right, BoxStyles.Clip.Left)), clipHeight);
 						}
 						else
 						{
-							writer.SetClip(pdfX + (float)Units.Length2.ToDouble(BoxStyles.Clip.Left), pdfY + (visibleHeight - clipHeight - (float)Units.Length2.ToDouble(BoxStyles.Clip.Top)), 0f, 0f);
+							writer.SetClipRectangle(pdfX + (float)Units.Length2.ToDouble(BoxStyles.Clip.Left), pdfY + (visibleHeight - clipHeight - (float)Units.Length2.ToDouble(BoxStyles.Clip.Top)), 0f, 0f);
 						}
 					}
 					writer.Write_cm(width, 0f, 0f, originalImageHeight.Value, pdfX, pdfY - (originalImageHeight.Value - visibleHeight) + (float)Units.Length2.ToDouble(imageData.ClipStartY));
@@ -749,7 +749,7 @@ namespace Layout
 						writer.Write_re((float)Units.Length2.ToDouble(x) + 5f, (float)Units.Length2.ToDouble(y) + 5f, (float)Units.Length2.ToDouble(iconWidth) - 10f, (float)Units.Length2.ToDouble(iconHeight) - 10f);
 						writer.Write_S();
 						writer.SetStrokeColor(Graphics.BelleTor.RgbColor.Red);
-						writer.SetLineCap(Graphics.BelleTor.LineCap.Round);
+						writer.SetLineCap(Graphics.BelleTor.LineCapStyle.Round);
 						writer.SetLineWidth(2f);
 						writer.Write_m_((float)Units.Length2.ToDouble(x) + 8f, (float)Units.Length2.ToDouble(y) + 8f);
 						writer.Write_l_((float)Units.Length2.ToDouble(Units.Length2.Add(x, iconWidth)) - 8f, (float)Units.Length2.ToDouble(Units.Length2.Add(y, iconHeight)) - 8f);
@@ -777,7 +777,7 @@ namespace Layout
 				// still carries some.
 				if (InputElementType == HtmlElements.FontTableE.imageInput && styles.Alt == null)
 				{
-					figure.AlternateText = "InputImage" + Core.BelleTor.PageElements.Html.HtmlArea.GenerateRandomText(11);
+					figure.AlternateText = "InputImage" + Core.BelleTor.PageElements.Html.HtmlArea.GetNextId(11);
 				}
 				figure.ApplyPadding(writer, (float)Units.Length2.ToDouble(backgroundX), (float)Units.Length2.ToDouble(Y), width, height);
 				Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);
@@ -802,7 +802,7 @@ namespace Layout
 			{
 				if (ParentBoundingElement.BoundingRightElementList.Count >= 1)
 				{
-					Units.Length2 boundary = ParentBoundingElement.GetRightBoundary(y, rightEdge);
+					Units.Length2 boundary = ParentBoundingElement.GetRightFloatLeftEdge(y, rightEdge);
 					if (Units.Length2.Equal(boundary, Units.Length2.Zero))
 					{
 						boundary = rightEdge;
@@ -817,7 +817,7 @@ namespace Layout
 			}
 			}
 			Y = y;
-			ParentBoundingElement.AddBoundingElement(this);
+			ParentBoundingElement.AddElement(this);
 			return currentX;
 		}
 

@@ -10,6 +10,7 @@ using System.Linq;
 using System.Text;
 using TextLayout;
 using TextShaping;
+using GlyphBuffer = OpenTypeLayout.GlyphBuffer;
 using Units;
 using StructureElement = Graphics.BelleTor.StructureElement;
 
@@ -73,7 +74,7 @@ internal class HtmlTextElement : LayoutElement
 		{
 			styles = (TextStyle)value;
 			ResolveRelativeFontWeight(ref styles);
-			textFont = styleSheet.FontList.aufy(styles, styleSheet);
+			textFont = styleSheet.FontList.GetFont(styles, styleSheet);
 		}
 	}
 
@@ -361,7 +362,7 @@ internal class HtmlTextElement : LayoutElement
 			{
 				writer.SetGraphicsMode();
 				writer.SetLineWidth(fontSize * 0.05f);
-				writer.SetLineCap(ddc.Butt);
+				writer.SetLineCap(LineCapStyle.Butt);
 				writer.SetStrokeColor(styles.TextColor);
 				writer.Write_m_(x, y);
 				writer.Write_l_(x + (float)Width, y);
@@ -408,10 +409,10 @@ internal class HtmlTextElement : LayoutElement
 				PdfDocumentHelper.EndMarkedContent(writer);
 				writer.SetGraphicsMode();
 				isTagged = false;
-				dag.BeginMarkedContent(writer);
+				ArtifactElement.BeginMarkedContent(writer);
 				writer.SetGraphicsMode();
 				writer.SetLineWidth(fontSize * 0.05f);
-				writer.SetLineCap(ddc.Butt);
+				writer.SetLineCap(LineCapStyle.Butt);
 				writer.SetStrokeColor(styles.TextColor);
 				writer.Write_m_(x, y);
 				writer.Write_l_(x + (float)Width, y);
@@ -532,17 +533,17 @@ internal class HtmlTextElement : LayoutElement
 		if (familyNames != null && familyNames.Count > 1)
 		{
 			string fontFamilyName = familyNames[0];
-			return styleSheet.FontList.aufy(fontFamilyName, styles, styleSheet);
+			return styleSheet.FontList.GetFont(fontFamilyName, styles, styleSheet);
 		}
 		return styleSheet.FontList.DefaultFont;
 	}
 
 	internal override void Arrange()
 	{
-		__nafb525ebca6eb50df58adaee();
+		GetMaxNonBreakableContentWidth();
 	}
 
-	internal override Length2 __nafb525ebca6eb50df58adaee()
+	internal override Length2 GetMaxNonBreakableContentWidth()
 	{
 		// Measurement is cached. A non-zero MaxNonBreakableContentWidth means it has already run.
 		// A run whose widest word is zero is measured again on every call.
@@ -642,11 +643,11 @@ internal class HtmlTextElement : LayoutElement
 						// counted from glyphStartIndex, resets the running sum instead.
 						if (glyphPosition - glyphStartIndex > 0 && glyphPosition < glyphs.Length)
 						{
-							glyphWidth += font.Font.__n74e8946f35d62f1acaa20f3b(glyphs[glyphIndex]) + glyphs[glyphIndex].x_offset;
+							glyphWidth += font.Font.GetGlyphAdvance(glyphs[glyphIndex]) + glyphs[glyphIndex].x_offset;
 						}
 						else
 						{
-							glyphWidth = font.Font.__n74e8946f35d62f1acaa20f3b(glyphs[glyphIndex]);
+							glyphWidth = font.Font.GetGlyphAdvance(glyphs[glyphIndex]);
 						}
 						wordWidth += letterSpace;
 						wordGlyphCount++;
@@ -655,7 +656,7 @@ internal class HtmlTextElement : LayoutElement
 					{
 						glyphWidth = glyphWidth * fontSize / 1000f;
 						wordWidth += glyphWidth;
-						spaceWidth = font.Font.__n74e8946f35d62f1acaa20f3b(glyphs[glyphIndex]) * fontSize / 1000f;
+						spaceWidth = font.Font.GetGlyphAdvance(glyphs[glyphIndex]) * fontSize / 1000f;
 						if (wordStart == startIndex)
 						{
 							FirstWordWidth = wordWidth;
@@ -821,7 +822,7 @@ internal class HtmlTextElement : LayoutElement
 			}
 			if (ParentLineHeight.HasValue)
 			{
-				if (styles.LineHeight.LineHeightMetricType != ResultCode.Multiple)
+				if (styles.LineHeight.LineHeightMetricType != ResultCode.Number)
 				{
 					styles.LineHeight.ActualLineHeight = lineHeight;
 				}
@@ -986,7 +987,7 @@ internal class HtmlTextElement : LayoutElement
 		Length = ExpandTabs(Length);
 		if (!styles.Font.IsDefaultFontName)
 		{
-			GlyphBuffer glyphs = textFont.Font.Encoder.__n41c1f8e2de8510712b7ebcd6(text, startIndex, Length, true, null);
+			GlyphBuffer glyphs = textFont.Font.Encoder.ShapeText(text, startIndex, Length, true, null);
 			AddGlyphs(glyphs, textFont);
 			return;
 		}
@@ -1015,7 +1016,7 @@ internal class HtmlTextElement : LayoutElement
 
 	private void EncodeRun(FontSet font, int start, int length, ref int end)
 	{
-		GlyphBuffer glyphs = font.Font.Encoder.__naae54ddecb7ae380020bc9de(text, start, length, ref end);
+		GlyphBuffer glyphs = font.Font.Encoder.ShapeFirstRun(text, start, length, ref end);
 		AddGlyphs(glyphs, font);
 	}
 
@@ -1054,7 +1055,7 @@ internal class HtmlTextElement : LayoutElement
 		LineGap = textFont.Font.GetLineGap(fontSize);
 		if (ParentLineHeight.HasValue)
 		{
-			if (styles.LineHeight.LineHeightMetricType != ResultCode.Multiple)
+			if (styles.LineHeight.LineHeightMetricType != ResultCode.Number)
 			{
 				styles.LineHeight.ActualLineHeight = lineHeight;
 			}
@@ -1094,12 +1095,12 @@ internal class HtmlTextElement : LayoutElement
 			char[] value;
 			if (pageNumberSegments[i].TextSegment.UsesSectionTotals)
 			{
-				int sectionTotal = writer.DocumentWriter.biin();
-				value = pageNumberSegments[i].TextSegment.aqji(writer.DocumentWriter.CurrentSection, ref length, writer.PageNumber, writer.Document.Pages.Count, writer.SectionPageNumber, sectionTotal);
+				int sectionTotal = writer.DocumentWriter.GetSectionPageCount();
+				value = pageNumberSegments[i].TextSegment.GetText(writer.DocumentWriter.CurrentSection, ref length, writer.PageNumber, writer.Document.Pages.Count, writer.SectionPageNumber, sectionTotal);
 			}
 			else
 			{
-				value = pageNumberSegments[i].TextSegment.aqji(writer.DocumentWriter.CurrentSection, ref length, writer.PageNumber, writer.Document.Pages.Count, writer.SectionPageNumber);
+				value = pageNumberSegments[i].TextSegment.GetText(writer.DocumentWriter.CurrentSection, ref length, writer.PageNumber, writer.Document.Pages.Count, writer.SectionPageNumber);
 			}
 			stringBuilder.Append(value, 0, length);
 			segmentEnd = pageNumberSegments[i].StartIndexInHtmlText + pageNumberSegments[i].Length;
@@ -1160,12 +1161,12 @@ internal class HtmlTextElement : LayoutElement
 			char[] value;
 			if (pageNumberSegments[i].TextSegment.UsesSectionTotals)
 			{
-				int sectionTotal = writer.DocumentWriter.biin();
-				value = pageNumberSegments[i].TextSegment.aqji(writer.DocumentWriter.CurrentSection, ref length, writer.PageNumber, writer.Document.Pages.Count, writer.SectionPageNumber, sectionTotal);
+				int sectionTotal = writer.DocumentWriter.GetSectionPageCount();
+				value = pageNumberSegments[i].TextSegment.GetText(writer.DocumentWriter.CurrentSection, ref length, writer.PageNumber, writer.Document.Pages.Count, writer.SectionPageNumber, sectionTotal);
 			}
 			else
 			{
-				value = pageNumberSegments[i].TextSegment.aqji(writer.DocumentWriter.CurrentSection, ref length, writer.PageNumber, writer.Document.Pages.Count, writer.SectionPageNumber);
+				value = pageNumberSegments[i].TextSegment.GetText(writer.DocumentWriter.CurrentSection, ref length, writer.PageNumber, writer.Document.Pages.Count, writer.SectionPageNumber);
 			}
 			stringBuilder.Append(value, 0, length);
 			segmentEnd = pageNumberSegments[i].StartIndexInHtmlText + pageNumberSegments[i].Length;
@@ -1205,12 +1206,12 @@ internal class HtmlTextElement : LayoutElement
 			char[] value;
 			if (pageNumberSegments[i].TextSegment.UsesSectionTotals)
 			{
-				int sectionTotal = writer.DocumentWriter.biin();
-				value = pageNumberSegments[i].TextSegment.aqji(writer.DocumentWriter.CurrentSection, ref length, writer.PageNumber, writer.Document.Pages.Count, writer.SectionPageNumber, sectionTotal);
+				int sectionTotal = writer.DocumentWriter.GetSectionPageCount();
+				value = pageNumberSegments[i].TextSegment.GetText(writer.DocumentWriter.CurrentSection, ref length, writer.PageNumber, writer.Document.Pages.Count, writer.SectionPageNumber, sectionTotal);
 			}
 			else
 			{
-				value = pageNumberSegments[i].TextSegment.aqji(writer.DocumentWriter.CurrentSection, ref length, writer.PageNumber, writer.Document.Pages.Count, writer.SectionPageNumber);
+				value = pageNumberSegments[i].TextSegment.GetText(writer.DocumentWriter.CurrentSection, ref length, writer.PageNumber, writer.Document.Pages.Count, writer.SectionPageNumber);
 			}
 			stringBuilder.Append(value, 0, length);
 			segmentEnd = pageNumberSegments[i].StartIndexInHtmlText + pageNumberSegments[i].Length;
@@ -1304,7 +1305,7 @@ internal class HtmlTextElement : LayoutElement
 				}
 				else
 				{
-					writer.aujq(glyphs, scriptStart, scriptLength, wordSpace);
+					writer.writeGlyphInfoLine(glyphs, scriptStart, scriptLength, wordSpace);
 				}
 				if (styles.TextDecoration.Length >= 1)
 				{
@@ -1372,7 +1373,7 @@ internal class HtmlTextElement : LayoutElement
 				}
 				else
 				{
-					writer.aujq(glyphs, scriptStart, scriptLength, wordSpace);
+					writer.writeGlyphInfoLine(glyphs, scriptStart, scriptLength, wordSpace);
 				}
 			}
 			x = x + (Length2)contentGlyphs.ContentWidth[i];
@@ -1459,7 +1460,7 @@ internal class HtmlTextElement : LayoutElement
 						isTagged = true;
 					}
 				}
-				writer.aujq(glyphs, scriptStart, scriptLength, wordSpace);
+				writer.writeGlyphInfoLine(glyphs, scriptStart, scriptLength, wordSpace);
 				if (styles.TextDecoration.Length >= 1 && isMarkedContent)
 				{
 					DrawTaggedTextDecoration(writer, (float)x, (float)y, decorationElement, ref isTagged, textRise);

@@ -43,7 +43,7 @@ namespace Layout
             get { return 141185593; }
         }
 
-        internal override Length2 __nafb525ebca6eb50df58adaee()
+        internal override Length2 GetMaxNonBreakableContentWidth()
         {
             this.EnsureMaxNonBreakableWidth();
             return this.MaxNonBreakableContentWidth;
@@ -90,7 +90,7 @@ namespace Layout
             }
             // Only Normal and Next fragments record a relation keyed by the object's hash code, so
             // other fragment kinds add no entry.
-            if (this.Relation == ResultKind.Normal || this.Relation == ResultKind.Next)
+            if (this.Relation == ResultKind.None || this.Relation == ResultKind.First)
             {
                 relations.Add(new RelationEntry(this.GetHashCode(), paragraph));
             }
@@ -112,7 +112,7 @@ namespace Layout
             clone.IsBlockElement = this.isBlockElement;
             if (this.Lines != null)
             {
-                clone.Lines = this.Lines.avcn();
+                clone.Lines = this.Lines.Clone();
             }
             return clone;
         }

@@ -23,7 +23,7 @@ namespace Layout
 		internal override bool IsIgnoreTopMargin{get{return isIgnoreTopMargin;}
 			set{isIgnoreTopMargin = value;}}
 		internal override int Id{get{return 33;}}
-        internal override Length2 GetMaxNonBreakableWidth()
+        internal override Length2 GetMaxNonBreakableContentWidth()
         {
             EnsureMaxNonBreakableWidth();
             return MaxNonBreakableContentWidth;
@@ -89,7 +89,7 @@ namespace Layout
 
             // Both the Source and the Target ends of a relation register this element's hash code
             // against its paragraph tag.
-            if (Relation == ResultKind.Source || Relation == ResultKind.Target)
+            if (Relation == ResultKind.None || Relation == ResultKind.First)
             {
                 relations.Add(new RelationEntry(GetHashCode(), paragraph));
             }

@@ -239,7 +239,7 @@ namespace Layout
         /// Minimum row width: one spacing before the first cell, then each cell's unbreakable width
         /// followed by one spacing. With two cells of 50 and spacing 2, that is 2 + 52 + 52 = 106.
         /// </summary>
-        internal override Units.Length2 ComputeMaxNonBreakableContentWidth()
+        internal override Units.Length2 GetMaxNonBreakableContentWidth()
         {
             Units.Length2 total = Units.Length2.Zero;
             Units.Length2 cellWidth = Units.Length2.Zero;
@@ -256,7 +256,7 @@ namespace Layout
                         // Cells need the table styles before measuring, because their own width
                         // calculations read the spacing.
                         elementNode.Element.TableStyles = TableStyles;
-                        cellWidth = elementNode.Element.ComputeMaxNonBreakableContentWidth();
+                        cellWidth = elementNode.Element.GetMaxNonBreakableContentWidth();
                         total = Units.Length2.Add(total, Units.Length2.Add(cellWidth, tableStyles.HorizontalBorderSpacing.Value));
                     }
                 }
@@ -371,7 +371,7 @@ namespace Layout
                 spacing = tableStyles.HorizontalBorderSpacing.Value;
             }
             y = Units.Length2.Add(y, adjustedHeight);
-            if (Relation == ResultKind.None || Relation == ResultKind.Parent)
+            if (Relation == ResultKind.None || Relation == ResultKind.First)
             {
                 // The row's structure element is recorded under this box's hash code. That lets
                 // later continuation pieces of the same row find it again rather than creating a
@@ -436,7 +436,7 @@ namespace Layout
             }
             if (BackgroundImageResource != null)
             {
-                BackgroundImageResource.Draw(BoxStyles, (Core.BelleTor.IO.ContentCanvas)writer, x, y, width, height);
+                BackgroundImageResource.PaintBackground(BoxStyles, (Core.BelleTor.IO.ContentCanvas)writer, x, y, width, height);
             }
         }
 
@@ -482,7 +482,7 @@ namespace Layout
             }
             if (BackgroundImageResource != null)
             {
-                BackgroundImageResource.DrawTagged(BoxStyles, writer, x, y, width, height);
+                BackgroundImageResource.PaintWithGraphicsState(BoxStyles, writer, x, y, width, height);
             }
         }
 
