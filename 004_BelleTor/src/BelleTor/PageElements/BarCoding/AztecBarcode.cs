@@ -53,12 +53,6 @@ namespace BelleTor.PageElements.BarCoding
 			data = value;
 		}
 
-		public AztecSymbolSize SymbolSize
-		{
-			get { return symbolSize; }
-			set { symbolSize = value; matrixValue = null; }
-		}
-
 		public void SetValue(string value)
 		{
 			Value = value;
@@ -68,7 +62,7 @@ namespace BelleTor.PageElements.BarCoding
 		/// <summary>
 		/// Number of modules on a side.
 		/// </summary>
-		public int GetSymbolSize()
+		private int GetSymbolSize()
 		{
 			Build();
 			return matrixSize;

@@ -23,8 +23,6 @@ namespace BelleTor.PageElements.BarCoding
 
 		private byte[] data;
 
-		private bool processTilde;
-
 		private bool[,] matrix;
 
 		private string matrixValue;
@@ -49,33 +47,6 @@ namespace BelleTor.PageElements.BarCoding
 			: this(Encoding.GetEncoding(28591).GetString(value), x, y, symbolSize, encodingType, functionCharacter)
 		{
 			data = value;
-		}
-
-		public DataMatrixSymbolSize SymbolSize
-		{
-			get { return symbolSize; }
-			set { symbolSize = value; matrixValue = null; }
-		}
-
-		public DataMatrixEncodingType EncodingType
-		{
-			get { return encodingType; }
-			set { encodingType = value; matrixValue = null; }
-		}
-
-		public DataMatrixFunctionCharacter FunctionCharacter
-		{
-			get { return functionCharacter; }
-			set { functionCharacter = value; matrixValue = null; }
-		}
-
-		/// <summary>
-		/// When set, "~1" in the data is an FNC1 and "~2nnnnnn" an ECI, as the encoders read them.
-		/// </summary>
-		public bool ProcessTilde
-		{
-			get { return processTilde; }
-			set { processTilde = value; matrixValue = null; }
 		}
 
 		public void SetValue(string value)
@@ -185,22 +156,22 @@ namespace BelleTor.PageElements.BarCoding
 			{
 				case DataMatrixEncodingType.C40:
 					UpperCaseEncoder c40 = new UpperCaseEncoder(0, false, true, Enumerations.ISO15434EncodationSchemes.Ascii, true);
-					return Unlatched(c40, c40.EncodeUpperCase(bytes, processTilde, codeWords));
+					return Unlatched(c40, c40.EncodeUpperCase(bytes, false, codeWords));
 				case DataMatrixEncodingType.Text:
 					LowerCaseEncoder text = new LowerCaseEncoder(0, false, true, Enumerations.ISO15434EncodationSchemes.Ascii, true);
-					return Unlatched(text, text.EncodeLowerCase(bytes, processTilde, codeWords));
+					return Unlatched(text, text.EncodeLowerCase(bytes, false, codeWords));
 				case DataMatrixEncodingType.AnsiX12:
 					ModeSwitchingEncoder x12 = new ModeSwitchingEncoder(0, false, true, Enumerations.ISO15434EncodationSchemes.Ascii, true);
-					return Unlatched(x12, x12.EncodeText(bytes, processTilde, codeWords));
+					return Unlatched(x12, x12.EncodeText(bytes, false, codeWords));
 				case DataMatrixEncodingType.Base256:
 					ByteEncoder base256 = new ByteEncoder(0, false, true, Enumerations.ISO15434EncodationSchemes.Ascii, true);
-					return base256.EncodeBytes(bytes, true, processTilde, codeWords, 0);
+					return base256.EncodeBytes(bytes, true, false, codeWords, 0);
 				case DataMatrixEncodingType.DoubleDigit:
 					NumericEncoder numeric = new NumericEncoder(0, false, true, true);
-					return numeric.EncodeNumeric(bytes, processTilde, codeWords);
+					return numeric.EncodeNumeric(bytes, false, codeWords);
 				default:
 					DigitPairEncoder ascii = new DigitPairEncoder(0, false, true, true);
-					return ascii.EncodeAscii(bytes, processTilde, codeWords);
+					return ascii.EncodeAscii(bytes, false, codeWords);
 			}
 		}
 

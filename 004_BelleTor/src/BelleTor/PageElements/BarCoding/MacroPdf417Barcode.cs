@@ -22,8 +22,6 @@ namespace BelleTor.PageElements.BarCoding
 
 		private string segmentsValue;
 
-		private int fileId;
-
 		public MacroPdf417Barcode(string value, float x, float y, int columns, float xDimension) : base(value, x, y, columns, xDimension)
 		{
 		}
@@ -43,20 +41,6 @@ namespace BelleTor.PageElements.BarCoding
 		public MacroPdf417Barcode(byte[] value, float x, float y, int columns, int rows, float xDimension) : base(value, x, y, columns, xDimension)
 		{
 			this.rows = rows;
-		}
-
-		/// <summary>
-		/// The file id the segments share; the encoder's own when 0.
-		/// </summary>
-		public int FileId
-		{
-			get { return fileId; }
-			set { fileId = value; segmentsValue = null; }
-		}
-
-		public int SegmentCount
-		{
-			get { Build(); return segments.Count; }
 		}
 
 		public override float GetSymbolWidth()
@@ -108,7 +92,6 @@ namespace BelleTor.PageElements.BarCoding
 			encoder.Rows = rows;
 			encoder.ErrorCorrectionLevel = ErrorCorrectionLevel < 0 ? 9 : ErrorCorrectionLevel;
 			encoder.CompactPdf417 = Compact;
-			encoder.FileId = fileId;
 			segments = new List<BitArray>();
 			segmentRows = new List<int>();
 			try

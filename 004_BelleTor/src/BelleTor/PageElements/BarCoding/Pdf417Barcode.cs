@@ -83,15 +83,6 @@ namespace BelleTor.PageElements.BarCoding
 			set { yDimension = value; }
 		}
 
-		/// <summary>
-		/// Number of rows the value takes.
-		/// </summary>
-		public int GetRows()
-		{
-			Build();
-			return rows;
-		}
-
 		public override float GetSymbolWidth()
 		{
 			Build();
@@ -116,11 +107,6 @@ namespace BelleTor.PageElements.BarCoding
 		internal byte[] GetBytes()
 		{
 			return data ?? Encoding.GetEncoding(28591).GetBytes(Value ?? string.Empty);
-		}
-
-		internal void SetData(byte[] value)
-		{
-			data = value;
 		}
 
 		private void Build()

@@ -56,22 +56,6 @@ namespace BelleTor.PageElements.BarCoding
 			isByteData = true;
 		}
 
-		public QrEncoding Encoding
-		{
-			get { return encoding; }
-		}
-
-		public QrErrorCorrectionLevel ErrorCorrectionLevel
-		{
-			get { return errorCorrectionLevel; }
-			set { errorCorrectionLevel = value; matrix = null; }
-		}
-
-		public QrVersion Version
-		{
-			get { return version; }
-		}
-
 		/// <summary>
 		/// Replaces the text, its encoding and the version.
 		/// </summary>
@@ -89,22 +73,14 @@ namespace BelleTor.PageElements.BarCoding
 			SetData(value, encoding, version);
 		}
 
-		/// <summary>
-		/// Number of modules on a side.
-		/// </summary>
-		public int GetSymbolSize()
-		{
-			return GetMatrix().Width;
-		}
-
 		public override float GetSymbolWidth()
 		{
-			return GetSymbolSize() * XDimension;
+			return GetMatrix().Width * XDimension;
 		}
 
 		public override float GetSymbolHeight()
 		{
-			return GetSymbolSize() * XDimension;
+			return GetMatrix().Width * XDimension;
 		}
 
 		protected override void DrawBarCode(ContentWriter writer)
