@@ -41,6 +41,7 @@ namespace TextLayout
         private static List<FontFamilyRecord> fontFamilies = new List<FontFamilyRecord>();
         private static bool loadRequired = true;
         private static object loadLock = new object();
+        private static Dictionary<string, int> fontHashes = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
         /// <summary>
         /// Setting this clears all indexes whatever value is assigned; scriptFallbacks is not
         /// cleared, so a reload appends fonts to the existing fallback lists again.
@@ -637,6 +638,26 @@ namespace TextLayout
                 return familyFont;
             }
             return font;
+        }
+
+        /// <summary>
+        /// Gets the key that stands for a font name, the same for every spelling of the name that
+        /// differs only in case, so that the users of one font share one font resource.
+        /// </summary>
+        /// <param name="name">The font name.</param>
+        /// <returns>Returns the font name's key.</returns>
+        internal static int GetFontHash(string name)
+        {
+            lock (fontHashes)
+            {
+                int hash;
+                if (!fontHashes.TryGetValue(name, out hash))
+                {
+                    hash = fontHashes.Count + 1;
+                    fontHashes.Add(name, hash);
+                }
+                return hash;
+            }
         }
 
         private static FontFamilyRecord[] GetFamilyMembers(string name)
