@@ -1,15 +1,16 @@
+using Core.BelleTor.IO;
+using Graphics.BelleTor;
+
 namespace BelleTor.PageElements.Charting
 {
-	/// <summary>The chart's place and size on the page, its padding, layout mode and legends.</summary>
-	internal partial class ChartElement
+	/// <summary>
+	/// The chart's place and size on the page, its padding, layout mode and legends. The chart is
+	/// a page element (kind 68) placed by X and Y with optional rotation; drawing it draws its plot
+	/// areas.
+	/// </summary>
+	internal partial class ChartElement : PageElementBase
 	{
-		private float x;
-
-		private float y;
-
 		private float width;
-
-		private float height;
 
 		private float leftPadding;
 
@@ -23,30 +24,29 @@ namespace BelleTor.PageElements.Charting
 
 		private LegendCollection legends;
 
-		/// <summary>Left edge of the chart in layout coordinates.</summary>
-		public float X
+		private PlotAreaCollection plotAreas;
+
+		/// <summary>A series: placed in a plot area, never on the page by itself.</summary>
+		internal ChartElement() : base(0f, 0f, 0f)
 		{
-			get { return x; }
-			set { x = value; }
 		}
 
-		/// <summary>Top edge of the chart in layout coordinates (growing down the page).</summary>
-		public float Y
+		public ChartElement(float x, float y, float width, float height) : base(x, y, height)
 		{
-			get { return y; }
-			set { y = value; }
+			this.width = width;
+		}
+
+		public ChartElement(float x, float y, float width, float height, PdfFont font, float fontSize, Color2 textColor) : this(x, y, width, height)
+		{
+			this.font = font;
+			this.fontSize = fontSize;
+			this.textColor = textColor;
 		}
 
 		public float Width
 		{
 			get { return width; }
 			set { width = value; }
-		}
-
-		public float Height
-		{
-			get { return height; }
-			set { height = value; }
 		}
 
 		/// <summary>Space kept free inside the chart's left edge, for example by chart titles.</summary>
@@ -82,6 +82,31 @@ namespace BelleTor.PageElements.Charting
 		{
 			get { return autoLayout; }
 			set { autoLayout = value; }
+		}
+
+		/// <summary>The chart's plot areas, made on first use.</summary>
+		public PlotAreaCollection PlotAreas
+		{
+			get
+			{
+				if (plotAreas == null)
+				{
+					plotAreas = new PlotAreaCollection(this);
+				}
+				return plotAreas;
+			}
+		}
+
+		internal override byte PageElementType
+		{
+			get { return (byte)PageElementKind.PieChartXL; }
+		}
+
+		/// <summary>Pie slices take their colours before the plot areas are drawn.</summary>
+		protected override void DrawRotated(ContentWriter writer)
+		{
+			PlotAreas.ArrangePieSeries();
+			PlotAreas.DrawPlotAreas(writer);
 		}
 
 		/// <summary>The chart's legends, made on first use.</summary>

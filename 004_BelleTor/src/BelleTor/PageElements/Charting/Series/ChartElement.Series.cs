@@ -40,8 +40,11 @@ namespace BelleTor.PageElements.Charting
 			this.plotArea = plotArea;
 		}
 
-		/// <summary>First pass: the series' shapes. Element kinds without shapes draw nothing.</summary>
-		internal virtual void Draw(ContentWriter writer)
+		/// <summary>
+		/// First pass: the series' shapes. Element kinds without shapes draw nothing. It is not the
+		/// page-element Draw, which draws a chart placed on the page (DrawRotated).
+		/// </summary>
+		internal new virtual void Draw(ContentWriter writer)
 		{
 		}
 
