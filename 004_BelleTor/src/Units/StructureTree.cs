@@ -54,6 +54,14 @@ namespace Units
             set { objectNumber = value; }
         }
 
+        /// <summary>
+        /// The root, the parent tree and every registered element, numbered in that order by Draw.
+        /// </summary>
+        public override int RequiredPdfObjects
+        {
+            get { return 2 + elements.Count; }
+        }
+
         internal bool IsUserPropertiesPresent { get; set; }
 
         internal bool HasUserProperties

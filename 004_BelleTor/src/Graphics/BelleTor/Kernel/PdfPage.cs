@@ -150,6 +150,13 @@ namespace Graphics.BelleTor
         /// </summary>
         internal virtual void DrawPage(PdfWriter writer, int pageNumber, int pageTotal)
         {
+            // The page takes the document's next StructParents key before its tagged content is
+            // drawn; the counter is advanced once the key is written below.
+            if (writer.Document.StructureTreeRoot != null)
+            {
+                StructParent = writer.Document.StructParentCount;
+                writer.Document.StructureTreeRoot.AddPageParent(StructParent, writer.GetObjectNumber());
+            }
             ContentStream resources = new ContentStream();
             ContentWriter contentWriter = new ContentWriter(this, resources, writer, writer.ContentBuffer, pageNumber, pageTotal);
             BeginPage(contentWriter);
@@ -174,6 +181,12 @@ namespace Graphics.BelleTor
                 writer.WriteArrayOpen();
                 contentWriter.Annotations.WriteReferences(writer);
                 writer.WriteArrayClose();
+            }
+            if (contentWriter.IsStructParentsRequired || writer.Document.Tag != null)
+            {
+                writer.Document.StructParentCount = StructParent + 1;
+                writer.WriteName(StructParentsName);
+                writer.WriteNumber(StructParent);
             }
         }
 

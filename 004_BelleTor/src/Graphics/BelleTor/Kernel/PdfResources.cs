@@ -35,6 +35,7 @@ namespace Graphics.BelleTor
         private static readonly byte[] OutlinesKey = Name("Outlines");
         private static readonly byte[] PageModeKey = Name("PageMode");
         private static readonly byte[] UseOutlinesName = Name("UseOutlines");
+        private static readonly byte[] StructTreeRootKey = Name("StructTreeRoot");
         private static readonly byte[] FirstKey = Name("First");
         private static readonly byte[] LastKey = Name("Last");
         private static readonly byte[] CountKey = Name("Count");
@@ -266,6 +267,11 @@ namespace Graphics.BelleTor
                 writer.WriteName(UseOutlinesName);
             }
             sections.WritePageLabels(writer);
+            if (StructureTreeRoot != null)
+            {
+                writer.WriteName(StructTreeRootKey);
+                writer.WriteReference(StructureTreeRoot);
+            }
             if (form != null && form.Fields.Count > 0 && form.Output == global::BelleTor.Forms.DocumentOutputMode.Retain)
             {
                 writer.WriteName("AcroForm");
