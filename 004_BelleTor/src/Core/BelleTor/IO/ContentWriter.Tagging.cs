@@ -17,9 +17,10 @@ namespace Core.BelleTor.IO
         internal StructureElement ContainerTag { get; set; }
 
         /// <summary>
-        /// The last marked-content id given out on this content stream.
+        /// The last marked-content id given out on this content stream; -1 before the first, so a
+        /// page's ids start at 0 as the parent tree's array (indexed by id) needs.
         /// </summary>
-        internal int McidPageElement { get; set; }
+        internal int McidPageElement { get; set; } = -1;
 
         /// <summary>
         /// Set when something on the page (an annotation with a struct parent) needs the page's
