@@ -1066,29 +1066,29 @@ namespace Layout
 					{
 						canvas.Write_Tm(x + borderWidth - spacing - barw * 2f, baseline);
 					}
-					canvas.Write_Tj_(dots, 0, 1, false);
+					canvas.ShowText(dots, 0, 1, false);
 				}
 				else if (this.rightStyle == EnumD.Dotted || this.rightStyle == EnumD.None)
 				{
 					canvas.Write_Tm(x + borderWidth - barw, baseline);
-					canvas.Write_Tj_(dots, 0, 1, false);
+					canvas.ShowText(dots, 0, 1, false);
 				}
 				if (this.leftStyle == EnumD.Double || this.rightStyle == EnumD.Double)
 				{
 					canvas.Write_Tm(x + barw + spacing, baseline);
-					canvas.Write_Tj_(dots, 0, 1, false);
+					canvas.ShowText(dots, 0, 1, false);
 				}
 				else if (this.leftStyle == EnumD.Dotted || this.leftStyle == EnumD.None)
 				{
 					canvas.Write_Tm(x, baseline);
-					canvas.Write_Tj_(dots, 0, 1, false);
+					canvas.ShowText(dots, 0, 1, false);
 				}
 				// Character spacing is set just before the main row so that one Tj call spaces all
 				// the dots evenly. The corner dots above are written one at a time and do not
 				// depend on it.
 				canvas.Write_Tc(spacing);
 				canvas.Write_Tm(x + (float)Length2.aiss(this.leftWidth) + spacing, baseline);
-				canvas.Write_Tj_(dots, 0, dots.Length, false);
+				canvas.ShowText(dots, 0, dots.Length, false);
 			}
 			// Ends the text mode started by PrepareDotFont.
 			canvas.SetGraphicsMode();
@@ -1111,7 +1111,7 @@ namespace Layout
 				if (borderWidth - top >= dotWidth)
 				{
 					canvas.Write_Tm(x, y + borderWidth);
-					canvas.Write_Tj_(dot, 0, 1, false);
+					canvas.ShowText(dot, 0, 1, false);
 					remaining -= dotWidth;
 				}
 			}
@@ -1175,7 +1175,7 @@ namespace Layout
 				{
 					drawn++;
 					canvas.Write_Tm(x, position + dotWidth);
-					canvas.Write_Tj_(dot, 0, dot.Length, false);
+					canvas.ShowText(dot, 0, dot.Length, false);
 					position = position + dotWidth + gap;
 					if (Length2.aisg(this.BottomWidth, Length2.Zero) && Length2.aish(this.topWidth, Length2.Zero))
 					{
@@ -1207,7 +1207,7 @@ namespace Layout
 				if (page_dy - top >= dotWidth)
 				{
 					canvas.Write_Tm(dotX, y + page_dy);
-					canvas.Write_Tj_(dot, 0, 1, false);
+					canvas.ShowText(dot, 0, 1, false);
 					remaining -= dotWidth;
 				}
 			}
@@ -1264,7 +1264,7 @@ namespace Layout
 				{
 					drawn++;
 					canvas.Write_Tm(dotX, position + dotWidth);
-					canvas.Write_Tj_(dot, 0, dot.Length, false);
+					canvas.ShowText(dot, 0, dot.Length, false);
 					position = position + dotWidth + gap;
 					if (Length2.aisg(this.BottomWidth, Length2.Zero) && Length2.aish(this.topWidth, Length2.Zero) && this.isTopBorder)
 					{

@@ -150,9 +150,9 @@ namespace Layout {
                     }
                 }
 
-                ElementDrawing ImageShapeObject = new ElementDrawing(this, Writer);
-                ImageShapeObject.aulp();
-                ImageShapeObject.__n0b30c85d1d94a707d1343586();
+                LineContentForm ImageShapeObject = new LineContentForm(this, Writer);
+                ImageShapeObject.WriteLineContent();
+                ImageShapeObject.Finish();
 
                 // q/Q scope the cm translation to this object. The translation targets LTy +
                 // Height, the box's lower edge in PDF coordinates.
@@ -239,9 +239,9 @@ namespace Layout {
                     }
                 }
 
-                ElementDrawing ImageShapeObject = new ElementDrawing(this, Writer);
-                ImageShapeObject.auls();
-                ImageShapeObject.__n0b30c85d1d94a707d1343586();
+                LineContentForm ImageShapeObject = new LineContentForm(this, Writer);
+                ImageShapeObject.WriteLineContent();
+                ImageShapeObject.Finish();
 
                 Writer.Write_q_();
                 Writer.Write_cm(1, 0, 0, 1, Writer.Dimensions.GetPdfX((float)Length2.aiss(LineElementX)), Writer.Dimensions.GetPdfY((float)Length2.aiss(Length2.aisi(LTy, Height))));

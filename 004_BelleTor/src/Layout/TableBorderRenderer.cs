@@ -859,7 +859,7 @@ internal class TableBorderRenderer
 		while (dotY < yLocation + cellHeight)
 		{
 			graphicPage.Write_Tm(xLocation, dotY);
-			graphicPage.Write_Tj_(textChars, paraEnd: false);
+			graphicPage.ShowText(textChars, 0, textChars.Length, false);
 			dotY += characterSpacing + dotWidth;
 		}
 	}
@@ -877,7 +877,7 @@ internal class TableBorderRenderer
 		}
 		graphicPage.Write_Tc(characterSpacing);
 		graphicPage.Write_Tm(xLocation, yLocation);
-		graphicPage.Write_Tj_(dots, 0, dots.Length, false);
+		graphicPage.ShowText(dots, 0, dots.Length, false);
 	}
 
 	private float SetDotFont(ContentWriter graphicPage, float borderWidth, Color2 borderColor)

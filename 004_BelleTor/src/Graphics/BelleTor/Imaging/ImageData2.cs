@@ -8,7 +8,7 @@ namespace Graphics.BelleTor.Imaging
     /// (ScaleX and ScaleY points a pixel). The decoders of the image formats derive from it and
     /// write the image stream.
     /// </summary>
-    internal abstract class ImageData2 : PdfObjectBase
+    internal abstract partial class ImageData2 : PdfObjectBase
     {
         private readonly int width;
         private readonly int height;

@@ -304,6 +304,8 @@ namespace Core.BelleTor.PageElements.Html
                 StyleContext context = new StyleContext(this);
                 context.HtmlFilePath = baseRef;
                 BodyBlock body = Parse(context);
+                // The style sheets are read with the document; the matching starts after them.
+                context.Initialize();
                 bodyLayoutElement = (BodyLayoutElement)body.BuildLayoutElement(context, null);
                 if (bodyLayoutElement == null)
                 {
