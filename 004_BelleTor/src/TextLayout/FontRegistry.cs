@@ -41,6 +41,7 @@ namespace TextLayout
         private static List<FontFamilyRecord> fontFamilies = new List<FontFamilyRecord>();
         private static bool loadRequired = true;
         private static object loadLock = new object();
+        private static Dictionary<string, int> fontHashes = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
         /// <summary>
         /// Setting this clears all indexes whatever value is assigned; scriptFallbacks is not
         /// cleared, so a reload appends fonts to the existing fallback lists again.
@@ -71,7 +72,7 @@ namespace TextLayout
                                     {TextShaping.ScriptTag.Glag, null}, {TextShaping.ScriptTag.Goth, null}, {TextShaping.ScriptTag.Gran, null}, {TextShaping.ScriptTag.Grek, null}, {TextShaping.ScriptTag.Gujr, null},
                                     {TextShaping.ScriptTag.Guru, null}, {TextShaping.ScriptTag.Hani, null}, {TextShaping.ScriptTag.Hang, null}, {TextShaping.ScriptTag.Hano, null}, {TextShaping.ScriptTag.Hatr, null},
                                     {TextShaping.ScriptTag.Hebr, null}, {TextShaping.ScriptTag.Hira, null}, {TextShaping.ScriptTag.Armi, null}, {TextShaping.ScriptTag.Zinh, null}, {TextShaping.ScriptTag.Phli, null},
-                                    {TextShaping.ScriptTag.Prti, null}, {TextShaping.ScriptTag.Unknown, null}, {TextShaping.ScriptTag.Java, null}, {TextShaping.ScriptTag.Kthi, null}, {TextShaping.ScriptTag.Knda, null},
+                                    {TextShaping.ScriptTag.Prti, null}, {TextShaping.ScriptTag.Java, null}, {TextShaping.ScriptTag.Kthi, null}, {TextShaping.ScriptTag.Knda, null},
                                     {TextShaping.ScriptTag.Kana, null}, {TextShaping.ScriptTag.Kali, null}, {TextShaping.ScriptTag.Khar, null}, {TextShaping.ScriptTag.Khmr, null}, {TextShaping.ScriptTag.Khoj, null},
                                     {TextShaping.ScriptTag.Sind, null}, {TextShaping.ScriptTag.Laoo, null}, {TextShaping.ScriptTag.Latn, null}, {TextShaping.ScriptTag.Lepc, null}, {TextShaping.ScriptTag.Limb, null},
                                     {TextShaping.ScriptTag.Lina, null}, {TextShaping.ScriptTag.Linb, null}, {TextShaping.ScriptTag.Lisu, null}, {TextShaping.ScriptTag.Lyci, null}, {TextShaping.ScriptTag.Lydi, null},
@@ -637,6 +638,26 @@ namespace TextLayout
                 return familyFont;
             }
             return font;
+        }
+
+        /// <summary>
+        /// Gets the key that stands for a font name, the same for every spelling of the name that
+        /// differs only in case, so that the users of one font share one font resource.
+        /// </summary>
+        /// <param name="name">The font name.</param>
+        /// <returns>Returns the font name's key.</returns>
+        internal static int GetFontHash(string name)
+        {
+            lock (fontHashes)
+            {
+                int hash;
+                if (!fontHashes.TryGetValue(name, out hash))
+                {
+                    hash = fontHashes.Count + 1;
+                    fontHashes.Add(name, hash);
+                }
+                return hash;
+            }
         }
 
         private static FontFamilyRecord[] GetFamilyMembers(string name)
