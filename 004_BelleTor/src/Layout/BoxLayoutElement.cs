@@ -53,6 +53,23 @@ namespace Layout
             get { return null; }
         }
 
+        /// <summary>
+        /// The floats inside this box, when it holds its own (a float, a relatively positioned
+        /// box or a table cell); created on first use.
+        /// </summary>
+        internal override FloatLayoutManager OwnBoundingStructure
+        {
+            get
+            {
+                if (base.OwnBoundingStructure == null)
+                {
+                    base.OwnBoundingStructure = new FloatLayoutManager();
+                }
+                return base.OwnBoundingStructure;
+            }
+            set { base.OwnBoundingStructure = value; }
+        }
+
         internal LineList Lines
         {
             get { return lines; }
