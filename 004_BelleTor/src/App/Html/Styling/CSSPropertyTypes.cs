@@ -13,7 +13,7 @@ namespace App.Html.Styling
             Apply(reader);
         }
         /// <summary>
-        /// Any hash other than 165534 gives Rtl. That includes the inherited hash, which also sets
+        /// Any hash other than 165534 gives Ltr. That includes the inherited hash, which also sets
         /// Inherited.
         /// </summary>
         internal override void Apply(StyleBlock reader)
@@ -21,17 +21,17 @@ namespace App.Html.Styling
             switch (reader.ReadHashName())
             {
                 case 165534:
-                    _direValue = new KeywordValue(EnumAb.Ltr);
+                    _direValue = new KeywordValue(EnumAb.Rtl);
                     break;
                 case 124584:
-                    _direValue = new KeywordValue(EnumAb.Rtl);
+                    _direValue = new KeywordValue(EnumAb.Ltr);
                     break;
                 case 505607249:
-                    _direValue = new KeywordValue(EnumAb.Rtl);
+                    _direValue = new KeywordValue(EnumAb.Ltr);
                     _direValue.Inherited = true;
                     break;
                 default:
-                    _direValue = new KeywordValue(EnumAb.Rtl);
+                    _direValue = new KeywordValue(EnumAb.Ltr);
                     break;
             }
         }
@@ -79,10 +79,10 @@ namespace App.Html.Styling
                     _DisValue = new IntrinsicValue(EnumP.Inline);
                     break;
                 case 1463145847:
-                    _DisValue = new IntrinsicValue(EnumP.ListItem);
+                    _DisValue = new IntrinsicValue(EnumP.RunIn);
                     break;
                 case 1019416310:
-                    _DisValue = new IntrinsicValue(EnumP.RunIn);
+                    _DisValue = new IntrinsicValue(EnumP.ListItem);
                     break;
                 case 2250341:
                     _DisValue = new IntrinsicValue(EnumP.None);
@@ -94,7 +94,7 @@ namespace App.Html.Styling
                     _DisValue = new IntrinsicValue(EnumP.InlineTable);
                     break;
                 case 1508020898:
-                    _DisValue = new IntrinsicValue(EnumP.TableRowGroup);
+                    _DisValue = new IntrinsicValue(EnumP.TableCell);
                     break;
                 case 1340128247:
                     _DisValue = new IntrinsicValue(EnumP.TableHeaderGroup);
@@ -103,16 +103,16 @@ namespace App.Html.Styling
                     _DisValue = new IntrinsicValue(EnumP.TableFooterGroup);
                     break;
                 case 574840600:
-                    _DisValue = new IntrinsicValue(EnumP.TableRow);
+                    _DisValue = new IntrinsicValue(EnumP.TableColumn);
                     break;
                 case 2088858008:
                     _DisValue = new IntrinsicValue(EnumP.TableColumnGroup);
                     break;
                 case 160481058:
-                    _DisValue = new IntrinsicValue(EnumP.TableColumn);
+                    _DisValue = new IntrinsicValue(EnumP.TableRow);
                     break;
                 case 1344088233:
-                    _DisValue = new IntrinsicValue(EnumP.TableCell);
+                    _DisValue = new IntrinsicValue(EnumP.TableRowGroup);
                     break;
                 // Unlike the other keywords, this stores EnumP.Inherit and also sets the Inherited
                 // flag.

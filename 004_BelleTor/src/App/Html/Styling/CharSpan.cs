@@ -229,6 +229,8 @@ namespace App.Html.Styling {
         internal StyleContext(char[] chars,int start,int length, Core.BelleTor.PageElements.Html.HtmlArea area)
         {
             HtmlAreaRef = area;
+            imagePathHashes=new System.Collections.Generic.List<int>();
+            fontPathHashes=new System.Collections.Generic.List<int>();
             ParseSelectors(new StyleBlock(chars,start,length));
         }
 

@@ -73,7 +73,7 @@ namespace App.Html.Styling {
             switch(block.ReadKeywordHash())
                 {
                 case 141185593:{
-                    alignValue=new TextAlignValue(EnumAa.Right);
+                    alignValue=new TextAlignValue(EnumAa.Center);
                     break;
                 }
                 case 258612623:{
@@ -85,7 +85,7 @@ namespace App.Html.Styling {
                     break;
                 }
                 case 448574430:{
-                    alignValue=new TextAlignValue(EnumAa.Center);
+                    alignValue=new TextAlignValue(EnumAa.Right);
                     break;
                 }
                 case 505607249:{
