@@ -161,7 +161,7 @@ namespace ReportRendering
 			{
 				tag = new StructureElement ( StructureTagType.Paragraph, true );
 				Graphics.BelleTor.Attribute marker = new Graphics.BelleTor.Attribute(AttributeOwner.Layout);
-				marker.Populate(writer, null, this);
+				marker.AddLayoutRectangleAttribute(writer, this);
 				tag.AttributeLists.Add(marker);
 
 				// Underlined text also passes a copy of the attribute list; taggedTable is always
@@ -183,17 +183,17 @@ namespace ReportRendering
 			switch(this._VAlign)
 			{
 				case VerticalAlign.Top:
-					this._ShapedTextLines.DrawTagged((ContentCanvas) writer, base.X, base.Y, this._Align, this._TextColor, this._TextOutlineColor, this._TextOutlineWidth, this._Underline, false, false, tag, taggedText, taggedTable);
+					this._ShapedTextLines.DrawForTagging((ContentCanvas) writer, base.X, base.Y, this._Align, this._TextColor, this._TextOutlineColor, this._TextOutlineWidth, this._Underline, false, false, tag, taggedText, taggedTable);
 				break;
 
 				case VerticalAlign.Center:
 					float num = base.Y + base.Height / 2f - this._ShapedTextLines.GetTextHeight ( ) / 2f;
-					this._ShapedTextLines.DrawTagged((ContentCanvas) writer, base.X, num, this._Align, this._TextColor, this._TextOutlineColor, this._TextOutlineWidth, this._Underline, false, false, tag, taggedText, taggedTable);
+					this._ShapedTextLines.DrawForTagging((ContentCanvas) writer, base.X, num, this._Align, this._TextColor, this._TextOutlineColor, this._TextOutlineWidth, this._Underline, false, false, tag, taggedText, taggedTable);
 				break;
 
 				case VerticalAlign.Bottom:
 					float num2 = base.Y + base.Height - this._ShapedTextLines.GetTextHeight ( );
-					this._ShapedTextLines.DrawTagged((ContentCanvas) writer, base.X, num2, this._Align, this._TextColor, this._TextOutlineColor, this._TextOutlineWidth, this._Underline, false, false, tag, taggedText, taggedTable);
+					this._ShapedTextLines.DrawForTagging((ContentCanvas) writer, base.X, num2, this._Align, this._TextColor, this._TextOutlineColor, this._TextOutlineWidth, this._Underline, false, false, tag, taggedText, taggedTable);
 				break;
 			}
 

@@ -24,5 +24,14 @@ namespace App.Pagination
             }
             hasBounds = true;
         }
+
+        /// <summary>
+        /// An element that may be divided between two of its lines: it reaches from top down to
+        /// lastBottom, and can be cut anywhere from firstBottom to lastBottom.
+        /// </summary>
+        internal void AddBreakRange(Length2 top, Length2 firstBottom, Length2 lastBottom)
+        {
+            ReportVerticalBounds(top, lastBottom);
+        }
     }
 }
