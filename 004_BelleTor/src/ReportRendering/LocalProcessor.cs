@@ -841,7 +841,7 @@ namespace ReportRendering
         {
             text = layoutElement.ApplyValueSetting(text);
             Barcode.Value = new string(text);
-            layoutElement.NotifyValueSet(text, this);
+            layoutElement.RaiseValueSet(text, this);
         }
 
         protected override void DrawRotated(ContentWriter writer)
