@@ -7,13 +7,13 @@ using BelleTor.LayoutEngine.LayoutElements;
 
 namespace ReportRendering
 {
-	internal class CharElementLayout : TextArea
+	internal class CharElementLayout : BelleTor.LayoutEngine.Layout.TextArea
 	{
-		private TextLabel _element;
+		private BelleTor.LayoutEngine.LayoutElements.LabelLayoutElement _element;
 
 		#region constructors
 
-		internal CharElementLayout(TextLabel element, char[] text, LayoutContext metrics) : base(element, text, metrics)
+		internal CharElementLayout(BelleTor.LayoutEngine.LayoutElements.LabelLayoutElement element, char[] text, LayoutContext metrics) : base(element, text, metrics)
 		{
 			this._element = element;
 		}

@@ -52,7 +52,7 @@ namespace ReportRendering
 		/// <summary>
 		/// SplitFrom(y) keeps only the lines from offset y onward in the source lines.
 		/// </summary>
-		internal TextBlockElement(Units.Length2 x, Units.Length2 y, TextArea text)	: base(text.X, x, y, text.Angle)
+		internal TextBlockElement(Units.Length2 x, Units.Length2 y, BelleTor.PageElements.TextArea text)	: base(text.X, x, y, text.Angle)
 		{
 			this._ShapedTextLines = text.Lines.SplitFrom((float)Units.Length2.ToDouble(y));
 			this._Align = text.Align;

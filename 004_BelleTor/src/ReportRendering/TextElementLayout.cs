@@ -8,13 +8,13 @@ using BelleTor.LayoutEngine.LayoutElements;
 
 namespace ReportRendering
 {
-    internal class TextElementLayout : TextArea
+    internal class TextElementLayout : BelleTor.LayoutEngine.Layout.TextArea
     {
-        private TextField _element;
+        private BelleTor.LayoutEngine.LayoutElements.TextArea _element;
 
         #region constructors
 
-        internal TextElementLayout(TextField element, string text, LayoutContext metrics)
+        internal TextElementLayout(BelleTor.LayoutEngine.LayoutElements.TextArea element, string text, LayoutContext metrics)
             : base(element, text, metrics)
         {
             _element = element;

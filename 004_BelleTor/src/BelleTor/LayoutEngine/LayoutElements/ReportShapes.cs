@@ -43,6 +43,27 @@ namespace BelleTor.LayoutEngine.LayoutElements
 			this.label = label;
 		}
 
+		/// <summary>
+		/// Raised with the text of the label each time it is laid out.
+		/// </summary>
+		public event ElementOpenHandler TextLaidOut;
+
+		/// <summary>
+		/// The text as the label shows it: line breaks of any kind become "\n".
+		/// </summary>
+		internal char[] PrepareText(char[] text)
+		{
+			return ReportText.NormalizeLineBreaks(text);
+		}
+
+		internal void OnTextLaidOut(char[] text, Layout.TextArea area)
+		{
+			if (this.TextLaidOut != null)
+			{
+				this.TextLaidOut(this, new TextAreaEventArgs(new string(text), area));
+			}
+		}
+
 		internal override Length2 TopY
 		{
 			get { return this.label.Y; }
@@ -63,6 +84,20 @@ namespace BelleTor.LayoutEngine.LayoutElements
 			text.RightToLeft = this.label.RightToLeft;
 			text.Angle = this.label.Angle;
 			outputDevice.AddElement(text);
+		}
+	}
+
+	/// <summary>
+	/// Text preparation shared by labels and record fields.
+	/// </summary>
+	internal static class ReportText
+	{
+		/// <summary>
+		/// "\r\n" and a lone "\r" become "\n".
+		/// </summary>
+		internal static char[] NormalizeLineBreaks(char[] text)
+		{
+			return new string(text).Replace("\r\n", "\n").Replace('\r', '\n').ToCharArray();
 		}
 	}
 

@@ -39,6 +39,28 @@ namespace BelleTor.LayoutEngine.LayoutElements
 			}
 		}
 
+		/// <summary>
+		/// Raised with the text of the area each time it is laid out.
+		/// </summary>
+		public event ElementOpenHandler TextLaidOut;
+
+		/// <summary>
+		/// The text as the area shows it: with CleanParagraphBreaks, line breaks of any kind
+		/// become "\n".
+		/// </summary>
+		internal char[] PrepareText(char[] text)
+		{
+			return this.definition.CleanParagraphBreaks ? ReportText.NormalizeLineBreaks(text) : text;
+		}
+
+		internal void OnTextLaidOut(char[] text, Layout.TextArea area)
+		{
+			if (this.TextLaidOut != null)
+			{
+				this.TextLaidOut(this, new TextAreaEventArgs(new string(text), area));
+			}
+		}
+
 		internal float X
 		{
 			get { return (float)Length2.Convert(this.definition.X); }
