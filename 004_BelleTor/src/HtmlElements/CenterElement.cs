@@ -41,7 +41,7 @@ namespace HtmlElements
 			centerTag = tag;
 			
 			contents = new CenterContents(tokenizer,tagList,context);
-			contents.__n6529e01cd5c6e5abdd47580b();
+			contents.ParseContents();
 		}
 		 
 		
@@ -169,7 +169,7 @@ namespace HtmlElements
 
 			if(context.StackList.LevelNumber >0)
 			{
-				context.ElementStackList.awvu(context.StackList.LevelNumber, context);
+				context.ElementStackList.Pop(context.StackList.LevelNumber, context);
 
 				context.StackList.PopLevel(context.StackList.LevelNumber);
 

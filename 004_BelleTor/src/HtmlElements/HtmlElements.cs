@@ -42,7 +42,7 @@ internal class HeaderCellElement : TableElementBase {
 		Styling.BackgroundRule background=null;
 		Styling.ColumnWidth width=null;
 		Styling.HeightRule height=null;
-		Styling.WhiteSpaceRule whiteSpace=null;
+		Styling.WhiteSpaceProperty whiteSpace=null;
 		if(headerCell.Align!=Styling.EnumAa.NotSet){
 			textAlign=new Styling.TextAlignStyle();
 			textAlign.TextAlignValue=new Styling.TextAlignValue(headerCell.Align);
@@ -91,7 +91,7 @@ internal class HeaderCellElement : TableElementBase {
 			count++;
 		}
 		if(headerCell.NoWrap){
-			whiteSpace=new Styling.WhiteSpaceRule();
+			whiteSpace=new Styling.WhiteSpaceProperty();
 			whiteSpace.SpaceValue=new Styling.WhiteSpaceValue(Styling.EnumG.NoWrap);
 			count++;
 		}
@@ -262,7 +262,7 @@ internal class HeaderCellElement : TableElementBase {
 		}
 		// Pops the style level this element added so siblings do not inherit its styles.
 		if(context.StackList.LevelNumber>0){
-			context.ElementStackList.RestoreLevel(context.StackList.LevelNumber,context);
+			context.ElementStackList.Pop(context.StackList.LevelNumber,context);
 			context.StackList.PopLevel(context.StackList.LevelNumber);
 			context.StackList.LevelNumber-=1;
 		}
@@ -489,7 +489,7 @@ internal class TableHeadElement : TableElementBase {
 			header.TableStyles=ParentTableStyle;
 		}
 		if(context.StackList.LevelNumber>0){
-			context.ElementStackList.RestoreLevel(context.StackList.LevelNumber,context);
+			context.ElementStackList.Pop(context.StackList.LevelNumber,context);
 			context.StackList.PopLevel(context.StackList.LevelNumber);
 			context.StackList.LevelNumber-=1;
 		}
@@ -894,7 +894,7 @@ internal class TableRowElement2 : TableElementBase {
 					element.ParentLayoutElement=row;
 					columnIndex+=((Layout.TextStyle)element.Styles).ColSpan;
 					if(line!=null){
-						line.Elements.AddElement(element);
+						line.Elements.Append(element);
 					} else {
 						line=new Layout.LayoutLine(element);
 					}
@@ -1026,7 +1026,7 @@ internal class TableRowElement2 : TableElementBase {
 			row.TableStyles=ParentTableStyle;
 		}
 		if(context.StackList.LevelNumber>0){
-			context.ElementStackList.RestoreLevel(context.StackList.LevelNumber,context);
+			context.ElementStackList.Pop(context.StackList.LevelNumber,context);
 			context.StackList.PopLevel(context.StackList.LevelNumber);
 			context.StackList.LevelNumber-=1;
 		}

@@ -151,7 +151,7 @@ namespace HtmlElements
 									{
 										index++;
 									}
-									line.Elements.AddElement(child);
+									line.Elements.Append(child);
 								}
 								else
 								{
@@ -179,7 +179,7 @@ namespace HtmlElements
 								{
 									if (line != null)
 									{
-										line.Elements.AddElement(child);
+										line.Elements.Append(child);
 									}
 									else
 									{
@@ -286,7 +286,7 @@ namespace HtmlElements
 				element.ParentLayoutElement = parent;
 				if (!isInline)
 				{
-					boxStyle.Margin.ApplyElementDefaults(new int?(element.Id));
+					boxStyle.Margin.ApplyHeadingDefaults(new int?(element.Id));
 				}
 				ResourceReference resource = StyleResolver.GetElementProperties(element);
 				if (resource != null)
@@ -301,7 +301,7 @@ namespace HtmlElements
 				// Default margins are applied a second time, after font sizes are resolved.
 				if (boxStyle.Display != EnumP.Inline)
 				{
-					boxStyle.Margin.ApplyElementDefaults(new int?(element.Id));
+					boxStyle.Margin.ApplyHeadingDefaults(new int?(element.Id));
 				}
 				Layout.UnitResolver.ResolveAllUnits(style, boxStyle, isInline);
 				if (boxStyle.Background.ImageUrl != null)
@@ -343,7 +343,7 @@ namespace HtmlElements
 			}
 			if (context.StackList.LevelNumber > 0)
 			{
-				context.ElementStackList.RemoveLevel(context.StackList.LevelNumber, context);
+				context.ElementStackList.Pop(context.StackList.LevelNumber, context);
 				context.StackList.PopLevel(context.StackList.LevelNumber);
 				context.StackList.LevelNumber -= 1;
 			}
@@ -374,7 +374,7 @@ namespace HtmlElements
 					{
 						this.Parser.ParentCount += 1;
 					}
-					this.AddTagElement(this.Parser.TagName);
+					this.HandleStartTag(this.Parser.TagName);
 				}
 				else if (this.Parser.TagClosed)
 				{
@@ -385,23 +385,23 @@ namespace HtmlElements
 						{
 							this.Parser.ParentCount -= 1;
 						}
-						this.CloseTag(this.Parser.TagName);
+						this.HandleEndTag(this.Parser.TagName);
 						return;
 					case 1977:
-						this.AddTagElement(this.Parser.TagName);
+						this.HandleStartTag(this.Parser.TagName);
 						continue;
 					case 3418:
 					case 11228793:
 						break;
 					default:
-						this.CloseTag(this.Parser.TagName);
+						this.HandleEndTag(this.Parser.TagName);
 						continue;
 					}
 					break;
 				}
 				else if (this.Parser.TextContent)
 				{
-					this.AddTextContent();
+					this.HandleText();
 				}
 			}
 		}

@@ -25,7 +25,7 @@ namespace HtmlElements
         {
             tableTag = tag;
             tableContents = new TableContentBuilder(tokenizer, parentList, styleContext);
-            tableContents.__n6529e01cd5c6e5abdd47580b();
+            tableContents.ParseContents();
         }
         internal override ElementList Contents
         {
@@ -243,7 +243,7 @@ namespace HtmlElements
                 for (int index = 0; index < Contents.Count; index++)
                 {
                     FontTableA contentId = Contents[index].ContentID;
-                    if ((contentId == FontTableA.Colgroup) || (contentId == FontTableA.Col))
+                    if ((contentId == FontTableA.ColGroup) || (contentId == FontTableA.Col))
                     {
                         ((TableElementBase)Contents[index]).TableIndex = TableIndex;
                         if ((groupCount) == 0)
@@ -944,7 +944,7 @@ namespace HtmlElements
                         table.MarqueeEnable = true;
                         if ((table.MarqueeDirection))
                         {
-                            table.__nafb525ebca6eb50df58adaee();
+                            table.GetMaxNonBreakableContentWidth();
                             table.Arrange();
                         }
                         else
@@ -956,7 +956,7 @@ namespace HtmlElements
                     }
                     else
                     {
-                        table.__nafb525ebca6eb50df58adaee();
+                        table.GetMaxNonBreakableContentWidth();
                         table.Arrange();
                     }
 
@@ -979,7 +979,7 @@ namespace HtmlElements
             // styles. This runs even when table is null.
             if ((styleContext.StackList.LevelNumber) > 0)
             {
-                styleContext.ElementStackList.awvu(styleContext.StackList.LevelNumber, styleContext);
+                styleContext.ElementStackList.Pop(styleContext.StackList.LevelNumber, styleContext);
                 styleContext.StackList.PopLevel(styleContext.StackList.LevelNumber);
                 styleContext.StackList.LevelNumber -= 1;
             }

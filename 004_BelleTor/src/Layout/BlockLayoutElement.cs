@@ -86,7 +86,7 @@ internal class BlockLayoutElement : BoxLayoutElement
 		}
 		// Only the first part of a split element records a relation, so continuations share the
 		// one structure entry.
-		if (base.Relation == ResultKind.NONE || base.Relation == ResultKind.START)
+		if (base.Relation == ResultKind.None || base.Relation == ResultKind.First)
 		{
 			ToBeAddDtLayout.Add(new RelationEntry(GetHashCode(), paragraph));
 		}
@@ -110,7 +110,7 @@ internal class BlockLayoutElement : BoxLayoutElement
 		// Lines are copied only when laid out; an unarranged clone keeps Lines null.
 		if (Lines != null)
 		{
-			obj.Lines = Lines.Copy();
+			obj.Lines = Lines.Clone();
 		}
 		return obj;
 	}

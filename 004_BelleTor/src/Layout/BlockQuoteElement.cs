@@ -107,7 +107,7 @@ namespace Layout
             }
             // The tag is registered only for an unsplit element or the first part of a split, so
             // continuation parts do not record a duplicate entry.
-            if (Relation == ResultKind.None || Relation == ResultKind.Start)
+            if (Relation == ResultKind.None || Relation == ResultKind.First)
             {
                 reLayoutTagContents.Add(new RelationEntry(this.GetHashCode(), belleTorTaggedParent));
             }
@@ -135,7 +135,7 @@ namespace Layout
         {
             BlockQuoteElement bq = new BlockQuoteElement();
             bq.ParentLayoutElement = base.ParentLayoutElement;
-            bq.Styles = (TextStyle)base.Styles.Clone();
+            bq.Styles = (TextStyle)Styles.Clone();
             bq.BoxStyles = (BoxStyle)base.BoxStyles.Clone();
             bq.IsBlockElement = this.isBlockElement;
 

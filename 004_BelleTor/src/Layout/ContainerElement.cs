@@ -94,7 +94,7 @@ namespace Layout
             }
             // The tag is registered only for an unsplit element or the first part of a split, so
             // continuation parts do not record a duplicate entry.
-            if (Relation == ResultKind.None || Relation == ResultKind.Start)
+            if (Relation == ResultKind.None || Relation == ResultKind.First)
             {
                 reLayoutTagContents.Add(new RelationEntry(this.GetHashCode(), belleTorTaggedParent));
             }
@@ -112,7 +112,7 @@ namespace Layout
         {
             ContainerElement marquee = new ContainerElement();
             marquee.ParentLayoutElement = base.ParentLayoutElement;
-            marquee.Styles = (TextStyle)base.Styles.Clone();
+            marquee.Styles = (TextStyle)Styles.Clone();
             marquee.BoxStyles = (BoxStyle)base.BoxStyles.Clone();
             marquee.IsBlockElement = IsBlockElement;
             if (Lines != null)

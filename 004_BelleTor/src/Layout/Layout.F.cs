@@ -51,7 +51,7 @@ namespace Layout
             get { return 86163053; }
         }
 
-        internal override Units.Length2 __nafb525ebca6eb50df58adaee()
+        internal override Units.Length2 GetMaxNonBreakableContentWidth()
         {
             EnsureMaxNonBreakableWidth();
             return MaxNonBreakableContentWidth;
@@ -146,7 +146,7 @@ namespace Layout
             // gets its own slot in the drawing sequence.
             writer.DocumentWriter.DrawOrder++;
             lassociatedelement.BeginMarkedContent(writer);
-            if ((Relation == ResultKind.First) || (Relation == ResultKind.Last))
+            if ((Relation == ResultKind.First) || (Relation == ResultKind.None))
             {
                 relations.Add(new RelationEntry(GetHashCode(), lassociatedelement));
             }
@@ -192,7 +192,7 @@ namespace Layout
 
             if (Lines != null)
             {
-                lmediaimageelement.Lines = Lines.avcn();
+                lmediaimageelement.Lines = Lines.Clone();
             }
 
             return lmediaimageelement;

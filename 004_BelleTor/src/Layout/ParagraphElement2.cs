@@ -42,7 +42,7 @@ namespace Layout
         /// <summary>
         /// Calculate Maximum non-Breakable Content Width.
         /// </summary>
-        internal override Length2 CalcMaxNonBreakableContentWidth()
+        internal override Length2 GetMaxNonBreakableContentWidth()
         {
             EnsureMaxNonBreakableWidth();
             return this.MaxNonBreakableContentWidth;
@@ -110,7 +110,7 @@ namespace Layout
             obj.BoxStyles = (BoxStyle)this.BoxStyles.Clone();
             obj.IsBlockElement = this.IsBlockElement;
             if (Lines != null)
-                obj.Lines = this.Lines.CloneStyleObject();
+                obj.Lines = this.Lines.Clone();
             return obj;
         }
         #endregion

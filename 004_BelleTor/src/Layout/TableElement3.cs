@@ -145,19 +145,19 @@ namespace Layout
 			Length2 height = GetAdjustedHeight(spacing);
 			if (tableStyleSet.BorderCollapse == EnumC.Collapse)
 			{
-				if (BoxStyles.Border.LeftStyle != BorderStyleType.None)
+				if (BoxStyles.Border.LeftStyle != EnumD.None)
 				{
 					width = Length2.Subtract(width, BoxStyles.Border.LeftWidth);
 				}
-				if (BoxStyles.Border.RightStyle != BorderStyleType.None)
+				if (BoxStyles.Border.RightStyle != EnumD.None)
 				{
 					width = Length2.Subtract(width, BoxStyles.Border.RightWidth);
 				}
-				if (BoxStyles.Border.TopStyle != BorderStyleType.None)
+				if (BoxStyles.Border.TopStyle != EnumD.None)
 				{
 					height = Length2.Subtract(height, BoxStyles.Border.TopWidth);
 				}
-				if (BoxStyles.Border.BottomStyle != BorderStyleType.None)
+				if (BoxStyles.Border.BottomStyle != EnumD.None)
 				{
 					height = Length2.Subtract(height, BoxStyles.Border.BottomWidth);
 				}
@@ -168,7 +168,7 @@ namespace Layout
 			}
 			if (BackgroundImageResource != null)
 			{
-				BackgroundImageResource.Draw(BoxStyles, (ContentCanvas)writer, x, y, width, height);
+				BackgroundImageResource.PaintBackground(BoxStyles, (ContentCanvas)writer, x, y, width, height);
 			}
 		}
 
@@ -182,19 +182,19 @@ namespace Layout
 			Length2 height = GetAdjustedHeight(spacing);
 			if (tableStyleSet.BorderCollapse == EnumC.Collapse)
 			{
-				if (BoxStyles.Border.LeftStyle != BorderStyleType.None)
+				if (BoxStyles.Border.LeftStyle != EnumD.None)
 				{
 					width = Length2.Subtract(width, BoxStyles.Border.LeftWidth);
 				}
-				if (BoxStyles.Border.RightStyle != BorderStyleType.None)
+				if (BoxStyles.Border.RightStyle != EnumD.None)
 				{
 					width = Length2.Subtract(width, BoxStyles.Border.RightWidth);
 				}
-				if (BoxStyles.Border.TopStyle != BorderStyleType.None)
+				if (BoxStyles.Border.TopStyle != EnumD.None)
 				{
 					height = Length2.Subtract(height, BoxStyles.Border.TopWidth);
 				}
-				if (BoxStyles.Border.BottomStyle != BorderStyleType.None)
+				if (BoxStyles.Border.BottomStyle != EnumD.None)
 				{
 					height = Length2.Subtract(height, BoxStyles.Border.BottomWidth);
 				}
@@ -205,7 +205,7 @@ namespace Layout
 			}
 			if (BackgroundImageResource != null)
 			{
-				BackgroundImageResource.DrawTagged(BoxStyles, writer, x, y, width, height);
+				BackgroundImageResource.PaintWithGraphicsState(BoxStyles, writer, x, y, width, height);
 			}
 		}
 
@@ -269,7 +269,7 @@ namespace Layout
 			DrawTaggedBackground(writer, x, y, spacing);
 			// Source and target elements record their tag by hash code so relations between them
 			// can be resolved after drawing.
-			if (Relation == ResultKind.Source || Relation == ResultKind.Target)
+			if (Relation == ResultKind.None || Relation == ResultKind.First)
 			{
 				list.Add(new RelationEntry(GetHashCode(), rowGroup));
 			}
@@ -294,7 +294,7 @@ namespace Layout
 		/// The minimum width is the widest unbreakable child, or the CSS width if larger, plus
 		/// horizontal margins and padding. Borders are not included.
 		/// </summary>
-		internal override Length2 CalculateMaxNonBreakableWidth()
+		internal override Length2 GetMaxNonBreakableContentWidth()
 		{
 			Length2 extra = Length2.Add(Length2.Add(Length2.Add(BoxStyles.Margin.Left, BoxStyles.Margin.Right), BoxStyles.Padding.Left), BoxStyles.Padding.Right);
 			Length2 widest = Length2.Zero;
@@ -310,7 +310,7 @@ namespace Layout
 						// Children get this table's styles before measuring, since their widths
 						// depend on border spacing and collapse settings.
 						elementNode.Element.TableStyles = TableStyles;
-						elementWidth = elementNode.Element.CalculateMaxNonBreakableWidth();
+						elementWidth = elementNode.Element.GetMaxNonBreakableContentWidth();
 						if (Length2.IsLessThan(widest, elementWidth))
 						{
 							widest = elementWidth;
