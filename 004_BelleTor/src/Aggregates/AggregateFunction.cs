@@ -143,7 +143,8 @@ namespace Aggregates
 
 		/// <summary>
 		/// When an element is written again for its page values, page-level functions read the
-		/// page's total; other functions read the value stored when the element was laid out.
+		/// page's total; other functions read their final result once it is calculated, else the
+		/// value stored when the element was laid out.
 		/// </summary>
 		internal override object GetObject(LayoutContext context, DataValueCursor cursor)
 		{
@@ -151,11 +152,13 @@ namespace Aggregates
 			{
 				return this.GetObject(context);
 			}
-			if (context.IsPageLevelFunctionPresent)
+			object stored = context.IsPageLevelFunctionPresent ? cursor.ReadValueFromStart() : cursor.ReadValue();
+			AggregateFunctionValues values = context.AggregateFunctionValues;
+			if (values != null && values.HasResult(this))
 			{
-				return cursor.ReadValueFromStart();
+				return values.GetResult(this);
 			}
-			return cursor.ReadValue();
+			return stored;
 		}
 
 		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)

@@ -113,15 +113,15 @@ namespace DataBinding
 		}
 
 		/// <summary>
-		/// Fixes the document-wide result of every function once all parts are laid out, so the
-		/// elements written afterwards read the final totals.
+		/// Fixes the result of every function once its records are laid out, so the elements
+		/// written afterwards read the final totals; a result is fixed once.
 		/// </summary>
 		internal void CalculateAll(LayoutContext context)
 		{
 			for (AggregateFunctionNode node = this.first; node != null; node = node.Next)
 			{
 				AggregateAccumulator accumulator = context.AggregateFunctionValues[node.Function];
-				if (accumulator != null && !node.Function.IsPageLevel)
+				if (accumulator != null && !node.Function.IsPageLevel && !context.AggregateFunctionValues.HasResult(node.Function))
 				{
 					context.AggregateFunctionValues.SetResult(node.Function, accumulator.GetDocumentComputedValue());
 				}

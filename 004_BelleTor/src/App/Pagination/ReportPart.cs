@@ -126,6 +126,11 @@ namespace App.Pagination
 			}
 			if (this.aggregatePageElements != null && this.aggregatePageElements.Count > 0)
 			{
+				// Every record is laid out, so the report's own totals are final.
+				if (this.AggregateFunctionValues != null)
+				{
+					this.report.AggregateFunctions.CalculateAll(this);
+				}
 				this.aggregatePageElements.Write(this, false);
 			}
 		}
