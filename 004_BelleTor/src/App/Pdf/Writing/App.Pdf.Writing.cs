@@ -186,11 +186,11 @@ namespace App.Pdf.Writing
 			writer.WriteDictionaryOpen();
 			if (this.xObjects != null)
 			{
-				this.xObjects.bitd(writer);
+				this.xObjects.WriteTo(writer);
 			}
 			if (this.graphicsStates != null)
 			{
-				this.graphicsStates.bipg(writer);
+				this.graphicsStates.WriteTo(writer);
 			}
 			writer.WriteName(ElementContentWriter.ProcSetName);
 			writer.WriteArrayOpen();
@@ -210,7 +210,7 @@ namespace App.Pdf.Writing
 				writer.WriteName(PdfObjectBase.afvd);
 				writer.WriteDictionaryOpen();
 				writer.WriteName(this.textBox.Font.BaseFontName);
-				this.textBox.Font.__n3631c65f522cff4a39c29a71(writer);
+				writer.WriteReference(this.textBox.Font);
 				writer.WriteDictionaryClose();
 				writer.WriteDictionaryClose();
 			}
@@ -262,7 +262,7 @@ namespace App.Pdf.Writing
 			if (this.textBox.Text != "")
 			{
 				this.textLayout = this.textBox.Font.GetTextLines(this.textBox.Text.ToCharArray(), this.textBox.Width, this.textBox.Height, this.textBox.FontSize);
-				this.textLayout.__ne55d82e52d7c4f9c0119868b(this, this.textBox.X, this.textBox.Y, TextAlignment.Left, this.textBox.TextColor, this.textBox.TextOutlineColor, this.textBox.TextOutlineWidth, this.textBox.Underline, false, this.textBox.Strikethrough);
+				this.textLayout.Draw(this, this.textBox.X, this.textBox.Y, TextAlignment.Left, this.textBox.TextColor, this.textBox.TextOutlineColor, this.textBox.TextOutlineWidth, this.textBox.Underline, false, this.textBox.Strikethrough);
 			}
 			// The undo steps run in reverse order of the setup above, so the saves nest correctly.
 			if (this.textBox.Angle != 0f)
@@ -336,7 +336,7 @@ namespace App.Pdf.Writing
 			byte[] array = new byte[text.Length];
 			// 15 extra bytes cover the space, the size, the second space, the operator and the
 			// newline.
-			BufferChunk chunk = base.Buffer.biea(array.Length + 15);
+			BufferChunk chunk = base.Buffer.ReserveSpace(array.Length + 15);
 			// ASCII turns any character above 127 in the font name into '?', and the array holds
 			// one byte per character.
 			Encoding.ASCII.GetBytes(text, 0, text.Length, array, 0);
@@ -347,8 +347,8 @@ namespace App.Pdf.Writing
 			chunk.WriteByte(84);
 			chunk.WriteByte(102);
 			chunk.WriteByte(10);
-			base.State.Font = font;
-			base.State.FontSize = fontSize;
+			base.Font = font;
+			base.FontSize = fontSize;
 		}
 
 		internal void WriteGraphicsState(PdfObjectBase state)
@@ -359,8 +359,8 @@ namespace App.Pdf.Writing
 				this.graphicsStates = new GraphicsStateCollection();
 			}
 			// 27 bytes cover the name bipf writes plus the four operator bytes that follow.
-			BufferChunk chunk = base.Buffer.biea(27);
-			this.graphicsStates.bipf(state, this);
+			BufferChunk chunk = base.Buffer.ReserveSpace(27);
+			this.graphicsStates.Add(state, this);
 			chunk.WriteByte(32);
 			chunk.WriteByte(103);
 			chunk.WriteByte(115);
@@ -408,7 +408,7 @@ namespace App.Pdf.Writing
 			{
 				this.xObjects = new XObjectCollection();
 			}
-			BufferChunk chunk = base.Buffer.biea(26);
+			BufferChunk chunk = base.Buffer.ReserveSpace(26);
 			this.xObjects.Add(xObject, this);
 			chunk.WriteByte(32);
 			chunk.WriteByte(68);

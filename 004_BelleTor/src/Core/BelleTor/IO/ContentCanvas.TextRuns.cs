@@ -15,6 +15,15 @@ namespace Core.BelleTor.IO
         /// <summary>
         /// Selects font and size (Tf) and keeps the size, which TJ adjustments are measured by.
         /// </summary>
+        /// <summary>
+        /// The size of the font the text written next uses.
+        /// </summary>
+        internal float FontSize
+        {
+            get { return fontSize; }
+            set { fontSize = value; }
+        }
+
         public void SetFont(PdfFont font, float fontSize)
         {
             this.fontSize = fontSize;
