@@ -302,12 +302,6 @@ namespace BelleTor.Forms
             set { form = value; }
         }
 
-        internal new virtual int OriginalObjectNumber
-        {
-            get { return base.OriginalObjectNumber; }
-            set { base.OriginalObjectNumber = value; }
-        }
-
         internal abstract BmpBitsPerPixel FieldType { get; }
 
         public virtual bool HasValue

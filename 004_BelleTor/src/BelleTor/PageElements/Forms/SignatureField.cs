@@ -99,7 +99,7 @@ namespace BelleTor.PageElements.Forms
             }
             float left = writer.Dimensions.GetPdfX(X);
             float top = writer.Dimensions.GetPdfY(Y);
-            RichText.SignatureField field = new RichText.SignatureField(fieldName, this, Width, Height, top - Height, left, left + Width, top, writer.PageNumber - 1);
+            RichText.SignatureField field = new RichText.SignatureField(fieldName, this, Width, Height, top - Height, left, left + Width, top, writer.PageNumber);
             field.Output = Output;
             fields.Add(field);
             writer.Annotations.Add(field);

@@ -111,7 +111,7 @@ namespace Core.BelleTor.Merger
 						PdfObject2 transformObj = dss.FindValue(331295632);
                         PdfObject2 typeObj = dss.FindValue(396868378);
 
-                        if (typeObj != null && typeObj.PdfObjectType == CodeFlags.Name && ((NameObjectBase)typeObj).Value() == "DocMDP")
+                        if (typeObj != null && typeObj.PdfObjectType == CodeFlags.Name && ((NameObjectBase)typeObj).GetName() == "DocMDP")
 						{
 							// Set before the transform is read, so a DocMDP entry without a usable
 							// transform still counts as certified.
@@ -434,7 +434,7 @@ namespace Core.BelleTor.Merger
 			else if((object)this.originalDocument.IndirectObjects.Info is IndirectReference)
 			{
 				writer.InfoObjectNumber = ((IndirectReference)(object)this.originalDocument.IndirectObjects.Info).ObjectNumber;
-                writer.ObjectNumberBeingDrawn(((IndirectReference)(object)this.originalDocument.IndirectObjects.Info).ObjectNumber);
+                writer.WriteObjectHeader(((IndirectReference)(object)this.originalDocument.IndirectObjects.Info).ObjectNumber);
 			}
 			else
 			{
@@ -457,7 +457,7 @@ namespace Core.BelleTor.Merger
 			// data was requested.
 			if(this.pdfPadesLtv !=null)
 			{			
-                writer.ObjectNumberBeingDrawn(this.originalDocument.IndirectObjects.Root.ObjectNumber);
+                writer.WriteObjectHeader(this.originalDocument.IndirectObjects.Root.ObjectNumber);
                 this.WriteCatalog(writer);
 				writer.WriteEndObject();
 			}
@@ -526,7 +526,7 @@ namespace Core.BelleTor.Merger
 			// the modification time also serve as the creation date.
 			if(this.originalDocument.CreationDateString != null)
 			{				
-				this.originalDocument.CreationDateString.Write(writer);
+				this.originalDocument.CreationDateString.WriteTo(writer);
 			}
 			else
 			{
@@ -600,7 +600,7 @@ namespace Core.BelleTor.Merger
 			}
 			else
 			{
-				pdfObject.Write(writer);
+				pdfObject.WriteTo(writer);
 			}
 			
 		}
@@ -615,7 +615,7 @@ namespace Core.BelleTor.Merger
 			// Entries are written in their linked-list order.
 			for(EntryNode p = d.Head; p != null; p = p.Next)
 			{
-				p.Key.Write(writer);
+				p.Key.WriteTo(writer);
 				Write(p.Value,writer);
 			}			
 		}

@@ -111,6 +111,14 @@ namespace Graphics.BelleTor
 
         public string Producer { get; set; }
 
+        /// <summary>
+        /// The producer written when a document gives none: the library's assembly name.
+        /// </summary>
+        internal static string ProducerName
+        {
+            get { return typeof(PdfResources).Assembly.GetName().Name; }
+        }
+
         public DateTime CreationDate { get; set; } = DateTime.Now;
 
         /// <summary>
