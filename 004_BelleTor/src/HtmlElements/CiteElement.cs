@@ -42,7 +42,7 @@ namespace HtmlElements
 		{
 			citeTag = tag;
 			contents = new BodyContentParser(tokenizer,tagList,context);
-			contents.__n6529e01cd5c6e5abdd47580b();
+			contents.ParseContents();
 		}
 		
 		
@@ -189,7 +189,7 @@ namespace HtmlElements
 			// hidden path.
 			if(context.StackList.LevelNumber >0)
 			{
-				context.ElementStackList.awvu(context.StackList.LevelNumber, context);
+				context.ElementStackList.Pop(context.StackList.LevelNumber, context);
 
 				context.StackList.PopLevel(context.StackList.LevelNumber);
 

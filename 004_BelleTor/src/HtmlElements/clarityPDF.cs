@@ -121,7 +121,7 @@ namespace HtmlElements
             StyleResolver.AdjustFontSize(cell);
             StyleResolver.UpdateLineHeight(cell, context);
             TextStyle style = (TextStyle)(object)cell.Styles;
-            UnitResolver.ResolveAllUnits(style, cell.BoxStyles, holdElementWidth: false);
+            UnitResolver.ResolveAllUnits(style, cell.BoxStyles, false);
             if (cell.BoxStyles.Background.IsOwnStyle && cell.BoxStyles.Background.ImageUrl != null)
             {
                 cell.BackgroundImageResource = ImageCache.LoadImage(context, cell.BoxStyles.Background.ImageUrl, context.BaseHtmlPath);
@@ -164,7 +164,7 @@ namespace HtmlElements
                         Parser.SetPosition(position);
                         break;
                     }
-                    ForwardTag(Parser.TagName);
+                    HandleStartTag(Parser.TagName);
                 }
                 else if (Parser.TagClosed)
                 {
@@ -183,14 +183,14 @@ namespace HtmlElements
                 }
                 else if (Parser.TextContent)
                 {
-                    parent.AddTextContent();
+                    parent.HandleText();
                 }
             }
         }
 
-        protected internal override void ForwardTag(int tagName)
+        protected internal override void HandleStartTag(int tagName)
         {
-            parent.ForwardTag(tagName);
+            parent.HandleStartTag(tagName);
         }
 
         /// <summary>
@@ -333,7 +333,7 @@ namespace HtmlElements
             StyleResolver.AdjustFontSize(cell);
             StyleResolver.UpdateLineHeight(cell, context);
             TextStyle style = (TextStyle)(object)cell.Styles;
-            UnitResolver.ResolveAllUnits(style, cell.BoxStyles, holdElementWidth: false);
+            UnitResolver.ResolveAllUnits(style, cell.BoxStyles, false);
             if (cell.BoxStyles.Background.IsOwnStyle && cell.BoxStyles.Background.ImageUrl != null)
             {
                 cell.BackgroundImageResource = ImageCache.LoadImage(context, cell.BoxStyles.Background.ImageUrl, context.BaseHtmlPath);
@@ -405,7 +405,7 @@ namespace HtmlElements
                         Parser.SetPosition(position);
                         break;
                     }
-                    ForwardTag(Parser.TagName);
+                    HandleStartTag(Parser.TagName);
                 }
                 else if (Parser.TagClosed)
                 {
@@ -424,7 +424,7 @@ namespace HtmlElements
                 }
                 else if (Parser.TextContent)
                 {
-                    parent.AddTextContent();
+                    parent.HandleText();
                 }
             }
         }
@@ -433,7 +433,7 @@ namespace HtmlElements
         /// Col tags become children of this group. Everything else goes to the enclosing list, so
         /// stray content inside a colgroup is not kept as the group's content.
         /// </summary>
-        protected internal override void ForwardTag(int tagName)
+        protected internal override void HandleStartTag(int tagName)
         {
             if (tagName == 165445)
             {
@@ -441,7 +441,7 @@ namespace HtmlElements
             }
             else
             {
-                parent.ForwardTag(tagName);
+                parent.HandleStartTag(tagName);
             }
         }
 
@@ -473,7 +473,7 @@ namespace HtmlElements
             // The col node is built on the same tokenizer, so its constructor parses forward from
             // the current position before the loop here continues.
             ColElement node = new ColElement(tag, Parser, parent);
-            AddNode(node);
+            Add(node);
         }
     }
 
@@ -889,7 +889,7 @@ namespace HtmlElements
             // hidden, so the stack depth stays balanced.
             if (context.StackList.LevelNumber > 0)
             {
-                context.ElementStackList.PopLevel(context.StackList.LevelNumber, context);
+                context.ElementStackList.Pop(context.StackList.LevelNumber, context);
                 context.StackList.PopLevel(context.StackList.LevelNumber);
                 context.StackList.LevelNumber--;
             }
@@ -923,10 +923,10 @@ namespace HtmlElements
                         Parser.SetPosition(position);
                         break;
                     }
-                    ForwardTag(Parser.TagName);
+                    HandleStartTag(Parser.TagName);
                     // The start tag is tracked after forwarding, so the tag is recorded only once
                     // the node has been added.
-                    TrackStartTag(Parser.TagName);
+                    AddChildElement(Parser.TagName);
                 }
                 else if (Parser.TagClosed)
                 {
@@ -946,7 +946,7 @@ namespace HtmlElements
                 }
                 else if (Parser.TextContent)
                 {
-                    AddTextContent();
+                    HandleText();
                 }
             }
         }
@@ -1082,7 +1082,7 @@ namespace HtmlElements
             }
             if (context.StackList.LevelNumber > 0)
             {
-                context.ElementStackList.PopLevel(context.StackList.LevelNumber, context);
+                context.ElementStackList.Pop(context.StackList.LevelNumber, context);
                 context.StackList.PopLevel(context.StackList.LevelNumber);
                 context.StackList.LevelNumber--;
             }
@@ -1197,7 +1197,7 @@ namespace HtmlElements
             // The level pop runs even when the element was hidden, so push and pop stay paired.
             if (context.StackList.LevelNumber > 0)
             {
-                context.ElementStackList.PopLevel(context.StackList.LevelNumber, context);
+                context.ElementStackList.Pop(context.StackList.LevelNumber, context);
                 context.StackList.PopLevel(context.StackList.LevelNumber);
                 context.StackList.LevelNumber--;
             }

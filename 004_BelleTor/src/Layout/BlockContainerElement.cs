@@ -76,7 +76,7 @@ namespace Layout{
 
 		#region Internal-Methods
 
-		internal override Units.Length2 GetMaxNonBreakableWidth(){
+		internal override Units.Length2 GetMaxNonBreakableContentWidth(){
 			EnsureMaxNonBreakableWidth();			
 			return MaxNonBreakableContentWidth;
 
@@ -138,7 +138,7 @@ namespace Layout{
 			
 			// Only complete or partial results are recorded, so later parts can find this
 			// element's structure entry by its hash code.
-			if(Relation==ResultKind.Complete || Relation==ResultKind.Partial){
+			if(Relation==ResultKind.None || Relation==ResultKind.First){
 				relations.Add(new RelationEntry(GetHashCode(),tstruct));
 			}
 
@@ -168,7 +168,7 @@ namespace Layout{
 			temp.IsBlockElement=isBlockElement;
 			if(Lines!=null)
 			{
-				temp.Lines = Lines.Copy();
+				temp.Lines = Lines.Clone();
 			}
 			return temp;
 		}

@@ -146,14 +146,14 @@ namespace Layout
                 x = Length2.aisi(x, this.BoxStyles.Padding.Left);
                 // The left border width is added only when a left border style is present, but the
                 // left padding is always added.
-                if (this.BoxStyles.Border.LeftStyle != BorderStyle.None)
+                if (this.BoxStyles.Border.LeftStyle != EnumD.None)
                 {
                     x = Length2.aisi(x, this.BoxStyles.Border.LeftWidth);
                 }
             }
         }
 
-        internal override Length2 __nafb525ebca6eb50df58adaee()
+        internal override Length2 GetMaxNonBreakableContentWidth()
         {
             this.EnsureMaxNonBreakableWidth();
             return this.MaxNonBreakableContentWidth;
@@ -305,8 +305,8 @@ namespace Layout
             if (figure.AlternateText == null)
             {
                 // Without a name attribute the alternate text becomes "Button" followed by the
-                // result of HtmlArea.arcj(2).
-                figure.AlternateText = "Button" + HtmlArea.arcj(2);
+                // result of HtmlArea.GetNextId(2).
+                figure.AlternateText = "Button" + HtmlArea.GetNextId(2);
             }
             figure.Parent = structure;
             this.BoxStyles.Border.IsRightBorder = this.IsRightBorder;
@@ -412,7 +412,7 @@ namespace Layout
             clone.IsBlockElement = this.isBlockElement;
             if (this.Lines != null)
             {
-                clone.Lines = this.Lines.avcn();
+                clone.Lines = this.Lines.Clone();
             }
             return clone;
         }

@@ -96,24 +96,24 @@ namespace Layout
             Units.Length2 tempwidth = width;
             Units.Length2 tempheight = height;
 
-            if (BoxStyles.Border.LeftStyle != BorderLineStyle.None)
+            if (BoxStyles.Border.LeftStyle != App.Html.Styling.EnumD.None)
             {
               tempx=Units.Length2.Add(tempx,BoxStyles.Border.LeftWidth);
               tempwidth=Units.Length2.Subtract(tempwidth,BoxStyles.Border.LeftWidth);
             }
 
-            if (BoxStyles.Border.TopStyle != BorderLineStyle.None) 
+            if (BoxStyles.Border.TopStyle != App.Html.Styling.EnumD.None) 
           {
             tempy = Units.Length2.Add(tempy,BoxStyles.Border.TopWidth); 
             tempheight=Units.Length2.Subtract(tempheight,BoxStyles.Border.TopWidth);
           }
 
-            if (BoxStyles.Border.RightStyle != BorderLineStyle.None)
+            if (BoxStyles.Border.RightStyle != App.Html.Styling.EnumD.None)
             {
                 tempwidth = Units.Length2.Subtract(tempwidth,BoxStyles.Border.RightWidth);
             }
 
-            if (BoxStyles.Border.BottomStyle != BorderLineStyle.None)
+            if (BoxStyles.Border.BottomStyle != App.Html.Styling.EnumD.None)
             {
                 tempheight = Units.Length2.Subtract(tempheight,BoxStyles.Border.BottomWidth);
             }
@@ -237,7 +237,7 @@ namespace Layout
                     break;
             }
 
-            BoxStyles.Border.DrawBorder(writer, x, y, MaximumWidth, Units.Length2.Subtract(Height,verticalMargin));
+            BoxStyles.Border.DrawBorders(writer, x, y, MaximumWidth, Units.Length2.Subtract(Height,verticalMargin));
 
 
             DrawWithinBorder(writer, x, y , MaximumWidth, Units.Length2.Subtract(Height,verticalMargin));
@@ -249,7 +249,7 @@ namespace Layout
 
 			StructureElement tstruct = new StructureElement(new StructureTagElement("HR", StructureTagType.Figure), true);
 			// Alternate text gets a generated suffix, so each rule's description is unique.
-			tstruct.AlternateText="Hr"+HtmlArea.GenerateId(13);
+			tstruct.AlternateText="Hr"+HtmlArea.GetNextId(13);
 			tstruct.Parent = parent;
 			writer.DocumentWriter.DrawOrder ++;
 			tstruct.BeginMarkedContent(writer);
@@ -268,7 +268,7 @@ namespace Layout
 			temp.IsBlockElement=isBlockElement;
 			if(Lines!=null)
 			{
-				temp.Lines = Lines.Copy();
+				temp.Lines = Lines.Clone();
 			}
 			return temp;
 		}

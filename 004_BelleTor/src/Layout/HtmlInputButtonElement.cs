@@ -86,7 +86,7 @@ namespace Layout {
 
         #region Internal Methods
 
-        internal override Length2 __nafb525ebca6eb50df58adaee() {
+        internal override Length2 GetMaxNonBreakableContentWidth() {
             this.EnsureMaxNonBreakableWidth();
             return MaxNonBreakableContentWidth;
         }
@@ -144,15 +144,15 @@ namespace Layout {
                         LayoutLine FirstLine = Line.Line;
                         LTy = Length2.aisi(Length2.aisi(LTy, TextY), FirstLine.Ascender);
                         LTy = Length2.aisj(Length2.aisj(LTy, Ascender), BoxStyles.Padding.Top);
-                        if (BoxStyles.BorderGiven && BoxStyles.Border.TopStyle != cgi.None) {
+                        if (BoxStyles.BorderGiven && BoxStyles.Border.TopStyle != App.Html.Styling.EnumD.None) {
                             LTy = Length2.aisj(LTy, BoxStyles.Border.TopWidth);
                         }
                     }
                 }
 
-                ElementDrawing ImageShapeObject = new ElementDrawing(this, Writer);
-                ImageShapeObject.aulp();
-                ImageShapeObject.__n0b30c85d1d94a707d1343586();
+                LineContentForm ImageShapeObject = new LineContentForm(this, Writer);
+                ImageShapeObject.WriteLineContent();
+                ImageShapeObject.Finish();
 
                 // q/Q scope the cm translation to this object. The translation targets LTy +
                 // Height, the box's lower edge in PDF coordinates.
@@ -179,7 +179,7 @@ namespace Layout {
                 LTy = Length2.aisi(LTy, BoxStyles.Margin.Top);
             }
 
-            if (this.Relation == ResultKind.Inline || this.Relation == ResultKind.Normal) {
+            if (this.Relation == ResultKind.First || this.Relation == ResultKind.None) {
                 Relations.Add(new RelationEntry(this.GetHashCode(), TagParent));
             }
 
@@ -209,13 +209,13 @@ namespace Layout {
                     // suffix.
                     if (Tag.AlternateText == null) {
                         if (this.InputElementType == FontTableE.Button) {
-                            Tag.AlternateText = "InputButton" + (Core.BelleTor.PageElements.Html.HtmlArea.arcj(6));
+                            Tag.AlternateText = "InputButton" + (Core.BelleTor.PageElements.Html.HtmlArea.GetNextId(6));
                         }
                         else if (this.InputElementType == FontTableE.Reset) {
-                            Tag.AlternateText = "InputReset" + (Core.BelleTor.PageElements.Html.HtmlArea.arcj(7));
+                            Tag.AlternateText = "InputReset" + (Core.BelleTor.PageElements.Html.HtmlArea.GetNextId(7));
                         }
                         else {
-                            Tag.AlternateText = "InputSubmit" + (Core.BelleTor.PageElements.Html.HtmlArea.arcj(8));
+                            Tag.AlternateText = "InputSubmit" + (Core.BelleTor.PageElements.Html.HtmlArea.GetNextId(8));
                         }
                     }
 
@@ -233,18 +233,18 @@ namespace Layout {
                         LayoutLine FirstLine = Line.Line;
                         LTy = Length2.aisi(Length2.aisi(LTy, TextY), FirstLine.Ascender);
                         LTy = Length2.aisj(Length2.aisj(LTy, Ascender), BoxStyles.Padding.Top);
-                        if (BoxStyles.BorderGiven && BoxStyles.Border.TopStyle != cgi.None) {
+                        if (BoxStyles.BorderGiven && BoxStyles.Border.TopStyle != App.Html.Styling.EnumD.None) {
                             LTy = Length2.aisj(LTy, BoxStyles.Border.TopWidth);
                         }
                     }
                 }
 
-                ElementDrawing ImageShapeObject = new ElementDrawing(this, Writer);
-                ImageShapeObject.auls();
-                ImageShapeObject.__n0b30c85d1d94a707d1343586();
+                LineContentForm ImageShapeObject = new LineContentForm(this, Writer);
+                ImageShapeObject.WriteLineContent();
+                ImageShapeObject.Finish();
 
                 Writer.Write_q_();
-                Writer.Write_cm(1, 0, 0, 1, Writer.Dimensions.__n34c0fa542d09ba82224f386e((float)Length2.aiss(LineElementX)), Writer.Dimensions.__n36662a33399f6dbcc97ec709((float)Length2.aiss(Length2.aisi(LTy, Height))));
+                Writer.Write_cm(1, 0, 0, 1, Writer.Dimensions.GetPdfX((float)Length2.aiss(LineElementX)), Writer.Dimensions.GetPdfY((float)Length2.aiss(Length2.aisi(LTy, Height))));
                 Writer.Write_Do(ImageShapeObject);
                 Writer.Write_Q();
 
@@ -265,7 +265,7 @@ namespace Layout {
             Element.IsBlockElement = this.isBlockElement;
             Element.TextFont = this.textFont;
             if (this.Lines != null) {
-                Element.Lines = this.Lines.avcn();
+                Element.Lines = this.Lines.Clone();
             }
 
             return Element;

@@ -42,7 +42,7 @@ namespace Layout
         /// Returns the widest run of content that cannot be broken, computing it first if it is not
         /// yet known.
         /// </summary>
-        internal override Units.Length2 __nafb525ebca6eb50df58adaee()
+        internal override Units.Length2 GetMaxNonBreakableContentWidth()
         {
             EnsureMaxNonBreakableWidth();
             return MaxNonBreakableContentWidth;
@@ -104,7 +104,7 @@ namespace Layout
             }
             // Only the first and last pieces of a split element are recorded, so the pieces can be
             // tied together in the tag tree.
-            if ((Relation == ResultKind.First) || (Relation == ResultKind.Last))
+            if ((Relation == ResultKind.First) || (Relation == ResultKind.None))
             {
                 relations.Add(new RelationEntry(GetHashCode(), lassociatedelement));
             }
@@ -128,7 +128,7 @@ namespace Layout
             llayoutembedelement.IsBlockElement = isBlockElement;
             // Lines are copied with avcn rather than shared. Without this, laying out the clone
             // could alter this element's lines.
-            llayoutembedelement.Lines = Lines.avcn();
+            llayoutembedelement.Lines = Lines.Clone();
 
             return llayoutembedelement;
         }

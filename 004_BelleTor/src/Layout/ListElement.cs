@@ -23,7 +23,7 @@ namespace Layout
 
         private bool isIgnoreTopMargin;
 
-        private int id;internal ListElement(int id){this.id=id;}internal override StyleBase Styles{get{return textStyle;}set{textStyle= (TextStyle)value;}}internal override int Id{get{return id;}}internal override bool IsBlockElement{get{return isBlockElement;}set{isBlockElement= value;}}internal FontTableC ListType{get{return listType;}set{listType= value;}}internal FontTableB ListStyleType{get{return listStyleType;}set{listStyleType= value;}}internal int StyleListCount{get{return styleListCount;}set{styleListCount= value;}}internal override BoxLayoutElement GetSplittedElement{get {ListElement element=new ListElement(id);element.MarqueeDirection=MarqueeDirection;element.MarqueeEnable=MarqueeEnable;return element;}}internal override bool IsIgnoreTopMargin{get{return isIgnoreTopMargin;}set{isIgnoreTopMargin= value;}}internal override Length2 GetMaxNonBreakableWidth(){ EnsureMaxNonBreakableWidth();return MaxNonBreakableContentWidth;
+        private int id;internal ListElement(int id){this.id=id;}internal override StyleBase Styles{get{return textStyle;}set{textStyle= (TextStyle)value;}}internal override int Id{get{return id;}}internal override bool IsBlockElement{get{return isBlockElement;}set{isBlockElement= value;}}internal FontTableC ListType{get{return listType;}set{listType= value;}}internal FontTableB ListStyleType{get{return listStyleType;}set{listStyleType= value;}}internal int StyleListCount{get{return styleListCount;}set{styleListCount= value;}}internal override BoxLayoutElement GetSplittedElement{get {ListElement element=new ListElement(id);element.MarqueeDirection=MarqueeDirection;element.MarqueeEnable=MarqueeEnable;return element;}}internal override bool IsIgnoreTopMargin{get{return isIgnoreTopMargin;}set{isIgnoreTopMargin= value;}}internal override Length2 GetMaxNonBreakableContentWidth(){ EnsureMaxNonBreakableWidth();return MaxNonBreakableContentWidth;
 }internal override void Arrange(){ EnsureMaximumContentWidth();
 }internal override LayoutElement Split(Length2 width,Length2 height){ if(IsBlockElement){return  LayoutBlockBox(width,height);      }
 return LayoutWithSizing(width,height);
@@ -41,7 +41,7 @@ if(Id==2585){listElement=new StructureElement(new StructureTagElement("OL",Struc
 }
 listElement.Parent=parent;
 // A continuation fragment registers its List element so it can be merged with the earlier part.
-if(Relation==ResultKind.AppendToPrevious||Relation==ResultKind.AppendToPreviousStyle){relations.Add(new RelationEntry(GetHashCode(),listElement));
+if(Relation==ResultKind.None||Relation==ResultKind.First){relations.Add(new RelationEntry(GetHashCode(),listElement));
 }
 // A list with no lines still emits an empty marked-content section so its structure element has
 // content.
@@ -63,7 +63,7 @@ copy.IsBlockElement=isBlockElement;
 copy.ListStyleType=listStyleType;
 copy.ListType=listType;
 copy.IsIgnoreTopMargin=isIgnoreTopMargin;
-if( Lines!=null){copy.Lines=Lines.Copy();
+if( Lines!=null){copy.Lines=Lines.Clone();
 }
 return copy;
 }}

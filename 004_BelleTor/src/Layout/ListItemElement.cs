@@ -23,7 +23,7 @@ namespace Layout
         /// Split-off parts keep the same StyleCount and marker instance, so a continued item draws
         /// with the original marker data.
         /// </summary>
-        internal ListMarkerElement StyleElement{get{return styleElement;}set{styleElement= value;}}internal int StyleCount{get{return styleCount;}set{styleCount= value;}}internal override bool IsBlockElement{get{return isBlockElement;}set{isBlockElement= value;}}internal override BoxLayoutElement GetSplittedElement{get {ListItemElement element=new ListItemElement();element.StyleCount=styleCount;element.StyleElement=styleElement;element.MarqueeDirection=MarqueeDirection;element.MarqueeEnable=MarqueeEnable;return element;}}internal override Length2 GetMaxNonBreakableWidth(){ EnsureMaxNonBreakableWidth();return MaxNonBreakableContentWidth;
+        internal ListMarkerElement StyleElement{get{return styleElement;}set{styleElement= value;}}internal int StyleCount{get{return styleCount;}set{styleCount= value;}}internal override bool IsBlockElement{get{return isBlockElement;}set{isBlockElement= value;}}internal override BoxLayoutElement GetSplittedElement{get {ListItemElement element=new ListItemElement();element.StyleCount=styleCount;element.StyleElement=styleElement;element.MarqueeDirection=MarqueeDirection;element.MarqueeEnable=MarqueeEnable;return element;}}internal override Length2 GetMaxNonBreakableContentWidth(){ EnsureMaxNonBreakableWidth();return MaxNonBreakableContentWidth;
 }internal override void Arrange(){ EnsureMaximumContentWidth();
 }internal override LayoutElement Split(Length2 width,Length2 height){ if(IsBlockElement){return  LayoutBlockBox(width,height);      }
 return LayoutWithSizing(width,height);
@@ -36,7 +36,7 @@ StructureElement listBody=new StructureElement(StructureTagType.ListBody,true);
 listBody.Parent=listItem;
 // An item continuing a previous fragment registers its ListBody under this object's hash so the
 // parts can be linked in the structure tree.
-if(Relation==ResultKind.AppendToPrevious||Relation==ResultKind.AppendToPreviousStyle){relations.Add( new RelationEntry(GetHashCode(),listBody));
+if(Relation==ResultKind.None||Relation==ResultKind.First){relations.Add( new RelationEntry(GetHashCode(),listBody));
 }
 DrawInlineAnnotated(writer,x,y,listBody,ref relations);
 }internal override LayoutElement Clone(){ ListItemElement  copy=new ListItemElement();
@@ -49,7 +49,7 @@ copy.StyleCount=styleCount;
 // original's state.
 if(styleElement!=null){copy.StyleElement= (ListMarkerElement)styleElement.Clone();
 }
-if(Lines!=null){copy.Lines=Lines.Copy();
+if(Lines!=null){copy.Lines=Lines.Clone();
 }
 return copy;
 }}

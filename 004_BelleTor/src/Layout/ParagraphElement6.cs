@@ -46,7 +46,7 @@ namespace Layout
 			}
 		}
 
-		internal override Length2 CalculateMaxNonBreakableWidth()
+		internal override Length2 GetMaxNonBreakableContentWidth()
 		{
 			EnsureMaxNonBreakableWidth();
 			return MaxNonBreakableContentWidth;
@@ -91,7 +91,7 @@ namespace Layout
 			{
 				paragraph = parent;
 			}
-			if (Relation == ResultKind.Source || Relation == ResultKind.Target)
+			if (Relation == ResultKind.None || Relation == ResultKind.First)
 			{
 				list.Add(new RelationEntry(GetHashCode(), paragraph));
 			}

@@ -27,7 +27,7 @@ namespace Layout
             get { return 2204613; }
         }
 
-        internal override Length2 __nafb525ebca6eb50df58adaee()
+        internal override Length2 GetMaxNonBreakableContentWidth()
         {
             this.EnsureMaxNonBreakableWidth();
             return this.MaxNonBreakableContentWidth;
@@ -69,7 +69,7 @@ namespace Layout
             }
             // Relations are recorded only for Normal and Next fragments, keyed by this instance's
             // hash code.
-            if (this.Relation == ResultKind.Normal || this.Relation == ResultKind.Next)
+            if (this.Relation == ResultKind.None || this.Relation == ResultKind.First)
             {
                 relations.Add(new RelationEntry(this.GetHashCode(), paragraph));
             }
@@ -88,7 +88,7 @@ namespace Layout
             clone.IsBlockElement = this.isBlockElement;
             if (this.Lines != null)
             {
-                clone.Lines = this.Lines.avcn();
+                clone.Lines = this.Lines.Clone();
             }
             return clone;
         }

@@ -170,7 +170,7 @@ internal class TableCellElement : BoxLayoutElement
 		FillBackground(writer, x, y, width, height);
 		if (BackgroundImageResource != null)
 		{
-			BackgroundImageResource.auny(BoxStyles, (ContentCanvas)writer, x, y, width, height);
+			BackgroundImageResource.PaintBackground(BoxStyles, (ContentCanvas)writer, x, y, width, height);
 		}
 	}
 
@@ -225,7 +225,7 @@ internal class TableCellElement : BoxLayoutElement
 		FillBackground(writer, x, y, width, height);
 		if (BackgroundImageResource != null)
 		{
-			BackgroundImageResource.aunz(BoxStyles, writer, x, y, width, height);
+			BackgroundImageResource.PaintWithGraphicsState(BoxStyles, writer, x, y, width, height);
 		}
 	}
 
@@ -519,7 +519,7 @@ internal class TableCellElement : BoxLayoutElement
 	/// is larger, plus the content extent. Inline pieces with no space between them are joined by
 	/// their first word widths. A fixed non-percentage CSS width that is larger wins.
 	/// </summary>
-	internal override Length2 __nafb525ebca6eb50df58adaee()
+	internal override Length2 GetMaxNonBreakableContentWidth()
 	{
 		Length2 widestRun = Length2.Zero;
 		Length2 contentExtent = GetContentExtent();
@@ -535,7 +535,7 @@ internal class TableCellElement : BoxLayoutElement
 			{
 				for (ElementNode elementNode = lineNode.Line.Elements.Head; elementNode != null && elementNode.Element != null; elementNode = elementNode.Next)
 				{
-					elementWidth = elementNode.Element.__nafb525ebca6eb50df58adaee();
+					elementWidth = elementNode.Element.GetMaxNonBreakableContentWidth();
 					startsWithSpace = elementNode.Element.StartWithSpace;
 					if (elementNode.Element.BoxStyles.DisplayGiven)
 					{
@@ -653,7 +653,7 @@ internal class TableCellElement : BoxLayoutElement
 		// wide.
 		if (Length2.aisg(widestRun, Length2.Zero))
 		{
-			widestRun = Length2.aiss(0.001);
+			widestRun = Length2.aiss(0.001f);
 		}
 		if (Length2.aisp(currentRun, widestRun))
 		{
@@ -727,7 +727,7 @@ internal class TableCellElement : BoxLayoutElement
 				{
 					leftBorder = BoxStyles.Border.LeftWidth;
 				}
-				BoxStyles.Border.atkd(writer, x, boxY, boxWidth, boxHeight);
+				BoxStyles.Border.DrawBorders(writer, x, boxY, boxWidth, boxHeight);
 			}
 			else
 			{
@@ -778,7 +778,7 @@ internal class TableCellElement : BoxLayoutElement
 			DrawBackground(writer, x, boxY, boxWidth, boxHeight);
 			if (tableStyles.BorderCollapse != EnumC.Collapse)
 			{
-				BoxStyles.Border.atkd(writer, x, boxY, boxWidth, boxHeight);
+				BoxStyles.Border.DrawBorders(writer, x, boxY, boxWidth, boxHeight);
 			}
 		}
 		X = x;
@@ -823,7 +823,7 @@ internal class TableCellElement : BoxLayoutElement
 		Length2 boxHeight = Length2.aisj(Length2.aisj(Height, BoxStyles.Margin.Top), BoxStyles.Margin.Bottom);
 		Length2 boxWidth = Length2.aisj(Length2.aisj(Width, BoxStyles.Margin.Left), BoxStyles.Margin.Right);
 		Length2 lineY = y;
-		if (Relation == ResultKind.Source || Relation == ResultKind.Both)
+		if (Relation == ResultKind.None || Relation == ResultKind.First)
 		{
 			relations.Add(new RelationEntry(GetHashCode(), cellElement));
 		}
@@ -837,7 +837,7 @@ internal class TableCellElement : BoxLayoutElement
 				{
 					leftBorder = BoxStyles.Border.LeftWidth;
 				}
-				BoxStyles.Border.atkd(writer, x, boxY, boxWidth, boxHeight);
+				BoxStyles.Border.DrawBorders(writer, x, boxY, boxWidth, boxHeight);
 			}
 			else
 			{
@@ -886,7 +886,7 @@ internal class TableCellElement : BoxLayoutElement
 			RenderBackground(writer, x, boxY, boxWidth, boxHeight);
 			if (tableStyles.BorderCollapse != EnumC.Collapse)
 			{
-				BoxStyles.Border.atkd(writer, x, boxY, boxWidth, boxHeight);
+				BoxStyles.Border.DrawBorders(writer, x, boxY, boxWidth, boxHeight);
 			}
 			// A cell with no lines would otherwise leave no mark in the structure tree, so the
 			// empty TD or TH is written explicitly with the next draw order.
@@ -910,7 +910,7 @@ internal class TableCellElement : BoxLayoutElement
 		clone.ColWidth = columnWidth;
 		if (Lines != null)
 		{
-			clone.Lines = Lines.avcn();
+			clone.Lines = Lines.Clone();
 		}
 		return clone;
 	}

@@ -41,7 +41,7 @@ namespace Layout
         /// <summary>
         /// Calculate Maximum non-Breakable Content Width.
         /// </summary>
-        internal override Length2 CalcMaxNonBreakableContentWidth()
+        internal override Length2 GetMaxNonBreakableContentWidth()
         {
             EnsureMaxNonBreakableWidth();
             return this.MaxNonBreakableContentWidth;
@@ -111,7 +111,7 @@ namespace Layout
             // new instance is inline.
             obj.IsBlockElement = this.IsBlockElement;
             if (Lines != null)
-                obj.Lines = this.Lines.CloneStyleObject();
+                obj.Lines = this.Lines.Clone();
             return obj;
         }
         #endregion

@@ -88,19 +88,19 @@ namespace Layout
 			Length2 height = Height;
 			if (tableStyles.BorderCollapse == EnumC.SEPARATE)
 			{
-				if (BoxStyles.Border.LeftStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.LeftStyle != EnumD.None)
 				{
 					width = Length2.Combine(width, BoxStyles.Border.LeftWidth);
 				}
-				if (BoxStyles.Border.RightStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.RightStyle != EnumD.None)
 				{
 					width = Length2.Combine(width, BoxStyles.Border.RightWidth);
 				}
-				if (BoxStyles.Border.TopStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.TopStyle != EnumD.None)
 				{
 					height = Length2.Combine(height, BoxStyles.Border.TopWidth);
 				}
-				if (BoxStyles.Border.BottomStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.BottomStyle != EnumD.None)
 				{
 					height = Length2.Combine(height, BoxStyles.Border.BottomWidth);
 				}
@@ -111,7 +111,7 @@ namespace Layout
 			}
 			if (BackgroundImageResource != null)
 			{
-				BackgroundImageResource.DrawBackground(BoxStyles, (ContentCanvas)writer, x, y, width, height);
+				BackgroundImageResource.PaintBackground(BoxStyles, (ContentCanvas)writer, x, y, width, height);
 			}
 		}
 
@@ -121,19 +121,19 @@ namespace Layout
 			Length2 height = Height;
 			if (tableStyles.BorderCollapse == EnumC.SEPARATE)
 			{
-				if (BoxStyles.Border.LeftStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.LeftStyle != EnumD.None)
 				{
 					width = Length2.Combine(width, BoxStyles.Border.LeftWidth);
 				}
-				if (BoxStyles.Border.RightStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.RightStyle != EnumD.None)
 				{
 					width = Length2.Combine(width, BoxStyles.Border.RightWidth);
 				}
-				if (BoxStyles.Border.TopStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.TopStyle != EnumD.None)
 				{
 					height = Length2.Combine(height, BoxStyles.Border.TopWidth);
 				}
-				if (BoxStyles.Border.BottomStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.BottomStyle != EnumD.None)
 				{
 					height = Length2.Combine(height, BoxStyles.Border.BottomWidth);
 				}
@@ -144,7 +144,7 @@ namespace Layout
 			}
 			if (BackgroundImageResource != null)
 			{
-				BackgroundImageResource.RenderBackground(BoxStyles, writer, x, y, width, height);
+				BackgroundImageResource.PaintWithGraphicsState(BoxStyles, writer, x, y, width, height);
 			}
 		}
 
@@ -168,7 +168,7 @@ namespace Layout
 			LineNode line = Lines.Head;
 			while (line != null && line.Line != null)
 			{
-				line.Line.Draw(writer, x, y);
+				line.Line.DrawElements(writer, x, y);
 				line = line.Next;
 			}
 		}
@@ -180,7 +180,7 @@ namespace Layout
 				Parent = parent
 			};
 			RenderBackground(writer, x, y);
-			if (Relation == ResultKind.SPLITBEGIN || Relation == ResultKind.UNSPLIT)
+			if (Relation == ResultKind.First || Relation == ResultKind.None)
 			{
 				relations.Add(new RelationEntry(GetHashCode(), item));
 			}
@@ -191,12 +191,12 @@ namespace Layout
 			LineNode line = Lines.Head;
 			while (line != null && line.Line != null)
 			{
-				line.Line.Render(writer, x, y, item, ref relations);
+				line.Line.DrawElementsWithPosition(writer, x, y, item, ref relations);
 				line = line.Next;
 			}
 		}
 
-		internal override Length2 GetMaxNonBreakableWidth()
+		internal override Length2 GetMaxNonBreakableContentWidth()
 		{
 			Length2 spacing = Length2.Add(Length2.Add(Length2.Add(BoxStyles.Margin.Left, BoxStyles.Margin.Right), BoxStyles.Padding.Left), BoxStyles.Padding.Right);
 			Length2 widest = Length2.Zero;
@@ -211,7 +211,7 @@ namespace Layout
 					while (node != null && node.Element != null)
 					{
 						node.Element.TableStyles = TableStyles;
-						current = node.Element.GetMaxNonBreakableWidth();
+						current = node.Element.GetMaxNonBreakableContentWidth();
 						if (Length2.IsLess(widest, current))
 						{
 							widest = current;
@@ -356,19 +356,19 @@ namespace Layout
 			Length2 height = Height;
 			if (tableStyles.BorderCollapse == EnumC.SEPARATE)
 			{
-				if (BoxStyles.Border.LeftStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.LeftStyle != EnumD.None)
 				{
 					width = Length2.Combine(width, BoxStyles.Border.LeftWidth);
 				}
-				if (BoxStyles.Border.RightStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.RightStyle != EnumD.None)
 				{
 					width = Length2.Combine(width, BoxStyles.Border.RightWidth);
 				}
-				if (BoxStyles.Border.TopStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.TopStyle != EnumD.None)
 				{
 					height = Length2.Combine(height, BoxStyles.Border.TopWidth);
 				}
-				if (BoxStyles.Border.BottomStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.BottomStyle != EnumD.None)
 				{
 					height = Length2.Combine(height, BoxStyles.Border.BottomWidth);
 				}
@@ -379,7 +379,7 @@ namespace Layout
 			}
 			if (BackgroundImageResource != null)
 			{
-				BackgroundImageResource.DrawBackground(BoxStyles, (ContentCanvas)writer, x, y, width, height);
+				BackgroundImageResource.PaintBackground(BoxStyles, (ContentCanvas)writer, x, y, width, height);
 			}
 		}
 
@@ -389,19 +389,19 @@ namespace Layout
 			Length2 height = Height;
 			if (tableStyles.BorderCollapse == EnumC.SEPARATE)
 			{
-				if (BoxStyles.Border.LeftStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.LeftStyle != EnumD.None)
 				{
 					width = Length2.Combine(width, BoxStyles.Border.LeftWidth);
 				}
-				if (BoxStyles.Border.RightStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.RightStyle != EnumD.None)
 				{
 					width = Length2.Combine(width, BoxStyles.Border.RightWidth);
 				}
-				if (BoxStyles.Border.TopStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.TopStyle != EnumD.None)
 				{
 					height = Length2.Combine(height, BoxStyles.Border.TopWidth);
 				}
-				if (BoxStyles.Border.BottomStyle != WidgetBorderStyle.NONE)
+				if (BoxStyles.Border.BottomStyle != EnumD.None)
 				{
 					height = Length2.Combine(height, BoxStyles.Border.BottomWidth);
 				}
@@ -412,7 +412,7 @@ namespace Layout
 			}
 			if (BackgroundImageResource != null)
 			{
-				BackgroundImageResource.RenderBackground(BoxStyles, writer, x, y, width, height);
+				BackgroundImageResource.PaintWithGraphicsState(BoxStyles, writer, x, y, width, height);
 			}
 		}
 
@@ -436,7 +436,7 @@ namespace Layout
 			LineNode line = Lines.Head;
 			while (line != null && line.Line != null)
 			{
-				line.Line.Draw(writer, x, y);
+				line.Line.DrawElements(writer, x, y);
 				line = line.Next;
 			}
 		}
@@ -448,7 +448,7 @@ namespace Layout
 				Parent = parent
 			};
 			RenderBackground(writer, x, y);
-			if (Relation == ResultKind.SPLITBEGIN || Relation == ResultKind.UNSPLIT)
+			if (Relation == ResultKind.First || Relation == ResultKind.None)
 			{
 				relations.Add(new RelationEntry(GetHashCode(), item));
 			}
@@ -459,12 +459,12 @@ namespace Layout
 			LineNode line = Lines.Head;
 			while (line != null && line.Line != null)
 			{
-				line.Line.Render(writer, x, y, item, ref relations);
+				line.Line.DrawElementsWithPosition(writer, x, y, item, ref relations);
 				line = line.Next;
 			}
 		}
 
-		internal override Length2 GetMaxNonBreakableWidth()
+		internal override Length2 GetMaxNonBreakableContentWidth()
 		{
 			Length2 spacing = Length2.Add(Length2.Add(Length2.Add(BoxStyles.Margin.Left, BoxStyles.Margin.Right), BoxStyles.Padding.Left), BoxStyles.Padding.Right);
 			Length2 widest = Length2.Zero;
@@ -479,7 +479,7 @@ namespace Layout
 					while (node != null && node.Element != null)
 					{
 						node.Element.TableStyles = TableStyles;
-						current = node.Element.GetMaxNonBreakableWidth();
+						current = node.Element.GetMaxNonBreakableContentWidth();
 						if (Length2.IsLess(widest, current))
 						{
 							widest = current;
@@ -579,7 +579,7 @@ namespace Layout
 
 		internal override BoxLayoutElement GetSplittedElement => new ParagraphElement7();
 
-		internal override Length2 GetMaxNonBreakableWidth()
+		internal override Length2 GetMaxNonBreakableContentWidth()
 		{
 			EnsureMaxNonBreakableWidth();
 			return MaxNonBreakableContentWidth;
@@ -614,7 +614,7 @@ namespace Layout
 			{
 				element = parent;
 			}
-			if (Relation == ResultKind.SPLITBEGIN || Relation == ResultKind.UNSPLIT)
+			if (Relation == ResultKind.First || Relation == ResultKind.None)
 			{
 				relations.Add(new RelationEntry(GetHashCode(), element));
 			}
@@ -821,7 +821,7 @@ namespace Layout
 
 		internal override BoxLayoutElement GetSplittedElement => new ParagraphBlockElement();
 
-		internal override Length2 GetMaxNonBreakableWidth()
+		internal override Length2 GetMaxNonBreakableContentWidth()
 		{
 			EnsureMaxNonBreakableWidth();
 			return MaxNonBreakableContentWidth;
@@ -861,7 +861,7 @@ namespace Layout
 			{
 				element = parent;
 			}
-			if (Relation == ResultKind.SPLITBEGIN || Relation == ResultKind.UNSPLIT)
+			if (Relation == ResultKind.First || Relation == ResultKind.None)
 			{
 				relations.Add(new RelationEntry(GetHashCode(), element));
 			}

@@ -108,6 +108,8 @@ namespace Clarity.Tests.TaskServer
 				var created = int.Parse(Regex.Match(parent.Logs.Single(l => l.LogEntry.Contains("sub task:")).LogEntry, @"sub task: (\d+)").Groups[1].Value);
 				var sub = _fx.Central.State.Tasks.Single(t => t.Id == created);
 				Assert.Equal(("RVT.PDF", "Plans.json", _fx.PlansModel, WebTaskStatus.New), (sub.TypeName, sub.Target, sub.AbsoluteTarget, sub.Status));
+				// The sub-task carries the parent's parameters beside its own SubTask.* ones.
+				Assert.Contains(sub.TaskParameters, p => p.Name == "View/Sheet Set To Print" && p.Value == "To Issue");
 				Assert.Contains(parent.Logs, l => l.LogEntry == "Printing View (1/1): Level 1");
 
 				Assert.Equal(1, server.Poll());
@@ -133,6 +135,12 @@ namespace Clarity.Tests.TaskServer
 				Assert.Equal(1, server.Poll());
 
 			Assert.Equal("PostProcess", (string)cloudTask["Status"]);
+			// It registered as a Revit task server.
+			using (var web = new System.Net.WebClient())
+			{
+				web.Headers["Authorization"] = "Bearer " + (string)JObject.Parse(web.UploadString(_fx.Cloud.BaseAddress + "Authentication/Authenticate", "{ \"ApiKey\": \"key\", \"ApiSecret\": \"secret\" }"))["accessToken"];
+				Assert.Equal(new[] { "Revit" }, JArray.Parse(web.DownloadString(_fx.Cloud.BaseAddress + "TaskServer")).Select(s => (string)s["serverType"]).Distinct());
+			}
 			Assert.Contains(((JArray)cloudTask["Logs"]).Select(l => (string)l), l => l.StartsWith("Wrote "));
 			// A zip under one chunk (4 MB) is sent without waiting for the answer.
 			var zipFile = Path.Combine(_fx.Folder, "cloud-uploads", "701", "701.zip");
