@@ -764,6 +764,60 @@ namespace Native.Constants
     }
 
     /// <summary>
+    /// A page break that accepts only y and id. Any other attribute rejects the element.
+    /// </summary>
+    internal class PageBreakElement3 : ReportElement
+    {
+        private string id;
+        private Length2 y;
+
+        internal PageBreakElement3(DlexReader parser)
+        {
+            while (parser.WithinTag)
+            {
+                switch (parser.AttributeName)
+                {
+                    case 57: // y
+                        this.y = Length2.FromSingle(parser.ReadFloat());
+                        break;
+                    case 2660: // id
+                        this.id = parser.ReadString();
+                        break;
+                    default:
+                        throw new FormulaException("A pageBreak element contains an invalid attribute.");
+                }
+            }
+
+            // The reader is advanced twice past a non-self-closed tag. No content is stored.
+            if (!parser.TagClosed)
+            {
+                parser.CloseTag();
+                parser.CloseTag();
+            }
+        }
+
+        /// <summary>
+        /// A page break is rendered as a PageBreak layout element.
+        /// </summary>
+        internal override IOLayoutEngine.ReportElement CreateLayoutElement(ILayoutItem layout)
+        {
+            return new IOLayoutEngine.LayoutElements.PageBreakElement(layout,this);
+        }
+
+        internal Length2 Y
+        {
+            get
+            { return y; }
+        }
+
+        internal override string Id
+        {
+            get
+            { return id; }
+        }
+    }
+
+    /// <summary>
     /// A single symbol character. The symbol type and font determine what is drawn, and an optional
     /// visibility condition can hide it.
     /// </summary>

@@ -14,6 +14,13 @@ namespace BelleTor.LayoutEngine.LayoutElements
 			scope.LayoutPart.DocumentLayout.RegisterElement(pageBreak.Id, this);
 		}
 
+		internal PageBreakElement(ILayoutItem scope, Native.Constants.PageBreakElement3 pageBreak)
+		{
+			this.y = pageBreak.Y;
+
+			scope.LayoutPart.DocumentLayout.RegisterElement(pageBreak.Id, this);
+		}
+
 		internal override void Arrange(ReportRendering.ElementCollection fedSection, LayoutContext layoutWriter)
 		{
 			// The break list is created on the first break in a section.
