@@ -129,7 +129,7 @@ namespace HtmlElements
 					}
 					if(((TextStyle)localLayoutElement.Styles).IsDefaultTextDecoration)
 					{
-						TextDecorationAttribute DecorationStyles=new TextDecorationAttribute();
+						TextDecorationProperty DecorationStyles=new TextDecorationProperty();
 						DecorationStyles.DecorationValue=new TextDecorationValue[]{
 																  new TextDecorationValue(EnumN.underline)};
 						StyleEntry2 AnchorDecoration=new StyleEntry2(new StyleEntry[]{
@@ -160,7 +160,7 @@ namespace HtmlElements
 			// Remove the element from the stack list
 			if(pageLayout.StackList.LevelNumber>0)
 			{
-				pageLayout.ElementStackList.Create(pageLayout.StackList.LevelNumber,pageLayout);
+				pageLayout.ElementStackList.Pop(pageLayout.StackList.LevelNumber,pageLayout);
 				pageLayout.StackList.PopLevel(pageLayout.StackList.LevelNumber);
 				pageLayout.StackList.LevelNumber-=1;
 			}			

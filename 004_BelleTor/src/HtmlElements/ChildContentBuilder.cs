@@ -27,8 +27,8 @@ namespace HtmlElements
 					{
 						return;
 					}
-					this.CloseImpliedTags(this.Parser.TagName);
-					this.AddTagElement(this.Parser.TagName);
+					this.HandleTag(this.Parser.TagName);
+					this.AddChildElement(this.Parser.TagName);
 				}
 				else if(this.Parser.TagClosed==true)
 				{
@@ -36,12 +36,12 @@ namespace HtmlElements
 					{
 						case 1:
 						{
-							this.CloseRemainingTags(this.Parser.TagName);
+							this.HandleEndTag(this.Parser.TagName);
 							return;
 						}
 						case 1977:
 						{
-							this.CloseImpliedTags(this.Parser.TagName);
+							this.HandleTag(this.Parser.TagName);
 							break;
 						}
 						default:
@@ -54,7 +54,7 @@ namespace HtmlElements
 				{
 					if(this.TagList.ContainsHash(1))
 					{
-						this.AddTextElement();
+						this.HandleText();
 						this.Parser.TextContent=false;
 					}
 					else

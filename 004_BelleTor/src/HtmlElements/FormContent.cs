@@ -24,8 +24,8 @@ namespace HtmlElements
 						// is not mistaken for the outer one.
 						Parser.ParentCount = Parser.ParentCount + 1;
 					}
-					CheckImpliedEndTag(this.Parser.TagName);
-					ParseStartTag(this.Parser.TagName);
+					HandleTag(this.Parser.TagName);
+					AddChildElement(this.Parser.TagName);
 				}
 				else if (this.Parser.TagClosed)
 				{
@@ -35,7 +35,7 @@ namespace HtmlElements
 						{
 							Parser.ParentCount = Parser.ParentCount - 1;
 						}
-						ParseEndTag(this.Parser.TagName);
+						HandleEndTag(this.Parser.TagName);
 
 						// Parsing stops at the first form close tag. ParentCount is only
 						// decremented while it is above 1.
@@ -43,7 +43,7 @@ namespace HtmlElements
 					}
 					if (this.Parser.TagName == 1977)
 					{
-						CheckImpliedEndTag(this.Parser.TagName);
+						HandleTag(this.Parser.TagName);
 						continue;
 					}
 					else if (this.Parser.TagName == 3418 || this.Parser.TagName == 11228793)
@@ -53,11 +53,11 @@ namespace HtmlElements
 						return;
 					}
 
-					ParseEndTag(this.Parser.TagName);
+					HandleEndTag(this.Parser.TagName);
 				}
 				else if (this.Parser.TextContent)
 				{
-					ParseText();
+					HandleText();
 				}
 			}
 		}

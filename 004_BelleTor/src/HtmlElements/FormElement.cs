@@ -113,7 +113,7 @@ namespace HtmlElements
 			// balanced.
 			if (usagePattern.StackList.LevelNumber > 0)
 			{
-				usagePattern.ElementStackList.ReleaseLevel(usagePattern.StackList.LevelNumber, usagePattern);
+				usagePattern.ElementStackList.Pop(usagePattern.StackList.LevelNumber, usagePattern);
 				usagePattern.StackList.PopLevel(usagePattern.StackList.LevelNumber);
 				usagePattern.StackList.LevelNumber = usagePattern.StackList.LevelNumber - 1;
 			}

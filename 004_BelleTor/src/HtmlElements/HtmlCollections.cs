@@ -49,7 +49,7 @@ namespace HtmlElements
 			// An empty select still gets one blank option so every layout path has at least one
 			// element.
 			if (Contents == null || Contents.Count == 0)
-				_contents.AddElement(new OptionBlock());
+				_contents.Add(new OptionBlock());
 
 			// Multiple wins over Size; a single select with Size above 1 shows as a list,
 			// otherwise as a drop-down.
@@ -591,13 +591,13 @@ namespace HtmlElements
 			if (selectBox.BoxStyles.PaddingGiven)
 			{
 				if (!selectBox.BoxStyles.Padding.LeftGiven)
-					selectBox.BoxStyles.Padding.Left = Length2.FromPoints(0.75);
+					selectBox.BoxStyles.Padding.Left = Length2.FromPoints(0.75f);
 				if (!selectBox.BoxStyles.Padding.RightGiven)
-					selectBox.BoxStyles.Padding.Right = Length2.FromPoints(0.75);
+					selectBox.BoxStyles.Padding.Right = Length2.FromPoints(0.75f);
 				if (!selectBox.BoxStyles.Padding.TopGiven)
-					selectBox.BoxStyles.Padding.Top = Length2.FromPoints(0.75);
+					selectBox.BoxStyles.Padding.Top = Length2.FromPoints(0.75f);
 				if (!selectBox.BoxStyles.Padding.BottomGiven)
-					selectBox.BoxStyles.Padding.Bottom = Length2.FromPoints(0.75);
+					selectBox.BoxStyles.Padding.Bottom = Length2.FromPoints(0.75f);
 			}
 			else
 			{
@@ -610,7 +610,7 @@ namespace HtmlElements
 			if (!selectBox.BoxStyles.BorderGiven)
 			{
 				CssBorder border = new CssBorder();
-				Length2 borderWidth = Length2.FromPoints(0.75);
+				Length2 borderWidth = Length2.FromPoints(0.75f);
 				string borderColor = "#707070";
 				border.ApplyStyleEntries(CreateDefaultBorder(borderWidth, borderColor).ArrayValues);
 				border.IsDefaultStyle = true;
@@ -622,7 +622,7 @@ namespace HtmlElements
 		private PaddingArrayRule CreateDefaultPadding()
 		{
 			PaddingArrayRule rule = new PaddingArrayRule();
-			MetricLength length = new MetricLength(Length2.FromPoints(0.75));
+			MetricLength length = new MetricLength(Length2.FromPoints(0.75f));
 			length.MetricType = EnumH.Point;
 			// The four entries share one length object.
 			rule.Array[0] = new HashedStyleEntry<MetricLength>(136794, length);
@@ -713,7 +713,7 @@ namespace HtmlElements
 
 			if (styleSheet.StackList.LevelNumber > 0)
 			{
-				styleSheet.ElementStackList.AddLevelElement(styleSheet.StackList.LevelNumber, styleSheet);
+				styleSheet.ElementStackList.Pop(styleSheet.StackList.LevelNumber, styleSheet);
 				styleSheet.StackList.PopLevel(styleSheet.StackList.LevelNumber);
 				styleSheet.StackList.LevelNumber--;
 			}
@@ -743,12 +743,31 @@ namespace HtmlElements
 
 		private void AddOption(OptionTag tag)
 		{
-			AddElement(new OptionBlock(tag, _stack, Parser, _styleSheet));
+			Add(new OptionBlock(tag, _stack, Parser, _styleSheet));
 		}
 
 		private void AddOptGroup(OptGroupTag tag)
 		{
-			AddElement(new OptGroupElement(tag, _stack, Parser, _styleSheet));
+			Add(new OptGroupElement(tag, _stack, Parser, _styleSheet));
+		}
+
+		/// <summary>
+		/// A nested select start tag is left for the enclosing content (the parser goes back to
+		/// it), and a tag without content (line break, rule, image) is added here; true for both.
+		/// </summary>
+		private bool HandleSpecialTag(int tagName, int position)
+		{
+			if (tagName == SelectHash)
+			{
+				Parser.SetPosition(position);
+				return true;
+			}
+			if (tagName == Hash("br") || tagName == Hash("hr") || tagName == Hash("img"))
+			{
+				HandleTag(tagName);
+				return true;
+			}
+			return false;
 		}
 
 		protected internal override void Parse()
@@ -761,7 +780,7 @@ namespace HtmlElements
 				{
 					// A nested select start tag ends this list.
 					if (!HandleSpecialTag(Parser.TagName, position))
-						HandleElement(Parser.TagName);
+						HandleStartTag(Parser.TagName);
 					else if (Parser.TagName == SelectHash)
 						return;
 				}
@@ -776,7 +795,7 @@ namespace HtmlElements
 								Parser.SkipToTagClose();
 								return;
 							case 1977:
-								HandleElement(Parser.TagName);
+								HandleStartTag(Parser.TagName);
 								continue;
 							// These end tags end the content without being consumed, so the
 							// enclosing parser reads them.
@@ -784,7 +803,7 @@ namespace HtmlElements
 							case 11228793:
 								return;
 							default:
-								CloseTag(Parser.TagName);
+								HandleEndTag(Parser.TagName);
 								continue;
 						}
 					}
@@ -794,7 +813,7 @@ namespace HtmlElements
 			}
 		}
 
-		protected internal override void HandleElement(int tagName)
+		protected internal override void HandleStartTag(int tagName)
 		{
 			if (tagName == OptionHash)
 			{
@@ -806,7 +825,7 @@ namespace HtmlElements
 				AddOptGroup(new OptGroupTag(Parser, _styleSheet));
 				return;
 			}
-			base.HandleElement(tagName);
+			base.HandleStartTag(tagName);
 		}
 	}
 

@@ -122,7 +122,7 @@ internal class InputElement : HtmlLayoutNode
 		// styles. This also runs when display is none.
 		if (bodyHtml.StackList.LevelNumber > 0)
 		{
-			bodyHtml.ElementStackList.PopLevel(bodyHtml.StackList.LevelNumber, bodyHtml);
+			bodyHtml.ElementStackList.Pop(bodyHtml.StackList.LevelNumber, bodyHtml);
 			bodyHtml.StackList.PopLevel(bodyHtml.StackList.LevelNumber);
 			bodyHtml.StackList.LevelNumber--;
 		}

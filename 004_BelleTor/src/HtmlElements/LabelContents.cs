@@ -21,22 +21,22 @@ internal class LabelContents : ElementList
 			Parser.ReadNextToken();
 			if (Parser.StartTag)
 			{
-				HandleLineBreak(Parser.TagName);
-				AddElement(Parser.TagName);
+				HandleTag(Parser.TagName);
+				AddChildElement(Parser.TagName);
 				continue;
 			}
 			if (Parser.TagClosed)
 			{
 				// A closing tag that belongs to an ancestor ends the label early, so a missing
-				// closing label tag does not swallow the rest of the document.
-				if (IsAncestorClosingTag(Parser.TagName, position))
+				// closing label tag does not swallow the rest of the document; the tags left open
+				// inside the label are closed with it by the enclosing content.
+				if (IsEndingTag(Parser.TagName, position))
 				{
-					CloseAncestor();
 					break;
 				}
 				if (Parser.TagName == 673419368)
 				{
-					CloseTag(Parser.TagName);
+					HandleEndTag(Parser.TagName);
 					// Clears the flag so the enclosing parser does not handle this closing tag a
 					// second time.
 					Parser.TagClosed = false;
@@ -46,14 +46,14 @@ internal class LabelContents : ElementList
 				// ending.
 				if (Parser.TagName == 1977)
 				{
-					HandleLineBreak(Parser.TagName);
+					HandleTag(Parser.TagName);
 					continue;
 				}
 				break;
 			}
 			if (Parser.TextContent)
 			{
-				AddTextContent();
+				HandleText();
 				Parser.TextContent = false;
 			}
 		}

@@ -81,7 +81,7 @@ internal class LabelElement : HtmlLayoutNode
 		}
 		if (bodyHtml.StackList.LevelNumber > 0)
 		{
-			bodyHtml.ElementStackList.PopLevel(bodyHtml.StackList.LevelNumber, bodyHtml);
+			bodyHtml.ElementStackList.Pop(bodyHtml.StackList.LevelNumber, bodyHtml);
 			bodyHtml.StackList.PopLevel(bodyHtml.StackList.LevelNumber);
 			bodyHtml.StackList.LevelNumber--;
 		}

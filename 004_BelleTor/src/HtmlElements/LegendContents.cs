@@ -22,8 +22,8 @@ internal class LegendContents : ElementList
 				{
 					Parser.ParentCount++;
 				}
-				HandleLineBreak(Parser.TagName);
-				AddElement(Parser.TagName);
+				HandleTag(Parser.TagName);
+				AddChildElement(Parser.TagName);
 				continue;
 			}
 			if (Parser.TagClosed)
@@ -31,7 +31,7 @@ internal class LegendContents : ElementList
 				switch (Parser.TagName)
 				{
 				case 1977:
-					HandleLineBreak(Parser.TagName);
+					HandleTag(Parser.TagName);
 					continue;
 				case 622899778:
 					// The nesting count never goes below 1 here. Every closing legend tag still
@@ -40,12 +40,12 @@ internal class LegendContents : ElementList
 					{
 						Parser.ParentCount--;
 					}
-					CloseTag(Parser.TagName);
+					HandleEndTag(Parser.TagName);
 					break;
 				default:
 					// Any other closing tag closes its element and parsing goes on. Tags 3418 and
 					// 11228793 end the loop without closing anything.
-					CloseTag(Parser.TagName);
+					HandleEndTag(Parser.TagName);
 					continue;
 				case 3418:
 				case 11228793:
@@ -55,7 +55,7 @@ internal class LegendContents : ElementList
 			}
 			if (Parser.TextContent)
 			{
-				AddTextContent();
+				HandleText();
 			}
 		}
 	}

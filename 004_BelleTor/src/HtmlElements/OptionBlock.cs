@@ -42,7 +42,7 @@ namespace HtmlElements
 		{
 			this.optionTag = new OptionTag();
 			this.contents = new OptionContents();
-			this.contents.AddNode(new StyleContextElement());
+			this.contents.Add(new StyleContextElement());
 		}
 
 		internal override ElementList Contents
@@ -103,14 +103,15 @@ namespace HtmlElements
 			Length2? indent = style.TextIndent;
 			float width = 0.0f;
 			Layout.LayoutElement child = null;
-			Layout.FontSet fontSet = context.FontList.GetFontSet(style, context);
+			Layout.FontSet fontSet = context.FontList.GetFont(style, context);
 			float fontSize = (float) Length2.FromValue(style.Font.FontSize);
 			// A non-empty label attribute replaces the first content node, so the label is shown
 			// in place of the text.
 			if (this.optionTag.Label != null && this.optionTag.Label != string.Empty)
 			{
 				TextFragment label = new TextFragment(this.optionTag.Label.ToCharArray(), 0, this.optionTag.Label.Length, this.contents.TagList.Clone());
-				this.contents.Contents[0] = label;
+				this.contents.RemoveAt(0);
+				this.contents.AddBefore(label, 0);
 			}
 			// When there is no content, Lines stays null.
 			if (this.Contents != null && this.Contents.Count > 0)
@@ -146,7 +147,7 @@ namespace HtmlElements
 					{
 						// The line is created only when the first child builds, so a later child
 						// meets a null line if the first returned null.
-						line.Elements.AddElement(child);
+						line.Elements.Append(child);
 						width += this.MeasureElement(child, element, fontSet.Font, fontSize);
 					}
 				}
@@ -181,8 +182,8 @@ namespace HtmlElements
 			// as the defaults.
 			if (element.BoxStyles.PaddingGiven)
 			{
-				element.BoxStyles.Padding.Left = Length2.FromValue(2.25);
-				element.BoxStyles.Padding.Right = Length2.FromValue(3.75);
+				element.BoxStyles.Padding.Left = Length2.FromValue(2.25f);
+				element.BoxStyles.Padding.Right = Length2.FromValue(3.75f);
 				element.BoxStyles.Padding.Top = Length2.Zero;
 				element.BoxStyles.Padding.Bottom = Length2.Zero;
 			}
@@ -263,8 +264,8 @@ namespace HtmlElements
 		private PaddingArrayRule CreateDefaultPadding()
 		{
 			PaddingArrayRule rule = new PaddingArrayRule();
-			MetricLength left = new MetricLength(Length2.FromValue(2.25));
-			MetricLength right = new MetricLength(Length2.FromValue(3.75));
+			MetricLength left = new MetricLength(Length2.FromValue(2.25f));
+			MetricLength right = new MetricLength(Length2.FromValue(3.75f));
 			left.MetricType = EnumH.Point;
 			right.MetricType = EnumH.Point;
 			rule.Array[2] = new HashedStyleEntry<MetricLength>(7021096, left);
@@ -389,7 +390,7 @@ namespace HtmlElements
 			// Pops the style level pushed above, so styles do not leak into sibling elements.
 			if (context.StackList.LevelNumber > 0)
 			{
-				context.ElementStackList.RemoveLevel(context.StackList.LevelNumber, context);
+				context.ElementStackList.Pop(context.StackList.LevelNumber, context);
 				context.StackList.PopLevel(context.StackList.LevelNumber);
 				context.StackList.LevelNumber -= 1;
 			}
@@ -424,7 +425,7 @@ namespace HtmlElements
 				{
 					if (!this.IsEndingTag(this.Parser.TagName, position))
 					{
-						this.AddTagElement(this.Parser.TagName);
+						this.AddChildElement(this.Parser.TagName);
 					}
 					else if (this.Parser.TagName == 423471123 || this.Parser.TagName == 506042859)
 					{
@@ -437,13 +438,13 @@ namespace HtmlElements
 					{
 						if (this.Parser.TagName == 423471123)
 						{
-							this.CloseTag(this.Parser.TagName);
+							this.HandleEndTag(this.Parser.TagName);
 							return;
 						}
 						return;
 					}
-					this.AddTextContent();
-					this.AddNode(new StyleContextElement());
+					this.HandleText();
+					this.Add(new StyleContextElement());
 				}
 			}
 		}

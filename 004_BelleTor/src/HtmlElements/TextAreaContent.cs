@@ -36,7 +36,7 @@ internal class TextAreaContent:ElementList
 			// are read as text.
 			if (Parser.TagClosed && Parser.TagName == 23684646)
 			{
-				CloseTag(Parser.TagName);
+				HandleEndTag(Parser.TagName);
                 return;
 			}
 				

@@ -100,7 +100,7 @@ internal class TextAreaElement:HtmlLayoutNode
 	{
 		// The cast assumes ApplyStyles gave the area a TextStyle.
 		Layout.TextStyle textStyle = (Layout.TextStyle) area.Styles;
-		Layout.FontSet fontSet = styles.FontList.GetFontSet(textStyle, styles);
+		Layout.FontSet fontSet = styles.FontList.GetFont(textStyle, styles);
 		area.TextFont = fontSet;
 		// CSS width wins; the cols-based width only fills a missing value and is always in points,
 		// never a percentage.
@@ -148,7 +148,7 @@ internal class TextAreaElement:HtmlLayoutNode
 		{
 			// Otherwise the width is the measured width of the first cols characters of the real
 			// text.
-			return Units.Length2.FromPoints(font.MeasureText(text.Text, text.Start, cols, (float)Units.Length2.ToPoints(fontSize)));
+			return Units.Length2.FromPoints(font.GetTextWidth(text.Text, text.Start, cols, (float)Units.Length2.ToPoints(fontSize)));
 		}
 	}
 
@@ -181,19 +181,19 @@ internal class TextAreaElement:HtmlLayoutNode
 			// keeps its own values.
 			if (!area.BoxStyles.Padding.LeftGiven)
 			{
-				area.BoxStyles.Padding.Left = Units.Length2.FromPoints(1.5);
+				area.BoxStyles.Padding.Left = Units.Length2.FromPoints(1.5f);
 			}
 			if (!area.BoxStyles.Padding.RightGiven)
 			{
-				area.BoxStyles.Padding.Right = Units.Length2.FromPoints(1.5);
+				area.BoxStyles.Padding.Right = Units.Length2.FromPoints(1.5f);
 			}
 			if (!area.BoxStyles.Padding.TopGiven)
 			{
-				area.BoxStyles.Padding.Top = Units.Length2.FromPoints(1.5);
+				area.BoxStyles.Padding.Top = Units.Length2.FromPoints(1.5f);
 			}
 			if (!area.BoxStyles.Padding.BottomGiven)
 			{
-				area.BoxStyles.Padding.Bottom = Units.Length2.FromPoints(1.5);
+				area.BoxStyles.Padding.Bottom = Units.Length2.FromPoints(1.5f);
 			}
 		}
 		else
@@ -211,7 +211,7 @@ internal class TextAreaElement:HtmlLayoutNode
 		{
 			Layout.CssBorder border = new Layout.CssBorder();
 			// 0.75pt is the point size of a 1px border at 96 dpi.
-			Units.Length2 borderWidth = Units.Length2.FromPoints(0.75);
+			Units.Length2 borderWidth = Units.Length2.FromPoints(0.75f);
 			String color = "#E3E3E3";
 			// Disabled areas use the same grey for the border as for the text.
 			if (tag.Disabled)
@@ -239,8 +239,8 @@ internal class TextAreaElement:HtmlLayoutNode
 		{
 			Styling.BackgroundRule rule = new Styling.BackgroundRule();
 			// Only the first of the five background slots is set, to the colour white; the other
-			// four are left null.
-			Styling.HashedStyleEntry<Styling.BackgroundValueBase>[] entries = new Styling.HashedStyleEntry<Styling.BackgroundValueBase>[5]{new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(510035525, new Styling.BackgroundColorValue("white")), null, null, null, null};
+			// four are left empty.
+			Styling.HashedStyleEntry<Styling.BackgroundValueBase>[] entries = new Styling.HashedStyleEntry<Styling.BackgroundValueBase>[5]{new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(510035525, new Styling.BackgroundColorValue("white")), default(Styling.HashedStyleEntry<Styling.BackgroundValueBase>), default(Styling.HashedStyleEntry<Styling.BackgroundValueBase>), default(Styling.HashedStyleEntry<Styling.BackgroundValueBase>), default(Styling.HashedStyleEntry<Styling.BackgroundValueBase>)};
 			rule.BackgroundArray = entries;
 			Layout.BackgroundStyle background = new Layout.BackgroundStyle();
 			background.ApplyCssProperties(entries);
@@ -261,7 +261,7 @@ internal class TextAreaElement:HtmlLayoutNode
 	{
 		Styling.PaddingArrayRule padding = new Styling.PaddingArrayRule();
 		// One length object is shared by all four sides, so a change to it shows on every side.
-		Styling.MetricLength length = new Styling.MetricLength(Units.Length2.FromPoints(1.5));
+		Styling.MetricLength length = new Styling.MetricLength(Units.Length2.FromPoints(1.5f));
 		length.MetricType = Styling.EnumH.Point;
 		padding.Array[0] = new Styling.HashedStyleEntry<Styling.MetricLength>(136794, length);
 		padding.Array[1] = new Styling.HashedStyleEntry<Styling.MetricLength>(426354259, length);
@@ -579,7 +579,7 @@ internal class TextAreaElement:HtmlLayoutNode
 		}
 		if (styles.StackList.LevelNumber > 0)
 		{
-			styles.ElementStackList.RestoreLevel(styles.StackList.LevelNumber, styles);
+			styles.ElementStackList.Pop(styles.StackList.LevelNumber, styles);
 			styles.StackList.PopLevel(styles.StackList.LevelNumber);
 			styles.StackList.LevelNumber--;
 		}

@@ -12,7 +12,7 @@ namespace Layout
         private string href; // Href
         private LinkAnnotation linkAnnotation; // AnchorToUri
         private string anchorName; // AnchorName
-        private AnchorLink anchorLink; // AnchorToName
+        private AnchorLinkAnnotation anchorLink; // AnchorToName
         private Core.BelleTor.PageElements.Html.HtmlArea htmlArea; // htmlArea
 
         private TextStyle styles = new TextStyle();
@@ -115,13 +115,13 @@ namespace Layout
                         // the area given to the constructor when there is none.
                         if (base.HtmlAreaRef == null)
                         {
-                            this.anchorLink = new AnchorLink(this.href, this.htmlArea);
+                            this.anchorLink = new AnchorLinkAnnotation(this.href, this.htmlArea);
                         }
                         else
                         {
-                            this.anchorLink = new AnchorLink(this.href, base.HtmlAreaRef);
+                            this.anchorLink = new AnchorLinkAnnotation(this.href, base.HtmlAreaRef);
                         }
-                        this.anchorLink.PlaceLink(obj, (float)Units.Length2.Convert(xPos), (float)Units.Length2.Convert(yPos), this);
+                        this.anchorLink.SetBounds(obj, (float)Units.Length2.Convert(xPos), (float)Units.Length2.Convert(yPos), this);
                     }
                     else
                     {
@@ -141,7 +141,7 @@ namespace Layout
         {
             AnchorElement anchor = new AnchorElement(this.href, this.htmlArea);
             anchor.ParentLayoutElement = base.ParentLayoutElement;
-            anchor.Styles = (TextStyle)base.Styles.Clone();
+            anchor.Styles = (TextStyle)this.Styles.Clone();
             anchor.BoxStyles = (BoxStyle)base.BoxStyles.Clone();
             anchor.HtmlAreaRef = base.HtmlAreaRef;
             anchor.AnchorName = this.anchorName;

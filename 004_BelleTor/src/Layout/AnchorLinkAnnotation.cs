@@ -43,7 +43,7 @@ namespace Layout
 			top = contentWriter.Dimensions.GetPdfY(y1, contentWriter.CurrentRelativeTo, contentWriter.CurrentIgnoreMargins);
 			right = contentWriter.Dimensions.GetPdfX(x1 + (float)Length2.ToDouble(linkElement.Width), contentWriter.CurrentRelativeTo, contentWriter.CurrentIgnoreMargins);
 			bottom = contentWriter.Dimensions.GetPdfY(y1 + (float)Length2.ToDouble(linkElement.Height), contentWriter.CurrentRelativeTo, contentWriter.CurrentIgnoreMargins);
-			BoundingBox2 bounds = contentWriter.Dimensions.ToBoundingBox(left , top , right , bottom);
+			BoundingBox2 bounds = contentWriter.Dimensions.GetBoundingBox(left , top , right , bottom);
 			// This object is passed as the drawer, so the writer calls DrawAnnotation for it
 			// later.
 			annotation = new PdfAnnotation(bounds.minX, bounds.minY, bounds.maxX, bounds.maxY, this);
@@ -56,7 +56,7 @@ namespace Layout
 			top = contentWriter.Dimensions.GetPdfY(y1, contentWriter.CurrentRelativeTo, contentWriter.CurrentIgnoreMargins);
 			right = contentWriter.Dimensions.GetPdfX(x1 + (float)Length2.ToDouble(anchorElement.Width), contentWriter.CurrentRelativeTo, contentWriter.CurrentIgnoreMargins);
 			bottom = contentWriter.Dimensions.GetPdfY(y1 + (float)Length2.ToDouble(anchorElement.Height), contentWriter.CurrentRelativeTo, contentWriter.CurrentIgnoreMargins);
-			BoundingBox2 bounds = contentWriter.Dimensions.ToBoundingBox(left , top , right , bottom);
+			BoundingBox2 bounds = contentWriter.Dimensions.GetBoundingBox(left , top , right , bottom);
 			annotation = new PdfAnnotation(bounds.minX, bounds.minY, bounds.maxX, bounds.maxY, this);
 			contentWriter.Annotations.Add(annotation);
 		}		

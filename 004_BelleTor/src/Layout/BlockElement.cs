@@ -17,7 +17,7 @@ namespace Layout
 
         internal override StyleBase Styles{get{return textStyle;}set{textStyle= (TextStyle)value;}}internal override int Id{get{return 622899778;}}internal override BoxLayoutElement GetSplittedElement{get{return new BlockElement();}}internal override bool IsBlockElement{get{return isBlockElement;}set{isBlockElement= value;}}
 
-        internal override Length2 GetMaxNonBreakableWidth(){ EnsureMaxNonBreakableWidth();return MaxNonBreakableContentWidth;
+        internal override Length2 GetMaxNonBreakableContentWidth(){ EnsureMaxNonBreakableWidth();return MaxNonBreakableContentWidth;
 }internal override void Arrange(){ EnsureMaximumContentWidth();
 }internal override LayoutElement Split(Length2 width,Length2 height){ if(IsBlockElement){return  LayoutBlockBox(width,height);      }
 return LayoutWithSizing(width,height);
@@ -39,7 +39,7 @@ copy.ParentLayoutElement=ParentLayoutElement;
 copy.Styles=Styles.Clone();
 copy.BoxStyles= (BoxStyle)BoxStyles.Clone();
 copy.IsBlockElement=isBlockElement;
-if(Lines!=null){copy.Lines=Lines.Copy();
+if(Lines!=null){copy.Lines=Lines.Clone();
 }
 return copy;
 }}

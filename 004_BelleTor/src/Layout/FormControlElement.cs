@@ -91,7 +91,7 @@ namespace Layout
             }
         }
 
-        internal override Length2 GetMaxNonBreakableWidth()
+        internal override Length2 GetMaxNonBreakableContentWidth()
         {
             EnsureMaxNonBreakableWidth();
             return MaxNonBreakableContentWidth;

@@ -56,7 +56,7 @@ namespace Layout
         /// <summary>
         /// The minimum width is the widest piece of content that cannot be broken across lines.
         /// </summary>
-        internal override Length2 GetMinimumWidth()
+        internal override Length2 GetMaxNonBreakableContentWidth()
         {
             this.EnsureMaxNonBreakableWidth();
             return MaxNonBreakableContentWidth;
@@ -184,9 +184,9 @@ namespace Layout
             // Nothing is drawn when the element has no lines.
             if (Lines != null)
             {
-                ElementDrawing drawing = new ElementDrawing(this, writer);
-                drawing.Initialize();
-                drawing.Draw();
+                LineContentForm drawing = new LineContentForm(this, writer);
+                drawing.WriteLineContent();
+                drawing.Finish();
                 // Wrapping the placement in q and Q keeps the cm translation from affecting later
                 // content. The y passed is the bottom edge, y + Height.
                 writer.Write_q_();
@@ -334,9 +334,9 @@ namespace Layout
                 writer.DocumentWriter.DrawOrder += 1;
                 figure.BeginMarkedContent(writer);
 
-                ElementDrawing drawing = new ElementDrawing(this, writer);
-                drawing.InitializeTagged();
-                drawing.Draw();
+                LineContentForm drawing = new LineContentForm(this, writer);
+                drawing.WriteLineContent();
+                drawing.Finish();
                 writer.Write_q_();
                 writer.Write_cm(1, 0, 0, 1, writer.Dimensions.ToPdfX((float)(x)), writer.Dimensions.ToPdfY((float)(y + this.Height)));
                 writer.Write_Do(drawing);

@@ -45,7 +45,7 @@ namespace Layout
 			get{return new FormLayout();}
 		}
 		
-		internal override Length2 MeasureMaxNonBreakableWidth()
+		internal override Length2 GetMaxNonBreakableContentWidth()
 		{
 			EnsureMaxNonBreakableWidth();
 			return this.MaxNonBreakableContentWidth;
@@ -87,7 +87,7 @@ namespace Layout
 			StructureElement formTag = new StructureElement(StructureTagType.Form, true);	
 			formTag.Parent = temp;
 			// Only parent or child elements are recorded, keyed by this element's hash code.
-			if(this.Relation == ResultKind.Parent || this.Relation == ResultKind.Child)
+			if(this.Relation == ResultKind.None || this.Relation == ResultKind.First)
 			{
 				relations.Add(new RelationEntry(GetHashCode(), formTag));
 			}
@@ -115,7 +115,7 @@ namespace Layout
 			clone.IsBlockElement = this.isBlockElement;
 			if(this.Lines != null)
 			{
-				clone.Lines = this.Lines.Copy();
+				clone.Lines = this.Lines.Clone();
 			}
 			return clone;
 		}

@@ -92,7 +92,7 @@ namespace Layout {
 
         #region Internal Methods
 
-        internal override Length2 __nafb525ebca6eb50df58adaee() {
+        internal override Length2 GetMaxNonBreakableContentWidth() {
             this.EnsureMaxNonBreakableWidth();
             return MaxNonBreakableContentWidth;
         }
@@ -277,7 +277,7 @@ namespace Layout {
             // Without a name attribute, the alternate text is "InputCheckBox" plus the arcj
             // suffix.
             if (Tag.AlternateText == null) {
-                Tag.AlternateText = "InputCheckBox" + (Core.BelleTor.PageElements.Html.HtmlArea.arcj(9));
+                Tag.AlternateText = "InputCheckBox" + (Core.BelleTor.PageElements.Html.HtmlArea.GetNextId(9));
             }
 
             BoxStyles.Border.IsRightBorder = IsRightBorder;
@@ -374,7 +374,7 @@ namespace Layout {
 
             // The relation points to this element's own Figure tag, not to TagParent as in the
             // button.
-            if (this.Relation == ResultKind.Inline || this.Relation == ResultKind.Normal) {
+            if (this.Relation == ResultKind.None || this.Relation == ResultKind.First) {
                 Relations.Add(new RelationEntry(this.GetHashCode(), Tag));
             }
 
@@ -410,7 +410,7 @@ namespace Layout {
             Element.IsDisabled = isDisabled;
             Element.TextFont = textFont;
             if (this.Lines != null) {
-                Element.Lines = this.Lines.avcn();
+                Element.Lines = this.Lines.Clone();
             }
 
             return Element;

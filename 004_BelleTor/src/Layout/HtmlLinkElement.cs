@@ -5,7 +5,7 @@ namespace Layout
 		string href=null;
 		LinkAnnotation linkAnnotation=null;
 		string anchorName=null;
-		AnchorLink anchorLink=null;
+		AnchorLinkAnnotation anchorLink=null;
 		Core.BelleTor.PageElements.Html.HtmlArea htmlArea=null;
 		bool isBlockElement=false;
 		TextStyle styles=new TextStyle();
@@ -100,7 +100,7 @@ namespace Layout
 		/// Makes sure the widest unbreakable run has been measured before the base value is read,
 		/// so the result is never stale.
 		/// </summary>
-		internal override Units.Length2 __nafb525ebca6eb50df58adaee()
+		internal override Units.Length2 GetMaxNonBreakableContentWidth()
 		{
 			EnsureMaxNonBreakableWidth();
 			return base.MaxNonBreakableContentWidth;
@@ -187,11 +187,11 @@ namespace Layout
 				if(href.StartsWith("#"))
 				{
 					if(base.HtmlAreaRef==null)
-						anchorLink=new AnchorLink(href, htmlArea);
+						anchorLink=new AnchorLinkAnnotation(href, htmlArea);
 					else
-						anchorLink=new AnchorLink(href, base.HtmlAreaRef);
+						anchorLink=new AnchorLinkAnnotation(href, base.HtmlAreaRef);
 
-					anchorLink.augs(writer, (float) Units.Length2.aiss(x), (float) Units.Length2.aiss(y), this);
+					anchorLink.SetBounds(writer, (float) Units.Length2.aiss(x), (float) Units.Length2.aiss(y), this);
 				}
 				else
 				{
@@ -229,7 +229,7 @@ namespace Layout
 
 			// Absolutely and fixed positioned links are recorded in annots, keyed by hash code, so
 			// their structure element can be found again later.
-			if(base.Relation==ResultKind.Absolute || base.Relation==ResultKind.Fixed)
+			if(base.Relation == ResultKind.None || base.Relation == ResultKind.First)
 				annots.Add(new RelationEntry(GetHashCode(), link));
 
 			DrawWithRelations(writer, x, y, link, ref annots);
@@ -286,11 +286,11 @@ namespace Layout
 				if(href.StartsWith("#"))
 				{
 					if(base.HtmlAreaRef==null)
-						anchorLink=new AnchorLink(href, htmlArea);
+						anchorLink=new AnchorLinkAnnotation(href, htmlArea);
 					else
-						anchorLink=new AnchorLink(href, base.HtmlAreaRef);
+						anchorLink=new AnchorLinkAnnotation(href, base.HtmlAreaRef);
 
-					anchorLink.augt(writer, (float) Units.Length2.aiss(x), (float) Units.Length2.aiss(y), this, link);
+					anchorLink.AddTaggedAnnotation(writer, (float) Units.Length2.aiss(x), (float) Units.Length2.aiss(y), this, link);
 					Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);
 
 				}
@@ -335,9 +335,9 @@ namespace Layout
 			if(base.Lines!=null)
 			{
 				if(ExtractedLines!=null)
-					link.ExtractedLines=ExtractedLines.avcn();
+					link.ExtractedLines=ExtractedLines.Clone();
 
-				link.Lines=base.Lines.avcn();
+				link.Lines=base.Lines.Clone();
 			}
 			
 			return link;

@@ -24,7 +24,7 @@ namespace Layout {
 		}
 		#endregion
 		#region Public Methods
-		internal override Length2 __nafb525ebca6eb50df58adaee() {
+		internal override Length2 GetMaxNonBreakableContentWidth() {
 			EnsureMaxNonBreakableWidth();
 			return MaxNonBreakableContentWidth;
 		}
@@ -83,7 +83,7 @@ namespace Layout {
 					line = currentLine.Line;
 					elementY = Length2.aisi(Length2.aisi(elementY, TextY), line.Ascender);
 					elementY = Length2.aisj(Length2.aisj(elementY, Ascender), BoxStyles.Padding.Top);
-					if (BoxStyles.BorderGiven && BoxStyles.Border.TopStyle != ell.None) {
+					if (BoxStyles.BorderGiven && BoxStyles.Border.TopStyle != App.Html.Styling.EnumD.None) {
 						elementY = Length2.aisj(elementY, BoxStyles.Border.TopWidth);
 					}
 				}
@@ -129,9 +129,9 @@ namespace Layout {
 				}
 			}
 			// With no name attribute the alternate text is made from a fixed prefix and
-			// HtmlArea.arcj(12), so the tag never lacks alternate text.
+			// HtmlArea.GetNextId(12), so the tag never lacks alternate text.
 			if (imageTagPdf.AlternateText == null) {
-				imageTagPdf.AlternateText = "InputFile" + HtmlArea.arcj(12);
+				imageTagPdf.AlternateText = "InputFile" + HtmlArea.GetNextId(12);
 			}
 			BoxStyles.Border.IsRightBorder = IsRightBorder;
 			BoxStyles.Border.IsLeftBorder = IsLeftBorder;
@@ -154,7 +154,7 @@ namespace Layout {
 					line = currentLine.Line;
 					elementY = Length2.aisi(Length2.aisi(elementY, TextY), line.Ascender);
 					elementY = Length2.aisj(Length2.aisj(elementY, Ascender), BoxStyles.Padding.Top);
-					if (BoxStyles.BorderGiven && BoxStyles.Border.TopStyle != ell.None) {
+					if (BoxStyles.BorderGiven && BoxStyles.Border.TopStyle != App.Html.Styling.EnumD.None) {
 						elementY = Length2.aisj(elementY, BoxStyles.Border.TopWidth);
 					}
 				}
@@ -162,7 +162,7 @@ namespace Layout {
 
 			// Only sibling or first relations record the tag against this element's hash code,
 			// which lets later parts of the same element share it.
-			if (Relation == ResultKind.Sibling || Relation == ResultKind.First) {
+			if (Relation == ResultKind.None || Relation == ResultKind.First) {
 				headerAndFooterAreaImages.Add(new RelationEntry(GetHashCode(), imageTagPdf));
 			}
 
@@ -199,7 +199,7 @@ namespace Layout {
 			newElement.TextFont = textFont;
 
 			if (Lines != null) {
-				newElement.Lines = Lines.avcn();
+				newElement.Lines = Lines.Clone();
 			}
 			return newElement;
 		}

@@ -42,7 +42,7 @@ namespace Layout
                 return new LabelElement();
             }
         }
-        internal override Length2 GetMinimumWidth()
+        internal override Length2 GetMaxNonBreakableContentWidth()
         {
             this.EnsureMaxNonBreakableWidth();
             return MaxNonBreakableContentWidth;
@@ -72,7 +72,7 @@ namespace Layout
             figure.Parent = parent;     
             // The relation is added only for an unsplit element or the first split piece, so later
             // pieces reuse this figure.
-            if (this.Relation == ResultKind.Unspecified || this.Relation == ResultKind.First)
+            if (this.Relation == ResultKind.None || this.Relation == ResultKind.First)
             {
                 relations.Add(new RelationEntry(GetHashCode(), figure));
 

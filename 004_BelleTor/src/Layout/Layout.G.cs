@@ -90,7 +90,7 @@ namespace Layout
             }
         }
 
-        internal override Units.Length2 __nafb525ebca6eb50df58adaee()
+        internal override Units.Length2 GetMaxNonBreakableContentWidth()
         {
             EnsureMaxNonBreakableWidth();
             return MaxNonBreakableContentWidth;
@@ -310,7 +310,7 @@ namespace Layout
 
             if (Lines != null)
             {
-                lmenuitemelement.Lines = Lines.avcn();
+                lmenuitemelement.Lines = Lines.Clone();
             }
 
             return lmenuitemelement;

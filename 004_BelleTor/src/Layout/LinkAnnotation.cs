@@ -9,7 +9,7 @@ namespace Layout{
 	/// URI link annotation: writes its action dictionary and the Link subtype, with its rectangle
 	/// turned into PDF page coordinates.
 	/// </summary>
-	internal class LinkAnnotation : ActionBase,ILinkAction{
+	internal class LinkAnnotation : PdfAction,ILinkAction{
 
 		#region private
 		private string url;
@@ -43,7 +43,7 @@ namespace Layout{
 
 			writer.WriteName(0x41);
 			writer.WriteDictionaryOpen();
-			writer.WriteName(ActionBase.TypeName);
+			writer.WriteName(PdfObjectBase.TypeName);
 			writer.WriteName(actionName);
 			writer.WriteName(0x53);
 			writer.WriteName(uriName);
@@ -54,7 +54,7 @@ namespace Layout{
 
 		/// <summary>
 		/// Corners are converted in the writer's current relative-to and margin mode, then
-		/// normalised by ToRectangle, because the PDF y axis runs the other way.
+		/// normalised by GetBoundingBox, because the PDF y axis runs the other way.
 		/// </summary>
 		internal void PlaceAnnotation(ContentWriter writer,float x,float y,HtmlLinkElement lnk){
 
@@ -63,8 +63,8 @@ namespace Layout{
 			right=writer.Dimensions.GetPdfX(x + (float)Units.Length2.ToPoints(lnk.LinkWidth),writer.CurrentRelativeTo,writer.CurrentIgnoreMargins);
 			top=writer.Dimensions.GetPdfY(y + (float)Units.Length2.ToPoints(lnk.Height),writer.CurrentRelativeTo,writer.CurrentIgnoreMargins);
 			
-			Units.PdfRectangle temp=writer.Dimensions.ToRectangle(left, bottom, right, top);
-			annotation=new PdfAnnotation(temp.X1,temp.Y1,temp.X2,temp.Y2,((ILinkAction)this));
+			Units.BoundingBox2 temp=writer.Dimensions.GetBoundingBox(left, bottom, right, top);
+			annotation=new PdfAnnotation(temp.minX,temp.minY,temp.maxX,temp.maxY,((ILinkAction)this));
 			
 			writer.Annotations.Add(annotation);
 
@@ -77,8 +77,8 @@ namespace Layout{
 			right = writer.Dimensions.GetPdfX(x + (float)Units.Length2.ToPoints(image.Width), writer.CurrentRelativeTo, writer.CurrentIgnoreMargins);
 			top = writer.Dimensions.GetPdfY(y + (float)Units.Length2.ToPoints(image.Height), writer.CurrentRelativeTo, writer.CurrentIgnoreMargins);
 
-			Units.PdfRectangle actualDimensions = writer.Dimensions.ToRectangle(left, bottom, right, top);
-			annotation = new PdfAnnotation(actualDimensions.X1, actualDimensions.Y1, actualDimensions.X2, actualDimensions.Y2, ((ILinkAction)this));
+			Units.BoundingBox2 actualDimensions = writer.Dimensions.GetBoundingBox(left, bottom, right, top);
+			annotation = new PdfAnnotation(actualDimensions.minX, actualDimensions.minY, actualDimensions.maxX, actualDimensions.maxY, ((ILinkAction)this));
 
 			writer.Annotations.Add(annotation);
 

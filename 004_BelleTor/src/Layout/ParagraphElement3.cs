@@ -46,7 +46,7 @@ namespace Layout
                 return new ParagraphElement3();
             }
         }
-        internal override Length2 GetMinimumWidth()
+        internal override Length2 GetMaxNonBreakableContentWidth()
         {
             this.EnsureMaxNonBreakableWidth();
             return MaxNonBreakableContentWidth;
@@ -89,7 +89,7 @@ namespace Layout
             }
             // Only an unsplit element or the first piece of a split records its hash-to-tag
             // relation, so that continuations can map to the same tag.
-            if (this.Relation == ResultKind.Unspecified || this.Relation == ResultKind.First)
+            if (this.Relation == ResultKind.None || this.Relation == ResultKind.First)
             {
                 relations.Add(new RelationEntry(GetHashCode(), paragraph));
 

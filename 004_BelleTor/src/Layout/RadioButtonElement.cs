@@ -46,7 +46,7 @@ namespace Layout {
 		}
 		#endregion
 		#region Public Methods
-		internal override Length2 __nafb525ebca6eb50df58adaee() {
+		internal override Length2 GetMaxNonBreakableContentWidth() {
 			EnsureMaxNonBreakableWidth();
 			return MaxNonBreakableContentWidth;
 		}
@@ -204,9 +204,9 @@ namespace Layout {
 				}
 			}
 			if (imageTagPdf.AlternateText == null) {
-				// A made-up name from a fixed prefix and HtmlArea.arcj(10) is used when the input
+				// A made-up name from a fixed prefix and HtmlArea.GetNextId(10) is used when the input
 				// has no name attribute.
-				imageTagPdf.AlternateText = "InputRadio" + HtmlArea.arcj(10);
+				imageTagPdf.AlternateText = "InputRadio" + HtmlArea.GetNextId(10);
 			}
 			this.BoxStyles.Border.IsRightBorder = this.IsRightBorder;
 			this.BoxStyles.Border.IsLeftBorder = this.IsLeftBorder;
@@ -277,7 +277,7 @@ namespace Layout {
 
 			// The relation entry is added after positioning is resolved but before the lines are
 			// drawn, so the tag exists before any child refers to it.
-			if (Relation == ResultKind.Sibling || Relation == ResultKind.First) {
+			if (Relation == ResultKind.None || Relation == ResultKind.First) {
 				headerAndFooterAreaImages.Add(new RelationEntry(GetHashCode(), imageTagPdf));
 			}
 
@@ -314,7 +314,7 @@ namespace Layout {
 			newElement.IsDisabled = isDisabled;
 			newElement.IsChecked = isChecked;
 			if (Lines != null) {
-				newElement.Lines = Lines.avcn();
+				newElement.Lines = Lines.Clone();
 			}
 			return newElement;
 		}

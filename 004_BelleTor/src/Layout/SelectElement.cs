@@ -109,7 +109,7 @@ writer, ref Length2 x, ref Length2 y) {
                     BoxStyles.Padding.Left);
                 if (BoxStyles.Border.
                     LeftStyle !=
-                    BorderStyle.None) {
+                    App.Html.Styling.EnumD.None) {
                     x = Length2.
                      Add(x,
                      BoxStyles.Border.LeftWidth);
@@ -118,7 +118,7 @@ writer, ref Length2 x, ref Length2 y) {
         }
         #endregion
         #region Protected Methods
-        internal override Length2 GetMaxNonBreakableWidth() {
+        internal override Length2 GetMaxNonBreakableContentWidth() {
             EnsureMaxNonBreakableWidth();
             return MaxNonBreakableContentWidth;
         }
@@ -252,7 +252,7 @@ parent, ref List<RelationEntry> relations) {
             if (taggedContent.AlternateText == null) {
                 taggedContent.AlternateText =
                 "Select" +
-                HtmlArea.GenerateName(3);
+                HtmlArea.GetNextId(3);
             }
             taggedContent.Parent = parent;
             BoxStyles.Border.IsRightBorder = IsRightBorder;
@@ -287,12 +287,10 @@ parent, ref List<RelationEntry> relations) {
             }
 
             DrawBox(writer, ref x, ref y);
-            // The tagged figure is recorded in relations only for Compromise or Replacement
+            // The tagged figure is recorded in relations only for None or First
             // results.
-            if (Relation ==
-                ResultKind.Compromise ||
-                Relation ==
-                ResultKind.Replacement
+            if (Relation == ResultKind.None ||
+                Relation == ResultKind.First
                 ) {
                 relations.Add(new RelationEntry(GetHashCode(),
                     taggedContent));
@@ -338,7 +336,7 @@ parent, ref List<RelationEntry> relations) {
             // none.
             if (Lines != null) {
                 clone.Lines = Lines.
-                    CopyLines();
+                    Clone();
             }
             return clone;
         }

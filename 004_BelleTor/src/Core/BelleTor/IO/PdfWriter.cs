@@ -114,6 +114,12 @@ namespace Core.BelleTor.IO
 
         internal ImageCodecs.PageAnnotations CurrentAnnotationList { get; set; }
 
+        /// <summary>
+        /// The page (1-based) each HTML area was drawn on, by area: where a link into an area
+        /// points.
+        /// </summary>
+        internal Hashtable HtmlAreaToPageNumber { get; } = new Hashtable();
+
         internal int CurrentAnnotationIndex { get; set; }
 
         /// <summary>

@@ -1,0 +1,176 @@
+using App.Html.Styling;
+using Units;
+
+namespace HtmlElements
+{
+	/// <summary>
+	/// An optgroup of a select: its heading (the label attribute) and the options inside it. Its
+	/// layout element is a FormControlElement whose lines are the heading and one line per option;
+	/// the select box lays those lines out with its own.
+	/// </summary>
+	internal class OptGroupElement : HtmlLayoutNode
+	{
+		private readonly OptGroupTag groupTag;
+		private readonly OptGroupContents contents;
+		private bool isMultiple;
+		private int size = 1;
+
+		/// <summary>
+		/// Parses the group's options at once, so the tokenizer is left past the group when this
+		/// returns.
+		/// </summary>
+		internal OptGroupElement(OptGroupTag tag, ElementList2 tagList, HtmlTokenizer tokenizer, StyleContext context) : base((ElementList2) null)
+		{
+			this.groupTag = tag;
+			this.contents = new OptGroupContents(tokenizer, tagList, context);
+			this.contents.ParseContents();
+		}
+
+		internal override ElementList Contents
+		{
+			get { return this.contents; }
+		}
+
+		internal override HtmlTagBase HtmlTag
+		{
+			get { return this.groupTag; }
+		}
+
+		/// <summary>
+		/// Whether the select takes several values; passed on to the options.
+		/// </summary>
+		internal bool MultipleValue
+		{
+			set { this.isMultiple = value; }
+		}
+
+		/// <summary>
+		/// The visible line count of the select; passed on to the options.
+		/// </summary>
+		internal int Size
+		{
+			set { this.size = value; }
+		}
+
+		internal override Layout.LayoutElement BuildLayoutElement(StyleContext context, Layout.LayoutElement parent)
+		{
+			Layout.FormControlElement element = new Layout.FormControlElement();
+			context.PushElement(this.HtmlTag);
+			context.ApplyStyles(element);
+			context.ApplyBoxStyles(element);
+			element.ParentLayoutElement = parent;
+			element.IsDisabled = this.groupTag.Disabled;
+			Layout.LineList lines = null;
+			// The heading comes first, as its own line.
+			if (this.groupTag.Label != null && this.groupTag.Label != string.Empty)
+			{
+				TextFragment heading = new TextFragment(this.groupTag.Label.ToCharArray(), 0, this.groupTag.Label.Length, this.contents.TagList == null ? null : this.contents.TagList.Clone());
+				Layout.LayoutElement headingElement = heading.BuildLayoutElement(context, element);
+				if (headingElement != null)
+				{
+					lines = new Layout.LineList(new Layout.LayoutLine(headingElement));
+				}
+			}
+			for (int index = 0; index < this.contents.Count; index++)
+			{
+				OptionBlock option = this.contents[index] as OptionBlock;
+				if (option == null)
+				{
+					continue;
+				}
+				option.MultipleValue = this.isMultiple;
+				option.Size = this.size;
+				Layout.LayoutElement optionElement = option.BuildLayoutElement(context, element);
+				if (optionElement == null)
+				{
+					continue;
+				}
+				if (((Layout.SelectableElement) optionElement).IsSelected)
+				{
+					element.HasSelected = true;
+				}
+				Layout.LayoutLine line = new Layout.LayoutLine(optionElement);
+				if (lines == null)
+				{
+					lines = new Layout.LineList(line);
+				}
+				else
+				{
+					lines.AppendLine(line);
+				}
+			}
+			element.Lines = lines;
+			// Pops the style level pushed above, so styles do not leak into sibling elements.
+			if (context.StackList.LevelNumber > 0)
+			{
+				context.ElementStackList.Pop(context.StackList.LevelNumber, context);
+				context.StackList.PopLevel(context.StackList.LevelNumber);
+				context.StackList.LevelNumber -= 1;
+			}
+			return element;
+		}
+	}
+
+	/// <summary>
+	/// Content parser for an optgroup: its options, up to the optgroup's end tag (or the end or a
+	/// new start of the select or of another group, which are left for the select).
+	/// </summary>
+	internal class OptGroupContents : ElementList
+	{
+		private const int OptionHash = 423471123;
+		private const int OptGroupHash = 506042859;
+		private const int SelectHash = 86147604;
+
+		private readonly StyleContext styleContext;
+
+		internal OptGroupContents(HtmlTokenizer tokenizer, ElementList2 tagList, StyleContext context) : base(tokenizer, tagList, context)
+		{
+			this.styleContext = context;
+		}
+
+		protected internal override void ParseContents()
+		{
+			while (!this.Parser.IsEmpty)
+			{
+				int position = this.Parser.Position;
+				this.Parser.ReadNextToken();
+				if (this.Parser.StartTag)
+				{
+					if (this.Parser.TagName == OptionHash)
+					{
+						this.Add(new OptionBlock(new OptionTag(this.Parser, this.styleContext), this.TagList, this.Parser, this.styleContext));
+						continue;
+					}
+					if (this.Parser.TagName == OptGroupHash || this.Parser.TagName == SelectHash)
+					{
+						this.Parser.SetPosition(position);
+						return;
+					}
+					this.Parser.SkipToTagClose();
+				}
+				else if (this.Parser.TagClosed)
+				{
+					if (this.Parser.TagName == OptGroupHash)
+					{
+						this.Parser.SkipToTagClose();
+						return;
+					}
+					if (this.Parser.TagName == SelectHash)
+					{
+						this.Parser.SetPosition(position);
+						return;
+					}
+					this.Parser.SkipToTagClose();
+				}
+				else if (this.Parser.TextContent)
+				{
+					this.Parser.SkipText();
+				}
+				else
+				{
+					return;
+				}
+			}
+		}
+	}
+}
