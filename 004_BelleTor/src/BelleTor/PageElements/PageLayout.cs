@@ -22,7 +22,7 @@ namespace BelleTor.PageElements
 	internal class PageLayout
 	{
 
-		private List<DocumentElement> elements;
+		private List<PageElement> elements;
 
 		/// <summary>
 		/// Running vertical offset inside the content area of the current page. 0 means nothing has
@@ -35,7 +35,7 @@ namespace BelleTor.PageElements
 		/// Page that is being filled. Paginate never resets this field at the start, so a second
 		/// call carries on from whatever state the first call left behind.
 		/// </summary>
-		private PdfPage currentPage;
+		private PageCanvas currentPage;
 
 		/// <summary>
 		/// Default gap placed above an element that has no AutoLayoutTopPadding of its own. This is
@@ -74,9 +74,9 @@ namespace BelleTor.PageElements
 
 		public PageLayout()
 		{
-			elements = new List<DocumentElement>();
+			elements = new List<PageElement>();
 			// The parameterless constructor takes pageOrientation at its default enum value.
-			currentPage = new PdfPage(new PageDimensions(pageSize, pageOrientation, pageMargins));
+			currentPage = new PageCanvas(pageSize, pageOrientation, pageMargins);
 			// Must run after currentPage is assigned, because it reads that page's dimensions.
 			UpdateContentArea();
 		}
@@ -90,8 +90,8 @@ namespace BelleTor.PageElements
 			rightMargin = margins;
 			topMargin = margins;
 			bottomMargin = margins;
-			elements = new List<DocumentElement>();
-			currentPage = new PdfPage(new PageDimensions(size, orientation, margins));
+			elements = new List<PageElement>();
+			currentPage = new PageCanvas(size, orientation, margins);
 			UpdateContentArea();
 		}
 
@@ -106,8 +106,8 @@ namespace BelleTor.PageElements
 			rightMargin = margins;
 			topMargin = margins;
 			bottomMargin = margins;
-			elements = new List<DocumentElement>();
-			currentPage = new PdfPage(new PageDimensions(pageWidth, pageHeight, margins));
+			elements = new List<PageElement>();
+			currentPage = new PageCanvas(pageWidth, pageHeight, margins);
 			UpdateContentArea();
 		}
 
@@ -122,8 +122,8 @@ namespace BelleTor.PageElements
 			rightMargin = pageDimensions.RightMargin;
 			topMargin = pageDimensions.TopMargin;
 			bottomMargin = pageDimensions.BottomMargin;
-			elements = new List<DocumentElement>();
-			currentPage = new PdfPage(pageDimensions);
+			elements = new List<PageElement>();
+			currentPage = new PageCanvas(pageDimensions);
 			UpdateContentArea();
 		}
 
@@ -138,7 +138,7 @@ namespace BelleTor.PageElements
 			contentHeight = currentPage.Dimensions.Height - (topMargin + bottomMargin);
 		}
 
-		public List<DocumentElement> Elements => elements;
+		public List<PageElement> Elements => elements;
 
 		/// <summary>
 		/// Text and other flowing elements start out sized to the full content area. Paginate
@@ -355,27 +355,27 @@ namespace BelleTor.PageElements
 			return formattedText;
 		}
 
-		public CircleElement AddCircle(float radius, bool newPage = false, float? topPadding = null)
+		public global::CircleElement AddCircle(float radius, bool newPage = false, float? topPadding = null)
 		{
-			CircleElement circle = new CircleElement(0f, 0f, radius);
+			global::CircleElement circle = new global::CircleElement(0f, 0f, radius);
 			circle.NewPage = newPage;
 			circle.AutoLayoutTopPadding = topPadding;
 			Elements.Add(circle);
 			return circle;
 		}
 
-		public CircleElement AddCircle(float radiusX, float radiusY, bool newPage = false, float? topPadding = null)
+		public global::CircleElement AddCircle(float radiusX, float radiusY, bool newPage = false, float? topPadding = null)
 		{
-			CircleElement circle = new CircleElement(0f, 0f, radiusX, radiusY);
+			global::CircleElement circle = new global::CircleElement(0f, 0f, radiusX, radiusY);
 			circle.NewPage = newPage;
 			circle.AutoLayoutTopPadding = topPadding;
 			Elements.Add(circle);
 			return circle;
 		}
 
-		public LineElement AddLine(float x1, float y1, float x2, float y2, float width = 1f, bool newPage = false, float? topPadding = null)
+		public global::LineElement AddLine(float x1, float y1, float x2, float y2, float width = 1f, bool newPage = false, float? topPadding = null)
 		{
-			LineElement line = new LineElement(x1, y1, x2, y2, width);
+			global::LineElement line = new global::LineElement(x1, y1, x2, y2, width);
 			line.NewPage = newPage;
 			line.AutoLayoutTopPadding = topPadding;
 			Elements.Add(line);
@@ -910,11 +910,11 @@ namespace BelleTor.PageElements
 		/// Paginate moves currentPage and currentY forward, so building a second document from the
 		/// same instance does not start from a blank page.
 		/// </summary>
-		public PdfResources GetDocument()
+		public Document2 GetDocument()
 		{
-			PdfResources document = new PdfResources();
-			PageCollection pageCollection = Paginate();
-			document.Pages.AppendPages(pageCollection);
+			Document2 document = new Document2();
+			PageList pageCollection = Paginate();
+			document.Pages.AddRange(pageCollection);
 			return document;
 		}
 
@@ -924,10 +924,10 @@ namespace BelleTor.PageElements
 		/// pages. Pages are added to the result only as they are closed, and the last page is added
 		/// only if it holds at least one element.
 		/// </summary>
-		internal PageCollection Paginate()
+		internal PageList Paginate()
 		{
-			PageCollection pageCollection = new PageCollection();
-			foreach (DocumentElement element in Elements)
+			PageList pageCollection = new PageList();
+			foreach (PageElement element in Elements)
 			{
 				// NewPage forces a break only when the current page already has content. This
 				// stops a blank page from appearing when the first element, or an element straight
@@ -955,7 +955,7 @@ namespace BelleTor.PageElements
 					FlowableElement flowable = (FlowableElement)element;
 					// Resets the bounds to the full content area, in case an earlier pass left
 					// them narrowed, before the remaining space is measured.
-					flowable.Resize(contentHeight, contentWidth);
+					flowable.SetLayoutBounds(contentHeight, contentWidth);
 					bool resized = false;
 					// Room left on this page after the gap above the element. For example, with a
 					// height of 742, currentY of 600 and spacing of 10, the room left is 132.
@@ -975,12 +975,12 @@ namespace BelleTor.PageElements
 					// If the element cannot start in the space left, the current page is closed
 					// and the element starts at the top of a new page. Its height is capped to a
 					// full page minus the spacing.
-					if (remaining <= 0f || flowable.LeadingExceeds(remaining))
+					if (remaining <= 0f || flowable.RequiresNewPage(remaining))
 					{
 						pageCollection.Add(currentPage);
 						currentY = 0f;
 						remaining = contentHeight - spacing;
-						flowable.Resize(remaining, contentWidth);
+						flowable.SetLayoutBounds(remaining, contentWidth);
 						currentPage = CreatePage();
 					}
 
@@ -992,26 +992,26 @@ namespace BelleTor.PageElements
 						// the space left, and it is marked so that it gets split further down.
 						if (currentY + spacing + flowable.GetRequiredHeight() > contentHeight)
 						{
-							flowable.Resize(remaining, contentWidth);
+							flowable.SetLayoutBounds(remaining, contentWidth);
 							overflows = true;
 							resized = true;
 						}
 						// The top is set before currentY moves, so that it points to the start of
 						// the element and not past its gap.
-						element.SetRemainingHeight(currentY + spacing);
+						element.SetLayoutTop(currentY + spacing);
 						currentY += spacing;
 					}
 					else if (element.AutoLayoutTopPadding.HasValue)
 					{
 						// At the top of a page, an explicit padding still pushes the element down,
 						// and its height is cut to match.
-						flowable.Resize(remaining, contentWidth);
-						element.SetRemainingHeight(spacing);
+						flowable.SetLayoutBounds(remaining, contentWidth);
+						element.SetLayoutTop(spacing);
 						currentY = spacing;
 						resized = true;
 					}
 
-					if (element.GetElementType() == ModeKind.Table)
+					if (element.GetStructureElementKind() == ModeKind.Table)
 					{
 						// A table wider than the content area, placed on a page already under half
 						// full, that would not fit in what is left is moved to a fresh page. This
@@ -1021,8 +1021,8 @@ namespace BelleTor.PageElements
 							pageCollection.Add(currentPage);
 							currentY = 0f;
 							currentPage = CreatePage();
-							flowable.Resize(contentHeight, contentWidth);
-							flowable.SetY(0f);
+							flowable.SetLayoutBounds(contentHeight, contentWidth);
+							flowable.SetTop(0f);
 						}
 
 						bool breakPage = true;
@@ -1042,7 +1042,7 @@ namespace BelleTor.PageElements
 
 						do
 						{
-							currentPage.Elements.Add(flowable.GetElement());
+							currentPage.Elements.Add(flowable.GetCurrentSegment());
 							// Passes the full page height so that each overflow segment can be
 							// sized to fill a whole page.
 							flowable = flowable.GetOverflow(contentHeight);
@@ -1055,13 +1055,13 @@ namespace BelleTor.PageElements
 								if (segmentHeight < remaining)
 								{
 									breakPage = false;
-									flowable.SetY(currentY + padding);
+									flowable.SetTop(currentY + padding);
 									currentY += segmentHeight + padding;
 									remaining -= segmentHeight + padding;
 								}
 								else
 								{
-									flowable.SetY(0f);
+									flowable.SetTop(0f);
 									breakPage = true;
 								}
 							}
@@ -1099,7 +1099,7 @@ namespace BelleTor.PageElements
 						bool firstSegment = true;
 						do
 						{
-							currentPage.Elements.Add(flowable.GetElement());
+							currentPage.Elements.Add(flowable.GetCurrentSegment());
 							if (firstSegment)
 							{
 								pageCollection.Add(currentPage);
@@ -1114,8 +1114,8 @@ namespace BelleTor.PageElements
 								flowable = flowable.GetOverflow();
 								if (flowable != null)
 								{
-									flowable.Resize(contentHeight, contentWidth);
-									flowable.SetY(0f);
+									flowable.SetLayoutBounds(contentHeight, contentWidth);
+									flowable.SetTop(0f);
 								}
 							}
 							else
@@ -1142,7 +1142,7 @@ namespace BelleTor.PageElements
 					{
 						// The element fits whole. It is added as a single segment and currentY
 						// moves by its height.
-						currentPage.Elements.Add(flowable.GetElement());
+						currentPage.Elements.Add(flowable.GetCurrentSegment());
 						currentY += flowable.GetRequiredHeight();
 					}
 
@@ -1151,19 +1151,19 @@ namespace BelleTor.PageElements
 				{
 					float elementHeight = 0f;
 					float top = 0f;
-					if (element is ISizedElement)
+					if (element is SizedElement)
 					{
-						ISizedElement sized = (ISizedElement)element;
+						SizedElement sized = (SizedElement)element;
 						// A height of 0 for the content width is read as "no computed height", so
 						// the element's own fixed Height is kept. Otherwise the computed height is
 						// written back so the element draws at that height.
-						if (element.GetRemainingHeight(contentWidth) == 0f)
+						if (sized.GetHeightForWidth(contentWidth) == 0f)
 						{
 							elementHeight = sized.Height;
 						}
 						else
 						{
-							elementHeight = element.GetRemainingHeight(contentWidth);
+							elementHeight = sized.GetHeightForWidth(contentWidth);
 							sized.Height = elementHeight;
 						}
 
@@ -1191,12 +1191,12 @@ namespace BelleTor.PageElements
 							top = currentY + spacing;
 						}
 
-						element.SetRemainingHeight(top);
+						sized.SetLayoutTop(top);
 					}
 					else
 					{
-						DocumentElement other = element;
-						elementHeight = other.GetRemainingHeight(contentWidth);
+						PageElement other = element;
+						elementHeight = other.GetHeightForWidth(contentWidth);
 						if (currentY != 0f)
 						{
 							if (currentY + spacing + elementHeight > contentHeight)
@@ -1216,7 +1216,7 @@ namespace BelleTor.PageElements
 							top = currentY + spacing;
 						}
 
-						other.SetRemainingHeight(top);
+						other.SetLayoutTop(top);
 					}
 
 					currentPage.Elements.Add(element);
@@ -1236,13 +1236,13 @@ namespace BelleTor.PageElements
 		/// New pages copy the size of the current page and use the single pageMargins value. When
 		/// PageDimensions were given, new pages are built from those dimensions instead.
 		/// </summary>
-		private PdfPage CreatePage()
+		private PageCanvas CreatePage()
 		{
 			if (layoutDimensions == null)
 			{
-				return new PdfPage(new PageDimensions(currentPage.Dimensions.Width, currentPage.Dimensions.Height, pageMargins));
+				return new PageCanvas(currentPage.Dimensions.Width, currentPage.Dimensions.Height, pageMargins);
 			}
-			return new PdfPage(layoutDimensions);
+			return new PageCanvas(layoutDimensions);
 		}
 
 		/// <summary>
