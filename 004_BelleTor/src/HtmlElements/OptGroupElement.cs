@@ -4,9 +4,9 @@ using Units;
 namespace HtmlElements
 {
 	/// <summary>
-	/// An optgroup of a select: its heading (the label attribute) and the options inside it. Its
-	/// layout element is a FormControlElement whose lines are the heading and one line per option;
-	/// the select box lays those lines out with its own.
+	/// An optgroup of a select: the options inside it (and its label attribute). Its layout
+	/// element is a FormControlElement with one line per option; the select box lays those lines
+	/// out with its own.
 	/// </summary>
 	internal class OptGroupElement : HtmlLayoutNode
 	{
@@ -61,16 +61,9 @@ namespace HtmlElements
 			element.ParentLayoutElement = parent;
 			element.IsDisabled = this.groupTag.Disabled;
 			Layout.LineList lines = null;
-			// The heading comes first, as its own line.
-			if (this.groupTag.Label != null && this.groupTag.Label != string.Empty)
-			{
-				TextFragment heading = new TextFragment(this.groupTag.Label.ToCharArray(), 0, this.groupTag.Label.Length, this.contents.TagList == null ? null : this.contents.TagList.Clone());
-				Layout.LayoutElement headingElement = heading.BuildLayoutElement(context, element);
-				if (headingElement != null)
-				{
-					lines = new Layout.LineList(new Layout.LayoutLine(headingElement));
-				}
-			}
+			// The select reads a group as its options' lines (the first one stands for the group),
+			// so the lines hold only the options; the group is as wide as its widest option.
+			Length2 width = Length2.Zero;
 			for (int index = 0; index < this.contents.Count; index++)
 			{
 				OptionBlock option = this.contents[index] as OptionBlock;
@@ -84,6 +77,12 @@ namespace HtmlElements
 				if (optionElement == null)
 				{
 					continue;
+				}
+				Layout.BoxLayoutElement optionBox = (Layout.BoxLayoutElement) optionElement;
+				Length2 optionWidth = Length2.Add(Length2.Add(optionBox.BoxStyles.Width.Value, optionBox.BoxStyles.LeftWidth), optionBox.BoxStyles.RightWidth);
+				if (Length2.LessThan(width, optionWidth))
+				{
+					width = optionWidth;
 				}
 				if (((Layout.SelectableElement) optionElement).IsSelected)
 				{
@@ -100,6 +99,7 @@ namespace HtmlElements
 				}
 			}
 			element.Lines = lines;
+			element.BoxStyles.Width = new Length2?(width);
 			// Pops the style level pushed above, so styles do not leak into sibling elements.
 			if (context.StackList.LevelNumber > 0)
 			{
