@@ -346,7 +346,7 @@ namespace Layout
 
         /// <summary>
         /// Lays out one line of children: each child is prepared by the box model and split
-        /// against the width left on the line. A child's remainder and the children after it go
+        /// against its width (a block's own, else what is left of the line). A child's remainder and the children after it go
         /// to a new line, which is returned (null when everything fitted).
         /// </summary>
         internal LayoutLine LayoutLinesInBox(LineNode lineNode, int lineIndex, Length2 offsetY, bool clearedFloat)
@@ -366,19 +366,60 @@ namespace Layout
                 {
                     element.ParentLayoutElement = this;
                 }
-                BoxModel.LayoutChildElement(node, lineIndex, offsetY, ref isBlockStarted, ParagraphCount, availableLineWidth, availableLineHeight);
+                // LayoutLines passes the height left below the lines above this one.
+                Length2 remainingHeight = availableLineHeight;
+                BoxModel.LayoutChildElement(node, lineIndex, offsetY, ref isBlockStarted, ParagraphCount, availableLineWidth, remainingHeight);
+                // A block child (a table cell among them) is laid out in the width the box
+                // model gave it (a cell: its column's); inline content in what is left of the line.
                 Length2 width = availableLineWidth - usedWidth;
-                if (element.IsBlockElement || width < Length2.Zero)
+                TableCellElement cell = element as TableCellElement;
+                if (cell != null && ColumnWidths != null && cell.ColumnIndex < ColumnWidths.Count)
                 {
-                    width = element.IsBlockElement ? availableLineWidth : Length2.Zero;
+                    width = GetCellWidth(cell);
                 }
-                LayoutElement rest = element.Split(width, availableLineHeight);
+                else if (element.IsBlockElement && element.MaximumWidth > Length2.Zero)
+                {
+                    width = element.MaximumWidth;
+                }
+                if (width < Length2.Zero)
+                {
+                    width = Length2.Zero;
+                }
+                LayoutElement rest = element.Split(width, remainingHeight);
                 if (!element.IsHeightFit || !IsHeightFit)
                 {
                     // The child did not fit in height: this box stops here and LayoutLines moves
-                    // the line to the continuation.
+                    // what is left to the continuation. A child that placed nothing moves whole:
+                    // with the line when it opens the line, else on a line of its own.
                     IsHeightFit = false;
-                    return null;
+                    bool placedNothing = rest == null || ReferenceEquals(rest, element);
+                    if (placedNothing && node.Previous == null)
+                    {
+                        return null;
+                    }
+                    overflow = new LayoutLine(placedNothing ? element : rest);
+                    if (!placedNothing)
+                    {
+                        rest.ParentLayoutElement = this;
+                        usedWidth = usedWidth + element.Width;
+                        if (element.Height > lineHeight)
+                        {
+                            lineHeight = element.Height;
+                        }
+                    }
+                    for (ElementNode next = node.Next; next != null && next.Element != null; next = next.Next)
+                    {
+                        overflow.Elements.Append(next.Element);
+                    }
+                    if (placedNothing)
+                    {
+                        node.Previous.Next = null;
+                    }
+                    else
+                    {
+                        node.Next = null;
+                    }
+                    break;
                 }
                 usedWidth = usedWidth + element.Width;
                 if (element.Height > lineHeight)
@@ -406,17 +447,6 @@ namespace Layout
                     break;
                 }
                 node = node.Next;
-                if (node != null && node.Element != null && (element.IsBlockElement || node.Element.IsBlockElement))
-                {
-                    // A block child has a line of its own.
-                    overflow = new LayoutLine(node.Element);
-                    for (ElementNode next = node.Next; next != null && next.Element != null; next = next.Next)
-                    {
-                        overflow.Elements.Append(next.Element);
-                    }
-                    node.Previous.Next = null;
-                    break;
-                }
             }
             if (line.Elements != null)
             {
@@ -437,6 +467,30 @@ namespace Layout
                 Width = usedWidth;
             }
             return overflow;
+        }
+
+        /// <summary>
+        /// A cell's width: the widths of the columns it spans, with the border spacing between
+        /// them.
+        /// </summary>
+        private Length2 GetCellWidth(TableCellElement cell)
+        {
+            int span = ((TextStyle)cell.Styles).ColSpan;
+            if (span < 1)
+            {
+                span = 1;
+            }
+            Length2 spacing = TableStyles != null && TableStyles.HorizontalBorderSpacing.HasValue ? TableStyles.HorizontalBorderSpacing.Value : Length2.Zero;
+            Length2 width = Length2.Zero;
+            for (int column = cell.ColumnIndex; column < cell.ColumnIndex + span && column < ColumnWidths.Count; column++)
+            {
+                if (column > cell.ColumnIndex)
+                {
+                    width = width + spacing;
+                }
+                width = width + (Length2)ColumnWidths[column];
+            }
+            return width;
         }
 
         /// <summary>
@@ -716,23 +770,20 @@ namespace Layout
         /// </summary>
         internal void DrawBox(ContentWriter writer, Length2 x, Length2 y)
         {
+            x = GetBoxX(x);
             DrawArea(writer, x, y, false);
             Length2 contentX;
             Length2 contentY;
-            GetContentOrigin(x + X, y, out contentX, out contentY);
+            GetContentOrigin(x, y, out contentX, out contentY);
             DrawLines(writer, contentX, contentY);
         }
 
         /// <summary>
-        /// Draws a block box at its position (X, Y) relative to (x, y).
+        /// Draws a block box whose line starts at (x, y).
         /// </summary>
         internal void DrawBlock(ContentWriter writer, Length2 x, Length2 y)
         {
-            DrawArea(writer, x + X, y + Y, false);
-            Length2 contentX;
-            Length2 contentY;
-            GetContentOrigin(x + X, y + Y, out contentX, out contentY);
-            DrawLines(writer, contentX, contentY);
+            DrawBox(writer, x, y);
         }
 
         /// <summary>
@@ -741,10 +792,11 @@ namespace Layout
         /// </summary>
         internal void DrawWithRelations(ContentWriter writer, Length2 x, Length2 y, StructureElement parent, ref List<RelationEntry> relations)
         {
+            x = GetBoxX(x);
             DrawArea(writer, x, y, true);
             Length2 contentX;
             Length2 contentY;
-            GetContentOrigin(x + X, y, out contentX, out contentY);
+            GetContentOrigin(x, y, out contentX, out contentY);
             DrawLinesTagged(writer, contentX, contentY, parent, ref relations);
         }
 
@@ -753,11 +805,16 @@ namespace Layout
         /// </summary>
         internal void DrawInlineAnnotated(ContentWriter writer, Length2 x, Length2 y, StructureElement parent, ref List<RelationEntry> relations)
         {
-            DrawArea(writer, x + X, y + Y, true);
-            Length2 contentX;
-            Length2 contentY;
-            GetContentOrigin(x + X, y + Y, out contentX, out contentY);
-            DrawLinesTagged(writer, contentX, contentY, parent, ref relations);
+            DrawWithRelations(writer, x, y, parent, ref relations);
+        }
+
+        /// <summary>
+        /// The line places the box (x already holds the line's offset); a float also has its own
+        /// X within the line.
+        /// </summary>
+        private Length2 GetBoxX(Length2 x)
+        {
+            return IsFloatEnable ? x + X : x;
         }
 
         /// <summary>

@@ -33,7 +33,7 @@ internal class LayoutLine
 
     private bool updatedVAlign;
 
-    private bool visibility;
+    private bool visibility = true;
 
     private int wordCount;
 
@@ -567,6 +567,10 @@ internal class LayoutLine
         }
     }
 
+    /// <summary>
+    /// Whether the line's text and images are drawn (CSS visibility); true unless the box hides
+    /// it. A hidden line still takes its place.
+    /// </summary>
     internal bool Visibility
     {
         get
@@ -2746,7 +2750,7 @@ internal class LayoutLine
                     node.Element.Draw2(writer, left + indent + offsetX, top + Y);
                     break;
                 case 46415:
-                    if (Visibility)
+                    if (!Visibility)
                     {
                         break;
                     }
@@ -2756,7 +2760,7 @@ internal class LayoutLine
                 case 101:
                     {
                         Length2 textY = ComputeTextY(top, node.Element, extraLineHeight);
-                        if (!Visibility)
+                        if (Visibility)
                         {
                             node.Element.Draw2(writer, left + offsetX + indent, textY);
                         }
@@ -3076,7 +3080,7 @@ internal class LayoutLine
                     node.Element.Render(writer, left + indent + offsetX, top + Y, structureElement, ref relations);
                     break;
                 case 46415:
-                    if (Visibility)
+                    if (!Visibility)
                     {
                         break;
                     }
@@ -3086,7 +3090,7 @@ internal class LayoutLine
                 case 101:
                     {
                         Length2 textY = ComputeTextY(top, node.Element, extraLineHeight);
-                        if (!Visibility)
+                        if (Visibility)
                         {
                             // Each visible text run takes the next draw order before it is tagged.
                             writer.DocumentWriter.DrawOrder++;
