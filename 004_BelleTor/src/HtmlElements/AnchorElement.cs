@@ -80,7 +80,7 @@ namespace HtmlElements
 				EnumP? display=localLayoutElement.BoxStyles.Display;
 				switch ((EnumP)display)
 				{
-					case EnumP.none:
+					case EnumP.None:
 						localLayoutElement=null;
 						// With display none no layout is built and null is returned, but the stack
 						// cleanup below still runs so the pushed tag is popped.
@@ -89,7 +89,7 @@ namespace HtmlElements
 						// properly addded so we will set it back to false
 						pageLayout.LevelAdded=false;
 						break;
-					case EnumP.inline:
+					case EnumP.Inline:
 						isAnchorDisplayInline=true;
 						break;
 				}
@@ -113,7 +113,7 @@ namespace HtmlElements
 					pageLayout.LevelAdded=true;
 					localStyles.Href=this._HtmlTag.Href;
 					if(localStyles.IsDefaultTextDecoration)
-						localStyles.TextDecoration[0]=EnumN.underline;
+						localStyles.TextDecoration[0]=EnumN.Underline;
 					if(localStyles.IsDefaultColor)
 						localStyles.TextColor=Color2.ParseColor("blue");
 					if(this._HtmlTag.Href!=null && localStyles.IsDefaultColor)
@@ -131,7 +131,7 @@ namespace HtmlElements
 					{
 						TextDecorationAttribute DecorationStyles=new TextDecorationAttribute();
 						DecorationStyles.DecorationValue=new TextDecorationValue[]{
-																  new TextDecorationValue(EnumN.underline)};
+																  new TextDecorationValue(EnumN.Underline)};
 						StyleEntry2 AnchorDecoration=new StyleEntry2(new StyleEntry[]{
 																	new StyleEntry(633671921,
 																	DecorationStyles)});
@@ -144,7 +144,7 @@ namespace HtmlElements
 					if(localStyles.IsDefaultColor)
 						localStyles.TextColor=Color2.ParseColor("black");
 					if(localStyles.IsDefaultTextDecoration)
-						localStyles.TextDecoration[0]=EnumN.none;
+						localStyles.TextDecoration[0]=EnumN.None;
 				}
 				StyleResolver.AdjustFontSize(localLayoutElement);
 				StyleResolver.UpdateLineHeight(localLayoutElement,pageLayout);

@@ -1172,9 +1172,9 @@ namespace HtmlElements
             MetricLength side = new MetricLength(Length2.Points(9f));
 
             // Each value is marked as an absolute length so unit resolution does not rescale it.
-            top.MetricType = EnumH.Length;
-            bottom.MetricType = EnumH.Length;
-            side.MetricType = EnumH.Length;
+            top.MetricType = EnumH.Points;
+            bottom.MetricType = EnumH.Points;
+            side.MetricType = EnumH.Points;
 
             // Entry 0 takes the 3.75pt value and entries 2 and 3 take the 7.5pt value. The slots
             // are keyed by hash, so reordering them changes nothing, but swapping the values
@@ -1202,7 +1202,7 @@ namespace HtmlElements
             BorderColorValue color_value = new BorderColorValue(color);
 
             BorderWidthValue width = new BorderWidthValue(dom_size);
-            width.MetricType = EnumH.Length;
+            width.MetricType = EnumH.Points;
 
             values.ArrayValues[0] = new HashedStyleEntry<BorderValueBase>(
                548864878, style);

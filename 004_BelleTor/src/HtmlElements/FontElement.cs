@@ -128,7 +128,7 @@ namespace HtmlElements
 						break;
 				}
 				fontSizeProperty = new FontSizeValue(fontSize);
-				fontSizeProperty.MetricType = EnumH.Pt;
+				fontSizeProperty.MetricType = EnumH.Points;
 				int propertyElementCount = 0;
 				// The size entry reuses the same hash that FontTag matches for the size attribute
 				// name.
@@ -150,7 +150,7 @@ namespace HtmlElements
 				fontElements[propertyElementCount] = new HashedStyleEntry<FontValueBase>(144877216, new FontStyleValue(FontStyleKind.Normal));
 				fontElements[propertyElementCount].PropertyValue.Inherited = true;
 				propertyElementCount++;
-				fontElements[propertyElementCount] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM._400));
+				fontElements[propertyElementCount] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Weight400));
 				fontElements[propertyElementCount].PropertyValue.Inherited = true;
 
 				fontProperty.IsSetProperty = false;
@@ -174,7 +174,7 @@ namespace HtmlElements
 					fontElements[propertyElementCount] = new HashedStyleEntry<FontValueBase>(144877216, new FontStyleValue(FontStyleKind.Normal));
 					fontElements[propertyElementCount].PropertyValue.Inherited = true;
 					propertyElementCount++;
-					fontElements[propertyElementCount] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM._400));
+					fontElements[propertyElementCount] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Weight400));
 					fontElements[propertyElementCount].PropertyValue.Inherited = true;
 
 					fontProperty.IsSetProperty = false;

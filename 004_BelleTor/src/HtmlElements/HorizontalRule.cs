@@ -10,8 +10,8 @@ namespace HtmlElements
     {
         private FontTableD align;
         private string noShade;
-        private StyleValueHolder size = new(new LengthValue2(EnumH.None, 0f));
-        private StyleValueHolder width = new(new LengthValue2(EnumH.None, 0f));
+        private StyleValueHolder size = new(new LengthValue2(EnumH.Auto, 0f));
+        private StyleValueHolder width = new(new LengthValue2(EnumH.Auto, 0f));
 
         internal HorizontalRule() { }
         internal HorizontalRule(HtmlTokenizer tokenizer, StyleContext styles)
@@ -82,7 +82,7 @@ namespace HtmlElements
                                 // Points and percentages are kept as they are. Any other unit
                                 // keeps its number but is relabelled as points, so "2px" becomes
                                 // 2pt rather than being converted.
-                                if (size.Value.PropertyUnit != EnumH.Points && size.Value.PropertyUnit != EnumH.Percentage)
+                                if (size.Value.PropertyUnit != EnumH.Points && size.Value.PropertyUnit != EnumH.Percent)
                                     size = new StyleValueHolder(new LengthValue2(EnumH.Points, size.Value.PropertyValue));
                             }
                         }
@@ -97,7 +97,7 @@ namespace HtmlElements
                             if (widthValue != null && widthValue.Length > 0)
                             {
                                 width = new StyleValueHolder(styles.Parser.ParseLength(widthValue.ToLower()));
-                                if (width.Value.PropertyUnit != EnumH.Points && width.Value.PropertyUnit != EnumH.Percentage)
+                                if (width.Value.PropertyUnit != EnumH.Points && width.Value.PropertyUnit != EnumH.Percent)
                                     width = new StyleValueHolder(new LengthValue2(EnumH.Points, width.Value.PropertyValue));
                             }
                         }

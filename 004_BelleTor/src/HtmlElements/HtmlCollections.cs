@@ -132,7 +132,7 @@ namespace HtmlElements
 			if (!selectBox.BoxStyles.Width.HasValue)
 			{
 				selectBox.BoxStyles.Width = maxWidth;
-				selectBox.BoxStyles.WidthMetricType = EnumH.Point;
+				selectBox.BoxStyles.WidthMetricType = EnumH.Points;
 			}
 			else
 			{
@@ -229,7 +229,7 @@ namespace HtmlElements
 
 			selectBox.Lines = lines;
 			selectBox.BoxStyles.Width = maxWidth;
-			selectBox.BoxStyles.WidthMetricType = EnumH.Point;
+			selectBox.BoxStyles.WidthMetricType = EnumH.Points;
 			SetLineWidths(selectBox.Lines, maxWidth);
 		}
 
@@ -261,7 +261,7 @@ namespace HtmlElements
 			}
 
 			selectBox.BoxStyles.Width = maxWidth;
-			selectBox.BoxStyles.WidthMetricType = EnumH.Point;
+			selectBox.BoxStyles.WidthMetricType = EnumH.Points;
 
 			int totalLines = CountLines(infos);
 			if (totalLines <= _selectTag.Size)
@@ -578,7 +578,7 @@ namespace HtmlElements
 				boxStyle.Width = Length2.Subtract(Length2.Subtract(width, boxStyle.LeftWidth), boxStyle.RightWidth);
 				if (elementNode.Element.Id == OptGroupHash)
 					SetLineWidths(((BoxLayoutElement)elementNode.Element).Lines, boxStyle.Width.Value);
-				boxStyle.WidthMetricType = EnumH.Point;
+				boxStyle.WidthMetricType = EnumH.Points;
 			}
 		}
 
@@ -623,7 +623,7 @@ namespace HtmlElements
 		{
 			PaddingArrayRule rule = new PaddingArrayRule();
 			MetricLength length = new MetricLength(Length2.FromPoints(0.75));
-			length.MetricType = EnumH.Point;
+			length.MetricType = EnumH.Points;
 			// The four entries share one length object.
 			rule.Array[0] = new HashedStyleEntry<MetricLength>(136794, length);
 			rule.Array[1] = new HashedStyleEntry<MetricLength>(426354259, length);
@@ -638,7 +638,7 @@ namespace HtmlElements
 			BorderStyleValue borderStyle = new BorderStyleValue(EnumD.Inset);
 			BorderColorValue borderColor = new BorderColorValue(color);
 			BorderWidthValue borderWidth = new BorderWidthValue(width);
-			borderWidth.MetricType = EnumH.Point;
+			borderWidth.MetricType = EnumH.Points;
 			border.ArrayValues[0] = new HashedStyleEntry<BorderValueBase>(548864878, borderStyle);
 			border.ArrayValues[1] = new HashedStyleEntry<BorderValueBase>(663309508, borderWidth);
 			border.ArrayValues[2] = new HashedStyleEntry<BorderValueBase>(83960424, borderColor);
@@ -676,12 +676,12 @@ namespace HtmlElements
 			{
 				switch (selectBox.BoxStyles.Display)
 				{
-					case EnumP.none:
+					case EnumP.None:
 						selectBox = null;
 						addElement = false;
 						styleSheet.LevelAdded = false;
 						break;
-					case EnumP.inline:
+					case EnumP.Inline:
 						setInlineDisplay = true;
 						break;
 				}

@@ -66,7 +66,7 @@ namespace HtmlElements
 			BoxStyle tagStyles = containerElement.BoxStyles;
 			// Only display none is checked; an inline display has no special handling, so units
 			// are resolved as non-inline.
-			if (tagStyles.Display == EnumP.none)
+			if (tagStyles.Display == EnumP.None)
 			{
 				containerElement = null;
 				addElement = false;

@@ -65,7 +65,7 @@ internal class HeaderCellElement : TableElementBase {
 			backgroundEntries[1]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(137106767,new Styling.BackgroundImageValue(null));
 			backgroundEntries[2]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(19010090,new Styling.BackgroundRepeatValue(Styling.EnumZ.Repeat));
 			backgroundEntries[3]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(808234079,new Styling.BackgroundAttachmentValue(Styling.EnumL.Scroll));
-			backgroundEntries[4]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(440052479,new Styling.BackgroundPositionValue(Styling.EnumQ.Default,Units.Length2.Zero,Styling.EnumH.Auto,Units.Length2.Zero,Styling.EnumH.Auto));
+			backgroundEntries[4]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(440052479,new Styling.BackgroundPositionValue(Styling.EnumQ.LeftTop,Units.Length2.Zero,Styling.EnumH.Auto,Units.Length2.Zero,Styling.EnumH.Auto));
 			background=new Styling.BackgroundRule();
 			background.BackgroundArray=backgroundEntries;
 			count++;
@@ -653,8 +653,8 @@ internal class HeaderCell : ColumnTagBase {
 	/// </summary>
 	private int colSpan=int.MinValue;
 	private int rowSpan=int.MinValue;
-	private Styling.StyleValueHolder width=new Styling.StyleValueHolder(new Styling.LengthValue2(Styling.EnumH.Unset,0f));
-	private Styling.StyleValueHolder height=new Styling.StyleValueHolder(new Styling.LengthValue2(Styling.EnumH.Unset,0f));
+	private Styling.StyleValueHolder width=new Styling.StyleValueHolder(new Styling.LengthValue2(Styling.EnumH.Auto,0f));
+	private Styling.StyleValueHolder height=new Styling.StyleValueHolder(new Styling.LengthValue2(Styling.EnumH.Auto,0f));
 	internal HeaderCell(HtmlTokenizer tokenizer,Styling.StyleContext context){
 		while(!tokenizer.IsTagEnd()){
 			switch(tokenizer.ReadAttributeName()){
@@ -947,7 +947,7 @@ internal class TableRowElement2 : TableElementBase {
 			backgroundEntries[1]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(137106767,new Styling.BackgroundImageValue(null));
 			backgroundEntries[2]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(19010090,new Styling.BackgroundRepeatValue(Styling.EnumZ.Repeat));
 			backgroundEntries[3]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(808234079,new Styling.BackgroundAttachmentValue(Styling.EnumL.Scroll));
-			backgroundEntries[4]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(440052479,new Styling.BackgroundPositionValue(Styling.EnumQ.Default,Units.Length2.Zero,Styling.EnumH.Auto,Units.Length2.Zero,Styling.EnumH.Auto));
+			backgroundEntries[4]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(440052479,new Styling.BackgroundPositionValue(Styling.EnumQ.LeftTop,Units.Length2.Zero,Styling.EnumH.Auto,Units.Length2.Zero,Styling.EnumH.Auto));
 			background=new Styling.BackgroundRule();
 			background.BackgroundArray=backgroundEntries;
 			count++;

@@ -116,7 +116,7 @@ namespace HtmlElements
 
 			if(IsNoNewElementListToEstablish)
 			{
-				LayoutNode.BoxStyles.CollapseMargin(EnumT.ApplyChildStyle, nodeBoxStyles);
+				LayoutNode.BoxStyles.CollapseMargin(EnumT.Both, nodeBoxStyles);
 				LayoutElement.BoxStyles=nodeBoxStyles;
 			}
 		}
@@ -153,10 +153,10 @@ namespace HtmlElements
 			bool IsTableToBeSuperimposed=false;
 
 			//first check to see if the incoming table has its position holder set
-			if(LayoutElement.BoxStyles.Position==EnumU.positionAbsolute)
+			if(LayoutElement.BoxStyles.Position==EnumU.Absolute)
 			{
-				if(LayoutElement.BoxStyles.PositionOffset==EnumV.absolute ||
-					LayoutElement.BoxStyles.PositionOffset==EnumV.relative)
+				if(LayoutElement.BoxStyles.PositionOffset==EnumV.Vertical ||
+					LayoutElement.BoxStyles.PositionOffset==EnumV.Horizontal)
 				{
 					LayoutElement.PositionIdentifier=PositionIdentifier;
 
@@ -168,7 +168,7 @@ namespace HtmlElements
 					{
 						// Both branches add the element the same way, so the parent's position
 						// does not change where the child is placed.
-						if(LayoutNode.BoxStyles.Position==EnumU.undefined)
+						if(LayoutNode.BoxStyles.Position==EnumU.Static)
 						{
 							LayoutNode.ExtractedLines.Current.Line.Elements.Append(LayoutElement);
 						}
@@ -203,7 +203,7 @@ namespace HtmlElements
 			}
 			else
 			{
-				if(LayoutElement.BoxStyles.Position==EnumU.positionRelative)
+				if(LayoutElement.BoxStyles.Position==EnumU.Relative)
 				{
 					IsTableToBeSuperimposed=true;	//Force a nodeBoxStyles in the else clause to execute
 				}
@@ -282,7 +282,7 @@ namespace HtmlElements
 			// won't mess with the current elements layout
 			if(LayoutElement.Id!=11228793)
 			{
-				if(LayoutElement.BoxStyles.Position==EnumU.positionAbsolute ||LayoutElement.BoxStyles.Position==EnumU.positionRelative)
+				if(LayoutElement.BoxStyles.Position==EnumU.Absolute ||LayoutElement.BoxStyles.Position==EnumU.Relative)
 				{
 					BoxLayoutElement localNode=(BoxLayoutElement)LayoutElement;
 					if(localNode.ExtractedLines==null)
@@ -327,20 +327,20 @@ namespace HtmlElements
 				{
 					switch (LayoutElement.BoxStyles.Clear)
 					{
-						case EnumO.start:
-							if(Clear.Value==EnumO.end)
+						case EnumO.Left:
+							if(Clear.Value==EnumO.Right)
 							{
-								LayoutElement.BoxStyles.Clear=EnumO.both;
+								LayoutElement.BoxStyles.Clear=EnumO.Both;
 							}
 							else 
 							{
 								LayoutElement.BoxStyles.Clear=Clear;
 							}
 							break;
-						case EnumO.end:
-							if(Clear.Value==EnumO.start)
+						case EnumO.Right:
+							if(Clear.Value==EnumO.Left)
 							{
-								LayoutElement.BoxStyles.Clear=EnumO.both;
+								LayoutElement.BoxStyles.Clear=EnumO.Both;
 							}
 							else 
 							{
@@ -363,11 +363,11 @@ namespace HtmlElements
 		internal static bool IsFloatingElement(LayoutElement LayoutElement)
 		{
 			EnumR flt=LayoutElement.BoxStyles.Float;
-			if(flt==EnumR.left || flt==EnumR.right)
+			if(flt==EnumR.Left || flt==EnumR.Right)
 			{
 				if(LayoutElement.BoxStyles.Clear!=null)
 				{
-					if(LayoutElement.BoxStyles.Clear.Value==EnumO.none)
+					if(LayoutElement.BoxStyles.Clear.Value==EnumO.None)
 					{
 						return true;		// default
 					}
@@ -495,7 +495,7 @@ namespace HtmlElements
 				LayoutElement.MarqueeDefaultHeight=LayoutElement.ParentLayoutElement.MarqueeDefaultHeight;
 			}
 
-			if(LayoutElement.BoxStyles.Position==EnumU.positionAbsolute)
+			if(LayoutElement.BoxStyles.Position==EnumU.Absolute)
 			{
 				// Absolute, left-float and right-float elements are always stacked as blocks; only
 				// a display of block does the same for other elements, and everything else is laid
@@ -507,13 +507,13 @@ namespace HtmlElements
 			{
 				switch (LayoutElement.BoxStyles.Float)
 				{
-					case EnumR.left:
+					case EnumR.Left:
 					{
 						this.LayoutInlineChildren(LayoutElement,pageLayout);
 						LayoutElement.IsBlockElement=true;
 						return;
 					}
-					case EnumR.right:
+					case EnumR.Right:
 					{
 						this.LayoutInlineChildren(LayoutElement,pageLayout);
 						LayoutElement.IsBlockElement=true;
@@ -528,7 +528,7 @@ namespace HtmlElements
 					// now that we have the display attribute defined, we attempt to convert the cuurent
 					// inline element into a block element
 					EnumP? displayVal=LayoutElement.BoxStyles.Display;
-					if(displayVal!=null && (EnumP)displayVal==EnumP.block)
+					if(displayVal!=null && (EnumP)displayVal==EnumP.Block)
 					{
 						this.LayoutInlineChildren(LayoutElement,pageLayout);
 						LayoutElement.IsBlockElement=true;
@@ -564,8 +564,8 @@ namespace HtmlElements
 			EnumU BoxStylesPosition=BoxStyles.Position;
 			switch(BoxStylesPosition)
 			{
-				case EnumU.positionAbsolute:
-				case EnumU.positionRelative:
+				case EnumU.Absolute:
+				case EnumU.Relative:
 				{
 					LayoutInlineChildren(LayoutElement,pageLayout);
 					return;
@@ -579,12 +579,12 @@ namespace HtmlElements
 			EnumR tableStyleFloat=BoxStyles.Float;
 			switch(tableStyleFloat)
 			{
-				case EnumR.left:
+				case EnumR.Left:
 				{
 					LayoutInlineChildren(LayoutElement,pageLayout);
 					return;
 				}
-				case EnumR.right:
+				case EnumR.Right:
 				{
 					LayoutInlineChildren(LayoutElement,pageLayout);
 					return;
@@ -600,7 +600,7 @@ namespace HtmlElements
 			{
 				switch ((EnumP)displayVal)
 				{
-					case EnumP.inline:
+					case EnumP.Inline:
 					{
 						// An inline container drops its vertical margins, so it does not push
 						// surrounding lines apart.
@@ -654,8 +654,8 @@ namespace HtmlElements
 				LayoutLine ExtractedLines=null;
 
 				if(!Contents[0].IsContainer &&(LayoutElement.BoxStyles.Display==null ||
-					LayoutElement.BoxStyles.Display.Value==EnumP.inline ||
-					LayoutElement.BoxStyles.Display.Value==EnumP.inlineBlock))
+					LayoutElement.BoxStyles.Display.Value==EnumP.Inline ||
+					LayoutElement.BoxStyles.Display.Value==EnumP.InlineBlock))
 				{
 					Layout.LayoutElement layoutComponent=null;
 					layoutComponent=Contents[0].BuildLayoutElement(pageLayout,LayoutElement);
@@ -687,8 +687,8 @@ namespace HtmlElements
 						Contents[NodeIndex].IsPreTextContent=this._IsContainsPreText;
 						Layout.LayoutElement layoutComponentSecond=null;
 						if(!Contents[NodeIndex].IsContainer && (LayoutElement.BoxStyles.Display==null ||
-							LayoutElement.BoxStyles.Display.Value==EnumP.inline ||
-							LayoutElement.BoxStyles.Display.Value==EnumP.inlineBlock))
+							LayoutElement.BoxStyles.Display.Value==EnumP.Inline ||
+							LayoutElement.BoxStyles.Display.Value==EnumP.InlineBlock))
 						{
 							layoutComponentSecond=Contents[NodeIndex].BuildLayoutElement(pageLayout,
 								LayoutElement);
@@ -768,8 +768,8 @@ namespace HtmlElements
 				case 445520207:
 					break;
 				default:
-					if(LayoutElement.BoxStyles.Position!=EnumU.positionAbsolute &&
-						LayoutElement.BoxStyles.Float==EnumR.none)
+					if(LayoutElement.BoxStyles.Position!=EnumU.Absolute &&
+						LayoutElement.BoxStyles.Float==EnumR.None)
 					{
 						LayoutElement.BoxStyles.Width=null;
 					}
@@ -818,26 +818,26 @@ namespace HtmlElements
 					//The class needs to be a container or the tag
 					//itself need to explicitly be a tag that
 					//stack the text
-					if(Contents[0].IsContainer || layoutElement.BoxStyles.Position==EnumU.positionAbsolute ||
-						layoutElement.BoxStyles.Position==EnumU.positionRelative ||
-						layoutElement.BoxStyles.Float!=EnumR.none)
+					if(Contents[0].IsContainer || layoutElement.BoxStyles.Position==EnumU.Absolute ||
+						layoutElement.BoxStyles.Position==EnumU.Relative ||
+						layoutElement.BoxStyles.Float!=EnumR.None)
 					{
 						ExtractedLine.IsContainBlockElement=true;
 
 						// Check to see if it has a Position value
-						if(layoutElement.BoxStyles.Position!=EnumU.positionAbsolute &&
-							layoutElement.BoxStyles.Position!=EnumU.positionRelative &&
-							layoutElement.BoxStyles.Float==EnumR.none)
+						if(layoutElement.BoxStyles.Position!=EnumU.Absolute &&
+							layoutElement.BoxStyles.Position!=EnumU.Relative &&
+							layoutElement.BoxStyles.Float==EnumR.None)
 						{
 							// A plain in-flow container goes straight into the list as its own
 							// line, and the pending line is cleared.
 							ExtractedLineStringList=new LineList(ExtractedLine);
 							ExtractedLine=null;
 						}
-						else if(layoutElement.BoxStyles.Position==EnumU.positionAbsolute)
+						else if(layoutElement.BoxStyles.Position==EnumU.Absolute)
 						{
-							if(layoutElement.BoxStyles.PositionOffset==EnumV.absolute ||
-								layoutElement.BoxStyles.PositionOffset==EnumV.relative)
+							if(layoutElement.BoxStyles.PositionOffset==EnumV.Vertical ||
+								layoutElement.BoxStyles.PositionOffset==EnumV.Horizontal)
 							{
 								layoutElement.PositionIdentifier=PositionIdentifierCount;
 								// need to account for stacking in the manner by which it was recieved/drawn
@@ -855,7 +855,7 @@ namespace HtmlElements
 									ref ExtractedLineStringList, layoutElement);
 							}
 						}
-						else if(layoutElement.BoxStyles.Position==EnumU.positionRelative)
+						else if(layoutElement.BoxStyles.Position==EnumU.Relative)
 						{
 							StackTableExtractedLines(LayoutElement,ref ExtractedLine,
 								ref ExtractedLineStringList, layoutElement);
@@ -879,12 +879,12 @@ namespace HtmlElements
 					{
 						if(isPositionHolderElement==true)
 						{
-							LayoutElement.BoxStyles.CollapseMargin(EnumT.PositionHolder, nodeBoxStyles);
+							LayoutElement.BoxStyles.CollapseMargin(EnumT.Both, nodeBoxStyles);
 						}
 					}
 					else if(isPositionHolderElement==true && isTableContent==false)
 					{
-						LayoutElement.BoxStyles.CollapseMargin(EnumT.ApplyGrandchildStyle, nodeBoxStyles);
+						LayoutElement.BoxStyles.CollapseMargin(EnumT.Top, nodeBoxStyles);
 					}
 					layoutElement.BoxStyles=nodeBoxStyles;
 					//Clear flag
@@ -904,11 +904,11 @@ namespace HtmlElements
 					// skipped by moving past it; after a float it is ignored.
 					if(Contents[NodeIndex].ContentID==FontTableA.LineBreak && layoutElement!=null)
 					{
-						if(ExtractedLine==null || layoutElement.BoxStyles.Position==EnumU.positionAbsolute)
+						if(ExtractedLine==null || layoutElement.BoxStyles.Position==EnumU.Absolute)
 						{
 							NodeIndex+=1;
 						}
-						else if(layoutElement.BoxStyles.Float!=EnumR.none)
+						else if(layoutElement.BoxStyles.Float!=EnumR.None)
 						{
 							continue;
 						}
@@ -937,7 +937,7 @@ namespace HtmlElements
 							if(ExtractedLine!=null)
 							{
 								if(layoutElement.BoxStyles.Clear!=null &&
-									layoutElement.BoxStyles.Clear!=EnumO.none)
+									layoutElement.BoxStyles.Clear!=EnumO.None)
 								{
 									fltClear=layoutElement.BoxStyles.Clear;
 								}
@@ -976,7 +976,7 @@ namespace HtmlElements
 						else
 						{
 							if(layoutElement.BoxStyles.Clear!=null &&
-								layoutElement.BoxStyles.Clear==EnumO.both)
+								layoutElement.BoxStyles.Clear==EnumO.Both)
 							{
 								isFloatLine=false;
 							}
@@ -984,14 +984,14 @@ namespace HtmlElements
 							ApplyClearStyle(layoutElement,ref fltClear);
 
 							if(Contents[NodeIndex].IsContainer==false ||
-								layoutElement.BoxStyles.Position==EnumU.positionAbsolute ||
-								layoutElement.BoxStyles.Position==EnumU.positionRelative ||
-								layoutElement.BoxStyles.Float!=EnumR.none)
+								layoutElement.BoxStyles.Position==EnumU.Absolute ||
+								layoutElement.BoxStyles.Position==EnumU.Relative ||
+								layoutElement.BoxStyles.Float!=EnumR.None)
 							{
 								if(ExtractedLine!=null)
 								{
-									if((layoutElement.BoxStyles.Position==EnumU.positionAbsolute ||
-										layoutElement.BoxStyles.Position==EnumU.positionRelative) &&
+									if((layoutElement.BoxStyles.Position==EnumU.Absolute ||
+										layoutElement.BoxStyles.Position==EnumU.Relative) &&
 										isNewLayoutNeeded)
 									{
 										StackTableExtractedLines(LayoutElement,ref ExtractedLine, ref ExtractedLineStringList,
@@ -1007,7 +1007,7 @@ namespace HtmlElements
 										// TryAppendContent.
 										if(IsLineBreakingTag(NodeIndex) && layoutElement.Id!=34721)
 										{
-											if(layoutElement.BoxStyles.Position==EnumU.positionRelative)
+											if(layoutElement.BoxStyles.Position==EnumU.Relative)
 											{
 												StackTableExtractedLines(LayoutElement,ref ExtractedLine,
 													ref ExtractedLineStringList, layoutElement,PositionIdentifierCount);
@@ -1037,7 +1037,7 @@ namespace HtmlElements
 								else
 								{
 									if(layoutElement.IsBlockElement || (layoutElement.Id==46415 &&
-										layoutElement.BoxStyles.Position!=EnumU.undefined))
+										layoutElement.BoxStyles.Position!=EnumU.Static))
 									{
 										StackTableExtractedLines(LayoutElement, ref ExtractedLine,
 											ref ExtractedLineStringList,

@@ -565,7 +565,7 @@ internal class BodyBlock : HtmlLayoutNode
                 new HashedStyleEntry<BackgroundValueBase>(137106767, new BackgroundImageValue(tag.Background)),
                 new HashedStyleEntry<BackgroundValueBase>(19010090, new BackgroundRepeatValue(EnumZ.Off)),
                 new HashedStyleEntry<BackgroundValueBase>(808234079, new BackgroundAttachmentValue(EnumL.Stretch)),
-                new HashedStyleEntry<BackgroundValueBase>(440052479, new BackgroundPositionValue(EnumQ.Null, Length2.Zero, EnumH.Point, Length2.Zero, EnumH.Point))
+                new HashedStyleEntry<BackgroundValueBase>(440052479, new BackgroundPositionValue(EnumQ.LeftTop, Length2.Zero, EnumH.Points, Length2.Zero, EnumH.Points))
             };
             backgroundRule = new BackgroundRule();
             backgroundRule.BackgroundArray = entries;
@@ -1199,22 +1199,22 @@ internal class ButtonBlock : HtmlLayoutNode
         if (margin.IsDefaultBottom)
         {
             margin.Bottom = Length2.FromPoints(0.25f);
-            margin.BottomMetricType = EnumH.Point;
+            margin.BottomMetricType = EnumH.Points;
         }
         if (margin.IsDefaultTop)
         {
             margin.Top = Length2.FromPoints(0.25f);
-            margin.TopMetricType = EnumH.Point;
+            margin.TopMetricType = EnumH.Points;
         }
         if (margin.IsDefaultLeft)
         {
             margin.Left = Length2.FromPoints(0.25f);
-            margin.LeftMetricType = EnumH.Point;
+            margin.LeftMetricType = EnumH.Points;
         }
         if (margin.IsDefaultRight)
         {
             margin.Right = Length2.FromPoints(0.25f);
-            margin.RightMetricType = EnumH.Point;
+            margin.RightMetricType = EnumH.Points;
         }
     }
 
@@ -1227,8 +1227,8 @@ internal class ButtonBlock : HtmlLayoutNode
         PaddingArrayRule padding = new PaddingArrayRule();
         MetricLength horizontal = new MetricLength(Length2.FromPoints(6f));
         MetricLength vertical = new MetricLength(Length2.FromPoints(0.75f));
-        horizontal.MetricType = EnumH.Point;
-        vertical.MetricType = EnumH.Point;
+        horizontal.MetricType = EnumH.Points;
+        vertical.MetricType = EnumH.Points;
         padding.Array[0] = new HashedStyleEntry<MetricLength>(136794, vertical);
         padding.Array[1] = new HashedStyleEntry<MetricLength>(426354259, vertical);
         padding.Array[2] = new HashedStyleEntry<MetricLength>(7021096, horizontal);
@@ -1246,7 +1246,7 @@ internal class ButtonBlock : HtmlLayoutNode
         BorderStyleValue borderStyle = new BorderStyleValue(EnumD.Solid);
         BorderColorValue borderColor = new BorderColorValue(color);
         BorderWidthValue borderWidth = new BorderWidthValue(width);
-        borderWidth.MetricType = EnumH.Point;
+        borderWidth.MetricType = EnumH.Points;
         border.ArrayValues[0] = new HashedStyleEntry<BorderValueBase>(548864878, borderStyle);
         border.ArrayValues[1] = new HashedStyleEntry<BorderValueBase>(663309508, borderWidth);
         border.ArrayValues[2] = new HashedStyleEntry<BorderValueBase>(83960424, borderColor);

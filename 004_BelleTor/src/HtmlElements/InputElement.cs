@@ -80,14 +80,14 @@ internal class InputElement : HtmlLayoutNode
 		{
 			switch (display.GetValueOrDefault())
 			{
-			case EnumP.none:
+			case EnumP.None:
 				// With display none nothing is produced and null is returned. The style level is
 				// still popped below.
 				paragraph = null;
 				flag = false;
 				bodyHtml.LevelAdded = false;
 				break;
-			case EnumP.inline:
+			case EnumP.Inline:
 				isInline = true;
 				break;
 			}
@@ -105,16 +105,16 @@ internal class InputElement : HtmlLayoutNode
 			// A default "none" decoration and any decoration other than overline or line-through
 			// both become underline. A decoration of "none" that was set explicitly is kept.
 			EnumN decoration = textStyle.TextDecoration[0];
-			if (decoration == EnumN.none)
+			if (decoration == EnumN.None)
 			{
 				if (textStyle.IsDefaultTextDecoration)
 				{
-					textStyle.TextDecoration[0] = EnumN.underline;
+					textStyle.TextDecoration[0] = EnumN.Underline;
 				}
 			}
-			else if (decoration != EnumN.overline && decoration != EnumN.lineThrough)
+			else if (decoration != EnumN.Overline && decoration != EnumN.LineThrough)
 			{
-				textStyle.TextDecoration[0] = EnumN.underline;
+				textStyle.TextDecoration[0] = EnumN.Underline;
 			}
 			LayoutElement(paragraph, bodyHtml);
 		}

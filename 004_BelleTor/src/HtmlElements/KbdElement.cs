@@ -74,12 +74,12 @@ internal class KbdElement : HtmlLayoutNode
 		{
 			switch (display.GetValueOrDefault())
 			{
-			case EnumP.none:
+			case EnumP.None:
 				wrapper = null;
 				flag = false;
 				bodyHtml.LevelAdded = false;
 				break;
-			case EnumP.inline:
+			case EnumP.Inline:
 				isInline = true;
 				break;
 			}

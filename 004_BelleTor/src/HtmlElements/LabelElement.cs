@@ -56,12 +56,12 @@ internal class LabelElement : HtmlLayoutNode
 		{
 			switch (display.GetValueOrDefault())
 			{
-			case EnumP.none:
+			case EnumP.None:
 				label = null;
 				flag = false;
 				bodyHtml.LevelAdded = false;
 				break;
-			case EnumP.inline:
+			case EnumP.Inline:
 				isInline = true;
 				break;
 			}

@@ -55,12 +55,12 @@ internal class LegendElement : HtmlLayoutNode
 		{
 			switch (display.GetValueOrDefault())
 			{
-			case EnumP.none:
+			case EnumP.None:
 				block = null;
 				flag = false;
 				bodyHtml.LevelAdded = false;
 				break;
-			case EnumP.inline:
+			case EnumP.Inline:
 				isInline = true;
 				break;
 			}
@@ -135,8 +135,8 @@ internal class LegendElement : HtmlLayoutNode
 		PaddingArrayRule rule = new PaddingArrayRule();
 		MetricLength paramValue = new MetricLength(Length2.FromPoints(1.5));
 		MetricLength paramValue2 = new MetricLength(Length2.Zero);
-		paramValue.MetricType = EnumH.DefaultMetricType;
-		paramValue2.MetricType = EnumH.DefaultMetricType;
+		paramValue.MetricType = EnumH.Auto;
+		paramValue2.MetricType = EnumH.Auto;
 		rule.Array[0] = new HashedStyleEntry<MetricLength>(136794, paramValue2);
 		rule.Array[1] = new HashedStyleEntry<MetricLength>(426354259, paramValue2);
 		rule.Array[2] = new HashedStyleEntry<MetricLength>(7021096, paramValue);

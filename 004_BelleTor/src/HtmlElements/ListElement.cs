@@ -58,12 +58,12 @@ internal class ListElement : HtmlLayoutNode
 		{
 			switch (display.GetValueOrDefault())
 			{
-			case EnumP.none:
+			case EnumP.None:
 				listItem = null;
 				flag = false;
 				bodyHtml.LevelAdded = false;
 				break;
-			case EnumP.inline:
+			case EnumP.Inline:
 				isInline = true;
 				break;
 			}

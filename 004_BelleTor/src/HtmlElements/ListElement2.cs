@@ -92,7 +92,7 @@ namespace HtmlElements
 							// to the extracted lines and opens no line here.
 							if (element.BoxStyles.Position == EnumU.Absolute)
 							{
-								if (element.BoxStyles.PositionOffset == EnumV.Right || element.BoxStyles.PositionOffset == EnumV.Bottom)
+								if (element.BoxStyles.PositionOffset == EnumV.Horizontal || element.BoxStyles.PositionOffset == EnumV.Vertical)
 								{
 									list.ExtractedLines.Current.Line.Elements.Append(element);
 									currentLine = null;
@@ -492,7 +492,7 @@ namespace HtmlElements
 			bool needsHolder = false;
 			if (element.BoxStyles.Position == EnumU.Absolute)
 			{
-				if (element.BoxStyles.PositionOffset == EnumV.Right || element.BoxStyles.PositionOffset == EnumV.Bottom)
+				if (element.BoxStyles.PositionOffset == EnumV.Horizontal || element.BoxStyles.PositionOffset == EnumV.Vertical)
 				{
 					if (element.BoxStyles.IsStackingChild && parent.BoxStyles.IsStackingParent)
 					{
@@ -1162,7 +1162,7 @@ namespace HtmlElements
 							// Vertical marquees with no height get a default of 150 points, since
 							// scrolling needs a fixed box.
 							blockElement.BoxStyles.Height = new Length2?(Length2.FromValue(150f));
-							blockElement.BoxStyles.HeightMetricType = EnumH.Point;
+							blockElement.BoxStyles.HeightMetricType = EnumH.Points;
 						}
 						blockElement.MarqueeHeight = blockElement.BoxStyles.Height.Value;
 						blockElement.MarqueeDirection = true;
@@ -1234,10 +1234,10 @@ namespace HtmlElements
 	internal class MarqueeTag : HtmlTagBase
 	{
 		private string bgColor;
-		private StyleValueHolder width = new StyleValueHolder(new LengthValue2(EnumH.Undefined, 0f));
-		private StyleValueHolder height = new StyleValueHolder(new LengthValue2(EnumH.Undefined, 0f));
-		private StyleValueHolder hspace = new StyleValueHolder(new LengthValue2(EnumH.Undefined, 0f));
-		private StyleValueHolder vspace = new StyleValueHolder(new LengthValue2(EnumH.Undefined, 0f));
+		private StyleValueHolder width = new StyleValueHolder(new LengthValue2(EnumH.Auto, 0f));
+		private StyleValueHolder height = new StyleValueHolder(new LengthValue2(EnumH.Auto, 0f));
+		private StyleValueHolder hspace = new StyleValueHolder(new LengthValue2(EnumH.Auto, 0f));
+		private StyleValueHolder vspace = new StyleValueHolder(new LengthValue2(EnumH.Auto, 0f));
 		private EnumS direction = EnumS.NotSet;
 		internal MarqueeTag(HtmlTokenizer tokenizer, StyleContext context)
 		{

@@ -170,13 +170,13 @@ namespace HtmlElements
 				border.BottomWidth = Length2.Zero;
 			}
 			element.BoxStyles.Margin.Top = Length2.Zero;
-			element.BoxStyles.Margin.TopMetricType = EnumH.Point;
+			element.BoxStyles.Margin.TopMetricType = EnumH.Points;
 			element.BoxStyles.Margin.Left = Length2.Zero;
-			element.BoxStyles.Margin.LeftMetricType = EnumH.Point;
+			element.BoxStyles.Margin.LeftMetricType = EnumH.Points;
 			element.BoxStyles.Margin.Right = Length2.Zero;
-			element.BoxStyles.Margin.RightMetricType = EnumH.Point;
+			element.BoxStyles.Margin.RightMetricType = EnumH.Points;
 			element.BoxStyles.Margin.Bottom = Length2.Zero;
-			element.BoxStyles.Margin.BottomMetricType = EnumH.Point;
+			element.BoxStyles.Margin.BottomMetricType = EnumH.Points;
 			// Given padding keeps its object but is overwritten with the same 2.25 and 3.75 points
 			// as the defaults.
 			if (element.BoxStyles.PaddingGiven)
@@ -265,8 +265,8 @@ namespace HtmlElements
 			PaddingArrayRule rule = new PaddingArrayRule();
 			MetricLength left = new MetricLength(Length2.FromValue(2.25));
 			MetricLength right = new MetricLength(Length2.FromValue(3.75));
-			left.MetricType = EnumH.Point;
-			right.MetricType = EnumH.Point;
+			left.MetricType = EnumH.Points;
+			right.MetricType = EnumH.Points;
 			rule.Array[2] = new HashedStyleEntry<MetricLength>(7021096, left);
 			rule.Array[3] = new HashedStyleEntry<MetricLength>(448574430, right);
 			return rule;
@@ -305,11 +305,11 @@ namespace HtmlElements
 				newWidth = new Length2?(Length2.Add(currentWidth.GetValueOrDefault(), textLength));
 			}
 			boxStyle.Width = newWidth;
-			box.BoxStyles.WidthMetricType = EnumH.Point;
+			box.BoxStyles.WidthMetricType = EnumH.Points;
 			if (leading != 0.0f)
 			{
 				box.BoxStyles.Height = new Length2?(Length2.FromValue(leading));
-				box.BoxStyles.HeightMetricType = EnumH.Point;
+				box.BoxStyles.HeightMetricType = EnumH.Points;
 			}
 			return textWidth;
 		}

@@ -77,12 +77,12 @@ namespace HtmlElements
 				{
 					// Display none drops the element; the method then returns null and marks that
 					// no style level was added.
-					case EnumP.none:
+					case EnumP.None:
 						containerElement = null;
 						addElement = false;
 						styleSheet.LevelAdded = false;
 						break;
-					case EnumP.inline:
+					case EnumP.Inline:
 						setInlineDisplay = true;
 						break;
 				}

@@ -92,7 +92,7 @@ namespace HtmlElements
 				backgroundEntries[1] = new HashedStyleEntry<BackgroundValueBase>(137106767, new BackgroundImageValue(null));
 				backgroundEntries[2] = new HashedStyleEntry<BackgroundValueBase>(19010090, new BackgroundRepeatValue(EnumZ.Repeat));
 				backgroundEntries[3] = new HashedStyleEntry<BackgroundValueBase>(808234079, new BackgroundAttachmentValue(EnumL.Scroll));
-				backgroundEntries[4] = new HashedStyleEntry<BackgroundValueBase>(440052479, new BackgroundPositionValue(EnumQ.Left, Length2.Zero, EnumH.Auto, Length2.Zero, EnumH.Auto));
+				backgroundEntries[4] = new HashedStyleEntry<BackgroundValueBase>(440052479, new BackgroundPositionValue(EnumQ.LeftTop, Length2.Zero, EnumH.Auto, Length2.Zero, EnumH.Auto));
 				background = new BackgroundRule();
 				background.BackgroundArray = backgroundEntries;
 				count++;
@@ -101,7 +101,7 @@ namespace HtmlElements
 			if (cellTag.Width.Value.PropertyValue != 0f)
 			{
 				LengthWithAuto widthValue = new LengthWithAuto(UnitResolver.GetValueInPoints(cellTag.Width));
-				if (cellTag.Width.Value.PropertyUnit == EnumH.Percentage)
+				if (cellTag.Width.Value.PropertyUnit == EnumH.Percent)
 				{
 					widthValue.Percentage = true;
 				}
@@ -112,7 +112,7 @@ namespace HtmlElements
 			if (cellTag.Height.Value.PropertyValue != 0f)
 			{
 				LengthWithAuto heightValue = new LengthWithAuto(UnitResolver.GetValueInPoints(cellTag.Height));
-				if (cellTag.Height.Value.PropertyUnit == EnumH.Percentage)
+				if (cellTag.Height.Value.PropertyUnit == EnumH.Percent)
 				{
 					heightValue.Percentage = true;
 				}
@@ -285,7 +285,7 @@ namespace HtmlElements
 				// Cell margins are discarded, and percentage heights are dropped to auto.
 				layoutCell.BoxStyles.Margin.Reset();
 				Length2? cellHeight = boxStyle.Height;
-				if (cellHeight.HasValue && boxStyle.HeightMetricType == EnumH.Percentage)
+				if (cellHeight.HasValue && boxStyle.HeightMetricType == EnumH.Percent)
 				{
 					boxStyle.Height = null;
 					boxStyle.HeightMetricType = EnumH.Auto;

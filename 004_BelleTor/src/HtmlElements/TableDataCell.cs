@@ -18,11 +18,11 @@ namespace HtmlElements
 		
 		private int colSpan = int.MinValue;
 		
-		private StyleValueHolder height = new StyleValueHolder(new LengthValue2(EnumH.None, 0f));
+		private StyleValueHolder height = new StyleValueHolder(new LengthValue2(EnumH.Auto, 0f));
 		
 		private int rowSpan = int.MinValue;
 		
-		private StyleValueHolder width = new StyleValueHolder(new LengthValue2(EnumH.None, 0f));
+		private StyleValueHolder width = new StyleValueHolder(new LengthValue2(EnumH.Auto, 0f));
 		
 		internal TableDataCell(HtmlTokenizer parser, StyleContext context)
 		{
@@ -84,7 +84,7 @@ namespace HtmlElements
 								// are read as pixels; "2em" becomes 2 pixels.
 								if (height.Value.PropertyUnit != EnumH.Pixel)
 								{
-									if (height.Value.PropertyUnit != EnumH.Percentage)
+									if (height.Value.PropertyUnit != EnumH.Percent)
 									{
 										height = new StyleValueHolder(new LengthValue2(EnumH.Pixel, height.Value.PropertyValue));
 									}
@@ -125,7 +125,7 @@ namespace HtmlElements
 								width = new StyleValueHolder(context.Parser.ParseLength(widthText.ToLower()));
 								if (width.Value.PropertyUnit != EnumH.Pixel)
 								{
-									if (width.Value.PropertyUnit != EnumH.Percentage)
+									if (width.Value.PropertyUnit != EnumH.Percent)
 									{
 										width = new StyleValueHolder(new LengthValue2(EnumH.Pixel, width.Value.PropertyValue));
 									}

@@ -416,7 +416,7 @@ namespace HtmlElements
             // values, plus repeat, scroll and a zero position, are stored. The other may be null.
             if ((tableTag.BgColor != null) || (tableTag.Background != null))
             {
-                HashedStyleEntry<BackgroundValueBase>[] backgrounds = new HashedStyleEntry<BackgroundValueBase>[]{new HashedStyleEntry<BackgroundValueBase>(510035525, new BackgroundColorValue(tableTag.BgColor)), new HashedStyleEntry<BackgroundValueBase>(137106767, new BackgroundImageValue(tableTag.Background)), new HashedStyleEntry<BackgroundValueBase>(19010090, new BackgroundRepeatValue(EnumZ.Repeat)), new HashedStyleEntry<BackgroundValueBase>(808234079, new BackgroundAttachmentValue(EnumL.Scroll)), new HashedStyleEntry<BackgroundValueBase>(440052479, new BackgroundPositionValue(EnumQ.Length, Length2.Zero, EnumH.pt, Length2.Zero, EnumH.pt))};
+                HashedStyleEntry<BackgroundValueBase>[] backgrounds = new HashedStyleEntry<BackgroundValueBase>[]{new HashedStyleEntry<BackgroundValueBase>(510035525, new BackgroundColorValue(tableTag.BgColor)), new HashedStyleEntry<BackgroundValueBase>(137106767, new BackgroundImageValue(tableTag.Background)), new HashedStyleEntry<BackgroundValueBase>(19010090, new BackgroundRepeatValue(EnumZ.Repeat)), new HashedStyleEntry<BackgroundValueBase>(808234079, new BackgroundAttachmentValue(EnumL.Scroll)), new HashedStyleEntry<BackgroundValueBase>(440052479, new BackgroundPositionValue(EnumQ.Specified, Length2.Zero, EnumH.Points, Length2.Zero, EnumH.Points))};
                 backgroundRule = new BackgroundRule();
                 backgroundRule.BackgroundArray = backgrounds;
                 count++;
@@ -426,7 +426,7 @@ namespace HtmlElements
                 LengthWithAuto widthValue = new LengthWithAuto(UnitResolver.GetValueInPoints(tableTag.Width));
                 widthRule = new ColumnWidth();
                 widthRule.WidthValue = widthValue;
-                if ((tableTag.Width.Value.PropertyUnit) == EnumH.per)
+                if ((tableTag.Width.Value.PropertyUnit) == EnumH.Percent)
                 {
                     widthRule.WidthValue.Percentage = true;
                 }
@@ -643,7 +643,7 @@ namespace HtmlElements
             }
             // When no alignment was resolved, Left is pushed as a new level so the table's content
             // does not take the default.
-            if ((textStyle.TextAlign == EnumAa.LibraryDefaultValue))
+            if ((textStyle.TextAlign == EnumAa.NotSet))
             {
                 TextAlignStyle alignStyle = new TextAlignStyle();
                 alignStyle.TextAlignValue = new TextAlignValue(EnumAa.Left);
@@ -676,7 +676,7 @@ namespace HtmlElements
                 width = new BorderWidthValue(Length2.Zero);
             }
 
-            width.MetricType = EnumH.pt;
+            width.MetricType = EnumH.Points;
             border.ArrayValues[0] = new HashedStyleEntry<BorderValueBase>(548864878, style);
             border.ArrayValues[1] = new HashedStyleEntry<BorderValueBase>(663309508, width);
             border.ArrayValues[2] = new HashedStyleEntry<BorderValueBase>(1274012590, style);

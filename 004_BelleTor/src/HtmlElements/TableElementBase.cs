@@ -602,10 +602,10 @@ namespace HtmlElements
 		/// </summary>
 		private void CollapseLeftBorder(ca.LayoutElement element,ca.LayoutElement other) 
 		{ 
-			if(other.BoxStyles.Border.LeftStyle == gi.EnumD.TablePermanent) 
+			if(other.BoxStyles.Border.LeftStyle == gi.EnumD.Hidden) 
 			{ 
 				element.BoxStyles.Border.LeftWidth = an.Length2.Zero;
-				element.BoxStyles.Border.LeftStyle = gi.EnumD.TablePermanent;
+				element.BoxStyles.Border.LeftStyle = gi.EnumD.Hidden;
 				return; 
 			}
  
@@ -638,10 +638,10 @@ namespace HtmlElements
 
 		private void CollapseRightBorder(ca.LayoutElement element,ca.LayoutElement other) 
 		{ 
-			if(other.BoxStyles.Border.RightStyle == gi.EnumD.TablePermanent) 
+			if(other.BoxStyles.Border.RightStyle == gi.EnumD.Hidden) 
 			{ 
 				element.BoxStyles.Border.RightWidth = an.Length2.Zero;
-				element.BoxStyles.Border.RightStyle = gi.EnumD.TablePermanent;
+				element.BoxStyles.Border.RightStyle = gi.EnumD.Hidden;
 				return; 
 			}
 			
@@ -674,10 +674,10 @@ namespace HtmlElements
 
 		private void CollapseTopBorder(ca.LayoutElement element,ca.LayoutElement other) 
 		{ 
-			if(other.BoxStyles.Border.TopStyle == gi.EnumD.TablePermanent) 
+			if(other.BoxStyles.Border.TopStyle == gi.EnumD.Hidden) 
 			{ 
 				element.BoxStyles.Border.TopWidth = an.Length2.Zero;
-				element.BoxStyles.Border.TopStyle = gi.EnumD.TablePermanent;
+				element.BoxStyles.Border.TopStyle = gi.EnumD.Hidden;
 				return; 
 			}
 			
@@ -710,10 +710,10 @@ namespace HtmlElements
 
 		private void CollapseBottomBorder(ca.LayoutElement element,ca.LayoutElement other) 
 		{ 
-			if(other.BoxStyles.Border.BottomStyle == gi.EnumD.TablePermanent) 
+			if(other.BoxStyles.Border.BottomStyle == gi.EnumD.Hidden) 
 			{ 
 				element.BoxStyles.Border.BottomWidth = an.Length2.Zero;
-				element.BoxStyles.Border.BottomStyle = gi.EnumD.TablePermanent;
+				element.BoxStyles.Border.BottomStyle = gi.EnumD.Hidden;
 				return; 
 			}
 			

@@ -169,7 +169,7 @@ private TableFooterTag tag;
         Styling.AlignAttribute verticalAlign = null;
         // Align and valign attributes become a style level pushed before the tag's own styles, so
         // CSS can override them.
-        if (tag.Align != Styling.EnumAa.Default)
+        if (tag.Align != Styling.EnumAa.NotSet)
         {
             textAlign = new Styling.TextAlignStyle();
             textAlign.TextAlignValue = new Styling.TextAlignValue(tag.Align);

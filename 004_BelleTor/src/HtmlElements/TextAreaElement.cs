@@ -107,7 +107,7 @@ internal class TextAreaElement:HtmlLayoutNode
 		if (!area.BoxStyles.Width.HasValue)
 		{
 			area.BoxStyles.Width = GetAreaWidth(fontSet.Font, textStyle.Font.FontSize);
-			area.BoxStyles.WidthMetricType = Styling.EnumH.Point;
+			area.BoxStyles.WidthMetricType = Styling.EnumH.Points;
 			area.BoxStyles.WidthPercentage = false;
 		}
 
@@ -116,7 +116,7 @@ internal class TextAreaElement:HtmlLayoutNode
 		if (!area.BoxStyles.Height.HasValue)
 		{
 			area.BoxStyles.Height = GetAreaHeight(fontSet.Font, textStyle.Font.FontSize);
-			area.BoxStyles.HeightMetricType = Styling.EnumH.Point;
+			area.BoxStyles.HeightMetricType = Styling.EnumH.Points;
 		}
 
 	}
@@ -262,7 +262,7 @@ internal class TextAreaElement:HtmlLayoutNode
 		Styling.PaddingArrayRule padding = new Styling.PaddingArrayRule();
 		// One length object is shared by all four sides, so a change to it shows on every side.
 		Styling.MetricLength length = new Styling.MetricLength(Units.Length2.FromPoints(1.5));
-		length.MetricType = Styling.EnumH.Point;
+		length.MetricType = Styling.EnumH.Points;
 		padding.Array[0] = new Styling.HashedStyleEntry<Styling.MetricLength>(136794, length);
 		padding.Array[1] = new Styling.HashedStyleEntry<Styling.MetricLength>(426354259, length);
 		padding.Array[2] = new Styling.HashedStyleEntry<Styling.MetricLength>(7021096, length);
@@ -354,7 +354,7 @@ internal class TextAreaElement:HtmlLayoutNode
 						{
 							if (element.BoxStyles.Clear.HasValue)
 							{
-								if (element.BoxStyles.Clear.Value != Styling.EnumO.Null)
+								if (element.BoxStyles.Clear.Value != Styling.EnumO.None)
 								{
 									clear = element.BoxStyles.Clear;
 								}

@@ -60,7 +60,7 @@ namespace HtmlElements
                 alignStyle.TextAlignValue = new TextAlignValue(tag.Align);
                 count++;
             }
-            if (tag.VAlign != EnumE.NotSet)
+            if (tag.VAlign != EnumE.None)
             {
                 verticalAlignStyle = new AlignAttribute();
                 verticalAlignStyle.AlignValue = new VerticalAlignValue(tag.VAlign, Length2.Zero);
@@ -268,7 +268,7 @@ namespace HtmlElements
                 alignStyle.TextAlignValue = new TextAlignValue(tag.Align);
                 count++;
             }
-            if (tag.VAlign != EnumE.NotSet)
+            if (tag.VAlign != EnumE.None)
             {
                 verticalAlignStyle = new AlignAttribute();
                 verticalAlignStyle.AlignValue = new VerticalAlignValue(tag.VAlign, Length2.Zero);
@@ -492,7 +492,7 @@ namespace HtmlElements
         /// A zero width means unset, both for the first-value-wins check in parsing and for
         /// skipping the width style.
         /// </summary>
-        private StyleValueHolder width = new StyleValueHolder(new LengthValue2(EnumH.None, 0f));
+        private StyleValueHolder width = new StyleValueHolder(new LengthValue2(EnumH.Auto, 0f));
 
         internal ColGroupTag()
         {
@@ -568,7 +568,7 @@ namespace HtmlElements
                     }
                     break;
                 case 188645405:
-                    if (verticalAlign == EnumE.NotSet)
+                    if (verticalAlign == EnumE.None)
                     {
                         string verticalAlignText = tokenizer.ReadAttributeValue();
                         if (verticalAlignText != null)
@@ -642,7 +642,7 @@ namespace HtmlElements
     {
         private int span = int.MinValue;
 
-        private StyleValueHolder width = new StyleValueHolder(new LengthValue2(EnumH.None, 0f));
+        private StyleValueHolder width = new StyleValueHolder(new LengthValue2(EnumH.Auto, 0f));
 
         internal ColTag(HtmlTokenizer tokenizer, StyleContext context)
         {
@@ -772,7 +772,7 @@ namespace HtmlElements
         /// </summary>
         internal void ParseVerticalAlign(HtmlTokenizer tokenizer)
         {
-            if (verticalAlign == EnumE.NotSet)
+            if (verticalAlign == EnumE.None)
             {
                 string text = tokenizer.ReadAttributeValue();
                 if (text != null)
@@ -1177,7 +1177,7 @@ namespace HtmlElements
                 default:
                     style.TextDecoration[0] = EnumN.Underline;
                     break;
-                case EnumN.Strikethrough:
+                case EnumN.LineThrough:
                 case EnumN.Overline:
                     {
                         if (!style.IsDefaultTextDecoration && style.TextDecoration.Length >= 1)

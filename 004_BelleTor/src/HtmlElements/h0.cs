@@ -158,7 +158,7 @@ namespace HtmlElements
                     // Fills four style/width pairs, all black, with the attribute's number as
                     // every width, so border="2" gives four equal black edges of width 2.
                     BorderDeclaration border = new BorderDeclaration();
-                    BorderStyleValue t = new BorderStyleValue(EnumD.Black);
+                    BorderStyleValue t = new BorderStyleValue(EnumD.Solid);
                     BorderWidthValue w = new BorderWidthValue(Length2.FromValue((float)image.Border));
                     border.ArrayValues[0] = new HashedStyleEntry<BorderValueBase>(548864878, t);
                     border.ArrayValues[1] = new HashedStyleEntry<BorderValueBase>(663309508, w);
@@ -308,7 +308,7 @@ namespace HtmlElements
         private int border = int.MinValue;
         private LengthWithAuto height = new LengthWithAuto(Length2.FromValue(0f));
         private bool heightGiven = false;
-        private StyleValueHolder width = new StyleValueHolder(new LengthValue2(EnumH.None, 0f));
+        private StyleValueHolder width = new StyleValueHolder(new LengthValue2(EnumH.Auto, 0f));
         internal ImgTag()
         {
         }
@@ -440,11 +440,11 @@ namespace HtmlElements
                                 this.width = new StyleValueHolder(parser.Parser.ParseLength(widthStr));
                                 // Units other than px and percent are dropped and the number kept
                                 // as px, so "2em" becomes 2px.
-                                if (this.width.Value.PropertyUnit != EnumH.Px)
+                                if (this.width.Value.PropertyUnit != EnumH.Pixel)
                                 {
                                     if (this.width.Value.PropertyUnit != EnumH.Percent)
                                     {
-                                        this.width = new StyleValueHolder(new LengthValue2(EnumH.Px, this.width.Value.PropertyValue));
+                                        this.width = new StyleValueHolder(new LengthValue2(EnumH.Pixel, this.width.Value.PropertyValue));
                                     }
                                 }
                             }

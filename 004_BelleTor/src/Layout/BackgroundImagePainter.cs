@@ -388,12 +388,12 @@ internal class BackgroundImagePainter
         // DrawInlineRepeat check for.
         style.Background.PositionType = EnumQ.Specified;
 
-        if (style.Background.Position.XUnit == EnumH.Unspecified)
+        if (style.Background.Position.XUnit == EnumH.Auto)
         {
             style.Background.Position.XUnit = EnumH.Percent;
         }
 
-        if (style.Background.Position.YUnit == EnumH.Unspecified)
+        if (style.Background.Position.YUnit == EnumH.Auto)
         {
             style.Background.Position.YUnit = EnumH.Percent;
         }

@@ -14,12 +14,12 @@ namespace Layout
         private string imageUrl;
         private App.Html.Styling.EnumZ repeat;
         private App.Html.Styling.EnumL attachment;
-        private App.Html.Styling.EnumQ positionType = App.Html.Styling.EnumQ.Unspecified;
+        private App.Html.Styling.EnumQ positionType = App.Html.Styling.EnumQ.LeftTop;
         /// <summary>
         /// Defaults to a 0% 0% position, so a block with no background-position starts at the
         /// top-left corner.
         /// </summary>
-        private App.Html.Styling.BackgroundPositionValue position = new App.Html.Styling.BackgroundPositionValue(App.Html.Styling.EnumQ.Length, Units.Length2.Convert(0.0f), App.Html.Styling.EnumH.Percentage, Units.Length2.Convert(0.0f), App.Html.Styling.EnumH.Percentage);
+        private App.Html.Styling.BackgroundPositionValue position = new App.Html.Styling.BackgroundPositionValue(App.Html.Styling.EnumQ.Specified, Units.Length2.Convert(0.0f), App.Html.Styling.EnumH.Percent, Units.Length2.Convert(0.0f), App.Html.Styling.EnumH.Percent);
 
         private Units.Length2 offsetX;
         private Units.Length2 offsetY;

@@ -286,8 +286,8 @@ namespace Layout
                         case App.Html.Styling.EnumU.Relative:
                             switch (ai1element.BoxStyles.PositionOffset)
                             {
-                                case App.Html.Styling.EnumV.BrowserWindow:
-                                case App.Html.Styling.EnumV.ParentElement:
+                                case App.Html.Styling.EnumV.Vertical:
+                                case App.Html.Styling.EnumV.Horizontal:
                                     // An element that does not come from this parent also adds its
                                     // parent's origin before its own offset.
                                     if (a4)
@@ -369,8 +369,8 @@ namespace Layout
                         case App.Html.Styling.EnumU.Relative:
                             switch (bc1element.BoxStyles.PositionOffset)
                             {
-                                case App.Html.Styling.EnumV.BrowserWindow:
-                                case App.Html.Styling.EnumV.ParentElement:
+                                case App.Html.Styling.EnumV.Vertical:
+                                case App.Html.Styling.EnumV.Horizontal:
                                     if (a4)
                                     {
                                         y = Units.Length2.aisi(y, bc1element.ParentLayoutElement.X);
@@ -876,7 +876,7 @@ namespace Layout
                         switch (q1line.CssPosition)
                         {
                             case App.Html.Styling.EnumU.Static:
-                            case App.Html.Styling.EnumU.GloballyRelative:
+                            case App.Html.Styling.EnumU.Fixed:
                                 q1lineHead = q1lineHead.Next;
                                 continue;
                         }

@@ -268,7 +268,7 @@ namespace Layout
 			{
 				switch(boxStyles.WidthMetricType)
 				{
-					case EnumH.Percentage:
+					case EnumH.Percent:
 						// The availableWidth argument is replaced by the parent-based reference,
 						// so for percentages the passed value never affects the result.
 						availableWidth = GetPercentageWidthReference(_element);
@@ -276,32 +276,32 @@ namespace Layout
 						// box area gives (600-100)*0.5 = 250.
 						Length2 widthFinalValue = Length2.aiss((float)(Length2.aiss(availableWidth))*((float)(Length2.aiss(boxStyles.Width.Value))/100));
 						boxStyles.Width = widthFinalValue;
-						boxStyles.WidthMetricType = EnumH.Int;
+						boxStyles.WidthMetricType = EnumH.Points;
 						boxStyles.WidthPercentage = false;
 						isWidthChanged = true;
 					break;
 						
 					case EnumH.Auto:
 						_element.GetMaxNonBreakableContentWidth();
-						boxStyles.WidthMetricType = EnumH.Int;
+						boxStyles.WidthMetricType = EnumH.Points;
 						isWidthAuto = true;
 					break;
 				}
 			}
 	
-			if(boxStyles.IsMinwidthSet && boxStyles.MinWidthMetricType == EnumH.Percentage)
+			if(boxStyles.IsMinwidthSet && boxStyles.MinWidthMetricType == EnumH.Percent)
 			{
 				availableWidth = GetPercentageWidthReference(_element);
 				Length2 minWidthFinalValue = Length2.aiss((float)(Length2.aiss(availableWidth))*((float)(Length2.aiss(boxStyles.MinWidth))/100));
 				boxStyles.MinWidth = minWidthFinalValue;
-				boxStyles.MinWidthMetricType = EnumH.Int;
+				boxStyles.MinWidthMetricType = EnumH.Points;
 			}
-			if(boxStyles.IsMaxwidthSet && boxStyles.MaxWidthMetricType == EnumH.Percentage)
+			if(boxStyles.IsMaxwidthSet && boxStyles.MaxWidthMetricType == EnumH.Percent)
 			{
 				availableWidth = GetPercentageWidthReference(_element);
 				Length2 maxWidthFinalValue = Length2.aiss((float)(Length2.aiss(availableWidth))*((float)(Length2.aiss(boxStyles.MaxWidth))/100));
 				boxStyles.MaxWidth = maxWidthFinalValue;
-				boxStyles.MaxWidthMetricType = EnumH.Int;
+				boxStyles.MaxWidthMetricType = EnumH.Points;
 			}
 		}
 		
@@ -340,7 +340,7 @@ namespace Layout
 			{
 				switch(boxStyles.HeightMetricType)
 				{
-					case EnumH.Percentage:
+					case EnumH.Percent:
 						availableHeight = GetPercentageHeightReference(_element, ref isParentRefAvail);
 						// With no usable parent height the percentage height is discarded and
 						// treated as unset rather than resolved against zero.
@@ -348,42 +348,42 @@ namespace Layout
 						{
 							Length2 heightFinalValue = Length2.aiss((float)(Length2.aiss(availableHeight))*((float)(Length2.aiss(boxStyles.Height.Value))/100));
 							boxStyles.Height = heightFinalValue;
-							boxStyles.HeightMetricType = EnumH.Int;
+							boxStyles.HeightMetricType = EnumH.Points;
 						}
 						else
 						{
 							boxStyles.Height = null;
-							boxStyles.HeightMetricType = EnumH.Undefined;
+							boxStyles.HeightMetricType = EnumH.Auto;
 						}
 						boxStyles.HeightPercentage = false;
 					break;
 						
 					case EnumH.Auto:
 						boxStyles.Height = availableHeight;
-						boxStyles.HeightMetricType = EnumH.Int;
+						boxStyles.HeightMetricType = EnumH.Points;
 						isHeightSet = true;
 					break;
 				}
 			}
 		
-			if(boxStyles.IsMinHeightSet && boxStyles.MinHeightMetricType == EnumH.Percentage)
+			if(boxStyles.IsMinHeightSet && boxStyles.MinHeightMetricType == EnumH.Percent)
 			{
 				availableHeight = GetPercentageHeightReference(_element, ref isParentRefAvail);
 				if(isParentRefAvail)
 				{
 					Length2 minHeightFinalValue = Length2.aiss((float)(Length2.aiss(availableHeight))*((float)(Length2.aiss(boxStyles.MinHeight))/100));
 					boxStyles.MinHeight = minHeightFinalValue;
-					boxStyles.MinHeightMetricType = EnumH.Int;
+					boxStyles.MinHeightMetricType = EnumH.Points;
 				}
 			}
-			if(boxStyles.IsMaxHeightSet && boxStyles.MaxHeightMetricType == EnumH.Percentage)
+			if(boxStyles.IsMaxHeightSet && boxStyles.MaxHeightMetricType == EnumH.Percent)
 			{
 				availableHeight = GetPercentageHeightReference(_element, ref isParentRefAvail);
 				if(isParentRefAvail)
 				{
 					Length2 maxHeightFinalValue = Length2.aiss((float)(Length2.aiss(availableHeight))*((float)(Length2.aiss(boxStyles.MaxHeight))/100));
 					boxStyles.MaxHeight = maxHeightFinalValue;
-					boxStyles.MaxHeightMetricType = EnumH.Int;
+					boxStyles.MaxHeightMetricType = EnumH.Points;
 				}
 			}
 		}
@@ -436,14 +436,14 @@ namespace Layout
 			if(boxStyles.Height.HasValue && 
 				boxStyles.HeightMetricType != EnumH.Auto)
 			{
-				if(boxStyles.HeightMetricType == EnumH.Percentage)
+				if(boxStyles.HeightMetricType == EnumH.Percent)
 				{
 					Length2 percentageHeight = GetAncestorHeight();
 					// This percentage is taken from the first ancestor with a positive height, or
 					// from the page height, not from GetPercentageHeightReference.
 					_element.Height = Length2.aiss((float)(Length2.aiss(percentageHeight))*((float)(Length2.aiss(boxStyles.Height.Value))/100));
 					boxStyles.Height = _element.Height;
-					boxStyles.HeightMetricType = EnumH.Int;
+					boxStyles.HeightMetricType = EnumH.Points;
 					isPercentageHeight = true;
 				}
 				else if(Length2.aish(boxStyles.Height.Value,Length2.Zero))
@@ -1400,7 +1400,7 @@ namespace Layout
 				}
 				else
 				{
-					if(boxStyles.BottomMetricType == EnumH.Percentage)
+					if(boxStyles.BottomMetricType == EnumH.Percent)
 					{
 						if(boxStyles.Height.HasValue)
 						{
@@ -1413,7 +1413,7 @@ namespace Layout
 						{
 							boxStyles.Bottom = PercentOf((float)(Length2.aiss(availableHeight)), boxStyles.Bottom.Value, boxStyles.BottomMetricType);
 						}
-						boxStyles.BottomMetricType = EnumH.Int;
+						boxStyles.BottomMetricType = EnumH.Points;
 					}
 
 					boxStyles.Top = topHeight;
@@ -1451,7 +1451,7 @@ namespace Layout
 				}
 			}
 
-			if(boxStyles.TopMetricType == EnumH.Percentage)
+			if(boxStyles.TopMetricType == EnumH.Percent)
 			{
 				topHeight = boxStyles.Top;
 			}
@@ -1467,46 +1467,46 @@ namespace Layout
 			// Percentage margins and padding are all taken from the width, vertical ones included.
 			float percentageReference = (float)Length2.aiss(referenceWidth);
 
-			if(margin.LeftMetricType == EnumH.Percentage)
+			if(margin.LeftMetricType == EnumH.Percent)
 			{
 				margin.Left = PercentOf(percentageReference, margin.Left);
-				margin.LeftMetricType = EnumH.Int;
+				margin.LeftMetricType = EnumH.Points;
 			}
-			if(margin.RightMetricType == EnumH.Percentage)
+			if(margin.RightMetricType == EnumH.Percent)
 			{
 				margin.Right = PercentOf(percentageReference, margin.Right);
-				margin.RightMetricType = EnumH.Int;
+				margin.RightMetricType = EnumH.Points;
 			}
-			if(margin.TopMetricType == EnumH.Percentage)
+			if(margin.TopMetricType == EnumH.Percent)
 			{
 				margin.Top = PercentOf(percentageReference, margin.Top);
-				margin.TopMetricType = EnumH.Int;
+				margin.TopMetricType = EnumH.Points;
 			}
-			if(margin.BottomMetricType == EnumH.Percentage)
+			if(margin.BottomMetricType == EnumH.Percent)
 			{
 				margin.Bottom = PercentOf(percentageReference, margin.Bottom);
-				margin.BottomMetricType = EnumH.Int;
+				margin.BottomMetricType = EnumH.Points;
 			}
 
-			if(padding.LeftMetricType == EnumH.Percentage)
+			if(padding.LeftMetricType == EnumH.Percent)
 			{
 				padding.Left = PercentOf(percentageReference, padding.Left);
-				padding.LeftMetricType = EnumH.Int;
+				padding.LeftMetricType = EnumH.Points;
 			}
-			if(padding.RightMetricType == EnumH.Percentage)
+			if(padding.RightMetricType == EnumH.Percent)
 			{
 				padding.Right = PercentOf(percentageReference, padding.Right);
-				padding.RightMetricType = EnumH.Int;
+				padding.RightMetricType = EnumH.Points;
 			}
-			if(padding.TopMetricType == EnumH.Percentage)
+			if(padding.TopMetricType == EnumH.Percent)
 			{
 				padding.Top = PercentOf(percentageReference, padding.Top);
-				padding.TopMetricType = EnumH.Int;
+				padding.TopMetricType = EnumH.Points;
 			}
-			if(padding.BottomMetricType == EnumH.Percentage)
+			if(padding.BottomMetricType == EnumH.Percent)
 			{
 				padding.Bottom = PercentOf(percentageReference, padding.Bottom);
-				padding.BottomMetricType = EnumH.Int;
+				padding.BottomMetricType = EnumH.Points;
 			}
 		}
 
@@ -1518,7 +1518,7 @@ namespace Layout
 		private Length2 PercentOf(float reference, Length2 value, EnumH metricType)
 		{
 			Length2 result = value;
-			if(metricType == EnumH.Percentage)
+			if(metricType == EnumH.Percent)
 			{
 				result = Length2.aiss(reference*((float)Length2.aiss(value)/100f));
 			}
@@ -2236,7 +2236,7 @@ namespace Layout
 				objectToBeEvaluvated.Y = Length2.aisi(_element.Y, offsetY);
 			}
 
-			if(objectToBeEvaluvated.BoxStyles.PositionOffset == EnumV.RelativeParent || objectToBeEvaluvated.BoxStyles.PositionOffset == EnumV.AbsoluteParent)
+			if(objectToBeEvaluvated.BoxStyles.PositionOffset == EnumV.Horizontal || objectToBeEvaluvated.BoxStyles.PositionOffset == EnumV.Vertical)
 			{
 				objectToBeEvaluvated.ParentLayoutElement = _element;
 				if(objectToBeEvaluvated.BoxStyles.Position == EnumU.Relative)
@@ -2328,7 +2328,7 @@ namespace Layout
 					if(!node.Element.BoxStyles.Width.HasValue && _element.ColumnWidths.Count > 0)
 					{
 						node.Element.BoxStyles.Width = _element.Width;
-						node.Element.BoxStyles.WidthMetricType = EnumH.Int;
+						node.Element.BoxStyles.WidthMetricType = EnumH.Points;
 					}
 				break;
 				case LabelElementId:
@@ -2394,13 +2394,13 @@ namespace Layout
 					{						
 						objectToBeEvaluvated.MaximumWidth = Length2.aisj(_element.MaximumWidth,_element.BoxAreaWidth);
 						TextStyle childTextStyle = (TextStyle)objectToBeEvaluvated.Styles;
-						if(childTextStyle.TextIndentMetricType == EnumH.Percentage)
+						if(childTextStyle.TextIndentMetricType == EnumH.Percent)
 						{
 							// A percentage text indent is resolved against availableWidth and then
 							// copied to the first line, since that line may have been built
 							// already.
 							childTextStyle.TextIndent = Length2.aiss((float)(Length2.aiss(availableWidth))*((float)(Length2.aiss(childTextStyle.TextIndent.Value))/100));
-							childTextStyle.TextIndentMetricType = EnumH.Int;
+							childTextStyle.TextIndentMetricType = EnumH.Points;
 							if(objectToBeEvaluvated.Id != ImageElementId && !objectToBeEvaluvated.IsSplittedElement)
 							{
 								LineList lines = ((BoxLayoutElement)objectToBeEvaluvated).Lines;
@@ -2509,7 +2509,7 @@ namespace Layout
 			
 			// The content-based width is computed only when the width is unset or a percentage; a
 			// fixed width is returned directly with margins and padding added.
-			if(!boxStyles.Width.HasValue || boxStyles.WidthMetricType == EnumH.Percentage)
+			if(!boxStyles.Width.HasValue || boxStyles.WidthMetricType == EnumH.Percent)
 			{
 				if(_element.Lines != null)
 				{
@@ -2628,7 +2628,7 @@ namespace Layout
 			Length2 totalLineWidth = Length2.Zero;
 
 			// Table cells always measure their content, even when they have a fixed width.
-			if(!_element.BoxStyles.Width.HasValue || _element.BoxStyles.WidthMetricType == EnumH.Percentage || _element.Id == TableHeaderCellElementId || _element.Id == TableCellElementId)
+			if(!_element.BoxStyles.Width.HasValue || _element.BoxStyles.WidthMetricType == EnumH.Percent || _element.Id == TableHeaderCellElementId || _element.Id == TableCellElementId)
 			{
 				if(_element.Lines != null)
 				{

@@ -233,7 +233,7 @@ namespace Layout
                     }
                 }
             }
-            if (BoxStyles.Width.HasValue && BoxStyles.WidthMetricType != EnumH.Percentage && BoxStyles.Width.Value > widest)
+            if (BoxStyles.Width.HasValue && BoxStyles.WidthMetricType != EnumH.Percent && BoxStyles.Width.Value > widest)
             {
                 widest = BoxStyles.Width.Value;
             }
@@ -281,7 +281,7 @@ namespace Layout
                     widest = lineWidth;
                 }
             }
-            if (BoxStyles.Width.HasValue && BoxStyles.WidthMetricType != EnumH.Percentage)
+            if (BoxStyles.Width.HasValue && BoxStyles.WidthMetricType != EnumH.Percent)
             {
                 widest = BoxStyles.Width.Value;
             }
@@ -294,7 +294,7 @@ namespace Layout
         /// </summary>
         internal void SetWidthConstraints(Length2 availableWidth, Length2 availableHeight)
         {
-            if (BoxStyles.Width.HasValue && BoxStyles.WidthMetricType != EnumH.Percentage && BoxStyles.Width.Value > Length2.Zero)
+            if (BoxStyles.Width.HasValue && BoxStyles.WidthMetricType != EnumH.Percent && BoxStyles.Width.Value > Length2.Zero)
             {
                 MaximumWidth = BoxStyles.Width.Value + GetContentExtent();
             }
@@ -521,7 +521,7 @@ namespace Layout
         {
             SetWidthConstraints(availableWidth, availableHeight);
             BoxModel.LayoutBoxWithAreas(availableWidth, availableHeight);
-            if (!BoxStyles.Width.HasValue || BoxStyles.WidthMetricType == EnumH.Percentage)
+            if (!BoxStyles.Width.HasValue || BoxStyles.WidthMetricType == EnumH.Percent)
             {
                 Width = MaximumWidth > Length2.Zero ? MaximumWidth : availableWidth;
             }

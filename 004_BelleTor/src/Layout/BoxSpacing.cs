@@ -16,10 +16,10 @@ namespace Layout
 		private bool bottomGiven = false;
 		private bool leftGiven = false;
 		private bool rightGiven = false;
-		private EnumH topMetricType = EnumH.Point;
-		private EnumH rightMetricType = EnumH.Point;
-		private EnumH bottomMetricType = EnumH.Point;
-		private EnumH leftMetricType = EnumH.Point;
+		private EnumH topMetricType = EnumH.Points;
+		private EnumH rightMetricType = EnumH.Points;
+		private EnumH bottomMetricType = EnumH.Points;
+		private EnumH leftMetricType = EnumH.Points;
 		internal BoxSpacing()
 		{
 		}
@@ -221,7 +221,7 @@ namespace Layout
 						// A percentage value is recorded as Percentage whatever its metric type.
 						if (entries[i].PropertyValue.Percentage)
 						{
-							topMetricType = EnumH.Percentage;
+							topMetricType = EnumH.Percent;
 						}
 						else
 						{
@@ -237,7 +237,7 @@ namespace Layout
 						rightGiven = true;
 						if (entries[i].PropertyValue.Percentage)
 						{
-							rightMetricType = EnumH.Percentage;
+							rightMetricType = EnumH.Percent;
 						}
 						else
 						{
@@ -253,7 +253,7 @@ namespace Layout
 						bottomGiven = true;
 						if (entries[i].PropertyValue.Percentage)
 						{
-							bottomMetricType = EnumH.Percentage;
+							bottomMetricType = EnumH.Percent;
 						}
 						else
 						{
@@ -269,7 +269,7 @@ namespace Layout
 						leftGiven = true;
 						if (entries[i].PropertyValue.Percentage)
 						{
-							leftMetricType = EnumH.Percentage;
+							leftMetricType = EnumH.Percent;
 						}
 						else
 						{

@@ -1063,7 +1063,7 @@ namespace Layout
 							}
 						}
 					}
-					if (BoxStyles.Width.HasValue && BoxStyles.WidthMetricType != EnumH.Percentage && Length2.aisp(BoxStyles.Width.Value, widest))
+					if (BoxStyles.Width.HasValue && BoxStyles.WidthMetricType != EnumH.Percent && Length2.aisp(BoxStyles.Width.Value, widest))
 					{
 						MaxNonBreakableContentWidth = Length2.aisi(BoxStyles.Width.Value, extent);
 					}

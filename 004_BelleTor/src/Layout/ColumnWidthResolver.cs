@@ -68,7 +68,7 @@ namespace Layout
             Units.Length2? width = table.BoxStyles.Width;
             if (width.HasValue)
             {
-                if (table.BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Percentage)
+                if (table.BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Percent)
                 {
                     float available = (float)Units.Length2.Convert(availableWidth);
                     width = table.BoxStyles.Width;
@@ -123,7 +123,7 @@ namespace Layout
                                 var width = element.BoxStyles.Width;
                                 if (width.HasValue)
                                 {
-                                    if (element.BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Percentage)
+                                    if (element.BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Percent)
                                     {
                                         float available = (float)Units.Length2.Convert(availableWidth);
                                         width = element.BoxStyles.Width;

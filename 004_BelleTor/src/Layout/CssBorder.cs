@@ -3235,7 +3235,7 @@ namespace Layout
 					this.topMetricType = proprtyCollection[i].PropertyValue.CssBorderWidth.MetricType;
 					// A width whose metric type is None is stored as zero, so the side draws
 					// nothing even if its style is visible.
-					if (this.topMetricType == EnumH.None)
+					if (this.topMetricType == EnumH.Auto)
 					{
 						this.topWidth = Length2.Zero;
 					}
@@ -3258,7 +3258,7 @@ namespace Layout
 				case 1930785673:
 					this.bottomWidth = proprtyCollection[i].PropertyValue.CssBorderWidth.Width;
 					this.bottomMetricType = proprtyCollection[i].PropertyValue.CssBorderWidth.MetricType;
-					if (this.bottomMetricType == EnumH.None)
+					if (this.bottomMetricType == EnumH.Auto)
 					{
 						this.bottomWidth = Length2.Zero;
 					}
@@ -3281,7 +3281,7 @@ namespace Layout
 				case 1656587748:
 					this.leftWidth = proprtyCollection[i].PropertyValue.CssBorderWidth.Width;
 					this.leftMetricType = proprtyCollection[i].PropertyValue.CssBorderWidth.MetricType;
-					if (this.leftMetricType == EnumH.None)
+					if (this.leftMetricType == EnumH.Auto)
 					{
 						this.leftWidth = Length2.Zero;
 					}
@@ -3304,7 +3304,7 @@ namespace Layout
 				case 789921929:
 					this.rightWidth = proprtyCollection[i].PropertyValue.CssBorderWidth.Width;
 					this.rightMetricType = proprtyCollection[i].PropertyValue.CssBorderWidth.MetricType;
-					if (this.rightMetricType == EnumH.None)
+					if (this.rightMetricType == EnumH.Auto)
 					{
 						this.rightWidth = Length2.Zero;
 					}

@@ -141,9 +141,9 @@ namespace Layout
 			// passed rectangle. For NoRepeat and other values, the passed rectangle is kept.
 			switch (BoxStyles.Background.Repeat)
 			{
-			case App.Html.Styling.EnumZ.LeftTop:
-			case App.Html.Styling.EnumZ.Top:
-			case App.Html.Styling.EnumZ.Left:
+			case App.Html.Styling.EnumZ.Repeat:
+			case App.Html.Styling.EnumZ.RepeatX:
+			case App.Html.Styling.EnumZ.RepeatY:
 				width = Width;
 				height = Height;
 				break;
@@ -162,9 +162,9 @@ namespace Layout
 			}
 			switch (BoxStyles.Background.Repeat)
 			{
-			case App.Html.Styling.EnumZ.LeftTop:
-			case App.Html.Styling.EnumZ.Top:
-			case App.Html.Styling.EnumZ.Left:
+			case App.Html.Styling.EnumZ.Repeat:
+			case App.Html.Styling.EnumZ.RepeatX:
+			case App.Html.Styling.EnumZ.RepeatY:
 				width = Width;
 				height = Height;
 				break;
@@ -184,14 +184,14 @@ namespace Layout
 			Units.Length2 left = Units.Length2.Zero;
 			Units.Length2 right = Units.Length2.Zero;
 			bool skipCentering = false;
-			if (BoxStyles.LeftMetricType == App.Html.Styling.EnumH.keyword && BoxStyles.RightMetricType == App.Html.Styling.EnumH.keyword)
+			if (BoxStyles.LeftMetricType == App.Html.Styling.EnumH.Auto && BoxStyles.RightMetricType == App.Html.Styling.EnumH.Auto)
 			{
 				BoxStyles.Left = left;
 				BoxStyles.Right = right;
 				// A relative element with both offsets auto skips centering.
 				skipCentering = isRelative;
 			}
-			else if (BoxStyles.LeftMetricType != App.Html.Styling.EnumH.keyword && BoxStyles.RightMetricType == App.Html.Styling.EnumH.keyword)
+			else if (BoxStyles.LeftMetricType != App.Html.Styling.EnumH.Auto && BoxStyles.RightMetricType == App.Html.Styling.EnumH.Auto)
 			{
 				left = BoxStyles.Left.Value;
 				if (adjustWidth)
@@ -200,7 +200,7 @@ namespace Layout
 				}
 				BoxStyles.Right = right;
 			}
-			else if (BoxStyles.LeftMetricType == App.Html.Styling.EnumH.keyword && BoxStyles.RightMetricType != App.Html.Styling.EnumH.keyword)
+			else if (BoxStyles.LeftMetricType == App.Html.Styling.EnumH.Auto && BoxStyles.RightMetricType != App.Html.Styling.EnumH.Auto)
 			{
 				BoxStyles.Left = left;
 				right = BoxStyles.Right.Value;
@@ -229,7 +229,7 @@ namespace Layout
 		private void CenterHorizontally(Units.Length2 width, Units.Length2 availableWidth, Units.Length2 left, Units.Length2 right, bool skipCentering)
 		{
 			Units.Length2 margin = Units.Length2.Zero;
-			if (BoxStyles.Margin.LeftMetricType == App.Html.Styling.EnumH.keyword && BoxStyles.Margin.RightMetricType == App.Html.Styling.EnumH.keyword)
+			if (BoxStyles.Margin.LeftMetricType == App.Html.Styling.EnumH.Auto && BoxStyles.Margin.RightMetricType == App.Html.Styling.EnumH.Auto)
 			{
 				if (!Units.Length2.NotEqual(width, Units.Length2.Zero) || skipCentering)
 				{
@@ -243,11 +243,11 @@ namespace Layout
 					BoxStyles.Margin.Right = margin;
 				}
 			}
-			else if (BoxStyles.Margin.LeftMetricType != App.Html.Styling.EnumH.keyword && BoxStyles.Margin.RightMetricType == App.Html.Styling.EnumH.keyword)
+			else if (BoxStyles.Margin.LeftMetricType != App.Html.Styling.EnumH.Auto && BoxStyles.Margin.RightMetricType == App.Html.Styling.EnumH.Auto)
 			{
 				BoxStyles.Margin.Right = Units.Length2.Zero;
 			}
-			else if (BoxStyles.Margin.LeftMetricType == App.Html.Styling.EnumH.keyword && BoxStyles.Margin.RightMetricType != App.Html.Styling.EnumH.keyword)
+			else if (BoxStyles.Margin.LeftMetricType == App.Html.Styling.EnumH.Auto && BoxStyles.Margin.RightMetricType != App.Html.Styling.EnumH.Auto)
 			{
 				BoxStyles.Margin.Left = Units.Length2.Zero;
 			}
@@ -259,16 +259,16 @@ namespace Layout
 		/// </summary>
 		private void ResolvePercentOffsets(Units.Length2 availableWidth)
 		{
-			if (BoxStyles.LeftMetricType == App.Html.Styling.EnumH.percent && BoxStyles.RightMetricType == App.Html.Styling.EnumH.percent)
+			if (BoxStyles.LeftMetricType == App.Html.Styling.EnumH.Percent && BoxStyles.RightMetricType == App.Html.Styling.EnumH.Percent)
 			{
 				BoxStyles.Left = Units.Length2.FromFloat((float)Units.Length2.ToDouble(availableWidth) * (float)Units.Length2.ToDouble(BoxStyles.Left.Value) / 100f);
 				BoxStyles.Right = Units.Length2.FromFloat((float)Units.Length2.ToDouble(availableWidth) * (float)Units.Length2.ToDouble(BoxStyles.Right.Value) / 100f);
 			}
-			else if (BoxStyles.LeftMetricType == App.Html.Styling.EnumH.percent && BoxStyles.RightMetricType != App.Html.Styling.EnumH.percent)
+			else if (BoxStyles.LeftMetricType == App.Html.Styling.EnumH.Percent && BoxStyles.RightMetricType != App.Html.Styling.EnumH.Percent)
 			{
 				BoxStyles.Left = Units.Length2.FromFloat((float)Units.Length2.ToDouble(availableWidth) * (float)Units.Length2.ToDouble(BoxStyles.Left.Value) / 100f);
 			}
-			else if (BoxStyles.LeftMetricType != App.Html.Styling.EnumH.percent && BoxStyles.RightMetricType == App.Html.Styling.EnumH.percent)
+			else if (BoxStyles.LeftMetricType != App.Html.Styling.EnumH.Percent && BoxStyles.RightMetricType == App.Html.Styling.EnumH.Percent)
 			{
 				BoxStyles.Right = Units.Length2.FromFloat((float)Units.Length2.ToDouble(availableWidth) * (float)Units.Length2.ToDouble(BoxStyles.Right.Value) / 100f);
 			}
@@ -319,11 +319,11 @@ namespace Layout
 					naturalWidth = imageData.SourceImageData.Width * 0.75f;
 					naturalHeight = imageData.SourceImageData.Height * 0.75f;
 					width = Units.Length2.FromFloat(naturalWidth);
-					if (BoxStyles.WidthMetricType != App.Html.Styling.EnumH.percent)
+					if (BoxStyles.WidthMetricType != App.Html.Styling.EnumH.Percent)
 					{
-						if (BoxStyles.WidthMetricType == App.Html.Styling.EnumH.keyword)
+						if (BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Auto)
 						{
-							if (BoxStyles.HeightMetricType != App.Html.Styling.EnumH.keyword && BoxStyles.HeightMetricType != App.Html.Styling.EnumH.percent)
+							if (BoxStyles.HeightMetricType != App.Html.Styling.EnumH.Auto && BoxStyles.HeightMetricType != App.Html.Styling.EnumH.Percent)
 							{
 								// This path assumes BoxStyles.Height has a value whenever its
 								// metric is absolute.
@@ -333,7 +333,7 @@ namespace Layout
 								width = Units.Length2.FromFloat(naturalWidth * scale);
 							}
 						}
-						else if (BoxStyles.WidthMetricType != App.Html.Styling.EnumH.keyword && BoxStyles.HeightMetricType == App.Html.Styling.EnumH.keyword)
+						else if (BoxStyles.WidthMetricType != App.Html.Styling.EnumH.Auto && BoxStyles.HeightMetricType == App.Html.Styling.EnumH.Auto)
 						{
 							Units.Length2? styleWidth = BoxStyles.Width;
 							width = styleWidth.Value;
@@ -452,7 +452,7 @@ namespace Layout
 		internal override void Draw2(Core.BelleTor.IO.ContentWriter writer, Units.Length2 x, Units.Length2 y)
 		{
 			// Hidden and collapsed images take up layout space but draw nothing.
-			if (BoxStyles.Visibility.Equals(App.Html.Styling.EnumB.hidden) || BoxStyles.Visibility.Equals(App.Html.Styling.EnumB.collapse))
+			if (BoxStyles.Visibility.Equals(App.Html.Styling.EnumB.Hidden) || BoxStyles.Visibility.Equals(App.Html.Styling.EnumB.Collapse))
 			{
 				return;
 			}
@@ -551,8 +551,8 @@ namespace Layout
 			// The placeholder box is drawn from its bottom edge upward, so y is moved down by the
 			// full height first.
 			y = Units.Length2.Subtract(y, Units.Length2.FromFloat(height));
-			Units.Length2 iconWidth = UnitResolver.GetValueInPoints(new App.Html.Styling.StyleValueHolder(new App.Html.Styling.LengthValue2(App.Html.Styling.EnumH.px, 28f)));
-			Units.Length2 iconHeight = UnitResolver.GetValueInPoints(new App.Html.Styling.StyleValueHolder(new App.Html.Styling.LengthValue2(App.Html.Styling.EnumH.px, 30f)));
+			Units.Length2 iconWidth = UnitResolver.GetValueInPoints(new App.Html.Styling.StyleValueHolder(new App.Html.Styling.LengthValue2(App.Html.Styling.EnumH.Pixel, 28f)));
+			Units.Length2 iconHeight = UnitResolver.GetValueInPoints(new App.Html.Styling.StyleValueHolder(new App.Html.Styling.LengthValue2(App.Html.Styling.EnumH.Pixel, 30f)));
 			writer.SetLineWidth(0.5f);
 			writer.SetLineStyle(Graphics.BelleTor.DashPattern.Solid);
 			writer.SetStrokeColor(Graphics.BelleTor.GrayColor.DarkGray);
@@ -631,7 +631,7 @@ namespace Layout
 				figure = new Graphics.BelleTor.StructureElement(Graphics.BelleTor.StructureTagType.Figure, true);
 				figure.Parent = parentTag;
 			}
-			if (!BoxStyles.Visibility.Equals(App.Html.Styling.EnumB.hidden) && !BoxStyles.Visibility.Equals(App.Html.Styling.EnumB.collapse))
+			if (!BoxStyles.Visibility.Equals(App.Html.Styling.EnumB.Hidden) && !BoxStyles.Visibility.Equals(App.Html.Styling.EnumB.Collapse))
 			{
 				writer.SetGraphicsMode();
 				if (BoxStyles.Float == App.Html.Styling.EnumR.Center && !IsFloatEnable && BoxStyles.Position == App.Html.Styling.EnumU.Static)
@@ -714,8 +714,8 @@ namespace Layout
 				else
 				{
 					y = Units.Length2.Subtract(y, Units.Length2.FromFloat(height));
-					Units.Length2 iconWidth = UnitResolver.GetValueInPoints(new App.Html.Styling.StyleValueHolder(new App.Html.Styling.LengthValue2(App.Html.Styling.EnumH.px, 28f)));
-					Units.Length2 iconHeight = UnitResolver.GetValueInPoints(new App.Html.Styling.StyleValueHolder(new App.Html.Styling.LengthValue2(App.Html.Styling.EnumH.px, 30f)));
+					Units.Length2 iconWidth = UnitResolver.GetValueInPoints(new App.Html.Styling.StyleValueHolder(new App.Html.Styling.LengthValue2(App.Html.Styling.EnumH.Pixel, 28f)));
+					Units.Length2 iconHeight = UnitResolver.GetValueInPoints(new App.Html.Styling.StyleValueHolder(new App.Html.Styling.LengthValue2(App.Html.Styling.EnumH.Pixel, 30f)));
 					writer.SetLineWidth(0.5f);
 					writer.SetLineStyle(Graphics.BelleTor.DashPattern.Solid);
 					writer.SetStrokeColor(Graphics.BelleTor.GrayColor.DarkGray);
@@ -866,8 +866,8 @@ namespace Layout
 			case App.Html.Styling.EnumU.Absolute:
 				switch (BoxStyles.PositionOffset)
 				{
-				case App.Html.Styling.EnumV.borderBox:
-				case App.Html.Styling.EnumV.contentBox:
+				case App.Html.Styling.EnumV.Vertical:
+				case App.Html.Styling.EnumV.Horizontal:
 					// A top offset applies only to the first part. The continuation starts at
 					// zero, so it is not shifted a second time.
 					if (BoxStyles.Top.HasValue)
@@ -890,9 +890,9 @@ namespace Layout
 			lowerPart.imageData = new ImageClipData(imageData.SourceImageData, Units.Length2.Zero, Units.Length2.Add(imageData.ClipStartY, splitHeight), Width, Units.Length2.Subtract(Height, splitHeight));
 			lowerPart.originalImageHeight = originalImageHeight;
 			lowerPart.BoxStyles.Width = (lowerPart.Width = Width);
-			lowerPart.BoxStyles.WidthMetricType = App.Html.Styling.EnumH.pt;
+			lowerPart.BoxStyles.WidthMetricType = App.Html.Styling.EnumH.Points;
 			lowerPart.BoxStyles.Height = (lowerPart.Height = Units.Length2.Subtract(Height, splitHeight));
-			lowerPart.BoxStyles.HeightMetricType = App.Html.Styling.EnumH.pt;
+			lowerPart.BoxStyles.HeightMetricType = App.Html.Styling.EnumH.Points;
 			lowerPart.naturalWidth = naturalWidth;
 			lowerPart.naturalHeight = naturalHeight;
 			lowerPart.scale = scale;
@@ -924,7 +924,7 @@ namespace Layout
 				naturalHeight = imageData.SourceImageData.Height * 0.75f;
 				// With both dimensions auto, the natural size is used. The metric types are
 				// switched to pt, so later passes treat the size as explicit.
-				if (BoxStyles.WidthMetricType == App.Html.Styling.EnumH.keyword && BoxStyles.HeightMetricType == App.Html.Styling.EnumH.keyword)
+				if (BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Auto && BoxStyles.HeightMetricType == App.Html.Styling.EnumH.Auto)
 				{
 					Width = Units.Length2.FromFloat(naturalWidth);
 					Height = Units.Length2.FromFloat(naturalHeight);
@@ -936,12 +936,12 @@ namespace Layout
 					{
 						ResolveHorizontalOffsets(Width, availableWidth, isRelative: false, adjustWidth: true);
 					}
-					BoxStyles.WidthMetricType = App.Html.Styling.EnumH.pt;
-					BoxStyles.HeightMetricType = App.Html.Styling.EnumH.pt;
+					BoxStyles.WidthMetricType = App.Html.Styling.EnumH.Points;
+					BoxStyles.HeightMetricType = App.Html.Styling.EnumH.Points;
 				}
-				else if (BoxStyles.WidthMetricType == App.Html.Styling.EnumH.keyword && BoxStyles.HeightMetricType != App.Html.Styling.EnumH.keyword)
+				else if (BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Auto && BoxStyles.HeightMetricType != App.Html.Styling.EnumH.Auto)
 				{
-					if (BoxStyles.HeightMetricType == App.Html.Styling.EnumH.percent)
+					if (BoxStyles.HeightMetricType == App.Html.Styling.EnumH.Percent)
 					{
 						Units.Length2 containingHeight = GetContainingHeight(Units.Length2.FromFloat(naturalHeight));
 						// A percentage height is taken from the height found by
@@ -949,7 +949,7 @@ namespace Layout
 						// resolved against a percentage again.
 						Height = Units.Length2.FromFloat((float)Units.Length2.ToDouble(containingHeight) * ((float)Units.Length2.ToDouble(BoxStyles.Height.Value) / 100f));
 						BoxStyles.Height = Height;
-						BoxStyles.HeightMetricType = App.Html.Styling.EnumH.pt;
+						BoxStyles.HeightMetricType = App.Html.Styling.EnumH.Points;
 					}
 					else if (BoxStyles.Height.HasValue)
 					{
@@ -963,13 +963,13 @@ namespace Layout
 					scale = heightPoints / naturalHeight;
 					Width = Units.Length2.FromFloat(naturalWidth * scale);
 				}
-				else if (BoxStyles.WidthMetricType != App.Html.Styling.EnumH.keyword && BoxStyles.HeightMetricType == App.Html.Styling.EnumH.keyword)
+				else if (BoxStyles.WidthMetricType != App.Html.Styling.EnumH.Auto && BoxStyles.HeightMetricType == App.Html.Styling.EnumH.Auto)
 				{
-					if (BoxStyles.WidthMetricType == App.Html.Styling.EnumH.percent)
+					if (BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Percent)
 					{
 						Width = Units.Length2.FromFloat((float)Units.Length2.ToDouble(MaximumWidth) * ((float)Units.Length2.ToDouble(BoxStyles.Width.Value) / 100f));
 						BoxStyles.Width = Width;
-						BoxStyles.WidthMetricType = App.Html.Styling.EnumH.pt;
+						BoxStyles.WidthMetricType = App.Html.Styling.EnumH.Points;
 					}
 					else
 					{
@@ -990,18 +990,18 @@ namespace Layout
 				}
 				else
 				{
-					if (BoxStyles.WidthMetricType == App.Html.Styling.EnumH.percent && BoxStyles.HeightMetricType == App.Html.Styling.EnumH.percent)
+					if (BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Percent && BoxStyles.HeightMetricType == App.Html.Styling.EnumH.Percent)
 					{
 						Width = Units.Length2.FromFloat((float)Units.Length2.ToDouble(MaximumWidth) * (float)Units.Length2.ToDouble(BoxStyles.Width.Value) / 100f);
 						Units.Length2 containingHeight = GetContainingHeight(Units.Length2.FromFloat(naturalHeight));
 						Height = Units.Length2.FromFloat((float)Units.Length2.ToDouble(containingHeight) * (float)Units.Length2.ToDouble(BoxStyles.Height.Value) / 100f);
 					}
-					else if (BoxStyles.WidthMetricType == App.Html.Styling.EnumH.percent && BoxStyles.HeightMetricType != App.Html.Styling.EnumH.percent)
+					else if (BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Percent && BoxStyles.HeightMetricType != App.Html.Styling.EnumH.Percent)
 					{
 						Width = Units.Length2.FromFloat((float)Units.Length2.ToDouble(MaximumWidth) * (float)Units.Length2.ToDouble(BoxStyles.Width.Value) / 100f);
 						Height = BoxStyles.Height.Value;
 					}
-					else if (BoxStyles.WidthMetricType != App.Html.Styling.EnumH.percent && BoxStyles.HeightMetricType == App.Html.Styling.EnumH.percent)
+					else if (BoxStyles.WidthMetricType != App.Html.Styling.EnumH.Percent && BoxStyles.HeightMetricType == App.Html.Styling.EnumH.Percent)
 					{
 						Width = BoxStyles.Width.Value;
 						Units.Length2 containingHeight = GetContainingHeight(Units.Length2.FromFloat(naturalHeight));
@@ -1052,39 +1052,39 @@ namespace Layout
 			}
 			else if (BoxStyles.Width.HasValue && Units.Length2.NotEqual(BoxStyles.Width.Value, Units.Length2.Zero))
 			{
-				if (BoxStyles.WidthMetricType == App.Html.Styling.EnumH.percent)
+				if (BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Percent)
 				{
 					Width = Units.Length2.FromFloat((float)Units.Length2.ToDouble(MaximumWidth) * ((float)Units.Length2.ToDouble(BoxStyles.Width.Value) / 100f));
 					BoxStyles.Width = Width;
-					BoxStyles.WidthMetricType = App.Html.Styling.EnumH.pt;
+					BoxStyles.WidthMetricType = App.Html.Styling.EnumH.Points;
 				}
 				else
 				{
 					Width = BoxStyles.Width.Value;
 				}
-				if (!BoxStyles.Height.HasValue && BoxStyles.WidthMetricType != App.Html.Styling.EnumH.percent)
+				if (!BoxStyles.Height.HasValue && BoxStyles.WidthMetricType != App.Html.Styling.EnumH.Percent)
 				{
 					BoxStyles.Height = Width;
-					BoxStyles.HeightMetricType = App.Html.Styling.EnumH.pt;
+					BoxStyles.HeightMetricType = App.Html.Styling.EnumH.Points;
 				}
 				Height = BoxStyles.Height.Value;
 			}
 			else if (BoxStyles.Height.HasValue && Units.Length2.NotEqual(BoxStyles.Height.Value, Units.Length2.Zero))
 			{
-				if (BoxStyles.HeightMetricType == App.Html.Styling.EnumH.percent)
+				if (BoxStyles.HeightMetricType == App.Html.Styling.EnumH.Percent)
 				{
 					Height = Units.Length2.FromFloat((float)Units.Length2.ToDouble(MaximumHeight) * ((float)Units.Length2.ToDouble(BoxStyles.Height.Value) / 100f));
 					BoxStyles.Height = Height;
-					BoxStyles.HeightMetricType = App.Html.Styling.EnumH.pt;
+					BoxStyles.HeightMetricType = App.Html.Styling.EnumH.Points;
 				}
 				else
 				{
 					Height = BoxStyles.Height.Value;
 				}
-				if (!BoxStyles.Width.HasValue && BoxStyles.HeightMetricType != App.Html.Styling.EnumH.percent)
+				if (!BoxStyles.Width.HasValue && BoxStyles.HeightMetricType != App.Html.Styling.EnumH.Percent)
 				{
 					BoxStyles.Width = Height;
-					BoxStyles.WidthMetricType = App.Html.Styling.EnumH.pt;
+					BoxStyles.WidthMetricType = App.Html.Styling.EnumH.Points;
 				}
 				Width = BoxStyles.Width.Value;
 			}

@@ -348,7 +348,7 @@ internal class HtmlTextElement : LayoutElement
 				y += fontSize * 0.2f;
 				isDecorated = true;
 				break;
-			case EnumN.OverLine:
+			case EnumN.Overline:
 				y -= baseline / 2.5f;
 				y += fontSize * 0.1f;
 				isDecorated = true;
@@ -387,7 +387,7 @@ internal class HtmlTextElement : LayoutElement
 				y += fontSize * 0.2f;
 				isDecorated = true;
 				break;
-			case EnumN.OverLine:
+			case EnumN.Overline:
 				y -= baseline / 2.5f;
 				y += fontSize * 0.1f;
 				isDecorated = true;
@@ -442,10 +442,10 @@ internal class HtmlTextElement : LayoutElement
 			}
 			switch (styles.TextTransform)
 			{
-			case EnumF.UppperCase:
+			case EnumF.Uppercase:
 				text[i] = char.ToUpper(text[i]);
 				break;
-			case EnumF.LowerCase:
+			case EnumF.Lowercase:
 				text[i] = char.ToLower(text[i]);
 				break;
 			case EnumF.Capitalize:
@@ -1590,7 +1590,7 @@ internal class HtmlTextElement : LayoutElement
 		}
 		else if (parentFontWeight >= 600 && parentFontWeight <= 900)
 		{
-			result = EnumM.Ninehundred;
+			result = EnumM.Weight900;
 		}
 		return result;
 	}
@@ -1602,7 +1602,7 @@ internal class HtmlTextElement : LayoutElement
 		// Lighter maps 100–500 to 100, 600–700 to normal and 800–900 to bold.
 		if (parentFontWeight >= 100 && parentFontWeight <= 500)
 		{
-			result = EnumM.Hundred;
+			result = EnumM.Weight100;
 		}
 		else if (parentFontWeight >= 600 && parentFontWeight <= 700)
 		{

@@ -2071,11 +2071,11 @@ internal class LayoutLine
                 LayoutElement element = FindNonFloatingElement(head);
                 if (element.IsBlockElement && !HtmlLayoutNode.IsFloatingElement(element))
                 {
-                    if (element.BoxStyles.Margin.TopMetricType == EnumH.Percentage)
+                    if (element.BoxStyles.Margin.TopMetricType == EnumH.Percent)
                     {
                         marginTopNeedToResolve = true;
                     }
-                    if (element.BoxStyles.Margin.BottomMetricType == EnumH.Percentage)
+                    if (element.BoxStyles.Margin.BottomMetricType == EnumH.Percent)
                     {
                         marginBottomNeedToResolve = true;
                     }
@@ -2958,8 +2958,8 @@ internal class LayoutLine
                 case EnumU.Absolute:
                     switch (node.Element.BoxStyles.PositionOffset)
                     {
-                        case EnumV.RelativeParent:
-                        case EnumV.AbsoluteParent:
+                        case EnumV.Horizontal:
+                        case EnumV.Vertical:
                             offsetX = Length2.Zero;
                             isPositioned = true;
                             // The parent is dereferenced here before the null check below, so this

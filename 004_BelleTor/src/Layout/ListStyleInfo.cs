@@ -10,7 +10,7 @@ namespace Layout
     internal class ListStyleInfo
     {private FontTableB listType=FontTableB.NotSet;
 
-private EnumY listPosition=EnumY.outside;
+private EnumY listPosition=EnumY.Outside;
 
 private string imageUrl;internal ListStyleInfo(){}internal ListStyleInfo(ListStyleInfo other){listType=other.ListType;
 

@@ -103,7 +103,7 @@ namespace Layout
                             if (elementNode.Element.BoxStyles.Width.HasValue)
                             {
                                 width = elementNode.Element.BoxStyles.Width.Value;
-                                if (elementNode.Element.BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Percentage && Units.Length2.GreaterThan(width, Units.Length2.Zero))
+                                if (elementNode.Element.BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Percent && Units.Length2.GreaterThan(width, Units.Length2.Zero))
                                 {
                                     // Percentage widths at or past the end of the array are
                                     // dropped silently. The ColWidth branch below has no such
@@ -191,7 +191,7 @@ namespace Layout
                         columnIndex = ((TableCellElement)elementNode.Element).ColumnIndex;
                         if (elementNode.Element.BoxStyles.Width.HasValue)
                         {
-                            if (elementNode.Element.BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Percentage)
+                            if (elementNode.Element.BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Percent)
                             {
                                 // Percentage example: availableWidth 500 with width 40 gives 500 *
                                 // (40 / 100) = 200.
@@ -216,7 +216,7 @@ namespace Layout
                             // and it builds up across calls. The fixed layout reads it as
                             // AssignedColumnCount.
                             assignedColWidthCount += 1;
-                            if (((TableCellElement)elementNode.Element).ColWidth.WidthValue.MetricType == App.Html.Styling.EnumH.Em)
+                            if (((TableCellElement)elementNode.Element).ColWidth.WidthValue.MetricType == App.Html.Styling.EnumH.Ems)
                             {
                                 // Em widths are multiplied by the font size cut down to a whole
                                 // number. A 2em width at 12.5pt becomes 2 * 12 = 24.

@@ -127,42 +127,42 @@ internal class TableCellElement : BoxLayoutElement
 	{
 		if (tableStyles.BorderCollapse != EnumC.Collapse)
 		{
-			if (BoxStyles.Border.LeftStyle != EnumD.NotSet && BoxStyles.Border.LeftStyle != EnumD.None)
+			if (BoxStyles.Border.LeftStyle != EnumD.None && BoxStyles.Border.LeftStyle != EnumD.None)
 			{
 				width = Length2.aisj(width, BoxStyles.Border.LeftWidth);
 				x = Length2.aisi(x, BoxStyles.Border.LeftWidth);
 			}
-			if (BoxStyles.Border.RightStyle != EnumD.NotSet && BoxStyles.Border.RightStyle != EnumD.None)
+			if (BoxStyles.Border.RightStyle != EnumD.None && BoxStyles.Border.RightStyle != EnumD.None)
 			{
 				width = Length2.aisj(width, BoxStyles.Border.RightWidth);
 			}
-			if (BoxStyles.Border.TopStyle != EnumD.NotSet && BoxStyles.Border.TopStyle != EnumD.None)
+			if (BoxStyles.Border.TopStyle != EnumD.None && BoxStyles.Border.TopStyle != EnumD.None)
 			{
 				height = Length2.aisj(height, BoxStyles.Border.TopWidth);
 				y = Length2.aisi(y, BoxStyles.Border.TopWidth);
 			}
-			if (BoxStyles.Border.BottomStyle != EnumD.NotSet && BoxStyles.Border.BottomStyle != EnumD.None)
+			if (BoxStyles.Border.BottomStyle != EnumD.None && BoxStyles.Border.BottomStyle != EnumD.None)
 			{
 				height = Length2.aisj(height, BoxStyles.Border.BottomWidth);
 			}
 		}
 		else
 		{
-			if (BoxStyles.Border.OriginalLeftStyle != EnumD.NotSet && BoxStyles.Border.OriginalLeftStyle != EnumD.None)
+			if (BoxStyles.Border.OriginalLeftStyle != EnumD.None && BoxStyles.Border.OriginalLeftStyle != EnumD.None)
 			{
 				width = Length2.aisj(width, BoxStyles.Border.OriginalLeftWidth);
 				x = Length2.aisi(x, BoxStyles.Border.OriginalLeftWidth);
 			}
-			if (BoxStyles.Border.OriginalRightStyle != EnumD.NotSet && BoxStyles.Border.OriginalRightStyle != EnumD.None)
+			if (BoxStyles.Border.OriginalRightStyle != EnumD.None && BoxStyles.Border.OriginalRightStyle != EnumD.None)
 			{
 				width = Length2.aisj(width, BoxStyles.Border.OriginalRightWidth);
 			}
-			if (BoxStyles.Border.OriginalTopStyle != EnumD.NotSet && BoxStyles.Border.OriginalTopStyle != EnumD.None)
+			if (BoxStyles.Border.OriginalTopStyle != EnumD.None && BoxStyles.Border.OriginalTopStyle != EnumD.None)
 			{
 				height = Length2.aisj(height, BoxStyles.Border.OriginalTopWidth);
 				y = Length2.aisi(y, BoxStyles.Border.OriginalTopWidth);
 			}
-			if (BoxStyles.Border.OriginalBottomStyle != EnumD.NotSet && BoxStyles.Border.OriginalBottomStyle != EnumD.None)
+			if (BoxStyles.Border.OriginalBottomStyle != EnumD.None && BoxStyles.Border.OriginalBottomStyle != EnumD.None)
 			{
 				height = Length2.aisj(height, BoxStyles.Border.OriginalBottomWidth);
 			}
@@ -182,42 +182,42 @@ internal class TableCellElement : BoxLayoutElement
 	{
 		if (tableStyles.BorderCollapse != EnumC.Collapse)
 		{
-			if (BoxStyles.Border.LeftStyle != EnumD.NotSet && BoxStyles.Border.LeftStyle != EnumD.None)
+			if (BoxStyles.Border.LeftStyle != EnumD.None && BoxStyles.Border.LeftStyle != EnumD.None)
 			{
 				width = Length2.aisj(width, BoxStyles.Border.LeftWidth);
 				x = Length2.aisi(x, BoxStyles.Border.LeftWidth);
 			}
-			if (BoxStyles.Border.RightStyle != EnumD.NotSet && BoxStyles.Border.RightStyle != EnumD.None)
+			if (BoxStyles.Border.RightStyle != EnumD.None && BoxStyles.Border.RightStyle != EnumD.None)
 			{
 				width = Length2.aisj(width, BoxStyles.Border.RightWidth);
 			}
-			if (BoxStyles.Border.TopStyle != EnumD.NotSet && BoxStyles.Border.TopStyle != EnumD.None)
+			if (BoxStyles.Border.TopStyle != EnumD.None && BoxStyles.Border.TopStyle != EnumD.None)
 			{
 				height = Length2.aisj(height, BoxStyles.Border.TopWidth);
 				y = Length2.aisi(y, BoxStyles.Border.TopWidth);
 			}
-			if (BoxStyles.Border.BottomStyle != EnumD.NotSet && BoxStyles.Border.BottomStyle != EnumD.None)
+			if (BoxStyles.Border.BottomStyle != EnumD.None && BoxStyles.Border.BottomStyle != EnumD.None)
 			{
 				height = Length2.aisj(height, BoxStyles.Border.BottomWidth);
 			}
 		}
 		else
 		{
-			if (BoxStyles.Border.OriginalLeftStyle != EnumD.NotSet && BoxStyles.Border.OriginalLeftStyle != EnumD.None)
+			if (BoxStyles.Border.OriginalLeftStyle != EnumD.None && BoxStyles.Border.OriginalLeftStyle != EnumD.None)
 			{
 				width = Length2.aisj(width, BoxStyles.Border.OriginalLeftWidth);
 				x = Length2.aisi(x, BoxStyles.Border.OriginalLeftWidth);
 			}
-			if (BoxStyles.Border.OriginalRightStyle != EnumD.NotSet && BoxStyles.Border.OriginalRightStyle != EnumD.None)
+			if (BoxStyles.Border.OriginalRightStyle != EnumD.None && BoxStyles.Border.OriginalRightStyle != EnumD.None)
 			{
 				width = Length2.aisj(width, BoxStyles.Border.OriginalRightWidth);
 			}
-			if (BoxStyles.Border.OriginalTopStyle != EnumD.NotSet && BoxStyles.Border.OriginalTopStyle != EnumD.None)
+			if (BoxStyles.Border.OriginalTopStyle != EnumD.None && BoxStyles.Border.OriginalTopStyle != EnumD.None)
 			{
 				height = Length2.aisj(height, BoxStyles.Border.OriginalTopWidth);
 				y = Length2.aisi(y, BoxStyles.Border.OriginalTopWidth);
 			}
-			if (BoxStyles.Border.OriginalBottomStyle != EnumD.NotSet && BoxStyles.Border.OriginalBottomStyle != EnumD.None)
+			if (BoxStyles.Border.OriginalBottomStyle != EnumD.None && BoxStyles.Border.OriginalBottomStyle != EnumD.None)
 			{
 				height = Length2.aisj(height, BoxStyles.Border.OriginalBottomWidth);
 			}
@@ -390,7 +390,7 @@ internal class TableCellElement : BoxLayoutElement
 			}
 			// An unset vertical-align is inherited from the parent row and written back into this
 			// cell's style, so later calls see the inherited value.
-			if (textStyle.VerticalAlign == EnumE.NotSet)
+			if (textStyle.VerticalAlign == EnumE.None)
 			{
 				textStyle.VerticalAlign = ((TextStyle)ParentLayoutElement.Styles).VerticalAlign;
 				textStyle.VerticalAlignNumeralValue = ((TextStyle)ParentLayoutElement.Styles).VerticalAlignNumeralValue;
@@ -698,7 +698,7 @@ internal class TableCellElement : BoxLayoutElement
 		Width = width;
 		MaximumWidth = width;
 		BoxStyles.Width = width;
-		BoxStyles.WidthMetricType = EnumH.Point;
+		BoxStyles.WidthMetricType = EnumH.Points;
 		BoxStyles.WidthPercentage = false;
 		return LayoutBlockBox(width, height);
 	}
@@ -723,7 +723,7 @@ internal class TableCellElement : BoxLayoutElement
 			Length2 paddingLeft = BoxStyles.Padding.Left;
 			if (tableStyles.BorderCollapse != EnumC.Collapse)
 			{
-				if (BoxStyles.Border.LeftStyle != EnumD.NotSet)
+				if (BoxStyles.Border.LeftStyle != EnumD.None)
 				{
 					leftBorder = BoxStyles.Border.LeftWidth;
 				}
@@ -731,7 +731,7 @@ internal class TableCellElement : BoxLayoutElement
 			}
 			else
 			{
-				if (BoxStyles.Border.OriginalLeftStyle != EnumD.NotSet)
+				if (BoxStyles.Border.OriginalLeftStyle != EnumD.None)
 				{
 					leftBorder = BoxStyles.Border.OriginalLeftWidth;
 				}
@@ -833,7 +833,7 @@ internal class TableCellElement : BoxLayoutElement
 			Length2 paddingLeft = BoxStyles.Padding.Left;
 			if (tableStyles.BorderCollapse != EnumC.Collapse)
 			{
-				if (BoxStyles.Border.LeftStyle != EnumD.NotSet)
+				if (BoxStyles.Border.LeftStyle != EnumD.None)
 				{
 					leftBorder = BoxStyles.Border.LeftWidth;
 				}
@@ -841,7 +841,7 @@ internal class TableCellElement : BoxLayoutElement
 			}
 			else
 			{
-				if (BoxStyles.Border.OriginalLeftStyle != EnumD.NotSet)
+				if (BoxStyles.Border.OriginalLeftStyle != EnumD.None)
 				{
 					leftBorder = BoxStyles.Border.OriginalLeftWidth;
 				}

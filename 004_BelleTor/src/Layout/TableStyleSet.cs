@@ -34,7 +34,7 @@ namespace Layout
             // Only the exact lowercase string "fixed" switches ColumnWidthResolver to the fixed
             // layout algorithm; any other value, including null, selects the automatic one.
             tableLayout = "auto";
-            emptyCells = App.Html.Styling.EnumX.Show;
+            emptyCells = App.Html.Styling.EnumX.Normal;
             captionSide = App.Html.Styling.EnumW.Top;
             borderSpacingGiven = false;
             rulesGiven = false;

@@ -18,7 +18,7 @@ namespace Layout
             font = new FontStyleState();
             listLayoutStyle = new ListStyleInfo();
             whiteSpace = EnumG.Normal;
-            textDirection = EnumAb.LeftToRight;
+            textDirection = EnumAb.Ltr;
             fontStretch = EnumAc.Normal;
             verticalAlign = EnumE.Baseline;
             textColor = Color2.ParseColor("black");
@@ -136,7 +136,7 @@ namespace Layout
 
                 case 202920309: // vertical-align
                     this.verticalAlign = ((AlignAttribute)attributeValue).AlignValue.Type;
-                    if (this.verticalAlign == EnumE.Numeral || this.verticalAlign == EnumE.PercentNumeral)
+                    if (this.verticalAlign == EnumE.Length || this.verticalAlign == EnumE.Percentage)
                     {
                         this.verticalAlignNumeralValue = ((AlignAttribute)attributeValue).AlignValue.Length;
                     }                  

@@ -86,7 +86,7 @@ namespace Layout
 		{
 			Length2 width = Width;
 			Length2 height = Height;
-			if (tableStyles.BorderCollapse == EnumC.SEPARATE)
+			if (tableStyles.BorderCollapse == EnumC.Separate)
 			{
 				if (BoxStyles.Border.LeftStyle != EnumD.None)
 				{
@@ -119,7 +119,7 @@ namespace Layout
 		{
 			Length2 width = Width;
 			Length2 height = Height;
-			if (tableStyles.BorderCollapse == EnumC.SEPARATE)
+			if (tableStyles.BorderCollapse == EnumC.Separate)
 			{
 				if (BoxStyles.Border.LeftStyle != EnumD.None)
 				{
@@ -354,7 +354,7 @@ namespace Layout
 		{
 			Length2 width = Width;
 			Length2 height = Height;
-			if (tableStyles.BorderCollapse == EnumC.SEPARATE)
+			if (tableStyles.BorderCollapse == EnumC.Separate)
 			{
 				if (BoxStyles.Border.LeftStyle != EnumD.None)
 				{
@@ -387,7 +387,7 @@ namespace Layout
 		{
 			Length2 width = Width;
 			Length2 height = Height;
-			if (tableStyles.BorderCollapse == EnumC.SEPARATE)
+			if (tableStyles.BorderCollapse == EnumC.Separate)
 			{
 				if (BoxStyles.Border.LeftStyle != EnumD.None)
 				{

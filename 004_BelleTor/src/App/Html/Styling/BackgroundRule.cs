@@ -69,9 +69,9 @@ namespace App.Html.Styling
         #region Parsing
         internal override void Apply(StyleBlock block)
         {
-            if (block.HasAttributeName())
+            if (block.IsSubProperty())
             {
-                int hash = block.GetAttributeHash();
+                int hash = block.ReadSubPropertyHash();
                 List<string> words = ReadWords(block);
                 BackgroundValueBase value = null;
                 switch (hash)

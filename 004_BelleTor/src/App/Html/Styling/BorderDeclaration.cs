@@ -190,7 +190,7 @@ namespace App.Html.Styling
 						// A leading digit means a length. Otherwise the value is "inherit" or a
 						// width keyword.
 						if (char.IsNumber (value [0])) {
-							StyleValueHolder holder = new StyleValueHolder (block.ParseMetric (value));
+							StyleValueHolder holder = new StyleValueHolder (block.ParseLength(value));
 							BorderWidthValue width = new BorderWidthValue (Layout.UnitResolver.GetValueInPoints (holder));
 							width.MetricType = holder.Value.PropertyUnit;
 							SetEntry (hash, width);
@@ -267,7 +267,7 @@ namespace App.Html.Styling
 					}
 
 					hasWidth = true;
-					StyleValueHolder holder = new StyleValueHolder (block.ParseMetric (values [index]));
+					StyleValueHolder holder = new StyleValueHolder (block.ParseLength(values [index]));
 					BorderWidthValue width = new BorderWidthValue (Units.Length2.Zero);
 					if (hiddenStyle) {
 						width = new BorderWidthValue (Units.Length2.Zero);
@@ -439,7 +439,7 @@ namespace App.Html.Styling
 				case 1: 
 					width = null;
 					if (char.IsNumber (values [0], 0)) {
-						StyleValueHolder holder = new StyleValueHolder (block.ParseMetric (values [0]));
+						StyleValueHolder holder = new StyleValueHolder (block.ParseLength(values [0]));
 						// A "hidden" style seen earlier forces a numeric width to zero. The unit
 						// is still taken from the parsed value.
 						if (hiddenStyle) {
@@ -482,7 +482,7 @@ namespace App.Html.Styling
 					for (int index = 0; index < count; index++) {
 						StyleValueHolder holder;
 						if (char.IsNumber (values [index], 0)) {
-							holder = new StyleValueHolder (block.ParseMetric (values [index]));
+							holder = new StyleValueHolder (block.ParseLength(values [index]));
 						}
 						 else {
 							holder = block.ParseBorderWidthKeyword (values [index]);
@@ -507,7 +507,7 @@ namespace App.Html.Styling
 					for (int index = 0; index < count; index++) {
 						StyleValueHolder holder;
 						if (char.IsNumber (values [index], 0)) {
-							holder = new StyleValueHolder (block.ParseMetric (values [index]));
+							holder = new StyleValueHolder (block.ParseLength(values [index]));
 						}
 						 else {
 							holder = block.ParseBorderWidthKeyword (values [index]);
@@ -534,7 +534,7 @@ namespace App.Html.Styling
 					for (int index = 0; index < count; index++) {
 						StyleValueHolder holder;
 						if (char.IsNumber (values [index], 0)) {
-							holder = new StyleValueHolder (block.ParseMetric (values [index]));
+							holder = new StyleValueHolder (block.ParseLength(values [index]));
 						}
 						 else {
 							holder = block.ParseBorderWidthKeyword (values [index]);

@@ -36,9 +36,9 @@ namespace App.Html.Styling
 		internal override void Apply (StyleBlock block)
 		{
 			string value = null;
-			if (block.IsNumericValue ()) {
-				value = block.GetCurrentValue ().Trim ();
-				LengthValue2 metric = block.ParseMetric (value);
+			if (block.IsNumeric()) {
+				value = block.ReadValue().Trim ();
+				LengthValue2 metric = block.ParseLength(value);
 				bottomLength = new LengthWithAuto (Layout.UnitResolver.GetValueInPoints (new StyleValueHolder (metric)));
 				bottomLength.MetricType = metric.PropertyUnit;
 				if (metric.PropertyUnit == EnumH.Percent) {

@@ -24,7 +24,7 @@ namespace App.Html.Styling
 		/// </summary>
 		internal override void Apply (StyleBlock block)
 		{
-			switch (block.ReadValueHash ()) {
+			switch (block.ReadKeywordHash()) {
 				case 136794: 
 					sideValue = new CaptionHolder (EnumW.Top);
 					break;

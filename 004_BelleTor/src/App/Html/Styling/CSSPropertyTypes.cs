@@ -18,7 +18,7 @@ namespace App.Html.Styling
         /// </summary>
         internal override void Apply(StyleBlock reader)
         {
-            switch (reader.ReadHashName())
+            switch (reader.ReadKeywordHash())
             {
                 case 165534:
                     _direValue = new KeywordValue(EnumAb.Rtl);
@@ -61,7 +61,7 @@ namespace App.Html.Styling
         /// </summary>
         internal override void Apply(StyleBlock reader)
         {
-            int hashName = reader.ReadHashName();
+            int hashName = reader.ReadKeywordHash();
             TypeSwithch(hashName);
         }
 
@@ -173,8 +173,8 @@ namespace App.Html.Styling
                     _height = new LengthWithAuto(UnitResolver.GetValueInPoints(new StyleValueHolder(length)));
                     switch (length.PropertyUnit)
                     {
-                        case EnumH.Em:
-                        case EnumH.Ex:
+                        case EnumH.Ems:
+                        case EnumH.Exs:
                             _height.MetricType = length.PropertyUnit;
                             break;
                         case EnumH.Percent:

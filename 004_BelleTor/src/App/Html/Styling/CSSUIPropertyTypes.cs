@@ -23,13 +23,13 @@ namespace App.Html.Styling
         internal override void Apply(StyleBlock reader)
         {
             string value = null;
-            if (reader.IsNumericValue())
+            if (reader.IsNumeric())
             {
                 value = reader.ReadRawValue().Trim();
                 _sizeAdjust = new LengthWithNone(UnitResolver.GetValueInPoints(new StyleValueHolder(reader.ParseLength(value))));
                 return;
             }
-            value = reader.Ident();
+            value = reader.ReadValue();
             // Created before the identifier check, so every non-numeric path leaves a non-null
             // value.
             _sizeAdjust = new LengthWithNone(Length2.FromSingle(0f));
@@ -97,7 +97,7 @@ namespace App.Html.Styling
 
         internal override void Apply(StyleBlock reader)
         {
-            switch (reader.ReadHashName())
+            switch (reader.ReadKeywordHash())
             {
                 case 159335951:
                     _stretch = new TypeValue(EnumAc.Condensed);

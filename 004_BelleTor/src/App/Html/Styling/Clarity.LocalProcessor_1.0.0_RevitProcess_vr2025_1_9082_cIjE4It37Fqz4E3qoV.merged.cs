@@ -11,7 +11,7 @@ namespace App.Html.Styling {
         override internal void Apply(StyleBlock block){
             // The keyword is lowercased and trimmed before matching, so case and surrounding
             // spaces do not matter.
-            string text=block.ReadKeyword().ToLower().Trim();
+            string text=block.ReadValue().ToLower().Trim();
             switch(text)
                 {
                 case "auto":
@@ -310,7 +310,7 @@ namespace App.Html.Styling {
             SetDecoration(hash,ref index);
             // Each further value moves to the next slot, so a declaration holds at most four
             // keywords.
-            while(block.HasMoreValues()&&block.MoveNext())
+            while(block.HasValue()&&block.MoveNext())
             {
                 hash=block.ReadKeywordHash();
                 index++;
@@ -453,7 +453,7 @@ namespace App.Html.Styling {
                 if(length.PropertyUnit==EnumH.Percent)
                     top.Percentage=true;
             }else {
-                text=block.ReadKeyword();
+                text=block.ReadValue();
                 top=new LengthWithAuto(Units.Length2.FromSingle(0f));
                 // A missing keyword, auto and any unknown keyword all give Auto. Only inherit
                 // leaves Auto false, with a zero length.
@@ -746,8 +746,8 @@ namespace App.Html.Styling {
                 // font-relative resolution, and percentages are flagged.
                 switch(length.PropertyUnit)
                 {
-                    case EnumH.Em:
-                    case EnumH.Ex:
+                    case EnumH.Ems:
+                    case EnumH.Exs:
                         width.MetricType=length.PropertyUnit;
                         break;
                     case EnumH.Percent:
@@ -757,7 +757,7 @@ namespace App.Html.Styling {
                     // Every other unit is recorded as Point, because the stored length is already
                     // in points.
                     default:
-                        width.MetricType=EnumH.Point;
+                        width.MetricType=EnumH.Points;
                         break;
                 }
             }else {
@@ -808,7 +808,7 @@ namespace App.Html.Styling {
                 spacing=new LengthValue3(Layout.UnitResolver.GetValueInPoints(new StyleValueHolder(length)));
                 spacing.MetricType=length.PropertyUnit;
             }else {
-                text=block.ReadKeyword();
+                text=block.ReadValue();
                 spacing=new LengthValue3(Units.Length2.FromSingle(0f));
                 // A missing or unknown keyword gives Normal spacing with zero length. Percentages
                 // are not flagged here, unlike in top and text-indent.

@@ -19,7 +19,7 @@ namespace App.Html.Styling
 		/// </summary>
 		internal override void Apply (StyleBlock block)
 		{
-			switch (block.ReadValueHash ()) {
+			switch (block.ReadKeywordHash()) {
 				case 7021096: 
 					side = new ClearValue (EnumO.Left);
 					return;

@@ -38,10 +38,10 @@ namespace App.Html.Styling
 			if (block.IsRectValue ()) {
 				clipArray = new HashedStyleEntry<LengthValue> [4];
 				string[] values = block.ReadRectValues ();
-				clipArray [0] = new HashedStyleEntry<LengthValue> (136794, new LengthValue (Layout.UnitResolver.GetValueInPoints (new StyleValueHolder (block.ParseMetric (values [0])))));
-				clipArray [1] = new HashedStyleEntry<LengthValue> (448574430, new LengthValue (Layout.UnitResolver.GetValueInPoints (new StyleValueHolder (block.ParseMetric (values [1])))));
-				clipArray [2] = new HashedStyleEntry<LengthValue> (426354259, new LengthValue (Layout.UnitResolver.GetValueInPoints (new StyleValueHolder (block.ParseMetric (values [2])))));
-				clipArray [3] = new HashedStyleEntry<LengthValue> (7021096, new LengthValue (Layout.UnitResolver.GetValueInPoints (new StyleValueHolder (block.ParseMetric (values [3])))));
+				clipArray [0] = new HashedStyleEntry<LengthValue> (136794, new LengthValue (Layout.UnitResolver.GetValueInPoints (new StyleValueHolder (block.ParseLength(values [0])))));
+				clipArray [1] = new HashedStyleEntry<LengthValue> (448574430, new LengthValue (Layout.UnitResolver.GetValueInPoints (new StyleValueHolder (block.ParseLength(values [1])))));
+				clipArray [2] = new HashedStyleEntry<LengthValue> (426354259, new LengthValue (Layout.UnitResolver.GetValueInPoints (new StyleValueHolder (block.ParseLength(values [2])))));
+				clipArray [3] = new HashedStyleEntry<LengthValue> (7021096, new LengthValue (Layout.UnitResolver.GetValueInPoints (new StyleValueHolder (block.ParseLength(values [3])))));
 				return;
 			}
 
@@ -66,7 +66,7 @@ namespace App.Html.Styling
 					}
 				}
 				 else {
-					block.SkipToken ();
+					block.ReadValue();
 				}
 			}
 		}

@@ -38,7 +38,7 @@ namespace App.Html.Styling
 		/// </summary>
 		internal override void Apply (StyleBlock block)
 		{
-			switch (block.ReadValueHash ()) {
+			switch (block.ReadKeywordHash()) {
 				case 503783202: 
 					collapseValue = new CollapseHolder (EnumC.Separate);
 					return;

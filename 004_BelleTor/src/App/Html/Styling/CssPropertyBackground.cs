@@ -294,9 +294,9 @@ namespace App.Html.Styling
 		/// </summary>
 		internal override void Apply(StyleBlock block)
 		{
-			if (block.HasAttributeName())
+			if (block.IsSubProperty())
 			{
-				int num = block.GetAttributeHash();
+				int num = block.ReadSubPropertyHash();
 				// Hash 0 is the empty-slot marker, so it is never parsed as a side.
 				if (num != 0)
 				{
@@ -475,11 +475,11 @@ namespace App.Html.Styling
 				EnumH propertyUnit = value.PropertyUnit;
 				if (propertyUnit != EnumH.Percent)
 				{
-					if (propertyUnit != EnumH.Em)
+					if (propertyUnit != EnumH.Ems)
 					{
-						if (propertyUnit != EnumH.Ex)
+						if (propertyUnit != EnumH.Exs)
 						{
-							this.height.MetricType = EnumH.Point;
+							this.height.MetricType = EnumH.Points;
 							return;
 						}
 					}
@@ -637,11 +637,11 @@ namespace App.Html.Styling
 				EnumH propertyUnit = value.PropertyUnit;
 				if (propertyUnit != EnumH.Percent)
 				{
-					if (propertyUnit != EnumH.Em)
+					if (propertyUnit != EnumH.Ems)
 					{
-						if (propertyUnit != EnumH.Ex)
+						if (propertyUnit != EnumH.Exs)
 						{
-							this.width.MetricType = EnumH.Point;
+							this.width.MetricType = EnumH.Points;
 							return;
 						}
 					}
@@ -730,11 +730,11 @@ namespace App.Html.Styling
 				EnumH propertyUnit = value.PropertyUnit;
 				if (propertyUnit != EnumH.Percent)
 				{
-					if (propertyUnit != EnumH.Em)
+					if (propertyUnit != EnumH.Ems)
 					{
-						if (propertyUnit != EnumH.Ex)
+						if (propertyUnit != EnumH.Exs)
 						{
-							this.height.MetricType = EnumH.Point;
+							this.height.MetricType = EnumH.Points;
 							return;
 						}
 					}
@@ -854,11 +854,11 @@ namespace App.Html.Styling
 				EnumH propertyUnit = value.PropertyUnit;
 				if (propertyUnit != EnumH.Percent)
 				{
-					if (propertyUnit != EnumH.Em)
+					if (propertyUnit != EnumH.Ems)
 					{
-						if (propertyUnit != EnumH.Ex)
+						if (propertyUnit != EnumH.Exs)
 						{
-							this.width.MetricType = EnumH.Point;
+							this.width.MetricType = EnumH.Points;
 							return;
 						}
 					}
@@ -1207,11 +1207,11 @@ namespace App.Html.Styling
 
 		internal override void Apply(StyleBlock block)
 		{
-			if (block.HasAttributeName())
+			if (block.IsSubProperty())
 			{
 				// Here hash 0 is passed on as well; ParseSide skips the value for any hash that is
 				// not a side.
-				int attribName = block.GetAttributeHash();
+				int attribName = block.ReadSubPropertyHash();
 				this.ParseSide(block, attribName);
 				return;
 			}

@@ -42,7 +42,7 @@ namespace App.Html.Styling
         /// </summary>
         internal override void Apply(StyleBlock reader)
         {
-            switch (reader.ReadHashName())
+            switch (reader.ReadKeywordHash())
             {
                 // Only this hash produces Auto. Every other hash, known or not, ends as Normal.
                 case 2315247:
@@ -88,7 +88,7 @@ namespace App.Html.Styling
         /// </summary>
         internal override void Apply(StyleBlock reader)
         {
-            switch (reader.ReadHashName())
+            switch (reader.ReadKeywordHash())
             {
                 case 7021096:
                     _float = new ExtrinsicValue(EnumR.Left);

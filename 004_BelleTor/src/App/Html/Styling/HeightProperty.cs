@@ -35,7 +35,7 @@ namespace App.Html.Styling
                     if (metric.PropertyUnit != EnumH.Number)
                     {
                         this.heightValue = new LineHeightValue(Layout.UnitResolver.GetValueInPoints(new StyleValueHolder(metric)));
-                        if (metric.PropertyUnit == EnumH.Percentage)
+                        if (metric.PropertyUnit == EnumH.Percent)
                         {
                             this.heightValue.Percentage = true;
                         }

@@ -27,11 +27,7 @@ namespace App.Html.Styling
 
         Collapse = 2,
 
-        Inherit = 3,
-
-        hidden = Hidden,
-
-        collapse = Collapse
+        Inherit = 3
     }
 
     /// <summary>
@@ -41,9 +37,7 @@ namespace App.Html.Styling
     {
         Separate = 0,
 
-        Collapse = 1,
-
-        SEPARATE = Separate
+        Collapse = 1
     }
 
     /// <summary>
@@ -69,13 +63,7 @@ namespace App.Html.Styling
 
         Inset = 8,
 
-        Outset = 9,
-
-        NotSet = None,
-
-        TablePermanent = Hidden,
-
-        Black = Solid
+        Outset = 9
     }
 
     /// <summary>
@@ -103,13 +91,7 @@ namespace App.Html.Styling
 
         Length = 9,
 
-        Percentage = 10,
-
-        NotSet = None,
-
-        Numeral = Length,
-
-        PercentNumeral = Percentage
+        Percentage = 10
     }
 
     /// <summary>
@@ -123,11 +105,7 @@ namespace App.Html.Styling
 
         Uppercase = 2,
 
-        Lowercase = 3,
-
-        UppperCase = Uppercase,
-
-        LowerCase = Lowercase
+        Lowercase = 3
     }
 
     /// <summary>
@@ -144,8 +122,8 @@ namespace App.Html.Styling
 
     /// <summary>
     /// Unit of a CSS length. Auto is the default (no unit, a keyword or nothing given); Number is
-    /// a bare number, which converts as pixels where a length is needed. Int and Length mark a
-    /// value already in points.
+    /// a bare number, which converts as pixels where a length is needed. Points also marks a
+    /// value already resolved to points.
     /// </summary>
     internal enum EnumH
     {
@@ -169,45 +147,7 @@ namespace App.Html.Styling
 
         Inches = 9,
 
-        Picas = 10,
-
-        None = Auto,
-
-        keyword = Auto,
-
-        auto = Auto,
-
-        Undefined = Auto,
-
-        Unset = Auto,
-
-        Unspecified = Auto,
-
-        DefaultMetricType = Auto,
-
-        Percentage = Percent,
-
-        percent = Percent,
-
-        per = Percent,
-
-        Em = Ems,
-
-        Ex = Exs,
-
-        Px = Pixel,
-
-        px = Pixel,
-
-        Point = Points,
-
-        Pt = Points,
-
-        pt = Points,
-
-        Int = Points,
-
-        Length = Points
+        Picas = 10
     }
 
     /// <summary>
@@ -294,21 +234,13 @@ namespace App.Html.Styling
 
         Weight900 = 900,
 
-        Inherit = 4,
-
-        Hundred = Weight100,
-
-        _400 = Weight400,
-
-        Value700 = Weight700,
-
-        Ninehundred = Weight900
+        Inherit = 4
     }
 
     /// <summary>
     /// CSS text-decoration. The names were lost; they follow the CSS parser (none, underline,
     /// overline, line-through) and StructureElement.ApplyTextRise, which treats the default as "no
-    /// decoration". The lower-case and other spellings are the names some callers use.
+    /// decoration".
     /// </summary>
     internal enum EnumN
     {
@@ -318,18 +250,11 @@ namespace App.Html.Styling
 
         Overline = 2,
 
-        LineThrough = 3,
-
-        none = None,
-        underline = Underline,
-        overline = Overline,
-        OverLine = Overline,
-        lineThrough = LineThrough,
-        Strikethrough = LineThrough
+        LineThrough = 3
     }
 
     /// <summary>
-    /// CSS clear. Some callers spell the sides start, end and both. The names were lost; they follow the callers.
+    /// CSS clear. The names were lost; they follow the callers.
     /// </summary>
     internal enum EnumO
     {
@@ -339,17 +264,7 @@ namespace App.Html.Styling
 
         Right = 2,
 
-        Both = 3,
-
-        none = None,
-
-        start = Left,
-
-        end = Right,
-
-        both = Both,
-
-        Null = None
+        Both = 3
     }
 
     /// <summary>
@@ -387,15 +302,7 @@ namespace App.Html.Styling
 
         None = 14,
 
-        Inherit = 15,
-
-        none = None,
-
-        inline = Inline,
-
-        block = Block,
-
-        inlineBlock = InlineBlock
+        Inherit = 15
     }
 
     /// <summary>
@@ -424,17 +331,7 @@ namespace App.Html.Styling
 
         Specified = 9,
 
-        Custom = 10,
-
-        Default = LeftTop,
-
-        Unspecified = LeftTop,
-
-        Null = LeftTop,
-
-        Left = LeftTop,
-
-        Length = Specified
+        Custom = 10
     }
 
     /// <summary>
@@ -448,13 +345,7 @@ namespace App.Html.Styling
 
         Right = 2,
 
-        Center = 3,
-
-        none = None,
-
-        left = Left,
-
-        right = Right
+        Center = 3
     }
 
     /// <summary>
@@ -484,13 +375,7 @@ namespace App.Html.Styling
 
         Both = 2,
 
-        None = 3,
-
-        ApplyChildStyle = Both,
-
-        PositionHolder = Both,
-
-        ApplyGrandchildStyle = Top
+        None = 3
     }
 
     /// <summary>
@@ -504,20 +389,12 @@ namespace App.Html.Styling
 
         Absolute = 2,
 
-        Fixed = 3,
-
-        positionRelative = Relative,
-
-        positionAbsolute = Absolute,
-
-        undefined = Static,
-
-        GloballyRelative = Fixed
+        Fixed = 3
     }
 
     /// <summary>
     /// Which offsets a positioned box was given: left/right (horizontal), top/bottom (vertical) or
-    /// both. The other names are the ones callers use for the two single-axis values.
+    /// both.
     /// </summary>
     internal enum EnumV
     {
@@ -527,27 +404,7 @@ namespace App.Html.Styling
 
         Vertical = 2,
 
-        Both = 3,
-
-        Right = Horizontal,
-
-        Bottom = Vertical,
-
-        relative = Horizontal,
-
-        absolute = Vertical,
-
-        RelativeParent = Horizontal,
-
-        AbsoluteParent = Vertical,
-
-        ParentElement = Horizontal,
-
-        BrowserWindow = Vertical,
-
-        contentBox = Horizontal,
-
-        borderBox = Vertical
+        Both = 3
     }
 
     /// <summary>
@@ -577,9 +434,7 @@ namespace App.Html.Styling
     {
         Normal = 0,
 
-        Auto = 1,
-
-        Show = Normal
+        Auto = 1
     }
 
     /// <summary>
@@ -589,14 +444,11 @@ namespace App.Html.Styling
     {
         Outside = 0,
 
-        Inside = 1,
-
-        outside = Outside
+        Inside = 1
     }
 
     /// <summary>
-    /// CSS background-repeat; Off draws no image tiles. Repeating along the top or left edge, or
-    /// from the left top corner, are the repeat-x, repeat-y and repeat values.
+    /// CSS background-repeat; Off draws no image tiles.
     /// </summary>
     internal enum EnumZ
     {
@@ -608,13 +460,7 @@ namespace App.Html.Styling
 
         RepeatY = 3,
 
-        Off = 4,
-
-        LeftTop = Repeat,
-
-        Top = RepeatX,
-
-        Left = RepeatY
+        Off = 4
     }
 
     /// <summary>
@@ -630,11 +476,7 @@ namespace App.Html.Styling
 
         Right = 3,
 
-        Justify = 4,
-
-        Default = NotSet,
-
-        LibraryDefaultValue = NotSet
+        Justify = 4
     }
 
     /// <summary>
@@ -644,9 +486,7 @@ namespace App.Html.Styling
     {
         Ltr = 0,
 
-        Rtl = 1,
-
-        LeftToRight = Ltr
+        Rtl = 1
     }
 
     /// <summary>

@@ -63,8 +63,8 @@ namespace App.Html.Styling
 
         internal override void Apply(StyleBlock block)
         {
-            bool sub = block.HasAttributeName();
-            int subHash = block.GetAttributeHash();
+            bool sub = block.IsSubProperty();
+            int subHash = block.ReadSubPropertyHash();
             if (!sub)
             {
                 entries = new HashedStyleEntry<ListStyleBase>[3];

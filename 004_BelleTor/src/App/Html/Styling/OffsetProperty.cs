@@ -16,7 +16,7 @@ namespace App.Html.Styling
         internal override void Apply(StyleBlock reader)
         {
             string value = null;
-            if (reader.IsLengthValue())
+            if (reader.IsNumeric())
             {
                 value = reader.ReadValue().Trim();
                 LengthValue2 metric = reader.ParseLength(value);
@@ -24,7 +24,7 @@ namespace App.Html.Styling
                 leftLength.MetricType = metric.PropertyUnit;
                 // Percentages are flagged so that they can be resolved later against the
                 // containing size.
-                if (metric.PropertyUnit == EnumH.Percentage)
+                if (metric.PropertyUnit == EnumH.Percent)
                 {
                     leftLength.Percentage = true;
                     return;
@@ -32,7 +32,7 @@ namespace App.Html.Styling
             }
             else
             {
-                value = reader.ReadKeyword();
+                value = reader.ReadValue();
                 leftLength = new LengthWithAuto(Units.Length2.Convert(0f));
                 if (value != null)
                 {

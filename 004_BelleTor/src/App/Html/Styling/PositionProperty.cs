@@ -460,18 +460,18 @@ namespace App.Html.Styling {
             // An explicit length is converted to points and keeps its unit, with percentages
             // flagged. A keyword or missing value gives zero with Auto or Inherited set.
             string text=null;
-            if(block.IsLengthValue()) {
+            if(block.IsNumeric()) {
                 text=block.ReadValue().Trim();
                 LengthValue2 length =
                                                         block.ParseLength(text);
                 lengthValue=new LengthWithAuto(UnitResolver.GetValueInPoints(new StyleValueHolder(length)));
                 lengthValue.MetricType=length.PropertyUnit;
-                if (length.PropertyUnit==EnumH.Percentage) {
+                if (length.PropertyUnit==EnumH.Percent) {
                     lengthValue.Percentage=true;
                 }
             }
             else {
-                text=block.ReadKeyword();
+                text=block.ReadValue();
                 lengthValue=new LengthWithAuto(Length2.aiss(0f));
                 if (text!=null) {
                     switch (text.ToLower()) {

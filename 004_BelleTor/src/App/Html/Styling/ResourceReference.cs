@@ -117,9 +117,9 @@ namespace App.Html.Styling
         #region Parsing
         internal override void Apply(StyleBlock block)
         {
-            if (block.HasAttributeName())
+            if (block.IsSubProperty())
             {
-                int hash = block.GetAttributeHash();
+                int hash = block.ReadSubPropertyHash();
                 string text = block.ReadRawValue();
                 FontValueBase value = ParsePart(block, hash, text);
                 if (value != null)

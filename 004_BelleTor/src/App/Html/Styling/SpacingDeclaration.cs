@@ -44,10 +44,10 @@ namespace App.Html.Styling
 			Units.Length2 horizontal = Units.Length2.Zero;
 			Units.Length2 vertical = Units.Length2.Zero;
 			if (block.HasValue ()) {
-				value = block.GetCurrentValue ();
+				value = block.ReadValue();
 				value = value.TrimStart (new char [1] { '+' });
 				if ((value != null) && (char.IsNumber (value [0]))) {
-					horizontal = Layout.UnitResolver.GetValueInPoints (new StyleValueHolder (block.ParseMetric (value)));
+					horizontal = Layout.UnitResolver.GetValueInPoints (new StyleValueHolder (block.ParseLength(value)));
 					count++;
 				}
 				 else {
@@ -58,9 +58,9 @@ namespace App.Html.Styling
 
 				while (block.MoveToNextValue ())
 				{
-					value = block.GetCurrentValue ();
+					value = block.ReadValue();
 					if ((value != null && char.IsNumber (value [0]))) {
-						vertical = Layout.UnitResolver.GetValueInPoints (new StyleValueHolder (block.ParseMetric (value)));
+						vertical = Layout.UnitResolver.GetValueInPoints (new StyleValueHolder (block.ParseLength(value)));
 						count++;
 					}
 				}	

@@ -16,7 +16,7 @@ namespace App.Html.Styling
         internal override void Apply(StyleBlock reader)
         {
             string value = null;
-            if (reader.IsLengthValue())
+            if (reader.IsNumeric())
             {
                 value = reader.ReadValue().Trim();
                 LengthValue2 metric = reader.ParseLength(value);
@@ -24,7 +24,7 @@ namespace App.Html.Styling
                 spacingLength.MetricType = metric.PropertyUnit;
                 return;
             }
-            value = reader.ReadKeyword();
+            value = reader.ReadValue();
             spacingLength = new LengthValue3(Units.Length2.Convert(0f));
             if (value != null)
             {

@@ -597,16 +597,6 @@ namespace App.Html.Styling
             return hasSubProperty ? subPropertyHash : 0;
         }
 
-        internal bool HasAttributeName()
-        {
-            return IsSubProperty();
-        }
-
-        internal int GetAttributeHash()
-        {
-            return ReadSubPropertyHash();
-        }
-
         /// <summary>
         /// Reads the colon after a property name and opens its value, which runs to the next
         /// semicolon outside brackets and quotes.
@@ -730,11 +720,6 @@ namespace App.Html.Styling
             return position < valueEnd;
         }
 
-        internal bool HasMoreValues()
-        {
-            return HasValue();
-        }
-
         /// <summary>
         /// The next value, as written. It leaves the declaration open, so the caller steps on with
         /// MoveNext or MoveToNextValue.
@@ -761,21 +746,6 @@ namespace App.Html.Styling
             return value;
         }
 
-        internal string GetCurrentValue()
-        {
-            return ReadValue();
-        }
-
-        internal string ReadKeyword()
-        {
-            return ReadValue();
-        }
-
-        internal string Ident()
-        {
-            return ReadValue();
-        }
-
         /// <summary>
         /// Hash of the next value in lower case.
         /// </summary>
@@ -783,16 +753,6 @@ namespace App.Html.Styling
         {
             string value = ReadValue();
             return value.Length == 0 ? 0 : Hash(value.ToLowerInvariant());
-        }
-
-        internal int ReadHashName()
-        {
-            return ReadKeywordHash();
-        }
-
-        internal int ReadValueHash()
-        {
-            return ReadKeywordHash();
         }
 
         /// <summary>
@@ -808,11 +768,6 @@ namespace App.Html.Styling
             string value = new string(buffer, position, Math.Max(valueEnd - position, 0)).Trim();
             EndDeclaration();
             return value;
-        }
-
-        internal void SkipToken()
-        {
-            ReadValue();
         }
 
         /// <summary>
@@ -836,16 +791,6 @@ namespace App.Html.Styling
                 return char.IsDigit(next) || next == '.';
             }
             return false;
-        }
-
-        internal bool IsNumericValue()
-        {
-            return IsNumeric();
-        }
-
-        internal bool IsLengthValue()
-        {
-            return IsNumeric();
         }
 
         internal bool IsColorFunction()
@@ -931,7 +876,7 @@ namespace App.Html.Styling
         {
             if (text == null)
             {
-                return new LengthValue2(EnumH.None, 0f);
+                return new LengthValue2(EnumH.Auto, 0f);
             }
             text = text.Trim();
             int i = 0;
@@ -946,7 +891,7 @@ namespace App.Html.Styling
             float number;
             if (i == 0 || !float.TryParse(text.Substring(0, i), NumberStyles.Float, CultureInfo.InvariantCulture, out number))
             {
-                return new LengthValue2(EnumH.None, 0f);
+                return new LengthValue2(EnumH.Auto, 0f);
             }
             switch (text.Substring(i).Trim().ToLowerInvariant())
             {
@@ -971,11 +916,6 @@ namespace App.Html.Styling
                 default:
                     return new LengthValue2(EnumH.Number, number);
             }
-        }
-
-        internal LengthValue2 ParseMetric(string text)
-        {
-            return ParseLength(text);
         }
 
         internal bool IsBorderWidthKeyword(string text)
