@@ -329,7 +329,7 @@ namespace HtmlElements
         /// Text becomes text nodes: line by line in preformatted text, else as one run with
         /// white space collapsed.
         /// </summary>
-        internal void HandleText()
+        internal virtual void HandleText()
         {
             if (Parser.IsPreText)
             {

@@ -363,6 +363,14 @@ namespace HtmlElements
 		/// <summary>
 		/// Nested pre start tags raise ParentCount; the first pre closing tag returns.
 		/// </summary>
+		/// <summary>
+		/// Preformatted text is read line by line, its spaces and line ends kept.
+		/// </summary>
+		internal override void HandleText()
+		{
+			this.Parser.ReadParagraph(this);
+		}
+
 		protected internal override void ParseContents()
 		{
 			while (!this.Parser.IsEmpty)

@@ -519,6 +519,11 @@ namespace Layout
         /// </summary>
         internal BoxLayoutElement LayoutBlockBox(Length2 availableWidth, Length2 availableHeight)
         {
+            ListMarkerElement marker = GetListMarker();
+            if (marker != null && !marker.LaidOut)
+            {
+                marker.Split(availableWidth, availableHeight);
+            }
             SetWidthConstraints(availableWidth, availableHeight);
             BoxModel.LayoutBoxWithAreas(availableWidth, availableHeight);
             if (!BoxStyles.Width.HasValue || BoxStyles.WidthMetricType == EnumH.Percent)
@@ -775,7 +780,30 @@ namespace Layout
             Length2 contentX;
             Length2 contentY;
             GetContentOrigin(x, y, out contentX, out contentY);
+            ListMarkerElement marker = GetListMarker();
+            if (marker != null && !IsTopBorder)
+            {
+                marker.Draw2(writer, contentX, GetMarkerBaseline(contentY));
+            }
             DrawLines(writer, contentX, contentY);
+        }
+
+        /// <summary>
+        /// The marker of a list item (drawn with its first piece), or null.
+        /// </summary>
+        private ListMarkerElement GetListMarker()
+        {
+            ListItemElement item = this as ListItemElement;
+            return item != null ? item.StyleElement : null;
+        }
+
+        /// <summary>
+        /// A list marker stands on the bottom of the item's first line.
+        /// </summary>
+        private Length2 GetMarkerBaseline(Length2 contentY)
+        {
+            LayoutLine first = lines != null && lines.Head != null ? lines.Head.Line : null;
+            return first != null ? contentY + first.Y + first.Height : contentY;
         }
 
         /// <summary>
@@ -797,6 +825,12 @@ namespace Layout
             Length2 contentX;
             Length2 contentY;
             GetContentOrigin(x, y, out contentX, out contentY);
+            ListMarkerElement marker = GetListMarker();
+            if (marker != null && !IsTopBorder)
+            {
+                // The marker is the label beside the item's body, so it goes under the list item.
+                marker.Render(writer, contentX, GetMarkerBaseline(contentY), parent.Parent ?? parent);
+            }
             DrawLinesTagged(writer, contentX, contentY, parent, ref relations);
         }
 
