@@ -33,7 +33,7 @@ internal class LayoutLine
 
     private bool updatedVAlign;
 
-    private bool visibility;
+    private bool visibility = true;
 
     private int wordCount;
 
@@ -567,6 +567,10 @@ internal class LayoutLine
         }
     }
 
+    /// <summary>
+    /// Whether the line's text and images are drawn (CSS visibility); true unless the box hides
+    /// it. A hidden line still takes its place.
+    /// </summary>
     internal bool Visibility
     {
         get
@@ -2067,11 +2071,11 @@ internal class LayoutLine
                 LayoutElement element = FindNonFloatingElement(head);
                 if (element.IsBlockElement && !HtmlLayoutNode.IsFloatingElement(element))
                 {
-                    if (element.BoxStyles.Margin.TopMetricType == EnumH.Percentage)
+                    if (element.BoxStyles.Margin.TopMetricType == EnumH.Percent)
                     {
                         marginTopNeedToResolve = true;
                     }
-                    if (element.BoxStyles.Margin.BottomMetricType == EnumH.Percentage)
+                    if (element.BoxStyles.Margin.BottomMetricType == EnumH.Percent)
                     {
                         marginBottomNeedToResolve = true;
                     }
@@ -2746,7 +2750,7 @@ internal class LayoutLine
                     node.Element.Draw2(writer, left + indent + offsetX, top + Y);
                     break;
                 case 46415:
-                    if (Visibility)
+                    if (!Visibility)
                     {
                         break;
                     }
@@ -2756,7 +2760,7 @@ internal class LayoutLine
                 case 101:
                     {
                         Length2 textY = ComputeTextY(top, node.Element, extraLineHeight);
-                        if (!Visibility)
+                        if (Visibility)
                         {
                             node.Element.Draw2(writer, left + offsetX + indent, textY);
                         }
@@ -2954,8 +2958,8 @@ internal class LayoutLine
                 case EnumU.Absolute:
                     switch (node.Element.BoxStyles.PositionOffset)
                     {
-                        case EnumV.RelativeParent:
-                        case EnumV.AbsoluteParent:
+                        case EnumV.Horizontal:
+                        case EnumV.Vertical:
                             offsetX = Length2.Zero;
                             isPositioned = true;
                             // The parent is dereferenced here before the null check below, so this
@@ -3076,7 +3080,7 @@ internal class LayoutLine
                     node.Element.Render(writer, left + indent + offsetX, top + Y, structureElement, ref relations);
                     break;
                 case 46415:
-                    if (Visibility)
+                    if (!Visibility)
                     {
                         break;
                     }
@@ -3086,7 +3090,7 @@ internal class LayoutLine
                 case 101:
                     {
                         Length2 textY = ComputeTextY(top, node.Element, extraLineHeight);
-                        if (!Visibility)
+                        if (Visibility)
                         {
                             // Each visible text run takes the next draw order before it is tagged.
                             writer.DocumentWriter.DrawOrder++;
