@@ -19,6 +19,11 @@ namespace BelleTor.PageElements
 		FlowableElement GetOverflow(float height);
 
 		bool LeadingExceeds(float height);
+
+		/// <summary>
+		/// The height the element's content needs at its width.
+		/// </summary>
+		float GetRequiredHeight();
 	}
 
 	/// <summary>

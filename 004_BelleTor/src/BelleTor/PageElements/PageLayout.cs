@@ -22,7 +22,7 @@ namespace BelleTor.PageElements
 	internal class PageLayout
 	{
 
-		private List<PageElement> elements;
+		private List<DocumentElement> elements;
 
 		/// <summary>
 		/// Running vertical offset inside the content area of the current page. 0 means nothing has
@@ -35,7 +35,7 @@ namespace BelleTor.PageElements
 		/// Page that is being filled. Paginate never resets this field at the start, so a second
 		/// call carries on from whatever state the first call left behind.
 		/// </summary>
-		private PageCanvas currentPage;
+		private PdfPage currentPage;
 
 		/// <summary>
 		/// Default gap placed above an element that has no AutoLayoutTopPadding of its own. This is
@@ -74,9 +74,9 @@ namespace BelleTor.PageElements
 
 		public PageLayout()
 		{
-			elements = new List<PageElement>();
+			elements = new List<DocumentElement>();
 			// The parameterless constructor takes pageOrientation at its default enum value.
-			currentPage = new PageCanvas(pageSize, pageOrientation, pageMargins);
+			currentPage = new PdfPage(new PageDimensions(pageSize, pageOrientation, pageMargins));
 			// Must run after currentPage is assigned, because it reads that page's dimensions.
 			UpdateContentArea();
 		}
@@ -90,8 +90,8 @@ namespace BelleTor.PageElements
 			rightMargin = margins;
 			topMargin = margins;
 			bottomMargin = margins;
-			elements = new List<PageElement>();
-			currentPage = new PageCanvas(size, orientation, margins);
+			elements = new List<DocumentElement>();
+			currentPage = new PdfPage(new PageDimensions(size, orientation, margins));
 			UpdateContentArea();
 		}
 
@@ -106,8 +106,8 @@ namespace BelleTor.PageElements
 			rightMargin = margins;
 			topMargin = margins;
 			bottomMargin = margins;
-			elements = new List<PageElement>();
-			currentPage = new PageCanvas(pageWidth, pageHeight, margins);
+			elements = new List<DocumentElement>();
+			currentPage = new PdfPage(new PageDimensions(pageWidth, pageHeight, margins));
 			UpdateContentArea();
 		}
 
@@ -122,8 +122,8 @@ namespace BelleTor.PageElements
 			rightMargin = pageDimensions.RightMargin;
 			topMargin = pageDimensions.TopMargin;
 			bottomMargin = pageDimensions.BottomMargin;
-			elements = new List<PageElement>();
-			currentPage = new PageCanvas(pageDimensions);
+			elements = new List<DocumentElement>();
+			currentPage = new PdfPage(pageDimensions);
 			UpdateContentArea();
 		}
 
@@ -138,7 +138,7 @@ namespace BelleTor.PageElements
 			contentHeight = currentPage.Dimensions.Height - (topMargin + bottomMargin);
 		}
 
-		public List<PageElement> Elements => elements;
+		public List<DocumentElement> Elements => elements;
 
 		/// <summary>
 		/// Text and other flowing elements start out sized to the full content area. Paginate
@@ -181,30 +181,29 @@ namespace BelleTor.PageElements
 		}
 
 		/// <summary>
-		/// The global:: prefix picks the type in the global namespace over any same-named type
-		/// reachable through the usings.
+		/// The picture element (PictureElement), not the rectangle that ImageElement is here.
 		/// </summary>
-		public global::ImageElement AddImage(string filePath, float scale = 1f, bool newPage = false, float? topPadding = null)
+		public PictureElement AddImage(string filePath, float scale = 1f, bool newPage = false, float? topPadding = null)
 		{
-			global::ImageElement image = new global::ImageElement(filePath, 0f, 0f, scale);
+			PictureElement image = new PictureElement(filePath, 0f, 0f, scale);
 			image.NewPage = newPage;
 			image.AutoLayoutTopPadding = topPadding;
 			Elements.Add(image);
 			return image;
 		}
 
-		public global::ImageElement AddImage(ImageData2 imageData, bool newPage = false, float? topPadding = null)
+		public PictureElement AddImage(ImageData2 imageData, bool newPage = false, float? topPadding = null)
 		{
-			global::ImageElement image = new global::ImageElement(imageData, 0f, 0f);
+			PictureElement image = new PictureElement(imageData, 0f, 0f);
 			image.NewPage = newPage;
 			image.AutoLayoutTopPadding = topPadding;
 			Elements.Add(image);
 			return image;
 		}
 
-		public global::ImageElement AddImage(Stream stream, float scale, bool newPage = false, float? topPadding = null)
+		public PictureElement AddImage(Stream stream, float scale, bool newPage = false, float? topPadding = null)
 		{
-			global::ImageElement image = new global::ImageElement(stream, 0f, 0f, scale);
+			PictureElement image = new PictureElement(stream, 0f, 0f, scale);
 			image.NewPage = newPage;
 			image.AutoLayoutTopPadding = topPadding;
 			Elements.Add(image);
@@ -346,7 +345,7 @@ namespace BelleTor.PageElements
 			return stackedGS1DataBar;
 		}
 
-		public FormattedTextElement AddFormattedText(string text, TextStyle style, bool newPage = false, float? topPadding = null)
+		public FormattedTextElement AddFormattedText(string text, RichText.TextStyle style, bool newPage = false, float? topPadding = null)
 		{
 			FormattedTextElement formattedText = new FormattedTextElement(text, 0f, 0f, contentWidth, contentHeight, style);
 			formattedText.NewPage = newPage;
@@ -355,27 +354,27 @@ namespace BelleTor.PageElements
 			return formattedText;
 		}
 
-		public global::CircleElement AddCircle(float radius, bool newPage = false, float? topPadding = null)
+		public CircleElement AddCircle(float radius, bool newPage = false, float? topPadding = null)
 		{
-			global::CircleElement circle = new global::CircleElement(0f, 0f, radius);
+			CircleElement circle = new CircleElement(0f, 0f, radius);
 			circle.NewPage = newPage;
 			circle.AutoLayoutTopPadding = topPadding;
 			Elements.Add(circle);
 			return circle;
 		}
 
-		public global::CircleElement AddCircle(float radiusX, float radiusY, bool newPage = false, float? topPadding = null)
+		public CircleElement AddCircle(float radiusX, float radiusY, bool newPage = false, float? topPadding = null)
 		{
-			global::CircleElement circle = new global::CircleElement(0f, 0f, radiusX, radiusY);
+			CircleElement circle = new CircleElement(0f, 0f, radiusX, radiusY);
 			circle.NewPage = newPage;
 			circle.AutoLayoutTopPadding = topPadding;
 			Elements.Add(circle);
 			return circle;
 		}
 
-		public global::LineElement AddLine(float x1, float y1, float x2, float y2, float width = 1f, bool newPage = false, float? topPadding = null)
+		public LineElement AddLine(float x1, float y1, float x2, float y2, float width = 1f, bool newPage = false, float? topPadding = null)
 		{
-			global::LineElement line = new global::LineElement(x1, y1, x2, y2, width);
+			LineElement line = new LineElement(x1, y1, x2, y2, width);
 			line.NewPage = newPage;
 			line.AutoLayoutTopPadding = topPadding;
 			Elements.Add(line);
@@ -490,7 +489,7 @@ namespace BelleTor.PageElements
 
 		public ChartElement AddChart(float width, float height, Color2 textColor, bool newPage = false, float? topPadding = null)
 		{
-			ChartElement chart = new ChartElement(0f, 0f, width, height, TextFont.Helvetica, 12f, textColor);
+			ChartElement chart = new ChartElement(0f, 0f, width, height, PdfFont.Helvetica, 12f, textColor);
 			chart.NewPage = newPage;
 			chart.AutoLayoutTopPadding = topPadding;
 			Elements.Add(chart);
@@ -910,11 +909,11 @@ namespace BelleTor.PageElements
 		/// Paginate moves currentPage and currentY forward, so building a second document from the
 		/// same instance does not start from a blank page.
 		/// </summary>
-		public Document2 GetDocument()
+		public PdfResources GetDocument()
 		{
-			Document2 document = new Document2();
-			PageList pageCollection = Paginate();
-			document.Pages.AddRange(pageCollection);
+			PdfResources document = new PdfResources();
+			PageCollection pageCollection = Paginate();
+			document.Pages.AppendPages(pageCollection);
 			return document;
 		}
 
@@ -924,10 +923,10 @@ namespace BelleTor.PageElements
 		/// pages. Pages are added to the result only as they are closed, and the last page is added
 		/// only if it holds at least one element.
 		/// </summary>
-		internal PageList Paginate()
+		internal PageCollection Paginate()
 		{
-			PageList pageCollection = new PageList();
-			foreach (PageElement element in Elements)
+			PageCollection pageCollection = new PageCollection();
+			foreach (DocumentElement element in Elements)
 			{
 				// NewPage forces a break only when the current page already has content. This
 				// stops a blank page from appearing when the first element, or an element straight
@@ -955,7 +954,7 @@ namespace BelleTor.PageElements
 					FlowableElement flowable = (FlowableElement)element;
 					// Resets the bounds to the full content area, in case an earlier pass left
 					// them narrowed, before the remaining space is measured.
-					flowable.SetLayoutBounds(contentHeight, contentWidth);
+					flowable.Resize(contentHeight, contentWidth);
 					bool resized = false;
 					// Room left on this page after the gap above the element. For example, with a
 					// height of 742, currentY of 600 and spacing of 10, the room left is 132.
@@ -975,12 +974,12 @@ namespace BelleTor.PageElements
 					// If the element cannot start in the space left, the current page is closed
 					// and the element starts at the top of a new page. Its height is capped to a
 					// full page minus the spacing.
-					if (remaining <= 0f || flowable.RequiresNewPage(remaining))
+					if (remaining <= 0f || flowable.LeadingExceeds(remaining))
 					{
 						pageCollection.Add(currentPage);
 						currentY = 0f;
 						remaining = contentHeight - spacing;
-						flowable.SetLayoutBounds(remaining, contentWidth);
+						flowable.Resize(remaining, contentWidth);
 						currentPage = CreatePage();
 					}
 
@@ -992,26 +991,26 @@ namespace BelleTor.PageElements
 						// the space left, and it is marked so that it gets split further down.
 						if (currentY + spacing + flowable.GetRequiredHeight() > contentHeight)
 						{
-							flowable.SetLayoutBounds(remaining, contentWidth);
+							flowable.Resize(remaining, contentWidth);
 							overflows = true;
 							resized = true;
 						}
 						// The top is set before currentY moves, so that it points to the start of
 						// the element and not past its gap.
-						element.SetLayoutTop(currentY + spacing);
+						element.SetRemainingHeight(currentY + spacing);
 						currentY += spacing;
 					}
 					else if (element.AutoLayoutTopPadding.HasValue)
 					{
 						// At the top of a page, an explicit padding still pushes the element down,
 						// and its height is cut to match.
-						flowable.SetLayoutBounds(remaining, contentWidth);
-						element.SetLayoutTop(spacing);
+						flowable.Resize(remaining, contentWidth);
+						element.SetRemainingHeight(spacing);
 						currentY = spacing;
 						resized = true;
 					}
 
-					if (element.GetStructureElementKind() == ModeKind.Table)
+					if (element.GetElementType() == ModeKind.Table)
 					{
 						// A table wider than the content area, placed on a page already under half
 						// full, that would not fit in what is left is moved to a fresh page. This
@@ -1021,8 +1020,8 @@ namespace BelleTor.PageElements
 							pageCollection.Add(currentPage);
 							currentY = 0f;
 							currentPage = CreatePage();
-							flowable.SetLayoutBounds(contentHeight, contentWidth);
-							flowable.SetTop(0f);
+							flowable.Resize(contentHeight, contentWidth);
+							flowable.SetY(0f);
 						}
 
 						bool breakPage = true;
@@ -1042,7 +1041,7 @@ namespace BelleTor.PageElements
 
 						do
 						{
-							currentPage.Elements.Add(flowable.GetCurrentSegment());
+							currentPage.Elements.Add(flowable.GetElement());
 							// Passes the full page height so that each overflow segment can be
 							// sized to fill a whole page.
 							flowable = flowable.GetOverflow(contentHeight);
@@ -1055,13 +1054,13 @@ namespace BelleTor.PageElements
 								if (segmentHeight < remaining)
 								{
 									breakPage = false;
-									flowable.SetTop(currentY + padding);
+									flowable.SetY(currentY + padding);
 									currentY += segmentHeight + padding;
 									remaining -= segmentHeight + padding;
 								}
 								else
 								{
-									flowable.SetTop(0f);
+									flowable.SetY(0f);
 									breakPage = true;
 								}
 							}
@@ -1099,7 +1098,7 @@ namespace BelleTor.PageElements
 						bool firstSegment = true;
 						do
 						{
-							currentPage.Elements.Add(flowable.GetCurrentSegment());
+							currentPage.Elements.Add(flowable.GetElement());
 							if (firstSegment)
 							{
 								pageCollection.Add(currentPage);
@@ -1114,8 +1113,8 @@ namespace BelleTor.PageElements
 								flowable = flowable.GetOverflow();
 								if (flowable != null)
 								{
-									flowable.SetLayoutBounds(contentHeight, contentWidth);
-									flowable.SetTop(0f);
+									flowable.Resize(contentHeight, contentWidth);
+									flowable.SetY(0f);
 								}
 							}
 							else
@@ -1142,7 +1141,7 @@ namespace BelleTor.PageElements
 					{
 						// The element fits whole. It is added as a single segment and currentY
 						// moves by its height.
-						currentPage.Elements.Add(flowable.GetCurrentSegment());
+						currentPage.Elements.Add(flowable.GetElement());
 						currentY += flowable.GetRequiredHeight();
 					}
 
@@ -1151,19 +1150,19 @@ namespace BelleTor.PageElements
 				{
 					float elementHeight = 0f;
 					float top = 0f;
-					if (element is SizedElement)
+					if (element is ISizedElement)
 					{
-						SizedElement sized = (SizedElement)element;
+						ISizedElement sized = (ISizedElement)element;
 						// A height of 0 for the content width is read as "no computed height", so
 						// the element's own fixed Height is kept. Otherwise the computed height is
 						// written back so the element draws at that height.
-						if (sized.GetHeightForWidth(contentWidth) == 0f)
+						if (element.GetRemainingHeight(contentWidth) == 0f)
 						{
 							elementHeight = sized.Height;
 						}
 						else
 						{
-							elementHeight = sized.GetHeightForWidth(contentWidth);
+							elementHeight = element.GetRemainingHeight(contentWidth);
 							sized.Height = elementHeight;
 						}
 
@@ -1191,12 +1190,12 @@ namespace BelleTor.PageElements
 							top = currentY + spacing;
 						}
 
-						sized.SetLayoutTop(top);
+						element.SetRemainingHeight(top);
 					}
 					else
 					{
-						PageElement other = element;
-						elementHeight = other.GetHeightForWidth(contentWidth);
+						DocumentElement other = element;
+						elementHeight = other.GetRemainingHeight(contentWidth);
 						if (currentY != 0f)
 						{
 							if (currentY + spacing + elementHeight > contentHeight)
@@ -1216,7 +1215,7 @@ namespace BelleTor.PageElements
 							top = currentY + spacing;
 						}
 
-						other.SetLayoutTop(top);
+						other.SetRemainingHeight(top);
 					}
 
 					currentPage.Elements.Add(element);
@@ -1236,13 +1235,13 @@ namespace BelleTor.PageElements
 		/// New pages copy the size of the current page and use the single pageMargins value. When
 		/// PageDimensions were given, new pages are built from those dimensions instead.
 		/// </summary>
-		private PageCanvas CreatePage()
+		private PdfPage CreatePage()
 		{
 			if (layoutDimensions == null)
 			{
-				return new PageCanvas(currentPage.Dimensions.Width, currentPage.Dimensions.Height, pageMargins);
+				return new PdfPage(new PageDimensions(currentPage.Dimensions.Width, currentPage.Dimensions.Height, pageMargins));
 			}
-			return new PageCanvas(layoutDimensions);
+			return new PdfPage(layoutDimensions);
 		}
 
 		/// <summary>

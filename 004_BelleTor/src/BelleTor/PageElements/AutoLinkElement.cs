@@ -1,0 +1,65 @@
+using Core.BelleTor.IO;
+using Core.BelleTor.Merger;
+using Graphics.BelleTor;
+
+namespace BelleTor.PageElements
+{
+	/// <summary>
+	/// Link text: a text area (typically a URL) with a borderless link annotation over the part of
+	/// the box its text takes up, which runs the action when clicked.
+	/// </summary>
+	internal class AutoLinkElement : TextArea, IAnnotationDrawer
+	{
+		private static readonly byte[] SubtypeKey = System.Text.Encoding.ASCII.GetBytes("Subtype");
+		private static readonly byte[] LinkName = System.Text.Encoding.ASCII.GetBytes("Link");
+		private static readonly byte[] BorderKey = System.Text.Encoding.ASCII.GetBytes("Border");
+		private const byte ActionKey = (byte)'A';
+
+		private readonly LinkAction action;
+
+		public AutoLinkElement(string urlText, float x, float y, float width, float height, LinkAction action) : base(urlText, x, y, width, height)
+		{
+			this.action = action;
+		}
+
+		public LinkAction Action
+		{
+			get { return action; }
+		}
+
+		internal override byte PageElementType
+		{
+			get { return (byte)PageElementKind.Link; }
+		}
+
+		protected override void DrawRotated(ContentWriter writer)
+		{
+			base.DrawRotated(writer);
+			if (action == null)
+			{
+				return;
+			}
+			float textHeight = System.Math.Min(GetRequiredHeight(), Height);
+			float left = writer.Dimensions.GetPdfX(X, RelativeTo, IgnoreMargins);
+			float top = writer.Dimensions.GetPdfY(Y, RelativeTo, IgnoreMargins);
+			float right = writer.Dimensions.GetPdfX(X + Width, RelativeTo, IgnoreMargins);
+			float bottom = writer.Dimensions.GetPdfY(Y + textHeight, RelativeTo, IgnoreMargins);
+			writer.Annotations.Add(new PdfAnnotation(System.Math.Min(left, right), System.Math.Min(top, bottom), System.Math.Max(left, right), System.Math.Max(top, bottom), this));
+		}
+
+		/// <summary>Writes the link entries of the annotation: subtype, no border, the action.</summary>
+		public void DrawAnnotation(PdfWriter writer)
+		{
+			writer.WriteName(SubtypeKey);
+			writer.WriteName(LinkName);
+			writer.WriteName(BorderKey);
+			writer.WriteArrayOpen();
+			writer.WriteNumber0();
+			writer.WriteNumber0();
+			writer.WriteNumber0();
+			writer.WriteArrayClose();
+			writer.WriteName(ActionKey);
+			action.Draw(writer);
+		}
+	}
+}
