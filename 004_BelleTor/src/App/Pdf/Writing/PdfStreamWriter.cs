@@ -1,34 +1,35 @@
 using System;
 using System.IO;
 using Core.BelleTor.IO;
+using Core.BelleTor.Merger;
 using fp;
 using Graphics.BelleTor;
 using Pdf.Parsing;
 
 namespace App.Pdf.Writing
 {
-	internal class PdfStreamWriter : PdfWriterBase
+	internal class PdfStreamWriter : PdfDocumentWriter
 	{
-		internal PdfStreamWriter(Stream stream, PdfResources resources) : base(stream, resources)
+		internal PdfStreamWriter(Stream stream, MergeContent content, WriterOptions options, MergeDocument document) : base(stream, content, options, document)
 		{
 		}
 
-		internal override void WriteUnicodeBytes(byte[] data, bool unused)
+		internal override void WriteUtf16Bytes(byte[] data, bool unused)
 		{
-			this.EnsureCapacity(data.Length * 4 + 4);
+			this.EnsureBufferCapacity(data.Length * 4 + 4);
 			// 40 and 41 are the ASCII parentheses that delimit a PDF literal string.
-			this.buffer[this.bufferPosition++] = 40;
+			this.OutputBuffer[this.BufferPosition++] = 40;
 			// Each string is encrypted from a fresh cipher state, as the reader decrypts every
 			// string independently.
-			this.encryptor.Reset(this.encryptionRekey);
-			if (this.encryptionData.Encryption == EncryptionType.RC40Bit)
+			this.Cipher.Reset(this.CurrentObjectNumber);
+			if (this.SecurityHandler.Encryption == EncryptionMethod.Rc4)
 			{
-				this.WriteEscapedByte(this.encryptor.Encrypt(254));
-				this.WriteEscapedByte(this.encryptor.Encrypt(byte.MaxValue));
+				this.WriteEscapedTextByte(this.Cipher.Encrypt(254));
+				this.WriteEscapedTextByte(this.Cipher.Encrypt(byte.MaxValue));
 				for (int i = 0; i < data.Length; i++)
 				{
-					this.WriteEscapedByte(this.encryptor.Encrypt((byte)(data[i] >> 8)));
-					this.WriteEscapedByte(this.encryptor.Encrypt(data[i]));
+					this.WriteEscapedTextByte(this.Cipher.Encrypt((byte)(data[i] >> 8)));
+					this.WriteEscapedTextByte(this.Cipher.Encrypt(data[i]));
 				}
 			}
 			else
@@ -42,83 +43,83 @@ namespace App.Pdf.Writing
 					array[num++] = (byte)(data[j] >> 8);
 					array[num++] = data[j];
 				}
-				byte[] array2 = this.encryptor.Encrypt(array);
+				byte[] array2 = this.Cipher.Encrypt(array);
 				// Block output can be longer than the input, so capacity is checked again after
 				// encryption.
-				this.EnsureCapacity(array2.Length + 1);
+				this.EnsureBufferCapacity(array2.Length + 1);
 				for (int k = 0; k < array2.Length; k++)
 				{
-					this.WriteEscapedByte(array2[k]);
+					this.WriteEscapedTextByte(array2[k]);
 				}
 			}
-			this.buffer[this.bufferPosition++] = 41;
+			this.OutputBuffer[this.BufferPosition++] = 41;
 			// Marks that the text string is complete.
-			this.writingText = false;
+			this.NeedsSeparator = false;
 		}
 
 		public override void WriteText(byte[] text)
 		{
-			this.EnsureCapacity(text.Length * 2 + 2);
-			this.buffer[this.bufferPosition++] = 40;
+			this.EnsureBufferCapacity(text.Length * 2 + 2);
+			this.OutputBuffer[this.BufferPosition++] = 40;
 			// The buffer is flushed before encryption starts.
 			this.FlushBuffer();
-			this.encryptor.Reset(this.encryptionRekey);
-			if (this.encryptionData.Encryption == EncryptionType.RC40Bit)
+			this.Cipher.Reset(this.CurrentObjectNumber);
+			if (this.SecurityHandler.Encryption == EncryptionMethod.Rc4)
 			{
 				for (int i = 0; i < text.Length; i++)
 				{
-					this.WriteEscapedByte(this.encryptor.Encrypt(text[i]));
+					this.WriteEscapedTextByte(this.Cipher.Encrypt(text[i]));
 				}
 			}
 			else
 			{
-				byte[] array = this.encryptor.Encrypt(text);
-				this.EnsureCapacity(array.Length + 1);
+				byte[] array = this.Cipher.Encrypt(text);
+				this.EnsureBufferCapacity(array.Length + 1);
 				for (int j = 0; j < array.Length; j++)
 				{
-					this.WriteEscapedByte(array[j]);
+					this.WriteEscapedTextByte(array[j]);
 				}
 			}
-			this.buffer[this.bufferPosition++] = 41;
-			this.writingText = false;
+			this.OutputBuffer[this.BufferPosition++] = 41;
+			this.NeedsSeparator = false;
 		}
 
 		public override void WriteText(string text)
 		{
-			this.EnsureCapacity(text.Length * 4 + 6);
-			this.buffer[this.bufferPosition++] = 40;
-			int num = this.bufferPosition;
+			this.EnsureBufferCapacity(text.Length * 4 + 6);
+			this.OutputBuffer[this.BufferPosition++] = 40;
+			int num = this.BufferPosition;
 			bool flag = false;
-			this.encryptor.Reset(this.encryptionRekey);
-			if (this.encryptionData.Encryption == EncryptionType.RC40Bit)
+			this.Cipher.Reset(this.CurrentObjectNumber);
+			if (this.SecurityHandler.Encryption == EncryptionMethod.Rc4)
 			{
 				for (int i = 0; i < text.Length; i++)
 				{
-					byte b = this.GetEncodedByte(text[i]);
-					// A zero from GetEncodedByte marks a character with no single-byte encoding,
+					byte b = ToPdfDocByte(text[i]);
+					// A zero from ToPdfDocByte marks a character with no single-byte encoding,
 					// so the whole string falls back to UTF-16.
 					if (b == 0)
 					{
 						flag = true;
 						break;
 					}
-					this.WriteEscapedByte(this.encryptor.Encrypt(b));
+					this.WriteEscapedTextByte(this.Cipher.Encrypt(b));
 				}
 				if (flag)
 				{
 					// Rewind to just after the opening parenthesis and restart the cipher, so the
 					// partial single-byte output is discarded and the string is rewritten as
 					// UTF-16BE.
-					this.bufferPosition = num;
-					this.encryptor.Reset(this.encryptionRekey);
+					this.BufferPosition = num;
+					this.Cipher.Reset(this.CurrentObjectNumber);
 					// 254 and 255 form the UTF-16BE byte order mark that precedes the two-byte
 					// characters.
-					this.WriteEscapedByte(this.encryptor.Encrypt(254));
-					this.WriteEscapedByte(this.encryptor.Encrypt(byte.MaxValue));
+					this.WriteEscapedTextByte(this.Cipher.Encrypt(254));
+					this.WriteEscapedTextByte(this.Cipher.Encrypt(byte.MaxValue));
 					for (int j = 0; j < text.Length; j++)
 					{
-						this.WriteEscapedByte(this.encryptor.Encrypt((byte)(text[j] >> 8)));
-						this.WriteEscapedByte(this.encryptor.Encrypt((byte)text[j]));
+						this.WriteEscapedTextByte(this.Cipher.Encrypt((byte)(text[j] >> 8)));
+						this.WriteEscapedTextByte(this.Cipher.Encrypt((byte)text[j]));
 					}
 				}
 			}
@@ -127,7 +128,7 @@ namespace App.Pdf.Writing
 				byte[] array = new byte[text.Length];
 				for (int k = 0; k < text.Length; k++)
 				{
-					array[k] = this.GetEncodedByte(text[k]);
+					array[k] = ToPdfDocByte(text[k]);
 					if (array[k] == 0)
 					{
 						flag = true;
@@ -136,17 +137,17 @@ namespace App.Pdf.Writing
 				}
 				if (!flag)
 				{
-					byte[] array2 = this.encryptor.Encrypt(array);
-					this.EnsureCapacity(array2.Length + 1);
+					byte[] array2 = this.Cipher.Encrypt(array);
+					this.EnsureBufferCapacity(array2.Length + 1);
 					for (int l = 0; l < array2.Length; l++)
 					{
-						this.WriteEscapedByte(array2[l]);
+						this.WriteEscapedTextByte(array2[l]);
 					}
 				}
 				else
 				{
-					this.bufferPosition = num;
-					this.encryptor.Reset(this.encryptionRekey);
+					this.BufferPosition = num;
+					this.Cipher.Reset(this.CurrentObjectNumber);
 					byte[] array3 = new byte[text.Length * 2 + 2];
 					int num2 = 2;
 					array3[0] = 254;
@@ -156,18 +157,18 @@ namespace App.Pdf.Writing
 						array3[num2++] = (byte)(text[m] >> 8);
 						array3[num2++] = (byte)text[m];
 					}
-					array3 = this.encryptor.Encrypt(array3);
+					array3 = this.Cipher.Encrypt(array3);
 					// Escaping can double each byte, so the space reserved is twice the encrypted
 					// length.
-					this.EnsureCapacity(array3.Length * 2 + 1);
+					this.EnsureBufferCapacity(array3.Length * 2 + 1);
 					for (int n = 0; n < array3.Length; n++)
 					{
-						this.WriteEscapedByte(array3[n]);
+						this.WriteEscapedTextByte(array3[n]);
 					}
 				}
 			}
-			this.buffer[this.bufferPosition++] = 41;
-			this.writingText = false;
+			this.OutputBuffer[this.BufferPosition++] = 41;
+			this.NeedsSeparator = false;
 		}
 
 		public override void WriteStream(byte[] data, int length)
@@ -175,82 +176,82 @@ namespace App.Pdf.Writing
 			this.WriteStream(data, 0, length);
 		}
 
-		internal override void WriteEncryptedObject(StreamSource source)
+		internal override void WriteStreamContent(StreamSource source)
 		{
-			this.EnsureCapacity(7);
-			PdfWriter.StreamStartTag.CopyTo(this.buffer, this.bufferPosition);
-			this.bufferPosition += 7;
+			this.EnsureBufferCapacity(7);
+			StreamBeginBytes.CopyTo(this.OutputBuffer, this.BufferPosition);
+			this.BufferPosition += 7;
 			// The start tag is flushed before the encrypted bytes go directly to the output
 			// stream, which keeps them in file order.
 			this.FlushBuffer();
-			this.encryptor.Reset(this.encryptionRekey);
-			// The source writes straight to the output stream and bypasses the buffer, so the
-			// offset is advanced by hand below.
-			source.WriteTo(this.outputStream, this.encryptor);
-			if (this.encryptionData.Encryption == EncryptionType.RC40Bit)
+			this.Cipher.Reset(this.CurrentObjectNumber);
+			// The source writes straight to the output stream and bypasses the buffer, so
+			// BytesWritten is advanced by hand below.
+			source.WriteTo(this.OutputStream, this.Cipher);
+			if (this.SecurityHandler.Encryption == EncryptionMethod.Rc4)
 			{
-				this.offset += source.Length;
+				this.BytesWritten += source.Length;
 			}
 			else
 			{
 				// Block mode adds 16 bytes plus padding up to the next multiple of 16, and a full
 				// 16-byte block when the length is already a multiple: 20 gives 20+16+12=48, 32
 				// gives 32+16+16=64.
-				this.offset += source.Length + 16 + (16 - source.Length % 16);
+				this.BytesWritten += source.Length + 16 + (16 - source.Length % 16);
 			}
 			// The buffer was emptied by the flush, so the end tag is placed at position zero.
-			PdfWriter.StreamEndTag.CopyTo(this.buffer, 0);
-			this.bufferPosition = 10;
+			StreamEndBytes.CopyTo(this.OutputBuffer, 0);
+			this.BufferPosition = 10;
 		}
 
 		public override void WriteStream(byte[] data, int start, int length)
 		{
-			this.EnsureCapacity(7);
-			PdfWriter.StreamStartTag.CopyTo(this.buffer, this.bufferPosition);
-			this.bufferPosition += 7;
+			this.EnsureBufferCapacity(7);
+			StreamBeginBytes.CopyTo(this.OutputBuffer, this.BufferPosition);
+			this.BufferPosition += 7;
 			this.FlushBuffer();
-			this.encryptor.Reset(this.encryptionRekey);
-			this.encryptor.Encrypt(this.outputStream, data, start, length);
-			if (this.encryptionData.Encryption == EncryptionType.RC40Bit)
+			this.Cipher.Reset(this.CurrentObjectNumber);
+			this.Cipher.Encrypt(this.OutputStream, data, start, length);
+			if (this.SecurityHandler.Encryption == EncryptionMethod.Rc4)
 			{
-				this.offset += length;
+				this.BytesWritten += length;
 			}
 			else
 			{
-				this.offset += length + 16 + (16 - length % 16);
+				this.BytesWritten += length + 16 + (16 - length % 16);
 			}
-			this.EnsureCapacity(10);
-			PdfWriter.StreamEndTag.CopyTo(this.buffer, this.bufferPosition);
-			this.bufferPosition += 10;
+			this.EnsureBufferCapacity(10);
+			StreamEndBytes.CopyTo(this.OutputBuffer, this.BufferPosition);
+			this.BufferPosition += 10;
 		}
 
-		internal override void WriteStreamFromSource(PdfStreamParser parser, int length)
+		internal override void WriteNestedContentBody(PdfStreamParser parser, int length)
 		{
-			this.EnsureCapacity(7);
-			PdfWriter.StreamStartTag.CopyTo(this.buffer, this.bufferPosition);
-			this.bufferPosition += 7;
+			this.EnsureBufferCapacity(7);
+			StreamBeginBytes.CopyTo(this.OutputBuffer, this.BufferPosition);
+			this.BufferPosition += 7;
 			this.FlushBuffer();
 			byte[] array = parser.ReadBytesAcrossSegments(length);
-			this.encryptor.Reset(this.encryptionRekey);
-			this.encryptor.Encrypt(this.outputStream, array, 0, length);
-			if (this.encryptionData.Encryption == EncryptionType.RC40Bit)
+			this.Cipher.Reset(this.CurrentObjectNumber);
+			this.Cipher.Encrypt(this.OutputStream, array, 0, length);
+			if (this.SecurityHandler.Encryption == EncryptionMethod.Rc4)
 			{
-				this.offset += length;
+				this.BytesWritten += length;
 			}
 			else
 			{
-				this.offset += length + 16 + (16 - length % 16);
+				this.BytesWritten += length + 16 + (16 - length % 16);
 			}
-			this.EnsureCapacity(10);
-			PdfWriter.StreamEndTag.CopyTo(this.buffer, this.bufferPosition);
-			this.bufferPosition += 10;
+			this.EnsureBufferCapacity(10);
+			StreamEndBytes.CopyTo(this.OutputBuffer, this.BufferPosition);
+			this.BufferPosition += 10;
 		}
 
 		public override int WriteStreamWithCompression(byte[] data, int length)
 		{
-			this.EnsureCapacity(7);
-			PdfWriter.StreamStartTag.CopyTo(this.buffer, this.bufferPosition);
-			this.bufferPosition += 7;
+			this.EnsureBufferCapacity(7);
+			StreamBeginBytes.CopyTo(this.OutputBuffer, this.BufferPosition);
+			this.BufferPosition += 7;
 			this.FlushBuffer();
 			int num = 0;
 			ByteAccumulator accumulator = new ByteAccumulator();
@@ -260,31 +261,31 @@ namespace App.Pdf.Writing
 			// gives a 1014-byte array.
 			byte[] array = new byte[(int)(length * 1.002f + 12f)];
 			num = accumulator.Read(array, 0, array.Length);
-			this.encryptor.Reset(this.encryptionRekey);
-			this.encryptor.Encrypt(this.outputStream, array, 0, num);
-			PdfWriter.StreamEndTag.CopyTo(this.buffer, 0);
-			this.bufferPosition = 10;
-			if (this.encryptionData.Encryption == EncryptionType.RC40Bit)
+			this.Cipher.Reset(this.CurrentObjectNumber);
+			this.Cipher.Encrypt(this.OutputStream, array, 0, num);
+			StreamEndBytes.CopyTo(this.OutputBuffer, 0);
+			this.BufferPosition = 10;
+			if (this.SecurityHandler.Encryption == EncryptionMethod.Rc4)
 			{
-				this.offset += num;
+				this.BytesWritten += num;
 				return num;
 			}
 			// The returned size is the encrypted size, not the compressed size, so the caller can
 			// report the length actually on disk.
-			this.offset += num + 16 + (16 - num % 16);
+			this.BytesWritten += num + 16 + (16 - num % 16);
 			return num + 16 + (16 - num % 16);
 		}
 
-		internal override void WriteEncryptedLength(int length)
+		internal override void WriteStreamLength(int length)
 		{
-			if (this.encryptionData.Encryption == EncryptionType.RC40Bit)
+			if (this.SecurityHandler.Encryption == EncryptionMethod.Rc4)
 			{
 				this.WriteNumber(length);
 				return;
 			}
 			// Streams here are written with their plain length when only file attachments are
 			// encrypted.
-			if (this.encryptionData.IsEncryptOnlyFileAttachments)
+			if (this.SecurityHandler.IsEncryptOnlyFileAttachments)
 			{
 				this.WriteNumber(length);
 				return;
