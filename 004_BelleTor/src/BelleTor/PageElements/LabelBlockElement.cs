@@ -7,7 +7,8 @@ namespace BelleTor.PageElements
 	/// The table page element over a TableLayout (TableData2). It shows the rows StartRow to EndRow
 	/// and the columns StartColumn to EndColumn; a table split over pages is continued by another
 	/// LabelBlockElement whose ParentTable is the first one, so that all parts share one structure
-	/// element (Tag). Drawing is RowCollection.DrawRows with a TableCursor2 at the table's X and Y.
+	/// element (Tag). Drawing is RowCollection.DrawRows with a TableCursor2 at the table's X and Y,
+	/// once for the borders and once for the contents.
 	/// </summary>
 	internal class LabelBlockElement : PageElementBase
 	{
@@ -137,10 +138,18 @@ namespace BelleTor.PageElements
 			return visible;
 		}
 
+		/// <summary>
+		/// Two passes over the shown rows: the cell borders (laid out, not finalized, with the
+		/// table's outer border around the shown part's inner width and height), then the cell
+		/// contents.
+		/// </summary>
 		protected override void DrawRotated(ContentWriter writer)
 		{
-			TableCursor2 cursor = new TableCursor2(this, writer);
-			tableData2.Rows.DrawRows(cursor, true, X, Y, this, false);
+			CellBorder border = tableData2.Border;
+			float innerWidth = GetVisibleWidth() - (float)(border.Left.Width.Value + border.Right.Width.Value);
+			float innerHeight = GetVisibleHeight() - (float)(border.Top.Width.Value + border.Bottom.Width.Value);
+			tableData2.Rows.DrawRows(new TableCursor2(this, writer), false, innerWidth, innerHeight, this, false);
+			tableData2.Rows.DrawRows(new TableCursor2(this, writer), true, innerWidth, innerHeight, this, false);
 		}
 	}
 }

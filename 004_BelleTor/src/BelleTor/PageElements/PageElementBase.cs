@@ -214,6 +214,15 @@ namespace BelleTor.PageElements
 		}
 
 		/// <summary>
+		/// The height the element takes in a flow layout (PageLayout): its own height, whatever the
+		/// width.
+		/// </summary>
+		internal override float GetRemainingHeight(float width)
+		{
+			return this.Height;
+		}
+
+		/// <summary>
 		/// Puts the element back at the top-left anchor with the given Y, zero X, no rotation and
 		/// margins honoured.
 		/// </summary>
