@@ -6,7 +6,7 @@ namespace BelleTor.PageElements
 {
 	/// <summary>
 	/// Link text: a text area (typically a URL) with a borderless link annotation over the part of
-	/// the box its text takes up, which runs the action when clicked.
+	/// the box its text takes up, which runs the action (or goes to the destination) when clicked.
 	/// </summary>
 	internal class AutoLinkElement : TextArea, IAnnotationDrawer
 	{
@@ -47,7 +47,7 @@ namespace BelleTor.PageElements
 			writer.Annotations.Add(new PdfAnnotation(System.Math.Min(left, right), System.Math.Min(top, bottom), System.Math.Max(left, right), System.Math.Max(top, bottom), this));
 		}
 
-		/// <summary>Writes the link entries of the annotation: subtype, no border, the action.</summary>
+		/// <summary>Writes the link entries of the annotation: subtype, no border, the action or destination.</summary>
 		public void DrawAnnotation(PdfWriter writer)
 		{
 			writer.WriteName(SubtypeKey);
@@ -58,7 +58,11 @@ namespace BelleTor.PageElements
 			writer.WriteNumber0();
 			writer.WriteNumber0();
 			writer.WriteArrayClose();
-			writer.WriteName(ActionKey);
+			// Destinations write their own /Dest key; actions write only their dictionary, under /A.
+			if (action.Identifier != Outline.DestinationMarker)
+			{
+				writer.WriteName(ActionKey);
+			}
 			action.Draw(writer);
 		}
 	}

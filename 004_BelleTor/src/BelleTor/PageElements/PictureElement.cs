@@ -68,11 +68,10 @@ namespace BelleTor.PageElements
 				}
 				Tag.BeginMarkedContent(writer, this);
 			}
-			// The drawing space is moved to the box's lower left corner, where the image's unit
-			// square is stretched to the box.
-			writer.SetDimensionsShift(X, Y + Height, width, Height);
-			imageData.Draw(writer, 0f, 0f, width, Height);
-			writer.ResetDimensions();
+			// The image is painted from the box's lower left corner in PDF space.
+			float left = writer.Dimensions.GetPdfX(X, RelativeTo, IgnoreMargins);
+			float bottom = writer.Dimensions.GetPdfY(Y + Height, RelativeTo, IgnoreMargins);
+			imageData.Draw(writer, left, bottom, width, Height);
 			if (writer.Document.Tag != null)
 			{
 				PdfDocumentHelper.EndMarkedContent(writer);
