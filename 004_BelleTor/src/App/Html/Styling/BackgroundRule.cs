@@ -368,11 +368,6 @@ namespace App.Html.Styling
             return false;
         }
 
-        internal bool IsEntryMissing(int hash, HashedStyleEntry<BackgroundValueBase>[] list)
-        {
-            return !ContainsEntry(hash, list);
-        }
-
         /// <summary>
         /// True when the part with the hash is there and marked inherited.
         /// </summary>

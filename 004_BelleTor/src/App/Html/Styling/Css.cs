@@ -1633,7 +1633,7 @@ namespace App.Html.Styling
                                         }
                                         break;
                                     case 1617181893:
-                                        if (!((BackgroundRule)array[i].PropertyValue).IsEntryMissing(137106767, ((BackgroundRule)array[i].PropertyValue).BackgroundArray) && !((BackgroundRule)array[i].PropertyValue).IsInherited(137106767))
+                                        if (((BackgroundRule)array[i].PropertyValue).ContainsEntry(137106767, ((BackgroundRule)array[i].PropertyValue).BackgroundArray) && !((BackgroundRule)array[i].PropertyValue).IsInherited(137106767))
                                         {
                                             return true;
                                         }
@@ -1688,7 +1688,7 @@ namespace App.Html.Styling
                                         }
                                         break;
                                     case 1617181893:
-                                        if (!((BackgroundRule)array[i].PropertyValue).IsEntryMissing(137106767, ((BackgroundRule)array[i].PropertyValue).BackgroundArray) && !((BackgroundRule)array[i].PropertyValue).IsInherited(137106767))
+                                        if (((BackgroundRule)array[i].PropertyValue).ContainsEntry(137106767, ((BackgroundRule)array[i].PropertyValue).BackgroundArray) && !((BackgroundRule)array[i].PropertyValue).IsInherited(137106767))
                                         {
                                             return true;
                                         }
