@@ -69,14 +69,6 @@ namespace App.Html.Styling
         {
             get { return 24f; }
         }
-
-        /// <summary>
-        /// The size of small print (small, sub and sup text).
-        /// </summary>
-        internal static float SmallFontSize
-        {
-            get { return FontSizeSmall; }
-        }
         #endregion
 
         internal HashedStyleEntry<FontValueBase>[] Array

@@ -461,7 +461,7 @@ namespace App.Html.Styling
             case 235744:
             case 681579872:
                 {
-                    Units.Length2 fontSize2 = Units.Length2.Convert(ResourceReference.SmallFontSize);
+                    Units.Length2 fontSize2 = Units.Length2.Convert(ResourceReference.FontSizeSmall);
                     return ApplyFontSize(element, fontSize2);
                 }
             case 879:
