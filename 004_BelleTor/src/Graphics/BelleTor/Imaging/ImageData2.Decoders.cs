@@ -1,13 +1,12 @@
 using System;
 using System.IO;
-using System.IO.Compression;
 using Core.BelleTor.IO;
 
 namespace Graphics.BelleTor.Imaging
 {
     /// <summary>
-    /// Reading an image file: JPEG data is written as it is (DCTDecode), PNG data is decoded and
-    /// written Flate-compressed, its alpha channel as a soft mask.
+    /// Reading an image file: JPEG data is written as it is (DCTDecode), PNG data is decoded
+    /// (PngFile, PngEncoder.ConvertImage) and written Flate-compressed, its alpha as a soft mask.
     /// </summary>
     internal abstract partial class ImageData2
     {
@@ -161,31 +160,38 @@ namespace Graphics.BelleTor.Imaging
     }
 
     /// <summary>
-    /// A PNG image (not interlaced): its rows decoded, the colour samples written
-    /// Flate-compressed (palette images as indexed colour) and an alpha channel as a soft mask
-    /// image. 16-bit samples keep their high byte.
+    /// A PNG image, read by PngFile and decoded to pixels by PngEncoder.ConvertImage: the colour
+    /// samples written Flate-compressed as grey or RGB, an alpha channel (or a tRNS
+    /// transparency) as a soft mask image. 16-bit samples keep their high byte.
     /// </summary>
     internal class PngImageData : ImageData2
     {
         private readonly byte[] samples;
         private readonly byte[] alpha;
-        private readonly byte[] palette;
-        private readonly int bitDepth;
-        private readonly int colorType;
+        private readonly bool gray;
 
         internal PngImageData(byte[] data)
-            : this(new PngReader(data))
+            : this(new global::PngDecoding.PngFile(data))
         {
         }
 
-        private PngImageData(PngReader png)
-            : base(png.Width, png.Height, png.Dpi, png.Dpi)
+        private PngImageData(global::PngDecoding.PngFile png)
+            : base(png.Width, png.Height, 96f, 96f)
         {
-            samples = png.Samples;
-            alpha = png.Alpha;
-            palette = png.Palette;
-            bitDepth = png.OutputBitDepth;
-            colorType = png.ColorType;
+            global::Drawing.PixelImage image = global::Imaging2.PngEncoder.ConvertImage(png, global::Drawing.FormatCode.Default);
+            // Grey images (colour types 0 and 4) stay grey; palette and colour images are RGB.
+            gray = png.PngColorType == 0 || png.PngColorType == 4;
+            SampleCollector collector = new SampleCollector(Width, Height, gray);
+            for (int y = 0; y < Height; y++)
+            {
+                for (int x = 0; x < Width; x++)
+                {
+                    collector.Position = y * Width + x;
+                    image.PixelData.WritePixel(collector, x, y, false);
+                }
+            }
+            samples = collector.Samples;
+            alpha = collector.HasAlpha ? collector.Alpha : null;
         }
 
         public override int RequiredPdfObjects
@@ -197,21 +203,7 @@ namespace Graphics.BelleTor.Imaging
         {
             writer.WriteBeginObject();
             writer.WriteDictionaryOpen();
-            if (colorType == 3)
-            {
-                WriteImageHeader(writer, null, bitDepth);
-                writer.WriteName("ColorSpace");
-                writer.WriteArrayOpen();
-                writer.WriteName("Indexed");
-                writer.WriteName("DeviceRGB");
-                writer.WriteNumber(palette.Length / 3 - 1);
-                writer.WriteText(palette);
-                writer.WriteArrayClose();
-            }
-            else
-            {
-                WriteImageHeader(writer, colorType == 0 || colorType == 4 ? "DeviceGray" : "DeviceRGB", bitDepth);
-            }
+            WriteImageHeader(writer, gray ? "DeviceGray" : "DeviceRGB", 8);
             if (alpha != null)
             {
                 writer.WriteName("SMask");
@@ -250,182 +242,95 @@ namespace Graphics.BelleTor.Imaging
         }
 
         /// <summary>
-        /// Reads the chunks of a PNG file and undoes its row filters.
+        /// Receives the decoded pixels in whatever layout the PNG had and keeps 8-bit grey or
+        /// RGB samples and an 8-bit alpha channel.
         /// </summary>
-        private class PngReader
+        private class SampleCollector : global::Pixels2.PixelWriter
         {
-            internal int Width;
-            internal int Height;
-            internal int ColorType;
-            internal int OutputBitDepth;
-            internal float Dpi = 96f;
-            internal byte[] Samples;
-            internal byte[] Alpha;
-            internal byte[] Palette;
+            internal readonly byte[] Samples;
+            internal readonly byte[] Alpha;
+            internal bool HasAlpha;
+            internal int Position;
+            private readonly bool gray;
 
-            internal PngReader(byte[] data)
+            internal SampleCollector(int width, int height, bool gray)
             {
-                int bitDepth = 0;
-                MemoryStream compressed = new MemoryStream();
-                int position = 8;
-                while (position + 8 <= data.Length)
-                {
-                    int length = (data[position] << 24) | (data[position + 1] << 16) | (data[position + 2] << 8) | data[position + 3];
-                    string type = System.Text.Encoding.ASCII.GetString(data, position + 4, 4);
-                    int chunk = position + 8;
-                    switch (type)
-                    {
-                        case "IHDR":
-                            Width = ReadInt(data, chunk);
-                            Height = ReadInt(data, chunk + 4);
-                            bitDepth = data[chunk + 8];
-                            ColorType = data[chunk + 9];
-                            if (data[chunk + 12] != 0)
-                            {
-                                throw new NotSupportedException("Interlaced PNG images are not read.");
-                            }
-                            break;
-                        case "PLTE":
-                            Palette = new byte[length];
-                            Array.Copy(data, chunk, Palette, 0, length);
-                            break;
-                        case "IDAT":
-                            compressed.Write(data, chunk, length);
-                            break;
-                        case "pHYs":
-                            // Unit 1: pixels per metre.
-                            if (data[chunk + 8] == 1)
-                            {
-                                Dpi = ReadInt(data, chunk) * 0.0254f;
-                            }
-                            break;
-                    }
-                    position = chunk + length + 4;
-                }
-                int channels = ColorType == 2 ? 3 : ColorType == 4 ? 2 : ColorType == 6 ? 4 : 1;
-                int bitsPerPixel = channels * bitDepth;
-                int rowBytes = (Width * bitsPerPixel + 7) / 8;
-                byte[] raw = Unfilter(Inflate(compressed.ToArray(), (rowBytes + 1) * Height), rowBytes, Math.Max(1, bitsPerPixel / 8));
-                Split(raw, rowBytes, channels, bitDepth);
+                this.gray = gray;
+                Samples = new byte[width * height * (gray ? 1 : 3)];
+                Alpha = new byte[width * height];
             }
 
-            private static int ReadInt(byte[] data, int offset)
+            private void Put(byte red, byte green, byte blue, float opacity)
             {
-                return (data[offset] << 24) | (data[offset + 1] << 16) | (data[offset + 2] << 8) | data[offset + 3];
+                if (gray)
+                {
+                    Samples[Position] = red;
+                }
+                else
+                {
+                    Samples[Position * 3] = red;
+                    Samples[Position * 3 + 1] = green;
+                    Samples[Position * 3 + 2] = blue;
+                }
+                int value = (int)(opacity * 255f + 0.5f);
+                Alpha[Position] = (byte)(value < 0 ? 0 : value > 255 ? 255 : value);
+                if (value < 255)
+                {
+                    HasAlpha = true;
+                }
             }
 
-            /// <summary>
-            /// The zlib stream without its two header bytes is raw deflate data.
-            /// </summary>
-            private static byte[] Inflate(byte[] zlib, int expectedLength)
+            internal override void ApplyGray8(global::Graphics.GrayPixel[][] imgData, int x, int y, bool isCustomA)
             {
-                byte[] result = new byte[expectedLength];
-                using (DeflateStream inflater = new DeflateStream(new MemoryStream(zlib, 2, zlib.Length - 2), CompressionMode.Decompress))
-                {
-                    int read = 0;
-                    int count;
-                    while (read < expectedLength && (count = inflater.Read(result, read, expectedLength - read)) > 0)
-                    {
-                        read += count;
-                    }
-                }
-                return result;
+                byte value = imgData[x][y].Value;
+                Put(value, value, value, 1f);
             }
 
-            /// <summary>
-            /// Undoes the filter of each row (None, Sub, Up, Average, Paeth); the result has no
-            /// filter bytes.
-            /// </summary>
-            private byte[] Unfilter(byte[] data, int rowBytes, int bytesPerPixel)
+            internal override void ApplyGray16(global::Graphics.PackedShort[][] imgData, int x, int y, bool isCustomA)
             {
-                byte[] rows = new byte[rowBytes * Height];
-                for (int y = 0; y < Height; y++)
-                {
-                    int filter = data[y * (rowBytes + 1)];
-                    int source = y * (rowBytes + 1) + 1;
-                    int target = y * rowBytes;
-                    for (int x = 0; x < rowBytes; x++)
-                    {
-                        int left = x >= bytesPerPixel ? rows[target + x - bytesPerPixel] : 0;
-                        int up = y > 0 ? rows[target - rowBytes + x] : 0;
-                        int upLeft = y > 0 && x >= bytesPerPixel ? rows[target - rowBytes + x - bytesPerPixel] : 0;
-                        int value = data[source + x];
-                        switch (filter)
-                        {
-                            case 1:
-                                value += left;
-                                break;
-                            case 2:
-                                value += up;
-                                break;
-                            case 3:
-                                value += (left + up) / 2;
-                                break;
-                            case 4:
-                                value += Paeth(left, up, upLeft);
-                                break;
-                        }
-                        rows[target + x] = (byte)value;
-                    }
-                }
-                return rows;
+                byte value = (byte)(imgData[x][y].Value >> 8);
+                Put(value, value, value, 1f);
             }
 
-            private static int Paeth(int left, int up, int upLeft)
+            internal override void ApplyGrayAlpha8(global::Graphics.ByteFloatPair[][] imgData, int x, int y, bool isCustomA)
             {
-                int estimate = left + up - upLeft;
-                int toLeft = Math.Abs(estimate - left);
-                int toUp = Math.Abs(estimate - up);
-                int toUpLeft = Math.Abs(estimate - upLeft);
-                if (toLeft <= toUp && toLeft <= toUpLeft)
-                {
-                    return left;
-                }
-                return toUp <= toUpLeft ? up : upLeft;
+                byte value = imgData[x][y].Flag;
+                Put(value, value, value, imgData[x][y].Weight);
             }
 
-            /// <summary>
-            /// Colour samples (8-bit, or the packed indices of a palette image) and, for grey or
-            /// colour with alpha, the alpha channel.
-            /// </summary>
-            private void Split(byte[] rows, int rowBytes, int channels, int bitDepth)
+            internal override void ApplyGray16Alpha(global::Graphics.UShortFloatPair[][] imgData, int x, int y, bool isCustomA)
             {
-                if (ColorType == 3 || (bitDepth < 8 && ColorType == 0))
-                {
-                    Samples = rows;
-                    OutputBitDepth = bitDepth;
-                    return;
-                }
-                int sampleBytes = bitDepth / 8;
-                int colorChannels = ColorType == 4 || ColorType == 6 ? channels - 1 : channels;
-                Samples = new byte[Width * Height * colorChannels];
-                if (colorChannels != channels)
-                {
-                    Alpha = new byte[Width * Height];
-                }
-                OutputBitDepth = 8;
-                int sample = 0;
-                int alphaSample = 0;
-                for (int y = 0; y < Height; y++)
-                {
-                    int offset = y * rowBytes;
-                    for (int x = 0; x < Width; x++)
-                    {
-                        for (int c = 0; c < channels; c++)
-                        {
-                            // A 16-bit sample keeps its high (first) byte.
-                            byte value = rows[offset + (x * channels + c) * sampleBytes];
-                            if (c < colorChannels)
-                            {
-                                Samples[sample++] = value;
-                            }
-                            else
-                            {
-                                Alpha[alphaSample++] = value;
-                            }
-                        }
-                    }
-                }
+                byte value = (byte)(imgData[x][y].Value >> 8);
+                Put(value, value, value, imgData[x][y].Weight);
+            }
+
+            internal override void ApplyRgb24(global::Graphics.ByteTriple[][] imgData, int x, int y, bool isCustomA)
+            {
+                global::Graphics.ByteTriple pixel = imgData[x][y];
+                Put(pixel.First, pixel.Second, pixel.Third, 1f);
+            }
+
+            internal override void ApplyRgba32(global::Graphics.RgbaPixel[][] imgData, int x, int y, bool isCustomA)
+            {
+                global::Graphics.RgbaPixel pixel = imgData[x][y];
+                Put(pixel.RedChannel, pixel.GreenChannel, pixel.BlueChannel, pixel.Alpha);
+            }
+
+            internal override void ApplyRgb48(global::Graphics.UShortTriple[][] imgData, int x, int y, bool isCustomA)
+            {
+                global::Graphics.UShortTriple pixel = imgData[x][y];
+                Put((byte)(pixel.X >> 8), (byte)(pixel.Y >> 8), (byte)(pixel.Z >> 8), 1f);
+            }
+
+            internal override void ApplyRgba64(global::Graphics.QuadPacket[][] imgData, int x, int y, bool isCustomA)
+            {
+                global::Graphics.QuadPacket pixel = imgData[x][y];
+                Put((byte)(pixel.Left >> 8), (byte)(pixel.Top >> 8), (byte)(pixel.Width >> 8), pixel.Ratio);
+            }
+
+            internal override bool IsSameAs(global::Pixels2.PixelWriter other)
+            {
+                return ReferenceEquals(this, other);
             }
         }
     }
