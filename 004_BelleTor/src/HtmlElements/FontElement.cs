@@ -150,7 +150,7 @@ namespace HtmlElements
 				fontElements[propertyElementCount] = new HashedStyleEntry<FontValueBase>(144877216, new FontStyleValue(FontStyleKind.Normal));
 				fontElements[propertyElementCount].PropertyValue.Inherited = true;
 				propertyElementCount++;
-				fontElements[propertyElementCount] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Weight400));
+				fontElements[propertyElementCount] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Normal));
 				fontElements[propertyElementCount].PropertyValue.Inherited = true;
 
 				fontProperty.IsSetProperty = false;
@@ -174,7 +174,7 @@ namespace HtmlElements
 					fontElements[propertyElementCount] = new HashedStyleEntry<FontValueBase>(144877216, new FontStyleValue(FontStyleKind.Normal));
 					fontElements[propertyElementCount].PropertyValue.Inherited = true;
 					propertyElementCount++;
-					fontElements[propertyElementCount] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Weight400));
+					fontElements[propertyElementCount] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Normal));
 					fontElements[propertyElementCount].PropertyValue.Inherited = true;
 
 					fontProperty.IsSetProperty = false;

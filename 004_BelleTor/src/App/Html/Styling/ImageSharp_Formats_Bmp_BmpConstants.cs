@@ -199,8 +199,7 @@ namespace App.Html.Styling
     }
 
     /// <summary>
-    /// Several members are actual weight numbers: Normal and Weight400 are both 400, and Bold and
-    /// Weight700 are both 700, so a value maps back to either name.
+    /// CSS font-weight: the members are the weight numbers (Normal is 400 and Bold 700).
     /// </summary>
     internal enum EnumM : int
     {
@@ -222,13 +221,9 @@ namespace App.Html.Styling
 
         Weight300 = 300,
 
-        Weight400 = 400,
-
         Weight500 = 500,
 
         Weight600 = 600,
-
-        Weight700 = 700,
 
         Weight800 = 800,
 

@@ -221,9 +221,9 @@ namespace App.Html.Styling
             HashedStyleEntry<FontValueBase>[] entries = new HashedStyleEntry<FontValueBase>[6];
             if (style.Font.IsDefaultValue)
             {
-                entries[0] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Weight700));
+                entries[0] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Bold));
                 result.IsSetProperty = false;
-                style.Font.Weight = EnumM.Weight700;
+                style.Font.Weight = EnumM.Bold;
             }
             else
             {
@@ -233,8 +233,8 @@ namespace App.Html.Styling
                     int weight = (int)style.Font.Weight;
                     if ((weight > 200 && weight < 700) || weight == 0 || weight == 4)
                     {
-                        entries[2].PropertyValue = new FontWeightValue(EnumM.Weight700);
-                        style.Font.Weight = EnumM.Weight700;
+                        entries[2].PropertyValue = new FontWeightValue(EnumM.Bold);
+                        style.Font.Weight = EnumM.Bold;
                     }
                 }
             }
@@ -253,17 +253,17 @@ namespace App.Html.Styling
             HashedStyleEntry<FontValueBase>[] entries = new HashedStyleEntry<FontValueBase>[6];
             if (style.Font.IsDefaultValue)
             {
-                entries[0] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Weight700));
+                entries[0] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Bold));
                 result.IsSetProperty = false;
-                style.Font.Weight = EnumM.Weight700;
+                style.Font.Weight = EnumM.Bold;
             }
             else
             {
                 entries = ExpandFontEntries(style.TextFont.Array);
                 if (style.Font.IsDefaultFontWeight)
                 {
-                    entries[2].PropertyValue = new FontWeightValue(EnumM.Weight700);
-                    style.Font.Weight = EnumM.Weight700;
+                    entries[2].PropertyValue = new FontWeightValue(EnumM.Bold);
+                    style.Font.Weight = EnumM.Bold;
                 }
             }
             result.Array = entries;
@@ -286,12 +286,12 @@ namespace App.Html.Styling
             if (style.Font.IsDefaultFontSize)
             {
                 style.Font.FontSize = fontSize;
-                style.Font.Weight = EnumM.Weight700;
+                style.Font.Weight = EnumM.Bold;
                 result.IsSetProperty = false;
                 FontSizeValue sizeValue = new FontSizeValue(fontSize);
                 sizeValue.MetricType = EnumH.Points;
                 entries[0] = new HashedStyleEntry<FontValueBase>(2163680, sizeValue);
-                entries[1] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Weight700));
+                entries[1] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Bold));
             }
             else if (style.Font.FontPercentage == Layout.ResultCode.Percentage)
             {
@@ -302,12 +302,12 @@ namespace App.Html.Styling
                 style.Font.FontSize = fontSize;
                 style.Font.FontPercentage = Layout.ResultCode.Absolute;
                 style.Font.FontSizeMetricType = EnumH.Points;
-                style.Font.Weight = EnumM.Weight700;
+                style.Font.Weight = EnumM.Bold;
                 result.IsSetProperty = false;
                 FontSizeValue sizeValue2 = new FontSizeValue(fontSize);
                 sizeValue2.MetricType = EnumH.Points;
                 entries[0] = new HashedStyleEntry<FontValueBase>(2163680, sizeValue2);
-                entries[1] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Weight700));
+                entries[1] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Bold));
             }
             else if (!element.OwnFontSize)
             {
@@ -334,15 +334,15 @@ namespace App.Html.Styling
                     break;
                 }
                 style.Font.FontSizeMetricType = EnumH.Points;
-                style.Font.Weight = EnumM.Weight700;
+                style.Font.Weight = EnumM.Bold;
                 result.IsSetProperty = false;
-                entries[1] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Weight700));
+                entries[1] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Bold));
             }
             else if (style.Font.IsDefaultFontWeight)
             {
-                style.Font.Weight = EnumM.Weight700;
+                style.Font.Weight = EnumM.Bold;
                 result.IsSetProperty = false;
-                entries[0] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Weight700));
+                entries[0] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Bold));
             }
             result.Array = entries;
             return result;
