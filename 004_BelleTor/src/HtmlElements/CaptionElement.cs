@@ -136,7 +136,7 @@ namespace HtmlElements
 			{
 				switch(captionTag.Align)
 				{
-					case FontTableD.Left: case FontTableD.Right: case FontTableD.Top: case FontTableD.Unspecify:
+					case FontTableD.Left: case FontTableD.Right: case FontTableD.Top: case FontTableD.None:
 						table.TableStyles.CaptionSide = gi.EnumW.Top;
 					break;
 

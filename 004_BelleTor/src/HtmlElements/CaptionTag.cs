@@ -87,7 +87,7 @@ namespace HtmlElements
 									break;
 
 								default:
-									align = FontTableD.Unspecify;
+									align = FontTableD.None;
 									break;
 							}
 						}

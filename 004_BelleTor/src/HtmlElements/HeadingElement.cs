@@ -60,7 +60,7 @@ namespace HtmlElements
 		/// </summary>
 		private void ApplyAlignAttribute(StyleContext usagePattern)
 		{
-			if (headingTag.Align != FontTableD.NotSet)
+			if (headingTag.Align != FontTableD.None)
 			{
 				TextAlignStyle textAlignProperty = new TextAlignStyle();
 				switch (headingTag.Align)

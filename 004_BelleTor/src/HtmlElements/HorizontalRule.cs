@@ -45,19 +45,19 @@ namespace HtmlElements
                             switch (tokenizer.ReadAttributeValue().ToLower())
                             {
                                 case "left":
-                                    Align = FontTableD.LEFT;
+                                    Align = FontTableD.Left;
                                     break;
                                 case "right":
-                                    Align = FontTableD.RIGHT;
+                                    Align = FontTableD.Right;
                                     break;
                                 case "center":
-                                    Align = FontTableD.CENTER;
+                                    Align = FontTableD.Center;
                                     break;
                                 case "justify":
-                                    Align = FontTableD.JUSTIFY;
+                                    Align = FontTableD.Justify;
                                     break;
                                 default:
-                                    Align = FontTableD.CENTER;
+                                    Align = FontTableD.Center;
                                     break;
                             }
                         break;

@@ -101,7 +101,7 @@ namespace HtmlElements
 
 			StyleEntry[] prop = new StyleEntry[propertyCount];
 			propertyCount = 0;
-			if (hrTag.Align != FontTableD.NotSet)
+			if (hrTag.Align != FontTableD.None)
 			{
 				prop[propertyCount] = new StyleEntry(1982903832, textAlignProperty);
 				propertyCount++;

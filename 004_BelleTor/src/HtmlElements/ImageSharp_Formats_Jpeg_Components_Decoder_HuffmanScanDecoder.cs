@@ -48,13 +48,11 @@ namespace HtmlElements
 
         Definition = 2,
 
-        Value3 = 3,
-
-        DescriptionList = Definition
+        Value3 = 3
     }
 
     /// <summary>
-    /// HTML align attribute. None is the value when none was given; an image's center is Middle. The names were lost; they follow the callers.
+    /// HTML align attribute. None is the value when none was given (an image's middle is Center). The names were lost; they follow the callers.
     /// </summary>
     internal enum FontTableD
     {
@@ -70,21 +68,7 @@ namespace HtmlElements
 
         Top = 5,
 
-        Bottom = 6,
-
-        NotSet = None,
-
-        Unspecify = None,
-
-        Middle = Center,
-
-        LEFT = Left,
-
-        RIGHT = Right,
-
-        CENTER = Center,
-
-        JUSTIFY = Justify
+        Bottom = 6
     }
 
     /// <summary>
@@ -114,9 +98,7 @@ namespace HtmlElements
 
         Hidden = 10,
 
-        TextArea = 11,
-
-        imageInput = Image
+        TextArea = 11
     }
 
     /// <summary>

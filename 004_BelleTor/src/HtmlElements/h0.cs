@@ -115,7 +115,7 @@ namespace HtmlElements
                         style.VerticalAlignValue = Length2.Zero;
                     }
                     break;
-                case FontTableD.Middle:
+                case FontTableD.Center:
                     if (style.VerticalAlignType == EnumE.None)
                     {
                         style.VerticalAlignType = EnumE.Middle;
@@ -355,8 +355,8 @@ namespace HtmlElements
                                 {
                                     case "top": align = FontTableD.Top; break;
                                     case "bottom": align = FontTableD.Bottom; break;
-                                    case "middle": align = FontTableD.Middle; break;
-                                    case "center": align = FontTableD.Middle; break;
+                                    case "middle": align = FontTableD.Center; break;
+                                    case "center": align = FontTableD.Center; break;
                                     case "left": align = FontTableD.Left; break;
                                     case "right": align = FontTableD.Right; break;
                                     // Any unrecognised non-null align word falls back to bottom;

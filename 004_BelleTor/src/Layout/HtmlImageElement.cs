@@ -775,7 +775,7 @@ namespace Layout
 				}
 				// An image input without alt text gets generated alternate text, so the Figure
 				// still carries some.
-				if (InputElementType == HtmlElements.FontTableE.imageInput && styles.Alt == null)
+				if (InputElementType == HtmlElements.FontTableE.Image && styles.Alt == null)
 				{
 					figure.AlternateText = "InputImage" + Core.BelleTor.PageElements.Html.HtmlArea.GetNextId(11);
 				}

@@ -13,7 +13,7 @@ namespace Layout
     {
         private TextStyle textStyle = new TextStyle();
 
-        private FontTableC listType = FontTableC.DescriptionList;
+        private FontTableC listType = FontTableC.Definition;
 
         private FontTableB listStyleType = FontTableB.None;
 
