@@ -519,6 +519,11 @@ namespace Layout
         /// </summary>
         internal BoxLayoutElement LayoutBlockBox(Length2 availableWidth, Length2 availableHeight)
         {
+            ListElement list = this as ListElement;
+            if (list != null && list.ListType == HtmlElements.FontTableC.Ordered && !IsSplittedElement)
+            {
+                NumberListItems(list);
+            }
             ListMarkerElement marker = GetListMarker();
             if (marker != null && !marker.LaidOut)
             {
@@ -786,6 +791,51 @@ namespace Layout
                 marker.Draw2(writer, contentX, GetMarkerBaseline(contentY));
             }
             DrawLines(writer, contentX, contentY);
+        }
+
+        /// <summary>
+        /// Gives the markers of an ordered list's items their numbers in the list's numbering
+        /// style, counting from the list's start; an item with a value of its own restarts the
+        /// count there.
+        /// </summary>
+        private void NumberListItems(ListElement list)
+        {
+            ib.ListMarker counter = new ib.ListMarker(GetNumberStyle(list.ListStyleType));
+            counter.aiyy(list.StyleListCount - 1);
+            for (LineNode node = lines != null ? lines.Head : null; node != null && node.Line != null; node = node.Next)
+            {
+                for (ElementNode element = node.Line.Elements != null ? node.Line.Elements.Head : null; element != null && element.Element != null; element = element.Next)
+                {
+                    ListItemElement item = element.Element as ListItemElement;
+                    if (item == null || item.StyleElement == null)
+                    {
+                        continue;
+                    }
+                    if (item.StyleCount != int.MinValue && item.StyleCount > 0)
+                    {
+                        counter.aiyy(item.StyleCount - 1);
+                    }
+                    item.StyleElement.ListStyleType = list.ListStyleType;
+                    item.StyleElement.StyleText = counter.aizq();
+                }
+            }
+        }
+
+        private static SectionNumberStyle GetNumberStyle(HtmlElements.FontTableB style)
+        {
+            switch (style)
+            {
+                case HtmlElements.FontTableB.LowerAlpha:
+                    return SectionNumberStyle.AlphabeticLowerCase;
+                case HtmlElements.FontTableB.UpperAlpha:
+                    return SectionNumberStyle.AlphabeticUpperCase;
+                case HtmlElements.FontTableB.LowerRoman:
+                    return SectionNumberStyle.RomanLowerCase;
+                case HtmlElements.FontTableB.UpperRoman:
+                    return SectionNumberStyle.RomanUpperCase;
+                default:
+                    return SectionNumberStyle.Numeric;
+            }
         }
 
         /// <summary>
