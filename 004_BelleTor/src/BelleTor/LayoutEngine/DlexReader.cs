@@ -7,6 +7,7 @@ using System.Xml;
 using Appearance;
 using DataBinding;
 using Graphics.BelleTor;
+using PdfMerging;
 
 namespace BelleTor.LayoutEngine
 {
@@ -88,32 +89,6 @@ namespace BelleTor.LayoutEngine
 			}
 			this.index = -1;
 			this.MoveToNextTag();
-		}
-
-		/// <summary>
-		/// Hash of a name, made the way the layout's name constants were made.
-		/// </summary>
-		internal static int HashName(string name)
-		{
-			int returnValue = 0;
-			int hashValue = 0;
-			int charPosition = 0;
-			while (charPosition < name.Length)
-			{
-				hashValue <<= 6;
-				hashValue |= (int)name[charPosition] % 0x40;
-				if ((charPosition % 5) == 4)
-				{
-					returnValue ^= hashValue;
-					hashValue = 0;
-				}
-				charPosition++;
-			}
-			if ((charPosition % 5) != 0)
-			{
-				returnValue ^= hashValue;
-			}
-			return returnValue;
 		}
 
 		private Token Current
@@ -201,7 +176,7 @@ namespace BelleTor.LayoutEngine
 		/// </summary>
 		internal int AttributeName
 		{
-			get { return HashName(this.Current.Attributes[this.attributeIndex].Key); }
+			get { return NameObjectBase.ComputeKey(this.Current.Attributes[this.attributeIndex].Key); }
 		}
 
 		/// <summary>
@@ -506,7 +481,7 @@ namespace BelleTor.LayoutEngine
 				this.Kind = kind;
 				if (name != null)
 				{
-					this.Hash = HashName(name);
+					this.Hash = NameObjectBase.ComputeKey(name);
 				}
 			}
 		}

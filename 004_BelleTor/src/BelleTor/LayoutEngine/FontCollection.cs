@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Graphics.BelleTor;
+using PdfMerging;
 
 namespace BelleTor.LayoutEngine
 {
@@ -29,11 +30,11 @@ namespace BelleTor.LayoutEngine
 				{
 					id = reader.ReadString();
 				}
-				else if (name == DlexReader.HashName("filePath"))
+				else if (name == NameObjectBase.ComputeKey("filePath"))
 				{
 					filePath = reader.ReadString();
 				}
-				else if (name == DlexReader.HashName("fontName"))
+				else if (name == NameObjectBase.ComputeKey("fontName"))
 				{
 					fontName = reader.ReadString();
 				}
@@ -148,19 +149,19 @@ namespace BelleTor.LayoutEngine
 				{
 					id = reader.ReadString();
 				}
-				else if (name == DlexReader.HashName("regular"))
+				else if (name == NameObjectBase.ComputeKey("regular"))
 				{
 					regular = reader.ReadString();
 				}
-				else if (name == DlexReader.HashName("bold"))
+				else if (name == NameObjectBase.ComputeKey("bold"))
 				{
 					bold = reader.ReadString();
 				}
-				else if (name == DlexReader.HashName("italic"))
+				else if (name == NameObjectBase.ComputeKey("italic"))
 				{
 					italic = reader.ReadString();
 				}
-				else if (name == DlexReader.HashName("boldItalic"))
+				else if (name == NameObjectBase.ComputeKey("boldItalic"))
 				{
 					boldItalic = reader.ReadString();
 				}

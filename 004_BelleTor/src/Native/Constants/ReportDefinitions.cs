@@ -3,6 +3,7 @@ using Units;
 using Graphics.BelleTor;
 using Core.BelleTor.Merger;
 using BelleTor.LayoutEngine;
+using PdfMerging;
 
 namespace Native.Constants {
 
@@ -294,43 +295,43 @@ internal class PageLayout : PageItem {
          if(name == 2660 /*ID*/) {
             id = reader.ReadString();
          }
-         else if(name == DlexReader.HashName("dataName")) {
+         else if(name == NameObjectBase.ComputeKey("dataName")) {
             dataName = reader.ReadString();
          }
-         else if(name == DlexReader.HashName("pageSize")) {
-            pageSize = PageSizeFromCode(DlexReader.HashName(reader.ReadString()));
+         else if(name == NameObjectBase.ComputeKey("pageSize")) {
+            pageSize = PageSizeFromCode(NameObjectBase.ComputeKey(reader.ReadString()));
          }
-         else if(name == DlexReader.HashName("pageOrientation")) {
+         else if(name == NameObjectBase.ComputeKey("pageOrientation")) {
             orientation = string.Compare(reader.ReadString(), "landscape", true) == 0 ? PageOrientation.Landscape : PageOrientation.Portrait;
          }
-         else if(name == DlexReader.HashName("topMargin")) {
+         else if(name == NameObjectBase.ComputeKey("topMargin")) {
             topMargin = reader.ReadFloat();
          }
-         else if(name == DlexReader.HashName("bottomMargin")) {
+         else if(name == NameObjectBase.ComputeKey("bottomMargin")) {
             bottomMargin = reader.ReadFloat();
          }
-         else if(name == DlexReader.HashName("leftMargin")) {
+         else if(name == NameObjectBase.ComputeKey("leftMargin")) {
             leftMargin = reader.ReadFloat();
          }
-         else if(name == DlexReader.HashName("rightMargin")) {
+         else if(name == NameObjectBase.ComputeKey("rightMargin")) {
             rightMargin = reader.ReadFloat();
          }
-         else if(name == DlexReader.HashName("columns")) {
+         else if(name == NameObjectBase.ComputeKey("columns")) {
             columnCount = reader.ReadInt();
          }
-         else if(name == DlexReader.HashName("columnSpacing")) {
+         else if(name == NameObjectBase.ComputeKey("columnSpacing")) {
             columnSpacing = Length2.FromSingle(reader.ReadFloat());
          }
-         else if(name == DlexReader.HashName("rowSpacing")) {
+         else if(name == NameObjectBase.ComputeKey("rowSpacing")) {
             rowSpacing = Length2.FromSingle(reader.ReadFloat());
          }
-         else if(name == DlexReader.HashName("columnLayout")) {
-            columnLayout = (NativeCodes)DlexReader.HashName(reader.ReadString());
+         else if(name == NameObjectBase.ComputeKey("columnLayout")) {
+            columnLayout = (NativeCodes)NameObjectBase.ComputeKey(reader.ReadString());
          }
-         else if(name == DlexReader.HashName("pdfPath")) {
+         else if(name == NameObjectBase.ComputeKey("pdfPath")) {
             pdfPath = reader.ReadString();
          }
-         else if(name == DlexReader.HashName("pdfPageNumber")) {
+         else if(name == NameObjectBase.ComputeKey("pdfPageNumber")) {
             pdfPageNumber = reader.ReadInt();
          }
          else {
@@ -341,18 +342,18 @@ internal class PageLayout : PageItem {
       reader.DefaultScope = id;
       if(!reader.TagClosed) {
          ChildTags.Read(reader, tag => {
-            if(tag == DlexReader.HashName("template")) {
+            if(tag == NameObjectBase.ComputeKey("template")) {
                template = new TemplateInfo(reader, null);
             }
-            else if(tag == DlexReader.HashName("header")) {
+            else if(tag == NameObjectBase.ComputeKey("header")) {
                header = new PageHeaderInfo(reader);
             }
-            else if(tag == DlexReader.HashName("detail")) {
+            else if(tag == NameObjectBase.ComputeKey("detail")) {
                reader.AllowPageAggregateFunctions = false;
                detail = new HeaderFooterPart(reader);
                reader.AllowPageAggregateFunctions = true;
             }
-            else if(tag == DlexReader.HashName("footer")) {
+            else if(tag == NameObjectBase.ComputeKey("footer")) {
                footer = new PageFooterInfo(reader);
             }
             else {
@@ -453,19 +454,19 @@ internal class ColumnLayout : PageItem {
          if(name == 2660 /*ID*/) {
             id = reader.ReadString();
          }
-         else if(name == DlexReader.HashName("pageSize")) {
-            pageSize = PageSizeFromCode(DlexReader.HashName(reader.ReadString()));
+         else if(name == NameObjectBase.ComputeKey("pageSize")) {
+            pageSize = PageSizeFromCode(NameObjectBase.ComputeKey(reader.ReadString()));
          }
-         else if(name == DlexReader.HashName("pageOrientation")) {
+         else if(name == NameObjectBase.ComputeKey("pageOrientation")) {
             orientation = string.Compare(reader.ReadString(), "landscape", true) == 0 ? PageOrientation.Landscape : PageOrientation.Portrait;
          }
-         else if(name == DlexReader.HashName("margins")) {
+         else if(name == NameObjectBase.ComputeKey("margins")) {
             margins = reader.ReadFloat();
          }
-         else if(name == DlexReader.HashName("pdfPath")) {
+         else if(name == NameObjectBase.ComputeKey("pdfPath")) {
             pdfPath = reader.ReadString();
          }
-         else if(name == DlexReader.HashName("pdfPageNumber")) {
+         else if(name == NameObjectBase.ComputeKey("pdfPageNumber")) {
             pdfPageNumber = reader.ReadInt();
          }
          else {
@@ -477,7 +478,7 @@ internal class ColumnLayout : PageItem {
       if(!reader.TagClosed) {
          // The page's elements are the children of its one elements tag.
          reader.CloseTag();
-         if(reader.TagName == DlexReader.HashName("elements")) {
+         if(reader.TagName == NameObjectBase.ComputeKey("elements")) {
             elements = new HeaderFooterPart(reader).Elements;
             reader.CloseTag();
          }
@@ -545,22 +546,22 @@ internal class FieldElement : ReportElement {
          else if(name == 933645608 /*WIDTH*/) {
             width = Length2.FromSingle(reader.ReadFloat());
          }
-         else if(name == DlexReader.HashName("dataName")) {
+         else if(name == NameObjectBase.ComputeKey("dataName")) {
             dataName = reader.ReadString();
          }
-         else if(name == DlexReader.HashName("columns")) {
+         else if(name == NameObjectBase.ComputeKey("columns")) {
             columnCount = reader.ReadInt();
          }
-         else if(name == DlexReader.HashName("columnSpacing")) {
+         else if(name == NameObjectBase.ComputeKey("columnSpacing")) {
             columnSpacing = Length2.FromSingle(reader.ReadFloat());
          }
-         else if(name == DlexReader.HashName("rowSpacing")) {
+         else if(name == NameObjectBase.ComputeKey("rowSpacing")) {
             rowSpacing = Length2.FromSingle(reader.ReadFloat());
          }
-         else if(name == DlexReader.HashName("columnLayout")) {
-            columnLayout = (NativeCodes)DlexReader.HashName(reader.ReadString());
+         else if(name == NameObjectBase.ComputeKey("columnLayout")) {
+            columnLayout = (NativeCodes)NameObjectBase.ComputeKey(reader.ReadString());
          }
-         else if(name == DlexReader.HashName("groupBy")) {
+         else if(name == NameObjectBase.ComputeKey("groupBy")) {
             groupByField = reader.ReadDataDefinition();
          }
          else {
@@ -572,15 +573,15 @@ internal class FieldElement : ReportElement {
          string parentScope = reader.DefaultScope;
          reader.DefaultScope = id;
          ChildTags.Read(reader, tag => {
-            if(tag == DlexReader.HashName("header")) {
+            if(tag == NameObjectBase.ComputeKey("header")) {
                header = new GroupHeaderInfo(reader);
             }
-            else if(tag == DlexReader.HashName("detail")) {
+            else if(tag == NameObjectBase.ComputeKey("detail")) {
                reader.AllowPageAggregateFunctions = false;
                detail = new HeaderFooterPart(reader);
                reader.AllowPageAggregateFunctions = allowPage;
             }
-            else if(tag == DlexReader.HashName("footer")) {
+            else if(tag == NameObjectBase.ComputeKey("footer")) {
                footer = new GroupFooterInfo(reader);
             }
             else {
