@@ -41,9 +41,12 @@ namespace BelleTor.LayoutEngine
 		internal abstract void ResetRowState();
 
 		/// <summary>
-		/// Moves the row alternation on to the next record.
+		/// Moves the row alternation on to the next record. Only a report's own context
+		/// (ReportPart) alternates rows; the document's context has none to move.
 		/// </summary>
-		internal abstract void NextRow();
+		internal virtual void NextRow()
+		{
+		}
 
 		internal abstract AlternateRowKind AlternateRow {
 			[Pure]
