@@ -105,14 +105,6 @@ namespace DataBinding
 		}
 
 		/// <summary>
-		/// Takes the current row of a sub-report into its own functions.
-		/// </summary>
-		internal void Calculate(LayoutContext context)
-		{
-			this.UpdateValues(context);
-		}
-
-		/// <summary>
 		/// Fixes the result of every function once its records are laid out, so the elements
 		/// written afterwards read the final totals; a result is fixed once.
 		/// </summary>
@@ -370,22 +362,6 @@ namespace DataBinding
 			{
 				((AggregateElement)this.elements[i]).ApplyPageLevelFunction(context, redoFormatting);
 			}
-		}
-
-		/// <summary>
-		/// Writes every element again with the values of a sub-report's page.
-		/// </summary>
-		internal void UpdateElements(LayoutContext context, bool redoFormatting)
-		{
-			this.Write(context, redoFormatting);
-		}
-
-		/// <summary>
-		/// Writes every element again at the start of a page of a report part.
-		/// </summary>
-		internal void Reset(App.Pagination.ReportPart part, bool redoFormatting)
-		{
-			this.Write(part, redoFormatting);
 		}
 	}
 

@@ -642,7 +642,7 @@ namespace ReportRendering {
 				if (((pageScope != null) 
 							&& (pageScope.HasAggregateFunctions() == true))) {
 					pageScope.AggregateFunctions.ResetForPage(this.reportPart);
-					pageScope.AggregatePageElements.Reset(this.reportPart, true);
+					pageScope.AggregatePageElements.Write(this.reportPart, true);
 				}
 				base.BeginPage(writer);
 				if ((this.reportPart.Header != null)) {
@@ -677,7 +677,7 @@ namespace ReportRendering {
 			if (((pageScope != null) 
 						&& (pageScope.HasAggregateFunctions() == true))) {
 				pageScope.AggregateFunctions.ResetForPage(this.reportPart);
-				pageScope.AggregatePageElements.Reset(this.reportPart, true);
+				pageScope.AggregatePageElements.Write(this.reportPart, true);
 			}
 			// The page tag is saved so that it can be restored after the detail section
 			// temporarily becomes the container.

@@ -337,7 +337,7 @@ namespace ReportRendering
 				{
 					context.AggregateFunctionValues[node.Function] = (AggregateAccumulator)aggregateFunctionValues[node.Function];
 				}
-				this.LayoutSubReportPageValues.AggregatePageElementList.UpdateElements(context, true);
+				this.LayoutSubReportPageValues.AggregatePageElementList.Write(context, true);
 			}
 		}
 

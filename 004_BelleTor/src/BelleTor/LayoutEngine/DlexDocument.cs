@@ -150,7 +150,7 @@ namespace BelleTor.LayoutEngine
                 case 915875591:
                     // The version must equal 2.0 exactly. A file with no version attribute is
                     // still accepted.
-                    Single version = reader.ReadSingle();
+                    Single version = reader.ReadFloat();
                     if (!version.Equals(2.0f)) {
                         throw new LayoutException("Incompatible DLEX file. Only v2.0 DLEX files can be read in this version. The version of the DLEX file is " + version.ToString() + ".");
                     }

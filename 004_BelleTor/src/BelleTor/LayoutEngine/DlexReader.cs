@@ -227,11 +227,6 @@ namespace BelleTor.LayoutEngine
 			}
 		}
 
-		internal float ReadSingle()
-		{
-			return this.ReadFloat();
-		}
-
 		internal int ReadInt()
 		{
 			string value = this.ReadValue();

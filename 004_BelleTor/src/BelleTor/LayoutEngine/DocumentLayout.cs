@@ -131,11 +131,6 @@ namespace BelleTor.LayoutEngine
 			this.elements[id] = element;
 		}
 
-		internal void AddLayoutElement(string id, ReportElement element)
-		{
-			this.RegisterElement(id, element);
-		}
-
 		internal ReportElement GetLayoutElementById(string id)
 		{
 			ReportElement element;

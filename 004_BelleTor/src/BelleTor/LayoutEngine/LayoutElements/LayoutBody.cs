@@ -75,7 +75,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 			this.detail = new DetailSection(subReport.Detail, this);
 			allowPageAggregateFunctions = true;
 			this.footer = new FooterDefinition(this, subReport.Footer); 
-			scope.LayoutPart.DocumentLayout.AddLayoutElement(subReport.Id, this);
+			scope.LayoutPart.DocumentLayout.RegisterElement(subReport.Id, this);
 			scope.Register(this);
 			// For a LayoutBody scope this is false only while its detail part is being built, so
 			// the branch is taken for sub-reports nested in a parent detail.
@@ -132,7 +132,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 		{
 			if (aggregateFunctions != null && aggregateFunctions.Count > 0)
 			{
-				aggregateFunctions.Calculate(reportWriter);
+				aggregateFunctions.UpdateValues(reportWriter);
 			}
 		}
 		#endregion

@@ -45,7 +45,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 			{
 				scope.LayoutPart.AggregateFunctionLists.Add(dlexQrCode.BarcodeValue.AggregateFunctions);
 			}
-			scope.LayoutPart.DocumentLayout.AddLayoutElement(dlexQrCode.Id, this);
+			scope.LayoutPart.DocumentLayout.RegisterElement(dlexQrCode.Id, this);
 			layoutScope = scope;
 			// When the scope is a LayoutBody, its aggregates get that body as their SubReport.
 			// Arrange then queues to that body instead of to the FixedLayout.
