@@ -72,7 +72,7 @@ namespace TextLayout
                                     {TextShaping.ScriptTag.Glag, null}, {TextShaping.ScriptTag.Goth, null}, {TextShaping.ScriptTag.Gran, null}, {TextShaping.ScriptTag.Grek, null}, {TextShaping.ScriptTag.Gujr, null},
                                     {TextShaping.ScriptTag.Guru, null}, {TextShaping.ScriptTag.Hani, null}, {TextShaping.ScriptTag.Hang, null}, {TextShaping.ScriptTag.Hano, null}, {TextShaping.ScriptTag.Hatr, null},
                                     {TextShaping.ScriptTag.Hebr, null}, {TextShaping.ScriptTag.Hira, null}, {TextShaping.ScriptTag.Armi, null}, {TextShaping.ScriptTag.Zinh, null}, {TextShaping.ScriptTag.Phli, null},
-                                    {TextShaping.ScriptTag.Prti, null}, {TextShaping.ScriptTag.Java, null}, {TextShaping.ScriptTag.Kthi, null}, {TextShaping.ScriptTag.Knda, null},
+                                    {TextShaping.ScriptTag.Prti, null}, {TextShaping.ScriptTag.Unknown, null}, {TextShaping.ScriptTag.Java, null}, {TextShaping.ScriptTag.Kthi, null}, {TextShaping.ScriptTag.Knda, null},
                                     {TextShaping.ScriptTag.Kana, null}, {TextShaping.ScriptTag.Kali, null}, {TextShaping.ScriptTag.Khar, null}, {TextShaping.ScriptTag.Khmr, null}, {TextShaping.ScriptTag.Khoj, null},
                                     {TextShaping.ScriptTag.Sind, null}, {TextShaping.ScriptTag.Laoo, null}, {TextShaping.ScriptTag.Latn, null}, {TextShaping.ScriptTag.Lepc, null}, {TextShaping.ScriptTag.Limb, null},
                                     {TextShaping.ScriptTag.Lina, null}, {TextShaping.ScriptTag.Linb, null}, {TextShaping.ScriptTag.Lisu, null}, {TextShaping.ScriptTag.Lyci, null}, {TextShaping.ScriptTag.Lydi, null},

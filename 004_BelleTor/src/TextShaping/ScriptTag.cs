@@ -2,7 +2,9 @@ namespace TextShaping
 {
     /// <summary>
     /// A script, as its OpenType script tag: the four lowercase letters of its ISO 15924 code
-    /// read as a big-endian number ("latn" is 0x6C61746E). The long names are the same values.
+    /// read as a big-endian number ("latn" is 0x6C61746E). The long names are the same values,
+    /// except Unknown: no script at all (0, the script the old-tag switch maps to DFLT), which the
+    /// font fallback table keeps apart from Zzzz, the script of code points in no known range.
     /// </summary>
     internal enum ScriptTag
     {
@@ -160,6 +162,6 @@ namespace TextShaping
         Runic = Runr,
         Syriac = Syrc,
         Thaana = Thaa,
-        Unknown = Zzzz,
+        Unknown = 0,
     }
 }
