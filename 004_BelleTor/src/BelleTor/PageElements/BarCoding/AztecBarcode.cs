@@ -1,3 +1,8 @@
+// The symbol-building steps of this file (layer choice, the WordSize table, reference grid,
+// mode message, check words and bit stuffing) are adapted from the Aztec encoder of ZXing.Net
+// (https://github.com/micjahn/ZXing.Net, by Michael Jahn, a port of ZXing), licensed under the
+// Apache License, Version 2.0 (http://www.apache.org/licenses/LICENSE-2.0). The ZXing.Net 0.16.11
+// package carries no licence file or copyright line beyond that licence expression.
 using System;
 using System.Collections.Generic;
 using System.Text;
