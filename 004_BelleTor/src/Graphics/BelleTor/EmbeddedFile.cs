@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Text;
 
 namespace Graphics.BelleTor
@@ -18,22 +17,9 @@ namespace Graphics.BelleTor
 		private string mimeType;
 		private DescriptionKind relation = DescriptionKind.Unspecified;
 
-		public EmbeddedFile(string filePath)
-			: this(Path.GetFileName(filePath), File.ReadAllBytes(filePath), File.GetLastWriteTime(filePath))
-		{
-		}
-
-		public EmbeddedFile(string fileName, byte[] data, DateTime dateTime)
-		{
-			this.fileName = fileName;
-			this.fileData = data;
-			this.modifyDate = dateTime;
-		}
-
 		public string FileName
 		{
 			get { return fileName; }
-			set { fileName = value; }
 		}
 
 		public byte[] FileData
@@ -45,25 +31,21 @@ namespace Graphics.BelleTor
 		public DateTime ModiyDate
 		{
 			get { return modifyDate; }
-			set { modifyDate = value; }
 		}
 
 		public string Description
 		{
 			get { return description; }
-			set { description = value; }
 		}
 
 		public string MimeType
 		{
 			get { return mimeType; }
-			set { mimeType = value; }
 		}
 
 		public DescriptionKind Relation
 		{
 			get { return relation; }
-			set { relation = value; }
 		}
 
 		/// <summary>
