@@ -43,7 +43,7 @@ namespace Clarity.Tests.Pdf
 		// cross-reference stream); the combined file keeps their pages in order under a "Contents" outline whose
 		// entries point at each view's first page, and splitting it writes one file per page.
 		[Fact]
-		public void Combine_KeepsPagesInOrderUnderContents_AndSplitWritesAFilePerOutlinedPage()
+		public void Combine_KeepsPagesInOrderUnderContents_AndSplitWritesAFilePerPage()
 		{
 			var (views, dir) = Prepare();
 			PdfSamples.Classic(Path.Combine(dir, "0.pdf"), "First", "Second");
