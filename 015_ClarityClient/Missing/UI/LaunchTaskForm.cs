@@ -26,7 +26,7 @@ namespace ClarityClient.UI
         internal readonly CheckBox cbCurrentModel = new CheckBox { Text = "Current model only", Checked = true, AutoSize = true };
         internal readonly TextBox tbLog = new TextBox { Dock = DockStyle.Bottom, Height = 90, Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical };
         internal readonly Button btnLaunch = new Button { Text = "Launch" };
-        internal readonly Button btnStatus = new Button { Text = "Show Status", Enabled = false };
+        internal readonly Button btnStatus = new Button { Text = "Show Status", Enabled = false, AutoSize = true };
         internal readonly Button btnClose = new Button { Text = "Close", DialogResult = DialogResult.Cancel };
 
         internal int LastLaunchedId { get; private set; }

@@ -26,8 +26,8 @@ namespace ClarityClient.UI
 
         internal readonly ListView lvResults = new ListView { Dock = DockStyle.Fill, View = System.Windows.Forms.View.Details, FullRowSelect = true, MultiSelect = false };
         internal readonly Label lblStatus = new Label { Dock = DockStyle.Bottom, Height = 20 };
-        internal readonly Button btnShow = new Button { Text = "Show Elements" };
-        internal readonly Button btnSave = new Button { Text = "Save Report..." };
+        internal readonly Button btnShow = new Button { Text = "Show Elements", AutoSize = true };
+        internal readonly Button btnSave = new Button { Text = "Save Report...", AutoSize = true };
         internal readonly Button btnClose = new Button { Text = "Close" };
 
         internal IList<MetricResult> Results { get; private set; } = new List<MetricResult>();

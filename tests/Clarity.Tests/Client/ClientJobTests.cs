@@ -63,6 +63,7 @@ namespace Clarity.Tests.Client
             Assert.Equal("PaperSize", shown.gridParameters.Rows[0].Cells[0].Value);
             Assert.Equal(before + 1, _f.Server.State.Tasks.Count);
             Assert.Equal(shown.LastLaunchedId, _f.Server.State.Tasks.Last().Id);
+            Assert.True(shown.btnStatus.Width >= TextRenderer.MeasureText(shown.btnStatus.Text, shown.btnStatus.Font).Width);
         }
 
         [Fact]
@@ -134,6 +135,7 @@ namespace Clarity.Tests.Client
             var stored = _f.Server.ClientState.Metrics.Last(m => m.ModelIdentifier == ClientFixture.ModelPath && m.Operation == "# of Rooms");
             Assert.Equal(2f, stored.Value);
             Assert.Equal("jdoe", stored.User);
+            Assert.All(new[] { form.btnShow, form.btnSave }, b => Assert.True(b.Width >= TextRenderer.MeasureText(b.Text, b.Font).Width, b.Text));
         }
 
         private static string Unused = "";
