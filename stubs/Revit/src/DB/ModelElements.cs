@@ -133,7 +133,8 @@ namespace Autodesk.Revit.DB
     public class Family : Element
     {
         public ElementId FamilyCategoryId => FamilyCategory?.Id ?? ElementId.InvalidElementId;
-        public Category FamilyCategory { get => Category; set => Category = value; }
+        /// <summary>The category of the family's types and instances; the family itself, as in Revit, has no Category.</summary>
+        public Category FamilyCategory { get; set; }
         public FamilyPlacementType FamilyPlacementType { get; set; } = FamilyPlacementType.OneLevelBased;
         public bool IsInPlace { get; set; }
         public ISet<ElementId> GetFamilySymbolIds()

@@ -241,9 +241,13 @@ namespace Autodesk.Revit.DB
                     s.get_Parameter(BuiltInParameter.ROOM_PHASE).SetComputed(s.PhaseId);
                     s.get_Parameter(BuiltInParameter.ROOM_AREA).SetComputed(s.PolygonArea());
                     break;
+                case Family family:
+                    family.FamilyCategory = family.Category;
+                    family.Category = null;
+                    break;
                 case FamilySymbol fs:
                     fs.Family = doc.GetElement(Id(d.Family)) as Family;
-                    if (fs.Category == null) fs.Category = fs.Family?.Category;
+                    if (fs.Category == null) fs.Category = fs.Family?.FamilyCategory;
                     fs.FamilyName = fs.Family?.Name ?? "";
                     break;
                 case FamilyInstance fi:
