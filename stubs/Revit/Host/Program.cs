@@ -46,6 +46,10 @@ namespace RevitHost
                 return args.Length < 1 ? 2 : 0;
             }
 
+            // Mono's HttpWebRequest resumes on the caller's SynchronizationContext: a SOAP call made from a
+            // form that a command shows (whose modal loop installs the WinForms context) waits on its own
+            // thread and hangs. The add-in's forms run here without that context.
+            AppDomain.CurrentDomain.AssemblyLoad += (s, e) => { if (e.LoadedAssembly.GetName().Name == "System.Windows.Forms") NoFormsContext(); };
             var entries = ReadManifest(args[0]);
             var app = new Application();
             var journal = Environment.GetEnvironmentVariable("REVIT_JOURNAL");
@@ -123,6 +127,12 @@ namespace RevitHost
                 if (Input.IsCompleted) return null;
                 if (AppDomain.CurrentDomain.GetAssemblies().Any(a => a.GetName().Name == "System.Windows.Forms")) PumpWindows();
             }
+        }
+
+        private static void NoFormsContext()
+        {
+            try { System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false; }
+            catch (TypeInitializationException) { } // no display: the add-in shows no forms
         }
 
         private static void PumpWindows()
