@@ -151,6 +151,26 @@ namespace BelleTor.PageElements.Forms
         }
 
         /// <summary>
+        /// The height the field takes in a flow layout (PageLayout): its own height.
+        /// </summary>
+        internal override float GetRemainingHeight(float width)
+        {
+            return height;
+        }
+
+        /// <summary>
+        /// Puts the field at the left of the flow with its top at y, from the top-left anchor with
+        /// margins honoured.
+        /// </summary>
+        internal override void SetRemainingHeight(float y)
+        {
+            this.y = y;
+            x = 0f;
+            RelativeTo = RelativeAnchor.TopLeft;
+            IgnoreMargins = false;
+        }
+
+        /// <summary>
         /// Draws only the widget's appearance, for a field that is not kept as a field.
         /// </summary>
         internal virtual void AddField(ContentWriter writer)
