@@ -25,7 +25,7 @@ namespace BelleTor.PageElements
         /// to the measured one-line text width. Height is computed only after that, so any wrapping
         /// uses the final width.
         /// </summary>
-        internal override float MeasureHeight(float bottom)
+        internal override float GetRemainingHeight(float bottom)
         {
             text.Width = Width;
             float width = text.Font.GetTextWidth(text.Text, text.FontSize);
@@ -36,7 +36,7 @@ namespace BelleTor.PageElements
             return Height;
         }
 
-        internal override void ResetPlacement(float x)
+        internal override void SetRemainingHeight(float x)
         {
             Y = x;
             text.Y = x;

@@ -6,8 +6,8 @@ namespace BelleTor.PageElements
 	/// <summary>
 	/// A rectangular area of the page (page-element kind 53), measured unrotated. With an action it
 	/// is a link: drawing puts a borderless link annotation over the area that runs the action
-	/// when clicked. In a flow layout (PageLayout) it takes its height; MeasureHeight and
-	/// ResetPlacement are the hooks by which subclasses such as LabeledTextElement fit and place
+	/// when clicked. In a flow layout (PageLayout) it takes its height; GetRemainingHeight and
+	/// SetRemainingHeight are the hooks by which subclasses such as LabeledTextElement fit and place
 	/// themselves.
 	/// </summary>
 	internal class RectangleElement : PageElement, IAnnotationDrawer
@@ -113,13 +113,13 @@ namespace BelleTor.PageElements
 		/// The height the element takes when placed with its top at bottom's flow position: its own
 		/// height.
 		/// </summary>
-		internal virtual float MeasureHeight(float bottom)
+		internal override float GetRemainingHeight(float bottom)
 		{
 			return height;
 		}
 
 		/// <summary>Places the element at the left of the flow, with its top at y.</summary>
-		internal virtual void ResetPlacement(float y)
+		internal override void SetRemainingHeight(float y)
 		{
 			Y = y;
 			X = 0f;
