@@ -40,8 +40,8 @@ namespace BelleTor.PageElements.Charting
 
 		/// <summary>
 		///Initializes a new instance of the PlotArea class using the specified location and size values.</summary>
-		/// <param name="x">The x-coordinate of the upper-left corner of the PlotArea.</param>
-		/// <param name="y">The y-coordinate of the upper-left corner of the PlotArea.</param>
+		/// <param name="x">The x-coordinate of the upper-left corner of the PlotArea, from the chart's X.</param>
+		/// <param name="y">The y-coordinate of the upper-left corner of the PlotArea, from the chart's Y.</param>
 		/// <param name="width">The width of the PlotArea.</param>
 		/// <param name="height">The height of the PlotArea.</param>
 		internal PlotArea(float x,float y, float width, float height)
@@ -63,20 +63,20 @@ namespace BelleTor.PageElements.Charting
 
 		}
 
-		/// <summary>Gets or set the x-coordinate of the upper-left corner of the PlotArea.</summary>
+		/// <summary>Gets or set the x-coordinate of the upper-left corner of the PlotArea: set from the chart's X, read on the page, so the area follows the chart.</summary>
 		public float X{
 			get{
-				return this.x;
+				return chart.X+this.x;
 			}
 			set {
 				this.x=value;
 			}
 		}
 
-		/// <summary>Gets or set the y-coordinate of the upper-left corner of the PlotArea.</summary>
+		/// <summary>Gets or set the y-coordinate of the upper-left corner of the PlotArea: set from the chart's Y, read on the page, so the area follows the chart.</summary>
 		public float Y{
 			get{
-				return this.y;
+				return chart.Y+this.y;
 			}
 			set {
 				this.y=value;
@@ -338,7 +338,7 @@ namespace BelleTor.PageElements.Charting
 			if(this.backgroundColor!=null){
 				writer.SetGraphicsMode();
 				writer.SetFillColor(this.backgroundColor);
-				writer.Write_re(this.x,this.y,this.width,this.height);
+				writer.Write_re(X,Y,this.width,this.height);
 				writer.Write_f();
 			}
 			if(!chart.AutoLayout){ // In case, when autolayout is false, it never forced to be called before the first invokation.

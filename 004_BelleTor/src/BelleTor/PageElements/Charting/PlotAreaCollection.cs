@@ -19,8 +19,8 @@ namespace BelleTor.PageElements.Charting{
 		}
 
 		/// <summary>Create a new PlotArea object and add it top the chart.</summary>
-		/// <param name="x">X coordinate of the upper/left corner of the PlotArea.</param>
-		/// <param name="y">Y coordinate of the upper/left corner of the PlotArea.</param>
+		/// <param name="x">X coordinate of the upper/left corner of the PlotArea, from the chart's X.</param>
+		/// <param name="y">Y coordinate of the upper/left corner of the PlotArea, from the chart's Y.</param>
 		/// <param name="width">Width of the PlotArea.</param>
 		/// <param name="height">Height of the PlotArea.</param>
 		/// <returns>An instance of PlotArea.</returns>
@@ -48,7 +48,7 @@ namespace BelleTor.PageElements.Charting{
 					float x_axis=chart.Width/4;
 					float y_axis=chart.Height/4;
 
-					this.defaultPlotArea=new PlotArea(chart.X+x_axis,chart.Y+y_axis,chart.Width/2,chart.Height/2);
+					this.defaultPlotArea=new PlotArea(x_axis,y_axis,chart.Width/2,chart.Height/2);
 					this.defaultPlotArea.AttachChart(chart);
 					this.plotAreas.Add(this.defaultPlotArea);
 				}
@@ -148,13 +148,13 @@ namespace BelleTor.PageElements.Charting{
 					if(pa.Width<=0)
 					{
 						pa.Width=pa.Chart.Width/2;
-						pa.X=pa.Chart.X+pa.Chart.Width/2;
+						pa.X=pa.Chart.Width/2;
 					}
 
 					if(pa.Height<=0)
 					{
 						pa.Height=pa.Chart.Height/2;
-						pa.Y=pa.Chart.Y+pa.Chart.Height/2;
+						pa.Y=pa.Chart.Height/2;
 					}
 				}
 
