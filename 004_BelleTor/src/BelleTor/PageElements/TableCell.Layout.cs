@@ -29,6 +29,7 @@ namespace BelleTor.PageElements
 		internal string Text
 		{
 			get { return text; }
+			set { text = value; }
 		}
 
 		internal PageElement Element
