@@ -300,7 +300,7 @@ namespace App.Html.Styling
                     fontSize = Units.Length2.Convert(parentSize * ((float)Units.Length2.Convert(style.Font.PercentageValue) / 100f));
                 }
                 style.Font.FontSize = fontSize;
-                style.Font.FontPercentage = Layout.ResultCode.Absolute;
+                style.Font.FontPercentage = Layout.ResultCode.Length;
                 style.Font.FontSizeMetricType = EnumH.Points;
                 style.Font.Weight = EnumM.Bold;
                 result.IsSetProperty = false;
@@ -611,7 +611,7 @@ namespace App.Html.Styling
                     // keeps the percentage and not the points.
                     heightProperty.HeightValue = new LineHeightValue(style.LineHeight.LineHeight.Value);
                     style.LineHeight.LineHeight = new Units.Length2?(lineHeight.Value);
-                    style.LineHeight.LineHeightMetricType = Layout.ResultCode.Absolute;
+                    style.LineHeight.LineHeightMetricType = Layout.ResultCode.Length;
                     heightProperty.HeightValue.Percentage = true;
                     StyleEntry2 rule = new StyleEntry2(new StyleEntry[]
                     {
@@ -624,12 +624,12 @@ namespace App.Html.Styling
                     lineHeight = new Units.Length2?(Units.Length2.Convert((float)Units.Length2.Convert(lineHeight.Value) / 100f * (float)Units.Length2.Convert(style.Font.FontSize)));
                     style.LineHeight.LineHeight = new Units.Length2?(lineHeight.Value);
                 }
-                else if (style.LineHeight.LineHeightMetricType == Layout.ResultCode.Absolute && style.LineHeight.LineHeightLengthType == EnumH.Ems)
+                else if (style.LineHeight.LineHeightMetricType == Layout.ResultCode.Length && style.LineHeight.LineHeightLengthType == EnumH.Ems)
                 {
                     lineHeight = new Units.Length2?(Units.Length2.Convert((float)Units.Length2.Convert(lineHeight.Value) * (float)Units.Length2.Convert(style.Font.FontSize)));
                     style.LineHeight.LineHeight = new Units.Length2?(lineHeight.Value);
                 }
-                else if (style.LineHeight.LineHeightMetricType == Layout.ResultCode.Absolute && style.LineHeight.LineHeightLengthType == EnumH.Exs)
+                else if (style.LineHeight.LineHeightMetricType == Layout.ResultCode.Length && style.LineHeight.LineHeightLengthType == EnumH.Exs)
                 {
                     lineHeight = new Units.Length2?(Units.Length2.Convert((float)Units.Length2.Convert(lineHeight.Value) * ((float)Units.Length2.Convert(style.Font.FontSize) / 2f)));
                     style.LineHeight.LineHeight = new Units.Length2?(lineHeight.Value);
