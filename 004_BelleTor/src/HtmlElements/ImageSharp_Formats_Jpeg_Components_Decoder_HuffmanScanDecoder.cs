@@ -20,20 +20,22 @@ namespace HtmlElements
     }
 
     /// <summary>
-    /// List marker style (HTML type attribute, CSS list-style-type): NotSet until one is given.
+    /// List marker style (HTML type attribute, CSS list-style-type). The order counts: the bullet
+    /// styles come first (a list item keeps a type up to Square), the numbering styles follow
+    /// from UpperAlpha, and NotSet (no type given yet) after them.
     /// </summary>
     internal enum FontTableB
     {
-        NotSet = 0,
-        None = 1,
-        Disc = 2,
-        Circle = 3,
-        Square = 4,
-        Decimal = 5,
-        LowerAlpha = 6,
-        UpperAlpha = 7,
-        LowerRoman = 8,
-        UpperRoman = 9,
+        Disc = 0,
+        Circle = 1,
+        Square = 2,
+        UpperAlpha = 3,
+        LowerAlpha = 4,
+        UpperRoman = 5,
+        LowerRoman = 6,
+        Decimal = 7,
+        None = 8,
+        NotSet = 9,
         WingDing = 10,
     }
 

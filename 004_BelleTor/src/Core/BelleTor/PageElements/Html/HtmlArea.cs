@@ -19,7 +19,7 @@ namespace Core.BelleTor.PageElements.Html
     /// a rectangle of the page. What does not fit is kept for GetOverflowHtmlArea, which places the
     /// rest on another page.
     /// </summary>
-    internal class HtmlArea : PageElementBase
+    internal class HtmlArea : PageElementBase, FlowableElement
     {
         /// <summary>
         /// Numbers for made-up alternate texts, one sequence per kind of element (the argument of
@@ -45,8 +45,6 @@ namespace Core.BelleTor.PageElements.Html
         private BodyLayoutElement bodyLayoutElement;
         private BodyLayoutElement overflow;
         private bool laidOut;
-        private float? autoLayoutTopPadding;
-        private bool newPage;
 
         public HtmlArea(string html, float x, float y, float width, float height)
             : this(html, x, y, null, width, height)
@@ -138,24 +136,6 @@ namespace Core.BelleTor.PageElements.Html
         internal BodyLayoutElement BodyLayoutElement
         {
             get { return bodyLayoutElement; }
-        }
-
-        /// <summary>
-        /// Space above the area when a page layout flows it after other elements.
-        /// </summary>
-        public float? AutoLayoutTopPadding
-        {
-            get { return autoLayoutTopPadding; }
-            set { autoLayoutTopPadding = value; }
-        }
-
-        /// <summary>
-        /// Whether a page layout starts the area on a new page.
-        /// </summary>
-        public bool NewPage
-        {
-            get { return newPage; }
-            set { newPage = value; }
         }
 
         internal override byte PageElementType
@@ -314,6 +294,55 @@ namespace Core.BelleTor.PageElements.Html
                 bodyLayoutElement.HtmlAreaRef = this;
             }
             overflow = (BodyLayoutElement)bodyLayoutElement.Split(width, Height);
+        }
+
+        /// <summary>
+        /// The height the laid-out content takes (the whole area when it overflows).
+        /// </summary>
+        public float GetRequiredHeight()
+        {
+            EnsureLayout();
+            return bodyLayoutElement != null ? (float)bodyLayoutElement.Height : 0f;
+        }
+
+        /// <summary>
+        /// The size applies when the area is laid out, at its first draw or overflow query.
+        /// </summary>
+        void FlowableElement.Resize(float height, float width)
+        {
+            Height = height;
+            this.width = width;
+        }
+
+        void FlowableElement.SetY(float y)
+        {
+            Y = y;
+        }
+
+        DocumentElement FlowableElement.GetElement()
+        {
+            return this;
+        }
+
+        FlowableElement FlowableElement.GetOverflow()
+        {
+            return GetOverflowHtmlArea(0f, 0f);
+        }
+
+        FlowableElement FlowableElement.GetOverflow(float height)
+        {
+            // A flow overflow starts at 0,0; the caller places it with SetY.
+            return GetOverflowHtmlArea(0f, 0f, width, height);
+        }
+
+        /// <summary>
+        /// True when not even the first line of the content fits the height given.
+        /// </summary>
+        bool FlowableElement.LeadingExceeds(float height)
+        {
+            EnsureLayout();
+            LineList lines = bodyLayoutElement != null ? bodyLayoutElement.Lines : null;
+            return lines != null && lines.Head != null && lines.Head.Line != null && (float)lines.Head.Line.Height > height;
         }
 
         protected override void DrawRotated(ContentWriter writer)
