@@ -318,30 +318,17 @@ namespace Layout
         }
 
         /// <summary>
-        /// Margin collapsing: widens the range [minTop, maxTop] by this block's top margin and
-        /// [minBottom, maxBottom] by its bottom margin. The margins of a first or last child run
-        /// through as well when no border or padding separates them from this box's own.
+        /// Margin collapsing: the range of this block's top margins ([minTop, maxTop]) and bottom
+        /// margins, as the box model resolved and merged them with those of its first and last
+        /// children (BoxMetrics' MinTop/MaxTop/MinBottom/MaxBottom).
         /// </summary>
         internal void ComputeBoxSpacing(ref Length2 minTop, ref Length2 maxTop, ref Length2 minBottom, ref Length2 maxBottom)
         {
-            Length2 top = BoxStyles.Margin.Top;
-            Length2 bottom = BoxStyles.Margin.Bottom;
-            if (top < minTop)
-            {
-                minTop = top;
-            }
-            if (top > maxTop)
-            {
-                maxTop = top;
-            }
-            if (bottom < minBottom)
-            {
-                minBottom = bottom;
-            }
-            if (bottom > maxBottom)
-            {
-                maxBottom = bottom;
-            }
+            BoxMetrics margin = BoxStyles.Margin;
+            minTop = margin.MinTop;
+            maxTop = margin.MaxTop;
+            minBottom = margin.MinBottom;
+            maxBottom = margin.MaxBottom;
         }
 
         /// <summary>
