@@ -352,7 +352,8 @@ namespace Core.BelleTor.PageElements.Html
             {
                 return;
             }
-            if (writer.Document.Tag != null)
+            // Tagged only where the page carries structure (as the other tagged elements check).
+            if (writer.Document.Tag != null && writer.Page.IsPageTaggable)
             {
                 StructureElement section = new StructureElement(StructureTagType.Section, true);
                 section.Order = TagOrder;
