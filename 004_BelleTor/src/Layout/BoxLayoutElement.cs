@@ -613,36 +613,16 @@ namespace Layout
         }
 
         /// <summary>
-        /// Column widths of a table from its rows' content: each column gets the widest
-        /// unbreakable cell content, widened to the cells' widest content while the available
-        /// width allows. Percentage widths given on cells are returned for the caller to apply.
+        /// The widths given to a table's columns by its cells (CSS width), zero for a column
+        /// without one; percentage widths are returned. The table layout then sizes the columns
+        /// from these and the content.
         /// </summary>
         internal LengthWithAuto[] BuildColumnWidths(ref Length2[] columnWidths, int columnCount, Length2 availableWidth)
         {
-            Length2[] minimum = new Length2[columnCount];
-            Length2[] maximum = new Length2[columnCount];
-            LengthWithAuto[] given = new LengthWithAuto[columnCount];
-            BoxModel.CollectColumnWidths(ref minimum, ref given, columnCount, availableWidth, lines);
-            for (int i = 0; i < columnCount; i++)
-            {
-                maximum[i] = minimum[i];
-            }
-            Length2 total = Length2.Zero;
-            for (int i = 0; i < columnCount; i++)
-            {
-                total = total + minimum[i];
-            }
             columnWidths = new Length2[columnCount];
-            Length2 spare = availableWidth - total;
-            for (int i = 0; i < columnCount; i++)
-            {
-                columnWidths[i] = minimum[i];
-                if (spare > Length2.Zero && columnCount > 0)
-                {
-                    columnWidths[i] = columnWidths[i] + spare / columnCount;
-                }
-            }
-            return given;
+            LengthWithAuto[] percentageWidths = new LengthWithAuto[columnCount];
+            BoxModel.CollectColumnWidths(ref columnWidths, ref percentageWidths, columnCount, availableWidth, lines);
+            return percentageWidths;
         }
 
         /// <summary>
