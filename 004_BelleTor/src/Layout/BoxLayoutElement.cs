@@ -356,17 +356,17 @@ namespace Layout
                 // LayoutLines passes the height left below the lines above this one.
                 Length2 remainingHeight = availableLineHeight;
                 BoxModel.LayoutChildElement(node, lineIndex, offsetY, ref isBlockStarted, ParagraphCount, availableLineWidth, remainingHeight);
-                // A block child (a table cell among them) is laid out in the width the box
-                // model gave it (a cell: its column's); inline content in what is left of the line.
+                // A table cell is laid out in its columns' width, another block child in the
+                // line's width (its containing block), inline content in what is left of the line.
                 Length2 width = availableLineWidth - usedWidth;
                 TableCellElement cell = element as TableCellElement;
                 if (cell != null && ColumnWidths != null && cell.ColumnIndex < ColumnWidths.Count)
                 {
                     width = GetCellWidth(cell);
                 }
-                else if (element.IsBlockElement && element.MaximumWidth > Length2.Zero)
+                else if (element.IsBlockElement)
                 {
-                    width = element.MaximumWidth;
+                    width = availableLineWidth;
                 }
                 if (width < Length2.Zero)
                 {
