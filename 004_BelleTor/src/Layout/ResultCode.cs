@@ -1,7 +1,7 @@
 namespace Layout;
 /// <summary>
 /// How a line height (or a font size) is given: normal (the font's own leading), a number that
-/// multiplies the font size, a percentage, or a length (an absolute size).
+/// multiplies the font size, a percentage, or a length.
 /// </summary>
 internal enum ResultCode : int
 {
@@ -9,5 +9,4 @@ internal enum ResultCode : int
     Number = 1,
     Percentage = 2,
     Length = 3,
-    Absolute = Length,
 }
