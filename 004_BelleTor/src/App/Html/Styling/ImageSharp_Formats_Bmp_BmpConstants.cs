@@ -121,25 +121,25 @@ namespace App.Html.Styling
     }
 
     /// <summary>
-    /// Unit of a CSS length. Auto is the default (no unit, a keyword or nothing given); Number is
-    /// a bare number, which converts as pixels where a length is needed. Points also marks a
-    /// value already resolved to points.
+    /// Unit of a CSS length. Points is the default: a length made in code without a unit is
+    /// already in points. Auto stands for no length (auto, a keyword, or nothing given); Number is
+    /// a bare number, which converts as pixels where a length is needed.
     /// </summary>
     internal enum EnumH
     {
-        Auto = 0,
+        Points = 0,
 
-        Number = 1,
+        Auto = 1,
 
-        Percent = 2,
+        Number = 2,
 
-        Ems = 3,
+        Percent = 3,
 
-        Exs = 4,
+        Ems = 4,
 
-        Pixel = 5,
+        Exs = 5,
 
-        Points = 6,
+        Pixel = 6,
 
         Centimeters = 7,
 
