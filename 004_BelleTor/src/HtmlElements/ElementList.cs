@@ -329,7 +329,7 @@ namespace HtmlElements
         /// Text becomes text nodes: line by line in preformatted text, else as one run with
         /// white space collapsed.
         /// </summary>
-        internal virtual void HandleText()
+        internal void HandleText()
         {
             if (Parser.IsPreText)
             {

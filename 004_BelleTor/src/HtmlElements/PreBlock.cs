@@ -21,7 +21,10 @@ namespace HtmlElements
 		{
 			this.preTag = tag;
 			this.contents = new PreContents(tokenizer, tagList, context);
+			// The tokenizer keeps spaces and line ends while the pre's content is read.
+			tokenizer.IsPreText = true;
 			this.contents.ParseContents();
+			tokenizer.IsPreText = false;
 			this.IsPreTextContent = true;
 		}
 
@@ -363,14 +366,6 @@ namespace HtmlElements
 		/// <summary>
 		/// Nested pre start tags raise ParentCount; the first pre closing tag returns.
 		/// </summary>
-		/// <summary>
-		/// Preformatted text is read line by line, its spaces and line ends kept.
-		/// </summary>
-		internal override void HandleText()
-		{
-			this.Parser.ReadParagraph(this);
-		}
-
 		protected internal override void ParseContents()
 		{
 			while (!this.Parser.IsEmpty)
