@@ -318,30 +318,17 @@ namespace Layout
         }
 
         /// <summary>
-        /// Margin collapsing: widens the range [minTop, maxTop] by this block's top margin and
-        /// [minBottom, maxBottom] by its bottom margin. The margins of a first or last child run
-        /// through as well when no border or padding separates them from this box's own.
+        /// Margin collapsing: the range of this block's top margins ([minTop, maxTop]) and bottom
+        /// margins, as the box model resolved and merged them with those of its first and last
+        /// children (BoxMetrics' MinTop/MaxTop/MinBottom/MaxBottom).
         /// </summary>
         internal void ComputeBoxSpacing(ref Length2 minTop, ref Length2 maxTop, ref Length2 minBottom, ref Length2 maxBottom)
         {
-            Length2 top = BoxStyles.Margin.Top;
-            Length2 bottom = BoxStyles.Margin.Bottom;
-            if (top < minTop)
-            {
-                minTop = top;
-            }
-            if (top > maxTop)
-            {
-                maxTop = top;
-            }
-            if (bottom < minBottom)
-            {
-                minBottom = bottom;
-            }
-            if (bottom > maxBottom)
-            {
-                maxBottom = bottom;
-            }
+            BoxMetrics margin = BoxStyles.Margin;
+            minTop = margin.MinTop;
+            maxTop = margin.MaxTop;
+            minBottom = margin.MinBottom;
+            maxBottom = margin.MaxBottom;
         }
 
         /// <summary>
@@ -369,17 +356,17 @@ namespace Layout
                 // LayoutLines passes the height left below the lines above this one.
                 Length2 remainingHeight = availableLineHeight;
                 BoxModel.LayoutChildElement(node, lineIndex, offsetY, ref isBlockStarted, ParagraphCount, availableLineWidth, remainingHeight);
-                // A block child (a table cell among them) is laid out in the width the box
-                // model gave it (a cell: its column's); inline content in what is left of the line.
+                // A table cell is laid out in its columns' width, another block child in the
+                // line's width (its containing block), inline content in what is left of the line.
                 Length2 width = availableLineWidth - usedWidth;
                 TableCellElement cell = element as TableCellElement;
                 if (cell != null && ColumnWidths != null && cell.ColumnIndex < ColumnWidths.Count)
                 {
                     width = GetCellWidth(cell);
                 }
-                else if (element.IsBlockElement && element.MaximumWidth > Length2.Zero)
+                else if (element.IsBlockElement)
                 {
-                    width = element.MaximumWidth;
+                    width = availableLineWidth;
                 }
                 if (width < Length2.Zero)
                 {
@@ -626,36 +613,16 @@ namespace Layout
         }
 
         /// <summary>
-        /// Column widths of a table from its rows' content: each column gets the widest
-        /// unbreakable cell content, widened to the cells' widest content while the available
-        /// width allows. Percentage widths given on cells are returned for the caller to apply.
+        /// The widths given to a table's columns by its cells (CSS width), zero for a column
+        /// without one; percentage widths are returned. The table layout then sizes the columns
+        /// from these and the content.
         /// </summary>
         internal LengthWithAuto[] BuildColumnWidths(ref Length2[] columnWidths, int columnCount, Length2 availableWidth)
         {
-            Length2[] minimum = new Length2[columnCount];
-            Length2[] maximum = new Length2[columnCount];
-            LengthWithAuto[] given = new LengthWithAuto[columnCount];
-            BoxModel.CollectColumnWidths(ref minimum, ref given, columnCount, availableWidth, lines);
-            for (int i = 0; i < columnCount; i++)
-            {
-                maximum[i] = minimum[i];
-            }
-            Length2 total = Length2.Zero;
-            for (int i = 0; i < columnCount; i++)
-            {
-                total = total + minimum[i];
-            }
             columnWidths = new Length2[columnCount];
-            Length2 spare = availableWidth - total;
-            for (int i = 0; i < columnCount; i++)
-            {
-                columnWidths[i] = minimum[i];
-                if (spare > Length2.Zero && columnCount > 0)
-                {
-                    columnWidths[i] = columnWidths[i] + spare / columnCount;
-                }
-            }
-            return given;
+            LengthWithAuto[] percentageWidths = new LengthWithAuto[columnCount];
+            BoxModel.CollectColumnWidths(ref columnWidths, ref percentageWidths, columnCount, availableWidth, lines);
+            return percentageWidths;
         }
 
         /// <summary>
