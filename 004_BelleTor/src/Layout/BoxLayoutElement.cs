@@ -346,6 +346,7 @@ namespace Layout
             bool isBlockStarted = false;
             LayoutLine overflow = null;
             ElementNode node = line.Elements != null ? line.Elements.Head : null;
+            int position = 0;
             while (node != null && node.Element != null)
             {
                 LayoutElement element = node.Element;
@@ -353,6 +354,10 @@ namespace Layout
                 {
                     element.ParentLayoutElement = this;
                 }
+                // Positions count from 1 on each line: the first text of a line drops its
+                // leading space.
+                element.Index = ++position;
+                element.ParentElementIndex = Index;
                 // LayoutLines passes the height left below the lines above this one.
                 Length2 remainingHeight = availableLineHeight;
                 BoxModel.LayoutChildElement(node, lineIndex, offsetY, ref isBlockStarted, ParagraphCount, availableLineWidth, remainingHeight);
