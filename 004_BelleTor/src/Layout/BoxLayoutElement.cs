@@ -521,6 +521,12 @@ namespace Layout
             {
                 marker.Split(availableWidth, availableHeight);
             }
+            if (ParentLayoutElement != null)
+            {
+                // The page's size is handed down from the body, so an hr centres against it.
+                ActualPageWidth = ParentLayoutElement.ActualPageWidth;
+                ActualPageHeight = ParentLayoutElement.ActualPageHeight;
+            }
             SetWidthConstraints(availableWidth, availableHeight);
             BoxModel.LayoutBoxWithAreas(availableWidth, availableHeight);
             if (!BoxStyles.Width.HasValue || BoxStyles.WidthMetricType == EnumH.Percent)
