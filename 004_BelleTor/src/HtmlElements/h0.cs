@@ -541,6 +541,14 @@ namespace HtmlElements
             this.tokenName = tokenizer.TagName;
         }
 
+        /// <summary>
+        /// The inline tags that call Parse stop at their own end tag too.
+        /// </summary>
+        protected internal override void Parse()
+        {
+            ParseContents();
+        }
+
         protected internal override void ParseContents()
         {
             // Reads tokens until this element's own end tag, an unexpected end tag or text it may
