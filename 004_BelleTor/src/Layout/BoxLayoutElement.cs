@@ -273,7 +273,9 @@ namespace Layout
                     }
                     else
                     {
-                        lineWidth = lineWidth + element.Element.MaximumContentWidth;
+                        // The line layout fits each word with 0.001 added (TextLayoutHelper), so the
+                        // run is measured with it: a box sized to its content keeps its line whole.
+                        lineWidth = lineWidth + element.Element.MaximumContentWidth + (Length2)(0.001f * element.Element.WordCount);
                     }
                 }
                 if (lineWidth > widest)
