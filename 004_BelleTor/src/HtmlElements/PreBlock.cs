@@ -21,8 +21,10 @@ namespace HtmlElements
 		{
 			this.preTag = tag;
 			this.contents = new PreContents(tokenizer, tagList, context);
-			// The tokenizer keeps spaces and line ends while the pre's content is read.
+			// The tokenizer keeps spaces and line ends while the pre's content is read; its line
+			// count starts again, so a line end just after <pre> is dropped in every pre.
 			tokenizer.IsPreText = true;
+			tokenizer.PreTextLineCount = 0;
 			this.contents.ParseContents();
 			tokenizer.IsPreText = false;
 			this.IsPreTextContent = true;
