@@ -107,6 +107,13 @@ namespace App.Pagination
 				while (data.MoveNext(this));
 			}
 			this.Data.CloseSubReportData();
+			// Sub-reports are measured (nested ones first), then each record grows by what its
+			// sub-reports and expandable elements add.
+			ExpanderSet.RunExpanders(records);
+			for (RecordBase record = records.Head_S; record != null; record = record.Next)
+			{
+				((ExpandableRecord)record).ApplyExpansions();
+			}
 
 			int firstPage = this.context.Document.Pages.Count;
 			Length2 available = Length2.FromSingle(this.report.PageDimensions.Body.Height - this.report.Header.Height - this.report.Footer.Height);

@@ -105,10 +105,17 @@ namespace BelleTor.LayoutEngine
 			this.scopes[id] = item;
 		}
 
+		/// <summary>
+		/// The report part an id names, or the sub-report (registered among the elements).
+		/// </summary>
 		internal ILayoutItem GetScope(string id)
 		{
-			object item;
-			if (id == null || !this.scopes.TryGetValue(id, out item) || !(item is ILayoutItem))
+			object item = null;
+			if (id != null && !this.scopes.TryGetValue(id, out item))
+			{
+				item = this.GetLayoutElementById(id);
+			}
+			if (!(item is ILayoutItem))
 			{
 				throw new LayoutException("The scope " + id + " does not exist in the layout.");
 			}

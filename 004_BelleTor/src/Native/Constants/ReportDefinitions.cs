@@ -588,6 +588,8 @@ internal class FieldElement : ReportElement {
                throw new FormulaException("Invalid sub-report part.");
             }
          });
+         // Takes the sub-report's end tag, as the element readers of a part do.
+         reader.CloseTag();
          reader.DefaultScope = parentScope;
       }
       if(detail == null) {
