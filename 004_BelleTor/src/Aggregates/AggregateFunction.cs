@@ -144,7 +144,7 @@ namespace Aggregates
 		/// <summary>
 		/// When an element is written again for its page values, page-level functions read the
 		/// page's total; other functions read their final result once it is calculated, else the
-		/// value stored when the element was laid out.
+		/// total of the accumulator stored when the element was laid out (its scope's run).
 		/// </summary>
 		internal override object GetObject(LayoutContext context, DataValueCursor cursor)
 		{
@@ -152,20 +152,24 @@ namespace Aggregates
 			{
 				return this.GetObject(context);
 			}
-			object stored = context.IsPageLevelFunctionPresent ? cursor.ReadValueFromStart() : cursor.ReadValue();
+			AggregateAccumulator stored = (AggregateAccumulator)(context.IsPageLevelFunctionPresent ? cursor.ReadValueFromStart() : cursor.ReadValue());
 			AggregateFunctionValues values = context.AggregateFunctionValues;
 			if (values != null && values.HasResult(this))
 			{
 				return values.GetResult(this);
 			}
-			return stored;
+			return stored == null ? DBNull.Value : stored.GetDocumentComputedValue();
 		}
 
+		/// <summary>
+		/// Stores the accumulator of the scope's run, which holds the run's totals once the run
+		/// ends (AggregateFunction2.Calculate gives the scope a new one).
+		/// </summary>
 		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
 		{
 			if (!this.IsPageLevel)
 			{
-				cursor.Enqueue(this.GetObject(context));
+				cursor.Enqueue(context.AggregateFunctionValues == null ? null : context.AggregateFunctionValues[this]);
 			}
 		}
 	}

@@ -98,13 +98,24 @@ namespace DataBinding
 			this.Render(context, buffer, data);
 		}
 
+		/// <summary>
+		/// Renders again into the buffer the segments were rendered into when laid out: only the
+		/// aggregate segments read their stored values; the others keep the slot they filled then.
+		/// </summary>
 		internal void Render(LayoutContext context, DataValueCursor cursor, SegmentValues buffer, char[] data)
 		{
 			buffer.Count = 0;
 			cursor.Rewind();
 			for (int i = 0; i < this.segments.Count; i++)
 			{
-				this.segments[i].Render(context, cursor, buffer, data);
+				if (this.segments[i].IsAggregateFunctionPresent)
+				{
+					this.segments[i].Render(context, cursor, buffer, data);
+				}
+				else
+				{
+					buffer.Count = i + 1;
+				}
 			}
 		}
 	}

@@ -105,6 +105,26 @@ namespace DataBinding
 		}
 
 		/// <summary>
+		/// Ends one run of a scope (a sub-report laid out for a row of its report): each function
+		/// goes on with a new accumulator, and the elements laid out in the run keep the one that
+		/// holds the run's totals (AggregateFunction.StoreValue).
+		/// </summary>
+		internal void Calculate(LayoutContext context)
+		{
+			if (context.AggregateFunctionValues == null)
+			{
+				return;
+			}
+			for (AggregateFunctionNode node = this.first; node != null; node = node.Next)
+			{
+				if (context.AggregateFunctionValues[node.Function] != null && !node.Function.IsPageLevel)
+				{
+					context.AggregateFunctionValues[node.Function] = node.Function.CreateAccumulator();
+				}
+			}
+		}
+
+		/// <summary>
 		/// Fixes the result of every function once its records are laid out, so the elements
 		/// written afterwards read the final totals; a result is fixed once.
 		/// </summary>

@@ -132,7 +132,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 		{
 			if (aggregateFunctions != null && aggregateFunctions.Count > 0)
 			{
-				aggregateFunctions.UpdateValues(reportWriter);
+				aggregateFunctions.Calculate(reportWriter);
 			}
 		}
 		#endregion
