@@ -1,3 +1,6 @@
+using System.Text.RegularExpressions;
+using App.Tables;
+using Core.BelleTor.IO;
 using Graphics.BelleTor;
 
 namespace BelleTor.PageElements
@@ -28,6 +31,23 @@ namespace BelleTor.PageElements
 		{
 			get { return pageTotalOffset; }
 			set { pageTotalOffset = value; }
+		}
+
+		/// <summary>
+		/// Draws the text with its page-number tokens (%%CP%%, %%TP%%, %%SP%%, %%ST%%) replaced by
+		/// the numbers of the page being written, the offsets added; the text is kept as it was.
+		/// </summary>
+		protected override void DrawRotated(ContentWriter writer)
+		{
+			string text = Text;
+			Text = Regex.Replace(text, "%%[^%]*%%", token =>
+			{
+				int length = 0;
+				return new string(new PlaceholderText(token.Value.ToCharArray(), 0, ' ').GetText(writer.DocumentWriter.CurrentSection, ref length,
+					writer.PageNumber + pageOffset, writer.PageCount + pageTotalOffset, writer.SectionPageNumber));
+			});
+			base.DrawRotated(writer);
+			Text = text;
 		}
 	}
 }
