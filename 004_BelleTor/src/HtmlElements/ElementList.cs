@@ -124,6 +124,13 @@ namespace HtmlElements
             tags[Hash("span")] = c => new SpanElement(c.Open(new SpanTag(c.Parser, c.Context)), c.TagList, c.Parser, c.Context);
             tags[Hash("tt")] = c => new TableRowElement(c.Open(new TeletypeElement(c.Parser, c.Context)), c.TagList, c.Parser, c.Context);
             tags[Hash("body")] = c => new BodyBlock(new BodyTag(c.Parser, c.Context), c.TagList, c.Parser, c.Context);
+            tags[Hash("form")] = c => new FormElement(new FormTag(c.Parser, c.Context), c.TagList, c.Parser, c.Context);
+            tags[Hash("select")] = c => new SelectElement(new SelectTag(c.Parser, c.Context), c.TagList, c.Parser, c.Context);
+            tags[Hash("textarea")] = c => new TextAreaElement(new TextAreaTag(c.Parser, c.Context), c.TagList, c.Parser, c.Context);
+            tags[Hash("label")] = c => new LabelElement(new LabelTag(c.Parser, c.Context), c.TagList, c.Parser, c.Context);
+            tags[Hash("legend")] = c => new LegendElement(new LegendTag(c.Parser, c.Context), c.TagList, c.Parser, c.Context);
+            tags[Hash("a")] = c => new AnchorElement(c.Open(new AnchorTag(c.Parser, c.Context)), c.TagList, c.Parser, c.Context);
+            tags[Hash("ins")] = c => new InputElement(c.Open(new InsTag(c.Parser, c.Context)), c.TagList, c.Parser, c.Context);
             return tags;
         }
 

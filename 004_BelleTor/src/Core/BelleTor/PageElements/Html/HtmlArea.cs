@@ -352,6 +352,7 @@ namespace Core.BelleTor.PageElements.Html
             {
                 return;
             }
+            writer.DocumentWriter.HtmlAreaToPageNumber[this] = writer.PageNumber;
             // Tagged only where the page carries structure (as the other tagged elements check).
             if (writer.Document.Tag != null && writer.Page.IsPageTaggable)
             {
