@@ -26,6 +26,7 @@ namespace HtmlElements
         private static readonly int LineBreakHash = Hash("br");
         private static readonly int RuleHash = Hash("hr");
         private static readonly int ImageHash = Hash("img");
+        private static readonly int InputHash = Hash("input");
         private static readonly HashSet<int> SkippedTags = new HashSet<int> { Hash("head"), Hash("script"), Hash("style"), Hash("title") };
 
         /// <summary>
@@ -263,7 +264,7 @@ namespace HtmlElements
 
         /// <summary>
         /// Adds the node of a tag without content: a line break (its start or end tag), a
-        /// horizontal rule or an image. Other tags are left to AddChildElement.
+        /// horizontal rule, an image or an input. Other tags are left to AddChildElement.
         /// </summary>
         internal void HandleTag(int tagName)
         {
@@ -284,6 +285,10 @@ namespace HtmlElements
             {
                 Add(new ImgTagWrapper(new ImgTag(Parser, Context), TagList));
             }
+            else if (tagName == InputHash)
+            {
+                Add(new InputTagWrapper(new InputTag(Parser, Context), TagList));
+            }
         }
 
         /// <summary>
@@ -293,7 +298,7 @@ namespace HtmlElements
         /// </summary>
         internal void AddChildElement(int tagName)
         {
-            if (!Parser.StartTag || tagName == LineBreakHash || tagName == RuleHash || tagName == ImageHash)
+            if (!Parser.StartTag || tagName == LineBreakHash || tagName == RuleHash || tagName == ImageHash || tagName == InputHash)
             {
                 return;
             }

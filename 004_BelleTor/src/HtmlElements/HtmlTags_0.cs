@@ -1132,7 +1132,7 @@ internal class ButtonBlock : HtmlLayoutNode
     /// Fills in button padding, border, background colour and margins only where the styles left
     /// them unset.
     /// </summary>
-    private void ApplyDefaultButtonStyle(ButtonElement button)
+    internal static void ApplyDefaultButtonStyle(BoxLayoutElement button)
     {
         // When some padding was given, only the missing sides are filled in: 6pt left and right,
         // 0.75pt top and bottom.
@@ -1193,7 +1193,7 @@ internal class ButtonBlock : HtmlLayoutNode
     /// Each margin side still at its default gets 0.25pt, with its metric type set to points so the
     /// value is read as points.
     /// </summary>
-    private void ApplyDefaultMargins(ButtonElement button)
+    private static void ApplyDefaultMargins(BoxLayoutElement button)
     {
         BoxMetrics margin = button.BoxStyles.Margin;
         if (margin.IsDefaultBottom)
@@ -1222,7 +1222,7 @@ internal class ButtonBlock : HtmlLayoutNode
     /// Slots 0 and 1 take the 0.75pt vertical value and slots 2 and 3 the 6pt horizontal value.
     /// Both share their MetricLength instances.
     /// </summary>
-    private PaddingArrayRule CreateDefaultPadding()
+    private static PaddingArrayRule CreateDefaultPadding()
     {
         PaddingArrayRule padding = new PaddingArrayRule();
         MetricLength horizontal = new MetricLength(Length2.FromPoints(6f));
@@ -1240,7 +1240,7 @@ internal class ButtonBlock : HtmlLayoutNode
     /// Fills twelve slots with three repeated style, width and colour entries. All of them share
     /// the same three value objects, so every side gets the same solid border.
     /// </summary>
-    private BorderDeclaration CreateDefaultBorder(Length2 width, string color)
+    private static BorderDeclaration CreateDefaultBorder(Length2 width, string color)
     {
         BorderDeclaration border = new BorderDeclaration();
         BorderStyleValue borderStyle = new BorderStyleValue(EnumD.Solid);
@@ -1262,7 +1262,7 @@ internal class ButtonBlock : HtmlLayoutNode
         return border;
     }
 
-    private void ApplyBackgroundColor(string color, ButtonElement button)
+    private static void ApplyBackgroundColor(string color, BoxLayoutElement button)
     {
         // An existing background only gets its colour filled in, and only when no colour was
         // applied. The method returns early so that background is never replaced.

@@ -171,8 +171,9 @@ internal class TextAreaElement:HtmlLayoutNode
 	/// text color #A0A0A0 when disabled
 	/// background white
 	/// </summary>
-	/// <param name="area">text area</param>
-	private void ApplyDefaultStyles(Layout.TextAreaElement area)
+	/// <param name="area">text area, or an input field drawn the same way</param>
+	/// <param name="disabled">whether the control is disabled</param>
+	internal static void ApplyDefaultStyles(Layout.BoxLayoutElement area, bool disabled)
 	{
 		//padding
 		if (area.BoxStyles.PaddingGiven)
@@ -214,7 +215,7 @@ internal class TextAreaElement:HtmlLayoutNode
 			Units.Length2 borderWidth = Units.Length2.FromPoints(0.75f);
 			String color = "#E3E3E3";
 			// Disabled areas use the same grey for the border as for the text.
-			if (tag.Disabled)
+			if (disabled)
 			{
 				color = "#A0A0A0";
 			}
@@ -248,7 +249,7 @@ internal class TextAreaElement:HtmlLayoutNode
 		}
 
 		//text color
-		if(tag.Disabled){
+		if(disabled){
 			((Layout.TextStyle) area.Styles).TextColor = Graphics.BelleTor.Color2.ParseColor("#A0A0A0");
 		}
 	}
@@ -257,7 +258,7 @@ internal class TextAreaElement:HtmlLayoutNode
 	/// make padding
 	/// </summary>
 	/// <returns>padding</returns>
-	private Styling.PaddingArrayRule CreateDefaultPadding()
+	private static Styling.PaddingArrayRule CreateDefaultPadding()
 	{
 		Styling.PaddingArrayRule padding = new Styling.PaddingArrayRule();
 		// One length object is shared by all four sides, so a change to it shows on every side.
@@ -277,7 +278,7 @@ internal class TextAreaElement:HtmlLayoutNode
 	/// <param name="width">border width</param>
 	/// <param name="color">color value</param>
 	/// <returns>box border</returns>
-	private Styling.BorderDeclaration CreateDefaultBorder(Units.Length2 width, string color)
+	private static Styling.BorderDeclaration CreateDefaultBorder(Units.Length2 width, string color)
 	{
 		Styling.BorderDeclaration border = new Styling.BorderDeclaration();
 		// Style, width and colour values are each shared across the four sides, filled as triples
@@ -556,7 +557,7 @@ internal class TextAreaElement:HtmlLayoutNode
 
 			// Size must be set before the default styles, since it reads the resolved font.
 			ApplyTextAreaSize(area, styles);
-			ApplyDefaultStyles(area);
+			ApplyDefaultStyles(area, tag.Disabled);
 			// An empty textarea gets a placeholder child so BuildLines still makes a line and the
 			// box keeps its height.
 			if (Contents.Count == 0)

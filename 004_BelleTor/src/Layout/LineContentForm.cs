@@ -134,7 +134,8 @@ namespace Layout
 		{
 			TextStyle s1=(TextStyle)element.Styles;
 			
-			font=((TextAreaElement)element).TextFont;
+			// The drawn boxes: a textarea, an input field or an input button.
+			font=element is FormInputElement ? ((FormInputElement)element).TextFont : element is HtmlInputButtonElement ? ((HtmlInputButtonElement)element).TextFont : ((TextAreaElement)element).TextFont;
 			fontSize = (float)Units.Length2.ToPoints(s1.Font.FontSize);
             Color2 fillColor = s1.TextColor;
 			float characterSpace = (float)Units.Length2.ToPoints(s1.LetterSpace.Value);
