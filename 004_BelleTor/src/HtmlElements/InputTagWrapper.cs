@@ -103,9 +103,9 @@ namespace HtmlElements
 				{
 				case FontTableE.Checkbox:
 				case FontTableE.Radio:
-					// The mark is a ZapfDingbats glyph (a tick, or a dot for a radio button), a
-					// space when not checked; the box is one font size square.
-					content = CreateMark(input.Checked ? (input.InputElementType == FontTableE.Checkbox ? '4' : 'l') : ' ', element, context);
+					// The mark is a cross, or a dot for a radio button, a space when not checked;
+					// the box is one font size square.
+					content = CreateMark(input.Checked ? (input.InputElementType == FontTableE.Checkbox ? '\u00D7' : '\u25CF') : ' ', element, context);
 					if (!element.BoxStyles.Width.HasValue)
 					{
 						element.BoxStyles.Width = Length2.FromPoints(fontSize);
@@ -119,13 +119,13 @@ namespace HtmlElements
 					TextAreaElement.ApplyDefaultStyles(element, input.Disabled);
 					if (element is HtmlCheckBoxElement)
 					{
-						((HtmlCheckBoxElement)element).TextFont = FontSet.ZapfDingbats;
+						((HtmlCheckBoxElement)element).TextFont = font;
 						((HtmlCheckBoxElement)element).IsDisabled = input.Disabled;
 						((HtmlCheckBoxElement)element).Attributes = HtmlTag.Attributes;
 					}
 					else
 					{
-						((RadioButtonElement)element).TextFont = FontSet.ZapfDingbats;
+						((RadioButtonElement)element).TextFont = font;
 						((RadioButtonElement)element).IsDisabled = input.Disabled;
 						((RadioButtonElement)element).IsChecked = input.Checked;
 						((RadioButtonElement)element).Attributes = HtmlTag.Attributes;
@@ -139,7 +139,7 @@ namespace HtmlElements
 						{
 							value = new string('*', value.Length);
 						}
-						content = CreateText(value, true, element, context);
+						content = CreateText(value, element, context);
 						// As a textarea's cols: size times the width of an 'n'.
 						if (!element.BoxStyles.Width.HasValue)
 						{
@@ -167,7 +167,7 @@ namespace HtmlElements
 						{
 							value = input.InputElementType == FontTableE.Reset ? "Reset" : input.InputElementType == FontTableE.Submit ? "Submit" : string.Empty;
 						}
-						content = CreateText(value, false, element, context);
+						content = CreateText(value, element, context);
 						// The box is drawn clipped to its width and height: those of its text.
 						if (!element.BoxStyles.Width.HasValue)
 						{
@@ -204,17 +204,17 @@ namespace HtmlElements
 		}
 
 		/// <summary>
-		/// The value as the text of the box (an empty value as a placeholder, so the box keeps a line);
-		/// form text is laid out in the width of its field.
+		/// The value as the text of the box (an empty value as a placeholder, so the box keeps a line),
+		/// laid out as form text, in the width of its box.
 		/// </summary>
-		private LayoutElement CreateText(string value, bool isFieldText, BoxLayoutElement element, StyleContext context)
+		private LayoutElement CreateText(string value, BoxLayoutElement element, StyleContext context)
 		{
 			if (value.Length == 0)
 			{
 				return new StyleContextElement().BuildLayoutElement(context, element);
 			}
 			TextFragment text = new TextFragment(value.ToCharArray(), 0, value.Length, TagList);
-			text.IsFormTextContent = isFieldText;
+			text.IsFormTextContent = true;
 			return text.BuildLayoutElement(context, element);
 		}
 
@@ -223,8 +223,6 @@ namespace HtmlElements
 			HtmlTextElement text = new HtmlTextElement(new char[] { mark }, 0, 1, context);
 			text.ParentLayoutElement = element;
 			text.Styles = element.Styles;
-			// Kept as ZapfDingbats: text under an input keeps a font that is not OpenType.
-			text.TextFont = FontSet.ZapfDingbats;
 			return text;
 		}
 	}

@@ -174,8 +174,8 @@ namespace Layout {
 			while (currentLine != null && currentLine.Line != null) {
 				line = currentLine.Line;
 				switch (BoxStyles.Visibility) {
-					case EnumB.Hidden:
-					case EnumB.Collapse:
+					case EnumB.Visible:
+					case EnumB.Inherit:
 						line.Visibility = true;
 						break;
 					default:
@@ -284,8 +284,8 @@ namespace Layout {
 			while (currentLine != null && currentLine.Line != null) {
 				line = currentLine.Line;
 				switch (BoxStyles.Visibility) {
-					case EnumB.Hidden:
-					case EnumB.Collapse:
+					case EnumB.Visible:
+					case EnumB.Inherit:
 						line.Visibility = true;
 						break;
 					default:
