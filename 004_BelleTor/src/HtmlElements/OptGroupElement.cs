@@ -62,7 +62,8 @@ namespace HtmlElements
 			element.IsDisabled = this.groupTag.Disabled;
 			Layout.LineList lines = null;
 			// The select reads a group as its options' lines (the first one stands for the group),
-			// so the lines hold only the options; the group is as wide as its widest option.
+			// so the lines hold only the options, at most Size of them (the lines the select shows);
+			// the group is as wide as its widest option.
 			Length2 width = Length2.Zero;
 			for (int index = 0; index < this.contents.Count; index++)
 			{
@@ -93,7 +94,7 @@ namespace HtmlElements
 				{
 					lines = new Layout.LineList(line);
 				}
-				else
+				else if (lines.LineCount < this.size)
 				{
 					lines.AppendLine(line);
 				}
