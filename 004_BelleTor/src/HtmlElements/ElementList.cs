@@ -26,6 +26,7 @@ namespace HtmlElements
         private static readonly int LineBreakHash = Hash("br");
         private static readonly int RuleHash = Hash("hr");
         private static readonly int ImageHash = Hash("img");
+        private static readonly int InputHash = Hash("input");
         private static readonly HashSet<int> SkippedTags = new HashSet<int> { Hash("head"), Hash("script"), Hash("style"), Hash("title") };
 
         /// <summary>
@@ -124,6 +125,13 @@ namespace HtmlElements
             tags[Hash("span")] = c => new SpanElement(c.Open(new SpanTag(c.Parser, c.Context)), c.TagList, c.Parser, c.Context);
             tags[Hash("tt")] = c => new TableRowElement(c.Open(new TeletypeElement(c.Parser, c.Context)), c.TagList, c.Parser, c.Context);
             tags[Hash("body")] = c => new BodyBlock(new BodyTag(c.Parser, c.Context), c.TagList, c.Parser, c.Context);
+            tags[Hash("form")] = c => new FormElement(new FormTag(c.Parser, c.Context), c.TagList, c.Parser, c.Context);
+            tags[Hash("select")] = c => new SelectElement(new SelectTag(c.Parser, c.Context), c.TagList, c.Parser, c.Context);
+            tags[Hash("textarea")] = c => new TextAreaElement(new TextAreaTag(c.Parser, c.Context), c.TagList, c.Parser, c.Context);
+            tags[Hash("label")] = c => new LabelElement(new LabelTag(c.Parser, c.Context), c.TagList, c.Parser, c.Context);
+            tags[Hash("legend")] = c => new LegendElement(new LegendTag(c.Parser, c.Context), c.TagList, c.Parser, c.Context);
+            tags[Hash("a")] = c => new AnchorElement(c.Open(new AnchorTag(c.Parser, c.Context)), c.TagList, c.Parser, c.Context);
+            tags[Hash("ins")] = c => new InputElement(c.Open(new InsTag(c.Parser, c.Context)), c.TagList, c.Parser, c.Context);
             return tags;
         }
 
@@ -256,7 +264,7 @@ namespace HtmlElements
 
         /// <summary>
         /// Adds the node of a tag without content: a line break (its start or end tag), a
-        /// horizontal rule or an image. Other tags are left to AddChildElement.
+        /// horizontal rule, an image or an input. Other tags are left to AddChildElement.
         /// </summary>
         internal void HandleTag(int tagName)
         {
@@ -277,6 +285,10 @@ namespace HtmlElements
             {
                 Add(new ImgTagWrapper(new ImgTag(Parser, Context), TagList));
             }
+            else if (tagName == InputHash)
+            {
+                Add(new InputTagWrapper(new InputTag(Parser, Context), TagList));
+            }
         }
 
         /// <summary>
@@ -286,7 +298,7 @@ namespace HtmlElements
         /// </summary>
         internal void AddChildElement(int tagName)
         {
-            if (!Parser.StartTag || tagName == LineBreakHash || tagName == RuleHash || tagName == ImageHash)
+            if (!Parser.StartTag || tagName == LineBreakHash || tagName == RuleHash || tagName == ImageHash || tagName == InputHash)
             {
                 return;
             }
