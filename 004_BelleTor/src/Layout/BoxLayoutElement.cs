@@ -375,6 +375,13 @@ namespace Layout
                 {
                     width = availableLineWidth;
                 }
+                else if (element is BoxLayoutElement)
+                {
+                    // An inline box starts where the line has got to: its first line has what is
+                    // left of it (InlineBoundX), its later lines start back at the line start.
+                    element.InlineBoundX = usedWidth;
+                    element.InlineStartLineWidth = usedWidth;
+                }
                 if (width < Length2.Zero)
                 {
                     width = Length2.Zero;
@@ -914,7 +921,7 @@ namespace Layout
                 if (node.Line.Elements != null)
                 {
                     node.Line.AlignTextElements(this, node.Next);
-                    node.Line.DrawElements(writer, x, y);
+                    node.Line.DrawElements(writer, node == lines.Head ? x : x - InlineStartLineWidth, y);
                 }
             }
         }
@@ -926,7 +933,7 @@ namespace Layout
                 if (node.Line.Elements != null)
                 {
                     node.Line.AlignTextElements(this, node.Next);
-                    node.Line.DrawElementsWithPosition(writer, x, y, parent, ref relations);
+                    node.Line.DrawElementsWithPosition(writer, node == lines.Head ? x : x - InlineStartLineWidth, y, parent, ref relations);
                 }
             }
         }

@@ -858,6 +858,8 @@ internal class LineList
 
             representElement.BoundX = leftWidth;
             representElement.RightBoundingWidth = rightWidth;
+            // An inline box's first line has only what is left of its parent's line.
+            availableWidth = Length2.aisj(availableWidth, representElement.InlineBoundX);
             return true;
         }
 
