@@ -3,8 +3,9 @@ namespace App.Html.Styling
     /// <summary>
     /// Hashes a name (tag, attribute, entity, CSS property) one character at a time into the int
     /// keys the HTML code compares against: each character has a 6-bit code, and the code of the
-    /// character at index i is XOR-ed in shifted left by (6 * i) mod 29 bits. Letters hash the
-    /// same in either case. Reset before hashing the next name.
+    /// character at index i is XOR-ed in shifted left by 6 * (i mod 5) bits, plus one for the
+    /// second, fourth, ... run of five. Letters hash the same in either case. Reset before hashing
+    /// the next name.
     /// </summary>
     internal class HashAccumulator
     {
@@ -49,7 +50,7 @@ namespace App.Html.Styling
             // A character without a code of its own contributes its low six bits, so names that
             // hold one still hash apart from each other.
             int code = c < Codes.Length && Codes[c] >= 0 ? Codes[c] : (c & 63);
-            hash ^= code << (6 * index % 29);
+            hash ^= code << (6 * (index % 5) + index / 5 % 2);
             index++;
         }
 
