@@ -435,6 +435,11 @@ namespace Layout
                 {
                     maxDescender = element.MaxDescender;
                 }
+                // The box's largest font so far: a sub or sup inside it is offset in proportion to it.
+                if (element.MaxFontSize > MaxFontSize)
+                {
+                    MaxFontSize = element.MaxFontSize;
+                }
                 if (rest != null && !ReferenceEquals(rest, element))
                 {
                     // The remainder opens the next line, followed by the children not laid out.

@@ -810,12 +810,13 @@ internal class HtmlTextElement : LayoutElement
 			MaxAscender = Ascender;
 			MaxDescender = Descender;
 			LineGap = textFont.Font.GetLineGap(fontSize);
-			if (SuperScriptEnable)
+			// A sub or sup (or text styled vertical-align: sub or super) takes the font's offset.
+			if (SuperScriptEnable || styles.VerticalAlign == EnumE.Super)
 			{
 				ParentLayoutElement.SuperscriptCharYPosition = textFont.Font.SuperscriptCharYPosition * fontSize / 1000f;
 				ParentLayoutElement.SuperscriptCharYPositionForParent = textFont.Font.SuperscriptCharYPosition * (float)ParentLayoutElement.ParentLayoutElement.MaxFontSize / 1000f;
 			}
-			else if (SubScriptEnable)
+			else if (SubScriptEnable || styles.VerticalAlign == EnumE.Sub)
 			{
 				ParentLayoutElement.SubscriptCharYPosition = textFont.Font.SubscriptCharYPosition * (float)ParentLayoutElement.ParentLayoutElement.MaxFontSize / 1000f;
 				ParentLayoutElement.SubscriptCharYPositionForParent = textFont.Font.SubscriptCharYPosition * (float)ParentLayoutElement.ParentLayoutElement.MaxFontSize / 1000f;
