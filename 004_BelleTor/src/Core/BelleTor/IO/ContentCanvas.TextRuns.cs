@@ -33,11 +33,31 @@ namespace Core.BelleTor.IO
         /// <summary>
         /// Shows glyphs start.. of a shaped buffer (two-byte glyph ids). A non-zero wordSpacing
         /// (points) widens each space glyph through TJ adjustments, since Tw does not apply to
-        /// two-byte codes.
+        /// two-byte codes. A font without shaping (the standard fonts) has the characters as its
+        /// glyph numbers: they are written in its own encoding.
         /// </summary>
         internal void writeGlyphInfoLine(OpenTypeLayout.GlyphBuffer glyphs, int start, int count, float wordSpacing)
         {
-            TextLayout.WebFontEncoder encoder = (TextLayout.WebFontEncoder)Font.Encoder;
+            TextLayout.WebFontEncoder encoder = Font.Encoder as TextLayout.WebFontEncoder;
+            if (encoder == null)
+            {
+                char[] codes = new char[count];
+                for (int i = 0; i < count; i++)
+                {
+                    codes[i] = (char)glyphs[start + i].CodePoint;
+                }
+                Write_TJ_Open();
+                if (wordSpacing != 0)
+                {
+                    Write_TJ(codes, 0, count, wordSpacing, false);
+                }
+                else
+                {
+                    Write_TJ_Text(codes, 0, count, false);
+                }
+                Write_TJ_Close();
+                return;
+            }
             if (wordSpacing == 0 || fontSize == 0)
             {
                 WriteGlyphRun(encoder, glyphs, start, count);

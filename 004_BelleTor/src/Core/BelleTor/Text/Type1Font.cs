@@ -81,6 +81,14 @@ namespace Core.BelleTor.Text
             return code < 32 ? (short)0 : metrics.Widths[code - 32];
         }
 
+        /// <summary>
+        /// The glyphs of a standard font are its characters (the encoder does no shaping).
+        /// </summary>
+        internal override int GetGlyphAdvance(OpenTypeLayout.GlyphInfo glyph)
+        {
+            return GetGlyphWidth((char)glyph.CodePoint);
+        }
+
         public override void Draw(PdfWriter writer)
         {
             writer.WriteBeginObject();
