@@ -1148,6 +1148,7 @@ namespace HtmlElements
 			while (_xBegin < _testInt
 				&& _bytes[_xBegin] > ' '
 				&& _bytes[_xBegin] != '='
+				&& _bytes[_xBegin] != '/'
 				&& _bytes[_xBegin] != '>')
 			{
 				_xBegin++;
