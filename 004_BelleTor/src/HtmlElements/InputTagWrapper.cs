@@ -5,9 +5,9 @@ using Units;
 namespace HtmlElements
 {
 	/// <summary>
-	/// Layout node for an input tag, a tag without content: text and password fields, check boxes,
-	/// radio buttons and push buttons (button, reset, submit) are drawn as boxes holding one line;
-	/// hidden inputs draw nothing.
+	/// Layout node for an input tag, a tag without content: text, password and file fields, check
+	/// boxes, radio buttons and push buttons (button, reset, submit) are drawn as boxes holding one
+	/// line; hidden inputs draw nothing.
 	/// </summary>
 	internal class InputTagWrapper : HtmlLayoutNode
 	{
@@ -48,6 +48,8 @@ namespace HtmlElements
 				return new HtmlCheckBoxElement();
 			case FontTableE.Radio:
 				return new RadioButtonElement();
+			case FontTableE.File:
+				return new InputFileElement();
 			case FontTableE.Button:
 			case FontTableE.Reset:
 			case FontTableE.Submit:
@@ -133,6 +135,7 @@ namespace HtmlElements
 					break;
 				case FontTableE.Text:
 				case FontTableE.Password:
+				case FontTableE.File:
 					{
 						string value = input.Value ?? string.Empty;
 						if (input.InputElementType == FontTableE.Password)
@@ -154,6 +157,12 @@ namespace HtmlElements
 							element.BoxStyles.HeightMetricType = EnumH.Points;
 						}
 						TextAreaElement.ApplyDefaultStyles(element, input.Disabled);
+						if (element is InputFileElement)
+						{
+							((InputFileElement)element).TextFont = font;
+							((InputFileElement)element).Attributes = HtmlTag.Attributes;
+							break;
+						}
 						FormInputElement field = (FormInputElement)element;
 						field.TextFont = font;
 						field.Size = input.Size;

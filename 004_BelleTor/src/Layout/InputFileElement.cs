@@ -91,10 +91,8 @@ namespace Layout {
 			while (currentLine != null && currentLine.Line != null) {
 				line = currentLine.Line;
 				switch (BoxStyles.Visibility) {
-					case EnumB.Hidden:
-					case EnumB.Collapse:
-						// Hidden and collapse both set Visibility to true and every other value
-						// sets it to false, so the flag is the reverse of its name.
+					case EnumB.Visible:
+					case EnumB.Inherit:
 						line.Visibility = true;
 						break;
 					default:
@@ -169,8 +167,8 @@ namespace Layout {
 			while (currentLine != null && currentLine.Line != null) {
 				line = currentLine.Line;
 				switch (BoxStyles.Visibility) {
-					case EnumB.Hidden:
-					case EnumB.Collapse:
+					case EnumB.Visible:
+					case EnumB.Inherit:
 						line.Visibility = true;
 						break;
 					default:
