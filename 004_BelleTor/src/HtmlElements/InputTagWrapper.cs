@@ -61,6 +61,17 @@ namespace HtmlElements
 
 		internal override LayoutElement BuildLayoutElement(StyleContext context, LayoutElement parent)
 		{
+			if (input.InputElementType == FontTableE.Image)
+			{
+				// An image input is its image, built as an img tag's from the input's src, alt,
+				// id, class and style.
+				LayoutElement image = new ImgTagWrapper(new ImgTag { Src = input.Src, Alt = input.Alt, ID = input.ID, ClassRule = input.ClassRule, InlineStyle = input.InlineStyle }).BuildLayoutElement(context, parent);
+				if (image != null)
+				{
+					image.InputElementType = FontTableE.Image;
+				}
+				return image;
+			}
 			BoxLayoutElement element = CreateElement();
 			if (element == null)
 			{
