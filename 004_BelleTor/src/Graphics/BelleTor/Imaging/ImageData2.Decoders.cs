@@ -282,49 +282,49 @@ namespace Graphics.BelleTor.Imaging
 
             internal override void ApplyGray8(global::Graphics.GrayPixel[][] imgData, int x, int y, bool isCustomA)
             {
-                byte value = imgData[x][y].Value;
+                byte value = imgData[y][x].Value;
                 Put(value, value, value, 1f);
             }
 
             internal override void ApplyGray16(global::Graphics.PackedShort[][] imgData, int x, int y, bool isCustomA)
             {
-                byte value = (byte)(imgData[x][y].Value >> 8);
+                byte value = (byte)(imgData[y][x].Value >> 8);
                 Put(value, value, value, 1f);
             }
 
             internal override void ApplyGrayAlpha8(global::Graphics.ByteFloatPair[][] imgData, int x, int y, bool isCustomA)
             {
-                byte value = imgData[x][y].Flag;
-                Put(value, value, value, imgData[x][y].Weight);
+                byte value = imgData[y][x].Flag;
+                Put(value, value, value, imgData[y][x].Weight);
             }
 
             internal override void ApplyGray16Alpha(global::Graphics.UShortFloatPair[][] imgData, int x, int y, bool isCustomA)
             {
-                byte value = (byte)(imgData[x][y].Value >> 8);
-                Put(value, value, value, imgData[x][y].Weight);
+                byte value = (byte)(imgData[y][x].Value >> 8);
+                Put(value, value, value, imgData[y][x].Weight);
             }
 
             internal override void ApplyRgb24(global::Graphics.ByteTriple[][] imgData, int x, int y, bool isCustomA)
             {
-                global::Graphics.ByteTriple pixel = imgData[x][y];
+                global::Graphics.ByteTriple pixel = imgData[y][x];
                 Put(pixel.First, pixel.Second, pixel.Third, 1f);
             }
 
             internal override void ApplyRgba32(global::Graphics.RgbaPixel[][] imgData, int x, int y, bool isCustomA)
             {
-                global::Graphics.RgbaPixel pixel = imgData[x][y];
+                global::Graphics.RgbaPixel pixel = imgData[y][x];
                 Put(pixel.RedChannel, pixel.GreenChannel, pixel.BlueChannel, pixel.Alpha);
             }
 
             internal override void ApplyRgb48(global::Graphics.UShortTriple[][] imgData, int x, int y, bool isCustomA)
             {
-                global::Graphics.UShortTriple pixel = imgData[x][y];
+                global::Graphics.UShortTriple pixel = imgData[y][x];
                 Put((byte)(pixel.X >> 8), (byte)(pixel.Y >> 8), (byte)(pixel.Z >> 8), 1f);
             }
 
             internal override void ApplyRgba64(global::Graphics.QuadPacket[][] imgData, int x, int y, bool isCustomA)
             {
-                global::Graphics.QuadPacket pixel = imgData[x][y];
+                global::Graphics.QuadPacket pixel = imgData[y][x];
                 Put((byte)(pixel.Left >> 8), (byte)(pixel.Top >> 8), (byte)(pixel.Width >> 8), pixel.Ratio);
             }
 
