@@ -220,7 +220,7 @@ namespace Graphics.BelleTor.Imaging
                 writer.WriteBeginObject();
                 writer.WriteDictionaryOpen();
                 WriteImageHeader(writer, "DeviceGray", 8);
-                WriteStreamEntries(writer, 3);
+                WriteStreamEntries(writer, 1);
                 length = writer.WriteStreamWithCompression(alpha, alpha.Length);
                 writer.WriteEndObject();
                 writer.WriteBeginObject();
@@ -230,7 +230,7 @@ namespace Graphics.BelleTor.Imaging
         }
 
         /// <summary>
-        /// Length (in the object lengthOffset after this one's first) and filter.
+        /// Length (in the object lengthOffset after the one being written) and filter.
         /// </summary>
         private static void WriteStreamEntries(PdfWriter writer, int lengthOffset)
         {
