@@ -118,7 +118,7 @@ internal class HeaderFooterPart : ReportPartBase {
 					break;
 				}
                 case 863253865: {
-                    elements.Add(new PageBreakElement2(elementParser));
+                    elements.Add(new PageBreakElement3(elementParser));
                     break;
                 }
 				case 870766723: {

@@ -136,7 +136,7 @@ internal class HeaderFooterSection : ReportPartBase {
 					break;
 				}
 				case 863253865: {
-					elements.Add(new PageBreakElement2(elementParser));
+					elements.Add(new PageBreakElement3(elementParser));
 					break;
 				}
 				case 870766723: {
