@@ -357,9 +357,10 @@ namespace Layout
                     element.ParentLayoutElement = this;
                 }
                 // Positions count from 1 on each line: the first text of a line drops its
-                // leading space.
+                // leading space. A later line of this box starts back at the line start, as if
+                // the box were first on it.
                 element.Index = ++position;
-                element.ParentElementIndex = Index;
+                element.ParentElementIndex = lineNode == lines.Head ? Index : 1;
                 // LayoutLines passes the height left below the lines above this one.
                 Length2 remainingHeight = availableLineHeight;
                 BoxModel.LayoutChildElement(node, lineIndex, offsetY, ref isBlockStarted, ParagraphCount, availableLineWidth, remainingHeight);

@@ -750,7 +750,7 @@ internal class HtmlTextElement : LayoutElement
 		bool split = false;
 		// A leading space is dropped for the first child of a first line-level parent, unless the
 		// text is preformatted or the space is the only character.
-		if (startIndex < text.Length && text[startIndex] == ' ' && ParentLayoutElement.Index == 1 && Index == 1 && !isPreText && Length > 1)
+		if (startIndex < text.Length && text[startIndex] == ' ' && ParentElementIndex == 1 && Index == 1 && !isPreText && Length > 1)
 		{
 			startIndex++;
 			Length--;

@@ -281,10 +281,11 @@ namespace Layout
 		  start = element.HtmlContentGlyphInformation.ScriptStartIndexs[0];
 		  count = glyphs.Length;
 
-		  // The same leading-space trim as in measuring, but with its own parent test; here it
-		  // applies only when this element is the first child.
+		  // The same leading-space trim as in measuring, but with its own parent test (the parent's
+		  // place on the line, 1 on a later line of the parent); here it applies only when this
+		  // element is the first child.
 		  if (!element.IsPreText && start < count && start < glyphs.Length && glyphs.GetTableValue(glyphs[start].CodePoint) == 32) {
-			if (ParentLayoutElement.Index == 1 || ParentLayoutElement.Id == 11228793 || ParentLayoutElement.Id == 3418) {
+			if (ParentElementIndex == 1 || ParentLayoutElement.Id == 11228793 || ParentLayoutElement.Id == 3418) {
 			  if (Index == 1) {
 				StartIndex = start + 1;
 				Length = glyphs.Length - 1 - start;
