@@ -1279,7 +1279,7 @@ internal class HtmlTextElement : LayoutElement
 			{
 				writer.DocumentWriter.HtmlFontResourceTracker.Add(font.FontHash, font);
 			}
-			writer.Write_Tf(font.Font, fontSize);
+			writer.SetFont(font.Font, fontSize);
 			writer.Write_Tm((float)x, (float)y);
 			writer.SetCharacterSpacing(letterSpace);
 			writer.SetFillColor(styles.TextColor);
@@ -1347,7 +1347,7 @@ internal class HtmlTextElement : LayoutElement
 			scriptStart = contentGlyphs.ScriptStartIndexs[i];
 			scriptLength = contentGlyphs.ScriptLengths[i];
 			writer.SetTextMode();
-			writer.Write_Tf(font.Font, fontSize);
+			writer.SetFont(font.Font, fontSize);
 			writer.Write_Tm((float)x, (float)y);
 			writer.SetCharacterSpacing(letterSpace);
 			writer.SetFillColor(styles.TextColor);
@@ -1411,7 +1411,7 @@ internal class HtmlTextElement : LayoutElement
 			scriptStart = contentGlyphs.ScriptStartIndexs[i];
 			scriptLength = contentGlyphs.ScriptLengths[i];
 			writer.SetTextMode();
-			writer.Write_Tf(font.Font, fontSize);
+			writer.SetFont(font.Font, fontSize);
 			writer.Write_Tm((float)x, (float)y);
 			writer.SetCharacterSpacing(letterSpace);
 			writer.SetFillColor(styles.TextColor);
