@@ -810,16 +810,19 @@ internal class HtmlTextElement : LayoutElement
 			MaxAscender = Ascender;
 			MaxDescender = Descender;
 			LineGap = textFont.Font.GetLineGap(fontSize);
-			// A sub or sup (or text styled vertical-align: sub or super) takes the font's offset.
+			// A sub or sup (or text styled vertical-align: sub or super) takes the font's offset,
+			// scaled by the line box's largest font so far, or by its own font before it has any.
+			LayoutElement lineBox = ParentLayoutElement.ParentLayoutElement;
+			float lineFontSize = (float)(lineBox.MaxFontSize > Length2.Zero ? lineBox.MaxFontSize : ((TextStyle)lineBox.Styles).Font.FontSize);
 			if (SuperScriptEnable || styles.VerticalAlign == EnumE.Super)
 			{
 				ParentLayoutElement.SuperscriptCharYPosition = textFont.Font.SuperscriptCharYPosition * fontSize / 1000f;
-				ParentLayoutElement.SuperscriptCharYPositionForParent = textFont.Font.SuperscriptCharYPosition * (float)ParentLayoutElement.ParentLayoutElement.MaxFontSize / 1000f;
+				ParentLayoutElement.SuperscriptCharYPositionForParent = textFont.Font.SuperscriptCharYPosition * lineFontSize / 1000f;
 			}
 			else if (SubScriptEnable || styles.VerticalAlign == EnumE.Sub)
 			{
-				ParentLayoutElement.SubscriptCharYPosition = textFont.Font.SubscriptCharYPosition * (float)ParentLayoutElement.ParentLayoutElement.MaxFontSize / 1000f;
-				ParentLayoutElement.SubscriptCharYPositionForParent = textFont.Font.SubscriptCharYPosition * (float)ParentLayoutElement.ParentLayoutElement.MaxFontSize / 1000f;
+				ParentLayoutElement.SubscriptCharYPosition = textFont.Font.SubscriptCharYPosition * lineFontSize / 1000f;
+				ParentLayoutElement.SubscriptCharYPositionForParent = textFont.Font.SubscriptCharYPosition * lineFontSize / 1000f;
 			}
 			if (ParentLineHeight.HasValue)
 			{
