@@ -750,7 +750,7 @@ internal class HtmlTextElement : LayoutElement
 		bool split = false;
 		// A leading space is dropped for the first child of a first line-level parent, unless the
 		// text is preformatted or the space is the only character.
-		if (startIndex < text.Length && text[startIndex] == ' ' && ParentLayoutElement.Index == 1 && Index == 1 && !isPreText && Length > 1)
+		if (startIndex < text.Length && text[startIndex] == ' ' && ParentElementIndex == 1 && Index == 1 && !isPreText && Length > 1)
 		{
 			startIndex++;
 			Length--;
@@ -810,16 +810,19 @@ internal class HtmlTextElement : LayoutElement
 			MaxAscender = Ascender;
 			MaxDescender = Descender;
 			LineGap = textFont.Font.GetLineGap(fontSize);
-			// A sub or sup (or text styled vertical-align: sub or super) takes the font's offset.
+			// A sub or sup (or text styled vertical-align: sub or super) takes the font's offset,
+			// scaled by the line box's largest font so far, or by its own font before it has any.
+			LayoutElement lineBox = ParentLayoutElement.ParentLayoutElement;
+			float lineFontSize = (float)(lineBox.MaxFontSize > Length2.Zero ? lineBox.MaxFontSize : ((TextStyle)lineBox.Styles).Font.FontSize);
 			if (SuperScriptEnable || styles.VerticalAlign == EnumE.Super)
 			{
 				ParentLayoutElement.SuperscriptCharYPosition = textFont.Font.SuperscriptCharYPosition * fontSize / 1000f;
-				ParentLayoutElement.SuperscriptCharYPositionForParent = textFont.Font.SuperscriptCharYPosition * (float)ParentLayoutElement.ParentLayoutElement.MaxFontSize / 1000f;
+				ParentLayoutElement.SuperscriptCharYPositionForParent = textFont.Font.SuperscriptCharYPosition * lineFontSize / 1000f;
 			}
 			else if (SubScriptEnable || styles.VerticalAlign == EnumE.Sub)
 			{
-				ParentLayoutElement.SubscriptCharYPosition = textFont.Font.SubscriptCharYPosition * (float)ParentLayoutElement.ParentLayoutElement.MaxFontSize / 1000f;
-				ParentLayoutElement.SubscriptCharYPositionForParent = textFont.Font.SubscriptCharYPosition * (float)ParentLayoutElement.ParentLayoutElement.MaxFontSize / 1000f;
+				ParentLayoutElement.SubscriptCharYPosition = textFont.Font.SubscriptCharYPosition * lineFontSize / 1000f;
+				ParentLayoutElement.SubscriptCharYPositionForParent = textFont.Font.SubscriptCharYPosition * lineFontSize / 1000f;
 			}
 			if (ParentLineHeight.HasValue)
 			{
@@ -1279,7 +1282,7 @@ internal class HtmlTextElement : LayoutElement
 			{
 				writer.DocumentWriter.HtmlFontResourceTracker.Add(font.FontHash, font);
 			}
-			writer.Write_Tf(font.Font, fontSize);
+			writer.SetFont(font.Font, fontSize);
 			writer.Write_Tm((float)x, (float)y);
 			writer.SetCharacterSpacing(letterSpace);
 			writer.SetFillColor(styles.TextColor);
@@ -1347,7 +1350,7 @@ internal class HtmlTextElement : LayoutElement
 			scriptStart = contentGlyphs.ScriptStartIndexs[i];
 			scriptLength = contentGlyphs.ScriptLengths[i];
 			writer.SetTextMode();
-			writer.Write_Tf(font.Font, fontSize);
+			writer.SetFont(font.Font, fontSize);
 			writer.Write_Tm((float)x, (float)y);
 			writer.SetCharacterSpacing(letterSpace);
 			writer.SetFillColor(styles.TextColor);
@@ -1411,7 +1414,7 @@ internal class HtmlTextElement : LayoutElement
 			scriptStart = contentGlyphs.ScriptStartIndexs[i];
 			scriptLength = contentGlyphs.ScriptLengths[i];
 			writer.SetTextMode();
-			writer.Write_Tf(font.Font, fontSize);
+			writer.SetFont(font.Font, fontSize);
 			writer.Write_Tm((float)x, (float)y);
 			writer.SetCharacterSpacing(letterSpace);
 			writer.SetFillColor(styles.TextColor);
