@@ -10,11 +10,6 @@ namespace BelleTor.PageElements
 	/// </summary>
 	internal class AutoLinkElement : TextArea, IAnnotationDrawer
 	{
-		private static readonly byte[] SubtypeKey = System.Text.Encoding.ASCII.GetBytes("Subtype");
-		private static readonly byte[] LinkName = System.Text.Encoding.ASCII.GetBytes("Link");
-		private static readonly byte[] BorderKey = System.Text.Encoding.ASCII.GetBytes("Border");
-		private const byte ActionKey = (byte)'A';
-
 		private readonly LinkAction action;
 
 		public AutoLinkElement(string urlText, float x, float y, float width, float height, LinkAction action) : base(urlText, x, y, width, height)
@@ -50,20 +45,7 @@ namespace BelleTor.PageElements
 		/// <summary>Writes the link entries of the annotation: subtype, no border, the action or destination.</summary>
 		public void DrawAnnotation(PdfWriter writer)
 		{
-			writer.WriteName(SubtypeKey);
-			writer.WriteName(LinkName);
-			writer.WriteName(BorderKey);
-			writer.WriteArrayOpen();
-			writer.WriteNumber0();
-			writer.WriteNumber0();
-			writer.WriteNumber0();
-			writer.WriteArrayClose();
-			// Destinations write their own /Dest key; actions write only their dictionary, under /A.
-			if (action.Identifier != Outline.DestinationMarker)
-			{
-				writer.WriteName(ActionKey);
-			}
-			action.Draw(writer);
+			RectangleElement.WriteLink(writer, action);
 		}
 	}
 }

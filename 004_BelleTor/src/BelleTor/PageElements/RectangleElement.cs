@@ -94,8 +94,14 @@ namespace BelleTor.PageElements
 			writer.Annotations.Add(new PdfAnnotation(System.Math.Min(left, right), System.Math.Min(top, bottom), System.Math.Max(left, right), System.Math.Max(top, bottom), this));
 		}
 
-		/// <summary>Writes the link entries of the annotation: subtype, no border, the action.</summary>
+		/// <summary>Writes the link entries of the annotation.</summary>
 		public void DrawAnnotation(PdfWriter writer)
+		{
+			WriteLink(writer, action);
+		}
+
+		/// <summary>Writes the entries of a link annotation: subtype, no border, the action or destination.</summary>
+		internal static void WriteLink(PdfWriter writer, PdfObject action)
 		{
 			writer.WriteName(SubtypeKey);
 			writer.WriteName(LinkName);
@@ -105,7 +111,11 @@ namespace BelleTor.PageElements
 			writer.WriteNumber0();
 			writer.WriteNumber0();
 			writer.WriteArrayClose();
-			writer.WriteName(ActionKey);
+			// Destinations write their own /Dest key; actions write only their dictionary, under /A.
+			if (action.Identifier != Outline.DestinationMarker)
+			{
+				writer.WriteName(ActionKey);
+			}
 			action.Draw(writer);
 		}
 
