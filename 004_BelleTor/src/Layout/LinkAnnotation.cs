@@ -9,7 +9,7 @@ namespace Layout{
 	/// URI link annotation: writes its action dictionary and the Link subtype, with its rectangle
 	/// turned into PDF page coordinates.
 	/// </summary>
-	internal class LinkAnnotation : PdfAction,ILinkAction{
+	internal class LinkAnnotation : PdfAction,IAnnotationDrawer{
 
 		#region private
 		private string url;
@@ -64,7 +64,7 @@ namespace Layout{
 			top=writer.Dimensions.GetPdfY(y + (float)Units.Length2.ToPoints(lnk.Height),writer.CurrentRelativeTo,writer.CurrentIgnoreMargins);
 			
 			Units.BoundingBox2 temp=writer.Dimensions.GetBoundingBox(left, bottom, right, top);
-			annotation=new PdfAnnotation(temp.minX,temp.minY,temp.maxX,temp.maxY,((ILinkAction)this));
+			annotation=new PdfAnnotation(temp.minX,temp.minY,temp.maxX,temp.maxY,this);
 			
 			writer.Annotations.Add(annotation);
 
@@ -78,7 +78,7 @@ namespace Layout{
 			top = writer.Dimensions.GetPdfY(y + (float)Units.Length2.ToPoints(image.Height), writer.CurrentRelativeTo, writer.CurrentIgnoreMargins);
 
 			Units.BoundingBox2 actualDimensions = writer.Dimensions.GetBoundingBox(left, bottom, right, top);
-			annotation = new PdfAnnotation(actualDimensions.minX, actualDimensions.minY, actualDimensions.maxX, actualDimensions.maxY, ((ILinkAction)this));
+			annotation = new PdfAnnotation(actualDimensions.minX, actualDimensions.minY, actualDimensions.maxX, actualDimensions.maxY, this);
 
 			writer.Annotations.Add(annotation);
 
@@ -95,7 +95,7 @@ namespace Layout{
 			bottom = writer.Dimensions.ToPdfY(y);
 			right = writer.Dimensions.ToPdfX(x + (float)Units.Length2.ToPoints(lnk.LinkWidth));
 			top = writer.Dimensions.ToPdfY(y + (float)Units.Length2.ToPoints(lnk.Height));
-			annotation = new PdfAnnotation(left,bottom,right,top,((ILinkAction)this));
+			annotation = new PdfAnnotation(left,bottom,right,top,this);
 			writer.Annotations.Add(annotation);
 			annotation.Tag =parent;
 			((StructureElement)annotation.Tag).BeginMarkedContent(writer, 0, (PdfObjectBase)annotation);
