@@ -41,12 +41,9 @@ namespace BelleTor.LayoutEngine
 		internal abstract void ResetRowState();
 
 		/// <summary>
-		/// Moves the row alternation on to the next record. Only a report's own context
-		/// (ReportPart) alternates rows; the document's context has none to move.
+		/// Moves the row alternation on to the next record.
 		/// </summary>
-		internal virtual void NextRow()
-		{
-		}
+		internal abstract void NextRow();
 
 		internal abstract AlternateRowKind AlternateRow {
 			[Pure]
