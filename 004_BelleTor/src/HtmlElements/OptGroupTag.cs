@@ -5,19 +5,15 @@ using Graphics.BelleTor;
 namespace HtmlElements
 {
 	/// <summary>
-	/// Parsed optgroup tag: id, class, inline style, disabled and label (the group heading).
+	/// Parsed optgroup tag: id, class, inline style, and disabled.
 	/// </summary>
 	internal class OptGroupTag : HtmlTagBase
 	{
 		private bool disabled;
 
-
-		private string label;
-
 		internal OptGroupTag(HtmlTokenizer tokenizer, StyleContext context)
 		{
-			// For id, class and style the first occurrence wins; a repeated label overwrites the
-			// earlier one.
+			// For id, class and style the first occurrence wins.
 			while (!tokenizer.IsTagEnd())
 			{
 				switch (tokenizer.ReadAttributeName())
@@ -48,9 +44,6 @@ namespace HtmlElements
 				case 956344229:
 					this.disabled = true;
 					break;
-				case 673419368:
-					this.label = tokenizer.ReadAttributeValue();
-					break;
 				default:
 					this.ReadAttribute(tokenizer);
 					break;
@@ -80,14 +73,6 @@ namespace HtmlElements
 			get
 			{
 				return this.disabled;
-			}
-		}
-
-		internal string Label
-		{
-			get
-			{
-				return this.label;
 			}
 		}
 	}

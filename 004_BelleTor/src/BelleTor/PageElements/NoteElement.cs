@@ -5,7 +5,7 @@ namespace BelleTor.PageElements
 {
 	/// <summary>
 	/// A sticky note (page-element kind StickyNote): a text annotation over the box X, Y, Width,
-	/// Height that shows its text when opened, drawn with the viewer's icon Icon.
+	/// Height that shows its text when opened, drawn with the viewer's Comment icon.
 	/// </summary>
 	internal class NoteElement : PageElementBase, ISizedElement, IAnnotationDrawer
 	{
@@ -34,12 +34,6 @@ namespace BelleTor.PageElements
 		{
 			get { return width; }
 			set { width = value; }
-		}
-
-		public NoteIcon Icon
-		{
-			get { return icon; }
-			set { icon = value; }
 		}
 
 		internal override byte PageElementType

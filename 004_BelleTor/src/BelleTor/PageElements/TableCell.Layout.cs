@@ -29,7 +29,6 @@ namespace BelleTor.PageElements
 		internal string Text
 		{
 			get { return text; }
-			set { text = value; }
 		}
 
 		internal PageElement Element

@@ -18,12 +18,6 @@ namespace BelleTor.PageElements
 		{
 		}
 
-		public Bullet BulletStyle
-		{
-			get { return ((BulletList)List).BulletStyle; }
-			set { ((BulletList)List).BulletStyle = value; }
-		}
-
 		protected override ListElementBase CreateOverflow(ListContainer list, LineSequence start, float x, float y, float width, float height)
 		{
 			list.Width = width;
