@@ -118,9 +118,9 @@ namespace HtmlElements
 	/// </summary>
 	internal class OptGroupContents : ElementList
 	{
-		private const int OptionHash = 423471123;
-		private const int OptGroupHash = 506042859;
-		private const int SelectHash = 86147604;
+		private static readonly int OptionHash = ElementList.Hash("option");
+		private static readonly int OptGroupHash = ElementList.Hash("optgroup");
+		private static readonly int SelectHash = ElementList.Hash("select");
 
 		private readonly StyleContext styleContext;
 
