@@ -63,7 +63,8 @@ namespace HtmlElements
 			Layout.LineList lines = null;
 			// The select reads a group as its options' lines (the first one stands for the group),
 			// so the lines hold only the options, at most Size of them (the lines the select shows);
-			// the group is as wide as its widest option.
+			// unless the select takes several values, a selected option past them starts the lines
+			// afresh, so it is the one shown. The group is as wide as its widest option.
 			Length2 width = Length2.Zero;
 			for (int index = 0; index < this.contents.Count; index++)
 			{
@@ -90,7 +91,7 @@ namespace HtmlElements
 					element.HasSelected = true;
 				}
 				Layout.LayoutLine line = new Layout.LayoutLine(optionElement);
-				if (lines == null)
+				if (lines == null || (((Layout.SelectableElement) optionElement).IsSelected && !this.isMultiple && lines.LineCount >= this.size))
 				{
 					lines = new Layout.LineList(line);
 				}
