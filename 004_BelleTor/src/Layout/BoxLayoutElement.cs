@@ -334,6 +334,27 @@ namespace Layout
         }
 
         /// <summary>
+        /// The last line of this inline box when it wrapped over more than one (null otherwise):
+        /// its later lines start back at the line start, so what follows the box goes on from there.
+        /// </summary>
+        internal LayoutLine WrappedLastLine
+        {
+            get
+            {
+                LineNode last = lines != null && !IsBlockElement ? lines.Head : null;
+                if (last == null || last.Next == null || last.Next.Line == null)
+                {
+                    return null;
+                }
+                while (last.Next != null && last.Next.Line != null)
+                {
+                    last = last.Next;
+                }
+                return last.Line;
+            }
+        }
+
+        /// <summary>
         /// Lays out one line of children: each child is prepared by the box model and split
         /// against its width (a block's own, else what is left of the line). A child's remainder and the children after it go
         /// to a new line, which is returned (null when everything fitted).
@@ -423,7 +444,8 @@ namespace Layout
                     }
                     break;
                 }
-                usedWidth = usedWidth + element.Width;
+                LayoutLine wrappedLine = element is BoxLayoutElement ? ((BoxLayoutElement)element).WrappedLastLine : null;
+                usedWidth = wrappedLine != null ? wrappedLine.Width : usedWidth + element.Width;
                 if (element.Height > lineHeight)
                 {
                     lineHeight = element.Height;

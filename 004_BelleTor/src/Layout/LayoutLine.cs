@@ -2828,6 +2828,13 @@ internal class LayoutLine
             {
                 offsetX = offsetX + (node.Element.Width - spanSpacing);
             }
+            // After an inline box that wrapped, the line goes on from the end of its last line.
+            LayoutLine wrappedLine = node.Element is BoxLayoutElement ? ((BoxLayoutElement)node.Element).WrappedLastLine : null;
+            if (wrappedLine != null)
+            {
+                offsetX = wrappedLine.Width;
+                top = top + node.Element.Height - wrappedLine.Height;
+            }
             node = node.Next;
         }
     }
@@ -3169,6 +3176,12 @@ internal class LayoutLine
                 else
                 {
                     offsetX = offsetX + (node.Element.Width - spanSpacing);
+                }
+                LayoutLine wrappedLine = node.Element is BoxLayoutElement ? ((BoxLayoutElement)node.Element).WrappedLastLine : null;
+                if (wrappedLine != null)
+                {
+                    offsetX = wrappedLine.Width;
+                    top = top + node.Element.Height - wrappedLine.Height;
                 }
             }
             node = node.Next;
