@@ -444,6 +444,23 @@ namespace Layout
                     }
                     break;
                 }
+                if (ReferenceEquals(rest, element) && (node.Previous != null || element.ParentElementIndex > 1))
+                {
+                    // The child placed nothing: it goes to the next line with the children after
+                    // it, as a word does; first on the first line of a box that does not open the
+                    // line, the box itself goes (its first line stays not laid out).
+                    if (node.Previous == null)
+                    {
+                        return null;
+                    }
+                    overflow = new LayoutLine(element);
+                    for (ElementNode next = node.Next; next != null && next.Element != null; next = next.Next)
+                    {
+                        overflow.Elements.Append(next.Element);
+                    }
+                    node.Previous.Next = null;
+                    break;
+                }
                 LayoutLine wrappedLine = element is BoxLayoutElement ? ((BoxLayoutElement)element).WrappedLastLine : null;
                 usedWidth = wrappedLine != null ? wrappedLine.Width : usedWidth + element.Width;
                 if (element.Height > lineHeight)
@@ -536,6 +553,10 @@ namespace Layout
             Length2 contentWidth = availableWidth - BoxAreaWidth;
             lines.SplittedLineList = null;
             lines.LayoutLines(contentWidth, availableHeight - BoxAreaHeight, this, Length2.Zero);
+            if (!lines.Head.Line.LaidOut)
+            {
+                return this;
+            }
             Width = lines.LineMaxWidth + BoxAreaWidth;
             Height = lines.Height + BoxAreaHeight;
             return CreateContinuation(false);
