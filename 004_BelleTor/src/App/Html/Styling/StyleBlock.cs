@@ -514,7 +514,7 @@ namespace App.Html.Styling
             {
                 return MoveToNextValue();
             }
-            SkipDeclarationFiller();
+            SkipFiller(end, ';');
             return position < end;
         }
 
@@ -528,7 +528,7 @@ namespace App.Html.Styling
             {
                 return false;
             }
-            SkipValueFiller();
+            SkipFiller(valueEnd, ',');
             if (position < valueEnd)
             {
                 return true;
@@ -548,7 +548,7 @@ namespace App.Html.Styling
             {
                 EndDeclaration();
             }
-            SkipDeclarationFiller();
+            SkipFiller(end, ';');
             hasSubProperty = false;
             subPropertyHash = 0;
             int start = position;
@@ -619,7 +619,7 @@ namespace App.Html.Styling
             }
             valueEnd = declarationEnd;
             inValue = true;
-            SkipValueFiller();
+            SkipFiller(valueEnd, ',');
             return true;
         }
 
@@ -688,25 +688,6 @@ namespace App.Html.Styling
             inValue = false;
         }
 
-        private void SkipDeclarationFiller()
-        {
-            while (position < end)
-            {
-                char c = buffer[position];
-                if (IsSpace(c) || c == ';')
-                {
-                    position++;
-                }
-                else if (c == '/' && position + 1 < end && buffer[position + 1] == '*')
-                {
-                    SkipComment();
-                }
-                else
-                {
-                    break;
-                }
-            }
-        }
         #endregion
 
         #region Values
@@ -716,7 +697,7 @@ namespace App.Html.Styling
             {
                 return false;
             }
-            SkipValueFiller();
+            SkipFiller(valueEnd, ',');
             return position < valueEnd;
         }
 
@@ -730,7 +711,7 @@ namespace App.Html.Styling
             {
                 return string.Empty;
             }
-            SkipValueFiller();
+            SkipFiller(valueEnd, ',');
             int start = position;
             position = TokenEnd(position);
             return new string(buffer, start, position - start);
@@ -764,7 +745,7 @@ namespace App.Html.Styling
             {
                 return string.Empty;
             }
-            SkipValueFiller();
+            SkipFiller(valueEnd, ',');
             string value = new string(buffer, position, Math.Max(valueEnd - position, 0)).Trim();
             EndDeclaration();
             return value;
@@ -1033,7 +1014,7 @@ namespace App.Html.Styling
         {
             if (inValue)
             {
-                SkipValueFiller();
+                SkipFiller(valueEnd, ',');
                 if (position >= valueEnd)
                 {
                     EndDeclaration();
@@ -1083,16 +1064,19 @@ namespace App.Html.Styling
             return i;
         }
 
-        private void SkipValueFiller()
+        /// <summary>
+        /// Skips white space, comments and the separator (';' between declarations, ',' between values) up to limit.
+        /// </summary>
+        private void SkipFiller(int limit, char separator)
         {
-            while (position < valueEnd)
+            while (position < limit)
             {
                 char c = buffer[position];
-                if (IsSpace(c) || c == ',')
+                if (IsSpace(c) || c == separator)
                 {
                     position++;
                 }
-                else if (c == '/' && position + 1 < valueEnd && buffer[position + 1] == '*')
+                else if (c == '/' && position + 1 < limit && buffer[position + 1] == '*')
                 {
                     SkipComment();
                 }
