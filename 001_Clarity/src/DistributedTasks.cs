@@ -114,8 +114,8 @@ namespace Clarity
 
             public bool LookupServerSettingBool(string name, bool defaultValue)
             {
-                // Returns false regardless of defaultValue.
-                bool v = false;
+                // Returns defaultValue, as no setting is looked up.
+                bool v = defaultValue;
                 return v;
             }
 

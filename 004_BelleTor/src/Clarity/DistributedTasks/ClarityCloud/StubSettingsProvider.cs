@@ -35,12 +35,11 @@ namespace Clarity.DistributedTasks.ClarityCloud
         }
 
         /// <summary>
-        /// Returns false even when defaultValue is true, so flags read through this provider are
-        /// always off.
+        /// Returns defaultValue, as no setting is looked up.
         /// </summary>
         public bool LookupServerSettingBool(string name, bool defaultValue)
         {
-            return false;
+            return defaultValue;
         }
 
         public string ParseServerUrl(ServerContext t, string pattern)
