@@ -47,7 +47,7 @@ namespace Clarity.DistributedTasks
                 // This blocks until the host replies; a network failure throws out of this method.
                 var response = requestClient.SendAsync(requestMessage).Result;
                 // Only status OK counts as success; any other status is logged and the method
-                // still returns without throwing.
+                // throws.
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     log.Info("Uploaded Journal to Host successfully");
@@ -58,7 +58,7 @@ namespace Clarity.DistributedTasks
                     // The message speaks of offices although this is a journal upload, so search
                     // logs by status code.
                     log.Error("Error when trying to get all offices Status Code: " + response.StatusCode.ToString() + Environment.NewLine + responseString);
-
+                    throw new HttpRequestException("Journal upload failed with status code: " + response.StatusCode.ToString());
                 }
             }
         }

@@ -32,7 +32,7 @@ namespace Clarity.DistributedTasks
             httpRequest.Headers.Add("FileName", fileName);
             httpRequest.Headers.Add("Token", token);
             httpRequest.Content = new ByteArrayContent(content);
-            // This blocks on the send. Only 200 counts as success. Other statuses are logged, not
+            // This blocks on the send. Only 200 counts as success. Other statuses are logged and
             // thrown.
             var httpResponse = httpClient.SendAsync(httpRequest).Result;
             if (httpResponse.StatusCode == HttpStatusCode.OK)
@@ -42,6 +42,7 @@ namespace Clarity.DistributedTasks
             }
             var responseContent = httpResponse.Content.ReadAsStringAsync().Result;
             log.Error("Error when trying to get all offices Status Code: " + httpResponse.StatusCode + System.Environment.NewLine + responseContent);
+            throw new HttpRequestException("Journal upload failed with status code: " + httpResponse.StatusCode);
          }
       }
    }
