@@ -151,6 +151,17 @@ namespace Clarity.Tests.SmallParts
         }
 
         [Fact]
+        public void ReadFromModelDataFolder_ReadsAStreamFileThatTheServerHoldsOpen()
+        {
+            string data = MakeModelDataFolder(Path.Combine(_dir, "Tower.rvt"));
+
+            using (new FileStream(Path.Combine(data, "basicfileinfo.2.dat"), FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+            {
+                Assert.Equal("bob", _reader.ReadFromModelDataFolder(data).Username);
+            }
+        }
+
+        [Fact]
         public void GetLatestStreamFiles_PicksNewestAndFailsOnAMissingStream()
         {
             string data = MakeModelDataFolder(Path.Combine(_dir, "Tower.rvt"));

@@ -543,7 +543,7 @@ namespace Clarity.ModelStorage
 
 
             //Read the stream and construct the basic file info
-            using (BinaryReader reader = new BinaryReader(File.Open(basicFileInfoFilename, FileMode.Open), Encoding.Unicode))
+            using (BinaryReader reader = new BinaryReader(File.Open(basicFileInfoFilename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite), Encoding.Unicode))
             {
                 try
                 {
