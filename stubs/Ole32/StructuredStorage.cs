@@ -238,7 +238,16 @@ namespace Ole32
             mStream.Dispose();
         }
 
-        public void Seek(long dlibMove, int dwOrigin, IntPtr plibNewPosition) => throw new NotSupportedException();
+        public void Seek(long dlibMove, int dwOrigin, IntPtr plibNewPosition)
+        {
+            // STREAM_SEEK_SET, _CUR and _END are SeekOrigin's Begin, Current and End.
+            long position = mStream.Seek(dlibMove, (SeekOrigin)dwOrigin);
+            if (plibNewPosition != IntPtr.Zero)
+            {
+                Marshal.WriteInt64(plibNewPosition, position);
+            }
+        }
+
         public void SetSize(long libNewSize) => throw new NotSupportedException();
         public void CopyTo(IStream pstm, long cb, IntPtr pcbRead, IntPtr pcbWritten) => throw new NotSupportedException();
         public void Revert() => throw new NotSupportedException();

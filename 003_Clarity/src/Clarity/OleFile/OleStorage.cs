@@ -626,7 +626,7 @@ namespace Clarity.OleFile
             FileStream file = null;
             try
             {
-                file = new FileStream(filePath, FileMode.OpenOrCreate);
+                file = new FileStream(filePath, FileMode.Create);
                 System.Runtime.InteropServices.ComTypes.STATSTG state;
                 // STATFLAG_NONAME skips allocating the name, since only cbSize is used.
                 this.mCOMStream.Stat(out state, (int)STATFLAG.STATFLAG_NONAME);
@@ -635,6 +635,8 @@ namespace Clarity.OleFile
                 // the method is unsafe. bufferLength is overwritten on every Read.
                 IntPtr pBufferLength = new IntPtr(&bufferLength);
                 long totalLength = state.cbSize;
+                // Reading starts from the beginning of the stream (STREAM_SEEK_SET).
+                this.mCOMStream.Seek(0, 0, IntPtr.Zero);
 
                 byte[] byteArray = new byte[BlockSize];
                 // Stops at cbSize or at a zero-byte read. Example: a cbSize of 5000 takes reads of
