@@ -109,7 +109,7 @@ namespace Clarity.VersionManager
                 // through the last type for the format.
                 for (ModelDataStreamType i = ModelDataStreamType.mdstGlobalData; i <= mLastModelDataStreamType; ++i)
                 {
-                    string streamName = (new ModelDataStreamIdentifier(i)).DataName;
+                    string streamName = (new ModelDataStreamIdentifier(i)).DataName.ToLower();
                     string searchString = streamName + ".*.dat";
                     string[] files = Directory.GetFiles(mModelDataPath, searchString);
                     foreach (string file in files)
