@@ -144,7 +144,7 @@ namespace Telsavia.Tasks.Worksharing
                     if (record.IsHeader)
                     {
                         // process header
-                        user = record.ExtractUser(_contents[i + 1]);
+                        user = i + 1 < _contents.Count ? record.ExtractUser(_contents[i + 1]) : string.Empty;
                         uid = record.Uid;
 
                         // The first header wins for a uid. Repeated headers do not overwrite the
@@ -177,9 +177,9 @@ namespace Telsavia.Tasks.Worksharing
                 {
                     // Lines that do not parse as records are searched for "timebias=". The value
                     // is applied to the most recent header's uid. If no header has been seen yet
-                    // in this call, uid is empty and the indexer throws.
+                    // in this call, uid is empty and the value is not applied.
                     timebias = record.ExtractTimeBias(_contents[i]);
-                    if (timebias != null)
+                    if (timebias != null && _sessionKeys.ContainsKey(uid))
                         _sessionKeys[uid].TimeBias = Convert.ToDouble(timebias);
                 }
             }
