@@ -185,7 +185,7 @@ namespace Telsavia.Tasks.Worksharing
             }
 
             // This runs over every record seen so far, not just the new ones, so a bias learned
-            // later also shifts earlier records. Only positive biases are applied, in minutes. For
+            // later also shifts earlier records. Biases are applied in minutes, either sign. For
             // example, a bias of 60 moves 02:24 to 03:24.
             foreach (var re in _records)
             {
@@ -196,7 +196,7 @@ namespace Telsavia.Tasks.Worksharing
                     // convert to minutes
                     var bias = _sessionKeys[re.Uid].TimeBias;
 
-                    if (bias > 0)
+                    if (bias != 0)
                     {
                         re.TimeBiasDate = re.Date + TimeSpan.FromMinutes(bias);
                     }

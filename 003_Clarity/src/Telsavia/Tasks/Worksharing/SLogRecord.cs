@@ -39,10 +39,10 @@ namespace Telsavia.Tasks.Worksharing
 );
         private static Regex UserRegex = new Regex("user=\\042(?<User>.+)\\042");
         /// <summary>
-        /// The bias must start with a digit, so a negative value never matches and the line is
-        /// ignored.
+        /// The bias may carry a leading minus sign and must then start with a digit; a single
+        /// digit is enough.
         /// </summary>
-        private static Regex TimeBiasRegex = new Regex("timebias=([0-9].+)");
+        private static Regex TimeBiasRegex = new Regex("timebias=(-?[0-9].*)");
 
         private bool _parsed;
         private string _content;
