@@ -136,12 +136,12 @@ internal class LastAccumulator : AggregateAccumulator
 		internal override void OnFinishPage(PdfPage page)
 		{
 			// A new page appends an entry. On the same page, the last entry is overwritten with
-			// the current value.
+			// the current value when there is one.
 			if(this.Page != page)
 			{
 				this.PageLevelComputedValues.Add(this.nullValue);		
 			}
-			else
+			else if(!(this.nullValue is System.DBNull))
 			{
 				this.PageLevelComputedValues.TrimToSize(); 
 				this.PageLevelComputedValues[this.PageLevelComputedValues.Count - 1] = this.nullValue;

@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using System.Text;
+using Aggregates;
+using App.Imaging.Fax;
+using App.Pagination;
+using Core.BelleTor.PageElements.Html;
+using DataBinding;
+using Graphics.BelleTor;
+using Xunit;
+
+namespace Clarity.Tests.Pdf
+{
+	/// <summary>HTML styles, report page totals, report fonts and Group 3 fax strips.</summary>
+	public class StylingAndReportTests
+	{
+		private static Expression Number(string text)
+		{
+			return new ExpressionParser((text + "\0").ToCharArray(), 0, text.Length).ParseExpression();
+		}
+
+		private static PdfPage NewPage()
+		{
+			return new PdfPage(new PageDimensions(612, 792));
+		}
+
+		[Fact]
+		public void PageLastSurvivesASecondFinishOfThePage()
+		{
+			LastAccumulator last = new LastAccumulator(Number("7"));
+			PdfPage page = NewPage();
+			last.OnStartLayout(null);
+			last.CommitRow();
+			last.OnFinishPage(page);
+			last.OnFinishPage(page);
+			Assert.Equal((object)7m, last.PageLevelComputedValues[0]);
+		}
+	}
+}
