@@ -20,6 +20,10 @@ internal class MaxAccumulator : AggregateAccumulator
 		/// This is the current maximum. It is null or DBNull while no value has been taken.
 		/// </summary>
 		private object lastValue = null;
+		/// <summary>
+		/// This is the page maximum held from the previous page read.
+		/// </summary>
+		private object heldPageValue = null;
 
 		/// <summary>
 		/// Initializes a new instance of a MaxAccumulator class.
@@ -63,13 +67,13 @@ internal class MaxAccumulator : AggregateAccumulator
 						// any read, the held value is decimal zero.
 						if(isFirstCall)
 						{
-							if(this.lastValue == null)
+							if(this.heldPageValue == null)
 							{
-								this.lastValue = decimal.Zero;
+								this.heldPageValue = decimal.Zero;
 							}
 
-							object returnValue = this.lastValue;
-							this.lastValue = this.PageLevelComputedValues[0];
+							object returnValue = this.heldPageValue;
+							this.heldPageValue = this.PageLevelComputedValues[0];
 
 							this.PageLevelComputedValues.RemoveAt(0);
 							return returnValue;
@@ -92,7 +96,7 @@ internal class MaxAccumulator : AggregateAccumulator
 		/// <param name="pageArea">The page that contains the Max function.</param>
 		internal override object ReadPageValueFor(bool isFirstCall, PdfPage pageArea)
 		{
-			return base.GetPageComputedValue(isFirstCall, pageArea, ref this.lastValue);
+			return base.GetPageComputedValue(isFirstCall, pageArea, ref this.heldPageValue);
 		}
 
 		/// <summary>
@@ -164,6 +168,7 @@ internal class MaxAccumulator : AggregateAccumulator
 			}
 
 			this.values = AggregateAccumulator.Shrink(this.values);
+			this.index--;
 			this.Index++;
 		}
 

@@ -35,5 +35,25 @@ namespace Clarity.Tests.Pdf
 			last.OnFinishPage(page);
 			Assert.Equal((object)7m, last.PageLevelComputedValues[0]);
 		}
+
+		[Fact]
+		public void PageMaxKeepsEachPagesOwnMaximum()
+		{
+			MaxAccumulator max = new MaxAccumulator(Number("5"));
+			max.OnStartLayout(null);
+			max.CommitRow();
+			max.OnFinishPage(NewPage());
+			Assert.Equal((object)0m, max.ReadPageValue(true));
+
+			max.OnStartLayout(null);
+			max.CommitRow();
+			max.OnFinishPage(NewPage());
+			Assert.Equal((object)5m, max.ReadPageValue(true));
+
+			// A page without rows has no maximum.
+			max.OnFinishPage(NewPage());
+			Assert.IsType<DBNull>(max.PageLevelComputedValues[0]);
+			Assert.Equal((object)5m, max.ReadPageValue(true));
+		}
 	}
 }
