@@ -358,7 +358,10 @@ namespace App.Html.Styling
 					else if (!block.IsColorFunction ()) {
 						text = block.ReadValue ();
 						int hashIndex = text.IndexOf ('#');
-						if (hashIndex > 0) {
+						if ((hashIndex > 0) && (count > 1)) {
+							tooMany = true;
+						}
+						else if (hashIndex > 0) {
 							values [count++] = text.Substring (0, hashIndex);
 							values [count] = text.Substring (hashIndex, text.Length - hashIndex);
 						}
@@ -399,10 +402,10 @@ namespace App.Html.Styling
 				while ((block.MoveToNextValue ()) && (block.HasValue ()))
 				{
 					if (!block.IsColorFunction ()) {
-						values [count] = block.ReadValue ();
+						values [Math.Min (count, 3)] = block.ReadValue ();
 					}
 					 else {
-						values [count] = block.ReadColorFunction ();
+						values [Math.Min (count, 3)] = block.ReadColorFunction ();
 					}
 
 					count++;
@@ -892,6 +895,7 @@ namespace App.Html.Styling
 				previousEntries = entries;
 				entries = new HashedStyleEntry<BorderValueBase> [20];
 				entryCount = 0;
+				hasNegativeValue = false;
 				string value;
 				if (!block.IsColorFunction ()) {
 					value = block.ReadValue ();
@@ -951,6 +955,8 @@ namespace App.Html.Styling
 					};
 
 				ApplyWidths (block, zeroValues, 1);
+				hiddenStyle = false;
+				widthSet = false;
 			}
 		}
 		#endregion
