@@ -46,6 +46,7 @@ namespace App.Html.Styling
 			}
 
 			if (string.Compare (block.ReadValue (), "auto", true) == 0) {
+				clipArray = new HashedStyleEntry<LengthValue> [4];
 				string value = block.ReadValue ();
 				LengthValue length = new LengthValue (Units.Length2.FromPoints (0f));
 				if (value != null) {
