@@ -55,5 +55,26 @@ namespace Clarity.Tests.Pdf
 			Assert.IsType<DBNull>(max.PageLevelComputedValues[0]);
 			Assert.Equal((object)5m, max.ReadPageValue(true));
 		}
+
+		[Fact]
+		public void MarginWithALeadingPointIsALength()
+		{
+			Assert.Equal(TextMatrix("<div style=\"margin:0.5in\">M</div>"), TextMatrix("<div style=\"margin:.5in\">M</div>"));
+		}
+
+		private static string TextMatrix(string html)
+		{
+			PdfResources document = new PdfResources();
+			PdfPage page = new PdfPage(new PageDimensions(612, 792, 36));
+			page.Elements.Add(new HtmlArea(html, 0, 0, 500, 700));
+			document.Pages.Add(page);
+			MemoryStream stream = new MemoryStream();
+			document.Draw(stream);
+			string pdf = Encoding.ASCII.GetString(stream.ToArray());
+			int end = pdf.IndexOf(" Tm", StringComparison.Ordinal);
+			Assert.True(end > 0);
+			int start = pdf.LastIndexOf('\n', end) + 1;
+			return pdf.Substring(start, end - start);
+		}
 	}
 }

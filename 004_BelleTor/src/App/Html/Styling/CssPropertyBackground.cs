@@ -167,9 +167,9 @@ namespace App.Html.Styling
 			if (text != null)
 			{
 				LengthWithAuto length;
-				// Sign prefixes count as numeric, so negative margins are parsed as lengths.
-				// Anything else is treated as a keyword.
-				if (char.IsNumber(text[0]) || text.StartsWith("+") || text.StartsWith("-"))
+				// Sign prefixes and a leading "." count as numeric, so negative and fractional
+				// margins are parsed as lengths. Anything else is treated as a keyword.
+				if (char.IsNumber(text[0]) || text.StartsWith("+") || text.StartsWith("-") || text.StartsWith("."))
 				{
 					num = this.IndexOf(hash);
 					LengthValue2 value = block.ParseLength(text);
