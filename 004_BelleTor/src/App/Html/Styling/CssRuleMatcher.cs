@@ -210,13 +210,13 @@ namespace App.Html.Styling
                     StyleEntry fontEntry = null;
                     if (important)
                     {
-                        // Searches the whole array length rather than the count, so unused slots
-                        // are included in the search.
-                        fontEntry = StyleEntry.FindByHash(importantEntries, importantEntries.Length, 6968946);
+                        // Searches only the filled slots, up to the count, so entries left over
+                        // from an earlier rule are not found.
+                        fontEntry = StyleEntry.FindByHash(importantEntries, importantCount, 6968946);
                     }
                     else
                     {
-                        fontEntry = StyleEntry.FindByHash(normalEntries, normalEntries.Length, 6968946);
+                        fontEntry = StyleEntry.FindByHash(normalEntries, normalCount, 6968946);
                     }
                     if (fontEntry != null)
                     {
@@ -234,11 +234,11 @@ namespace App.Html.Styling
                     StyleEntry heightEntry = null;
                     if (important)
                     {
-                        heightEntry = StyleEntry.FindByHash(importantEntries, importantEntries.Length, 1652275116);
+                        heightEntry = StyleEntry.FindByHash(importantEntries, importantCount, 1652275116);
                     }
                     else
                     {
-                        heightEntry = StyleEntry.FindByHash(normalEntries, normalEntries.Length, 1652275116);
+                        heightEntry = StyleEntry.FindByHash(normalEntries, normalCount, 1652275116);
                     }
                     if (heightEntry == null)
                     {
