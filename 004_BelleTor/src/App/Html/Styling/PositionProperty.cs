@@ -324,6 +324,9 @@ namespace App.Html.Styling {
         /// is the default selector 62, which accepts any candidate.
         /// </summary>
         private StackEntry MatchParent(int hash,StackEntry candidate) {
+            if (candidate==null) {
+                return null;
+            }
             if (hash==62) {
                 return candidate;
             }
