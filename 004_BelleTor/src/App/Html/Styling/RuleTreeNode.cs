@@ -75,8 +75,7 @@ namespace App.Html.Styling
             }
         }
         /// <summary>
-        /// Inserting a hash that already exists adds nothing, so the node keeps only the rule it
-        /// was created with.
+        /// Inserting a hash that already exists appends the rule to that node's list.
         /// </summary>
         internal void InsertRule(int hashcode, StyleEntry2 rule)
         {
@@ -94,6 +93,7 @@ namespace App.Html.Styling
             {
                 if (hashcode >= this.hashCode)
                 {
+                    this.rules.Add(rule);
                     return;
                 }
                 if (this.lesser == null)
