@@ -76,5 +76,16 @@ namespace Clarity.Tests.Pdf
 			int start = pdf.LastIndexOf('\n', end) + 1;
 			return pdf.Substring(start, end - start);
 		}
+
+		[Fact]
+		public void Group3RowEndingInBlackLeavesTheNextRowWhole()
+		{
+			// Two rows of 4 pixels: white 0 (00110101), black 4 (011), then white 4 (1011).
+			byte[] data = { 0x35, 0x76 };
+			byte[] output = new byte[4];
+			Group3FaxDecoder decoder = new Group3FaxDecoder(data, 4, 2, output, 0, 0);
+			Assert.Equal(1, decoder.GetOutputByteIndex());
+			Assert.Equal(new byte[] { 0x35, 0x76 }, new[] { output[0], output[1] });
+		}
 	}
 }

@@ -87,6 +87,12 @@ internal class Group3FaxDecoder
                 else
                 {
                     DecodeBlackRun();
+                    // A black run that fills the line ends the row, so the next row's leading
+                    // white code is left unread.
+                    if (linePosition == lineWidth)
+                    {
+                        break;
+                    }
                     DecodeWhiteRun();
                 }
                 // Reads past the end of data return 0 bits instead of failing. Decoding stops only
