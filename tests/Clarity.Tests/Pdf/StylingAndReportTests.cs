@@ -87,5 +87,13 @@ namespace Clarity.Tests.Pdf
 			Assert.Equal(1, decoder.GetOutputByteIndex());
 			Assert.Equal(new byte[] { 0x35, 0x76 }, new[] { output[0], output[1] });
 		}
+
+		[Fact]
+		public void FontSuffixBoldItalicGivesTheBoldItalicFace()
+		{
+			string spec = "Liberation Sans:bolditalic";
+			PdfFont font = new ExpressionParser((spec + "\0").ToCharArray(), 0, spec.Length).ParseFont(null);
+			Assert.Equal("LiberationSans-BoldItalic", font.Name);
+		}
 	}
 }

@@ -215,7 +215,7 @@ namespace App.Pagination
 						start +=6;
 					}
 				}
-				else if (expr[start] == 'b' && expr[start + 1] == 'o' && expr[start + 2] == 'l' && expr[start + 3] == 'd')
+				else if (expr[start] == 'b' && expr[start + 1] == 'o' && expr[start + 2] == 'l' && expr[start + 3] == 'd' && !(expr[start + 4] == 'i' && expr[start + 5] == 't' && expr[start + 6] == 'a' && expr[start + 7] == 'l' && expr[start + 8] == 'i' && expr[start + 9] == 'c'))
 				{
 					bold = true;
 					start +=4;
