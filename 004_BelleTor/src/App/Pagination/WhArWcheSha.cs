@@ -210,7 +210,9 @@ namespace App.Pagination
           // it would repeat the same failure on every following page.
           if (rowHeight < this.availableHeight)
             current = rowStart;
-          // Cutting the chain before rowStart ends this list at the last full row. If the very
+          else if (lastBeforeRow != null)
+            lastBeforeRow = lastRecord;
+          // Cutting the chain ends this list at the last row that stays on this page. If the very
           // first row fails, lastBeforeRow is null, so nothing is cut and the list keeps every
           // record.
           if (lastBeforeRow != null)
