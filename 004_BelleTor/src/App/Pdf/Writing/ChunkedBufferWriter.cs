@@ -45,7 +45,7 @@ namespace App.Pdf.Writing
 			long length = tempStore.Length;
 			BufferChunk nextBuffer = startChunk;
 			tempStore.AppendBytes(nextBuffer.Data, startPosition, nextBuffer.Position);
-			if (nextBuffer.Next != null)
+			if (nextBuffer != currentChunk)
 			{
 				nextBuffer = startChunk.Next;
 				do
@@ -53,7 +53,7 @@ namespace App.Pdf.Writing
 					tempStore.AppendBytes(nextBuffer.Data, nextBuffer.Position);
 					nextBuffer = nextBuffer.Next;
 				}
-				while (nextBuffer != null);
+				while (nextBuffer != currentChunk.Next);
 			}
 			ResetChunks();
 			// The range length is cast to int, so one flush is assumed to stay below 2 GB.
