@@ -53,7 +53,7 @@ internal class GradientBoundsTracker
 			fillGradient.DrawFill(writer);
 			if (fillGradient == strokeGradient)
 			{
-				strokeGradient.DrawFill(writer);
+				strokeGradient.DrawStroke(writer);
 			}
 			else if (strokeGradient != null)
 			{
