@@ -56,7 +56,9 @@ namespace PdfMerging
                         throw new Core.BelleTor.Merger.MergeException("Invalid PDF File. Xref stream index invalid");
                     }
                     int last = count + first - 1;
-                    table.EnsureCapacity((long)last);
+                    // One past the last object, as the classic table and a stream without /Index
+                    // reserve, so new objects are numbered after the original file's.
+                    table.EnsureCapacity((long)last + 1);
                     for (int i = first; i <= last; i++)
                     {
                         ReadEntry(handle, i, table);

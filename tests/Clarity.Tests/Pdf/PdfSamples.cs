@@ -71,8 +71,8 @@ namespace Clarity.Tests.Pdf
 		}
 
 		/// <summary>One page whose catalog, pages, page and font objects sit in a compressed object stream,
-		/// found through a cross-reference stream.</summary>
-		internal static void WithObjectStream(string path, string pageText)
+		/// found through a cross-reference stream (with an /Index of its one subsection when indexed is set).</summary>
+		internal static void WithObjectStream(string path, string pageText, bool indexed = false)
 		{
 			var inner = new[] { "<</Type/Catalog/Pages 2 0 R>>", "<</Type/Pages/Kids[3 0 R]/Count 1>>",
 				"<</Type/Page/Parent 2 0 R/MediaBox[0 0 612 792]/Resources<</Font<</F1 4 0 R>>>>/Contents 5 0 R>>",
@@ -98,7 +98,7 @@ namespace Clarity.Tests.Pdf
 			long xref7 = pdf.Position;
 			var rows = new (int Type, long Field2, int Field3)[] { (0, 0, 65535), (2, 6, 0), (2, 6, 1), (2, 6, 2), (2, 6, 3), (1, content5, 0), (1, stream6, 0), (1, xref7, 0) };
 			var table = rows.SelectMany(r => new[] { (byte)r.Type, (byte)(r.Field2 >> 24), (byte)(r.Field2 >> 16), (byte)(r.Field2 >> 8), (byte)r.Field2, (byte)(r.Field3 >> 8), (byte)r.Field3 }).ToArray();
-			Put(Ascii("7 0 obj\n<</Type/XRef/Size 8/W[1 4 2]/Root 1 0 R/Length " + table.Length + ">>stream\n"));
+			Put(Ascii("7 0 obj\n<</Type/XRef/Size 8" + (indexed ? "/Index[0 8]" : "") + "/W[1 4 2]/Root 1 0 R/Length " + table.Length + ">>stream\n"));
 			Put(table);
 			Put(Ascii("\nendstream\nendobj\nstartxref\n" + xref7 + "\n%%EOF\n"));
 			File.WriteAllBytes(path, pdf.ToArray());

@@ -4,6 +4,7 @@ using System.Text;
 using Aggregates;
 using App.Imaging.Fax;
 using App.Pagination;
+using Core.BelleTor.Merger;
 using Core.BelleTor.PageElements.Html;
 using DataBinding;
 using Graphics.BelleTor;
@@ -94,6 +95,19 @@ namespace Clarity.Tests.Pdf
 			string spec = "Liberation Sans:bolditalic";
 			PdfFont font = new ExpressionParser((spec + "\0").ToCharArray(), 0, spec.Length).ParseFont(null);
 			Assert.Equal("LiberationSans-BoldItalic", font.Name);
+		}
+
+		[Fact]
+		public void UpdateOfAFileWithAnIndexedXRefStreamNumbersNewObjectsAfterItsOwn()
+		{
+			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pdf");
+			PdfSamples.WithObjectStream(path, "One", true);
+			int length = (int)new FileInfo(path).Length;
+			byte[] updated = new SignableDocument(new MergeDocument(path)).Draw();
+			File.Delete(path);
+			string update = Encoding.ASCII.GetString(updated, length, updated.Length - length);
+			Assert.DoesNotMatch(@"(?m)^7 0 obj", update);
+			Assert.Matches(@"(?m)^8 0 obj", update);
 		}
 	}
 }

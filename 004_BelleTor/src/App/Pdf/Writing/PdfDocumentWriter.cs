@@ -1992,14 +1992,22 @@ namespace App.Pdf.Writing
       PdfMerging.PdfObject2 securityHandler = document.IndirectObjects.Security;
       // Reuses the original file's encryption dictionary object number, so the rewritten
       // dictionary replaces it and does not add a new object.
-      if(securityHandler != null && securityHandler.PdfObjectType == PdfMerging.CodeFlags.Dictionary)
+      if(securityHandler is PdfMerging.IndirectReference)
       {
         EncryptObjectNumber = ((PdfMerging.IndirectReference)securityHandler).ObjectNumber;
       }
 
       if(this.SecurityHandler != null)
       {
-        WriteObjectHeader(EncryptObjectNumber);
+        // A direct encryption dictionary has no number of its own, so it takes a new one.
+        if(EncryptObjectNumber < 0)
+        {
+          EncryptObjectNumber = WriteBeginObject();
+        }
+        else
+        {
+          WriteObjectHeader(EncryptObjectNumber);
+        }
         this.SecurityHandler.Draw(this, Cipher);
         WriteEndObject();
       }
