@@ -1449,7 +1449,7 @@ namespace App.Tables
 
             // Cutting splittable cells at lastRow is allowed only when no unsplittable span moved
             // the end, or the end stays within the row's own group.
-            if (initialLastRow == lastRow || lastRow < row.MaxSpanned)
+            if (initialLastRow == lastRow || lastRow < rowIndex + row.MaxSpanned)
             {
                 for (int l = rowIndex + 1; l <= lastRow; l++)
                 {
@@ -1496,7 +1496,7 @@ namespace App.Tables
                 }
             }
 
-            for (int j = lastHead; j < lastHead + extraRows; j++)
+            for (int j = lastHead + 1; j <= lastHead + extraRows; j++)
             {
                 height += rows[j].ActualRowHeight + cellSpacing;
             }
@@ -1937,7 +1937,7 @@ namespace App.Tables
                 if (row.Cells[i].Splitted && row.Cells[i].RowSpan + row.Cells[i].HeadY - 1 > splitRow.Value && remaining > row.ActualRowHeight)
                 {
                     remaining -= row.ActualRowHeight;
-                    for (int j = splitRow.Value; j <= lastRow; j++)
+                    for (int j = splitRow.Value + 1; j <= lastRow; j++)
                     {
                         if (remaining >= rows[j].ActualRowHeight && !HasRowSpan(j))
                         {
