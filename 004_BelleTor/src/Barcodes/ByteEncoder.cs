@@ -132,12 +132,12 @@ namespace Barcodes
                 else
                 {
                     // Chunk size is the free space minus 11 reserved codewords. Example: NoOfDCW
-                    // 44 with 4 used gives 29 bytes per chunk. A negative size means not even the
+                    // 44 with 4 used gives 29 bytes per chunk. A size below one means not even the
                     // first chunk fits.
                     int maxLength = NoOfDCW - codeWords.Count - 3 - 4 - 4;
                   
 
-                    if(maxLength < 0)
+                    if(maxLength <= 0)
                     {
                         throw new BarcodeException("Invalid symbol size for overflow.");
                       
@@ -443,6 +443,11 @@ namespace Barcodes
                     // by a recursive call that rechecks the fit against the buffer as it then
                     // stands.
                     int maxLength = NoOfDCW - codeWords.Count - 3 - 4;
+
+                    if (maxLength <= 0)
+                    {
+                        throw new BarcodeException("Invalid symbol size for overflow.");
+                    }
 
                     int sizeleft = data.Length + maxLength;
 
