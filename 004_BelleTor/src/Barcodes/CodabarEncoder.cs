@@ -36,6 +36,8 @@ namespace Barcodes
             // The array starts filled with spaces, and the bar methods write the space modules
             // explicitly before each bar.
             bars = new BitArray(GetModuleCount(), defaultValue: true);
+            position = 0;
+            firstBar = true;
             foreach (char ch in array)
             {
                 // Casting a char to byte keeps only its low 8 bits, so a non-ASCII char can alias

@@ -32,6 +32,7 @@ namespace Barcodes
                 throw new BarcodeDataException("Text length cannot exceed 41.");
             }
             bars = new BitArray(CalculateLength(), defaultValue: true);
+            position = 0;
             AddStartStop();
             AddSpace();
             byte[] array = data;
