@@ -310,6 +310,10 @@ namespace Barcodes
 
             foreach (char b in inputChars)
             {
+                if (b > 0xFF)
+                {
+                    throw new BarcodeDataException("Invalid Code 3 of 9 character.");
+                }
                 // The char is cast to byte for the lookup. Characters with no entry (digits,
                 // 'A'-'Z', space, '-', '.', '$', '/', '+', '%') pass through unchanged.
                 if (extendedCharacterMap.ContainsKey((byte)b))

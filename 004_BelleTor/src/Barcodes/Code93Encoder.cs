@@ -256,8 +256,12 @@ namespace Barcodes
 
             for (int i = 0; i < inputData.Length; i++)
             {
-                // The char is cast to byte, so only the low 8 bits of each character are looked
-                // up.
+                // The char is cast to byte for the lookup, so a character above 0xFF is rejected
+                // first rather than read by its low 8 bits.
+                if (inputData[i] > 0xFF)
+                {
+                    throw new BarcodeDataException("Invalid Code 93 character.");
+                }
                 byte c = (byte)inputData[i];
 
                 // handle "control" characters that encode ASCII
