@@ -298,15 +298,15 @@ namespace Barcodes
 				bool leadingChecked = false;
 
 				// A leading FLG(0) is recognised only in the first segment (i == 1) and only
-				// within the first three bytes. At positions 1 or 2, it is recognised only when a
-				// letter or a digit precedes it.
+				// within the first three bytes. At position 1 it is recognised only after a
+				// letter, and at position 2 only after two digits.
 				if (i == 1 && latchAvailable && j + _fnc1String.Length < absData.Length)
 				{
 					if (j == 0 || j == 1 || j == 2)
 					{
 						if (absData[j] == _tildeByte &&
 							absData[j + 1] == _oneByte &&
-							(j == 0 || j == 1 && (Like_lower(absData[j - 1]) || Like_upper(absData[j - 1])) || j == 2 && (Like_digit(absData[j - 1]) || Like_digit(absData[j - 2]))))
+							(j == 0 || j == 1 && (Like_lower(absData[j - 1]) || Like_upper(absData[j - 1])) || j == 2 && (Like_digit(absData[j - 1]) && Like_digit(absData[j - 2]))))
 						// Yes. Matched "~1" string
 						{
 							// This encodes Punct shift (0 in the current mode), then the Punct
@@ -1054,6 +1054,9 @@ namespace Barcodes
 			}
 
 			byteValue /= 10;
+
+			if (byteValue > 255)
+				throw new BarcodeDataException("Incorrect Rune value. The value may be 0 to 255 only.");
 
 			// The value is padded to 8 bits and written as two 4-bit groups. For example, 200
 			// gives 1100 and 1000.
