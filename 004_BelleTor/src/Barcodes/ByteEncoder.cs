@@ -83,7 +83,7 @@ namespace Barcodes
                             }
                         }
 
-                        else if (data[index] == 126 && index < data.Length - 1 && data[index + 1] == 50 && index + 7 <= data.Length)
+                        else if (data[index] == 126 && index < data.Length - 1 && data[index + 1] == 50 && index + 8 <= data.Length)
                         {
                             if (index == 0 || index == start)
                             {

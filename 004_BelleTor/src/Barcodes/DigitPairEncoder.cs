@@ -17,7 +17,7 @@ namespace Barcodes
 				int requiredCodeWords = 1;
 				// A character-set marker costs up to four code words, so more room is reserved
 				// before it is written.
-				if (processTilde && data[i] == 126 && i < data.Length - 1 && data[i + 1] == 50 && i + 7 <= data.Length)
+				if (processTilde && data[i] == 126 && i < data.Length - 1 && data[i + 1] == 50 && i + 8 <= data.Length)
 				{
 					requiredCodeWords = 4;
 				}
@@ -31,7 +31,7 @@ namespace Barcodes
 							i++;
 							continue;
 						}
-						if (data[i] == 126 && i < data.Length - 1 && data[i + 1] == 50 && i + 7 <= data.Length)
+						if (data[i] == 126 && i < data.Length - 1 && data[i + 1] == 50 && i + 8 <= data.Length)
 						{
 							AppendEci(data, i + 2, i + 8, codeWords);
 							// Together with the loop increment this skips the tilde, the '2' and

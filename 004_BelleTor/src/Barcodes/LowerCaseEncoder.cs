@@ -34,7 +34,7 @@ namespace Barcodes
                 {
                     // '~1' takes two bytes and '~2' takes eight. Pending values are handed to
                     // WriteSegment with the sequence, and both buffers are then restarted.
-                    if ((data[index] == 126 && index < data.Length - 1 && data[index + 1] == 49) || (data[index] == 126 && index < data.Length - 1 && data[index + 1] == 50 && index + 7 <= data.Length))
+                    if ((data[index] == 126 && index < data.Length - 1 && data[index + 1] == 49) || (data[index] == 126 && index < data.Length - 1 && data[index + 1] == 50 && index + 8 <= data.Length))
                     {
                         bool bresult = true;
                         if (data[index] == 126 && index < data.Length - 1 && data[index + 1] == 49)

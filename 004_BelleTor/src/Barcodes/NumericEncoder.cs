@@ -18,7 +18,7 @@ namespace Barcodes
                 // A '~2' sequence needs 4 codewords and everything else needs 1. The fit is
                 // checked against NoOfDCW - 4 only when IsCalculated is set.
                 int needed = 1;
-                if (parseTilde && data[index] == 126 && index < data.Length - 1 && data[index + 1] == 50 && index + 7 <= data.Length)
+                if (parseTilde && data[index] == 126 && index < data.Length - 1 && data[index + 1] == 50 && index + 8 <= data.Length)
                     needed = 4;
 
                 if (!IsCalculated || codeWords.Count + needed <= NoOfDCW - 4)
@@ -31,7 +31,7 @@ namespace Barcodes
 
                             index++;
                         }
-                        else if (data[index] == 126 && index < data.Length - 1 && data[index + 1] == 50 && index + 7 <= data.Length)
+                        else if (data[index] == 126 && index < data.Length - 1 && data[index + 1] == 50 && index + 8 <= data.Length)
                         {
                             AppendEci(data, index + 2, index + 8, codeWords);
                             index = index + 7;
