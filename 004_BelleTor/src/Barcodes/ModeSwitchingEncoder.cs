@@ -21,8 +21,8 @@ namespace Barcodes
 				if (processTilde)
 				{
 					// A tilde followed by '1' marks a separator; a tilde followed by '2' starts a
-					// six-digit character-set number, so seven bytes must remain from the tilde.
-					if ((data[i] == 126 && i < data.Length - 1 && data[i + 1] == 49) || (data[i] == 126 && data[i + 1] == 50 && i + 7 <= data.Length))
+					// six-digit character-set number, so eight bytes must remain from the tilde.
+					if ((data[i] == 126 && i < data.Length - 1 && data[i + 1] == 49) || (data[i] == 126 && i + 8 <= data.Length && data[i + 1] == 50))
 					{
 						if (completeValues.Count > 0)
 						{
