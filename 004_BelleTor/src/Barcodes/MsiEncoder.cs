@@ -265,10 +265,23 @@ namespace Barcodes
                 R += (strData[iIndex] - 48) * K;
                 K++;
             }
-            // A result of 10 is stored as byte 58, which WriteChar rejects as an invalid
-            // character.
+            // A result of 10 is stored as byte 58; ExpandCheck10 writes it out as the two
+            // digits 1 and 0 when the data is built.
             iChkSum = (11 - R % 11) % 11;
             strData[strData.Length - 1] = (byte)(iChkSum + 48);
+        }
+
+        private static byte[] ExpandCheck10(byte[] data)
+        {
+            if (data[data.Length - 1] != 58)
+            {
+                return data;
+            }
+            byte[] result = new byte[data.Length + 1];
+            data.CopyTo(result, 0);
+            result[data.Length - 1] = 49;
+            result[data.Length] = 48;
+            return result;
         }
         /// <summary>
         /// This function builds the content to be encoded irrespective of values.
@@ -291,6 +304,7 @@ namespace Barcodes
                     bytData = new byte[strData.Length + 1];
                     System.Text.Encoding.ASCII.GetBytes(strData).CopyTo(bytData, 0);
                     GetCheckSum3(bytData);
+                    bytData = ExpandCheck10(bytData);
                     break;
                 // The first check digit is written into bytDataWithSum, then copied so the second
                 // digit covers it as well.
@@ -303,6 +317,7 @@ namespace Barcodes
                 // Despite its name, this variant's second check digit uses GetCheckSum2.
                 case VariantH.INT_MSI_BARCODE_MOD11_MOD11:
                     GetCheckSum3(bytDataWithSum);
+                    bytDataWithSum = ExpandCheck10(bytDataWithSum);
                     bytData = new byte[bytDataWithSum.Length + 1];
                     bytDataWithSum.CopyTo(bytData, 0);
                     GetCheckSum2(bytData);

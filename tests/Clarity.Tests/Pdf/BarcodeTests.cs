@@ -7,6 +7,20 @@ namespace Clarity.Tests.Pdf
 	/// <summary>The PDF library's 1-D barcode encoders and elements.</summary>
 	public class BarcodeTests
 	{
+		// "123403" has the MSI Mod 11 check digit 10, which is written as the digits 1 and 0 (a Mod 10 digit
+		// follows for Mod1110); encoding it must not fail.
+		[Fact]
+		public void Msi_Mod11CheckDigitTen_IsWrittenAsOneZero()
+		{
+			var mod11 = new MsiEncoder("123403", 0, 1, (int)CheckDigitAlgorithm.Mod11);
+			Assert.Equal("12340310", System.Text.Encoding.ASCII.GetString(mod11.InputData));
+			Assert.Equal(8 * 12 + 7, mod11.GetCode().Length);
+
+			var mod1110 = new MsiEncoder("123403", 0, 1, (int)CheckDigitAlgorithm.Mod1110);
+			Assert.Equal("123403107", System.Text.Encoding.ASCII.GetString(mod1110.InputData));
+			Assert.Equal(9 * 12 + 7, mod1110.GetCode().Length);
+		}
+
 		// A character above 0xFF ('\u0141', whose low byte is 'A') is not Code 39 or Code 93 data and is
 		// rejected, not drawn as 'A'.
 		[Fact]
