@@ -849,9 +849,9 @@ namespace Barcodes
 						}
 					}
 				}
-				// Because temp2 is a short, a set top bit makes it negative. Abs turns that into
-				// its magnitude before it is written as text.
-				checksum = System.Math.Abs((long)temp2);
+				// Because temp2 is a short, a set top bit makes it negative. Reading it as an
+				// unsigned 16-bit value keeps the full CRC before it is written as text.
+				checksum = (long)(ushort)temp2;
 				tempfile = enc.ConvertBase900Decimal(Encoding.ASCII.GetBytes(checksum.ToString()));
 				fixedCodeWords[index++] = 923;
 				fixedCodeWords[index++] = 6;
@@ -972,6 +972,7 @@ namespace Barcodes
 			{
 				this.errorCorrectionLevel = this.ErrorLevelFor(-1);
 			}
+			this.errorLevelIndicator = this.errorCorrectionLevel;
 			this.ErrorCorrectionCount = (int)System.Math.Pow(2.0, this.errorCorrectionLevel + 1.0);
 			if (this.Cols != -1 && this.Rows != -1)
 			{
