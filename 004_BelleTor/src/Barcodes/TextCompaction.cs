@@ -364,6 +364,12 @@ namespace Barcodes
                     LargeInteger ce1 = new LargeInteger(sLastTemp, 10);
 
                     ibaDecimal = ConvertDecimalBase900(ce1);
+                    while (ibaDecimal.Length > iCountLeft)
+                    {
+                        iLastTempLen--;
+                        sLastTemp = sLastTemp.Substring(0, sLastTemp.Length - 1);
+                        ibaDecimal = ConvertDecimalBase900(new LargeInteger(sLastTemp, 10));
+                    }
 
                     for (int i = 0; i < ibaDecimal.Length; i++)
                     {
