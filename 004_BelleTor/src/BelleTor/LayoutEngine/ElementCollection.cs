@@ -43,7 +43,7 @@ namespace BelleTor.LayoutEngine
 
 		public void Add(ReportElement element)
 		{
-			if (elements == null)
+			if (elements == null || elements.Length == 0)
 			{
 				elements = new ReportElement[4];
 			}
@@ -171,7 +171,7 @@ namespace BelleTor.LayoutEngine
 				}
 				// Overwritten per sub-report, so only a true result stops the scan; the final
 				// value reflects the last sub-report examined.
-				hasSubReportWithAggFunctions = ((LayoutBody)(object)elements[i]).Detail.Elements.HasSubReportWithAggFunctions;
+				hasSubReportWithAggFunctions = ((LayoutBody)(object)elements[i]).Detail.Elements != null && ((LayoutBody)(object)elements[i]).Detail.Elements.HasSubReportWithAggFunctions;
 				if (hasSubReportWithAggFunctions)
 				{
 					break;
