@@ -93,8 +93,12 @@ namespace BelleTor.Merger.Forms
 				}
 				else
 				{
-					return ((AnnotationField) this.fieldsByName[name.Substring(0, index)])
-						.ChildFields[name.Substring(index+1)];
+					AnnotationField parent = (AnnotationField) this.fieldsByName[name.Substring(0, index)];
+					if(parent == null || parent.ChildFields == null)
+					{
+						return null;
+					}
+					return parent.ChildFields[name.Substring(index+1)];
 				}
 			}
         }
