@@ -21,6 +21,14 @@ namespace Clarity.Tests.Pdf
 			Assert.Equal(9 * 12 + 7, mod1110.GetCode().Length);
 		}
 
+		// The symbol width is the module count times the module width (XDimension).
+		[Fact]
+		public void LinearBarcodes_SymbolWidthScalesWithXDimension()
+		{
+			Assert.Equal(new Code93Encoder("CODE93").GetEncodedLength() * 2f,
+				new Code93Barcode("CODE93", 0, 0, 40, 2f).GetSymbolWidth());
+		}
+
 		// A character above 0xFF ('\u0141', whose low byte is 'A') is not Code 39 or Code 93 data and is
 		// rejected, not drawn as 'A'.
 		[Fact]

@@ -50,10 +50,10 @@ namespace BelleTor.PageElements.BarCoding
 		/// <returns>Returns the width of the barcode in points.</returns>
 		public override float GetSymbolWidth()
 		{
-			// This encoder receives only the value, and its encoded length is used directly as the
-			// width, both here and in DrawBarCode.
+			// This encoder receives only the value, and its encoded length scaled by XDimension is
+			// used as the width, both here and in DrawBarCode.
 			Code93Encoder encoder = new Code93Encoder(Value);
-			return encoder.GetEncodedLength();
+			return encoder.GetEncodedLength() * XDimension;
 		}
 
 		/// <summary>
@@ -77,7 +77,7 @@ namespace BelleTor.PageElements.BarCoding
 			try {
 				encoder = new Code93Encoder(Value);
 				code = encoder.Encode();
-				width = encoder.GetEncodedLength();
+				width = encoder.GetEncodedLength() * XDimension;
 			}
 			catch(BarcodeDataException e) {
 				throw new InvalidBarcodeValueException(e.Message);
