@@ -27,6 +27,10 @@ namespace Clarity.Tests.Pdf
 		{
 			Assert.Equal(new Code93Encoder("CODE93").GetEncodedLength() * 2f,
 				new Code93Barcode("CODE93", 0, 0, 40, 2f).GetSymbolWidth());
+			Assert.Equal(new Identcode("12345678901").GetBits().Length * 2f,
+				new DeutschePostIdentcodeBarcode("12345678901", 0, 0, 40, 2f).GetSymbolWidth());
+			Assert.Equal(new Leitcode("1234567890123").GetBits().Length * 2f,
+				new DeutschePostLeitcodeBarcode("1234567890123", 0, 0, 40, 2f).GetSymbolWidth());
 		}
 
 		// A character above 0xFF ('\u0141', whose low byte is 'A') is not Code 39 or Code 93 data and is

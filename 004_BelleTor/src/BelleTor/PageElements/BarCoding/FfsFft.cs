@@ -50,10 +50,10 @@ namespace BelleTor.PageElements.BarCoding
 		/// <returns>Returns the width of the barcode in points.</returns>
 		public override float GetSymbolWidth()
 		{
-			// DrawBarCode also uses GetNumericValue as the stripe width, so this result and the
-			// drawn width always come from the same call.
+			// DrawBarCode also uses the bit count times XDimension as the stripe width, so this
+			// result and the drawn width always match.
 			Identcode identcode = new Identcode(Value);
-			return identcode.GetNumericValue();
+			return identcode.GetBits().Length * XDimension;
 		}
 
 		/// <summary>
@@ -76,7 +76,7 @@ namespace BelleTor.PageElements.BarCoding
 				// and any other failure surfaces as BarcodeException.
 				identcode = new Identcode(Value);
 				code = identcode.GetBits();
-				width = identcode.GetNumericValue();
+				width = code.Length * XDimension;
 			}
 			catch(BarcodeDataException e) {
 				throw new InvalidBarcodeValueException(e.Message);
@@ -157,10 +157,10 @@ namespace BelleTor.PageElements.BarCoding
 		/// <returns>Returns the width of the barcode in points.</returns>
 		public override float GetSymbolWidth()
 		{
-			// DrawBarCode uses the same GetNumericValue call as the stripe width, so both stay
-			// consistent.
+			// DrawBarCode uses the same bit count times XDimension as the stripe width, so both
+			// stay consistent.
 			Leitcode leitcode = new Leitcode(Value);
-			return leitcode.GetNumericValue();
+			return leitcode.GetBits().Length * XDimension;
 		}
 
 		/// <summary>
@@ -183,7 +183,7 @@ namespace BelleTor.PageElements.BarCoding
 				// any other failure surfaces as BarcodeException.
 				leitcode = new Leitcode(Value);
 				code = leitcode.GetBits();
-				width = leitcode.GetNumericValue();
+				width = code.Length * XDimension;
 			}
 			catch(BarcodeDataException e) {
 				throw new InvalidBarcodeValueException(e.Message);
