@@ -487,7 +487,7 @@ namespace BelleTor.PageElements.BarCoding
 				if( width > imageWidth)
 				{
 					chars.Insert(0, lines[i]);
-					value = value.Replace(lines[i--],"");
+					value = value.Substring(0, value.Length - lines[i--].Length);
 				}
 			}while( width > imageWidth);
 
