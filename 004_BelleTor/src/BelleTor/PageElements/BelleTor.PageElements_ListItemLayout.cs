@@ -829,7 +829,7 @@ internal class ListItemLayout : ListItemBase
                     // When the full available height is on offer and only the last line remains,
                     // the line is drawn anyway even though it does not fit. This keeps a single
                     // line from moving forward forever.
-                    if (requiredHeight < availableHeight || (height == BaseHeight && startLine == lines.Count - 1))
+                    if (requiredHeight < availableHeight || (baseHeight == availableHeight && startLine == lines.Count - 1))
                     {
                         y += listItemTopMargin;
                         if (writer.Document.Tag != null)
@@ -1155,7 +1155,7 @@ internal class ListItemLayout : ListItemBase
             else if (sequenceIn.GetPosition() < sequenceIn.GetCount() - 2)
             {
                 subLists.CalculateSplit(sequenceIn, sequenceOut, availableHeight);
-                sequenceOut = subLists.ReAssignedQOut;
+                reAssignedQOut = subLists.ReAssignedQOut;
             }
         }
         else
