@@ -571,7 +571,7 @@ namespace BelleTor.PageElements.Charting
 				{
 					result = true;
 				}
-				else if (firstField - secondField < baseInterval && sameValue)
+				else if (Math.Abs(firstField - secondField) < baseInterval && sameValue)
 				{
 					result = true;
 				}
@@ -585,7 +585,7 @@ namespace BelleTor.PageElements.Charting
 				{
 					result = true;
 				}
-				else if (firstField - secondField < baseInterval && sameValue)
+				else if (Math.Abs(firstField - secondField) < baseInterval && sameValue)
 				{
 					result = true;
 				}
@@ -612,7 +612,7 @@ namespace BelleTor.PageElements.Charting
 				{
 					result = true;
 				}
-				else if (firstValue - secondValue < baseInterval)
+				else if (Math.Abs(firstValue - secondValue) < baseInterval)
 				{
 					result = true;
 				}
@@ -625,7 +625,7 @@ namespace BelleTor.PageElements.Charting
 				{
 					result = true;
 				}
-				else if (firstIndex - secondIndex < baseInterval)
+				else if (Math.Abs(firstIndex - secondIndex) < baseInterval)
 				{
 					result = true;
 				}
