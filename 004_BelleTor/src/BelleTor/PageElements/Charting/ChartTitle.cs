@@ -446,7 +446,7 @@ namespace BelleTor.PageElements.Charting{
 					break;
 
 				case BelleTor.PageElements.Charting.Axes.CategoryAxisTitlePosition.AboveXAxis:
-					fromY=GetXAxisTop(plotArea,axis)-bottomPadding-elementHeight;
+					fromY=GetXAxisTop(plotArea,axis)-bottomPadding;
 					fromY-=titleAdjustment;
 					break;
 
