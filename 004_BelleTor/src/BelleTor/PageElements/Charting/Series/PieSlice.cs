@@ -821,6 +821,7 @@ namespace BelleTor.PageElements.Charting.Series
 						gs.Write_l_(xArg, hh);
 				}
 				gs.Write_l_(labelPosX, hh);
+				gs.Write_S();
 			}
 			return retValue + dynamicSweep;
 		}
