@@ -195,7 +195,7 @@ namespace BelleTor.PageElements.Charting.Series
 				System.TimeSpan lDiff = dt - ((DateTimeXAxis)xAxis).Min;
 				// There is no else here, so the Undefined result can be overwritten by the chain
 				// below.
-				if (((DateTimeXAxis)xAxis).DateTimeType == DateTimeUnit.Undefined)
+				if (((DateTimeXAxis)xAxis).DateTimeType == DateTimeUnit.Undefined || ((DateTimeXAxis)xAxis).DateTimeType == DateTimeUnit.Year)
 				{
 					// Ticks/10000 gives milliseconds. An undefined unit is treated as 360-day
 					// years, and a month is 30 days, so 45 days rounds to 2 months.
@@ -302,7 +302,7 @@ namespace BelleTor.PageElements.Charting.Series
 			if (yAxis is DateTimeYAxis && ((DateTimeYAxis)yAxis).Min != DateTime.MinValue)
 			{
 				System.TimeSpan lDiff = dt - ((DateTimeYAxis)yAxis).Min;
-				if (((DateTimeYAxis)yAxis).DateTimeType == DateTimeUnit.Undefined)
+				if (((DateTimeYAxis)yAxis).DateTimeType == DateTimeUnit.Undefined || ((DateTimeYAxis)yAxis).DateTimeType == DateTimeUnit.Year)
 				{
 					iInterval = (int) (lDiff.Ticks / 10000 / 31104000000);
 				}
