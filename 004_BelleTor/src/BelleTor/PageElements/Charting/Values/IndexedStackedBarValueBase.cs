@@ -286,10 +286,9 @@ namespace BelleTor.PageElements.Charting.Values
             }
             // Width is value/totalvalue of a scale where one Partition spans BaseInterval percent.
             // With Partition 50, BaseInterval 10 and value 20 of total 100, width = 500 * 0.2 =
-            // 100. A totalvalue of zero gives an infinite or NaN width, because float division
-            // does not throw.
-            this._width = (((this._stackedBarSeriesElement.XAxis.Partition * 100f) / this._stackedBarSeriesElement.XAxis.BaseInterval) * (this._value1 / totalvalue));
-            this._percentage = Math.Abs(this._value1) / totalvalue;
+            // 100. A totalvalue of zero gives a zero width and percentage.
+            this._width = totalvalue == 0 ? 0 : (((this._stackedBarSeriesElement.XAxis.Partition * 100f) / this._stackedBarSeriesElement.XAxis.BaseInterval) * (this._value1 / totalvalue));
+            this._percentage = totalvalue == 0 ? 0 : Math.Abs(this._value1) / totalvalue;
             // First segment: _xstart keeps the unclipped end so later segments can tell how much
             // of the hidden region is left. Widths under 0.1 are dropped.
             if (this._stackedBarSeriesElement.XAxis.Minimum > 0 && countervalues == 0 && this._stackedBarSeriesElement.PlotArea.ClipToPlotArea == true)

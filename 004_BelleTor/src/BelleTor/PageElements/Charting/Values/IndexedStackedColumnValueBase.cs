@@ -325,10 +325,10 @@ namespace BelleTor.PageElements.Charting.Values
 
             // The bar height is the value's share of the stack total in axis points. With
             // Partition 20, BaseInterval 10, value 30 and total 120, that is 200 * 0.25 = 50
-            // points, and the percentage is 0.25. A zero total gives an infinite or NaN height,
-            // since float division does not throw.
-            this._barHeight = this._stackedColumnSeriesElement.YAxis.Partition * 100 / this._stackedColumnSeriesElement.YAxis.BaseInterval * (this._value / SumOfYAxisMaximumValue);
-            this._percentageValue = (System.Math.Abs(this._value) / SumOfYAxisMaximumValue);
+            // points, and the percentage is 0.25. A zero total gives a zero height and
+            // percentage.
+            this._barHeight = SumOfYAxisMaximumValue == 0 ? 0 : this._stackedColumnSeriesElement.YAxis.Partition * 100 / this._stackedColumnSeriesElement.YAxis.BaseInterval * (this._value / SumOfYAxisMaximumValue);
+            this._percentageValue = SumOfYAxisMaximumValue == 0 ? 0 : (System.Math.Abs(this._value) / SumOfYAxisMaximumValue);
 
             #region compare with base axis point
             // The first stack entry keeps its unclipped height in _previousValue and loses

@@ -121,7 +121,7 @@ namespace BelleTor.PageElements.Charting.Values
 
             // With Partition 20, BaseInterval 10, SumOfYAxisMaximumValue2 30 and totalYValue 120,
             // this is 200 * 0.25 = 50 points up from the zero level.
-            float graphWidth = yaxis.Partition * 100 / yaxis.BaseInterval * (SumOfYAxisMaximumValue2 / totalYValue);
+            float graphWidth = totalYValue == 0 ? 0 : yaxis.Partition * 100 / yaxis.BaseInterval * (SumOfYAxisMaximumValue2 / totalYValue);
             ys = this._stackedLineSeries.PlotArea.Height + this._stackedLineSeries.PlotArea.Y;
             ys -= graphWidth;
             // Moves the zero level below the plot bottom so the axis Minimum sits on the bottom
@@ -139,7 +139,7 @@ namespace BelleTor.PageElements.Charting.Values
             {
                 float next = (index + 1) * _stackedLineSeries.XAxis.Partition;
 
-                float width = yaxis.Partition * 100 / yaxis.BaseInterval * (leftOver / totalValue);
+                float width = totalValue == 0 ? 0 : yaxis.Partition * 100 / yaxis.BaseInterval * (leftOver / totalValue);
                 ye = this._stackedLineSeries.PlotArea.Height + this._stackedLineSeries.PlotArea.Y;
                 ye -= width;
                 ye += yaxis.Partition * yaxis.Minimum / yaxis.BaseInterval;
@@ -188,7 +188,7 @@ namespace BelleTor.PageElements.Charting.Values
 
             float current = index * _stackedLineSeries.XAxis.Partition;
 
-            float graphWidth = yaxis.Partition * 100 / yaxis.BaseInterval * (SumOfYAxisMaximumValue2 / totalYValue);
+            float graphWidth = totalYValue == 0 ? 0 : yaxis.Partition * 100 / yaxis.BaseInterval * (SumOfYAxisMaximumValue2 / totalYValue);
 
             #region Calculate Graph Points
             ys = this._stackedLineSeries.PlotArea.Height + this._stackedLineSeries.PlotArea.Y;
@@ -204,7 +204,7 @@ namespace BelleTor.PageElements.Charting.Values
             {
                 float next = (index + 1) * _stackedLineSeries.XAxis.Partition;
 
-                float width = yaxis.Partition * 100 / yaxis.BaseInterval * (leftOver / totalValue);
+                float width = totalValue == 0 ? 0 : yaxis.Partition * 100 / yaxis.BaseInterval * (leftOver / totalValue);
                 ye = this._stackedLineSeries.PlotArea.Height + this._stackedLineSeries.PlotArea.Y;
                 ye -= width;
                 ye += yaxis.Partition * yaxis.Minimum / yaxis.BaseInterval;

@@ -1,0 +1,41 @@
+using System.IO;
+using System.Text;
+using BelleTor.PageElements;
+using BelleTor.PageElements.Charting;
+using BelleTor.PageElements.Charting.Axes;
+using BelleTor.PageElements.Charting.Series;
+using Xunit;
+
+namespace Clarity.Tests.Pdf
+{
+	/// <summary>Page elements of the PDF library drawn or measured as a program uses them.</summary>
+	public class PageElementTests
+	{
+		private static string Render(PageLayout layout)
+		{
+			var stream = new MemoryStream();
+			layout.GetDocument().Draw(stream);
+			return Encoding.ASCII.GetString(stream.ToArray());
+		}
+
+		[Fact]
+		public void PercentStackedColumnWithAnEmptyPositionDrawsNoNaN()
+		{
+			var layout = new PageLayout();
+			var chart = layout.AddChart(400f, 300f);
+			var plotArea = chart.PlotAreas.Add(50f, 50f, 300f, 200f);
+			var collection = new IndexedStackedColumnSeriesCollection();
+			var first = new IndexedStackedColumnSeries("First");
+			first.Values.Add(new float[] { 1f, 0f, 2f });
+			var second = new IndexedStackedColumnSeries("Second");
+			second.Values.Add(new float[] { 3f, 0f, 2f });
+			collection.Add(first);
+			collection.Add(second);
+			plotArea.Series.Add(collection);
+
+			var pdf = Render(layout);
+			Assert.Contains(" re", pdf);
+			Assert.DoesNotContain("NaN", pdf);
+		}
+	}
+}
