@@ -213,8 +213,7 @@ internal abstract class AreaValueCollection
             labelObjToUse = areaSeries.DataLabel;
         }
         PlotArea plotArea = areaSeries.PlotArea;
-        // A point label overrides the series label and stays in effect for later points with no
-        // label of their own.
+        // A point label overrides the series label for that point only.
         for (int i = 0; i < points.Count; i++)
         {
             AreaValue areaVal = (AreaValue)points[i];
@@ -223,6 +222,10 @@ internal abstract class AreaValueCollection
             if (areaVal.DataLabel != null)
             {
                 labelObjToUse = areaVal.DataLabel;
+            }
+            else
+            {
+                labelObjToUse = areaSeries.DataLabel;
             }
             if (labelObjToUse != null)
             {

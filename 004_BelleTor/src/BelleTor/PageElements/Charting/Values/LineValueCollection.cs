@@ -173,7 +173,7 @@ namespace BelleTor.PageElements.Charting.Values
 
 		/// <summary>
 		/// Draws the data labels at the placed points. A value's own label replaces the series
-		/// label from there on.
+		/// label for that value only.
 		/// </summary>
 		internal void _DrawValues(ContentWriter writer)
 		{
@@ -193,6 +193,10 @@ namespace BelleTor.PageElements.Charting.Values
 				if (value.DataLabel != null)
 				{
 					label = value.DataLabel;
+				}
+				else
+				{
+					label = series.DataLabel;
 				}
 				if (label == null || !InRange(plotArea, value.YPos))
 				{

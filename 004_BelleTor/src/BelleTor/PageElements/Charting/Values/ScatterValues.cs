@@ -158,11 +158,14 @@ namespace BelleTor.PageElements.Charting.Values
 				float lYPos = lScatterValue.YPos;
 
 
-				// A point's own label replaces the series label and stays in effect for all later
-				// points that have none.
+				// A point's own label replaces the series label for that point only.
 				if (lScatterValue.DataLabel != null)
 				{
 					lChartLabel = lScatterValue.DataLabel;
+				}
+				else
+				{
+					lChartLabel = series.DataLabel;
 				}
 
 				if (lChartLabel != null)

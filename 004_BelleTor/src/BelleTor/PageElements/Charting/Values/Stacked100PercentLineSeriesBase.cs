@@ -234,7 +234,7 @@ namespace BelleTor.PageElements.Charting.Values
 
 		/// <summary>
 		/// Draws the data labels at the points placed by WriteStackedLinePositions. A value's own
-		/// label replaces the series label from there on. The share is the value over the
+		/// label replaces the series label for that value only. The share is the value over the
 		/// position total (totals).
 		/// </summary>
 		internal void WriteLinePositions(ContentWriter writer, float[] totals)
@@ -255,6 +255,10 @@ namespace BelleTor.PageElements.Charting.Values
 				if (lv.DataLabel != null)
 				{
 					label = lv.DataLabel;
+				}
+				else
+				{
+					label = lineSeries.DataLabel;
 				}
 				if (label == null || !InRange(plotArea, lv.YPos))
 				{

@@ -410,8 +410,7 @@ namespace BelleTor.PageElements.Charting.Values
 
 		internal void DrawDataLabels(ContentWriter writer)
 		{
-			// A per-value label replaces the series default and then stays in use for all later
-			// positions.
+			// A per-value label replaces the series default for that position only.
 			DataLabel _defaultDataLabel = null;
 			if (this.stackedLineSeries.DataLabel != null)
 			{
@@ -430,6 +429,10 @@ namespace BelleTor.PageElements.Charting.Values
 						if (lv.DataLabel != null)
 						{
 							_defaultDataLabel = lv.DataLabel;
+						}
+						else
+						{
+							_defaultDataLabel = this.stackedLineSeries.DataLabel;
 						}
 						if (_defaultDataLabel != null)
 						{
