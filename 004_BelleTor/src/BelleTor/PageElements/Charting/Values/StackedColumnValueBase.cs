@@ -447,6 +447,10 @@ namespace BelleTor.PageElements.Charting.Values
                     count = remainingDynY - (stackedBarSeriesElement.PlotArea.Y + stackedBarSeriesElement.PlotArea.Height);
                     remainingDynY -= count;
                     dataST += count;
+                    if (dataST > 0)
+                    {
+                        dataST = 0;
+                    }
 
                     tempyStart = (float)remainingDynY;
                     if ((int)tempyStart == (int)yValue1)
