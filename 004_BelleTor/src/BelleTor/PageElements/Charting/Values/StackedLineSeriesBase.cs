@@ -353,10 +353,9 @@ namespace BelleTor.PageElements.Charting.Values
 						{
 							if (chartArea.ClipToPlotArea)
 							{
-								// When clipping is on, the loop is bounded by the axis tick count,
-								// not the array length, so a tick count above the array length
-								// would index past the end.
-								for (int i = 0; i < this.stackedLineSeries.XAxis.Tick - 1; i++)
+								// When clipping is on, the loop is bounded by the axis tick count
+								// as well as by the array length.
+								for (int i = 0; i < this.stackedLineSeries.XAxis.Tick - 1 && i < this.positionValues.Length - 1; i++)
 								{
 									if (this.positionValues[i] != float.MaxValue && this.positionValues[i+1] != float.MaxValue)
 									{
