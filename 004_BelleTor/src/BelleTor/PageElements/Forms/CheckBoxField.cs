@@ -42,13 +42,13 @@ namespace BelleTor.PageElements.Forms {
             return Height;
         }
         /// <summary>
-        /// After the base move, the label takes the field's new Y. The field's X is reset to 0.
+        /// After the base move, the label takes the field's new Y and stays beside the box.
         /// </summary>
         internal override void SetRemainingHeight(float offset)
         {
             base.SetRemainingHeight(offset);
             label.Y=Y;
-            X=0f;
+            label.X=X+Width+labelOffset;
         }
     }
 }

@@ -52,7 +52,7 @@ namespace BelleTor.PageElements.Forms {
         internal override void SetRemainingHeight(float offset) {
             base.SetRemainingHeight(offset);
             label.Y = Y;
-            X = 0;
+            label.X = X + Width + labelOffset;
         }
     }
 }
