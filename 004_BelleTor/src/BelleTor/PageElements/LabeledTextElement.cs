@@ -28,7 +28,7 @@ namespace BelleTor.PageElements
         internal override float GetRemainingHeight(float bottom)
         {
             text.Width = Width;
-            float width = text.Font.GetTextWidth(text.Text, text.FontSize);
+            float width = System.Math.Min(Width, text.Font.GetTextWidth(text.Text, text.FontSize));
             text.Width = width;
             Width = width;
             text.Height = text.GetRemainingHeight(bottom);
