@@ -204,6 +204,7 @@ namespace BelleTor.PageElements
 					// After a whole item fits, qIn is cleared so a later split item starts from
 					// its beginning, not from the old resume point.
 					qIn = null;
+					qInnerQIn = null;
 				}
 				else
 				{
