@@ -306,10 +306,10 @@ namespace BelleTor.PageElements
 
 		private void WritePosterAppearance(PdfWriter writer)
 		{
-			// The canvas is the annotation's size, and the poster is drawn at the annotation's x
-			// and y inside it.
+			// The canvas is the annotation's size, and the poster is drawn at the canvas origin
+			// inside it.
 			ContentCanvas canvas = new ContentCanvas(this.width, (float)Length2.ToDouble(this.height), writer, writer.AnnotationContentBuffer);
-			canvas.DrawImage(this.PosterImage, this.x, (float)Length2.ToDouble(this.y));
+			canvas.DrawImage(this.PosterImage, 0f, 0f);
 			canvas.Complete();
 			writer.WriteName(Model3DAnnotation.AppearanceName);
 			writer.WriteDictionaryOpen();
