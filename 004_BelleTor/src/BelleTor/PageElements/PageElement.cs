@@ -85,6 +85,10 @@ namespace BelleTor.PageElements
                         structureTag = PdfDocumentHelper.Html;
                         break;
                 }
+                if (structureTag == null)
+                {
+                    return;
+                }
                 tag = structureTag;
                 structureTag.IncludeDefaultAttributes = true;
                 structureTag.Order = tagOrder;
