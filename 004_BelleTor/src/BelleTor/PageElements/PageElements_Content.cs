@@ -35,6 +35,7 @@ namespace BelleTor.PageElements
         /// </summary>
         internal CellBorder(CellBorder source, CellBorder defaultReference)
         {
+            this.table2Data = source.table2Data;
             if (!source.width.HasValue)
             {
                 this.width = defaultReference.width;
