@@ -1023,7 +1023,7 @@ namespace BelleTor.PageElements
                     maxSpanned = spannedRow.MaxSpannedRow;
                     if (maxSpanned == null)
                     {
-                        for (currentRow = state.Table2.StartRow; currentRow <= state.Table2.EndRow; currentRow++)
+                        for (currentRow = state.Table2.StartRow; currentRow < (state.Table2.EndRow == this.tableData2.Rows.Count ? state.Table2.EndRow : state.Table2.EndRow + 1); currentRow++)
                         {
                             // The flag is set once the row index reaches the repeated header
                             // count. For example, with a count of 2 it becomes true at row 2, the
@@ -1051,7 +1051,7 @@ namespace BelleTor.PageElements
                     maxSpanned = spannedRow.MaxSpannedRow;
                     if (maxSpanned == null)
                     {
-                        for (int rowNumber = state.Table2.StartRow; rowNumber <= state.Table2.EndRow; rowNumber++)
+                        for (int rowNumber = state.Table2.StartRow; rowNumber < (state.Table2.EndRow == this.tableData2.Rows.Count ? state.Table2.EndRow : state.Table2.EndRow + 1); rowNumber++)
                         {
                             if (writer.Document.Tag != null && !tableData2.IsColumnHeaderElementCreated && isFinalized && (tableData2.RepeatColumnHeaderCount - rowNumber) <= 0)
                                 tableData2.IsColumnHeaderElementCreated = true;
