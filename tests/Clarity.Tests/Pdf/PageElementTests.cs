@@ -19,6 +19,18 @@ namespace Clarity.Tests.Pdf
 		}
 
 		[Fact]
+		public void TextAreaKerningFollowsItsText()
+		{
+			var empty = new TextArea("", 0f, 0f, 200f, 100f) { KerningEnabled = true };
+			Assert.Empty(empty.GetKerningValues().Values);
+
+			var area = new TextArea("AV", 0f, 0f, 200f, 100f) { KerningEnabled = true };
+			Assert.Single(area.GetKerningValues().Values);
+			area.Text = "AVAVA";
+			Assert.Equal(4, area.GetKerningValues().Values.Length);
+		}
+
+		[Fact]
 		public void PercentStackedColumnWithAnEmptyPositionDrawsNoNaN()
 		{
 			var layout = new PageLayout();

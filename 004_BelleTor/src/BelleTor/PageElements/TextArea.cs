@@ -186,6 +186,11 @@ namespace BelleTor.PageElements
 			set
 			{
 				this.lines.SetText(value);
+				if (this.kernSpacing != null)
+				{
+					this.kernSpacing = null;
+					this.ApplyKerning(this.rightToLeft);
+				}
 			}
 		}
 
@@ -676,15 +681,15 @@ namespace BelleTor.PageElements
 
 		/// <summary>
 		/// Computes one kern value per adjacent character pair, so Text.Length - 1 entries. Values
-		/// are cached and reused even if the direction changes later. Empty text gives a negative
-		/// array length.
+		/// are cached and reused even if the direction changes later. Empty text gives an empty
+		/// array.
 		/// </summary>
 		internal KerningValues ApplyKerning(bool rightToLeft)
 		{
 			this.rightToLeft = rightToLeft;
 			if (this.kernSpacing == null)
 			{
-				this.kernSpacing = new short[this.Text.Length - 1];
+				this.kernSpacing = new short[System.Math.Max(this.Text.Length - 1, 0)];
 				if (rightToLeft)
 				{
 					// Right-to-left reverses each pair's order when looking up the kern value.
