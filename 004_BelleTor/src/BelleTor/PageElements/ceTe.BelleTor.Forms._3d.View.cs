@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text;
 using Core.BelleTor.IO;
 using Graphics.BelleTor;
@@ -227,18 +228,18 @@ namespace BelleTor.PageElements
 			{
 				writer.WriteName(_C2W);
 				writer.WriteArrayOpen();
-				writer.WriteReal(_TransformationMatrix[0].ToString());
-				writer.WriteReal(_TransformationMatrix[1].ToString());
-				writer.WriteReal(_TransformationMatrix[2].ToString());
-				writer.WriteReal(_TransformationMatrix[3].ToString());
-				writer.WriteReal(_TransformationMatrix[4].ToString());
-				writer.WriteReal(_TransformationMatrix[5].ToString());
-				writer.WriteReal(_TransformationMatrix[6].ToString());
-				writer.WriteReal(_TransformationMatrix[7].ToString());
-				writer.WriteReal(_TransformationMatrix[8].ToString());
-				writer.WriteReal(_TransformationMatrix[9].ToString());
-				writer.WriteReal(_TransformationMatrix[10].ToString());
-				writer.WriteReal(_TransformationMatrix[11].ToString());
+				writer.WriteReal(FormatReal(_TransformationMatrix[0]));
+				writer.WriteReal(FormatReal(_TransformationMatrix[1]));
+				writer.WriteReal(FormatReal(_TransformationMatrix[2]));
+				writer.WriteReal(FormatReal(_TransformationMatrix[3]));
+				writer.WriteReal(FormatReal(_TransformationMatrix[4]));
+				writer.WriteReal(FormatReal(_TransformationMatrix[5]));
+				writer.WriteReal(FormatReal(_TransformationMatrix[6]));
+				writer.WriteReal(FormatReal(_TransformationMatrix[7]));
+				writer.WriteReal(FormatReal(_TransformationMatrix[8]));
+				writer.WriteReal(FormatReal(_TransformationMatrix[9]));
+				writer.WriteReal(FormatReal(_TransformationMatrix[10]));
+				writer.WriteReal(FormatReal(_TransformationMatrix[11]));
 				writer.WriteArrayClose();
 			}
 
@@ -246,7 +247,7 @@ namespace BelleTor.PageElements
 			if (_CenterOfOrbit != 0)
 			{
 				writer.WriteName(_CO);
-				writer.WriteReal(_CenterOfOrbit.ToString());
+				writer.WriteReal(FormatReal(_CenterOfOrbit));
 			}
 
 			if ((_OrthographicScalingSet || _PerspectiveScalingSet ))
@@ -261,7 +262,7 @@ namespace BelleTor.PageElements
 				{
 					writer.WriteName((byte)'O');
 					writer.WriteName(_OS);
-					writer.WriteReal(_OrthographicScaling.ToString());
+					writer.WriteReal(FormatReal(_OrthographicScaling));
 					writer.WriteName(_BoundingBox);
 					if (_OrthographicBindingName == SizeConstraint.Absoulte)
 					{
@@ -292,7 +293,7 @@ namespace BelleTor.PageElements
 					// to the named scaling.
 					if (_PerspectiveScaling.ScalingNumber != 0)
 					{
-						writer.WriteReal(_PerspectiveScaling.ScalingNumber.ToString());
+						writer.WriteReal(FormatReal(_PerspectiveScaling.ScalingNumber));
 					}
 					else if (_PerspectiveScaling.ScalingName == SizeDimension.Width)
 					{
@@ -315,7 +316,7 @@ namespace BelleTor.PageElements
                 if (_FieldOfViewSet)
                 {
                     writer.WriteName(_FOV);
-                    writer.WriteReal(_FieldOfView.ToString());
+                    writer.WriteReal(FormatReal(_FieldOfView));
                 }
 
                 writer.WriteDictionaryClose();
@@ -330,6 +331,11 @@ namespace BelleTor.PageElements
 
 			writer.WriteDictionaryClose();
 			writer.WriteEndObject();
+		}
+
+		private static string FormatReal(float value)
+		{
+			return value.ToString("0.#############################################", CultureInfo.InvariantCulture);
 		}
 
 		private byte[] _Name;
