@@ -101,6 +101,8 @@ namespace BelleTor.PageElements
 			if (splittedRowCellDefault != null)
 			{
 				cellDefault = splittedRowCellDefault;
+				cellDefaults = new Dictionary<int, CellFormat>();
+				cellDefaults.Add(overFlowCount, cellDefault);
 			}
 			cells = new CellCollection(this, tableData2.Columns.Count);
 		}
@@ -180,6 +182,7 @@ namespace BelleTor.PageElements
 						{
 							cursor.CurrentX += tableData.Columns[i].Width + tableData.CellSpacing + borderWidth;
 						}
+						borderWidth = 0f;
 					}
 				}
 			}
@@ -295,6 +298,7 @@ namespace BelleTor.PageElements
 					else if (cell != null && cell.HeadX != -1 && cell.HeadY != row)
 					{
 						cursor.CurrentX += tableData.Columns[i].Width + tableData.CellSpacing + borderWidth;
+						borderWidth = 0f;
 					}
 				}
 			}
@@ -333,6 +337,7 @@ namespace BelleTor.PageElements
 				else if (cell2 != null && cell2.HeadX != -1 && cell2.HeadY != row)
 				{
 					cursor.CurrentX += tableData.Columns[j].Width + tableData.CellSpacing + borderWidth;
+					borderWidth = 0f;
 				}
 			}
 			cursor.CurrentY += calculatedHeight + cursor.Table2.CellSpacing;
@@ -552,6 +557,7 @@ namespace BelleTor.PageElements
 					else if (cell != null && cell.HeadX != -1 && cell.HeadY != row)
 					{
 						cursor.CurrentX += tableData.Columns[i].Width + tableData.CellSpacing + borderWidth;
+						borderWidth = 0f;
 					}
 				}
 			}
@@ -591,6 +597,7 @@ namespace BelleTor.PageElements
 					else if (cell2 != null && cell2.HeadX != -1 && cell2.HeadY != row)
 					{
 						cursor.CurrentX += tableData.Columns[j].Width + tableData.CellSpacing + borderWidth;
+						borderWidth = 0f;
 					}
 				}
 			}
@@ -698,6 +705,7 @@ namespace BelleTor.PageElements
 				else if (cell != null && cell.HeadX != -1 && cell.HeadY != row)
 				{
 					cursor.CurrentX += tableData.Columns[i].Width + tableData.CellSpacing + borderWidth;
+					borderWidth = 0f;
 				}
 			}
 		}
@@ -705,10 +713,10 @@ namespace BelleTor.PageElements
 		private int GetMaxHeadY(TableRow row)
 		{
 			int result = -1;
-			// Assumes no null cells in the split row. Returns -1 for an empty row.
+			// Empty slots in the split row are skipped. Returns -1 for an empty row.
 			for (int i = 0; i < row.Cells.Count; i++)
 			{
-				if (row.Cells[i].HeadY > result)
+				if (row.Cells[i] != null && row.Cells[i].HeadY > result)
 				{
 					result = row.Cells[i].HeadY;
 				}
@@ -782,7 +790,7 @@ namespace BelleTor.PageElements
 									// Grows each spanned row in proportion to its own share of the
 									// total. Rows of 10 and 30 (total 40) with 20 extra become 15
 									// and 45, so together they reach the spanning cell's 60.
-									tableData.Rows[j].CalculatedHeight += tableData.Rows[j].CalculatedHeight / totalHeight * extraHeight;
+									tableData.Rows[j].CalculatedHeight += ((totalHeight > 0f) ? (tableData.Rows[j].CalculatedHeight / totalHeight) : (1f / Math.Min(cell.RowSpan, tableData.Rows.Count - rowIndex))) * extraHeight;
 									tableData.Rows[j].ReCalculatedHeight = tableData.Rows[j].CalculatedHeight;
 								}
 							}
@@ -841,7 +849,7 @@ namespace BelleTor.PageElements
 									{
 										if (i < tableData.Rows.Count)
 										{
-											tableData.Rows[i].CalculatedHeight += tableData.Rows[i].CalculatedHeight / totalHeight * extraHeight;
+											tableData.Rows[i].CalculatedHeight += ((totalHeight > 0f) ? (tableData.Rows[i].CalculatedHeight / totalHeight) : (1f / Math.Min(cell.RowSpan, tableData.Rows.Count - rowIndex))) * extraHeight;
 											tableData.Rows[i].ReCalculatedHeight = tableData.Rows[i].CalculatedHeight;
 										}
 									}
@@ -933,7 +941,7 @@ namespace BelleTor.PageElements
 			{
 				// Cells are deep-cloned against the new table. Tags are shared by reference, not
 				// copied.
-				clone.cells.Add(Cells[i].Clone(clone, table));
+				clone.cells.Add((Cells[i] != null) ? Cells[i].Clone(clone, table) : null);
 			}
 			clone.initialHeightSet = initialHeightSet;
 			clone.maxSpanned = maxSpanned;
@@ -952,6 +960,8 @@ namespace BelleTor.PageElements
 				{
 					clone.cellDefault._Border = cellDefault._Border.Clone(table);
 				}
+				clone.cellDefaults = new Dictionary<int, CellFormat>();
+				clone.cellDefaults.Add(clone.overFlowCount, clone.cellDefault);
 			}
 			clone.tag = tag;
 			clone.tagOrder = tagOrder;
@@ -993,7 +1003,7 @@ namespace BelleTor.PageElements
 		private bool SumSpannedHeights(TableCell cell, int startRow, out float totalHeight, out float flexibleHeight)
 		{
 			// Both totals start at zero. If every spanned row has height zero, totalHeight stays 0
-			// and the proportional split in the callers divides by zero.
+			// and the callers then share the growth equally.
 			totalHeight = 0f;
 			flexibleHeight = 0f;
 			// Rows past the end of the table are skipped, so a span that runs off the last row
@@ -1041,7 +1051,7 @@ namespace BelleTor.PageElements
 
 		private void RestoreTag(TableCursor2 cursor, bool drawing, StructureElement savedTag)
 		{
-			if (drawing && savedTag != null && tag != null && !tag.IsStructureElement())
+			if (drawing && savedTag != null && Tag != null && !Tag.IsStructureElement())
 			{
 				Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(cursor.Writer);
 				cursor.Writer.Document.Tag = savedTag;
