@@ -97,7 +97,7 @@ namespace Clarity.DistributedTasks
             {
                 // A file that fits in one chunk skips the session and ContentRange headers,
                 // whichever endpoint was passed in.
-                return await UploadFileInOneChunk("REST/Artifact/", fileUploadInfo, serviceToken, uploadDestination, location);
+                return await UploadFileInOneChunk("REST/Artifact/", fileUploadInfo, serviceToken, uploadDestination, location, sessionId);
             }
 
             // while data exists
@@ -205,7 +205,12 @@ namespace Clarity.DistributedTasks
             throw new Exception($"Error uploading file to the endpoint: {endpoint}");
         }
 
-        private async Task<RestResponse> UploadFileInOneChunk(string endpoint, UploadSource fileUploadInfo, string serviceToken, UploadDestination uploadDestination, string location)
+        private Task<RestResponse> UploadFileInOneChunk(string endpoint, UploadSource fileUploadInfo, string serviceToken, UploadDestination uploadDestination, string location)
+        {
+            return UploadFileInOneChunk(endpoint, fileUploadInfo, serviceToken, uploadDestination, location, "");
+        }
+
+        private async Task<RestResponse> UploadFileInOneChunk(string endpoint, UploadSource fileUploadInfo, string serviceToken, UploadDestination uploadDestination, string location, string sessionId)
         {
             var request = new RestRequest(endpoint, Method.Post);
             request.AddHeader("Token", serviceToken);
@@ -224,9 +229,9 @@ namespace Clarity.DistributedTasks
                 
                 if (response.StatusCode == HttpStatusCode.OK || response.StatusCode == HttpStatusCode.Accepted || response.StatusCode == HttpStatusCode.NoContent)
                 {
-                    // A single-request upload has no session, so the events fire with an empty
-                    // session id.
-                    FireCompletedEvent("");
+                    // A single-request upload made without a session fires the events with an
+                    // empty session id.
+                    FireCompletedEvent(sessionId);
 
                     RestResponse response_ = new RestResponse();
                     response_.StatusCode = response.StatusCode;
@@ -236,7 +241,7 @@ namespace Clarity.DistributedTasks
                 else
                 {
                     string errorMessage = "("  + response.StatusCode.ToString() + ") " + response.Content;
-                    FireFailedEvent("");
+                    FireFailedEvent(sessionId);
 
                     if (response.ErrorException != null)
                     {
