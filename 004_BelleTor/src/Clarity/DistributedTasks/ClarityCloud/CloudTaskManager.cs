@@ -534,7 +534,7 @@ namespace Clarity.DistributedTasks.ClarityCloud
                 // instead of through the chunk endpoint.
                 if (fileChucks == 1)
                 {
-                    (this as IFileUploader).UploadFilesAsync(taskId, zipFile);
+                    (this as IFileUploader).UploadFiles(taskId, zipFile);
                     return;
                 }
 
@@ -608,9 +608,8 @@ namespace Clarity.DistributedTasks.ClarityCloud
                 // The count is worked out the same way as in UploadFilesInChunks: whole
                 // 4,000,000-byte blocks plus one.
                 int fileChucks = (int)Math.Round((double)(fileSize / MAX_CHUNK)) + 1;
-                // Small files go through the blocking single upload here, while the blocking
-                // chunked method hands them to the async one. The two single-file paths are
-                // crossed.
+                // Small files go through the blocking single upload here, as they do in the
+                // blocking chunked method.
                 if (fileChucks == 1)
                 {
                     (this as IFileUploader).UploadFiles(taskId, zipFile);
