@@ -202,7 +202,8 @@ internal class ClaritySecurityClient : BaseServiceClient, IServerAuthenticator
 
             // Add leaves an entry that is already there unchanged, so when two callers race, the
             // one that fetched first sets the cached value.
-            cache.Add(new CacheItem(cacheKey, manifest), cacheExpiration);
+            if (manifest != null)
+                cache.Add(new CacheItem(cacheKey, manifest), cacheExpiration);
         }
 
         return manifest;
