@@ -111,7 +111,7 @@ namespace Clarity.DistributedTasks
 
                 // The manifest check runs before sign-in so the encryption mode is settled before
                 // the stored password is used.
-                var fips = securityManager.SetupFIPSFromServerManifest(hostConfig.HostName, hostConfig.Password, hostConfig.Secure);
+                var fips = securityManager.SetupFIPSFromServerManifest(hostConfig.HostName, hostConfig.UserName, hostConfig.Secure);
 
                 string ticket = securityManager.SignIn(hostConfig, fips);
 

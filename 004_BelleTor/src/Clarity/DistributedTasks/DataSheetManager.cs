@@ -37,7 +37,7 @@ namespace Clarity.DistributedTasks {
 			var hc = HostConfig.GetHostConfig(serverName, (m) => { log.Info(m); });
 			if (hc != null) {
 				Interfaces.IServerAuthenticator security = ServerManagerFactory.GetSecurityManager(hc.HostName, hc.Secure, TaskServerContracts.TaskServerProcessingTypes.ClarityRevitTaskServer, null);
-				bool isfips = security.SetupFIPSFromServerManifest(hc.HostName, hc.Password, hc.Secure);
+				bool isfips = security.SetupFIPSFromServerManifest(hc.HostName, hc.UserName, hc.Secure);
 				string token = security.SignIn(hc, isfips);
 				if (string.IsNullOrEmpty(token)) {
 					throw new SystemException("The Stored HostConfig appears to have incorrect credentials for " + hc.HostName);

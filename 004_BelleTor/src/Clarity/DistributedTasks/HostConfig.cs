@@ -125,7 +125,7 @@ namespace Clarity.DistributedTasks
             }
             // As a last resort the server is asked for its own name. This is a network call that
             // throws if it fails.
-            var serverName = ServerManagerFactory.GetSecurityManager(HostName, Secure, TaskServerContracts.TaskServerProcessingTypes.ClarityRevitTaskServer).GetServerName(Password, Secure);
+            var serverName = ServerManagerFactory.GetSecurityManager(HostName, Secure, TaskServerContracts.TaskServerProcessingTypes.ClarityRevitTaskServer).GetServerName(UserName, Secure);
             if (serverName.ToUpper() == MACHINENAME)
                return true;
             return false;

@@ -33,7 +33,7 @@ namespace Clarity.DistributedTasks
          if (config != null)
          {
             var manager = ServerManagerFactory.GetSecurityManager(config.HostName, config.Secure, serverType);
-            var fipsenabled = manager.SetupFIPSFromServerManifest(config.HostName, config.Password, config.Secure);
+            var fipsenabled = manager.SetupFIPSFromServerManifest(config.HostName, config.UserName, config.Secure);
             // An empty sign-in result means the stored credentials failed, so this stops before
             // any token is requested.
             if (string.IsNullOrEmpty(manager.SignIn(config, fipsenabled)))

@@ -55,7 +55,7 @@ namespace Clarity.DistributedTasks
                 IServerAuthenticator sm = ServerManagerFactory.GetSecurityManager(hostConfig.HostName, hostConfig.Secure, serverType, null);
                 // FIPS and certificate setup has to come before SignIn, because its result is
                 // passed in.
-                bool hasCert = sm.SetupFIPSFromServerManifest(hostConfig.HostName, hostConfig.Password, hostConfig.Secure);
+                bool hasCert = sm.SetupFIPSFromServerManifest(hostConfig.HostName, hostConfig.UserName, hostConfig.Secure);
                 // HACK See above on _token
                 _token = sm.SignIn(hostConfig, hasCert);
                 _user = hostConfig.UserName;

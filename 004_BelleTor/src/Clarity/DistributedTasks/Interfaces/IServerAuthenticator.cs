@@ -6,7 +6,7 @@ internal interface IServerAuthenticator
 {
 	WorkerProfile GetSecurityManifest(string source, string clarityProjectId);
 	string GetServerName(string userName, bool secure);
-	bool SetupFIPSFromServerManifest(string hostName, string password, bool secure);
+	bool SetupFIPSFromServerManifest(string hostName, string userName, bool secure);
 	/// <summary>
 	/// The second argument chooses FIPS encryption for the sign-in.
 	/// </summary>
