@@ -47,6 +47,15 @@ namespace Clarity.Tests.Core
 		}
 
 		[Fact]
+		public void TaskConfigurationXml_WithoutADeclaration_IsRead()
+		{
+			IList<string> notFound = new List<string>();
+			var config = TaskParameterConverter.TaskParametersAsJSON(Config.Substring("<?xml version=\"1.0\"?>".Length), null, ref notFound);
+
+			Assert.Equal(new[] { "Paper", "Zip File(s)" }, config.TaskParameters.Select(p => p.Name));
+		}
+
+		[Fact]
 		public void CloudTask_GetsRegionAndProjectDefaults_UnlessItSetsThem()
 		{
 			var cloud = new CloudTask

@@ -23,12 +23,13 @@ namespace Clarity.DistributedTasks.Helpers {
             var ptype = typeof(TaskParameter2).GetProperties();
             XmlDocument doc = new XmlDocument();
             if (!string.IsNullOrEmpty(configXML)) {
-                // The first top-level node is removed, so the configuration element must come
-                // after it (for example after an XML declaration), or FirstChild below is no
-                // longer the configuration element.
+                // The first top-level node is removed unless it is the configuration element
+                // itself (for example an XML declaration before it), so FirstChild below is the
+                // configuration element.
                 doc.LoadXml(configXML);
                 // Remove root configuration node
-                doc.RemoveChild(doc.FirstChild);
+                if (doc.FirstChild != doc.DocumentElement)
+                    doc.RemoveChild(doc.FirstChild);
 
                 // Iterate through each child node which should include a
                 // "Validation" and multiple "TaskParameter" nodes
