@@ -165,8 +165,15 @@ namespace Clarity.DistributedTasks
             }
          }
 
-         var serverName = ServerManagerFactory.GetSecurityManager(HostName, Secure, TaskServerContracts.TaskServerProcessingTypes.ClarityRevitTaskServer).GetServerName(Password, Secure);
-         if (serverName.ToLower() == machineName.ToLower())
+         string serverName = null;
+         try
+         {
+            serverName = ServerManagerFactory.GetSecurityManager(HostName, Secure, TaskServerContracts.TaskServerProcessingTypes.ClarityRevitTaskServer).GetServerName(UserName, Secure);
+         }
+         catch
+         {
+         }
+         if (serverName != null && serverName.ToLower() == machineName.ToLower())
             return true;
 
          // Any lookup failure means no match. Otherwise the hosts match if any address is shared.
