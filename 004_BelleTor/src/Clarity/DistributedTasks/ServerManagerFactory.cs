@@ -101,7 +101,7 @@ namespace Clarity.DistributedTasks
          else
          {
             if (config != null)
-               return ClarityCloud.CloudTaskManager.GetTaskManager(config, "ClarityRevitTaskServer", taskCancellationAction);
+               return ClarityCloud.CloudTaskManager.GetTaskManager(config, processorName, taskCancellationAction);
 
             throw new ApplicationException("Unable to find Clarity Cloud Config in order to get api credentials!");
          }
@@ -173,32 +173,35 @@ namespace Clarity.DistributedTasks
          IServerAuthenticator hg = null;
          // The cache is checked before any client is built, so a later call with a different
          // useSSL still gets the first client made for that host.
-         var lookup = GetSecurityLookup(server, isNewHost, tsType);
-         if (Security.ContainsKey(lookup))
-            return Security[lookup];
-         else
+         lock (Security)
          {
-            if (IsClarityCloud(server, isNewHost))
-            {
-               // This recomputes the same key as above, so the second cache check only finds an
-               // entry another thread added in between. The static dictionary is not locked.
-               lookup = GetSecurityLookup(server, isNewHost, tsType);
-               if (Security.ContainsKey(lookup))
-                  return Security[lookup];
-
-               hg = new ClarityCloud.CloudSecurityManager(tsType);
-            }
+            var lookup = GetSecurityLookup(server, isNewHost, tsType);
+            if (Security.ContainsKey(lookup))
+               return Security[lookup];
             else
             {
-               // A null useSSL defaults to a secure connection.
-               hg = useSSL == null ? new ClaritySecurityClient(server, true) : new ClaritySecurityClient(server, (bool)useSSL);
-            }
+               if (IsClarityCloud(server, isNewHost))
+               {
+                  // This recomputes the same key as above, so the second cache check repeats
+                  // the first.
+                  lookup = GetSecurityLookup(server, isNewHost, tsType);
+                  if (Security.ContainsKey(lookup))
+                     return Security[lookup];
 
-            if (hg != null)
-            {
-               Security[lookup] = hg;
+                  hg = new ClarityCloud.CloudSecurityManager(tsType);
+               }
+               else
+               {
+                  // A null useSSL defaults to a secure connection.
+                  hg = useSSL == null ? new ClaritySecurityClient(server, true) : new ClaritySecurityClient(server, (bool)useSSL);
+               }
+
+               if (hg != null)
+               {
+                  Security[lookup] = hg;
+               }
+               return hg;
             }
-            return hg;
          }
       }
 
