@@ -258,7 +258,7 @@ namespace Clarity.DistributedTasks
 				if (log != null)
 					log(otherMessage);
 
-				return new TaskManager(serverName, TaskServerProcessingTypes.ClarityRevitTaskServer.ToString(), true);
+				return new TaskManager(serverName, processorName, true);
 			}
 		}
 
@@ -910,17 +910,19 @@ namespace Clarity.DistributedTasks
 				// The async REST upload takes a freshly generated service token instead of the
 				// _token field.
 				var serviceToken = ServiceTokenHelper.GenerateServiceToken();
-				getRestFileUpload().UploadFileAsync(serviceToken, dest, fileContents, resultPath);
 
-				// The handlers are added again on every file, while each completion or failure
-				// removes them once. The counter is decremented only while it is at least 1, so it
-				// never goes negative.
+				// The handlers are attached once, before the upload starts, and removed when the
+				// last active upload finishes. The counter is decremented only while it is at
+				// least 1, so it never goes negative.
 				lock (this)
 				{
 					_activeUploads++;
+					getRestFileUpload().OnCompletedUpload -= _restFileUpload_OnCompletedUpload;
+					getRestFileUpload().OnFailedUpload -= _restFileUpload_OnFailedUpload;
 					getRestFileUpload().OnCompletedUpload += _restFileUpload_OnCompletedUpload;
 					getRestFileUpload().OnFailedUpload += _restFileUpload_OnFailedUpload;
 				}
+				getRestFileUpload().UploadFileAsync(serviceToken, dest, fileContents, resultPath);
 			}
 		}
 
@@ -1421,8 +1423,11 @@ namespace Clarity.DistributedTasks
 				// arrive than uploads were counted.
 				if (_activeUploads >= 1)
 					_activeUploads--;
-				_restFileUpload.OnCompletedUpload -= _restFileUpload_OnCompletedUpload;
-				_restFileUpload.OnFailedUpload -= _restFileUpload_OnFailedUpload;
+				if (_activeUploads == 0)
+				{
+					_restFileUpload.OnCompletedUpload -= _restFileUpload_OnCompletedUpload;
+					_restFileUpload.OnFailedUpload -= _restFileUpload_OnFailedUpload;
+				}
 			}
 		}
 
@@ -1433,8 +1438,11 @@ namespace Clarity.DistributedTasks
 			{
 				if (_activeUploads >= 1)
 					_activeUploads--;
-				_restFileUpload.OnCompletedUpload -= _restFileUpload_OnCompletedUpload;
-				_restFileUpload.OnFailedUpload -= _restFileUpload_OnFailedUpload;
+				if (_activeUploads == 0)
+				{
+					_restFileUpload.OnCompletedUpload -= _restFileUpload_OnCompletedUpload;
+					_restFileUpload.OnFailedUpload -= _restFileUpload_OnFailedUpload;
+				}
 			}
 		}
 
