@@ -57,11 +57,12 @@ namespace Clarity.DistributedTasks
                 // passed in.
                 bool hasCert = sm.SetupFIPSFromServerManifest(hostConfig.HostName, hostConfig.UserName, hostConfig.Secure);
                 // HACK See above on _token
-                _token = sm.SignIn(hostConfig, hasCert);
-                _user = hostConfig.UserName;
+                var token = sm.SignIn(hostConfig, hasCert);
                 // Empty credentials are rejected here, so the requests never send a missing token.
-                if (string.IsNullOrEmpty(_token))
+                if (string.IsNullOrEmpty(token))
                     throw new SystemException("The Stored HostConfig appears to have incorrect credentials for " + hostConfig.HostName);
+                _token = token;
+                _user = hostConfig.UserName;
                 helper = new TaskSchedulerClient(hostConfig.HostName, hostConfig.Secure);
             }
             else
