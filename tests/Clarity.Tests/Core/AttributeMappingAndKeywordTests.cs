@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Clarity.FileAccessor;
 using Clarity.TaskPlugInUtility;
@@ -48,6 +49,16 @@ namespace Clarity.Tests.Core
 		public void BrokenMapping_IsReportedAsAParseError()
 		{
 			Assert.Throws<SystemException>(() => AttributeMappingConfig.Parse("<AttributeMapping><ProjectMapping Name=\"Default\"><Attribute To=\"X\"/></ProjectMapping></AttributeMapping>"));
+		}
+
+		[Fact]
+		public void FolderMapping_AppliesOnlyToWholeFolderNames()
+		{
+			var mappings = new Dictionary<string, string> { { "New", "Old" } };
+
+			Assert.Equal(@"Older\x.rvt", new RelativeFilePath(@"Older\x.rvt").GetPath(new Dictionary<string, string> { { "Old", "New" } }));
+			Assert.Equal(@"OLDER\X_RVT", new RelativeFilePath(@"Older\x.rvt").GetKey(mappings));
+			Assert.Equal(RelativeFilePath.sGetRelativePathKey(Path.Combine("New", "x.rvt")), new RelativeFilePath(@"old\x.rvt").GetKey(mappings));
 		}
 
 		[Fact]

@@ -47,7 +47,8 @@ namespace Clarity.FileAccessor
 
             foreach (var mapping in matchingMappingDesc)
             {
-                if (relativePath.ToLower().StartsWith(mapping.Key.ToLower()))
+                if (relativePath.ToLower().StartsWith(mapping.Key.ToLower())
+                    && (mapping.Key.Length == 0 || mapping.Key.EndsWith("\\") || relativePath.Length == mapping.Key.Length || relativePath[mapping.Key.Length] == '\\'))
                     {
                         var modified = relativePath.Substring(mapping.Key.Length, relativePath.Length - mapping.Key.Length);
 
@@ -138,12 +139,12 @@ namespace Clarity.FileAccessor
         }
 
         /// <summary>
-        /// The hash is case-sensitive while Equals is not, so two paths that differ only in case
-        /// can be equal but hash differently.
+        /// The hash ignores case, like Equals, so two paths that differ only in case
+        /// hash the same.
         /// </summary>
         public override int GetHashCode()
         {
-            return _relativePath.GetHashCode();
+            return _relativePath.ToUpper().GetHashCode();
         }
 
         private string getRelativePathKey()
@@ -269,8 +270,9 @@ namespace Clarity.FileAccessor
             var matchingMappingDesc = folderMappings.OrderByDescending(x => x.Value.Length).ToList();
             foreach (var mapping in matchingMappingDesc)
             {
-                // This prefix test is case-sensitive, unlike GetMappedPathMatch.
-                if (_relativePath.StartsWith(mapping.Value))
+                // This prefix test ignores case and needs a folder boundary, like GetMappedPathMatch.
+                if (_relativePath.ToLower().StartsWith(mapping.Value.ToLower())
+                    && (mapping.Value.Length == 0 || mapping.Value.EndsWith("\\") || _relativePath.Length == mapping.Value.Length || _relativePath[mapping.Value.Length] == '\\'))
                 {
                     var modified = _relativePath.Substring(mapping.Value.Length, _relativePath.Length - mapping.Value.Length).TrimStart('\\');
                     var bigpath = System.IO.Path.Combine(mapping.Key, modified);
