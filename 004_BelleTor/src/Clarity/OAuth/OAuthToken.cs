@@ -84,9 +84,9 @@ namespace Clarity.OAuth
 
         /// <summary>
         /// Shows only the first four characters; a refresh token shorter than four characters
-        /// throws ArgumentOutOfRangeException.
+        /// is shown as "..." alone.
         /// </summary>
-        public string PrintableRefreshToken => RefreshToken.Substring(0, 4) + "...";
+        public string PrintableRefreshToken => RefreshToken == null || RefreshToken.Length < 4 ? "..." : RefreshToken.Substring(0, 4) + "...";
 
         /// <summary>
         /// Gets the additional.
