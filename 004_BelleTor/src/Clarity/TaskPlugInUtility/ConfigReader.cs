@@ -40,9 +40,9 @@ namespace Clarity.TaskPlugInUtility
                 {
                     return propertyDefault;
                 }
-                // Parsed as Int16, so values above 32767 or non-numeric text throw instead of
-                // returning the default.
-                return Convert.ToInt16(v);
+                // Parsed as Int32; non-numeric or out-of-range text returns the default.
+                int parsed;
+                return int.TryParse(v, out parsed) ? parsed : propertyDefault;
             }
             finally
             {
