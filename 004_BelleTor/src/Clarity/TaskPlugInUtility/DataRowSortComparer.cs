@@ -22,8 +22,8 @@ namespace Clarity.TaskPlugInUtility
             foreach (var s in _sortColumns)
             {
                 // The column type comes from x's table, so both rows must share the same schema; a
-                // DBNull cell in a double or int column fails the cast.
-                if (x.Table.Columns[s].DataType == typeof(double))
+                // DBNull cell in a double or int column is compared in the text branch below.
+                if (x.Table.Columns[s].DataType == typeof(double) && !x.IsNull(s) && !y.IsNull(s))
                 {
                     double a = (double)x[s];
                     double b = (double)y[s];
@@ -38,7 +38,7 @@ namespace Clarity.TaskPlugInUtility
                         return 1;
                     }
                 }
-                else if (x.Table.Columns[s].DataType == typeof(int))
+                else if (x.Table.Columns[s].DataType == typeof(int) && !x.IsNull(s) && !y.IsNull(s))
                 {
                     int a = (int)x[s];
                     int b = (int)y[s];
