@@ -80,5 +80,15 @@ namespace Clarity.Tests.Core
 
 			Assert.Equal(DateTime.Now.ToString("yyyy") + "/42", folder);
 		}
+
+		[Fact]
+		public void CustomDateKeyword_KeepsTheKeywordsFilledBeforeIt()
+		{
+			var t = CoreTestTasks.Create(42, null, ("Clarity.Project", "Tower"));
+
+			var folder = FileHelper.ParseFolder(@"[project]\[date]\[custom:yyyy]", t, null);
+
+			Assert.Equal(@"Tower\" + DateTime.Now.ToString("yyyyMMdd") + @"\" + DateTime.Now.ToString("yyyy"), folder);
+		}
 	}
 }

@@ -61,9 +61,9 @@ namespace Clarity.TaskPlugInUtility
             }
             if (outFolder.ToUpper().Contains("[CUSTOM"))
             {
-                // Restarts from inputFolder, discarding the project, date and artifact
+                // Continues from outFolder, keeping the project, date and artifact
                 // replacements made above.
-                outFolder = KeywordReplacer.ReplaceCustomDate(inputFolder, null);  // sharing inputFolder here to avoid re-parsing of rest of the ParseFolder() function checking against Environment, e.g. custom variables that were just expanded
+                outFolder = KeywordReplacer.ReplaceCustomDate(outFolder, null);
             }
             // Each call gets a new folder name from the current tick count under the temp path, so
             // two expansions differ.
@@ -156,9 +156,10 @@ namespace Clarity.TaskPlugInUtility
             var di = new DirectoryInfo(targetPath);
             var baseArtifactFolder = new DirectoryInfo(curTargetFolder);
 
-            // A plain prefix test also accepts sibling folders whose names begin with the base
-            // name.
-            if (!di.FullName.StartsWith(baseArtifactFolder.FullName, StringComparison.InvariantCultureIgnoreCase))
+            // The prefix test includes a trailing separator so sibling folders whose names begin
+            // with the base name are rejected.
+            var basePath = baseArtifactFolder.FullName.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            if (!(di.FullName + Path.DirectorySeparatorChar).StartsWith(basePath, StringComparison.InvariantCultureIgnoreCase))
             {
                 log($"Invalid artifact subfolder path {di.FullName}.  Subfolder must be inside the artifact folder.");
                 return curTargetFolder;  // since path bad, use default
@@ -281,12 +282,8 @@ namespace Clarity.TaskPlugInUtility
                 if (!File.Exists(filename)) return false;
 
                 FileInfo file = new FileInfo(filename);
-                // Grants full control to the Everyone group rather than clearing a read-only
-                // attribute.
-                FileSystemAccessRule tempFSAR = new FileSystemAccessRule(new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, AccessControlType.Allow);
-                FileSecurity tempAC = file.GetAccessControl();
-                tempAC.AddAccessRule(tempFSAR);
-                file.SetAccessControl(tempAC);
+                // Clears the read-only attribute.
+                file.IsReadOnly = false;
                 return true;
             }
             catch (Exception)
@@ -338,9 +335,8 @@ namespace Clarity.TaskPlugInUtility
             sb.AppendLine("<table border='1' style='border-collapse:collapse;'><thead><tr>");
             foreach (DataColumn dc in dt.Columns)
             {
-                // Captions and cell values are written unencoded, so markup in the data passes
-                // into the HTML.
-                sb.Append("<th" + (string.IsNullOrEmpty(thStyle) ? "" : " style='" + thStyle + ";'") + ">" + dc.Caption + "</th>");
+                // Captions and cell values are HTML-encoded before being written.
+                sb.Append("<th" + (string.IsNullOrEmpty(thStyle) ? "" : " style='" + thStyle + ";'") + ">" + System.Net.WebUtility.HtmlEncode(dc.Caption) + "</th>");
             }
             sb.Append("</tr></thead><tbody>");
             foreach (DataRow dr in dt.Rows)
@@ -364,7 +360,7 @@ namespace Clarity.TaskPlugInUtility
             // Empty cells render as a non-breaking space so the bordered cell stays visible;
             // DBNull prints empty and so lands here.
             if (string.IsNullOrEmpty(s)) return "&nbsp;";
-            return s;
+            return System.Net.WebUtility.HtmlEncode(s);
         }
     }
 }
