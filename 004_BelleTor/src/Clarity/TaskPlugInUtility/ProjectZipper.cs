@@ -287,7 +287,7 @@ namespace Clarity.TaskPlugInUtility
                     // in the archive; other files go in with their own directory path.
                     if (filePath.ToUpper().StartsWith(mainFolder.ToUpper()))
                     {
-                        if (Path.GetDirectoryName(filePath).ToUpper() == mainFolder.ToUpper())
+                        if (Path.GetDirectoryName(filePath).TrimEnd('/', '\\').ToUpper() == mainFolder.TrimEnd('/', '\\').ToUpper())
                         {
                             zipfile.AddFile(filePath);
                         }
@@ -368,7 +368,7 @@ namespace Clarity.TaskPlugInUtility
                     // Matching is a substring test on the upper-cased path, so the exclude names
                     // must be given in upper case to match.
                     if (!excludeFolders.Any(s => dToUpper.Contains(s)))
-                        zipfile.AddDirectory(d);
+                        zipfile.AddDirectory(d, Path.GetFileName(d));
                 }
 
                 zipfile.Comment = t.TypeName + t.Target + " in Clarity at " + DateTime.Now.ToString("G");
