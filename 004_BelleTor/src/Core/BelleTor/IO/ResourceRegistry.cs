@@ -176,6 +176,10 @@ namespace Core.BelleTor.IO
 						int result = nextObjectNumber;
 						resources.Add(aResource);
 						objectNumbers.Add(aResource.Uid, result);
+						while (fontsByNameHash.ContainsKey(aResource.FontNameHash))
+						{
+							aResource.FontNameHash++;
+						}
 						fontsByNameHash.Add(aResource.FontNameHash, aResource);
 						nextObjectNumber += aResource.RequiredPdfObjects;
 						return result;
@@ -214,8 +218,11 @@ namespace Core.BelleTor.IO
 							{
 								compositeFont.ToUnicodeContent.MergeUnicodeMapping(dictionary);
 							}
-							compositeFont.DecendantFont.MergeGlyphWidths(trueTypeFont.OutLineData.GetGlyphIndexMap(writer.SetFontSubsetter(trueTypeFont).GlyphsUsed));
-							((TrueTypeCidFont)compositeFont.DecendantFont.PdfFontDescriptor.FontOutlineData).GlyfTable.MergeGlyphs(((TrueTypeCidFont)trueTypeFont.OutLineData).GlyfTable, trueTypeFont.OutLineData.MaxpTable.NumberOfGlyphs, writer.SetFontSubsetter(trueTypeFont).GlyphsUsed);
+							if (compositeFont.DecendantFont != null)
+							{
+								compositeFont.DecendantFont.MergeGlyphWidths(trueTypeFont.OutLineData.GetGlyphIndexMap(writer.SetFontSubsetter(trueTypeFont).GlyphsUsed));
+								((TrueTypeCidFont)compositeFont.DecendantFont.PdfFontDescriptor.FontOutlineData).GlyfTable.MergeGlyphs(((TrueTypeCidFont)trueTypeFont.OutLineData).GlyfTable, trueTypeFont.OutLineData.MaxpTable.NumberOfGlyphs, writer.SetFontSubsetter(trueTypeFont).GlyphsUsed);
+							}
 						}
 					}
 				}
