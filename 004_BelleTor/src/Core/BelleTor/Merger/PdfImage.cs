@@ -144,7 +144,7 @@ internal class PdfImage
     {
         if (colorSpaceArray != null)
         {
-            if (colorSpaceArray.Length != 4)
+            if (colorSpaceArray.Length != 4 || !(colorSpaceArray[0].Resolve() is PdfMerging.NameObjectBase family && family.GetName() == "Indexed"))
             {
                 if (colorSpaceArray.Length == 2)
                 {
@@ -175,8 +175,16 @@ internal class PdfImage
                     {
                         SetColorAndIndexValues(Array);
                     }
-                    paletteStream = (PdfMerging.StreamObject)colorSpaceArray[3].Resolve();
-                    paletteData = paletteStream.GetRawData();
+                    PdfMerging.PdfObject2 lookupObj = colorSpaceArray[3].Resolve();
+                    if (lookupObj.PdfObjectType == PdfMerging.CodeFlags.Stream)
+                    {
+                        paletteStream = (PdfMerging.StreamObject)lookupObj;
+                        paletteData = paletteStream.GetRawData();
+                    }
+                    else if (lookupObj.PdfObjectType == PdfMerging.CodeFlags.String)
+                    {
+                        paletteData = ((PdfMerging.StringObjectBase)lookupObj).GetRawBytes();
+                    }
 
                 }
                 else if (colorSpaceArray[1].PdfObjectType == PdfMerging.CodeFlags.Reference)
