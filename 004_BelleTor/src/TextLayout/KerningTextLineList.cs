@@ -522,12 +522,12 @@ namespace TextLayout
                 newWordLength += kerningValue;
 
                 // Break points: the end of the text, or right after closing punctuation. A CJK
-                // character also ends a word, unless the character after it is closing punctuation
-                // or the character before it is opening punctuation. This keeps marks such as '」'
+                // character also ends a word, unless it is opening punctuation, the character after
+                // it is closing punctuation or the character before it is opening punctuation. This keeps marks such as '」'
                 // or '「' from being left alone at the start or end of a line. currentIndex == 1
                 // handles the first character, which has nothing before it.
                 if (currentIndex > this.End || IsClosingPunctuation(tempChar) ||
-                    (IsCjkChar(tempChar) && ((currentIndex == 1 && !IsClosingPunctuation(base.TextArray[currentIndex])) ||
+                    (IsCjkChar(tempChar) && !IsOpeningPunctuation(tempChar) && ((currentIndex == 1 && !IsClosingPunctuation(base.TextArray[currentIndex])) ||
                     (currentIndex > 1 && !IsOpeningPunctuation(base.TextArray[currentIndex - 2]) && !IsClosingPunctuation(base.TextArray[currentIndex])))))
                 {
                     break;

@@ -1448,7 +1448,7 @@ internal class WrappedTextBlock : TextLayout2
             // The index checks (glyphIndex == 1, glyphIndex > 1) keep glyphs[glyphIndex - 2] from
             // going below zero. When glyphIndex passes lastGlyphIndex the first test ends the loop
             // before glyphs[glyphIndex] is read.
-            if (glyphIndex > lastGlyphIndex || IsClosingPunctuation(codePoint) || (IsCjkCharacter(codePoint) && (((glyphIndex == 1) && (!IsClosingPunctuation(glyphs.GetTableValue(glyphs[glyphIndex].CodePoint)))) || (glyphIndex > 1 && !IsOpeningPunctuation(glyphs.GetTableValue(glyphs[glyphIndex - 2].CodePoint)) && !IsClosingPunctuation(glyphs.GetTableValue(glyphs[glyphIndex].CodePoint))))))
+            if (glyphIndex > lastGlyphIndex || IsClosingPunctuation(codePoint) || (IsCjkCharacter(codePoint) && !IsOpeningPunctuation(codePoint) && (((glyphIndex == 1) && (!IsClosingPunctuation(glyphs.GetTableValue(glyphs[glyphIndex].CodePoint)))) || (glyphIndex > 1 && !IsOpeningPunctuation(glyphs.GetTableValue(glyphs[glyphIndex - 2].CodePoint)) && !IsClosingPunctuation(glyphs.GetTableValue(glyphs[glyphIndex].CodePoint))))))
             {
                 break;
             }

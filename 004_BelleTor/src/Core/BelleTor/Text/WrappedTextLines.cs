@@ -408,13 +408,13 @@ namespace Core.BelleTor.Text
 						wordWidth += w;
 
 						// A word ends after a char that may not start a line, or after a CJK char
-						// that can break there: the char before it may end a line and the next
-						// char may start one.
+						// that can break there: it and the char before it may end a line and the
+						// next char may start one.
 						if ( 
 							position > End ||
 							IsForbiddenLineStart(c) || 
 							(
-								IsCjkCharacter(c) &&
+								IsCjkCharacter(c) && !IsForbiddenLineEnd(c) &&
 								(
 									(position == 1 && !IsForbiddenLineStart(TextArray[position])) ||
 									(position > 1 && !IsForbiddenLineEnd(TextArray[position - 2])  && !IsForbiddenLineStart(TextArray[position]))
