@@ -257,7 +257,7 @@ namespace DataBinding
 				if (extraFormat + 1 < text.Length)
 				{
 					nextFormat = text[extraFormat];
-					while (text[++extraFormat] == ' ')
+					while (extraFormat + 1 < text.Length && text[++extraFormat] == ' ')
 					{
 						sendBack = true;
 					}
