@@ -41,7 +41,7 @@ namespace Fonts
             oIndirect.WriteName(Subtype);
             oIndirect.WriteName("CIDFontType0C");
             oIndirect.WriteDictionaryClose();
-            int length = oIndirect.WriteStreamWithCompression(m_SubsetFont, m_SubsetFont.Length);
+            int length = oIndirect.WriteStreamWithCompression(m_SubsetFont, m_iCurrentPosition);
             oIndirect.WriteEndObject();
             oIndirect.WriteBeginObject();
             oIndirect.WriteNumber(length);
