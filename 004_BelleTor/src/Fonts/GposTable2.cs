@@ -88,7 +88,7 @@ namespace Fonts {
                 if (sct.DefaultLangSysTable != null) {
                     reqFeatureIndex = sct.DefaultLangSysTable.ReqFeatureIndex;
                 } else {
-                    reqFeatureIndex = 0;
+                    reqFeatureIndex = 0xFFFF;
                 }
             } else {
                 reqFeatureIndex = sct.LangSysRecords[l].LangSysTable.ReqFeatureIndex;
