@@ -62,8 +62,8 @@ namespace Fonts {
                 if (sct.DefaultLangSysTable != null) {
                     reqFeatureIndex = sct.DefaultLangSysTable.ReqFeatureIndex;
                 } else {
-                    // Without a default language system, index 0 is reported.
-                    reqFeatureIndex = 0;
+                    // Without a default language system, no required feature (0xFFFF) is reported.
+                    reqFeatureIndex = 0xFFFF;
                 }
             } else {
                 reqFeatureIndex = sct.LangSysRecords[l].LangSysTable.ReqFeatureIndex;
