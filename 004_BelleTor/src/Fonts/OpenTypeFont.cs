@@ -929,7 +929,7 @@ namespace Fonts
 					}
 					else
 					{
-						((TrueTypeCidFont)font).LocaTable = new LocaTable2((ushort)font.maxpTable.NumberOfGlyphs, memoryStream, tableData, locaOffset, locaLength);
+						((TrueTypeCidFont)font).LocaTable = new LocaTable2((ushort)(font.maxpTable.NumberOfGlyphs + 1), memoryStream, tableData, locaOffset, locaLength);
 					}
 					tableCount++;
 				}
