@@ -53,6 +53,7 @@ namespace Fonts
 					int overFlow = 0;
 					overFlow = ReadInt32(78);
 					SetOverFlow(overFlow);
+					overFlowBytes = Data;
 					// Data is released after the code page bits are read; nothing after this line
 					// reads it.
 					ReleaseData();
