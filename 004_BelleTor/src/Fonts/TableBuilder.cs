@@ -48,25 +48,31 @@ namespace Fonts
 			headerTemplate.CopyTo(data,0);
 			// The header's range and selector are fixed for 11 tables; this is the first
 			// constructor's eleven-table layout.
-			short range = (short)(11 * 16);
+			short range = (short)(8 * 16);
 			short selector = 3;
+			short rangeShift = (short)(11 * 16 - range);
 			data[6] = (byte)(range >> 8);
 			data[7] = (byte)(range);
 			data[8] = (byte)(selector >> 8);
 			data[9] = (byte)(selector);
+			data[10] = (byte)(rangeShift >> 8);
+			data[11] = (byte)(rangeShift);
 		}
 
 		internal TableBuilder(int tableCount)
 		{
 			headerTemplate.CopyTo(data,0);
 			data[5] = (byte)(tableCount);
-			short range = (short)(tableCount * 16);
 			// Math.Log is truncated toward zero, so for 11 tables it gives 3.
 			short selector = (short)(Math.Log(tableCount, 2));
+			short range = (short)((1 << selector) * 16);
+			short rangeShift = (short)(tableCount * 16 - range);
 			data[6] = (byte)(range >> 8);
 			data[7] = (byte)(range);
 			data[8] = (byte)(selector >> 8);
 			data[9] = (byte)(selector);
+			data[10] = (byte)(rangeShift >> 8);
+			data[11] = (byte)(rangeShift);
 			// Table data starts right after the directory, for example 12 + 9 × 16 = 156 for 9
 			// tables.
 			position = tableCount * 16 + 12;

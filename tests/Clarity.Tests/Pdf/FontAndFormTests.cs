@@ -32,5 +32,30 @@ namespace Clarity.Tests.Pdf
 			Assert.Equal("7", Evaluate("#5--2#"));
 			Assert.Equal("12", Evaluate("#2*5--2#"));
 		}
+
+		// The subset font program of an embedded TrueType font starts with a table directory whose search range is
+		// the largest power of two not above the table count, times 16, and whose range shift makes up the rest.
+		[Fact]
+		public void EmbeddedTrueTypeSubset_HasValidTableDirectoryHeader()
+		{
+			var layout = new PageLayout();
+			layout.AddText("Hello world").Font = TextLayout.FontRegistry.ResolveFont("Liberation Sans", 400, "Normal", false);
+			var pdf = Write(layout);
+
+			var number = Regex.Match(pdf, @"/FontFile2 (\d+) 0 R").Groups[1].Value;
+			var obj = pdf.IndexOf("\n" + number + " 0 obj", StringComparison.Ordinal);
+			var start = pdf.IndexOf("stream", obj, StringComparison.Ordinal) + 6;
+			while (pdf[start] == '\r' || pdf[start] == '\n') start++;
+			var raw = Encoding.GetEncoding(28591).GetBytes(pdf.Substring(start + 2, pdf.IndexOf("endstream", start, StringComparison.Ordinal) - start - 2));
+			var font = new byte[12];
+			using (var inflate = new DeflateStream(new MemoryStream(raw), CompressionMode.Decompress))
+				Assert.Equal(12, inflate.Read(font, 0, 12));
+
+			int tables = font[4] << 8 | font[5];
+			int searchRange = font[6] << 8 | font[7], selector = font[8] << 8 | font[9], rangeShift = font[10] << 8 | font[11];
+			Assert.Equal(16 << selector, searchRange);
+			Assert.True(1 << selector <= tables && tables < 2 << selector);
+			Assert.Equal(tables * 16 - searchRange, rangeShift);
+		}
 	}
 }
