@@ -1622,10 +1622,8 @@ namespace Fonts
 				if (value > this.numberOfGlyphs) 
 				{
 					this.numberOfGlyphs = value;
-					this.Data[0] = ((byte)(value >> 24));
-					this.Data[1] = ((byte)(value >> 16));
-					this.Data[2] = ((byte)(value >> 8));
-					this.Data[3] = ((byte)(value));
+					this.Data[4] = ((byte)(value >> 8));
+					this.Data[5] = ((byte)(value));
 				}
 			}
 		}
