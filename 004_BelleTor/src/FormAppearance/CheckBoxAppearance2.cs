@@ -370,7 +370,14 @@ namespace FormAppearance
 			Write_n();
 			if (field.Symbol != FormSymbol.Cross)
 			{
-				field.TextColor.DrawFill(this);
+				if (field.TextColor != null)
+				{
+					field.TextColor.DrawFill(this);
+				}
+				else
+				{
+					GrayColor.Black.DrawFill(this);
+				}
 				int symbol = (int)field.Symbol;
 				float fontSize = field.FontSize;
 				PdfFont font = field.Font;
