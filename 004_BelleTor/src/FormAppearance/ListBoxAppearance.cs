@@ -178,15 +178,15 @@ namespace FormAppearance
 					{
 						row = selected - firstItem;
 					}
-					// Row counts upward from the bottom, so the highlight is placed at BorderWidth
-					// plus row line heights.
+					// Row counts downward from the top, matching the item order, so the highlight
+					// is placed below the top by BorderWidth plus row + 1 line heights.
 					if (row <= visibleLines)
 					{
-						float rowY = BorderWidth + lineHeight * row;
+						float rowY = height - BorderWidth - lineHeight * (row + 1);
 						Write_rg_(new RgbColor(0.698044f, 0.705887f, 0.749023f));
 						if (listBox.BorderStyle != null && (listBox.BorderStyle.Type == BorderStyleType.Beveled || listBox.BorderStyle.Type == BorderStyleType.Inset))
 						{
-							Write_re(borderWidth, rowY + borderWidth / 2f, width - borderWidth * 2f, lineHeight);
+							Write_re(borderWidth, rowY - borderWidth / 2f, width - borderWidth * 2f, lineHeight);
 						}
 						else
 						{
