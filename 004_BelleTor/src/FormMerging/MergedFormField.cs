@@ -94,9 +94,9 @@ namespace FormMerging
 			get
 			{
 				// Once a value is set here or on the parent, the source object number is reported
-				// so the written field takes the source object's place. The parent is read without
-				// a null check.
-				if (this.isValueSet || Parent.ValueSet)
+				// so the written field takes the source object's place. A field with no parent
+				// uses its own flag only.
+				if (this.isValueSet || (Parent != null && Parent.ValueSet))
 				{
 					return this.sourceField.ObjectNumber;
 				}
