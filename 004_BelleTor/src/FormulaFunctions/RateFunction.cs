@@ -25,6 +25,8 @@ namespace FormulaFunctions
 
 		private int paymentType = 384384250;
 
+		private const int MaxIterations = 100;
+
 		internal RateFunction(ExpressionParser parser)
 		{
 			parser.Position++;
@@ -139,7 +141,7 @@ namespace FormulaFunctions
 				d = num4 * 2m;
 			}
 			decimal num6 = EvaluateRateEquation(d, periods, payment.GetDecimal(context), presentValue.GetDecimal(context), num, type);
-			while (true)
+			for (int iteration = 1; ; iteration++)
 			{
 				// Equal function values would make the secant step divide by zero. The older point
 				// is nudged by 0.00001 away from the newer one, then re-evaluated.
@@ -159,11 +161,15 @@ namespace FormulaFunctions
 				// (num4, num5).
 				num4 = d - (d - num4) * num6 / (num6 - num5);
 				num5 = EvaluateRateEquation(num4, periods, payment.GetDecimal(context), presentValue.GetDecimal(context), num, type);
-				// Stops only once |f| is below 1e-7. There is no iteration limit, so inputs with
-				// no root loop forever or end in a decimal overflow.
+				// Stops once |f| is below 1e-7. Inputs that do not converge within MaxIterations
+				// are reported as invalid.
 				if (Math.Abs(num5) < 0.0000001m)
 				{
 					break;
+				}
+				if (iteration >= MaxIterations)
+				{
+					throw new FormulaException("Invalid Rate function detected.");
 				}
 				// Swaps the point pairs so the next step uses the newest estimate and the one
 				// before it.
@@ -224,7 +230,7 @@ namespace FormulaFunctions
 				d = num4 * 2m;
 			}
 			decimal num6 = EvaluateRateEquation(d, periods, payment.GetDecimal(context, cursor), presentValue.GetDecimal(context, cursor), num, type);
-			while (true)
+			for (int iteration = 1; ; iteration++)
 			{
 				if (num6 == num5)
 				{
@@ -243,6 +249,10 @@ namespace FormulaFunctions
 				if (Math.Abs(num5) < 0.0000001m)
 				{
 					break;
+				}
+				if (iteration >= MaxIterations)
+				{
+					throw new FormulaException("Invalid Rate function detected.");
 				}
 				decimal num7 = num5;
 				num5 = num6;
