@@ -227,13 +227,17 @@ namespace Graphics.BelleTor
 			internal float ParseNumber(char[] a, int b)
 			{
 				int c = 0;
-				// b only advances while it is below the last position, so a value made entirely of
-				// zeros at the end of the array never leaves this loop.
+				// b only advances while it is below the last position; a zero in the last position
+				// ends the loop there.
 				while (a[b] == '0')
 				{
 					if (b < a.Length - 1)
 					{
 						b++;
+					}
+					else
+					{
+						break;
 					}
 				}
 				while (IsDigit(a[b]))
