@@ -57,5 +57,20 @@ namespace Clarity.Tests.Pdf
 			Assert.True(1 << selector <= tables && tables < 2 << selector);
 			Assert.Equal(tables * 16 - searchRange, rangeShift);
 		}
+
+		// A JavaScript action long enough to be written as a stream keeps the action chained after it.
+		[Fact]
+		public void LongJavaScriptAction_KeepsItsNextAction()
+		{
+			var layout = new PageLayout();
+			var script = new JavaScriptAction("app.alert('" + new string('x', 250) + "');");
+			script.NextAction = new JavaScriptAction("app.alert('second');");
+			layout.AddButton("send", 100, 20).ReaderEvents = new FieldActions { MouseUp = script };
+
+			var pdf = Write(layout);
+
+			Assert.Contains("/Next", pdf);
+			Assert.Contains("second", pdf);
+		}
 	}
 }

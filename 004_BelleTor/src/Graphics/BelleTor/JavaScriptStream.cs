@@ -78,7 +78,7 @@ namespace Graphics.BelleTor
     }
 
     /// <summary>
-    /// The chained next action is not written on this path; only the inline form emits it.
+    /// The chained next action is written on this path as well as in the inline form.
     /// </summary>
     private void DrawWithStream(PdfWriter writer)
     {
@@ -90,6 +90,11 @@ namespace Graphics.BelleTor
         // This refers to the second object reserved through RequiredPdfObjects, which the stream
         // fills just below.
         writer.WriteReference(writer.GetObjectNumber(1));
+        if (this.nextAction != null)
+        {
+            writer.WriteName(nextName);
+            this.nextAction.Draw(writer);
+        }
         writer.WriteDictionaryClose();
         writer.WriteEndObject();
         writer.WriteBeginObject();
