@@ -57,7 +57,7 @@ namespace Graphics.BelleTor
 		///</summary>
 		public override int GetHashCode()
 		{
-			return tint.GetHashCode() ^ ink.GetHashCode();
+			return tint.GetHashCode() ^ (ink.Name == null ? 0 : ink.Name.GetHashCode());
 		}
 
 		///<summary>
