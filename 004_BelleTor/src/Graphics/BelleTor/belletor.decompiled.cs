@@ -208,7 +208,7 @@ namespace Graphics.BelleTor
 		}
 
 		/// <summary>
-		/// Returns null for element types not listed. The caller then indexes that null array.
+		/// Element types not listed get the whole page edge.
 		/// </summary>
 		private float[] GetBounds(ContentWriter writer, PageElement element)
 		{
@@ -315,7 +315,7 @@ namespace Graphics.BelleTor
 				return CalculateBounds(writer.Page.Dimensions, ellipse.X, ellipse.Y, ellipse.Width, ellipse.Height, ellipse.Angle);
 			}
 			default:
-				return null;
+				return GetBounds(writer);
 			}
 		}
 
