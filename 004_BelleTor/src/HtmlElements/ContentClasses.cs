@@ -736,8 +736,10 @@ namespace HtmlElements
 
                 UnitResolver.ResolveAllUnits(_style, _ele.BoxStyles, flowRoot);
 
-                // Unlike the other containers, an inherited background image is loaded here too.
-                if (_ele.BoxStyles.Background.ImageUrl != null)
+                // As in the other containers, only a background image the element itself declares
+                // is loaded.
+                if (_ele.BoxStyles.Background.IsOwnStyle &&
+                    _ele.BoxStyles.Background.ImageUrl != null)
                 {
                     _ele.BackgroundImageResource = ImageCache.LoadImage(
                         _formatter, _ele.BoxStyles.Background.ImageUrl,
