@@ -57,9 +57,13 @@ namespace HtmlElements
 						// so Align is NotSet only when the attribute is absent.
 						if (align == 0)
 						{
-							// ToLower makes the match case-insensitive. A missing value would
-							// throw here, because the result is not null-checked.
-							string attrValue = parser.ReadAttributeValue().ToLower();
+							// ToLower makes the match case-insensitive. A missing value
+							// falls through to the default case.
+							string attrValue = parser.ReadAttributeValue();
+							if (attrValue != null)
+							{
+								attrValue = attrValue.ToLower();
+							}
 							switch (attrValue)
 							{
 								case "left":

@@ -1,0 +1,35 @@
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
+using BelleTor.PageElements;
+using Xunit;
+
+namespace Clarity.Tests.Pdf
+{
+	/// <summary>HTML to PDF (HtmlArea through the PageLayout facade) on plain pages: tags the parser and the layout must
+	/// take without stopping, and table cells that must reach the page.</summary>
+	public class HtmlElementTests
+	{
+		private static string Render(string html)
+		{
+			var layout = new PageLayout();
+			layout.AddHtml(html);
+			var pdf = new MemoryStream();
+			layout.GetDocument().Draw(pdf);
+			return Encoding.GetEncoding("ISO-8859-1").GetString(pdf.ToArray());
+		}
+
+		/// <summary>Text runs the page draws (one TJ per laid out run of text).</summary>
+		private static int TextRuns(string html) => Regex.Matches(Render(html), @"\] TJ").Count;
+
+		// An attribute written without a value (align, type, rules, frame) reads as null.
+		[Fact]
+		public void AttributesWithoutValue_AreLaidOut()
+		{
+			var pdf = Render("<html><body><h1 align>Title</h1><hr align><div align>Text</div>"
+				+ "<p>Name <input type></p><table border=1 rules><caption align>Cap</caption><tr><td>a</td></tr></table>"
+				+ "<table border=1 frame><tr><td>b</td></tr></table></body></html>");
+			Assert.Contains("%%EOF", pdf);
+		}
+	}
+}
