@@ -68,7 +68,7 @@ namespace HtmlElements
 						// top.
 						if(align == default(FontTableD))
 						{
-							switch(tokenizer.ReadAttributeValue().ToLower())
+							switch(tokenizer.ReadAttributeValue()?.ToLower())
 							{
 								case "left":
 									align = FontTableD.Left;

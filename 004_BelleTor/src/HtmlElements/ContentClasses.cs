@@ -215,7 +215,7 @@ namespace HtmlElements
                         {
                             // An unrecognised align value maps to Left, not None, so it still
                             // pushes a left-align style.
-                            switch (p.ReadAttributeValue().ToLower())
+                            switch (p.ReadAttributeValue()?.ToLower())
                             {
                                 case "left":
                                     _align = FontTableD.Left;

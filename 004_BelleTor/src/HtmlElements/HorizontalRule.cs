@@ -42,7 +42,7 @@ namespace HtmlElements
                         // A zero Align means no align attribute has been read yet. Any value that
                         // is not recognised falls back to CENTER instead of staying unset.
                         if (Align == 0)
-                            switch (tokenizer.ReadAttributeValue().ToLower())
+                            switch (tokenizer.ReadAttributeValue()?.ToLower())
                             {
                                 case "left":
                                     Align = FontTableD.Left;

@@ -1332,7 +1332,7 @@ namespace HtmlElements
 					if (direction == EnumS.NotSet)
 					{
 						// Directions other than left, right, up and down leave the value not set.
-						switch (tokenizer.ReadAttributeValue().ToLower())
+						switch (tokenizer.ReadAttributeValue()?.ToLower())
 						{
 						case "left":
 							direction = EnumS.Left;
