@@ -193,8 +193,8 @@ namespace HtmlElements
 				line.IsContainBlockElement = true;
 				lines = new LineList(line);
 				lineCount += option.Lines.LineCount;
-				// Remaining tells later optgroups how many lines are left; it drops by the running
-				// line total, not by the lines of one option.
+				// Remaining tells later optgroups how many lines are left; it is Size less the
+				// running line total.
 				remaining -= lineCount;
 				width = option.BoxStyles.Width.Value;
 				if (Length2.LessThan(maxWidth, width))
@@ -217,9 +217,12 @@ namespace HtmlElements
 						line = new LayoutLine(option);
 						lineCount += option.Lines.LineCount;
 						line.IsContainBlockElement = true;
-						lines.AppendLine(line);
+						if (lines == null)
+							lines = new LineList(line);
+						else
+							lines.AppendLine(line);
 					}
-					remaining -= lineCount;
+					remaining = _selectTag.Size - lineCount;
 				}
 			}
 
@@ -248,6 +251,8 @@ namespace HtmlElements
 				SetOptionSize(index, _selectTag.Size, selectBox);
 				bool hasSelected = false;
 				BoxLayoutElement option = (BoxLayoutElement)Contents[index].BuildLayoutElement(styleSheet, selectBox);
+				if (option == null)
+					continue;
 				width = option.BoxStyles.Width.Value;
 				if (Length2.LessThan(maxWidth, width))
 					maxWidth = width;
