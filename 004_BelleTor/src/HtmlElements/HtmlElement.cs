@@ -64,8 +64,7 @@ namespace HtmlElements
 			bool addElement = true;
 
 			BoxStyle tagStyles = containerElement.BoxStyles;
-			// Only display none is checked; an inline display has no special handling, so units
-			// are resolved as non-inline.
+			// Display none drops the element; an inline display resolves units as inline.
 			if (tagStyles.Display == EnumP.None)
 			{
 				containerElement = null;
@@ -93,7 +92,8 @@ namespace HtmlElements
 				StyleResolver.AdjustFontSize(containerElement);
 				StyleResolver.UpdateLineHeight(containerElement, styleSheet);
 
-				UnitResolver.ResolveAllUnits(textStyle, tagStyles, false);
+				UnitResolver.ResolveAllUnits(textStyle, tagStyles,
+					IsInlineContent && tagStyles.Display == EnumP.Inline);
 				LayoutElement((BoxLayoutElement)containerElement, styleSheet);
 			}
 
