@@ -527,7 +527,7 @@ internal class TableHeadContents : ElementList {
 	private void AddDataCell(TableDataCell tag){
 		TableCellElement cell=new TableCellElement(tag,Parser,parentContents,styleContext);
 		// Cells found outside any row are gathered into an implicit row, which is added when
-		// another row starts or when the head closes.
+		// another row starts or when the head ends.
 		if(currentRow==null){
 			currentRow=new TableRowElement2(new TableRowElement3(Parser,styleContext));
 		}
@@ -550,16 +550,22 @@ internal class TableHeadContents : ElementList {
 			Parser.ReadNextToken();
 			if(Parser.StartTag){
 				if(IsSectionBoundary(Parser.TagName,position)){
+					if(currentRow!=null){
+						Add(currentRow);
+					}
 					return;
 				}
 				HandleStartTag(Parser.TagName);
 			} else if(Parser.TagClosed){
 				if(Parser.TagName==144937050){
 					Parser.SetPosition(position);
+					if(currentRow!=null){
+						Add(currentRow);
+					}
 					return;
 				}
-				// Closing the head flushes a pending implicit row. Other exits skip that flush, so
-				// the loose cells it holds are lost.
+				// Closing the head, like a section boundary or the table end, flushes a pending
+				// implicit row.
 				if(Parser.TagName==889490394){
 					if(currentRow!=null){
 						Add(currentRow);

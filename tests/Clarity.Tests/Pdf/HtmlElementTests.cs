@@ -31,5 +31,16 @@ namespace Clarity.Tests.Pdf
 				+ "<table border=1 frame><tr><td>b</td></tr></table></body></html>");
 			Assert.Contains("%%EOF", pdf);
 		}
+
+		// Cells written outside a tr are gathered into a row of their own, which the next section or the table end closes.
+		[Fact]
+		public void CellsOutsideARow_AreKept()
+		{
+			Assert.Equal(4, TextRuns("<html><body><table border=1><thead><th>H1</th><th>H2</th>"
+				+ "<tbody><tr><td>a</td><td>b</td></tr></tbody></table></body></html>"));
+			Assert.Equal(4, TextRuns("<html><body><table border=1><tbody><td>a</td><td>b</td>"
+				+ "<tfoot><tr><td>f</td><td>g</td></tr></tfoot></table></body></html>"));
+			Assert.Equal(2, TextRuns("<html><body><table border=1><tfoot><td>f</td><td>g</td></table></body></html>"));
+		}
 	}
 }
