@@ -108,11 +108,11 @@ namespace HtmlElements
 		private void StackTableExtractedLines(BoxLayoutElement LayoutNode,ref bool IsNoNewElementListToEstablish,
 			LayoutElement LayoutElement,ref BoxStyle nodeBoxStyles)
 		{
-			IsNoNewElementListToEstablish=LayoutNode.BoxStyles.CanMergeWith(nodeBoxStyles);
 			// nodeBoxStyles is replaced by the current child's styles before the merge, so the
-			// collapse and the assignment below use this element's styles, not the previous
-			// child's.
+			// merge test, the collapse and the assignment below use this element's styles, not the
+			// previous child's.
 			nodeBoxStyles=LayoutElement.BoxStyles;
+			IsNoNewElementListToEstablish=LayoutNode.BoxStyles.CanMergeWith(nodeBoxStyles);
 
 			if(IsNoNewElementListToEstablish)
 			{
