@@ -97,7 +97,7 @@ internal class InputTag : HtmlTagBase
 				{
 					// The type is matched in lower case, so "CHECKBOX" and "checkbox" behave
 					// alike.
-					typeName = parser.ReadAttributeValue().ToLower();
+					typeName = parser.ReadAttributeValue()?.ToLower();
 					switch (typeName)
 					{
 					case "text":
