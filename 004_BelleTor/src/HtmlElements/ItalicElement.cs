@@ -102,8 +102,8 @@ internal class ItalicElement : HtmlLayoutNode
 				textBlock.BackgroundImageResource = ImageCache.LoadImage(bodyHtml, textBlock.BoxStyles.Background.ImageUrl, bodyHtml.BaseHtmlPath);
 			}
 			// The font is forced to italic only when the block has no own style and the font style
-			// is not the default.
-			if (!textBlock.IsOwnStyle && !textStyle.Font.IsDefaultFontStyle)
+			// is still the default.
+			if (!textBlock.IsOwnStyle && textStyle.Font.IsDefaultFontStyle)
 			{
 				textStyle.Font.Style = FontStyleKind.Italic;
 			}
