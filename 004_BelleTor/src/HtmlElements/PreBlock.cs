@@ -75,21 +75,23 @@ namespace HtmlElements
 				this.Contents[0].IsPreTextContent = this.IsPreTextContent;
 				child = this.Contents[0].BuildLayoutElement(context, element);
 				endsWithHardReturn = this.Contents[0].IsEndsWithHardReturn;
-				// The first child is used without a null check, so Contents[0] must build a
-				// non-null element.
-				child.ParentLayoutElement = element;
-				line = new Layout.LayoutLine(child);
-				if (this.Contents[0].IsContainer | endsWithHardReturn)
+				// The first child may build no element, for example when it is not displayed.
+				if (child != null)
 				{
-					line.IsContainBlockElement = true;
-					// A first block that is neither absolute nor floated closes its line at once;
-					// an absolute or floated one stays open for following content.
-					if (child.BoxStyles.Position != EnumU.Absolute && child.BoxStyles.Float == EnumR.None)
+					child.ParentLayoutElement = element;
+					line = new Layout.LayoutLine(child);
+					if (this.Contents[0].IsContainer | endsWithHardReturn)
 					{
-						lines = new Layout.LineList(line);
-						line = null;
+						line.IsContainBlockElement = true;
+						// A first block that is neither absolute nor floated closes its line at once;
+						// an absolute or floated one stays open for following content.
+						if (child.BoxStyles.Position != EnumU.Absolute && child.BoxStyles.Float == EnumR.None)
+						{
+							lines = new Layout.LineList(line);
+							line = null;
+						}
+						afterFloat = HtmlLayoutNode.IsFloatingElement(child);
 					}
-					afterFloat = HtmlLayoutNode.IsFloatingElement(child);
 				}
 				EnumO? clear;
 				clear = default(EnumO?);

@@ -32,6 +32,18 @@ namespace Clarity.Tests.Pdf
 			Assert.Contains("%%EOF", pdf);
 		}
 
+		// A first child, option or row that is not displayed builds no layout element.
+		[Fact]
+		public void HiddenFirstChildren_AreLaidOut()
+		{
+			var pdf = Render("<html><body><pre><span style=\"display:none\">x</span>line one\nline two</pre>"
+				+ "<select size=3><option style=\"display:none\">a</option><option>b</option><option>c</option></select>"
+				+ "<select multiple size=3><option style=\"display:none\">a</option><option>b</option><option>c</option></select>"
+				+ "<table border=1><thead><tr style=\"display:none\"><td>h</td></tr></thead>"
+				+ "<tfoot><tr style=\"display:none\"><td>f</td></tr></tfoot><tr><td>a</td></tr></table></body></html>");
+			Assert.Contains("%%EOF", pdf);
+		}
+
 		// Cells written outside a tr are gathered into a row of their own, which the next section or the table end closes.
 		[Fact]
 		public void CellsOutsideARow_AreKept()
