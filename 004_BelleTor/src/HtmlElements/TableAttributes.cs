@@ -116,9 +116,8 @@ namespace HtmlElements
                         if ((rules) == null)
                         {
                             rulesText = tokenizer.ReadAttributeValue();
-                            // ToLower is called on the read value without a null check, so a null
-                            // value throws here.
-                            rules = rulesText.ToLower();
+                            // ToLower is called on the read value only when a value was read.
+                            rules = rulesText != null ? rulesText.ToLower() : null;
                         }
 
                         break;
@@ -127,7 +126,7 @@ namespace HtmlElements
                         if ((frames) == null)
                         {
                             framesText = tokenizer.ReadAttributeValue();
-                            frames = framesText.ToLower();
+                            frames = framesText != null ? framesText.ToLower() : null;
                         }
 
                         break;
