@@ -82,6 +82,10 @@ namespace HtmlElements
 					bool skipped = false;
 					if (IsTableBoundary(Parser.TagName, position, ref skipped))
 					{
+						if (currentRow != null)
+						{
+							Add(currentRow);
+						}
 						return;
 					}
 					if (!skipped)
@@ -94,6 +98,10 @@ namespace HtmlElements
 					if (Parser.TagName == 144937050)
 					{
 						Parser.SetPosition(position);
+						if (currentRow != null)
+						{
+							Add(currentRow);
+						}
 						return;
 					}
 					// On the body end tag any pending implicit row is added before returning.

@@ -104,6 +104,10 @@ internal class TableFooterContent:ElementList
 			{
 				if (HandleSectionStart(Parser.TagName, position))
 				{
+					if (currentRow != null)
+					{
+						Add(currentRow);
+					}
                     break;
                 }
 					
@@ -118,6 +122,10 @@ internal class TableFooterContent:ElementList
 						// This closing tag belongs to an outer element, so the tokenizer is
 						// rewound for the caller to read it.
 						Parser.SetPosition(position);
+						if (currentRow != null)
+						{
+							Add(currentRow);
+						}
 						break;
 					}
 						
