@@ -708,6 +708,7 @@ namespace HtmlElements
             styleContext.ApplyBoxStyles(table);
             styleContext.LevelAdded = false;
             bool visible = true;
+            bool colGroupPushed = false;
             bool isInline = false;
             EnumP? display;
             if ((table.BoxStyles.DisplayGiven))
@@ -767,6 +768,7 @@ namespace HtmlElements
                 // the current stack count.
                 TableIndex = styleContext.ColGroupStackList.Count;
                 System.Collections.Generic.List<LayoutElement> columnGroups = BuildColumnGroups(styleContext, table);
+                colGroupPushed = true;
                 if ((columnGroups.Count) > 0)
                 {
                     table.ColGroupElements = columnGroups;
@@ -985,7 +987,7 @@ namespace HtmlElements
             }
 
             // The slot is cleared rather than removed, so the indices of outer tables stay valid.
-            if ((styleContext.ColGroupStackList.Count) > 0)
+            if ((colGroupPushed) && ((styleContext.ColGroupStackList.Count) > 0))
             {
                 styleContext.ColGroupStackList[styleContext.ColGroupStackList.Count - 1] = null;
             }
