@@ -388,10 +388,12 @@ internal class TableHeadElement : TableElementBase {
 			}
 			header.Lines=lines;
 			ClampNestedRowSpans(lines);
-			header.ColumnCount=CountColumns(lines);
-			// Borders are collapsed only when the head section has its own border.
-			if(header.BoxStyles.BorderGiven){
-				CollapseRowBorders(lines,header,rowCount);
+			if(lines!=null){
+				header.ColumnCount=CountColumns(lines);
+				// Borders are collapsed only when the head section has its own border.
+				if(header.BoxStyles.BorderGiven){
+					CollapseRowBorders(lines,header,rowCount);
+				}
 			}
 		}
 		NextRowIndex=rowIndex;

@@ -146,11 +146,14 @@ private TableFooterTag tag;
             // lines.
             ClampNestedRowSpans(lines);
 
-            area.ColumnCount = CountColumns(lines);
-            if (area.BoxStyles.BorderGiven)
+            if (lines != null)
             {
-                // Borders collapse only when the footer has its own border.
-                ApplyCollapsedBorders(lines, area, rowCount);
+                area.ColumnCount = CountColumns(lines);
+                if (area.BoxStyles.BorderGiven)
+                {
+                    // Borders collapse only when the footer has its own border.
+                    ApplyCollapsedBorders(lines, area, rowCount);
+                }
             }
         }
         NextRowIndex = rowIndex;
