@@ -63,8 +63,8 @@ namespace HtmlElements
 
 		internal override Layout.LayoutElement BuildLayoutElement(StyleContext context, Layout.LayoutElement parent)
 		{
-			// A single space becomes a space element; this checks text[0], not text[start].
-			if (this.length == 1 && this.text[0] == ' ')
+			// A single space becomes a space element; this checks text[start].
+			if (this.length == 1 && this.text[this.start] == ' ')
 			{
 				Layout.SpaceElement space = new Layout.SpaceElement();
 				space.ParentLayoutElement = parent;

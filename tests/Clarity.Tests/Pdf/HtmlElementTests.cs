@@ -54,5 +54,12 @@ namespace Clarity.Tests.Pdf
 				+ "<tfoot><tr><td>f</td><td>g</td></tr></tfoot></table></body></html>"));
 			Assert.Equal(2, TextRuns("<html><body><table border=1><tfoot><td>f</td><td>g</td></table></body></html>"));
 		}
+
+		// A one-character text run inside pre is a space only when that character is one.
+		[Fact]
+		public void SingleCharacterInPre_IsDrawn()
+		{
+			Assert.Equal(3, TextRuns(" <html><body><pre><b>a</b>x<b>b</b></pre></body></html>"));
+		}
 	}
 }
