@@ -57,11 +57,13 @@ namespace ImageCodecs
 			}
 			while (this.bytePosition < this.data.Length - 2)
 			{
+				int runStart = this.pixelIndex;
 				this.ReadWhiteRun();
 				// A white run that ends exactly on a row boundary means the next row also starts
 				// with white, so no black run is read. Only at a boundary may a marker be skipped
-				// and the reader moved to the next whole byte.
-				if (this.pixelIndex % this.columns == 0)
+				// and the reader moved to the next whole byte. A zero-length white run at the start
+				// of a row is followed by that row's black run.
+				if (this.pixelIndex % this.columns == 0 && this.pixelIndex != runStart)
 				{
 					if (this.endOfLine)
 					{
