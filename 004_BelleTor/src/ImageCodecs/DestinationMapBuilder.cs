@@ -144,6 +144,12 @@ namespace ImageCodecs
 					limit = (PdfArray)head.Value.Resolve();
 					break;
 				}
+				else if ( head.Key.GetObjectNumber() == 3053875 )
+				{
+					PdfArray sub = (PdfArray)head.Value.Resolve();
+					for ( int j = 0; j < sub.Length; j++ )
+						this.AddKidNames( (PdfDictionary)sub[j].Resolve(), ref list, foo );
+				}
 			}
 
 			string key = null;

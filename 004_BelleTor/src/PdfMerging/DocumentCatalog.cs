@@ -256,7 +256,7 @@ namespace PdfMerging
 
 		/// <summary>
 		/// Reads a name tree node: leaf pairs come from Names, and child nodes are followed through
-		/// Kids one level down.
+		/// Kids at every level.
 		/// </summary>
 		private void CollectAttachments(PdfDictionary tree) 
 		{
@@ -293,6 +293,10 @@ namespace PdfMerging
 								AddAttachments(innerItem);
 								// Each child contributes only its first Names array.
 								break;
+							}
+							else if (innerKey.GetObjectNumber() == 3053875) // Kids
+							{
+								CollectChildAttachments(innerItem);
 							}
 						}
 					}
