@@ -91,8 +91,11 @@ namespace ImageCodecs
             if (this.descendantFont != null)
                 return this.descendantFont.OutLineType;
 
-            // This reads the private descriptor field, which this class never assigns, whenever
-            // there is no descendant font.
+            // The private descriptor field is never assigned by this class, so without a
+            // descendant font no outline type is known.
+            if (this.fontDescriptor == null)
+                return null;
+
             return this.fontDescriptor.OutLineType;
         }
 
