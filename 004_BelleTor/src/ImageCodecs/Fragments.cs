@@ -58,11 +58,13 @@ namespace ImageCodecs
                 {
                     for (int n = 0; n < this.image.Width; n++)
                     {
+                        int alpha = 255;
                         if (this.softmask != null && maskIndex < this.softmask.Length)
                         {
+                            alpha = this.softmask[maskIndex];
                             maskIndex++;
                         }
-                        this.image.SetPixel(new ColorBrush(samples[m, n], samples[m, n], samples[m, n]), n, m);
+                        this.image.SetPixel(new LuminanceBrush(samples[m, n], samples[m, n], samples[m, n], (float)alpha / 255f), n, m);
                     }
                 }
                 return;
@@ -317,6 +319,43 @@ namespace ImageCodecs
                             {
                                 // Entry n starts at byte 3n, so index 5 reads bytes 15 to 17. An
                                 // index past the palette leaves the pixel unset.
+                                var x = this.imageData[dataIndex] * 3;
+                                if (x + 2 < this.palette.Length)
+                                {
+                                    image.SetPixel(new ColorBrush(this.palette[x], this.palette[x + 1], this.palette[x + 2]), j, i);
+                                }
+                            }
+                            dataIndex++;
+                        }
+                    }
+                    else
+                    {
+                        // Other filter types are reconstructed in place, one byte per sample.
+                        byte filter = this.imageData[dataIndex];
+                        dataIndex++;
+                        for (int j = 0; j < image.Width; j++)
+                        {
+                            if (dataIndex < this.imageData.Length)
+                            {
+                                byte left = j > 0 ? this.imageData[dataIndex - 1] : (byte)0;
+                                byte up = i > 0 ? this.imageData[dataIndex - (this.width + 1)] : (byte)0;
+                                byte upLeft = (i > 0 && j > 0) ? this.imageData[dataIndex - (this.width + 1) - 1] : (byte)0;
+                                if (filter == 1)
+                                {
+                                    this.imageData[dataIndex] += left;
+                                }
+                                else if (filter == 2)
+                                {
+                                    this.imageData[dataIndex] += up;
+                                }
+                                else if (filter == 3)
+                                {
+                                    this.imageData[dataIndex] += (byte)(((int)left + (int)up) / 2);
+                                }
+                                else if (filter == 4)
+                                {
+                                    this.imageData[dataIndex] = (byte)(this.imageData[dataIndex] + this.PaethPredictor(left, up, upLeft));
+                                }
                                 var x = this.imageData[dataIndex] * 3;
                                 if (x + 2 < this.palette.Length)
                                 {
