@@ -265,7 +265,7 @@ namespace ImageCodecs {
                             }
                         }
                         reqString.Append(txt);
-                        if (text is TextVisibleOption && txt != null)
+                        if (text.TextExtractionEnum == KindPhase.PageTable && txt != null)
                         {
                             currentColumnSize = currentColumnSize + txt.Length;
                         }
