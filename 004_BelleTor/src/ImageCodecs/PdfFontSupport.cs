@@ -151,12 +151,13 @@ namespace ImageCodecs
 		}
 
 		/// <summary>
-		/// Does nothing unless SetMergeDocument has been called first. Marking the Font entry as
-		/// excluded keeps the original font dictionary from being written beside the subset one.
+		/// Does nothing unless SetMergeDocument has been called first and the page has a Font
+		/// dictionary. Marking the Font entry as excluded keeps the original font dictionary from
+		/// being written beside the subset one.
 		/// </summary>
 		internal void PrepareFontMerge()
 		{
-			if(mergePage != null)
+			if(mergePage != null && fontResource != null)
 			{
 				subsetFontResourceDict = new FontCollection(fontResource, mergePage.PdfDocument);
 				fontEntry.Include = false;
@@ -626,7 +627,7 @@ namespace ImageCodecs
 		}
 		internal override string GetFontName()
 		{
-			return fontEncoding;
+			return fontName;
 		}
 
 		internal SortedDictionary<int, int> GlyfWidths
