@@ -241,7 +241,7 @@ namespace ImageCodecs
 			{
 				for (int col = 0; col < image.Width; col++)
 				{
-					if (imageData.Length - width * 3 * height == height)
+					if (col == 0 && imageData.Length - width * 3 * height == height)
 					{
 						offset++;
 					}

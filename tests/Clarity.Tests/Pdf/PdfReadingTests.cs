@@ -75,5 +75,17 @@ namespace Clarity.Tests.Pdf
 			var sub = ExtractImage(Open("<<>>", Indexed(new byte[] { 1, 0, 1, 1, 1, 255 }), palette));
 			Assert.Equal(none, sub);
 		}
+
+		// An RGB image with a soft mask whose rows each carry one leading byte decodes like the same image without
+		// those bytes.
+		[Fact]
+		public void SoftMaskedRgbImage_RowPrefixBytes_DecodeLikePlainRows()
+		{
+			string Rgb(byte[] data) => Stream("/Type/XObject/Subtype/Image/Width 2/Height 2/BitsPerComponent 8/ColorSpace/DeviceRGB/SMask 5 0 R", data);
+			var mask = Stream("/Type/XObject/Subtype/Image/Width 2/Height 2/BitsPerComponent 8/ColorSpace/DeviceGray", new byte[] { 255, 128, 64, 255 });
+			var plain = ExtractImage(Open("<<>>", Rgb(new byte[] { 10, 20, 30, 40, 50, 60, 70, 80, 90, 100, 110, 120 }), mask));
+			var prefixed = ExtractImage(Open("<<>>", Rgb(new byte[] { 0, 10, 20, 30, 40, 50, 60, 0, 70, 80, 90, 100, 110, 120 }), mask));
+			Assert.Equal(plain, prefixed);
+		}
 	}
 }
