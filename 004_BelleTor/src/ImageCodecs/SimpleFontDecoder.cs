@@ -30,8 +30,8 @@ namespace ImageCodecs
 		private Core.BelleTor.Text.IEncoderSource encoderSource;
 
 		/// <summary>
-		/// Walks the font dictionary's entries once and sets the decoding flags. The entry is
-		/// expected to hold an indirect reference to that dictionary.
+		/// Walks the font dictionary's entries once and sets the decoding flags. The entry holds
+		/// that dictionary directly or an indirect reference to it.
 		/// </summary>
 		internal void ReadFontDictionary(PdfMerging.EntryNode entry)
 		{
@@ -39,6 +39,10 @@ namespace ImageCodecs
 			if (entry.Value.PdfObjectType == PdfMerging.CodeFlags.IndirectObject)
 			{
 				fontDictionary = (PdfMerging.PdfDictionary)entry.Value.Resolve();
+			}
+			else if (entry.Value.PdfObjectType == PdfMerging.CodeFlags.Dictionary)
+			{
+				fontDictionary = (PdfMerging.PdfDictionary)entry.Value;
 			}
 			PdfMerging.EntryNode head = fontDictionary.Head;
 			PdfMerging.PdfDictionary encodingDictionary = null;
