@@ -56,7 +56,7 @@ namespace ImageCodecs
                 ContentCopyingallowed = true;
             if ((Privileges & 32) == 32 || (Privileges & 256) == 256)
                 AllowFormFiling = true;
-            this.keyLength = length.GetIntValue() / 8;
+            this.keyLength = length != null ? length.GetIntValue() / 8 : 5;
             MD5 md5 = new MD5CryptoServiceProvider();
             byte[] userPassword = this.DecryptOwnerEntry(md5, PadPassword(password), ownerEntry.GetUndecryptedBytes());
             UserPassword = userEntry.GetUndecryptedBytes();
@@ -189,7 +189,7 @@ namespace ImageCodecs
             byte[] ownerEntry,
             int permissions)
         {
-            int length = this.keyLength + 5;
+            int length = this.keyLength;
             if (length > 16)
                 length = 16;
             byte[] destinationArray1 = new byte[length];
@@ -217,7 +217,7 @@ namespace ImageCodecs
                 }, 0, destinationArray2, 84, 4);
             byte[] hash = md5.ComputeHash(destinationArray2);
             for (int index = 0; index < 50; ++index)
-                hash = md5.ComputeHash(hash);
+                hash = md5.ComputeHash(hash, 0, length);
             Array.Copy(hash, 0, destinationArray1, 0, length);
             return destinationArray1;
         }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Text;
 using Core.BelleTor.Merger;
 using ImageCodecs;
@@ -86,6 +87,54 @@ namespace Clarity.Tests.Pdf
 			var plain = ExtractImage(Open("<<>>", Rgb(new byte[] { 10, 20, 30, 40, 50, 60, 70, 80, 90, 100, 110, 120 }), mask));
 			var prefixed = ExtractImage(Open("<<>>", Rgb(new byte[] { 0, 10, 20, 30, 40, 50, 60, 0, 70, 80, 90, 100, 110, 120 }), mask));
 			Assert.Equal(plain, prefixed);
+		}
+
+		private static byte[] Rc4(byte[] key, byte[] data)
+		{
+			var box = Enumerable.Range(0, 256).Select(i => (byte)i).ToArray();
+			for (int i = 0, j = 0; i < 256; i++)
+			{
+				j = (j + box[i] + key[i % key.Length]) & 255;
+				var t = box[i]; box[i] = box[j]; box[j] = t;
+			}
+			var result = new byte[data.Length];
+			for (int k = 0, i = 0, j = 0; k < data.Length; k++)
+			{
+				i = (i + 1) & 255; j = (j + box[i]) & 255;
+				var t = box[i]; box[i] = box[j]; box[j] = t;
+				result[k] = (byte)(data[k] ^ box[(box[i] + box[j]) & 255]);
+			}
+			return result;
+		}
+
+		private static byte[] Rc4Rounds(byte[] key, byte[] data)
+		{
+			for (int round = 0; round < 20; round++) data = Rc4(key.Select(b => (byte)(b ^ round)).ToArray(), data);
+			return data;
+		}
+
+		private static string Hex(byte[] bytes) => "<" + string.Concat(bytes.Select(b => b.ToString("X2"))) + ">";
+
+		// A file encrypted by the standard handler, revision 3, with the default 40-bit key (no /Length), an owner
+		// password and an empty user password, opens without a password.
+		[Fact]
+		public void Open_Rc4FortyBitRevision3File_WithEmptyUserPassword()
+		{
+			var md5 = MD5.Create();
+			var pad = new byte[] { 0x28, 0xBF, 0x4E, 0x5E, 0x4E, 0x75, 0x8A, 0x41, 0x64, 0x00, 0x4E, 0x56, 0xFF, 0xFA, 0x01, 0x08,
+				0x2E, 0x2E, 0x00, 0xB6, 0xD0, 0x68, 0x3E, 0x80, 0x2F, 0x0C, 0xA9, 0xFE, 0x64, 0x53, 0x69, 0x7A };
+			var id = Enumerable.Range(1, 16).Select(i => (byte)i).ToArray();
+			var ownerPad = Encoding.ASCII.GetBytes("owner").Concat(pad).Take(32).ToArray();
+			var hash = md5.ComputeHash(ownerPad);
+			for (int i = 0; i < 50; i++) hash = md5.ComputeHash(hash);
+			var owner = Rc4Rounds(hash.Take(5).ToArray(), pad);
+			hash = md5.ComputeHash(pad.Concat(owner).Concat(BitConverter.GetBytes(-4)).Concat(id).ToArray());
+			for (int i = 0; i < 50; i++) hash = md5.ComputeHash(hash, 0, 5);
+			var user = Rc4Rounds(hash.Take(5).ToArray(), md5.ComputeHash(pad.Concat(id).ToArray())).Concat(new byte[16]).ToArray();
+
+			var doc = OpenWithTrailer("/Encrypt 4 0 R/ID[" + Hex(id) + Hex(id) + "]", "<<>>",
+				"<</Filter/Standard/V 1/R 3/O " + Hex(owner) + "/U " + Hex(user) + "/P -4>>");
+			Assert.Equal(1, doc.Pages.Count);
 		}
 	}
 }
