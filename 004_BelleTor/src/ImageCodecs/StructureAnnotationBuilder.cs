@@ -62,7 +62,7 @@ internal class StructureAnnotationBuilder : StructureElementCollection
                         {
                                 if (kidsArray[i].PdfObjectType == CodeFlags.IndirectReference)
                                 {
-                                        if (kidsArray[i].Resolve().PdfObjectType == CodeFlags.Dictionary)
+                                        if (kidsArray[i].Resolve() != null && kidsArray[i].Resolve().PdfObjectType == CodeFlags.Dictionary)
                                         {
                                                 element = new StructureElement((PdfDictionary)((IndirectReference)kidsArray[i]).Resolve(), documentIndex);
                                                 element.ObjectNumber = ((IndirectReference)kidsArray[i]).ObjectNumber;
@@ -128,7 +128,7 @@ internal class StructureAnnotationBuilder : StructureElementCollection
                 for (int i = 0; i < elementCount; i++)
                 {
                         kValue = ((StructureElement)Elements[i]).KValue;
-                        if (kValue != null && kValue.PdfObjectType == CodeFlags.IndirectReference)
+                        if (kValue != null && kValue.PdfObjectType == CodeFlags.IndirectReference && kValue.Resolve() != null)
                         {
                                 if (kValue.Resolve().PdfObjectType == CodeFlags.Dictionary)
                                 {
