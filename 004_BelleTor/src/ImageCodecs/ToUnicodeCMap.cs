@@ -368,9 +368,9 @@ namespace ImageCodecs
                                     }
                                     extendedUnicodeMap.Add(sourceCode, sUnicodeSrtring);
                                 }
-                                // Convert.ToInt32 can overflow on the concatenated decimal string,
-                                // for example when two unit values are joined.
-                                unicodeMap[sourceCode] = Convert.ToInt32(sUnicodeSrtring);
+                                // Convert.ToInt64 holds the concatenated decimal string, even when
+                                // two unit values are joined.
+                                unicodeMap[sourceCode] = Convert.ToInt64(sUnicodeSrtring);
                                 reverseIndex++;
                             }
                         }

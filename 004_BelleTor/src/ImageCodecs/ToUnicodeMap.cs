@@ -268,7 +268,7 @@ namespace ImageCodecs
 								}
 								multiCharMap.Add(key, unicode);
 							}
-							codeMap[key] = Convert.ToInt32(unicode);
+							codeMap[key] = Convert.ToInt64(unicode);
 							targetIndex++;
 						}
 					}
