@@ -266,7 +266,7 @@ namespace ImageCodecs
 								{
 									unicode += Convert.ToInt32(targets[targetIndex].Substring(9, 4), 16);
 								}
-								multiCharMap.Add(key, unicode);
+								multiCharMap.Add(key, targets[targetIndex].Substring(1, targets[targetIndex].Length - 2));
 							}
 							codeMap[key] = Convert.ToInt64(unicode);
 							targetIndex++;

@@ -89,6 +89,20 @@ namespace Clarity.Tests.Pdf
 			Assert.Equal(plain, prefixed);
 		}
 
+		// A Type1 font given directly in the page's font dictionary, whose ToUnicode maps a range to an array of
+		// two-unit targets (a ligature, and a pair whose joined decimal values pass Int32).
+		[Fact]
+		public void ExtractText_DirectFontWithMultiUnitToUnicodeRange_GivesThePairs()
+		{
+			var cmap = "/CIDInit /ProcSet findresource begin\n12 dict begin\nbegincmap\n1 begincodespacerange\n<00> <FF>\nendcodespacerange\n"
+				+ "1 beginbfrange\n<01> <02> [<00660069> <6C347A0B>]\nendbfrange\nendcmap\nend\nend";
+			var doc = Open("<</Font 4 0 R>>", "<</F1<</Type/Font/Subtype/Type1/BaseFont/Helvetica/ToUnicode 5 0 R>>>>", Stream("", Latin1.GetBytes(cmap)));
+			var extractor = new PageTextExtractor(1);
+			extractor.RegisterPageFonts(new[] { "Helvetica" }, (PdfMerging.PdfDictionary)doc.IndirectObjects[4].GetPdfObject(), 0);
+			extractor.TextContentList[0].TextContents.Add(new TextSegment { Content = new byte[] { 1, 2 }, PositionX = 72, PositionY = 700, FontReference = "F1", FontSize = 12 });
+			Assert.Equal("fi\u6C34\u7A0B", extractor.ExtractText(0, -1, -1, -1, -1, new TextVisibleOption()));
+		}
+
 		private static byte[] Rc4(byte[] key, byte[] data)
 		{
 			var box = Enumerable.Range(0, 256).Select(i => (byte)i).ToArray();
