@@ -283,7 +283,7 @@ namespace ImageCodecs
 
 					for (int i = minID; i <= maxID; i++)
 					{
-						if (glyfWidths.ContainsKey(cidCode))
+						if (glyfWidths.ContainsKey(i))
 						{
 							glyfWidths[i] = w;
 						}
