@@ -31,6 +31,10 @@ namespace ImageCodecs
 			{
 				fontDictionary = (PdfMerging.PdfDictionary)entry.Value.Resolve();
 			}
+			else if (entry.Value.PdfObjectType == PdfMerging.CodeFlags.Dictionary)
+			{
+				fontDictionary = (PdfMerging.PdfDictionary)entry.Value;
+			}
 			PdfMerging.EntryNode head = fontDictionary.Head;
 			PdfMerging.PdfDictionary encodingDictionary = null;
 			PdfMerging.PdfDictionary secondaryDictionary = null;
