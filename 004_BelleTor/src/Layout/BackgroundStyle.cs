@@ -226,6 +226,7 @@ namespace Layout
                                 // result is the parts "255", " 0" and " 0".
                                 string[] rgbStr = color.Substring(color.IndexOf('(') + 1, color.Length - (color.IndexOf('(') + 1) - 1).Split(',');
                                 float[] rgb = new float[3];
+                                bool parsed = true;
 
                                 int rgbLength = rgbStr.Length;
 
@@ -246,12 +247,31 @@ namespace Layout
                                         // A percentage becomes a 0..1 fraction: 50% gives 50 *
                                         // 2.55 / 255 = 0.5. A plain number is divided by 255, so
                                         // 255 gives 1.0.
-                                        rgb[j] = float.Parse(rgbSubStr.Trim(), CultureInfo.InvariantCulture) * 2.55f / 255.0f;
+                                        if (float.TryParse(rgbSubStr.Trim(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out rgb[j]))
+                                        {
+                                            rgb[j] = rgb[j] * 2.55f / 255.0f;
+                                        }
+                                        else
+                                        {
+                                            parsed = false;
+                                        }
                                     }
                                     else
                                     {
-                                        rgb[j] = float.Parse(rgbStr[j].Trim(), CultureInfo.InvariantCulture) / 255.0f;
+                                        if (float.TryParse(rgbStr[j].Trim(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out rgb[j]))
+                                        {
+                                            rgb[j] = rgb[j] / 255.0f;
+                                        }
+                                        else
+                                        {
+                                            parsed = false;
+                                        }
                                     }
+                                }
+
+                                if (!parsed)
+                                {
+                                    break;
                                 }
 
                                 // Channels are written with the invariant culture so the decimal
