@@ -296,7 +296,7 @@ namespace Layout
                                         x = Units.Length2.aisi(x, ai1element.ParentLayoutElement.Y);
                                     }
 
-                                    y = Units.Length2.aisi(y, GetHorizontalOffset(ai1element, y, a4));
+                                    y = Units.Length2.aisi(y, GetHorizontalOffset(ai1element, y, false));
                                     if (a4)
                                     {
                                         x = GetVerticalOffset(ai1element, x, a4);
@@ -377,7 +377,7 @@ namespace Layout
                                         x = Units.Length2.aisi(x, bc1element.ParentLayoutElement.Y);
                                     }
 
-                                    y = Units.Length2.aisi(y, GetHorizontalOffset(bc1element, y, a4));
+                                    y = Units.Length2.aisi(y, GetHorizontalOffset(bc1element, y, false));
 
                                     if (a4)
                                     {
@@ -944,12 +944,12 @@ namespace Layout
             if (BoxStyles.Height != null)
                 return (float)Units.Length2.aiss(BoxStyles.Height.Value);
             else
-                return (float)System.Math.Ceiling((float)Units.Length2.aiss(Lines.Height));
+                return (float)System.Math.Ceiling((float)Units.Length2.aiss(Lines != null ? Lines.Height : Height));
         }
 
         /// <summary>
         /// Measures within the given height. Intermediate is set to true when everything fitted and
-        /// false when lines were left over. Lines must be non-null after layout, or this throws.
+        /// false when lines were left over.
         /// </summary>
         internal float MeasureRequiredHeight(Units.Length2 ai1availableWidth, Units.Length2 ai1availableHeight, ref bool Intermediate)
         {
@@ -957,7 +957,7 @@ namespace Layout
             this.Split(ai1availableWidth, ai1availableHeight);
             isRequiredHeightEnabled = false;
             isLaidOut = false;
-            if (Lines.SplittedLineList == null)
+            if (Lines == null || Lines.SplittedLineList == null)
             {
                 Intermediate = true;
             }
@@ -968,7 +968,7 @@ namespace Layout
             if (BoxStyles.Height != null)
                 return (float)Units.Length2.aiss(BoxStyles.Height.Value);
             else
-                return (float)System.Math.Ceiling((float)Units.Length2.aiss(Lines.Height));
+                return (float)System.Math.Ceiling((float)Units.Length2.aiss(Lines != null ? Lines.Height : Height));
         }
     }
 }
