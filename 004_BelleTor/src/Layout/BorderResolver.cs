@@ -279,6 +279,10 @@ namespace Layout
 				{
 					ehBaseTableElement = cellGrid[i][firstColumn];
 					rowGroupElement.BoxStyles.Border.LeftWidth = Length2.Zero;
+					if (ehBaseTableElement == null)
+					{
+						continue;
+					}
 					ehBaseTableElement.BoxStyles.Border.LeftWidth = Length2.Zero;
 					ehBaseTableElement.BoxStyles.Border.LeftStyle = EnumD.Hidden;
 				}
@@ -361,6 +365,10 @@ namespace Layout
 				{
 					ehBaseTableElement = cellGrid[i][lastColumn];
 					rowGroupElement.BoxStyles.Border.RightWidth = Length2.Zero;
+					if (ehBaseTableElement == null)
+					{
+						continue;
+					}
 					ehBaseTableElement.BoxStyles.Border.OriginalRightWidth = Length2.Zero;
 					ehBaseTableElement.BoxStyles.Border.OriginalRightStyle = EnumD.Hidden;
 				}
@@ -448,6 +456,10 @@ namespace Layout
 				for (int i = 0; i < columnCount; i++)
 				{
 					ehBaseTableElement = cellGrid[firstRow][i];
+					if (ehBaseTableElement == null)
+					{
+						continue;
+					}
 					ehBaseTableElement.BoxStyles.Border.TopWidth = Length2.Zero;
 					ehBaseTableElement.BoxStyles.Border.TopStyle = borderStyle;
 					ehBaseTableElement.BoxStyles.Border.OriginalTopWidth = oHtmlTableLengthProperty;
@@ -1056,8 +1068,12 @@ namespace Layout
 				columnIndex = hTMLTableColGroupElement.ColumnIndex;
 				for (int j = 0; j < cellGrid.Length; j++)
 				{
-					// The slot must not be null here, because a null slot throws on the next line.
+					// A null slot has no cell to merge into and is skipped.
 					TableCellElement hTMLTableCellBaseMergedElement = (TableCellElement)cellGrid[j][columnIndex];
+					if (hTMLTableCellBaseMergedElement == null)
+					{
+						continue;
+					}
 					if (hTMLTableCellBaseMergedElement.ColumnIndex == columnIndex)
 					{
 						ApplyColumnGroupLeftBorder(hTMLTableCellBaseMergedElement, hTMLTableColGroupElement, isOriginalBorderWidth);

@@ -1,0 +1,33 @@
+using System.IO;
+using Core.BelleTor.PageElements.Html;
+using Graphics.BelleTor;
+using Xunit;
+
+namespace Clarity.Tests.Pdf
+{
+	/// <summary>HTML to PDF (HtmlArea over the Layout elements): pages that used to abort while being drawn.</summary>
+	public class HtmlLayoutTests
+	{
+		private static byte[] Draw(string html)
+		{
+			var document = new PdfResources();
+			var page = new PdfPage(new PageDimensions(PageSize.Letter, PageOrientation.Portrait, 50f));
+			page.Elements.Add(new HtmlArea(html, 0f, 0f, 500f, 680f));
+			document.Pages.Add(page);
+			using (var stream = new MemoryStream())
+			{
+				document.Draw(stream);
+				return stream.ToArray();
+			}
+		}
+
+		// A collapsed table with a hidden outer border whose rows have fewer cells than the widest one.
+		[Fact]
+		public void HiddenBorderTableWithAShortRow_IsDrawn()
+		{
+			var pdf = Draw("<table style=\"border-collapse:collapse; border:1px hidden\"><tr><td>a</td></tr><tr><td>b</td><td>c</td></tr></table>");
+
+			Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, 4));
+		}
+	}
+}
