@@ -186,9 +186,9 @@ namespace Layout
             LayoutElement lineElement = null;
             // Each link in the chain is checked for null, so a box with no lines or an empty first
             // line keeps the plain border layout.
-            if (this.Lines != null)
+            if (this.Lines != null && this.Lines.Head != null)
                 if (this.Lines.Head.Line != null)
-                    if (this.Lines.Head.Line.Elements != null)
+                    if (this.Lines.Head.Line.Elements != null && this.Lines.Head.Line.Elements.Head != null)
                     {
                         lineElement = this.Lines.Head.Line.Elements.Head.Element;
                         if (lineElement != null)
@@ -342,9 +342,9 @@ namespace Layout
             bool flag = true;
             Length2 zero = Length2.Zero;
             LayoutElement lineElement = null;
-            if (this.Lines != null)
+            if (this.Lines != null && this.Lines.Head != null)
                 if (this.Lines.Head.Line != null)
-                    if (this.Lines.Head.Line.Elements != null)
+                    if (this.Lines.Head.Line.Elements != null && this.Lines.Head.Line.Elements.Head != null)
                     {
                         lineElement = this.Lines.Head.Line.Elements.Head.Element;
                         if (lineElement != null)
