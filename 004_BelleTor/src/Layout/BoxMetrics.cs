@@ -48,7 +48,7 @@ private Length2 minBottom=Length2.Zero;
 private bool ignoreTopMargin; internal BoxMetrics(){}internal BoxMetrics(BoxMetrics other){top=other.Top;right=other.Right;bottom=other.Bottom;left=other.Left;topMetricType=other.TopMetricType;rightMetricType=other.RightMetricType;bottomMetricType=other.BottomMetricType;leftMetricType=other.LeftMetricType;isDefaultTop=other.IsDefaultTop;
 
 
-isDefaultBottom=other.IsDefaultBottom;isDefaultLeft=other.IsDefaultLeft;isDefaultRight=other.IsDefaultRight;originalTop=other.OriginalTop;originalBottom=other.OriginalBottom;minTop=other.MinTop;maxTop=other.MaxTop;maxBottom=other.MaxBottom;minBottom=other.MinBottom;
+isDefaultBottom=other.IsDefaultBottom;isDefaultLeft=other.IsDefaultLeft;isDefaultRight=other.IsDefaultRight;originalTop=other.originalTop;originalBottom=other.originalBottom;minTop=other.MinTop;maxTop=other.MaxTop;maxBottom=other.MaxBottom;minBottom=other.MinBottom;
 
 ignoreTopMargin=other.IgnoreTopMargin;}internal Length2 Top{get{return top;}set{top=value;}}internal Length2 Right{get{return right;}set{right=value;}}internal Length2 Bottom{get{return bottom;}set{bottom=value;}}
 /// <summary>
