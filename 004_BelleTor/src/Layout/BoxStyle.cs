@@ -278,11 +278,11 @@ namespace Layout
             {
                 case 136794:
                     {
-                        if (this.pendingOffsets == null)
+                        if (this.pendingOffsets == null || this.pendingOffsetCount == this.pendingOffsets.Length)
                         {
-                            // The buffer has four slots and is never grown or reset, so more than
-                            // four offset declarations overflow the array and throw.
-                            this.pendingOffsets = new AttributeSource[4];
+                            // The buffer starts with four slots and grows by four whenever it is
+                            // full.
+                            Array.Resize(ref this.pendingOffsets, this.pendingOffsetCount + 4);
                         }
                         TopRule topRule = (TopRule)source;
                         this.pendingOffsets[this.pendingOffsetCount++] = topRule;
@@ -290,9 +290,9 @@ namespace Layout
                     }
                 case 7021096:
                     {
-                        if (this.pendingOffsets == null)
+                        if (this.pendingOffsets == null || this.pendingOffsetCount == this.pendingOffsets.Length)
                         {
-                            this.pendingOffsets = new AttributeSource[4];
+                            Array.Resize(ref this.pendingOffsets, this.pendingOffsetCount + 4);
                         }
                         OffsetProperty offsetProperty = (OffsetProperty)source;
                         this.pendingOffsets[this.pendingOffsetCount++] = offsetProperty;
@@ -328,9 +328,9 @@ namespace Layout
                     }
                 case 426354259:
                     {
-                        if (this.pendingOffsets == null)
+                        if (this.pendingOffsets == null || this.pendingOffsetCount == this.pendingOffsets.Length)
                         {
-                            this.pendingOffsets = new AttributeSource[4];
+                            Array.Resize(ref this.pendingOffsets, this.pendingOffsetCount + 4);
                         }
                         BottomLengthDeclaration bottomDeclaration = (BottomLengthDeclaration)source;
                         this.pendingOffsets[this.pendingOffsetCount++] = bottomDeclaration;
@@ -405,9 +405,9 @@ namespace Layout
                     }
                 case 448574430:
                     {
-                        if (this.pendingOffsets == null)
+                        if (this.pendingOffsets == null || this.pendingOffsetCount == this.pendingOffsets.Length)
                         {
-                            this.pendingOffsets = new AttributeSource[4];
+                            Array.Resize(ref this.pendingOffsets, this.pendingOffsetCount + 4);
                         }
                         LengthProperty lengthProperty = (LengthProperty)source;
                         this.pendingOffsets[this.pendingOffsetCount++] = lengthProperty;
