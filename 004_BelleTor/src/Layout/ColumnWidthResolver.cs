@@ -434,6 +434,8 @@ namespace Layout
             clone.AssignedColumnWidths = assignedColumnWidths;
             clone.AssignedPercentageColumnWidth = assignedPercentageColumnWidths;
             clone.cellList = cellList;
+            clone.hasColSpan = hasColSpan;
+            clone.assignedColWidthCount = assignedColWidthCount;
             if (collapseBorder != null)
             {
                 clone.CollapseBorder = collapseBorder.Clone(newTable);
