@@ -2,6 +2,7 @@ using Units;
 using App.Html.Styling;
 using HtmlElements;
 using System;
+using System.Globalization;
 using Core.BelleTor.IO;
 using Graphics.BelleTor;
 
@@ -33,6 +34,7 @@ namespace Layout
 			this.rightStyle = other.RightStyle;
 			this.originalTopColor = other.OriginalTopColor;
 			this.originalBottomColor = other.OriginalBottomColor;
+			this.originalLeftColor = other.OriginalLeftColor;
 			this.originalRightColor = other.OriginalRightColor;
 			this.originalTopWidth = other.OriginalTopWidth;
 			this.originalBottomWidth = other.OriginalBottomWidth;
@@ -379,11 +381,11 @@ namespace Layout
 		{
 			get
 			{
-				return this.leftColor;
+				return this.originalLeftColor;
 			}
 			set
 			{
-				this.leftColor = value;
+				this.originalLeftColor = value;
 			}
 		}
 
@@ -815,24 +817,24 @@ namespace Layout
 					int percentIndex = parts[i].IndexOf('%');
 					string number = parts[i].Substring(0, percentIndex);
 					// A percentage is scaled to 0–255 and then to 0–1, which equals dividing by
-					// 100. float.Parse uses the current culture and throws on text it cannot read.
-					components[i] = float.Parse(number.Trim()) * 2.55f / 255f;
+					// 100. float.Parse uses the invariant culture and throws on text it cannot read.
+					components[i] = float.Parse(number.Trim(), CultureInfo.InvariantCulture) * 2.55f / 255f;
 				}
 				else
 				{
-					components[i] = float.Parse(parts[i].Trim()) / 255f;
+					components[i] = float.Parse(parts[i].Trim(), CultureInfo.InvariantCulture) / 255f;
 				}
 			}
-			// ToString also uses the current culture. With a comma decimal separator, the
-			// fractions would contain commas that mix with the list separators.
+			// ToString also uses the invariant culture, so the fractions never contain commas
+			// that would mix with the list separators.
 			return string.Concat(new string[]
 			{
 				"rgb(",
-				components[0].ToString(),
+				components[0].ToString(CultureInfo.InvariantCulture),
 				",",
-				components[1].ToString(),
+				components[1].ToString(CultureInfo.InvariantCulture),
 				",",
-				components[2].ToString(),
+				components[2].ToString(CultureInfo.InvariantCulture),
 				")"
 			});
 		}
@@ -2168,6 +2170,7 @@ namespace Layout
 			float rightThird = (float)Length2.aiss(this.rightWidth) / 3f;
 			float third = barwidth / 3f;
 			float leftThird = (float)Length2.aiss(this.leftWidth) / 3f;
+			canvas.SetFillColor(this.topColor);
 			canvas.Write_m_(x, y);
 			if (this.leftStyle == EnumD.Dotted)
 			{
@@ -2194,7 +2197,6 @@ namespace Layout
 				canvas.Write_l_(x + pageWidth, y + third);
 			}
 			canvas.Write_l_(x + pageWidth, y);
-			canvas.SetFillColor(this.topColor);
 			canvas.Write_f();
 			canvas.Write_m_(x + leftThird * 2f, y + third * 2f);
 			if (Length2.aish(this.leftWidth, Length2.Zero))
@@ -3424,6 +3426,8 @@ namespace Layout
 		private Color2 originalTopColor = RgbColor.Black;
 
 		private Color2 originalBottomColor = RgbColor.Black;
+
+		private Color2 originalLeftColor = RgbColor.Black;
 
 		private Color2 originalRightColor = RgbColor.Black;
 

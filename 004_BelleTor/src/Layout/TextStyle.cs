@@ -166,7 +166,7 @@ namespace Layout
                             {
                                 for (int i = 0; i < RGB.Length; i++)
                                 {
-                                    RGBvector[i] = 255 * (float.Parse(RGB[i].Trim(' ', '%')) / 100);
+                                    RGBvector[i] = 255 * (float.Parse(RGB[i].Trim(' ', '%'), System.Globalization.CultureInfo.InvariantCulture) / 100);
 
                                     RGBvector[i] = RGBvector[i] / 255;
                                 }
@@ -175,10 +175,10 @@ namespace Layout
                             {
                                 for (int i = 0; i < RGB.Length; i++)
                                 {
-                                    RGBvector[i] = float.Parse(RGB[i].Trim()) / 255;
+                                    RGBvector[i] = float.Parse(RGB[i].Trim(), System.Globalization.CultureInfo.InvariantCulture) / 255;
                                 }
                             }
-                            string color= "rgb(" + RGBvector[0].ToString()+","+ RGBvector[1].ToString()+","+ RGBvector[2].ToString()+")";
+                            string color= "rgb(" + RGBvector[0].ToString(System.Globalization.CultureInfo.InvariantCulture)+","+ RGBvector[1].ToString(System.Globalization.CultureInfo.InvariantCulture)+","+ RGBvector[2].ToString(System.Globalization.CultureInfo.InvariantCulture)+")";
                             this.textColor = Color2.ParseColor(color);
                         }
 
