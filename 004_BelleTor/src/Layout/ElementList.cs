@@ -70,17 +70,16 @@ namespace Layout
         }
 
         /// <summary>
-        /// Deep-copies the chain by cloning each element. The copy's Current and ElementCount are
-        /// left unset, so appending to a copy fails. An empty or null-headed list yields an empty
-        /// copy, and a null element after the head would throw.
+        /// Deep-copies the chain by cloning each element. The copy's Current and ElementCount match
+        /// the source. An empty list yields an empty copy, and a null element after the head would throw.
         /// </summary>
         internal ElementList Copy()
         {
             ElementList copy = new ElementList();
             ElementNode source = _elementHead;
-            if (source != null && source.Element != null)
+            if (source != null)
             {
-                ElementNode head = new ElementNode(source.Element.Clone());
+                ElementNode head = new ElementNode(source.Element != null ? source.Element.Clone() : null);
 
                 ElementNode last = head;
                 ElementNode node = null;
@@ -94,6 +93,8 @@ namespace Layout
                     source = source.Next;
                 }
                 copy.Head = head;
+                copy._current = last;
+                copy.ElementCount = _elementCount;
             }
 
             return copy;
