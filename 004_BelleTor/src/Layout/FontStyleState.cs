@@ -161,6 +161,7 @@ namespace Layout
 						else
 						{
 							this.fontSize = fontSizeValue.Size;
+							this.fontPercentage = default(ResultCode);
 						}
 						this.isDefaultFontSize = false;
 						break;
