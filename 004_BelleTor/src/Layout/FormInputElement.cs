@@ -99,8 +99,8 @@ namespace Layout
             this.BoxStyles.Border.IsTopBorder = this.IsTopBorder;
             this.BoxStyles.Border.IsBottomBorder = this.IsBottomBorder;
 
-            // The float offset is added only in Draw2; Render applies alignment and margins but
-            // not X.
+            // The float offset X is added after alignment when the element is floated, in both
+            // Draw2 and Render.
             x = x + (this.AlignX + this.BoundX);
 
             if (this.IsFloatEnable)
@@ -212,6 +212,10 @@ namespace Layout
 
             x = x + (this.AlignX + this.BoundX);
 
+            if (this.IsFloatEnable)
+            {
+                x = x + this.X;
+            }
             if (!this.IsLeftBorder)
             {
                 x = x + BoxStyles.Margin.Left;
