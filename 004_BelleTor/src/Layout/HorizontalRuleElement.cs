@@ -266,6 +266,7 @@ namespace Layout
 			temp.Styles=Styles.Clone();
 			temp.BoxStyles = (BoxStyle)BoxStyles.Clone();
 			temp.IsBlockElement=isBlockElement;
+			temp.NoShadeEnable=noShade;
 			if(Lines!=null)
 			{
 				temp.Lines = Lines.Clone();
