@@ -143,9 +143,8 @@ namespace Layout {
             // are applied relative to the incoming x/y or Width instead.
             switch (BoxStyles.Position) {
                 case EnumU.Relative:
-                    // With IsZindex set, Left.Value is read without a null check, so Left must be
-                    // set on that path.
-                    if (BoxStyles.IsZindex) {
+                    // With IsZindex set, a given Left is applied without checking its sign.
+                    if (BoxStyles.IsZindex && BoxStyles.Left != null) {
                         LineElementX = Length2.aisi(LineElementX, BoxStyles.Left.Value);
                     }
                     else if (BoxStyles.Left != null && Length2.aisr(BoxStyles.Left.Value, Length2.Zero)) {
@@ -293,7 +292,7 @@ namespace Layout {
 
             switch (BoxStyles.Position) {
                 case EnumU.Relative:
-                    if (BoxStyles.IsZindex) {
+                    if (BoxStyles.IsZindex && BoxStyles.Left != null) {
                         LineElementX = Length2.aisi(LineElementX, BoxStyles.Left.Value);
                     }
                     else if (BoxStyles.Left != null && Length2.aisr(BoxStyles.Left.Value, Length2.Zero)) {

@@ -91,7 +91,7 @@ namespace Layout {
 				// maximum width and the actual page height. Top replaces Y instead of offsetting
 				// it.
 				case EnumU.Relative:
-					if (BoxStyles.IsZindex) {
+					if (BoxStyles.IsZindex && BoxStyles.Left != null) {
 						elementX = Length2.aisi(elementX, BoxStyles.Left.Value);
 					} else if (BoxStyles.Left != null && Length2.aisr(BoxStyles.Left.Value, Length2.Zero)) {
 						elementX = Length2.aisi(elementX, BoxStyles.Left.Value);
@@ -214,7 +214,7 @@ namespace Layout {
 			this.BoxStyles.Border.IsBottomBorder = this.IsBottomBorder;
 			switch (BoxStyles.Position) {
 				case EnumU.Relative:
-					if (BoxStyles.IsZindex) {
+					if (BoxStyles.IsZindex && BoxStyles.Left != null) {
 						elementX = Length2.aisi(elementX, BoxStyles.Left.Value);
 					} else if (BoxStyles.Left != null && Length2.aisr(BoxStyles.Left.Value, Length2.Zero)) {
 						elementX = Length2.aisi(elementX, BoxStyles.Left.Value);

@@ -29,5 +29,16 @@ namespace Clarity.Tests.Pdf
 
 			Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, 4));
 		}
+
+		// Form controls positioned with a z-index but no left offset.
+		[Theory]
+		[InlineData("<input type=\"checkbox\" style=\"position:relative; z-index:2\">")]
+		[InlineData("<input type=\"radio\" style=\"position:relative; z-index:2\">")]
+		public void FormControlWithZIndexAndNoLeft_IsDrawn(string html)
+		{
+			var pdf = Draw(html);
+
+			Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, 4));
+		}
 	}
 }
