@@ -636,8 +636,8 @@ namespace Layout
 				writer.SetGraphicsMode();
 				if (BoxStyles.Float == App.Html.Styling.EnumR.Center && !IsFloatEnable && BoxStyles.Position == App.Html.Styling.EnumU.Static)
 				{
-					// Render offsets a centred image by X, while Draw2 uses AlignX.
-					x = Units.Length2.Add(x, X);
+					// Render offsets a centred image by AlignX, as Draw2 does.
+					x = Units.Length2.Add(x, AlignX);
 					x = Units.Length2.Add(x, BoundX);
 				}
 				Units.Length2 verticalMargin = Units.Length2.Add(BoxStyles.Margin.Top, BoxStyles.Margin.Bottom);
@@ -856,6 +856,7 @@ namespace Layout
 			lowerPart.Styles = Styles.Clone();
 			lowerPart.BoxStyles = (BoxStyle)BoxStyles.Clone();
 			lowerPart.ParentLayoutElement = ParentLayoutElement;
+			lowerPart.styleContext = styleContext;
 			// This replaces the cloned Styles from above, so both parts share one ImageElement.
 			// ValuesUpdated is then shared as well.
 			lowerPart.Styles = styles;
@@ -1099,13 +1100,16 @@ namespace Layout
 		}
 
 		/// <summary>
-		/// The clone reloads the image through the cache rather than sharing imageData. Split state
+		/// When the image was loaded, the clone reloads it through the cache rather than sharing imageData. Split state
 		/// and any computed size are not copied.
 		/// </summary>
 		internal override LayoutElement Clone()
 		{
 			HtmlImageElement clone = new HtmlImageElement();
-			clone.LoadImage(styleContext, source, styleContext.BaseHtmlPath);
+			if (styleContext != null)
+			{
+				clone.LoadImage(styleContext, source, styleContext.BaseHtmlPath);
+			}
 			clone.Styles = Styles.Clone();
 			clone.BoxStyles = (BoxStyle)BoxStyles.Clone();
 			clone.ParentLayoutElement = ParentLayoutElement;
