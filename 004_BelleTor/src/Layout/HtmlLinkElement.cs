@@ -149,7 +149,7 @@ namespace Layout
 					if(firstLine.Elements!=null)
 					{
 						ElementNode firstElement=firstLine.Elements.Head;
-						if(firstElement.Element!=null)
+						if(firstElement!=null && firstElement.Element!=null)
 						{
 							LayoutElement element=firstElement.Element;
 							// Ids 100 to 102 shift both x and y; 46415 only takes the width; any
@@ -244,7 +244,7 @@ namespace Layout
 					{
 						ElementNode firstElement=firstLine.Elements.Head;
 
-						if(firstElement.Element!=null)
+						if(firstElement!=null && firstElement.Element!=null)
 						{
 							LayoutElement element=firstElement.Element;
 							switch(element.Id)
