@@ -757,7 +757,7 @@ internal class HtmlTextElement : LayoutElement
 		}
 		if (styles.TextAlign == EnumAa.Right || IsFloatEnable)
 		{
-			if (startIndex < Length && text.Length > startIndex + Length && text[startIndex + Length] == ' ' && !isPreText)
+			if (startIndex < Length && text.Length > startIndex + Length && text[startIndex + Length - 1] == ' ' && !isPreText)
 			{
 				Length--;
 			}
