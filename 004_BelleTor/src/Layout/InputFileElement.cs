@@ -43,7 +43,7 @@ namespace Layout {
 			}
 			// A declared width wider than the available width also returns the element unchanged,
 			// with no layout of its content.
-			if (Length2.aisp(this.BoxStyles.Width.Value, availableWidth)) {
+			if (this.BoxStyles.Width.HasValue && Length2.aisp(this.BoxStyles.Width.Value, availableWidth)) {
 				return this;
 			}
 
