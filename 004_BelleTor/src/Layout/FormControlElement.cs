@@ -164,9 +164,8 @@ namespace Layout
                 // page height.
                 case EnumU.Absolute:
                 {
-                    // With a z-index, Left is applied even when negative, and Left must be
-                    // non-null here.
-                    if (BoxStyles.IsZindex)
+                    // With a z-index, a given Left is applied even when negative.
+                    if (BoxStyles.IsZindex && BoxStyles.Left != null)
                     {
                         x = Length2.Add(x, BoxStyles.Left.Value);
                     }
@@ -301,7 +300,7 @@ namespace Layout
 
                 case EnumU.Absolute:
                 {
-                    if (BoxStyles.IsZindex)
+                    if (BoxStyles.IsZindex && BoxStyles.Left != null)
                     {
                         x = Length2.Add(x, BoxStyles.Left.Value);
                     }

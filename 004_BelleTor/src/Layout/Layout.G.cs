@@ -116,7 +116,7 @@ namespace Layout
             switch (BoxStyles.Position)
             {
                 case App.Html.Styling.EnumU.Absolute:
-                    if (BoxStyles.IsZindex)
+                    if (BoxStyles.IsZindex && BoxStyles.Left != null)
                     {
                         x = Units.Length2.aisi(x, BoxStyles.Left!.Value);
                     }
@@ -155,7 +155,7 @@ namespace Layout
                     {
                         if (Units.Length2.aish(BoxStyles.Right!.Value, Units.Length2.Zero))
                         {
-                            x = Units.Length2.aisj(Width, BoxStyles.Right!.Value);
+                            x = Units.Length2.aisj(x, BoxStyles.Right!.Value);
                         }
                     }
                     if (BoxStyles.Top != null)
@@ -211,7 +211,7 @@ namespace Layout
             switch (BoxStyles.Position)
             {
                 case App.Html.Styling.EnumU.Absolute:
-                    if (BoxStyles.IsZindex)
+                    if (BoxStyles.IsZindex && BoxStyles.Left != null)
                     {
                         x = Units.Length2.aisi(x, BoxStyles.Left!.Value);
                     }
@@ -250,7 +250,7 @@ namespace Layout
                     {
                         if (Units.Length2.aish(BoxStyles.Right!.Value, Units.Length2.Zero))
                         {
-                            x = Units.Length2.aisj(Width, BoxStyles.Right!.Value);
+                            x = Units.Length2.aisj(x, BoxStyles.Right!.Value);
                         }
                     }
                     if (BoxStyles.Top != null)

@@ -34,6 +34,8 @@ namespace Clarity.Tests.Pdf
 		[Theory]
 		[InlineData("<input type=\"checkbox\" style=\"position:relative; z-index:2\">")]
 		[InlineData("<input type=\"radio\" style=\"position:relative; z-index:2\">")]
+		[InlineData("<select><option style=\"position:absolute; z-index:1\">a</option><option>b</option></select>")]
+		[InlineData("<select size=\"3\"><optgroup label=\"g\" style=\"position:absolute; z-index:1\"><option>a</option></optgroup></select>")]
 		public void FormControlWithZIndexAndNoLeft_IsDrawn(string html)
 		{
 			var pdf = Draw(html);
