@@ -770,7 +770,12 @@ internal class LayoutLine
                         LayoutLine firstLine = lines.Head.Line;
                         if (firstLine != null && firstLine.ContainsFormElement(445520207, firstLine))
                         {
-                            textY = FindFormElementTextY(firstLine, ref maxHeight, ref inputType);
+                            Length2 previousMaxHeight = maxHeight;
+                            Length2 nestedTextY = FindFormElementTextY(firstLine, ref maxHeight, ref inputType);
+                            if (previousMaxHeight < maxHeight)
+                            {
+                                textY = nestedTextY;
+                            }
                         }
                     }
                     break;
@@ -814,7 +819,7 @@ internal class LayoutLine
                             offset = -offset;
                         }
                         Length2 bottom = offset - Y + formElement.Height;
-                        if (Height < bottom && extraHeight < bottom)
+                        if (Height < bottom && extraHeight < bottom - Height)
                         {
                             extraHeight = bottom - Height;
                         }
@@ -841,7 +846,7 @@ internal class LayoutLine
                             offset = -offset;
                         }
                         Length2 bottom = offset - Y + inputElement.Height;
-                        if (Height < bottom && extraHeight < bottom)
+                        if (Height < bottom && extraHeight < bottom - Height)
                         {
                             extraHeight = bottom - Height;
                         }
@@ -1103,9 +1108,10 @@ internal class LayoutLine
                 }
             }
             // Runs for every node, including block elements. A zero adjustment is a no-op, so
-            // nodes that set nothing are harmless. adjustment is not reset between nodes, so a
-            // value can carry over to a following node.
+            // nodes that set nothing are harmless. adjustment is reset after each node, so no
+            // value carries over to a following node.
             ApplyVerticalAlignAdjustment(adjustment, node.Element, false);
+            adjustment = Length2.Zero;
             node = node.Next;
         }
         return maxShift;
@@ -2409,10 +2415,6 @@ internal class LayoutLine
             if (rightBoundingWidth == Length2.Zero)
             {
                 availableWidth = availableWidth - box.ImmediateParentRightBoxAreaWidth;
-                if (box.Id != 1000)
-                {
-                    availableWidth = availableWidth - box.ImmediateParentLeftBoxAreaWidth;
-                }
             }
             else
             {
@@ -2992,7 +2994,7 @@ internal class LayoutLine
                                 }
                                 positionY = positionY + parentStyles.Padding.Top;
                             }
-                            positionX = positionX + ComputePositionX(node.Element, positionX, notFromCurrentParent);
+                            positionX = ComputePositionX(node.Element, positionX, true);
                             // When the element does not come from the current parent, Y is
                             // replaced by the parent-relative result instead of being added to it.
                             if (notFromCurrentParent)
@@ -3072,7 +3074,10 @@ internal class LayoutLine
                     if (node.Element.IsBlockElement)
                     {
                         height = adjustableLineHeight = adjustableLineHeight / 2;
-                        top = ((!NewYFromAvaialableWidth) ? top + Y : Y);
+                        if (!isPositioned)
+                        {
+                            top = ((!NewYFromAvaialableWidth) ? top + Y : Y);
+                        }
                         node.Element.Render(writer, left + indent, top, structureElement, ref relations);
                     }
                     else
