@@ -1321,9 +1321,9 @@ internal class LineList
                             Length2 offsetValue = Length2.aisi(shiftHeight, ((Length2)rowShiftHeight[baseTableElement.RowIndex]));
                             rowShiftHeight[baseTableElement.RowIndex] = offsetValue;
                             baseTableElement.Height = offsetValue;
-                            // The recursive calls pass rowIndexLast where rowSpan is expected, so
-                            // the inner range ends at rowIndex + rowIndexLast.
-                            this.ShiftRows(rowShiftHeight, shiftHeight, baseTableElement.Lines.Head, lineToCheck, rowIndex, rowIndexLast, columnIndex);
+                            // The recursive calls pass rowSpan, so the inner range also ends at
+                            // rowIndexLast.
+                            this.ShiftRows(rowShiftHeight, shiftHeight, baseTableElement.Lines.Head, lineToCheck, rowIndex, rowSpan, columnIndex);
                         }
 
                         break;
@@ -1332,7 +1332,7 @@ internal class LineList
                     case 718642778:
                     case 889490394:
 
-                        this.ShiftRows(rowShiftHeight, shiftHeight, baseTableElement.Lines.Head, lineToCheck, rowIndex, rowIndexLast, columnIndex);
+                        this.ShiftRows(rowShiftHeight, shiftHeight, baseTableElement.Lines.Head, lineToCheck, rowIndex, rowSpan, columnIndex);
                         break;
 
                     case 3034:
@@ -1764,7 +1764,7 @@ internal class LineList
 
     /// <summary>
     /// Holds a line back for the next SplitLines call instead of moving it now, and repeats the
-    /// table header for 144937050.
+    /// table header for 144937050 when a carry-over list already exists.
     /// </summary>
     private void AddPendingLine(BoxLayoutElement representElement, LayoutLine prevLine)
     {
@@ -1777,7 +1777,7 @@ internal class LineList
             this.pendingLineList.AppendLine(prevLine);
         }
 
-        if (representElement.Id == 144937050 && representElement.Lines.Head.Line != null)
+        if (representElement.Id == 144937050 && representElement.Lines.Head.Line != null && this.splittedLineList != null)
         {
             this.RepeatTableHeader(representElement, prevLine);
         }
@@ -2352,13 +2352,13 @@ internal class LineList
                         // reaches the end.
                         if (isid4Head)
                         {
-                            if (lineNextItem.Line.IsContainsPositionNoNeedToDraw || lineNextItem.Line.IsContainPositionElement)
+                            if (eachLine.IsContainsPositionNoNeedToDraw || eachLine.IsContainPositionElement)
                             {
                                 this.priorHeight = representElement.PositionBoundingElement.GetFloatTopOffset(representElement.ActualPageHeight, ref moveInlineToNextPage);
                             }
                             else
                             {
-                                ElementList eachLineElementList = lineNextItem.Line.Elements;
+                                ElementList eachLineElementList = eachLine.Elements;
                                 if (eachLineElementList != null)
                                 {
                                     ElementNode eachLineElement = eachLineElementList.Head;
