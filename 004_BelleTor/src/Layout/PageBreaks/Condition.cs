@@ -51,7 +51,7 @@ namespace Layout.PageBreaks
 												// The character after the keyword must sort below
 												// 'A', such as a space, digit or punctuation mark,
 												// so a longer word like FirstPages is rejected.
-												if (text[start + 9] < 'A') {
+												if (start + 9 >= text.Length || text[start + 9] < 'A') {
 													return new FirstLayoutPartFilter();
 												}
 											}
@@ -73,7 +73,7 @@ namespace Layout.PageBreaks
 								if (text[start + 5] == 'a' || text[start + 5] == 'A') {
 									if (text[start + 6] == 'g' || text[start + 6] == 'G') {
 										if (text[start + 7] == 'e' || text[start + 7] == 'E') {
-											if (text[start + 8] < 'A') {
+											if (start + 8 >= text.Length || text[start + 8] < 'A') {
 												return new LastLayoutPartFilter();
 											}
 										}
@@ -96,7 +96,7 @@ namespace Layout.PageBreaks
 										if (text[start + 7] == 'a' || text[start + 7] == 'A') {
 											if (text[start + 8] == 'g' || text[start + 8] == 'G') {
 												if (text[start + 9] == 'e' || text[start + 9] == 'E') {
-													if (text[start + 10] < 'A') {
+													if (start + 10 >= text.Length || text[start + 10] < 'A') {
 														return new InnerLayoutPartFilter();
 													}
 												}
