@@ -74,7 +74,7 @@ namespace Layout.PageBreaks
 			ElementRecord head = list.Head;
             for (RelationshipNode node = relationships.First; head != null || node != null; head = head.Next)
 			{
-				if (head == null && node != null)
+				while (head == null && node != null)
 				{
 					node.Record = null;
 					node = node.Next;
@@ -99,7 +99,7 @@ namespace Layout.PageBreaks
 		{
 			if (Length2.aiso(top, dy))
 			{
-				dy = Length2.aisj(dy, top);
+				dy = top;
 			}
 			top = Length2.aisj(top, dy);
 			bottom = Length2.aisj(bottom, dy);
