@@ -120,6 +120,7 @@ namespace Layout
             clone.Styles = (TextStyle)Styles.Clone();
             clone.BoxStyles = (BoxStyle)BoxStyles.Clone();
             clone.IsIgnoreTopMargin = isIgnoreTopMargin;
+            clone.IsBlockElement = isBlockElement;
             if (Lines != null)
             {
                 clone.Lines = Lines.Clone();
