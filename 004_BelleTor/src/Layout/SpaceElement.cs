@@ -128,7 +128,7 @@ namespace Layout
 	  internal override LayoutElement Split(Units.Length2 availableWidth, Units.Length2 availableHeight)
 	  {
 		textFont = ResolveFont();
-		float fontSize = (float)style.Font.FontSize;
+		float fontSize = (float)FontSize;
 		Ascender = (Units.Length2)textFont.Font.GetAscender(fontSize);
 		// The descender is negated so it is stored as a positive distance below the baseline.
 		Descender = -(Units.Length2)textFont.Font.GetDescender(fontSize);
