@@ -340,7 +340,7 @@ namespace Layout
                             // if the cell ends before the last row of cellList.
                             if (cell.RowIndex == row && cell.RowIndex + rowSpan < cellList.Length)
                             {
-                                TableCellElement belowCell = (TableCellElement)cellList[row + 1][column];
+                                TableCellElement belowCell = (TableCellElement)cellList[row + rowSpan][column];
                                 TableCell line = null;
                                 if (belowCell != null)
                                 {
