@@ -85,7 +85,7 @@ internal class TableBorderRenderer
 		Length2 startY = yLocation;
 		Length2 leftBorderWidth = Length2.Zero;
 		Hashtable firstColumnWidths = new Hashtable();
-		Length2[] rowOffsets = new Length2[_columnCount + 1];
+		Length2[] rowOffsets = new Length2[_rowCount + 1];
 		float lineY = 0f;
 		for (int i = 0; i < rowLines.Count; i++)
 		{
@@ -97,9 +97,9 @@ internal class TableBorderRenderer
 			{
 				if (rowLines[i].ColumnIndex == 0)
 				{
-					// Keyed by loop position. GetFirstColumnBorderWidth reads these entries back
+					// Keyed by row index. GetFirstColumnBorderWidth reads these entries back
 					// for later segments.
-					firstColumnWidths.Add(i, leftBorderWidth);
+					firstColumnWidths[rowLines[i].RowIndex] = leftBorderWidth;
 				}
 				yLocation = GetRowLineY(startY, rowLines[i], rowLines);
 				if (rowLines[i].ColumnIndex == 0)
@@ -667,7 +667,7 @@ internal class TableBorderRenderer
 				if (Length2.AreEqual(cellWidth, Length2.Zero) && previousRow < 0)
 				{
 					i = startColumn;
-					while (Length2.AreEqual(cellWidth, Length2.Zero))
+					if (Length2.AreEqual(cellWidth, Length2.Zero))
 					{
 						cellWidth = (Length2)_columnWidths[i];
 					}
