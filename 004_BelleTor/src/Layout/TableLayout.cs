@@ -53,7 +53,7 @@ namespace Layout
 				{
 					for(int colCount=0; colCount < columnWidths.Length; ++colCount)
 					{
-						if(Units.Length2.aisg(assignedColumnWidths[colCount], Units.Length2.Zero) && Units.Length2.aisg(percentageColumnWidths[colCount], Units.Length2.Zero))
+						if(Units.Length2.aisg(assignedColumnWidths[colCount], Units.Length2.Zero) && (percentageColumnWidths==null || Units.Length2.aisg(percentageColumnWidths[colCount], Units.Length2.Zero)))
 						{
 							// With one free column the full gap goes to it. For example, columns
 							// 100 and 150 with x = 300 make the free column 50 wider.
@@ -108,7 +108,7 @@ namespace Layout
 			Units.Length2 refWidth=Units.Length2.Zero;
 			for(int colCount=0; colCount < columnWidths.Length; ++colCount)
 			{
-				if(Units.Length2.aisg(assignedColumnWidths[colCount], Units.Length2.Zero) && Units.Length2.aisg(percentageColumnWidths[colCount], Units.Length2.Zero))
+				if(Units.Length2.aisg(assignedColumnWidths[colCount], Units.Length2.Zero) && (percentageColumnWidths==null || Units.Length2.aisg(percentageColumnWidths[colCount], Units.Length2.Zero)))
 					refWidth=Units.Length2.aisi(refWidth, columnWidths[colCount]);
 			}
 
@@ -117,7 +117,7 @@ namespace Layout
 			{
 				for(int colCount=0; colCount<columnWidths.Length; ++colCount)
 				{
-					if(Units.Length2.aisg(assignedColumnWidths[colCount], Units.Length2.Zero) && Units.Length2.aisg(percentageColumnWidths[colCount], Units.Length2.Zero))
+					if(Units.Length2.aisg(assignedColumnWidths[colCount], Units.Length2.Zero) && (percentageColumnWidths==null || Units.Length2.aisg(percentageColumnWidths[colCount], Units.Length2.Zero)))
 					{
 						float percentageWidth=(float)Units.Length2.aiss(columnWidths[colCount])*(100/ (float)Units.Length2.aiss(refWidth));
 						
@@ -641,7 +641,7 @@ namespace Layout
 				if(rows[rowCount]!=null)
 				{
 					int colCount=0;
-					while(colCount < ColumnCount)
+					while(colCount < ColumnCount && colCount < rows[rowCount].Length)
 					{
 						LayoutElement element=rows[rowCount][colCount];
 						if(element!=null)

@@ -30,6 +30,18 @@ namespace Clarity.Tests.Pdf
 			Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, 4));
 		}
 
+		// A fixed-layout table with no width of its own is fitted to its row's width; no column has a percentage
+		// width, and one column (then two) has no width at all.
+		[Theory]
+		[InlineData("<td style=\"width:100px\">a</td><td>b</td>")]
+		[InlineData("<td style=\"width:100px\">a</td><td>b</td><td>c</td>")]
+		public void FixedLayoutTableWithoutPercentages_IsDrawn(string cells)
+		{
+			var pdf = Draw("<table style=\"table-layout:fixed\" border=1><tr style=\"width:400px\">" + cells + "</tr></table>");
+
+			Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, 4));
+		}
+
 		// Form controls positioned with a z-index but no left offset.
 		[Theory]
 		[InlineData("<input type=\"checkbox\" style=\"position:relative; z-index:2\">")]
