@@ -239,7 +239,7 @@ namespace Layout
             {
                 ss = html.HtmlContentGlyphInformation.GlypInformationList[index];
                 scriptStartPosition = html.HtmlContentGlyphInformation.ScriptStartIndexs[index];
-                scriptEndPosition = scriptStartPosition + ss.Length;
+                scriptEndPosition = ss.Length;
                 font = html.HtmlContentGlyphInformation.FontList[index];
                 letterSpace = (float)Length2.Convert(html.LetterSpace);
                 wordSpace = (float)Length2.Convert(html.WordSpace);
@@ -630,7 +630,7 @@ namespace Layout
                                 html.WordCount = numberOfWord;
                                 if (lineSize > 0)
                                 {
-                                    scriptStartPosition = lineSize;
+                                    scriptStartPosition += lineSize;
                                 }
 
                                 // Both branches return the same split. The page-width check only
@@ -750,11 +750,11 @@ namespace Layout
                         {
                             if (lineSize > 0)
                             {
-                                scriptStartPosition = lineSize;
+                                scriptStartPosition += lineSize;
                             }
                             else if (currentLineLength > 0)
                             {
-                                scriptStartPosition = currentLineLength;
+                                scriptStartPosition += currentLineLength;
                             }
 
                             var availableText = new TextSplitElement(html, true, index, scriptStartPosition);

@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using BelleTor.PageElements;
@@ -21,6 +23,19 @@ namespace Clarity.Tests.Pdf
 
 		/// <summary>Text runs the page draws (one TJ per laid out run of text).</summary>
 		private static int TextRuns(string html) => Regex.Matches(Render(html), @"\] TJ").Count;
+
+		/// <summary>The words the page draws. The embedded Liberation fonts keep the standard glyph order (glyph 3 is
+		/// the space), so a two-byte glyph id plus 29 is the character for ASCII letters, digits and the space.</summary>
+		private static string Words(string html)
+		{
+			var text = new StringBuilder();
+			foreach (Match run in Regex.Matches(Render(html), @"\[\((.*?)\)\] TJ", RegexOptions.Singleline))
+			{
+				for (int i = 1; i < run.Groups[1].Value.Length; i += 2) text.Append((char)(run.Groups[1].Value[i] + 29));
+				text.Append(' ');
+			}
+			return string.Join(" ", text.ToString().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+		}
 
 		// An attribute written without a value (align, type, rules, frame) reads as null.
 		[Fact]
@@ -53,6 +68,15 @@ namespace Clarity.Tests.Pdf
 			Assert.Equal(4, TextRuns("<html><body><table border=1><tbody><td>a</td><td>b</td>"
 				+ "<tfoot><tr><td>f</td><td>g</td></tr></tfoot></table></body></html>"));
 			Assert.Equal(2, TextRuns("<html><body><table border=1><tfoot><td>f</td><td>g</td></table></body></html>"));
+		}
+
+		// Cell text that starts with a space, whose space is dropped, goes on after each wrapped line from where that
+		// line stopped, repeating no character.
+		[Fact]
+		public void WrappedCellTextAfterALeadingSpace_IsDrawnOnce()
+		{
+			var words = string.Join(" ", Enumerable.Range(0, 40).Select(i => "word" + i));
+			Assert.Equal(words + " b", Words("<html><body><table border=1><tr><td> " + words + "</td><td>b</td></tr></table></body></html>"));
 		}
 
 		// A one-character text run inside pre is a space only when that character is one.
