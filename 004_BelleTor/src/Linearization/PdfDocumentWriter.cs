@@ -1474,8 +1474,8 @@ namespace Linearization
                 int exponentIndex = value.IndexOf("E");
                 string mantissa = value.Substring(0, exponentIndex);
                 string exponentText = value.Substring(exponentIndex + 1);
-                float.TryParse(value, out float parsed);
-                if (int.TryParse(exponentText, out int exponent))
+                bool parsedOk = float.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float parsed);
+                if (parsedOk && int.TryParse(exponentText, out int exponent))
                 {
                     string format = "0.";
                     if (exponent < 0)
@@ -1486,7 +1486,7 @@ namespace Linearization
                     {
                         format += "0";
                     }
-                    value = parsed.ToString(format);
+                    value = parsed.ToString(format, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else
                 {
