@@ -78,9 +78,9 @@ namespace Linearization
 			buffer.WriteInt(this.firstPageObjectCount);
 			buffer.WriteInt(this.document.SharedObjectCount + this.firstPageObjectCount);
 			buffer.SkipBytes(2);
-			// With no shared objects the minimum stays long.MaxValue, so a zero is written
+			// With no objects at all the minimum stays long.MaxValue, so a zero is written
 			// instead.
-			if (this.document.SharedObjectCount > 0)
+			if (this.document.SharedObjectCount + this.firstPageObjectCount > 0)
 			{
 				buffer.WriteLong(this.minLength);
 			}
@@ -103,9 +103,9 @@ namespace Linearization
 			}
 			buffer.FlushBits();
 			// Reserves space for the two per-object bit arrays, one bit per object.
-			buffer.SkipBytes((this.sharedObjectCount + this.firstPageObjectCount) / 8);
+			buffer.SkipBytes((this.sharedObjectCount + this.firstPageObjectCount + 7) / 8);
 			buffer.FlushBits();
-			buffer.SkipBytes((this.sharedObjectCount + this.firstPageObjectCount) / 8);
+			buffer.SkipBytes((this.sharedObjectCount + this.firstPageObjectCount + 7) / 8);
 			buffer.FlushBits();
 		}
 
