@@ -103,9 +103,9 @@ namespace Linearization
             {
                 // Reserves room for two output bytes per encrypted byte plus 2. For AES the
                 // encrypted size is first rounded up as in EncryptedStream. For example, len 10
-                // doubles to 20, and 20+16+12+2 = 50.
-                int encLen = len * 2;
-                writer.EnsureCapacity(encLen + 16 + (16 - encLen % 16) + 2);
+                // gives 10+16+6 = 32, which doubles to 64, and 64+2 = 66.
+                int encLen = len + 16 + (16 - len % 16);
+                writer.EnsureCapacity(encLen * 2 + 2);
             }
             else
             {
@@ -1441,7 +1441,7 @@ namespace Linearization
             int previous = order;
             // An object that gets the same new order again keeps it. A second, different order
             // turns it into a shared object.
-            if (order > 2147483544)
+            if (order == int.MinValue)
             {
                 order = newOrder;
             }
