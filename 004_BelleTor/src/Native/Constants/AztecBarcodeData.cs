@@ -64,7 +64,7 @@ internal class AztecBarcodeData : ReportElement {
             // leaves xDimension null, while other numeric attributes go through bhac.
             case 383516811 /*XDIMENSION*/: {
                float f;
-               bool success = float.TryParse(element.ReadString(), out f);
+               bool success = float.TryParse(element.ReadString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f);
                if(success) {
                   xDimension = f;  
                }

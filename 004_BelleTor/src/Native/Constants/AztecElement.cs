@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Appearance;
 using DataBinding;
 using BelleTor.LayoutEngine;
@@ -54,15 +55,15 @@ namespace Native.Constants
 						this.barcodeValue = reader.ReadSegmentParser();
 						break;
 					case 383516811:
-						// float.TryParse uses the current culture, so whether "1.5" or "1,5"
-						// parses depends on the machine running the report.
+						// float.TryParse uses the invariant culture, so "1.5" parses the same
+						// on every machine running the report.
 						string xDimensionText;
 						float xDimensionValue;
 						xDimensionText = reader.ReadString();
 
 						// Unparseable text is dropped without an error. XDimension then stays
 						// null, or keeps a value parsed from an earlier occurrence.
-						if (float.TryParse(xDimensionText, out xDimensionValue))
+						if (float.TryParse(xDimensionText, NumberStyles.Float, CultureInfo.InvariantCulture, out xDimensionValue))
 						{
 							this.xDimension = xDimensionValue;
 						}

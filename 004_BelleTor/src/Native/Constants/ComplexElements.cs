@@ -474,11 +474,11 @@ namespace Native.Constants
                         barcodeValue = state.ReadSegmentParser();
                         break;
                     // Text that does not parse as a float leaves xDimension null instead of
-                    // throwing, unlike the other attributes. Single.TryParse uses the current
-                    // culture, so the decimal separator depends on it.
+                    // throwing, unlike the other attributes. Single.TryParse uses the invariant
+                    // culture, as the other attributes do.
                     case 383516811:
                         float xdim;
-                        if (Single.TryParse(state.ReadString(), out xdim))
+                        if (Single.TryParse(state.ReadString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out xdim))
                         {
                             xDimension = xdim;
                         }

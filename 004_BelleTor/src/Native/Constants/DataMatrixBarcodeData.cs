@@ -62,7 +62,7 @@ internal class DataMatrixBarcodeData : ReportElement {
 				// layout still loads.
 				case 383516811 /*XDIMENSION*/: {
 					float f;
-					bool success = float.TryParse(element.ReadString(), out f);
+					bool success = float.TryParse(element.ReadString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f);
 					if(success) {
 						xDimension = f;  
 					}
