@@ -596,6 +596,12 @@ namespace Native.Constants
                         throw new FormulaException("The symbol element contains an invalid attribute.");
                 }
             }
+
+            if (!state.TagClosed)
+            {
+                state.CloseTag();
+                state.CloseTag();
+            }
         }
 
 		internal override BelleTor.LayoutEngine.ReportElement CreateLayoutElement(BelleTor.LayoutEngine.ILayoutItem layoutItem)
