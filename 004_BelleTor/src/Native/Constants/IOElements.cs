@@ -844,8 +844,8 @@ namespace Native.Constants
 
         internal SymbolElement2(DlexReader parser)
         {
-            // Only attributes are read here. Unlike the other elements, there is no TagClosed
-            // check after the loop.
+            // Attributes are read here. As with the other elements, the reader is advanced past
+            // a non-self-closed tag after the loop.
             while (parser.WithinTag)
             {
                 switch (parser.AttributeName)
@@ -889,6 +889,12 @@ namespace Native.Constants
                     default:
                         throw new FormulaException("The symbol element contains an invalid attribute.");
                 }
+            }
+
+            if (!parser.TagClosed)
+            {
+                parser.CloseTag();
+                parser.CloseTag();
             }
         }
 
