@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Appearance;
 using DataBinding;
 using BelleTor.LayoutEngine;
@@ -55,12 +56,12 @@ namespace Native.Constants
 						this.barcodeValue = reader.ReadSegmentParser();
 						break;
 					case 383516811:
-						// float.TryParse uses the current culture. Text that does not parse is
+						// float.TryParse uses the invariant culture. Text that does not parse is
 						// ignored silently, leaving XDimension null or at an earlier value.
 						float xDimensionValue;
 						string xDimensionText = reader.ReadString();
 
-						if (float.TryParse(xDimensionText, out xDimensionValue))
+						if (float.TryParse(xDimensionText, NumberStyles.Float, CultureInfo.InvariantCulture, out xDimensionValue))
 						{
 							this.xDimension = xDimensionValue;
 						}
