@@ -133,7 +133,7 @@ namespace OpenTypeLayout {
 				ChainPosRuleSet ruleSet = this.ruleSets[glyphClass];
 				for (int i = 0; i < ruleSet.ChainPosClassRules.Length; i++) {
 					ChainPosRule rule = ruleSet.ChainPosClassRules[i];
-					bool fitsAhead = idx + (rule.Inputs.Length - 1) + rule.LookAheads.Length < buffer.Len;
+					bool fitsAhead = idx + rule.Inputs.Length + rule.LookAheads.Length < buffer.Len;
 					bool fitsBehind = idx - rule.Backtracks.Length >= 0;
 					if (fitsAhead && fitsBehind) {
 						int inputCount = rule.Inputs.Length + 1;
@@ -157,7 +157,7 @@ namespace OpenTypeLayout {
 							if (matched == rule.Backtracks.Length) {
 								matched = 0;
 								for (int l = 0; l < rule.LookAheads.Length; l++) {
-									int position = idx + rule.Inputs.Length + l;
+									int position = idx + rule.Inputs.Length + 1 + l;
 									if (rule.LookAheads[l] != this.lookAheadClassDef.GetClass(buffer.Info[position].CodePoint)) {
 										break;
 									}

@@ -110,7 +110,7 @@ namespace OpenTypeLayout
           return false;
         foreach (ChainSubRule chainSubClassRule in ruleSets[index2].ChainSubClassRules)
         {
-          bool flag1 = position + (chainSubClassRule.Inputs.Length - 1) + chainSubClassRule.Lookaheads.Length < buffer.Len;
+          bool flag1 = position + chainSubClassRule.Inputs.Length + chainSubClassRule.Lookaheads.Length < buffer.Len;
           bool flag2 = position - chainSubClassRule.Backtracks.Length >= 0;
           if (flag1 && flag2)
           {

@@ -1,0 +1,42 @@
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using BelleTor.PageElements;
+using Graphics.BelleTor;
+using TextShaping;
+using Xunit;
+
+namespace Clarity.Tests.Pdf
+{
+	/// <summary>Text of the PDF library laid out in lines (kerned, wrapped and right-to-left) and shaped into glyphs,
+	/// as a text area on a page uses them.</summary>
+	public class TextShapingTests
+	{
+		private static readonly PdfFont Liberation = TextLayout.FontRegistry.ResolveFont("Liberation Sans", 400, "Normal", false);
+
+		private static string Draw(TextArea area)
+		{
+			var document = new PdfResources();
+			var page = new PdfPage(new PageDimensions(PageSize.Letter, PageOrientation.Portrait, 50f));
+			page.Elements.Add(area);
+			document.Pages.Add(page);
+			var stream = new MemoryStream();
+			document.Draw(stream);
+			return Encoding.GetEncoding(28591).GetString(stream.ToArray());
+		}
+
+		// A chained rule of DejaVu Sans that looks ahead past the last glyph of the text must not match: the dotted i
+		// with an acute keeps its advance.
+		[Fact]
+		public void LetterWithTwoMarksAtTheEndOfTheText_KeepsItsAdvance()
+		{
+			var font = new global::Core.BelleTor.Text.TrueTypeFont("/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf");
+			var text = "i\u0307\u0301".ToCharArray();
+
+			var glyphs = ((TextLayout.WebFontEncoder)font.Encoder).ShapeLines(text, 0, text.Length, true)[0];
+
+			Assert.True(glyphs[0].x_advance > 0);
+		}
+	}
+}
