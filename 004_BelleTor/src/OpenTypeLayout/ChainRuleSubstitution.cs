@@ -80,7 +80,7 @@ namespace OpenTypeLayout {
 				}
 				ChainRule[] rules = this.ruleSets[coverageIndex].rules;
 				for (int i = 0; i < rules.Length; i++) {
-					bool fitsAhead = idx + (rules[i].input.Length - 1) + rules[i].lookAhead.Length < buffer.Len;
+					bool fitsAhead = idx + rules[i].input.Length + rules[i].lookAhead.Length < buffer.Len;
 					bool fitsBehind = idx - rules[i].backtrack.Length >= 0;
 					if (fitsAhead && fitsBehind) {
 						int matched = 0;
