@@ -70,7 +70,7 @@ namespace OpenTypeLayout
           return false;
         foreach (ContextSubRule rule in ruleSets[index2].rules)
         {
-          bool flag1 = position + (rule.inputGlyphs.Length - 1) + rule.lookaheadGlyphs.Length < buffer.Len;
+          bool flag1 = position + rule.inputGlyphs.Length + rule.lookaheadGlyphs.Length < buffer.Len;
           bool flag2 = position - rule.backtrackGlyphs.Length >= 0;
           if (flag1 && flag2)
           {

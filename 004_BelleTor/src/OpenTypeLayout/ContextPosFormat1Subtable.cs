@@ -72,7 +72,7 @@ namespace OpenTypeLayout
         PosRule rule = ruleSet.rules[index1];
         for (int index2 = 0; index2 < rule.inputGlyphs.Length; ++index2)
         {
-          if (buffer.Info[position + index2 + 1].CodePoint != rule.inputGlyphs[index2])
+          if (position + index2 + 1 >= buffer.Len || buffer.Info[position + index2 + 1].CodePoint != rule.inputGlyphs[index2])
             break;
           ++num1;
         }
