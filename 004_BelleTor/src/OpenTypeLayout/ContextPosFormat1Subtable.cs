@@ -82,7 +82,8 @@ namespace OpenTypeLayout
           if (num2 > matchPositions.Length)
             return false;
           int matchLength;
-          CoverageContextFormat3Subtable.MatchSequence(context, num2, buffer, out matchLength, ref matchPositions);
+          if (!CoverageContextFormat3Subtable.MatchSequence(context, num2, buffer, out matchLength, ref matchPositions))
+            continue;
           return CoverageChainSubstitution.ApplyLookupRecords(context, num2, matchPositions, rule.lookupRecords.Length, rule.lookupRecords, matchLength);
         }
       }
