@@ -82,7 +82,10 @@ namespace OpenTypeLayout
           for (int index3 = 0; index3 < rule.inputGlyphs.Length; ++index3)
           {
             if (!matcher.NextMatch())
-              return false;
+            {
+              flag = false;
+              break;
+            }
             if (classDef.GetClass(buffer.Info[matcher.Position].CodePoint) != rule.inputGlyphs[index3])
             {
               flag = false;

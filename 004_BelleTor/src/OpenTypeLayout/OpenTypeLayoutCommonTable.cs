@@ -373,7 +373,8 @@ namespace OpenTypeLayout
 							{
 								if (!matcher.NextMatch())
 								{
-									return false;
+									matched = false;
+									break;
 								}
 								
 								if (classDef.GetClass(buffer.Info[matcher.Position].CodePoint) != rule.inputClasses[classIndex])
