@@ -263,7 +263,7 @@ namespace OpenTypeLayout
                 change = Math.Max(change, next - count);
                 next -= change;
               }
-              Array.Copy(matchPositions, next + change, matchPositions, next, count - next);
+              Array.Copy(matchPositions, next, matchPositions, next + change, count - next);
               next += change;
               count += change;
               for (int position = sequenceIndex + 1; position < next; ++position)
