@@ -9,9 +9,11 @@ namespace OpenTypeLayout {
 		{
 			this.baseAnchors = new IGlyphPoint[classCount];
 			for (int i = 0; i < classCount; i++) {
-				int anchorOffset = start + table.ReadUInt16(position);
+				int anchorOffset = table.ReadUInt16(position);
 				position += 2;
-				this.baseAnchors[i] = LookupSubtableFactory.CreateAnchor(anchorOffset, table);
+				if (anchorOffset != 0) {
+					this.baseAnchors[i] = LookupSubtableFactory.CreateAnchor(start + anchorOffset, table);
+				}
 			}
 		}
 		

@@ -11,8 +11,13 @@ namespace OpenTypeLayout
 
             for (int i = 0; i < classCount; ++i)
             {
-                int anchorOffset = arrayStart + table.ReadUInt16(offset);
+                int anchorOffset = table.ReadUInt16(offset);
                 offset = offset + 2;
+                if (anchorOffset == 0)
+                {
+                    continue;
+                }
+                anchorOffset = arrayStart + anchorOffset;
                 int anchorFormat = table.ReadUInt16(anchorOffset);
 
                 if (anchorFormat == 1)

@@ -113,6 +113,8 @@ namespace OpenTypeLayout
                         return false;
 
                     IGlyphPoint baseAnchor = baseArray.BaseRecords[baseCov].BaseAnchors[markClassIndex];
+                    if (baseAnchor == null)
+                        return false;
                     IGlyphPoint markAnchor = markArray.MarkRecords[mark1Cov].MarkAnchor;
 
                     context.Shape_context.Buffer.Info[context.Shape_context.Buffer.Idx].x_offset = baseAnchor.XCoordinate - markAnchor.XCoordinate;

@@ -110,6 +110,8 @@ namespace OpenTypeLayout
 
                     IGlyphPoint ligAnchor =
                         ligatureArray.LigatureAttachments[ligCov].ComponentRecords[lastComp].LigatureAnchors[markClassIndex];
+                    if (ligAnchor == null)
+                        return false;
                     IGlyphPoint markAnchor = markArray.MarkRecords[mark1Cov].MarkAnchor;
 
                     context.Shape_context.Buffer.Info[context.Shape_context.Buffer.Idx].x_offset = ligAnchor.XCoordinate - markAnchor.XCoordinate;

@@ -611,6 +611,10 @@ namespace OpenTypeLayout
 				return false;
 			}
 			IGlyphPoint mark2Anchor = mark2Array.Mark2Records[mark2].Mark2Anchor[markClass];
+			if (mark2Anchor == null)
+			{
+				return false;
+			}
 			IGlyphPoint mark1Anchor = mark1Array.MarkRecords[mark1].MarkAnchor;
 			current.x_offset = mark2Anchor.XCoordinate - mark1Anchor.XCoordinate;
 			current.y_offset = mark2Anchor.YCoordinate - mark1Anchor.YCoordinate;
