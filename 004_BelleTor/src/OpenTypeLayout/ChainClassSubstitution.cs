@@ -138,7 +138,9 @@ namespace OpenTypeLayout {
 					if (fitsAhead && fitsBehind) {
 						int inputCount = rule.Inputs.Length + 1;
 						int length = 0;
-						CoverageContextFormat3Subtable.MatchSequence(context, inputCount, buffer, out length, ref this.matchPositions);
+						if (!CoverageContextFormat3Subtable.MatchSequence(context, inputCount, buffer, out length, ref this.matchPositions)) {
+							continue;
+						}
 						int matched = 0;
 						for (int j = 0; j < rule.Inputs.Length; j++) {
 							if (rule.Inputs[j] != this.inputClassDef.GetClass(buffer.Info[this.matchPositions[j]].CodePoint)) {

@@ -118,7 +118,8 @@ namespace OpenTypeLayout
             if (num1 > matchPositions.Length)
               continue;
             int matchLength;
-            CoverageContextFormat3Subtable.MatchSequence(context, num1, buffer, out matchLength, ref matchPositions);
+            if (!CoverageContextFormat3Subtable.MatchSequence(context, num1, buffer, out matchLength, ref matchPositions))
+              continue;
             int num2 = 0;
             for (int index3 = 0; index3 < chainSubClassRule.Inputs.Length; ++index3)
             {

@@ -109,8 +109,9 @@ namespace OpenTypeLayout {
 								if (matched == rules[i].lookAhead.Length) {
 									int inputCount = rules[i].input.Length + 1;
 									int matchLength = 0;
-									CoverageContextFormat3Subtable.MatchSequence(context, inputCount, buffer, out matchLength, ref this.matchPositions);
-									return CoverageChainSubstitution.ApplyLookupRecords(context, inputCount, this.matchPositions, rules[i].lookupRecords.Length, rules[i].lookupRecords, matchLength);
+									if (CoverageContextFormat3Subtable.MatchSequence(context, inputCount, buffer, out matchLength, ref this.matchPositions)) {
+										return CoverageChainSubstitution.ApplyLookupRecords(context, inputCount, this.matchPositions, rules[i].lookupRecords.Length, rules[i].lookupRecords, matchLength);
+									}
 								}
 							}
 						}

@@ -103,8 +103,8 @@ namespace OpenTypeLayout
                 {
                   int num4 = rule.inputGlyphs.Length + 1;
                   int matchLength;
-                  CoverageContextFormat3Subtable.MatchSequence(context, num4, buffer, out matchLength, ref matchPositions);
-                  return CoverageContextFormat3Subtable.ApplyLookups(context, matchLength, matchPositions, rule.substLookupRecords.Length, rule.substLookupRecords, matchLength);
+                  if (CoverageContextFormat3Subtable.MatchSequence(context, num4, buffer, out matchLength, ref matchPositions))
+                    return CoverageContextFormat3Subtable.ApplyLookups(context, matchLength, matchPositions, rule.substLookupRecords.Length, rule.substLookupRecords, matchLength);
                 }
               }
             }

@@ -77,7 +77,10 @@ namespace OpenTypeLayout
 			int matchEnd = 0;
 			
 			// match sequence of glyphs
-			CoverageContextFormat3Subtable.MatchSequence(context, inputCount, buffer, out matchEnd, ref matchPositions);
+			if (!CoverageContextFormat3Subtable.MatchSequence(context, inputCount, buffer, out matchEnd, ref matchPositions))
+			{
+				return false;
+			}
 			
 			// check if these glyphs is covered in Coverage table
 			for (int i = 0; i < coverages.Length; i++)
@@ -194,8 +197,10 @@ namespace OpenTypeLayout
 					{
 						int inputCount = rule.inputGlyphs.Length + 1;
 						int matchEnd = 0;
-						CoverageContextFormat3Subtable.MatchSequence(context, inputCount, buffer, out matchEnd, ref matchPositions);
-						return CoverageContextFormat3Subtable.ApplyLookups(context, inputCount, matchPositions, rule.lookupRecords.Length, rule.lookupRecords, matchEnd);
+						if (CoverageContextFormat3Subtable.MatchSequence(context, inputCount, buffer, out matchEnd, ref matchPositions))
+						{
+							return CoverageContextFormat3Subtable.ApplyLookups(context, inputCount, matchPositions, rule.lookupRecords.Length, rule.lookupRecords, matchEnd);
+						}
 					}
 				}
 			}
@@ -539,7 +544,10 @@ namespace OpenTypeLayout
 			int inputCount = coverages.Length;
 			TextShaping.GlyphBuffer buffer = context.Shape_context.Buffer;
 			int curGlyph = 0;
-			CoverageContextFormat3Subtable.MatchSequence(context, inputCount, buffer, out curGlyph, ref matchPositions);
+			if (!CoverageContextFormat3Subtable.MatchSequence(context, inputCount, buffer, out curGlyph, ref matchPositions))
+			{
+				return false;
+			}
 			for (int i = 0; i < coverages.Length; i++)
 			{
 				if (coverages[i].GetCoverageIndex(buffer.Info[matchPositions[i]].CodePoint) == -1)
