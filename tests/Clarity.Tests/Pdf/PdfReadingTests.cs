@@ -21,7 +21,10 @@ namespace Clarity.Tests.Pdf
 		/// the given resources) and opens it.</summary>
 		private static MergeDocument Open(string resources, params string[] objects) => OpenWithTrailer("", resources, objects);
 
-		private static MergeDocument OpenWithTrailer(string trailer, string resources, params string[] objects)
+		private static MergeDocument OpenWithTrailer(string trailer, string resources, params string[] objects) =>
+			new MergeDocument(Write(trailer, resources, objects));
+
+		private static string Write(string trailer, string resources, params string[] objects)
 		{
 			var all = new List<string> { "<</Type/Catalog/Pages 2 0 R>>", "<</Type/Pages/Kids[3 0 R]/Count 1>>",
 				"<</Type/Page/Parent 2 0 R/MediaBox[0 0 612 792]/Resources" + resources + ">>" };
@@ -39,7 +42,7 @@ namespace Clarity.Tests.Pdf
 			pdf.Append("trailer\n<</Size " + (all.Count + 1) + "/Root 1 0 R" + trailer + ">>\nstartxref\n" + xref + "\n%%EOF\n");
 			var path = Path.Combine(Path.GetTempPath(), "pdfreading-" + Guid.NewGuid().ToString("N") + ".pdf");
 			File.WriteAllBytes(path, Latin1.GetBytes(pdf.ToString()));
-			return new MergeDocument(path);
+			return path;
 		}
 
 		private static string Stream(string dictionary, byte[] data) =>
@@ -149,6 +152,16 @@ namespace Clarity.Tests.Pdf
 			var doc = OpenWithTrailer("/Encrypt 4 0 R/ID[" + Hex(id) + Hex(id) + "]", "<<>>",
 				"<</Filter/Standard/V 1/R 3/O " + Hex(owner) + "/U " + Hex(user) + "/P -4>>");
 			Assert.Equal(1, doc.Pages.Count);
+		}
+
+		// A stream handed over right after it was written, its position at the end, opens from its start.
+		[Fact]
+		public void Open_StreamPositionedAtItsEnd_ReadsFromTheStart()
+		{
+			var stream = new MemoryStream();
+			var bytes = File.ReadAllBytes(Write("", "<<>>"));
+			stream.Write(bytes, 0, bytes.Length);
+			Assert.Equal(1, new MergeDocument(stream).Pages.Count);
 		}
 	}
 }

@@ -38,7 +38,13 @@ namespace Pdf.Parsing
             {
                 byte[] buffer = new byte[source.Length];
 
-                source.Read(buffer, 0, buffer.Length);
+                source.Seek(0L, System.IO.SeekOrigin.Begin);
+                int totalRead = 0;
+                int readLength;
+                while (totalRead < buffer.Length && (readLength = source.Read(buffer, totalRead, buffer.Length - totalRead)) > 0)
+                {
+                    totalRead += readLength;
+                }
 
                 return new InMemoryDataSource(buffer);
             }
