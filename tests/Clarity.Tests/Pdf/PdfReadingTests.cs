@@ -163,5 +163,58 @@ namespace Clarity.Tests.Pdf
 			stream.Write(bytes, 0, bytes.Length);
 			Assert.Equal(1, new MergeDocument(stream).Pages.Count);
 		}
+
+		/// <summary>A stream object of the given length, which pushes what follows it along or makes the file
+		/// larger than 128 KB, so that it is read in 32 KB segments.</summary>
+		private static string Padding(int length) => Stream("", Enumerable.Repeat((byte)32, length).ToArray());
+
+		// A hex string with an odd number of digits ends as if a 0 followed its last digit, from a small file and
+		// from a large one.
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void HexStringWithOddDigits_LastDigitIsAHighNibble(bool large)
+		{
+			var doc = Open("<<>>", "<414>", large ? Padding(140000) : "null");
+			Assert.Equal(new byte[] { 0x41, 0x40 }, ((PdfMerging.StringObjectBase)doc.IndirectObjects[4].GetPdfObject()).GetRawBytes());
+		}
+
+		/// <summary>LZW with literal codes only, 9 bits wide: a clear code before every 250 bytes, then the end code.</summary>
+		private static byte[] Lzw(byte[] data)
+		{
+			var codes = new List<int>();
+			for (int i = 0; i < data.Length; i++)
+			{
+				if (i % 250 == 0) codes.Add(256);
+				codes.Add(data[i]);
+			}
+			codes.Add(257);
+			var result = new byte[(codes.Count * 9 + 7) / 8];
+			for (int bit = 0; bit < codes.Count * 9; bit++)
+				if ((codes[bit / 9] >> (8 - bit % 9) & 1) != 0) result[bit / 8] |= (byte)(0x80 >> bit % 8);
+			return result;
+		}
+
+		// Filtered streams of a file read in segments: LZW data that crosses the first 32 KB boundary, ASCII85 made
+		// of zero groups ("z", four bytes each), and ASCIIHex then LZW (also from a small file).
+		[Theory]
+		[InlineData("/LZWDecode", true)]
+		[InlineData("/ASCII85Decode", true)]
+		[InlineData("[/ASCIIHexDecode/LZWDecode]", true)]
+		[InlineData("[/ASCIIHexDecode/LZWDecode]", false)]
+		public void FilteredStream_DecodesToItsData(string filter, bool large)
+		{
+			var data = Enumerable.Range(0, 2000).Select(i => (byte)(i * 7)).ToArray();
+			var encoded = Lzw(data);
+			if (filter == "/ASCII85Decode")
+			{
+				data = new byte[400];
+				encoded = Latin1.GetBytes(new string('z', 100) + "~>");
+			}
+			else if (filter.StartsWith("[/ASCIIHex"))
+				encoded = Latin1.GetBytes(string.Concat(encoded.Select(b => b.ToString("X2"))) + ">");
+			var doc = Open("<<>>", large ? Padding(32000) : "null", Stream("/Filter" + filter, encoded), large ? Padding(100000) : "null");
+			Assert.Equal(data, doc.IndirectObjects[5].GetStream().GetRawData());
+		}
 	}
 }

@@ -1178,7 +1178,8 @@ namespace Pdf.Parsing {
                 if (_position + length < _data.Length) {
                     lzwDecoder = new fp.LzwDecoder(_data, _position, length * 4);
                 } else {
-                    lzwDecoder = new fp.LzwDecoder(_data, _position, length * 4);
+                    byte[] encoded = ReadSpanningBytes(length);
+                    lzwDecoder = new fp.LzwDecoder(encoded, 0, length * 4);
                 }
                 result = new byte[lzwDecoder.Length + extra];
                 Array.Copy(lzwDecoder.Data, result, lzwDecoder.Length);
@@ -1203,7 +1204,7 @@ namespace Pdf.Parsing {
             return result;
         }
         private byte[] DecodeAscii85(int length, int extra) {
-            byte[] buffer = new byte[(int)(length * 0.8f + 8f)];
+            byte[] buffer = new byte[length * 4 + 8];
             while (_data[_position] <= 32) {
                 MoveNext();
             }
