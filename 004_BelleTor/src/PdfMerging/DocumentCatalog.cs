@@ -497,9 +497,9 @@ namespace PdfMerging
 					case 692974695:	// JavaScript
 						javaScripts = (PdfDictionary) item.Value.Resolve();
 						item.Include = false;
-						// This returns as soon as JavaScript is found, so an EmbeddedFiles entry
-						// placed after it is never read here.
-						return;
+						// The scan goes on after JavaScript is found, so an EmbeddedFiles entry
+						// placed after it is also read here.
+						continue;
 					case 555917758:	// EmbeddedFiles
 						embeddedFiles = (PdfDictionary) item.Value.Resolve();
 						item.Include = false;
