@@ -1,6 +1,7 @@
 using Core.BelleTor.Merger;
 using Graphics.BelleTor;
 using Pdf.Parsing;
+using System.Collections.Generic;
 
 namespace PdfMerging
 {
@@ -162,9 +163,11 @@ namespace PdfMerging
 		internal void BuildChildren(ObjectHandle outlineResultSet)
 		{
 			PdfDictionary dictionary = ReadEntries(outlineResultSet);
+			HashSet<int> visited = new HashSet<int>();
+			visited.Add(objectNumber);
 			for (OutlineItem item = this; dictionary != null; dictionary = item.ReadEntries(outlineResultSet))
 			{
-				if (item.objectNumber == item.nextObjectNumber)
+				if (item.objectNumber == item.nextObjectNumber || !visited.Add(item.nextObjectNumber))
 				{
 					dictionary = null;
 					break;
