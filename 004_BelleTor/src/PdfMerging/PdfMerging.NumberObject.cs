@@ -57,7 +57,7 @@ namespace PdfMerging
 
         internal override long GetLongValue()
         {
-            if (!parsed)
+            if (!longParsed)
             {
                 byte sign = source.Data[offset];
                 if (sign == 43)
@@ -72,7 +72,7 @@ namespace PdfMerging
                 {
                     longValue = source.bdqr(offset);
                 }
-                parsed = true;
+                longParsed = true;
             }
             return longValue;
         }
@@ -125,6 +125,7 @@ namespace PdfMerging
         private int offset;
         private short length;
         private bool parsed;
+        private bool longParsed;
         private float floatValue;
         private int intValue;
         private long longValue;
