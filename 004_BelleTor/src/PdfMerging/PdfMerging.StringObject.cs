@@ -45,7 +45,7 @@ namespace PdfMerging
             }
             else
             {
-                bytes = DecodeHex(offset + 1, length / 2 - 1);
+                bytes = DecodeHex(offset + 1, (length - 1) / 2);
             }
 
             if (reader.DataEncrypted && reader.Document.Security != null && !reader.Document.Security.EncryptOnlyFileAttachments)
@@ -62,20 +62,21 @@ namespace PdfMerging
 
         internal override byte[] GetUndecryptedBytes()
         {
-            if (bytes != null)
+            if (bytes != null && !reader.DataEncrypted)
             {
                 return bytes;
             }
+            byte[] undecrypted;
             if (source[offset] == 40)
             {
-                bytes = DecodeLiteral(offset + 1, length - 2);
+                undecrypted = DecodeLiteral(offset + 1, length - 2);
             }
             else
             {
-                bytes = DecodeHex(offset + 1, length / 2 - 1);
+                undecrypted = DecodeHex(offset + 1, (length - 1) / 2);
             }
 
-            return bytes;
+            return undecrypted;
         }
 
         internal override void WriteTo(PdfWriter writer)

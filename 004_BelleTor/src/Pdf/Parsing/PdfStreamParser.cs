@@ -718,7 +718,7 @@ namespace Pdf.Parsing {
                 result = DecodeLiteralString(length - 2);
             } else {
                 MoveNext();
-                result = DecodeHexString(length / 2 - 1);
+                result = DecodeHexString((length - 1) / 2);
             }
             return result;
         }
@@ -810,7 +810,7 @@ namespace Pdf.Parsing {
                 MoveNext();
                 SkipWhitespace();
                 if (_data[_position] == 62) {
-                    buffer[count++] = CombineHexDigits(high, 0);
+                    buffer[count++] = CombineHexDigits(high, 48);
                     break;
                 }
                 buffer[count++] = CombineHexDigits(high, _data[_position]);
