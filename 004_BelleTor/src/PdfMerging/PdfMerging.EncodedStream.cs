@@ -219,7 +219,7 @@ namespace PdfMerging
             if (IsLZWEncoded)
             {
                 fp.LzwDecoder lzwDecode;
-                if (IsAscii85Encoded)
+                if (IsAscii85Encoded || IsAsciiHexEncoded)
                 {
                     lzwDecode = new fp.LzwDecoder(data, 0, Length * 4);
                 }

@@ -177,9 +177,9 @@ namespace PdfMerging {
                 }
             }
             if (IsLZWEncoded) {
-                // LZW reads from data, not from an ASCII-decoded result, and is sized from Length
-                // times four.
-                LzwDecoder lzwDecoder = new LzwDecoder(data, 0, Length * 4);
+                // LZW reads from the ASCII-decoded result when an ASCII filter ran, otherwise from
+                // data, and is sized from Length times four.
+                LzwDecoder lzwDecoder = new LzwDecoder((IsAscii85Encoded || IsAsciiHexEncoded) ? result : data, 0, Length * 4);
                 result = new byte[lzwDecoder.Length + padding];
                 Array.Copy(lzwDecoder.Data, result, lzwDecoder.Length);
             } else if (!IsZipped && !IsAscii85Encoded && !IsAsciiHexEncoded) {
@@ -462,6 +462,7 @@ namespace PdfMerging {
             this.intValue = intValue;
             this.longValue = longValue;
             isParsed = true;
+            isLongParsed = true;
         }
         internal override CodeFlags PdfObjectType {
             get {
@@ -488,11 +489,11 @@ namespace PdfMerging {
             return ((float) intValue);
         }
         /// <summary>
-        /// This path sets isParsed without filling intValue or floatValue, so a later GetIntValue
-        /// or GetFloatValue call returns their default values.
+        /// This path tracks its own parsed state, so GetIntValue and GetFloatValue still parse
+        /// their values when called later.
         /// </summary>
         internal override long GetLongValue() {
-            if (!isParsed) {
+            if (!isLongParsed) {
                 PdfStreamParser parser = dataSource.RentReader(segment, ((int) offset));
                 switch (parser.CurrentData) {
                 case 43:
@@ -507,7 +508,7 @@ namespace PdfMerging {
                     longValue = parser.ReadUnsignedLong();
                     break;
                 }
-                isParsed = true;
+                isLongParsed = true;
                 dataSource.ReturnReader(parser);
             }
             return longValue;
@@ -563,6 +564,7 @@ namespace PdfMerging {
         private short offset;
         private short length;
         private bool isParsed;
+        private bool isLongParsed;
         private float floatValue;
         private int intValue;
         private long longValue;
@@ -648,9 +650,9 @@ namespace PdfMerging {
                 return bytes;
             }
             PdfStreamParser parser = dataSource.RentReader(segment, ((int) offset));
-            bytes = parser.ReadStringLiteral(length);
+            byte[] stored = parser.ReadStringLiteral(length);
             dataSource.ReturnReader(parser);
-            return bytes;
+            return stored;
         }
         internal override void WriteTo(PdfWriter writer) {
             if (Include) {

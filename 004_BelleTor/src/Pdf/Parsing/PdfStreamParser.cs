@@ -1175,7 +1175,9 @@ namespace Pdf.Parsing {
             }
             if (lzw) {
                 fp.LzwDecoder lzwDecoder;
-                if (_position + length < _data.Length) {
+                if (decoded != null) {
+                    lzwDecoder = new fp.LzwDecoder(decoded, 0, length * 4);
+                } else if (_position + length < _data.Length) {
                     lzwDecoder = new fp.LzwDecoder(_data, _position, length * 4);
                 } else {
                     byte[] encoded = ReadSpanningBytes(length);
