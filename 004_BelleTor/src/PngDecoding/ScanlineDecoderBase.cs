@@ -55,6 +55,9 @@ namespace PngDecoding
         }
         internal byte[] UnfilterRow(byte[] Raw, int peixel, byte[] lstColor, int peixelIndex, ref int offset)
         {
+            // A row of an empty interlace pass has no filter byte.
+            if (peixelIndex == 0)
+                return new byte[0];
             byte[] _ReceivedRaw = new byte[peixelIndex * peixel];
             byte _FilterType = Raw[offset++];
 

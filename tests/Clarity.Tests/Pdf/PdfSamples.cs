@@ -105,7 +105,7 @@ namespace Clarity.Tests.Pdf
 		}
 
 		/// <summary>zlib format (RFC 1950): header, deflate data, Adler-32 of the input.</summary>
-		private static byte[] Zlib(byte[] data)
+		internal static byte[] Zlib(byte[] data)
 		{
 			var ms = new MemoryStream();
 			ms.WriteByte(0x78); ms.WriteByte(0x9C);
