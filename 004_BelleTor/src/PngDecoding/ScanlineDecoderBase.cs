@@ -29,11 +29,12 @@ namespace PngDecoding
                         byte[] _od = null;
                         if (target == FormatCode.ImageTypeGray || target == FormatCode.ImageTypeColor)
                         {
-                            _od = new byte[6];
                             for (int index = 0; index < ImageData.Transparency.Length; index++)
                             {
                                 if (ImageData.Transparency[index] == 0 && index <= ((ImageData.Palettte.Length /3)-1))
                                 {
+                                    if (_od == null)
+                                        _od = new byte[6];
                                     _od[0] = ImageData.Palettte[index * 3];
                                     _od[1] = ImageData.Palettte[index * 3];
 
