@@ -214,7 +214,7 @@ namespace PngEncoding
 					}
 					while (source < rowLength)
 					{
-						scanlines[target] = (byte)(row[source++] + scanlines[target++ - width]);
+						scanlines[target] = (byte)(row[source++] + scanlines[target++ - bytesPerRow]);
 					}
 					break;
 				case 3:
@@ -229,10 +229,10 @@ namespace PngEncoding
 					}
 					else
 					{
-						scanlines[target] = (byte)(row[source++] + scanlines[target++ - width] / 2);
+						scanlines[target] = (byte)(row[source++] + scanlines[target++ - bytesPerRow] / 2);
 						while (source < rowLength)
 						{
-							scanlines[target] = (byte)(row[source++] + (scanlines[target - width] + scanlines[target++ - 1]) / 2);
+							scanlines[target] = (byte)(row[source++] + (scanlines[target - bytesPerRow] + scanlines[target++ - 1]) / 2);
 						}
 					}
 					break;
@@ -247,10 +247,10 @@ namespace PngEncoding
 						}
 						break;
 					}
-					scanlines[target] = (byte)(row[source++] + PaethPredictor(0, scanlines[target++ - width], 0));
+					scanlines[target] = (byte)(row[source++] + PaethPredictor(0, scanlines[target++ - bytesPerRow], 0));
 					while (source < rowLength)
 					{
-						scanlines[target] = (byte)(row[source++] + PaethPredictor(scanlines[target - 1], scanlines[target - width], scanlines[target++ - width - 1]));
+						scanlines[target] = (byte)(row[source++] + PaethPredictor(scanlines[target - 1], scanlines[target - bytesPerRow], scanlines[target++ - bytesPerRow - 1]));
 					}
 					break;
 				}
