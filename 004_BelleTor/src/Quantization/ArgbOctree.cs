@@ -99,7 +99,7 @@ namespace Quantization
                         node = node.Child[childIndex];
                         // Each node on the path gains Shift[level], so nodes near the root weigh
                         // more.
-                        node.NumberPixel += quantizer.Shift[i];
+                        node.NumberPixel = (int)System.Math.Min((long)node.NumberPixel + quantizer.Shift[i], int.MaxValue);
                     }
                     node.Unique++;
                     node.TotalRed += red;

@@ -92,7 +92,7 @@ namespace Quantization
                         }
                         node = node.Child[childIndex];
                         // Shift[i] halves at each level, e.g. 256 at level 1 and 16 at level 5.
-                        node.NumberPixel += quantizer.Shift[i];
+                        node.NumberPixel = (int)System.Math.Min((long)node.NumberPixel + quantizer.Shift[i], int.MaxValue);
                     }
                     node.Unique++;
                     node.TotalRed += red;
