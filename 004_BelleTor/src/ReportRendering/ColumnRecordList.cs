@@ -154,7 +154,7 @@ internal class ColumnRecordList : RecordList
 	internal override RecordList CloneWithColumns(bool withColumns)
 	{
 		ColumnRecordList copy = this.Clone();
-		if (this.columns != null)
+		if (this.columns != null && copy != null)
 		{
 			copy.columns = new ColumnReference[this.columns.Length];
 			for (int i = 0; i < this.columns.Length; i++)
@@ -248,14 +248,22 @@ internal class ColumnRecordList : RecordList
 		RecordBase last = this.Head_S;
 		for (int i = 0; i < lists.Length - 1; i++)
 		{
-			while (last.Next != null)
+			while (last != null && last.Next != null)
 			{
 				last = last.Next;
 			}
 			// A null or empty list is skipped without breaking the chain.
 			if (lists[i + 1] != null && lists[i + 1].Head_S != null)
 			{
-				last.Next = lists[i + 1].Head_S;
+				if (last == null)
+				{
+					this.Head_S = lists[i + 1].Head_S;
+					last = this.Head_S;
+				}
+				else
+				{
+					last.Next = lists[i + 1].Head_S;
+				}
 			}
 		}
 	}
