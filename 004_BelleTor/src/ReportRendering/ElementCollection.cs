@@ -159,6 +159,10 @@ internal class ElementCollection
 					nearestRecord = record;
 					nearestSubReport = subReport;
 				}
+				else if (record != null)
+				{
+					record.PageBreaks.Restore();
+				}
 				element = element.Next;
 			}
 			if (nearest < position)
