@@ -423,7 +423,7 @@ namespace ReportRendering
             figure.Parent = writer.ContainerTag;
             Graphics.BelleTor.Attribute pageLayout = new Graphics.BelleTor.Attribute(AttributeOwner.Layout);
             pageLayout.SetBoundingBox(Dimensions.Body.Left, Dimensions.Body.Bottom, Dimensions.Body.Right, Dimensions.Body.Top);
-            writer.ContainerTag.AttributeLists.Add(pageLayout);
+            figure.AttributeLists.Add(pageLayout);
             StructureElement group = new StructureElement();
             group.Parent = figure;
             structureElement = new StructureElement(StructureTagType.Figure);
@@ -679,6 +679,7 @@ namespace ReportRendering
 
         internal LineElement(BelleTor.PageElements.LineElement source, Length2 y1, Length2 y2) : base(source, y1, y2)
         {
+            relationshipId = source.RelationshipId;
         }
 
         internal LineElement(LineElement source) : base(source)
