@@ -161,9 +161,8 @@ internal class PageRecordElement : DocumentElement, IExpandableElement
 			if (element.PageElement.PageElementType == 239 && ((SubReportElement)(object)element.PageElement).TryRestoreColumns(true))
 			{
 				// available is reduced by the element's top so each sub-report is split against
-				// its own remaining space. The flag ends up holding the last sub-report's result
-				// only.
-				expanded = ((SubReportElement)(object)element.PageElement).TrySplitIntoColumns(available - element.PageElement.Top, limit, true);
+				// its own remaining space. The flag is set if any sub-report expands.
+				expanded |= ((SubReportElement)(object)element.PageElement).TrySplitIntoColumns(available - element.PageElement.Top, limit, true);
 				this.record.Expanders.AddExpander((SubReportElement)(object)element.PageElement);
 			}
 			element = element.Next;

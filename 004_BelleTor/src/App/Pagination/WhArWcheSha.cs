@@ -929,6 +929,7 @@ namespace App.Pagination
       ElementRecord element = record.Head;
       ((ExpandableRecord) (object) record).ResetExpanders();
       bool resolved = false;
+      bool expanded = false;
       bool found = false;
       Length2 targetHeight = useGivenHeight ? height : this.availableHeight;
       for (; element != null; element = element.Next)
@@ -941,11 +942,12 @@ namespace App.Pagination
             resolved = ((SubReportElement) (object) element.PageElement).TrySplitIntoColumns(element.PageElement.Bottom - element.PageElement.Top, targetHeight, finalSplit);
           else
             resolved = ((SubReportElement) (object) element.PageElement).TrySplitIntoColumns(height - element.PageElement.Top, targetHeight, finalSplit);
+          expanded |= resolved;
           found = true;
           ((ExpandableRecord) (object) record).Expanders.AddExpander((SubReportElement) (object) element.PageElement);
         }
       }
-      if (resolved)
+      if (expanded)
         ((ExpandableRecord) (object) record).ApplyExpansions();
       // Returns true when no column subreport was found or the last one tried resolved. Returns
       // false when one was found and the last one failed.
