@@ -237,7 +237,7 @@ namespace ReportRendering
 					{
 						return groupValue.Equals(value);
 					}
-					return false;
+					return value == null;
 				}
 				return true;
 			}
