@@ -24,7 +24,7 @@ namespace RichText
 
 			// Only the first child node's value is taken. Nested elements are parsed separately as
 			// child tags.
-			Text = htag.FirstChild.Value;
+			Text = htag.FirstChild != null ? htag.FirstChild.Value : null;
 		}
 
 		internal override List<TextTag> ChildTags

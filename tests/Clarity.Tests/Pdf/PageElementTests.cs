@@ -30,6 +30,23 @@ namespace Clarity.Tests.Pdf
 			Assert.Equal(4, area.GetKerningValues().Values.Length);
 		}
 
+		// A rich-text field whose markup holds an empty paragraph, and a push button given no behaviour, are drawn.
+		[Fact]
+		public void FormFieldsWithoutOptionalParts_AreDrawn()
+		{
+			var layout = new PageLayout();
+			layout.AddButton("send", 100f, 20f).Behavior = null;
+			Assert.Contains("/Subtype/Widget", Render(layout));
+
+			var document = new Graphics.BelleTor.PdfResources();
+			var page = new Graphics.BelleTor.PdfPage(new Graphics.BelleTor.PageDimensions(612, 792, 36));
+			page.Elements.Add(new BelleTor.PageElements.Forms.RichTextField("notes", 0f, 0f, 200f, 30f, "<body><p/><p>Hello</p></body>"));
+			document.Pages.Add(page);
+			var pdf = new MemoryStream();
+			document.Draw(pdf);
+			Assert.Contains("/Tx BMC", Encoding.ASCII.GetString(pdf.ToArray()));
+		}
+
 		[Fact]
 		public void PercentStackedColumnWithAnEmptyPositionDrawsNoNaN()
 		{
