@@ -178,7 +178,7 @@ namespace RichText {
 				writer.WriteName(CaptionKeyName);
 				writer.WriteText(button.Label);
 			}
-			if ( button.Image != null ) {
+			if ( button.Image != null && !Form.NeedsAppearances ) {
 				writer.WriteName(ImageKeyName);
 				writer.WriteReference(normalAppearanceReference);
 			}
@@ -187,7 +187,7 @@ namespace RichText {
 			}
 			// Down and rollover captions and icons apply only to the push behaviour. Its object is
 			// read as a PushButtonAppearance.
-			if ( button.Behavior.Type == ButtonBehavior.PushCode ) {
+			if ( button.Behavior != null && button.Behavior.Type == ButtonBehavior.PushCode ) {
 				var pushAppearance = (PushButtonAppearance)button.Behavior;
 				if ( pushAppearance.DownLabel != null ) {
 					writer.WriteName(DownCaptionKeyName);
@@ -197,11 +197,11 @@ namespace RichText {
 					writer.WriteName(RolloverCaptionKeyName);
 					writer.WriteText(pushAppearance.RolloverLabel);
 				}
-				if ( pushAppearance.DownImage != null ) {
+				if ( pushAppearance.DownImage != null && !Form.NeedsAppearances ) {
 					writer.WriteName(DownImageKeyName);
 					writer.WriteReference(downAppearanceReference);
 				}
-				if ( pushAppearance.RolloverImage != null ) {
+				if ( pushAppearance.RolloverImage != null && !Form.NeedsAppearances ) {
 					writer.WriteName(RolloverImageKeyName);
 					writer.WriteReference(rolloverAppearanceReference);
 				}
@@ -256,7 +256,7 @@ namespace RichText {
 			writer.WriteReference(normalAppearanceReference);
 			// These conditions must match CreateAppearanceStreams. Otherwise a stream that was
 			// never built would be added.
-			if ( button.Behavior.Type == ButtonBehavior.PushCode ) {
+			if ( button.Behavior != null && button.Behavior.Type == ButtonBehavior.PushCode ) {
 				writer.WriteName(DownKeyName);
 				downAppearanceReference = writer.Resources.Add(downAppearance);
 				writer.WriteReference(downAppearanceReference);
@@ -284,7 +284,7 @@ namespace RichText {
 			normalAppearance = new FormAppearance.PushButtonAppearance(this, width, height, CheckStyle.Normal, writer, writer.ContentBuffer);
 			normalAppearance.ImageData = button.Image;
 			DrawAppearanceStream(normalAppearance);
-			if ( button.Behavior.Type == ButtonBehavior.PushCode ) {
+			if ( button.Behavior != null && button.Behavior.Type == ButtonBehavior.PushCode ) {
 				downAppearance = new FormAppearance.PushButtonAppearance(this, width, height, CheckStyle.Down, writer, writer.ContentBuffer);
 				downAppearance.ImageData = ((PushButtonAppearance)button.Behavior).DownImage;
 				DrawAppearanceStream(downAppearance);
