@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Graphics.BelleTor;
 using BelleTor.PageElements.Forms;
 using PdfMerging;
@@ -41,7 +42,7 @@ namespace RichText
 					case 354751683:
 						// Values other than the four listed keep the current alignment, but the
 						// flag is still set.
-						var alignValue = pair[1];
+						var alignValue = pair[1].Trim();
 
 						switch (alignValue)
 						{
@@ -65,7 +66,7 @@ namespace RichText
 					case 644903816:
 						// The last two characters are dropped as the unit, e.g. "14pt" gives 14.
 						var sizeText = pair[1].Substring(0, pair[1].Length - 2);
-						fontSize = int.Parse(sizeText);
+						fontSize = float.Parse(sizeText, CultureInfo.InvariantCulture);
 						isFontSizeFromXml = true;
 						break;
 
@@ -76,11 +77,11 @@ namespace RichText
 					case 287864049:
 						// Keywords map to the numeric scale: "bold" is 700 and "normal" is 400.
 						// Any other value is parsed as a number.
-						if (pair[1].Equals("bold"))
+						if (pair[1].Trim().Equals("bold"))
 						{
 							fontWeight = 700;
 						}
-						else if (pair[1].Equals("normal"))
+						else if (pair[1].Trim().Equals("normal"))
 						{
 							fontWeight = 400;
 						}
@@ -122,7 +123,7 @@ namespace RichText
 							}
 
 
-							fontSize = int.Parse(fontParts[2].Substring(0, fontParts[2].Length - 2));
+							fontSize = float.Parse(fontParts[2].Substring(0, fontParts[2].Length - 2), CultureInfo.InvariantCulture);
 							fontFamily = fontParts[3];
 						}
 						else

@@ -78,6 +78,16 @@ namespace Clarity.Tests.Pdf
 			return pdf.Substring(start, end - start);
 		}
 
+		// A rich-text style written as CSS usually is: a space after each colon, fractional point sizes.
+		[Fact]
+		public void RichTextStyleTakesSpacedEntriesAndFractionalSizes()
+		{
+			RichText.TextStyle style = new RichText.TextStyle("text-align: right; font-weight: bold; font-size: 10.5pt");
+			Assert.Equal(TextAlignment.Right, style.Align);
+			Assert.Equal(700, style.FontWeight);
+			Assert.Equal(10.5f, style.FontSize);
+		}
+
 		[Fact]
 		public void Group3RowEndingInBlackLeavesTheNextRowWhole()
 		{
