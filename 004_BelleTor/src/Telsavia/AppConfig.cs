@@ -21,9 +21,8 @@ namespace Telsavia {
         private static string configFile;
         private static string userConfigFile;
         /// <summary>
-        /// Set only when SetUserFile finds the file on disk and never cleared afterwards, so
-        /// readUserData still tries to load a path that was later replaced by one that does not
-        /// exist.
+        /// Set by SetUserFile to whether the given file is on disk at that moment, so readUserData
+        /// only loads a path that existed when it was set.
         /// </summary>
         private static bool userFileExists;
         /// <summary>
@@ -90,8 +89,7 @@ namespace Telsavia {
         public static void SetUserFile(string strFilename, bool resetUserValues = false) {
             // Existence is checked once, here. A file created later is not read until SetUserFile
             // is called again.
-            if(File.Exists(strFilename))
-                userFileExists = true;
+            userFileExists = File.Exists(strFilename);
 
             userConfigFile = strFilename; 
             // Without a reset, values already cached from the previous user file stay and are
@@ -466,11 +464,14 @@ namespace Telsavia {
                 throw new Exception("Please initialize first - User Config file path not set!");
             }
             XmlElement appSettings = null;
-            // With no document loaded, a fresh configuration/appSettings skeleton is created to
-            // write into.
+            // With no document loaded, the existing user file is loaded, or a fresh
+            // configuration/appSettings skeleton is created to write into.
             if(userXml == null) {
                 userXml = new XmlDocument();
-                initializeUserXml();
+                if(userFileExists)
+                    userXml.Load(userConfigFile);
+                else
+                    initializeUserXml();
             }
             // If a loaded user file has no appSettings element, this is null and creating a new
             // setting fails.
