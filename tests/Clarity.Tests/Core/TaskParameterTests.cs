@@ -88,5 +88,25 @@ namespace Clarity.Tests.Core
 			Assert.False(t.GetParameterBool("draft", true));
 			Assert.True(t.GetParameterBool("missing", true));
 		}
+
+		[Fact]
+		public void DoubleParameter_WithADecimalComma_IsRefused()
+		{
+			var t = CoreTestTasks.Create(3, null, ("Faceting Factor", "1,5"));
+
+			Assert.Throws<ArgumentException>(() => t.GetParameterDouble("Faceting Factor", 1.0));
+		}
+
+		// A known problem followed by its details gets the problem's code, not the general one.
+		[Fact]
+		public void ErrorMessage_StartingWithAKnownProblem_GetsItsCode()
+		{
+			var t = CoreTestTasks.Create(3, null);
+			t.ErrorMessage = "Missing Model Problem. Unable to continue task: " + Environment.NewLine + @"Links\Site.rvt";
+
+			t.ValidateErrors();
+
+			Assert.Equal(202, t.ErrorNumber);
+		}
 	}
 }

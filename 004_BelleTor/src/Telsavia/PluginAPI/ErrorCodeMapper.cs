@@ -16,11 +16,13 @@ namespace Telsavia.PluginAPI
         /// </summary>
         public static int getCodeFromErrorMessage(string errMsg)
         {
-            // Only an exact, case-sensitive match of the whole message hits the table; a message
-            // that merely starts with one of the keys falls through to the keyword checks below. A
+            // An exact, case-sensitive match of the whole message hits the table first; otherwise the
+            // longest key contained in the message is used, and only when none is contained does the
+            // message fall through to the keyword checks below. A
             // null message throws here, since ContainsKey rejects a null key.
-            if (_errorMsgToCode.ContainsKey(errMsg))
-                return (int)_errorMsgToCode[errMsg];
+            string matchedKey = _errorMsgToCode.ContainsKey(errMsg) ? errMsg : _errorMsgToCode.Keys.Where(k => errMsg.Contains(k)).OrderByDescending(k => k.Length).FirstOrDefault();
+            if (matchedKey != null)
+                return (int)_errorMsgToCode[matchedKey];
             else if (errMsg.ToUpper().Contains("BIM360"))
                 return (int)ClarityErrorCode.BIM360Access;
             else if (errMsg.ToUpper().Contains("OAUTH"))
@@ -34,8 +36,8 @@ namespace Telsavia.PluginAPI
         /// <summary>
         /// Keys must be unique because the collection initializer calls Add, and a duplicate key
         /// throws while the type is being initialised, which breaks every use of the mapper. Many
-        /// keys are only fragments or prefixes of real messages, so with exact lookup they match
-        /// only when the message is exactly that fragment.
+        /// keys are only fragments or prefixes of real messages, so a key also matches when it is
+        /// contained in the message, with the longest contained key preferred.
         /// </summary>
         internal static readonly System.Collections.Generic.Dictionary<string, ClarityErrorCode> _errorMsgToCode = new Dictionary<string, ClarityErrorCode>()
         {
