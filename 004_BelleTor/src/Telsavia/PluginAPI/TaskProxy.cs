@@ -364,7 +364,7 @@ namespace Telsavia.PluginAPI
             double result = 0.0;
             // Parsed with the invariant culture, so a comma is not read as a decimal separator.
             // Empty gives the default, and text that is not a number throws.
-            if (Double.TryParse(val, NumberStyles.Any, CultureInfo.InvariantCulture, out result))
+            if (Double.TryParse(val, NumberStyles.Any & ~NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result))
                 return result;
 
             throw new System.ArgumentException("The configured value for Task: " + this.Id + " Parameter: " + paramName + " was not a valid numeric value: " + val);

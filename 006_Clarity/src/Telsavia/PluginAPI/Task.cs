@@ -575,7 +575,7 @@ namespace Telsavia.PluginAPI
             {
                 double val = 0;
 
-                if(Double.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture,  out val))
+                if(Double.TryParse(value, NumberStyles.Any & ~NumberStyles.AllowThousands, CultureInfo.InvariantCulture,  out val))
                 {
                     return val;
                 }
