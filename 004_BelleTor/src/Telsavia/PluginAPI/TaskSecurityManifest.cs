@@ -2,6 +2,7 @@
 
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Security;
 using Clarity.DistributedTasks.Proxies;
@@ -78,12 +79,18 @@ namespace Telsavia.PluginAPI
             if (String.IsNullOrEmpty(folder))
                 throw new ArgumentException("The input folder cannot be null/blank for checking against trusted paths.");
 
-            // Case-insensitive prefix match against each trusted path with trailing separators
-            // stripped. A null TrustedPaths list rejects every folder.
+            // Case-insensitive match of the normalized folder against each normalized trusted path,
+            // or a subfolder of it, with trailing separators stripped. A null TrustedPaths list rejects every folder.
             if (TrustedPaths != null)
+            {
+                var fullFolder = Path.GetFullPath(folder).TrimEnd('/', '\\').ToUpper();
                 foreach (var trustedPath in TrustedPaths)
-                    if (folder.ToUpper().StartsWith(trustedPath.ToUpper().TrimEnd('/', '\\')))
+                {
+                    var root = Path.GetFullPath(trustedPath).TrimEnd('/', '\\').ToUpper();
+                    if (fullFolder == root || fullFolder.StartsWith(root + "\\") || fullFolder.StartsWith(root + "/"))
                         return true;
+                }
+            }
 
             return false;
         }
