@@ -104,8 +104,8 @@ namespace Telsavia.PluginAPI
         }
 
         /// <summary>
-        /// Polls about every 300 ms and always polls at least once, until nothing is processing or
-        /// maxWaitInSeconds has passed. An empty server response leaves the previous state
+        /// Polls about every 300 ms and always polls at least once, until statuses have been received
+        /// and nothing is processing, or maxWaitInSeconds has passed. An empty server response leaves the previous state
         /// untouched.
         /// </summary>
         public TaskWaiter WaitMaxSecondsUntilFinished(int maxWaitInSeconds)
@@ -113,19 +113,23 @@ namespace Telsavia.PluginAPI
             var startTime = DateTime.Now;
 
             int secondsWaited = 0;
+            bool gotResults = false;
             do
             {
                 var statusFromResults = taskApi.GetTaskStatuses(taskIds);
 
                 if (statusFromResults != null && statusFromResults.Count > 0)
+                {
                     InterpretResults(statusFromResults.Values);
+                    gotResults = true;
+                }
                 else
                     log.Log("No task statuses were returned from the api. Retry after waiting some time.", false);
 
                 Thread.Sleep(300);
                 secondsWaited = (int)(DateTime.Now - startTime).TotalSeconds;
                 log.Log(String.Format("Waited {0} seconds for {1} created tasks to finish", secondsWaited, taskIds.Count), false);
-            } while (SomeProcessing && secondsWaited < maxWaitInSeconds);
+            } while ((!gotResults || SomeProcessing) && secondsWaited < maxWaitInSeconds);
 
             return this;
         }
