@@ -336,6 +336,8 @@ namespace Telsavia.RevitTaskPlugins
                     {
                         _app.ViewPrinting += _app_ViewPrinting;
                         _app.ViewPrinted += _app_ViewPrinted;
+                        try
+                        {
 
                         manuallyPrintedIndividualFiles = printIndividualViaRevit(t, ref success, viewsToPrint, tempDir, _app);
                         
@@ -350,8 +352,12 @@ namespace Telsavia.RevitTaskPlugins
                             validateFilesExist(t, _targetFolder, manuallyPrintedIndividualFiles, 10, _waitTimePerSheet * manuallyPrintedIndividualFiles.Count);
                         }
 
+                        }
+                        finally
+                        {
                         _app.ViewPrinting -= _app_ViewPrinting;
                         _app.ViewPrinted -= _app_ViewPrinted;
+                        }
                     }
                     else
                     {
