@@ -154,7 +154,12 @@ namespace TextLayout
                             // A file counts only when both the name and OS/2 tables were read; the
                             // loaded count, not the processed count, is the index, so indexes stay
                             // dense.
-                            Fonts.NameTable2 nameTable = ReadFontTables(new FileStream(trueTypeFile.FullName, FileMode.Open, FileAccess.Read, FileShare.Read), out Fonts.Os2Table os2Table);
+                            Fonts.NameTable2 nameTable;
+                            Fonts.Os2Table os2Table;
+                            using (FileStream fontStream = new FileStream(trueTypeFile.FullName, FileMode.Open, FileAccess.Read, FileShare.Read))
+                            {
+                                nameTable = ReadFontTables(fontStream, out os2Table);
+                            }
                             if (nameTable != null && os2Table != null)
                             {
                                 fileNames[loadedCount] = trueTypeFile.Name;
@@ -169,7 +174,12 @@ namespace TextLayout
                         }
                         foreach (FileInfo openTypeFile in openTypeFiles)
                         {
-                            Fonts.NameTable2 nameTable = ReadFontTables(new FileStream(openTypeFile.FullName, FileMode.Open, FileAccess.Read, FileShare.Read), out Fonts.Os2Table os2Table);
+                            Fonts.NameTable2 nameTable;
+                            Fonts.Os2Table os2Table;
+                            using (FileStream fontStream = new FileStream(openTypeFile.FullName, FileMode.Open, FileAccess.Read, FileShare.Read))
+                            {
+                                nameTable = ReadFontTables(fontStream, out os2Table);
+                            }
                             if (nameTable != null && os2Table != null)
                             {
                                 fileNames[loadedCount] = openTypeFile.Name;
