@@ -850,9 +850,8 @@ namespace TextLayout
                 if (fillColor != null || lineWidth > 0.0f && borderColor != null)
                 {
                     WriteLineColor(canvas, fillColor, borderColor, lineWidth);
-                    // Underline always spans lines 0 to VisibleLineCount, unlike strikethrough,
-                    // which uses the requested range.
-                    WriteLines(canvas, x, GetEndY(y), alignment, fillColor, 0, VisibleLineCount,
+                    // Underline uses the requested range, like strikethrough.
+                    WriteLines(canvas, x, GetEndY(y), alignment, fillColor, startLine, lineCount,
                         rtl, Font.GetUnderlinePos(this.FontSize), borderColor, lineWidth);
                 }
             }
@@ -977,7 +976,7 @@ namespace TextLayout
                 if (fillColor != null || lineWidth > 0.0f && borderColor != null)
                 {
                     WriteLineColor(canvas, fillColor, borderColor, lineWidth);
-                    WriteTaggedLines(canvas, x, GetEndY(y), alignment, fillColor, 0, VisibleLineCount,
+                    WriteTaggedLines(canvas, x, GetEndY(y), alignment, fillColor, startLine, lineCount,
                         rtl, Font.GetUnderlinePos(this.FontSize), borderColor, lineWidth);
                     endLine = true;
                 }
@@ -1276,7 +1275,7 @@ namespace TextLayout
                     // spacing. Ragged paragraph-ending lines are excluded unless full justify is
                     // requested. The leftover width is spread over Length - 1 gaps: width 100,
                     // line 88 and 7 characters give 2 points per gap.
-                    if (Lines[i].SpaceCount == 0 && (!Lines[i].HardReturn || (Lines[i].HardReturn && fulljustify)) &&
+                    if (Lines[i].SpaceCount == 0 && Lines[i].Length > 1 && (!Lines[i].HardReturn || (Lines[i].HardReturn && fulljustify)) &&
                         (i < lines - 1 || fulljustify || (i == lines - 1 && !Lines[i].HardReturn && !fulljustify)))
                     {
                         if (Lines[i].NewParagraph)
@@ -1390,7 +1389,7 @@ namespace TextLayout
             {
                 // One entry for each adjacent pair, so n characters give n - 1 entries. Entry i
                 // always describes the characters at positions i and i + 1.
-                spacingInternal = new short[base.TextArray.Length - 1];
+                spacingInternal = new short[Math.Max(base.TextArray.Length - 1, 0)];
                 if (rtl)
                 {
                     // For RTL text each pair is looked up in visual order, with the right-hand
@@ -1606,7 +1605,7 @@ namespace TextLayout
                 {
                     // Same stretch rule as the tagged version: lines without spaces are spread by
                     // character spacing over Length - 1 gaps.
-                    if (Lines[i].SpaceCount == 0 && (!Lines[i].HardReturn || (Lines[i].HardReturn && fulljustify)) &&
+                    if (Lines[i].SpaceCount == 0 && Lines[i].Length > 1 && (!Lines[i].HardReturn || (Lines[i].HardReturn && fulljustify)) &&
                         (i < lines - 1 || fulljustify || (i == lines - 1 && !Lines[i].HardReturn && !fulljustify)))
                     {
                         if (Lines[i].NewParagraph)
@@ -1842,7 +1841,7 @@ namespace TextLayout
                 end = Lines[line].Start + Lines[line].Length - 1;
                 // For RTL text, the character after the line's last one is also taken in when it
                 // is a space.
-                if (TextArray.Length > end && TextArray[end] == ' ')
+                if (TextArray.Length > end + 1 && TextArray[end + 1] == ' ')
                     end++;
 
                 for (int i = end; i >= Lines[line].Start + 1; i--)
@@ -2024,7 +2023,7 @@ namespace TextLayout
             {
 
                 end = Lines[line].Start + Lines[line].Length - 1;
-                if (TextArray.Length > end && TextArray[end] == ' ')
+                if (TextArray.Length > end + 1 && TextArray[end + 1] == ' ')
                     end++;
 
                 for (int i = end; i >= Lines[line].Start + 1; i--)

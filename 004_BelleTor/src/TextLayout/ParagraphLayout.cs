@@ -922,7 +922,7 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 				// A line with no spaces spreads its free width over the gaps between glyphs;
 				// Length - 1 gaps, so 10 glyphs with 18 units left add 2 units each. The last line
 				// of a paragraph is left as is unless full justify is on.
-				if (Lines[i].SpaceCount == 0 && (!Lines[i].HardReturn || (Lines[i].HardReturn && fullJustify)))
+				if (Lines[i].SpaceCount == 0 && Lines[i].Length > 1 && (!Lines[i].HardReturn || (Lines[i].HardReturn && fullJustify)))
 				{
 					if (i < lineCount - 1 || fullJustify || (i == lineCount - 1 && !Lines[i].HardReturn && !fullJustify))
 					{
@@ -1343,7 +1343,7 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 		{
 			if (Lines[i].Length > 0)
 			{
-				if (Lines[i].SpaceCount == 0 && (!Lines[i].HardReturn || (Lines[i].HardReturn && fullJustify)))
+				if (Lines[i].SpaceCount == 0 && Lines[i].Length > 1 && (!Lines[i].HardReturn || (Lines[i].HardReturn && fullJustify)))
 				{
 					if (i < lineCount - 1 || fullJustify || (i == lineCount - 1 && !Lines[i].HardReturn && !fullJustify))
 					{

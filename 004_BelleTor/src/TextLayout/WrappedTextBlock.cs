@@ -343,13 +343,13 @@ internal class WrappedTextBlock : TextLayout2
             {
                 // A line with no spaces to stretch is spread by character spacing instead. Under
                 // plain Justify, lines ending in a hard return are left at their natural width.
-                if (Lines[i].SpaceCount == 0 && (!Lines[i].HardReturn || Lines[i].HardReturn & fullJustify) && (i < numberOfLinesToWrite - 1 | fullJustify == true || i == numberOfLinesToWrite - 1 && !Lines[i].HardReturn && fullJustify == false))
+                if (Lines[i].SpaceCount == 0 && Lines[i].Length > 1 && (!Lines[i].HardReturn || Lines[i].HardReturn & fullJustify) && (i < numberOfLinesToWrite - 1 | fullJustify == true || i == numberOfLinesToWrite - 1 && !Lines[i].HardReturn && fullJustify == false))
                 {
                     if (Lines[i].NewParagraph)
                     {
                         // The gap is split over Length - 1 joins between glyphs; for example, 30
-                        // units spare over 4 glyphs gives 10 per join. A one-glyph line divides by
-                        // zero here, giving an infinite float value.
+                        // units spare over 4 glyphs gives 10 per join. A one-glyph line has no
+                        // join and is not stretched.
                         writer.SetCharacterSpacing(
                             (Width - Lines[i].GetWidth(FontSize) - ParagraphIndent) / (Lines[i].Length - 1));
                     }
@@ -801,7 +801,7 @@ internal class WrappedTextBlock : TextLayout2
         {
             if (Lines[i].Length > 0)
             {
-                if (Lines[i].SpaceCount == 0 && (!Lines[i].HardReturn || (Lines[i].HardReturn & fullJustify)) && (i < numberOfLinesToWrite - 1 | fullJustify == true || (i == numberOfLinesToWrite - 1 && !Lines[i].HardReturn && fullJustify == false)))
+                if (Lines[i].SpaceCount == 0 && Lines[i].Length > 1 && (!Lines[i].HardReturn || (Lines[i].HardReturn & fullJustify)) && (i < numberOfLinesToWrite - 1 | fullJustify == true || (i == numberOfLinesToWrite - 1 && !Lines[i].HardReturn && fullJustify == false)))
                 {
                     if (Lines[i].NewParagraph)
                     {

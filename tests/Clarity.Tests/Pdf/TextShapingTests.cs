@@ -26,6 +26,26 @@ namespace Clarity.Tests.Pdf
 			return Encoding.GetEncoding(28591).GetString(stream.ToArray());
 		}
 
+		// A justified line of one character has no gap between characters to spread the free width over.
+		[Theory]
+		[InlineData(false, false)]
+		[InlineData(true, false)]
+		[InlineData(true, true)]
+		public void OneCharacterJustifiedLine_GetsNoCharacterSpacing(bool embeddedFont, bool rightToLeft)
+		{
+			var area = embeddedFont
+				? new TextArea("a", 0f, 0f, 200f, 100f, Liberation, 12f, TextAlignment.FullJustify) { RightToLeft = rightToLeft }
+				: new TextArea("a", 0f, 0f, 200f, 100f, PdfFont.Helvetica, 12f, TextAlignment.FullJustify) { KerningEnabled = true };
+
+			Assert.DoesNotContain("Infinity", Draw(area));
+		}
+
+		[Fact]
+		public void EmptyKernedTextArea_IsDrawn()
+		{
+			Assert.Contains("BT", Draw(new TextArea("", 0f, 0f, 200f, 100f) { KerningEnabled = true }));
+		}
+
 		// A chained rule of DejaVu Sans that looks ahead past the last glyph of the text must not match: the dotted i
 		// with an acute keeps its advance.
 		[Fact]
