@@ -597,7 +597,7 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 				// With no space in this run and less than a full line of width, the whole run
 				// moves to a new line: after earlier text the line closes and the run restarts,
 				// otherwise the placed glyphs become a line of their own.
-				if (lineSpaceCount - savedSpaceCount <= 0 && lineWidth - savedWidth < availableWidth)
+				if (lineLength > 0 && lineSpaceCount - savedSpaceCount <= 0 && lineWidth - savedWidth < availableWidth)
 				{
 					if (savedLength > 0)
 					{
@@ -684,6 +684,7 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 		currentLine.Hyphenate = hyphenate;
 		currentY += Leading;
 		isNewParagraph = false;
+		availableWidth = maxWidth;
 		currentLine = new TextLine(buffer);
 		segmentWidth = 0;
 		lines.Add(currentLine);
@@ -697,6 +698,7 @@ internal class ParagraphLayout : Core.BelleTor.Text.TextLayout2
 		segmentWidth += currentLine.AddSegment(segment);
 		currentY += Leading;
 		isNewParagraph = false;
+		availableWidth = maxWidth;
 		currentLine = new TextLine(buffer);
 		segmentWidth = 0;
 		lines.Add(currentLine);

@@ -46,6 +46,26 @@ namespace Clarity.Tests.Pdf
 			Assert.Contains("BT", Draw(new TextArea("", 0f, 0f, 200f, 100f) { KerningEnabled = true }));
 		}
 
+		// Right-to-left text in a box narrower than one glyph: each glyph still takes a line of its own.
+		[Fact]
+		public void RightToLeftAreaNarrowerThanAGlyph_PutsEachGlyphOnALine()
+		{
+			var pdf = Draw(new TextArea("WWW", 0f, 0f, 3f, 100f, Liberation, 12f) { RightToLeft = true });
+
+			Assert.Equal(3, Regex.Matches(pdf, @"\) Tj").Count);
+		}
+
+		// Only a paragraph's first line is shortened by the indent.
+		[Fact]
+		public void RightToLeftIndentedParagraph_WrapsLaterLinesAtTheFullWidth()
+		{
+			var text = string.Join(" ", Enumerable.Repeat("aa", 36));
+			var area = new TextArea(text, 0f, 0f, 200f, 300f, Liberation, 12f) { RightToLeft = true, ParagraphIndent = 100f };
+
+			Assert.True(area.GetLineTextWidth(0) < 100f);
+			Assert.True(area.GetLineTextWidth(1) > 100f);
+		}
+
 		// A chained rule of DejaVu Sans that looks ahead past the last glyph of the text must not match: the dotted i
 		// with an acute keeps its advance.
 		[Fact]
