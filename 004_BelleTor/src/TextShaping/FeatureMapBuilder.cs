@@ -422,6 +422,7 @@ namespace TextShaping
                                         a.Lookups[s][x].Auto_zwj &= a.Lookups[s][y].Auto_zwj;
                                     }
                                 }
+                                a.Lookups[s].RemoveRange(x + 1, a.Lookups[s].Count - (x + 1));
                             }
                             u = a.Lookups[s].Count;
                             if (t < Stages[s].Count && Stages[s][t].Index == v)
