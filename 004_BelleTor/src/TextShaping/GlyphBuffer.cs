@@ -325,9 +325,9 @@ internal class GlyphBuffer
 
 	internal void SortGlyphs(int start, int end)
 	{
-		// Insertion by combining class. The glyph at i is swapped with the first glyph from start
-		// ranked above it, and the clusters in between are merged first so reordered marks share
-		// one cluster.
+		// Insertion by combining class. The glyph at i is moved before the first glyph from start
+		// ranked above it, shifting the glyphs in between up by one, and the clusters in between
+		// are merged first so reordered marks share one cluster.
 		for (int i = start + 1; i < end; i++)
 		{
 			int target = i;
@@ -339,7 +339,7 @@ internal class GlyphBuffer
 			{
 				MergeClusterRange(target, i + 1);
 				OpenTypeLayout.GlyphInfo glyph = Info[i];
-				Info[i] = Info[target];
+				System.Array.Copy(Info, target, Info, target + 1, i - target);
 				Info[target] = glyph;
 			}
 		}
@@ -419,8 +419,12 @@ internal class GlyphBuffer
 
 	private bool ShiftForward(int count)
 	{
-		// Room is opened by moving the unread tail up by count. The caller must ensure Info can
-		// hold Len + count.
+		// Room is opened by moving the unread tail up by count. Info is enlarged first when it
+		// cannot hold Len + count.
+		if (Len + count > Info.Length)
+		{
+			System.Array.Resize(ref Info, Len + count);
+		}
 		CopyGlyphs(Info, Idx + count, Info, Idx, Len - Idx);
 		Len += count;
 		Idx += count;
@@ -560,7 +564,7 @@ internal class GlyphBuffer
 	internal void CopyAndAdvance()
 	{
 		// When output writes in place at the read position, no copy is needed.
-		if (outLen != idx)
+		if (outInfo != Info || outLen != idx)
 		{
 			EnsureOutputCapacity(1);
 			outInfo[outLen] = new OpenTypeLayout.GlyphInfo(Info[idx]);

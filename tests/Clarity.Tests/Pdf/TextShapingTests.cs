@@ -78,5 +78,47 @@ namespace Clarity.Tests.Pdf
 
 			Assert.True(glyphs[0].x_advance > 0);
 		}
+
+		// Marks of classes 230, 220 and 202 after a letter are put in ascending class order.
+		[Fact]
+		public void MarksAfterALetter_AreSortedByCombiningClass()
+		{
+			var buffer = new GlyphBuffer(new[] { 0x78, 0x301, 0x323, 0x327 }, 0, 4, ScriptTag.Latin);
+			BufferSetup.SetUnicodeProps(buffer);
+
+			buffer.SortGlyphs(1, 4);
+
+			Assert.Equal(new[] { 0x78, 0x327, 0x323, 0x301 }, System.Array.ConvertAll(buffer.Info, g => g.CodePoint));
+		}
+
+		// Three glyphs written to the output before any input is read, then the position moved back to the start:
+		// the full input array makes room for them.
+		[Fact]
+		public void MovingBackPastTheReadPosition_GrowsAFullBuffer()
+		{
+			var buffer = new GlyphBuffer(new[] { 65, 66, 67 }, 0, 3, ScriptTag.Latin);
+			buffer.BeginInput();
+			buffer.EmitGlyph(88);
+			buffer.EmitGlyph(89);
+			buffer.EmitGlyph(90);
+
+			Assert.True(buffer.MoveTo(0));
+			Assert.Equal(new[] { 88, 89, 90, 65, 66, 67 }, System.Array.ConvertAll(buffer.Info, g => g.CodePoint));
+		}
+
+		// Once the output has its own array, a glyph copied at an equal read and write position is a copy of its own.
+		[Fact]
+		public void CopyAfterTheOutputIsSplitOff_CopiesTheGlyph()
+		{
+			var buffer = new GlyphBuffer(new[] { 65, 66, 67 }, 0, 3, ScriptTag.Latin);
+			buffer.BeginInput();
+			buffer.EmitGlyph(88);
+			buffer.AdvanceIndex();
+
+			buffer.CopyAndAdvance();
+
+			Assert.NotSame(buffer.Info[1], buffer.Out_info[1]);
+			Assert.Equal(66, buffer.Out_info[1].CodePoint);
+		}
 	}
 }
