@@ -53,7 +53,7 @@ namespace TextShaping
             {
                 // Component 0 is stored with the base flag clear, so GetLigatureComponent reads
                 // back 0 and GetLigatureComponentOrOne reads back 1.
-                SetLigatureIdAndComponent(a, 0, b);
+                SetLigatureIdAndComponent(a, b, 0);
             }
         }
         internal static void SetContinuationFlag(GlyphInfo a)
