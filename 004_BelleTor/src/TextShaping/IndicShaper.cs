@@ -582,23 +582,22 @@ internal class IndicShaper : ComplexShaperBase
 
 		buffer.Idx = 0;
 		int last_syllable = 0;
-		int first = 0;
 
 		while(buffer.Idx < buffer.Len)
 		{
-			int syllable = buffer.Info[first].Syllable;
+			int syllable = buffer.Info[buffer.Idx].Syllable;
 			SyllableType type = (SyllableType)(syllable & 15);
 			if(last_syllable != syllable && type == SyllableType.BROKEN_CLUSTER)
 			{
 				last_syllable = syllable;
-				OpenTypeLayout.GlyphInfo circle = dotted_circle;
-				circle.Cluster = buffer.Info[first].Cluster;
-				circle.Mask = buffer.Info[first].Mask;
-				circle.Syllable = buffer.Info[first].Syllable;
+				OpenTypeLayout.GlyphInfo circle = new OpenTypeLayout.GlyphInfo(dotted_circle);
+				circle.Cluster = buffer.Info[buffer.Idx].Cluster;
+				circle.Mask = buffer.Info[buffer.Idx].Mask;
+				circle.Syllable = buffer.Info[buffer.Idx].Syllable;
 
 				// A leading repha stays before the inserted circle so the circle takes the base
 				// slot.
-				while(buffer.Idx < buffer.Len && last_syllable == buffer.Info[first].Syllable && buffer.Info[first].Indic_category == IndicCategory.REPHA)
+				while(buffer.Idx < buffer.Len && last_syllable == buffer.Info[buffer.Idx].Syllable && buffer.Info[buffer.Idx].Indic_category == IndicCategory.REPHA)
 				{
 					output.Add(infos[buffer.Idx]);
 					buffer.Idx++;
