@@ -153,7 +153,7 @@ internal partial class UnicodeNormalizer {
 		if((b & 4294965248) == 0 && (c & 4294967168) == 768) {
 			uint e = (b & 2047) << 21 | (c & 127) << 14 | 0;
 			uint f = (uint)BinarySearch(pairCompositions, e);
-			if(0 == f)
+			if(uint.MaxValue == f)
 				return false;
 			if(0 <= f && f < pairCompositions.Length)
 				d = pairCompositions[f] & 16383;
@@ -164,7 +164,7 @@ internal partial class UnicodeNormalizer {
 			// bits.
 			var e = (ulong)b << 42 | (ulong)c << 21 | 0;
 			ulong f = (ulong)BinarySearch(widePairCompositions, e);
-			if(0 == f)
+			if(ulong.MaxValue == f)
 				return false;
 			if(0 <= f && f < (ulong)widePairCompositions.Length)
 				d = widePairCompositions[f] & 2097151;
