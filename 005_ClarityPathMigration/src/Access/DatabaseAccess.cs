@@ -139,9 +139,9 @@ namespace Clarity.PathMigration.Access
                         Logger.WriteLine("     Post Task Action New Value '" + param.ParameterValue + "'");
                     }
 
-                    // A parameter matching both queries is found again here, but its value has
-                    // already been replaced.
-                    foreach (TaskActionParameter param in context.TaskActionParameter.Where(p => p.ParameterValue.Contains(kvp.Key)).Where(v => v.ParameterName.ToLower().Contains("bim360 upload")).ToList())
+                    // A parameter already handled by the query above is skipped here, so its value
+                    // is replaced only once.
+                    foreach (TaskActionParameter param in context.TaskActionParameter.Where(p => p.ParameterValue.Contains(kvp.Key)).Where(v => v.ParameterName.ToLower().Contains("bim360 upload")).Where(v => v.ActionType.ToLower() != "bim360 upload").ToList())
                     {
                         Logger.WriteLine("     Post Task Action Old Value '" + param.ParameterValue + "'");
                         param.ParameterValue = param.ParameterValue.Replace(kvp.Key, kvp.Value);

@@ -87,6 +87,18 @@ INSERT INTO ""TaskActionParameter"" (""ActionType"", ""ParameterName"", ""Parame
             Assert.Equal("Out\\Cloud\nCloud\nModels\\Arch\n", SelvaTiaDb.Rows(@"SELECT ""ParameterValue"" FROM ""TaskActionParameter"" ORDER BY ""Id"""));
         }
 
+        // An upload action's "BIM360 Upload ..." parameter matches both post-action rules and is rewritten once.
+        [Fact]
+        public void PostAction_MatchedByBothRules_IsRewrittenOnce()
+        {
+            SelvaTiaDb.Reset(@"
+INSERT INTO ""TaskActionParameter"" (""ActionType"", ""ParameterName"", ""ParameterValue"") VALUES ('BIM360 Upload', 'BIM360 Upload Folder', 'Models\Arch');");
+
+            DatabaseAccess.UpdatePostTaskActions(SelvaTiaDb.Conn, new Dictionary<string, string> { { @"Models\Arch", @"Models\Arch\Cloud" } }, false);
+
+            Assert.Equal("Models\\Arch\\Cloud\n", SelvaTiaDb.Rows(@"SELECT ""ParameterValue"" FROM ""TaskActionParameter"""));
+        }
+
         [Fact]
         public void CloudFolderPath_WalksParentsToTopFolder_UnreadableFolderOrTokenGivesNothing()
         {
