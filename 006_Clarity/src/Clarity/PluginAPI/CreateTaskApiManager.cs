@@ -4,7 +4,7 @@ using System.Linq;
 using Telsavia.PluginAPI;
 using Clarity.DistributedTasks.Interfaces;
 using Clarity.PluginAPI.Task_Api.Implementation;
-using TaskErrorCodes;
+using static Clarity.PluginAPI.TaskErrorCodes;
 
 namespace Clarity.PluginAPI
 {

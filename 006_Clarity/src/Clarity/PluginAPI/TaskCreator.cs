@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Telsavia.PluginAPI;
 using Clarity.DistributedTasks.Interfaces;
 using Clarity.PluginAPI.Task_Api.Implementation;
-using TaskErrorCodes;
+using static Clarity.PluginAPI.TaskErrorCodes;
 
 namespace Clarity.PluginAPI
 {

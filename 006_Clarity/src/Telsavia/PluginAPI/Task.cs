@@ -8,7 +8,7 @@ using System.Security;
 
 using Clarity.PluginAPI;
 using Clarity.PluginAPI.DivideTasks;
-using Clarity.PluginAPI.TaskErrorCodes;
+using static Clarity.PluginAPI.TaskErrorCodes;
 
 using Clarity.DistributedTasks;
 using Clarity.DistributedTasks.TaskService;

@@ -2,10 +2,11 @@ using Telsavia.PluginAPI;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TaskErrorCodes;
 
 namespace Clarity.PluginAPI.Task_Api.Implementation
 {
+    using static TaskErrorCodes;
+
     public class TaskServerInstructionOverridesDefault : TaskServerInstructionOverrides
     {
         internal TaskServerInstructionOverridesDefault()
