@@ -208,6 +208,11 @@ namespace Telsavia.PluginAPI
         internal void DeSerialize(string input)
         {
             _task = TaskSerializer.DeSerialize(input);
+            TaskParameters = new List<TaskParameterProxy>();
+            foreach (var p in _task.Parameters)
+            {
+                TaskParameters.Add(new TaskParameterProxy(p));
+            }
         }
 
         public string GetProjectArtifactPath()

@@ -368,12 +368,17 @@ namespace Telsavia.PluginAPI
         }
 
         /// <summary>
-        /// Replaces the wrapped task, but TaskParameters still holds wrappers of the previous
-        /// task's parameters.
+        /// Replaces the wrapped task and rebuilds TaskParameters from the new task's parameters.
         /// </summary>
         internal void DeSerialize(string input)
         {
             _task = Clarity.DistributedTasks.TaskSerializer.DeSerialize(input);
+
+            TaskParameters = new List<TaskParameter>();
+            foreach (var t in _task.Parameters)
+            {
+                TaskParameters.Add(new TaskParameter(t));
+            }
         }
 
         public string GetProjectArtifactPath()
