@@ -186,11 +186,11 @@ namespace Telsavia.PluginAPI
             ref string hubName, ref string hubId, ref string region, ref string modelId)
         {
             externalprojId = t.GetExternalProjectId();
-            projName = t.GetTaskParameterValue("CLARITY.SKYSCRAPERPROJECTNAME");
-            hubType = t.GetTaskParameterValue("CLARITY.HUBTYPE");
+            projName = t.GetTaskParameterValueError("CLARITY.SKYSCRAPERPROJECTNAME");
+            hubType = t.GetTaskParameterValueError("CLARITY.HUBTYPE");
             hubId = t.GetBIMHubId();
             hubName = t.GetBIMHubName();
-            modelId = t.GetTaskParameterValue("CLARITY.MODELEXTERNALID");
+            modelId = t.GetTaskParameterValueError("CLARITY.MODELEXTERNALID");
             region = t.GetTaskParameterValue("CLARITY.BIM360REGION", "US");
         }
     }

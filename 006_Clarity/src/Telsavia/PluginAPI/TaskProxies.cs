@@ -236,11 +236,11 @@ namespace Telsavia.PluginAPI
             // This throws when no external project id is set, so the later ref outputs stay
             // unassigned.
             externalprojId = t.GetExternalProjectId();
-            projName = t.GetTaskParameterValue("CLARITY.SKYSCRAPERPROJECTNAME");
-            hubType = t.GetTaskParameterValue("CLARITY.HUBTYPE");
+            projName = t.GetTaskParameterValueError("CLARITY.SKYSCRAPERPROJECTNAME");
+            hubType = t.GetTaskParameterValueError("CLARITY.HUBTYPE");
             hubId = t.GetBIMHubId();
             hubName = t.GetBIMHubName();
-            modelId = t.GetTaskParameterValue("CLARITY.MODELEXTERNALID");
+            modelId = t.GetTaskParameterValueError("CLARITY.MODELEXTERNALID");
             // Region defaults to "US" only when the parameter is absent.
             region = t.GetTaskParameterValue("CLARITY.BIM360REGION", "US");
         }
