@@ -69,12 +69,11 @@ namespace Clarity.ProcessUtils.Utilities
                     // variant.
                     if (testUser == userClean)
                     {
-                        // Domains are never compared. This branch only runs when both are empty,
-                        // and otherwise a user-name match alone returns true, so owners in
-                        // different domains with the same user name match.
-                        if (string.IsNullOrEmpty(domainClean) && string.IsNullOrEmpty(testDomain))
+                        // When a domain is requested it must match the owner's domain; without
+                        // one, a user-name match alone returns true.
+                        if (!string.IsNullOrEmpty(domainClean))
                         {
-                            return domainClean == testDomain;
+                            if (string.Equals(domainClean, testDomain, StringComparison.OrdinalIgnoreCase)) { return true; }
                         }
                         else
                         {
@@ -124,9 +123,9 @@ namespace Clarity.ProcessUtils.Utilities
                     // FindRunningProcessAsUser.
                     if (testUser.ToLower() == userClean.ToLower())
                     {
-                        if (string.IsNullOrEmpty(domainClean) && string.IsNullOrEmpty(testDomain))
+                        if (!string.IsNullOrEmpty(domainClean))
                         {
-                            return domainClean.ToLower() == testDomain.ToLower();
+                            if (string.Equals(domainClean, testDomain, StringComparison.OrdinalIgnoreCase)) { return true; }
                         }
                         else
                         {
@@ -175,7 +174,7 @@ namespace Clarity.ProcessUtils.Utilities
         public static bool IsProcessRunningInAnotherSession(string procName)
         {
 
-            Process[] prs = System.Diagnostics.Process.GetProcessesByName("Revit");
+            Process[] prs = System.Diagnostics.Process.GetProcessesByName(Path.GetFileNameWithoutExtension(procName));
 
             Process pCurrent = System.Diagnostics.Process.GetCurrentProcess();
             if (prs == null) { return false; }
