@@ -94,9 +94,10 @@ public class FileAccessorProjectData
                                                                          string modelId)
         {
             // The base constructor puts clarityProjectId into the platform id; it is overwritten
-            // on the next line with the BIM 360 id, and ClarityProjectId stays "".
+            // on the next line with the BIM 360 id, and ClarityProjectId is then set to clarityProjectId.
             FileAccessorProjectData fapd = new FileAccessorProjectData(projName, clarityProjectId, modelId);
             fapd.PlatFormProjectId = bim360ProjectId;
+            fapd.ClarityProjectId = clarityProjectId;
             fapd.HubId = hubId;
             fapd.HubName = hubName;
             fapd.Server = centralServer;
