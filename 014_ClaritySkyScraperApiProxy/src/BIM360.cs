@@ -177,7 +177,7 @@ namespace Clarity.SkyScraperApiProxy
 				return false;
 			}
 
-			if (!deletedItems.Contains(key))
+			if (deletedItems.Contains(key))
 			{
 				return true;
 			}
