@@ -37,7 +37,7 @@ namespace Clarity.SkyScraperApiProxy
         }
 
         /// <summary>
-        /// An empty event only matches hooks whose Event is empty; a named event is not compared
+        /// A named event only matches hooks with that Event; an empty event is not compared
         /// and just checks the first hook's status.
         /// </summary>
         internal bool HasWebHook(string projectId, string folderUrn, string wkEvent = "")
@@ -48,7 +48,7 @@ namespace Clarity.SkyScraperApiProxy
             if(_webHooks.TryGetValue(key, out webHookDetailsList)) {
                 if (webHookDetailsList != null && webHookDetailsList.Count > 0) {
 
-                    if (string.IsNullOrEmpty(wkEvent)) {
+                    if (!string.IsNullOrEmpty(wkEvent)) {
                         var webHook = webHookDetailsList.FirstOrDefault(h => h.Event == wkEvent);
                         if (webHook != null && webHook.Status == "active") {
                             return true;
