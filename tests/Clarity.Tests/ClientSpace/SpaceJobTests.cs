@@ -393,6 +393,70 @@ namespace Clarity.Tests.ClientSpace
         }
 
         [Fact]
+        public void SpaceCommands_OnAModelNotLinkedYet_AskForTheSetup()
+        {
+            using (var s = new SpaceSession(_f, linked: false))
+            {
+                var commands = new IExternalCommand[] { new SyncCommand(), new SyncFFECommand(), new ActualsReportsCommand(), new ConvertToRoomsCommand(), new FFECommand(),
+                    new AdjacencyRuleCheckCommand(), new UpdateProgramCommand(), new SpaceCommand(), new SpaceCommandRooms(), new SpaceCommandAreas(), new SpaceCommandGeneric() };
+                var asked = new System.Collections.Generic.List<string>();
+                EventHandler<Autodesk.Revit.UI.Events.DialogBoxShowingEventArgs> record = (o, e) => asked.Add((e as Autodesk.Revit.UI.Events.TaskDialogShowingEventArgs)?.Message);
+                _f.UIApp.DialogBoxShowing += record;
+                using (var dialogs = new DialogCloser())
+                {
+                    try
+                    {
+                        foreach (var command in commands)
+                            Assert.Equal(Result.Failed, s.Run(command));
+                    }
+                    finally
+                    {
+                        _f.UIApp.DialogBoxShowing -= record;
+                    }
+
+                    Assert.Equal(0, dialogs.Reports);
+                    // The three creation commands show the hint in a message box, the others in a task dialog.
+                    Assert.Equal(3, dialogs.MessageBoxes);
+                }
+                Assert.Equal(commands.Length - 3, asked.Count(m => m != null && m.StartsWith("Please run the setup command")));
+            }
+        }
+
+        [Fact]
+        public void SyncWithCentral_KeepsTheSyncedFurnitureWhenNoControllerIsCached()
+        {
+            using (var s = new SpaceSession(_f, ExamTable, workshared: true))
+            {
+                Clarity.Tests.Client.ClientFixture.WhenShown<SpaceSyncForm>(form => { form.Sync(); form.Close(); });
+                Assert.Equal(Result.Succeeded, s.Run(new SyncCommand()));
+                Clarity.Tests.Client.ClientFixture.WhenShown<SyncFFEFormConfig>(form => { form.DialogResult = DialogResult.OK; });
+                Clarity.Tests.Client.ClientFixture.WhenShown<SyncFFE>(form => { form.Sync(); form.Close(); });
+                Assert.Equal(Result.Succeeded, s.Run(new SyncFFECommand()));
+                string room = (string)Assert.Single(s.Program.Lists["ActualsFFE"]).GetValue("ActualSpaceId", StringComparison.OrdinalIgnoreCase);
+                Assert.False(string.IsNullOrEmpty(room));
+
+                // As in a later session of the model: only the furniture is synced with central.
+                SpaceController.ClearCache(s.Doc);
+                var settingsController = new SpaceSettingsController();
+                var settings = settingsController.ReadSettingsFromModel(s.Doc);
+                settings.SyncFfeData = true;
+                settingsController.SaveSettingsToModel(s.Doc, settings);
+                _f.UIApp.Application.DocumentSynchronizedWithCentral += SpaceController.Application_DocumentSynchronizedWithCentral;
+                try
+                {
+                    s.Doc.SynchronizeWithCentral();
+                }
+                finally
+                {
+                    _f.UIApp.Application.DocumentSynchronizedWithCentral -= SpaceController.Application_DocumentSynchronizedWithCentral;
+                }
+
+                var ffe = Assert.Single(s.Program.Lists["ActualsFFE"]);
+                Assert.Equal(room, (string)ffe.GetValue("ActualSpaceId", StringComparison.OrdinalIgnoreCase));
+            }
+        }
+
+        [Fact]
         public void SyncWithCentral_SendsTheActualsWhenTheModelAsksForIt()
         {
             using (var s = new SpaceSession(_f, ExamTable, workshared: true))

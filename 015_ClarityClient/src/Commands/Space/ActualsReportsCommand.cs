@@ -35,10 +35,10 @@ namespace ClarityClient.Commands.Space
                 var controller = SpaceController.GetFromCache(doc);
                 if (controller == null)
                 {
-                    // The controller is built once per document and cached. Task.Run keeps the
-                    // async setup off the Revit thread so blocking on Result cannot deadlock on a
-                    // captured context.
-                    controller = Task.Run(async () => await getSpaceController(doc)).Result;
+                    // The controller is built once per document and cached. The settings are read
+                    // on the Revit thread and only the server work runs on the thread pool, so
+                    // blocking on the result cannot deadlock on a captured context.
+                    controller = getSpaceController(doc).GetAwaiter().GetResult();
                     SpaceController.RegisterController(doc, controller);
                 }
 
@@ -105,7 +105,7 @@ namespace ClarityClient.Commands.Space
                 throw new ApplicationException("Please run the setup command to choose an apprporiate Clarity project to link to?");
 
             var connInfo = Controller.GetConnectionInfo();
-            return await SpaceController.CreateAsync(connInfo.Host, connInfo.UseSSL, connInfo.Auth, settings).ConfigureAwait(continueOnCapturedContext: false);
+            return await Task.Run(() => SpaceController.CreateAsync(connInfo.Host, connInfo.UseSSL, connInfo.Auth, settings)).ConfigureAwait(continueOnCapturedContext: false);
         }
 
     }

@@ -46,6 +46,7 @@ namespace ClarityClient.Commands.Space
                         // Rethrown after rephrasing so an inner ApplicationException can reach the
                         // friendly dialog below instead of the error report.
                         ex.RephraseExceptionIfPossible();
+                        if (ex.InnerException is ApplicationException) throw ex.InnerException;
                         throw;
                     }
 

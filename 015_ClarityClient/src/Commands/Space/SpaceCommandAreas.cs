@@ -43,10 +43,11 @@ namespace ClarityClient.Commands.Space
                     }
                     catch (AggregateException ex)
                     {
-                        // The controller is built through Task.Run and .Result, so any failure
-                        // arrives wrapped in an AggregateException. It is passed to the helper
-                        // before the bare throw rethrows it with its stack intact.
+                        // The controller is built through .Result, so any failure arrives wrapped
+                        // in an AggregateException. It is passed to the helper; a setup message is
+                        // rethrown as is, anything else by the bare throw with its stack intact.
                         ExceptionHelper.RephraseExceptionIfPossible(ex);
+                        if (ex.InnerException is ApplicationException) throw ex.InnerException;
                         throw;
                     }
                     // Registration happens only after creation succeeded, so a failed attempt

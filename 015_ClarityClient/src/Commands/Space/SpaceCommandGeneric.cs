@@ -41,10 +41,11 @@ namespace ClarityClient.Commands.Space
                     }
                     catch (AggregateException ex)
                     {
-                        // Creation runs through Task.Run and .Result, so failures come wrapped in
-                        // an AggregateException. Throw rethrows that same exception after the
-                        // helper sees it.
+                        // Creation runs through .Result, so failures come wrapped in an
+                        // AggregateException. A setup message is rethrown as is; throw rethrows
+                        // anything else after the helper sees it.
                         ExceptionHelper.RephraseExceptionIfPossible(ex);
+                        if (ex.InnerException is ApplicationException) throw ex.InnerException;
                         throw;
                     }
                     // The controller is cached only once creation has succeeded.

@@ -40,9 +40,10 @@ namespace ClarityClient.Commands.Space
                     }
                     catch (AggregateException ex)
                     {
-                        // Creation through Task.Run and .Result wraps errors in an
-                        // AggregateException, which is rethrown unchanged after the helper call.
+                        // Creation through .Result wraps errors in an AggregateException; a setup
+                        // message is rethrown as is, anything else unchanged after the helper call.
                         ExceptionHelper.RephraseExceptionIfPossible(ex);
+                        if (ex.InnerException is ApplicationException) throw ex.InnerException;
                         throw;
                     }
                     // The controller is registered only after it was built without error.
