@@ -33,9 +33,9 @@ namespace ClarityClient.Commands.Space
                 SpaceController spaceControl = SpaceController.GetFromCache(doc);
                 if (spaceControl == null)
                 {
-                    // Unlike the other commands, an AggregateException is not rephrased here, so
-                    // settings errors go to the error report, not the message dialog.
-                    spaceControl = Task.Run(async () => await getSpaceController(doc)).Result;
+                    // The awaiter rethrows the original exception, so settings errors reach the
+                    // message dialog rather than the error report.
+                    spaceControl = getSpaceController(doc).GetAwaiter().GetResult();
                     SpaceController.RegisterController(doc, spaceControl);
                 }
                 // Rectangle resolves to the Revit DB type through the using directives, since
@@ -101,7 +101,7 @@ namespace ClarityClient.Commands.Space
                 throw new ApplicationException("Please run the setup command to choose an apprporiate Clarity project to link to?");
             }
             ConnectionInfo connection = Controller.GetConnectionInfo();
-            return await SpaceController.CreateAsync(connection.Host, connection.UseSSL, connection.Auth, settings).ConfigureAwait(false);
+            return await Task.Run(() => SpaceController.CreateAsync(connection.Host, connection.UseSSL, connection.Auth, settings)).ConfigureAwait(false);
         }
 
     }
