@@ -36,10 +36,10 @@ namespace ClarityClient.Commands.Space
                 {
                     try
                     {
-                        // Task.Run keeps the async creation off Revit's UI thread so blocking on
-                        // Result cannot deadlock; any failure arrives wrapped in an
-                        // AggregateException.
-                        spaceControl = Task.Run(async () => await getSpaceController(doc)).Result;
+                        // The settings are read on Revit's UI thread and the async creation runs
+                        // on the thread pool, so blocking on Result cannot deadlock; any failure
+                        // arrives wrapped in an AggregateException.
+                        spaceControl = getSpaceController(doc).Result;
                     }
                     catch (System.AggregateException ex)
                     {
@@ -137,7 +137,7 @@ namespace ClarityClient.Commands.Space
                 throw new ApplicationException("Please run the setup command to choose an apprporiate Clarity project to link to?");
             }
             ConnectionInfo connection = Controller.GetConnectionInfo();
-            return await SpaceController.CreateAsync(connection.Host, connection.UseSSL, connection.Auth, settings).ConfigureAwait(false);
+            return await Task.Run(() => SpaceController.CreateAsync(connection.Host, connection.UseSSL, connection.Auth, settings)).ConfigureAwait(false);
         }
     }
 }

@@ -36,11 +36,12 @@ namespace ClarityClient.Commands.Space
                 {
                     try
                     {
-                        spaceControl = Task.Run(async () => await getSpaceController(doc)).Result;
+                        spaceControl = getSpaceController(doc).Result;
                     }
                     catch (System.AggregateException ex)
                     {
                         ex.RephraseExceptionIfPossible();
+                        if (ex.InnerException is ApplicationException) throw ex.InnerException;
                         throw;
                     }
 
@@ -133,7 +134,7 @@ namespace ClarityClient.Commands.Space
                 throw new ApplicationException("Please run the setup command to choose an apprporiate Clarity project to link to?");
             }
             ConnectionInfo connection = Controller.GetConnectionInfo();
-            return await SpaceController.CreateAsync(connection.Host, connection.UseSSL, connection.Auth, settings).ConfigureAwait(false);
+            return await Task.Run(() => SpaceController.CreateAsync(connection.Host, connection.UseSSL, connection.Auth, settings)).ConfigureAwait(false);
         }
     }
 }

@@ -36,7 +36,7 @@ namespace ClarityClient.Commands.Space
                     try
                     {
                         // create spaceController
-                        spaceControl = Task.Run(async () => await getSpaceController(doc)).Result;
+                        spaceControl = getSpaceController(doc).Result;
                     }
                     catch (AggregateException ex)
                     {
@@ -124,7 +124,7 @@ namespace ClarityClient.Commands.Space
                 throw new ApplicationException("Please run the setup command to choose a Clarity project to connect to");
 
             var connectionInfo = Controller.GetConnectionInfo();
-            return await SpaceController.CreateAsync(connectionInfo.Host, connectionInfo.UseSSL, connectionInfo.Auth, spaceSettings);
+            return await Task.Run(() => SpaceController.CreateAsync(connectionInfo.Host, connectionInfo.UseSSL, connectionInfo.Auth, spaceSettings)).ConfigureAwait(false);
         }
     }
 }
