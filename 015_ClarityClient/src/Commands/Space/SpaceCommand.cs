@@ -43,13 +43,14 @@ namespace ClarityClient.Commands.Space
                 {
                     try
                     {
-                        // Blocking here is safe from Revit's thread because the async work runs on
-                        // the thread pool.
-                        spaceControl = Task.Run(async () => await getSpaceController(doc)).Result;
+                        // Model settings are read on Revit's thread; blocking here is safe because
+                        // the server work runs on the thread pool.
+                        spaceControl = getSpaceController(doc).Result;
                     }
                     catch (System.AggregateException ex)
                     {
                         ex.RephraseExceptionIfPossible();
+                        if (ex.InnerException is ApplicationException) throw ex.InnerException;
                         throw;
                     }
 
@@ -125,7 +126,7 @@ namespace ClarityClient.Commands.Space
                 throw new ApplicationException("Please run the setup command to choose an apprporiate Clarity project to link to?");
             }
             ConnectionInfo connection = Controller.GetConnectionInfo();
-            return await SpaceController.CreateAsync(connection.Host, connection.UseSSL, connection.Auth, settings ).ConfigureAwait(false);
+            return await Task.Run(() => SpaceController.CreateAsync(connection.Host, connection.UseSSL, connection.Auth, settings )).ConfigureAwait(false);
         }
     }
 }
