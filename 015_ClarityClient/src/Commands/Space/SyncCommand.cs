@@ -39,7 +39,7 @@ namespace ClarityClient.Commands.Space
                 if (spaceControl == null)
                 {
                     // create spaceController
-                    spaceControl = Task.Run(async () => await getSpaceController(doc)).Result;
+                    spaceControl = getSpaceController(doc).GetAwaiter().GetResult();
                     // The controller is cached only after it was created.
                     SpaceController.RegisterController(doc, spaceControl);
                 }
@@ -118,7 +118,7 @@ namespace ClarityClient.Commands.Space
                 throw new ApplicationException("Please run the setup command to choose a Clarity project to connect to");
 
             var connectionInfo = Controller.GetConnectionInfo();
-            return await SpaceController.CreateAsync(connectionInfo.Host, connectionInfo.UseSSL, connectionInfo.Auth, spaceSettings);
+            return await Task.Run(() => SpaceController.CreateAsync(connectionInfo.Host, connectionInfo.UseSSL, connectionInfo.Auth, spaceSettings)).ConfigureAwait(false);
         }
     }
 }
