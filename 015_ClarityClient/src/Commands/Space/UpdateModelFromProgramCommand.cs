@@ -39,12 +39,12 @@ namespace ClarityClient.Commands.Space
                 SpaceController spaceControl = SpaceController.GetFromCache(doc);
                 if(spaceControl == null)
                 {
-                    // Task.Run moves the async lookup onto a pool thread, and
-                    // ConfigureAwait(false) inside keeps it from resuming on the Revit UI thread,
-                    // so blocking on Result here does not deadlock. A fault surfaces wrapped in
-                    // AggregateException, so it reaches the general catch rather than the
-                    // ApplicationException one.
-                    spaceControl = Task.Run(async () => await getSpaceController(doc)).Result;
+                    // The settings are read on the Revit thread; the server lookup runs on a pool
+                    // thread, and ConfigureAwait(false) keeps it from resuming on the Revit UI
+                    // thread, so blocking on the result here does not deadlock. GetResult rethrows
+                    // a fault unwrapped, so an ApplicationException reaches its own catch rather
+                    // than the general one.
+                    spaceControl = getSpaceController(doc).GetAwaiter().GetResult();
                     // The controller is cached per document, so settings and server lookup run
                     // only on the first use for that model.
                     SpaceController.RegisterController(doc, spaceControl);
@@ -139,7 +139,7 @@ namespace ClarityClient.Commands.Space
             // Locate Clarity server
             ConnectionInfo connectionInfo = Controller.GetConnectionInfo();
 
-            return await SpaceController.CreateAsync(connectionInfo.Host, connectionInfo.UseSSL, connectionInfo.Auth, spaceSettings).ConfigureAwait(false);
+            return await Task.Run(() => SpaceController.CreateAsync(connectionInfo.Host, connectionInfo.UseSSL, connectionInfo.Auth, spaceSettings)).ConfigureAwait(false);
         }
     }
 }
