@@ -32,10 +32,10 @@ namespace ClarityClient.Commands.Space
                 SpaceController spaceControl = SpaceController.GetFromCache(doc);
                 if(spaceControl == null)
                 {
-                    // Blocking on Result is possible because the lookup runs on a pool thread and
-                    // does not resume on the Revit UI thread. A fault arrives as
-                    // AggregateException and goes to the general catch.
-                    spaceControl = Task.Run(async () => await getSpaceController(doc)).Result;
+                    // Blocking on the result is possible because the server lookup runs on a pool
+                    // thread and does not resume on the Revit UI thread. A fault arrives unwrapped
+                    // and goes to the matching catch.
+                    spaceControl = getSpaceController(doc).GetAwaiter().GetResult();
                     SpaceController.RegisterController(doc, spaceControl);
                 }
 
@@ -126,7 +126,7 @@ namespace ClarityClient.Commands.Space
             // Locate Clarity server
             Objects.ConnectionInfo connectionInfo = Controller.GetConnectionInfo();
 
-            return await SpaceController.CreateAsync(connectionInfo.Host, connectionInfo.UseSSL, connectionInfo.Auth, spaceSettings).ConfigureAwait(false);
+            return await Task.Run(() => SpaceController.CreateAsync(connectionInfo.Host, connectionInfo.UseSSL, connectionInfo.Auth, spaceSettings)).ConfigureAwait(false);
         }
     }
 }
