@@ -45,9 +45,9 @@ namespace ClarityClient.Controllers
                         {
                             // Copies to the temp folder under the same file name, so the file can
                             // be zipped even if the original is locked for direct reading.
-                            // File.Copy throws if that temp file already exists.
+                            // File.Copy replaces any temp file of that name left by an earlier attempt.
                             var tempPath = Path.Combine(Path.GetTempPath(), Path.GetFileName(fileToSend) ?? "");
-                            File.Copy(fileToSend, tempPath);
+                            File.Copy(fileToSend, tempPath, true);
                             archive.CreateEntryFromFile(tempPath, Path.GetFileName(tempPath));
                             File.Delete(tempPath);
                         }
