@@ -208,8 +208,8 @@ namespace ClarityClient.Controllers
             taskToProcess.FileLoadTime = 0;
             taskToProcess.TaskProcessId = Process.GetCurrentProcess().Id;
             taskToProcess.LogFileName = _doc.Application.RecordingJournalFilename;
-            // The task is marked in progress before CanProcessTask and Initialize run. If either
-            // of those throws, the server keeps it in progress.
+            // The task is marked in progress before CanProcessTask and Initialize run. If the task
+            // is rejected or cannot be initialized, it is marked errored before the exception leaves.
             _manager.SetTaskInProgress(taskToProcess);
 
             ITaskProcessor processor = taskProcessor[taskId];
@@ -223,6 +223,8 @@ namespace ClarityClient.Controllers
             if (!processor.CanProcessTask(task, extraData))
             {
                 task.ErrorMessage = "Unable to process this task locally on " + Environment.MachineName + "!";
+                taskToProcess.Status = TaskManagerConsts.TaskStatusEnum.Error;
+                _manager.SetTaskInErrored(taskToProcess);
                 throw new System.ApplicationException("Unable to run task locally.");
             }
 
@@ -239,10 +241,21 @@ namespace ClarityClient.Controllers
             IRevitPlugin plugin = processor as IRevitPlugin;
             if (plugin != null)
             {
-                plugin.Initialize(_doc, getArtifactPath(), extraData);
+                try
+                {
+                    plugin.Initialize(_doc, getArtifactPath(), extraData);
+                }
+                catch
+                {
+                    taskToProcess.Status = TaskManagerConsts.TaskStatusEnum.Error;
+                    _manager.SetTaskInErrored(taskToProcess);
+                    throw;
+                }
             }
             else
             {
+                taskToProcess.Status = TaskManagerConsts.TaskStatusEnum.Error;
+                _manager.SetTaskInErrored(taskToProcess);
                 throw new ApplicationException($"No Revit Plugin interface to launch task {taskToProcess.Id}!");
             }
 
