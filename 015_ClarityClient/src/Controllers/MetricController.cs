@@ -920,7 +920,7 @@ namespace ClarityClient.Controllers
             psCollector.OfClass(typeof(ScheduleSheetInstance));
             foreach (ScheduleSheetInstance ssi in psCollector.ToElements().Cast<ScheduleSheetInstance>().ToList())
             {
-                allPlacedViewIds.Add(ssi.Id);
+                allPlacedViewIds.Add(ssi.ScheduleId);
 
             }
 

@@ -138,6 +138,32 @@ namespace Clarity.Tests.Client
             Assert.All(new[] { form.btnShow, form.btnSave }, b => Assert.True(b.Width >= TextRenderer.MeasureText(b.Text, b.Font).Width, b.Text));
         }
 
+        [Fact]
+        public void ModelMetrics_ASchedulePlacedOnASheetIsNoViewNotOnSheets()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "clarity-sheets-" + Guid.NewGuid().ToString("N") + ".json");
+            System.IO.File.WriteAllText(file, "{\"title\":\"Sheets\",\"elements\":[" +
+                "{\"id\":311,\"class\":\"Level\",\"name\":\"Level 1\",\"elevation\":0}," +
+                "{\"id\":500,\"class\":\"ViewPlan\",\"name\":\"Level 1\",\"level\":311,\"viewType\":\"FloorPlan\"}," +
+                "{\"id\":510,\"class\":\"ViewSchedule\",\"name\":\"Door Schedule\"}," +
+                "{\"id\":520,\"class\":\"ViewSheet\",\"name\":\"Plans\",\"sheetNumber\":\"A-101\",\"views\":[500]}," +
+                "{\"id\":530,\"class\":\"ScheduleSheetInstance\",\"name\":\"Door Schedule\",\"type\":510}]}");
+            var doc = _f.UIApp.Application.OpenDocumentFile(file);
+            try
+            {
+                var form = new MetricsResultsForm(_f.SignIn(), _f.UIApp, doc, false, null, false, true);
+
+                form.RunMetrics();
+
+                Assert.Empty(form.Results.Single(r => r.Name == "# of Views Not On Sheets").Elements);
+            }
+            finally
+            {
+                doc.Close(false);
+                System.IO.File.Delete(file);
+            }
+        }
+
         private static string Unused = "";
     }
 }
