@@ -147,7 +147,7 @@ namespace ClarityClient.Controllers.Space
                 var type2Element = _uiDoc.Document.GetElement(type2Room.CADIdentifier);
 
                 //only check rules if the two rooms are on the same level
-                if (type1Element.LevelId != type2Element.LevelId)
+                if (GetEffectiveLevelId(type1Element) != GetEffectiveLevelId(type2Element))
                 {
                     continue;
                 }
@@ -411,5 +411,20 @@ namespace ClarityClient.Controllers.Space
                 .FirstOrDefault();
         }
         private List<Autodesk.Revit.DB.Level> _cachedLevels;
+
+        private ElementId GetEffectiveLevelId(Element element)
+        {
+            if (element.LevelId != ElementId.InvalidElementId)
+            {
+                return element.LevelId;
+            }
+            var boundingBox = element.get_BoundingBox(null);
+            if (boundingBox == null)
+            {
+                return ElementId.InvalidElementId;
+            }
+            var nearestLevel = getNearestLevel(boundingBox.Min);
+            return nearestLevel == null ? ElementId.InvalidElementId : nearestLevel.Id;
+        }
     }
 }
