@@ -157,9 +157,9 @@ namespace ClarityClient.Controllers.Space
                 {
                     return null;
                 }
-                var point = location.Point;
+                var point = otherModel.GetTotalTransform().Inverse.OfPoint(location.Point);
 
-                var otherDocPhase = activeView.Document.GetElement(equivalentPhaseId) as Phase;
+                var otherDocPhase = linkDoc.GetElement(equivalentPhaseId) as Phase;
 
                 return linkDoc.GetRoomAtPoint(point, otherDocPhase);
             }

@@ -67,6 +67,16 @@ namespace Autodesk.Revit.DB
         public XYZ BasisZ { get; set; } = XYZ.BasisZ;
         public XYZ OfPoint(XYZ p) => Origin + OfVector(p);
         public XYZ OfVector(XYZ v) => BasisX * v.X + BasisY * v.Y + BasisZ * v.Z;
+        /// <summary>The inverse of a rigid transform: the transposed basis and the origin carried back.</summary>
+        public Transform Inverse
+        {
+            get
+            {
+                var t = new Transform { BasisX = new XYZ(BasisX.X, BasisY.X, BasisZ.X), BasisY = new XYZ(BasisX.Y, BasisY.Y, BasisZ.Y), BasisZ = new XYZ(BasisX.Z, BasisY.Z, BasisZ.Z) };
+                t.Origin = -t.OfVector(Origin);
+                return t;
+            }
+        }
         public static Transform CreateTranslation(XYZ vector) { var t = Identity; t.Origin = vector; return t; }
         public static Transform CreateRotation(XYZ axis, double angle) => CreateRotationAtPoint(axis, angle, XYZ.Zero);
         public static Transform CreateRotationAtPoint(XYZ axis, double angle, XYZ origin)

@@ -323,6 +323,8 @@ namespace Autodesk.Revit.DB
     {
         public Document LinkDocument { get; set; }
         public Document GetLinkDocument() => LinkDocument;
+        public Transform TotalTransform { get; set; } = Transform.Identity;
+        public Transform GetTotalTransform() => TotalTransform;
     }
 
     public class RevitLinkType : ElementType
