@@ -232,8 +232,8 @@ namespace ClarityClient.Controllers.Space
                         for (int noInstances = (req.Requirement.NoRooms - req.NumberOfRooms); noInstances > 0; noInstances--) {
                             // Squares in a row are spaced by the row width, which is at least this
                             // square's side plus 2 ft, so neighbouring boundaries do not touch.
-                            double rowPos = col * nextColStart;
-                            var startingPointForRow = fRow.StartingPoint.Add(new XYZ(0, rowPos, zOffset));
+                            double rowPos = startPoint.Y + col * nextColStart;
+                            var startingPointForRow = fRow.StartingPoint.Add(new XYZ(0, col * nextColStart, zOffset));
                             // Four lines run corner to corner and close the loop, as an area needs
                             // an enclosed boundary.
                             Autodesk.Revit.DB.Line l1 = Autodesk.Revit.DB.Line.CreateBound(new XYZ(nextRowStart, rowPos, zOffset), new XYZ(nextRowStart + width, rowPos, zOffset));
