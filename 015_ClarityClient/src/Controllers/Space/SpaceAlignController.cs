@@ -118,8 +118,8 @@ namespace ClarityClient.Controllers.Space
                     var p = e.LookupParameter(_options.OrderBy);
                     if (p != null)
                         return GetValue(p);
-                    // Elements lacking the parameter get an empty key.
-                    return "";
+                    // Elements lacking the parameter get a null key.
+                    return null;
                 });
                 if (!string.IsNullOrEmpty(_options.ThenBy) && _options.ThenBy != "(None)")
                     o = o.ThenBy(e =>
@@ -127,7 +127,7 @@ namespace ClarityClient.Controllers.Space
                         var p = e.LookupParameter(_options.ThenBy);
                         if (p != null)
                             return GetValue(p);
-                        return "";
+                        return null;
                     });
 
                 elements = o;
