@@ -938,8 +938,8 @@ namespace ClarityClient.Controllers.Space
 
         /// <summary>
         /// Walks the loop recursively, matching the next curve's start or end to the previous end,
-        /// rounded to 5 decimals in X and Y only. A reversed curve is added as a new object, so the
-        /// original remains in roomCurves.
+        /// rounded to 5 decimals in X and Y only. A reversed curve is added as a new object, and the
+        /// original is removed from roomCurves.
         /// </summary>
         private List<Curve> AddNextCurve(Curve firstCurve, List<Curve> roomCurves)
         {
@@ -963,6 +963,7 @@ namespace ClarityClient.Controllers.Space
                 else if ((Math.Round(curveEnd.X, 5) == Math.Round(previousCurveEnd.X, 5)) && (Math.Round(curveEnd.Y, 5) == Math.Round(previousCurveEnd.Y, 5)))
                 {
                     foundCurve = curve.CreateReversed();
+                    roomCurves.Remove(curve);
                     break;
                 }
             }
@@ -1239,6 +1240,7 @@ namespace ClarityClient.Controllers.Space
                     if (controller._settings.SyncFfeData)
                     {
                         // FFE actuals are compared and sent without user confirmation.
+                        controller.UpdateActualsFromWeb(uiDoc, m => e.Document.Application.WriteJournalComment(m, false));
                         var actuals = controller.CompareWebToModelFFE(uiDoc, null, m => e.Document.Application.WriteJournalComment(m, false));
 
                         // And automatically sync the actuals
