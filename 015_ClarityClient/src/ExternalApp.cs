@@ -128,6 +128,7 @@ namespace ClarityClient
         {
             // Get our Configuration settings...
             getConfiguration();
+            if (_Settings == null) return Result.Failed;
 
             // Attempt to pre load commonly required DLLs to allow for transparent use.
             // Networking, ServiceContract, and EF Related DLLs
@@ -802,7 +803,7 @@ namespace ClarityClient
 
         /// <summary>
         /// _Settings stays null if the constructor throws. Most later code dereferences it without
-        /// a check.
+        /// a check, so OnStartup then stops.
         /// </summary>
         private void getConfiguration()
         {
@@ -1503,7 +1504,7 @@ namespace ClarityClient
                         // Get the assembly and Guid for this message..
                         FailureDefinitionId id = message.GetFailureDefinitionId();
                         string description = message.GetDescriptionText();
-                        string guid = id.Guid.ToString();
+                        string guid = id.Guid.ToString("B");
 
                         // Only failures whose definition id matches this one id are queued as
                         // client issues. Every other error-level failure is written to the journal
