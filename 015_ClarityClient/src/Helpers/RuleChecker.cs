@@ -283,9 +283,9 @@ namespace ClarityClient.Helpers
                         {
                             double distanceFromDoorToDoor = GetDistanceOfPathOfTravel(door1Loc, door2Loc, roomElement);
                             var isPassed = CompareDistance(rule.RequirementType, rule.Distance, distanceFromDoorToDoor);
-                            // The first passing pair wins; otherwise the shortest failing pair is
-                            // kept for the message.
-                            if ( isPassed)
+                            // For WithInRange the first passing pair wins; otherwise the shortest
+                            // pair is kept and decides the result.
+                            if ( isPassed && rule.RequirementType == RequirementType.WithInRange)
                             {
                                 return new RoomCheckResult()
                                 {
@@ -302,7 +302,7 @@ namespace ClarityClient.Helpers
                                 {
                                     Distance = distanceFromDoorToDoor,
                                     Message = GetResultMessage(distanceFromDoorToDoor),
-                                    Passed = false,
+                                    Passed = isPassed,
                                     ElementCompared1 = room1Door.Id,
                                     ElementCompared2 = room2Door.Id
                                 };

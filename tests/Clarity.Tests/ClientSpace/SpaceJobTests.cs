@@ -111,6 +111,25 @@ namespace Clarity.Tests.ClientSpace
         }
 
         [Fact]
+        public void DoorToDoorRule_TooFarApartIsDecidedByTheNearestDoors()
+        {
+            // The exam room's west door is 35 ft from the waiting room's door, its east door 25 ft.
+            string door = ",{{\"id\":{0},\"class\":\"FamilyInstance\",\"name\":\"Door\",\"category\":\"OST_Doors\",\"level\":311,\"point\":[{1},5,0],\"fromRoom\":{2}}}";
+            using (var s = new SpaceSession(_f, string.Format(door, 901, 0, 601) + string.Format(door, 902, 10, 601) + string.Format(door, 903, 35, 602)))
+            {
+                var connection = ClarityClient.Controller.GetConnectionInfo();
+                var controller = SpaceController.CreateAsync(connection.Host, connection.UseSSL, connection.Auth, new SpaceSettingsController().ReadSettingsFromModel(s.Doc)).Result;
+                var checker = ClarityClient.Helpers.RuleChecker.GetRuleCheckerFoCADTypes(ActualRoom.CADTypeEnum.Room, ActualRoom.CADTypeEnum.Room, s.UIDoc, controller);
+                var rule = new AdjacencyRule { AdjacencyType = AdjacencyType.Interior, RequirementType = RequirementType.TooFarApart, Distance = 30 };
+
+                var result = checker.ValidateRule(s.Doc.GetElement(new ElementId(601L)), s.Doc.GetElement(new ElementId(602L)), rule);
+
+                Assert.False(result.Passed);
+                Assert.Equal(25, result.Distance, 3);
+            }
+        }
+
+        [Fact]
         public void ConvertToRooms_MakesARoomFromAnArea()
         {
             string area = ",{\"id\":701,\"class\":\"Area\",\"category\":\"OST_Areas\",\"name\":\"Exam 2\",\"level\":311,\"point\":[85,5,0],\"boundary\":[[80,0],[90,0],[90,10],[80,10]],\"params\":[{\"name\":\"RequirementId\",\"integer\":1}]}";
