@@ -259,6 +259,59 @@ namespace Clarity.Tests.ClientSpace
             }
         }
 
+        /// <summary>Closes, and counts, each error report and message box shown until it is disposed.</summary>
+        private sealed class DialogCloser : IDisposable
+        {
+            private readonly Timer _timer = new Timer { Interval = 100 };
+            public int Reports, MessageBoxes;
+
+            public DialogCloser()
+            {
+                _timer.Tick += (s, e) =>
+                {
+                    foreach (var form in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList())
+                    {
+                        if (form is Sytatra.Services.WinForms.CustomerErrorReportForm)
+                            Reports++;
+                        else if (form.GetType().DeclaringType == typeof(MessageBox))
+                            MessageBoxes++;
+                        else
+                            continue;
+                        form.Close();
+                    }
+                };
+                _timer.Start();
+            }
+
+            public void Dispose() => _timer.Dispose();
+        }
+
+        [Fact]
+        public void Setup_SavesTheMappingsOfAModelNotConnectedYet()
+        {
+            using (var s = new SpaceSession(_f, linked: false))
+            using (var dialogs = new DialogCloser())
+            {
+                Clarity.Tests.Client.ClientFixture.WhenShown<SpaceSetupForm>(form =>
+                {
+                    var tab = (TabPage)form.Controls.Find("tabParams", true).Single();
+                    ((TabControl)tab.Parent).SelectedTab = tab;
+                    ((ComboBox)form.Controls.Find("cbMappingCategory", true).Single()).SelectedItem = "Rooms";
+                    var grid = form.Controls.Find("gridParameters", true).Single().Controls.OfType<DataGridView>().Single();
+                    var clarityField = grid.Columns.Cast<DataGridViewColumn>().Single(c => c.DataPropertyName == "ClarityParam");
+                    grid.Rows[grid.Rows.Count - 1].Cells[clarityField.Index].Value = "Department";
+                    click(form, "btnOK");
+                    form.Close();
+                });
+
+                Assert.Equal(Result.Succeeded, s.Run(new SpaceSetupCommand()));
+
+                Assert.Equal(0, dialogs.Reports);
+                var settings = new SpaceSettingsController().ReadSettingsFromModel(s.Doc);
+                Assert.Equal("Rooms", Assert.Single(settings.ParameterMappings, m => m.ClarityParam == "Department").CategoryName);
+            }
+        }
+
         [Fact]
         public void Setup_ParametersTab_ShowsAndAddsTheChosenCategorysMappings()
         {

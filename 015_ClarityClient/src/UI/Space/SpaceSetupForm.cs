@@ -529,6 +529,9 @@ namespace ClarityClient.UI.Space
                     paramIssues.Add("- The Room Type parameters can only be copied down from Clarity into an instance element - we cannot take instance data back into room types.");
                 }
 
+                if (_newSpaceController == null)
+                    continue;
+
                 //check the cardinality of the project?
                 if (!_newSpaceController.Program.ProjectSettings.IsRoomRequirementOneToOne)
                 {
@@ -794,26 +797,34 @@ namespace ClarityClient.UI.Space
 
         private void btnRefresh_Click(object sender, EventArgs e)
         {
-            // Refresh only works while connected.
-            if (_currentProject != null)
+            try
             {
-                _settings.ProjectExternalId = _currentProject.Id;
-                _settings.ProjectName = _currentProject.Name;
+                // Refresh only works while connected.
+                if (_currentProject != null)
+                {
+                    _settings.ProjectExternalId = _currentProject.Id;
+                    _settings.ProjectName = _currentProject.Name;
 
-                var connInfo = Controller.GetConnectionInfo();
-                //create the new space program...This might fail if we are missing the info? Or the server is down?
-                _newSpaceController = Task.Run(async () => await SpaceController.CreateAsync(connInfo.Host, connInfo.UseSSL, connInfo.Auth, _settings)).Result;
-                SpaceController.RegisterController(_uiDoc.Document, _newSpaceController);
+                    var connInfo = Controller.GetConnectionInfo();
+                    //create the new space program...This might fail if we are missing the info? Or the server is down?
+                    _newSpaceController = Task.Run(async () => await SpaceController.CreateAsync(connInfo.Host, connInfo.UseSSL, connInfo.Auth, _settings)).Result;
+                    SpaceController.RegisterController(_uiDoc.Document, _newSpaceController);
 
-                lblConnectionStatus.Text = "Status: Connected";
-                renderActiveScenario();
+                    lblConnectionStatus.Text = "Status: Connected";
+                    renderActiveScenario();
 
-                //re-render the param mappings
-                renderParams();
+                    //re-render the param mappings
+                    renderParams();
 
-                //re-render the levels
-                renderLevels();
+                    //re-render the levels
+                    renderLevels();
 
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("Unexpected error when refreshing project: " + ex.GetType().Name + ": " + ex.Message);
+                ExternalApp.Log("Error: " + ex.GetType().Name + ": " + ex.Message, ex);
             }
         }
     }
