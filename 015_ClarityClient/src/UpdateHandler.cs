@@ -85,8 +85,8 @@ namespace ClarityClient
         }
 
         /// <summary>
-        /// Returns when the last check happened and records now as the new last check, so every
-        /// call resets the interval.
+        /// Returns when the last check happened and records now as the new last check only when a
+        /// check is due, so the interval runs from the last actual check.
         /// </summary>
         private DateTime lookupLastCheckDate()
         {
@@ -108,7 +108,8 @@ namespace ClarityClient
                     DateTime.TryParse(registryValue.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out lastCheckDate);
                 }
 
-                registryKey.SetValue(this.ApplicationName, DateTime.UtcNow.ToString(CultureInfo.InvariantCulture), RegistryValueKind.String);
+                if (this.DaysBetweenCheck < DateTime.UtcNow.Subtract(lastCheckDate).Days)
+                    registryKey.SetValue(this.ApplicationName, DateTime.UtcNow.ToString(CultureInfo.InvariantCulture), RegistryValueKind.String);
 
                 return lastCheckDate;
             }

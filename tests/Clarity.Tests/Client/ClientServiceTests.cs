@@ -137,6 +137,41 @@ namespace Clarity.Tests.Client
         }
 
         [Fact]
+        public void UpdateCheck_IsDueByTheDaysSinceTheLastCheckThatWasDue()
+        {
+            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "VelbeDor Technologies", "ClarityClient");
+            Directory.CreateDirectory(folder);
+            string config = Path.Combine(folder, "VelbeDor.Updater.exe.config");
+            byte[] kept = File.Exists(config) ? File.ReadAllBytes(config) : null;
+            string name = "ClarityClient-" + Guid.NewGuid().ToString("N");
+            File.WriteAllText(config, "<configuration><applicationSettings><VelbeDor.Updater.Properties.Settings>" +
+                "<setting name=\"ApplicationName\"><value>" + name + "</value></setting>" +
+                "<setting name=\"DaysBetweenCheck\"><value>3</value></setting>" +
+                "</VelbeDor.Updater.Properties.Settings></applicationSettings></configuration>");
+            var lastCheck = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\VelbeDor\LastUpdateCheck");
+            try
+            {
+                // Started daily: two days after the last check, none is due, and the next start still counts from that check.
+                lastCheck.SetValue(name, DateTime.UtcNow.AddDays(-2.5).ToString(System.Globalization.CultureInfo.InvariantCulture));
+                Assert.False(new UpdateHandler().IsTimeToCheckForUpdates());
+                var nextStart = new UpdateHandler();
+                Assert.False(nextStart.IsTimeToCheckForUpdates());
+                Assert.Equal(2, nextStart.DaysSinceLastCheck);
+
+                lastCheck.SetValue(name, DateTime.UtcNow.AddDays(-4.5).ToString(System.Globalization.CultureInfo.InvariantCulture));
+                Assert.True(new UpdateHandler().IsTimeToCheckForUpdates());
+                Assert.False(new UpdateHandler().IsTimeToCheckForUpdates());
+            }
+            finally
+            {
+                lastCheck.DeleteValue(name, false);
+                File.Delete(config);
+                if (kept != null)
+                    File.WriteAllBytes(config, kept);
+            }
+        }
+
+        [Fact]
         public void OpenAndSyncTimes_AreTrackedByTheServersHealthService()
         {
             _f.SignIn();
