@@ -28,6 +28,7 @@ namespace ClarityClient.ViewModels
         /// </summary>
         public ActualToPlannedRequirementVM(ActualRoom room, Objects.Space.ActualRequirement requirement, SpaceController spaceController)
         {
+            _actualRoom = room;
             // UniqueId must contain a colon or indexing [1] throws; only the text after the first
             // colon is kept.
             ElementId = room.UniqueId.Split(':')[1];
