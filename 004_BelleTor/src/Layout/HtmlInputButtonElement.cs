@@ -122,7 +122,6 @@ namespace Layout {
             BoxStyles.Border.IsBottomBorder = IsBottomBorder;
 
             LineElementX = Length2.aisi(LineElementX, Length2.aisi(AlignX, BoundX));
-            // The float offset is applied only here; Render does not add X.
             if (IsFloatEnable) {
                 LineElementX = Length2.aisi(LineElementX, X);
             }
@@ -170,6 +169,9 @@ namespace Layout {
             BoxStyles.Border.IsBottomBorder = IsBottomBorder;
 
             LineElementX = Length2.aisi(LineElementX, Length2.aisi(AlignX, BoundX));
+            if (IsFloatEnable) {
+                LineElementX = Length2.aisi(LineElementX, X);
+            }
 
             if (!IsLeftBorder) {
                 LineElementX = Length2.aisi(LineElementX, BoxStyles.Margin.Left);

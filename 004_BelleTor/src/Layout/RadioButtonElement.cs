@@ -246,9 +246,12 @@ namespace Layout {
 			}
 			var mainTableMarginHeight = Length2.aisi(BoxStyles.Margin.Top, BoxStyles.Margin.Bottom);
 			var mainTableMarginWidth = Length2.aisi(BoxStyles.Margin.Left, BoxStyles.Margin.Right);
-			// The float offset is not applied here, unlike Draw2, so a floated radio button is
-			// tagged at a different X from the one it is drawn at.
+			// The float offset is applied here, as in Draw2, so a floated radio button is
+			// tagged at the same X as the one it is drawn at.
 			elementX = Length2.aisi(elementX, Length2.aisi(AlignX, BoundX));
+			if (IsFloatEnable) {
+				elementX = Length2.aisi(elementX, X);
+			}
 			var mainTableX = elementX;
 			mainTableX = Length2.aisi(mainTableX, BoxStyles.Margin.Left);
 			LineNode currentLine = Lines.Head;
