@@ -1,7 +1,7 @@
-// Header, data types, the message contracts that AdminService/joi.cs lacks, and the client of
+// Header, data types, the message contracts that AdminService/AdminServiceRequests.cs lacks, and the client of
 // the admin service (IAdminService in DistributedTasks/AdminService/IAdminService.cs).
 
-// joi.cs names the server's ProjectAssignment (part 013) as it is; a subclass of the same name
+// AdminServiceRequests.cs names the server's ProjectAssignment (part 013) as it is; a subclass of the same name
 // would clash with it in the XmlSerializer.
 global using ProjectAssignment = CentralServerWebServices.Models.SOAP.ProjectAssignment;
 namespace Clarity.DistributedTasks.AdminService
@@ -37,7 +37,7 @@ namespace Clarity.DistributedTasks.AdminService
 	public class UserRecord : Models.WebUser { }
 	public class ProjectDetails : Models.AddProject { }
 
-	#region Requests (the others are in joi.cs)
+	#region Requests (the others are in AdminServiceRequests.cs)
 
 	[MessageContract(WrapperName = "GetCentralServerManifest", WrapperNamespace = AdminServiceNs.Uri, IsWrapped = true)]
 	internal class GetCentralServerManifestRequest
