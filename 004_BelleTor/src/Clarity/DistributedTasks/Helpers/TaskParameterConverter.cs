@@ -9,18 +9,18 @@ using System.Reflection;
 namespace Clarity.DistributedTasks.Helpers {
     class TaskParameterConverter {
         /// <summary>
-        /// Turns a task configuration XML into a TaskConfiguration2. Null or empty XML gives an
+        /// Turns a task configuration XML into a CloudTaskConfiguration. Null or empty XML gives an
         /// empty configuration, and then hasUserSpecificResources is ignored. propsNotFound
-        /// collects upper-cased attribute names that match no TaskParameter2 property; it is
+        /// collects upper-cased attribute names that match no CloudTaskParameterDefinition property; it is
         /// appended to and never cleared, so it can gather names across calls.
         /// </summary>
-        internal static TaskConfiguration2 TaskParametersAsJSON(string configXML, string hasUserSpecificResources, ref IList<String> propsNotFound) {
+        internal static CloudTaskConfiguration TaskParametersAsJSON(string configXML, string hasUserSpecificResources, ref IList<String> propsNotFound) {
             // Attribute names that are known but deliberately have no property; they are never
             // reported as not found.
             IList<string> list = new List<string>(new string[] { "AUTOCOMPLETE", "LEGACYNAME" });
 
-            var params2 = new TaskConfiguration2();
-            var ptype = typeof(TaskParameter2).GetProperties();
+            var params2 = new CloudTaskConfiguration();
+            var ptype = typeof(CloudTaskParameterDefinition).GetProperties();
             XmlDocument doc = new XmlDocument();
             if (!string.IsNullOrEmpty(configXML)) {
                 // The first top-level node is removed unless it is the configuration element
@@ -47,7 +47,7 @@ namespace Clarity.DistributedTasks.Helpers {
                             continue;
                         case "taskparameter":
                             // create task parameter and set default values for string properties
-                            var tp = new TaskParameter2();
+                            var tp = new CloudTaskParameterDefinition();
 
                             // Every string property starts as "" so an attribute left out of the
                             // XML never leaves it null.
@@ -100,7 +100,7 @@ namespace Clarity.DistributedTasks.Helpers {
                 }
                 if (!string.IsNullOrEmpty(hasUserSpecificResources)) {
                     // Added last, after all parameters from the XML.
-                    params2.TaskParameters.Add(TaskParameter2.InternalParameter("CLARITY.USERSPECIFICRESOURCES", hasUserSpecificResources));
+                    params2.TaskParameters.Add(CloudTaskParameterDefinition.InternalParameter("CLARITY.USERSPECIFICRESOURCES", hasUserSpecificResources));
                 }
             }
             return params2;

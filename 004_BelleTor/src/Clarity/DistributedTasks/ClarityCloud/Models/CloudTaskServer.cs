@@ -43,7 +43,7 @@ namespace Clarity.DistributedTasks.ClarityCloud.Models
 		public List<string> platforms { get; set; }
 		public List<string> scope { get; set; }
 		public List<string> extensions { get; set; }
-		public TaskConfiguration2 configuration { get; set; }
+		public CloudTaskConfiguration configuration { get; set; }
 		public string engine { get; set; }
 	}
 

@@ -6,14 +6,14 @@ namespace Clarity.DistributedTasks.ClarityCloud.Models
 	/// A plug-in's task configuration (its XML of TaskParameter elements) in the form the cloud
 	/// service takes it; TaskParameterConverter builds it.
 	/// </summary>
-	internal class TaskConfiguration2
+	internal class CloudTaskConfiguration
 	{
 		public string Validation { get; set; }
-		public List<TaskParameter2> TaskParameters { get; set; } = new List<TaskParameter2>();
+		public List<CloudTaskParameterDefinition> TaskParameters { get; set; } = new List<CloudTaskParameterDefinition>();
 	}
 
 	/// <summary>One TaskParameter element: its attributes, and the names of its Item elements.</summary>
-	internal class TaskParameter2
+	internal class CloudTaskParameterDefinition
 	{
 		public string Type { get; set; }
 		public string Name { get; set; }
@@ -22,9 +22,9 @@ namespace Clarity.DistributedTasks.ClarityCloud.Models
 		public List<string> Items { get; set; }
 
 		/// <summary>A parameter that the task server sets itself; users neither see nor set it.</summary>
-		public static TaskParameter2 InternalParameter(string name, string value)
+		public static CloudTaskParameterDefinition InternalParameter(string name, string value)
 		{
-			return new TaskParameter2 { Type = "Internal", Name = name, Default = value, HintTip = "" };
+			return new CloudTaskParameterDefinition { Type = "Internal", Name = name, Default = value, HintTip = "" };
 		}
 	}
 }
