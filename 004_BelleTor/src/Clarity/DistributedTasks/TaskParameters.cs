@@ -33,8 +33,8 @@ namespace Clarity.DistributedTasks.Proxies
 namespace Clarity.DistributedTasks.ClarityCloud.Models
 {
 	/// <summary>A parameter of a cloud task.</summary>
-	public class Parameter2 : IRawTaskParameter
+	public class CloudTaskParameter : IRawTaskParameter
 	{
-		public Parameter2(string name, string value) : base(name, value) { }
+		public CloudTaskParameter(string name, string value) : base(name, value) { }
 	}
 }

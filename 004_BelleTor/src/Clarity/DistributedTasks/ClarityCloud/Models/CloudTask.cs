@@ -140,24 +140,24 @@ namespace Clarity.DistributedTasks.ClarityCloud.Models
             get { return 0; }
         }
 
-        public IList<Parameter2> GetTaskParameters()
+        public IList<CloudTaskParameter> GetTaskParameters()
         {
             // With no parameters at all the defaults below are not added, so the result is empty.
             if (TaskParameters == null)
-                return new List<Parameter2>();
+                return new List<CloudTaskParameter>();
 
-            var parameters = new List<Parameter2>();
+            var parameters = new List<CloudTaskParameter>();
             foreach (var param in TaskParameters)
-                parameters.Add(new Parameter2(param.Name, param.Value));
+                parameters.Add(new CloudTaskParameter(param.Name, param.Value));
 
             // Names are matched case-insensitively, so a supplied "Clarity.Bim360Region"
             // suppresses the default "US".
             if (!parameters.Any(x => x.Name.ToUpper() == "CLARITY.BIM360REGION"))
-                parameters.Add(new Parameter2("CLARITY.BIM360REGION", "US"));
+                parameters.Add(new CloudTaskParameter("CLARITY.BIM360REGION", "US"));
 
             // Defaults to this task's ProjectExternalId, which may be null.
             if (!parameters.Any(x => x.Name.ToUpper() == "CLARITY.PROJECTEXTERNALID"))
-                parameters.Add(new Parameter2("CLARITY.PROJECTEXTERNALID", ProjectExternalId));
+                parameters.Add(new CloudTaskParameter("CLARITY.PROJECTEXTERNALID", ProjectExternalId));
 
             return parameters;
         }
