@@ -8,7 +8,7 @@ using ClarityCloudSettings = Clarity.DistributedTasks.TaskServerConfig;
 
 namespace Clarity.DistributedTasks.ClarityCloud
 {
-    internal class ClarityCloudConnection : ClientBase2
+    internal class ClarityCloudConnection : CloudClientBase
     {
         private const string _Production = "https://tasks-live.example/";
         private const string _Dev = "https://tasks-test.example";

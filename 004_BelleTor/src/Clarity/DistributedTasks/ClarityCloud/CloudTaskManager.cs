@@ -557,7 +557,7 @@ namespace Clarity.DistributedTasks.ClarityCloud
 
                         _log.Info($"  => {zFile.Name} Chunk #{part} (bytes {start} - {start + bytes.Length - 1} / {fileSize}");
 
-                        var request = new RestRequest($"/Upload/{taskId}/Chunk", RestSharp.Method.Post) { Timeout = ClientBase2.RequestTimeout };
+                        var request = new RestRequest($"/Upload/{taskId}/Chunk", RestSharp.Method.Post) { Timeout = CloudClientBase.RequestTimeout };
                         request.AddHeader("Content-Type", "multipart/form-data");
                         // The range end is inclusive, so bytes 0 to 3,999,999 of 9,000,000 are
                         // sent as "bytes 0-3999999/9000000". An empty part gives an end one below
@@ -632,7 +632,7 @@ namespace Clarity.DistributedTasks.ClarityCloud
 
                         _log.Info($"  => {zFile.Name} Chunk #{part} (bytes {start} - {start + bytes.Length - 1} / {fileSize}");
 
-                        var request = new RestRequest($"/Upload/{taskId}/Chunk", RestSharp.Method.Post) { Timeout = ClientBase2.RequestTimeout };
+                        var request = new RestRequest($"/Upload/{taskId}/Chunk", RestSharp.Method.Post) { Timeout = CloudClientBase.RequestTimeout };
                         request.AddHeader("Content-Type", "multipart/form-data");
                         request.AddHeader("Content-Range", "bytes " + start.ToString() + "-" + (start + bytes.Length - 1).ToString() + "/" + fileSize.ToString());
                         request.AddHeader("Part", part.ToString());

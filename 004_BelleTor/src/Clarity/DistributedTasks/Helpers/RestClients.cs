@@ -79,7 +79,7 @@ namespace Clarity.DistributedTasks
 namespace Clarity.DistributedTasks.ClarityCloud
 {
 	/// <summary>Base of the cloud service's clients (JSON over REST, with a Bearer token).</summary>
-	internal abstract class ClientBase2
+	internal abstract class CloudClientBase
 	{
 		/// <summary>Milliseconds that one upload request may take.</summary>
 		public static int RequestTimeout = 10 * 60 * 1000;
