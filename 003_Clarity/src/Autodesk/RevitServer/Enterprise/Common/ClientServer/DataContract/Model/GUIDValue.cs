@@ -34,8 +34,8 @@ namespace Autodesk.RevitServer.Enterprise.Common.ClientServer.DataContract.Model
     {
       // ReadBytes returns fewer than 16 bytes at end of stream instead of throwing, so a short
       // read is turned into EndOfStreamException here.
-      byte[] buffer = reader.ReadBytes(16);
-      if (buffer == null || buffer.Length < 16)
+      byte[] buffer = reader.ReadBytes(GUIDBufferLength);
+      if (buffer == null || buffer.Length < GUIDBufferLength)
         throw new EndOfStreamException();
       this.mGuid = new Guid(buffer);
     }
@@ -55,7 +55,7 @@ namespace Autodesk.RevitServer.Enterprise.Common.ClientServer.DataContract.Model
         return 1;
       byte[] byteArray1 = this.mGuid.ToByteArray();
       byte[] byteArray2 = other.GUID.ToByteArray();
-      for (int index = 0; index < 16; ++index)
+      for (int index = 0; index < GUIDBufferLength; ++index)
       {
         if ((int) byteArray1[index] != (int) byteArray2[index])
           return (int) byteArray1[index] - (int) byteArray2[index];
