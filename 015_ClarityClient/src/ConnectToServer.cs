@@ -452,7 +452,7 @@ namespace ClarityClient
 
 		private void btnAbout_Click(object sender, EventArgs e)
 		{
-			var frm = new ClarityClient.UI.AboutBox1();
+			var frm = new ClarityClient.UI.AboutBox();
 			frm.ShowDialog(this);
 		}
 

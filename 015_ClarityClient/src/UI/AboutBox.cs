@@ -4,9 +4,9 @@ using System.Windows.Forms;
 namespace ClarityClient.UI
 {
     /// <summary>The add-in's name and version.</summary>
-    public class AboutBox1 : Form
+    public class AboutBox : Form
     {
-        public AboutBox1()
+        public AboutBox()
         {
             var asm = Assembly.GetExecutingAssembly();
             Text = "About Clarity Client";
