@@ -134,7 +134,7 @@ namespace HtmlElements
                         string widthText;
                         // Only the first width with a nonzero value counts. Percent is kept, and
                         // any other non-px unit turns into px with the same number.
-                        if (Length2.aisg(UnitResolver.GetValueInPoints(width), Length2.Zero))
+                        if (Length2.Equal(UnitResolver.GetValueInPoints(width), Length2.Zero))
                         {
                             widthText = tokenizer.ReadAttributeValue();
                             if ((widthText != null) && widthText.Length > 0)

@@ -481,8 +481,8 @@ namespace HtmlElements
             {
                 if (!tableStyles.BorderSpacingGiven)
                 {
-                    tableStyles.HorizontalBorderSpacing = Length2.aiss(tableTag.CellSpacing * 0.75f);
-                    tableStyles.VerticalBorderSpacing = Length2.aiss(tableTag.CellSpacing * 0.75f);
+                    tableStyles.HorizontalBorderSpacing = Length2.FromSingle(tableTag.CellSpacing * 0.75f);
+                    tableStyles.VerticalBorderSpacing = Length2.FromSingle(tableTag.CellSpacing * 0.75f);
                 }
             }
             else
@@ -665,11 +665,11 @@ namespace HtmlElements
             BorderWidthValue width = null;
             if ((useAttributeWidth) && (tableTag.Border != int.MinValue))
             {
-                width = new BorderWidthValue(Length2.aiss(tableTag.Border * 0.75f));
+                width = new BorderWidthValue(Length2.FromSingle(tableTag.Border * 0.75f));
             }
             else if ((tableTag.Border) != 0)
             {
-                width = new BorderWidthValue(Length2.aiss(0.75f));
+                width = new BorderWidthValue(Length2.FromSingle(0.75f));
             }
             else
             {

@@ -597,7 +597,7 @@ namespace HtmlElements
 		/// <summary>
 		/// A TablePermanent style on the other box wins outright: the element's width is set to
 		/// zero and it takes that style. Otherwise the other border is copied when the widths
-		/// compare true under aiso, or under aisg together with a lower style enum value on the
+		/// compare true under LessThan, or under Equal together with a lower style enum value on the
 		/// element. When neither box has a style, the width becomes zero.
 		/// </summary>
 		private void CollapseLeftBorder(ca.LayoutElement element,ca.LayoutElement other) 
@@ -611,11 +611,11 @@ namespace HtmlElements
  
 			if(element.BoxStyles.Border.LeftStyle != gi.EnumD.None) 
 			{ 
-				if(an.Length2.aiso(element.BoxStyles.Border.LeftWidth, other.BoxStyles.Border.LeftWidth)) 
+				if(an.Length2.LessThan(element.BoxStyles.Border.LeftWidth, other.BoxStyles.Border.LeftWidth)) 
 				{ 
 					CopyLeftBorder(element,other);
 				} 
-				else if((an.Length2.aisg(element.BoxStyles.Border.LeftWidth, other.BoxStyles.Border.LeftWidth)
+				else if((an.Length2.Equal(element.BoxStyles.Border.LeftWidth, other.BoxStyles.Border.LeftWidth)
 					&& (element.BoxStyles.Border.LeftStyle < other.BoxStyles.Border.LeftStyle))) 
 				{
 					CopyLeftBorder(element,other);
@@ -647,11 +647,11 @@ namespace HtmlElements
 			
 			if(element.BoxStyles.Border.RightStyle != gi.EnumD.None) 
 			{ 
-				if(an.Length2.aiso(element.BoxStyles.Border.RightWidth, other.BoxStyles.Border.RightWidth)) 
+				if(an.Length2.LessThan(element.BoxStyles.Border.RightWidth, other.BoxStyles.Border.RightWidth)) 
 				{ 
 					CopyRightBorder(element,other);
 				} 
-				else if((an.Length2.aisg(element.BoxStyles.Border.RightWidth, other.BoxStyles.Border.RightWidth) 
+				else if((an.Length2.Equal(element.BoxStyles.Border.RightWidth, other.BoxStyles.Border.RightWidth) 
 					&& (element.BoxStyles.Border.RightStyle < other.BoxStyles.Border.RightStyle))) 
 				{
 					CopyRightBorder(element,other);
@@ -683,11 +683,11 @@ namespace HtmlElements
 			
 			if(element.BoxStyles.Border.TopStyle != gi.EnumD.None) 
 			{ 
-				if(an.Length2.aiso(element.BoxStyles.Border.TopWidth, other.BoxStyles.Border.TopWidth)) 
+				if(an.Length2.LessThan(element.BoxStyles.Border.TopWidth, other.BoxStyles.Border.TopWidth)) 
 				{ 
 					CopyTopBorder(element,other);
 				} 
-				else if((an.Length2.aisg(element.BoxStyles.Border.TopWidth, other.BoxStyles.Border.TopWidth) 
+				else if((an.Length2.Equal(element.BoxStyles.Border.TopWidth, other.BoxStyles.Border.TopWidth) 
 					&& (element.BoxStyles.Border.TopStyle < other.BoxStyles.Border.TopStyle))) 
 				{
 					CopyTopBorder(element,other);
@@ -719,11 +719,11 @@ namespace HtmlElements
 			
 			if(element.BoxStyles.Border.BottomStyle != gi.EnumD.None) 
 			{ 
-				if(an.Length2.aiso(element.BoxStyles.Border.BottomWidth, other.BoxStyles.Border.BottomWidth)) 
+				if(an.Length2.LessThan(element.BoxStyles.Border.BottomWidth, other.BoxStyles.Border.BottomWidth)) 
 				{ 
 					CopyBottomBorder(element,other);
 				} 
-				else if((an.Length2.aisg(element.BoxStyles.Border.BottomWidth, other.BoxStyles.Border.BottomWidth) 
+				else if((an.Length2.Equal(element.BoxStyles.Border.BottomWidth, other.BoxStyles.Border.BottomWidth) 
 					&& (element.BoxStyles.Border.BottomStyle < other.BoxStyles.Border.BottomStyle))) 
 				{
 					CopyBottomBorder(element,other);

@@ -140,11 +140,11 @@ namespace Layout
                 Lines.SplittedLineList = null;
                 Lines.LayoutLines(a, b, this, x);
                 isLaidOut = true;
-                Height = Units.Length2.aisi(Lines.Height, BoxModel.GetTopEdge());
+                Height = Units.Length2.Add(Lines.Height, BoxModel.GetTopEdge());
                 Units.Length2 y = Units.Length2.Zero;
-                Units.Length2 z = Units.Length2.aisi(BoxModel.GetTopEdge(), BoxModel.GetBottomEdge());
+                Units.Length2 z = Units.Length2.Add(BoxModel.GetTopEdge(), BoxModel.GetBottomEdge());
 
-                b = Units.Length2.aisi(b, BoxModel.GetTopEdge());
+                b = Units.Length2.Add(b, BoxModel.GetTopEdge());
 
                 if (BoxStyles.Height.HasValue)
                 {
@@ -152,15 +152,15 @@ namespace Layout
                     // space left. When the styled height is larger, the box is capped at the
                     // available height and the rest of the styled height goes to the continuation
                     // element.
-                    if (Units.Length2.aisp(Units.Length2.aisi(BoxStyles.Height.Value, z), b))
+                    if (Units.Length2.GreaterThan(Units.Length2.Add(BoxStyles.Height.Value, z), b))
                     {
-                        y = Units.Length2.aisj(BoxStyles.Height.Value, Units.Length2.aisj(b, BoxModel.GetTopEdge()));
+                        y = Units.Length2.Subtract(BoxStyles.Height.Value, Units.Length2.Subtract(b, BoxModel.GetTopEdge()));
                         Height = b;
                         IsBottomBorder = true;
                     }
                     else
                     {
-                        Height = Units.Length2.aisi(BoxStyles.Height.Value, z);
+                        Height = Units.Length2.Add(BoxStyles.Height.Value, z);
                     }
 
                     if (Lines.SplittedLineList != null)
@@ -170,14 +170,14 @@ namespace Layout
                         BoxModel.AttachChildElements(splittedElement);
                         // A continuation that carries a styled height gets its bottom and side
                         // borders. Only its top border comes from CreateSplittedElement.
-                        if (Units.Length2.aisq(y, Units.Length2.Zero))
+                        if (Units.Length2.LessThanOrEqual(y, Units.Length2.Zero))
                         {
                             splittedElement.IsBottomBorder = true;
                             splittedElement.IsLeftBorder = true;
                             splittedElement.IsRightBorder = true;
                         }
                     }
-                    else if (Units.Length2.aisp(y, Units.Length2.Zero))
+                    else if (Units.Length2.GreaterThan(y, Units.Length2.Zero))
                     {
                         splittedElement = CreateSplittedElement(y);
                         splittedElement.Lines = new LineList(new LayoutLine((LayoutElement)null));
@@ -199,7 +199,7 @@ namespace Layout
                         // With no overflow and no styled height, the extra bottom box value is
                         // added only here. When the content splits, the box is closed by the
                         // bottom border flag instead.
-                        Height = Units.Length2.aisi(Height, BoxModel.GetBottomEdge());
+                        Height = Units.Length2.Add(Height, BoxModel.GetBottomEdge());
                     }
                 }
             }
@@ -235,7 +235,7 @@ namespace Layout
             // below therefore also changes BoxStyles.Height on this element.
             ai1element.BoxStyles = BoxStyles;
 
-            if (Units.Length2.aish(a, Units.Length2.Zero))
+            if (Units.Length2.NotEqual(a, Units.Length2.Zero))
             {
                 ai1element.BoxStyles.Height = a;
             }
@@ -280,8 +280,8 @@ namespace Layout
                                 y = ai1element.ParentLayoutElement.X;
                                 x = ai1element.ParentLayoutElement.Y;
                             }
-                            y = Units.Length2.aisi(y, Units.Length2.aisi(ai1element.X, a5));
-                            x = Units.Length2.aisi(x, Units.Length2.aisi(ai1element.Y, a6));
+                            y = Units.Length2.Add(y, Units.Length2.Add(ai1element.X, a5));
+                            x = Units.Length2.Add(x, Units.Length2.Add(ai1element.Y, a6));
                             break;
                         case App.Html.Styling.EnumU.Relative:
                             switch (ai1element.BoxStyles.PositionOffset)
@@ -292,33 +292,33 @@ namespace Layout
                                     // parent's origin before its own offset.
                                     if (a4)
                                     {
-                                        y = Units.Length2.aisi(y, ai1element.ParentLayoutElement.X);
-                                        x = Units.Length2.aisi(x, ai1element.ParentLayoutElement.Y);
+                                        y = Units.Length2.Add(y, ai1element.ParentLayoutElement.X);
+                                        x = Units.Length2.Add(x, ai1element.ParentLayoutElement.Y);
                                     }
 
-                                    y = Units.Length2.aisi(y, GetHorizontalOffset(ai1element, y, false));
+                                    y = Units.Length2.Add(y, GetHorizontalOffset(ai1element, y, false));
                                     if (a4)
                                     {
                                         x = GetVerticalOffset(ai1element, x, a4);
                                     }
                                     else
                                     {
-                                        x = Units.Length2.aisi(x, GetVerticalOffset(ai1element, x, a4));
+                                        x = Units.Length2.Add(x, GetVerticalOffset(ai1element, x, a4));
                                     }
                                     break;
                                 default:
-                                    y = Units.Length2.aisi(y, GetHorizontalOffset(ai1element, y, false));
-                                    x = Units.Length2.aisi(x, GetVerticalOffset(ai1element, x, a4));
+                                    y = Units.Length2.Add(y, GetHorizontalOffset(ai1element, y, false));
+                                    x = Units.Length2.Add(x, GetVerticalOffset(ai1element, x, a4));
                                     // Elements with Id 46415 are shifted by their own Y plus
                                     // Height. All other elements are shifted by their parent's Y
                                     // plus their own Y.
                                     if (ai1element.Id != 46415)
                                     {
-                                        x = Units.Length2.aisi(x, Units.Length2.aisi(ai1element.ParentLayoutElement.Y, ai1element.Y));
+                                        x = Units.Length2.Add(x, Units.Length2.Add(ai1element.ParentLayoutElement.Y, ai1element.Y));
                                     }
                                     else
                                     {
-                                        x = Units.Length2.aisi(x, Units.Length2.aisi(ai1element.Y, ai1element.Height));
+                                        x = Units.Length2.Add(x, Units.Length2.Add(ai1element.Y, ai1element.Height));
                                     }
                                     break;
                             }
@@ -363,8 +363,8 @@ namespace Layout
                                 x = bc1element.ParentLayoutElement.Y;
                             }
 
-                            y = Units.Length2.aisi(y, Units.Length2.aisi(bc1element.X, a5));
-                            x = Units.Length2.aisi(x, Units.Length2.aisi(bc1element.Y, a6));
+                            y = Units.Length2.Add(y, Units.Length2.Add(bc1element.X, a5));
+                            x = Units.Length2.Add(x, Units.Length2.Add(bc1element.Y, a6));
                             break;
                         case App.Html.Styling.EnumU.Relative:
                             switch (bc1element.BoxStyles.PositionOffset)
@@ -373,11 +373,11 @@ namespace Layout
                                 case App.Html.Styling.EnumV.Horizontal:
                                     if (a4)
                                     {
-                                        y = Units.Length2.aisi(y, bc1element.ParentLayoutElement.X);
-                                        x = Units.Length2.aisi(x, bc1element.ParentLayoutElement.Y);
+                                        y = Units.Length2.Add(y, bc1element.ParentLayoutElement.X);
+                                        x = Units.Length2.Add(x, bc1element.ParentLayoutElement.Y);
                                     }
 
-                                    y = Units.Length2.aisi(y, GetHorizontalOffset(bc1element, y, false));
+                                    y = Units.Length2.Add(y, GetHorizontalOffset(bc1element, y, false));
 
                                     if (a4)
                                     {
@@ -385,19 +385,19 @@ namespace Layout
                                     }
                                     else
                                     {
-                                        x = Units.Length2.aisi(x, GetVerticalOffset(bc1element, x, a4));
+                                        x = Units.Length2.Add(x, GetVerticalOffset(bc1element, x, a4));
                                     }
                                     break;
                                 default:
-                                    y = Units.Length2.aisi(y, GetHorizontalOffset(bc1element, y, false));
-                                    x = Units.Length2.aisi(x, GetVerticalOffset(bc1element, x, a4));
+                                    y = Units.Length2.Add(y, GetHorizontalOffset(bc1element, y, false));
+                                    x = Units.Length2.Add(x, GetVerticalOffset(bc1element, x, a4));
                                     if (bc1element.Id != 46415)
                                     {
-                                        x = Units.Length2.aisi(x, Units.Length2.aisi(bc1element.ParentLayoutElement.Y, bc1element.Y));
+                                        x = Units.Length2.Add(x, Units.Length2.Add(bc1element.ParentLayoutElement.Y, bc1element.Y));
                                     }
                                     else
                                     {
-                                        x = Units.Length2.aisi(x, Units.Length2.aisi(bc1element.Y, bc1element.Height));
+                                        x = Units.Length2.Add(x, Units.Length2.Add(bc1element.Y, bc1element.Height));
                                     }
                                     break;
                             }
@@ -431,11 +431,11 @@ namespace Layout
         {
             if (a.BoxStyles.Bottom != null)
             {
-                a.BoxStyles.Top = (a.BoxStyles.Bottom == null) ? null : new Units.Length2?(Units.Length2.aisk(a.BoxStyles.Bottom.GetValueOrDefault()));
+                a.BoxStyles.Top = (a.BoxStyles.Bottom == null) ? null : new Units.Length2?(Units.Length2.Negate(a.BoxStyles.Bottom.GetValueOrDefault()));
             }
             if (a.BoxStyles.Right != null)
             {
-                a.BoxStyles.Left = (a.BoxStyles.Right == null) ? null : new Units.Length2?(Units.Length2.aisk(a.BoxStyles.Right.GetValueOrDefault()));
+                a.BoxStyles.Left = (a.BoxStyles.Right == null) ? null : new Units.Length2?(Units.Length2.Negate(a.BoxStyles.Right.GetValueOrDefault()));
             }
         }
 
@@ -453,15 +453,15 @@ namespace Layout
 
             if (a3.Left.HasValue)
             {
-                a2 = UnitResolver.ConvertToPoints((float)Units.Length2.aiss(a3.Left.Value), (float)Units.Length2.aiss(this.Width), a3.LeftMetricType);
+                a2 = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(a3.Left.Value), (float)Units.Length2.FromSingle(this.Width), a3.LeftMetricType);
             }
             else if (a3.Right.HasValue)
             {
-                a2 = Units.Length2.aisj(Width, Units.Length2.aisi(ai1element.Width, UnitResolver.ConvertToPoints((float)Units.Length2.aiss(a3.Right.Value), (float)Units.Length2.aiss(Width), a3.RightMetricType)));
+                a2 = Units.Length2.Subtract(Width, Units.Length2.Add(ai1element.Width, UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(a3.Right.Value), (float)Units.Length2.FromSingle(Width), a3.RightMetricType)));
             }
             if (a1)
             {
-                a = Units.Length2.aisi(a, a2);
+                a = Units.Length2.Add(a, a2);
             }
             else
             {
@@ -483,16 +483,16 @@ namespace Layout
 
             if (a3.Top.HasValue)
             {
-                a2 = UnitResolver.ConvertToPoints((float)Units.Length2.aiss(a3.Top.Value), (float)Units.Length2.aiss(a4), a3.TopMetricType);
+                a2 = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(a3.Top.Value), (float)Units.Length2.FromSingle(a4), a3.TopMetricType);
             }
             else if (a3.Bottom.HasValue)
             {
                 a4 = this.ActualPageHeight;
-                a2 = Units.Length2.aisj(a4, Units.Length2.aisi(ai1element.Height, UnitResolver.ConvertToPoints((float)Units.Length2.aiss(a3.Bottom.Value), (float)Units.Length2.aiss(a4), a3.BottomMetricType)));
+                a2 = Units.Length2.Subtract(a4, Units.Length2.Add(ai1element.Height, UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(a3.Bottom.Value), (float)Units.Length2.FromSingle(a4), a3.BottomMetricType)));
             }
             if (a1)
             {
-                a = Units.Length2.aisi(a, a2);
+                a = Units.Length2.Add(a, a2);
             }
             else
             {
@@ -518,13 +518,13 @@ namespace Layout
                     {
                         if (a1[i].Element.Id == 46415)
                         {
-                            y = Units.Length2.aisi(a1[i].Element.Y, a1[i].Element.Height);
-                            x = Units.Length2.aisi(b, a1[i].Element.X);
+                            y = Units.Length2.Add(a1[i].Element.Y, a1[i].Element.Height);
+                            x = Units.Length2.Add(b, a1[i].Element.X);
                         }
                         else
                         {
                             y = a1[i].Element.Y;
-                            x = Units.Length2.aisi(b, a1[i].Element.X);
+                            x = Units.Length2.Add(b, a1[i].Element.X);
                         }
 
                         a1[i].Element.Draw2(a, x, y);
@@ -558,13 +558,13 @@ namespace Layout
                         }
                         if (b1.Id == 46415)
                         {
-                            y = Units.Length2.aisi(b1.Y, b1.Height);
-                            x = Units.Length2.aisi(b, b1.X);
+                            y = Units.Length2.Add(b1.Y, b1.Height);
+                            x = Units.Length2.Add(b, b1.X);
                         }
                         else
                         {
                             y = b1.Y;
-                            x = Units.Length2.aisi(b, b1.X);
+                            x = Units.Length2.Add(b, b1.X);
                         }
                         b1.Render(a, x, y, z, ref d);
                     }
@@ -603,7 +603,7 @@ namespace Layout
 
             // The height passed on for laying out lines is derived from the available height and
             // the box model.
-            x = Units.Length2.aisj(b, BoxModel.GetTopEdge());
+            x = Units.Length2.Subtract(b, BoxModel.GetTopEdge());
             y = this.Width;
             MaximumWidth = this.Width;
             HtmlAreaRef = HtmlAreaRef;
@@ -621,26 +621,26 @@ namespace Layout
             // page width and page height from the origin keeps the content inside this page.
             ai1page.Write_q_(true);
             //Set Clipping Rectangle
-            ai1page.Write_re((float)Units.Length2.aiss(ai1ruler), (float)Units.Length2.aiss(yruler), (float)Units.Length2.aiss(MaximumWidth), (float)Units.Length2.aiss(ActualPageHeight));
+            ai1page.Write_re((float)Units.Length2.FromSingle(ai1ruler), (float)Units.Length2.FromSingle(yruler), (float)Units.Length2.FromSingle(MaximumWidth), (float)Units.Length2.FromSingle(ActualPageHeight));
             ai1page.Write_W();
             ai1page.Write_n();
 
             Units.Length2 verticalMargin = Units.Length2.Zero;
-            ai1ruler = Units.Length2.aisi(ai1ruler, BoxStyles.Margin.Left);
+            ai1ruler = Units.Length2.Add(ai1ruler, BoxStyles.Margin.Left);
             // The top margin is skipped on a continuation, which has a top border flag, and
             // whenever the top margin is set to be ignored. The bottom margin counts only when the
             // box ends on this page.
             if (!IsTopBorder && !IsIgnoreTopMargin)
             {
-                yruler = Units.Length2.aisi(yruler, BoxStyles.Margin.Top);
+                yruler = Units.Length2.Add(yruler, BoxStyles.Margin.Top);
                 verticalMargin = BoxStyles.Margin.Top;
             }
             if (!IsBottomBorder)
             {
-                verticalMargin = Units.Length2.aisi(verticalMargin, BoxStyles.Margin.Bottom);
+                verticalMargin = Units.Length2.Add(verticalMargin, BoxStyles.Margin.Bottom);
             }
 
-            DrawBackground(ai1page, ai1ruler, yruler, MaximumWidth, Units.Length2.aisj(MaximumHeight, verticalMargin));
+            DrawBackground(ai1page, ai1ruler, yruler, MaximumWidth, Units.Length2.Subtract(MaximumHeight, verticalMargin));
 
             // Positioned elements are sorted by z-index and split at the first non-negative index.
             // Entries before a5 are painted under the lines, and the rest are painted after the
@@ -662,51 +662,51 @@ namespace Layout
             switch (BoxStyles.Position)
             {
                 case App.Html.Styling.EnumU.Relative:
-                    if (BoxStyles.Left.HasValue) ai1ruler = Units.Length2.aisi(ai1ruler, BoxStyles.Left.Value);
+                    if (BoxStyles.Left.HasValue) ai1ruler = Units.Length2.Add(ai1ruler, BoxStyles.Left.Value);
                     // A Right offset replaces the Left result rather than adding to it, so Right
                     // wins when both are set.
-                    if (BoxStyles.Right.HasValue) ai1ruler = Units.Length2.aisj(MaximumWidth, Units.Length2.aisi(Width, BoxStyles.Right.Value));
+                    if (BoxStyles.Right.HasValue) ai1ruler = Units.Length2.Subtract(MaximumWidth, Units.Length2.Add(Width, BoxStyles.Right.Value));
 
-                    if (BoxStyles.Top.HasValue) yruler = Units.Length2.aisi(yruler, BoxStyles.Top.Value);
+                    if (BoxStyles.Top.HasValue) yruler = Units.Length2.Add(yruler, BoxStyles.Top.Value);
                     else
-                    if (BoxStyles.Bottom.HasValue) yruler = Units.Length2.aisj(MaximumHeight, Units.Length2.aisi(Height, BoxStyles.Bottom.Value));
-                    yruler = Units.Length2.aisi(yruler, Y);
+                    if (BoxStyles.Bottom.HasValue) yruler = Units.Length2.Subtract(MaximumHeight, Units.Length2.Add(Height, BoxStyles.Bottom.Value));
+                    yruler = Units.Length2.Add(yruler, Y);
                     // For relative boxes the left and right widths of the style are taken from
                     // Width, and this change stays on the element.
-                    Width = Units.Length2.aisj(Width, Units.Length2.aisi(BoxStyles.LeftWidth, BoxStyles.RightWidth));
+                    Width = Units.Length2.Subtract(Width, Units.Length2.Add(BoxStyles.LeftWidth, BoxStyles.RightWidth));
                     break;
                 case App.Html.Styling.EnumU.Absolute:
-                    if (BoxStyles.Left.HasValue) ai1ruler = Units.Length2.aisi(ai1ruler, BoxStyles.Left.Value);
+                    if (BoxStyles.Left.HasValue) ai1ruler = Units.Length2.Add(ai1ruler, BoxStyles.Left.Value);
                     else
-                    if (BoxStyles.Right.HasValue && Units.Length2.aish(BoxStyles.Right.Value, Units.Length2.Zero)) ai1ruler = Units.Length2.aisj(Width, BoxStyles.Right.Value);
+                    if (BoxStyles.Right.HasValue && Units.Length2.NotEqual(BoxStyles.Right.Value, Units.Length2.Zero)) ai1ruler = Units.Length2.Subtract(Width, BoxStyles.Right.Value);
 
-                    if (BoxStyles.Top.HasValue) yruler = Units.Length2.aisi(yruler, BoxStyles.Top.Value);
+                    if (BoxStyles.Top.HasValue) yruler = Units.Length2.Add(yruler, BoxStyles.Top.Value);
                     else
-                    if (BoxStyles.Bottom.HasValue && Units.Length2.aish(BoxStyles.Bottom.Value, Units.Length2.Zero)) yruler = Units.Length2.aisj(yruler, BoxStyles.Bottom.Value);
+                    if (BoxStyles.Bottom.HasValue && Units.Length2.NotEqual(BoxStyles.Bottom.Value, Units.Length2.Zero)) yruler = Units.Length2.Subtract(yruler, BoxStyles.Bottom.Value);
                     break;
             }
 
             //Added to draw Align Text 
-            ai1ruler = Units.Length2.aisi(ai1ruler, AlignX);
+            ai1ruler = Units.Length2.Add(ai1ruler, AlignX);
             // The height falls back to the maximum height here.
-            if (Units.Length2.aisg(Height, Units.Length2.Zero)) Height = MaximumHeight;
+            if (Units.Length2.Equal(Height, Units.Length2.Zero)) Height = MaximumHeight;
 
             // The top border width and top padding are applied only on the first part of the box.
             // A continuation starts right at its top.
             if (!IsTopBorder)
             {
-                yruler = Units.Length2.aisi(yruler, BoxStyles.Border.TopWidth);
-                yruler = Units.Length2.aisi(yruler, BoxStyles.Padding.Top);
+                yruler = Units.Length2.Add(yruler, BoxStyles.Border.TopWidth);
+                yruler = Units.Length2.Add(yruler, BoxStyles.Padding.Top);
             }
 
-            ai1ruler = Units.Length2.aisi(ai1ruler, BoxStyles.Border.LeftWidth);
+            ai1ruler = Units.Length2.Add(ai1ruler, BoxStyles.Border.LeftWidth);
 
             yy = yruler;
             xx = ai1ruler;
 
             if (Lines != null)
             {
-                ai1ruler = Units.Length2.aisi(ai1ruler, BoxStyles.Padding.Left);
+                ai1ruler = Units.Length2.Add(ai1ruler, BoxStyles.Padding.Left);
                 LineNode q1lineHead = Lines.Head;
                 while (q1lineHead != null)
                 {
@@ -768,23 +768,23 @@ namespace Layout
 
             ai1page.Write_q_();
             //Set Clipping Rectangle
-            ai1page.Write_re((float)Units.Length2.aiss(ai1ruler), (float)Units.Length2.aiss(yruler), (float)Units.Length2.aiss(MaximumWidth), (float)Units.Length2.aiss(ActualPageHeight));
+            ai1page.Write_re((float)Units.Length2.FromSingle(ai1ruler), (float)Units.Length2.FromSingle(yruler), (float)Units.Length2.FromSingle(MaximumWidth), (float)Units.Length2.FromSingle(ActualPageHeight));
             ai1page.Write_W();
             ai1page.Write_n();
 
             Units.Length2 verticalMargin = Units.Length2.Zero;
-            ai1ruler = Units.Length2.aisi(ai1ruler, BoxStyles.Margin.Left);
+            ai1ruler = Units.Length2.Add(ai1ruler, BoxStyles.Margin.Left);
             if (!IsTopBorder && !IsIgnoreTopMargin)
             {
-                yruler = Units.Length2.aisi(yruler, BoxStyles.Margin.Top);
+                yruler = Units.Length2.Add(yruler, BoxStyles.Margin.Top);
                 verticalMargin = BoxStyles.Margin.Top;
             }
             if (!IsBottomBorder)
             {
-                verticalMargin = Units.Length2.aisi(verticalMargin, BoxStyles.Margin.Bottom);
+                verticalMargin = Units.Length2.Add(verticalMargin, BoxStyles.Margin.Bottom);
             }
 
-            DrawBackgroundAtPosition(ai1page, ai1ruler, yruler, MaximumWidth, Units.Length2.aisj(MaximumHeight, verticalMargin));
+            DrawBackgroundAtPosition(ai1page, ai1ruler, yruler, MaximumWidth, Units.Length2.Subtract(MaximumHeight, verticalMargin));
 
             // The z-index split works the same way as in Draw2. Negative entries are painted
             // before the lines, and the rest after them.
@@ -803,37 +803,37 @@ namespace Layout
             switch (BoxStyles.Position)
             {
                 case App.Html.Styling.EnumU.Relative:
-                    if (BoxStyles.Left.HasValue) ai1ruler = Units.Length2.aisi(ai1ruler, BoxStyles.Left.Value);
-                    if (BoxStyles.Right.HasValue) ai1ruler = Units.Length2.aisj(MaximumWidth, Units.Length2.aisi(Width, BoxStyles.Right.Value));
+                    if (BoxStyles.Left.HasValue) ai1ruler = Units.Length2.Add(ai1ruler, BoxStyles.Left.Value);
+                    if (BoxStyles.Right.HasValue) ai1ruler = Units.Length2.Subtract(MaximumWidth, Units.Length2.Add(Width, BoxStyles.Right.Value));
 
-                    if (BoxStyles.Top.HasValue) yruler = Units.Length2.aisi(yruler, BoxStyles.Top.Value);
+                    if (BoxStyles.Top.HasValue) yruler = Units.Length2.Add(yruler, BoxStyles.Top.Value);
                     else
-                    if (BoxStyles.Bottom.HasValue) yruler = Units.Length2.aisj(MaximumHeight, Units.Length2.aisi(Height, BoxStyles.Bottom.Value));
-                    yruler = Units.Length2.aisi(yruler, Y);
-                    Width = Units.Length2.aisj(Width, Units.Length2.aisi(BoxStyles.LeftWidth, BoxStyles.RightWidth));
+                    if (BoxStyles.Bottom.HasValue) yruler = Units.Length2.Subtract(MaximumHeight, Units.Length2.Add(Height, BoxStyles.Bottom.Value));
+                    yruler = Units.Length2.Add(yruler, Y);
+                    Width = Units.Length2.Subtract(Width, Units.Length2.Add(BoxStyles.LeftWidth, BoxStyles.RightWidth));
                     break;
                 case App.Html.Styling.EnumU.Absolute:
-                    if (BoxStyles.Left.HasValue) ai1ruler = Units.Length2.aisi(ai1ruler, BoxStyles.Left.Value);
+                    if (BoxStyles.Left.HasValue) ai1ruler = Units.Length2.Add(ai1ruler, BoxStyles.Left.Value);
                     else
-                    if (BoxStyles.Right.HasValue && Units.Length2.aish(BoxStyles.Right.Value, Units.Length2.Zero)) ai1ruler = Units.Length2.aisj(Width, BoxStyles.Right.Value);
+                    if (BoxStyles.Right.HasValue && Units.Length2.NotEqual(BoxStyles.Right.Value, Units.Length2.Zero)) ai1ruler = Units.Length2.Subtract(Width, BoxStyles.Right.Value);
 
-                    if (BoxStyles.Top.HasValue) yruler = Units.Length2.aisi(yruler, BoxStyles.Top.Value);
+                    if (BoxStyles.Top.HasValue) yruler = Units.Length2.Add(yruler, BoxStyles.Top.Value);
                     else
-                    if (BoxStyles.Bottom.HasValue && Units.Length2.aish(BoxStyles.Bottom.Value, Units.Length2.Zero)) yruler = Units.Length2.aisj(yruler, BoxStyles.Bottom.Value);
+                    if (BoxStyles.Bottom.HasValue && Units.Length2.NotEqual(BoxStyles.Bottom.Value, Units.Length2.Zero)) yruler = Units.Length2.Subtract(yruler, BoxStyles.Bottom.Value);
                     break;
             }
 
             //Added to draw Align Text 
-            ai1ruler = Units.Length2.aisi(ai1ruler, AlignX);
-            if (Units.Length2.aisg(Height, Units.Length2.Zero)) Height = MaximumHeight;
+            ai1ruler = Units.Length2.Add(ai1ruler, AlignX);
+            if (Units.Length2.Equal(Height, Units.Length2.Zero)) Height = MaximumHeight;
 
             if (!IsTopBorder)
             {
-                yruler = Units.Length2.aisi(yruler, BoxStyles.Border.TopWidth);
-                yruler = Units.Length2.aisi(yruler, BoxStyles.Padding.Top);
+                yruler = Units.Length2.Add(yruler, BoxStyles.Border.TopWidth);
+                yruler = Units.Length2.Add(yruler, BoxStyles.Padding.Top);
             }
 
-            ai1ruler = Units.Length2.aisi(ai1ruler, BoxStyles.Border.LeftWidth);
+            ai1ruler = Units.Length2.Add(ai1ruler, BoxStyles.Border.LeftWidth);
 
             yy = yruler;
             xx = ai1ruler;
@@ -842,7 +842,7 @@ namespace Layout
 
             if (Lines != null)
             {
-                ai1ruler = Units.Length2.aisi(ai1ruler, BoxStyles.Padding.Left);
+                ai1ruler = Units.Length2.Add(ai1ruler, BoxStyles.Padding.Left);
                 LineNode q1lineHead = Lines.Head;
                 while (q1lineHead != null)
                 {
@@ -938,13 +938,13 @@ namespace Layout
         internal float MeasureRequiredHeight(Units.Length2 ai1availableWidth)
         {
             isRequiredHeightEnabled = true;
-            this.Split(ai1availableWidth, Units.Length2.aiss(14400f));
+            this.Split(ai1availableWidth, Units.Length2.FromSingle(14400f));
             isRequiredHeightEnabled = false;
             isLaidOut = false;
             if (BoxStyles.Height != null)
-                return (float)Units.Length2.aiss(BoxStyles.Height.Value);
+                return (float)Units.Length2.FromSingle(BoxStyles.Height.Value);
             else
-                return (float)System.Math.Ceiling((float)Units.Length2.aiss(Lines != null ? Lines.Height : Height));
+                return (float)System.Math.Ceiling((float)Units.Length2.FromSingle(Lines != null ? Lines.Height : Height));
         }
 
         /// <summary>
@@ -966,9 +966,9 @@ namespace Layout
                 Intermediate = false;
             }
             if (BoxStyles.Height != null)
-                return (float)Units.Length2.aiss(BoxStyles.Height.Value);
+                return (float)Units.Length2.FromSingle(BoxStyles.Height.Value);
             else
-                return (float)System.Math.Ceiling((float)Units.Length2.aiss(Lines != null ? Lines.Height : Height));
+                return (float)System.Math.Ceiling((float)Units.Length2.FromSingle(Lines != null ? Lines.Height : Height));
         }
     }
 }

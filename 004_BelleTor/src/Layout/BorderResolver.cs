@@ -69,7 +69,7 @@ namespace Layout
 						{
 							// A cell with no neighbour keeps its own border at half width.
 							// Example: a left width of 4 is stored as 2.
-							ehBaseTableElement2.BoxStyles.Border.OriginalLeftWidth = Length2.aiss((float)Length2.aiss(ehBaseTableElement2.BoxStyles.Border.LeftWidth) / 2f);
+							ehBaseTableElement2.BoxStyles.Border.OriginalLeftWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement2.BoxStyles.Border.LeftWidth) / 2f);
 							ehBaseTableElement2.BoxStyles.Border.OriginalLeftStyle = ehBaseTableElement2.BoxStyles.Border.LeftStyle;
 							ehBaseTableElement2.BoxStyles.Border.OriginalLeftColor = ehBaseTableElement2.BoxStyles.Border.LeftColor;
 						}
@@ -77,7 +77,7 @@ namespace Layout
 					}
 					if (ehBaseTableElement2 == null)
 					{
-						ehBaseTableElement.BoxStyles.Border.OriginalRightWidth = Length2.aiss((float)Length2.aiss(ehBaseTableElement.BoxStyles.Border.RightWidth) / 2f);
+						ehBaseTableElement.BoxStyles.Border.OriginalRightWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement.BoxStyles.Border.RightWidth) / 2f);
 						ehBaseTableElement.BoxStyles.Border.OriginalRightStyle = ehBaseTableElement.BoxStyles.Border.RightStyle;
 						ehBaseTableElement.BoxStyles.Border.OriginalRightColor = ehBaseTableElement.BoxStyles.Border.RightColor;
 						continue;
@@ -113,11 +113,11 @@ namespace Layout
 							UseRightCellLeftBorder(ehBaseTableElement, ehBaseTableElement2);
 						}
 					}
-					else if (Length2.aisp(ehBaseTableElement.BoxStyles.Border.RightWidth, ehBaseTableElement2.BoxStyles.Border.LeftWidth))
+					else if (Length2.GreaterThan(ehBaseTableElement.BoxStyles.Border.RightWidth, ehBaseTableElement2.BoxStyles.Border.LeftWidth))
 					{
 						UseLeftCellRightBorder(ehBaseTableElement, ehBaseTableElement2);
 					}
-					else if (Length2.aiso(ehBaseTableElement.BoxStyles.Border.RightWidth, ehBaseTableElement2.BoxStyles.Border.LeftWidth))
+					else if (Length2.LessThan(ehBaseTableElement.BoxStyles.Border.RightWidth, ehBaseTableElement2.BoxStyles.Border.LeftWidth))
 					{
 						UseRightCellLeftBorder(ehBaseTableElement, ehBaseTableElement2);
 					}
@@ -177,7 +177,7 @@ namespace Layout
 					{
 						if (ehBaseTableElement2 != null)
 						{
-							ehBaseTableElement2.BoxStyles.Border.OriginalTopWidth = Length2.aiss((float)Length2.aiss(ehBaseTableElement2.BoxStyles.Border.TopWidth) / 2f);
+							ehBaseTableElement2.BoxStyles.Border.OriginalTopWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement2.BoxStyles.Border.TopWidth) / 2f);
 							ehBaseTableElement2.BoxStyles.Border.OriginalTopStyle = ehBaseTableElement2.BoxStyles.Border.TopStyle;
 							ehBaseTableElement2.BoxStyles.Border.OriginalTopColor = ehBaseTableElement2.BoxStyles.Border.TopColor;
 						}
@@ -185,7 +185,7 @@ namespace Layout
 					}
 					if (ehBaseTableElement2 == null)
 					{
-						ehBaseTableElement.BoxStyles.Border.OriginalBottomWidth = Length2.aiss((float)Length2.aiss(ehBaseTableElement.BoxStyles.Border.BottomWidth) / 2f);
+						ehBaseTableElement.BoxStyles.Border.OriginalBottomWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement.BoxStyles.Border.BottomWidth) / 2f);
 						ehBaseTableElement.BoxStyles.Border.OriginalBottomStyle = ehBaseTableElement.BoxStyles.Border.BottomStyle;
 						ehBaseTableElement.BoxStyles.Border.OriginalBottomColor = ehBaseTableElement.BoxStyles.Border.BottomColor;
 						continue;
@@ -221,11 +221,11 @@ namespace Layout
 							UseLowerCellTopBorder(ehBaseTableElement, ehBaseTableElement2);
 						}
 					}
-					else if (Length2.aisp(ehBaseTableElement.BoxStyles.Border.BottomWidth, ehBaseTableElement2.BoxStyles.Border.TopWidth))
+					else if (Length2.GreaterThan(ehBaseTableElement.BoxStyles.Border.BottomWidth, ehBaseTableElement2.BoxStyles.Border.TopWidth))
 					{
 						UseUpperCellBottomBorder(ehBaseTableElement, ehBaseTableElement2);
 					}
-					else if (Length2.aiso(ehBaseTableElement.BoxStyles.Border.BottomWidth, ehBaseTableElement2.BoxStyles.Border.TopWidth))
+					else if (Length2.LessThan(ehBaseTableElement.BoxStyles.Border.BottomWidth, ehBaseTableElement2.BoxStyles.Border.TopWidth))
 					{
 						UseLowerCellTopBorder(ehBaseTableElement, ehBaseTableElement2);
 					}
@@ -301,13 +301,13 @@ namespace Layout
 					{
 						ehBaseTableElement.BoxStyles.Border.OriginalLeftWidth = Length2.Zero;
 					}
-					else if (Length2.aisp(rowGroupElement.BoxStyles.Border.LeftWidth, ehBaseTableElement.BoxStyles.Border.LeftWidth))
+					else if (Length2.GreaterThan(rowGroupElement.BoxStyles.Border.LeftWidth, ehBaseTableElement.BoxStyles.Border.LeftWidth))
 					{
 						CopyLeftBorder(ehBaseTableElement, rowGroupElement, true);
 					}
-					else if (Length2.aiso(rowGroupElement.BoxStyles.Border.LeftWidth, ehBaseTableElement.BoxStyles.Border.LeftWidth) || borderStyle <= ehBaseTableElement.BoxStyles.Border.LeftStyle)
+					else if (Length2.LessThan(rowGroupElement.BoxStyles.Border.LeftWidth, ehBaseTableElement.BoxStyles.Border.LeftWidth) || borderStyle <= ehBaseTableElement.BoxStyles.Border.LeftStyle)
 					{
-						Length2 oHtmlTableLengthProperty = Length2.aiss((float)Length2.aiss(ehBaseTableElement.BoxStyles.Border.LeftWidth) / 2f);
+						Length2 oHtmlTableLengthProperty = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement.BoxStyles.Border.LeftWidth) / 2f);
 						ehBaseTableElement.BoxStyles.Border.OriginalLeftWidth = oHtmlTableLengthProperty;
 						ehBaseTableElement.BoxStyles.Border.OriginalLeftStyle = ehBaseTableElement.BoxStyles.Border.LeftStyle;
 						ehBaseTableElement.BoxStyles.Border.OriginalLeftColor = ehBaseTableElement.BoxStyles.Border.LeftColor;
@@ -332,7 +332,7 @@ namespace Layout
 					Length2 oHtmlTableLengthProperty2 = Length2.Zero;
 					if (ehBaseTableElement.BoxStyles.Border.LeftStyle != EnumD.None)
 					{
-						oHtmlTableLengthProperty2 = Length2.aiss((float)Length2.aiss(ehBaseTableElement.BoxStyles.Border.LeftWidth) / 2f);
+						oHtmlTableLengthProperty2 = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement.BoxStyles.Border.LeftWidth) / 2f);
 					}
 					else
 					{
@@ -392,13 +392,13 @@ namespace Layout
 						{
 							ehBaseTableElement.BoxStyles.Border.OriginalRightWidth = Length2.Zero;
 						}
-						else if (Length2.aisp(rowGroupElement.BoxStyles.Border.RightWidth, ehBaseTableElement.BoxStyles.Border.RightWidth))
+						else if (Length2.GreaterThan(rowGroupElement.BoxStyles.Border.RightWidth, ehBaseTableElement.BoxStyles.Border.RightWidth))
 						{
 							CopyRightBorder(ehBaseTableElement, rowGroupElement, true);
 						}
-						else if (Length2.aiso(rowGroupElement.BoxStyles.Border.RightWidth, ehBaseTableElement.BoxStyles.Border.RightWidth) || borderStyle <= ehBaseTableElement.BoxStyles.Border.RightStyle)
+						else if (Length2.LessThan(rowGroupElement.BoxStyles.Border.RightWidth, ehBaseTableElement.BoxStyles.Border.RightWidth) || borderStyle <= ehBaseTableElement.BoxStyles.Border.RightStyle)
 						{
-							oHtmlTableLengthProperty = Length2.aiss((float)Length2.aiss(ehBaseTableElement.BoxStyles.Border.RightWidth) / 2f);
+							oHtmlTableLengthProperty = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement.BoxStyles.Border.RightWidth) / 2f);
 							ehBaseTableElement.BoxStyles.Border.OriginalRightWidth = oHtmlTableLengthProperty;
 							ehBaseTableElement.BoxStyles.Border.OriginalRightStyle = ehBaseTableElement.BoxStyles.Border.RightStyle;
 							ehBaseTableElement.BoxStyles.Border.OriginalRightColor = ehBaseTableElement.BoxStyles.Border.RightColor;
@@ -420,7 +420,7 @@ namespace Layout
 						}
 						if (ehBaseTableElement.BoxStyles.Border.RightStyle != EnumD.None)
 						{
-							oHtmlTableLengthProperty = Length2.aiss((float)Length2.aiss(ehBaseTableElement.BoxStyles.Border.RightWidth) / 2f);
+							oHtmlTableLengthProperty = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement.BoxStyles.Border.RightWidth) / 2f);
 						}
 						else
 						{
@@ -482,13 +482,13 @@ namespace Layout
 					{
 						ehBaseTableElement.BoxStyles.Border.OriginalTopWidth = Length2.Zero;
 					}
-					else if (Length2.aisp(rowGroupElement.BoxStyles.Border.TopWidth, ehBaseTableElement.BoxStyles.Border.TopWidth))
+					else if (Length2.GreaterThan(rowGroupElement.BoxStyles.Border.TopWidth, ehBaseTableElement.BoxStyles.Border.TopWidth))
 					{
 						CopyTopBorder(ehBaseTableElement, rowGroupElement, true);
 					}
-					else if (Length2.aiso(rowGroupElement.BoxStyles.Border.TopWidth, ehBaseTableElement.BoxStyles.Border.TopWidth) || rowGroupElement.BoxStyles.Border.TopStyle <= ehBaseTableElement.BoxStyles.Border.TopStyle)
+					else if (Length2.LessThan(rowGroupElement.BoxStyles.Border.TopWidth, ehBaseTableElement.BoxStyles.Border.TopWidth) || rowGroupElement.BoxStyles.Border.TopStyle <= ehBaseTableElement.BoxStyles.Border.TopStyle)
 					{
-						oHtmlTableLengthProperty = Length2.aiss((float)Length2.aiss(ehBaseTableElement.BoxStyles.Border.TopWidth) / 2f);
+						oHtmlTableLengthProperty = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement.BoxStyles.Border.TopWidth) / 2f);
 						ehBaseTableElement.BoxStyles.Border.OriginalTopWidth = oHtmlTableLengthProperty;
 						ehBaseTableElement.BoxStyles.Border.OriginalTopStyle = ehBaseTableElement.BoxStyles.Border.TopStyle;
 						ehBaseTableElement.BoxStyles.Border.OriginalTopColor = ehBaseTableElement.BoxStyles.Border.TopColor;
@@ -511,7 +511,7 @@ namespace Layout
 					}
 					if (ehBaseTableElement.BoxStyles.Border.TopStyle != EnumD.None)
 					{
-						oHtmlTableLengthProperty = Length2.aiss((float)Length2.aiss(ehBaseTableElement.BoxStyles.Border.TopWidth) / 2f);
+						oHtmlTableLengthProperty = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement.BoxStyles.Border.TopWidth) / 2f);
 						ehBaseTableElement.BoxStyles.Border.OriginalTopWidth = oHtmlTableLengthProperty;
 						ehBaseTableElement.BoxStyles.Border.OriginalTopStyle = ehBaseTableElement.BoxStyles.Border.TopStyle;
 						ehBaseTableElement.BoxStyles.Border.OriginalTopColor = ehBaseTableElement.BoxStyles.Border.TopColor;
@@ -569,13 +569,13 @@ namespace Layout
 					{
 						ehBaseTableElement.BoxStyles.Border.OriginalBottomWidth = Length2.Zero;
 					}
-					else if (Length2.aisp(rowGroupElement.BoxStyles.Border.BottomWidth, ehBaseTableElement.BoxStyles.Border.BottomWidth))
+					else if (Length2.GreaterThan(rowGroupElement.BoxStyles.Border.BottomWidth, ehBaseTableElement.BoxStyles.Border.BottomWidth))
 					{
 						CopyBottomBorder(ehBaseTableElement, rowGroupElement, true);
 					}
-					else if (Length2.aiso(rowGroupElement.BoxStyles.Border.BottomWidth, ehBaseTableElement.BoxStyles.Border.BottomWidth) || rowGroupElement.BoxStyles.Border.BottomStyle <= ehBaseTableElement.BoxStyles.Border.BottomStyle)
+					else if (Length2.LessThan(rowGroupElement.BoxStyles.Border.BottomWidth, ehBaseTableElement.BoxStyles.Border.BottomWidth) || rowGroupElement.BoxStyles.Border.BottomStyle <= ehBaseTableElement.BoxStyles.Border.BottomStyle)
 					{
-						oHtmlTableLengthProperty = Length2.aiss((float)Length2.aiss(ehBaseTableElement.BoxStyles.Border.BottomWidth) / 2f);
+						oHtmlTableLengthProperty = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement.BoxStyles.Border.BottomWidth) / 2f);
 						ehBaseTableElement.BoxStyles.Border.OriginalBottomWidth = oHtmlTableLengthProperty;
 						ehBaseTableElement.BoxStyles.Border.OriginalBottomColor = ehBaseTableElement.BoxStyles.Border.BottomColor;
 						ehBaseTableElement.BoxStyles.Border.OriginalBottomStyle = ehBaseTableElement.BoxStyles.Border.BottomStyle;
@@ -598,7 +598,7 @@ namespace Layout
 					}
 					if (ehBaseTableElement.BoxStyles.Border.BottomStyle != EnumD.None)
 					{
-						oHtmlTableLengthProperty = Length2.aiss((float)Length2.aiss(ehBaseTableElement.BoxStyles.Border.BottomWidth) / 2f);
+						oHtmlTableLengthProperty = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement.BoxStyles.Border.BottomWidth) / 2f);
 						ehBaseTableElement.BoxStyles.Border.OriginalBottomStyle = ehBaseTableElement.BoxStyles.Border.BottomStyle;
 						ehBaseTableElement.BoxStyles.Border.OriginalBottomColor = ehBaseTableElement.BoxStyles.Border.BottomColor;
 					}
@@ -624,7 +624,7 @@ namespace Layout
 		/// </summary>
 		private void UseRightCellLeftBorder(LayoutElement ehBaseTableElement1, LayoutElement ehBaseTableElement2)
 		{
-			Length2 oHtmlTableLengthProperty = Length2.aiss((float)Length2.aiss(ehBaseTableElement2.BoxStyles.Border.LeftWidth) / 2f);
+			Length2 oHtmlTableLengthProperty = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement2.BoxStyles.Border.LeftWidth) / 2f);
 			EnumD enmBorderStyle = ehBaseTableElement2.BoxStyles.Border.LeftStyle;
 			Color2 clrColor = ehBaseTableElement2.BoxStyles.Border.LeftColor;
 			ehBaseTableElement2.BoxStyles.Border.OriginalLeftWidth = oHtmlTableLengthProperty;
@@ -640,7 +640,7 @@ namespace Layout
 		/// </summary>
 		private void UseLeftCellRightBorder(LayoutElement ehBaseTableElement1, LayoutElement ehBaseTableElement2)
 		{
-			Length2 oHtmlTableLengthProperty = Length2.aiss((float)Length2.aiss(ehBaseTableElement1.BoxStyles.Border.RightWidth) / 2f);
+			Length2 oHtmlTableLengthProperty = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement1.BoxStyles.Border.RightWidth) / 2f);
 			EnumD enmBorderStyle = ehBaseTableElement1.BoxStyles.Border.RightStyle;
 			Color2 clrColor = ehBaseTableElement1.BoxStyles.Border.RightColor;
 			ehBaseTableElement2.BoxStyles.Border.OriginalLeftWidth = oHtmlTableLengthProperty;
@@ -657,7 +657,7 @@ namespace Layout
 		/// </summary>
 		private void UseLowerCellTopBorder(LayoutElement ehBaseTableElement1, LayoutElement ehBaseTableElement2)
 		{
-			Length2 oHtmlTableLengthProperty = Length2.aiss((float)Length2.aiss(ehBaseTableElement2.BoxStyles.Border.TopWidth) / 2f);
+			Length2 oHtmlTableLengthProperty = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement2.BoxStyles.Border.TopWidth) / 2f);
 			EnumD enmBorderStyle = ehBaseTableElement2.BoxStyles.Border.TopStyle;
 			Color2 clrColor = ehBaseTableElement2.BoxStyles.Border.TopColor;
 			ehBaseTableElement2.BoxStyles.Border.TopWidth = oHtmlTableLengthProperty;
@@ -675,7 +675,7 @@ namespace Layout
 		/// </summary>
 		private void UseUpperCellBottomBorder(LayoutElement ehBaseTableElement1, LayoutElement ehBaseTableElement2)
 		{
-			Length2 oHtmlTableLengthProperty = Length2.aiss((float)Length2.aiss(ehBaseTableElement1.BoxStyles.Border.BottomWidth) / 2f);
+			Length2 oHtmlTableLengthProperty = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement1.BoxStyles.Border.BottomWidth) / 2f);
 			EnumD enmBorderStyle = ehBaseTableElement1.BoxStyles.Border.BottomStyle;
 			Color2 clrColor = ehBaseTableElement1.BoxStyles.Border.BottomColor;
 			ehBaseTableElement1.BoxStyles.Border.BottomWidth = oHtmlTableLengthProperty;
@@ -742,14 +742,14 @@ namespace Layout
 							oHtmlTableLengthProperty = ResolveSharedLeftBorder(hTMLTableCellBaseMergedElement, hTMLTableCellBaseMergedElement2, isOriginalBorder: true);
 						}
 					}
-					// Only the Length2.aiso check decides whether a cell takes the shared width,
+					// Only the Length2.LessThan check decides whether a cell takes the shared width,
 					// so a spanning cell's value across several rows depends on that comparison,
 					// not on the last row visited.
-					if (Length2.aiso(hTMLTableCellBaseMergedElement2.BoxStyles.Border.OriginalLeftWidth, oHtmlTableLengthProperty))
+					if (Length2.LessThan(hTMLTableCellBaseMergedElement2.BoxStyles.Border.OriginalLeftWidth, oHtmlTableLengthProperty))
 					{
 						hTMLTableCellBaseMergedElement2.BoxStyles.Border.OriginalLeftWidth = oHtmlTableLengthProperty;
 					}
-					if (Length2.aiso(hTMLTableCellBaseMergedElement.BoxStyles.Border.OriginalRightWidth, oHtmlTableLengthProperty))
+					if (Length2.LessThan(hTMLTableCellBaseMergedElement.BoxStyles.Border.OriginalRightWidth, oHtmlTableLengthProperty))
 					{
 						hTMLTableCellBaseMergedElement.BoxStyles.Border.OriginalRightWidth = oHtmlTableLengthProperty;
 					}
@@ -776,24 +776,24 @@ namespace Layout
 			{
 				if (ehBaseTableCellElement1.BoxStyles.Border.RightStyle != EnumD.None)
 				{
-					if (Length2.aisp(ehBaseTableCellElement1.BoxStyles.Border.RightWidth, ehBaseTableCellElement2.BoxStyles.Border.LeftWidth))
+					if (Length2.GreaterThan(ehBaseTableCellElement1.BoxStyles.Border.RightWidth, ehBaseTableCellElement2.BoxStyles.Border.LeftWidth))
 					{
-						sharedWidth = Length2.aiss((float)Length2.aiss(ehBaseTableCellElement1.BoxStyles.Border.RightWidth) / 2f);
+						sharedWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableCellElement1.BoxStyles.Border.RightWidth) / 2f);
 					}
-					else if (Length2.aiso(ehBaseTableCellElement1.BoxStyles.Border.RightWidth, ehBaseTableCellElement2.BoxStyles.Border.LeftWidth) || ehBaseTableCellElement1.BoxStyles.Border.RightStyle < ehBaseTableCellElement2.BoxStyles.Border.LeftStyle)
+					else if (Length2.LessThan(ehBaseTableCellElement1.BoxStyles.Border.RightWidth, ehBaseTableCellElement2.BoxStyles.Border.LeftWidth) || ehBaseTableCellElement1.BoxStyles.Border.RightStyle < ehBaseTableCellElement2.BoxStyles.Border.LeftStyle)
 					{
-						sharedWidth = Length2.aiss((float)Length2.aiss(ehBaseTableCellElement2.BoxStyles.Border.LeftWidth) / 2f);
+						sharedWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableCellElement2.BoxStyles.Border.LeftWidth) / 2f);
 						bRightBorderStyle = ehBaseTableCellElement2.BoxStyles.Border.LeftStyle;
 						sharedColor = ehBaseTableCellElement2.BoxStyles.Border.LeftColor;
 					}
 					else if (ehBaseTableCellElement1.BoxStyles.Border.RightStyle >= ehBaseTableCellElement2.BoxStyles.Border.LeftStyle)
 					{
-						sharedWidth = Length2.aiss((float)Length2.aiss(ehBaseTableCellElement1.BoxStyles.Border.RightWidth) / 2f);
+						sharedWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableCellElement1.BoxStyles.Border.RightWidth) / 2f);
 					}
 				}
 				else if (ehBaseTableCellElement2.BoxStyles.Border.LeftStyle != EnumD.None)
 				{
-					sharedWidth = Length2.aiss((float)Length2.aiss(ehBaseTableCellElement2.BoxStyles.Border.LeftWidth) / 2f);
+					sharedWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableCellElement2.BoxStyles.Border.LeftWidth) / 2f);
 					bRightBorderStyle = ehBaseTableCellElement2.BoxStyles.Border.LeftStyle;
 					sharedColor = ehBaseTableCellElement2.BoxStyles.Border.LeftColor;
 				}
@@ -825,24 +825,24 @@ namespace Layout
 			{
 				if (ehBaseTableCellElement1.BoxStyles.Border.RightStyle != EnumD.None)
 				{
-					if (Length2.aisp(ehBaseTableCellElement1.BoxStyles.Border.RightWidth, ehBaseTableCellElement2.BoxStyles.Border.LeftWidth))
+					if (Length2.GreaterThan(ehBaseTableCellElement1.BoxStyles.Border.RightWidth, ehBaseTableCellElement2.BoxStyles.Border.LeftWidth))
 					{
-						sharedWidth = Length2.aiss((float)Length2.aiss(ehBaseTableCellElement1.BoxStyles.Border.RightWidth) / 2f);
+						sharedWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableCellElement1.BoxStyles.Border.RightWidth) / 2f);
 					}
-					else if (Length2.aiso(ehBaseTableCellElement1.BoxStyles.Border.RightWidth, ehBaseTableCellElement2.BoxStyles.Border.LeftWidth) || ehBaseTableCellElement1.BoxStyles.Border.RightStyle < ehBaseTableCellElement2.BoxStyles.Border.LeftStyle)
+					else if (Length2.LessThan(ehBaseTableCellElement1.BoxStyles.Border.RightWidth, ehBaseTableCellElement2.BoxStyles.Border.LeftWidth) || ehBaseTableCellElement1.BoxStyles.Border.RightStyle < ehBaseTableCellElement2.BoxStyles.Border.LeftStyle)
 					{
-						sharedWidth = Length2.aiss((float)Length2.aiss(ehBaseTableCellElement2.BoxStyles.Border.LeftWidth) / 2f);
+						sharedWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableCellElement2.BoxStyles.Border.LeftWidth) / 2f);
 						bRightBorderStyle = ehBaseTableCellElement2.BoxStyles.Border.LeftStyle;
 						sharedColor = ehBaseTableCellElement2.BoxStyles.Border.LeftColor;
 					}
 					else if (ehBaseTableCellElement1.BoxStyles.Border.RightStyle >= ehBaseTableCellElement2.BoxStyles.Border.LeftStyle)
 					{
-						sharedWidth = Length2.aiss((float)Length2.aiss(ehBaseTableCellElement1.BoxStyles.Border.RightWidth) / 2f);
+						sharedWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableCellElement1.BoxStyles.Border.RightWidth) / 2f);
 					}
 				}
 				else if (ehBaseTableCellElement2.BoxStyles.Border.LeftStyle != EnumD.None)
 				{
-					sharedWidth = Length2.aiss((float)Length2.aiss(ehBaseTableCellElement2.BoxStyles.Border.LeftWidth) / 2f);
+					sharedWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableCellElement2.BoxStyles.Border.LeftWidth) / 2f);
 					bRightBorderStyle = ehBaseTableCellElement2.BoxStyles.Border.LeftStyle;
 					sharedColor = ehBaseTableCellElement2.BoxStyles.Border.LeftColor;
 				}
@@ -915,27 +915,27 @@ namespace Layout
 					{
 						// The Minimum and Maximum shared top widths gather the range of halves met
 						// along a spanned edge, across every column it covers.
-						if (Length2.aisp(hTMLTableCellBaseMergedElement2.BoxStyles.Border.MinimumSharedTopBorderWidth, oHtmlTableLengthProperty))
+						if (Length2.GreaterThan(hTMLTableCellBaseMergedElement2.BoxStyles.Border.MinimumSharedTopBorderWidth, oHtmlTableLengthProperty))
 						{
 							hTMLTableCellBaseMergedElement2.BoxStyles.Border.MinimumSharedTopBorderWidth = oHtmlTableLengthProperty;
 						}
-						if (Length2.aiso(hTMLTableCellBaseMergedElement2.BoxStyles.Border.MaximumSharedTopBorderWidth, oHtmlTableLengthProperty))
+						if (Length2.LessThan(hTMLTableCellBaseMergedElement2.BoxStyles.Border.MaximumSharedTopBorderWidth, oHtmlTableLengthProperty))
 						{
 							hTMLTableCellBaseMergedElement2.BoxStyles.Border.MaximumSharedTopBorderWidth = oHtmlTableLengthProperty;
 						}
-						if (Length2.aisp(hTMLTableCellBaseMergedElement.BoxStyles.Border.MinimumSharedTopBorderWidth, oHtmlTableLengthProperty))
+						if (Length2.GreaterThan(hTMLTableCellBaseMergedElement.BoxStyles.Border.MinimumSharedTopBorderWidth, oHtmlTableLengthProperty))
 						{
 							hTMLTableCellBaseMergedElement.BoxStyles.Border.MinimumSharedTopBorderWidth = oHtmlTableLengthProperty;
 						}
-						if (Length2.aiso(hTMLTableCellBaseMergedElement.BoxStyles.Border.MaximumSharedTopBorderWidth, oHtmlTableLengthProperty))
+						if (Length2.LessThan(hTMLTableCellBaseMergedElement.BoxStyles.Border.MaximumSharedTopBorderWidth, oHtmlTableLengthProperty))
 						{
 							hTMLTableCellBaseMergedElement.BoxStyles.Border.MaximumSharedTopBorderWidth = oHtmlTableLengthProperty;
 						}
-						if (Length2.aiso(hTMLTableCellBaseMergedElement2.BoxStyles.Border.OriginalTopWidth, oHtmlTableLengthProperty))
+						if (Length2.LessThan(hTMLTableCellBaseMergedElement2.BoxStyles.Border.OriginalTopWidth, oHtmlTableLengthProperty))
 						{
 							hTMLTableCellBaseMergedElement2.BoxStyles.Border.OriginalTopWidth = oHtmlTableLengthProperty;
 						}
-						if (Length2.aiso(hTMLTableCellBaseMergedElement.BoxStyles.Border.OriginalBottomWidth, oHtmlTableLengthProperty))
+						if (Length2.LessThan(hTMLTableCellBaseMergedElement.BoxStyles.Border.OriginalBottomWidth, oHtmlTableLengthProperty))
 						{
 							hTMLTableCellBaseMergedElement.BoxStyles.Border.OriginalBottomWidth = oHtmlTableLengthProperty;
 						}
@@ -963,24 +963,24 @@ namespace Layout
 			{
 				if (ehBaseTableCellElement1.BoxStyles.Border.BottomStyle != EnumD.None)
 				{
-					if (Length2.aisp(ehBaseTableCellElement1.BoxStyles.Border.BottomWidth, ehBaseTableCellElement2.BoxStyles.Border.TopWidth))
+					if (Length2.GreaterThan(ehBaseTableCellElement1.BoxStyles.Border.BottomWidth, ehBaseTableCellElement2.BoxStyles.Border.TopWidth))
 					{
-						sharedWidth = Length2.aiss((float)Length2.aiss(ehBaseTableCellElement1.BoxStyles.Border.BottomWidth) / 2f);
+						sharedWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableCellElement1.BoxStyles.Border.BottomWidth) / 2f);
 					}
-					else if (Length2.aiso(ehBaseTableCellElement1.BoxStyles.Border.BottomWidth, ehBaseTableCellElement2.BoxStyles.Border.TopWidth) || ehBaseTableCellElement1.BoxStyles.Border.BottomStyle < ehBaseTableCellElement2.BoxStyles.Border.TopStyle)
+					else if (Length2.LessThan(ehBaseTableCellElement1.BoxStyles.Border.BottomWidth, ehBaseTableCellElement2.BoxStyles.Border.TopWidth) || ehBaseTableCellElement1.BoxStyles.Border.BottomStyle < ehBaseTableCellElement2.BoxStyles.Border.TopStyle)
 					{
-						sharedWidth = Length2.aiss((float)Length2.aiss(ehBaseTableCellElement2.BoxStyles.Border.TopWidth) / 2f);
+						sharedWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableCellElement2.BoxStyles.Border.TopWidth) / 2f);
 						bBottomBorderStyle = ehBaseTableCellElement2.BoxStyles.Border.TopStyle;
 						sharedColor = ehBaseTableCellElement2.BoxStyles.Border.TopColor;
 					}
 					else if (ehBaseTableCellElement1.BoxStyles.Border.BottomStyle >= ehBaseTableCellElement2.BoxStyles.Border.TopStyle)
 					{
-						sharedWidth = Length2.aiss((float)Length2.aiss(ehBaseTableCellElement1.BoxStyles.Border.BottomWidth) / 2f);
+						sharedWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableCellElement1.BoxStyles.Border.BottomWidth) / 2f);
 					}
 				}
 				else if (ehBaseTableCellElement2.BoxStyles.Border.TopStyle != EnumD.None)
 				{
-					sharedWidth = Length2.aiss((float)Length2.aiss(ehBaseTableCellElement2.BoxStyles.Border.TopWidth) / 2f);
+					sharedWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableCellElement2.BoxStyles.Border.TopWidth) / 2f);
 					bBottomBorderStyle = ehBaseTableCellElement2.BoxStyles.Border.TopStyle;
 					sharedColor = ehBaseTableCellElement2.BoxStyles.Border.TopColor;
 				}
@@ -1014,24 +1014,24 @@ namespace Layout
 			{
 				if (ehBaseTableCellElement1.BoxStyles.Border.BottomStyle != EnumD.None)
 				{
-					if (Length2.aisp(ehBaseTableCellElement1.BoxStyles.Border.BottomWidth, ehBaseTableCellElement2.BoxStyles.Border.TopWidth))
+					if (Length2.GreaterThan(ehBaseTableCellElement1.BoxStyles.Border.BottomWidth, ehBaseTableCellElement2.BoxStyles.Border.TopWidth))
 					{
-						sharedWidth = Length2.aiss((float)Length2.aiss(ehBaseTableCellElement1.BoxStyles.Border.BottomWidth) / 2f);
+						sharedWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableCellElement1.BoxStyles.Border.BottomWidth) / 2f);
 					}
-					else if (Length2.aiso(ehBaseTableCellElement1.BoxStyles.Border.BottomWidth, ehBaseTableCellElement2.BoxStyles.Border.TopWidth) || ehBaseTableCellElement1.BoxStyles.Border.BottomStyle < ehBaseTableCellElement2.BoxStyles.Border.TopStyle)
+					else if (Length2.LessThan(ehBaseTableCellElement1.BoxStyles.Border.BottomWidth, ehBaseTableCellElement2.BoxStyles.Border.TopWidth) || ehBaseTableCellElement1.BoxStyles.Border.BottomStyle < ehBaseTableCellElement2.BoxStyles.Border.TopStyle)
 					{
-						sharedWidth = Length2.aiss((float)Length2.aiss(ehBaseTableCellElement2.BoxStyles.Border.TopWidth) / 2f);
+						sharedWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableCellElement2.BoxStyles.Border.TopWidth) / 2f);
 						bBottomBorderStyle = ehBaseTableCellElement2.BoxStyles.Border.TopStyle;
 						sharedColor = ehBaseTableCellElement2.BoxStyles.Border.TopColor;
 					}
 					else if (ehBaseTableCellElement1.BoxStyles.Border.BottomStyle >= ehBaseTableCellElement2.BoxStyles.Border.TopStyle)
 					{
-						sharedWidth = Length2.aiss((float)Length2.aiss(ehBaseTableCellElement1.BoxStyles.Border.BottomWidth) / 2f);
+						sharedWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableCellElement1.BoxStyles.Border.BottomWidth) / 2f);
 					}
 				}
 				else if (ehBaseTableCellElement2.BoxStyles.Border.TopStyle != EnumD.None)
 				{
-					sharedWidth = Length2.aiss((float)Length2.aiss(ehBaseTableCellElement2.BoxStyles.Border.TopWidth) / 2f);
+					sharedWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableCellElement2.BoxStyles.Border.TopWidth) / 2f);
 					bBottomBorderStyle = ehBaseTableCellElement2.BoxStyles.Border.TopStyle;
 					sharedColor = ehBaseTableCellElement2.BoxStyles.Border.TopColor;
 				}
@@ -1108,12 +1108,12 @@ namespace Layout
 			}
 			if (ehBaseTableElement1.BoxStyles.Border.LeftStyle != EnumD.None)
 			{
-				if (Length2.aiso(ehBaseTableElement1.BoxStyles.Border.LeftWidth, ehBaseTableElement2.BoxStyles.Border.LeftWidth))
+				if (Length2.LessThan(ehBaseTableElement1.BoxStyles.Border.LeftWidth, ehBaseTableElement2.BoxStyles.Border.LeftWidth))
 				{
 					CopyLeftBorder(ehBaseTableElement1, ehBaseTableElement2, isOriginalBorderWidth);
 					return;
 				}
-				if (Length2.aisg(ehBaseTableElement1.BoxStyles.Border.LeftWidth, ehBaseTableElement2.BoxStyles.Border.LeftWidth) && ehBaseTableElement1.BoxStyles.Border.LeftStyle < ehBaseTableElement2.BoxStyles.Border.LeftStyle)
+				if (Length2.Equal(ehBaseTableElement1.BoxStyles.Border.LeftWidth, ehBaseTableElement2.BoxStyles.Border.LeftWidth) && ehBaseTableElement1.BoxStyles.Border.LeftStyle < ehBaseTableElement2.BoxStyles.Border.LeftStyle)
 				{
 					CopyLeftBorder(ehBaseTableElement1, ehBaseTableElement2, isOriginalBorderWidth);
 				}
@@ -1138,12 +1138,12 @@ namespace Layout
 			}
 			if (ehBaseTableElement1.BoxStyles.Border.RightStyle != EnumD.None)
 			{
-				if (Length2.aiso(ehBaseTableElement1.BoxStyles.Border.RightWidth, ehBaseTableElement2.BoxStyles.Border.RightWidth))
+				if (Length2.LessThan(ehBaseTableElement1.BoxStyles.Border.RightWidth, ehBaseTableElement2.BoxStyles.Border.RightWidth))
 				{
 					CopyRightBorder(ehBaseTableElement1, ehBaseTableElement2, isOriginalBorderWidth);
 					return;
 				}
-				if (Length2.aisg(ehBaseTableElement1.BoxStyles.Border.RightWidth, ehBaseTableElement2.BoxStyles.Border.RightWidth) && ehBaseTableElement1.BoxStyles.Border.RightStyle < ehBaseTableElement2.BoxStyles.Border.RightStyle)
+				if (Length2.Equal(ehBaseTableElement1.BoxStyles.Border.RightWidth, ehBaseTableElement2.BoxStyles.Border.RightWidth) && ehBaseTableElement1.BoxStyles.Border.RightStyle < ehBaseTableElement2.BoxStyles.Border.RightStyle)
 				{
 					CopyRightBorder(ehBaseTableElement1, ehBaseTableElement2, isOriginalBorderWidth);
 				}
@@ -1168,12 +1168,12 @@ namespace Layout
 			}
 			if (ehBaseTableElement1.BoxStyles.Border.TopStyle != EnumD.None)
 			{
-				if (Length2.aiso(ehBaseTableElement1.BoxStyles.Border.TopWidth, ehBaseTableElement2.BoxStyles.Border.TopWidth))
+				if (Length2.LessThan(ehBaseTableElement1.BoxStyles.Border.TopWidth, ehBaseTableElement2.BoxStyles.Border.TopWidth))
 				{
 					CopyTopBorder(ehBaseTableElement1, ehBaseTableElement2, isOriginalBorderWidth);
 					return;
 				}
-				if (Length2.aisg(ehBaseTableElement1.BoxStyles.Border.TopWidth, ehBaseTableElement2.BoxStyles.Border.TopWidth) && ehBaseTableElement1.BoxStyles.Border.TopStyle < ehBaseTableElement2.BoxStyles.Border.TopStyle)
+				if (Length2.Equal(ehBaseTableElement1.BoxStyles.Border.TopWidth, ehBaseTableElement2.BoxStyles.Border.TopWidth) && ehBaseTableElement1.BoxStyles.Border.TopStyle < ehBaseTableElement2.BoxStyles.Border.TopStyle)
 				{
 					CopyTopBorder(ehBaseTableElement1, ehBaseTableElement2, isOriginalBorderWidth);
 				}
@@ -1198,12 +1198,12 @@ namespace Layout
 			}
 			if (ehBaseTableElement1.BoxStyles.Border.BottomStyle != EnumD.None)
 			{
-				if (Length2.aiso(ehBaseTableElement1.BoxStyles.Border.BottomWidth, ehBaseTableElement2.BoxStyles.Border.BottomWidth))
+				if (Length2.LessThan(ehBaseTableElement1.BoxStyles.Border.BottomWidth, ehBaseTableElement2.BoxStyles.Border.BottomWidth))
 				{
 					CopyBottomBorder(ehBaseTableElement1, ehBaseTableElement2, isOriginalBorderWidth);
 					return;
 				}
-				if (Length2.aisg(ehBaseTableElement1.BoxStyles.Border.BottomWidth, ehBaseTableElement2.BoxStyles.Border.BottomWidth) && ehBaseTableElement1.BoxStyles.Border.BottomStyle < ehBaseTableElement2.BoxStyles.Border.BottomStyle)
+				if (Length2.Equal(ehBaseTableElement1.BoxStyles.Border.BottomWidth, ehBaseTableElement2.BoxStyles.Border.BottomWidth) && ehBaseTableElement1.BoxStyles.Border.BottomStyle < ehBaseTableElement2.BoxStyles.Border.BottomStyle)
 				{
 					CopyBottomBorder(ehBaseTableElement1, ehBaseTableElement2, isOriginalBorderWidth);
 				}
@@ -1227,7 +1227,7 @@ namespace Layout
 		{
 			if (isOriginalBorderWidth)
 			{
-				Length2 oHtmlTableLengthProperty = Length2.aiss((float)Length2.aiss(ehBaseTableElement2.BoxStyles.Border.LeftWidth) / 2f);
+				Length2 oHtmlTableLengthProperty = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement2.BoxStyles.Border.LeftWidth) / 2f);
 				ehBaseTableElement1.BoxStyles.Border.OriginalLeftWidth = oHtmlTableLengthProperty;
 				ehBaseTableElement1.BoxStyles.Border.OriginalLeftStyle = ehBaseTableElement2.BoxStyles.Border.LeftStyle;
 				ehBaseTableElement1.BoxStyles.Border.OriginalLeftColor = ehBaseTableElement2.BoxStyles.Border.LeftColor;
@@ -1243,7 +1243,7 @@ namespace Layout
 		{
 			if (isOriginalBorderWidth)
 			{
-				Length2 oHtmlTableLengthProperty = Length2.aiss((float)Length2.aiss(ehBaseTableElement2.BoxStyles.Border.RightWidth) / 2f);
+				Length2 oHtmlTableLengthProperty = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement2.BoxStyles.Border.RightWidth) / 2f);
 				ehBaseTableElement1.BoxStyles.Border.OriginalRightStyle = ehBaseTableElement2.BoxStyles.Border.RightStyle;
 				ehBaseTableElement1.BoxStyles.Border.OriginalRightColor = ehBaseTableElement2.BoxStyles.Border.RightColor;
 				ehBaseTableElement1.BoxStyles.Border.OriginalRightWidth = oHtmlTableLengthProperty;
@@ -1259,7 +1259,7 @@ namespace Layout
 		{
 			if (isOriginalBorderWidth)
 			{
-				Length2 oHtmlTableLengthProperty = Length2.aiss((float)Length2.aiss(ehBaseTableElement2.BoxStyles.Border.TopWidth) / 2f);
+				Length2 oHtmlTableLengthProperty = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement2.BoxStyles.Border.TopWidth) / 2f);
 				ehBaseTableElement1.BoxStyles.Border.OriginalTopStyle = ehBaseTableElement2.BoxStyles.Border.TopStyle;
 				ehBaseTableElement1.BoxStyles.Border.OriginalTopColor = ehBaseTableElement2.BoxStyles.Border.TopColor;
 				ehBaseTableElement1.BoxStyles.Border.OriginalTopWidth = oHtmlTableLengthProperty;
@@ -1275,7 +1275,7 @@ namespace Layout
 		{
 			if (isOriginalBorderWidth)
 			{
-				Length2 oHtmlTableLengthProperty = Length2.aiss((float)Length2.aiss(ehBaseTableElement2.BoxStyles.Border.BottomWidth) / 2f);
+				Length2 oHtmlTableLengthProperty = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement2.BoxStyles.Border.BottomWidth) / 2f);
 				ehBaseTableElement1.BoxStyles.Border.OriginalBottomStyle = ehBaseTableElement2.BoxStyles.Border.BottomStyle;
 				ehBaseTableElement1.BoxStyles.Border.OriginalBottomColor = ehBaseTableElement2.BoxStyles.Border.BottomColor;
 				ehBaseTableElement1.BoxStyles.Border.OriginalBottomWidth = oHtmlTableLengthProperty;
@@ -1324,7 +1324,7 @@ namespace Layout
 							{
 								if (j < rowGroupElement.ColumnWidths.Count)
 								{
-									oHtmlTableLengthProperty = Length2.aisi(oHtmlTableLengthProperty, (Length2)rowGroupElement.ColumnWidths[j]);
+									oHtmlTableLengthProperty = Length2.Add(oHtmlTableLengthProperty, (Length2)rowGroupElement.ColumnWidths[j]);
 								}
 							}
 						}

@@ -97,84 +97,84 @@ namespace Layout
 				isHeightAdjusted=true;
 				isWidthAdjusted = true;
 				// If the height and width are set in their own value
-				if(Length2.aisp(CssValueWidth,CssValueMaxWidth) && Length2.aisp(CssValueMaxWidth,Length2.Zero))
+				if(Length2.GreaterThan(CssValueWidth,CssValueMaxWidth) && Length2.GreaterThan(CssValueMaxWidth,Length2.Zero))
 				{
 					CSSValueAdjWidth=CssValueMaxWidth;
 					// The aspect ratio is kept: height scales by maxWidth/width. For example
 					// 400x200 with a max-width of 200 gives 200x100, and then min-height is still
 					// applied as a floor.
-					Length2 adjHeightFinal=Length2.aiss((float)(Length2.aiss(CssValueMaxWidth))*((float)(Length2.aiss(CssValueHeight))/(float)(Length2.aiss(CssValueWidth))));			
-					CSSValueAdjHeight=(Length2.aisp(adjHeightFinal,CssValueMinHeight))? adjHeightFinal : CssValueMinHeight;
+					Length2 adjHeightFinal=Length2.FromSingle((float)(Length2.FromSingle(CssValueMaxWidth))*((float)(Length2.FromSingle(CssValueHeight))/(float)(Length2.FromSingle(CssValueWidth))));			
+					CSSValueAdjHeight=(Length2.GreaterThan(adjHeightFinal,CssValueMinHeight))? adjHeightFinal : CssValueMinHeight;
 				}
 	
-				if(Length2.aiso(CssValueWidth,CssValueMinWidth) && Length2.aisp(CssValueMinWidth,Length2.Zero))
+				if(Length2.LessThan(CssValueWidth,CssValueMinWidth) && Length2.GreaterThan(CssValueMinWidth,Length2.Zero))
 				{
 					CSSValueAdjWidth=CssValueMinWidth;
-					Length2 adjHeightFinal=Length2.aiss((float)(Length2.aiss(CssValueMinWidth))*((float)(Length2.aiss(CssValueHeight))/(float)(Length2.aiss(CssValueWidth))));			
-					CSSValueAdjHeight=(Length2.aiso(adjHeightFinal,CssValueMaxHeight))? adjHeightFinal : CssValueMaxHeight;
+					Length2 adjHeightFinal=Length2.FromSingle((float)(Length2.FromSingle(CssValueMinWidth))*((float)(Length2.FromSingle(CssValueHeight))/(float)(Length2.FromSingle(CssValueWidth))));			
+					CSSValueAdjHeight=(Length2.LessThan(adjHeightFinal,CssValueMaxHeight))? adjHeightFinal : CssValueMaxHeight;
 				}
 	
-				if(Length2.aisp(CssValueHeight,CssValueMaxHeight) && Length2.aisp(CssValueMaxHeight,Length2.Zero))
+				if(Length2.GreaterThan(CssValueHeight,CssValueMaxHeight) && Length2.GreaterThan(CssValueMaxHeight,Length2.Zero))
 				{
 					CSSValueAdjHeight=CssValueMaxHeight;
-					Length2 adjWidthFinal=Length2.aiss((float)(Length2.aiss(CssValueMaxHeight))*((float)(Length2.aiss(CssValueWidth))/(float)(Length2.aiss(CssValueHeight))));			
-					CSSValueAdjWidth=(Length2.aisp(adjWidthFinal,CssValueMinWidth))? adjWidthFinal : CssValueMinWidth;
+					Length2 adjWidthFinal=Length2.FromSingle((float)(Length2.FromSingle(CssValueMaxHeight))*((float)(Length2.FromSingle(CssValueWidth))/(float)(Length2.FromSingle(CssValueHeight))));			
+					CSSValueAdjWidth=(Length2.GreaterThan(adjWidthFinal,CssValueMinWidth))? adjWidthFinal : CssValueMinWidth;
 				}
 	
-				if(Length2.aiso(CssValueHeight,CssValueMinHeight) && Length2.aisp(CssValueMinHeight,Length2.Zero))
+				if(Length2.LessThan(CssValueHeight,CssValueMinHeight) && Length2.GreaterThan(CssValueMinHeight,Length2.Zero))
 				{
 					CSSValueAdjHeight=CssValueMinHeight;
-					Length2 adjWidthFinal=Length2.aiss((float)(Length2.aiss(CssValueMinHeight))*((float)(Length2.aiss(CssValueWidth))/(float)(Length2.aiss(CssValueHeight))));			
-					CSSValueAdjWidth=(Length2.aiso(adjWidthFinal,CssValueMaxWidth))? adjWidthFinal : CssValueMaxWidth;
+					Length2 adjWidthFinal=Length2.FromSingle((float)(Length2.FromSingle(CssValueMinHeight))*((float)(Length2.FromSingle(CssValueWidth))/(float)(Length2.FromSingle(CssValueHeight))));			
+					CSSValueAdjWidth=(Length2.LessThan(adjWidthFinal,CssValueMaxWidth))? adjWidthFinal : CssValueMaxWidth;
 				}
 	
 				// When both width and height overflow their maximums, the axis needing the
 				// stronger shrink wins. For example 400x200 with max 200x150 gives ratios of 0.5
 				// and 0.75, so width is limited and height becomes 100.
-				if(Length2.aisp(CssValueWidth,CssValueMaxWidth) && Length2.aisp(CssValueHeight,CssValueMaxHeight) && Length2.aisp(CssValueMaxWidth,Length2.Zero) && Length2.aisp(CssValueMaxHeight,Length2.Zero))
+				if(Length2.GreaterThan(CssValueWidth,CssValueMaxWidth) && Length2.GreaterThan(CssValueHeight,CssValueMaxHeight) && Length2.GreaterThan(CssValueMaxWidth,Length2.Zero) && Length2.GreaterThan(CssValueMaxHeight,Length2.Zero))
 				{
-					if((float)(Length2.aiss(CssValueMaxWidth))/(float)(Length2.aiss(CssValueWidth)) <= (float)(Length2.aiss(CssValueMaxHeight))/(float)(Length2.aiss(CssValueHeight)))
+					if((float)(Length2.FromSingle(CssValueMaxWidth))/(float)(Length2.FromSingle(CssValueWidth)) <= (float)(Length2.FromSingle(CssValueMaxHeight))/(float)(Length2.FromSingle(CssValueHeight)))
 					{
 						CSSValueAdjWidth=CssValueMaxWidth;
-						Length2 adjHeightFinal=Length2.aiss((float)(Length2.aiss(CssValueMaxWidth))*((float)(Length2.aiss(CssValueHeight))/(float)(Length2.aiss(CssValueWidth))));			
-						CSSValueAdjHeight=(Length2.aisp(adjHeightFinal,CssValueMinHeight))? adjHeightFinal : CssValueMinHeight;
+						Length2 adjHeightFinal=Length2.FromSingle((float)(Length2.FromSingle(CssValueMaxWidth))*((float)(Length2.FromSingle(CssValueHeight))/(float)(Length2.FromSingle(CssValueWidth))));			
+						CSSValueAdjHeight=(Length2.GreaterThan(adjHeightFinal,CssValueMinHeight))? adjHeightFinal : CssValueMinHeight;
 					}
-					if((float)(Length2.aiss(CssValueMaxWidth))/(float)(Length2.aiss(CssValueWidth)) > (float)(Length2.aiss(CssValueMaxHeight))/(float)(Length2.aiss(CssValueHeight)))
+					if((float)(Length2.FromSingle(CssValueMaxWidth))/(float)(Length2.FromSingle(CssValueWidth)) > (float)(Length2.FromSingle(CssValueMaxHeight))/(float)(Length2.FromSingle(CssValueHeight)))
 					{
 						CSSValueAdjHeight=CssValueMaxHeight;
-						Length2 adjWidthFinal=Length2.aiss((float)(Length2.aiss(CssValueMaxHeight))*((float)(Length2.aiss(CssValueWidth))/(float)(Length2.aiss(CssValueHeight))));			
-						CSSValueAdjWidth=(Length2.aisp(adjWidthFinal,CssValueMinWidth))? adjWidthFinal : CssValueMinWidth;
+						Length2 adjWidthFinal=Length2.FromSingle((float)(Length2.FromSingle(CssValueMaxHeight))*((float)(Length2.FromSingle(CssValueWidth))/(float)(Length2.FromSingle(CssValueHeight))));			
+						CSSValueAdjWidth=(Length2.GreaterThan(adjWidthFinal,CssValueMinWidth))? adjWidthFinal : CssValueMinWidth;
 					}
 				}
 	
 				// When both are below their minimums, the larger growth factor wins so that both
 				// minimums are met; the other axis is then capped by its maximum.
-				if(Length2.aiso(CssValueWidth,CssValueMinWidth) && Length2.aiso(CssValueHeight,CssValueMinHeight) && Length2.aisp(CssValueMinWidth,Length2.Zero) && Length2.aisp(CssValueMinHeight,Length2.Zero))
+				if(Length2.LessThan(CssValueWidth,CssValueMinWidth) && Length2.LessThan(CssValueHeight,CssValueMinHeight) && Length2.GreaterThan(CssValueMinWidth,Length2.Zero) && Length2.GreaterThan(CssValueMinHeight,Length2.Zero))
 				{
-					if((float)(Length2.aiss(CssValueMinWidth))/(float)(Length2.aiss(CssValueWidth)) <= (float)(Length2.aiss(CssValueMinHeight))/(float)(Length2.aiss(CssValueHeight)))
+					if((float)(Length2.FromSingle(CssValueMinWidth))/(float)(Length2.FromSingle(CssValueWidth)) <= (float)(Length2.FromSingle(CssValueMinHeight))/(float)(Length2.FromSingle(CssValueHeight)))
 					{
 						CSSValueAdjHeight=CssValueMinHeight;
-						Length2 adjWidthFinal=Length2.aiss((float)(Length2.aiss(CssValueMinHeight))*((float)(Length2.aiss(CssValueWidth))/(float)(Length2.aiss(CssValueHeight))));			
-						CSSValueAdjWidth=(Length2.aiso(CssValueMaxWidth,adjWidthFinal))? CssValueMaxWidth : adjWidthFinal;
+						Length2 adjWidthFinal=Length2.FromSingle((float)(Length2.FromSingle(CssValueMinHeight))*((float)(Length2.FromSingle(CssValueWidth))/(float)(Length2.FromSingle(CssValueHeight))));			
+						CSSValueAdjWidth=(Length2.LessThan(CssValueMaxWidth,adjWidthFinal))? CssValueMaxWidth : adjWidthFinal;
 					}
-					if((float)(Length2.aiss(CssValueMinWidth))/(float)(Length2.aiss(CssValueWidth)) > (float)(Length2.aiss(CssValueMinHeight))/(float)(Length2.aiss(CssValueHeight)))
+					if((float)(Length2.FromSingle(CssValueMinWidth))/(float)(Length2.FromSingle(CssValueWidth)) > (float)(Length2.FromSingle(CssValueMinHeight))/(float)(Length2.FromSingle(CssValueHeight)))
 					{
 						CSSValueAdjWidth=CssValueMinWidth;
-						Length2 adjHeightFinal=Length2.aiss((float)(Length2.aiss(CssValueMinWidth))*((float)(Length2.aiss(CssValueHeight))/(float)(Length2.aiss(CssValueWidth))));			
-						CSSValueAdjHeight=(Length2.aiso(CssValueMaxHeight,adjHeightFinal))? CssValueMaxHeight : adjHeightFinal;
+						Length2 adjHeightFinal=Length2.FromSingle((float)(Length2.FromSingle(CssValueMinWidth))*((float)(Length2.FromSingle(CssValueHeight))/(float)(Length2.FromSingle(CssValueWidth))));			
+						CSSValueAdjHeight=(Length2.LessThan(CssValueMaxHeight,adjHeightFinal))? CssValueMaxHeight : adjHeightFinal;
 					}
 				}
 	
 				// Conflicting bounds (width too small and height too large, or the reverse) are
 				// not scaled; both are snapped to their bounds, and this overrides any earlier
 				// branch.
-				if(Length2.aiso(CssValueWidth,CssValueMinWidth) && Length2.aisp(CssValueHeight,CssValueMaxHeight) && Length2.aisp(CssValueMinWidth,Length2.Zero) && Length2.aisp(CssValueMaxHeight,Length2.Zero))
+				if(Length2.LessThan(CssValueWidth,CssValueMinWidth) && Length2.GreaterThan(CssValueHeight,CssValueMaxHeight) && Length2.GreaterThan(CssValueMinWidth,Length2.Zero) && Length2.GreaterThan(CssValueMaxHeight,Length2.Zero))
 				{
 					CSSValueAdjWidth=CssValueMinWidth;
 					CSSValueAdjHeight=CssValueMaxHeight;	
 				}
 	
-				if(Length2.aisp(CssValueWidth,CssValueMaxWidth) && Length2.aiso(CssValueHeight,CssValueMinHeight) && Length2.aisp(CssValueMaxWidth,Length2.Zero) && Length2.aisp(CssValueMinHeight,Length2.Zero))
+				if(Length2.GreaterThan(CssValueWidth,CssValueMaxWidth) && Length2.LessThan(CssValueHeight,CssValueMinHeight) && Length2.GreaterThan(CssValueMaxWidth,Length2.Zero) && Length2.GreaterThan(CssValueMinHeight,Length2.Zero))
 				{
 					CSSValueAdjWidth=CssValueMaxWidth;
 					CSSValueAdjHeight=CssValueMinHeight;	
@@ -187,11 +187,11 @@ namespace Layout
 					// Within a single axis, a maximum takes precedence over a minimum in this
 					// method; the height branch below first checks a minimum that exceeds both
 					// height and maximum.
-					if(isMaxWidthSet && Length2.aiso(CssValueMaxWidth,CssValueWidth))
+					if(isMaxWidthSet && Length2.LessThan(CssValueMaxWidth,CssValueWidth))
 					{
 						CSSValueAdjWidth=CssValueMaxWidth;
 					}
-					else if(isMinWidthSet && Length2.aisp(CssValueMinWidth,CssValueWidth))
+					else if(isMinWidthSet && Length2.GreaterThan(CssValueMinWidth,CssValueWidth))
 					{
 						CSSValueAdjWidth=CssValueMinWidth;
 					}
@@ -214,15 +214,15 @@ namespace Layout
 	
 				if(isHeightSet)
 				{
-					if(isMaxHeightSet && isMinHeightSet && Length2.aisp(CssValueMinHeight,CssValueHeight) && Length2.aisp(CssValueMinHeight,CssValueMaxHeight))
+					if(isMaxHeightSet && isMinHeightSet && Length2.GreaterThan(CssValueMinHeight,CssValueHeight) && Length2.GreaterThan(CssValueMinHeight,CssValueMaxHeight))
 					{
 						CSSValueAdjHeight=CssValueMinHeight;
 					}
-					else if(isMaxHeightSet && Length2.aiso(CssValueMaxHeight,CssValueHeight) && Length2.aisp(CssValueMaxHeight,Length2.Zero))
+					else if(isMaxHeightSet && Length2.LessThan(CssValueMaxHeight,CssValueHeight) && Length2.GreaterThan(CssValueMaxHeight,Length2.Zero))
 					{
 						CSSValueAdjHeight=CssValueMaxHeight;
 					}
-					else if(isMinHeightSet && Length2.aisp(CssValueMinHeight,CssValueHeight))
+					else if(isMinHeightSet && Length2.GreaterThan(CssValueMinHeight,CssValueHeight))
 					{
 						CSSValueAdjHeight=CssValueMinHeight;
 					}
@@ -274,7 +274,7 @@ namespace Layout
 						availableWidth = GetPercentageWidthReference(_element);
 						// For example a 50 percent width with a 600 reference and 100 of parent
 						// box area gives (600-100)*0.5 = 250.
-						Length2 widthFinalValue = Length2.aiss((float)(Length2.aiss(availableWidth))*((float)(Length2.aiss(boxStyles.Width.Value))/100));
+						Length2 widthFinalValue = Length2.FromSingle((float)(Length2.FromSingle(availableWidth))*((float)(Length2.FromSingle(boxStyles.Width.Value))/100));
 						boxStyles.Width = widthFinalValue;
 						boxStyles.WidthMetricType = EnumH.Points;
 						boxStyles.WidthPercentage = false;
@@ -292,14 +292,14 @@ namespace Layout
 			if(boxStyles.IsMinwidthSet && boxStyles.MinWidthMetricType == EnumH.Percent)
 			{
 				availableWidth = GetPercentageWidthReference(_element);
-				Length2 minWidthFinalValue = Length2.aiss((float)(Length2.aiss(availableWidth))*((float)(Length2.aiss(boxStyles.MinWidth))/100));
+				Length2 minWidthFinalValue = Length2.FromSingle((float)(Length2.FromSingle(availableWidth))*((float)(Length2.FromSingle(boxStyles.MinWidth))/100));
 				boxStyles.MinWidth = minWidthFinalValue;
 				boxStyles.MinWidthMetricType = EnumH.Points;
 			}
 			if(boxStyles.IsMaxwidthSet && boxStyles.MaxWidthMetricType == EnumH.Percent)
 			{
 				availableWidth = GetPercentageWidthReference(_element);
-				Length2 maxWidthFinalValue = Length2.aiss((float)(Length2.aiss(availableWidth))*((float)(Length2.aiss(boxStyles.MaxWidth))/100));
+				Length2 maxWidthFinalValue = Length2.FromSingle((float)(Length2.FromSingle(availableWidth))*((float)(Length2.FromSingle(boxStyles.MaxWidth))/100));
 				boxStyles.MaxWidth = maxWidthFinalValue;
 				boxStyles.MaxWidthMetricType = EnumH.Points;
 			}
@@ -326,7 +326,7 @@ namespace Layout
 					tempWidth = element.ParentLayoutElement.MaximumWidth;
 				}
 				// The cast requires the parent to be a BoxLayoutElement.
-				tempWidth = Length2.aisj(tempWidth, ((BoxLayoutElement)element.ParentLayoutElement).BoxAreaWidth);
+				tempWidth = Length2.Subtract(tempWidth, ((BoxLayoutElement)element.ParentLayoutElement).BoxAreaWidth);
 			}
 			return tempWidth;
 		}
@@ -346,7 +346,7 @@ namespace Layout
 						// treated as unset rather than resolved against zero.
 						if(isParentRefAvail)
 						{
-							Length2 heightFinalValue = Length2.aiss((float)(Length2.aiss(availableHeight))*((float)(Length2.aiss(boxStyles.Height.Value))/100));
+							Length2 heightFinalValue = Length2.FromSingle((float)(Length2.FromSingle(availableHeight))*((float)(Length2.FromSingle(boxStyles.Height.Value))/100));
 							boxStyles.Height = heightFinalValue;
 							boxStyles.HeightMetricType = EnumH.Points;
 						}
@@ -371,7 +371,7 @@ namespace Layout
 				availableHeight = GetPercentageHeightReference(_element, ref isParentRefAvail);
 				if(isParentRefAvail)
 				{
-					Length2 minHeightFinalValue = Length2.aiss((float)(Length2.aiss(availableHeight))*((float)(Length2.aiss(boxStyles.MinHeight))/100));
+					Length2 minHeightFinalValue = Length2.FromSingle((float)(Length2.FromSingle(availableHeight))*((float)(Length2.FromSingle(boxStyles.MinHeight))/100));
 					boxStyles.MinHeight = minHeightFinalValue;
 					boxStyles.MinHeightMetricType = EnumH.Points;
 				}
@@ -381,7 +381,7 @@ namespace Layout
 				availableHeight = GetPercentageHeightReference(_element, ref isParentRefAvail);
 				if(isParentRefAvail)
 				{
-					Length2 maxHeightFinalValue = Length2.aiss((float)(Length2.aiss(availableHeight))*((float)(Length2.aiss(boxStyles.MaxHeight))/100));
+					Length2 maxHeightFinalValue = Length2.FromSingle((float)(Length2.FromSingle(availableHeight))*((float)(Length2.FromSingle(boxStyles.MaxHeight))/100));
 					boxStyles.MaxHeight = maxHeightFinalValue;
 					boxStyles.MaxHeightMetricType = EnumH.Points;
 				}
@@ -403,7 +403,7 @@ namespace Layout
 
 				// A parent height that is set and positive is returned as it is, without removing
 				// the parent's box area, unlike the fallback paths below.
-				if(parentBoxStyles.Height.HasValue && Length2.aisp(parentBoxStyles.Height.Value,Length2.Zero))
+				if(parentBoxStyles.Height.HasValue && Length2.GreaterThan(parentBoxStyles.Height.Value,Length2.Zero))
 				{
 					height = parentBoxStyles.Height.Value;
 					isReferenceSet=true;
@@ -414,15 +414,15 @@ namespace Layout
 				
 				// When the parent has both top and bottom offsets, the reference height is the
 				// page height minus those two offsets.
-				if(Length2.aisp(parentTop,Length2.Zero) && Length2.aisp(parentBottom,Length2.Zero))
+				if(Length2.GreaterThan(parentTop,Length2.Zero) && Length2.GreaterThan(parentBottom,Length2.Zero))
 				{
-					height = Length2.aisj(Length2.aisj(element.ActualPageHeight,parentTop),parentBottom);
+					height = Length2.Subtract(Length2.Subtract(element.ActualPageHeight,parentTop),parentBottom);
 				}
 				else
 				{
 					height = element.ParentLayoutElement.MaximumHeight;
 				}
-				height = Length2.aisj(height, ((BoxLayoutElement)element.ParentLayoutElement).BoxAreaHeight);
+				height = Length2.Subtract(height, ((BoxLayoutElement)element.ParentLayoutElement).BoxAreaHeight);
 			}
 			return height;
 		}
@@ -441,12 +441,12 @@ namespace Layout
 					Length2 percentageHeight = GetAncestorHeight();
 					// This percentage is taken from the first ancestor with a positive height, or
 					// from the page height, not from GetPercentageHeightReference.
-					_element.Height = Length2.aiss((float)(Length2.aiss(percentageHeight))*((float)(Length2.aiss(boxStyles.Height.Value))/100));
+					_element.Height = Length2.FromSingle((float)(Length2.FromSingle(percentageHeight))*((float)(Length2.FromSingle(boxStyles.Height.Value))/100));
 					boxStyles.Height = _element.Height;
 					boxStyles.HeightMetricType = EnumH.Points;
 					isPercentageHeight = true;
 				}
-				else if(Length2.aish(boxStyles.Height.Value,Length2.Zero))
+				else if(Length2.NotEqual(boxStyles.Height.Value,Length2.Zero))
 				{
 					_element.Height = boxStyles.Height.Value;
 				}
@@ -482,12 +482,12 @@ namespace Layout
 
 						// Table-type elements add only their vertical margins here, since their
 						// borders and padding are handled by the table layout.
-						_element.Height = Length2.aisi(_element.Height, Length2.aisi(boxStyles.Margin.Top, boxStyles.Margin.Bottom));
+						_element.Height = Length2.Add(_element.Height, Length2.Add(boxStyles.Margin.Top, boxStyles.Margin.Bottom));
 					break;
 					default :
 						if(isPercentageHeight) return;
 
-						_element.Height = Length2.aisi(_element.Height, _element.BoxAreaHeight);
+						_element.Height = Length2.Add(_element.Height, _element.BoxAreaHeight);
 						break;
 				}
 			}
@@ -595,20 +595,20 @@ namespace Layout
 				{
 					if(_element.BoxStyles.Width.HasValue)
 					{
-						Length2 iteratedValue = Length2.aisi(_element.FirstWordWidth, childWidth);
+						Length2 iteratedValue = Length2.Add(_element.FirstWordWidth, childWidth);
 
-						if(_element.BoxStyles.Width.HasValue && Length2.aisp(iteratedValue, _element.BoxStyles.Width.GetValueOrDefault()))
+						if(_element.BoxStyles.Width.HasValue && Length2.GreaterThan(iteratedValue, _element.BoxStyles.Width.GetValueOrDefault()))
 						{
 							return false;
 						}
 					}
 					
-					_element.FirstWordWidth = Length2.aisi(_element.FirstWordWidth, childWidth);
+					_element.FirstWordWidth = Length2.Add(_element.FirstWordWidth, childWidth);
 					return true;
 				}
 				if(!child.StartWithSpace)
 				{
-					_element.FirstWordWidth = Length2.aisi(_element.FirstWordWidth, child.FirstWordWidth);
+					_element.FirstWordWidth = Length2.Add(_element.FirstWordWidth, child.FirstWordWidth);
 					return !child.EndWithSpace;
 				}
 				return false;
@@ -622,16 +622,16 @@ namespace Layout
 			{
 				if(child.Id == ImageElementId)
 				{
-					currentWidth = Length2.aisi(currentWidth, childWidth);
+					currentWidth = Length2.Add(currentWidth, childWidth);
 				}
-				else if(Length2.aiso(currentWidth, childWidth))
+				else if(Length2.LessThan(currentWidth, childWidth))
 				{
 					currentWidth=childWidth;
 				}
 			}
 			else
 			{
-				if(Length2.aisp(currentWidth, childWidth) && Length2.aisp(currentWidth, totalWidth))
+				if(Length2.GreaterThan(currentWidth, childWidth) && Length2.GreaterThan(currentWidth, totalWidth))
 				{
 					totalWidth = currentWidth;
 				}
@@ -656,7 +656,7 @@ namespace Layout
 			}
 			if(_element.BoxStyles.Padding.RightGiven)
 			{
-				totalPadding = Length2.aisi(totalPadding,_element.BoxStyles.Padding.Right);
+				totalPadding = Length2.Add(totalPadding,_element.BoxStyles.Padding.Right);
 			}
 			return totalPadding;
 		}
@@ -672,27 +672,27 @@ namespace Layout
 			float verticalBorderSpace = 0;
 
 			if(tableStyles.VerticalBorderSpacing.HasValue)
-				verticalBorderSpace = (float)(Length2.aiss(tableStyles.VerticalBorderSpacing.Value));
+				verticalBorderSpace = (float)(Length2.FromSingle(tableStyles.VerticalBorderSpacing.Value));
 
 			Length2 totalVerticalBorderSpace = Length2.Zero;
 
 			if(tableStyles.BorderCollapse != EnumC.Collapse)
-				totalVerticalBorderSpace = Length2.aiss( verticalBorderSpace * (lines.LineCount - 1));
+				totalVerticalBorderSpace = Length2.FromSingle( verticalBorderSpace * (lines.LineCount - 1));
 
 			foreach(DictionaryEntry entry in rowHeights)
 			{
-				accumRowHeight = Length2.aisi(accumRowHeight, (Length2)entry.Value);
+				accumRowHeight = Length2.Add(accumRowHeight, (Length2)entry.Value);
 			}
 
-			accumRowHeight = Length2.aisi(accumRowHeight, totalVerticalBorderSpace);
+			accumRowHeight = Length2.Add(accumRowHeight, totalVerticalBorderSpace);
 
 			// Extra height is shared only when the group's set height is larger than its rows plus
 			// the gaps between rows.
-			if(Length2.aiso(accumRowHeight, entireTableHeight))
+			if(Length2.LessThan(accumRowHeight, entireTableHeight))
 			{
-				Length2 heightToBeAdded = Length2.aisj(entireTableHeight,accumRowHeight);
+				Length2 heightToBeAdded = Length2.Subtract(entireTableHeight,accumRowHeight);
 
-				if(Length2.aisp(heightToBeAdded,Length2.Zero))
+				if(Length2.GreaterThan(heightToBeAdded,Length2.Zero))
 				{
 					int totalHeightUsed = CountAutoHeightLines(rowGroup.Lines);
 
@@ -700,12 +700,12 @@ namespace Layout
 					// share; otherwise only the auto-height lines share the extra.
 					if(totalHeightUsed == 0 || totalHeightUsed == rowHeights.Count)
 					{
-						Length2 existingHeightAddedToRow = Length2.aisn(heightToBeAdded,rowHeights.Count);
+						Length2 existingHeightAddedToRow = Length2.Divide(heightToBeAdded,rowHeights.Count);
 						ExpandLinesEvenly(lines,existingHeightAddedToRow);
 					}
 					else
 					{
-						Length2 existingHeightAddedToRow = Length2.aisn(heightToBeAdded,totalHeightUsed);
+						Length2 existingHeightAddedToRow = Length2.Divide(heightToBeAdded,totalHeightUsed);
 						int lineNo=0;
 						ExpandLinesPartially(lines,existingHeightAddedToRow,ref lineNo);
 					}
@@ -729,46 +729,46 @@ namespace Layout
 			float verticalBorderSpace = 0;
 
 			if(tableStyles.VerticalBorderSpacing.HasValue)
-				verticalBorderSpace = (float)(Length2.aiss(tableStyles.VerticalBorderSpacing.Value));
+				verticalBorderSpace = (float)(Length2.FromSingle(tableStyles.VerticalBorderSpacing.Value));
 
 			Length2 totalVerticalBorderSpace = Length2.Zero;
 
 			if(tableStyles.BorderCollapse != EnumC.Collapse)
-				totalVerticalBorderSpace = Length2.aiss( verticalBorderSpace * (rowHeights.Count+1));
+				totalVerticalBorderSpace = Length2.FromSingle( verticalBorderSpace * (rowHeights.Count+1));
 
 			foreach(DictionaryEntry entry in rowHeights)
 			{
-				accumRowHeight = Length2.aisi(accumRowHeight, (Length2)entry.Value);
+				accumRowHeight = Length2.Add(accumRowHeight, (Length2)entry.Value);
 			}
 
 			Length2 paddingMargin = Length2.Zero;
 			if(tableStyles.BorderCollapse == EnumC.Collapse)
 			{
-				paddingMargin = Length2.aisi(paddingMargin,Length2.aisi(currentBoxStyle.CollapsedTopHeight,currentBoxStyle.CollapsedBottomHeight));
+				paddingMargin = Length2.Add(paddingMargin,Length2.Add(currentBoxStyle.CollapsedTopHeight,currentBoxStyle.CollapsedBottomHeight));
 			}
 			else
 			{
-				paddingMargin = Length2.aisi(paddingMargin,Length2.aisi(currentBoxStyle.TopHeight,currentBoxStyle.BottomHeight));
-				paddingMargin = Length2.aisi(paddingMargin, totalVerticalBorderSpace);
+				paddingMargin = Length2.Add(paddingMargin,Length2.Add(currentBoxStyle.TopHeight,currentBoxStyle.BottomHeight));
+				paddingMargin = Length2.Add(paddingMargin, totalVerticalBorderSpace);
 			}
 			
 			// With spanned cells the extra height is shared in proportion to each row's height
 			// instead of evenly.
 			if(table.HasRowSpannedCell)
 			{
-				if(Length2.aiso(accumRowHeight, entireTableHeight))
+				if(Length2.LessThan(accumRowHeight, entireTableHeight))
 				{
-					Length2 heightToBeAdded = Length2.aisj(Length2.aisj(entireTableHeight,paddingMargin),accumRowHeight);
+					Length2 heightToBeAdded = Length2.Subtract(Length2.Subtract(entireTableHeight,paddingMargin),accumRowHeight);
 
-					if(Length2.aisp(heightToBeAdded,Length2.Zero))
+					if(Length2.GreaterThan(heightToBeAdded,Length2.Zero))
 					{
 						ExpandLinesProportionally(lines,accumRowHeight,heightToBeAdded,verticalBorderSpace);
 					}
 				}
-				else if(Length2.aisp(accumRowHeight,entireTableHeight))
+				else if(Length2.GreaterThan(accumRowHeight,entireTableHeight))
 				{
 					// New total line height
-					entireTableHeight  = Length2.aisi(accumRowHeight,paddingMargin);
+					entireTableHeight  = Length2.Add(accumRowHeight,paddingMargin);
 
 					// Layout Lines being adjusted with the new total line height
 					line.Height = entireTableHeight;
@@ -776,24 +776,24 @@ namespace Layout
 					return;
 				}
 			}
-			else if(Length2.aiso(accumRowHeight, entireTableHeight))
+			else if(Length2.LessThan(accumRowHeight, entireTableHeight))
 			{
 				// The two totals from GetRowHeightTotals are also taken off, so that space is not
 				// given to rows a second time.
-				Length2 heightToBeAdded = Length2.aisj(Length2.aisj(Length2.aisj(Length2.aisj(entireTableHeight,paddingMargin),accumRowHeight),marginValues[0]),marginValues[1]);
+				Length2 heightToBeAdded = Length2.Subtract(Length2.Subtract(Length2.Subtract(Length2.Subtract(entireTableHeight,paddingMargin),accumRowHeight),marginValues[0]),marginValues[1]);
 	
-				if(Length2.aisp(heightToBeAdded,Length2.Zero))
+				if(Length2.GreaterThan(heightToBeAdded,Length2.Zero))
 				{
 					int totalHeightUsed = CountAutoHeightLines(table.Lines);
 
 					if(totalHeightUsed == 0 || totalHeightUsed == rowHeights.Count)
 					{
-						Length2 existingHeightAddedToRow = Length2.aisn(heightToBeAdded,rowHeights.Count);
+						Length2 existingHeightAddedToRow = Length2.Divide(heightToBeAdded,rowHeights.Count);
 						ExpandLinesEvenly(lines,existingHeightAddedToRow);
 					}
 					else
 					{
-						Length2 existingHeightAddedToRow = Length2.aisn(heightToBeAdded,totalHeightUsed);
+						Length2 existingHeightAddedToRow = Length2.Divide(heightToBeAdded,totalHeightUsed);
 						int lineNo=0;
 						ExpandLinesPartially(lines,existingHeightAddedToRow,ref lineNo);
 					}
@@ -861,15 +861,15 @@ namespace Layout
 								case TableRowElementId:
 									if(!cellElement.BoxStyles.Height.HasValue)
 									{
-										cellElement.Height = Length2.aisi(cellElement.Height,heightToAdd);
+										cellElement.Height = Length2.Add(cellElement.Height,heightToAdd);
 
 										// A row's Y is moved only once an earlier row has been
 										// expanded; the counter is never raised above its starting
 										// zero here, so as written rows are resized but not moved.
 										if(((TableBox)cellElement).RowIndex > 0 && expandedCount > 0)
 										{
-											totalPreHeight = Length2.aisi(totalPreHeight,heightToAdd);
-											activeElementsLine.Y = Length2.aisi(activeElementsLine.Y,totalPreHeight);
+											totalPreHeight = Length2.Add(totalPreHeight,heightToAdd);
+											activeElementsLine.Y = Length2.Add(activeElementsLine.Y,totalPreHeight);
 											expandedCount = expandedCount+1;
 										}
 										ExpandLinesPartially(cellElement.Lines,cellElement.Height, ref expandedCount);
@@ -884,7 +884,7 @@ namespace Layout
 										ExpandLinesPartially(cellElement.Lines,heightToAdd, ref expandedCount);
 										// A row group grows by the share once per line it holds;
 										// for example 3 lines with 10 each adds 30.
-										cellElement.Height = Length2.aisi(cellElement.Height,Length2.aiss(cellElement.Lines.LineCount*(float)(Length2.aiss(heightToAdd))));
+										cellElement.Height = Length2.Add(cellElement.Height,Length2.FromSingle(cellElement.Lines.LineCount*(float)(Length2.FromSingle(heightToAdd))));
 									}
 									break;
 								case TableCellElementId:
@@ -919,7 +919,7 @@ namespace Layout
 							switch(cellElement.Id)
 							{
 								case TableRowElementId:
-									cellElement.Height = Length2.aisi(cellElement.Height,heightToAdd);
+									cellElement.Height = Length2.Add(cellElement.Height,heightToAdd);
 
 									if(((TableBox)cellElement).RowIndex > 0)
 									{
@@ -927,8 +927,8 @@ namespace Layout
 										// is reset only in LayoutRow before a table, so every
 										// later row is pushed down by the sum of all earlier
 										// increases.
-										_accumulatedRowOffset = Length2.aisi(_accumulatedRowOffset,heightToAdd);
-										activeElementsLine.Y = Length2.aisi(activeElementsLine.Y,_accumulatedRowOffset);
+										_accumulatedRowOffset = Length2.Add(_accumulatedRowOffset,heightToAdd);
+										activeElementsLine.Y = Length2.Add(activeElementsLine.Y,_accumulatedRowOffset);
 									}
 									ExpandLinesEvenly(cellElement.Lines,cellElement.Height);
 									break;
@@ -939,7 +939,7 @@ namespace Layout
 									if(cellElement.Lines != null)
 									{
 										ExpandLinesEvenly(cellElement.Lines,heightToAdd);
-										cellElement.Height = Length2.aisi(cellElement.Height,Length2.aiss(cellElement.Lines.LineCount*(float)(Length2.aiss(heightToAdd))));
+										cellElement.Height = Length2.Add(cellElement.Height,Length2.FromSingle(cellElement.Lines.LineCount*(float)(Length2.FromSingle(heightToAdd))));
 									}
 									break;
 								case TableCellElementId:
@@ -976,14 +976,14 @@ namespace Layout
 								case TableRowElementId:
 									// Each row's share matches its part of the total; for example
 									// a 30 row in a 100 total given 50 extra gains 15.
-									float percentageAdded = (float)Length2.aiss(cellElement.Height)*(100/(float)Length2.aiss(totalRowHeight));
-									Length2 addedHeight = Length2.aiss((float)Length2.aiss(heightToAdd)*(percentageAdded/100));
+									float percentageAdded = (float)Length2.FromSingle(cellElement.Height)*(100/(float)Length2.FromSingle(totalRowHeight));
+									Length2 addedHeight = Length2.FromSingle((float)Length2.FromSingle(heightToAdd)*(percentageAdded/100));
 
-									cellElement.Height = Length2.aisi(cellElement.Height,addedHeight);
+									cellElement.Height = Length2.Add(cellElement.Height,addedHeight);
 	
 									if(((TableBox)cellElement).RowIndex > 0)
 									{
-										_accumulatedSpanHeight = Length2.aisi(_accumulatedSpanHeight,addedHeight);
+										_accumulatedSpanHeight = Length2.Add(_accumulatedSpanHeight,addedHeight);
 										((TableBox)cellElement).AdjustedHeight = _accumulatedSpanHeight;
 									}
 									ExpandLinesProportionally(cellElement.Lines,cellElement.Height,heightToAdd,verticalBorderSpace);
@@ -1004,11 +1004,11 @@ namespace Layout
 										// A cell spanning one row is set to the total passed in,
 										// which at this depth is its row's height after the
 										// increase.
-										cellElement.Height = Length2.aiss((float)Length2.aiss(totalRowHeight)*rowspan);
+										cellElement.Height = Length2.FromSingle((float)Length2.FromSingle(totalRowHeight)*rowspan);
 									}
 									if(rowspan > 1)
 									{
-										cellElement.Height = Length2.aisi(cellElement.Height,Length2.aiss(verticalBorderSpace*(rowspan-1)));
+										cellElement.Height = Length2.Add(cellElement.Height,Length2.FromSingle(verticalBorderSpace*(rowspan-1)));
 									}
 								break;
 							}
@@ -1098,7 +1098,7 @@ namespace Layout
 									// A row group is never left shorter than the sum of its rows
 									// after the spans are distributed.
 									Length2 tempHeight = SumRowHeights(cellElement.Lines);
-									if(Length2.aisp(tempHeight,cellElement.Height))
+									if(Length2.GreaterThan(tempHeight,cellElement.Height))
 									{
 										cellElement.Height = tempHeight;
 									}
@@ -1132,7 +1132,7 @@ namespace Layout
 							// its line by itself.
 							if(cellElement.Id == TableRowElementId)
 							{
-								rowSpannedHeight = Length2.aisi(rowSpannedHeight, cellElement.Height);
+								rowSpannedHeight = Length2.Add(rowSpannedHeight, cellElement.Height);
 							}
 						}
 					}
@@ -1157,22 +1157,22 @@ namespace Layout
 
 				Length2 currentRowHeight = GetBoundingAdjustment(row, item.Height); 
 
-				if(Length2.aiso(item.Height, Length2.aisi(accumHeight, currentRowHeight)))
+				if(Length2.LessThan(item.Height, Length2.Add(accumHeight, currentRowHeight)))
 				{
-					item.Height = Length2.aisi(accumHeight, currentRowHeight); 
-					item.CellElement.Height = Length2.aisi(accumHeight, currentRowHeight); 
+					item.Height = Length2.Add(accumHeight, currentRowHeight); 
+					item.CellElement.Height = Length2.Add(accumHeight, currentRowHeight); 
 					continue;
 				}
 
-				Length2 tempHeight = Length2.aisj(item.Height, accumHeight);
+				Length2 tempHeight = Length2.Subtract(item.Height, accumHeight);
 
-				if(Length2.aisp(tempHeight, Length2.Zero))
+				if(Length2.GreaterThan(tempHeight, Length2.Zero))
 				{
 					// The even split is used only when the last spanned row index exists; for
 					// example 30 extra over a rowspan of 3 adds 10 to each row.
 					if(rowSpan <= rowHeights.Count && rowHeights.ContainsKey(item.RowIndex+rowSpan-1))
 					{
-						tempHeight = Length2.aiss((float)(Length2.aiss(tempHeight)) / rowSpan);
+						tempHeight = Length2.FromSingle((float)(Length2.FromSingle(tempHeight)) / rowSpan);
 					}
 					else
 					{
@@ -1193,7 +1193,7 @@ namespace Layout
 							numRows = 1;
 						}
 
-						tempHeight = Length2.aiss((float)(Length2.aiss(tempHeight)) / numRows);
+						tempHeight = Length2.FromSingle((float)(Length2.FromSingle(tempHeight)) / numRows);
 					}
 
 					AddHeightToSpannedRows(rowHeights, tempHeight, firstLine, item.RowIndex, rowSpan, item.ColumnIndex);
@@ -1222,14 +1222,14 @@ namespace Layout
 			{
 				if(rowHeights.ContainsKey(j))
 				{
-					accumHeight = Length2.aisi(accumHeight, Length2.aisi((Length2)rowHeights[j], verticalBorderSpace));
+					accumHeight = Length2.Add(accumHeight, Length2.Add((Length2)rowHeights[j], verticalBorderSpace));
 				}
 			}
 
 			// One spacing is taken off because spacing was added after every spanned row and only
 			// the gaps between them count; for example rows of 20 and 30 with spacing 2 sum to 52,
 			// not 54.
-			accumHeight = Length2.aisj(accumHeight, verticalBorderSpace);
+			accumHeight = Length2.Subtract(accumHeight, verticalBorderSpace);
 			return accumHeight;
 		}
 
@@ -1260,11 +1260,11 @@ namespace Layout
 										// not times its distance from startRow, so rows further
 										// down a table move further even when the span starts
 										// late.
-										float tempVar = (float)(Length2.aiss(heightToAdd))*cellElement.RowIndex;
-										line.Y = Length2.aisi(line.Y, Length2.aiss(tempVar));
+										float tempVar = (float)(Length2.FromSingle(heightToAdd))*cellElement.RowIndex;
+										line.Y = Length2.Add(line.Y, Length2.FromSingle(tempVar));
 									}
 
-									Length2 afterModify = Length2.aisi(heightToAdd, (Length2)rowHeights[cellElement.RowIndex]);
+									Length2 afterModify = Length2.Add(heightToAdd, (Length2)rowHeights[cellElement.RowIndex]);
 									rowHeights[cellElement.RowIndex] = afterModify;
 									cellElement.Height = afterModify;
 
@@ -1301,12 +1301,12 @@ namespace Layout
 										// distributed.
 										if(cellRowSpan < rowSpan)
 										{
-											activeListLineElements.Element.Height = Length2.aisi(activeListLineElements.Element.Height, heightToAdd);
+											activeListLineElements.Element.Height = Length2.Add(activeListLineElements.Element.Height, heightToAdd);
 										}
 									}
 									else
 									{
-										activeListLineElements.Element.Height = Length2.aisi(activeListLineElements.Element.Height, heightToAdd);
+										activeListLineElements.Element.Height = Length2.Add(activeListLineElements.Element.Height, heightToAdd);
 									}
 								}
 								break;
@@ -1344,7 +1344,7 @@ namespace Layout
 
 					if(adjustSize && rightWidth.HasValue)
 					{
-						_element.Width = Length2.aisj(_element.Width, rightWidth.Value);
+						_element.Width = Length2.Subtract(_element.Width, rightWidth.Value);
 					}
 				}
 			}
@@ -1354,7 +1354,7 @@ namespace Layout
 
 				if(adjustSize && leftWidth.HasValue)
 				{
-					_element.Width = Length2.aisj(_element.Width, leftWidth.Value);
+					_element.Width = Length2.Subtract(_element.Width, leftWidth.Value);
 				}
 
 				boxStyles.Right = rightWidth;
@@ -1368,12 +1368,12 @@ namespace Layout
 				{
 					if(leftWidth.HasValue)
 					{
-						_element.Width = Length2.aisj(_element.Width, leftWidth.Value);
+						_element.Width = Length2.Subtract(_element.Width, leftWidth.Value);
 					}
 
 					if(rightWidth.HasValue)
 					{
-						_element.Width = Length2.aisj(_element.Width, rightWidth.Value);
+						_element.Width = Length2.Subtract(_element.Width, rightWidth.Value);
 					}
 				}
 			}
@@ -1407,11 +1407,11 @@ namespace Layout
 							// A percentage bottom resolves against the set height if there is one,
 							// otherwise against the available height, and becomes Int so it is not
 							// resolved again.
-							boxStyles.Bottom = PercentOf((float)(Length2.aiss(boxStyles.Height.Value)), boxStyles.Bottom.Value, boxStyles.BottomMetricType);
+							boxStyles.Bottom = PercentOf((float)(Length2.FromSingle(boxStyles.Height.Value)), boxStyles.Bottom.Value, boxStyles.BottomMetricType);
 						}
 						else
 						{
-							boxStyles.Bottom = PercentOf((float)(Length2.aiss(availableHeight)), boxStyles.Bottom.Value, boxStyles.BottomMetricType);
+							boxStyles.Bottom = PercentOf((float)(Length2.FromSingle(availableHeight)), boxStyles.Bottom.Value, boxStyles.BottomMetricType);
 						}
 						boxStyles.BottomMetricType = EnumH.Points;
 					}
@@ -1424,7 +1424,7 @@ namespace Layout
 
 					if(adjustSize && bottomHeight.HasValue)
 					{
-						_element.Height = Length2.aisj(_element.Height, bottomHeight.Value);
+						_element.Height = Length2.Subtract(_element.Height, bottomHeight.Value);
 					}
 					addedToUnMarginedBox = isRelative;
 				}
@@ -1435,7 +1435,7 @@ namespace Layout
 				
 				if(adjustSize && topHeight.HasValue)
 				{
-					_element.Height = Length2.aisj(_element.Height, topHeight.Value);
+					_element.Height = Length2.Subtract(_element.Height, topHeight.Value);
 				}
 				boxStyles.Bottom = bottomHeight;
 				addedToUnMarginedBox = isRelative;
@@ -1447,7 +1447,7 @@ namespace Layout
 
 				if(adjustSize && topHeight.HasValue && bottomHeight.HasValue)
 				{
-					_element.Height = Length2.aisj(_element.Height, Length2.aisi(topHeight.Value, bottomHeight.Value));
+					_element.Height = Length2.Subtract(_element.Height, Length2.Add(topHeight.Value, bottomHeight.Value));
 				}
 			}
 
@@ -1465,7 +1465,7 @@ namespace Layout
 			BoxSpacing padding = _element.BoxStyles.Padding;
 
 			// Percentage margins and padding are all taken from the width, vertical ones included.
-			float percentageReference = (float)Length2.aiss(referenceWidth);
+			float percentageReference = (float)Length2.FromSingle(referenceWidth);
 
 			if(margin.LeftMetricType == EnumH.Percent)
 			{
@@ -1512,7 +1512,7 @@ namespace Layout
 
 		private Length2 PercentOf(float reference, Length2 percentage)
 		{
-			return Length2.aiss(reference*((float)Length2.aiss(percentage)/100f));
+			return Length2.FromSingle(reference*((float)Length2.FromSingle(percentage)/100f));
 		}
 
 		private Length2 PercentOf(float reference, Length2 value, EnumH metricType)
@@ -1520,7 +1520,7 @@ namespace Layout
 			Length2 result = value;
 			if(metricType == EnumH.Percent)
 			{
-				result = Length2.aiss(reference*((float)Length2.aiss(value)/100f));
+				result = Length2.FromSingle(reference*((float)Length2.FromSingle(value)/100f));
 			}
 			return result;
 		}
@@ -1540,14 +1540,14 @@ namespace Layout
 			{
 				if(margin.RightMetricType == EnumH.Auto) 
 				{
-					if(_element.BoxStyles.Float == EnumR.None && Length2.aish(width,Length2.Zero) && !addedToUnMarginedBox)
+					if(_element.BoxStyles.Float == EnumR.None && Length2.NotEqual(width,Length2.Zero) && !addedToUnMarginedBox)
 					{
 						// Auto left and right margins centre the box: for example available 600,
 						// width 400 and offsets of 0 give margins of 100 each. Negative leftover
 						// space is ignored.
-						marginValue = Length2.aisj(availableWidth, Length2.aisi(Length2.aisi(width, leftWidthMargin), rightWidthMargin));
-						marginValue = Length2.aisn(marginValue, 2);
-						if(Length2.aisp(marginValue,Length2.Zero))
+						marginValue = Length2.Subtract(availableWidth, Length2.Add(Length2.Add(width, leftWidthMargin), rightWidthMargin));
+						marginValue = Length2.Divide(marginValue, 2);
+						if(Length2.GreaterThan(marginValue,Length2.Zero))
 						{
 							margin.Left = marginValue;
 							margin.Right = marginValue;
@@ -1558,9 +1558,9 @@ namespace Layout
 				{
 					// With only the left margin auto, it takes up all the remaining space and
 					// pushes the box to the right, or becomes zero when nothing is left.
-					if(_element.BoxStyles.Float == EnumR.None && Length2.aisp(availableWidth,Length2.aisi(Length2.aisi(width,leftBoxWidth),rightBoxWidth)))
+					if(_element.BoxStyles.Float == EnumR.None && Length2.GreaterThan(availableWidth,Length2.Add(Length2.Add(width,leftBoxWidth),rightBoxWidth)))
 					{
-						margin.Left = Length2.aisj(availableWidth, Length2.aisi(Length2.aisi(width,leftBoxWidth),rightBoxWidth));
+						margin.Left = Length2.Subtract(availableWidth, Length2.Add(Length2.Add(width,leftBoxWidth),rightBoxWidth));
 					}
 					else
 					{
@@ -1570,9 +1570,9 @@ namespace Layout
 			}
 			else if(margin.RightMetricType == EnumH.Auto && _element.BoxStyles.Float == EnumR.None) 
 			{
-				if(Length2.aisp(availableWidth,Length2.aisi(Length2.aisi(width,leftBoxWidth),rightBoxWidth)))
+				if(Length2.GreaterThan(availableWidth,Length2.Add(Length2.Add(width,leftBoxWidth),rightBoxWidth)))
 				{
-					margin.Right = Length2.aisj(availableWidth, Length2.aisi(Length2.aisi(width,leftBoxWidth),rightBoxWidth));
+					margin.Right = Length2.Subtract(availableWidth, Length2.Add(Length2.Add(width,leftBoxWidth),rightBoxWidth));
 				}
 				else
 				{
@@ -1591,11 +1591,11 @@ namespace Layout
 			{
 				if(margin.BottomMetricType == EnumH.Auto) 
 				{
-					if(Length2.aish(height,Length2.Zero) && !addedToUnMarginedBox)
+					if(Length2.NotEqual(height,Length2.Zero) && !addedToUnMarginedBox)
 					{
-						marginValue = Length2.aisj(availableHeight, Length2.aisi(Length2.aisi(height, topWidthMargin), bottomWidthMargin));
-						marginValue = Length2.aisn(marginValue, 2);
-						if(Length2.aisp(marginValue,Length2.Zero))
+						marginValue = Length2.Subtract(availableHeight, Length2.Add(Length2.Add(height, topWidthMargin), bottomWidthMargin));
+						marginValue = Length2.Divide(marginValue, 2);
+						if(Length2.GreaterThan(marginValue,Length2.Zero))
 						{
 							margin.Top = marginValue;
 							margin.Bottom = marginValue;
@@ -1619,12 +1619,12 @@ namespace Layout
 
 			// The loop walks up until it finds an ancestor with a positive height; if none has
 			// one, the page height is used instead.
-			for (LayoutElement current = _element.ParentLayoutElement; Length2.aisg(height, Length2.Zero) && current != null; current = current.ParentLayoutElement)
+			for (LayoutElement current = _element.ParentLayoutElement; Length2.Equal(height, Length2.Zero) && current != null; current = current.ParentLayoutElement)
 			{
 				height = current.BoxStyles.Height.HasValue ? current.BoxStyles.Height.Value : Length2.Zero;
 			}
 
-			if(Length2.aisg(height, Length2.Zero)) height = _element.ActualPageHeight;
+			if(Length2.Equal(height, Length2.Zero)) height = _element.ActualPageHeight;
 
 			return height;
 		}
@@ -1650,7 +1650,7 @@ namespace Layout
 
 				// When the element has a positive width its percentage spacing resolves against
 				// that width; otherwise the available width is used.
-				if(Length2.aish(_element.Width, Length2.Zero))
+				if(Length2.NotEqual(_element.Width, Length2.Zero))
 				{
 					ResolvePercentageSpacing(_element.Width);
 				}
@@ -1670,7 +1670,7 @@ namespace Layout
 							ApplyVerticalOffsets(_element.Height, _element.Height, true, isAutoHeight);
 						break;
 						default :
-							ApplyHorizontalOffsets(_element.Width,Length2.aisj(_element.MaximumWidth,_element.BoxAreaWidth),false,isAutoWidth);
+							ApplyHorizontalOffsets(_element.Width,Length2.Subtract(_element.MaximumWidth,_element.BoxAreaWidth),false,isAutoWidth);
 							ApplyVerticalOffsets(_element.Height, _element.Height, false, isAutoHeight);
 						break;					
 					}
@@ -1689,16 +1689,16 @@ namespace Layout
 					case TableHeadElementId:
 					case TableBodyElementId:
 					case TableFootElementId:
-						_element.Height = Length2.aisi(_element.Height, Length2.aisi(boxStyles.Margin.Top, boxStyles.Margin.Bottom));
+						_element.Height = Length2.Add(_element.Height, Length2.Add(boxStyles.Margin.Top, boxStyles.Margin.Bottom));
 						break;
 					default:
 						// A width that came from a percentage already includes the space for the
 						// box area, so that area is not added again.
 						if(!isPercentageWidth)
 						{
-							_element.Width = Length2.aisi(_element.Width, _element.BoxAreaWidth);
+							_element.Width = Length2.Add(_element.Width, _element.BoxAreaWidth);
 						}
-						_element.Height = Length2.aisi(_element.Height, _element.BoxAreaHeight);
+						_element.Height = Length2.Add(_element.Height, _element.BoxAreaHeight);
 						break;
 				}
 			}
@@ -1719,11 +1719,11 @@ namespace Layout
 			if(!_element.IsFloatEnable)
 			{
 				// For elements that are not floating, a negative height is treated as zero.
-				height = Length2.aish(height, Length2.Zero) ? height : tempPheight;
+				height = Length2.NotEqual(height, Length2.Zero) ? height : tempPheight;
 			}
 			BoxStyle boxStyles = _element.BoxStyles;
 			_element.Height = height;
-			Length2 remainingHeight = Length2.aisj(totalHeight, height);
+			Length2 remainingHeight = Length2.Subtract(totalHeight, height);
 			Length2 tempHeight = Length2.Zero;
 
 			switch(_element.Id)
@@ -1733,7 +1733,7 @@ namespace Layout
 				case TableElementId:
 					bool isCollpase = (_element.TableStyles.BorderCollapse == EnumC.Collapse);
 
-					if(Length2.aisp(height,Length2.Zero) && _element.Lines.SplittedLineList != null)
+					if(Length2.GreaterThan(height,Length2.Zero) && _element.Lines.SplittedLineList != null)
 					{
 						// On a split box only one side is drawn when exactly one of the top or
 						// bottom flags is set; that fragment gets the opposite edge's border and
@@ -1744,30 +1744,30 @@ namespace Layout
 							{
 								if(isCollpase)
 								{
-									tempHeight=Length2.aisi(tempHeight,boxStyles.CollapsedBottomHeight);
+									tempHeight=Length2.Add(tempHeight,boxStyles.CollapsedBottomHeight);
 								}
 								else
 								{
-									tempHeight=Length2.aisi(tempHeight,boxStyles.BottomHeight);
+									tempHeight=Length2.Add(tempHeight,boxStyles.BottomHeight);
 								}
 								if(_element.Id!=TableElementId && !boxStyles.Padding.BottomGiven)
 								{
-									tempHeight=Length2.aisi(tempHeight,boxStyles.Padding.Bottom);
+									tempHeight=Length2.Add(tempHeight,boxStyles.Padding.Bottom);
 								}
 							}
 							else if(_element.IsBottomBorder)
 							{
 								if(isCollpase)
 								{
-									tempHeight=Length2.aisi(tempHeight,boxStyles.CollapsedTopHeight);
+									tempHeight=Length2.Add(tempHeight,boxStyles.CollapsedTopHeight);
 								}
 								else
 								{
-									tempHeight=Length2.aisi(tempHeight,boxStyles.TopHeight);
+									tempHeight=Length2.Add(tempHeight,boxStyles.TopHeight);
 								}
 								if(_element.Id!=TableElementId && !boxStyles.Padding.TopGiven)
 								{
-									tempHeight=Length2.aisi(tempHeight,boxStyles.Padding.Top);
+									tempHeight=Length2.Add(tempHeight,boxStyles.Padding.Top);
 								}
 							}
 						}
@@ -1775,26 +1775,26 @@ namespace Layout
 						{ 
 							if(isCollpase)
 							{
-								tempHeight=Length2.aisi(tempHeight,boxStyles.CollapsedTopHeight);
+								tempHeight=Length2.Add(tempHeight,boxStyles.CollapsedTopHeight);
 								// The bottom border is added only while the top border, the
 								// content and the bottom border together still fit in totalHeight.
-								if(Length2.aiso(Length2.aisi(Length2.aisi(tempHeight,height),boxStyles.CollapsedBottomHeight),totalHeight))
+								if(Length2.LessThan(Length2.Add(Length2.Add(tempHeight,height),boxStyles.CollapsedBottomHeight),totalHeight))
 								{
-									tempHeight=Length2.aisi(tempHeight,boxStyles.CollapsedBottomHeight);
+									tempHeight=Length2.Add(tempHeight,boxStyles.CollapsedBottomHeight);
 								}
 							}
 							else
 							{
-								tempHeight=Length2.aisi(tempHeight,boxStyles.TopHeight);
-								if(Length2.aiso(Length2.aisi(Length2.aisi(tempHeight,height),boxStyles.BottomHeight),totalHeight))
+								tempHeight=Length2.Add(tempHeight,boxStyles.TopHeight);
+								if(Length2.LessThan(Length2.Add(Length2.Add(tempHeight,height),boxStyles.BottomHeight),totalHeight))
 								{
-									tempHeight=Length2.aisi(tempHeight,boxStyles.BottomHeight);
+									tempHeight=Length2.Add(tempHeight,boxStyles.BottomHeight);
 								}
 							}
 							if(_element.Id!=TableElementId && !_element.BoxStyles.PaddingGiven)
 							{
-								tempHeight=Length2.aisi(tempHeight,boxStyles.Padding.Top);
-								tempHeight=Length2.aisi(tempHeight,boxStyles.Padding.Bottom);
+								tempHeight=Length2.Add(tempHeight,boxStyles.Padding.Top);
+								tempHeight=Length2.Add(tempHeight,boxStyles.Padding.Bottom);
 							}
 						}
 					}
@@ -1802,54 +1802,54 @@ namespace Layout
 					{
 						if(isCollpase)
 						{
-							tempHeight=Length2.aisi(tempHeight,boxStyles.CollapsedBottomHeight);
+							tempHeight=Length2.Add(tempHeight,boxStyles.CollapsedBottomHeight);
 						}
 						else
 						{
-							tempHeight=Length2.aisi(tempHeight,boxStyles.BottomHeight);
+							tempHeight=Length2.Add(tempHeight,boxStyles.BottomHeight);
 						}
 						if(_element.Id!=TableElementId && !boxStyles.Padding.BottomGiven)
 						{
-							tempHeight=Length2.aisi(tempHeight,boxStyles.Padding.Bottom);
+							tempHeight=Length2.Add(tempHeight,boxStyles.Padding.Bottom);
 						}
 					}
 					else if(_element.IsBottomBorder)
 					{
 						if(isCollpase)
 						{
-							tempHeight=Length2.aisi(tempHeight,boxStyles.CollapsedTopHeight);
+							tempHeight=Length2.Add(tempHeight,boxStyles.CollapsedTopHeight);
 						}
 						else
 						{
-							tempHeight=Length2.aisi(tempHeight,boxStyles.TopHeight);
+							tempHeight=Length2.Add(tempHeight,boxStyles.TopHeight);
 						}
 						if(_element.Id!=TableElementId && !boxStyles.Padding.TopGiven)
 						{
-							tempHeight=Length2.aisi(tempHeight,boxStyles.Padding.Top);
+							tempHeight=Length2.Add(tempHeight,boxStyles.Padding.Top);
 						}
 					}
-					else if(Length2.aisp(height,Length2.Zero))
+					else if(Length2.GreaterThan(height,Length2.Zero))
 					{
 						if(isCollpase)
 						{
-							tempHeight=Length2.aisi(tempHeight,boxStyles.CollapsedTopHeight);
-							if(Length2.aiso(Length2.aisi(Length2.aisi(tempHeight,height),boxStyles.CollapsedBottomHeight),totalHeight))
+							tempHeight=Length2.Add(tempHeight,boxStyles.CollapsedTopHeight);
+							if(Length2.LessThan(Length2.Add(Length2.Add(tempHeight,height),boxStyles.CollapsedBottomHeight),totalHeight))
 							{
-								tempHeight=Length2.aisi(tempHeight,boxStyles.CollapsedBottomHeight);
+								tempHeight=Length2.Add(tempHeight,boxStyles.CollapsedBottomHeight);
 							}
 						}
 						else
 						{
-							tempHeight=Length2.aisi(tempHeight,boxStyles.TopHeight);
-							if(Length2.aiso(Length2.aisi(Length2.aisi(tempHeight,height),boxStyles.BottomHeight),totalHeight))
+							tempHeight=Length2.Add(tempHeight,boxStyles.TopHeight);
+							if(Length2.LessThan(Length2.Add(Length2.Add(tempHeight,height),boxStyles.BottomHeight),totalHeight))
 							{
-								tempHeight=Length2.aisi(tempHeight,boxStyles.BottomHeight);
+								tempHeight=Length2.Add(tempHeight,boxStyles.BottomHeight);
 							}
 						}
 						if(_element.Id!=TableElementId && !_element.BoxStyles.PaddingGiven)
 						{
-							tempHeight=Length2.aisi(tempHeight,boxStyles.Padding.Top);
-							tempHeight=Length2.aisi(tempHeight,boxStyles.Padding.Bottom);
+							tempHeight=Length2.Add(tempHeight,boxStyles.Padding.Top);
+							tempHeight=Length2.Add(tempHeight,boxStyles.Padding.Bottom);
 						}
 					}
 				break;
@@ -1858,40 +1858,40 @@ namespace Layout
 				case TableHeadElementId:
 				case TableBodyElementId:
 				case TableFootElementId:
-					tempHeight = Length2.aisi(tempHeight,Length2.aisi(GetTopMarginSpace(),GetBottomPaddingSpace()));
+					tempHeight = Length2.Add(tempHeight,Length2.Add(GetTopMarginSpace(),GetBottomPaddingSpace()));
 				break;
 
 				default:	
-					tempHeight = Length2.aisi(tempHeight, GetTopEdge());
-					remainingHeight = Length2.aisj(remainingHeight, GetTopEdge());
+					tempHeight = Length2.Add(tempHeight, GetTopEdge());
+					remainingHeight = Length2.Subtract(remainingHeight, GetTopEdge());
 					if(_element.Lines.SplittedLineList == null)
 					{				
 						Length2 bottomExtra = Length2.Zero;
 				
 						if(boxStyles.Border  !=null)
-							bottomExtra = Length2.aisi(bottomExtra,boxStyles.Border.BottomWidth);
+							bottomExtra = Length2.Add(bottomExtra,boxStyles.Border.BottomWidth);
 						if(boxStyles.Padding.BottomGiven)
-							bottomExtra = Length2.aisi(bottomExtra,boxStyles.Padding.Bottom);
+							bottomExtra = Length2.Add(bottomExtra,boxStyles.Padding.Bottom);
 						// The bottom border, padding and margin are added only when they fit in
 						// the remaining height; otherwise the box is marked as continued at the
 						// bottom.
-						if(Length2.aisr(Length2.aisj(remainingHeight,bottomExtra),Length2.Zero))
+						if(Length2.GreaterThanOrEqual(Length2.Subtract(remainingHeight,bottomExtra),Length2.Zero))
 						{
-							bottomExtra = Length2.aisi(bottomExtra,boxStyles.Margin.Bottom);
-							tempHeight = Length2.aisi(tempHeight,bottomExtra);
+							bottomExtra = Length2.Add(bottomExtra,boxStyles.Margin.Bottom);
+							tempHeight = Length2.Add(tempHeight,bottomExtra);
 						}
 						else
 						{
 							_element.IsBottomBorder = false;
 						}
 					}
-					else if(Length2.aiso(Length2.aisi(Length2.aisi(tempHeight,GetBottomEdge()),height),totalHeight))
+					else if(Length2.LessThan(Length2.Add(Length2.Add(tempHeight,GetBottomEdge()),height),totalHeight))
 					{
-						tempHeight = Length2.aisi(tempHeight,GetBottomEdge());
+						tempHeight = Length2.Add(tempHeight,GetBottomEdge());
 					}
 				break;
 			}
-			_element.Height = Length2.aisi(_element.Height,tempHeight);
+			_element.Height = Length2.Add(_element.Height,tempHeight);
 		}
 
 		internal Length2 GetTopMarginSpace()
@@ -1901,11 +1901,11 @@ namespace Layout
 			BoxMetrics margin = _element.BoxStyles.Margin;
 			if(!_element.IsTopBorder)
 			{
-				tempHeight=Length2.aisi(tempHeight,margin.Top);
+				tempHeight=Length2.Add(tempHeight,margin.Top);
 			}
 			if(!_element.IsBottomBorder && _element.Lines!=null && _element.Lines.SplittedLineList==null)
 			{
-				tempHeight=Length2.aisi(tempHeight,margin.Bottom);
+				tempHeight=Length2.Add(tempHeight,margin.Bottom);
 			}
 			return tempHeight;
 		}
@@ -1920,7 +1920,7 @@ namespace Layout
 			}
 			if(!_element.IsBottomBorder && padding.BottomGiven && _element.Lines!=null && _element.Lines.SplittedLineList==null)
 			{
-				tempHeight = Length2.aisi(tempHeight,padding.Bottom);
+				tempHeight = Length2.Add(tempHeight,padding.Bottom);
 			}
 			return tempHeight;
 		}
@@ -1940,14 +1940,14 @@ namespace Layout
 
 			if(boxStyles.Margin.LeftMetricType != EnumH.Auto)
 			{
-				leftRightWidth = Length2.aisi(leftRightWidth, boxStyles.Margin.Left);
+				leftRightWidth = Length2.Add(leftRightWidth, boxStyles.Margin.Left);
 			}
 			if(boxStyles.Margin.RightMetricType != EnumH.Auto)
 			{
-				leftRightWidth = Length2.aisi(leftRightWidth, boxStyles.Margin.Right);
+				leftRightWidth = Length2.Add(leftRightWidth, boxStyles.Margin.Right);
 			}
 
-			Length2 totalPadding = Length2.aisi(boxStyles.Padding.Left,boxStyles.Padding.Right);
+			Length2 totalPadding = Length2.Add(boxStyles.Padding.Left,boxStyles.Padding.Right);
 
 			switch(_element.Id)
 			{
@@ -1956,43 +1956,43 @@ namespace Layout
 
 					if(_element.TableStyles.BorderCollapse == EnumC.Collapse)
 					{
-						totalBorder=Length2.aisi(boxStyles.Border.OriginalLeftWidth,boxStyles.Border.OriginalRightWidth);
-						return  Length2.aisi(Length2.aisi(Length2.aisi(boxStyles.Margin.Left,boxStyles.Margin.Right),totalBorder),GetHorizontalPadding());
+						totalBorder=Length2.Add(boxStyles.Border.OriginalLeftWidth,boxStyles.Border.OriginalRightWidth);
+						return  Length2.Add(Length2.Add(Length2.Add(boxStyles.Margin.Left,boxStyles.Margin.Right),totalBorder),GetHorizontalPadding());
 					}
 					else
 					{
 						Length2 totalCellSpacing = (_element.TableStyles.HorizontalBorderSpacing.HasValue) ? _element.TableStyles.HorizontalBorderSpacing.Value : Length2.Zero;
 						if(_element.TableStructure != null)
-							totalCellSpacing =  Length2.aiss((float)(Length2.aiss(totalCellSpacing))* ( _element.TableStructure.GetColumnCount() + 1));
+							totalCellSpacing =  Length2.FromSingle((float)(Length2.FromSingle(totalCellSpacing))* ( _element.TableStructure.GetColumnCount() + 1));
 						if(boxStyles.Border!=null)
-							return Length2.aisi(Length2.aisi(Length2.aisi(Length2.aisi(boxStyles.Border.LeftWidth,boxStyles.Border.RightWidth),leftRightWidth), GetHorizontalPadding()),totalCellSpacing);
+							return Length2.Add(Length2.Add(Length2.Add(Length2.Add(boxStyles.Border.LeftWidth,boxStyles.Border.RightWidth),leftRightWidth), GetHorizontalPadding()),totalCellSpacing);
 						else
-							return Length2.aisi(Length2.aisi(leftRightWidth,GetHorizontalPadding()),totalCellSpacing);
+							return Length2.Add(Length2.Add(leftRightWidth,GetHorizontalPadding()),totalCellSpacing);
 					}
 
 				case TableCellElementId:
 				case TableHeaderCellElementId:
 					if(_element.TableStyles.BorderCollapse == EnumC.Collapse)
 					{
-						totalBorder=Length2.aisi(boxStyles.Border.OriginalLeftWidth,boxStyles.Border.OriginalRightWidth);
-						return  Length2.aisi(Length2.aisi(Length2.aisi(boxStyles.Margin.Left,boxStyles.Margin.Right),totalPadding),totalBorder);
+						totalBorder=Length2.Add(boxStyles.Border.OriginalLeftWidth,boxStyles.Border.OriginalRightWidth);
+						return  Length2.Add(Length2.Add(Length2.Add(boxStyles.Margin.Left,boxStyles.Margin.Right),totalPadding),totalBorder);
 					}
 					else
 					{
 						if(boxStyles.PaddingGiven)
-							return Length2.aisi(boxStyles.LeftWidth,boxStyles.RightWidth);
+							return Length2.Add(boxStyles.LeftWidth,boxStyles.RightWidth);
 						else
-							return Length2.aisi(totalPadding,leftRightWidth);
+							return Length2.Add(totalPadding,leftRightWidth);
 					}
 
 				case TableRowElementId:
 				case TableHeadElementId:
 				case TableBodyElementId:
 				case TableFootElementId:
-					return Length2.aisi(leftRightWidth,GetHorizontalPadding());
+					return Length2.Add(leftRightWidth,GetHorizontalPadding());
 
 				default:
-					return Length2.aisi(boxStyles.LeftWidth,boxStyles.RightWidth);
+					return Length2.Add(boxStyles.LeftWidth,boxStyles.RightWidth);
 			}
 		}
 
@@ -2006,51 +2006,51 @@ namespace Layout
 				case TableElementId:
 					if(_element.TableStyles.BorderCollapse == EnumC.Collapse)
 					{
-						Length2 totalBorderCollapse = Length2.aisi(border.OriginalTopWidth,border.OriginalBottomWidth);
+						Length2 totalBorderCollapse = Length2.Add(border.OriginalTopWidth,border.OriginalBottomWidth);
 						// The shared top border adds the difference between its widest and
 						// narrowest parts, but only once both limits have been recorded, meaning
 						// they are no longer at their starting extremes.
-						if(Length2.aish(border.MinimumSharedTopBorderWidth, Length2.MaxValue) && Length2.aish(border.MaximumSharedTopBorderWidth, Length2.MinValue))
-							totalBorderCollapse = Length2.aisi(totalBorderCollapse, Length2.aisj(border.MaximumSharedTopBorderWidth,border.MinimumSharedTopBorderWidth));
+						if(Length2.NotEqual(border.MinimumSharedTopBorderWidth, Length2.MaxValue) && Length2.NotEqual(border.MaximumSharedTopBorderWidth, Length2.MinValue))
+							totalBorderCollapse = Length2.Add(totalBorderCollapse, Length2.Subtract(border.MaximumSharedTopBorderWidth,border.MinimumSharedTopBorderWidth));
 				
 						if(boxStyles.PaddingGiven)
-							return Length2.aisi(Length2.aisi(GetTopMarginSpace(),GetBottomPaddingSpace()),totalBorderCollapse);
+							return Length2.Add(Length2.Add(GetTopMarginSpace(),GetBottomPaddingSpace()),totalBorderCollapse);
 						else
-							return Length2.aisi(GetTopMarginSpace(), totalBorderCollapse);
+							return Length2.Add(GetTopMarginSpace(), totalBorderCollapse);
 					}
 					else
 					{
 						Length2 totalCellSpacing = (_element.TableStyles.VerticalBorderSpacing.HasValue) ? _element.TableStyles.VerticalBorderSpacing.Value : Length2.Zero;
 						// The table's own height takes in two vertical spacings, one at the top
 						// and one at the bottom.
-						totalCellSpacing = Length2.aiss((float)(Length2.aiss(totalCellSpacing))*(2));
-						return  Length2.aisi(Length2.aisi(boxStyles.TopHeight, boxStyles.BottomHeight),totalCellSpacing);
+						totalCellSpacing = Length2.FromSingle((float)(Length2.FromSingle(totalCellSpacing))*(2));
+						return  Length2.Add(Length2.Add(boxStyles.TopHeight, boxStyles.BottomHeight),totalCellSpacing);
 					}
 				
 				case TableCellElementId:
 				case TableHeaderCellElementId:
 					if(_element.TableStyles.BorderCollapse == EnumC.Collapse)
 					{
-						Length2 totalBorderCollapse = Length2.aisi(border.OriginalTopWidth,border.OriginalBottomWidth);
-						if(Length2.aish(border.MinimumSharedTopBorderWidth, Length2.MaxValue) && Length2.aish(border.MaximumSharedTopBorderWidth, Length2.MinValue))
-							totalBorderCollapse = Length2.aisi(totalBorderCollapse, Length2.aisj(border.MaximumSharedTopBorderWidth,border.MinimumSharedTopBorderWidth));
+						Length2 totalBorderCollapse = Length2.Add(border.OriginalTopWidth,border.OriginalBottomWidth);
+						if(Length2.NotEqual(border.MinimumSharedTopBorderWidth, Length2.MaxValue) && Length2.NotEqual(border.MaximumSharedTopBorderWidth, Length2.MinValue))
+							totalBorderCollapse = Length2.Add(totalBorderCollapse, Length2.Subtract(border.MaximumSharedTopBorderWidth,border.MinimumSharedTopBorderWidth));
 						
-						return Length2.aisi(Length2.aisi(Length2.aisi(GetTopMarginSpace(), boxStyles.Padding.Top),  boxStyles.Padding.Bottom),totalBorderCollapse);
+						return Length2.Add(Length2.Add(Length2.Add(GetTopMarginSpace(), boxStyles.Padding.Top),  boxStyles.Padding.Bottom),totalBorderCollapse);
 					}
 					else
 					{
 						if(!boxStyles.PaddingGiven)
-							return Length2.aisi(Length2.aisi(Length2.aisi(boxStyles.TopHeight,boxStyles.BottomHeight),     boxStyles.Padding.Top),  boxStyles.Padding.Bottom);
+							return Length2.Add(Length2.Add(Length2.Add(boxStyles.TopHeight,boxStyles.BottomHeight),     boxStyles.Padding.Top),  boxStyles.Padding.Bottom);
 						else
-							return Length2.aisi(boxStyles.TopHeight,boxStyles.BottomHeight);
+							return Length2.Add(boxStyles.TopHeight,boxStyles.BottomHeight);
 					}
 				case TableRowElementId:
 				case TableHeadElementId:
 				case TableBodyElementId:
 				case TableFootElementId:
-					return Length2.aisi(GetTopMarginSpace(), GetBottomPaddingSpace());
+					return Length2.Add(GetTopMarginSpace(), GetBottomPaddingSpace());
 				default:
-					return Length2.aisi(GetTopEdge(),GetBottomEdge());
+					return Length2.Add(GetTopEdge(),GetBottomEdge());
 			}
 		}
 
@@ -2062,7 +2062,7 @@ namespace Layout
 			{
 				if(!_element.IsIgnoreTopMargin)
 				{
-					tempHeight=Length2.aisi(tempHeight,boxStyles.Margin.Top);
+					tempHeight=Length2.Add(tempHeight,boxStyles.Margin.Top);
 				}
 				if(boxStyles.Border !=null)
 				{
@@ -2073,22 +2073,22 @@ namespace Layout
 						case TableElementId:
 							if(_element.TableStyles.BorderCollapse == EnumC.Collapse)
 							{
-								tempHeight = Length2.aisi(tempHeight,boxStyles.Border.OriginalTopWidth);
+								tempHeight = Length2.Add(tempHeight,boxStyles.Border.OriginalTopWidth);
 							}
 							else
 							{
-								tempHeight = Length2.aisi(tempHeight,boxStyles.Border.TopWidth);
+								tempHeight = Length2.Add(tempHeight,boxStyles.Border.TopWidth);
 							}
 							break;
 						default:
-							tempHeight = Length2.aisi(tempHeight,boxStyles.Border.TopWidth);
+							tempHeight = Length2.Add(tempHeight,boxStyles.Border.TopWidth);
 							break;
 					}
 					
 				}
 				if(boxStyles.Padding.TopGiven)
 				{
-					tempHeight = Length2.aisi(tempHeight,boxStyles.Padding.Top);
+					tempHeight = Length2.Add(tempHeight,boxStyles.Padding.Top);
 				}
 			}
 			return tempHeight;
@@ -2100,7 +2100,7 @@ namespace Layout
 			BoxStyle boxStyles = _element.BoxStyles;
 			if(!_element.IsBottomBorder)
 			{
-				tempHeight=Length2.aisi(tempHeight,boxStyles.Margin.Bottom);
+				tempHeight=Length2.Add(tempHeight,boxStyles.Margin.Bottom);
 				if(boxStyles.Border !=null)
 				{
 					switch(_element.Id)
@@ -2110,21 +2110,21 @@ namespace Layout
 						case TableElementId:
 							if(_element.TableStyles.BorderCollapse == EnumC.Collapse)
 							{
-								tempHeight = Length2.aisi(tempHeight,boxStyles.Border.OriginalBottomWidth);
+								tempHeight = Length2.Add(tempHeight,boxStyles.Border.OriginalBottomWidth);
 							}
 							else
 							{
-								tempHeight = Length2.aisi(tempHeight,boxStyles.Border.BottomWidth);
+								tempHeight = Length2.Add(tempHeight,boxStyles.Border.BottomWidth);
 							}
 							break;
 						default:
-							tempHeight = Length2.aisi(tempHeight,boxStyles.Border.BottomWidth);
+							tempHeight = Length2.Add(tempHeight,boxStyles.Border.BottomWidth);
 							break;
 					}
 				}
 				if(boxStyles.Padding.BottomGiven)
 				{
-					tempHeight = Length2.aisi(tempHeight,boxStyles.Padding.Bottom);
+					tempHeight = Length2.Add(tempHeight,boxStyles.Padding.Bottom);
 				}
 			}
 			return tempHeight;
@@ -2159,7 +2159,7 @@ namespace Layout
 			    if (objectToBeEvaluvated.Id != BodyElementId)
 			    {
 			        objectToBeEvaluvated.MarqueeHeight = objectToBeEvaluvated.ParentLayoutElement.MarqueeDefaultHeight;
-			        if (objectToBeEvaluvated.BoxStyles.Height.HasValue && Length2.aisp(objectToBeEvaluvated.BoxStyles.Height.GetValueOrDefault(), objectToBeEvaluvated.MarqueeHeight))
+			        if (objectToBeEvaluvated.BoxStyles.Height.HasValue && Length2.GreaterThan(objectToBeEvaluvated.BoxStyles.Height.GetValueOrDefault(), objectToBeEvaluvated.MarqueeHeight))
 			        {
 			            objectToBeEvaluvated.MarqueeHeight = objectToBeEvaluvated.BoxStyles.Height.Value;
 			        }
@@ -2172,7 +2172,7 @@ namespace Layout
 				if(!objectToBeEvaluvated.BoxStyles.Width.HasValue)
 				{
 					objectToBeEvaluvated.BoxStyles.Width = _element.BoxStyles.Width;
-					if(objectToBeEvaluvated.BoxStyles.Width.HasValue && Length2.aisg(objectToBeEvaluvated.BoxStyles.Width.Value, Length2.Zero))
+					if(objectToBeEvaluvated.BoxStyles.Width.HasValue && Length2.Equal(objectToBeEvaluvated.BoxStyles.Width.Value, Length2.Zero))
 						objectToBeEvaluvated.BoxStyles.Width = null;
 				}
 			}
@@ -2213,7 +2213,7 @@ namespace Layout
 				}
 			}
 
-			if(Length2.aisp(_element.ClearY, Length2.Zero))
+			if(Length2.GreaterThan(_element.ClearY, Length2.Zero))
 			{
 				objectToBeEvaluvated.ClearY = _element.ClearY;
 			}
@@ -2224,7 +2224,7 @@ namespace Layout
 				{
 					// Inside a float area only a child that is not floating is offset by the
 					// parent's Y; a floating child keeps its Y relative to the float.
-					objectToBeEvaluvated.Y = Length2.aisi(offsetY, _element.Y);
+					objectToBeEvaluvated.Y = Length2.Add(offsetY, _element.Y);
 				}
 				else
 				{
@@ -2233,7 +2233,7 @@ namespace Layout
 			}
 			else
 			{
-				objectToBeEvaluvated.Y = Length2.aisi(_element.Y, offsetY);
+				objectToBeEvaluvated.Y = Length2.Add(_element.Y, offsetY);
 			}
 
 			if(objectToBeEvaluvated.BoxStyles.PositionOffset == EnumV.Horizontal || objectToBeEvaluvated.BoxStyles.PositionOffset == EnumV.Vertical)
@@ -2300,7 +2300,7 @@ namespace Layout
 				case 141185593:
 					isBlockStarted = true;
 					paragraphCount = 0;
-					objectToBeEvaluvated.Y = Length2.aisi(_element.Y, offsetY);
+					objectToBeEvaluvated.Y = Length2.Add(_element.Y, offsetY);
 				break;
 				case ListItemElementId:
 				case OrderedListElementId:
@@ -2363,7 +2363,7 @@ namespace Layout
 					objectToBeEvaluvated.MaximumWidth = objectToBeEvaluvated.Width;
 					break;
 				case ImageElementId:
-					objectToBeEvaluvated.MaximumWidth = Length2.aisj(_element.MaximumWidth,_element.BoxAreaWidth);
+					objectToBeEvaluvated.MaximumWidth = Length2.Subtract(_element.MaximumWidth,_element.BoxAreaWidth);
 					((HtmlImageElement)objectToBeEvaluvated).ResolveDimensions(availableWidth);
 					break;
 				case ListItemElementId:
@@ -2375,31 +2375,31 @@ namespace Layout
 					((BoxLayoutElement)node.Element).SetWidthConstraints(availableWidth, availableHeight);
 					objectToBeEvaluvated.ImmediateParentLeftBoxAreaWidth = _element.BoxStyles.LeftWidth; 
 					objectToBeEvaluvated.ImmediateParentRightBoxAreaWidth = _element.BoxStyles.RightWidth; 
-					objectToBeEvaluvated.ParentLeftBoxAreaWidth = Length2.aisi(objectToBeEvaluvated.ParentLeftBoxAreaWidth, Length2.aisi(_element.BoxStyles.LeftWidth, _element.ParentLeftBoxAreaWidth));
-					objectToBeEvaluvated.ParentRightBoxAreaWidth = Length2.aisi(objectToBeEvaluvated.ParentRightBoxAreaWidth, Length2.aisi(_element.BoxStyles.RightWidth, _element.ParentRightBoxAreaWidth));
-					Length2 paddingLeftnRight = Length2.aisi(objectToBeEvaluvated.BoxStyles.LeftWidth,objectToBeEvaluvated.BoxStyles.RightWidth);
-					if(objectToBeEvaluvated.BoxStyles.Width.HasValue && Length2.aish(objectToBeEvaluvated.BoxStyles.Width.Value, Length2.Zero))
+					objectToBeEvaluvated.ParentLeftBoxAreaWidth = Length2.Add(objectToBeEvaluvated.ParentLeftBoxAreaWidth, Length2.Add(_element.BoxStyles.LeftWidth, _element.ParentLeftBoxAreaWidth));
+					objectToBeEvaluvated.ParentRightBoxAreaWidth = Length2.Add(objectToBeEvaluvated.ParentRightBoxAreaWidth, Length2.Add(_element.BoxStyles.RightWidth, _element.ParentRightBoxAreaWidth));
+					Length2 paddingLeftnRight = Length2.Add(objectToBeEvaluvated.BoxStyles.LeftWidth,objectToBeEvaluvated.BoxStyles.RightWidth);
+					if(objectToBeEvaluvated.BoxStyles.Width.HasValue && Length2.NotEqual(objectToBeEvaluvated.BoxStyles.Width.Value, Length2.Zero))
 					{
-						objectToBeEvaluvated.Width = Length2.aisi(objectToBeEvaluvated.BoxStyles.Width.Value, paddingLeftnRight);
+						objectToBeEvaluvated.Width = Length2.Add(objectToBeEvaluvated.BoxStyles.Width.Value, paddingLeftnRight);
 						if(objectToBeEvaluvated.BoxStyles.Position == EnumU.Relative)
 						{
 							objectToBeEvaluvated.MaximumWidth = _element.MaximumWidth;
 						}
 						else
 						{
-							objectToBeEvaluvated.MaximumWidth = Length2.aisi(objectToBeEvaluvated.BoxStyles.Width.Value,paddingLeftnRight);
+							objectToBeEvaluvated.MaximumWidth = Length2.Add(objectToBeEvaluvated.BoxStyles.Width.Value,paddingLeftnRight);
 						}
 					}		
 					else	
 					{						
-						objectToBeEvaluvated.MaximumWidth = Length2.aisj(_element.MaximumWidth,_element.BoxAreaWidth);
+						objectToBeEvaluvated.MaximumWidth = Length2.Subtract(_element.MaximumWidth,_element.BoxAreaWidth);
 						TextStyle childTextStyle = (TextStyle)objectToBeEvaluvated.Styles;
 						if(childTextStyle.TextIndentMetricType == EnumH.Percent)
 						{
 							// A percentage text indent is resolved against availableWidth and then
 							// copied to the first line, since that line may have been built
 							// already.
-							childTextStyle.TextIndent = Length2.aiss((float)(Length2.aiss(availableWidth))*((float)(Length2.aiss(childTextStyle.TextIndent.Value))/100));
+							childTextStyle.TextIndent = Length2.FromSingle((float)(Length2.FromSingle(availableWidth))*((float)(Length2.FromSingle(childTextStyle.TextIndent.Value))/100));
 							childTextStyle.TextIndentMetricType = EnumH.Points;
 							if(objectToBeEvaluvated.Id != ImageElementId && !objectToBeEvaluvated.IsSplittedElement)
 							{
@@ -2434,17 +2434,17 @@ namespace Layout
 						{
 							// A fragment cloned from a split box keeps the part of its set height
 							// that the original has not used.
-							Length2 UpdatedHeight = Length2.aisj(copy.BoxStyles.Height.Value,_element.Height);
+							Length2 UpdatedHeight = Length2.Subtract(copy.BoxStyles.Height.Value,_element.Height);
 							copy.BoxStyles.Height = UpdatedHeight;
 						}
 						break;
 					default:
 						if(copy.BoxStyles.Height.HasValue)
 						{
-							Length2 UpdatedHeight = Length2.aisj(copy.BoxStyles.Height.Value,_element.Height);
+							Length2 UpdatedHeight = Length2.Subtract(copy.BoxStyles.Height.Value,_element.Height);
 							// When nothing is left to use, the copy is clamped to zero and marked
 							// as continued on its left, right and bottom sides.
-							if(Length2.aiso(UpdatedHeight,Length2.Zero))
+							if(Length2.LessThan(UpdatedHeight,Length2.Zero))
 							{
 								UpdatedHeight = Length2.Zero;
 								copy.IsLeftBorder = true;
@@ -2499,7 +2499,7 @@ namespace Layout
 		{
 			BoxStyle boxStyles = _element.BoxStyles;
 			Length2 totalWidth = Length2.Zero;
-			Length2 totalMargin = Length2.aisi(Length2.aisi(Length2.aisi(boxStyles.Margin.Left,boxStyles.Margin.Right),boxStyles.Padding.Left),boxStyles.Padding.Right);
+			Length2 totalMargin = Length2.Add(Length2.Add(Length2.Add(boxStyles.Margin.Left,boxStyles.Margin.Right),boxStyles.Padding.Left),boxStyles.Padding.Right);
 			bool prevBlock = true;
 			bool prevEndwithSpace = false;
 			Length2 previousLineMaxWidth=Length2.Zero, currentElementMaxWidth=Length2.Zero;
@@ -2536,7 +2536,7 @@ namespace Layout
 								}
 								else
 								{
-									if(Length2.aiso(previousLineMaxWidth,currentElementMaxWidth))
+									if(Length2.LessThan(previousLineMaxWidth,currentElementMaxWidth))
 									{
 										previousLineMaxWidth = currentElementMaxWidth;
 									}
@@ -2551,7 +2551,7 @@ namespace Layout
 								}
 								else
 								{
-									if(Length2.aiso(previousLineMaxWidth,currentElementMaxWidth))
+									if(Length2.LessThan(previousLineMaxWidth,currentElementMaxWidth))
 									{
 										previousLineMaxWidth = currentElementMaxWidth;
 									}
@@ -2562,7 +2562,7 @@ namespace Layout
 							{
 								if(!currentElement.IsBlockElement)
 								{
-									if(Length2.aisp(temp,currentElementMaxWidth) && Length2.aisp(temp,totalWidth))
+									if(Length2.GreaterThan(temp,currentElementMaxWidth) && Length2.GreaterThan(temp,totalWidth))
 									{
 										totalWidth=temp;
 									}
@@ -2571,7 +2571,7 @@ namespace Layout
 								}
 								else
 								{
-									if(Length2.aiso(previousLineMaxWidth,currentElementMaxWidth))
+									if(Length2.LessThan(previousLineMaxWidth,currentElementMaxWidth))
 									{
 										previousLineMaxWidth = currentElementMaxWidth;
 									}
@@ -2595,23 +2595,23 @@ namespace Layout
 				{
 					_element.EndWithSpace = true;
 				}
-				if(Length2.aisp(temp, totalWidth))
+				if(Length2.GreaterThan(temp, totalWidth))
 				{
 					totalWidth = temp;
 				}
 				
-				if(Length2.aisp(previousLineMaxWidth,totalWidth))
+				if(Length2.GreaterThan(previousLineMaxWidth,totalWidth))
 				{
-					return Length2.aisi(previousLineMaxWidth, totalMargin);
+					return Length2.Add(previousLineMaxWidth, totalMargin);
 				}
 				else
 				{
-					return Length2.aisi(totalWidth, totalMargin);
+					return Length2.Add(totalWidth, totalMargin);
 				}
 			}
 			else
 			{
-				return Length2.aisi(boxStyles.Width.Value,totalMargin);
+				return Length2.Add(boxStyles.Width.Value,totalMargin);
 			}
 		}
 
@@ -2664,11 +2664,11 @@ namespace Layout
 									{
 										if(prevBlock)
 										{
-											tempPrev = Length2.aisi(tempPrev, currentElementMaxWidth);
+											tempPrev = Length2.Add(tempPrev, currentElementMaxWidth);
 										}
 										else
 										{
-											if(Length2.aisp(tempPrev,currentElementMaxWidth) && Length2.aisp(tempPrev,prevCurrent))
+											if(Length2.GreaterThan(tempPrev,currentElementMaxWidth) && Length2.GreaterThan(tempPrev,prevCurrent))
 											{
 												prevCurrent = tempPrev;
 											}
@@ -2678,7 +2678,7 @@ namespace Layout
 									}
 									else
 									{
-										if(Length2.aiso(tempCurrent,currentElementMaxWidth))
+										if(Length2.LessThan(tempCurrent,currentElementMaxWidth))
 										{
 											tempCurrent = currentElementMaxWidth;
 										}
@@ -2689,11 +2689,11 @@ namespace Layout
 								{
 									if((!currentElement.IsBlockElement && !currentElement.IsFloatEnable) || currentElement.BoxStyles.Float != EnumR.None)
 									{
-										tempPrev = Length2.aisi(tempPrev,currentElementMaxWidth);
+										tempPrev = Length2.Add(tempPrev,currentElementMaxWidth);
 									}
 									else if(currentElement.ParentLayoutElement != null && currentElement.ParentLayoutElement.Id == 5629554)
 									{
-										tempPrev = Length2.aisi(tempPrev,currentElementMaxWidth);
+										tempPrev = Length2.Add(tempPrev,currentElementMaxWidth);
 									}
 									else if(lineCount == 1)
 									{
@@ -2701,22 +2701,22 @@ namespace Layout
 										// widest run so far is kept in totalLineWidth.
 										if(currentElement.Id == LabelElementId)
 										{
-											if(Length2.aisp(tempPrev,totalLineWidth))
+											if(Length2.GreaterThan(tempPrev,totalLineWidth))
 												totalLineWidth=tempPrev;
 											tempPrev = currentElementMaxWidth;
 										}
-										else if(Length2.aisp(totalLineWidth,Length2.Zero))
+										else if(Length2.GreaterThan(totalLineWidth,Length2.Zero))
 										{
 											tempPrev = currentElementMaxWidth;
 										}
 										else
 										{
-											tempPrev =Length2.aisi(tempPrev,currentElementMaxWidth);
+											tempPrev =Length2.Add(tempPrev,currentElementMaxWidth);
 										}
 									}
 									else
 									{
-										if(Length2.aiso(tempCurrent,currentElementMaxWidth))
+										if(Length2.LessThan(tempCurrent,currentElementMaxWidth))
 										{
 											tempCurrent = currentElementMaxWidth;
 										}
@@ -2727,7 +2727,7 @@ namespace Layout
 								{
 									if((!currentElement.IsBlockElement && !currentElement.IsFloatEnable)  || currentElement.BoxStyles.Float != EnumR.None)
 									{
-										if(Length2.aisp(tempPrev,currentElementMaxWidth) && Length2.aisp(tempPrev,prevCurrent))
+										if(Length2.GreaterThan(tempPrev,currentElementMaxWidth) && Length2.GreaterThan(tempPrev,prevCurrent))
 										{
 											prevCurrent=tempPrev;
 										}
@@ -2736,11 +2736,11 @@ namespace Layout
 									}
 									else if(lineCount == 1)
 									{
-										tempPrev = Length2.aisi(tempPrev,currentElementMaxWidth);
+										tempPrev = Length2.Add(tempPrev,currentElementMaxWidth);
 									}
 									else
 									{
-										if(Length2.aiso(tempCurrent,currentElementMaxWidth))
+										if(Length2.LessThan(tempCurrent,currentElementMaxWidth))
 										{
 											tempCurrent = currentElementMaxWidth;
 										}
@@ -2763,26 +2763,26 @@ namespace Layout
 				{
 					_element.EndWithSpace = prevEndwithSpace;
 				}
-				if(Length2.aisp(totalLineWidth, Length2.Zero) && Length2.aisp(totalLineWidth,tempPrev))
+				if(Length2.GreaterThan(totalLineWidth, Length2.Zero) && Length2.GreaterThan(totalLineWidth,tempPrev))
 				{
 					tempPrev = totalLineWidth;
 				}
-				if(Length2.aisp(tempPrev,prevCurrent))
+				if(Length2.GreaterThan(tempPrev,prevCurrent))
 				{
 					prevCurrent = tempPrev;
 				}
-				if(Length2.aisp(tempCurrent,prevCurrent))
+				if(Length2.GreaterThan(tempCurrent,prevCurrent))
 				{
-					return Length2.aisi(tempCurrent,totalMargin);
+					return Length2.Add(tempCurrent,totalMargin);
 				}
 				else
 				{
-					return Length2.aisi(prevCurrent,totalMargin);
+					return Length2.Add(prevCurrent,totalMargin);
 				}
 			}
 			else
 			{
-				return Length2.aisi(_element.BoxStyles.Width.Value, totalMargin);
+				return Length2.Add(_element.BoxStyles.Width.Value, totalMargin);
 			}
 		}
 
@@ -2798,35 +2798,35 @@ namespace Layout
 				case TableElementId:
 					if(_element.TableStyles.BorderCollapse == EnumC.Collapse)
 					{
-						tempPWidth = Length2.aisi(tempPWidth,boxStyles.Border.OriginalLeftWidth);
-						tempPWidth = Length2.aisi(tempPWidth,boxStyles.Border.OriginalRightWidth);
+						tempPWidth = Length2.Add(tempPWidth,boxStyles.Border.OriginalLeftWidth);
+						tempPWidth = Length2.Add(tempPWidth,boxStyles.Border.OriginalRightWidth);
 						isCollapse = true;
 					}
 					break;
 			}
 			if(!isCollapse)
 			{
-				tempPWidth = Length2.aisi(tempPWidth,boxStyles.Border.LeftWidth);
-				tempPWidth = Length2.aisi(tempPWidth,boxStyles.Border.RightWidth);
+				tempPWidth = Length2.Add(tempPWidth,boxStyles.Border.LeftWidth);
+				tempPWidth = Length2.Add(tempPWidth,boxStyles.Border.RightWidth);
 			}
-			if(Length2.aisp(boxStyles.Margin.Left, Length2.Zero))
+			if(Length2.GreaterThan(boxStyles.Margin.Left, Length2.Zero))
 			{
-				tempPWidth = Length2.aisi(tempPWidth,boxStyles.Margin.Left);
+				tempPWidth = Length2.Add(tempPWidth,boxStyles.Margin.Left);
 			}
-			if(Length2.aisp(boxStyles.Margin.Right, Length2.Zero))
+			if(Length2.GreaterThan(boxStyles.Margin.Right, Length2.Zero))
 			{
-				tempPWidth = Length2.aisi(tempPWidth,boxStyles.Margin.Right);
+				tempPWidth = Length2.Add(tempPWidth,boxStyles.Margin.Right);
 			}
 			if(_element.Id == TableElementId)
 			{
 				if(boxStyles.PaddingGiven)
 				{
-					tempPWidth = Length2.aisi(tempPWidth,Length2.aisi(boxStyles.Padding.Left,boxStyles.Padding.Right));
+					tempPWidth = Length2.Add(tempPWidth,Length2.Add(boxStyles.Padding.Left,boxStyles.Padding.Right));
 				}
 			}
 			else
 			{
-				tempPWidth = Length2.aisi(tempPWidth,Length2.aisi(boxStyles.Padding.Left,boxStyles.Padding.Right));
+				tempPWidth = Length2.Add(tempPWidth,Length2.Add(boxStyles.Padding.Left,boxStyles.Padding.Right));
 			}
 			return tempPWidth;
 		}
@@ -2876,10 +2876,10 @@ namespace Layout
 					{
 						// A table adds n+1 vertical spacings for n lines; a row group adds n-1
 						// spacings, and only when they do not already fit.
-						totalCellSpaceForHeight = Length2.aism(tempHeight.Value, lineCount + 1);
+						totalCellSpaceForHeight = Length2.Multiply(tempHeight.Value, lineCount + 1);
 					}
 
-					_element.Height = Length2.aisi(_element.Height, totalCellSpaceForHeight);
+					_element.Height = Length2.Add(_element.Height, totalCellSpaceForHeight);
 
 					break;
 				}
@@ -2895,12 +2895,12 @@ namespace Layout
 					tempHeight = _element.TableStyles.VerticalBorderSpacing;
 					if(tempHeight.HasValue)
 					{
-						totalCellSpaceForHeight = Length2.aism(tempHeight.Value, lineCount - 1);
+						totalCellSpaceForHeight = Length2.Multiply(tempHeight.Value, lineCount - 1);
 					}
 
-					if(Length2.aisp(Length2.aisi(_element.Lines.Height, totalCellSpaceForHeight), _element.Height))
+					if(Length2.GreaterThan(Length2.Add(_element.Lines.Height, totalCellSpaceForHeight), _element.Height))
 					{
-						_element.Height = Length2.aisi(_element.Height, totalCellSpaceForHeight);
+						_element.Height = Length2.Add(_element.Height, totalCellSpaceForHeight);
 					}
 					break;
 				}
@@ -2984,17 +2984,17 @@ namespace Layout
 								
 								foreach(Length2 val in rowGroupHeightCollection.Values)
 								{
-									sumHeight = Length2.aisi(sumHeight, val);
+									sumHeight = Length2.Add(sumHeight, val);
 								}					
 
 								Length2 totalVertBorderHeight = Length2.Zero;
 							
 								if(currEle.TableStyles.VerticalBorderSpacing.HasValue)
-									totalVertBorderHeight = Length2.aism(currEle.TableStyles.VerticalBorderSpacing.Value, rowGroupHeightCollection.Count+1);
+									totalVertBorderHeight = Length2.Multiply(currEle.TableStyles.VerticalBorderSpacing.Value, rowGroupHeightCollection.Count+1);
 
-								sumHeight = Length2.aisi(sumHeight, totalVertBorderHeight);
+								sumHeight = Length2.Add(sumHeight, totalVertBorderHeight);
 
-								if(Length2.aiso(currEle.Height, sumHeight))
+								if(Length2.LessThan(currEle.Height, sumHeight))
 								{
 									currEle.Height = sumHeight;
 								}

@@ -77,24 +77,24 @@ namespace Layout
         private void DrawBackgroundBox(ContentWriter writer, ref Length2 x, ref Length2 y)
         {
 
-            Length2 horizontalMargin = Length2.aisi((Length2)this.BoxStyles.Margin.Left, this.BoxStyles.Margin.Right);
+            Length2 horizontalMargin = Length2.Add((Length2)this.BoxStyles.Margin.Left, this.BoxStyles.Margin.Right);
             Length2 verticalMargin = Length2.Zero;
             // The top margin is skipped on a continuation that carries no top border, or when the
             // top margin is set to be ignored.
             if (this.IsTopBorder == false && this.IsIgnoreTopMargin == false)
             {
-                verticalMargin = Length2.aisi(verticalMargin, this.BoxStyles.Margin.Top);
-                y = Length2.aisi(y, this.BoxStyles.Margin.Top);
+                verticalMargin = Length2.Add(verticalMargin, this.BoxStyles.Margin.Top);
+                y = Length2.Add(y, this.BoxStyles.Margin.Top);
             }
             if (this.IsBottomBorder == false)
             {
-                verticalMargin = Length2.aisi(verticalMargin, this.BoxStyles.Margin.Bottom);
+                verticalMargin = Length2.Add(verticalMargin, this.BoxStyles.Margin.Bottom);
             }
-            x = Length2.aisi((Length2)x, this.BoxStyles.Margin.Left);
+            x = Length2.Add((Length2)x, this.BoxStyles.Margin.Left);
             Length2 backgroundX = x;
             Length2 backgroundY = y;
-            Length2 boxWidth = Length2.aisj((Length2)this.Width, horizontalMargin);
-            Length2 boxHeight = Length2.aisj((Length2)this.Height, verticalMargin);
+            Length2 boxWidth = Length2.Subtract((Length2)this.Width, horizontalMargin);
+            Length2 boxHeight = Length2.Subtract((Length2)this.Height, verticalMargin);
 
             // An explicit CSS width replaces the measured width less margins.
             if (this.BoxStyles.Width != null)
@@ -102,17 +102,17 @@ namespace Layout
                 boxWidth = this.BoxStyles.Width.Value;
             }
             Length2 backgroundHeight = Length2.Zero;
-            x = Length2.aisi(x, Length2.aisi(this.AlignX, this.BoundX));
+            x = Length2.Add(x, Length2.Add(this.AlignX, this.BoundX));
 
 
             // Floated boxes also add their own X, and a positive explicit height replaces the
             // measured one.
             if (this.IsFloatEnable == true)
             {
-                x = Length2.aisi(x, this.X);
+                x = Length2.Add(x, this.X);
                 if (this.BoxStyles.Height != null)
                 {
-                    if (Length2.aish(this.BoxStyles.Height.Value, Length2.Zero) == true)
+                    if (Length2.NotEqual(this.BoxStyles.Height.Value, Length2.Zero) == true)
                     {
                         boxHeight = this.BoxStyles.Height.Value;
                     }
@@ -127,10 +127,10 @@ namespace Layout
             // right and 1 down.
             if (border.IsDefaultStyle == true)
             {
-                backgroundHeight = Length2.aisj(backgroundHeight, Length2.aisi(Length2.aism(border.TopWidth, 2), Length2.aism(border.BottomWidth, 2)));
-                boxWidth = Length2.aisj(boxWidth, Length2.aisi(Length2.aism(border.LeftWidth, 2), Length2.aism(border.RightWidth, 2)));
-                backgroundX = Length2.aisi(backgroundX, Length2.aism(border.LeftWidth, 2));
-                backgroundY = Length2.aisi(backgroundY, Length2.aism(border.TopWidth, 2));
+                backgroundHeight = Length2.Subtract(backgroundHeight, Length2.Add(Length2.Multiply(border.TopWidth, 2), Length2.Multiply(border.BottomWidth, 2)));
+                boxWidth = Length2.Subtract(boxWidth, Length2.Add(Length2.Multiply(border.LeftWidth, 2), Length2.Multiply(border.RightWidth, 2)));
+                backgroundX = Length2.Add(backgroundX, Length2.Multiply(border.LeftWidth, 2));
+                backgroundY = Length2.Add(backgroundY, Length2.Multiply(border.TopWidth, 2));
             }
             this.DrawBackground(writer, backgroundX, backgroundY, boxWidth, backgroundHeight);
 
@@ -138,17 +138,17 @@ namespace Layout
             // border.
             if (this.IsTopBorder == false)
             {
-                y = Length2.aisi(y, this.BoxStyles.Border.TopWidth);
-                y = Length2.aisi(y, this.BoxStyles.Padding.Top);
+                y = Length2.Add(y, this.BoxStyles.Border.TopWidth);
+                y = Length2.Add(y, this.BoxStyles.Padding.Top);
             }
             if (this.IsLeftBorder == false)
             {
-                x = Length2.aisi(x, this.BoxStyles.Padding.Left);
+                x = Length2.Add(x, this.BoxStyles.Padding.Left);
                 // The left border width is added only when a left border style is present, but the
                 // left padding is always added.
                 if (this.BoxStyles.Border.LeftStyle != EnumD.None)
                 {
-                    x = Length2.aisi(x, this.BoxStyles.Border.LeftWidth);
+                    x = Length2.Add(x, this.BoxStyles.Border.LeftWidth);
                 }
             }
         }
@@ -170,8 +170,8 @@ namespace Layout
         {
             BoxLayoutElement remainder = this.LayoutBlockBox(width, height);
             // Height is known only after LayoutBlockBox, so these assignments must come after it.
-            this.AssignedAdjustableLineHeight = Length2.aisj(this.Height, this.BoxStyles.BottomHeight);
-            this.MaxAscender = Length2.aisj(this.AssignedAdjustableLineHeight, this.Descender);
+            this.AssignedAdjustableLineHeight = Length2.Subtract(this.Height, this.BoxStyles.BottomHeight);
+            this.MaxAscender = Length2.Subtract(this.AssignedAdjustableLineHeight, this.Descender);
             this.DefaultLineHeight = this.AssignedAdjustableLineHeight;
             this.Ascender = this.MaxAscender;
             this.ApplyBlockElementWidths();
@@ -196,19 +196,19 @@ namespace Layout
                     {
                         if (this.BoxStyles.Left != null)
                         {
-                            x = Length2.aisi(x, this.BoxStyles.Left.Value);
+                            x = Length2.Add(x, this.BoxStyles.Left.Value);
                         }
                     }
-                    else if (this.BoxStyles.Left != null && Length2.aisr(this.BoxStyles.Left.Value, Length2.Zero))
+                    else if (this.BoxStyles.Left != null && Length2.GreaterThanOrEqual(this.BoxStyles.Left.Value, Length2.Zero))
                     {
-                        x = Length2.aisi(x, this.BoxStyles.Left.Value);
+                        x = Length2.Add(x, this.BoxStyles.Left.Value);
                     }
 
                     if (this.BoxStyles.Right != null)
                     {
-                        if (Length2.aish(this.BoxStyles.Right.Value, Length2.Zero))
+                        if (Length2.NotEqual(this.BoxStyles.Right.Value, Length2.Zero))
                         {
-                            x = Length2.aisj(this.MaximumWidth, this.BoxStyles.Right.Value);
+                            x = Length2.Subtract(this.MaximumWidth, this.BoxStyles.Right.Value);
                         }
                     }
                     if (this.BoxStyles.Top != null)
@@ -217,9 +217,9 @@ namespace Layout
                     }
                     if (this.BoxStyles.Bottom != null)
                     {
-                        if (Length2.aish(this.BoxStyles.Bottom.Value, Length2.Zero))
+                        if (Length2.NotEqual(this.BoxStyles.Bottom.Value, Length2.Zero))
                         {
-                            y = Length2.aisj(this.ActualPageHeight, this.BoxStyles.Bottom.Value);
+                            y = Length2.Subtract(this.ActualPageHeight, this.BoxStyles.Bottom.Value);
                         }
                     }
                     break;
@@ -228,24 +228,24 @@ namespace Layout
                 case EnumU.Relative:
                     if (this.BoxStyles.Left != null)
                     {
-                        x = Length2.aisi(x, this.BoxStyles.Left.Value);
+                        x = Length2.Add(x, this.BoxStyles.Left.Value);
                     }
                     if (this.BoxStyles.Right != null)
                     {
-                        if (Length2.aish(this.BoxStyles.Right.Value, Length2.Zero))
+                        if (Length2.NotEqual(this.BoxStyles.Right.Value, Length2.Zero))
                         {
-                            x = Length2.aisj(this.Width, this.BoxStyles.Right.Value);
+                            x = Length2.Subtract(this.Width, this.BoxStyles.Right.Value);
                         }
                     }
                     if (this.BoxStyles.Top != null)
                     {
-                        y = Length2.aisi(y, this.BoxStyles.Top.Value);
+                        y = Length2.Add(y, this.BoxStyles.Top.Value);
                     }
                     if (this.BoxStyles.Bottom != null)
                     {
-                        if (Length2.aish(this.BoxStyles.Bottom.Value, Length2.Zero))
+                        if (Length2.NotEqual(this.BoxStyles.Bottom.Value, Length2.Zero))
                         {
-                            y = Length2.aisj(y, this.BoxStyles.Bottom.Value);
+                            y = Length2.Subtract(y, this.BoxStyles.Bottom.Value);
                         }
                     }
                     break;
@@ -320,18 +320,18 @@ namespace Layout
                     {
                         if (this.BoxStyles.Left != null)
                         {
-                            x = Length2.aisi(x, this.BoxStyles.Left.Value);
+                            x = Length2.Add(x, this.BoxStyles.Left.Value);
                         }
                     }
-                    else if (this.BoxStyles.Left != null && Length2.aisr(this.BoxStyles.Left.Value, Length2.Zero))
+                    else if (this.BoxStyles.Left != null && Length2.GreaterThanOrEqual(this.BoxStyles.Left.Value, Length2.Zero))
                     {
-                        x = Length2.aisi(x, this.BoxStyles.Left.Value);
+                        x = Length2.Add(x, this.BoxStyles.Left.Value);
                     }
                     if (this.BoxStyles.Right != null)
                     {
-                        if (Length2.aish(this.BoxStyles.Right.Value, Length2.Zero))
+                        if (Length2.NotEqual(this.BoxStyles.Right.Value, Length2.Zero))
                         {
-                            x = Length2.aisj(this.MaximumWidth, this.BoxStyles.Right.Value);
+                            x = Length2.Subtract(this.MaximumWidth, this.BoxStyles.Right.Value);
                         }
                     }
                     if (this.BoxStyles.Top != null)
@@ -340,33 +340,33 @@ namespace Layout
                     }
                     if (this.BoxStyles.Bottom != null)
                     {
-                        if (Length2.aish(this.BoxStyles.Bottom.Value, Length2.Zero))
+                        if (Length2.NotEqual(this.BoxStyles.Bottom.Value, Length2.Zero))
                         {
-                            y = Length2.aisj(this.ActualPageHeight, this.BoxStyles.Bottom.Value);
+                            y = Length2.Subtract(this.ActualPageHeight, this.BoxStyles.Bottom.Value);
                         }
                     }
                     break;
                 case EnumU.Relative:
                     if (this.BoxStyles.Left != null)
                     {
-                        x = Length2.aisi(x, this.BoxStyles.Left.Value);
+                        x = Length2.Add(x, this.BoxStyles.Left.Value);
                     }
                     if (this.BoxStyles.Right != null)
                     {
-                        if (Length2.aish(this.BoxStyles.Right.Value, Length2.Zero))
+                        if (Length2.NotEqual(this.BoxStyles.Right.Value, Length2.Zero))
                         {
-                            x = Length2.aisj(this.Width, this.BoxStyles.Right.Value);
+                            x = Length2.Subtract(this.Width, this.BoxStyles.Right.Value);
                         }
                     }
                     if (this.BoxStyles.Top != null)
                     {
-                        y = Length2.aisi(y, this.BoxStyles.Top.Value);
+                        y = Length2.Add(y, this.BoxStyles.Top.Value);
                     }
                     if (this.BoxStyles.Bottom != null)
                     {
-                        if (Length2.aish(this.BoxStyles.Bottom.Value, Length2.Zero))
+                        if (Length2.NotEqual(this.BoxStyles.Bottom.Value, Length2.Zero))
                         {
-                            y = Length2.aisj(y, this.BoxStyles.Bottom.Value);
+                            y = Length2.Subtract(y, this.BoxStyles.Bottom.Value);
                         }
                     }
                     break;

@@ -252,7 +252,7 @@ namespace Layout
 						case 889490394:
 						case 442866842:
 						case 718642778:
-							result = Length2.aisi(result, SumFittedRowHeights(((BoxLayoutElement)line.Elements.Head.Element).Lines, ref rowCount));
+							result = Length2.Add(result, SumFittedRowHeights(((BoxLayoutElement)line.Elements.Head.Element).Lines, ref rowCount));
 							break;
 						case 1946:
 						{
@@ -260,7 +260,7 @@ namespace Layout
 							BoxLayoutElement row = (BoxLayoutElement)line.Elements.Head.Element;
 							if (row.IsHeightFit && row.Lines != null && row.Lines.Head.Line != null && (((BoxLayoutElement)line.Elements.Head.Element).Lines.Head.Line.Elements != null || (head.Next != null && head.Next.Line != null)))
 							{
-								result = Length2.aisi(result, line.Height);
+								result = Length2.Add(result, line.Height);
 							}
 							break;
 						}
@@ -276,8 +276,8 @@ namespace Layout
 		/// </summary>
 		private Length2 AddVerticalSpacing(int rowCount, Length2 height, float spacing)
 		{
-			height = Length2.aisi(height, Length2.aiss(rowCount * spacing));
-			return Length2.aisi(height, Length2.aiss(spacing));
+			height = Length2.Add(height, Length2.FromSingle(rowCount * spacing));
+			return Length2.Add(height, Length2.FromSingle(spacing));
 		}
 
 		/// <summary>
@@ -329,13 +329,13 @@ namespace Layout
 		private Length2 GetInnerWidth(Length2 horizontalSpacing)
 		{
 			Length2 width = tableWidth;
-			width = Length2.aisj(width, Length2.aisi(BoxStyles.Border.LeftWidth, BoxStyles.Border.RightWidth));
-			width = Length2.aisj(width, Length2.aisi(BoxStyles.Margin.Left, BoxStyles.Margin.Right));
+			width = Length2.Subtract(width, Length2.Add(BoxStyles.Border.LeftWidth, BoxStyles.Border.RightWidth));
+			width = Length2.Subtract(width, Length2.Add(BoxStyles.Margin.Left, BoxStyles.Margin.Right));
 			if (BoxStyles.PaddingGiven)
 			{
-				width = Length2.aisj(width, Length2.aisi(BoxStyles.Padding.Left, BoxStyles.Padding.Right));
+				width = Length2.Subtract(width, Length2.Add(BoxStyles.Padding.Left, BoxStyles.Padding.Right));
 			}
-			width = Length2.aisj(width, Length2.aiss((float)Length2.aiss(horizontalSpacing) * 2f));
+			width = Length2.Subtract(width, Length2.FromSingle((float)Length2.FromSingle(horizontalSpacing) * 2f));
 			return width;
 		}
 
@@ -347,18 +347,18 @@ namespace Layout
 		{
 			if (BoxStyles.PaddingGiven)
 			{
-				x = Length2.aisi(x, BoxStyles.Padding.Left);
+				x = Length2.Add(x, BoxStyles.Padding.Left);
 			}
 			if (!tableStyles.RulesGiven)
 			{
 				if (BoxStyles.Border.LeftStyle != 0)
 				{
-					x = Length2.aisi(x, BoxStyles.Border.LeftWidth);
+					x = Length2.Add(x, BoxStyles.Border.LeftWidth);
 				}
 			}
 			else
 			{
-				x = Length2.aisi(x, BoxStyles.Border.OriginalLeftWidth);
+				x = Length2.Add(x, BoxStyles.Border.OriginalLeftWidth);
 			}
 			return x;
 		}
@@ -369,7 +369,7 @@ namespace Layout
 			{
 				return;
 			}
-			y = Length2.aisi(y, BoxStyles.Margin.Top);
+			y = Length2.Add(y, BoxStyles.Margin.Top);
 			if (tableStyles.BorderCollapse != EnumC.Collapse)
 			{
 				DrawSeparateBorders(writer, x, y, captionHeights, height);
@@ -385,8 +385,8 @@ namespace Layout
 					TableBorderLayout borderLayout = new TableBorderLayout(this, TableStructure);
 					if (BoxStyles.PaddingGiven)
 					{
-						x = Length2.aisi(x, BoxStyles.Padding.Left);
-						y = Length2.aisi(y, BoxStyles.Padding.Top);
+						x = Length2.Add(x, BoxStyles.Padding.Left);
+						y = Length2.Add(y, BoxStyles.Padding.Top);
 					}
 					DrawCollapsedBorders(writer, borderLayout, x, y, captionHeights);
 				}
@@ -399,11 +399,11 @@ namespace Layout
 		/// </summary>
 		private void DrawSeparateBorders(ContentWriter writer, Length2 x, Length2 y, Length2[] captionHeights, Length2 height)
 		{
-			if (Length2.aisp(Height, Length2.Zero))
+			if (Length2.GreaterThan(Height, Length2.Zero))
 			{
-				y = Length2.aisi(y, captionHeights[0]);
-				height = Length2.aisj(Length2.aisj(Height, BoxStyles.Margin.Top), BoxStyles.Margin.Bottom);
-				height = Length2.aisj(height, captionHeights[0]);
+				y = Length2.Add(y, captionHeights[0]);
+				height = Length2.Subtract(Length2.Subtract(Height, BoxStyles.Margin.Top), BoxStyles.Margin.Bottom);
+				height = Length2.Subtract(height, captionHeights[0]);
 				BoxStyles.Border.DrawBorders(writer, x, y, tableWidth, height);
 			}
 		}
@@ -412,12 +412,12 @@ namespace Layout
 		{
 			// Collapsed borders take off both caption heights, since neither the caption above nor
 			// the caption below the rows is framed.
-			if (Length2.aisp(Height, Length2.Zero))
+			if (Length2.GreaterThan(Height, Length2.Zero))
 			{
 				writer.SetGraphicsMode();
-				y = Length2.aisi(y, captionHeights[0]);
-				Length2 height = Length2.aisj(Length2.aisj(Height, BoxStyles.Margin.Top), BoxStyles.Margin.Bottom);
-				height = Length2.aisj(height, Length2.aisj(captionHeights[0], captionHeights[1]));
+				y = Length2.Add(y, captionHeights[0]);
+				Length2 height = Length2.Subtract(Length2.Subtract(Height, BoxStyles.Margin.Top), BoxStyles.Margin.Bottom);
+				height = Length2.Subtract(height, Length2.Subtract(captionHeights[0], captionHeights[1]));
 				// The row count and the collected heights are passed to the border renderer. If
 				// the rows add up to more than the box height, their total is used instead, so
 				// borders cover every row.
@@ -428,9 +428,9 @@ namespace Layout
 					Length2 rowsTotalHeight = Length2.Zero;
 					foreach (int item in rowsHeight.Keys)
 					{
-						rowsTotalHeight = Length2.aisi(rowsTotalHeight, rowsHeight[item]);
+						rowsTotalHeight = Length2.Add(rowsTotalHeight, rowsHeight[item]);
 					}
-					if (Length2.aisp(rowsTotalHeight, height))
+					if (Length2.GreaterThan(rowsTotalHeight, height))
 					{
 						height = rowsTotalHeight;
 					}
@@ -449,46 +449,46 @@ namespace Layout
 			Length2 left = x;
 			Length2 top = y;
 			Length2 width = tableWidth;
-			Length2 height = Length2.aisj(Length2.aisj(Height, BoxStyles.Margin.Bottom), BoxStyles.Margin.Top);
+			Length2 height = Length2.Subtract(Length2.Subtract(Height, BoxStyles.Margin.Bottom), BoxStyles.Margin.Top);
 			if (tableStyles.BorderCollapse != EnumC.Collapse)
 			{
 				if (BoxStyles.Border.LeftStyle != 0)
 				{
-					left = Length2.aisi(left, BoxStyles.Border.LeftWidth);
-					width = Length2.aisj(width, BoxStyles.Border.LeftWidth);
+					left = Length2.Add(left, BoxStyles.Border.LeftWidth);
+					width = Length2.Subtract(width, BoxStyles.Border.LeftWidth);
 				}
 				if (BoxStyles.Border.TopStyle != 0)
 				{
-					top = Length2.aisi(top, BoxStyles.Border.TopWidth);
-					height = Length2.aisj(height, BoxStyles.Border.TopWidth);
+					top = Length2.Add(top, BoxStyles.Border.TopWidth);
+					height = Length2.Subtract(height, BoxStyles.Border.TopWidth);
 				}
 				if (BoxStyles.Border.RightStyle != 0)
 				{
-					width = Length2.aisj(width, BoxStyles.Border.RightWidth);
+					width = Length2.Subtract(width, BoxStyles.Border.RightWidth);
 				}
 				if (BoxStyles.Border.BottomStyle != 0)
 				{
-					height = Length2.aisj(height, BoxStyles.Border.BottomWidth);
+					height = Length2.Subtract(height, BoxStyles.Border.BottomWidth);
 				}
 			}
 			else
 			{
-				left = Length2.aisi(left, BoxStyles.Border.OriginalLeftWidth);
-				width = Length2.aisj(width, BoxStyles.Border.OriginalLeftWidth);
-				top = Length2.aisi(top, BoxStyles.Border.OriginalTopWidth);
-				height = Length2.aisj(height, BoxStyles.Border.OriginalTopWidth);
-				width = Length2.aisj(width, BoxStyles.Border.OriginalRightWidth);
-				height = Length2.aisj(height, BoxStyles.Border.OriginalBottomWidth);
+				left = Length2.Add(left, BoxStyles.Border.OriginalLeftWidth);
+				width = Length2.Subtract(width, BoxStyles.Border.OriginalLeftWidth);
+				top = Length2.Add(top, BoxStyles.Border.OriginalTopWidth);
+				height = Length2.Subtract(height, BoxStyles.Border.OriginalTopWidth);
+				width = Length2.Subtract(width, BoxStyles.Border.OriginalRightWidth);
+				height = Length2.Subtract(height, BoxStyles.Border.OriginalBottomWidth);
 			}
-			top = Length2.aisi(top, captionHeights[0]);
-			height = Length2.aisj(Length2.aisj(height, captionHeights[0]), captionHeights[1]);
+			top = Length2.Add(top, captionHeights[0]);
+			height = Length2.Subtract(Length2.Subtract(height, captionHeights[0]), captionHeights[1]);
 			BoxStyles.Background.DrawBackground(writer, left, top, width, height);
 			if (BackgroundImageResource != null)
 			{
 				// This threshold compares tableWidth against the same marker value that is used
 				// for hidden columns. When the check passes, the image is sized from the CSS width
 				// if one is given, and from Width otherwise.
-				if (Length2.aisg(tableWidth, Length2.aiss(1.5f)))
+				if (Length2.Equal(tableWidth, Length2.FromSingle(1.5f)))
 				{
 					if (BoxStyles.Width.HasValue)
 					{
@@ -512,43 +512,43 @@ namespace Layout
 			Length2 left = x;
 			Length2 top = y;
 			Length2 width = tableWidth;
-			Length2 height = Length2.aisj(Length2.aisj(Height, BoxStyles.Margin.Bottom), BoxStyles.Margin.Top);
+			Length2 height = Length2.Subtract(Length2.Subtract(Height, BoxStyles.Margin.Bottom), BoxStyles.Margin.Top);
 			if (tableStyles.BorderCollapse != EnumC.Collapse)
 			{
 				if (BoxStyles.Border.LeftStyle != 0)
 				{
-					left = Length2.aisi(left, BoxStyles.Border.LeftWidth);
-					width = Length2.aisj(width, BoxStyles.Border.LeftWidth);
+					left = Length2.Add(left, BoxStyles.Border.LeftWidth);
+					width = Length2.Subtract(width, BoxStyles.Border.LeftWidth);
 				}
 				if (BoxStyles.Border.TopStyle != 0)
 				{
-					top = Length2.aisi(top, BoxStyles.Border.TopWidth);
-					height = Length2.aisj(height, BoxStyles.Border.TopWidth);
+					top = Length2.Add(top, BoxStyles.Border.TopWidth);
+					height = Length2.Subtract(height, BoxStyles.Border.TopWidth);
 				}
 				if (BoxStyles.Border.RightStyle != 0)
 				{
-					width = Length2.aisj(width, BoxStyles.Border.RightWidth);
+					width = Length2.Subtract(width, BoxStyles.Border.RightWidth);
 				}
 				if (BoxStyles.Border.BottomStyle != 0)
 				{
-					height = Length2.aisj(height, BoxStyles.Border.BottomWidth);
+					height = Length2.Subtract(height, BoxStyles.Border.BottomWidth);
 				}
 			}
 			else
 			{
-				left = Length2.aisi(left, BoxStyles.Border.OriginalLeftWidth);
-				width = Length2.aisj(width, BoxStyles.Border.OriginalLeftWidth);
-				top = Length2.aisi(top, BoxStyles.Border.OriginalTopWidth);
-				height = Length2.aisj(height, BoxStyles.Border.OriginalTopWidth);
-				width = Length2.aisj(width, BoxStyles.Border.OriginalRightWidth);
-				height = Length2.aisj(height, BoxStyles.Border.OriginalBottomWidth);
+				left = Length2.Add(left, BoxStyles.Border.OriginalLeftWidth);
+				width = Length2.Subtract(width, BoxStyles.Border.OriginalLeftWidth);
+				top = Length2.Add(top, BoxStyles.Border.OriginalTopWidth);
+				height = Length2.Subtract(height, BoxStyles.Border.OriginalTopWidth);
+				width = Length2.Subtract(width, BoxStyles.Border.OriginalRightWidth);
+				height = Length2.Subtract(height, BoxStyles.Border.OriginalBottomWidth);
 			}
-			top = Length2.aisi(top, captionHeights[0]);
-			height = Length2.aisj(Length2.aisj(height, captionHeights[0]), captionHeights[1]);
+			top = Length2.Add(top, captionHeights[0]);
+			height = Length2.Subtract(Length2.Subtract(height, captionHeights[0]), captionHeights[1]);
 			BoxStyles.Background.DrawBackground(writer, left, top, width, height);
 			if (BackgroundImageResource != null)
 			{
-				if (Length2.aisg(tableWidth, Length2.aiss(1.5f)))
+				if (Length2.Equal(tableWidth, Length2.FromSingle(1.5f)))
 				{
 					if (BoxStyles.Width.HasValue)
 					{
@@ -573,7 +573,7 @@ namespace Layout
 				// Hidden columns keep their slot in ColumnWidths, so the remaining indexes do not
 				// shift. The marker value written here is what later loops see, and
 				// ResolveTableWidth separately skips these indexes through hiddenColumns.
-				ColumnWidths[hiddenColumns[i]] = Length2.aiss(-1.5f);
+				ColumnWidths[hiddenColumns[i]] = Length2.FromSingle(-1.5f);
 			}
 		}
 
@@ -697,7 +697,7 @@ namespace Layout
 			{
 				textStyle.TextAlign = EnumAa.Center;
 			}
-			return Length2.aisi(x, AlignX);
+			return Length2.Add(x, AlignX);
 		}
 
 		/// <summary>
@@ -744,14 +744,14 @@ namespace Layout
 						{
 							if (captionCount == 0)
 							{
-								y = Length2.aisi(y, verticalSpacing);
+								y = Length2.Add(y, verticalSpacing);
 								if (BoxStyles.PaddingGiven)
 								{
-									y = Length2.aisi(y, BoxStyles.Padding.Bottom);
+									y = Length2.Add(y, BoxStyles.Padding.Bottom);
 								}
 								if (!tableStyles.RulesGiven)
 								{
-									y = Length2.aisi(y, BoxStyles.Border.BottomWidth);
+									y = Length2.Add(y, BoxStyles.Border.BottomWidth);
 								}
 							}
 							captionCount++;
@@ -805,14 +805,14 @@ namespace Layout
 						{
 							if (captionCount == 0)
 							{
-								y = Length2.aisi(y, verticalSpacing);
+								y = Length2.Add(y, verticalSpacing);
 								if (BoxStyles.PaddingGiven)
 								{
-									y = Length2.aisi(y, BoxStyles.Padding.Bottom);
+									y = Length2.Add(y, BoxStyles.Padding.Bottom);
 								}
 								if (!tableStyles.RulesGiven)
 								{
-									y = Length2.aisi(y, BoxStyles.Border.BottomWidth);
+									y = Length2.Add(y, BoxStyles.Border.BottomWidth);
 								}
 							}
 							captionCount++;
@@ -836,23 +836,23 @@ namespace Layout
 				return;
 			}
 			int columnIndex = 0;
-			Length2 horizontalStart = Length2.aisi(x, horizontalSpacing);
-			Length2 verticalStart = Length2.aisi(Length2.aisi(y, verticalSpacing), captionHeights[0]);
-			Length2 columnHeight = Length2.aisj(Length2.aisj(Length2.aisj(Height, Length2.aism(verticalSpacing, 2)), captionHeights[0]), captionHeights[1]);
+			Length2 horizontalStart = Length2.Add(x, horizontalSpacing);
+			Length2 verticalStart = Length2.Add(Length2.Add(y, verticalSpacing), captionHeights[0]);
+			Length2 columnHeight = Length2.Subtract(Length2.Subtract(Length2.Subtract(Height, Length2.Multiply(verticalSpacing, 2)), captionHeights[0]), captionHeights[1]);
 			if (tableStyles.BorderCollapse != EnumC.Collapse)
 			{
 				if (BoxStyles.Border.LeftStyle != 0)
 				{
-					horizontalStart = Length2.aisi(horizontalStart, BoxStyles.Border.LeftWidth);
+					horizontalStart = Length2.Add(horizontalStart, BoxStyles.Border.LeftWidth);
 				}
 				if (BoxStyles.Border.TopStyle != 0)
 				{
-					verticalStart = Length2.aisi(verticalStart, BoxStyles.Border.TopWidth);
-					columnHeight = Length2.aisj(columnHeight, BoxStyles.Border.TopWidth);
+					verticalStart = Length2.Add(verticalStart, BoxStyles.Border.TopWidth);
+					columnHeight = Length2.Subtract(columnHeight, BoxStyles.Border.TopWidth);
 				}
 				if (BoxStyles.Border.BottomStyle != 0)
 				{
-					columnHeight = Length2.aisj(columnHeight, BoxStyles.Border.BottomWidth);
+					columnHeight = Length2.Subtract(columnHeight, BoxStyles.Border.BottomWidth);
 				}
 			}
 			bool done = false;
@@ -869,7 +869,7 @@ namespace Layout
 				{
 					item.ColWidth = (Length2)ColumnWidths[columnIndex];
 					item.Draw2(writer, horizontalStart, verticalStart);
-					horizontalStart = Length2.aisi(horizontalStart, Length2.aisi((Length2)ColumnWidths[columnIndex], horizontalSpacing));
+					horizontalStart = Length2.Add(horizontalStart, Length2.Add((Length2)ColumnWidths[columnIndex], horizontalSpacing));
 					columnIndex++;
 					if (columnIndex >= ColumnWidths.Count)
 					{
@@ -891,23 +891,23 @@ namespace Layout
 				return;
 			}
 			int columnIndex = 0;
-			Length2 horizontalStart = Length2.aisi(x, horizontalSpacing);
-			Length2 verticalStart = Length2.aisi(Length2.aisi(y, verticalSpacing), captionHeights[0]);
-			Length2 columnHeight = Length2.aisj(Length2.aisj(Length2.aisj(Height, Length2.aism(verticalSpacing, 2)), captionHeights[0]), captionHeights[1]);
+			Length2 horizontalStart = Length2.Add(x, horizontalSpacing);
+			Length2 verticalStart = Length2.Add(Length2.Add(y, verticalSpacing), captionHeights[0]);
+			Length2 columnHeight = Length2.Subtract(Length2.Subtract(Length2.Subtract(Height, Length2.Multiply(verticalSpacing, 2)), captionHeights[0]), captionHeights[1]);
 			if (tableStyles.BorderCollapse != EnumC.Collapse)
 			{
 				if (BoxStyles.Border.LeftStyle != 0)
 				{
-					horizontalStart = Length2.aisi(horizontalStart, BoxStyles.Border.LeftWidth);
+					horizontalStart = Length2.Add(horizontalStart, BoxStyles.Border.LeftWidth);
 				}
 				if (BoxStyles.Border.TopStyle != 0)
 				{
-					verticalStart = Length2.aisi(verticalStart, BoxStyles.Border.TopWidth);
-					columnHeight = Length2.aisj(columnHeight, BoxStyles.Border.TopWidth);
+					verticalStart = Length2.Add(verticalStart, BoxStyles.Border.TopWidth);
+					columnHeight = Length2.Subtract(columnHeight, BoxStyles.Border.TopWidth);
 				}
 				if (BoxStyles.Border.BottomStyle != 0)
 				{
-					columnHeight = Length2.aisj(columnHeight, BoxStyles.Border.BottomWidth);
+					columnHeight = Length2.Subtract(columnHeight, BoxStyles.Border.BottomWidth);
 				}
 			}
 			bool done = false;
@@ -920,7 +920,7 @@ namespace Layout
 				{
 					item.ColWidth = (Length2)ColumnWidths[columnIndex];
 					item.Render(writer, horizontalStart, verticalStart, structureElement);
-					horizontalStart = Length2.aisi(horizontalStart, Length2.aisi((Length2)ColumnWidths[columnIndex], horizontalSpacing));
+					horizontalStart = Length2.Add(horizontalStart, Length2.Add((Length2)ColumnWidths[columnIndex], horizontalSpacing));
 					columnIndex++;
 					if (columnIndex >= ColumnWidths.Count)
 					{
@@ -966,11 +966,11 @@ namespace Layout
 						case 258605815:
 							if (rowCount == 0)
 							{
-								topHeight = Length2.aisi(topHeight, line.Height);
+								topHeight = Length2.Add(topHeight, line.Height);
 							}
 							else
 							{
-								bottomHeight = Length2.aisi(bottomHeight, line.Height);
+								bottomHeight = Length2.Add(bottomHeight, line.Height);
 							}
 							break;
 					}
@@ -1038,7 +1038,7 @@ namespace Layout
 			Length2 extent = GetContentExtent();
 			Length2 widest = Length2.Zero;
 			Length2 current = Length2.Zero;
-			if (Length2.aisg(MaxNonBreakableContentWidth, Length2.Zero))
+			if (Length2.Equal(MaxNonBreakableContentWidth, Length2.Zero))
 			{
 				if (tableStyles.TableLayout == "fixed" && BoxStyles.Width.HasValue)
 				{
@@ -1056,20 +1056,20 @@ namespace Layout
 								// because their widths can depend on them.
 								elementNode.Element.TableStyles = TableStyles;
 								current = elementNode.Element.GetMaxNonBreakableContentWidth();
-								if (Length2.aiso(widest, current))
+								if (Length2.LessThan(widest, current))
 								{
 									widest = current;
 								}
 							}
 						}
 					}
-					if (BoxStyles.Width.HasValue && BoxStyles.WidthMetricType != EnumH.Percent && Length2.aisp(BoxStyles.Width.Value, widest))
+					if (BoxStyles.Width.HasValue && BoxStyles.WidthMetricType != EnumH.Percent && Length2.GreaterThan(BoxStyles.Width.Value, widest))
 					{
-						MaxNonBreakableContentWidth = Length2.aisi(BoxStyles.Width.Value, extent);
+						MaxNonBreakableContentWidth = Length2.Add(BoxStyles.Width.Value, extent);
 					}
 					else
 					{
-						MaxNonBreakableContentWidth = Length2.aisi(widest, extent);
+						MaxNonBreakableContentWidth = Length2.Add(widest, extent);
 					}
 				}
 			}
@@ -1085,7 +1085,7 @@ namespace Layout
 			Length2 widest = Length2.Zero;
 			Length2 current = Length2.Zero;
 			Length2 extent = GetContentExtent();
-			if (Length2.aisg(MaximumContentWidth, Length2.Zero))
+			if (Length2.Equal(MaximumContentWidth, Length2.Zero))
 			{
 				if (tableStyles.TableLayout == "fixed" && BoxStyles.Width.HasValue)
 				{
@@ -1101,14 +1101,14 @@ namespace Layout
 							elementNode.Element.TableStyles = TableStyles;
 							elementNode.Element.Arrange();
 							current = elementNode.Element.MaximumContentWidth;
-							if (Length2.aiso(widest, current))
+							if (Length2.LessThan(widest, current))
 							{
 								widest = current;
 							}
 						}
 					}
 				}
-				MaximumContentWidth = Length2.aisi(widest, extent);
+				MaximumContentWidth = Length2.Add(widest, extent);
 			}
 		}
 
@@ -1142,7 +1142,7 @@ namespace Layout
 			// One spacing is counted before the first column, and each visible column then adds
 			// its own width plus one more spacing. With three columns this gives four gaps in
 			// total.
-			tableWidth = Length2.aisi(tableWidth, spacing);
+			tableWidth = Length2.Add(tableWidth, spacing);
 			// In this mode columns are added left to right until one would push the running width
 			// past availableWidth. That column is shrunk to fill what remains, its index plus one
 			// is recorded in IndexValueForTd, and no further columns are added.
@@ -1154,17 +1154,17 @@ namespace Layout
 					{
 						continue;
 					}
-					if (Length2.aisp(Length2.aisi(tableWidth, (Length2)ColumnWidths[i]), availableWidth))
+					if (Length2.GreaterThan(Length2.Add(tableWidth, (Length2)ColumnWidths[i]), availableWidth))
 					{
 						// The spacing is taken off twice so that the gap after this column and the
 						// closing gap still fit inside availableWidth.
-						ColumnWidths[i] = Length2.aisj(Length2.aisj(availableWidth, tableWidth), Length2.aism(spacing, 2));
-						tableWidth = Length2.aisi(tableWidth, Length2.aisi((Length2)ColumnWidths[i], spacing));
+						ColumnWidths[i] = Length2.Subtract(Length2.Subtract(availableWidth, tableWidth), Length2.Multiply(spacing, 2));
+						tableWidth = Length2.Add(tableWidth, Length2.Add((Length2)ColumnWidths[i], spacing));
 						IndexValueForTd = i + 1;
 						IndexVariableForTd = true;
 						break;
 					}
-					tableWidth = Length2.aisi(tableWidth, Length2.aisi((Length2)ColumnWidths[i], spacing));
+					tableWidth = Length2.Add(tableWidth, Length2.Add((Length2)ColumnWidths[i], spacing));
 				}
 			}
 			else
@@ -1173,7 +1173,7 @@ namespace Layout
 				{
 					if (!hiddenColumns.Contains(i))
 					{
-						tableWidth = Length2.aisi(tableWidth, Length2.aisi((Length2)ColumnWidths[i], spacing));
+						tableWidth = Length2.Add(tableWidth, Length2.Add((Length2)ColumnWidths[i], spacing));
 					}
 				}
 			}
@@ -1181,26 +1181,26 @@ namespace Layout
 			// width only when that side has a border style.
 			if (tableStyles.BorderCollapse == EnumC.Collapse)
 			{
-				tableWidth = Length2.aisi(tableWidth, BoxStyles.Border.OriginalLeftWidth);
-				tableWidth = Length2.aisi(tableWidth, BoxStyles.Border.OriginalRightWidth);
+				tableWidth = Length2.Add(tableWidth, BoxStyles.Border.OriginalLeftWidth);
+				tableWidth = Length2.Add(tableWidth, BoxStyles.Border.OriginalRightWidth);
 			}
 			else
 			{
 				if (BoxStyles.Border.LeftStyle != 0)
 				{
-					tableWidth = Length2.aisi(tableWidth, BoxStyles.Border.LeftWidth);
+					tableWidth = Length2.Add(tableWidth, BoxStyles.Border.LeftWidth);
 				}
 				if (BoxStyles.Border.RightStyle != 0)
 				{
-					tableWidth = Length2.aisi(tableWidth, BoxStyles.Border.RightWidth);
+					tableWidth = Length2.Add(tableWidth, BoxStyles.Border.RightWidth);
 				}
 			}
 			if (BoxStyles.PaddingGiven)
 			{
-				tableWidth = Length2.aisi(tableWidth, Length2.aisi(BoxStyles.Padding.Left, BoxStyles.Padding.Right));
+				tableWidth = Length2.Add(tableWidth, Length2.Add(BoxStyles.Padding.Left, BoxStyles.Padding.Right));
 			}
 			// MaximumWidth only grows to fit the table, and it is never reduced here.
-			if (Length2.aisp(tableWidth, MaximumWidth))
+			if (Length2.GreaterThan(tableWidth, MaximumWidth))
 			{
 				MaximumWidth = tableWidth;
 			}
@@ -1258,9 +1258,9 @@ namespace Layout
 			{
 				verticalSpacing = tableStyles.VerticalBorderSpacing.Value;
 			}
-			x = Length2.aisi(x, BoundX);
+			x = Length2.Add(x, BoundX);
 			Length2[] captionHeights = GetRowHeightTotals();
-			Length2 height = Length2.aisj(Length2.aisj(Height, BoxStyles.Margin.Top), BoxStyles.Margin.Bottom);
+			Length2 height = Length2.Subtract(Length2.Subtract(Height, BoxStyles.Margin.Top), BoxStyles.Margin.Bottom);
 			DrawBackground(writer, x, y, captionHeights);
 			DrawColumnGroups(writer, x, y, horizontalSpacing, verticalSpacing, captionHeights);
 			// Separate borders use the summed fitted row heights plus spacing, not the box height.
@@ -1268,7 +1268,7 @@ namespace Layout
 			{
 				int rowCount = 0;
 				height = SumFittedRowHeights(Lines, ref rowCount);
-				height = AddVerticalSpacing(rowCount, height, (float)Length2.aiss(verticalSpacing));
+				height = AddVerticalSpacing(rowCount, height, (float)Length2.FromSingle(verticalSpacing));
 			}
 			DrawLines(writer, x, y, horizontalSpacing, verticalSpacing);
 			DrawTableBorders(writer, x, y, captionHeights, height);
@@ -1296,16 +1296,16 @@ namespace Layout
 			{
 				verticalSpacing = tableStyles.VerticalBorderSpacing.Value;
 			}
-			x = Length2.aisi(x, BoundX);
+			x = Length2.Add(x, BoundX);
 			Length2[] captionHeights = GetRowHeightTotals();
-			Length2 height = Length2.aisj(Length2.aisj(Height, BoxStyles.Margin.Top), BoxStyles.Margin.Bottom);
+			Length2 height = Length2.Subtract(Length2.Subtract(Height, BoxStyles.Margin.Top), BoxStyles.Margin.Bottom);
 			RenderBackground(writer, x, y, captionHeights);
 			RenderColumnGroups(writer, x, y, horizontalSpacing, verticalSpacing, captionHeights, structureElement);
 			if (tableStyles.BorderCollapse != EnumC.Collapse)
 			{
 				int rowCount = 0;
 				height = SumFittedRowHeights(Lines, ref rowCount);
-				height = AddVerticalSpacing(rowCount, height, (float)Length2.aiss(verticalSpacing));
+				height = AddVerticalSpacing(rowCount, height, (float)Length2.FromSingle(verticalSpacing));
 			}
 			if (Relation == ResultKind.None || Relation == ResultKind.First)
 			{

@@ -846,7 +846,7 @@ namespace Layout
 		/// </summary>
 		private bool HasUniformBorder()
 		{
-			return this.topStyle == this.bottomStyle && this.bottomStyle == this.leftStyle && this.leftStyle == this.rightStyle && this.topColor != null && this.topColor.Equals(this.bottomColor) && this.bottomColor.Equals(this.leftColor) && this.leftColor.Equals(this.rightColor) && Length2.aisg(this.topWidth, this.bottomWidth) && Length2.aisg(this.bottomWidth, this.leftWidth) && Length2.aisg(this.leftWidth, this.rightWidth);
+			return this.topStyle == this.bottomStyle && this.bottomStyle == this.leftStyle && this.leftStyle == this.rightStyle && this.topColor != null && this.topColor.Equals(this.bottomColor) && this.bottomColor.Equals(this.leftColor) && this.leftColor.Equals(this.rightColor) && Length2.Equal(this.topWidth, this.bottomWidth) && Length2.Equal(this.bottomWidth, this.leftWidth) && Length2.Equal(this.leftWidth, this.rightWidth);
 		}
 
 		/// <summary>
@@ -864,7 +864,7 @@ namespace Layout
 		/// </summary>
 		private void DrawUniformBorder(ContentCanvas canvas, float x, float y, float bw, float page_dy)
 		{
-			float lineWidth = (float)Length2.aiss(this.topWidth);
+			float lineWidth = (float)Length2.FromSingle(this.topWidth);
 			if (lineWidth != 0f && this.topColor != null)
 			{
 				bool plainFirst = false;
@@ -1036,8 +1036,8 @@ namespace Layout
 			// Half of the slots that fit in the free length hold a dot and the rest is shared out
 			// as spacing. For a free length of 100 and barw 4: floor(100 / 4 / 2) = 12 dots, and
 			// spacing (100 − 48) / 12 ≈ 4.33.
-			int count = (int)Math.Floor((double)((borderWidth - (float)Length2.aiss(Length2.aisi(this.leftWidth, this.rightWidth))) / barw / 2f));
-			float spacing = (borderWidth - (float)Length2.aiss(Length2.aisi(this.leftWidth, this.rightWidth)) - count * barw) / (float)count;
+			int count = (int)Math.Floor((double)((borderWidth - (float)Length2.FromSingle(Length2.Add(this.leftWidth, this.rightWidth))) / barw / 2f));
+			float spacing = (borderWidth - (float)Length2.FromSingle(Length2.Add(this.leftWidth, this.rightWidth)) - count * barw) / (float)count;
 			char[] dots = new char[count];
 			for (int i = 0; i < count; i++)
 			{
@@ -1089,7 +1089,7 @@ namespace Layout
 				// the dots evenly. The corner dots above are written one at a time and do not
 				// depend on it.
 				canvas.Write_Tc(spacing);
-				canvas.Write_Tm(x + (float)Length2.aiss(this.leftWidth) + spacing, baseline);
+				canvas.Write_Tm(x + (float)Length2.FromSingle(this.leftWidth) + spacing, baseline);
 				canvas.ShowText(dots, 0, dots.Length, false);
 			}
 			// Ends the text mode started by PrepareDotFont.
@@ -1103,12 +1103,12 @@ namespace Layout
 		/// </summary>
 		private void DrawDottedLeft(ContentCanvas canvas, float x, float y, float barw, float borderWidth)
 		{
-			float top = (float)Length2.aiss(this.topWidth);
-			float bottom = (float)Length2.aiss(this.bottomWidth);
+			float top = (float)Length2.FromSingle(this.topWidth);
+			float bottom = (float)Length2.FromSingle(this.bottomWidth);
 			float remaining = borderWidth;
 			float dotWidth = this.PrepareDotFont(canvas, barw, this.leftColor);
 			char[] dot = Convert.ToChar(108).ToString().ToCharArray();
-			if ((this.bottomStyle == EnumD.Dotted && Length2.aish(this.BottomWidth, Length2.Zero)) || this.IsBottomBorder || (this.topStyle != EnumD.None && this.bottomStyle == EnumD.None))
+			if ((this.bottomStyle == EnumD.Dotted && Length2.NotEqual(this.BottomWidth, Length2.Zero)) || this.IsBottomBorder || (this.topStyle != EnumD.None && this.bottomStyle == EnumD.None))
 			{
 				if (borderWidth - top >= dotWidth)
 				{
@@ -1117,7 +1117,7 @@ namespace Layout
 					remaining -= dotWidth;
 				}
 			}
-			else if (Length2.aish(this.BottomWidth, Length2.Zero) && !this.isBottomBorder)
+			else if (Length2.NotEqual(this.BottomWidth, Length2.Zero) && !this.isBottomBorder)
 			{
 				remaining -= bottom;
 			}
@@ -1148,11 +1148,11 @@ namespace Layout
 			}
 			int drawn = 0;
 			float start = 0f;
-			if (Length2.aisg(this.BottomWidth, Length2.Zero) && Length2.aish(this.topWidth, Length2.Zero) && this.isTopBorder)
+			if (Length2.Equal(this.BottomWidth, Length2.Zero) && Length2.NotEqual(this.topWidth, Length2.Zero) && this.isTopBorder)
 			{
 				y += gap / (float)count;
 			}
-			if (Length2.aisg(this.topWidth, Length2.Zero))
+			if (Length2.Equal(this.topWidth, Length2.Zero))
 			{
 				start = y;
 			}
@@ -1179,7 +1179,7 @@ namespace Layout
 					canvas.Write_Tm(x, position + dotWidth);
 					canvas.ShowText(dot, 0, dot.Length, false);
 					position = position + dotWidth + gap;
-					if (Length2.aisg(this.BottomWidth, Length2.Zero) && Length2.aish(this.topWidth, Length2.Zero))
+					if (Length2.Equal(this.BottomWidth, Length2.Zero) && Length2.NotEqual(this.topWidth, Length2.Zero))
 					{
 						position += gap / (float)count;
 					}
@@ -1198,13 +1198,13 @@ namespace Layout
 		/// </summary>
 		private void DrawDottedRight(ContentCanvas canvas, float x, float y, float barw, float borderWidth, float page_dy)
 		{
-			float top = (float)Length2.aiss(this.topWidth);
-			float bottom = (float)Length2.aiss(this.bottomWidth);
+			float top = (float)Length2.FromSingle(this.topWidth);
+			float bottom = (float)Length2.FromSingle(this.bottomWidth);
 			float remaining = page_dy;
 			char[] dot = Convert.ToChar(108).ToString().ToCharArray();
 			float dotWidth = this.PrepareDotFont(canvas, barw, this.rightColor);
 			float dotX = x + borderWidth - dotWidth;
-			if ((this.bottomStyle == EnumD.Dotted && Length2.aish(this.BottomWidth, Length2.Zero)) || this.IsBottomBorder || (this.topStyle != EnumD.None && this.bottomStyle == EnumD.None))
+			if ((this.bottomStyle == EnumD.Dotted && Length2.NotEqual(this.BottomWidth, Length2.Zero)) || this.IsBottomBorder || (this.topStyle != EnumD.None && this.bottomStyle == EnumD.None))
 			{
 				if (page_dy - top >= dotWidth)
 				{
@@ -1213,7 +1213,7 @@ namespace Layout
 					remaining -= dotWidth;
 				}
 			}
-			else if (Length2.aish(this.BottomWidth, Length2.Zero) && !this.isBottomBorder)
+			else if (Length2.NotEqual(this.BottomWidth, Length2.Zero) && !this.isBottomBorder)
 			{
 				remaining -= bottom;
 			}
@@ -1239,11 +1239,11 @@ namespace Layout
 			}
 			int drawn = 0;
 			float start;
-			if (Length2.aisg(this.BottomWidth, Length2.Zero) && Length2.aish(this.topWidth, Length2.Zero) && this.isTopBorder)
+			if (Length2.Equal(this.BottomWidth, Length2.Zero) && Length2.NotEqual(this.topWidth, Length2.Zero) && this.isTopBorder)
 			{
 				y += gap / (float)count;
 			}
-			if (Length2.aisg(this.topWidth, Length2.Zero))
+			if (Length2.Equal(this.topWidth, Length2.Zero))
 			{
 				start = y;
 			}
@@ -1268,7 +1268,7 @@ namespace Layout
 					canvas.Write_Tm(dotX, position + dotWidth);
 					canvas.ShowText(dot, 0, dot.Length, false);
 					position = position + dotWidth + gap;
-					if (Length2.aisg(this.BottomWidth, Length2.Zero) && Length2.aish(this.topWidth, Length2.Zero) && this.isTopBorder)
+					if (Length2.Equal(this.BottomWidth, Length2.Zero) && Length2.NotEqual(this.topWidth, Length2.Zero) && this.isTopBorder)
 					{
 						position += gap / (float)count;
 					}
@@ -1304,7 +1304,7 @@ namespace Layout
 		/// </summary>
 		private void DrawTopBorder(ContentCanvas canvas, float x, float y, float page_dx)
 		{
-			float lineWidth = (float)Length2.aiss(this.topWidth);
+			float lineWidth = (float)Length2.FromSingle(this.topWidth);
 			this.ApplyLineStyle(canvas, this.topStyle, lineWidth);
 			if (lineWidth != 0f && this.topColor != null && this.topStyle != EnumD.None)
 			{
@@ -1368,7 +1368,7 @@ namespace Layout
 		/// </summary>
 		private void DrawBottomBorder(ContentCanvas canvas, float x, float y, float page_dx, float borderWidth)
 		{
-			float lineWidth = (float)Length2.aiss(this.bottomWidth);
+			float lineWidth = (float)Length2.FromSingle(this.bottomWidth);
 			this.ApplyLineStyle(canvas, this.bottomStyle, lineWidth);
 			if (lineWidth != 0f && this.bottomColor != null && this.bottomStyle != EnumD.None)
 			{
@@ -1429,7 +1429,7 @@ namespace Layout
 		/// </summary>
 		private void DrawLeftBorder(ContentCanvas canvas, float x, float y, float borderWidth)
 		{
-			float lineWidth = (float)Length2.aiss(this.leftWidth);
+			float lineWidth = (float)Length2.FromSingle(this.leftWidth);
 			this.ApplyLineStyle(canvas, this.leftStyle, lineWidth);
 			if (lineWidth != 0f && this.leftColor != null && this.leftStyle != EnumD.None)
 			{
@@ -1480,7 +1480,7 @@ namespace Layout
 		/// </summary>
 		private void DrawRightBorder(ContentCanvas canvas, float x, float y, float page_dx, float page_dy)
 		{
-			float lineWidth = (float)Length2.aiss(this.rightWidth);
+			float lineWidth = (float)Length2.FromSingle(this.rightWidth);
 			this.ApplyLineStyle(canvas, this.rightStyle, lineWidth);
 			if (lineWidth != 0f && this.rightColor != null && this.rightStyle != EnumD.None)
 			{
@@ -1535,14 +1535,14 @@ namespace Layout
 		{
 			float offset = 0f;
 			float remaining = borderWidth;
-			float top = (float)Length2.aiss(this.topWidth);
-			float bottom = (float)Length2.aiss(this.bottomWidth);
+			float top = (float)Length2.FromSingle(this.topWidth);
+			float bottom = (float)Length2.FromSingle(this.bottomWidth);
 			float inner = borderWidth - top - bottom;
 			canvas.SetFillColor(this.leftColor);
 			canvas.Write_m_(x, y);
 			// Next to a visible top side, the first piece is cut to meet it. A shared top side
 			// starts flush at y instead of below the top width.
-			if (Length2.aish(this.topWidth, Length2.Zero))
+			if (Length2.NotEqual(this.topWidth, Length2.Zero))
 			{
 				if (this.topStyle == EnumD.Dotted)
 				{
@@ -1588,7 +1588,7 @@ namespace Layout
 				offset += barwidth * 2f;
 			}
 			canvas.Write_f();
-			if (Length2.aish(this.bottomWidth, Length2.Zero))
+			if (Length2.NotEqual(this.bottomWidth, Length2.Zero))
 			{
 				if (this.bottomStyle == EnumD.Dotted)
 				{
@@ -1670,11 +1670,11 @@ namespace Layout
 		{
 			float offset = 0f;
 			float remaining = page_dy;
-			float top = (float)Length2.aiss(this.topWidth);
-			float bottom = (float)Length2.aiss(this.bottomWidth);
+			float top = (float)Length2.FromSingle(this.topWidth);
+			float bottom = (float)Length2.FromSingle(this.bottomWidth);
 			float inner = page_dy - top - bottom;
 			canvas.SetFillColor(this.rightColor);
-			if (Length2.aish(this.topWidth, Length2.Zero))
+			if (Length2.NotEqual(this.topWidth, Length2.Zero))
 			{
 				canvas.Write_m_(x + borderWidth, y);
 				if (this.topStyle == EnumD.Dotted)
@@ -1731,7 +1731,7 @@ namespace Layout
 				offset += barwidth * 2f;
 			}
 			canvas.Write_f();
-			if (Length2.aish(this.bottomWidth, Length2.Zero))
+			if (Length2.NotEqual(this.bottomWidth, Length2.Zero))
 			{
 				if (this.bottomStyle == EnumD.Dotted)
 				{
@@ -1807,13 +1807,13 @@ namespace Layout
 		/// </summary>
 		private void DrawDashedTop(ContentCanvas canvas, float x, float y, float barwidth, float borderWidth)
 		{
-			float left = (float)Length2.aiss(this.leftWidth);
-			float right = (float)Length2.aiss(this.rightWidth);
+			float left = (float)Length2.FromSingle(this.leftWidth);
+			float right = (float)Length2.FromSingle(this.rightWidth);
 			float remaining = borderWidth;
 			float offset = 0f;
 			canvas.SetFillColor(this.topColor);
 			canvas.Write_m_(x, y);
-			if (Length2.aish(this.leftWidth, Length2.Zero) && this.leftStyle != EnumD.Dotted)
+			if (Length2.NotEqual(this.leftWidth, Length2.Zero) && this.leftStyle != EnumD.Dotted)
 			{
 				canvas.Write_l_(x + left, y + barwidth);
 				canvas.Write_l_(x + left + barwidth, y + barwidth);
@@ -1830,7 +1830,7 @@ namespace Layout
 				offset += barwidth * 2f;
 			}
 			canvas.Write_f();
-			if (Length2.aish(this.rightWidth, Length2.Zero) && this.rightStyle != EnumD.Dotted)
+			if (Length2.NotEqual(this.rightWidth, Length2.Zero) && this.rightStyle != EnumD.Dotted)
 			{
 				canvas.Write_m_(x + borderWidth, y);
 				canvas.Write_l_(x + borderWidth - right, y + barwidth);
@@ -1871,12 +1871,12 @@ namespace Layout
 		/// </summary>
 		private void DrawDashedBottom(ContentCanvas canvas, float x, float y, float barwidth, float borderWidth, float page_dy)
 		{
-			float left = (float)Length2.aiss(this.leftWidth);
-			float right = (float)Length2.aiss(this.rightWidth);
+			float left = (float)Length2.FromSingle(this.leftWidth);
+			float right = (float)Length2.FromSingle(this.rightWidth);
 			float remaining = borderWidth;
 			float offset = 0f;
 			canvas.SetFillColor(this.bottomColor);
-			if (Length2.aish(this.leftWidth, Length2.Zero) && this.leftStyle != EnumD.Dotted)
+			if (Length2.NotEqual(this.leftWidth, Length2.Zero) && this.leftStyle != EnumD.Dotted)
 			{
 				canvas.Write_m_(x, y + page_dy);
 				canvas.Write_l_(x + left, y + page_dy - barwidth);
@@ -1895,7 +1895,7 @@ namespace Layout
 				offset += barwidth * 2f;
 			}
 			canvas.Write_f();
-			if (Length2.aish(this.rightWidth, Length2.Zero) && this.rightStyle != EnumD.Dotted)
+			if (Length2.NotEqual(this.rightWidth, Length2.Zero) && this.rightStyle != EnumD.Dotted)
 			{
 				canvas.Write_m_(x + borderWidth, y + page_dy);
 				canvas.Write_l_(x + borderWidth - right, y + page_dy - barwidth);
@@ -1940,15 +1940,15 @@ namespace Layout
 			// A shared neighbour contributes no third, so the strips run to the box edge.
 			if (!this.isBottomBorder)
 			{
-				bottomThird = (float)Length2.aiss(this.bottomWidth) / 3f;
+				bottomThird = (float)Length2.FromSingle(this.bottomWidth) / 3f;
 			}
 			if (!this.isTopBorder)
 			{
-				topThird = (float)Length2.aiss(this.topWidth) / 3f;
+				topThird = (float)Length2.FromSingle(this.topWidth) / 3f;
 			}
 			canvas.SetFillColor(this.leftColor);
 			canvas.Write_m_(x, y);
-			if (Length2.aish(this.topWidth, Length2.Zero))
+			if (Length2.NotEqual(this.topWidth, Length2.Zero))
 			{
 				if (this.topStyle == EnumD.Dotted)
 				{
@@ -1963,7 +1963,7 @@ namespace Layout
 			{
 				canvas.Write_l_(x + third, y);
 			}
-			if (Length2.aish(this.bottomWidth, Length2.Zero))
+			if (Length2.NotEqual(this.bottomWidth, Length2.Zero))
 			{
 				if (this.bottomStyle == EnumD.Dotted)
 				{
@@ -1985,7 +1985,7 @@ namespace Layout
 			canvas.Write_l_(x, y + borderWidth);
 			canvas.Write_f();
 			canvas.Write_m_(x + third * 2f, y + topThird * 2f);
-			if (Length2.aish(this.topWidth, Length2.Zero))
+			if (Length2.NotEqual(this.topWidth, Length2.Zero))
 			{
 				if (this.topStyle == EnumD.Dotted)
 				{
@@ -2001,7 +2001,7 @@ namespace Layout
 			{
 				canvas.Write_l_(x + third * 3f, y + topThird * 2f);
 			}
-			if (Length2.aish(this.bottomWidth, Length2.Zero))
+			if (Length2.NotEqual(this.bottomWidth, Length2.Zero))
 			{
 				if (this.bottomStyle == EnumD.Dotted)
 				{
@@ -2033,15 +2033,15 @@ namespace Layout
 			float bottomThird = 0f;
 			if (!this.isBottomBorder)
 			{
-				bottomThird = (float)Length2.aiss(this.bottomWidth) / 3f;
+				bottomThird = (float)Length2.FromSingle(this.bottomWidth) / 3f;
 			}
 			if (!this.isTopBorder)
 			{
-				topThird = (float)Length2.aiss(this.topWidth) / 3f;
+				topThird = (float)Length2.FromSingle(this.topWidth) / 3f;
 			}
 			canvas.SetFillColor(this.rightColor);
 			canvas.Write_m_(x + borderWidth, y);
-			if (Length2.aish(this.topWidth, Length2.Zero))
+			if (Length2.NotEqual(this.topWidth, Length2.Zero))
 			{
 				canvas.Write_l_(x + borderWidth - third, y);
 			}
@@ -2049,7 +2049,7 @@ namespace Layout
 			{
 				canvas.Write_l_(x + borderWidth - third, y);
 			}
-			if (Length2.aish(this.bottomWidth, Length2.Zero))
+			if (Length2.NotEqual(this.bottomWidth, Length2.Zero))
 			{
 				if (this.bottomStyle == EnumD.Dotted)
 				{
@@ -2074,7 +2074,7 @@ namespace Layout
 			{
 				canvas.Write_m_(x + borderWidth - barwidth + third, y + topThird * 2f);
 			}
-			if (Length2.aish(this.topWidth, Length2.Zero))
+			if (Length2.NotEqual(this.topWidth, Length2.Zero))
 			{
 				if (this.topStyle == EnumD.Dotted)
 				{
@@ -2089,7 +2089,7 @@ namespace Layout
 			{
 				canvas.Write_l_(x + borderWidth - barwidth, y);
 			}
-			if (Length2.aish(this.bottomWidth, Length2.Zero))
+			if (Length2.NotEqual(this.bottomWidth, Length2.Zero))
 			{
 				if (this.bottomStyle == EnumD.Dotted)
 				{
@@ -2116,8 +2116,8 @@ namespace Layout
 		private void DrawDoubleBottom(ContentCanvas canvas, float x, float y, float barwidth, float page_dx, float borderWidth)
 		{
 			float third = barwidth / 3f;
-			float leftThird = (float)Length2.aiss(this.leftWidth) / 3f;
-			float rightThird = (float)Length2.aiss(this.rightWidth) / 3f;
+			float leftThird = (float)Length2.FromSingle(this.leftWidth) / 3f;
+			float rightThird = (float)Length2.FromSingle(this.rightWidth) / 3f;
 			canvas.SetFillColor(this.bottomColor);
 			canvas.Write_m_(x, y + borderWidth);
 			if (this.leftStyle == EnumD.Dotted)
@@ -2128,7 +2128,7 @@ namespace Layout
 			{
 				rightThird = 0f;
 			}
-			if (Length2.aish(this.leftWidth, Length2.Zero))
+			if (Length2.NotEqual(this.leftWidth, Length2.Zero))
 			{
 				canvas.Write_l_(x + leftThird, y + borderWidth - third);
 			}
@@ -2140,7 +2140,7 @@ namespace Layout
 			canvas.Write_l_(x + page_dx, y + borderWidth);
 			canvas.Write_f();
 			canvas.Write_m_(x + leftThird * 2f, y + borderWidth - barwidth + third);
-			if (Length2.aish(this.leftWidth, Length2.Zero))
+			if (Length2.NotEqual(this.leftWidth, Length2.Zero))
 			{
 				canvas.Write_l_(x + leftThird * 3f, y + borderWidth - barwidth);
 			}
@@ -2148,7 +2148,7 @@ namespace Layout
 			{
 				canvas.Write_l_(x, y + borderWidth - barwidth);
 			}
-			if (Length2.aish(this.rightWidth, Length2.Zero))
+			if (Length2.NotEqual(this.rightWidth, Length2.Zero))
 			{
 				page_dx -= rightThird * 2f;
 				canvas.Write_l_(x + page_dx - rightThird, y + borderWidth - barwidth);
@@ -2167,9 +2167,9 @@ namespace Layout
 		/// </summary>
 		private void DrawDoubleTop(ContentCanvas canvas, float x, float y, float barwidth, float pageWidth)
 		{
-			float rightThird = (float)Length2.aiss(this.rightWidth) / 3f;
+			float rightThird = (float)Length2.FromSingle(this.rightWidth) / 3f;
 			float third = barwidth / 3f;
-			float leftThird = (float)Length2.aiss(this.leftWidth) / 3f;
+			float leftThird = (float)Length2.FromSingle(this.leftWidth) / 3f;
 			canvas.SetFillColor(this.topColor);
 			canvas.Write_m_(x, y);
 			if (this.leftStyle == EnumD.Dotted)
@@ -2180,7 +2180,7 @@ namespace Layout
 			{
 				rightThird = 0f;
 			}
-			if (Length2.aish(this.leftWidth, Length2.Zero))
+			if (Length2.NotEqual(this.leftWidth, Length2.Zero))
 			{
 				canvas.Write_l_(x + leftThird - 1f, y + third);
 			}
@@ -2188,7 +2188,7 @@ namespace Layout
 			{
 				canvas.Write_l_(x, y + third);
 			}
-			if (Length2.aish(this.rightWidth, Length2.Zero))
+			if (Length2.NotEqual(this.rightWidth, Length2.Zero))
 			{
 				canvas.Write_l_(x + pageWidth - rightThird + 1.2f, y + third);
 			}
@@ -2199,7 +2199,7 @@ namespace Layout
 			canvas.Write_l_(x + pageWidth, y);
 			canvas.Write_f();
 			canvas.Write_m_(x + leftThird * 2f, y + third * 2f);
-			if (Length2.aish(this.leftWidth, Length2.Zero))
+			if (Length2.NotEqual(this.leftWidth, Length2.Zero))
 			{
 				canvas.Write_l_(x + leftThird * 3f, y + third * 3f);
 			}
@@ -2207,7 +2207,7 @@ namespace Layout
 			{
 				canvas.Write_l_(x, y + third * 3f);
 			}
-			if (Length2.aish(this.rightWidth, Length2.Zero))
+			if (Length2.NotEqual(this.rightWidth, Length2.Zero))
 			{
 				pageWidth -= rightThird * 2f;
 				canvas.Write_l_(x + pageWidth - rightThird, y + third * 3f);
@@ -2227,9 +2227,9 @@ namespace Layout
 		/// </summary>
 		private void DrawTopEdge(ContentCanvas canvas, float x, float y, float barwidth, float borderWidth, EnumD type)
 		{
-			float left = (float)Length2.aiss(this.leftWidth);
-			float right = (float)Length2.aiss(this.rightWidth);
-			float top = (float)Length2.aiss(this.topWidth);
+			float left = (float)Length2.FromSingle(this.leftWidth);
+			float right = (float)Length2.FromSingle(this.rightWidth);
+			float top = (float)Length2.FromSingle(this.topWidth);
 			if (this.topStyle == EnumD.Solid || this.isInset)
 			{
 				canvas.SetFillColor(this.topColor);
@@ -2242,9 +2242,9 @@ namespace Layout
 			{
 				canvas.SetFillColor(GrayColor.LightGrey);
 			}
-			if (Length2.aish(this.leftWidth, Length2.Zero) && this.leftStyle != EnumD.None)
+			if (Length2.NotEqual(this.leftWidth, Length2.Zero) && this.leftStyle != EnumD.None)
 			{
-				if (Length2.aisg(this.leftWidth, this.topWidth))
+				if (Length2.Equal(this.leftWidth, this.topWidth))
 				{
 					// topFlag makes the groove/ridge shift of x, y and length happen only on the
 					// first of the two passes. DrawTopBorder clears the flag after the second
@@ -2258,7 +2258,7 @@ namespace Layout
 								y += barwidth;
 								if (this.rightStyle != EnumD.Dotted)
 								{
-									if (Length2.aish(this.topWidth, Length2.Zero) && right != 0f)
+									if (Length2.NotEqual(this.topWidth, Length2.Zero) && right != 0f)
 									{
 										borderWidth -= right / 2f;
 									}
@@ -2273,7 +2273,7 @@ namespace Layout
 							{
 								y += barwidth;
 								x += barwidth;
-								if (Length2.aish(this.topWidth, Length2.Zero) && right != 0f)
+								if (Length2.NotEqual(this.topWidth, Length2.Zero) && right != 0f)
 								{
 									if (this.rightStyle == EnumD.Dotted)
 									{
@@ -2305,7 +2305,7 @@ namespace Layout
 						{
 							canvas.Write_l_(x, y + barwidth);
 						}
-						if (Length2.aish(this.rightWidth, Length2.Zero))
+						if (Length2.NotEqual(this.rightWidth, Length2.Zero))
 						{
 							if (this.topStyle == EnumD.Groove || this.topStyle == EnumD.Ridge)
 							{
@@ -2336,7 +2336,7 @@ namespace Layout
 					{
 						canvas.Write_m_(x, y);
 						canvas.Write_l_(x + barwidth, y + barwidth);
-						if (Length2.aish(this.rightWidth, Length2.Zero))
+						if (Length2.NotEqual(this.rightWidth, Length2.Zero))
 						{
 							if (this.topStyle == EnumD.Groove || this.topStyle == EnumD.Ridge)
 							{
@@ -2361,7 +2361,7 @@ namespace Layout
 						{
 							x += left / 2f;
 							y += top / 2f;
-							if (Length2.aish(this.rightWidth, Length2.Zero))
+							if (Length2.NotEqual(this.rightWidth, Length2.Zero))
 							{
 								borderWidth -= left / 2f + right / 2f;
 							}
@@ -2381,7 +2381,7 @@ namespace Layout
 					{
 						canvas.Write_l_(x + left, y + top);
 					}
-					if (Length2.aish(this.rightWidth, Length2.Zero) && this.rightStyle != EnumD.None)
+					if (Length2.NotEqual(this.rightWidth, Length2.Zero) && this.rightStyle != EnumD.None)
 					{
 						if (this.topStyle == EnumD.Groove || this.topStyle == EnumD.Ridge)
 						{
@@ -2403,9 +2403,9 @@ namespace Layout
 				}
 				canvas.Write_l_(x + borderWidth, y);
 			}
-			else if (Length2.aish(this.rightWidth, Length2.Zero) && this.rightStyle != EnumD.None)
+			else if (Length2.NotEqual(this.rightWidth, Length2.Zero) && this.rightStyle != EnumD.None)
 			{
-				if (Length2.aisg(this.topWidth, this.rightWidth))
+				if (Length2.Equal(this.topWidth, this.rightWidth))
 				{
 					if (!this.topFlag)
 					{
@@ -2471,8 +2471,8 @@ namespace Layout
 		/// </summary>
 		private void DrawBottomEdge(ContentCanvas canvas, float x, float y, float barwidth, float borderWidth, float page_dy, EnumD type)
 		{
-			float left = (float)Length2.aiss(this.leftWidth);
-			float right = (float)Length2.aiss(this.rightWidth);
+			float left = (float)Length2.FromSingle(this.leftWidth);
+			float right = (float)Length2.FromSingle(this.rightWidth);
 			float depth = barwidth;
 			if (this.leftStyle == EnumD.Dotted)
 			{
@@ -2497,7 +2497,7 @@ namespace Layout
 			{
 				canvas.SetFillColor(this.bottomColor);
 			}
-			if (Length2.aish(this.leftWidth, Length2.Zero) && Length2.aish(this.rightWidth, Length2.Zero))
+			if (Length2.NotEqual(this.leftWidth, Length2.Zero) && Length2.NotEqual(this.rightWidth, Length2.Zero))
 			{
 				// bottomFlag is set on this path even for non-groove styles. Later calls on this
 				// instance then skip the shift until DrawBottomBorder clears the flag.
@@ -2528,9 +2528,9 @@ namespace Layout
 					canvas.Write_l_(x + left, y + page_dy - barwidth);
 				}
 			}
-			else if (Length2.aish(this.rightWidth, Length2.Zero))
+			else if (Length2.NotEqual(this.rightWidth, Length2.Zero))
 			{
-				if (Length2.aisg(this.bottomWidth, this.rightWidth))
+				if (Length2.Equal(this.bottomWidth, this.rightWidth))
 				{
 					if (!this.bottomFlag)
 					{
@@ -2541,7 +2541,7 @@ namespace Layout
 						this.bottomFlag = true;
 					}
 					canvas.Write_m_(x, y + page_dy);
-					if (Length2.aish(this.leftWidth, Length2.Zero))
+					if (Length2.NotEqual(this.leftWidth, Length2.Zero))
 					{
 						if (this.bottomStyle == EnumD.Groove || this.bottomStyle == EnumD.Ridge)
 						{
@@ -2574,7 +2574,7 @@ namespace Layout
 					canvas.Write_m_(x, y + page_dy);
 					canvas.Write_l_(x + borderWidth, y + page_dy);
 					canvas.Write_l_(x + borderWidth - right, y + page_dy - depth);
-					if (Length2.aish(this.leftWidth, Length2.Zero))
+					if (Length2.NotEqual(this.leftWidth, Length2.Zero))
 					{
 						if (this.bottomStyle == EnumD.Groove || this.bottomStyle == EnumD.Ridge)
 						{
@@ -2591,7 +2591,7 @@ namespace Layout
 					}
 				}
 			}
-			else if (Length2.aish(this.leftWidth, Length2.Zero))
+			else if (Length2.NotEqual(this.leftWidth, Length2.Zero))
 			{
 				if (this.bottomStyle == EnumD.Groove || this.bottomStyle == EnumD.Ridge)
 				{
@@ -2604,7 +2604,7 @@ namespace Layout
 					}
 				}
 				canvas.Write_m_(x, y + page_dy);
-				if (Length2.aisg(this.bottomWidth, this.leftWidth))
+				if (Length2.Equal(this.bottomWidth, this.leftWidth))
 				{
 					canvas.Write_l_(x + barwidth, y + page_dy - barwidth);
 					canvas.Write_l_(x + borderWidth, y + page_dy - barwidth);
@@ -2634,8 +2634,8 @@ namespace Layout
 		/// </summary>
 		private void DrawLeftEdge(ContentCanvas canvas, float x, float y, float height, float page_dx, EnumD type)
 		{
-			float bottom = (float)Length2.aiss(this.bottomWidth);
-			float top = (float)Length2.aiss(this.topWidth);
+			float bottom = (float)Length2.FromSingle(this.bottomWidth);
+			float top = (float)Length2.FromSingle(this.topWidth);
 			// If either neighbour is dotted, the bottom is not inset, because dots do not form a
 			// corner the strip must meet.
 			if (this.topStyle == EnumD.Dotted || this.bottomStyle == EnumD.Dotted)
@@ -2654,11 +2654,11 @@ namespace Layout
 			{
 				canvas.SetFillColor(GrayColor.LightGrey);
 			}
-			if (Length2.aish(this.bottomWidth, Length2.Zero) && this.bottomStyle != EnumD.None && (this.leftStyle == EnumD.Groove || this.leftStyle == EnumD.Ridge))
+			if (Length2.NotEqual(this.bottomWidth, Length2.Zero) && this.bottomStyle != EnumD.None && (this.leftStyle == EnumD.Groove || this.leftStyle == EnumD.Ridge))
 			{
 				bottom /= 2f;
 			}
-			if (Length2.aish(this.topWidth, Length2.Zero) && this.topStyle != EnumD.None)
+			if (Length2.NotEqual(this.topWidth, Length2.Zero) && this.topStyle != EnumD.None)
 			{
 				float topInset = 0f;
 				if (this.leftStyle == EnumD.Groove || this.leftStyle == EnumD.Ridge)
@@ -2670,7 +2670,7 @@ namespace Layout
 						x += height;
 						page_dx -= bottom;
 						this.leftFlag = true;
-						if (Length2.aisg(this.leftWidth, this.topWidth))
+						if (Length2.Equal(this.leftWidth, this.topWidth))
 						{
 							topInset = height;
 						}
@@ -2695,7 +2695,7 @@ namespace Layout
 							page_dx -= height;
 						}
 					}
-					else if (Length2.aisg(this.leftWidth, this.topWidth))
+					else if (Length2.Equal(this.leftWidth, this.topWidth))
 					{
 						topInset = height;
 					}
@@ -2747,9 +2747,9 @@ namespace Layout
 			else
 			{
 				float bottomInset = 0f;
-				if (Length2.aish(this.bottomWidth, Length2.Zero) && this.bottomStyle != EnumD.None)
+				if (Length2.NotEqual(this.bottomWidth, Length2.Zero) && this.bottomStyle != EnumD.None)
 				{
-					if (Length2.aisg(this.leftWidth, this.bottomWidth))
+					if (Length2.Equal(this.leftWidth, this.bottomWidth))
 					{
 						if (this.leftStyle == EnumD.Groove || this.leftStyle == EnumD.Ridge)
 						{
@@ -2806,9 +2806,9 @@ namespace Layout
 		/// </summary>
 		private void DrawRightEdge(ContentCanvas canvas, float x, float y, float height, float page_dx, float page_dy, EnumD type)
 		{
-			float top = (float)Length2.aiss(this.topWidth);
-			float bottom = (float)Length2.aiss(this.bottomWidth);
-			float inner = (float)Length2.aiss(this.rightWidth);
+			float top = (float)Length2.FromSingle(this.topWidth);
+			float bottom = (float)Length2.FromSingle(this.bottomWidth);
+			float inner = (float)Length2.FromSingle(this.rightWidth);
 			if (this.topStyle == EnumD.Dotted || this.bottomStyle == EnumD.Dotted)
 			{
 				bottom = 0f;
@@ -2828,13 +2828,13 @@ namespace Layout
 			{
 				canvas.SetFillColor(this.rightColor);
 			}
-			if (Length2.aish(this.topWidth, Length2.Zero) && (this.rightStyle == EnumD.Groove || this.rightStyle == EnumD.Ridge))
+			if (Length2.NotEqual(this.topWidth, Length2.Zero) && (this.rightStyle == EnumD.Groove || this.rightStyle == EnumD.Ridge))
 			{
 				top /= 2f;
 			}
-			if (Length2.aish(this.bottomWidth, Length2.Zero))
+			if (Length2.NotEqual(this.bottomWidth, Length2.Zero))
 			{
-				if (Length2.aisg(this.rightWidth, this.bottomWidth))
+				if (Length2.Equal(this.rightWidth, this.bottomWidth))
 				{
 					// rightFlag limits the groove/ridge shift to the first of the two passes.
 					// DrawRightBorder clears it after the second pass.
@@ -2843,7 +2843,7 @@ namespace Layout
 						if (this.rightStyle == EnumD.Groove || this.rightStyle == EnumD.Ridge)
 						{
 							x += height;
-							if (Length2.aish(this.topWidth, Length2.Zero))
+							if (Length2.NotEqual(this.topWidth, Length2.Zero))
 							{
 								if (this.topStyle != EnumD.Dotted)
 								{
@@ -2939,7 +2939,7 @@ namespace Layout
 						if (!this.rightFlag)
 						{
 							x += height;
-							if (Length2.aish(this.topWidth, Length2.Zero))
+							if (Length2.NotEqual(this.topWidth, Length2.Zero))
 							{
 								y += top / 2f;
 								page_dy -= top + bottom;
@@ -2954,7 +2954,7 @@ namespace Layout
 					canvas.Write_m_(x + page_dx, y);
 					canvas.Write_l_(x + page_dx, y + page_dy);
 					canvas.Write_l_(x + page_dx - inner, y + page_dy - bottom);
-					if (Length2.aish(this.topWidth, Length2.Zero))
+					if (Length2.NotEqual(this.topWidth, Length2.Zero))
 					{
 						if (this.rightStyle == EnumD.Groove || this.rightStyle == EnumD.Ridge)
 						{
@@ -2971,10 +2971,10 @@ namespace Layout
 					}
 				}
 			}
-			else if (Length2.aish(this.topWidth, Length2.Zero) && this.topStyle != EnumD.None)
+			else if (Length2.NotEqual(this.topWidth, Length2.Zero) && this.topStyle != EnumD.None)
 			{
 				float topInset = 0f;
-				if (Length2.aisg(this.topWidth, this.rightWidth))
+				if (Length2.Equal(this.topWidth, this.rightWidth))
 				{
 					if (this.rightStyle == EnumD.Groove || this.rightStyle == EnumD.Ridge)
 					{
@@ -3357,11 +3357,11 @@ namespace Layout
 				// written.
 				currentEditPage.SetGraphicsMode();
 				// The single-pass path is taken only when all four sides share style, colour and
-				// width, no side is shared with a neighbour, and the Length2.aisp test on bw
+				// width, no side is shared with a neighbour, and the Length2.GreaterThan test on bw
 				// against zero holds. Otherwise each side is drawn on its own.
-				if (this.HasUniformBorder() && this.HasNoSharedBorders() && Length2.aisp(bw, Length2.Zero))
+				if (this.HasUniformBorder() && this.HasNoSharedBorders() && Length2.GreaterThan(bw, Length2.Zero))
 				{
-					this.DrawUniformBorder(currentEditPage, (float)Length2.aiss(x), (float)Length2.aiss(y), (float)Length2.aiss(bw), (float)Length2.aiss(page_dy));
+					this.DrawUniformBorder(currentEditPage, (float)Length2.FromSingle(x), (float)Length2.FromSingle(y), (float)Length2.FromSingle(bw), (float)Length2.FromSingle(page_dy));
 				}
 				else
 				{
@@ -3372,21 +3372,21 @@ namespace Layout
 					// Sides are drawn right, top, left, bottom. Where their filled shapes overlap
 					// at corners, the later side paints over the earlier one, so changing this
 					// order changes which colour shows in each corner.
-					if (!this.isRightBorder && Length2.aisp(bw, Length2.Zero) && this.rightStyle != EnumD.None)
+					if (!this.isRightBorder && Length2.GreaterThan(bw, Length2.Zero) && this.rightStyle != EnumD.None)
 					{
-						this.DrawRightBorder(currentEditPage, (float)Length2.aiss(x), (float)Length2.aiss(y), (float)Length2.aiss(bw), (float)Length2.aiss(page_dy));
+						this.DrawRightBorder(currentEditPage, (float)Length2.FromSingle(x), (float)Length2.FromSingle(y), (float)Length2.FromSingle(bw), (float)Length2.FromSingle(page_dy));
 					}
-					if (!this.isTopBorder && Length2.aisp(bw, Length2.Zero) && this.topStyle != EnumD.None)
+					if (!this.isTopBorder && Length2.GreaterThan(bw, Length2.Zero) && this.topStyle != EnumD.None)
 					{
-						this.DrawTopBorder(currentEditPage, (float)Length2.aiss(x), (float)Length2.aiss(y), (float)Length2.aiss(bw));
+						this.DrawTopBorder(currentEditPage, (float)Length2.FromSingle(x), (float)Length2.FromSingle(y), (float)Length2.FromSingle(bw));
 					}
-					if (!this.isLeftBorder && Length2.aisp(bw, Length2.Zero) && this.leftStyle != EnumD.None)
+					if (!this.isLeftBorder && Length2.GreaterThan(bw, Length2.Zero) && this.leftStyle != EnumD.None)
 					{
-						this.DrawLeftBorder(currentEditPage, (float)Length2.aiss(x), (float)Length2.aiss(y), (float)Length2.aiss(page_dy));
+						this.DrawLeftBorder(currentEditPage, (float)Length2.FromSingle(x), (float)Length2.FromSingle(y), (float)Length2.FromSingle(page_dy));
 					}
-					if (!this.isBottomBorder && Length2.aisp(bw, Length2.Zero) && this.bottomStyle != EnumD.None)
+					if (!this.isBottomBorder && Length2.GreaterThan(bw, Length2.Zero) && this.bottomStyle != EnumD.None)
 					{
-						this.DrawBottomBorder(currentEditPage, (float)Length2.aiss(x), (float)Length2.aiss(y), (float)Length2.aiss(bw), (float)Length2.aiss(page_dy));
+						this.DrawBottomBorder(currentEditPage, (float)Length2.FromSingle(x), (float)Length2.FromSingle(y), (float)Length2.FromSingle(bw), (float)Length2.FromSingle(page_dy));
 					}
 				}
 				// Leaves the fill colour black, because the helpers change it and later content on
@@ -3404,16 +3404,16 @@ namespace Layout
 		private Color2 rightColor = RgbColor.Black;
 
 		/// <summary>
-		/// Sides default to width Length2.aiss(2.25) in black. ApplyStyleEntries replaces these
+		/// Sides default to width Length2.FromSingle(2.25) in black. ApplyStyleEntries replaces these
 		/// only for sides that have entries, except colours, which always fall back to textColor.
 		/// </summary>
-		private Length2 topWidth = Length2.aiss(2.25f);
+		private Length2 topWidth = Length2.FromSingle(2.25f);
 
-		private Length2 bottomWidth = Length2.aiss(2.25f);
+		private Length2 bottomWidth = Length2.FromSingle(2.25f);
 
-		private Length2 leftWidth = Length2.aiss(2.25f);
+		private Length2 leftWidth = Length2.FromSingle(2.25f);
 
-		private Length2 rightWidth = Length2.aiss(2.25f);
+		private Length2 rightWidth = Length2.FromSingle(2.25f);
 
 		private EnumD topStyle;
 

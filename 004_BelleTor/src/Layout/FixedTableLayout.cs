@@ -30,7 +30,7 @@ namespace Layout
 			Units.Length2 tableWidth;
 			if(TableWidth==null)
 			{
-				tableWidth=Units.Length2.aisj(AvailableWidth, DeductableValue);
+				tableWidth=Units.Length2.Subtract(AvailableWidth, DeductableValue);
 			}
 			else
 			{
@@ -44,9 +44,9 @@ namespace Layout
 			{
 				if(AssignedPercentageWidth!=null && i<AssignedPercentageWidth.Length && AssignedPercentageWidth[i]!=null)
 				{
-					columnWidths[i]=Units.Length2.aiss(((float)Units.Length2.aiss(AssignedPercentageWidth[i].Length))*(((float)Units.Length2.aiss(tableWidth))/100F));
+					columnWidths[i]=Units.Length2.FromSingle(((float)Units.Length2.FromSingle(AssignedPercentageWidth[i].Length))*(((float)Units.Length2.FromSingle(tableWidth))/100F));
 				}
-				else if(AssignedWidth!=null && i<AssignedWidth.Length && Units.Length2.aisp(AssignedWidth[i], Units.Length2.Zero))
+				else if(AssignedWidth!=null && i<AssignedWidth.Length && Units.Length2.GreaterThan(AssignedWidth[i], Units.Length2.Zero))
 				{
 					columnWidths[i]=AssignedWidth[i];
 				}
@@ -55,15 +55,15 @@ namespace Layout
 					freeColumns++;
 					continue;
 				}
-				givenWidth=Units.Length2.aisi(givenWidth, columnWidths[i]);
+				givenWidth=Units.Length2.Add(givenWidth, columnWidths[i]);
 			}
 
 			// What the given widths leave is shared by the other columns; given widths wider than
 			// the table widen it rather than shrink.
-			Units.Length2 rest=Units.Length2.aisj(tableWidth, givenWidth);
-			if(freeColumns>0 && Units.Length2.aisp(rest, Units.Length2.Zero))
+			Units.Length2 rest=Units.Length2.Subtract(tableWidth, givenWidth);
+			if(freeColumns>0 && Units.Length2.GreaterThan(rest, Units.Length2.Zero))
 			{
-				Units.Length2 share=Units.Length2.aiss((float)Units.Length2.aiss(rest)/freeColumns);
+				Units.Length2 share=Units.Length2.FromSingle((float)Units.Length2.FromSingle(rest)/freeColumns);
 				for(int i=0;i<ColumnCount;i++)
 				{
 					if(columnWidths[i]==Units.Length2.Zero)

@@ -103,7 +103,7 @@ namespace Layout {
 
         internal override LayoutElement Split(Length2 AvailableWidth, Length2 AvailableHeight) {
             if (BoxStyles.Height != null) {
-                if (Length2.aisp(Length2.aisi(Length2.aisi(BoxStyles.Height.Value, BoxStyles.TopHeight), BoxStyles.BottomHeight), AvailableHeight)) {
+                if (Length2.GreaterThan(Length2.Add(Length2.Add(BoxStyles.Height.Value, BoxStyles.TopHeight), BoxStyles.BottomHeight), AvailableHeight)) {
                     IsHeightFit = false;
                     ParentLayoutElement.IsHeightFit = false;
                     IsSplittedElement = false;
@@ -115,9 +115,9 @@ namespace Layout {
             // height 10, top margin 2, top padding 1, top border 1 gives 14 for the ascender and
             // line height.
             if (BoxStyles.Height != null) {
-                AssignedAdjustableLineHeight = Length2.aisi(Length2.aisi(BoxStyles.Height.Value, BoxStyles.Margin.Top), BoxStyles.Padding.Top);
+                AssignedAdjustableLineHeight = Length2.Add(Length2.Add(BoxStyles.Height.Value, BoxStyles.Margin.Top), BoxStyles.Padding.Top);
                 if (BoxStyles.BorderGiven) {
-                    AssignedAdjustableLineHeight = Length2.aisi(AssignedAdjustableLineHeight, BoxStyles.Border.TopWidth);
+                    AssignedAdjustableLineHeight = Length2.Add(AssignedAdjustableLineHeight, BoxStyles.Border.TopWidth);
                 }
                 MaxAscender = AssignedAdjustableLineHeight;
                 DefaultLineHeight = AssignedAdjustableLineHeight;
@@ -145,39 +145,39 @@ namespace Layout {
                 case EnumU.Relative:
                     // With IsZindex set, a given Left is applied without checking its sign.
                     if (BoxStyles.IsZindex && BoxStyles.Left != null) {
-                        LineElementX = Length2.aisi(LineElementX, BoxStyles.Left.Value);
+                        LineElementX = Length2.Add(LineElementX, BoxStyles.Left.Value);
                     }
-                    else if (BoxStyles.Left != null && Length2.aisr(BoxStyles.Left.Value, Length2.Zero)) {
-                        LineElementX = Length2.aisi(LineElementX, BoxStyles.Left.Value);
+                    else if (BoxStyles.Left != null && Length2.GreaterThanOrEqual(BoxStyles.Left.Value, Length2.Zero)) {
+                        LineElementX = Length2.Add(LineElementX, BoxStyles.Left.Value);
                     }
 
-                    if (BoxStyles.Right != null && Length2.aish(BoxStyles.Right.Value, Length2.Zero)) {
-                        LineElementX = Length2.aisj(MaximumWidth, BoxStyles.Right.Value);
+                    if (BoxStyles.Right != null && Length2.NotEqual(BoxStyles.Right.Value, Length2.Zero)) {
+                        LineElementX = Length2.Subtract(MaximumWidth, BoxStyles.Right.Value);
                     }
 
                     if (BoxStyles.Top != null) {
                         LTy = BoxStyles.Top.Value;
                     }
 
-                    if (BoxStyles.Bottom != null && Length2.aish(BoxStyles.Bottom.Value, Length2.Zero)) {
-                        LTy = Length2.aisj(ActualPageHeight, BoxStyles.Bottom.Value);
+                    if (BoxStyles.Bottom != null && Length2.NotEqual(BoxStyles.Bottom.Value, Length2.Zero)) {
+                        LTy = Length2.Subtract(ActualPageHeight, BoxStyles.Bottom.Value);
                     }
                     break;
                 case EnumU.Absolute:
                     if (BoxStyles.Left != null) {
-                        LineElementX = Length2.aisi(LineElementX, BoxStyles.Left.Value);
+                        LineElementX = Length2.Add(LineElementX, BoxStyles.Left.Value);
                     }
 
-                    if (BoxStyles.Right != null && Length2.aish(BoxStyles.Right.Value, Length2.Zero)) {
-                        LineElementX = Length2.aisj(Width, BoxStyles.Right.Value);
+                    if (BoxStyles.Right != null && Length2.NotEqual(BoxStyles.Right.Value, Length2.Zero)) {
+                        LineElementX = Length2.Subtract(Width, BoxStyles.Right.Value);
                     }
 
                     if (BoxStyles.Top != null) {
-                        LTy = Length2.aisi(LTy, BoxStyles.Top.Value);
+                        LTy = Length2.Add(LTy, BoxStyles.Top.Value);
                     }
 
-                    if (BoxStyles.Bottom != null && Length2.aish(BoxStyles.Bottom.Value, Length2.Zero)) {
-                        LTy = Length2.aisj(LTy, BoxStyles.Bottom.Value);
+                    if (BoxStyles.Bottom != null && Length2.NotEqual(BoxStyles.Bottom.Value, Length2.Zero)) {
+                        LTy = Length2.Subtract(LTy, BoxStyles.Bottom.Value);
                     }
                     break;
             }
@@ -185,11 +185,11 @@ namespace Layout {
             // Despite its name, BottomMargin is the total vertical margin (top + bottom) and
             // RightMargin the total horizontal margin. Both are subtracted from the box size for
             // the background.
-            BottomMargin = Length2.aisi(BoxStyles.Margin.Top, BoxStyles.Margin.Bottom);
-            RightMargin = Length2.aisi(BoxStyles.Margin.Left, BoxStyles.Margin.Right);
-            LineElementX = Length2.aisi(LineElementX, Length2.aisi(AlignX, BoundX));
+            BottomMargin = Length2.Add(BoxStyles.Margin.Top, BoxStyles.Margin.Bottom);
+            RightMargin = Length2.Add(BoxStyles.Margin.Left, BoxStyles.Margin.Right);
+            LineElementX = Length2.Add(LineElementX, Length2.Add(AlignX, BoundX));
             PageAreaReferenceX = LineElementX;
-            PageAreaReferenceX = Length2.aisi(PageAreaReferenceX, BoxStyles.Margin.Left);
+            PageAreaReferenceX = Length2.Add(PageAreaReferenceX, BoxStyles.Margin.Left);
 
             // Requires Lines to hold at least one line with one element; those are dereferenced
             // here without checks.
@@ -198,42 +198,42 @@ namespace Layout {
             PageAreaReferenceY = LTy;
             // The background's y is moved by the first line's ascender minus the height, plus the
             // bottom box height and the top margin.
-            PageAreaReferenceY = Length2.aisi(PageAreaReferenceY, Length2.aisi(Length2.aisi(Length2.aisj(firstLine.Ascender, Height), BoxStyles.BottomHeight), BoxStyles.Margin.Top));
+            PageAreaReferenceY = Length2.Add(PageAreaReferenceY, Length2.Add(Length2.Add(Length2.Subtract(firstLine.Ascender, Height), BoxStyles.BottomHeight), BoxStyles.Margin.Top));
             // With an explicit width, the background starts inside the left margin; otherwise it
             // starts at the unadjusted x.
             if (BoxStyles.Width != null) {
-                this.DrawBackground(Writer, PageAreaReferenceX, PageAreaReferenceY, Length2.aisj(Width, RightMargin), Length2.aisj(Height, BottomMargin));
+                this.DrawBackground(Writer, PageAreaReferenceX, PageAreaReferenceY, Length2.Subtract(Width, RightMargin), Length2.Subtract(Height, BottomMargin));
             }
             else {
-                this.DrawBackground(Writer, LineElementX, PageAreaReferenceY, Length2.aisj(Width, RightMargin), Length2.aisj(Height, BottomMargin));
+                this.DrawBackground(Writer, LineElementX, PageAreaReferenceY, Length2.Subtract(Width, RightMargin), Length2.Subtract(Height, BottomMargin));
             }
 
             Length2 BorderHeight;
             Length2 FirstElementHeight;
             Length2 FirstElementWidth;
 
-            BorderHeight = Length2.aisj(Height, BoxAreaHeight);
+            BorderHeight = Length2.Subtract(Height, BoxAreaHeight);
             FirstElementHeight = Lines.Head.Line.Elements.Head.Element.Height;
             FirstElementWidth = Lines.Head.Line.Elements.Head.Element.Width;
 
             // If border height plus top height reaches the ascender, y is aligned from the
             // ascender. Otherwise the first element is centered vertically: with a border height
             // of 20 and an element height of 10, y moves down 5.
-            if (Length2.aiso(Length2.aisi(BorderHeight, BoxStyles.TopHeight), firstLine.Ascender)) {
-                LTy = Length2.aisi(LTy, Length2.aisi(Length2.aisj(firstLine.Ascender, Height), BoxStyles.TopHeight));
+            if (Length2.LessThan(Length2.Add(BorderHeight, BoxStyles.TopHeight), firstLine.Ascender)) {
+                LTy = Length2.Add(LTy, Length2.Add(Length2.Subtract(firstLine.Ascender, Height), BoxStyles.TopHeight));
             }
             else {
-                LTy = Length2.aisi(LTy, Length2.aisj(Length2.aisn(BorderHeight, 2), Length2.aisn(FirstElementHeight, 2)));
+                LTy = Length2.Add(LTy, Length2.Subtract(Length2.Divide(BorderHeight, 2), Length2.Divide(FirstElementHeight, 2)));
             }
 
             // Centers the line horizontally when the inner width exceeds the first element.
             // Example: width 30 and line width 10 shift x by 10. Otherwise x moves only by the
             // left box width.
-            if (Length2.aisp(Length2.aisj(Width, BoxAreaWidth), FirstElementWidth)) {
-                LineElementX = Length2.aisi(LineElementX, Length2.aisj(Length2.aisn(Width, 2), Length2.aisn(firstLine.Width, 2)));
+            if (Length2.GreaterThan(Length2.Subtract(Width, BoxAreaWidth), FirstElementWidth)) {
+                LineElementX = Length2.Add(LineElementX, Length2.Subtract(Length2.Divide(Width, 2), Length2.Divide(firstLine.Width, 2)));
             }
             else {
-                LineElementX = Length2.aisi(LineElementX, BoxStyles.LeftWidth);
+                LineElementX = Length2.Add(LineElementX, BoxStyles.LeftWidth);
             }
 
             // Visibility is applied per line; only Visible and Inherit draw, and every other value
@@ -293,82 +293,82 @@ namespace Layout {
             switch (BoxStyles.Position) {
                 case EnumU.Relative:
                     if (BoxStyles.IsZindex && BoxStyles.Left != null) {
-                        LineElementX = Length2.aisi(LineElementX, BoxStyles.Left.Value);
+                        LineElementX = Length2.Add(LineElementX, BoxStyles.Left.Value);
                     }
-                    else if (BoxStyles.Left != null && Length2.aisr(BoxStyles.Left.Value, Length2.Zero)) {
-                        LineElementX = Length2.aisi(LineElementX, BoxStyles.Left.Value);
+                    else if (BoxStyles.Left != null && Length2.GreaterThanOrEqual(BoxStyles.Left.Value, Length2.Zero)) {
+                        LineElementX = Length2.Add(LineElementX, BoxStyles.Left.Value);
                     }
 
-                    if (BoxStyles.Right != null && Length2.aish(BoxStyles.Right.Value, Length2.Zero)) {
-                        LineElementX = Length2.aisj(MaximumWidth, BoxStyles.Right.Value);
+                    if (BoxStyles.Right != null && Length2.NotEqual(BoxStyles.Right.Value, Length2.Zero)) {
+                        LineElementX = Length2.Subtract(MaximumWidth, BoxStyles.Right.Value);
                     }
 
                     if (BoxStyles.Top != null) {
                         LTy = BoxStyles.Top.Value;
                     }
 
-                    if (BoxStyles.Bottom != null && Length2.aish(BoxStyles.Bottom.Value, Length2.Zero)) {
-                        LTy = Length2.aisj(ActualPageHeight, BoxStyles.Bottom.Value);
+                    if (BoxStyles.Bottom != null && Length2.NotEqual(BoxStyles.Bottom.Value, Length2.Zero)) {
+                        LTy = Length2.Subtract(ActualPageHeight, BoxStyles.Bottom.Value);
                     }
                     break;
                 case EnumU.Absolute:
                     if (BoxStyles.Left != null) {
-                        LineElementX = Length2.aisi(LineElementX, BoxStyles.Left.Value);
+                        LineElementX = Length2.Add(LineElementX, BoxStyles.Left.Value);
                     }
 
-                    if (BoxStyles.Right != null && Length2.aish(BoxStyles.Right.Value, Length2.Zero)) {
-                        LineElementX = Length2.aisj(Width, BoxStyles.Right.Value);
+                    if (BoxStyles.Right != null && Length2.NotEqual(BoxStyles.Right.Value, Length2.Zero)) {
+                        LineElementX = Length2.Subtract(Width, BoxStyles.Right.Value);
                     }
 
                     if (BoxStyles.Top != null) {
-                        LTy = Length2.aisi(LTy, BoxStyles.Top.Value);
+                        LTy = Length2.Add(LTy, BoxStyles.Top.Value);
                     }
 
-                    if (BoxStyles.Bottom != null && Length2.aish(BoxStyles.Bottom.Value, Length2.Zero)) {
-                        LTy = Length2.aisj(LTy, BoxStyles.Bottom.Value);
+                    if (BoxStyles.Bottom != null && Length2.NotEqual(BoxStyles.Bottom.Value, Length2.Zero)) {
+                        LTy = Length2.Subtract(LTy, BoxStyles.Bottom.Value);
                     }
                     break;
             }
 
-            BottomMargin = Length2.aisi(BoxStyles.Margin.Top, BoxStyles.Margin.Bottom);
-            RightMargin = Length2.aisi(BoxStyles.Margin.Left, BoxStyles.Margin.Right);
-            LineElementX = Length2.aisi(LineElementX, Length2.aisi(AlignX, BoundX));
+            BottomMargin = Length2.Add(BoxStyles.Margin.Top, BoxStyles.Margin.Bottom);
+            RightMargin = Length2.Add(BoxStyles.Margin.Left, BoxStyles.Margin.Right);
+            LineElementX = Length2.Add(LineElementX, Length2.Add(AlignX, BoundX));
             PageAreaReferenceX = LineElementX;
-            PageAreaReferenceX = Length2.aisi(PageAreaReferenceX, BoxStyles.Margin.Left);
+            PageAreaReferenceX = Length2.Add(PageAreaReferenceX, BoxStyles.Margin.Left);
 
             LineNode Line = Lines.Head;
             LayoutLine firstLine = Line.Line;
             PageAreaReferenceY = LTy;
-            PageAreaReferenceY = Length2.aisi(PageAreaReferenceY, Length2.aisi(Length2.aisi(Length2.aisj(firstLine.Ascender, Height), BoxStyles.BottomHeight), BoxStyles.Margin.Top));
+            PageAreaReferenceY = Length2.Add(PageAreaReferenceY, Length2.Add(Length2.Add(Length2.Subtract(firstLine.Ascender, Height), BoxStyles.BottomHeight), BoxStyles.Margin.Top));
             if (BoxStyles.Width != null) {
                 // Same geometry as Draw2, but drawn through the position-aware background call
                 // used for tagged output.
-                this.DrawBackgroundAtPosition(Writer, PageAreaReferenceX, PageAreaReferenceY, Length2.aisj(Width, RightMargin), Length2.aisj(Height, BottomMargin));
+                this.DrawBackgroundAtPosition(Writer, PageAreaReferenceX, PageAreaReferenceY, Length2.Subtract(Width, RightMargin), Length2.Subtract(Height, BottomMargin));
             }
             else {
-                this.DrawBackgroundAtPosition(Writer, LineElementX, PageAreaReferenceY, Length2.aisj(Width, RightMargin), Length2.aisj(Height, BottomMargin));
+                this.DrawBackgroundAtPosition(Writer, LineElementX, PageAreaReferenceY, Length2.Subtract(Width, RightMargin), Length2.Subtract(Height, BottomMargin));
             }
 
             Length2 BorderHeight;
             Length2 FirstElementHeight;
             Length2 FirstElementWidth;
 
-            BorderHeight = Length2.aisj(Height, BoxAreaHeight);
+            BorderHeight = Length2.Subtract(Height, BoxAreaHeight);
             FirstElementHeight = Lines.Head.Line.Elements.Head.Element.Height;
             FirstElementWidth = Lines.Head.Line.Elements.Head.Element.Width;
 
-            if (Length2.aiso(Length2.aisi(BorderHeight, BoxStyles.TopHeight), firstLine.Ascender)) {
-                LTy = Length2.aisi(LTy, Length2.aisi(Length2.aisj(firstLine.Ascender, Height), BoxStyles.TopHeight));
+            if (Length2.LessThan(Length2.Add(BorderHeight, BoxStyles.TopHeight), firstLine.Ascender)) {
+                LTy = Length2.Add(LTy, Length2.Add(Length2.Subtract(firstLine.Ascender, Height), BoxStyles.TopHeight));
             }
             else {
-                LTy = Length2.aisi(LTy, Length2.aisj(Length2.aisn(BorderHeight, 2), Length2.aisn(FirstElementHeight, 2)));
+                LTy = Length2.Add(LTy, Length2.Subtract(Length2.Divide(BorderHeight, 2), Length2.Divide(FirstElementHeight, 2)));
             }
 
-            if (Length2.aisp(Length2.aisj(Width, BoxAreaWidth), FirstElementWidth)) {
-                LineElementX = Length2.aisi(LineElementX, Length2.aisj(Length2.aisn(Width, 2), Length2.aisn(firstLine.Width, 2)));
+            if (Length2.GreaterThan(Length2.Subtract(Width, BoxAreaWidth), FirstElementWidth)) {
+                LineElementX = Length2.Add(LineElementX, Length2.Subtract(Length2.Divide(Width, 2), Length2.Divide(firstLine.Width, 2)));
             }
             else {
-                LineElementX = Length2.aisi(LineElementX, BoxStyles.LeftWidth);
+                LineElementX = Length2.Add(LineElementX, BoxStyles.LeftWidth);
             }
 
             // The relation points to this element's own Figure tag, not to TagParent as in the

@@ -102,7 +102,7 @@ namespace Layout {
         /// </summary>
         internal override LayoutElement Split(Length2 AvailableWidth, Length2 AvailableHeight) {
             if (BoxStyles.Height != null) {
-                if (Length2.aisp(Length2.aisi(Length2.aisi(BoxStyles.Height.Value, BoxStyles.TopHeight), BoxStyles.BottomHeight), AvailableHeight)) {
+                if (Length2.GreaterThan(Length2.Add(Length2.Add(BoxStyles.Height.Value, BoxStyles.TopHeight), BoxStyles.BottomHeight), AvailableHeight)) {
                     IsHeightFit = false;
                     ParentLayoutElement.IsHeightFit = false;
                     IsSplittedElement = false;
@@ -121,17 +121,17 @@ namespace Layout {
             BoxStyles.Border.IsTopBorder = IsTopBorder;
             BoxStyles.Border.IsBottomBorder = IsBottomBorder;
 
-            LineElementX = Length2.aisi(LineElementX, Length2.aisi(AlignX, BoundX));
+            LineElementX = Length2.Add(LineElementX, Length2.Add(AlignX, BoundX));
             if (IsFloatEnable) {
-                LineElementX = Length2.aisi(LineElementX, X);
+                LineElementX = Length2.Add(LineElementX, X);
             }
             // The left and top margins are added only when that border side is not set on this
             // piece.
             if (!IsLeftBorder) {
-                LineElementX = Length2.aisi(LineElementX, BoxStyles.Margin.Left);
+                LineElementX = Length2.Add(LineElementX, BoxStyles.Margin.Left);
             }
             if (!IsTopBorder) {
-                LTy = Length2.aisi(LTy, BoxStyles.Margin.Top);
+                LTy = Length2.Add(LTy, BoxStyles.Margin.Top);
             }
 
             if (Lines != null) {
@@ -141,10 +141,10 @@ namespace Layout {
                     LineNode Line = Lines.Head;
                     if (Line != null && Line.Line != null) {
                         LayoutLine FirstLine = Line.Line;
-                        LTy = Length2.aisi(Length2.aisi(LTy, TextY), FirstLine.Ascender);
-                        LTy = Length2.aisj(Length2.aisj(LTy, Ascender), BoxStyles.Padding.Top);
+                        LTy = Length2.Add(Length2.Add(LTy, TextY), FirstLine.Ascender);
+                        LTy = Length2.Subtract(Length2.Subtract(LTy, Ascender), BoxStyles.Padding.Top);
                         if (BoxStyles.BorderGiven && BoxStyles.Border.TopStyle != App.Html.Styling.EnumD.None) {
-                            LTy = Length2.aisj(LTy, BoxStyles.Border.TopWidth);
+                            LTy = Length2.Subtract(LTy, BoxStyles.Border.TopWidth);
                         }
                     }
                 }
@@ -156,7 +156,7 @@ namespace Layout {
                 // q/Q scope the cm translation to this object. The translation targets LTy +
                 // Height, the box's lower edge in PDF coordinates.
                 Writer.Write_q_();
-                Writer.Write_cm(1, 0, 0, 1, Writer.Dimensions.GetPdfX((float)Length2.aiss(LineElementX), Writer.CurrentRelativeTo, Writer.CurrentIgnoreMargins), Writer.Dimensions.GetPdfY((float)Length2.aiss(Length2.aisi(LTy, Height)), Writer.CurrentRelativeTo, Writer.CurrentIgnoreMargins));
+                Writer.Write_cm(1, 0, 0, 1, Writer.Dimensions.GetPdfX((float)Length2.FromSingle(LineElementX), Writer.CurrentRelativeTo, Writer.CurrentIgnoreMargins), Writer.Dimensions.GetPdfY((float)Length2.FromSingle(Length2.Add(LTy, Height)), Writer.CurrentRelativeTo, Writer.CurrentIgnoreMargins));
                 Writer.Write_Do(ImageShapeObject);
                 Writer.Write_Q();
             }
@@ -168,17 +168,17 @@ namespace Layout {
             BoxStyles.Border.IsTopBorder = IsTopBorder;
             BoxStyles.Border.IsBottomBorder = IsBottomBorder;
 
-            LineElementX = Length2.aisi(LineElementX, Length2.aisi(AlignX, BoundX));
+            LineElementX = Length2.Add(LineElementX, Length2.Add(AlignX, BoundX));
             if (IsFloatEnable) {
-                LineElementX = Length2.aisi(LineElementX, X);
+                LineElementX = Length2.Add(LineElementX, X);
             }
 
             if (!IsLeftBorder) {
-                LineElementX = Length2.aisi(LineElementX, BoxStyles.Margin.Left);
+                LineElementX = Length2.Add(LineElementX, BoxStyles.Margin.Left);
             }
 
             if (!IsTopBorder) {
-                LTy = Length2.aisi(LTy, BoxStyles.Margin.Top);
+                LTy = Length2.Add(LTy, BoxStyles.Margin.Top);
             }
 
             if (this.Relation == ResultKind.First || this.Relation == ResultKind.None) {
@@ -233,10 +233,10 @@ namespace Layout {
                     LineNode Line = Lines.Head;
                     if (Line != null && Line.Line != null) {
                         LayoutLine FirstLine = Line.Line;
-                        LTy = Length2.aisi(Length2.aisi(LTy, TextY), FirstLine.Ascender);
-                        LTy = Length2.aisj(Length2.aisj(LTy, Ascender), BoxStyles.Padding.Top);
+                        LTy = Length2.Add(Length2.Add(LTy, TextY), FirstLine.Ascender);
+                        LTy = Length2.Subtract(Length2.Subtract(LTy, Ascender), BoxStyles.Padding.Top);
                         if (BoxStyles.BorderGiven && BoxStyles.Border.TopStyle != App.Html.Styling.EnumD.None) {
-                            LTy = Length2.aisj(LTy, BoxStyles.Border.TopWidth);
+                            LTy = Length2.Subtract(LTy, BoxStyles.Border.TopWidth);
                         }
                     }
                 }
@@ -246,7 +246,7 @@ namespace Layout {
                 ImageShapeObject.Finish();
 
                 Writer.Write_q_();
-                Writer.Write_cm(1, 0, 0, 1, Writer.Dimensions.GetPdfX((float)Length2.aiss(LineElementX)), Writer.Dimensions.GetPdfY((float)Length2.aiss(Length2.aisi(LTy, Height))));
+                Writer.Write_cm(1, 0, 0, 1, Writer.Dimensions.GetPdfX((float)Length2.FromSingle(LineElementX)), Writer.Dimensions.GetPdfY((float)Length2.FromSingle(Length2.Add(LTy, Height))));
                 Writer.Write_Do(ImageShapeObject);
                 Writer.Write_Q();
 

@@ -161,16 +161,16 @@ namespace Layout
 								case 101: 
 								case 102: 
 									linkWidth=element.Width;
-									y=Units.Length2.aisi(y, Units.Length2.aisj(element.DefaultLineHeight, Height));
-									x=Units.Length2.aisi(x, oldX);
+									y=Units.Length2.Add(y, Units.Length2.Subtract(element.DefaultLineHeight, Height));
+									x=Units.Length2.Add(x, oldX);
 									break;
 								case 46415:
 									linkWidth=element.Width;
 									break;
 								default:
 									linkWidth=element.Width;
-									y=Units.Length2.aisi(y, Units.Length2.aisj(element.DefaultLineHeight, Height));
-									if(Units.Length2.aisg(Height, Units.Length2.Zero))
+									y=Units.Length2.Add(y, Units.Length2.Subtract(element.DefaultLineHeight, Height));
+									if(Units.Length2.Equal(Height, Units.Length2.Zero))
 										Height=element.Height;
 									break;
 							}
@@ -191,7 +191,7 @@ namespace Layout
 					else
 						anchorLink=new AnchorLinkAnnotation(href, base.HtmlAreaRef);
 
-					anchorLink.SetBounds(writer, (float) Units.Length2.aiss(x), (float) Units.Length2.aiss(y), this);
+					anchorLink.SetBounds(writer, (float) Units.Length2.FromSingle(x), (float) Units.Length2.FromSingle(y), this);
 				}
 				else
 				{
@@ -208,7 +208,7 @@ namespace Layout
 					}
 
 					linkAnnotation=new LinkAnnotation(href);
-					linkAnnotation.PlaceAnnotation(writer, (float) Units.Length2.aiss(x), (float) Units.Length2.aiss(y), this);
+					linkAnnotation.PlaceAnnotation(writer, (float) Units.Length2.FromSingle(x), (float) Units.Length2.FromSingle(y), this);
 				}
 			}
 		}
@@ -253,8 +253,8 @@ namespace Layout
 								case 101: 
 								case 102: 
 									linkWidth=element.Width;
-									y=Units.Length2.aisi(y, Units.Length2.aisj(element.DefaultLineHeight, Height));
-									x=Units.Length2.aisi(x, AlignX);
+									y=Units.Length2.Add(y, Units.Length2.Subtract(element.DefaultLineHeight, Height));
+									x=Units.Length2.Add(x, AlignX);
 									break;
 								case 46415:
 									linkWidth=element.Width;
@@ -262,8 +262,8 @@ namespace Layout
 								default:
 									linkWidth=element.Width;
 									
-									y=Units.Length2.aisi(y, Units.Length2.aisj(element.DefaultLineHeight, Height));
-									if(Units.Length2.aisg(Height, Units.Length2.Zero))
+									y=Units.Length2.Add(y, Units.Length2.Subtract(element.DefaultLineHeight, Height));
+									if(Units.Length2.Equal(Height, Units.Length2.Zero))
 										Height=element.Height;
 									break;
 							}
@@ -290,14 +290,14 @@ namespace Layout
 					else
 						anchorLink=new AnchorLinkAnnotation(href, base.HtmlAreaRef);
 
-					anchorLink.AddTaggedAnnotation(writer, (float) Units.Length2.aiss(x), (float) Units.Length2.aiss(y), this, link);
+					anchorLink.AddTaggedAnnotation(writer, (float) Units.Length2.FromSingle(x), (float) Units.Length2.FromSingle(y), this, link);
 					Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);
 
 				}
 				else
 				{
 					linkAnnotation=new LinkAnnotation(href);
-					linkAnnotation.PlaceTaggedAnnotation(writer, (float) Units.Length2.aiss(x), (float) Units.Length2.aiss(y), this, link);
+					linkAnnotation.PlaceTaggedAnnotation(writer, (float) Units.Length2.FromSingle(x), (float) Units.Length2.FromSingle(y), this, link);
 					Graphics.BelleTor.PdfDocumentHelper.EndMarkedContent(writer);
 				}
 			}

@@ -35,7 +35,7 @@ namespace Layout {
 			if (this.BoxStyles.Height.HasValue) {
 				// Refuses the split when the fixed height plus top and bottom box heights exceeds
 				// the space left, so the whole element moves on unsplit rather than being cut.
-				if (Length2.aisp(Length2.aisi(Length2.aisi(this.BoxStyles.Height.Value, this.BoxStyles.TopHeight), this.BoxStyles.BottomHeight), availableHeight)) {
+				if (Length2.GreaterThan(Length2.Add(Length2.Add(this.BoxStyles.Height.Value, this.BoxStyles.TopHeight), this.BoxStyles.BottomHeight), availableHeight)) {
 					IsHeightFit = false;
 					IsSplittedElement = false;
 					return this;
@@ -43,7 +43,7 @@ namespace Layout {
 			}
 			// A declared width wider than the available width also returns the element unchanged,
 			// with no layout of its content.
-			if (this.BoxStyles.Width.HasValue && Length2.aisp(this.BoxStyles.Width.Value, availableWidth)) {
+			if (this.BoxStyles.Width.HasValue && Length2.GreaterThan(this.BoxStyles.Width.Value, availableWidth)) {
 				return this;
 			}
 
@@ -62,17 +62,17 @@ namespace Layout {
 			BoxStyles.Border.IsBottomBorder = IsBottomBorder;
 			// The horizontal origin is alignment offset plus bound offset, with the float offset
 			// added only when floating is enabled.
-			elementX = Length2.aisi(elementX, Length2.aisi(AlignX, BoundX));
+			elementX = Length2.Add(elementX, Length2.Add(AlignX, BoundX));
 			if (IsFloatEnable) {
-				elementX = Length2.aisi(elementX, X);
+				elementX = Length2.Add(elementX, X);
 			}
 			// The left margin is added only when no left border is flagged, and the top margin
 			// only when no top border is flagged.
 			if (!IsLeftBorder) {
-				elementX = Length2.aisi(elementX, BoxStyles.Margin.Left);
+				elementX = Length2.Add(elementX, BoxStyles.Margin.Left);
 			}
 			if (!IsTopBorder) {
-				elementY = Length2.aisi(elementY, BoxStyles.Margin.Top);
+				elementY = Length2.Add(elementY, BoxStyles.Margin.Top);
 			}
 			LineNode currentLine = Lines.Head;
 			LayoutLine line = currentLine.Line;
@@ -81,10 +81,10 @@ namespace Layout {
 			if (NeedElementYAdjustment) {
 				if (currentLine != null && currentLine.Line != null) {
 					line = currentLine.Line;
-					elementY = Length2.aisi(Length2.aisi(elementY, TextY), line.Ascender);
-					elementY = Length2.aisj(Length2.aisj(elementY, Ascender), BoxStyles.Padding.Top);
+					elementY = Length2.Add(Length2.Add(elementY, TextY), line.Ascender);
+					elementY = Length2.Subtract(Length2.Subtract(elementY, Ascender), BoxStyles.Padding.Top);
 					if (BoxStyles.BorderGiven && BoxStyles.Border.TopStyle != App.Html.Styling.EnumD.None) {
-						elementY = Length2.aisj(elementY, BoxStyles.Border.TopWidth);
+						elementY = Length2.Subtract(elementY, BoxStyles.Border.TopWidth);
 					}
 				}
 			}
@@ -135,25 +135,25 @@ namespace Layout {
 			BoxStyles.Border.IsLeftBorder = IsLeftBorder;
 			BoxStyles.Border.IsTopBorder = IsTopBorder;
 			BoxStyles.Border.IsBottomBorder = IsBottomBorder;
-			elementX = Length2.aisi(elementX, Length2.aisi(AlignX, BoundX));
+			elementX = Length2.Add(elementX, Length2.Add(AlignX, BoundX));
 			if (IsFloatEnable) {
-				elementX = Length2.aisi(elementX, X);
+				elementX = Length2.Add(elementX, X);
 			}
 			if (!IsLeftBorder) {
-				elementX = Length2.aisi(elementX, BoxStyles.Margin.Left);
+				elementX = Length2.Add(elementX, BoxStyles.Margin.Left);
 			}
 			if (!IsTopBorder) {
-				elementY = Length2.aisi(elementY, BoxStyles.Margin.Top);
+				elementY = Length2.Add(elementY, BoxStyles.Margin.Top);
 			}
 			LineNode currentLine = Lines.Head;
 			LayoutLine line = currentLine.Line;
 			if (NeedElementYAdjustment) {
 				if (currentLine != null && currentLine.Line != null) {
 					line = currentLine.Line;
-					elementY = Length2.aisi(Length2.aisi(elementY, TextY), line.Ascender);
-					elementY = Length2.aisj(Length2.aisj(elementY, Ascender), BoxStyles.Padding.Top);
+					elementY = Length2.Add(Length2.Add(elementY, TextY), line.Ascender);
+					elementY = Length2.Subtract(Length2.Subtract(elementY, Ascender), BoxStyles.Padding.Top);
 					if (BoxStyles.BorderGiven && BoxStyles.Border.TopStyle != App.Html.Styling.EnumD.None) {
-						elementY = Length2.aisj(elementY, BoxStyles.Border.TopWidth);
+						elementY = Length2.Subtract(elementY, BoxStyles.Border.TopWidth);
 					}
 				}
 			}

@@ -61,7 +61,7 @@ namespace Layout
             // it is set to zero.
             if ((ParentLayoutElement.Id == 11228793) && (LineCount > 0))
             {
-                if ((BoxStyles.Height != null) && Units.Length2.aiso(maximumHeight, BoxStyles.Height!.Value))
+                if ((BoxStyles.Height != null) && Units.Length2.LessThan(maximumHeight, BoxStyles.Height!.Value))
                 {
                     maximumHeight = Units.Length2.Zero;
                 }

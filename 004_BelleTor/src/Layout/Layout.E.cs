@@ -12,12 +12,12 @@ namespace Layout
             // against the box size.
             if (background.Position.XUnit == App.Html.Styling.EnumH.Ems)
             {
-                background.OffsetX = UnitResolver.ConvertToPoints((float)Units.Length2.aiss(background.Position.X), fontSize, background.Position.XUnit);
+                background.OffsetX = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(background.Position.X), fontSize, background.Position.XUnit);
                 background.Position.XUnit = App.Html.Styling.EnumH.Points;
             }
             if (background.Position.YUnit == App.Html.Styling.EnumH.Ems)
             {
-                background.OffsetY = UnitResolver.ConvertToPoints((float)Units.Length2.aiss(background.Position.Y), fontSize, background.Position.YUnit);
+                background.OffsetY = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(background.Position.Y), fontSize, background.Position.YUnit);
                 background.Position.YUnit = App.Html.Styling.EnumH.Points;
             }
         }
@@ -27,10 +27,10 @@ namespace Layout
             // Every width is passed through ConvertToPoints. Only em units are then relabelled as
             // points, so percent and ex values get a converted number while keeping their old unit
             // tag.
-            border.TopWidth = UnitResolver.ConvertToPoints((float)Units.Length2.aiss(border.TopWidth), fontSize, border.TopMetricType);
-            border.BottomWidth = UnitResolver.ConvertToPoints((float)Units.Length2.aiss(border.BottomWidth), fontSize, border.BottomMetricType);
-            border.LeftWidth = UnitResolver.ConvertToPoints((float)Units.Length2.aiss(border.LeftWidth), fontSize, border.LeftMetricType);
-            border.RightWidth = UnitResolver.ConvertToPoints((float)Units.Length2.aiss(border.RightWidth), fontSize, border.RightMetricType);
+            border.TopWidth = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(border.TopWidth), fontSize, border.TopMetricType);
+            border.BottomWidth = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(border.BottomWidth), fontSize, border.BottomMetricType);
+            border.LeftWidth = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(border.LeftWidth), fontSize, border.LeftMetricType);
+            border.RightWidth = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(border.RightWidth), fontSize, border.RightMetricType);
             if (border.TopMetricType == App.Html.Styling.EnumH.Ems)
             {
                 border.TopMetricType = App.Html.Styling.EnumH.Points;
@@ -58,10 +58,10 @@ namespace Layout
             // these copies, so they must match the final values.
             if (!ignoreVerticalMargins)
             {
-                margin.Top = UnitResolver.ConvertToPoints((float)Units.Length2.aiss(margin.Top), fontSize, margin.TopMetricType);
-                margin.Bottom = UnitResolver.ConvertToPoints((float)Units.Length2.aiss(margin.Bottom), fontSize, margin.BottomMetricType);
-                margin.Left = UnitResolver.ConvertToPoints((float)Units.Length2.aiss(margin.Left), fontSize, margin.LeftMetricType);
-                margin.Right = UnitResolver.ConvertToPoints((float)Units.Length2.aiss(margin.Right), fontSize, margin.RightMetricType);
+                margin.Top = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(margin.Top), fontSize, margin.TopMetricType);
+                margin.Bottom = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(margin.Bottom), fontSize, margin.BottomMetricType);
+                margin.Left = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(margin.Left), fontSize, margin.LeftMetricType);
+                margin.Right = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(margin.Right), fontSize, margin.RightMetricType);
                 margin.MinTop = margin.OriginalTop = margin.Top;
                 margin.MaxTop = ldha = margin.OriginalTop;
                 margin.MinBottom = margin.OriginalBottom = margin.Bottom;
@@ -69,8 +69,8 @@ namespace Layout
             }
             else
             {
-                margin.Left = UnitResolver.ConvertToPoints((float)Units.Length2.aiss(margin.Left), fontSize, margin.LeftMetricType);
-                margin.Right = UnitResolver.ConvertToPoints((float)Units.Length2.aiss(margin.Right), fontSize, margin.RightMetricType);
+                margin.Left = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(margin.Left), fontSize, margin.LeftMetricType);
+                margin.Right = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(margin.Right), fontSize, margin.RightMetricType);
                 margin.Top = Units.Length2.Zero;
                 margin.Bottom = Units.Length2.Zero;
                 margin.MinTop = margin.OriginalTop = margin.Top;
@@ -98,10 +98,10 @@ namespace Layout
 
         static void ResolvePaddings(float fontSize, BoxSpacing padding)
         {
-            padding.Top = UnitResolver.ConvertToPoints((float)Units.Length2.aiss(padding.Top), fontSize, padding.TopMetricType);
-            padding.Bottom = UnitResolver.ConvertToPoints((float)Units.Length2.aiss(padding.Bottom), fontSize, padding.BottomMetricType);
-            padding.Left = UnitResolver.ConvertToPoints((float)Units.Length2.aiss(padding.Left), fontSize, padding.LeftMetricType);
-            padding.Right = UnitResolver.ConvertToPoints((float)Units.Length2.aiss(padding.Right), fontSize, padding.RightMetricType);
+            padding.Top = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(padding.Top), fontSize, padding.TopMetricType);
+            padding.Bottom = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(padding.Bottom), fontSize, padding.BottomMetricType);
+            padding.Left = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(padding.Left), fontSize, padding.LeftMetricType);
+            padding.Right = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(padding.Right), fontSize, padding.RightMetricType);
             if (padding.TopMetricType == App.Html.Styling.EnumH.Ems)
             {
                 padding.TopMetricType = App.Html.Styling.EnumH.Points;
@@ -126,19 +126,19 @@ namespace Layout
             // not known here.
             if ((boxStyles.Left != null) && (boxStyles.LeftMetricType != App.Html.Styling.EnumH.Percent))
             {
-                boxStyles.Left = UnitResolver.ConvertToPoints((float)Units.Length2.aiss((Units.Length2)boxStyles.Left), fontSize, boxStyles.LeftMetricType);
+                boxStyles.Left = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle((Units.Length2)boxStyles.Left), fontSize, boxStyles.LeftMetricType);
             }
             if ((boxStyles.Right != null) && (boxStyles.RightMetricType != App.Html.Styling.EnumH.Percent))
             {
-                boxStyles.Right = UnitResolver.ConvertToPoints((float)Units.Length2.aiss((Units.Length2)boxStyles.Right), fontSize, boxStyles.RightMetricType);
+                boxStyles.Right = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle((Units.Length2)boxStyles.Right), fontSize, boxStyles.RightMetricType);
             }
             if ((boxStyles.Top != null) && (boxStyles.TopMetricType != App.Html.Styling.EnumH.Percent))
             {
-                boxStyles.Top = UnitResolver.ConvertToPoints((float)Units.Length2.aiss((Units.Length2)boxStyles.Top), fontSize, boxStyles.TopMetricType);
+                boxStyles.Top = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle((Units.Length2)boxStyles.Top), fontSize, boxStyles.TopMetricType);
             }
             if ((boxStyles.Bottom != null) && (boxStyles.BottomMetricType != App.Html.Styling.EnumH.Percent))
             {
-                boxStyles.Bottom = UnitResolver.ConvertToPoints((float)Units.Length2.aiss((Units.Length2)boxStyles.Bottom), fontSize, boxStyles.BottomMetricType);
+                boxStyles.Bottom = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle((Units.Length2)boxStyles.Bottom), fontSize, boxStyles.BottomMetricType);
             }
             if (boxStyles.TopMetricType == App.Html.Styling.EnumH.Ems)
             {
@@ -187,7 +187,7 @@ namespace Layout
                     lconvertedval = value * (float)((parentSize / 2.0));
                     break;
             }
-            return Units.Length2.aiss(lconvertedval);
+            return Units.Length2.FromSingle(lconvertedval);
         }
 
         /// <summary>
@@ -233,7 +233,7 @@ namespace Layout
                     break;
             }
 
-            return Units.Length2.aiss(lconvertedval);
+            return Units.Length2.FromSingle(lconvertedval);
         }
 
         /// <summary>
@@ -253,12 +253,12 @@ namespace Layout
                         // keep the Percent tag, so a later pass can tell they were not converted.
                         if ((parentBoxStyles.Width != null))
                         {
-                            styles.TextIndent = Units.Length2.aiss((float)Units.Length2.aiss(parentBoxStyles.Width!.Value) * ((float)Units.Length2.aiss(styles.TextIndent!.Value) / 100));
+                            styles.TextIndent = Units.Length2.FromSingle((float)Units.Length2.FromSingle(parentBoxStyles.Width!.Value) * ((float)Units.Length2.FromSingle(styles.TextIndent!.Value) / 100));
                             styles.TextIndentMetricType = App.Html.Styling.EnumH.Points;
                         }
                         break;
                     case App.Html.Styling.EnumH.Ems:
-                        styles.TextIndent = Units.Length2.aiss((float)Units.Length2.aiss(styles.TextIndent!.Value) * (float)Units.Length2.aiss(styles.Font.FontSize));
+                        styles.TextIndent = Units.Length2.FromSingle((float)Units.Length2.FromSingle(styles.TextIndent!.Value) * (float)Units.Length2.FromSingle(styles.Font.FontSize));
                         styles.TextIndentMetricType = App.Html.Styling.EnumH.Points;
                         break;
                 }
@@ -279,18 +279,18 @@ namespace Layout
             var lfontsize = lfont.FontSize;
             // A font size of zero or less falls back to 12pt, so em and ex values never collapse
             // to zero. For example, 1.5em gives 18pt.
-            if (Units.Length2.aisg(lfontsize, Units.Length2.Zero))
+            if (Units.Length2.Equal(lfontsize, Units.Length2.Zero))
             {
-                lfontsize = Units.Length2.aiss(12);
+                lfontsize = Units.Length2.FromSingle(12);
             }
 
-            var lfontsizeinpoints = (float)Units.Length2.aiss(lfontsize);
+            var lfontsizeinpoints = (float)Units.Length2.FromSingle(lfontsize);
 
             // LetterSpace and WordSpace must already hold values before this point, because they
             // are cast straight from the nullable type.
-            styles.LetterSpace = UnitResolver.ConvertToPoints((float)Units.Length2.aiss((Units.Length2)styles.LetterSpace!), lfontsizeinpoints, styles.LetterSpaceUnitType);
+            styles.LetterSpace = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle((Units.Length2)styles.LetterSpace!), lfontsizeinpoints, styles.LetterSpaceUnitType);
             styles.LetterSpaceUnitType = App.Html.Styling.EnumH.Points;
-            styles.WordSpace = UnitResolver.ConvertToPoints((float)Units.Length2.aiss((Units.Length2)styles.WordSpace!), lfontsizeinpoints, styles.WordSpaceUnitType);
+            styles.WordSpace = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle((Units.Length2)styles.WordSpace!), lfontsizeinpoints, styles.WordSpaceUnitType);
             styles.WordSpaceUnitType = App.Html.Styling.EnumH.Points;
             ResolveBackgroundPosition(lfontsizeinpoints, boxStyles.Background);
             ResolveBorderWidths(lfontsizeinpoints, boxStyles.Border);
@@ -307,34 +307,34 @@ namespace Layout
             }
             if ((boxStyles.Height != null) && (boxStyles.HeightMetricType == App.Html.Styling.EnumH.Ems))
             {
-                boxStyles.Height = UnitResolver.ConvertToPoints((float)Units.Length2.aiss((Units.Length2)boxStyles.Height!), lfontsizeinpoints, boxStyles.HeightMetricType);
+                boxStyles.Height = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle((Units.Length2)boxStyles.Height!), lfontsizeinpoints, boxStyles.HeightMetricType);
                 boxStyles.HeightMetricType = App.Html.Styling.EnumH.Points;
             }
             // Max and min limits are converted only when they are positive. A zero or negative
             // value means no limit was set.
-            if (Units.Length2.aisp(boxStyles.MaxHeight, Units.Length2.Zero) && (boxStyles.MaxHeightMetricType == App.Html.Styling.EnumH.Ems))
+            if (Units.Length2.GreaterThan(boxStyles.MaxHeight, Units.Length2.Zero) && (boxStyles.MaxHeightMetricType == App.Html.Styling.EnumH.Ems))
             {
-                boxStyles.MaxHeight = UnitResolver.ConvertToPoints((float)Units.Length2.aiss(boxStyles.MaxHeight), lfontsizeinpoints, boxStyles.MaxHeightMetricType);
+                boxStyles.MaxHeight = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(boxStyles.MaxHeight), lfontsizeinpoints, boxStyles.MaxHeightMetricType);
                 boxStyles.MaxHeightMetricType = App.Html.Styling.EnumH.Points;
             }
-            if (Units.Length2.aisp(boxStyles.MinHeight, Units.Length2.Zero) && (boxStyles.MinHeightMetricType == App.Html.Styling.EnumH.Ems))
+            if (Units.Length2.GreaterThan(boxStyles.MinHeight, Units.Length2.Zero) && (boxStyles.MinHeightMetricType == App.Html.Styling.EnumH.Ems))
             {
-                boxStyles.MinHeight = UnitResolver.ConvertToPoints((float)Units.Length2.aiss(boxStyles.MinHeight), lfontsizeinpoints, boxStyles.MinHeightMetricType);
+                boxStyles.MinHeight = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(boxStyles.MinHeight), lfontsizeinpoints, boxStyles.MinHeightMetricType);
                 boxStyles.MinHeightMetricType = App.Html.Styling.EnumH.Points;
             }
             if ((boxStyles.Width != null) && (boxStyles.WidthMetricType == App.Html.Styling.EnumH.Ems))
             {
-                boxStyles.Width = UnitResolver.ConvertToPoints((float)Units.Length2.aiss((Units.Length2)boxStyles.Width!), lfontsizeinpoints, boxStyles.WidthMetricType);
+                boxStyles.Width = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle((Units.Length2)boxStyles.Width!), lfontsizeinpoints, boxStyles.WidthMetricType);
                 boxStyles.WidthMetricType = App.Html.Styling.EnumH.Points;
             }
-            if (Units.Length2.aisp(boxStyles.MaxWidth, Units.Length2.Zero) && (boxStyles.MaxWidthMetricType == App.Html.Styling.EnumH.Ems))
+            if (Units.Length2.GreaterThan(boxStyles.MaxWidth, Units.Length2.Zero) && (boxStyles.MaxWidthMetricType == App.Html.Styling.EnumH.Ems))
             {
-                boxStyles.MaxWidth = UnitResolver.ConvertToPoints((float)Units.Length2.aiss(boxStyles.MaxWidth), lfontsizeinpoints, boxStyles.MaxWidthMetricType);
+                boxStyles.MaxWidth = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(boxStyles.MaxWidth), lfontsizeinpoints, boxStyles.MaxWidthMetricType);
                 boxStyles.MaxWidthMetricType = App.Html.Styling.EnumH.Points;
             }
-            if (Units.Length2.aisp(boxStyles.MinWidth, Units.Length2.Zero) && (boxStyles.MinWidthMetricType == App.Html.Styling.EnumH.Ems))
+            if (Units.Length2.GreaterThan(boxStyles.MinWidth, Units.Length2.Zero) && (boxStyles.MinWidthMetricType == App.Html.Styling.EnumH.Ems))
             {
-                boxStyles.MinWidth = UnitResolver.ConvertToPoints((float)Units.Length2.aiss(boxStyles.MinWidth), lfontsizeinpoints, boxStyles.MinWidthMetricType);
+                boxStyles.MinWidth = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(boxStyles.MinWidth), lfontsizeinpoints, boxStyles.MinWidthMetricType);
                 boxStyles.MinWidthMetricType = App.Html.Styling.EnumH.Points;
             }
         }

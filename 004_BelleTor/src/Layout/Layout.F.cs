@@ -117,22 +117,22 @@ namespace Layout
                 float llineheight = 0;
                 if (BoxStyles.Height != null)
                 {
-                    llineheight = (float)Units.Length2.aiss(BoxStyles.Height.Value);
+                    llineheight = (float)Units.Length2.FromSingle(BoxStyles.Height.Value);
                 }
                 // The PDF y axis points up, so the rectangle's bottom edge is found by subtracting
                 // the box height and top insets from the line position. For example, y+lineHeight
                 // = 700, Height 50 and TopHeight 4 give a bottom edge at 646.
-                float laligny = (float)Units.Length2.aiss(Units.Length2.aisi(y, lineHeight));
-                laligny = laligny - (llineheight + (float)Units.Length2.aiss(BoxStyles.TopHeight));
+                float laligny = (float)Units.Length2.FromSingle(Units.Length2.Add(y, lineHeight));
+                laligny = laligny - (llineheight + (float)Units.Length2.FromSingle(BoxStyles.TopHeight));
 
                 float lwidth = 0;
                 if (BoxStyles.Width != null)
                 {
-                    lwidth = (float)Units.Length2.aiss(BoxStyles.Width.Value);
+                    lwidth = (float)Units.Length2.FromSingle(BoxStyles.Width.Value);
                 }
                 // The left border width shifts the rectangle, so it sits inside the border. A
                 // missing width or height gives a zero-size rectangle.
-                writer.Write_re((float)Units.Length2.aiss(x) + (float)Units.Length2.aiss(BoxStyles.Border.LeftWidth), laligny, lwidth, llineheight);
+                writer.Write_re((float)Units.Length2.FromSingle(x) + (float)Units.Length2.FromSingle(BoxStyles.Border.LeftWidth), laligny, lwidth, llineheight);
                 writer.Write_s_();
             }
         }
@@ -159,17 +159,17 @@ namespace Layout
                 float llineheight = 0;
                 if (BoxStyles.Height != null)
                 {
-                    llineheight = (float)Units.Length2.aiss(BoxStyles.Height.Value);
+                    llineheight = (float)Units.Length2.FromSingle(BoxStyles.Height.Value);
                 }
-                float laligny = (float)Units.Length2.aiss(Units.Length2.aisi(y, lineHeight));
-                laligny = laligny - (llineheight + (float)Units.Length2.aiss(BoxStyles.TopHeight));
+                float laligny = (float)Units.Length2.FromSingle(Units.Length2.Add(y, lineHeight));
+                laligny = laligny - (llineheight + (float)Units.Length2.FromSingle(BoxStyles.TopHeight));
                 float lwidth = 0;
                 if (BoxStyles.Width != null)
                 {
-                    lwidth = (float)Units.Length2.aiss(BoxStyles.Width.Value);
+                    lwidth = (float)Units.Length2.FromSingle(BoxStyles.Width.Value);
                 }
 
-                writer.Write_re((float)Units.Length2.aiss(x) + (float)Units.Length2.aiss(BoxStyles.Border.LeftWidth), laligny, lwidth, llineheight);
+                writer.Write_re((float)Units.Length2.FromSingle(x) + (float)Units.Length2.FromSingle(BoxStyles.Border.LeftWidth), laligny, lwidth, llineheight);
                 writer.Write_s_();
             }
             // Closes the marked content that was opened for the annotation tag above. It must come

@@ -53,26 +53,26 @@ namespace Layout
 
         private void PrepareBox(Core.BelleTor.IO.ContentWriter writer, ref Units.Length2 x, ref Units.Length2 y)
         {
-            Units.Length2 canvasbottommargin = Units.Length2.aisi(BoxStyles.Margin.Left, BoxStyles.Margin.Right);
+            Units.Length2 canvasbottommargin = Units.Length2.Add(BoxStyles.Margin.Left, BoxStyles.Margin.Right);
             Units.Length2 canvashorzmargin = Units.Length2.Zero;
             if ((!IsTopBorder) && (!IsIgnoreTopMargin))
             {
-                canvashorzmargin = Units.Length2.aisi(canvashorzmargin, BoxStyles.Margin.Top);
-                y = Units.Length2.aisi(y, BoxStyles.Margin.Top);
+                canvashorzmargin = Units.Length2.Add(canvashorzmargin, BoxStyles.Margin.Top);
+                y = Units.Length2.Add(y, BoxStyles.Margin.Top);
             }
             if (!IsBottomBorder)
             {
-                canvashorzmargin = Units.Length2.aisi(canvashorzmargin, BoxStyles.Margin.Bottom);
+                canvashorzmargin = Units.Length2.Add(canvashorzmargin, BoxStyles.Margin.Bottom);
             }
-            x = Units.Length2.aisi(x, BoxStyles.Margin.Left);
-            Units.Length2 canvaswidth = Units.Length2.aisj(Width, canvasbottommargin);
-            Units.Length2 canvasheight = Units.Length2.aisj(Height, canvashorzmargin);
+            x = Units.Length2.Add(x, BoxStyles.Margin.Left);
+            Units.Length2 canvaswidth = Units.Length2.Subtract(Width, canvasbottommargin);
+            Units.Length2 canvasheight = Units.Length2.Subtract(Height, canvashorzmargin);
             if (IsFloatEnable)
             {
-                x = Units.Length2.aisi(x, X);
+                x = Units.Length2.Add(x, X);
                 if (BoxStyles.Height != null)
                 {
-                    if (Units.Length2.aish(BoxStyles.Height.Value, Units.Length2.Zero))
+                    if (Units.Length2.NotEqual(BoxStyles.Height.Value, Units.Length2.Zero))
                     {
                         canvasheight = BoxStyles.Height.Value;
                     }
@@ -82,11 +82,11 @@ namespace Layout
 
             if (!IsTopBorder)
             {
-                y = Units.Length2.aisi(y, BoxStyles.Padding.Top);
+                y = Units.Length2.Add(y, BoxStyles.Padding.Top);
             }
             if (!IsLeftBorder)
             {
-                x = Units.Length2.aisi(x, BoxStyles.Padding.Left);
+                x = Units.Length2.Add(x, BoxStyles.Padding.Left);
             }
         }
 
@@ -112,26 +112,26 @@ namespace Layout
             BoxStyles.Border.IsLeftBorder = IsLeftBorder;
             BoxStyles.Border.IsTopBorder = IsTopBorder;
             BoxStyles.Border.IsBottomBorder = IsBottomBorder;
-            x = Units.Length2.aisi(x, AlignX);
+            x = Units.Length2.Add(x, AlignX);
             switch (BoxStyles.Position)
             {
                 case App.Html.Styling.EnumU.Absolute:
                     if (BoxStyles.IsZindex && BoxStyles.Left != null)
                     {
-                        x = Units.Length2.aisi(x, BoxStyles.Left!.Value);
+                        x = Units.Length2.Add(x, BoxStyles.Left!.Value);
                     }
                     else if (BoxStyles.Left != null)
                     {
-                        if (Units.Length2.aisr(BoxStyles.Left!.Value, Units.Length2.Zero))
+                        if (Units.Length2.GreaterThanOrEqual(BoxStyles.Left!.Value, Units.Length2.Zero))
                         {
-                            x = Units.Length2.aisi(x, BoxStyles.Left!.Value);
+                            x = Units.Length2.Add(x, BoxStyles.Left!.Value);
                         }
                     }
                     if (BoxStyles.Right != null)
                     {
-                        if (Units.Length2.aish(BoxStyles.Right!.Value, Units.Length2.Zero))
+                        if (Units.Length2.NotEqual(BoxStyles.Right!.Value, Units.Length2.Zero))
                         {
-                            x = Units.Length2.aisj(MaximumWidth, BoxStyles.Right!.Value);
+                            x = Units.Length2.Subtract(MaximumWidth, BoxStyles.Right!.Value);
                         }
                     }
                     if (BoxStyles.Top != null)
@@ -140,33 +140,33 @@ namespace Layout
                     }
                     if (BoxStyles.Bottom != null)
                     {
-                        if (Units.Length2.aish(BoxStyles.Bottom!.Value, Units.Length2.Zero))
+                        if (Units.Length2.NotEqual(BoxStyles.Bottom!.Value, Units.Length2.Zero))
                         {
-                            y = Units.Length2.aisj(ActualPageHeight, BoxStyles.Bottom!.Value);
+                            y = Units.Length2.Subtract(ActualPageHeight, BoxStyles.Bottom!.Value);
                         }
                     }
                     break;
                 case App.Html.Styling.EnumU.Relative:
                     if (BoxStyles.Left != null)
                     {
-                        x = Units.Length2.aisi(x, BoxStyles.Left!.Value);
+                        x = Units.Length2.Add(x, BoxStyles.Left!.Value);
                     }
                     if (BoxStyles.Right != null)
                     {
-                        if (Units.Length2.aish(BoxStyles.Right!.Value, Units.Length2.Zero))
+                        if (Units.Length2.NotEqual(BoxStyles.Right!.Value, Units.Length2.Zero))
                         {
-                            x = Units.Length2.aisj(x, BoxStyles.Right!.Value);
+                            x = Units.Length2.Subtract(x, BoxStyles.Right!.Value);
                         }
                     }
                     if (BoxStyles.Top != null)
                     {
-                        y = Units.Length2.aisi(y, BoxStyles.Top!.Value);
+                        y = Units.Length2.Add(y, BoxStyles.Top!.Value);
                     }
                     if (BoxStyles.Bottom != null)
                     {
-                        if (Units.Length2.aish(BoxStyles.Bottom!.Value, Units.Length2.Zero))
+                        if (Units.Length2.NotEqual(BoxStyles.Bottom!.Value, Units.Length2.Zero))
                         {
-                            y = Units.Length2.aisj(y, BoxStyles.Bottom!.Value);
+                            y = Units.Length2.Subtract(y, BoxStyles.Bottom!.Value);
                         }
                     }
                     break;
@@ -207,26 +207,26 @@ namespace Layout
             BoxStyles.Border.IsLeftBorder = IsLeftBorder;
             BoxStyles.Border.IsTopBorder = IsTopBorder;
             BoxStyles.Border.IsBottomBorder = IsBottomBorder;
-            x = Units.Length2.aisi(x, AlignX);
+            x = Units.Length2.Add(x, AlignX);
             switch (BoxStyles.Position)
             {
                 case App.Html.Styling.EnumU.Absolute:
                     if (BoxStyles.IsZindex && BoxStyles.Left != null)
                     {
-                        x = Units.Length2.aisi(x, BoxStyles.Left!.Value);
+                        x = Units.Length2.Add(x, BoxStyles.Left!.Value);
                     }
                     else if (BoxStyles.Left != null)
                     {
-                        if (Units.Length2.aisr(BoxStyles.Left!.Value, Units.Length2.Zero))
+                        if (Units.Length2.GreaterThanOrEqual(BoxStyles.Left!.Value, Units.Length2.Zero))
                         {
-                            x = Units.Length2.aisi(x, BoxStyles.Left!.Value);
+                            x = Units.Length2.Add(x, BoxStyles.Left!.Value);
                         }
                     }
                     if (BoxStyles.Right != null)
                     {
-                        if (Units.Length2.aish(BoxStyles.Right!.Value, Units.Length2.Zero))
+                        if (Units.Length2.NotEqual(BoxStyles.Right!.Value, Units.Length2.Zero))
                         {
-                            x = Units.Length2.aisj(MaximumWidth, BoxStyles.Right!.Value);
+                            x = Units.Length2.Subtract(MaximumWidth, BoxStyles.Right!.Value);
                         }
                     }
                     if (BoxStyles.Top != null)
@@ -235,33 +235,33 @@ namespace Layout
                     }
                     if (BoxStyles.Bottom != null)
                     {
-                        if (Units.Length2.aish(BoxStyles.Bottom!.Value, Units.Length2.Zero))
+                        if (Units.Length2.NotEqual(BoxStyles.Bottom!.Value, Units.Length2.Zero))
                         {
-                            y = Units.Length2.aisj(ActualPageHeight, BoxStyles.Bottom!.Value);
+                            y = Units.Length2.Subtract(ActualPageHeight, BoxStyles.Bottom!.Value);
                         }
                     }
                     break;
                 case App.Html.Styling.EnumU.Relative:
                     if (BoxStyles.Left != null)
                     {
-                        x = Units.Length2.aisi(x, BoxStyles.Left!.Value);
+                        x = Units.Length2.Add(x, BoxStyles.Left!.Value);
                     }
                     if (BoxStyles.Right != null)
                     {
-                        if (Units.Length2.aish(BoxStyles.Right!.Value, Units.Length2.Zero))
+                        if (Units.Length2.NotEqual(BoxStyles.Right!.Value, Units.Length2.Zero))
                         {
-                            x = Units.Length2.aisj(x, BoxStyles.Right!.Value);
+                            x = Units.Length2.Subtract(x, BoxStyles.Right!.Value);
                         }
                     }
                     if (BoxStyles.Top != null)
                     {
-                        y = Units.Length2.aisi(y, BoxStyles.Top!.Value);
+                        y = Units.Length2.Add(y, BoxStyles.Top!.Value);
                     }
                     if (BoxStyles.Bottom != null)
                     {
-                        if (Units.Length2.aish(BoxStyles.Bottom!.Value, Units.Length2.Zero))
+                        if (Units.Length2.NotEqual(BoxStyles.Bottom!.Value, Units.Length2.Zero))
                         {
-                            y = Units.Length2.aisj(y, BoxStyles.Bottom!.Value);
+                            y = Units.Length2.Subtract(y, BoxStyles.Bottom!.Value);
                         }
                     }
                     break;

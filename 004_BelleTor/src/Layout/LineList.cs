@@ -209,10 +209,10 @@ internal class LineList
                 if (this.hasRowSpannedCell)
                 {
                     borderHeight = this.GetRowSpanShift(line, false, null);
-                    newH = Length2.aisi(newH, borderHeight);
-                    this.height = Length2.aisi(this.height, borderHeight);
-                    line.Y = Length2.aisi(line.Y, borderHeight);
-                    maxBottom = Length2.aisj(maxBottom, borderHeight);
+                    newH = Length2.Add(newH, borderHeight);
+                    this.height = Length2.Add(this.height, borderHeight);
+                    line.Y = Length2.Add(line.Y, borderHeight);
+                    maxBottom = Length2.Subtract(maxBottom, borderHeight);
                 }
 
                 break;
@@ -225,8 +225,8 @@ internal class LineList
 
         // Border spacing set by SetFirstLineY reaches maxBottom and height for every line. For
         // later lines it is the value ComputeLineY returned.
-        maxBottom = Length2.aisj(maxBottom, borderSpacing);
-        this.height = Length2.aisi(this.height, borderSpacing);
+        maxBottom = Length2.Subtract(maxBottom, borderSpacing);
+        this.height = Length2.Add(this.height, borderSpacing);
     }
 
     /// <summary>
@@ -247,7 +247,7 @@ internal class LineList
             if (this.hasRowSpannedCell)
             {
                 borderHeight = this.GetRowSpanShift(line, true, line);
-                this.height = Length2.aisi(this.height, borderHeight);
+                this.height = Length2.Add(this.height, borderHeight);
             }
 
             if (line.Elements != null)
@@ -255,7 +255,7 @@ internal class LineList
                 BoxLayoutElement tableHeadTest = (BoxLayoutElement)line.Elements.Head.Element;
                 // A null IsRowSpannedCellSplitted counts as false.
                 bool forceNextPage = tableHeadTest.IsRowSpannedCellSplitted != null ? (bool)tableHeadTest.IsRowSpannedCellSplitted : false;
-                minTop = Length2.aisj(minTop, representElement.TableStyles.VerticalBorderSpacing != null ? (Length2)representElement.TableStyles.VerticalBorderSpacing : Length2.Zero);
+                minTop = Length2.Subtract(minTop, representElement.TableStyles.VerticalBorderSpacing != null ? (Length2)representElement.TableStyles.VerticalBorderSpacing : Length2.Zero);
                 // The non-short-circuit & evaluates both operands. The head element id is read
                 // even when forceNextPage is false, so Elements.Head must be set.
                 if (((line.Elements.Head.Element.Id == 1946) & forceNextPage))
@@ -295,29 +295,29 @@ internal class LineList
         switch (representElement.Id)
         {
         case 1946:
-            this.height = Length2.aisi(this.height, eachLine.Height);
-            minTop = Length2.aisj(minTop, this.GetLineAdvance(eachLine, ref newH));
+            this.height = Length2.Add(this.height, eachLine.Height);
+            minTop = Length2.Subtract(minTop, this.GetLineAdvance(eachLine, ref newH));
             // For id 1946 the split follows the spacing on the same line. All three steps must
             // stay in this order, since SplitLines changes the list.
-            minTop = Length2.aisj(minTop, representElement.TableStyles.VerticalBorderSpacing != null ? (Length2)representElement.TableStyles.VerticalBorderSpacing : Length2.Zero); this.SplitLines(eltItem, representElement, prevLine);
+            minTop = Length2.Subtract(minTop, representElement.TableStyles.VerticalBorderSpacing != null ? (Length2)representElement.TableStyles.VerticalBorderSpacing : Length2.Zero); this.SplitLines(eltItem, representElement, prevLine);
             break;
 
         case 144937050:
         case 442866842:
         case 718642778:
         case 889490394:
-            this.height = Length2.aisi(this.height, eachLine.Height);
+            this.height = Length2.Add(this.height, eachLine.Height);
             if (this.hasRowSpannedCell)
             {
                 borderHeight = this.GetRowSpanShift(eachLine, true, prevLine);
             }
 
-            minTop = Length2.aisj(minTop, this.GetLineAdvance(eachLine, ref newH));
+            minTop = Length2.Subtract(minTop, this.GetLineAdvance(eachLine, ref newH));
             if (eachLine.Elements != null)
             {
                 BoxLayoutElement tableHeadTest = (BoxLayoutElement)eachLine.Elements.Head.Element;
                 bool forceNextPage = tableHeadTest.IsRowSpannedCellSplitted != null ? (bool)tableHeadTest.IsRowSpannedCellSplitted : false;
-                minTop = Length2.aisj(minTop, representElement.TableStyles.VerticalBorderSpacing != null ? (Length2)representElement.TableStyles.VerticalBorderSpacing : Length2.Zero);
+                minTop = Length2.Subtract(minTop, representElement.TableStyles.VerticalBorderSpacing != null ? (Length2)representElement.TableStyles.VerticalBorderSpacing : Length2.Zero);
                 if (((eachLine.Elements.Head.Element.Id == 1946) & forceNextPage))
                 {
                     this.AddPendingLine(representElement, prevLine);
@@ -339,11 +339,11 @@ internal class LineList
             // A positive NewYFromCheckLineFit means CheckLineFit pushed the line below floats.
             // Non-floating boxes take that Y as the new absolute height and clear the value so it
             // is not applied twice.
-            if (Length2.aisp(eachLine.NewYFromCheckLineFit, Length2.Zero))
+            if (Length2.GreaterThan(eachLine.NewYFromCheckLineFit, Length2.Zero))
             {
                 if (representElement.IsFloatEnable)
                 {
-                    this.height = Length2.aisi(this.height, eachLine.NewYFromCheckLineFit);
+                    this.height = Length2.Add(this.height, eachLine.NewYFromCheckLineFit);
                     newH = eachLine.NewYFromCheckLineFit;
                 }
                 else
@@ -355,17 +355,17 @@ internal class LineList
                 }
             }
 
-            minTop = Length2.aisj(minTop, this.GetLineAdvance(eachLine, ref newH));
+            minTop = Length2.Subtract(minTop, this.GetLineAdvance(eachLine, ref newH));
             // Height counts the line when the box is a split continuation or the line was laid
             // out. For id 11228793 it counts only when the running height compares as positive
-            // with aisg.
+            // with Equal.
             if ((representElement.IsSplittedElement) || eachLine.LaidOut)
             {
-                this.height = Length2.aisi(this.height, eachLine.Height);
+                this.height = Length2.Add(this.height, eachLine.Height);
             }
-            else if (representElement.Id == 11228793 && Length2.aisg(Height, Length2.Zero))
+            else if (representElement.Id == 11228793 && Length2.Equal(Height, Length2.Zero))
             {
-                this.height = Length2.aisi(this.height, eachLine.Height);
+                this.height = Length2.Add(this.height, eachLine.Height);
             }
 
             this.SplitLines(eltItem, representElement, prevLine);
@@ -379,11 +379,11 @@ internal class LineList
     /// </summary>
     private void UpdateHeight(ref Length2 minTop, BoxLayoutElement representElement, ref Length2 newH, LineNode eltItem, LayoutLine eachLine)
     {
-        if (Length2.aisp(eachLine.NewYFromCheckLineFit, Length2.Zero))
+        if (Length2.GreaterThan(eachLine.NewYFromCheckLineFit, Length2.Zero))
         {
             if (representElement.IsFloatEnable)
             {
-                this.height = Length2.aisi(this.height, eachLine.NewYFromCheckLineFit);
+                this.height = Length2.Add(this.height, eachLine.NewYFromCheckLineFit);
                 newH = eachLine.NewYFromCheckLineFit;
             }
             else
@@ -401,36 +401,36 @@ internal class LineList
             }
         }
 
-        if (Length2.aisp(eachLine.UpdatedY, Length2.Zero))
+        if (Length2.GreaterThan(eachLine.UpdatedY, Length2.Zero))
         {
-            this.height = Length2.aisi(this.height, eachLine.UpdatedY);
-            newH = Length2.aisi(newH, eachLine.UpdatedY);
+            this.height = Length2.Add(this.height, eachLine.UpdatedY);
+            newH = Length2.Add(newH, eachLine.UpdatedY);
         }
 
-        newH = Length2.aisi(newH, eachLine.Height);
+        newH = Length2.Add(newH, eachLine.Height);
         // Border spacing is added once, after the last line of a 144937050 box.
         if (representElement.Id == 144937050 && eltItem.Next == null)
         {
             Length2 borderSpacing = representElement.TableStyles.VerticalBorderSpacing != null ? (Length2)representElement.TableStyles.VerticalBorderSpacing : Length2.Zero;
-            this.Height = Length2.aisi(this.Height, borderSpacing);
+            this.Height = Length2.Add(this.Height, borderSpacing);
         }
 
-        if (Length2.aish(eachLine.Height, Length2.Zero))
+        if (Length2.NotEqual(eachLine.Height, Length2.Zero))
         {
             // When MarqueeDirection is set, lines are added only while the total stays within
             // MarqueeHeight. MarqueeDefaultHeight starts from MarqueeHeight and grows by each
             // accepted line.
             if (representElement.MarqueeDirection)
             {
-                if (Length2.aisq(Length2.aisi(this.Height, eachLine.Height), representElement.MarqueeHeight))
+                if (Length2.LessThanOrEqual(Length2.Add(this.Height, eachLine.Height), representElement.MarqueeHeight))
                 {
-                    this.Height = Length2.aisi(this.Height, eachLine.Height);
-                    if (Length2.aisg(representElement.MarqueeDefaultHeight, Length2.Zero))
+                    this.Height = Length2.Add(this.Height, eachLine.Height);
+                    if (Length2.Equal(representElement.MarqueeDefaultHeight, Length2.Zero))
                     {
                         representElement.MarqueeDefaultHeight = representElement.MarqueeHeight;
                     }
 
-                    representElement.MarqueeDefaultHeight = Length2.aisj(representElement.MarqueeDefaultHeight, eachLine.Height);
+                    representElement.MarqueeDefaultHeight = Length2.Subtract(representElement.MarqueeDefaultHeight, eachLine.Height);
                 }
                 else
                 {
@@ -448,11 +448,11 @@ internal class LineList
             }
             else
             {
-                this.height = Length2.aisi(this.height, eachLine.Height);
+                this.height = Length2.Add(this.height, eachLine.Height);
             }
         }
 
-        minTop = Length2.aisj(minTop, this.GetLineAdvance(eachLine, ref newH));
+        minTop = Length2.Subtract(minTop, this.GetLineAdvance(eachLine, ref newH));
         // Cleared after use so the float offset applies to this line only.
         eachLine.NewYFromCheckLineFit = Length2.Zero;
     }
@@ -474,10 +474,10 @@ internal class LineList
             if (eachLine.PreviousLine != null)
             {
                 borderSpacing = representElement.TableStyles.VerticalBorderSpacing != null ? (Length2)representElement.TableStyles.VerticalBorderSpacing : Length2.Zero;
-                minTop = Length2.aisj(minTop, borderSpacing);
-                newH = Length2.aisi(newH, borderSpacing);
+                minTop = Length2.Subtract(minTop, borderSpacing);
+                newH = Length2.Add(newH, borderSpacing);
                 eachLine.Y = newH;
-                this.height = Length2.aisi(this.height, borderSpacing);
+                this.height = Length2.Add(this.height, borderSpacing);
                 break;
             }
 
@@ -489,9 +489,9 @@ internal class LineList
             {
                 if (eachLine.Elements.Head.Element.Id != 258605815)
                 {
-                    minTop = Length2.aisj(minTop, borderSpacing);
-                    newH = Length2.aisi(newH, borderSpacing);
-                    this.height = Length2.aisi(this.height, borderSpacing);
+                    minTop = Length2.Subtract(minTop, borderSpacing);
+                    newH = Length2.Add(newH, borderSpacing);
+                    this.height = Length2.Add(this.height, borderSpacing);
                 }
             }
 
@@ -536,7 +536,7 @@ internal class LineList
                             {
                                 if (representElement.Id != 3418 || eachLine.Index > 1)
                                 {
-                                    eachLine.Y = Length2.aisi(newH, eachLine.GetTopMarginSpace());
+                                    eachLine.Y = Length2.Add(newH, eachLine.GetTopMarginSpace());
                                     borderHeight = eachLine.GetTopMarginSpace();
                                 }
                                 else
@@ -546,7 +546,7 @@ internal class LineList
                             }
                             else if (representElement.Id == 3418)
                             {
-                                eachLine.Y = Length2.aisi(newH, eachLine.GetTopMarginSpace());
+                                eachLine.Y = Length2.Add(newH, eachLine.GetTopMarginSpace());
                                 borderHeight = eachLine.GetTopMarginSpace();
                             }
                             else
@@ -601,9 +601,9 @@ internal class LineList
         case 3418:
             if (representElement.TableStyles.VerticalBorderSpacing != null)
             {
-                // Cell spacing scales with the row position. For RowIndex 2, aism is called with
+                // Cell spacing scales with the row position. For RowIndex 2, Multiply is called with
                 // 3.
-                spacingOffset = Length2.aism((Length2)representElement.TableStyles.VerticalBorderSpacing, representElement.RowIndex + 1);
+                spacingOffset = Length2.Multiply((Length2)representElement.TableStyles.VerticalBorderSpacing, representElement.RowIndex + 1);
             }
 
             break;
@@ -619,23 +619,23 @@ internal class LineList
         {
             if (representElement.BoxStyles.Position != EnumU.Absolute && representElement.Id != 3418 && representElement.Id != 3034)
             {
-                leftWidth = representElement.ParentBoundingElement.GetLeftClearance(Length2.aisi(Length2.aisi(Length2.aisi(Length2.aisi(representElement.Y, yPos), representElement.ClearY), topMargin), spacingOffset));
-                rightWidth = representElement.ParentBoundingElement.GetRightClearance(Length2.aisi(Length2.aisi(Length2.aisi(Length2.aisi(representElement.Y, yPos), representElement.ClearY), topMargin), spacingOffset), representElement);
+                leftWidth = representElement.ParentBoundingElement.GetLeftClearance(Length2.Add(Length2.Add(Length2.Add(Length2.Add(representElement.Y, yPos), representElement.ClearY), topMargin), spacingOffset));
+                rightWidth = representElement.ParentBoundingElement.GetRightClearance(Length2.Add(Length2.Add(Length2.Add(Length2.Add(representElement.Y, yPos), representElement.ClearY), topMargin), spacingOffset), representElement);
             }
 
             if (representElement.OwnBoundingStructure != null && representElement.OwnBoundingStructure.BoundingElementList.Count > 0)
             {
-                leftWidth = Length2.aisi(leftWidth, representElement.OwnBoundingStructure.GetLeftClearance(Length2.aisi(Length2.aisi(Length2.aisi(Length2.aisi(representElement.Y, yPos), representElement.ClearY), topMargin), spacingOffset)));
-                rightWidth = Length2.aisi(rightWidth, representElement.OwnBoundingStructure.GetRightClearance(Length2.aisi(Length2.aisi(Length2.aisi(Length2.aisi(representElement.Y, yPos), representElement.ClearY), topMargin), spacingOffset), representElement));
+                leftWidth = Length2.Add(leftWidth, representElement.OwnBoundingStructure.GetLeftClearance(Length2.Add(Length2.Add(Length2.Add(Length2.Add(representElement.Y, yPos), representElement.ClearY), topMargin), spacingOffset)));
+                rightWidth = Length2.Add(rightWidth, representElement.OwnBoundingStructure.GetRightClearance(Length2.Add(Length2.Add(Length2.Add(Length2.Add(representElement.Y, yPos), representElement.ClearY), topMargin), spacingOffset), representElement));
             }
 
             marginLeft = representElement.BoxStyles.Margin.Left;
             marginRight = representElement.BoxStyles.Margin.Right;
             // If both margins reach past the float clearance on their side, the floats do not
             // narrow the box. The clearances are dropped and BothMargin is recorded.
-            if (Length2.aisp(marginLeft, Length2.Zero) && Length2.aisp(Length2.aisi(representElement.ParentLeftBoxAreaWidth, marginLeft), leftWidth) && Length2.aisp(marginRight, Length2.Zero) && Length2.aisp(Length2.aisi(marginRight, representElement.ParentRightBoxAreaWidth), rightWidth))
+            if (Length2.GreaterThan(marginLeft, Length2.Zero) && Length2.GreaterThan(Length2.Add(representElement.ParentLeftBoxAreaWidth, marginLeft), leftWidth) && Length2.GreaterThan(marginRight, Length2.Zero) && Length2.GreaterThan(Length2.Add(marginRight, representElement.ParentRightBoxAreaWidth), rightWidth))
             {
-                if (Length2.aish(leftWidth, Length2.Zero) && Length2.aish(rightWidth, Length2.Zero))
+                if (Length2.NotEqual(leftWidth, Length2.Zero) && Length2.NotEqual(rightWidth, Length2.Zero))
                 {
                     representElement.BothMargin = true;
                     leftWidth = Length2.Zero;
@@ -644,22 +644,22 @@ internal class LineList
             }
             else
             {
-                if (Length2.aisp(Length2.aisi(representElement.ParentLeftBoxAreaWidth, marginLeft), Length2.Zero) && Length2.aisp(leftWidth, Length2.Zero))
+                if (Length2.GreaterThan(Length2.Add(representElement.ParentLeftBoxAreaWidth, marginLeft), Length2.Zero) && Length2.GreaterThan(leftWidth, Length2.Zero))
                 {
-                    if (Length2.aisp(Length2.aisi(representElement.ParentLeftBoxAreaWidth, marginLeft), leftWidth))
+                    if (Length2.GreaterThan(Length2.Add(representElement.ParentLeftBoxAreaWidth, marginLeft), leftWidth))
                     {
                         leftWidth = Length2.Zero;
                         representElement.LeftMargin = true;
                     }
                 }
-                else if (Length2.aisp(Length2.aisi(marginRight, representElement.ParentRightBoxAreaWidth), Length2.Zero) && Length2.aisp(rightWidth, Length2.Zero) && Length2.aisp(Length2.aisi(marginRight, representElement.ParentRightBoxAreaWidth), rightWidth))
+                else if (Length2.GreaterThan(Length2.Add(marginRight, representElement.ParentRightBoxAreaWidth), Length2.Zero) && Length2.GreaterThan(rightWidth, Length2.Zero) && Length2.GreaterThan(Length2.Add(marginRight, representElement.ParentRightBoxAreaWidth), rightWidth))
                 {
                     rightWidth = Length2.Zero;
                     representElement.RightMargin = true;
                 }
             }
 
-            if (representElement.BoxStyles.Width != null && Length2.aish((Length2)representElement.BoxStyles.Width, Length2.Zero))
+            if (representElement.BoxStyles.Width != null && Length2.NotEqual((Length2)representElement.BoxStyles.Width, Length2.Zero))
             {
                 // For an explicit positive width, cells use their own width, ids 445520207 and
                 // 34721 narrow the passed width, and other boxes are capped by the style width.
@@ -668,30 +668,30 @@ internal class LineList
                 case 3034:
                 case 3418:
 
-                    availableWidth = Length2.aisj(representElement.Width, Length2.aisi(leftWidth, rightWidth));
-                    availableWidth = Length2.aisj(availableWidth, representElement.BoxAreaWidth);
+                    availableWidth = Length2.Subtract(representElement.Width, Length2.Add(leftWidth, rightWidth));
+                    availableWidth = Length2.Subtract(availableWidth, representElement.BoxAreaWidth);
                     break;
 
                 case 445520207:
                 case 34721:
 
-                    availableWidth = Length2.aisj(availableWidth, Length2.aisi(leftWidth, rightWidth));
+                    availableWidth = Length2.Subtract(availableWidth, Length2.Add(leftWidth, rightWidth));
                     break;
 
                 default:
 
                     if (!representElement.IsFloatEnable)
                     {
-                        availableWidth = Length2.aisj(representElement.MaximumWidth, Length2.aisi(leftWidth, rightWidth));
-                        availableWidth = Length2.aisj(availableWidth, representElement.BoxAreaWidth);
+                        availableWidth = Length2.Subtract(representElement.MaximumWidth, Length2.Add(leftWidth, rightWidth));
+                        availableWidth = Length2.Subtract(availableWidth, representElement.BoxAreaWidth);
                     }
                     else
                     {
-                        availableWidth = Length2.aisj(representElement.ParentLayoutElement.MaximumWidth, Length2.aisi(leftWidth, rightWidth));
-                        availableWidth = Length2.aisj(availableWidth, representElement.BoxAreaWidth);
+                        availableWidth = Length2.Subtract(representElement.ParentLayoutElement.MaximumWidth, Length2.Add(leftWidth, rightWidth));
+                        availableWidth = Length2.Subtract(availableWidth, representElement.BoxAreaWidth);
                     }
 
-                    if (Length2.aiso((Length2)representElement.BoxStyles.Width, availableWidth))
+                    if (Length2.LessThan((Length2)representElement.BoxStyles.Width, availableWidth))
                     {
                         availableWidth = (Length2)representElement.BoxStyles.Width;
                     }
@@ -703,7 +703,7 @@ internal class LineList
             {
                 if (representElement.BothMargin)
                 {
-                    availableWidth = Length2.aisj(representElement.MaximumWidth, Length2.aisi(marginLeft, marginRight));
+                    availableWidth = Length2.Subtract(representElement.MaximumWidth, Length2.Add(marginLeft, marginRight));
                     representElement.IsNeedsToQuery = true;
                 }
                 else
@@ -716,49 +716,49 @@ internal class LineList
                         // and stores it as MaximumWidth.
                         if (!this.IsPositioned(representElement) || this.IsPositioned((BoxLayoutElement)representElement.ParentLayoutElement))
                         {
-                            availableWidth = Length2.aisj(representElement.MaximumWidth, Length2.aisi(leftWidth, rightWidth));
+                            availableWidth = Length2.Subtract(representElement.MaximumWidth, Length2.Add(leftWidth, rightWidth));
                         }
                         else
                         {
                             representElement.MaximumWidth = availableWidth;
                         }
 
-                        if (Length2.aisg(leftWidth, Length2.Zero))
+                        if (Length2.Equal(leftWidth, Length2.Zero))
                         {
-                            availableWidth = Length2.aisj(availableWidth, styleLeftWidth);
+                            availableWidth = Length2.Subtract(availableWidth, styleLeftWidth);
                         }
 
-                        if (Length2.aisg(rightWidth, Length2.Zero))
+                        if (Length2.Equal(rightWidth, Length2.Zero))
                         {
-                            availableWidth = Length2.aisj(availableWidth, styleRightWidth);
+                            availableWidth = Length2.Subtract(availableWidth, styleRightWidth);
                         }
                     }
                     else
                     {
-                        availableWidth = Length2.aisj(representElement.MaximumWidth, Length2.aisi(leftWidth, rightWidth));
-                        if (Length2.aiso(styleLeftWidth, leftWidth))
+                        availableWidth = Length2.Subtract(representElement.MaximumWidth, Length2.Add(leftWidth, rightWidth));
+                        if (Length2.LessThan(styleLeftWidth, leftWidth))
                         {
-                            if (Length2.aisp(styleRightWidth, rightWidth) && !representElement.RightMargin)
+                            if (Length2.GreaterThan(styleRightWidth, rightWidth) && !representElement.RightMargin)
                             {
-                                availableWidth = Length2.aisj(availableWidth, Length2.aisj(styleRightWidth, rightWidth));
+                                availableWidth = Length2.Subtract(availableWidth, Length2.Subtract(styleRightWidth, rightWidth));
                             }
                         }
                         else
                         {
                             if (!representElement.LeftMargin)
                             {
-                                availableWidth = Length2.aisj(availableWidth, Length2.aisj(styleLeftWidth, leftWidth));
+                                availableWidth = Length2.Subtract(availableWidth, Length2.Subtract(styleLeftWidth, leftWidth));
                             }
 
-                            if (Length2.aisp(styleRightWidth, rightWidth))
+                            if (Length2.GreaterThan(styleRightWidth, rightWidth))
                             {
-                                availableWidth = Length2.aisj(availableWidth, Length2.aisj(styleRightWidth, rightWidth));
+                                availableWidth = Length2.Subtract(availableWidth, Length2.Subtract(styleRightWidth, rightWidth));
                             }
                         }
                     }
 
                     // max-width is applied last, so it caps every branch above.
-                    if (representElement.BoxStyles.IsMaxwidthSet && Length2.aisp(availableWidth, representElement.BoxStyles.MaxWidth))
+                    if (representElement.BoxStyles.IsMaxwidthSet && Length2.GreaterThan(availableWidth, representElement.BoxStyles.MaxWidth))
                     {
                         availableWidth = representElement.BoxStyles.MaxWidth;
                     }
@@ -766,7 +766,7 @@ internal class LineList
             }
         }
 
-        Length2 baseYPos = Length2.aisi(Length2.aisi(representElement.Y, yPos), representElement.ClearY);
+        Length2 baseYPos = Length2.Add(Length2.Add(representElement.Y, yPos), representElement.ClearY);
         FloatLayoutManager boundingElement;
         if (!representElement.IsFloatEnable)
         {
@@ -779,20 +779,20 @@ internal class LineList
 
         // Each pass finds the next float bottom below baseYPos and reprocesses floats there. The
         // loop ends when width is enough or no height is left.
-        while (Length2.aisq(availableWidth, Length2.aiss(0.75f)) && Length2.aisp(availableHeight, Length2.Zero))
+        while (Length2.LessThanOrEqual(availableWidth, Length2.FromSingle(0.75f)) && Length2.GreaterThan(availableHeight, Length2.Zero))
         {
             yPos = boundingElement.GetFloatClearanceBottom(baseYPos, representElement.MaximumWidth, ref isCheckLineFitApplied);
             boundingElement.ProcessFloatsAt(yPos, ref availableWidth, representElement.MaximumWidth, representElement);
             leftWidth = boundingElement.GetLeftClearance(yPos);
-            if (Length2.aisg(leftWidth, Length2.Zero))
+            if (Length2.Equal(leftWidth, Length2.Zero))
             {
                 rightWidth = boundingElement.GetRightClearance(yPos, representElement);
 
-                availableWidth = Length2.aisj(availableWidth, representElement.BoxAreaWidth);
+                availableWidth = Length2.Subtract(availableWidth, representElement.BoxAreaWidth);
 
                 // Floats on both sides at this Y mean no room beside them. isTrue false records
                 // that, and the loop stops.
-                if (Length2.aisg(rightWidth, Length2.Zero))
+                if (Length2.Equal(rightWidth, Length2.Zero))
                 {
                     isTrue = false;
                     break;
@@ -800,16 +800,16 @@ internal class LineList
             }
             else
             {
-                availableWidth = Length2.aisj(availableWidth, leftWidth);
+                availableWidth = Length2.Subtract(availableWidth, leftWidth);
             }
 
             isTrue = true;
             // When the clearance moved down, the line's new Y relative to the box is recorded and
             // the skipped distance is taken from availableHeight.
-            if (Length2.aish(yPos, baseYPos))
+            if (Length2.NotEqual(yPos, baseYPos))
             {
-                eachLine.NewYFromCheckLineFit = Length2.aisj(yPos, representElement.Y);
-                availableHeight = Length2.aisj(availableHeight, Length2.aisj(yPos, baseYPos));
+                eachLine.NewYFromCheckLineFit = Length2.Subtract(yPos, representElement.Y);
+                availableHeight = Length2.Subtract(availableHeight, Length2.Subtract(yPos, baseYPos));
                 baseYPos = yPos;
             }
             else
@@ -817,9 +817,9 @@ internal class LineList
                 // The next clear position is taken only when the clearance did not move.
                 // availableHeight shrinks only if that position is below baseYPos.
                 Length2 maxHeight = boundingElement.GetNextClearPosition(baseYPos);
-                if (Length2.aisp(maxHeight, baseYPos))
+                if (Length2.GreaterThan(maxHeight, baseYPos))
                 {
-                    availableHeight = Length2.aisj(availableHeight, Length2.aisj(maxHeight, baseYPos));
+                    availableHeight = Length2.Subtract(availableHeight, Length2.Subtract(maxHeight, baseYPos));
                 }
 
                 baseYPos = maxHeight;
@@ -828,7 +828,7 @@ internal class LineList
 
         // No usable width anywhere. The list is emptied and the box's borders, padding and margins
         // are zeroed before returning false.
-        if (Length2.aisq(availableWidth, Length2.aiss(0.75f)))
+        if (Length2.LessThanOrEqual(availableWidth, Length2.FromSingle(0.75f)))
         {
             this.ResetBoxStyles(representElement);
             return false;
@@ -836,17 +836,17 @@ internal class LineList
 
         // After a stop with floats on both sides, the remaining offset is recorded. If no height
         // is left, height becomes that offset.
-        if (!isTrue && Length2.aish(yPos, baseYPos))
+        if (!isTrue && Length2.NotEqual(yPos, baseYPos))
         {
-            eachLine.NewYFromCheckLineFit = Length2.aisj(yPos, baseYPos);
-            availableHeight = Length2.aisj(availableHeight, Length2.aisj(yPos, baseYPos));
-            if (Length2.aiso(availableHeight, Length2.Zero))
+            eachLine.NewYFromCheckLineFit = Length2.Subtract(yPos, baseYPos);
+            availableHeight = Length2.Subtract(availableHeight, Length2.Subtract(yPos, baseYPos));
+            if (Length2.LessThan(availableHeight, Length2.Zero))
             {
-                this.height = Length2.aisj(yPos, baseYPos);
+                this.height = Length2.Subtract(yPos, baseYPos);
             }
         }
 
-        if (Length2.aisp(availableHeight, Length2.Zero))
+        if (Length2.GreaterThan(availableHeight, Length2.Zero))
         {
             // When the float-clearance path changed the line, its Y moves to yPos and
             // NewYFromAvaialableWidth is set for the box.
@@ -859,7 +859,7 @@ internal class LineList
             representElement.BoundX = leftWidth;
             representElement.RightBoundingWidth = rightWidth;
             // An inline box's first line has only what is left of its parent's line.
-            availableWidth = Length2.aisj(availableWidth, representElement.InlineBoundX);
+            availableWidth = Length2.Subtract(availableWidth, representElement.InlineBoundX);
             return true;
         }
 
@@ -1133,7 +1133,7 @@ internal class LineList
                             // span is cut to end at this row.
                             if (rowShiftList.ContainsKey(bottomRowIndex) && updateShiftHeight)
                             {
-                                height = Length2.aisi(height, this.ShiftRowSpanCells(rowShiftList, (TableBox)prevTableElement, borderSpacing, eachLine));
+                                height = Length2.Add(height, this.ShiftRowSpanCells(rowShiftList, (TableBox)prevTableElement, borderSpacing, eachLine));
                             }
                             else if (createNewLine && prevRowIndex < bottomRowIndex)
                             {
@@ -1145,7 +1145,7 @@ internal class LineList
 
                                 if (rowShiftList.ContainsKey(bottomRowIndex) && updateShiftHeight)
                                 {
-                                    height = Length2.aisi(height, this.ShiftRowSpanCells(rowShiftList, (TableBox)prevTableElement, borderSpacing, eachLine));
+                                    height = Length2.Add(height, this.ShiftRowSpanCells(rowShiftList, (TableBox)prevTableElement, borderSpacing, eachLine));
                                 }
                             }
                             else
@@ -1213,15 +1213,15 @@ internal class LineList
             rowSpan = cellElement.RowSpan;
             maxShiftHeight = this.GetRowsHeight(rowShiftHeight, cellElement.RowIndex, rowSpan, borderSpacing);
             // When the rows are at least as tall as the cell, the cell grows to the rows' height.
-            if (Length2.aiso(cellElement.Height, maxShiftHeight))
+            if (Length2.LessThan(cellElement.Height, maxShiftHeight))
             {
                 cellElement.Height = maxShiftHeight;
                 cellElement.CellElement.Height = maxShiftHeight;
             }
             else
             {
-                curCellOffset = Length2.aisj(cellElement.Height, maxShiftHeight);
-                if (Length2.aisp(curCellOffset, Length2.Zero))
+                curCellOffset = Length2.Subtract(cellElement.Height, maxShiftHeight);
+                if (Length2.GreaterThan(curCellOffset, Length2.Zero))
                 {
                     // A span longer than the rows known so far, or one whose last row is not laid
                     // out, leaves targetCellOffset unread and makes no shift.
@@ -1257,9 +1257,9 @@ internal class LineList
                                 reflectRowSpan = 1;
                             }
 
-                            shiftOffset = Length2.aisi(shiftOffset, curCellOffset);
+                            shiftOffset = Length2.Add(shiftOffset, curCellOffset);
                             // Example: an extra height of 30 over 3 present rows gives 10 per row.
-                            curCellOffset = Length2.aiss((float)Length2.aiss(curCellOffset) / reflectRowSpan);
+                            curCellOffset = Length2.FromSingle((float)Length2.FromSingle(curCellOffset) / reflectRowSpan);
                             this.ShiftRows(rowShiftHeight, curCellOffset, eltListFirst, eachLine, cellElement.RowIndex, rowSpan, cellElement.ColumnIndex);
                         }
                     }
@@ -1281,11 +1281,11 @@ internal class LineList
         {
             if (rowShiftHeight.ContainsKey(eachRow))
             {
-                maxHeight = Length2.aisi(maxHeight, Length2.aisi((Length2)rowShiftHeight[eachRow], borderSpacing));
+                maxHeight = Length2.Add(maxHeight, Length2.Add((Length2)rowShiftHeight[eachRow], borderSpacing));
             }
         }
 
-        maxHeight = Length2.aisj(maxHeight, borderSpacing);
+        maxHeight = Length2.Subtract(maxHeight, borderSpacing);
         return maxHeight;
     }
 
@@ -1315,10 +1315,10 @@ internal class LineList
                         {
                             if (baseTableElement.RowIndex > rowIndex)
                             {
-                                eachLine.Y = Length2.aisi(eachLine.Y, shiftHeight);
+                                eachLine.Y = Length2.Add(eachLine.Y, shiftHeight);
                             }
 
-                            Length2 offsetValue = Length2.aisi(shiftHeight, ((Length2)rowShiftHeight[baseTableElement.RowIndex]));
+                            Length2 offsetValue = Length2.Add(shiftHeight, ((Length2)rowShiftHeight[baseTableElement.RowIndex]));
                             rowShiftHeight[baseTableElement.RowIndex] = offsetValue;
                             baseTableElement.Height = offsetValue;
                             // The recursive calls pass rowSpan, so the inner range also ends at
@@ -1353,7 +1353,7 @@ internal class LineList
                                 {
                                     if (baseRowSpan < rowSpan)
                                     {
-                                        eachLineElement.Element.Height = Length2.aisi(eachLineElement.Element.Height, shiftHeight);
+                                        eachLineElement.Element.Height = Length2.Add(eachLineElement.Element.Height, shiftHeight);
                                     }
                                 }
                                 else
@@ -1362,7 +1362,7 @@ internal class LineList
                                     // never runs.
                                     if (baseRowSpan == 1)
                                     {
-                                        eachLineElement.Element.Height = Length2.aisi(eachLineElement.Element.Height, shiftHeight);
+                                        eachLineElement.Element.Height = Length2.Add(eachLineElement.Element.Height, shiftHeight);
                                     }
                                 }
                             }
@@ -1790,30 +1790,30 @@ internal class LineList
     /// </summary>
     private Length2 GetLineAdvance(LayoutLine eachLine, ref Length2 maxH)
     {
-        if (eachLine.IsClearNeedsToConsider && Length2.aisp(eachLine.ClearY, Length2.Zero))
+        if (eachLine.IsClearNeedsToConsider && Length2.GreaterThan(eachLine.ClearY, Length2.Zero))
         {
             Length2 lineYPos = Length2.Zero;
-            if (Length2.aisp(eachLine.Height, Length2.Zero))
+            if (Length2.GreaterThan(eachLine.Height, Length2.Zero))
             {
                 // This sets height to the line's height plus ClearY, dropping what was gathered
                 // before.
-                this.height = Length2.aisj(this.height, eachLine.Height);
-                maxH = Length2.aisj(maxH, eachLine.Height);
-                lineYPos = Length2.aisi(eachLine.Height, eachLine.ClearY);
-                eachLine.Y = Length2.aisi(eachLine.Y, eachLine.ClearY);
+                this.height = Length2.Subtract(this.height, eachLine.Height);
+                maxH = Length2.Subtract(maxH, eachLine.Height);
+                lineYPos = Length2.Add(eachLine.Height, eachLine.ClearY);
+                eachLine.Y = Length2.Add(eachLine.Y, eachLine.ClearY);
                 this.height = lineYPos;
             }
 
-            if (Length2.aisg(eachLine.Height, Length2.Zero))
+            if (Length2.Equal(eachLine.Height, Length2.Zero))
             {
-                maxH = Length2.aisi(maxH, Length2.aisi(eachLine.ClearY, eachLine.Height));
+                maxH = Length2.Add(maxH, Length2.Add(eachLine.ClearY, eachLine.Height));
                 return eachLine.ClearY;
             }
 
             return lineYPos;
         }
 
-        if (Length2.aisp(eachLine.UpdatedY, Length2.Zero))
+        if (Length2.GreaterThan(eachLine.UpdatedY, Length2.Zero))
         {
             return eachLine.UpdatedY;
         }
@@ -2058,9 +2058,9 @@ internal class LineList
             nextLine = null;
             Length2 borderSpacing = Length2.Zero;
             // Lines are laid out only while baseYPos is above the threshold given by
-            // Length2.aiss(10f). Otherwise the current node goes to MoveOverflowLine, which hands
+            // Length2.FromSingle(10f). Otherwise the current node goes to MoveOverflowLine, which hands
             // it over to the carry-over list.
-            if (Length2.aisp(baseYPos, Length2.aiss(10f)))
+            if (Length2.GreaterThan(baseYPos, Length2.FromSingle(10f)))
             {
                 eachLine = lineNextItem.Line;
                 // A line made only of positioned elements is skipped without layout. It records
@@ -2109,7 +2109,7 @@ internal class LineList
                     // When both compared sizes match the page's actual size, only the first block
                     // line raises totalLineCount. Every later block line keeps index 1, which
                     // changes the page-break and first-line decisions that test Index > 1.
-                    if (Length2.aisg(initXPos, representElement.ActualPageWidth) && Length2.aisg(baseYPos, representElement.ActualPageHeight))
+                    if (Length2.Equal(initXPos, representElement.ActualPageWidth) && Length2.Equal(baseYPos, representElement.ActualPageHeight))
                     {
                         if (totalLineCount == 0)
                         {
@@ -2132,7 +2132,7 @@ internal class LineList
                 if (tmpNewPageBreakDecision == EnumA.Always)
                 {
                     eachLine.SetPageBreakBefore();
-                    if (totalLineCount > 1 || Length2.aiso(baseYPos, representElement.ActualPageHeight))
+                    if (totalLineCount > 1 || Length2.LessThan(baseYPos, representElement.ActualPageHeight))
                     {
                         // prevLine is null here, so SplitLines moves this line and all that follow
                         // into the carry-over list.
@@ -2163,7 +2163,7 @@ internal class LineList
                     bool bFlag = false;
                     // The float and width check is skipped only when IsLineBreakAvailable is true
                     // and the available width compares as positive.
-                    if (!lineBreakAvailable || Length2.aiso(initXPos, Length2.Zero))
+                    if (!lineBreakAvailable || Length2.LessThan(initXPos, Length2.Zero))
                     {
                         // bFlag is filled by CheckLineFit and passed on to LayoutLinesInBox so the
                         // box knows whether the float-clearance path moved the line.
@@ -2172,7 +2172,7 @@ internal class LineList
 
                     if (isSpaceAvailable)
                     {
-                        initXPos = Length2.aisj(initXPos, eachLine.Indent);
+                        initXPos = Length2.Subtract(initXPos, eachLine.Indent);
                         representElement.SetAvailableSize(initXPos, baseYPos);
                         // LayoutLinesInBox may return an overflow line holding content that did
                         // not fit. That line is inserted after the current node below, so the loop
@@ -2190,9 +2190,9 @@ internal class LineList
                         // borderSpacing8 is computed here but not read again in this method.
                         Length2 borderSpacing8 = minTop;
                         minTop = eachLine.Y;
-                        if (Length2.aisp(minTop, borderSpacing8))
+                        if (Length2.GreaterThan(minTop, borderSpacing8))
                         {
-                            borderSpacing8 = Length2.aisj(minTop, borderSpacing8);
+                            borderSpacing8 = Length2.Subtract(minTop, borderSpacing8);
                         }
                         else
                         {
@@ -2209,14 +2209,14 @@ internal class LineList
 
                         if (representElement.IsHeightFit)
                         {
-                            if (Length2.aisp(eachLine.Width, this.lineMaxWidth))
+                            if (Length2.GreaterThan(eachLine.Width, this.lineMaxWidth))
                             {
                                 this.lineMaxWidth = eachLine.Width;
                             }
 
                             if (nextLine != null && !nextLine.IsContainPositionElement)
                             {
-                                if (Length2.aisg(eachLine.Height, Length2.Zero) && Length2.aish(eachLine.FloatElementMaxHeight, Length2.Zero))
+                                if (Length2.Equal(eachLine.Height, Length2.Zero) && Length2.NotEqual(eachLine.FloatElementMaxHeight, Length2.Zero))
                                 {
                                     minTop = representElement.ParentBoundingElement.GetFloatClearanceBottom(minTop, representElement.MaximumWidth, ref isCheckLineFitApplied);
                                 }
@@ -2230,17 +2230,17 @@ internal class LineList
                             }
 
                             // UpdateHeight runs only when PositionHeight compares against zero
-                            // with aisg. Otherwise the simpler path adds the line height and
+                            // with Equal. Otherwise the simpler path adds the line height and
                             // resets initXPos to the width captured at entry.
-                            if (Length2.aisg(representElement.PositionHeight, Length2.Zero))
+                            if (Length2.Equal(representElement.PositionHeight, Length2.Zero))
                             {
                                 this.UpdateHeight(ref baseYPos, representElement, ref minTop, lineNextItem, eachLine);
                             }
                             else
                             {
-                                this.height = Length2.aisi(this.height, eachLine.Height);
+                                this.height = Length2.Add(this.height, eachLine.Height);
                                 initXPos = newLeftHeight;
-                                minTop = Length2.aisi(minTop, eachLine.Height);
+                                minTop = Length2.Add(minTop, eachLine.Height);
                             }
 
                             if (newPageBreakDecision == EnumA.Always)
@@ -2269,7 +2269,7 @@ internal class LineList
                         }
                         else
                         {
-                            if (Length2.aisp(eachLine.Width, this.lineMaxWidth) && representElement.IsSplittedElement)
+                            if (Length2.GreaterThan(eachLine.Width, this.lineMaxWidth) && representElement.IsSplittedElement)
                             {
                                 this.lineMaxWidth = eachLine.Width;
                             }
@@ -2292,12 +2292,12 @@ internal class LineList
                             {
                                 if (nextLine != null && representElement.BoxStyles.Height != null)
                                 {
-                                    minTop = Length2.aisj(minTop, eachLine.Height);
+                                    minTop = Length2.Subtract(minTop, eachLine.Height);
                                     eachLine.Y = minTop;
                                     baseYPos = representElement.Height;
                                 }
 
-                                this.Height = Length2.aisi(this.Height, eachLine.Height);
+                                this.Height = Length2.Add(this.Height, eachLine.Height);
                                 this.SplitLines(lineNextItem, representElement, nextLine);
                             }
                         }
@@ -2307,9 +2307,9 @@ internal class LineList
                         // stay consistent.
                         Length2 updatedH = Length2.Zero;
                         updatedH = eachLine.LayoutFormElement(representElement.Id);
-                        this.height = Length2.aisi(this.height, updatedH);
-                        baseYPos = Length2.aisj(baseYPos, updatedH);
-                        minTop = Length2.aisi(minTop, updatedH);
+                        this.height = Length2.Add(this.height, updatedH);
+                        baseYPos = Length2.Subtract(baseYPos, updatedH);
+                        minTop = Length2.Add(minTop, updatedH);
                         updatedH = Length2.Zero;
                         // Vertical-align is resolved on the previous line when it is still
                         // pending, shifting this line down. Otherwise it is resolved on this line
@@ -2317,32 +2317,32 @@ internal class LineList
                         if (eachLine.PreviousLine != null && !eachLine.PreviousLine.UpdatedVAlign)
                         {
                             updatedH = eachLine.PreviousLine.ResolveVerticalAlign();
-                            eachLine.Y = Length2.aisi(eachLine.Y, updatedH);
+                            eachLine.Y = Length2.Add(eachLine.Y, updatedH);
                         }
                         else
                         {
                             updatedH = eachLine.ResolveVerticalAlign();
-                            minTop = Length2.aisi(minTop, updatedH);
+                            minTop = Length2.Add(minTop, updatedH);
                         }
 
-                        baseYPos = Length2.aisj(baseYPos, updatedH);
-                        this.Height = Length2.aisi(this.Height, updatedH);
-                        eachLine.Height = Length2.aisi(eachLine.Height, updatedH);
+                        baseYPos = Length2.Subtract(baseYPos, updatedH);
+                        this.Height = Length2.Add(this.Height, updatedH);
+                        eachLine.Height = Length2.Add(eachLine.Height, updatedH);
                         // Bottom margin is added only for the last line of a bordered box, and
                         // only when the first line did not already claim baseline alignment.
                         if (!spanBaseLineAlign && lineNextItem.Next == null && representElement.BoxStyles.BorderGiven)
                         {
-                            if (!eachLine.LaidOut && Length2.aisg(eachLine.Height, Length2.Zero))
+                            if (!eachLine.LaidOut && Length2.Equal(eachLine.Height, Length2.Zero))
                             {
-                                this.height = Length2.aisj(this.height, eachLine.MaxTopMargin);
+                                this.height = Length2.Subtract(this.height, eachLine.MaxTopMargin);
                             }
                             else
                             {
                                 Length2 borderSpacing5 = eachLine.GetBottomMarginSpace();
-                                if (Length2.aisp(baseYPos, borderSpacing5))
+                                if (Length2.GreaterThan(baseYPos, borderSpacing5))
                                 {
-                                    baseYPos = Length2.aisj(baseYPos, borderSpacing5);
-                                    this.height = Length2.aisi(this.height, borderSpacing5);
+                                    baseYPos = Length2.Subtract(baseYPos, borderSpacing5);
+                                    this.height = Length2.Add(this.height, borderSpacing5);
                                 }
                             }
                         }
@@ -2370,10 +2370,10 @@ internal class LineList
                                             // reaches the lowest float bottom of its parent,
                                             // keeping floats inside it.
                                             Length2 maxHeight = representElement.ParentBoundingElement.GetMaxBottom();
-                                            if (Length2.aiso(Length2.aisi(representElement.Y, this.height), maxHeight))
+                                            if (Length2.LessThan(Length2.Add(representElement.Y, this.height), maxHeight))
                                             {
-                                                Length2 borderSpacing7 = Length2.aisj(maxHeight, Length2.aisi(representElement.Y, this.height));
-                                                this.height = Length2.aisi(this.height, borderSpacing7);
+                                                Length2 borderSpacing7 = Length2.Subtract(maxHeight, Length2.Add(representElement.Y, this.height));
+                                                this.height = Length2.Add(this.height, borderSpacing7);
                                             }
                                         }
                                     }
@@ -2430,7 +2430,7 @@ internal class LineList
                 {
                     if (eachLine.Elements != null && eachLine.Index > 1)
                     {
-                        this.height = Length2.aisi(this.height, eachLine.GetBottomMarginSpace());
+                        this.height = Length2.Add(this.height, eachLine.GetBottomMarginSpace());
                     }
                 }
             }
@@ -2458,13 +2458,13 @@ internal class LineList
     {
         if (lineNextItem == null & isid4Head)
         {
-            if (!moveInlineToNextPage && Length2.aisp(this.priorHeight, this.height))
+            if (!moveInlineToNextPage && Length2.GreaterThan(this.priorHeight, this.height))
             {
                 this.height = this.priorHeight;
             }
             else if (moveInlineToNextPage)
             {
-                this.height = Length2.aisi(this.height, this.priorHeight);
+                this.height = Length2.Add(this.height, this.priorHeight);
             }
         }
     }

@@ -57,7 +57,7 @@ namespace Layout {
 			if (this.BoxStyles.Height.HasValue) {
 				// When the fixed height does not fit, the parent is also marked as not fitting, so
 				// the containing line moves along with the radio button.
-				if (Length2.aisp(Length2.aisi(Length2.aisi(this.BoxStyles.Height.Value, this.BoxStyles.TopHeight), this.BoxStyles.BottomHeight), availableHeight)) {
+				if (Length2.GreaterThan(Length2.Add(Length2.Add(this.BoxStyles.Height.Value, this.BoxStyles.TopHeight), this.BoxStyles.BottomHeight), availableHeight)) {
 					IsHeightFit = false;
 					ParentLayoutElement.IsHeightFit = false;
 					IsSplittedElement = false;
@@ -69,9 +69,9 @@ namespace Layout {
 				// plus the top border width when a border is given. For example 12 + 2 + 1 + 1 =
 				// 16. That value becomes the ascender, the max ascender and the default line
 				// height, so the line is tall enough for the box.
-				AssignedAdjustableLineHeight = Length2.aisi(Length2.aisi(BoxStyles.Height.Value, BoxStyles.Margin.Top), BoxStyles.Padding.Top);
+				AssignedAdjustableLineHeight = Length2.Add(Length2.Add(BoxStyles.Height.Value, BoxStyles.Margin.Top), BoxStyles.Padding.Top);
 				if (BoxStyles.BorderGiven) {
-					AssignedAdjustableLineHeight = Length2.aisi(AssignedAdjustableLineHeight, BoxStyles.Border.TopWidth);
+					AssignedAdjustableLineHeight = Length2.Add(AssignedAdjustableLineHeight, BoxStyles.Border.TopWidth);
 				}
 				MaxAscender = AssignedAdjustableLineHeight;
 				DefaultLineHeight = AssignedAdjustableLineHeight;
@@ -92,20 +92,20 @@ namespace Layout {
 				// it.
 				case EnumU.Relative:
 					if (BoxStyles.IsZindex && BoxStyles.Left != null) {
-						elementX = Length2.aisi(elementX, BoxStyles.Left.Value);
-					} else if (BoxStyles.Left != null && Length2.aisr(BoxStyles.Left.Value, Length2.Zero)) {
-						elementX = Length2.aisi(elementX, BoxStyles.Left.Value);
+						elementX = Length2.Add(elementX, BoxStyles.Left.Value);
+					} else if (BoxStyles.Left != null && Length2.GreaterThanOrEqual(BoxStyles.Left.Value, Length2.Zero)) {
+						elementX = Length2.Add(elementX, BoxStyles.Left.Value);
 					}
 					// A right offset above zero overrides any left offset already applied, because
 					// X is recomputed from MaximumWidth.
-					if (BoxStyles.Right != null && Length2.aish(BoxStyles.Right.Value, Length2.Zero)) {
-						elementX = Length2.aisj(MaximumWidth, BoxStyles.Right.Value);
+					if (BoxStyles.Right != null && Length2.NotEqual(BoxStyles.Right.Value, Length2.Zero)) {
+						elementX = Length2.Subtract(MaximumWidth, BoxStyles.Right.Value);
 					}
 					if (BoxStyles.Top != null) {
 						elementY = BoxStyles.Top.Value;
 					}
-					if (BoxStyles.Bottom != null && Length2.aish(BoxStyles.Bottom.Value, Length2.Zero)) {
-						elementY = Length2.aisj(ActualPageHeight, BoxStyles.Bottom.Value);
+					if (BoxStyles.Bottom != null && Length2.NotEqual(BoxStyles.Bottom.Value, Length2.Zero)) {
+						elementY = Length2.Subtract(ActualPageHeight, BoxStyles.Bottom.Value);
 					}
 					break;
 				// For absolute position, left and top offset the incoming coordinates. A positive
@@ -113,63 +113,63 @@ namespace Layout {
 				// Y.
 				case EnumU.Absolute:
 					if (BoxStyles.Left != null) {
-						elementX = Length2.aisi(elementX, BoxStyles.Left.Value);
+						elementX = Length2.Add(elementX, BoxStyles.Left.Value);
 					}
-					if (BoxStyles.Right != null && Length2.aish(BoxStyles.Right.Value, Length2.Zero)) {
-						elementX = Length2.aisj(Width, BoxStyles.Right.Value);
+					if (BoxStyles.Right != null && Length2.NotEqual(BoxStyles.Right.Value, Length2.Zero)) {
+						elementX = Length2.Subtract(Width, BoxStyles.Right.Value);
 					}
 					if (BoxStyles.Top != null) {
-						elementY = Length2.aisi(elementY, BoxStyles.Top.Value);
+						elementY = Length2.Add(elementY, BoxStyles.Top.Value);
 					}
-					if (BoxStyles.Bottom != null && Length2.aish(BoxStyles.Bottom.Value, Length2.Zero)) {
-						elementY = Length2.aisj(elementY, BoxStyles.Bottom.Value);
+					if (BoxStyles.Bottom != null && Length2.NotEqual(BoxStyles.Bottom.Value, Length2.Zero)) {
+						elementY = Length2.Subtract(elementY, BoxStyles.Bottom.Value);
 					}
 					break;
 			}
 			// The margin sums are taken from the background size, so the background covers the
 			// border box only.
-			var mainTableMarginHeight = Length2.aisi(BoxStyles.Margin.Top, BoxStyles.Margin.Bottom);
-			var mainTableMarginWidth = Length2.aisi(BoxStyles.Margin.Left, BoxStyles.Margin.Right);
-			elementX = Length2.aisi(elementX, Length2.aisi(AlignX, BoundX));
+			var mainTableMarginHeight = Length2.Add(BoxStyles.Margin.Top, BoxStyles.Margin.Bottom);
+			var mainTableMarginWidth = Length2.Add(BoxStyles.Margin.Left, BoxStyles.Margin.Right);
+			elementX = Length2.Add(elementX, Length2.Add(AlignX, BoundX));
 			if (IsFloatEnable) {
-				elementX = Length2.aisi(elementX, X);
+				elementX = Length2.Add(elementX, X);
 			}
 			var mainTableX = elementX;
-			mainTableX = Length2.aisi(mainTableX, BoxStyles.Margin.Left);
+			mainTableX = Length2.Add(mainTableX, BoxStyles.Margin.Left);
 			LineNode currentLine = Lines.Head;
 			LayoutLine line = currentLine.Line;
 			var mainTableY = elementY;
 			// The background Y is the incoming Y plus ascender minus height, plus bottom box
 			// height and top margin, which lines the box bottom up with the first line's baseline.
-			mainTableY = Length2.aisi(mainTableY, Length2.aisi(Length2.aisi(Length2.aisj(line.Ascender, this.Height), BoxStyles.BottomHeight), BoxStyles.Margin.Top));
+			mainTableY = Length2.Add(mainTableY, Length2.Add(Length2.Add(Length2.Subtract(line.Ascender, this.Height), BoxStyles.BottomHeight), BoxStyles.Margin.Top));
 
 			// With an explicit width the background starts past the left margin, otherwise it
 			// starts at the raw X.
 			if (this.BoxStyles.Width != null) {
-				DrawBackground(drawingContext, mainTableX, mainTableY, Length2.aisj(this.Width, mainTableMarginWidth), Length2.aisj(this.Height, mainTableMarginHeight));
+				DrawBackground(drawingContext, mainTableX, mainTableY, Length2.Subtract(this.Width, mainTableMarginWidth), Length2.Subtract(this.Height, mainTableMarginHeight));
 			} else {
-				DrawBackground(drawingContext, elementX, mainTableY, Length2.aisj(this.Width, mainTableMarginWidth), Length2.aisj(this.Height, mainTableMarginHeight));
+				DrawBackground(drawingContext, elementX, mainTableY, Length2.Subtract(this.Width, mainTableMarginWidth), Length2.Subtract(this.Height, mainTableMarginHeight));
 			}
 
 			// vclx1 is the spare vertical space between the element height and its box area
 			// height.
-			var vclx1 = Length2.aisj(this.Height, this.BoxAreaHeight);
+			var vclx1 = Length2.Subtract(this.Height, this.BoxAreaHeight);
 			var vcly1 = Lines.Head.Line.Elements.Head.Element.Height;
 			var vcly2 = Lines.Head.Line.Elements.Head.Element.Width;
 			// If the spare space plus the top box height is less than the ascender, the glyph is
 			// dropped by the difference. Otherwise it is centred vertically: half the spare space
 			// minus half the glyph height.
-			if (Length2.aiso((Length2.aisi(vclx1, this.BoxStyles.TopHeight)), line.Ascender)) {
-				elementY = Length2.aisi(elementY, Length2.aisj(line.Ascender, Length2.aisi(vclx1, this.BoxStyles.TopHeight)));
+			if (Length2.LessThan((Length2.Add(vclx1, this.BoxStyles.TopHeight)), line.Ascender)) {
+				elementY = Length2.Add(elementY, Length2.Subtract(line.Ascender, Length2.Add(vclx1, this.BoxStyles.TopHeight)));
 			} else {
-				elementY = Length2.aisi(elementY, Length2.aisj(Length2.aisn(vclx1, 2), Length2.aisn(vcly1, 2)));
+				elementY = Length2.Add(elementY, Length2.Subtract(Length2.Divide(vclx1, 2), Length2.Divide(vcly1, 2)));
 			}
 			// When the content width exceeds the glyph width, the line is centred horizontally.
 			// Otherwise it sits just past the left box width.
-			if (Length2.aisp(Length2.aisj(this.Width, this.BoxAreaWidth), vcly2)) {
-				elementX = Length2.aisi(elementX, Length2.aisj(Length2.aisn(this.Width, 2), Length2.aisn(line.Width, 2)));
+			if (Length2.GreaterThan(Length2.Subtract(this.Width, this.BoxAreaWidth), vcly2)) {
+				elementX = Length2.Add(elementX, Length2.Subtract(Length2.Divide(this.Width, 2), Length2.Divide(line.Width, 2)));
 			} else {
-				elementX = Length2.aisi(elementX, this.BoxStyles.LeftWidth);
+				elementX = Length2.Add(elementX, this.BoxStyles.LeftWidth);
 			}
 			while (currentLine != null && currentLine.Line != null) {
 				line = currentLine.Line;
@@ -215,67 +215,67 @@ namespace Layout {
 			switch (BoxStyles.Position) {
 				case EnumU.Relative:
 					if (BoxStyles.IsZindex && BoxStyles.Left != null) {
-						elementX = Length2.aisi(elementX, BoxStyles.Left.Value);
-					} else if (BoxStyles.Left != null && Length2.aisr(BoxStyles.Left.Value, Length2.Zero)) {
-						elementX = Length2.aisi(elementX, BoxStyles.Left.Value);
+						elementX = Length2.Add(elementX, BoxStyles.Left.Value);
+					} else if (BoxStyles.Left != null && Length2.GreaterThanOrEqual(BoxStyles.Left.Value, Length2.Zero)) {
+						elementX = Length2.Add(elementX, BoxStyles.Left.Value);
 					}
-					if (BoxStyles.Right != null && Length2.aish(BoxStyles.Right.Value, Length2.Zero)) {
-						elementX = Length2.aisj(MaximumWidth, BoxStyles.Right.Value);
+					if (BoxStyles.Right != null && Length2.NotEqual(BoxStyles.Right.Value, Length2.Zero)) {
+						elementX = Length2.Subtract(MaximumWidth, BoxStyles.Right.Value);
 					}
 					if (BoxStyles.Top != null) {
 						elementY = BoxStyles.Top.Value;
 					}
-					if (BoxStyles.Bottom != null && Length2.aish(BoxStyles.Bottom.Value, Length2.Zero)) {
-						elementY = Length2.aisj(ActualPageHeight, BoxStyles.Bottom.Value);
+					if (BoxStyles.Bottom != null && Length2.NotEqual(BoxStyles.Bottom.Value, Length2.Zero)) {
+						elementY = Length2.Subtract(ActualPageHeight, BoxStyles.Bottom.Value);
 					}
 					break;
 				case EnumU.Absolute:
 					if (BoxStyles.Left != null) {
-						elementX = Length2.aisi(elementX, BoxStyles.Left.Value);
+						elementX = Length2.Add(elementX, BoxStyles.Left.Value);
 					}
-					if (BoxStyles.Right != null && Length2.aish(BoxStyles.Right.Value, Length2.Zero)) {
-						elementX = Length2.aisj(Width, BoxStyles.Right.Value);
+					if (BoxStyles.Right != null && Length2.NotEqual(BoxStyles.Right.Value, Length2.Zero)) {
+						elementX = Length2.Subtract(Width, BoxStyles.Right.Value);
 					}
 					if (BoxStyles.Top != null) {
-						elementY = Length2.aisi(elementY, BoxStyles.Top.Value);
+						elementY = Length2.Add(elementY, BoxStyles.Top.Value);
 					}
-					if (BoxStyles.Bottom != null && Length2.aish(BoxStyles.Bottom.Value, Length2.Zero)) {
-						elementY = Length2.aisj(elementY, BoxStyles.Bottom.Value);
+					if (BoxStyles.Bottom != null && Length2.NotEqual(BoxStyles.Bottom.Value, Length2.Zero)) {
+						elementY = Length2.Subtract(elementY, BoxStyles.Bottom.Value);
 					}
 					break;
 			}
-			var mainTableMarginHeight = Length2.aisi(BoxStyles.Margin.Top, BoxStyles.Margin.Bottom);
-			var mainTableMarginWidth = Length2.aisi(BoxStyles.Margin.Left, BoxStyles.Margin.Right);
+			var mainTableMarginHeight = Length2.Add(BoxStyles.Margin.Top, BoxStyles.Margin.Bottom);
+			var mainTableMarginWidth = Length2.Add(BoxStyles.Margin.Left, BoxStyles.Margin.Right);
 			// The float offset is applied here, as in Draw2, so a floated radio button is
 			// tagged at the same X as the one it is drawn at.
-			elementX = Length2.aisi(elementX, Length2.aisi(AlignX, BoundX));
+			elementX = Length2.Add(elementX, Length2.Add(AlignX, BoundX));
 			if (IsFloatEnable) {
-				elementX = Length2.aisi(elementX, X);
+				elementX = Length2.Add(elementX, X);
 			}
 			var mainTableX = elementX;
-			mainTableX = Length2.aisi(mainTableX, BoxStyles.Margin.Left);
+			mainTableX = Length2.Add(mainTableX, BoxStyles.Margin.Left);
 			LineNode currentLine = Lines.Head;
 			LayoutLine line = currentLine.Line;
 			var mainTableY = elementY;
-			mainTableY = Length2.aisi(mainTableY, Length2.aisi(Length2.aisi(Length2.aisj(line.Ascender, this.Height), BoxStyles.BottomHeight), BoxStyles.Margin.Top));
+			mainTableY = Length2.Add(mainTableY, Length2.Add(Length2.Add(Length2.Subtract(line.Ascender, this.Height), BoxStyles.BottomHeight), BoxStyles.Margin.Top));
 			if (BoxStyles.Width != null) {
-				DrawBackgroundAtPosition(drawingContext, mainTableX, mainTableY, Length2.aisj(Width, mainTableMarginWidth), Length2.aisj(Height, mainTableMarginHeight));
+				DrawBackgroundAtPosition(drawingContext, mainTableX, mainTableY, Length2.Subtract(Width, mainTableMarginWidth), Length2.Subtract(Height, mainTableMarginHeight));
 			} else {
-				DrawBackgroundAtPosition(drawingContext, elementX, mainTableY, Length2.aisj(Width, mainTableMarginWidth), Length2.aisj(Height, mainTableMarginHeight));
+				DrawBackgroundAtPosition(drawingContext, elementX, mainTableY, Length2.Subtract(Width, mainTableMarginWidth), Length2.Subtract(Height, mainTableMarginHeight));
 			}
 
-			var vclx1 = Length2.aisj(this.Height, this.BoxAreaHeight);
+			var vclx1 = Length2.Subtract(this.Height, this.BoxAreaHeight);
 			var vcly1 = Lines.Head.Line.Elements.Head.Element.Height;
 			var vcly2 = Lines.Head.Line.Elements.Head.Element.Width;
-			if (Length2.aiso((Length2.aisi(vclx1, this.BoxStyles.TopHeight)), line.Ascender)) {
-				elementY = Length2.aisi(elementY, Length2.aisj(line.Ascender, Length2.aisi(vclx1, this.BoxStyles.TopHeight)));
+			if (Length2.LessThan((Length2.Add(vclx1, this.BoxStyles.TopHeight)), line.Ascender)) {
+				elementY = Length2.Add(elementY, Length2.Subtract(line.Ascender, Length2.Add(vclx1, this.BoxStyles.TopHeight)));
 			} else {
-				elementY = Length2.aisi(elementY, Length2.aisj(Length2.aisn(vclx1, 2), Length2.aisn(vcly1, 2)));
+				elementY = Length2.Add(elementY, Length2.Subtract(Length2.Divide(vclx1, 2), Length2.Divide(vcly1, 2)));
 			}
-			if (Length2.aisp(Length2.aisj(this.Width, this.BoxAreaWidth), vcly2)) {
-				elementX = Length2.aisi(elementX, Length2.aisj(Length2.aisn(this.Width, 2), Length2.aisn(line.Width, 2)));
+			if (Length2.GreaterThan(Length2.Subtract(this.Width, this.BoxAreaWidth), vcly2)) {
+				elementX = Length2.Add(elementX, Length2.Subtract(Length2.Divide(this.Width, 2), Length2.Divide(line.Width, 2)));
 			} else {
-				elementX = Length2.aisi(elementX, this.BoxStyles.LeftWidth);
+				elementX = Length2.Add(elementX, this.BoxStyles.LeftWidth);
 			}
 
 			// The relation entry is added after positioning is resolved but before the lines are

@@ -129,42 +129,42 @@ internal class TableCellElement : BoxLayoutElement
 		{
 			if (BoxStyles.Border.LeftStyle != EnumD.None && BoxStyles.Border.LeftStyle != EnumD.None)
 			{
-				width = Length2.aisj(width, BoxStyles.Border.LeftWidth);
-				x = Length2.aisi(x, BoxStyles.Border.LeftWidth);
+				width = Length2.Subtract(width, BoxStyles.Border.LeftWidth);
+				x = Length2.Add(x, BoxStyles.Border.LeftWidth);
 			}
 			if (BoxStyles.Border.RightStyle != EnumD.None && BoxStyles.Border.RightStyle != EnumD.None)
 			{
-				width = Length2.aisj(width, BoxStyles.Border.RightWidth);
+				width = Length2.Subtract(width, BoxStyles.Border.RightWidth);
 			}
 			if (BoxStyles.Border.TopStyle != EnumD.None && BoxStyles.Border.TopStyle != EnumD.None)
 			{
-				height = Length2.aisj(height, BoxStyles.Border.TopWidth);
-				y = Length2.aisi(y, BoxStyles.Border.TopWidth);
+				height = Length2.Subtract(height, BoxStyles.Border.TopWidth);
+				y = Length2.Add(y, BoxStyles.Border.TopWidth);
 			}
 			if (BoxStyles.Border.BottomStyle != EnumD.None && BoxStyles.Border.BottomStyle != EnumD.None)
 			{
-				height = Length2.aisj(height, BoxStyles.Border.BottomWidth);
+				height = Length2.Subtract(height, BoxStyles.Border.BottomWidth);
 			}
 		}
 		else
 		{
 			if (BoxStyles.Border.OriginalLeftStyle != EnumD.None && BoxStyles.Border.OriginalLeftStyle != EnumD.None)
 			{
-				width = Length2.aisj(width, BoxStyles.Border.OriginalLeftWidth);
-				x = Length2.aisi(x, BoxStyles.Border.OriginalLeftWidth);
+				width = Length2.Subtract(width, BoxStyles.Border.OriginalLeftWidth);
+				x = Length2.Add(x, BoxStyles.Border.OriginalLeftWidth);
 			}
 			if (BoxStyles.Border.OriginalRightStyle != EnumD.None && BoxStyles.Border.OriginalRightStyle != EnumD.None)
 			{
-				width = Length2.aisj(width, BoxStyles.Border.OriginalRightWidth);
+				width = Length2.Subtract(width, BoxStyles.Border.OriginalRightWidth);
 			}
 			if (BoxStyles.Border.OriginalTopStyle != EnumD.None && BoxStyles.Border.OriginalTopStyle != EnumD.None)
 			{
-				height = Length2.aisj(height, BoxStyles.Border.OriginalTopWidth);
-				y = Length2.aisi(y, BoxStyles.Border.OriginalTopWidth);
+				height = Length2.Subtract(height, BoxStyles.Border.OriginalTopWidth);
+				y = Length2.Add(y, BoxStyles.Border.OriginalTopWidth);
 			}
 			if (BoxStyles.Border.OriginalBottomStyle != EnumD.None && BoxStyles.Border.OriginalBottomStyle != EnumD.None)
 			{
-				height = Length2.aisj(height, BoxStyles.Border.OriginalBottomWidth);
+				height = Length2.Subtract(height, BoxStyles.Border.OriginalBottomWidth);
 			}
 		}
 		FillBackground(writer, x, y, width, height);
@@ -184,42 +184,42 @@ internal class TableCellElement : BoxLayoutElement
 		{
 			if (BoxStyles.Border.LeftStyle != EnumD.None && BoxStyles.Border.LeftStyle != EnumD.None)
 			{
-				width = Length2.aisj(width, BoxStyles.Border.LeftWidth);
-				x = Length2.aisi(x, BoxStyles.Border.LeftWidth);
+				width = Length2.Subtract(width, BoxStyles.Border.LeftWidth);
+				x = Length2.Add(x, BoxStyles.Border.LeftWidth);
 			}
 			if (BoxStyles.Border.RightStyle != EnumD.None && BoxStyles.Border.RightStyle != EnumD.None)
 			{
-				width = Length2.aisj(width, BoxStyles.Border.RightWidth);
+				width = Length2.Subtract(width, BoxStyles.Border.RightWidth);
 			}
 			if (BoxStyles.Border.TopStyle != EnumD.None && BoxStyles.Border.TopStyle != EnumD.None)
 			{
-				height = Length2.aisj(height, BoxStyles.Border.TopWidth);
-				y = Length2.aisi(y, BoxStyles.Border.TopWidth);
+				height = Length2.Subtract(height, BoxStyles.Border.TopWidth);
+				y = Length2.Add(y, BoxStyles.Border.TopWidth);
 			}
 			if (BoxStyles.Border.BottomStyle != EnumD.None && BoxStyles.Border.BottomStyle != EnumD.None)
 			{
-				height = Length2.aisj(height, BoxStyles.Border.BottomWidth);
+				height = Length2.Subtract(height, BoxStyles.Border.BottomWidth);
 			}
 		}
 		else
 		{
 			if (BoxStyles.Border.OriginalLeftStyle != EnumD.None && BoxStyles.Border.OriginalLeftStyle != EnumD.None)
 			{
-				width = Length2.aisj(width, BoxStyles.Border.OriginalLeftWidth);
-				x = Length2.aisi(x, BoxStyles.Border.OriginalLeftWidth);
+				width = Length2.Subtract(width, BoxStyles.Border.OriginalLeftWidth);
+				x = Length2.Add(x, BoxStyles.Border.OriginalLeftWidth);
 			}
 			if (BoxStyles.Border.OriginalRightStyle != EnumD.None && BoxStyles.Border.OriginalRightStyle != EnumD.None)
 			{
-				width = Length2.aisj(width, BoxStyles.Border.OriginalRightWidth);
+				width = Length2.Subtract(width, BoxStyles.Border.OriginalRightWidth);
 			}
 			if (BoxStyles.Border.OriginalTopStyle != EnumD.None && BoxStyles.Border.OriginalTopStyle != EnumD.None)
 			{
-				height = Length2.aisj(height, BoxStyles.Border.OriginalTopWidth);
-				y = Length2.aisi(y, BoxStyles.Border.OriginalTopWidth);
+				height = Length2.Subtract(height, BoxStyles.Border.OriginalTopWidth);
+				y = Length2.Add(y, BoxStyles.Border.OriginalTopWidth);
 			}
 			if (BoxStyles.Border.OriginalBottomStyle != EnumD.None && BoxStyles.Border.OriginalBottomStyle != EnumD.None)
 			{
-				height = Length2.aisj(height, BoxStyles.Border.OriginalBottomWidth);
+				height = Length2.Subtract(height, BoxStyles.Border.OriginalBottomWidth);
 			}
 		}
 		FillBackground(writer, x, y, width, height);
@@ -278,7 +278,7 @@ internal class TableCellElement : BoxLayoutElement
 		{
 			writer.SetGraphicsMode();
 			writer.SetFillColor(color);
-			writer.Write_re((float)Length2.aiss(x), (float)Length2.aiss(y), (float)Length2.aiss(width), (float)Length2.aiss(height));
+			writer.Write_re((float)Length2.FromSingle(x), (float)Length2.FromSingle(y), (float)Length2.FromSingle(width), (float)Length2.FromSingle(height));
 			writer.Write_f();
 		}
 	}
@@ -294,11 +294,11 @@ internal class TableCellElement : BoxLayoutElement
 		{
 			if (boundingElementList[i].Element.Id == 46415)
 			{
-				((HtmlImageElement)boundingElementList[i].Element).Draw2(writer, Length2.aisi(x, boundingElementList[i].Element.X), Length2.aisi(boundingElementList[i].Element.Y, boundingElementList[i].Element.Height));
+				((HtmlImageElement)boundingElementList[i].Element).Draw2(writer, Length2.Add(x, boundingElementList[i].Element.X), Length2.Add(boundingElementList[i].Element.Y, boundingElementList[i].Element.Height));
 			}
 			else
 			{
-				boundingElementList[i].Element.Draw2(writer, Length2.aisi(x, boundingElementList[i].Element.X), boundingElementList[i].Element.Y);
+				boundingElementList[i].Element.Draw2(writer, Length2.Add(x, boundingElementList[i].Element.X), boundingElementList[i].Element.Y);
 			}
 		}
 	}
@@ -310,11 +310,11 @@ internal class TableCellElement : BoxLayoutElement
 		{
 			if (boundingElementList[i].Element.Id == 46415)
 			{
-				((HtmlImageElement)boundingElementList[i].Element).Render(writer, Length2.aisi(x, boundingElementList[i].Element.X), Length2.aisi(boundingElementList[i].Element.Y, boundingElementList[i].Element.Height), parent, ref relations);
+				((HtmlImageElement)boundingElementList[i].Element).Render(writer, Length2.Add(x, boundingElementList[i].Element.X), Length2.Add(boundingElementList[i].Element.Y, boundingElementList[i].Element.Height), parent, ref relations);
 			}
 			else
 			{
-				boundingElementList[i].Element.Render(writer, Length2.aisi(x, boundingElementList[i].Element.X), boundingElementList[i].Element.Y, parent, ref relations);
+				boundingElementList[i].Element.Render(writer, Length2.Add(x, boundingElementList[i].Element.X), boundingElementList[i].Element.Y, parent, ref relations);
 			}
 		}
 	}
@@ -332,13 +332,13 @@ internal class TableCellElement : BoxLayoutElement
 		switch (textStyle.TextAlign)
 		{
 		case EnumAa.Right:
-			offset = Length2.aisj(Length2.aisj(Width, horizontalSpace), offset);
+			offset = Length2.Subtract(Length2.Subtract(Width, horizontalSpace), offset);
 			ShiftElements(head, offset);
 			break;
 		case EnumAa.Center:
-			offset = Length2.aisj(Length2.aisj(Width, horizontalSpace), offset);
-			offset = Length2.aisn(offset, 2);
-			offset = Length2.aisi(offset, GetLeftSpace());
+			offset = Length2.Subtract(Length2.Subtract(Width, horizontalSpace), offset);
+			offset = Length2.Divide(offset, 2);
+			offset = Length2.Add(offset, GetLeftSpace());
 			ShiftElements(head, offset);
 			break;
 		}
@@ -362,7 +362,7 @@ internal class TableCellElement : BoxLayoutElement
 			default:
 			{
 				LayoutElement element = node.Element;
-				element.AlignX = Length2.aisi(element.AlignX, offset);
+				element.AlignX = Length2.Add(element.AlignX, offset);
 				break;
 			}
 			}
@@ -384,9 +384,9 @@ internal class TableCellElement : BoxLayoutElement
 			Length2 topSpace = GetTopSpace();
 			// When the content does not fit, the bottom space is counted with the top space, so
 			// the leftover height goes negative and no centring happens.
-			if (!IsSplittedElement && Length2.aiso(Length2.aisi(Length2.aisi(topSpace, contentHeight), GetBottomSpace()), Height))
+			if (!IsSplittedElement && Length2.LessThan(Length2.Add(Length2.Add(topSpace, contentHeight), GetBottomSpace()), Height))
 			{
-				topSpace = Length2.aisi(topSpace, GetBottomSpace());
+				topSpace = Length2.Add(topSpace, GetBottomSpace());
 			}
 			// An unset vertical-align is inherited from the parent row and written back into this
 			// cell's style, so later calls see the inherited value.
@@ -398,10 +398,10 @@ internal class TableCellElement : BoxLayoutElement
 			switch (textStyle.VerticalAlign)
 			{
 			default:
-				contentHeight = Length2.aisj(Length2.aisj(Height, topSpace), contentHeight);
-				if (Length2.aisp(contentHeight, Length2.Zero))
+				contentHeight = Length2.Subtract(Length2.Subtract(Height, topSpace), contentHeight);
+				if (Length2.GreaterThan(contentHeight, Length2.Zero))
 				{
-					contentHeight = Length2.aisn(contentHeight, 2);
+					contentHeight = Length2.Divide(contentHeight, 2);
 				}
 				offset = contentHeight;
 				break;
@@ -415,7 +415,7 @@ internal class TableCellElement : BoxLayoutElement
 			case EnumE.Percentage:
 				break;
 			case EnumE.Bottom:
-				contentHeight = Length2.aisj(Length2.aisj(Height, topSpace), contentHeight);
+				contentHeight = Length2.Subtract(Length2.Subtract(Height, topSpace), contentHeight);
 				offset = contentHeight;
 				break;
 			}
@@ -444,23 +444,23 @@ internal class TableCellElement : BoxLayoutElement
 			}
 			node = node.Next;
 		}
-		return Length2.aisi(Length2.aisj(lastY, firstY), lastHeight);
+		return Length2.Add(Length2.Subtract(lastY, firstY), lastHeight);
 	}
 
 	private Length2 GetHorizontalSpace()
 	{
-		return Length2.aisi(GetLeftSpace(), GetRightSpace());
+		return Length2.Add(GetLeftSpace(), GetRightSpace());
 	}
 
 	private Length2 GetTopSpace()
 	{
 		if (tableStyles.BorderCollapse != EnumC.Collapse)
 		{
-			return Length2.aisi(Length2.aisi(BoxStyles.Border.TopWidth, BoxStyles.Margin.Top), BoxStyles.Padding.Top);
+			return Length2.Add(Length2.Add(BoxStyles.Border.TopWidth, BoxStyles.Margin.Top), BoxStyles.Padding.Top);
 		}
 		if (!IsTopBorder)
 		{
-			return Length2.aisi(Length2.aisi(BoxStyles.Border.OriginalTopWidth, BoxStyles.Margin.Top), BoxStyles.Padding.Top);
+			return Length2.Add(Length2.Add(BoxStyles.Border.OriginalTopWidth, BoxStyles.Margin.Top), BoxStyles.Padding.Top);
 		}
 		return Length2.Zero;
 	}
@@ -469,27 +469,27 @@ internal class TableCellElement : BoxLayoutElement
 	{
 		if (tableStyles.BorderCollapse != EnumC.Collapse)
 		{
-			return Length2.aisi(Length2.aisi(BoxStyles.Border.BottomWidth, BoxStyles.Margin.Bottom), BoxStyles.Padding.Bottom);
+			return Length2.Add(Length2.Add(BoxStyles.Border.BottomWidth, BoxStyles.Margin.Bottom), BoxStyles.Padding.Bottom);
 		}
-		return Length2.aisi(Length2.aisi(BoxStyles.Border.OriginalBottomWidth, BoxStyles.Margin.Bottom), BoxStyles.Padding.Bottom);
+		return Length2.Add(Length2.Add(BoxStyles.Border.OriginalBottomWidth, BoxStyles.Margin.Bottom), BoxStyles.Padding.Bottom);
 	}
 
 	private Length2 GetLeftSpace()
 	{
 		if (tableStyles.BorderCollapse != EnumC.Collapse)
 		{
-			return Length2.aisi(Length2.aisi(BoxStyles.Border.LeftWidth, BoxStyles.Margin.Left), BoxStyles.Padding.Left);
+			return Length2.Add(Length2.Add(BoxStyles.Border.LeftWidth, BoxStyles.Margin.Left), BoxStyles.Padding.Left);
 		}
-		return Length2.aisi(Length2.aisi(BoxStyles.Border.OriginalLeftWidth, BoxStyles.Margin.Left), BoxStyles.Padding.Left);
+		return Length2.Add(Length2.Add(BoxStyles.Border.OriginalLeftWidth, BoxStyles.Margin.Left), BoxStyles.Padding.Left);
 	}
 
 	private Length2 GetRightSpace()
 	{
 		if (tableStyles.BorderCollapse != EnumC.Collapse)
 		{
-			return Length2.aisi(Length2.aisi(BoxStyles.Border.RightWidth, BoxStyles.Margin.Right), BoxStyles.Padding.Right);
+			return Length2.Add(Length2.Add(BoxStyles.Border.RightWidth, BoxStyles.Margin.Right), BoxStyles.Padding.Right);
 		}
-		return Length2.aisi(Length2.aisi(BoxStyles.Border.OriginalRightWidth, BoxStyles.Margin.Right), BoxStyles.Padding.Right);
+		return Length2.Add(Length2.Add(BoxStyles.Border.OriginalRightWidth, BoxStyles.Margin.Right), BoxStyles.Padding.Right);
 	}
 
 	/// <summary>
@@ -548,12 +548,12 @@ internal class TableCellElement : BoxLayoutElement
 								{
 									if (elementNode.Element.Id == 46415)
 									{
-										currentRun = Length2.aisi(currentRun, elementWidth);
+										currentRun = Length2.Add(currentRun, elementWidth);
 									}
 									else
 									{
-										currentRun = Length2.aisi(currentRun, elementNode.Element.FirstWordWidth);
-										if (Length2.aiso(currentRun, elementWidth))
+										currentRun = Length2.Add(currentRun, elementNode.Element.FirstWordWidth);
+										if (Length2.LessThan(currentRun, elementWidth))
 										{
 											currentRun = elementWidth;
 										}
@@ -561,7 +561,7 @@ internal class TableCellElement : BoxLayoutElement
 								}
 								else
 								{
-									if (Length2.aisp(currentRun, elementWidth) && Length2.aisp(currentRun, widestRun))
+									if (Length2.GreaterThan(currentRun, elementWidth) && Length2.GreaterThan(currentRun, widestRun))
 									{
 										widestRun = currentRun;
 									}
@@ -570,7 +570,7 @@ internal class TableCellElement : BoxLayoutElement
 							}
 							else
 							{
-								if (Length2.aisp(currentRun, elementWidth) && Length2.aisp(currentRun, widestRun))
+								if (Length2.GreaterThan(currentRun, elementWidth) && Length2.GreaterThan(currentRun, widestRun))
 								{
 									widestRun = currentRun;
 								}
@@ -580,7 +580,7 @@ internal class TableCellElement : BoxLayoutElement
 						}
 						else
 						{
-							if (Length2.aiso(widestBlock, elementWidth))
+							if (Length2.LessThan(widestBlock, elementWidth))
 							{
 								widestBlock = elementWidth;
 							}
@@ -595,12 +595,12 @@ internal class TableCellElement : BoxLayoutElement
 							{
 								if (elementNode.Element.Id == 46415)
 								{
-									currentRun = Length2.aisi(currentRun, elementWidth);
+									currentRun = Length2.Add(currentRun, elementWidth);
 								}
 								else
 								{
-									currentRun = Length2.aisi(currentRun, elementNode.Element.FirstWordWidth);
-									if (Length2.aiso(currentRun, elementWidth))
+									currentRun = Length2.Add(currentRun, elementNode.Element.FirstWordWidth);
+									if (Length2.LessThan(currentRun, elementWidth))
 									{
 										currentRun = elementWidth;
 									}
@@ -608,7 +608,7 @@ internal class TableCellElement : BoxLayoutElement
 							}
 							else
 							{
-								if (Length2.aisp(currentRun, elementWidth) && Length2.aisp(currentRun, widestRun))
+								if (Length2.GreaterThan(currentRun, elementWidth) && Length2.GreaterThan(currentRun, widestRun))
 								{
 									widestRun = currentRun;
 								}
@@ -617,7 +617,7 @@ internal class TableCellElement : BoxLayoutElement
 						}
 						else
 						{
-							if (Length2.aiso(widestBlock, elementWidth))
+							if (Length2.LessThan(widestBlock, elementWidth))
 							{
 								widestBlock = elementWidth;
 							}
@@ -626,7 +626,7 @@ internal class TableCellElement : BoxLayoutElement
 					}
 					else if (!elementNode.Element.IsBlockElement)
 					{
-						if (Length2.aisp(currentRun, elementWidth) && Length2.aisp(currentRun, widestRun))
+						if (Length2.GreaterThan(currentRun, elementWidth) && Length2.GreaterThan(currentRun, widestRun))
 						{
 							widestRun = currentRun;
 						}
@@ -635,7 +635,7 @@ internal class TableCellElement : BoxLayoutElement
 					}
 					else
 					{
-						if (Length2.aiso(widestBlock, elementWidth))
+						if (Length2.LessThan(widestBlock, elementWidth))
 						{
 							widestBlock = elementWidth;
 						}
@@ -651,23 +651,23 @@ internal class TableCellElement : BoxLayoutElement
 		}
 		// A zero width is raised to a small positive value so that no column measures exactly zero
 		// wide.
-		if (Length2.aisg(widestRun, Length2.Zero))
+		if (Length2.Equal(widestRun, Length2.Zero))
 		{
-			widestRun = Length2.aiss(0.001f);
+			widestRun = Length2.FromSingle(0.001f);
 		}
-		if (Length2.aisp(currentRun, widestRun))
+		if (Length2.GreaterThan(currentRun, widestRun))
 		{
 			widestRun = currentRun;
 		}
-		if (Length2.aisp(widestBlock, widestRun))
+		if (Length2.GreaterThan(widestBlock, widestRun))
 		{
-			MaxNonBreakableContentWidth = Length2.aisi(widestBlock, contentExtent);
+			MaxNonBreakableContentWidth = Length2.Add(widestBlock, contentExtent);
 		}
 		else
 		{
-			MaxNonBreakableContentWidth = Length2.aisi(widestRun, contentExtent);
+			MaxNonBreakableContentWidth = Length2.Add(widestRun, contentExtent);
 		}
-		if (BoxStyles.Width.HasValue && !BoxStyles.WidthPercentage && Length2.aisp(BoxStyles.Width.Value, MaxNonBreakableContentWidth))
+		if (BoxStyles.Width.HasValue && !BoxStyles.WidthPercentage && Length2.GreaterThan(BoxStyles.Width.Value, MaxNonBreakableContentWidth))
 		{
 			MaxNonBreakableContentWidth = BoxStyles.Width.Value;
 		}
@@ -677,7 +677,7 @@ internal class TableCellElement : BoxLayoutElement
 	internal override void Arrange()
 	{
 		EnsureMaximumContentWidth();
-		if (BoxStyles.Width.HasValue && !BoxStyles.WidthPercentage && Length2.aisp(BoxStyles.Width.Value, MaximumContentWidth))
+		if (BoxStyles.Width.HasValue && !BoxStyles.WidthPercentage && Length2.GreaterThan(BoxStyles.Width.Value, MaximumContentWidth))
 		{
 			MaximumContentWidth = BoxStyles.Width.Value;
 		}
@@ -713,9 +713,9 @@ internal class TableCellElement : BoxLayoutElement
 		BoxStyles.Border.IsBottomBorder = IsBottomBorder;
 		BoxStyles = BoxStyles;
 		Length2 leftBorder = Length2.Zero;
-		Length2 boxY = Length2.aisi(y, BoxStyles.Margin.Top);
-		Length2 boxHeight = Length2.aisj(Length2.aisj(Height, BoxStyles.Margin.Top), BoxStyles.Margin.Bottom);
-		Length2 boxWidth = Length2.aisj(Length2.aisj(Width, BoxStyles.Margin.Left), BoxStyles.Margin.Right);
+		Length2 boxY = Length2.Add(y, BoxStyles.Margin.Top);
+		Length2 boxHeight = Length2.Subtract(Length2.Subtract(Height, BoxStyles.Margin.Top), BoxStyles.Margin.Bottom);
+		Length2 boxWidth = Length2.Subtract(Length2.Subtract(Width, BoxStyles.Margin.Left), BoxStyles.Margin.Right);
 		Length2 lineY = y;
 		if (Lines != null)
 		{
@@ -759,10 +759,10 @@ internal class TableCellElement : BoxLayoutElement
 				if (line.Elements != null)
 				{
 					AlignLine(line);
-					lineY = Length2.aisi(y, verticalOffset);
+					lineY = Length2.Add(y, verticalOffset);
 					if (textStyle.TextAlign == EnumAa.NotSet || textStyle.TextAlign == EnumAa.Left)
 					{
-						line.DrawElements(writer, Length2.aisi(Length2.aisi(x, paddingLeft), leftBorder), lineY);
+						line.DrawElements(writer, Length2.Add(Length2.Add(x, paddingLeft), leftBorder), lineY);
 					}
 					else
 					{
@@ -819,9 +819,9 @@ internal class TableCellElement : BoxLayoutElement
 		BoxStyles.Border.IsBottomBorder = IsBottomBorder;
 		BoxStyles = BoxStyles;
 		leftBorder = Length2.Zero;
-		Length2 boxY = Length2.aisi(y, BoxStyles.Margin.Top);
-		Length2 boxHeight = Length2.aisj(Length2.aisj(Height, BoxStyles.Margin.Top), BoxStyles.Margin.Bottom);
-		Length2 boxWidth = Length2.aisj(Length2.aisj(Width, BoxStyles.Margin.Left), BoxStyles.Margin.Right);
+		Length2 boxY = Length2.Add(y, BoxStyles.Margin.Top);
+		Length2 boxHeight = Length2.Subtract(Length2.Subtract(Height, BoxStyles.Margin.Top), BoxStyles.Margin.Bottom);
+		Length2 boxWidth = Length2.Subtract(Length2.Subtract(Width, BoxStyles.Margin.Left), BoxStyles.Margin.Right);
 		Length2 lineY = y;
 		if (Relation == ResultKind.None || Relation == ResultKind.First)
 		{
@@ -867,10 +867,10 @@ internal class TableCellElement : BoxLayoutElement
 				if (line.Elements != null)
 				{
 					AlignLine(line);
-					lineY = Length2.aisi(y, verticalOffset);
+					lineY = Length2.Add(y, verticalOffset);
 					if (textStyle.TextAlign == EnumAa.NotSet || textStyle.TextAlign == EnumAa.Left)
 					{
-						line.DrawElementsWithPosition(writer, Length2.aisi(Length2.aisi(x, paddingLeft), leftBorder), lineY, cellElement, ref relations);
+						line.DrawElementsWithPosition(writer, Length2.Add(Length2.Add(x, paddingLeft), leftBorder), lineY, cellElement, ref relations);
 					}
 					else
 					{

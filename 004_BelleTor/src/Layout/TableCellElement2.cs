@@ -122,29 +122,29 @@ namespace Layout
 			{
 				if ( this.BoxStyles.Border.LeftStyle != EnumD.None )
 				{
-					width = Length2.aisj( width, this.BoxStyles.Border.LeftWidth );
+					width = Length2.Subtract( width, this.BoxStyles.Border.LeftWidth );
 					// A left border moves the start of the painted area right by its width as well
 					// as narrowing it; a right border only narrows it, since the area still starts
 					// at the same x.
-					x = Length2.aisi( x, this.BoxStyles.Border.LeftWidth );
+					x = Length2.Add( x, this.BoxStyles.Border.LeftWidth );
 
 				}
 
 				if ( this.BoxStyles.Border.RightStyle != EnumD.None )
 				{
-					width = Length2.aisj( width, this.BoxStyles.Border.RightWidth );
+					width = Length2.Subtract( width, this.BoxStyles.Border.RightWidth );
 				}
 
 				if ( this.BoxStyles.Border.TopStyle != EnumD.None )
 				{
-					height = Length2.aisj( height, this.BoxStyles.Border.TopWidth );
+					height = Length2.Subtract( height, this.BoxStyles.Border.TopWidth );
 					// A top border likewise moves the start of the area down by its width.
-					y = Length2.aisi( y, this.BoxStyles.Border.TopWidth );
+					y = Length2.Add( y, this.BoxStyles.Border.TopWidth );
 				}
 
 				if ( this.BoxStyles.Border.BottomStyle != EnumD.None )
 				{
-					height = Length2.aisj( height, this.BoxStyles.Border.BottomWidth );
+					height = Length2.Subtract( height, this.BoxStyles.Border.BottomWidth );
 				}
 			}
 
@@ -171,25 +171,25 @@ namespace Layout
 			{
 				if ( this.BoxStyles.Border.LeftStyle != EnumD.None )
 				{
-					width = Length2.aisj( width, this.BoxStyles.Border.LeftWidth );
-					x = Length2.aisi( x, this.BoxStyles.Border.LeftWidth );
+					width = Length2.Subtract( width, this.BoxStyles.Border.LeftWidth );
+					x = Length2.Add( x, this.BoxStyles.Border.LeftWidth );
 
 				}
 
 				if ( this.BoxStyles.Border.RightStyle != EnumD.None )
 				{
-					width = Length2.aisj( width, this.BoxStyles.Border.RightWidth );
+					width = Length2.Subtract( width, this.BoxStyles.Border.RightWidth );
 				}
 
 				if ( this.BoxStyles.Border.TopStyle != EnumD.None )
 				{
-					height = Length2.aisj( height, this.BoxStyles.Border.TopWidth );
-					y = Length2.aisi( y, this.BoxStyles.Border.TopWidth );
+					height = Length2.Subtract( height, this.BoxStyles.Border.TopWidth );
+					y = Length2.Add( y, this.BoxStyles.Border.TopWidth );
 				}
 
 				if ( this.BoxStyles.Border.BottomStyle != EnumD.None )
 				{
-					height = Length2.aisj( height, this.BoxStyles.Border.BottomWidth );
+					height = Length2.Subtract( height, this.BoxStyles.Border.BottomWidth );
 				}
 			}
 

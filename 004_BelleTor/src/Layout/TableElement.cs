@@ -95,9 +95,9 @@ namespace Layout
                     }
                     if (parent.TableStyles.VerticalBorderSpacing != null)
                     {
-                        topOffset = Length2.aisi(topOffset, parent.TableStyles.VerticalBorderSpacing.Value);
+                        topOffset = Length2.Add(topOffset, parent.TableStyles.VerticalBorderSpacing.Value);
                     }
-                    topOffset = Length2.aisj(topOffset, parent.BoxStyles.Margin.Top);
+                    topOffset = Length2.Subtract(topOffset, parent.BoxStyles.Margin.Top);
                 }
                 this.DrawBlock(writer, x, y);
                 return;
@@ -126,9 +126,9 @@ namespace Layout
                     }
                     if (parent.TableStyles.VerticalBorderSpacing != null)
                     {
-                        topOffset = Length2.aisi(topOffset, parent.TableStyles.VerticalBorderSpacing.Value);
+                        topOffset = Length2.Add(topOffset, parent.TableStyles.VerticalBorderSpacing.Value);
                     }
-                    topOffset = Length2.aisj(topOffset, parent.BoxStyles.Margin.Top);
+                    topOffset = Length2.Subtract(topOffset, parent.BoxStyles.Margin.Top);
                 }
                 this.DrawInlineAnnotated(writer, x, y, caption, ref relations);
                 return;

@@ -41,9 +41,9 @@ namespace Layout
 		{
 			Units.Length2 totWidth=Units.Length2.Zero;
 			for(int colCount=0; colCount<columnWidths.Length; ++colCount)
-				totWidth=Units.Length2.aisi(totWidth, columnWidths[colCount]);
+				totWidth=Units.Length2.Add(totWidth, columnWidths[colCount]);
 
-			if(Units.Length2.aiso(totWidth, x))
+			if(Units.Length2.LessThan(totWidth, x))
 			{
 				if(condition==ColumnCount || percentageColumnCount==ColumnCount)
 				{
@@ -53,11 +53,11 @@ namespace Layout
 				{
 					for(int colCount=0; colCount < columnWidths.Length; ++colCount)
 					{
-						if(Units.Length2.aisg(assignedColumnWidths[colCount], Units.Length2.Zero) && (percentageColumnWidths==null || Units.Length2.aisg(percentageColumnWidths[colCount], Units.Length2.Zero)))
+						if(Units.Length2.Equal(assignedColumnWidths[colCount], Units.Length2.Zero) && (percentageColumnWidths==null || Units.Length2.Equal(percentageColumnWidths[colCount], Units.Length2.Zero)))
 						{
 							// With one free column the full gap goes to it. For example, columns
 							// 100 and 150 with x = 300 make the free column 50 wider.
-							columnWidths[colCount]=Units.Length2.aisi(columnWidths[colCount], Units.Length2.aisj(x, totWidth));
+							columnWidths[colCount]=Units.Length2.Add(columnWidths[colCount], Units.Length2.Subtract(x, totWidth));
 						}
 					}
 				}
@@ -74,22 +74,22 @@ namespace Layout
 		/// </summary>
 		private void DistributeProportionally(Units.Length2 totWidthBeforeFormat, Units.Length2 availableWidth)
 		{
-			Units.Length2 newAvailableWidth=Units.Length2.aisj(availableWidth, totWidthBeforeFormat);
+			Units.Length2 newAvailableWidth=Units.Length2.Subtract(availableWidth, totWidthBeforeFormat);
 
 			for(int colCount=0; colCount<columnWidths.Length; ++colCount)
 			{
 				float percentageWidth=0;
 
-				if(percentageColumnWidths!=null && Units.Length2.aish(percentageColumnWidths[colCount], Units.Length2.Zero))
+				if(percentageColumnWidths!=null && Units.Length2.NotEqual(percentageColumnWidths[colCount], Units.Length2.Zero))
 				{
-					percentageWidth=(float)Units.Length2.aiss(percentageColumnWidths[colCount])*(100/ (float)Units.Length2.aiss(totWidthBeforeFormat));
+					percentageWidth=(float)Units.Length2.FromSingle(percentageColumnWidths[colCount])*(100/ (float)Units.Length2.FromSingle(totWidthBeforeFormat));
 				}
 				else
 				{
-					percentageWidth=(float)Units.Length2.aiss(columnWidths[colCount])*(100/ (float)Units.Length2.aiss(totWidthBeforeFormat));
+					percentageWidth=(float)Units.Length2.FromSingle(columnWidths[colCount])*(100/ (float)Units.Length2.FromSingle(totWidthBeforeFormat));
 				}
 	
-				columnWidths[colCount]=Units.Length2.aisi(columnWidths[colCount], Units.Length2.aiss(((float)Units.Length2.aiss(newAvailableWidth)*(percentageWidth/100))));
+				columnWidths[colCount]=Units.Length2.Add(columnWidths[colCount], Units.Length2.FromSingle(((float)Units.Length2.FromSingle(newAvailableWidth)*(percentageWidth/100))));
 			}
 		}
 
@@ -101,27 +101,27 @@ namespace Layout
 		{
 			for(int colCount=0; colCount < columnWidths.Length; ++colCount)
 			{
-				if(Units.Length2.aish(assignedColumnWidths[colCount], Units.Length2.Zero))
+				if(Units.Length2.NotEqual(assignedColumnWidths[colCount], Units.Length2.Zero))
 					columnWidths[colCount]=assignedColumnWidths[colCount];
 			}
 			
 			Units.Length2 refWidth=Units.Length2.Zero;
 			for(int colCount=0; colCount < columnWidths.Length; ++colCount)
 			{
-				if(Units.Length2.aisg(assignedColumnWidths[colCount], Units.Length2.Zero) && (percentageColumnWidths==null || Units.Length2.aisg(percentageColumnWidths[colCount], Units.Length2.Zero)))
-					refWidth=Units.Length2.aisi(refWidth, columnWidths[colCount]);
+				if(Units.Length2.Equal(assignedColumnWidths[colCount], Units.Length2.Zero) && (percentageColumnWidths==null || Units.Length2.Equal(percentageColumnWidths[colCount], Units.Length2.Zero)))
+					refWidth=Units.Length2.Add(refWidth, columnWidths[colCount]);
 			}
 
-			Units.Length2 newAvailableWidth=Units.Length2.aisj(availableWidth, totWidthBeforeFormat); ;
-			if(Units.Length2.aish(refWidth, Units.Length2.Zero))
+			Units.Length2 newAvailableWidth=Units.Length2.Subtract(availableWidth, totWidthBeforeFormat); ;
+			if(Units.Length2.NotEqual(refWidth, Units.Length2.Zero))
 			{
 				for(int colCount=0; colCount<columnWidths.Length; ++colCount)
 				{
-					if(Units.Length2.aisg(assignedColumnWidths[colCount], Units.Length2.Zero) && (percentageColumnWidths==null || Units.Length2.aisg(percentageColumnWidths[colCount], Units.Length2.Zero)))
+					if(Units.Length2.Equal(assignedColumnWidths[colCount], Units.Length2.Zero) && (percentageColumnWidths==null || Units.Length2.Equal(percentageColumnWidths[colCount], Units.Length2.Zero)))
 					{
-						float percentageWidth=(float)Units.Length2.aiss(columnWidths[colCount])*(100/ (float)Units.Length2.aiss(refWidth));
+						float percentageWidth=(float)Units.Length2.FromSingle(columnWidths[colCount])*(100/ (float)Units.Length2.FromSingle(refWidth));
 						
-						columnWidths[colCount]=Units.Length2.aisi(columnWidths[colCount], Units.Length2.aiss(((float)Units.Length2.aiss(newAvailableWidth)*(percentageWidth/100))));
+						columnWidths[colCount]=Units.Length2.Add(columnWidths[colCount], Units.Length2.FromSingle(((float)Units.Length2.FromSingle(newAvailableWidth)*(percentageWidth/100))));
 					}
 				}
 			}
@@ -179,7 +179,7 @@ namespace Layout
 			calculatedTableWidth=maxWidth;
 
 			// condition for entire column widths less than or equal to available width
-			if(Units.Length2.aisr(minWidth, x))
+			if(Units.Length2.GreaterThanOrEqual(minWidth, x))
 			{
 				for(int colCount=0; colCount < columnWidths.Length; ++colCount)
 					columnWidths[colCount]=minColumnWidths[colCount];
@@ -188,24 +188,24 @@ namespace Layout
 			}
 			
 			// condition for expand the table if the total max content width is less than the available width
-			if(Units.Length2.aisq(maxWidth, x))
+			if(Units.Length2.LessThanOrEqual(maxWidth, x))
 			{
 				for(int colCount=0; colCount < columnWidths.Length; ++colCount)
-					columnWidths[colCount]=Units.Length2.aisi(maxColumnWidths[colCount], Units.Length2.aiss(((float) 0.0001)));
+					columnWidths[colCount]=Units.Length2.Add(maxColumnWidths[colCount], Units.Length2.FromSingle(((float) 0.0001)));
 
 				return;
 			}
 			
 			// Form new columns widths by suitable formula to meet the expansion of availablewidth with (MNBW-MXW).
-			if(Units.Length2.aisp(maxWidth, x) && Units.Length2.aiso(minWidth, x))
+			if(Units.Length2.GreaterThan(maxWidth, x) && Units.Length2.LessThan(minWidth, x))
 			{
-				float diffAvailableWidthMnbw=(float) Units.Length2.aiss(Units.Length2.aisj(x, minWidth));
-				float diffMxwMnbw=(float) Units.Length2.aiss(Units.Length2.aisj(maxWidth, minWidth));
+				float diffAvailableWidthMnbw=(float) Units.Length2.FromSingle(Units.Length2.Subtract(x, minWidth));
+				float diffMxwMnbw=(float) Units.Length2.FromSingle(Units.Length2.Subtract(maxWidth, minWidth));
 
 				for(int colCount=0; colCount < minColumnWidths.Length; ++colCount)
 				{
-					float diffMxlMnbw=(float) Units.Length2.aiss(Units.Length2.aisj(maxColumnWidths[colCount], minColumnWidths[colCount]));
-					columnWidths[colCount]=Units.Length2.aisi(Units.Length2.aiss(((float) Units.Length2.aiss(minColumnWidths[colCount])+(diffMxlMnbw*(diffAvailableWidthMnbw/diffMxwMnbw)))), Units.Length2.aiss(((float) 0.0001)));
+					float diffMxlMnbw=(float) Units.Length2.FromSingle(Units.Length2.Subtract(maxColumnWidths[colCount], minColumnWidths[colCount]));
+					columnWidths[colCount]=Units.Length2.Add(Units.Length2.FromSingle(((float) Units.Length2.FromSingle(minColumnWidths[colCount])+(diffMxlMnbw*(diffAvailableWidthMnbw/diffMxwMnbw)))), Units.Length2.FromSingle(((float) 0.0001)));
 				}
 			}
 		}
@@ -233,7 +233,7 @@ namespace Layout
 			Units.Length2 totalColWidth=SumColumnWidths(calculatedColWidth);
 
 			// condition for entire column widths less than or equal to available x.
-			if(Units.Length2.aisr(minWidth, x))
+			if(Units.Length2.GreaterThanOrEqual(minWidth, x))
 			{
 				for(int colCount=0; colCount < columnWidths.Length; ++colCount)
 					columnWidths[colCount]=minColumnWidths[colCount];
@@ -242,11 +242,11 @@ namespace Layout
 			}
 
 			// condition for expand the table if the total max content width is less than the available x.
-			if(Units.Length2.aisq(calculatedTableWidth, x))
+			if(Units.Length2.LessThanOrEqual(calculatedTableWidth, x))
 			{
 				for(int colCount=0; colCount < columnWidths.Length; ++colCount)
 				{
-					if(Units.Length2.aish(calculatedMaxWidth[colCount], Units.Length2.Zero))
+					if(Units.Length2.NotEqual(calculatedMaxWidth[colCount], Units.Length2.Zero))
 						columnWidths[colCount]=calculatedMaxWidth[colCount];
 					else
 						columnWidths[colCount]=maxColumnWidths[colCount];
@@ -256,18 +256,18 @@ namespace Layout
 			}
 			
 			// Form new columns widths by suitable formula to meet the expansion of available x with (MNBW-MXW).
-			if(Units.Length2.aisp(calculatedTableWidth, x) && Units.Length2.aisq(totalColWidth, x))
+			if(Units.Length2.GreaterThan(calculatedTableWidth, x) && Units.Length2.LessThanOrEqual(totalColWidth, x))
 			{
-				float diffAvailableWidthMnbw=(float) Units.Length2.aiss(Units.Length2.aisj(x, totalColWidth));
-				float diffMxwMnbw=(float) Units.Length2.aiss(Units.Length2.aisj(calculatedTableWidth, totalColWidth));
+				float diffAvailableWidthMnbw=(float) Units.Length2.FromSingle(Units.Length2.Subtract(x, totalColWidth));
+				float diffMxwMnbw=(float) Units.Length2.FromSingle(Units.Length2.Subtract(calculatedTableWidth, totalColWidth));
 
 				for(int colCount=0; colCount < minColumnWidths.Length; ++colCount)
 				{
-					float diffMxlMnbw=(float) Units.Length2.aiss(Units.Length2.aisj(calculatedMaxWidth[colCount], calculatedColWidth[colCount]));
-					columnWidths[colCount]=Units.Length2.aiss(((float) Units.Length2.aiss(calculatedColWidth[colCount])+(diffMxlMnbw*(diffAvailableWidthMnbw/diffMxwMnbw))));
+					float diffMxlMnbw=(float) Units.Length2.FromSingle(Units.Length2.Subtract(calculatedMaxWidth[colCount], calculatedColWidth[colCount]));
+					columnWidths[colCount]=Units.Length2.FromSingle(((float) Units.Length2.FromSingle(calculatedColWidth[colCount])+(diffMxlMnbw*(diffAvailableWidthMnbw/diffMxwMnbw))));
 				}
 			}
-			else if(Units.Length2.aisr(calculatedTableWidth, totalColWidth) && Units.Length2.aisp(totalColWidth, x))
+			else if(Units.Length2.GreaterThanOrEqual(calculatedTableWidth, totalColWidth) && Units.Length2.GreaterThan(totalColWidth, x))
 			{
 				FormatOverflowingColumns(x);
 			}
@@ -288,7 +288,7 @@ namespace Layout
 			{
 				Units.Length2 maxContentWidth=GetMaxNonBreakableWidth(colCount);
 		
-				if(Units.Length2.aisp(maxContentWidth, selMaxWidth[colCount]))
+				if(Units.Length2.GreaterThan(maxContentWidth, selMaxWidth[colCount]))
 					selMaxWidth[colCount]=maxContentWidth;
 			}
 
@@ -296,37 +296,37 @@ namespace Layout
 			{
 				for(int colCount=0; colCount < ColumnCount; ++colCount)
 				{
-					if(Units.Length2.aiso(selMaxWidth[colCount], percentageColumnWidths[colCount]))
+					if(Units.Length2.LessThan(selMaxWidth[colCount], percentageColumnWidths[colCount]))
 						selMaxWidth[colCount]=percentageColumnWidths[colCount];
 				}
 			}
 
 			for(int colCount=0; colCount < selMaxWidth.Length; ++colCount)
 			{
-				if(Units.Length2.aisr(selMaxWidth[colCount], AssignedWidth[colCount]) && Units.Length2.aish(AssignedWidth[colCount], Units.Length2.Zero))
+				if(Units.Length2.GreaterThanOrEqual(selMaxWidth[colCount], AssignedWidth[colCount]) && Units.Length2.NotEqual(AssignedWidth[colCount], Units.Length2.Zero))
 				{
 					columnWidths[colCount]=selMaxWidth[colCount];
 					++undefinedColumnW;
 				}
 				else
 				{
-					calcTotColWidth=Units.Length2.aisi(calcTotColWidth, AssignedWidth[colCount]);
+					calcTotColWidth=Units.Length2.Add(calcTotColWidth, AssignedWidth[colCount]);
 				}
 
-				x=Units.Length2.aisj(x, selMaxWidth[colCount]);
+				x=Units.Length2.Subtract(x, selMaxWidth[colCount]);
 			}
 
 			if(undefinedColumnW<columnWidths.Length)
 			{
 				for(int colCount=0; colCount < columnWidths.Length; ++colCount)
 				{
-					if(Units.Length2.aisg(columnWidths[colCount], Units.Length2.Zero))
+					if(Units.Length2.Equal(columnWidths[colCount], Units.Length2.Zero))
 					{
 						// A zero calcTotColWidth would make this divide by zero, giving infinite
 						// or NaN widths.
-						float percentageWidth=(float)Units.Length2.aiss(AssignedWidth[colCount])*(100/ (float)Units.Length2.aiss(calcTotColWidth));
+						float percentageWidth=(float)Units.Length2.FromSingle(AssignedWidth[colCount])*(100/ (float)Units.Length2.FromSingle(calcTotColWidth));
 				
-						columnWidths[colCount]=Units.Length2.aisi(selMaxWidth[colCount], Units.Length2.aiss(((float)Units.Length2.aiss(x)*(percentageWidth/100))));
+						columnWidths[colCount]=Units.Length2.Add(selMaxWidth[colCount], Units.Length2.FromSingle(((float)Units.Length2.FromSingle(x)*(percentageWidth/100))));
 					}
 				}
 			}
@@ -337,7 +337,7 @@ namespace Layout
 		{
 			Units.Length2 totWidth=Units.Length2.Zero; 
 			for(int colCount=0; colCount < calcCoulmnWidth.Length; ++colCount)
-				totWidth=Units.Length2.aisi(totWidth, calcCoulmnWidth[colCount]);
+				totWidth=Units.Length2.Add(totWidth, calcCoulmnWidth[colCount]);
 			
 			return totWidth;
 		}
@@ -348,11 +348,11 @@ namespace Layout
 			Units.Length2[] calcColumnWidth=new Units.Length2[ColumnCount];
 			for(int colCount=0; colCount<minColumnWidths.Length; ++colCount)
 			{
-				if(percentageColumnWidths!=null && Units.Length2.aish(percentageColumnWidths[colCount], Units.Length2.Zero))
+				if(percentageColumnWidths!=null && Units.Length2.NotEqual(percentageColumnWidths[colCount], Units.Length2.Zero))
 				{
 					calcColumnWidth[colCount]=percentageColumnWidths[colCount];
 				}
-				else if(Units.Length2.aish(assignedColumnWidths[colCount], Units.Length2.Zero) && Units.Length2.aisp(assignedColumnWidths[colCount], minColumnWidths[colCount]))
+				else if(Units.Length2.NotEqual(assignedColumnWidths[colCount], Units.Length2.Zero) && Units.Length2.GreaterThan(assignedColumnWidths[colCount], minColumnWidths[colCount]))
 				{
 					calcColumnWidth[colCount]=assignedColumnWidths[colCount];
 				}
@@ -370,7 +370,7 @@ namespace Layout
 			// calculate available width
 			Units.Length2 availableWith=Units.Length2.Zero; 
 			for(int colCount=0; colCount < calcMaxWidth.Length; ++colCount)
-				availableWith=Units.Length2.aisi(availableWith, calcMaxWidth[colCount]);
+				availableWith=Units.Length2.Add(availableWith, calcMaxWidth[colCount]);
 
 			return availableWith;
 		}
@@ -380,14 +380,14 @@ namespace Layout
 			Units.Length2[] calculatedMaxWidth=new Units.Length2[ColumnCount];
 			for(int colCount=0; colCount < maxColumnWidths.Length; ++colCount)
 			{
-				if(percentageColumnWidths!=null && Units.Length2.aish(percentageColumnWidths[colCount], Units.Length2.Zero))
+				if(percentageColumnWidths!=null && Units.Length2.NotEqual(percentageColumnWidths[colCount], Units.Length2.Zero))
 				{
-					if(Units.Length2.aisp(percentageColumnWidths[colCount], maxColumnWidths[colCount]))
+					if(Units.Length2.GreaterThan(percentageColumnWidths[colCount], maxColumnWidths[colCount]))
 						calculatedMaxWidth[colCount]=percentageColumnWidths[colCount];
 					else 
 						calculatedMaxWidth[colCount]=maxColumnWidths[colCount];
 				}
-				else if(Units.Length2.aish(assignedColumnWidths[colCount], Units.Length2.Zero))
+				else if(Units.Length2.NotEqual(assignedColumnWidths[colCount], Units.Length2.Zero))
 				{
 					calculatedMaxWidth[colCount]=assignedColumnWidths[colCount];
 				}
@@ -406,7 +406,7 @@ namespace Layout
 
 			for(int colCount=0; colCount < assignedColumnWidths.Length; ++colCount)
 			{
-				if(Units.Length2.aish(assignedColumnWidths[colCount], Units.Length2.Zero) || (percentageColumnWidths!=null && Units.Length2.aish(percentageColumnWidths[colCount], Units.Length2.Zero)))
+				if(Units.Length2.NotEqual(assignedColumnWidths[colCount], Units.Length2.Zero) || (percentageColumnWidths!=null && Units.Length2.NotEqual(percentageColumnWidths[colCount], Units.Length2.Zero)))
 					++assignedPercentageCount;
 			}
 			
@@ -441,7 +441,7 @@ namespace Layout
 
 				for(int colCount=0; colCount<ColumnCount; ++colCount)
 				{
-					if(Units.Length2.aiso(minColumnWidths[colCount], percentageColumnWidths[colCount]))
+					if(Units.Length2.LessThan(minColumnWidths[colCount], percentageColumnWidths[colCount]))
 						minColumnWidths[colCount]=percentageColumnWidths[colCount];
 				}
 			}
@@ -460,7 +460,7 @@ namespace Layout
 				{
 					for(int colCount=0; colCount<rows[rowCount].Length; ++colCount)
 					{
-						totMaxNonBreakableWidth[rowCount]=Units.Length2.aisi(totMaxNonBreakableWidth[rowCount], minColumnWidths[colCount]);
+						totMaxNonBreakableWidth[rowCount]=Units.Length2.Add(totMaxNonBreakableWidth[rowCount], minColumnWidths[colCount]);
 					}
 				}
 			}
@@ -476,7 +476,7 @@ namespace Layout
 				{
 					for(int colCount=0; colCount<rows[rowCount].Length; ++colCount)
 					{
-						totMaxContentWidth[rowCount]=Units.Length2.aisi(totMaxContentWidth[rowCount], maxColumnWidths[colCount]);
+						totMaxContentWidth[rowCount]=Units.Length2.Add(totMaxContentWidth[rowCount], maxColumnWidths[colCount]);
 					}
 				}
 			}
@@ -489,7 +489,7 @@ namespace Layout
 			Units.Length2 maxWidth=Units.Length2.Zero;
 			for(int rowCount=0; rowCount<totMaxWidth.Length; ++rowCount)
 			{
-				if(Units.Length2.aiso(maxWidth, totMaxWidth[rowCount]))
+				if(Units.Length2.LessThan(maxWidth, totMaxWidth[rowCount]))
 				{
 					maxWidth=totMaxWidth[rowCount];
 				}
@@ -506,7 +506,7 @@ namespace Layout
 			Units.Length2 maxContentWidth=Units.Length2.Zero;
 			for(int rowCount=0; rowCount<rows.Length; ++rowCount)
 			{
-				if(rows[rowCount]!=null && (ColCount<rows[rowCount].Length) && (rows[rowCount][ColCount]!=null) && ((rows[rowCount][ColCount].Styles as TextStyle).ColSpan==1) && Units.Length2.aisp(rows[rowCount][ColCount].MaximumContentWidth, maxContentWidth))
+				if(rows[rowCount]!=null && (ColCount<rows[rowCount].Length) && (rows[rowCount][ColCount]!=null) && ((rows[rowCount][ColCount].Styles as TextStyle).ColSpan==1) && Units.Length2.GreaterThan(rows[rowCount][ColCount].MaximumContentWidth, maxContentWidth))
 				{
 					maxContentWidth=rows[rowCount][ColCount].MaximumContentWidth;
 				}
@@ -517,7 +517,7 @@ namespace Layout
 
 		/// <summary>
 		/// Returns the cell's unbreakable width, raised to the fixed width if that is larger, or
-		/// zero when the column has no fixed width. The aisr test picks cells not wider than the
+		/// zero when the column has no fixed width. The GreaterThanOrEqual test picks cells not wider than the
 		/// current value.
 		/// </summary>
 		private Units.Length2 GetAssignedColumnWidth(int ColCount)
@@ -525,12 +525,12 @@ namespace Layout
 			Units.Length2 maxNonBreakableWidth=Units.Length2.Zero;
 			for(int rowCount=0; rowCount<rows.Length; ++rowCount)
 			{
-				if(rows[rowCount]!=null && ColCount<rows[rowCount].Length && (rows[rowCount][ColCount]!=null) && ((rows[rowCount][ColCount].Styles as TextStyle).ColSpan==1) && Units.Length2.aisr(rows[rowCount][ColCount].MaxNonBreakableContentWidth, maxNonBreakableWidth))
+				if(rows[rowCount]!=null && ColCount<rows[rowCount].Length && (rows[rowCount][ColCount]!=null) && ((rows[rowCount][ColCount].Styles as TextStyle).ColSpan==1) && Units.Length2.GreaterThanOrEqual(rows[rowCount][ColCount].MaxNonBreakableContentWidth, maxNonBreakableWidth))
 				{
 					maxNonBreakableWidth=rows[rowCount][ColCount].MaxNonBreakableContentWidth; 
-					if(Units.Length2.aish(AssignedWidth[ColCount], Units.Length2.Zero))
+					if(Units.Length2.NotEqual(AssignedWidth[ColCount], Units.Length2.Zero))
 					{
-						if(Units.Length2.aiso(maxNonBreakableWidth, AssignedWidth[ColCount]))
+						if(Units.Length2.LessThan(maxNonBreakableWidth, AssignedWidth[ColCount]))
 							maxNonBreakableWidth=AssignedWidth[ColCount];
 					}
 					else
@@ -554,7 +554,7 @@ namespace Layout
 					titleColSpan=(rows[rowCount][ColCount].Styles as TextStyle).ColSpan;
 					if(titleColSpan==1 || (titleColSpan!=ColumnCount && rowCount==0))
 					{
-						if(Units.Length2.aisp(rows[rowCount][ColCount].MaxNonBreakableContentWidth, maxContentWidth))
+						if(Units.Length2.GreaterThan(rows[rowCount][ColCount].MaxNonBreakableContentWidth, maxContentWidth))
 						{
 							maxContentWidth=rows[rowCount][ColCount].MaxNonBreakableContentWidth;
 						}
@@ -578,10 +578,10 @@ namespace Layout
 			for(int colCount=0; colCount<ColumnCount; ++colCount)
 			{
 				if(AssignedPercentageWidth[colCount]==null)
-					totAvailableWidth=Units.Length2.aisi(totAvailableWidth, minColumnWidths[colCount]);
+					totAvailableWidth=Units.Length2.Add(totAvailableWidth, minColumnWidths[colCount]);
 			}
 		
-			Units.Length2 diffWidth=Units.Length2.aisj(availableWidth, totAvailableWidth);
+			Units.Length2 diffWidth=Units.Length2.Subtract(availableWidth, totAvailableWidth);
 			Units.Length2 totPercentageWidth=Units.Length2.Zero;
 			int countAssignedPercentageWidth=0;
 			int percentageIndex=-1;
@@ -591,15 +591,15 @@ namespace Layout
 				if(AssignedPercentageWidth[colCount]!=null)
 				{
 					// For example, 25% of 400 gives 100.
-					percentageColumnWidths[colCount]=Units.Length2.aiss(((float)Units.Length2.aiss(AssignedPercentageWidth[colCount].Length))*(((float)Units.Length2.aiss(availableWidth))/100F));
-					totPercentageWidth=Units.Length2.aisi(totPercentageWidth, percentageColumnWidths[colCount]);
+					percentageColumnWidths[colCount]=Units.Length2.FromSingle(((float)Units.Length2.FromSingle(AssignedPercentageWidth[colCount].Length))*(((float)Units.Length2.FromSingle(availableWidth))/100F));
+					totPercentageWidth=Units.Length2.Add(totPercentageWidth, percentageColumnWidths[colCount]);
 					++countAssignedPercentageWidth;
 					percentageIndex=colCount;
 				}
 			}
 
 			percentageColumnCount=countAssignedPercentageWidth;
-			if(Units.Length2.aisp(Units.Length2.aisi(totPercentageWidth, totAvailableWidth), availableWidth))
+			if(Units.Length2.GreaterThan(Units.Length2.Add(totPercentageWidth, totAvailableWidth), availableWidth))
 			{
 				if(countAssignedPercentageWidth==1)
 				{
@@ -619,10 +619,10 @@ namespace Layout
 							}
 							else
 							{
-								percentageColumnWidths[colCount]=Units.Length2.aiss(((float)Units.Length2.aiss(AssignedPercentageWidth[colCount].Length))*(((float)Units.Length2.aiss(diffWidth))/100F));
+								percentageColumnWidths[colCount]=Units.Length2.FromSingle(((float)Units.Length2.FromSingle(AssignedPercentageWidth[colCount].Length))*(((float)Units.Length2.FromSingle(diffWidth))/100F));
 							}
 					
-							diffWidth=Units.Length2.aisj(diffWidth, percentageColumnWidths[colCount]);
+							diffWidth=Units.Length2.Subtract(diffWidth, percentageColumnWidths[colCount]);
 							++counter;
 						}
 					}
@@ -651,7 +651,7 @@ namespace Layout
 							{
 								int undefinedWidthColSpan=0;
 								for(int index=colCount; index<(colCount+colSpan) && index<assignedColumnWidths.Length; ++index)
-									if(Units.Length2.aish(assignedColumnWidths[index], Units.Length2.Zero))
+									if(Units.Length2.NotEqual(assignedColumnWidths[index], Units.Length2.Zero))
 										++undefinedWidthColSpan;
 
 								AdjustColSpanElement(element, colSpan, colCount, undefinedWidthColSpan);
@@ -693,21 +693,21 @@ namespace Layout
 
 			for(int colC=colCount; colC<colCount+colSpan && colC<minColumnWidths.Length; ++colC)
 			{
-				totMnbw=Units.Length2.aisi(totMnbw, minColumnWidths[colC]);
-				totMxw=Units.Length2.aisi(totMxw, maxColumnWidths[colC]);
+				totMnbw=Units.Length2.Add(totMnbw, minColumnWidths[colC]);
+				totMxw=Units.Length2.Add(totMxw, maxColumnWidths[colC]);
 			}
 
-			if(Units.Length2.aiso(totMnbw, maxNonBreakableWidth))
+			if(Units.Length2.LessThan(totMnbw, maxNonBreakableWidth))
 			{
 				// For example, a cell with unbreakable width 300 over three columns that add up to
 				// 240 gives each column 20 more.
-				Units.Length2 diffNbw=Units.Length2.aisn((Units.Length2.aisj(maxNonBreakableWidth, totMnbw)), divisionFactor);
+				Units.Length2 diffNbw=Units.Length2.Divide((Units.Length2.Subtract(maxNonBreakableWidth, totMnbw)), divisionFactor);
 				SpreadNonBreakableWidth(colSpanWithoutAssignedWidth, diffNbw, colSpan, colCount);
 			}
 
-			if(Units.Length2.aiso(totMxw, maxContentWidth))
+			if(Units.Length2.LessThan(totMxw, maxContentWidth))
 			{
-				Units.Length2 diffMw=Units.Length2.aisn(Units.Length2.aisj(maxContentWidth, totMxw), divisionFactor);
+				Units.Length2 diffMw=Units.Length2.Divide(Units.Length2.Subtract(maxContentWidth, totMxw), divisionFactor);
 				SpreadContentWidth(colSpanWithoutAssignedWidth, diffMw, colSpan, colCount);
 			}
 		}
@@ -719,15 +719,15 @@ namespace Layout
 				for(int colC=colCount; colC<colCount+colSpan; ++colC)
 				{
 					if(AssignedPercentageWidth[colC]==null)
-						minColumnWidths[colC]=Units.Length2.aisi(minColumnWidths[colC], diffNbw);
+						minColumnWidths[colC]=Units.Length2.Add(minColumnWidths[colC], diffNbw);
 				}
 			}
 			else
 			{
 				for(int colC=colCount; colC<colCount+colSpan; ++colC)
 				{
-					if(Units.Length2.aisg(assignedColumnWidths[colC], Units.Length2.Zero))
-						minColumnWidths[colC]=Units.Length2.aisi(minColumnWidths[colC], diffNbw);
+					if(Units.Length2.Equal(assignedColumnWidths[colC], Units.Length2.Zero))
+						minColumnWidths[colC]=Units.Length2.Add(minColumnWidths[colC], diffNbw);
 				}
 			}
 		}
@@ -739,15 +739,15 @@ namespace Layout
 				for(int colC=colCount; colC<colCount+colSpan; ++colC)
 				{
 					if(AssignedPercentageWidth[colC]==null)
-						maxColumnWidths[colC]=Units.Length2.aisi(maxColumnWidths[colC], diffMw);
+						maxColumnWidths[colC]=Units.Length2.Add(maxColumnWidths[colC], diffMw);
 				}
 			}
 			else
 			{
 				for(int colC=colCount; colC<colCount+colSpan; ++colC)
 				{
-					if(Units.Length2.aisg(assignedColumnWidths[colC], Units.Length2.Zero))
-						maxColumnWidths[colC]=Units.Length2.aisi(maxColumnWidths[colC], diffMw);
+					if(Units.Length2.Equal(assignedColumnWidths[colC], Units.Length2.Zero))
+						maxColumnWidths[colC]=Units.Length2.Add(maxColumnWidths[colC], diffMw);
 				}
 			}
 		}
@@ -767,7 +767,7 @@ namespace Layout
 			if(TableWidth==null)
 			{
 				availableWidth = AvailableWidth;
-				availableWidth=Units.Length2.aisj(availableWidth, DeductableValue);
+				availableWidth=Units.Length2.Subtract(availableWidth, DeductableValue);
 			}
 			else
 			{
@@ -780,10 +780,10 @@ namespace Layout
 
 
 			foreach(Units.Length2 width in columnWidths)
-				totFormatedColumnWidth=Units.Length2.aisi(totFormatedColumnWidth, width);
+				totFormatedColumnWidth=Units.Length2.Add(totFormatedColumnWidth, width);
 
 			
-			if(TableWidth!=null || (Units.Length2.aish(calculatedTableWidth, Units.Length2.Zero) && Units.Length2.aiso(calculatedTableWidth, availableWidth) && Units.Length2.aiso(totFormatedColumnWidth, calculatedTableWidth)))
+			if(TableWidth!=null || (Units.Length2.NotEqual(calculatedTableWidth, Units.Length2.Zero) && Units.Length2.LessThan(calculatedTableWidth, availableWidth) && Units.Length2.LessThan(totFormatedColumnWidth, calculatedTableWidth)))
 				FitColumnsToWidth(availableWidth, assignedPercentageCount);
 
 			return columnWidths;

@@ -77,25 +77,25 @@ namespace Layout
             {
                 // Falls back to 12 when the style has no positive font size.
                 float Style_font_size = 12f;
-                if (Length2.aish(((TextStyle)this.Styles).Font.FontSize, Length2.Zero) == true)
+                if (Length2.NotEqual(((TextStyle)this.Styles).Font.FontSize, Length2.Zero) == true)
                 {
-                    Style_font_size = (float)Length2.aiss(((TextStyle)this.Styles).Font.FontSize);
+                    Style_font_size = (float)Length2.FromSingle(((TextStyle)this.Styles).Font.FontSize);
                 }
                 // Height is one Times Roman leading at the chosen size, whatever font the style
                 // names.
-                this.Height = (float)Length2.aiss(PdfFont.TimesRoman.GetDefaultLeading(Style_font_size));
+                this.Height = (float)Length2.FromSingle(PdfFont.TimesRoman.GetDefaultLeading(Style_font_size));
                 this.Width = width;
                 this.DefaultLineHeight = (float)this.Height;
                 this.AssignedAdjustableLineHeight = (float)this.Height;
-                this.MaxFontSize = (float)Length2.aiss(Style_font_size);
-                this.MaxAscender = (float)Length2.aiss(PdfFont.TimesRoman.GetAscender(Style_font_size));
-                // The descender goes through Length2.aisk before being stored, unlike the other
+                this.MaxFontSize = (float)Length2.FromSingle(Style_font_size);
+                this.MaxAscender = (float)Length2.FromSingle(PdfFont.TimesRoman.GetAscender(Style_font_size));
+                // The descender goes through Length2.Negate before being stored, unlike the other
                 // metrics.
-                this.MaxDescender = (float)Length2.aisk((float)Length2.aiss(PdfFont.TimesRoman.GetDescender(Style_font_size)));
-                this.LineGap = (float)Length2.aiss(PdfFont.TimesRoman.GetLineGap(Style_font_size));
+                this.MaxDescender = (float)Length2.Negate((float)Length2.FromSingle(PdfFont.TimesRoman.GetDescender(Style_font_size)));
+                this.LineGap = (float)Length2.FromSingle(PdfFont.TimesRoman.GetLineGap(Style_font_size));
                 // On overflow the parent is also marked as not fitting, so ParentLayoutElement
                 // must be set before Split runs.
-                if (Length2.aisp(this.Height, height) == true)
+                if (Length2.GreaterThan(this.Height, height) == true)
                 {
                     this.IsHeightFit = false;
                     ParentLayoutElement.IsHeightFit = false;
@@ -111,11 +111,11 @@ namespace Layout
             {
 
                 // Width is the left and right border widths minus both horizontal margins.
-                Length2 borderWidth = Length2.aisj(Length2.aisj(Length2.aisi(this.BoxStyles.LeftWidth, this.BoxStyles.RightWidth), this.BoxStyles.Margin.Left), this.BoxStyles.Margin.Right);
-                Length2 borderHeight = Length2.aisi(Length2.aisi(this.BoxStyles.Padding.Top, this.BoxStyles.Padding.Bottom), this.Height);
-                x = Length2.aisi(x, this.BoxStyles.Margin.Left);
+                Length2 borderWidth = Length2.Subtract(Length2.Subtract(Length2.Add(this.BoxStyles.LeftWidth, this.BoxStyles.RightWidth), this.BoxStyles.Margin.Left), this.BoxStyles.Margin.Right);
+                Length2 borderHeight = Length2.Add(Length2.Add(this.BoxStyles.Padding.Top, this.BoxStyles.Padding.Bottom), this.Height);
+                x = Length2.Add(x, this.BoxStyles.Margin.Left);
                 // y moves by subtracting the top padding, while x moves by adding the left margin.
-                y = Length2.aisj((Length2)y, this.BoxStyles.Padding.Top);
+                y = Length2.Subtract((Length2)y, this.BoxStyles.Padding.Top);
                 this.BoxStyles.Border.DrawBorders(writer, x, y, borderWidth, borderHeight);
             }
         }
@@ -124,10 +124,10 @@ namespace Layout
             if (this.Lines != null)
             {
 
-                Length2 borderWidth = Length2.aisj(Length2.aisj(Length2.aisi(this.BoxStyles.LeftWidth, this.BoxStyles.RightWidth), this.BoxStyles.Margin.Left), this.BoxStyles.Margin.Right);
-                Length2 borderHeight = Length2.aisi(Length2.aisi(this.BoxStyles.Padding.Top, this.BoxStyles.Padding.Bottom), this.Height);
-                x = Length2.aisi(x, this.BoxStyles.Margin.Left);
-                y = Length2.aisj(y, this.BoxStyles.Padding.Top);
+                Length2 borderWidth = Length2.Subtract(Length2.Subtract(Length2.Add(this.BoxStyles.LeftWidth, this.BoxStyles.RightWidth), this.BoxStyles.Margin.Left), this.BoxStyles.Margin.Right);
+                Length2 borderHeight = Length2.Add(Length2.Add(this.BoxStyles.Padding.Top, this.BoxStyles.Padding.Bottom), this.Height);
+                x = Length2.Add(x, this.BoxStyles.Margin.Left);
+                y = Length2.Subtract(y, this.BoxStyles.Padding.Top);
                 this.BoxStyles.Border.DrawBorders(writer, x, y, borderWidth, borderHeight);
             }
         }

@@ -2,24 +2,11 @@ namespace Units
 {
     /// <summary>
     /// The operators of Length2 under the names its callers use: the named static forms
-    /// (Add, Subtract, GreaterThan …) and the obfuscated ones, which follow the declaration order
-    /// of the operators in Length2.cs (aisg ==, aish !=, aisi +, aisj -, aisk unary -, aisl ++,
-    /// aism *, aisn /, aiso &lt;, aisp &gt;, aisq &lt;=, aisr &gt;=, aiss float to Length2).
+    /// (Add, Subtract, Negate, GreaterThan …).
     /// </summary>
     internal partial struct Length2
     {
-        internal static bool aisg(Length2 x, Length2 y) { return x == y; }
-        internal static bool aish(Length2 x, Length2 y) { return x != y; }
-        internal static Length2 aisi(Length2 x, Length2 y) { return x + y; }
-        internal static Length2 aisj(Length2 x, Length2 y) { return x - y; }
-        internal static Length2 aisk(Length2 x) { return -x; }
-        internal static Length2 aism(Length2 x, int y) { return x * y; }
-        internal static Length2 aisn(Length2 x, int y) { return x / y; }
-        internal static bool aiso(Length2 x, Length2 y) { return x < y; }
-        internal static bool aisp(Length2 x, Length2 y) { return x > y; }
-        internal static bool aisq(Length2 x, Length2 y) { return x <= y; }
-        internal static bool aisr(Length2 x, Length2 y) { return x >= y; }
-        internal static Length2 aiss(float x) { return x; }
+        internal static Length2 Negate(Length2 x) { return -x; }
 
         internal static Length2 Add(Length2 x, Length2 y) { return x + y; }
         internal static Length2 Addition(Length2 x, Length2 y) { return x + y; }

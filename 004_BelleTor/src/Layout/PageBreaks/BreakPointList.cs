@@ -65,7 +65,7 @@ namespace Layout.PageBreaks
 			savedPosition = position;
 			Length2 result = TakeEqual(dy);
 			// Non-short-circuit &, since both operands are plain bools.
-			if (Length2.aisg(result, Length2.MinValue) & checkVerticalAlignrBottom)
+			if (Length2.Equal(result, Length2.MinValue) & checkVerticalAlignrBottom)
 			{
 				Restore();
 				result = TakeAtOrAbove(dy);
@@ -81,9 +81,9 @@ namespace Layout.PageBreaks
 		{
 			while (position < count)
 			{
-				if (Length2.aisq(breakPoints[position], dy) && Length2.aisr(breakPoints[position], Length2.Zero))
+				if (Length2.LessThanOrEqual(breakPoints[position], dy) && Length2.GreaterThanOrEqual(breakPoints[position], Length2.Zero))
 				{
-					if (position + 1 >= count || !Length2.aisq(breakPoints[position + 1], dy))
+					if (position + 1 >= count || !Length2.LessThanOrEqual(breakPoints[position + 1], dy))
 					{
 						break;
 					}
@@ -94,7 +94,7 @@ namespace Layout.PageBreaks
 					position++;
 				}
 			}
-			if (position < count && Length2.aisq(breakPoints[position], dy))
+			if (position < count && Length2.LessThanOrEqual(breakPoints[position], dy))
 			{
 				return breakPoints[position++];
 			}
@@ -105,13 +105,13 @@ namespace Layout.PageBreaks
 		{
 			while (position < count)
 			{
-				if (Length2.aisp(breakPoints[position], dy))
+				if (Length2.GreaterThan(breakPoints[position], dy))
 				{
 					break;
 				}
 				position++;
 			}
-			if (position < count && Length2.aisp(breakPoints[position], dy))
+			if (position < count && Length2.GreaterThan(breakPoints[position], dy))
 			{
 				return breakPoints[position++];
 			}
@@ -126,7 +126,7 @@ namespace Layout.PageBreaks
 			for (int i = position; i < count; i++)
 			{
 				ref Length2 reference = ref breakPoints[i];
-				reference = Length2.aisj(reference, dyOffset);
+				reference = Length2.Subtract(reference, dyOffset);
 			}
 		}
 
@@ -135,7 +135,7 @@ namespace Layout.PageBreaks
 			for (int i = 0; i < count; i++)
 			{
 				ref Length2 reference = ref breakPoints[i];
-				reference = Length2.aisi(reference, pdfDisplayDirection.Build().GetExpansion(breakPoints[i]));
+				reference = Length2.Add(reference, pdfDisplayDirection.Build().GetExpansion(breakPoints[i]));
 			}
 		}
 
@@ -160,11 +160,11 @@ namespace Layout.PageBreaks
 			Length2 pivot = breakPoints[middle];
 			while (low <= high)
 			{
-				while (Length2.aiso(breakPoints[low], pivot) && low < right)
+				while (Length2.LessThan(breakPoints[low], pivot) && low < right)
 				{
 					low++;
 				}
-				while (Length2.aiso(pivot, breakPoints[high]) && high > left)
+				while (Length2.LessThan(pivot, breakPoints[high]) && high > left)
 				{
 					high--;
 				}

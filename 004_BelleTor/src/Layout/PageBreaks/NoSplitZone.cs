@@ -31,7 +31,7 @@ namespace Layout.PageBreaks
             Length2 result = Length2.MaxValue;
             for (RelationshipNode node = relationships.First; node != null; node = node.Next)
 			{
-				if (node.Record != null && Length2.aisp(result, node.Record.PageElement.Top))
+				if (node.Record != null && Length2.GreaterThan(result, node.Record.PageElement.Top))
 				{
 					result = node.Record.PageElement.Top;
 				}
@@ -97,12 +97,12 @@ namespace Layout.PageBreaks
 		/// </summary>
 		internal void ShiftBy(Length2 dy)
 		{
-			if (Length2.aiso(top, dy))
+			if (Length2.LessThan(top, dy))
 			{
 				dy = top;
 			}
-			top = Length2.aisj(top, dy);
-			bottom = Length2.aisj(bottom, dy);
+			top = Length2.Subtract(top, dy);
+			bottom = Length2.Subtract(bottom, dy);
 		}
 	}
 

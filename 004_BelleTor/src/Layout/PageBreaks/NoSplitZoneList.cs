@@ -56,7 +56,7 @@ namespace Layout.PageBreaks
 		{
 			for (int i = currentIndex; i < count; i++)
 			{
-				if (Length2.aisr(zones[i].Top, dy))
+				if (Length2.GreaterThanOrEqual(zones[i].Top, dy))
 				{
 					currentIndex = i;
 					break;
@@ -91,9 +91,9 @@ namespace Layout.PageBreaks
 			{
 				bottom = zones[i].Bottom;
 				NoSplitZone zone = zones[i];
-				zone.Top = Length2.aisi(zone.Top, pdfDisplayDirection.Build().GetExpansion(zones[i].Top));
+				zone.Top = Length2.Add(zone.Top, pdfDisplayDirection.Build().GetExpansion(zones[i].Top));
 				NoSplitZone sameZone = zones[i];
-				sameZone.Bottom = Length2.aisi(sameZone.Bottom, pdfDisplayDirection.Build().GetExpansion(bottom));
+				sameZone.Bottom = Length2.Add(sameZone.Bottom, pdfDisplayDirection.Build().GetExpansion(bottom));
 			}
 		}
 
@@ -118,11 +118,11 @@ namespace Layout.PageBreaks
 			NoSplitZone pivot = zones[middle];
 			while (low <= high)
 			{
-				while (Length2.aiso(zones[low].Top, pivot.Top) && low < right)
+				while (Length2.LessThan(zones[low].Top, pivot.Top) && low < right)
 				{
 					low++;
 				}
-				while (Length2.aiso(pivot.Top, zones[high].Top) && high > left)
+				while (Length2.LessThan(pivot.Top, zones[high].Top) && high > left)
 				{
 					high--;
 				}
@@ -157,7 +157,7 @@ namespace Layout.PageBreaks
 			// depend on that comparison.
 			Length2 earliestTop = this.count > 0 ? this.zones[this.currentIndex].GetEarliestElementTop() : Length2.MinValue;
 			bool columnBreak = false;
-			if (Length2.aisr(earliestTop, y))
+			if (Length2.GreaterThanOrEqual(earliestTop, y))
 			{
 				return y;
 			}
@@ -170,11 +170,11 @@ namespace Layout.PageBreaks
 			{
 				RelationshipNode node = this.zones[i].RelationshipList.First;
 				// Zones lying entirely at zero are treated as empty and ignored.
-				if (Length2.aisq(this.zones[i].Top, Length2.Zero) && Length2.aisq(this.zones[i].Bottom, Length2.Zero))
+				if (Length2.LessThanOrEqual(this.zones[i].Top, Length2.Zero) && Length2.LessThanOrEqual(this.zones[i].Bottom, Length2.Zero))
 				{
 					continue;
 				}
-				if (Length2.aisp(this.zones[i].Top, y))
+				if (Length2.GreaterThan(this.zones[i].Top, y))
 				{
 					continue;
 				}
@@ -185,7 +185,7 @@ namespace Layout.PageBreaks
 					{
 						continue;
 					}
-					if (columnBreak && Length2.aisp(node.Record.PageElement.Top, y))
+					if (columnBreak && Length2.GreaterThan(node.Record.PageElement.Top, y))
 					{
 						continue;
 					}
@@ -204,7 +204,7 @@ namespace Layout.PageBreaks
 						if (relation.Record.PageElement.RelationshipId == node.RelationshipId)
 						{
 							matched = true;
-							if (Length2.aisg(relation.Position, LayoutPartBuilder.SplitActionColumnBreak) || (object)relation.Next.Record == (object)relation.Record && Length2.aisg(relation.Next.Position, LayoutPartBuilder.SplitActionColumnBreak))
+							if (Length2.Equal(relation.Position, LayoutPartBuilder.SplitActionColumnBreak) || (object)relation.Next.Record == (object)relation.Record && Length2.Equal(relation.Next.Position, LayoutPartBuilder.SplitActionColumnBreak))
 							{
 								relation = relation.Next.Next;
 								if (node.Alignment == ElementRelationship.Bottom)
@@ -220,7 +220,7 @@ namespace Layout.PageBreaks
 							}
 							if (node.Alignment == ElementRelationship.Bottom)
 							{
-								if (Length2.aish(relation.Next.Position, relation.Record.PageElement.Bottom))
+								if (Length2.NotEqual(relation.Next.Position, relation.Record.PageElement.Bottom))
 								{
 									outsideZone = false;
 									break;
@@ -228,13 +228,13 @@ namespace Layout.PageBreaks
 							}
 							else if (node.Alignment == ElementRelationship.Top)
 							{
-								if (Length2.aish(relation.Position, relation.Record.PageElement.Top))
+								if (Length2.NotEqual(relation.Position, relation.Record.PageElement.Top))
 								{
 									outsideZone = false;
 									break;
 								}
 							}
-							else if (node.Alignment == ElementRelationship.Center && (Length2.aish(relation.Position, relation.Record.PageElement.Top) || Length2.aish(relation.Next.Position, relation.Record.PageElement.Bottom)))
+							else if (node.Alignment == ElementRelationship.Center && (Length2.NotEqual(relation.Position, relation.Record.PageElement.Top) || Length2.NotEqual(relation.Next.Position, relation.Record.PageElement.Bottom)))
 							{
 								outsideZone = false;
 								break;
@@ -266,7 +266,7 @@ namespace Layout.PageBreaks
 			// whole list.
 			if (firstZone == -1 && outsideZone && visited > 0)
 			{
-				if (count > 0 && Length2.aisr(zones[0].Top, y) && Length2.aisp(zones[0].Bottom, Length2.Zero))
+				if (count > 0 && Length2.GreaterThanOrEqual(zones[0].Top, y) && Length2.GreaterThan(zones[0].Bottom, Length2.Zero))
 				{
 					outsideZone = false;
 					firstZone = 0;
@@ -288,15 +288,15 @@ namespace Layout.PageBreaks
 					{
 						result = zones[lastZone].Bottom;
 					}
-					if (!Length2.aisg(result, Length2.MinValue))
+					if (!Length2.Equal(result, Length2.MinValue))
 					{
 						return result;
 					}
 					return y;
 				}
 				// 0.0001 is subtracted so that the break falls strictly above the zone.
-				Length2 aboveZone = Length2.aisj(zones[lastZone].Top, Length2.aiss(0.0001f));
-				if (!Length2.aisg(aboveZone, Length2.MaxValue))
+				Length2 aboveZone = Length2.Subtract(zones[lastZone].Top, Length2.FromSingle(0.0001f));
+				if (!Length2.Equal(aboveZone, Length2.MaxValue))
 				{
 					return aboveZone;
 				}

@@ -475,7 +475,7 @@ namespace App.Html.Styling {
             }
             else {
                 text=block.ReadValue();
-                lengthValue=new LengthWithAuto(Length2.aiss(0f));
+                lengthValue=new LengthWithAuto(Length2.FromSingle(0f));
                 if (text!=null) {
                     switch (text.ToLower()) {
                         case "inherit":
