@@ -168,17 +168,17 @@ namespace ImageCodecs
             if (PageSettings.UseLegacyPageDimensions)
             {
                 if (!(this.hasCropBox))
-                    this.cropBox = this.mediaBox.agch();
+                    this.cropBox = this.mediaBox.Copy();
                 if (!(this.hasTrimBox))
-                    this.trimBox = this.cropBox.agch();
+                    this.trimBox = this.cropBox.Copy();
                 if (!(this.hasBleedBox))
-                    this.bleedBox = this.cropBox.agch();
+                    this.bleedBox = this.cropBox.Copy();
                 if (!(this.hasArtBox))
-                    this.artBox = this.cropBox.agch();
+                    this.artBox = this.cropBox.Copy();
                 // The fallback box copies the art box, which may itself have been copied from the
                 // crop box just above.
                 if (!(this.hasFallbackBox))
-                    this.fallbackBox = this.artBox.agch();
+                    this.fallbackBox = this.artBox.Copy();
                 
                 // The full set is needed when the media box is not at the origin or any box other
                 // than art was given. Otherwise media and art are enough.

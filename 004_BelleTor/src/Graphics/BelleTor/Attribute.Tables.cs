@@ -6,7 +6,7 @@ using Core.BelleTor.IO;
 namespace Graphics.BelleTor
 {
 	/// <summary>
-	/// Layout attributes of table rows and cells, and of decorated text. The agb*/aga* pairs follow
+	/// Layout attributes of table rows and cells, and of decorated text. The Set*/Fill* pairs follow
 	/// the pattern of the other defaults: the first sets the default entries of a new layout attribute
 	/// (a block with its bounding box), the second fills only the entries left without a value.
 	/// A row's box starts at the cursor and spans the table's width and the row's height; a cell's box
@@ -16,24 +16,24 @@ namespace Graphics.BelleTor
 	{
 		private static readonly string[] TextDecorationNames = new string[4] { "None", "Underline", "Overline", "LineThrough" };
 
-		internal void agbc(TableCursor2 cursor, TableRow row)
+		internal void SetRowDefaults(TableCursor2 cursor, TableRow row)
 		{
 			SetBlock();
 			SetBounds(cursor.Writer, cursor.CurrentX, cursor.CurrentY, cursor.Table2.Width, row.ActualRowHeight, false);
 		}
 
-		internal void agbd(TableRow row, TableCursor2 cursor)
+		internal void FillRowDefaults(TableRow row, TableCursor2 cursor)
 		{
 			SetBounds(cursor.Writer, cursor.CurrentX, cursor.CurrentY, cursor.Table2.Width, row.ActualRowHeight, true);
 		}
 
-		internal void agbc(TableCursor cursor, TableElement row)
+		internal void SetRowDefaults(TableCursor cursor, TableElement row)
 		{
 			SetBlock();
 			SetBounds(cursor.Writer, cursor.CurrentX, cursor.CurrentY, cursor.Table.Width, row.ActualRowHeight, false);
 		}
 
-		internal void agbd(TableElement row, TableCursor cursor)
+		internal void FillRowDefaults(TableElement row, TableCursor cursor)
 		{
 			SetBounds(cursor.Writer, cursor.CurrentX, cursor.CurrentY, cursor.Table.Width, row.ActualRowHeight, true);
 		}
@@ -42,24 +42,24 @@ namespace Graphics.BelleTor
 		/// Default layout attributes of a table cell. The flag is passed on from the structure
 		/// element's callers; the bounding box does not depend on it.
 		/// </summary>
-		internal void agax(TableCursor2 cursor, TableCell cell, bool option)
+		internal void SetCellDefaults(TableCursor2 cursor, TableCell cell, bool option)
 		{
 			SetBlock();
 			SetCellBounds(cursor.Writer, cursor.CurrentX, cursor.CurrentY, cursor.Table2.TableData2, cell, false);
 		}
 
-		internal void agaz(TableCell cell, TableCursor2 cursor, bool option)
+		internal void FillCellDefaults(TableCell cell, TableCursor2 cursor, bool option)
 		{
 			SetCellBounds(cursor.Writer, cursor.CurrentX, cursor.CurrentY, cursor.Table2.TableData2, cell, true);
 		}
 
-		internal void agax(TableCursor cursor, TableCell cell, bool option)
+		internal void SetCellDefaults(TableCursor cursor, TableCell cell, bool option)
 		{
 			SetBlock();
 			SetCellBounds(cursor.Writer, cursor.CurrentX, cursor.CurrentY, cursor.Table.TableData2, cell, false);
 		}
 
-		internal void agaz(TableCell cell, TableCursor cursor, bool option)
+		internal void FillCellDefaults(TableCell cell, TableCursor cursor, bool option)
 		{
 			SetCellBounds(cursor.Writer, cursor.CurrentX, cursor.CurrentY, cursor.Table.TableData2, cell, true);
 		}
@@ -68,7 +68,7 @@ namespace Graphics.BelleTor
 		/// The decoration of text as TextDecorationType and its rise as BaselineShift; "no
 		/// decoration" and a rise of 0 are the defaults and are not written.
 		/// </summary>
-		internal void agbh(EnumN decoration, float textRise)
+		internal void SetTextDecoration(EnumN decoration, float textRise)
 		{
 			if (decoration != EnumN.None)
 			{
@@ -80,16 +80,16 @@ namespace Graphics.BelleTor
 			}
 		}
 
-		internal void agbh(dym text)
+		internal void SetTextDecoration(dym text)
 		{
-			agbh(text.Underline ? EnumN.Underline : EnumN.None, text.TextRise);
+			SetTextDecoration(text.Underline ? EnumN.Underline : EnumN.None, text.TextRise);
 		}
 
 		/// <summary>
 		/// Fills the entries left without a value from the text drawn in the rectangle x, y, width,
 		/// height.
 		/// </summary>
-		internal void agbf(dym text, PageElement element, ContentWriter writer, float x, float y, float width, float height)
+		internal void FillTextDecoration(dym text, PageElement element, ContentWriter writer, float x, float y, float width, float height)
 		{
 			SetMeasured("TextDecorationType", text.Underline ? "Underline" : "None", true);
 			SetMeasured("BaselineShift", text.TextRise, true);
@@ -100,7 +100,7 @@ namespace Graphics.BelleTor
 		/// Default layout attributes of a bordered box drawn in the rectangle x, y, width, height:
 		/// as for a list item, a block with its bounding box.
 		/// </summary>
-		internal void afzu(ContentWriter writer, float x, float y, float width, float height)
+		internal void SetBlockDefaults(ContentWriter writer, float x, float y, float width, float height)
 		{
 			SetBlock();
 			SetBounds(writer, x, y, width, height, false);

@@ -92,7 +92,7 @@ namespace Graphics.BelleTor
 		/// <summary>
 		/// Default layout attributes of a list item laid out at x, y: a block with its bounding box.
 		/// </summary>
-		internal void afzu(ContentWriter writer, ListItemLayout layout, float x, float y, bool load)
+		internal void SetBlockDefaults(ContentWriter writer, ListItemLayout layout, float x, float y, bool load)
 		{
 			if (this["Placement"] == null)
 			{
@@ -104,7 +104,7 @@ namespace Graphics.BelleTor
 		/// <summary>
 		/// Measures the entries left without a value from the list item laid out at x, y.
 		/// </summary>
-		internal void afzw(ContentWriter writer, ListItemLayout layout, float x, float y, bool xfa)
+		internal void FillListItemBounds(ContentWriter writer, ListItemLayout layout, float x, float y, bool xfa)
 		{
 			SetBounds(writer, x, y, layout.Width, layout.GetTextRequiredHeight(), true);
 		}
@@ -129,7 +129,7 @@ namespace Graphics.BelleTor
 		/// <summary>
 		/// Measures the entries left without a value from a page element's position and size.
 		/// </summary>
-		internal void afyh(PageElement element, ContentWriter writer)
+		internal void FillElementBounds(PageElement element, ContentWriter writer)
 		{
 			ISizedElement sized = element as ISizedElement;
 			if (sized != null)
@@ -141,7 +141,7 @@ namespace Graphics.BelleTor
 		/// <summary>
 		/// Default layout attributes of content drawn in the rectangle x, y, width, height.
 		/// </summary>
-		internal void afyn(ContentWriter writer, float x, float y, float width, float height)
+		internal void SetContentBounds(ContentWriter writer, float x, float y, float width, float height)
 		{
 			SetBounds(writer, x, y, width, height, false);
 		}
@@ -149,7 +149,7 @@ namespace Graphics.BelleTor
 		/// <summary>
 		/// The line height of text set with a fixed leading.
 		/// </summary>
-		internal void afyn(float lineHeight)
+		internal void SetLineHeight(float lineHeight)
 		{
 			this["LineHeight"] = lineHeight;
 		}
@@ -214,7 +214,7 @@ namespace Graphics.BelleTor
 		/// A copy without the entries that the enclosing element already states with the same
 		/// value (common), or null when none is left.
 		/// </summary>
-		internal Attribute afyl(HybridDictionary common)
+		internal Attribute CopyWithoutCommon(HybridDictionary common)
 		{
 			Attribute copy = new Attribute(owner);
 			for (int i = 0; i < keys.Count; i++)

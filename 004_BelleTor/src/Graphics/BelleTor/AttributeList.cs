@@ -52,7 +52,7 @@ namespace Graphics.BelleTor
 		/// <summary>
 		/// A new list holding a copy of each attribute object.
 		/// </summary>
-		internal AttributeList agbx()
+		internal AttributeList DeepCopy()
 		{
 			AttributeList copy = new AttributeList(items.Count);
 			for (int i = 0; i < items.Count; i++)
@@ -65,7 +65,7 @@ namespace Graphics.BelleTor
 		/// <summary>
 		/// Empties the measured entries of every attribute object, so the next draw measures them.
 		/// </summary>
-		internal void agby()
+		internal void ResetMeasuredValues()
 		{
 			for (int i = 0; i < items.Count; i++)
 			{

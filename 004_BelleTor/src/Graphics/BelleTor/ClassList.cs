@@ -26,7 +26,7 @@ namespace Graphics.BelleTor
 		internal ClassAttributes Clone()
 		{
 			ClassAttributes copy = new ClassAttributes(AttributeClassName);
-			copy.attributeObjects = attributeObjects.agbx();
+			copy.attributeObjects = attributeObjects.DeepCopy();
 			return copy;
 		}
 
@@ -34,7 +34,7 @@ namespace Graphics.BelleTor
 		/// A copy whose attribute objects leave out what common already states, or null when
 		/// nothing is left.
 		/// </summary>
-		internal ClassAttributes afxj(HybridDictionary common)
+		internal ClassAttributes CopyWithoutCommon(HybridDictionary common)
 		{
 			ClassAttributes copy = new ClassAttributes(AttributeClassName);
 			for (int i = 0; i < attributeObjects.Count; i++)
@@ -43,7 +43,7 @@ namespace Graphics.BelleTor
 				{
 					continue;
 				}
-				Attribute attribute = attributeObjects[i].afyl(common);
+				Attribute attribute = attributeObjects[i].CopyWithoutCommon(common);
 				if (attribute != null)
 				{
 					copy.attributeObjects.Add(attribute);
@@ -100,7 +100,7 @@ namespace Graphics.BelleTor
 		/// <summary>
 		/// A new list holding a copy of each class.
 		/// </summary>
-		internal ClassList afxo()
+		internal ClassList DeepCopy()
 		{
 			ClassList copy = new ClassList(items.Count);
 			for (int i = 0; i < items.Count; i++)
@@ -113,11 +113,11 @@ namespace Graphics.BelleTor
 		/// <summary>
 		/// Empties the measured entries of every class's attribute objects.
 		/// </summary>
-		internal void afxp()
+		internal void ResetMeasuredValues()
 		{
 			for (int i = 0; i < items.Count; i++)
 			{
-				items[i].AttributeObjects.agby();
+				items[i].AttributeObjects.ResetMeasuredValues();
 			}
 		}
 	}

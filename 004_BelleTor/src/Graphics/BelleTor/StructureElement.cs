@@ -425,12 +425,12 @@ namespace Graphics.BelleTor
 				if (num == 0 || ((Attribute)AttributeLists[0]).Owner == AttributeOwner.UserProperties)
 				{
 					Attribute obj = new Attribute(AttributeOwner.Layout);
-					obj.agax(cursor, cell, true);
+					obj.SetCellDefaults(cursor, cell, true);
 					AttributeLists.Add(obj);
 				}
 				else
 				{
-					((Attribute)AttributeLists[0]).agax(cursor, cell, true);
+					((Attribute)AttributeLists[0]).SetCellDefaults(cursor, cell, true);
 				}
 			}
 			for (int i = 0; i < num; i++)
@@ -448,7 +448,7 @@ namespace Graphics.BelleTor
 				// geometry.
 				if (attribute.IsNullValuePresent)
 				{
-					attribute.agaz(cell, cursor, true);
+					attribute.FillCellDefaults(cell, cursor, true);
 				}
 			}
 			if (classes != null && classes.Count > 0)
@@ -466,7 +466,7 @@ namespace Graphics.BelleTor
 						Attribute attribute = (Attribute)attributeObjects[k];
 						if (attribute.IsNullValuePresent)
 						{
-							attribute.agaz(cell, cursor, true);
+							attribute.FillCellDefaults(cell, cursor, true);
 						}
 					}
 				}
@@ -566,12 +566,12 @@ namespace Graphics.BelleTor
 				if (num == 0 || ((Attribute)AttributeLists[0]).Owner == AttributeOwner.UserProperties)
 				{
 					Attribute obj = new Attribute(AttributeOwner.Layout);
-					obj.afzu(writer, layout, x, y, load);
+					obj.SetBlockDefaults(writer, layout, x, y, load);
 					AttributeLists.Add(obj);
 				}
 				else
 				{
-					((Attribute)AttributeLists[0]).afzu(writer, layout, x, y, load);
+					((Attribute)AttributeLists[0]).SetBlockDefaults(writer, layout, x, y, load);
 				}
 			}
 			for (int i = 0; i < num; i++)
@@ -584,7 +584,7 @@ namespace Graphics.BelleTor
 				Attribute attribute = (Attribute)AttributeLists[i];
 				if (attribute.IsNullValuePresent)
 				{
-					attribute.afzw(writer, layout, x, y, xfa);
+					attribute.FillListItemBounds(writer, layout, x, y, xfa);
 				}
 			}
 			if (classes == null || classes.Count <= 0)
@@ -604,7 +604,7 @@ namespace Graphics.BelleTor
 					Attribute attribute = (Attribute)attributeObjects[k];
 					if (attribute.IsNullValuePresent)
 					{
-						attribute.afzw(writer, layout, x, y, xfa);
+						attribute.FillListItemBounds(writer, layout, x, y, xfa);
 					}
 				}
 			}
@@ -637,7 +637,7 @@ namespace Graphics.BelleTor
 				Attribute attribute = (Attribute)AttributeLists[i];
 				if (attribute.IsNullValuePresent)
 				{
-					attribute.afyh(element, writer);
+					attribute.FillElementBounds(element, writer);
 				}
 			}
 			if (classes == null || classes.Count <= 0)
@@ -657,7 +657,7 @@ namespace Graphics.BelleTor
 					Attribute attribute = (Attribute)attributeObjects[k];
 					if (attribute.IsNullValuePresent)
 					{
-						attribute.afyh(element, writer);
+						attribute.FillElementBounds(element, writer);
 					}
 				}
 			}
@@ -673,12 +673,12 @@ namespace Graphics.BelleTor
 				if (num == 0 || ((Attribute)AttributeLists[0]).Owner == AttributeOwner.UserProperties)
 				{
 					Attribute obj = new Attribute(AttributeOwner.Layout);
-					obj.agbc(cursor, table);
+					obj.SetRowDefaults(cursor, table);
 					AttributeLists.Add(obj);
 				}
 				else
 				{
-					((Attribute)AttributeLists[0]).agbc(cursor, table);
+					((Attribute)AttributeLists[0]).SetRowDefaults(cursor, table);
 				}
 			}
 			for (int i = 0; i < num; i++)
@@ -691,7 +691,7 @@ namespace Graphics.BelleTor
 				Attribute attribute = (Attribute)AttributeLists[i];
 				if (attribute.IsNullValuePresent)
 				{
-					attribute.agbd(table, cursor);
+					attribute.FillRowDefaults(table, cursor);
 				}
 			}
 			if (classes == null || classes.Count <= 0)
@@ -711,7 +711,7 @@ namespace Graphics.BelleTor
 					Attribute attribute = (Attribute)attributeObjects[k];
 					if (attribute.IsNullValuePresent)
 					{
-						attribute.agbd(table, cursor);
+						attribute.FillRowDefaults(table, cursor);
 					}
 				}
 			}
@@ -727,12 +727,12 @@ namespace Graphics.BelleTor
 				if (num == 0 || ((Attribute)AttributeLists[0]).Owner == AttributeOwner.UserProperties)
 				{
 					Attribute obj = new Attribute(AttributeOwner.Layout);
-					obj.agax(cursor, cell, option);
+					obj.SetCellDefaults(cursor, cell, option);
 					AttributeLists.Add(obj);
 				}
 				else
 				{
-					((Attribute)AttributeLists[0]).agax(cursor, cell, option);
+					((Attribute)AttributeLists[0]).SetCellDefaults(cursor, cell, option);
 				}
 			}
 			for (int i = 0; i < num; i++)
@@ -745,7 +745,7 @@ namespace Graphics.BelleTor
 				Attribute attribute = (Attribute)AttributeLists[i];
 				if (attribute.IsNullValuePresent)
 				{
-					attribute.agaz(cell, cursor, option);
+					attribute.FillCellDefaults(cell, cursor, option);
 				}
 			}
 			if (classes == null || classes.Count <= 0)
@@ -765,7 +765,7 @@ namespace Graphics.BelleTor
 					Attribute attribute = (Attribute)attributeObjects[k];
 					if (attribute.IsNullValuePresent)
 					{
-						attribute.agaz(cell, cursor, option);
+						attribute.FillCellDefaults(cell, cursor, option);
 					}
 				}
 			}
@@ -794,12 +794,12 @@ namespace Graphics.BelleTor
 				if (num == 0 || ((Attribute)AttributeLists[0]).Owner == AttributeOwner.UserProperties)
 				{
 					Attribute obj = new Attribute(AttributeOwner.Layout);
-					obj.agax(cursor, cell, true);
+					obj.SetCellDefaults(cursor, cell, true);
 					AttributeLists.Add(obj);
 				}
 				else
 				{
-					((Attribute)AttributeLists[0]).agax(cursor, cell, true);
+					((Attribute)AttributeLists[0]).SetCellDefaults(cursor, cell, true);
 				}
 			}
 			for (int i = 0; i < num; i++)
@@ -812,7 +812,7 @@ namespace Graphics.BelleTor
 				Attribute attribute = (Attribute)AttributeLists[i];
 				if (attribute.IsNullValuePresent)
 				{
-					attribute.agaz(cell, cursor, true);
+					attribute.FillCellDefaults(cell, cursor, true);
 				}
 			}
 			if (classes != null && classes.Count > 0)
@@ -830,7 +830,7 @@ namespace Graphics.BelleTor
 						Attribute attribute = (Attribute)attributeObjects[k];
 						if (attribute.IsNullValuePresent)
 						{
-							attribute.agaz(cell, cursor, true);
+							attribute.FillCellDefaults(cell, cursor, true);
 						}
 					}
 				}
@@ -867,7 +867,7 @@ namespace Graphics.BelleTor
 				Attribute attribute = (Attribute)AttributeLists[i];
 				if (attribute.IsNullValuePresent)
 				{
-					attribute.afyh((PageElement)element, writer);
+					attribute.FillElementBounds((PageElement)element, writer);
 				}
 			}
 			if (classes == null || classes.Count <= 0)
@@ -887,7 +887,7 @@ namespace Graphics.BelleTor
 					Attribute attribute = (Attribute)attributeObjects[k];
 					if (attribute.IsNullValuePresent)
 					{
-						attribute.afyh((PageElement)element, writer);
+						attribute.FillElementBounds((PageElement)element, writer);
 					}
 				}
 			}
@@ -903,12 +903,12 @@ namespace Graphics.BelleTor
 				if (num == 0 || ((Attribute)AttributeLists[0]).Owner == AttributeOwner.UserProperties)
 				{
 					Attribute obj = new Attribute(AttributeOwner.Layout);
-					obj.agbc(cursor, row);
+					obj.SetRowDefaults(cursor, row);
 					AttributeLists.Add(obj);
 				}
 				else
 				{
-					((Attribute)AttributeLists[0]).agbc(cursor, row);
+					((Attribute)AttributeLists[0]).SetRowDefaults(cursor, row);
 				}
 			}
 			for (int i = 0; i < num; i++)
@@ -921,7 +921,7 @@ namespace Graphics.BelleTor
 				Attribute attribute = (Attribute)AttributeLists[i];
 				if (attribute.IsNullValuePresent)
 				{
-					attribute.agbd(row, cursor);
+					attribute.FillRowDefaults(row, cursor);
 				}
 			}
 			if (classes == null || classes.Count <= 0)
@@ -941,7 +941,7 @@ namespace Graphics.BelleTor
 					Attribute attribute = (Attribute)attributeObjects[k];
 					if (attribute.IsNullValuePresent)
 					{
-						attribute.agbd(row, cursor);
+						attribute.FillRowDefaults(row, cursor);
 					}
 				}
 			}
@@ -976,12 +976,12 @@ namespace Graphics.BelleTor
 					{
 						obj = new Attribute(AttributeOwner.Layout);
 					}
-					obj.agax(cursor, cell, option);
+					obj.SetCellDefaults(cursor, cell, option);
 					AttributeLists.Add(obj);
 				}
 				else
 				{
-					((Attribute)AttributeLists[0]).agax(cursor, cell, option);
+					((Attribute)AttributeLists[0]).SetCellDefaults(cursor, cell, option);
 				}
 			}
 			for (int i = 0; i < num; i++)
@@ -994,7 +994,7 @@ namespace Graphics.BelleTor
 				Attribute attribute = (Attribute)AttributeLists[i];
 				if (attribute.IsNullValuePresent)
 				{
-					attribute.agaz(cell, cursor, option);
+					attribute.FillCellDefaults(cell, cursor, option);
 				}
 			}
 			if (classes == null || classes.Count <= 0)
@@ -1014,7 +1014,7 @@ namespace Graphics.BelleTor
 					Attribute attribute = (Attribute)attributeObjects[k];
 					if (attribute.IsNullValuePresent)
 					{
-						attribute.agaz(cell, cursor, option);
+						attribute.FillCellDefaults(cell, cursor, option);
 					}
 				}
 			}
@@ -1033,20 +1033,20 @@ namespace Graphics.BelleTor
 				Attribute obj = new Attribute(AttributeOwner.Layout);
 				if (text.Underline || text.TextRise != 0f)
 				{
-					obj.agbh(text);
+					obj.SetTextDecoration(text);
 					AttributeLists.Add(obj);
 				}
 			}
 			else
 			{
-				((Attribute)AttributeLists[0]).agbh(text);
+				((Attribute)AttributeLists[0]).SetTextDecoration(text);
 			}
 			for (int i = 0; i < num; i++)
 			{
 				Attribute attribute = (Attribute)AttributeLists[i];
 				if (attribute.IsNullValuePresent)
 				{
-					attribute.agbf(text, element, writer, x, y, width, height);
+					attribute.FillTextDecoration(text, element, writer, x, y, width, height);
 				}
 			}
 			if (classes == null || classes.Count <= 0)
@@ -1061,7 +1061,7 @@ namespace Graphics.BelleTor
 					Attribute attribute = (Attribute)attributeObjects[k];
 					if (attribute.IsNullValuePresent)
 					{
-						attribute.agbf(text, element, writer, x, y, width, height);
+						attribute.FillTextDecoration(text, element, writer, x, y, width, height);
 					}
 				}
 			}
@@ -1079,13 +1079,13 @@ namespace Graphics.BelleTor
 				Attribute obj = new Attribute(AttributeOwner.Layout);
 				if (decoration != default(EnumN) || textRise != 0f)
 				{
-					obj.agbh(decoration, textRise);
+					obj.SetTextDecoration(decoration, textRise);
 					AttributeLists.Add(obj);
 				}
 			}
 			else
 			{
-				((Attribute)AttributeLists[0]).agbh(decoration, textRise);
+				((Attribute)AttributeLists[0]).SetTextDecoration(decoration, textRise);
 			}
 		}
 
@@ -1099,12 +1099,12 @@ namespace Graphics.BelleTor
 			if (((attributeLists == null) ? 0 : AttributeLists.Count) == 0)
 			{
 				Attribute obj = new Attribute(AttributeOwner.Layout);
-				obj.afyn(value);
+				obj.SetLineHeight(value);
 				AttributeLists.Add(obj);
 			}
 			else
 			{
-				((Attribute)AttributeLists[0]).afyn(value);
+				((Attribute)AttributeLists[0]).SetLineHeight(value);
 			}
 		}
 
@@ -1114,12 +1114,12 @@ namespace Graphics.BelleTor
 			if (((attributeLists == null) ? 0 : AttributeLists.Count) == 0)
 			{
 				Attribute obj = new Attribute(AttributeOwner.Layout);
-				obj.afzu(writer, x, y, width, height);
+				obj.SetBlockDefaults(writer, x, y, width, height);
 				AttributeLists.Add(obj);
 			}
 			else
 			{
-				((Attribute)AttributeLists[0]).afzu(writer, x, y, width, height);
+				((Attribute)AttributeLists[0]).SetBlockDefaults(writer, x, y, width, height);
 			}
 		}
 
@@ -1129,12 +1129,12 @@ namespace Graphics.BelleTor
 			if (((attributeLists == null) ? 0 : AttributeLists.Count) == 0)
 			{
 				Attribute obj = new Attribute(AttributeOwner.Layout);
-				obj.afyn(writer, x, y, width, height);
+				obj.SetContentBounds(writer, x, y, width, height);
 				AttributeLists.Add(obj);
 			}
 			else
 			{
-				((Attribute)AttributeLists[0]).afyn(writer, x, y, width, height);
+				((Attribute)AttributeLists[0]).SetContentBounds(writer, x, y, width, height);
 			}
 		}
 
@@ -1146,13 +1146,13 @@ namespace Graphics.BelleTor
 		{
 			if (attributeLists != null)
 			{
-				attributeLists.agby();
+				attributeLists.ResetMeasuredValues();
 				AttributeList copy = new AttributeList(attributeLists.Count);
 				for (int i = 0; i < attributeLists.Count; i++)
 				{
 					if (attributeLists[i].Owner != AttributeOwner.UserProperties)
 					{
-						Attribute attribute = ((Attribute)attributeLists[i]).afyl(commonAttributes);
+						Attribute attribute = ((Attribute)attributeLists[i]).CopyWithoutCommon(commonAttributes);
 						if (attribute != null)
 						{
 							copy.Add(attribute);
@@ -1176,11 +1176,11 @@ namespace Graphics.BelleTor
 		{
 			if (classes != null)
 			{
-				classes.afxp();
+				classes.ResetMeasuredValues();
 				ClassList copy = new ClassList(classes.Count);
 				for (int i = 0; i < classes.Count; i++)
 				{
-					ClassAttributes item = classes[i].afxj(commonAttributes);
+					ClassAttributes item = classes[i].CopyWithoutCommon(commonAttributes);
 					if (item != null)
 					{
 						copy.Add(item);
@@ -1372,13 +1372,13 @@ namespace Graphics.BelleTor
 			};
 			if (AttributeLists.Count > 0)
 			{
-				obj.SetAttributeLists(AttributeLists.agbx());
-				obj.AttributeLists.agby();
+				obj.SetAttributeLists(AttributeLists.DeepCopy());
+				obj.AttributeLists.ResetMeasuredValues();
 			}
 			if (Classes.Count > 0)
 			{
-				obj.SetClasses(Classes.afxo());
-				obj.Classes.afxp();
+				obj.SetClasses(Classes.DeepCopy());
+				obj.Classes.ResetMeasuredValues();
 			}
 			obj.kEntryList = kEntryList;
 			obj.order = order;

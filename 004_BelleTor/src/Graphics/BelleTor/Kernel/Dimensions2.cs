@@ -99,7 +99,7 @@ namespace Graphics.BelleTor
         /// <summary>
         /// A copy of this rectangle.
         /// </summary>
-        internal Dimensions2 agch()
+        internal Dimensions2 Copy()
         {
             return new Dimensions2(Left, Top, Right, Bottom);
         }
