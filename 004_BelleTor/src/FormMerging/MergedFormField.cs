@@ -212,7 +212,7 @@ namespace FormMerging
 				{
 					this.StructureElement = element;
 					element.OnEvent(this, this.sourceField.GetOriginalPageNumber() - 1);
-					writer.Document.StructureTreeRoot.aiqq(element);
+					writer.Document.StructureTreeRoot.AddElementKid(element);
 				}
 			}
 			if (this.sourceField.FormJavaScript && this.sourceField.AA != null)

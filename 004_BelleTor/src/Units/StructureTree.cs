@@ -104,12 +104,7 @@ namespace Units
             AddElement(element);
         }
 
-        internal void aiqq(StructureElement element)
-        {
-            AddElement(element);
-        }
-
-        internal void aiqq(StructureElement element, ContentWriter writer)
+        internal void AddElementKid(StructureElement element, ContentWriter writer)
         {
             AddElement(element);
         }
@@ -117,7 +112,7 @@ namespace Units
         /// <summary>
         /// Records the page or annotation object that carries struct-parent key structParent.
         /// </summary>
-        internal void aiqg(int structParent, int objectNumber, bool isObject)
+        internal void RecordParentObject(int structParent, int objectNumber, bool isObject)
         {
             StructureNode node = GetNode(structParent);
             node.ObjectNumber = objectNumber;
@@ -126,23 +121,23 @@ namespace Units
 
         internal void AddParentTreeEntry(int structParent, int objectNumber)
         {
-            aiqg(structParent, objectNumber, false);
+            RecordParentObject(structParent, objectNumber, false);
         }
 
         internal void RegisterPage(int structParent, int objectNumber)
         {
-            aiqg(structParent, objectNumber, false);
+            RecordParentObject(structParent, objectNumber, false);
         }
 
         internal void AddPageParent(int structParent, int objectNumber)
         {
-            aiqg(structParent, objectNumber, false);
+            RecordParentObject(structParent, objectNumber, false);
         }
 
         /// <summary>
         /// Binds marked-content id mcid under struct-parent key structParent to element.
         /// </summary>
-        internal void aiqi(int structParent, int mcid, StructureElement element)
+        internal void BindMarkedContent(int structParent, int mcid, StructureElement element)
         {
             List<StructureElement> list = GetNode(structParent).StructureElementList;
             while (list.Count <= mcid)
@@ -154,18 +149,18 @@ namespace Units
 
         internal void RegisterMarkedContent(int structParent, int mcid, StructureElement element)
         {
-            aiqi(structParent, mcid, element);
+            BindMarkedContent(structParent, mcid, element);
         }
 
         internal void AddMarkedContent(int structParent, int mcid, StructureElement element)
         {
-            aiqi(structParent, mcid, element);
+            BindMarkedContent(structParent, mcid, element);
         }
 
         /// <summary>
         /// The object number of the page (or annotation) that carries struct-parent key structParent.
         /// </summary>
-        internal int aiqh(int structParent)
+        internal int GetParentObjectNumber(int structParent)
         {
             StructureNode node = structParent < pageMcidValueList.Length ? pageMcidValueList[structParent] : null;
             return node == null ? -1 : node.ObjectNumber;
@@ -181,7 +176,7 @@ namespace Units
         /// The K list of an element after Draw has sorted its first count items: those items, in a
         /// new array of exactly that size.
         /// </summary>
-        internal static StructureItem[] aiqt(StructureItem[] items, int count)
+        internal static StructureItem[] CopyFirst(StructureItem[] items, int count)
         {
             StructureItem[] sorted = new StructureItem[count];
             System.Array.Copy(items, sorted, count);

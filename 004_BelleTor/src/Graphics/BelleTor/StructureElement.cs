@@ -354,8 +354,8 @@ namespace Graphics.BelleTor
 			// The MCID, the struct-parent index and the root mapping must all carry the same
 			// number. A reader joins the marked content back to this element through that number.
 			KEntryList.Add(new Units.McidReference(writer.McidPageElement, writer.Page.StructParent, (element == null) ? 0 : element.TagOrder, writer.DocumentWriter.DrawOrder));
-			writer.Document.StructureTreeRoot.aiqq(this);
-			writer.Document.StructureTreeRoot.aiqi(writer.Page.StructParent, writer.McidPageElement, this);
+			writer.Document.StructureTreeRoot.AddElementKid(this);
+			writer.Document.StructureTreeRoot.BindMarkedContent(writer.Page.StructParent, writer.McidPageElement, this);
 			if (element != null)
 			{
 				ApplyAttributes(writer, element, writer.Document.StructureTreeRoot);
@@ -384,8 +384,8 @@ namespace Graphics.BelleTor
 				writer.Page.PdfPage.MCIDValue++;
 			}
 			KEntryList.Add(new Units.McidReference(writer.McidPageElement, writer.Page.StructParent, 0, writer.DocumentWriter.DrawOrder));
-			writer.Document.StructureTreeRoot.aiqq(this, writer);
-			writer.Document.StructureTreeRoot.aiqi(writer.Page.StructParent, writer.McidPageElement, this);
+			writer.Document.StructureTreeRoot.AddElementKid(this, writer);
+			writer.Document.StructureTreeRoot.BindMarkedContent(writer.Page.StructParent, writer.McidPageElement, this);
 			writer.BeginTaggedContent(tagType);
 			writer.WriteMarkedContentId(writer.McidPageElement);
 			writer.EndTaggedContentProperties();
@@ -410,8 +410,8 @@ namespace Graphics.BelleTor
 			}
 			pageStructParent = writer.Page.StructParent;
 			KEntryList.Add(new Units.McidReference(writer.McidPageElement, writer.Page.StructParent, 0, writer.DocumentWriter.DrawOrder));
-			writer.Document.StructureTreeRoot.aiqq(this);
-			writer.Document.StructureTreeRoot.aiqi(writer.Page.StructParent, writer.McidPageElement, this);
+			writer.Document.StructureTreeRoot.AddElementKid(this);
+			writer.Document.StructureTreeRoot.BindMarkedContent(writer.Page.StructParent, writer.McidPageElement, this);
 			attributeNullValuesSpecified = true;
 			// num is captured before the default attribute may be appended. A newly created layout
 			// attribute is therefore not visited by the null-value pass below, because its values
@@ -488,7 +488,7 @@ namespace Graphics.BelleTor
 			}
 			pageStructParent = writer.Page.StructParent;
 			KEntryList.Add(new Units.XObjectReference(element.TagOrder, writer.DocumentWriter.DrawOrder, annotation, writer.Page.StructParent));
-			writer.Document.StructureTreeRoot.aiqq(this);
+			writer.Document.StructureTreeRoot.AddElementKid(this);
 			ApplyAttributes(writer, element, writer.Document.StructureTreeRoot);
 		}
 
@@ -502,8 +502,8 @@ namespace Graphics.BelleTor
 			writer.WriteName(StructParentKey);
 			writer.WriteNumber(structParent);
 			// The object number is read here, while the object being written is still open.
-			writer.Document.StructureTreeRoot.aiqg(structParent, writer.GetObjectNumber(), isObject: true);
-			writer.Document.StructureTreeRoot.aiqi(structParent, 0, this);
+			writer.Document.StructureTreeRoot.RecordParentObject(structParent, writer.GetObjectNumber(), isObject: true);
+			writer.Document.StructureTreeRoot.BindMarkedContent(structParent, 0, this);
 		}
 
 		/// <summary>
@@ -522,8 +522,8 @@ namespace Graphics.BelleTor
 			}
 			pageStructParent = writer.Page.StructParent;
 			KEntryList.Add(new Units.McidReference(writer.McidPageElement, writer.Page.StructParent, layout.TagOrder, writer.DocumentWriter.DrawOrder));
-			writer.Document.StructureTreeRoot.aiqq(this);
-			writer.Document.StructureTreeRoot.aiqi(writer.Page.StructParent, writer.McidPageElement, this);
+			writer.Document.StructureTreeRoot.AddElementKid(this);
+			writer.Document.StructureTreeRoot.BindMarkedContent(writer.Page.StructParent, writer.McidPageElement, this);
 			// layout has already been dereferenced for TagOrder above, so this check only guards
 			// the attribute step.
 			if (layout != null)
@@ -546,7 +546,7 @@ namespace Graphics.BelleTor
 			}
 			pageStructParent = writer.Page.StructParent;
 			KEntryList.Add(new Units.XObjectReference(tagOrder, writer.DocumentWriter.DrawOrder, annotation, writer.Page.StructParent));
-			writer.Document.StructureTreeRoot.aiqq(this, writer);
+			writer.Document.StructureTreeRoot.AddElementKid(this, writer);
 		}
 
 		/// <summary>
@@ -785,8 +785,8 @@ namespace Graphics.BelleTor
 			}
 			pageStructParent = writer.Page.StructParent;
 			KEntryList.Add(new Units.McidReference(writer.McidPageElement, writer.Page.StructParent, 0, writer.DocumentWriter.DrawOrder));
-			writer.Document.StructureTreeRoot.aiqq(this);
-			writer.Document.StructureTreeRoot.aiqi(writer.Page.StructParent, writer.McidPageElement, this);
+			writer.Document.StructureTreeRoot.AddElementKid(this);
+			writer.Document.StructureTreeRoot.BindMarkedContent(writer.Page.StructParent, writer.McidPageElement, this);
 			attributeNullValuesSpecified = true;
 			int num = ((attributeLists == null) ? 0 : AttributeLists.Count);
 			if (includeDefaultAttributes)
@@ -1217,7 +1217,7 @@ namespace Graphics.BelleTor
 			{
 				Units.StructureItem[] kList = kEntryList.KList;
 				Array.Sort(kList, 0, kEntryList.Count);
-				kEntryList.KList = Units.StructureTree.aiqt(kList, kEntryList.Count);
+				kEntryList.KList = Units.StructureTree.CopyFirst(kList, kEntryList.Count);
 			}
 			writer.WriteBeginObject();
 			writer.WriteDictionaryOpen();
@@ -1257,7 +1257,7 @@ namespace Graphics.BelleTor
 					if (kEntryList[i].IsContentItem && pageStructParent != -1)
 					{
 						writer.WriteName(PageKey);
-						writer.WriteReferenceShallow(writer.Document.StructureTreeRoot.aiqh(pageStructParent));
+						writer.WriteReferenceShallow(writer.Document.StructureTreeRoot.GetParentObjectNumber(pageStructParent));
 						break;
 					}
 				}
