@@ -837,7 +837,7 @@ namespace Layout
         private void NumberListItems(ListElement list)
         {
             ib.ListMarker counter = new ib.ListMarker(GetNumberStyle(list.ListStyleType));
-            counter.aiyy(list.StyleListCount - 1);
+            counter.ContinueAfter(list.StyleListCount - 1);
             for (LineNode node = lines != null ? lines.Head : null; node != null && node.Line != null; node = node.Next)
             {
                 for (ElementNode element = node.Line.Elements != null ? node.Line.Elements.Head : null; element != null && element.Element != null; element = element.Next)
@@ -849,10 +849,10 @@ namespace Layout
                     }
                     if (item.StyleCount != int.MinValue && item.StyleCount > 0)
                     {
-                        counter.aiyy(item.StyleCount - 1);
+                        counter.ContinueAfter(item.StyleCount - 1);
                     }
                     item.StyleElement.ListStyleType = list.ListStyleType;
-                    item.StyleElement.StyleText = counter.aizq();
+                    item.StyleElement.StyleText = counter.NextNumber();
                 }
             }
         }

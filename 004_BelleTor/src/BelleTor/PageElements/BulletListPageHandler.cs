@@ -25,15 +25,15 @@ namespace BelleTor.PageElements
 			LineSequence innerQIn = qIn;
 			if (qIn != null)
 			{
-				object value = qIn.ajab();
+				object value = qIn.ReadNext();
 				if (value != null)
 				{
 					start = (int)value;
 				}
-				innerQIn = qIn.ajac();
+				innerQIn = qIn.Copy();
 				if (qIn.GetCount() - 2 == qIn.GetPosition())
 				{
-					resumeLine = (int)qIn.aizz();
+					resumeLine = (int)qIn.PeekNext();
 				}
 			}
 			for (int i = start; i < Count; i++)

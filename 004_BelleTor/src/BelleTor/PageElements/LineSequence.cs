@@ -9,9 +9,9 @@ namespace ib
 	/// Where a list broke off at the end of a page: one value per nesting level, read from the
 	/// outside in. A list collection stores the index of the item that was split, a list item
 	/// holding sub-lists stores the index of the sub-list, and the innermost item stores the line
-	/// its text resumes at (0: the whole item moved on). Each level is read once (ajab, or
+	/// its text resumes at (0: the whole item moved on). Each level is read once (ReadNext, or
 	/// GetCurrentValue for the resume line), so the items after the split one find the sequence
-	/// used up and are laid out whole; aizz looks at the next level without reading it.
+	/// used up and are laid out whole; PeekNext looks at the next level without reading it.
 	/// </summary>
 	internal class LineSequence
 	{
@@ -51,7 +51,7 @@ namespace ib
 		/// Reads the next level: moves the position onto it and returns its value; null, without
 		/// moving, when every level is read.
 		/// </summary>
-		internal object ajab()
+		internal object ReadNext()
 		{
 			if (position + 1 >= values.Count)
 			{
@@ -66,13 +66,13 @@ namespace ib
 		/// </summary>
 		internal object GetCurrentValue()
 		{
-			return ajab();
+			return ReadNext();
 		}
 
 		/// <summary>
 		/// The value of the next level without reading it, or null when every level is read.
 		/// </summary>
-		internal object aizz()
+		internal object PeekNext()
 		{
 			return position + 1 < values.Count ? (object)values[position + 1] : null;
 		}
@@ -81,14 +81,14 @@ namespace ib
 		/// A reader of the same values at the same position, so that measuring ahead does not
 		/// move this one.
 		/// </summary>
-		internal LineSequence ajac()
+		internal LineSequence Copy()
 		{
 			return new LineSequence(values, position);
 		}
 	}
 
 	/// <summary>
-	/// The counter of a numbered list: aizq gives the next item's number in the list's style
+	/// The counter of a numbered list: NextNumber gives the next item's number in the list's style
 	/// (1, 2, 3 / a, b … z, aa, bb / A, B / i, ii, iii / I, II; nothing for None).
 	/// </summary>
 	internal class ListMarker
@@ -104,12 +104,12 @@ namespace ib
 		/// <summary>
 		/// Continues the numbering after the given number of items that were drawn already.
 		/// </summary>
-		internal void aiyy(int itemsBefore)
+		internal void ContinueAfter(int itemsBefore)
 		{
 			count = itemsBefore;
 		}
 
-		internal char[] aizq()
+		internal char[] NextNumber()
 		{
 			count++;
 			switch (style)

@@ -47,7 +47,7 @@ namespace BelleTor.PageElements
 		/// </summary>
 		private LineSequence ReadStart()
 		{
-			return start == null ? null : start.ajac();
+			return start == null ? null : start.Copy();
 		}
 
 		public float GetRequiredHeight()

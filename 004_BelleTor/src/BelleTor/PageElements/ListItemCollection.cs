@@ -100,7 +100,7 @@ namespace BelleTor.PageElements
 			{
 				if(qIn != null)
 				{
-					object start = qIn.ajab();
+					object start = qIn.ReadNext();
 
 					if (start != null)
 					{					
@@ -176,14 +176,14 @@ namespace BelleTor.PageElements
 			ib.LineSequence qInnerQIn = qIn;
 			if (qIn != null)
 			{
-				object start = qIn.ajab();
+				object start = qIn.ReadNext();
 
 				if (start != null)
 				{					
 					initIndex = (int) start;
 				}
 
-				qInnerQIn = qIn.ajac();
+				qInnerQIn = qIn.Copy();
 			}
 
 			for (int i = initIndex; i <= Count - 1; i++)

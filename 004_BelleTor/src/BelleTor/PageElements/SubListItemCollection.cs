@@ -129,20 +129,20 @@ namespace BelleTor.PageElements
 			ib.LineSequence qInnerQIn = qIn;
 			if (qIn != null)
 			{
-				object vStart = qIn.ajab();
+				object vStart = qIn.ReadNext();
 				
 				if (vStart != null)
 				{					
 					num = (int) vStart;
 					// Resuming at item num seeds the counter, so numbering continues instead of
 					// restarting at the first value.
-					qBulletCount.aiyy(num);
+					qBulletCount.ContinueAfter(num);
 				}
 
-				qInnerQIn = qIn.ajac();
+				qInnerQIn = qIn.Copy();
 				if (qIn.GetCount() - 2 == qIn.GetPosition())
 				{
-					num2 = (int) qIn.aizz();
+					num2 = (int) qIn.PeekNext();
 				}
 			}
 			for (int i = num; i <= Count - 1; i++)
@@ -169,7 +169,7 @@ namespace BelleTor.PageElements
 
 				if (height < availableHeight || (availableHeight == BaseHeight && item.LineCount == 1))
 				{
-					string text = subList.BulletPrefix + new string(qBulletCount.aizq()) + subList.BulletSuffix;
+					string text = subList.BulletPrefix + new string(qBulletCount.NextNumber()) + subList.BulletSuffix;
 					// Bullets are drawn only when num2 is 0 and the list has a bullet type.
 					if ((num2 == 0 && subList.BulletType != SectionNumberStyle.None))
 					{
@@ -191,7 +191,7 @@ namespace BelleTor.PageElements
 					{
 						if (num2 == 0 && subList.BulletType != SectionNumberStyle.None)
 						{
-							string text = subList.BulletPrefix + new string(qBulletCount.aizq()) + subList.BulletSuffix;
+							string text = subList.BulletPrefix + new string(qBulletCount.NextNumber()) + subList.BulletSuffix;
 							DrawBullet(writer, x, y + item.ListItemTopMargin, text, item);
 						}
 						// The partly drawn item gets the same BaseHeight, so its own fit test uses

@@ -57,7 +57,7 @@ namespace BelleTor.PageElements
 		{
 			if (sequence != null && sequence.GetPosition() < sequence.GetCount() - 2)
 			{
-				return (int)sequence.ajab();
+				return (int)sequence.ReadNext();
 			}
 			sequence = null;
 			return 0;
@@ -68,7 +68,7 @@ namespace BelleTor.PageElements
 		/// </summary>
 		private static float Measure(ListContainer list, LineSequence sequence)
 		{
-			return list.MeasureItems(sequence == null ? null : sequence.ajac());
+			return list.MeasureItems(sequence == null ? null : sequence.Copy());
 		}
 
 		internal float GetRequiredHeight(LineSequence sequence)
