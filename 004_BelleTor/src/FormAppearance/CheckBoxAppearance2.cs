@@ -117,7 +117,7 @@ namespace FormAppearance
 				{
 					if (FormField.BorderStyle.Type == BorderStyleType.Dashed)
 					{
-						bjkr(FormField.BorderStyle);
+						ApplyBorderStyle(FormField.BorderStyle);
 					}
 					else
 					{
@@ -144,7 +144,7 @@ namespace FormAppearance
 							float red = FormField.BackgroundColor.R - 0.25f;
 							float green = FormField.BackgroundColor.G - 0.25f;
 							float blue = FormField.BackgroundColor.B - 0.25f;
-							aujp(red, green, blue);
+							WriteStrokeRgb(red, green, blue);
 						}
 						else
 						{
@@ -181,7 +181,7 @@ namespace FormAppearance
 			}
 			if (FormField.BorderStyle != null)
 			{
-				bjkr(FormField.BorderStyle);
+				ApplyBorderStyle(FormField.BorderStyle);
 			}
 			if (FormField.BorderColor != null)
 			{
@@ -234,7 +234,7 @@ namespace FormAppearance
 						float red = FormField.BackgroundColor.R - 0.25f;
 						float green = FormField.BackgroundColor.G - 0.25f;
 						float blue = FormField.BackgroundColor.B - 0.25f;
-						aujo(red, green, blue);
+						WriteFillRgb(red, green, blue);
 					}
 				}
 				else
@@ -249,7 +249,7 @@ namespace FormAppearance
 				{
 					if (FormField.BorderStyle.Type == BorderStyleType.Dashed)
 					{
-						bjkr(FormField.BorderStyle);
+						ApplyBorderStyle(FormField.BorderStyle);
 					}
 					else
 					{
@@ -273,7 +273,7 @@ namespace FormAppearance
 							float shadeRed = FormField.BackgroundColor.R - 0.25f;
 							float shadeGreen = FormField.BackgroundColor.G - 0.25f;
 							float shadeBlue = FormField.BackgroundColor.B - 0.25f;
-							aujp(shadeRed, shadeGreen, shadeBlue);
+							WriteStrokeRgb(shadeRed, shadeGreen, shadeBlue);
 						}
 						else
 						{
@@ -301,7 +301,7 @@ namespace FormAppearance
 				float fillRed = FormField.BackgroundColor.R - 0.25f;
 				float fillGreen = FormField.BackgroundColor.G - 0.25f;
 				float fillBlue = FormField.BackgroundColor.B - 0.25f;
-				aujo(fillRed, fillGreen, fillBlue);
+				WriteFillRgb(fillRed, fillGreen, fillBlue);
 			}
 			else
 			{
@@ -311,7 +311,7 @@ namespace FormAppearance
 			Write_f();
 			if (FormField.BorderStyle != null)
 			{
-				bjkr(FormField.BorderStyle);
+				ApplyBorderStyle(FormField.BorderStyle);
 			}
 			if (FormField.BorderColor != null)
 			{

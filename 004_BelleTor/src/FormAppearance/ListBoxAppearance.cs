@@ -59,7 +59,7 @@ namespace FormAppearance
 			float borderWidth = ((listBox.BorderStyle != null) ? listBox.BorderStyle.BorderWidth : 1f);
 			if (FormField.BorderStyle != null)
 			{
-				bjkr(FormField.BorderStyle);
+				ApplyBorderStyle(FormField.BorderStyle);
 				if (FormField.BorderStyle.Type == BorderStyleType.Underline)
 				{
 					Write_s_();
@@ -126,7 +126,7 @@ namespace FormAppearance
 				return;
 			}
 			TextMode = true;
-			bjkp();
+			BeginVariableText();
 			Write_q_();
 			Write_re(borderWidth / 2f, borderWidth - borderWidth / 2f, width - borderWidth, height - borderWidth);
 			Write_W();
@@ -220,7 +220,7 @@ namespace FormAppearance
 				Write_ET();
 			}
 			Write_Q();
-			bjkq();
+			EndVariableText();
 		}
 
 		private List<PdfFont> GetFonts(PdfFont font)
@@ -232,13 +232,13 @@ namespace FormAppearance
 				if (!((TrueTypeFont)(object)font).OutLineData.OS2Table.CjkFont)
 				{
 					embeddedFont = new EmbeddedFont((TrueTypeFont)(object)font, FontEmbedOptions.Default);
-					if (Document.Form.NewResources.bldu(embeddedFont) == null)
+					if (Document.Form.NewResources.FindFont(embeddedFont) == null)
 					{
 						Document.Form.NewResources.AddFont(embeddedFont);
 					}
 					else
 					{
-						embeddedFont = Document.Form.NewResources.bldu(embeddedFont);
+						embeddedFont = Document.Form.NewResources.FindFont(embeddedFont);
 					}
 					Document.Form.NewResources.AddFont(embeddedFont);
 					fonts[0] = embeddedFont;

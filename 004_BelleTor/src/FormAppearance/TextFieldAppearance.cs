@@ -76,7 +76,7 @@ namespace FormAppearance
 			}
 			if (FormField.BorderStyle != null)
 			{
-				bjkr(FormField.BorderStyle);
+				ApplyBorderStyle(FormField.BorderStyle);
 				if (FormField.BorderStyle.Type == BorderStyleType.Underline)
 				{
 					Write_s_();
@@ -136,7 +136,7 @@ namespace FormAppearance
 			{
 				fontSize = CalculateFontSize(longestItem.ToCharArray(), font, bjkb - borderWidth * 2f, bjkc - borderWidth * 2f);
 			}
-			bjkp();
+			BeginVariableText();
 			Write_q_();
 			// Clip to the inner area so long text cannot paint over the border; the left inset is
 			// twice the border width to match the text start.
@@ -173,7 +173,7 @@ namespace FormAppearance
 			}
 			Write_ET();
 			Write_Q();
-			bjkq();
+			EndVariableText();
 		}
 
 		private float GetTextOffsetY(float height, PdfFont font, float fontSize)
@@ -206,13 +206,13 @@ namespace FormAppearance
 					embeddedFont = new EmbeddedFont((TrueTypeFont)(object)font, FontEmbedOptions.Default);
 					// Reuses an embedded font already registered in the form resources so the same
 					// font is not added twice.
-					if (Document.Form.NewResources.bldu(embeddedFont) == null)
+					if (Document.Form.NewResources.FindFont(embeddedFont) == null)
 					{
 						Document.Form.NewResources.AddFont(embeddedFont);
 					}
 					else
 					{
-						embeddedFont = Document.Form.NewResources.bldu(embeddedFont);
+						embeddedFont = Document.Form.NewResources.FindFont(embeddedFont);
 					}
 					Document.Form.NewResources.AddFont(embeddedFont);
 					fonts[0] = embeddedFont;

@@ -55,8 +55,8 @@ namespace FormAppearance
             // dividers are skipped too.
             if (base.FormField.BorderStyle != null && base.FormField.BorderColor != null)
             {
-                base.bjkr(base.FormField.BorderStyle);
-                // For style type 85 the path comes from bjkr, so only the stroke is written here.
+                base.ApplyBorderStyle(base.FormField.BorderStyle);
+                // For style type 85 the path comes from ApplyBorderStyle, so only the stroke is written here.
                 if (base.FormField.BorderStyle.Type == 85)
                 {
                     this.Write_s_();
@@ -111,7 +111,7 @@ namespace FormAppearance
             }
             if (base.FormField.BorderStyle != null && base.FormField.BorderColor != null)
             {
-                base.bjkr(base.FormField.BorderStyle);
+                base.ApplyBorderStyle(base.FormField.BorderStyle);
                 if (base.FormField.BorderStyle.Type == 85)
                 {
                     this.Write_s_();
@@ -190,13 +190,13 @@ namespace FormAppearance
         {
             BelleTor.PageElements.Forms.RichTextField richTextField;
             richTextField = ((RichText.FormFieldHost)(object)this.textField).RichTextField;
-            // Write_Q and bjkq below run even when StartTag is null, while the q and bjkp that
+            // Write_Q and EndVariableText below run even when StartTag is null, while the q and BeginVariableText that
             // they pair with are only written inside this branch.
             if (richTextField.StartTag != null)
             {
                 int padding;
                 padding = 1;
-                base.bjkp();
+                base.BeginVariableText();
                 Write_q_();
                 Write_re(padding, padding, bjkb - padding * 2, bjkc - padding * 2);
                 Write_W();
@@ -220,7 +220,7 @@ namespace FormAppearance
                 }
             }
             Write_Q();
-            base.bjkq();
+            base.EndVariableText();
         }
 
         /// <summary>
@@ -638,7 +638,7 @@ namespace FormAppearance
             }
             float fontSize;
             fontSize = this.textField.FontSize;
-            base.bjkp();
+            base.BeginVariableText();
             this.Write_q_();
             this.Write_re((float)borderWidth, (float)borderWidth, base.bjkb - (float)borderWidth * 2f, base.bjkc - (float)borderWidth * 2f);
             this.Write_W();
@@ -966,7 +966,7 @@ namespace FormAppearance
                 }
             }
             this.Write_Q();
-            base.bjkq();
+            base.EndVariableText();
         }
 
         /// <summary>
@@ -989,13 +989,13 @@ namespace FormAppearance
                     if (!(((Core.BelleTor.Text.TrueTypeFont)(object)originalFont).OutLineData.OS2Table.CjkFont))
                     {
                         resourceFont = new RichText.EmbeddedFont((Core.BelleTor.Text.TrueTypeFont)(object)originalFont, Core.BelleTor.Text.FontEmbedOptions.Default);
-                        if (base.Document.Form.NewResources.bldu(resourceFont) == null)
+                        if (base.Document.Form.NewResources.FindFont(resourceFont) == null)
                         {
                             base.Document.Form.NewResources.AddFont(resourceFont);
                         }
                         else
                         {
-                            resourceFont = base.Document.Form.NewResources.bldu(resourceFont);
+                            resourceFont = base.Document.Form.NewResources.FindFont(resourceFont);
                         }
                         fonts[0] = resourceFont;
                     }
@@ -1014,13 +1014,13 @@ namespace FormAppearance
                         {
                             fonts[0] = originalFont;
                         }
-                        if (base.Document.Form.NewResources.bldu(resourceFont) == null)
+                        if (base.Document.Form.NewResources.FindFont(resourceFont) == null)
                         {
                             base.Document.Form.NewResources.AddFont(resourceFont);
                         }
                         else
                         {
-                            resourceFont = base.Document.Form.NewResources.bldu(resourceFont);
+                            resourceFont = base.Document.Form.NewResources.FindFont(resourceFont);
                         }
                         fonts[1] = resourceFont;
                     }

@@ -3130,7 +3130,7 @@ namespace Layout
 							rgbColor = new RgbColor(red, green, blue);
 							canvas.Write_rg_(rgbColor);
 						}
-						canvas.aujo(red, green, blue);
+						canvas.WriteFillRgb(red, green, blue);
 						return;
 					}
 					// Colours whose brightest channel is 0.33 or less darken all the way to black.
@@ -3142,7 +3142,7 @@ namespace Layout
 						rgbColor = new RgbColor(red, green, blue);
 						canvas.Write_rg_(rgbColor);
 					}
-					canvas.aujo(red, green, blue);
+					canvas.WriteFillRgb(red, green, blue);
 				}
 			}
 		}

@@ -35,7 +35,7 @@ namespace BelleTor.Forms
         /// <summary>
         /// The registered font with the name of font, or null.
         /// </summary>
-        internal PdfFont bldu(PdfFont font)
+        internal PdfFont FindFont(PdfFont font)
         {
             int index = IndexOf(font);
             return index < 0 ? null : fonts[index];

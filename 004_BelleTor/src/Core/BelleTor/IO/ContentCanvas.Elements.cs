@@ -33,17 +33,9 @@ namespace Core.BelleTor.IO
         }
 
         /// <summary>
-        /// Sets the fill colour from RGB components (rg).
-        /// </summary>
-        public void aujo(float r, float g, float b)
-        {
-            WriteFillRgb(r, g, b);
-        }
-
-        /// <summary>
         /// Sets the stroke colour from RGB components (RG).
         /// </summary>
-        public void aujp(float r, float g, float b)
+        public void WriteStrokeRgb(float r, float g, float b)
         {
             Operator("RG", r, g, b);
         }

@@ -72,23 +72,18 @@ namespace Core.BelleTor.IO
             }
         }
 
-        internal void bjkr(BorderStyleInfo style)
-        {
-            ApplyBorderStyle(style);
-        }
-
         /// <summary>
         /// Opens the marked-content section that holds a text field's variable text (/Tx BMC).
         /// </summary>
-        internal void bjkp()
+        internal void BeginVariableText()
         {
             WriteRaw("/Tx BMC\n");
         }
 
         /// <summary>
-        /// Closes the section opened by bjkp (EMC).
+        /// Closes the section opened by BeginVariableText (EMC).
         /// </summary>
-        internal void bjkq()
+        internal void EndVariableText()
         {
             WriteRaw("EMC\n");
         }
