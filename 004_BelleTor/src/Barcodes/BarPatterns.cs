@@ -302,7 +302,7 @@ namespace Barcodes
 		/// <summary>
 		/// Cluster 0 (rows 1, 4, 7, …), which the row indicators of those rows use.
 		/// </summary>
-		internal static int[] aetk
+		internal static int[] Cluster0
 		{
 			get { return Clusters[0]; }
 		}
@@ -310,7 +310,7 @@ namespace Barcodes
 		/// <summary>
 		/// Cluster 3 (rows 2, 5, 8, …).
 		/// </summary>
-		internal static int[] aetl
+		internal static int[] Cluster3
 		{
 			get { return Clusters[1]; }
 		}
@@ -318,7 +318,7 @@ namespace Barcodes
 		/// <summary>
 		/// Cluster 6 (rows 3, 6, 9, …).
 		/// </summary>
-		internal static int[] aetm
+		internal static int[] Cluster6
 		{
 			get { return Clusters[2]; }
 		}
@@ -327,7 +327,7 @@ namespace Barcodes
 		/// The pattern of a code word on the given row (from 1): rows cycle through clusters 0, 3
 		/// and 6.
 		/// </summary>
-		internal static string aetn(int codeWord, int row)
+		internal static string GetPattern(int codeWord, int row)
 		{
 			return Clusters[(row - 1) % 3][codeWord].ToString();
 		}
@@ -335,7 +335,7 @@ namespace Barcodes
 		/// <summary>
 		/// The start pattern, 17 modules.
 		/// </summary>
-		internal static string aeto()
+		internal static string GetStartPattern()
 		{
 			return "81111113";
 		}
@@ -343,7 +343,7 @@ namespace Barcodes
 		/// <summary>
 		/// The stop pattern, 18 modules (its last bar one module wider than a code word's).
 		/// </summary>
-		internal static string aetp()
+		internal static string GetStopPattern()
 		{
 			return "711311121";
 		}
@@ -351,7 +351,7 @@ namespace Barcodes
 		/// <summary>
 		/// The stop of compact (truncated) PDF417: a single one-module bar.
 		/// </summary>
-		internal static string aetq()
+		internal static string GetCompactStopPattern()
 		{
 			return "1";
 		}

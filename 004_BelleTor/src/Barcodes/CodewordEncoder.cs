@@ -82,7 +82,7 @@ namespace Barcodes
 		/// <summary>
 		/// All the values' data code words.
 		/// </summary>
-		internal int[] afod()
+		internal int[] EncodeCodeWords()
 		{
 			List<int> codeWords = new List<int>();
 			switch (compactionType)
@@ -110,7 +110,7 @@ namespace Barcodes
 		/// count code words (a latch included); Start then shows where the next segment resumes.
 		/// Automatic segments are written in byte compaction.
 		/// </summary>
-		internal int[] afod(int valueIndex, int count)
+		internal int[] EncodeCodeWords(int valueIndex, int count)
 		{
 			start = valueIndex;
 			codeCount = count;

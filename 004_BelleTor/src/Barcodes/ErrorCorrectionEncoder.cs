@@ -14,7 +14,7 @@ namespace Barcodes
 		/// The check words of the data code words at the given level (0 to 8), lowest-order
 		/// first: Pdf417Barcode appends them from the last to the first.
 		/// </summary>
-		internal static int[] aeuf(int[] codeWords, int level)
+		internal static int[] GetCheckWords(int[] codeWords, int level)
 		{
 			if (level < 0 || level > 8)
 			{

@@ -648,7 +648,7 @@ namespace Barcodes
 				// be the one that finishes the data.
 				DataCodewordCount = zx + fixedCodeWords.Length;
 				ValidateDimensions();
-				CodeWords = Pdf417Encoder.afod(valueIndex, codeCount);
+				CodeWords = Pdf417Encoder.EncodeCodeWords(valueIndex, codeCount);
 				DataCodewordCount = DataCodewordCount + CodeWords.Length;
 				// The fixed fields are appended only to the segment that consumes the last byte.
 				// Any other segment takes them back out of the count.
@@ -666,7 +666,7 @@ namespace Barcodes
 			}
 			else
 			{
-				CodeWords = Pdf417Encoder.afod(valueIndex, codeCount);
+				CodeWords = Pdf417Encoder.EncodeCodeWords(valueIndex, codeCount);
 				// When the encoder filled the whole codeword budget, the data continues in a later
 				// segment, so the fixed fields are not counted here.
 				if (codeCount == CodeWords.Length)
@@ -734,7 +734,7 @@ namespace Barcodes
 				}
 				this.CodeWordss = newid;
 			}
-			this.ErrorCorrections = ErrorCorrectionEncoder.aeuf(this.CodeWordss, errorCorrectionLevel);
+			this.ErrorCorrections = ErrorCorrectionEncoder.GetCheckWords(this.CodeWordss, errorCorrectionLevel);
 			newid = new int[this.CodeWordss.Length + this.ErrorCorrections.Length];
 			Array.Copy(this.CodeWordss, 0, newid, 0, this.CodeWordss.Length);
 			j = this.ErrorCorrections.Length;
@@ -984,7 +984,7 @@ namespace Barcodes
 				// A new encoder starts each file, so this method begins a file and
 				// EncodeFirstSegment continues it.
 				this.Pdf417Encoder = new CodewordEncoder(this.Values, this.compactionType);
-				this.CodeWords = this.Pdf417Encoder.afod(this.valueIndex, this.codeCount);
+				this.CodeWords = this.Pdf417Encoder.EncodeCodeWords(this.valueIndex, this.codeCount);
 				this.DataCodewordCount = this.DataCodewordCount + this.CodeWords.Length;
 				if (this.Pdf417Encoder.Start != this.Values.Length)
 				{
@@ -1002,7 +1002,7 @@ namespace Barcodes
 				// capacity, less the descriptor, error correction words and control block.
 				this.codeCount = 896 - (1 + this.ErrorCorrectionCount + zx);
 				this.Pdf417Encoder = new CodewordEncoder(this.Values, this.compactionType);
-				this.CodeWords = this.Pdf417Encoder.afod(this.valueIndex, this.codeCount);
+				this.CodeWords = this.Pdf417Encoder.EncodeCodeWords(this.valueIndex, this.codeCount);
 				if (this.codeCount == this.CodeWords.Length)
 				{
 					this.DataCodewordCount = this.CodeWords.Length + zx;
@@ -1063,7 +1063,7 @@ namespace Barcodes
 				}
 				this.CodeWordss = newid;
 			}
-			this.ErrorCorrections = ErrorCorrectionEncoder.aeuf(this.CodeWordss, this.ErrorCorrectionLevel);
+			this.ErrorCorrections = ErrorCorrectionEncoder.GetCheckWords(this.CodeWordss, this.ErrorCorrectionLevel);
 			newid = new int[this.CodeWordss.Length + this.ErrorCorrections.Length];
 			Array.Copy(this.CodeWordss, 0, newid, 0, this.CodeWordss.Length);
 			w = this.ErrorCorrections.Length;
@@ -1238,7 +1238,7 @@ namespace Barcodes
 				var datastring = this.paddedCodeWords[0];
 				var codeWords1 = new int[datastring];
 				System.Array.Copy(this.paddedCodeWords, codeWords1, datastring);
-				this.ErrorCorrections = ErrorCorrectionEncoder.aeuf(codeWords1, errorCorrectionLevel);
+				this.ErrorCorrections = ErrorCorrectionEncoder.GetCheckWords(codeWords1, errorCorrectionLevel);
 				var newid = new int[codeWords1.Length + this.ErrorCorrections.Length];
 				Array.Copy(codeWords1, 0, newid, 0, codeWords1.Length);
 
@@ -1254,16 +1254,16 @@ namespace Barcodes
 			{
 				// Row order is start, left indicator, data columns, right indicator and stop. Any
 				// change to this order must keep the width formula in step.
-				this.AppendPattern(BarPatterns.aeto());
+				this.AppendPattern(BarPatterns.GetStartPattern());
 				this.AppendPattern(this.LeftRowIndicator(i));
 				for (var j = 1; j <= this.cols; j++)
 				{
 					var k = this.paddedCodeWords[codeWordPos];
 					codeWordPos++;
-					this.AppendPattern(BarPatterns.aetn(k, i));
+					this.AppendPattern(BarPatterns.GetPattern(k, i));
 				}
 				this.AppendPattern(this.RightRowIndicator(i));
-				this.AppendPattern(BarPatterns.aetp());
+				this.AppendPattern(BarPatterns.GetStopPattern());
 			}
 			return bits;
 		}
@@ -1285,15 +1285,15 @@ namespace Barcodes
 			this.bits = new System.Collections.BitArray((35 + this.cols * 17) * this.rows, true);
 			for (var i = 1; i <= this.rows; i++)
 			{
-				this.AppendPattern(BarPatterns.aeto());
+				this.AppendPattern(BarPatterns.GetStartPattern());
 				this.AppendPattern(this.LeftRowIndicator(i));
 				for (var j = 1; j <= this.cols; j++)
 				{
 					var k = this.paddedCodeWords[codeWordPos];
 					codeWordPos++;
-					this.AppendPattern(BarPatterns.aetn(k, i));
+					this.AppendPattern(BarPatterns.GetPattern(k, i));
 				}
-				this.AppendPattern(BarPatterns.aetq());
+				this.AppendPattern(BarPatterns.GetCompactStopPattern());
 			}
 			return bits;
 		}
@@ -1337,7 +1337,7 @@ namespace Barcodes
 		internal void EncodeBytes()
 		{
 			var youPdfEncoder = new CodewordEncoder(this.values, this.compactionType);
-			this.codeWords = youPdfEncoder.afod();
+			this.codeWords = youPdfEncoder.EncodeCodeWords();
 			this.dataCodewordCount = this.codeWords.Length;
 			if (this.errorCorrectionLevel == 9)
 			{
@@ -1374,7 +1374,7 @@ namespace Barcodes
 				// block.
 				this.paddedCodeWords[i] = 900;
 			}
-			this.errorCorrections = ErrorCorrectionEncoder.aeuf(this.paddedCodeWords, this.errorCorrectionLevel);
+			this.errorCorrections = ErrorCorrectionEncoder.GetCheckWords(this.paddedCodeWords, this.errorCorrectionLevel);
 			var newid = new int[this.paddedCodeWords.Length + this.errorCorrections.Length];
 			Array.Copy(this.paddedCodeWords, 0, newid, 0, this.paddedCodeWords.Length);
 			var j = this.errorCorrections.Length;
@@ -1436,7 +1436,7 @@ namespace Barcodes
 				// Each group of three rows takes the next block of 30 table entries. For example,
 				// row 4 with 10 rows gives 30 * 1 + 9 / 3 = 33.
 				var value = 30 * ((i - 1) / 3) + (this.rows - 1) / 3;
-				var t = BarPatterns.aetk[value];
+				var t = BarPatterns.Cluster0[value];
 				pattern = t.ToString();
 			} 
 			else if (this.rowIndicatorCluster == 3)
@@ -1444,14 +1444,14 @@ namespace Barcodes
 				// This packs the error level and the row count modulo 3 into one value. For
 				// example, level 2 with 10 rows on row 2 gives 0 + 6 + 0 = 6.
 				var value = 30 * ((i - 1) / 3) + this.errorLevelIndicator * 3 + (this.rows - 1) % 3;
-				var t = BarPatterns.aetl[value];
+				var t = BarPatterns.Cluster3[value];
 				pattern = t.ToString();
 			}
 			else if (this.rowIndicatorCluster == 6)
 			{
 				// Columns are stored zero-based, so 5 columns contribute 4.
 				var value = 30 * ((i - 1) / 3) + (this.cols - 1);
-				var t = BarPatterns.aetm[value];
+				var t = BarPatterns.Cluster6[value];
 				pattern = t.ToString();
 			}
 			return pattern;
@@ -1469,19 +1469,19 @@ namespace Barcodes
 			if (this.rowIndicatorCluster == 0)
 			{
 				var value = 30 * ((i - 1) / 3) + (this.cols - 1);
-				var t = BarPatterns.aetk[value];
+				var t = BarPatterns.Cluster0[value];
 				pattern = t.ToString();
 			}
 			else if (this.rowIndicatorCluster == 3)
 			{
 				var value = 30 * ((i - 1) / 3) + (this.rows - 1) / 3;
-				var t = BarPatterns.aetl[value];
+				var t = BarPatterns.Cluster3[value];
 				pattern = t.ToString();
 			}
 			else if (this.rowIndicatorCluster == 6)
 			{
 				var value = 30 * ((i - 1) / 3) + this.errorLevelIndicator * 3 + (this.rows - 1) % 3;
-				var t = BarPatterns.aetm[value];
+				var t = BarPatterns.Cluster6[value];
 				pattern = t.ToString();
 			}
 			return pattern;
