@@ -39,9 +39,9 @@ namespace Fonts {
         /// length and original length at bytes 4, 8 and 12.
         /// </summary>
         internal LayoutTable(FontStreamReader reader, byte[] dir, int i) {
-            int offset = (int)reader.__nf5b7fedd6507b0bc1ff2627a(dir, (uint)(i + 4));
-            int compressedLength = (int)reader.__nf5b7fedd6507b0bc1ff2627a(dir, (uint)(i + 8));
-            int length = (int)reader.__nf5b7fedd6507b0bc1ff2627a(dir, (uint)(i + 12));
+            int offset = (int)reader.ReadTableUInt32(dir, (uint)(i + 4));
+            int compressedLength = (int)reader.ReadTableUInt32(dir, (uint)(i + 8));
+            int length = (int)reader.ReadTableUInt32(dir, (uint)(i + 12));
             CheckRange(reader.Stream, offset, compressedLength);
             // A stored length smaller than the original would mean the data grew when compressed,
             // which the format does not allow, so it is rejected.

@@ -331,14 +331,14 @@ namespace ImageCodecs
                             // WriteAnnotations, before its appearance is written.
                             PdfObjectBase tmpAnnot = this.items[i].ParseAnnotation(formWriter.Document, rootFormFields, retainFormFields, removeAnnotations, pageCount, logicalStructure);
                             if (tmpAnnot is BelleTor.Forms.Annotation)
-                                ((BelleTor.Forms.Annotation)tmpAnnot).__n07ed12d70132b32d3f71f867(formWriter);
+                                ((BelleTor.Forms.Annotation)tmpAnnot).DrawAppearance(formWriter);
                         }
                     }
                     else if (formWriter.Document.GetFormSettings().Output == BelleTor.Forms.DocumentOutputMode.Retain)
                     {
                         PdfObjectBase tmpAnnot = this.items[i].ParseAnnotation(formWriter.Document, rootFormFields, retainFormFields, removeAnnotations, pageCount, logicalStructure);
                         if (tmpAnnot is BelleTor.Forms.Annotation)
-                             ((BelleTor.Forms.Annotation)tmpAnnot).__n07ed12d70132b32d3f71f867(formWriter, pageCount);
+                             ((BelleTor.Forms.Annotation)tmpAnnot).DrawAppearance(formWriter, pageCount);
                     }
                 }
             }
@@ -350,7 +350,7 @@ namespace ImageCodecs
                 foreach (AnnotationField tmp in this.AnnotationFields)
                 {
                     if (tmp != null)
-                        tmp.__na1f2a931a51dab20f5e38d3f(pageCount).__n07ed12d70132b32d3f71f867(formWriter, pageCount);
+                        tmp.GetFormField(pageCount).DrawAppearance(formWriter, pageCount);
                 }
             }
         }

@@ -535,15 +535,5 @@ namespace BelleTor.Forms
         {
             return ReorderChildFields(fields);
         }
-
-        internal void __n07ed12d70132b32d3f71f867(ContentWriter writer)
-        {
-            DrawAppearance(writer);
-        }
-
-        internal void __n07ed12d70132b32d3f71f867(ContentWriter writer, int pageNumber)
-        {
-            DrawAppearance(writer, pageNumber);
-        }
     }
 }

@@ -35,7 +35,7 @@ namespace App.Imaging.Fax
         /// <summary>
         /// A big-endian 32-bit value from a table directory already read into memory.
         /// </summary>
-        internal uint __nf5b7fedd6507b0bc1ff2627a(byte[] data, uint offset)
+        internal uint ReadTableUInt32(byte[] data, uint offset)
         {
             return ReadUInt32(data, offset);
         }

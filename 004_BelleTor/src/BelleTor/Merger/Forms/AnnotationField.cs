@@ -363,11 +363,6 @@ namespace BelleTor.Merger.Forms
             return formField;
         }
 
-        internal global::BelleTor.Forms.Annotation __na1f2a931a51dab20f5e38d3f(int pageNumber)
-        {
-            return GetFormField(pageNumber);
-        }
-
         /// <summary>
         /// Makes the output field for page pageNumber and adds it to the document's fields.
         /// </summary>
