@@ -27,7 +27,7 @@ namespace FormAppearance
         /// Takes the appearance settings from the form field's Signature. The certificate supplies
         /// the values placed in the panel text.
         /// </summary>
-        internal SignatureRenderer(RichText.SignatureField field,float width,float height,System.Security.Cryptography.X509Certificates.X509Certificate2 certificate,Core.BelleTor.IO.PdfWriter writer,App.Pdf.Writing.ChunkedBufferWriter buffer): base((BelleTor.Forms.Annotation)field,width,height,writer,buffer)
+        internal SignatureRenderer(RichText.SignatureField field,float width,float height,System.Security.Cryptography.X509Certificates.X509Certificate2 certificate,Core.BelleTor.IO.PdfWriter writer,App.Pdf.Writing.ChunkedBufferWriter buffer): base(field, width,height,writer,buffer)
         {
 #pragma warning restore CS1591
             signatureField = field.Signature;
@@ -37,7 +37,7 @@ namespace FormAppearance
         /// <summary>
         /// Takes the settings object directly, for callers that hold it apart from the form field.
         /// </summary>
-        internal SignatureRenderer(BelleTor.PageElements.Forms.SignatureField signature,BelleTor.Forms.SignatureField field,float width,float height,System.Security.Cryptography.X509Certificates.X509Certificate2 certificate,Core.BelleTor.IO.PdfWriter writer,App.Pdf.Writing.ChunkedBufferWriter buffer): base((BelleTor.Forms.Annotation)field,width,height,writer,buffer)
+        internal SignatureRenderer(BelleTor.PageElements.Forms.SignatureField signature,BelleTor.Forms.SignatureField field,float width,float height,System.Security.Cryptography.X509Certificates.X509Certificate2 certificate,Core.BelleTor.IO.PdfWriter writer,App.Pdf.Writing.ChunkedBufferWriter buffer): base(field, width,height,writer,buffer)
         {
 #pragma warning restore CS1591
             signatureField = signature;

@@ -41,7 +41,7 @@ namespace FormAppearance
             // origin.
             if (base.FormField.BackgroundColor != null)
             {
-                base.FormField.BackgroundColor.DrawFill((Core.BelleTor.IO.ContentCanvas)this);
+                base.FormField.BackgroundColor.DrawFill(this);
                 base.Write_re(0.0f, 0.0f, base.bjkb, base.bjkc);
                 base.Write_f();
             }
@@ -49,7 +49,7 @@ namespace FormAppearance
             // it.
             if (base.FormField.BorderColor != null)
             {
-                base.FormField.BorderColor.DrawStroke((Core.BelleTor.IO.ContentCanvas)this);
+                base.FormField.BorderColor.DrawStroke(this);
             }
             // A border is drawn only when both a style and a colour are present; otherwise comb
             // dividers are skipped too.
@@ -101,13 +101,13 @@ namespace FormAppearance
         {
             if (base.FormField.BackgroundColor != null)
             {
-                base.FormField.BackgroundColor.DrawFill((Core.BelleTor.IO.ContentCanvas)this);
+                base.FormField.BackgroundColor.DrawFill(this);
                 base.Write_re(0.0f, 0.0f, base.bjkb, base.bjkc);
                 base.Write_f();
             }
             if (base.FormField.BorderColor != null)
             {
-                base.FormField.BorderColor.DrawStroke((Core.BelleTor.IO.ContentCanvas)this);
+                base.FormField.BorderColor.DrawStroke(this);
             }
             if (base.FormField.BorderStyle != null && base.FormField.BorderColor != null)
             {

@@ -151,7 +151,7 @@ namespace HtmlElements
 
 				UnitResolver.ResolveAllUnits(localStyles,localLayoutElement.BoxStyles,isAnchorDisplayInline);
 
-				this.LayoutElement((BoxLayoutElement)localLayoutElement,pageLayout);
+				this.LayoutElement(localLayoutElement, pageLayout);
 
 				pageLayout.LevelAdded=false;
 			}

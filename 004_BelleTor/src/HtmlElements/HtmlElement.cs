@@ -94,7 +94,7 @@ namespace HtmlElements
 
 				UnitResolver.ResolveAllUnits(textStyle, tagStyles,
 					IsInlineContent && tagStyles.Display == EnumP.Inline);
-				LayoutElement((BoxLayoutElement)containerElement, styleSheet);
+				LayoutElement(containerElement, styleSheet);
 			}
 
 			// Pops the style level opened for this element, even when it was dropped.

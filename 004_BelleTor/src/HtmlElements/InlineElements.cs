@@ -147,7 +147,7 @@ namespace HtmlElements
         UnitResolver.ResolveAllUnits(textStyle, boxStyle, isInline);
         if (boxStyle.Background.ImageUrl != null)
           element.BackgroundImageResource = ImageCache.LoadImage(context, boxStyle.Background.ImageUrl, context.BaseHtmlPath);
-        LayoutElement((BoxLayoutElement)element, context);
+        LayoutElement(element, context);
       }
 
       // An element built with the entity flag set leaves its stack level in place, and an
@@ -425,7 +425,7 @@ namespace HtmlElements
         {
           textStyle.TextDecoration[0] = EnumN.LineThrough;
         }
-        LayoutElement((BoxLayoutElement)element, context);
+        LayoutElement(element, context);
       }
 
       // This unwinds the level opened by PushElement. It runs even when the element is hidden, so
@@ -600,7 +600,7 @@ namespace HtmlElements
         StyleResolver.AdjustFontSize(element);
         StyleResolver.UpdateLineHeight(element, context);
         UnitResolver.ResolveAllUnits(textStyle, boxStyle, isInline);
-        LayoutElement((BoxLayoutElement)element, context);
+        LayoutElement(element, context);
       }
 
       if (context.StackList.LevelNumber > 0)
@@ -776,7 +776,7 @@ namespace HtmlElements
         // by CSS wins over the tag's own meaning.
         if (textStyle.VerticalAlign == EnumE.Baseline)
           textStyle.VerticalAlign = EnumE.Sub;
-        LayoutElement((BoxLayoutElement)element, context);
+        LayoutElement(element, context);
       }
 
       if (context.StackList.LevelNumber > 0)
@@ -948,7 +948,7 @@ namespace HtmlElements
         // vertical-align is left alone.
         if (textStyle.VerticalAlign == EnumE.Baseline)
           textStyle.VerticalAlign = EnumE.Super;
-        LayoutElement((BoxLayoutElement)element, context);
+        LayoutElement(element, context);
       }
 
       if (context.StackList.LevelNumber > 0)

@@ -113,7 +113,7 @@ namespace HtmlElements
 				StyleResolver.UpdateLineHeight(containerElement, styleSheet);
 
 				UnitResolver.ResolveAllUnits(textStyle, tagStyles, setInlineDisplay);
-				LayoutElement((BoxLayoutElement)containerElement, styleSheet);
+				LayoutElement(containerElement, styleSheet);
 			}
 
 			// Pops the style level opened for this element; this runs even when the element was

@@ -116,7 +116,7 @@ namespace Layout
         {
             BlockLayoutElement2 LayoutPositionElement = new BlockLayoutElement2();
             LayoutPositionElement.ParentLayoutElement = ParentLayoutElement;
-            LayoutPositionElement.Styles = (StyleBase)Styles.Clone();
+            LayoutPositionElement.Styles = Styles.Clone();
             LayoutPositionElement.BoxStyles = (BoxStyle)BoxStyles.Clone();
             LayoutPositionElement.IsBlockElement = isBlockElement;
             if (Lines != null)

@@ -15,7 +15,7 @@ namespace Layout
         internal override StyleBase Styles
         {
             get { return this.styles; }
-            set { this.styles = (TextStyle)((StyleBase)value); }
+            set { this.styles = (TextStyle)value; }
         }
         private TextStyle styles = new TextStyle();
         internal override int Id

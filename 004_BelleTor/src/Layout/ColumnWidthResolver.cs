@@ -91,7 +91,7 @@ namespace Layout
             {
                 // The search goes through nested lines depth-first and stops at the first matching
                 // element that has a width.
-                return GetTableWidth((BoxLayoutElement)table, availableWidth);
+                return GetTableWidth(table, availableWidth);
             }
             return result;
         }

@@ -104,7 +104,7 @@ namespace Layout
             InlineLayoutElement LayoutPositionElement = new InlineLayoutElement();
             // The parent is set first, so the clone also picks up the parent's center alignment.
             LayoutPositionElement.ParentLayoutElement = ParentLayoutElement;
-            LayoutPositionElement.Styles = (StyleBase)Styles.Clone();
+            LayoutPositionElement.Styles = Styles.Clone();
             LayoutPositionElement.BoxStyles = (BoxStyle)BoxStyles.Clone();
             LayoutPositionElement.IsBlockElement = isBlockElement;
             if (Lines != null)

@@ -1841,7 +1841,7 @@ internal class LineList
             {
                 // CloneForSplit(false) makes a new header line, so the original stays in this
                 // table.
-                LayoutLine repeatedTobLine = new LayoutLine((LayoutElement)((TableElement2)representElement).TheadElement.CloneForSplit(false));
+                LayoutLine repeatedTobLine = new LayoutLine(((TableElement2)representElement).TheadElement.CloneForSplit(false));
                 this.splittedLineList.PrependLine(repeatedTobLine);
             }
         }

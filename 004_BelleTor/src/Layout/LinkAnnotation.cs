@@ -98,7 +98,7 @@ namespace Layout{
 			annotation = new PdfAnnotation(left,bottom,right,top,this);
 			writer.Annotations.Add(annotation);
 			annotation.Tag =parent;
-			((StructureElement)annotation.Tag).BeginMarkedContent(writer, 0, (PdfObjectBase)annotation);
+			((StructureElement)annotation.Tag).BeginMarkedContent(writer, 0, annotation);
 		}
 
 		public void DrawAnnotation(PdfWriter writer){

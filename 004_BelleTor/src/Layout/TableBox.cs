@@ -436,7 +436,7 @@ namespace Layout
             }
             if (BackgroundImageResource != null)
             {
-                BackgroundImageResource.PaintBackground(BoxStyles, (Core.BelleTor.IO.ContentCanvas)writer, x, y, width, height);
+                BackgroundImageResource.PaintBackground(BoxStyles, writer, x, y, width, height);
             }
         }
 

@@ -170,7 +170,7 @@ internal class TableCellElement : BoxLayoutElement
 		FillBackground(writer, x, y, width, height);
 		if (BackgroundImageResource != null)
 		{
-			BackgroundImageResource.PaintBackground(BoxStyles, (ContentCanvas)writer, x, y, width, height);
+			BackgroundImageResource.PaintBackground(BoxStyles, writer, x, y, width, height);
 		}
 	}
 

@@ -152,7 +152,7 @@ namespace Layout
 			// above.
 			if ( this.BackgroundImageResource != null )
 			{
-				this.BackgroundImageResource.PaintBackground( this.BoxStyles, (ContentCanvas)writer, x, y, width, height );
+				this.BackgroundImageResource.PaintBackground( this.BoxStyles, writer, x, y, width, height );
 
 			}
 		}

@@ -14,7 +14,7 @@ namespace Layout
         internal override StyleBase Styles
         {
             get { return this.styles; }
-            set { this.styles = (TextStyle)((StyleBase)value); }
+            set { this.styles = (TextStyle)value; }
         }
         private TextStyle styles = new TextStyle();
 
@@ -23,7 +23,7 @@ namespace Layout
             get { return this.tableStyles; }
             // The stored TableStyleSet is the same instance passed in; Clone relies on this and
             // shares it.
-            set { this.tableStyles = (TableStyleSet)((TableStyleSet)value); }
+            set { this.tableStyles = value; }
         }
         private TableStyleSet tableStyles = new TableStyleSet();
 

@@ -500,7 +500,7 @@ namespace Layout
 					}
 				}
 				BackgroundImageResource.IsBlockElementResource = IsBlockElement;
-				BackgroundImageResource.PaintBackground(BoxStyles, (ContentCanvas)writer, left, top, width, height);
+				BackgroundImageResource.PaintBackground(BoxStyles, writer, left, top, width, height);
 			}
 		}
 

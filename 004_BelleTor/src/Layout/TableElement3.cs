@@ -168,7 +168,7 @@ namespace Layout
 			}
 			if (BackgroundImageResource != null)
 			{
-				BackgroundImageResource.PaintBackground(BoxStyles, (ContentCanvas)writer, x, y, width, height);
+				BackgroundImageResource.PaintBackground(BoxStyles, writer, x, y, width, height);
 			}
 		}
 

@@ -111,7 +111,7 @@ namespace Layout
 			}
 			if (BackgroundImageResource != null)
 			{
-				BackgroundImageResource.PaintBackground(BoxStyles, (ContentCanvas)writer, x, y, width, height);
+				BackgroundImageResource.PaintBackground(BoxStyles, writer, x, y, width, height);
 			}
 		}
 
@@ -265,7 +265,7 @@ namespace Layout
 		{
 			TableFooterElement element = new TableFooterElement();
 			element.ParentLayoutElement = ParentLayoutElement;
-			element.Styles = (StyleBase)Styles.Clone();
+			element.Styles = Styles.Clone();
 			element.BoxStyles = (BoxStyle)BoxStyles.Clone();
 			element.TableStyles = (TableStyleSet)TableStyles.Clone();
 			element.ColumnCount = columnCount;
@@ -379,7 +379,7 @@ namespace Layout
 			}
 			if (BackgroundImageResource != null)
 			{
-				BackgroundImageResource.PaintBackground(BoxStyles, (ContentCanvas)writer, x, y, width, height);
+				BackgroundImageResource.PaintBackground(BoxStyles, writer, x, y, width, height);
 			}
 		}
 
@@ -533,7 +533,7 @@ namespace Layout
 		{
 			TableHeaderElement element = new TableHeaderElement();
 			element.ParentLayoutElement = ParentLayoutElement;
-			element.Styles = (StyleBase)Styles.Clone();
+			element.Styles = Styles.Clone();
 			element.BoxStyles = (BoxStyle)BoxStyles.Clone();
 			element.TableStyles = (TableStyleSet)TableStyles.Clone();
 			element.ColumnCount = columnCount;
@@ -630,7 +630,7 @@ namespace Layout
 		{
 			ParagraphElement7 element = new ParagraphElement7();
 			element.ParentLayoutElement = ParentLayoutElement;
-			element.Styles = (StyleBase)Styles.Clone();
+			element.Styles = Styles.Clone();
 			element.BoxStyles = (BoxStyle)BoxStyles.Clone();
 			element.IsBlockElement = isBlockElement;
 			if (Lines != null)
@@ -872,7 +872,7 @@ namespace Layout
 		{
 			ParagraphBlockElement element = new ParagraphBlockElement();
 			element.ParentLayoutElement = ParentLayoutElement;
-			element.Styles = (StyleBase)Styles.Clone();
+			element.Styles = Styles.Clone();
 			element.BoxStyles = (BoxStyle)BoxStyles.Clone();
 			element.IsBlockElement = isBlockElement;
 			if (Lines != null)

@@ -15,7 +15,7 @@ namespace Layout
             get { return this.styles; }
             // Only a TextStyle is accepted; any other StyleBase passed in fails the cast with an
             // InvalidCastException.
-            set { this.styles = (TextStyle)((StyleBase)value); }
+            set { this.styles = (TextStyle)value; }
         }
         private TextStyle styles = new TextStyle();
         internal override int Id

@@ -130,21 +130,21 @@ namespace ReportRendering
 			switch(this._VAlign)
 			{
 				case VerticalAlign.Top:
-					this._ShapedTextLines.Draw((ContentCanvas) writer, base.X, base.Y, this._Align, this._TextColor, this._TextOutlineColor, this._TextOutlineWidth, this._Underline, false, false);
+					this._ShapedTextLines.Draw(writer, base.X, base.Y, this._Align, this._TextColor, this._TextOutlineColor, this._TextOutlineWidth, this._Underline, false, false);
 				break;
 
 				case VerticalAlign.Center:
 					// Centres the text in the box, e.g. Y 100, Height 60, text height 20 gives 100
 					// + 30 - 10 = 120.
 					float num = base.Y + base.Height / 2f - this._ShapedTextLines.GetTextHeight ( ) / 2f;
-					this._ShapedTextLines.Draw((ContentCanvas) writer, base.X, num, this._Align, this._TextColor, this._TextOutlineColor, this._TextOutlineWidth, this._Underline, false, false);
+					this._ShapedTextLines.Draw(writer, base.X, num, this._Align, this._TextColor, this._TextOutlineColor, this._TextOutlineWidth, this._Underline, false, false);
 				break;
 
 				case VerticalAlign.Bottom:
 					// Aligns the last line to the bottom, e.g. Y 100, Height 60, text height 20
 					// gives 140.
 					float num2 = base.Y + base.Height - this._ShapedTextLines.GetTextHeight ( );
-					this._ShapedTextLines.Draw((ContentCanvas) writer, base.X, num2, this._Align, this._TextColor, this._TextOutlineColor, this._TextOutlineWidth, this._Underline, false, false);
+					this._ShapedTextLines.Draw(writer, base.X, num2, this._Align, this._TextColor, this._TextOutlineColor, this._TextOutlineWidth, this._Underline, false, false);
 				break;
 			}
 		}
@@ -177,23 +177,23 @@ namespace ReportRendering
 			{
 				StructureElement paragraphTag = new StructureElement ( StructureTagType.Paragraph, true );
 				paragraphTag.Order = base.TagOrder;
-				paragraphTag.BeginMarkedContent(writer, (PageElement)this);
+				paragraphTag.BeginMarkedContent(writer, this);
 			}
 
 			switch(this._VAlign)
 			{
 				case VerticalAlign.Top:
-					this._ShapedTextLines.DrawForTagging((ContentCanvas) writer, base.X, base.Y, this._Align, this._TextColor, this._TextOutlineColor, this._TextOutlineWidth, this._Underline, false, false, tag, taggedText, taggedTable);
+					this._ShapedTextLines.DrawForTagging(writer, base.X, base.Y, this._Align, this._TextColor, this._TextOutlineColor, this._TextOutlineWidth, this._Underline, false, false, tag, taggedText, taggedTable);
 				break;
 
 				case VerticalAlign.Center:
 					float num = base.Y + base.Height / 2f - this._ShapedTextLines.GetTextHeight ( ) / 2f;
-					this._ShapedTextLines.DrawForTagging((ContentCanvas) writer, base.X, num, this._Align, this._TextColor, this._TextOutlineColor, this._TextOutlineWidth, this._Underline, false, false, tag, taggedText, taggedTable);
+					this._ShapedTextLines.DrawForTagging(writer, base.X, num, this._Align, this._TextColor, this._TextOutlineColor, this._TextOutlineWidth, this._Underline, false, false, tag, taggedText, taggedTable);
 				break;
 
 				case VerticalAlign.Bottom:
 					float num2 = base.Y + base.Height - this._ShapedTextLines.GetTextHeight ( );
-					this._ShapedTextLines.DrawForTagging((ContentCanvas) writer, base.X, num2, this._Align, this._TextColor, this._TextOutlineColor, this._TextOutlineWidth, this._Underline, false, false, tag, taggedText, taggedTable);
+					this._ShapedTextLines.DrawForTagging(writer, base.X, num2, this._Align, this._TextColor, this._TextOutlineColor, this._TextOutlineWidth, this._Underline, false, false, tag, taggedText, taggedTable);
 				break;
 			}
 

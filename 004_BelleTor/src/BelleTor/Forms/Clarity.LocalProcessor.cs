@@ -317,7 +317,7 @@ namespace RichText
         {
             // This overload builds the rich-text appearance referenced from the appearance
             // dictionary. The ContentWriter overload below draws onto the page instead.
-            this.appearance = new FormAppearance.TextFieldAppearance2((BelleTor.Forms.ComboBoxFormField)this, this.width, this.height, writer, writer.AnnotationContentBuffer);
+            this.appearance = new FormAppearance.TextFieldAppearance2(this, this.width, this.height, writer, writer.AnnotationContentBuffer);
             this.appearance.GenerateRichTextAppearance();
             this.appearance.Finish();
         }
@@ -330,7 +330,7 @@ namespace RichText
                 if (this.richTextField.BorderColor != null || this.richTextField.BackgroundColor != null || this.DefaultValue != null)
                 {
                     App.Pdf.Writing.ChunkedBufferWriter buffer = writer.DocumentWriter.AnnotationContentBuffer;
-                    this.appearance = new FormAppearance.TextFieldAppearance2((BelleTor.Forms.ComboBoxFormField)this, this.width, this.height, writer.DocumentWriter, buffer);
+                    this.appearance = new FormAppearance.TextFieldAppearance2(this, this.width, this.height, writer.DocumentWriter, buffer);
                     this.appearance.GenerateAppearance();
                     this.appearance.CompleteAppearance();
                     this.appearance.Finish();

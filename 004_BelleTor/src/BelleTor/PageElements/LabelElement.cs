@@ -70,7 +70,7 @@ namespace BelleTor.PageElements
 			TextLayout2 lines = GetLine();
 			if (lines.Count > 0)
 			{
-				lines.Draw((ContentCanvas)writer, X, Y, align, textColor, null, 0f, false, 0, 1, false, false);
+				lines.Draw(writer, X, Y, align, textColor, null, 0f, false, 0, 1, false, false);
 			}
 		}
 	}

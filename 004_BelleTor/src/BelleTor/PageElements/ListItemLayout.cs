@@ -749,17 +749,17 @@ internal class ListItemLayout : ListItemBase
                         if (!lines.NeedNestedTag || !BodyTag.IsStructureElement())
                         {
                             BodyTag.BeginMarkedContent(writer, this, x + leftIndent, y);
-                            lines.DrawTagged((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
+                            lines.DrawTagged(writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
                             tagged = true;
                         }
                         else
                         {
-                            lines.DrawTagged((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
+                            lines.DrawTagged(writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
                         }
                     }
                     else
                     {
-                        lines.Draw((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough);
+                        lines.Draw(writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough);
                     }
                     // A marked-content sequence is closed only when one was begun. That happens
                     // either through BeginMarkedContent above or when the layout opened one
@@ -795,17 +795,17 @@ internal class ListItemLayout : ListItemBase
                         if (!lines.NeedNestedTag || !BodyTag.IsStructureElement())
                         {
                             BodyTag.BeginMarkedContent(writer, this, x + leftIndent, y);
-                            lines.DrawTagged((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, visibleLines, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
+                            lines.DrawTagged(writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, visibleLines, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
                             tagged = true;
                         }
                         else
                         {
-                            lines.DrawTagged((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
+                            lines.DrawTagged(writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
                         }
                     }
                     else
                     {
-                        lines.Draw((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, visibleLines, rightToLeft, strikeThrough);
+                        lines.Draw(writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, visibleLines, rightToLeft, strikeThrough);
                     }
                     if (tagged || (writer.Document.Tag != null && !lines.NeedNestedTag && !StrikeThrough && !Underline))
                     {
@@ -837,17 +837,17 @@ internal class ListItemLayout : ListItemBase
                             if (!lines.NeedNestedTag || !BodyTag.IsStructureElement())
                             {
                                 BodyTag.BeginMarkedContent(writer, this, x + leftIndent, y);
-                                lines.DrawTagged((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
+                                lines.DrawTagged(writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
                                 tagged = true;
                             }
                             else
                             {
-                                lines.DrawTagged((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
+                                lines.DrawTagged(writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
                             }
                         }
                         else
                         {
-                            lines.Draw((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough);
+                            lines.Draw(writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough);
                         }
                         if (tagged || (writer.Document.Tag != null && !lines.NeedNestedTag && !StrikeThrough && !Underline))
                         {
@@ -875,17 +875,17 @@ internal class ListItemLayout : ListItemBase
                             if (!lines.NeedNestedTag || !BodyTag.IsStructureElement())
                             {
                                 BodyTag.BeginMarkedContent(writer, this, x + leftIndent, y);
-                                lines.DrawTagged((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, visibleLines, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
+                                lines.DrawTagged(writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, visibleLines, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
                                 tagged = true;
                             }
                             else
                             {
-                                lines.DrawTagged((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
+                                lines.DrawTagged(writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
                             }
                         }
                         else
                         {
-                            lines.Draw((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, visibleLines, rightToLeft, strikeThrough);
+                            lines.Draw(writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, visibleLines, rightToLeft, strikeThrough);
                         }
                         if (tagged || (writer.Document.Tag != null && !lines.NeedNestedTag && !StrikeThrough && !Underline))
                         {
@@ -906,17 +906,17 @@ internal class ListItemLayout : ListItemBase
                         if (!lines.NeedNestedTag || !BodyTag.IsStructureElement())
                         {
                             BodyTag.BeginMarkedContent(writer, this, x + leftIndent, y);
-                            lines.DrawTagged((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, startLine, lines.Count - startLine, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
+                            lines.DrawTagged(writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, startLine, lines.Count - startLine, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
                             tagged = true;
                         }
                         else
                         {
-                            lines.DrawTagged((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
+                            lines.DrawTagged(writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
                         }
                     }
                     else
                     {
-                        lines.Draw((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, startLine, lines.Count - startLine, rightToLeft, strikeThrough);
+                        lines.Draw(writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, startLine, lines.Count - startLine, rightToLeft, strikeThrough);
                     }
                     if (tagged || (writer.Document.Tag != null && !lines.NeedNestedTag && !StrikeThrough && !Underline))
                     {
@@ -943,17 +943,17 @@ internal class ListItemLayout : ListItemBase
                     if (!lines.NeedNestedTag || !BodyTag.IsStructureElement())
                     {
                         BodyTag.BeginMarkedContent(writer, this, x + leftIndent, y);
-                        lines.DrawTagged((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, startLine, remainingLines, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
+                        lines.DrawTagged(writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, startLine, remainingLines, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
                         tagged = true;
                     }
                     else
                     {
-                        lines.DrawTagged((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
+                        lines.DrawTagged(writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
                     }
                 }
                 else
                 {
-                    lines.Draw((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, startLine, remainingLines, rightToLeft, strikeThrough);
+                    lines.Draw(writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, startLine, remainingLines, rightToLeft, strikeThrough);
                 }
                 if (tagged || (writer.Document.Tag != null && !lines.NeedNestedTag && !StrikeThrough && !Underline))
                 {
@@ -981,17 +981,17 @@ internal class ListItemLayout : ListItemBase
                 if (!lines.NeedNestedTag || !BodyTag.IsStructureElement())
                 {
                     BodyTag.BeginMarkedContent(writer, this, x + leftIndent, y);
-                    lines.DrawTagged((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
+                    lines.DrawTagged(writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
                     tagged = true;
                 }
                 else
                 {
-                    lines.DrawTagged((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
+                    lines.DrawTagged(writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
                 }
             }
             else
             {
-                lines.Draw((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough);
+                lines.Draw(writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough);
             }
             if (tagged || (writer.Document.Tag != null && !lines.NeedNestedTag && !StrikeThrough && !Underline))
             {
@@ -1019,17 +1019,17 @@ internal class ListItemLayout : ListItemBase
                 if (!lines.NeedNestedTag || !BodyTag.IsStructureElement())
                 {
                     BodyTag.BeginMarkedContent(writer, this, x + leftIndent, y);
-                    lines.DrawTagged((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, fittingLines, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
+                    lines.DrawTagged(writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, fittingLines, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
                     tagged = true;
                 }
                 else
                 {
-                    lines.DrawTagged((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
+                    lines.DrawTagged(writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, lines.Count, rightToLeft, strikeThrough, (StructureElement)(object)BodyTag, attributes, classes, true);
                 }
             }
             else
             {
-                lines.Draw((ContentCanvas)writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, fittingLines, rightToLeft, strikeThrough);
+                lines.Draw(writer, x + leftIndent, y, textAlign, textColor, textOutlineColor, textOutlineWidth, underline, 0, fittingLines, rightToLeft, strikeThrough);
             }
             if (tagged || (writer.Document.Tag != null && !lines.NeedNestedTag && !StrikeThrough && !Underline))
             {

@@ -311,7 +311,7 @@ namespace BelleTor.PageElements
 
 			internal void Draw(ContentWriter writer, float x, float y, int startLine, int count)
 			{
-				this.layout.Draw((ContentCanvas)writer, x, y, this.style.Align, this.style.TextColor, null, 0f, this.style.Underline, startLine, count, false, false);
+				this.layout.Draw(writer, x, y, this.style.Align, this.style.TextColor, null, 0f, this.style.Underline, startLine, count, false, false);
 			}
 		}
 	}

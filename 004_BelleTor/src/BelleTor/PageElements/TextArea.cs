@@ -447,18 +447,18 @@ namespace BelleTor.PageElements
 				switch (this.vAlign)
 				{
 					case VerticalAlign.Top:
-						this.lines.Draw((ContentCanvas)writer, this.X, this.Y, this.align, this.textColor, this.textOutlineColor, this.textOutlineWidth, this.underline, this.rightToLeft, this.strikethrough);
+						this.lines.Draw(writer, this.X, this.Y, this.align, this.textColor, this.textOutlineColor, this.textOutlineWidth, this.underline, this.rightToLeft, this.strikethrough);
 						break;
 					case VerticalAlign.Center:
 						// Centers the text block: e.g. height 100 and text height 40 start the
 						// text 30 points below Y.
 						float centerY = this.Y + this.Height / 2.0f - this.lines.GetTextHeight() / 2.0f;
-						this.lines.Draw((ContentCanvas)writer, this.X, centerY, this.align, this.textColor, this.textOutlineColor, this.textOutlineWidth, this.underline, this.rightToLeft, this.strikethrough);
+						this.lines.Draw(writer, this.X, centerY, this.align, this.textColor, this.textOutlineColor, this.textOutlineWidth, this.underline, this.rightToLeft, this.strikethrough);
 						break;
 					case VerticalAlign.Bottom:
 						// Bottom alignment puts the end of the text at Y plus Height.
 						float bottomY = this.Y + this.Height - this.lines.GetTextHeight();
-						this.lines.Draw((ContentCanvas)writer, this.X, bottomY, this.align, this.textColor, this.textOutlineColor, this.textOutlineWidth, this.underline, this.rightToLeft, this.strikethrough);
+						this.lines.Draw(writer, this.X, bottomY, this.align, this.textColor, this.textOutlineColor, this.textOutlineWidth, this.underline, this.rightToLeft, this.strikethrough);
 						break;
 				}
 			}
@@ -527,15 +527,15 @@ namespace BelleTor.PageElements
 			switch (this.vAlign)
 			{
 				case VerticalAlign.Top:
-					this.lines.DrawStyled((ContentCanvas)Writer, this.X, this.Y, this.align, this.textColor, this.textOutlineColor, this.textOutlineWidth, this.underline, this.rightToLeft, this.strikethrough, nestedTag, attributeList, classes);
+					this.lines.DrawStyled(Writer, this.X, this.Y, this.align, this.textColor, this.textOutlineColor, this.textOutlineWidth, this.underline, this.rightToLeft, this.strikethrough, nestedTag, attributeList, classes);
 					break;
 				case VerticalAlign.Center:
 					float centerY = this.Y + this.Height / 2.0f - this.lines.GetTextHeight() / 2.0f;
-					this.lines.DrawStyled((ContentCanvas)Writer, this.X, centerY, this.align, this.textColor, this.textOutlineColor, this.textOutlineWidth, this.underline, this.rightToLeft, this.strikethrough, nestedTag, attributeList, classes);
+					this.lines.DrawStyled(Writer, this.X, centerY, this.align, this.textColor, this.textOutlineColor, this.textOutlineWidth, this.underline, this.rightToLeft, this.strikethrough, nestedTag, attributeList, classes);
 					break;
 				case VerticalAlign.Bottom:
 					float bottomY = this.Y + this.Height - this.lines.GetTextHeight();
-					this.lines.DrawStyled((ContentCanvas)Writer, this.X, bottomY, this.align, this.textColor, this.textOutlineColor, this.textOutlineWidth, this.underline, this.rightToLeft, this.strikethrough, nestedTag, attributeList, classes);
+					this.lines.DrawStyled(Writer, this.X, bottomY, this.align, this.textColor, this.textOutlineColor, this.textOutlineWidth, this.underline, this.rightToLeft, this.strikethrough, nestedTag, attributeList, classes);
 					break;
 			}
 			// Closes the tag opened above unless the nested tags or the underline path handle

@@ -504,7 +504,7 @@ namespace BelleTor.PageElements {
             {
                 case VerticalAlign.Top:
                     {
-                        textLines.Draw((ContentCanvas)writer,
+                        textLines.Draw(writer,
                                         base.X,
                                         base.Y,
                                         horizontalAlignment,
@@ -523,7 +523,7 @@ namespace BelleTor.PageElements {
                         // height 20 give 100 + 30 - 10 = 120. Text taller than the box starts
                         // above Y.
                         float lineY = base.Y + (base.Height / 2) - (textLines.GetTextHeight() / 2);
-                        textLines.Draw((ContentCanvas)writer,
+                        textLines.Draw(writer,
                                         base.X,
                                         lineY,
                                         horizontalAlignment,
@@ -541,7 +541,7 @@ namespace BelleTor.PageElements {
                         // Puts the end of the text at the box bottom. Example: Y 100, Height 60
                         // and text height 20 give 100 + 60 - 20 = 140.
                         float lineY = base.Y + base.Height - textLines.GetTextHeight();
-                        textLines.Draw((ContentCanvas)writer,
+                        textLines.Draw(writer,
                                         base.X,
                                         lineY,
                                         horizontalAlignment,
@@ -640,19 +640,19 @@ namespace BelleTor.PageElements {
             {
                 case VerticalAlign.Top:
                     {
-                        textLines.DrawForTagging((ContentCanvas)writer, base.X, base.Y, horizontalAlignment, textColor, textOutlineColor, textOutlineWidth, underline, rightToLeft, strikethrough, structureTag, attributes, classes);
+                        textLines.DrawForTagging(writer, base.X, base.Y, horizontalAlignment, textColor, textOutlineColor, textOutlineWidth, underline, rightToLeft, strikethrough, structureTag, attributes, classes);
                         break;
                     }
                 case VerticalAlign.Center:
                     {
                         float lineY = base.Y + (base.Height / 2) - (textLines.GetTextHeight() / 2);
-                        textLines.DrawForTagging((ContentCanvas)writer, base.X, lineY, horizontalAlignment, textColor, textOutlineColor, textOutlineWidth, underline, rightToLeft, strikethrough, structureTag, attributes, classes);
+                        textLines.DrawForTagging(writer, base.X, lineY, horizontalAlignment, textColor, textOutlineColor, textOutlineWidth, underline, rightToLeft, strikethrough, structureTag, attributes, classes);
                         break;
                     }
                 case VerticalAlign.Bottom:
                     {
                         float lineY = base.Y + base.Height - textLines.GetTextHeight();
-                        textLines.DrawForTagging((ContentCanvas)writer, base.X, lineY, horizontalAlignment, textColor, textOutlineColor, textOutlineWidth, underline, rightToLeft, strikethrough, structureTag, attributes, classes);
+                        textLines.DrawForTagging(writer, base.X, lineY, horizontalAlignment, textColor, textOutlineColor, textOutlineWidth, underline, rightToLeft, strikethrough, structureTag, attributes, classes);
                         break;
                     }
             }

@@ -422,7 +422,7 @@ namespace Graphics.BelleTor
 				// Defaults merge into the first attribute object unless there is none or it
 				// belongs to UserProperties. In those cases a fresh Layout object is appended, and
 				// a UserProperties entry stays first.
-				if (num == 0 || ((Attribute)AttributeLists[0]).Owner == AttributeOwner.UserProperties)
+				if (num == 0 || AttributeLists[0].Owner == AttributeOwner.UserProperties)
 				{
 					Attribute obj = new Attribute(AttributeOwner.Layout);
 					obj.SetCellDefaults(cursor, cell, true);
@@ -430,7 +430,7 @@ namespace Graphics.BelleTor
 				}
 				else
 				{
-					((Attribute)AttributeLists[0]).SetCellDefaults(cursor, cell, true);
+                    AttributeLists[0].SetCellDefaults(cursor, cell, true);
 				}
 			}
 			for (int i = 0; i < num; i++)
@@ -443,7 +443,7 @@ namespace Graphics.BelleTor
 					writer.Document.StructureTreeRoot.IsUserPropertiesPresent = true;
 					continue;
 				}
-				Attribute attribute = (Attribute)AttributeLists[i];
+				Attribute attribute = AttributeLists[i];
 				// Only attributes with values left unset get them filled in from the actual cell
 				// geometry.
 				if (attribute.IsNullValuePresent)
@@ -463,7 +463,7 @@ namespace Graphics.BelleTor
 							writer.Document.StructureTreeRoot.IsUserPropertiesPresent = true;
 							continue;
 						}
-						Attribute attribute = (Attribute)attributeObjects[k];
+						Attribute attribute = attributeObjects[k];
 						if (attribute.IsNullValuePresent)
 						{
 							attribute.FillCellDefaults(cell, cursor, true);
@@ -563,7 +563,7 @@ namespace Graphics.BelleTor
 			int num = ((attributeLists == null) ? 0 : AttributeLists.Count);
 			if (includeDefaultAttributes)
 			{
-				if (num == 0 || ((Attribute)AttributeLists[0]).Owner == AttributeOwner.UserProperties)
+				if (num == 0 || AttributeLists[0].Owner == AttributeOwner.UserProperties)
 				{
 					Attribute obj = new Attribute(AttributeOwner.Layout);
 					obj.SetBlockDefaults(writer, layout, x, y, load);
@@ -571,7 +571,7 @@ namespace Graphics.BelleTor
 				}
 				else
 				{
-					((Attribute)AttributeLists[0]).SetBlockDefaults(writer, layout, x, y, load);
+                    AttributeLists[0].SetBlockDefaults(writer, layout, x, y, load);
 				}
 			}
 			for (int i = 0; i < num; i++)
@@ -581,7 +581,7 @@ namespace Graphics.BelleTor
 					root.IsUserPropertiesPresent = true;
 					continue;
 				}
-				Attribute attribute = (Attribute)AttributeLists[i];
+				Attribute attribute = AttributeLists[i];
 				if (attribute.IsNullValuePresent)
 				{
 					attribute.FillListItemBounds(writer, layout, x, y, xfa);
@@ -601,7 +601,7 @@ namespace Graphics.BelleTor
 						root.IsUserPropertiesPresent = true;
 						continue;
 					}
-					Attribute attribute = (Attribute)attributeObjects[k];
+					Attribute attribute = attributeObjects[k];
 					if (attribute.IsNullValuePresent)
 					{
 						attribute.FillListItemBounds(writer, layout, x, y, xfa);
@@ -624,7 +624,7 @@ namespace Graphics.BelleTor
 				}
 				else
 				{
-					((Attribute)AttributeLists[0]).AddLayoutRectangleAttribute(writer, element);
+                    AttributeLists[0].AddLayoutRectangleAttribute(writer, element);
 				}
 			}
 			for (int i = 0; i < num; i++)
@@ -634,7 +634,7 @@ namespace Graphics.BelleTor
 					root.IsUserPropertiesPresent = true;
 					continue;
 				}
-				Attribute attribute = (Attribute)AttributeLists[i];
+				Attribute attribute = AttributeLists[i];
 				if (attribute.IsNullValuePresent)
 				{
 					attribute.FillElementBounds(element, writer);
@@ -654,7 +654,7 @@ namespace Graphics.BelleTor
 						root.IsUserPropertiesPresent = true;
 						continue;
 					}
-					Attribute attribute = (Attribute)attributeObjects[k];
+					Attribute attribute = attributeObjects[k];
 					if (attribute.IsNullValuePresent)
 					{
 						attribute.FillElementBounds(element, writer);
@@ -670,7 +670,7 @@ namespace Graphics.BelleTor
 			int num = ((attributeLists == null) ? 0 : AttributeLists.Count);
 			if (includeDefaultAttributes)
 			{
-				if (num == 0 || ((Attribute)AttributeLists[0]).Owner == AttributeOwner.UserProperties)
+				if (num == 0 || AttributeLists[0].Owner == AttributeOwner.UserProperties)
 				{
 					Attribute obj = new Attribute(AttributeOwner.Layout);
 					obj.SetRowDefaults(cursor, table);
@@ -678,7 +678,7 @@ namespace Graphics.BelleTor
 				}
 				else
 				{
-					((Attribute)AttributeLists[0]).SetRowDefaults(cursor, table);
+                    AttributeLists[0].SetRowDefaults(cursor, table);
 				}
 			}
 			for (int i = 0; i < num; i++)
@@ -688,7 +688,7 @@ namespace Graphics.BelleTor
 					writer.Document.StructureTreeRoot.IsUserPropertiesPresent = true;
 					continue;
 				}
-				Attribute attribute = (Attribute)AttributeLists[i];
+				Attribute attribute = AttributeLists[i];
 				if (attribute.IsNullValuePresent)
 				{
 					attribute.FillRowDefaults(table, cursor);
@@ -708,7 +708,7 @@ namespace Graphics.BelleTor
 						writer.Document.StructureTreeRoot.IsUserPropertiesPresent = true;
 						continue;
 					}
-					Attribute attribute = (Attribute)attributeObjects[k];
+					Attribute attribute = attributeObjects[k];
 					if (attribute.IsNullValuePresent)
 					{
 						attribute.FillRowDefaults(table, cursor);
@@ -724,7 +724,7 @@ namespace Graphics.BelleTor
 			int num = ((attributeLists == null) ? 0 : AttributeLists.Count);
 			if (includeDefaultAttributes)
 			{
-				if (num == 0 || ((Attribute)AttributeLists[0]).Owner == AttributeOwner.UserProperties)
+				if (num == 0 || AttributeLists[0].Owner == AttributeOwner.UserProperties)
 				{
 					Attribute obj = new Attribute(AttributeOwner.Layout);
 					obj.SetCellDefaults(cursor, cell, option);
@@ -732,7 +732,7 @@ namespace Graphics.BelleTor
 				}
 				else
 				{
-					((Attribute)AttributeLists[0]).SetCellDefaults(cursor, cell, option);
+                    AttributeLists[0].SetCellDefaults(cursor, cell, option);
 				}
 			}
 			for (int i = 0; i < num; i++)
@@ -742,7 +742,7 @@ namespace Graphics.BelleTor
 					writer.Document.StructureTreeRoot.IsUserPropertiesPresent = true;
 					continue;
 				}
-				Attribute attribute = (Attribute)AttributeLists[i];
+				Attribute attribute = AttributeLists[i];
 				if (attribute.IsNullValuePresent)
 				{
 					attribute.FillCellDefaults(cell, cursor, option);
@@ -762,7 +762,7 @@ namespace Graphics.BelleTor
 						writer.Document.StructureTreeRoot.IsUserPropertiesPresent = true;
 						continue;
 					}
-					Attribute attribute = (Attribute)attributeObjects[k];
+					Attribute attribute = attributeObjects[k];
 					if (attribute.IsNullValuePresent)
 					{
 						attribute.FillCellDefaults(cell, cursor, option);
@@ -791,7 +791,7 @@ namespace Graphics.BelleTor
 			int num = ((attributeLists == null) ? 0 : AttributeLists.Count);
 			if (includeDefaultAttributes)
 			{
-				if (num == 0 || ((Attribute)AttributeLists[0]).Owner == AttributeOwner.UserProperties)
+				if (num == 0 || AttributeLists[0].Owner == AttributeOwner.UserProperties)
 				{
 					Attribute obj = new Attribute(AttributeOwner.Layout);
 					obj.SetCellDefaults(cursor, cell, true);
@@ -799,7 +799,7 @@ namespace Graphics.BelleTor
 				}
 				else
 				{
-					((Attribute)AttributeLists[0]).SetCellDefaults(cursor, cell, true);
+                    AttributeLists[0].SetCellDefaults(cursor, cell, true);
 				}
 			}
 			for (int i = 0; i < num; i++)
@@ -809,7 +809,7 @@ namespace Graphics.BelleTor
 					writer.Document.StructureTreeRoot.IsUserPropertiesPresent = true;
 					continue;
 				}
-				Attribute attribute = (Attribute)AttributeLists[i];
+				Attribute attribute = AttributeLists[i];
 				if (attribute.IsNullValuePresent)
 				{
 					attribute.FillCellDefaults(cell, cursor, true);
@@ -827,7 +827,7 @@ namespace Graphics.BelleTor
 							writer.Document.StructureTreeRoot.IsUserPropertiesPresent = true;
 							continue;
 						}
-						Attribute attribute = (Attribute)attributeObjects[k];
+						Attribute attribute = attributeObjects[k];
 						if (attribute.IsNullValuePresent)
 						{
 							attribute.FillCellDefaults(cell, cursor, true);
@@ -849,12 +849,12 @@ namespace Graphics.BelleTor
 				if (num == 0 || AttributeLists[0].Owner == AttributeOwner.UserProperties)
 				{
 					Attribute obj = new Attribute(AttributeOwner.Layout);
-					obj.AddLayoutRectangleAttribute(writer, (PageElement)element);
+					obj.AddLayoutRectangleAttribute(writer, element);
 					AttributeLists.Add(obj);
 				}
 				else
 				{
-					((Attribute)AttributeLists[0]).AddLayoutRectangleAttribute(writer, (PageElement)element);
+                    AttributeLists[0].AddLayoutRectangleAttribute(writer, element);
 				}
 			}
 			for (int i = 0; i < num; i++)
@@ -864,10 +864,10 @@ namespace Graphics.BelleTor
 					root.IsUserPropertiesPresent = true;
 					continue;
 				}
-				Attribute attribute = (Attribute)AttributeLists[i];
+				Attribute attribute = AttributeLists[i];
 				if (attribute.IsNullValuePresent)
 				{
-					attribute.FillElementBounds((PageElement)element, writer);
+					attribute.FillElementBounds(element, writer);
 				}
 			}
 			if (classes == null || classes.Count <= 0)
@@ -884,10 +884,10 @@ namespace Graphics.BelleTor
 						root.IsUserPropertiesPresent = true;
 						continue;
 					}
-					Attribute attribute = (Attribute)attributeObjects[k];
+					Attribute attribute = attributeObjects[k];
 					if (attribute.IsNullValuePresent)
 					{
-						attribute.FillElementBounds((PageElement)element, writer);
+						attribute.FillElementBounds(element, writer);
 					}
 				}
 			}
@@ -900,7 +900,7 @@ namespace Graphics.BelleTor
 			int num = ((attributeLists == null) ? 0 : AttributeLists.Count);
 			if (includeDefaultAttributes)
 			{
-				if (num == 0 || ((Attribute)AttributeLists[0]).Owner == AttributeOwner.UserProperties)
+				if (num == 0 || AttributeLists[0].Owner == AttributeOwner.UserProperties)
 				{
 					Attribute obj = new Attribute(AttributeOwner.Layout);
 					obj.SetRowDefaults(cursor, row);
@@ -908,7 +908,7 @@ namespace Graphics.BelleTor
 				}
 				else
 				{
-					((Attribute)AttributeLists[0]).SetRowDefaults(cursor, row);
+                    AttributeLists[0].SetRowDefaults(cursor, row);
 				}
 			}
 			for (int i = 0; i < num; i++)
@@ -918,7 +918,7 @@ namespace Graphics.BelleTor
 					writer.Document.StructureTreeRoot.IsUserPropertiesPresent = true;
 					continue;
 				}
-				Attribute attribute = (Attribute)AttributeLists[i];
+				Attribute attribute = AttributeLists[i];
 				if (attribute.IsNullValuePresent)
 				{
 					attribute.FillRowDefaults(row, cursor);
@@ -938,7 +938,7 @@ namespace Graphics.BelleTor
 						writer.Document.StructureTreeRoot.IsUserPropertiesPresent = true;
 						continue;
 					}
-					Attribute attribute = (Attribute)attributeObjects[k];
+					Attribute attribute = attributeObjects[k];
 					if (attribute.IsNullValuePresent)
 					{
 						attribute.FillRowDefaults(row, cursor);
@@ -954,7 +954,7 @@ namespace Graphics.BelleTor
 			int num = ((attributeLists == null) ? 0 : AttributeLists.Count);
 			if (includeDefaultAttributes)
 			{
-				if (num == 0 || ((Attribute)AttributeLists[0]).Owner == AttributeOwner.UserProperties)
+				if (num == 0 || AttributeLists[0].Owner == AttributeOwner.UserProperties)
 				{
 					Attribute obj;
 					// A spanning cell needs a Table-owner attribute to carry ColumnSpan or
@@ -981,7 +981,7 @@ namespace Graphics.BelleTor
 				}
 				else
 				{
-					((Attribute)AttributeLists[0]).SetCellDefaults(cursor, cell, option);
+                    AttributeLists[0].SetCellDefaults(cursor, cell, option);
 				}
 			}
 			for (int i = 0; i < num; i++)
@@ -991,7 +991,7 @@ namespace Graphics.BelleTor
 					writer.Document.StructureTreeRoot.IsUserPropertiesPresent = true;
 					continue;
 				}
-				Attribute attribute = (Attribute)AttributeLists[i];
+				Attribute attribute = AttributeLists[i];
 				if (attribute.IsNullValuePresent)
 				{
 					attribute.FillCellDefaults(cell, cursor, option);
@@ -1011,7 +1011,7 @@ namespace Graphics.BelleTor
 						writer.Document.StructureTreeRoot.IsUserPropertiesPresent = true;
 						continue;
 					}
-					Attribute attribute = (Attribute)attributeObjects[k];
+					Attribute attribute = attributeObjects[k];
 					if (attribute.IsNullValuePresent)
 					{
 						attribute.FillCellDefaults(cell, cursor, option);
@@ -1028,7 +1028,7 @@ namespace Graphics.BelleTor
 		{
 			attributeNullValuesSpecified = true;
 			int num = ((attributeLists == null) ? 0 : AttributeLists.Count);
-			if (num == 0 || ((Attribute)AttributeLists[0]).Owner == AttributeOwner.UserProperties)
+			if (num == 0 || AttributeLists[0].Owner == AttributeOwner.UserProperties)
 			{
 				Attribute obj = new Attribute(AttributeOwner.Layout);
 				if (text.Underline || text.TextRise != 0f)
@@ -1039,11 +1039,11 @@ namespace Graphics.BelleTor
 			}
 			else
 			{
-				((Attribute)AttributeLists[0]).SetTextDecoration(text);
+                AttributeLists[0].SetTextDecoration(text);
 			}
 			for (int i = 0; i < num; i++)
 			{
-				Attribute attribute = (Attribute)AttributeLists[i];
+				Attribute attribute = AttributeLists[i];
 				if (attribute.IsNullValuePresent)
 				{
 					attribute.FillTextDecoration(text, element, writer, x, y, width, height);
@@ -1058,7 +1058,7 @@ namespace Graphics.BelleTor
 				AttributeList attributeObjects = classes[j].AttributeObjects;
 				for (int k = 0; k < attributeObjects.Count; k++)
 				{
-					Attribute attribute = (Attribute)attributeObjects[k];
+					Attribute attribute = attributeObjects[k];
 					if (attribute.IsNullValuePresent)
 					{
 						attribute.FillTextDecoration(text, element, writer, x, y, width, height);
@@ -1085,7 +1085,7 @@ namespace Graphics.BelleTor
 			}
 			else
 			{
-				((Attribute)AttributeLists[0]).SetTextDecoration(decoration, textRise);
+                AttributeLists[0].SetTextDecoration(decoration, textRise);
 			}
 		}
 
@@ -1104,7 +1104,7 @@ namespace Graphics.BelleTor
 			}
 			else
 			{
-				((Attribute)AttributeLists[0]).SetLineHeight(value);
+                AttributeLists[0].SetLineHeight(value);
 			}
 		}
 
@@ -1119,7 +1119,7 @@ namespace Graphics.BelleTor
 			}
 			else
 			{
-				((Attribute)AttributeLists[0]).SetBlockDefaults(writer, x, y, width, height);
+                AttributeLists[0].SetBlockDefaults(writer, x, y, width, height);
 			}
 		}
 
@@ -1134,7 +1134,7 @@ namespace Graphics.BelleTor
 			}
 			else
 			{
-				((Attribute)AttributeLists[0]).SetContentBounds(writer, x, y, width, height);
+                AttributeLists[0].SetContentBounds(writer, x, y, width, height);
 			}
 		}
 
@@ -1152,7 +1152,7 @@ namespace Graphics.BelleTor
 				{
 					if (attributeLists[i].Owner != AttributeOwner.UserProperties)
 					{
-						Attribute attribute = ((Attribute)attributeLists[i]).CopyWithoutCommon(commonAttributes);
+						Attribute attribute = attributeLists[i].CopyWithoutCommon(commonAttributes);
 						if (attribute != null)
 						{
 							copy.Add(attribute);

@@ -296,7 +296,7 @@ namespace App.Imaging.Fax
                         PdfIccColorSpace srgbProfile = new PdfIccColorSpace((byte[])PdfResources.ResourceManager.GetObject("sRGBColorSpaceProfile"));
                         writer.WriteArrayOpen();
                         writer.WriteName(PdfImageNames.IccBasedName);
-                        writer.WriteReference((PdfObjectBase)srgbProfile);
+                        writer.WriteReference(srgbProfile);
                         writer.WriteArrayClose();
                     }
                     else

@@ -276,7 +276,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
                 // Width or Height.
                 if (aztecData.Align != Graphics.BelleTor.HorizontalAlignment.Left)
                 {
-                    base.AlignHorizontal((BarCode2DElement) barcode, aztecData.Align, (float) Length2.Convert(aztecData.Width));
+                    base.AlignHorizontal(barcode, aztecData.Align, (float) Length2.Convert(aztecData.Width));
                 }
                 if (aztecData.VAlign != VerticalAlign.Top)
                 {

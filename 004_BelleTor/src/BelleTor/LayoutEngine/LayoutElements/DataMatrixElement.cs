@@ -278,7 +278,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
                 // Width or Height.
                 if (dataMatrixData.Align != Graphics.BelleTor.HorizontalAlignment.Left)
                 {
-                    base.AlignHorizontal((BarCode2DElement) barcode, dataMatrixData.Align, (float) Length2.Convert(dataMatrixData.Width));
+                    base.AlignHorizontal(barcode, dataMatrixData.Align, (float) Length2.Convert(dataMatrixData.Width));
                 }
                 if (dataMatrixData.VAlign != VerticalAlign.Top)
                 {

@@ -118,7 +118,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 
 			// add the layout information to the data element (but don't empty the layout queue)
 			if (layout.Records != null)
-				dataElementLayout.AddElement((global::Graphics.BelleTor.DocumentElement)layout);
+				dataElementLayout.AddElement(layout);
 
 			// set the callback for updating layout information after all records are complete
 			dataElementLayout.Expanders.AddExpander(layout);
@@ -203,7 +203,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					}
 					else if (detailPartElementIdList.Contains(elementId))
 					{
-						dataElement = (ReportElement)scope.LayoutPart.DocumentLayout.GetLayoutElementById(elementId);
+						dataElement = scope.LayoutPart.DocumentLayout.GetLayoutElementById(elementId);
 					}
 					else
 					{

@@ -108,7 +108,7 @@ internal abstract class ChartSeriesCollection : SeriesBase
 	{
 		if (this is StackedBarPlotBase || this is IndexedBarSeriesCollectionBase)
 		{
-			YAxis = PlotArea.Series.UsesDateTimeAxis(this) ? (ValueAxis)PlotArea.YAxes.DateTimeYAxis : PlotArea.YAxes.IndexedYAxis;
+			YAxis = PlotArea.Series.UsesDateTimeAxis(this) ? PlotArea.YAxes.DateTimeYAxis : PlotArea.YAxes.IndexedYAxis;
 		}
 		else if (this is StackedSeriesLayout)
 		{
