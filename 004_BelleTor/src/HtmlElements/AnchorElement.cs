@@ -77,10 +77,10 @@ namespace HtmlElements
 			bool isAnchorDisplayInline=false;
 			if(localLayoutElement.BoxStyles.Display !=null)
 			{
-				EnumP? display=localLayoutElement.BoxStyles.Display;
-				switch ((EnumP)display)
+				DisplayKind? display=localLayoutElement.BoxStyles.Display;
+				switch ((DisplayKind)display)
 				{
-					case EnumP.None:
+					case DisplayKind.None:
 						localLayoutElement=null;
 						// With display none no layout is built and null is returned, but the stack
 						// cleanup below still runs so the pushed tag is popped.
@@ -89,7 +89,7 @@ namespace HtmlElements
 						// properly addded so we will set it back to false
 						pageLayout.LevelAdded=false;
 						break;
-					case EnumP.Inline:
+					case DisplayKind.Inline:
 						isAnchorDisplayInline=true;
 						break;
 				}
@@ -113,7 +113,7 @@ namespace HtmlElements
 					pageLayout.LevelAdded=true;
 					localStyles.Href=this._HtmlTag.Href;
 					if(localStyles.IsDefaultTextDecoration)
-						localStyles.TextDecoration[0]=EnumN.Underline;
+						localStyles.TextDecoration[0]=TextDecorationKind.Underline;
 					if(localStyles.IsDefaultColor)
 						localStyles.TextColor=Color2.ParseColor("blue");
 					if(this._HtmlTag.Href!=null && localStyles.IsDefaultColor)
@@ -131,7 +131,7 @@ namespace HtmlElements
 					{
 						TextDecorationProperty DecorationStyles=new TextDecorationProperty();
 						DecorationStyles.DecorationValue=new TextDecorationValue[]{
-																  new TextDecorationValue(EnumN.Underline)};
+																  new TextDecorationValue(TextDecorationKind.Underline)};
 						StyleEntry2 AnchorDecoration=new StyleEntry2(new StyleEntry[]{
 																	new StyleEntry(633671921,
 																	DecorationStyles)});
@@ -144,7 +144,7 @@ namespace HtmlElements
 					if(localStyles.IsDefaultColor)
 						localStyles.TextColor=Color2.ParseColor("black");
 					if(localStyles.IsDefaultTextDecoration)
-						localStyles.TextDecoration[0]=EnumN.None;
+						localStyles.TextDecoration[0]=TextDecorationKind.None;
 				}
 				StyleResolver.AdjustFontSize(localLayoutElement);
 				StyleResolver.UpdateLineHeight(localLayoutElement,pageLayout);

@@ -97,10 +97,10 @@ namespace HtmlElements
 		}
 		
 		
-		internal override FontTableA ContentID
+		internal override HtmlContentKind ContentID
 		{ 
 			[DebuggerHidden, DebuggerStepThrough] 
-			get { return FontTableA.Caption; }
+			get { return HtmlContentKind.Caption; }
 		}
 		
 		
@@ -126,22 +126,22 @@ namespace HtmlElements
 			// wins over the caption default.
 			if (((ca.TextStyle)table.Styles).IsDefaultTextAlign)
 			{
-				((ca.TextStyle)table.Styles).TextAlign = gi.EnumAa.Center;
+				((ca.TextStyle)table.Styles).TextAlign = gi.TextAlignKind.Center;
 				((ca.TextStyle)table.Styles).IsDefaultTextAlign = false;
 			}
 			
 			// The align attribute is used only while caption-side is still Inherit. Left, right,
 			// top and an unknown value all put the caption on top, and only bottom moves it down.
-			if ( table.TableStyles.CaptionSide == gi.EnumW.Inherit )				
+			if ( table.TableStyles.CaptionSide == gi.BoxSide.Inherit )				
 			{
 				switch(captionTag.Align)
 				{
-					case FontTableD.Left: case FontTableD.Right: case FontTableD.Top: case FontTableD.None:
-						table.TableStyles.CaptionSide = gi.EnumW.Top;
+					case HtmlAlignKind.Left: case HtmlAlignKind.Right: case HtmlAlignKind.Top: case HtmlAlignKind.None:
+						table.TableStyles.CaptionSide = gi.BoxSide.Top;
 					break;
 
-					case FontTableD.Bottom:
-						table.TableStyles.CaptionSide = gi.EnumW.Bottom;
+					case HtmlAlignKind.Bottom:
+						table.TableStyles.CaptionSide = gi.BoxSide.Bottom;
 					break;
 				}
 			}
@@ -176,13 +176,13 @@ namespace HtmlElements
 			// receives null.
 			switch(table.BoxStyles.Display)
 			{
-				case gi.EnumP.None : 
+				case gi.DisplayKind.None : 
 					table = null;
 					visible = false;
 					context.LevelAdded = false;
 					break;
 					
-				case gi.EnumP.Inline :
+				case gi.DisplayKind.Inline :
 					isInline = true;
 					break;
 			}

@@ -10,7 +10,7 @@ namespace HtmlElements
 	/// </summary>
 	internal class CaptionTag : HtmlTagBase
 	{
-		private FontTableD align;
+		private HtmlAlignKind align;
 		
 		
 		/// <summary>
@@ -66,28 +66,28 @@ namespace HtmlElements
 						// Only the first align attribute is used. The comparison ignores case, and
 						// any unknown value becomes Unspecify, which the caption layout places on
 						// top.
-						if(align == default(FontTableD))
+						if(align == default(HtmlAlignKind))
 						{
 							switch(tokenizer.ReadAttributeValue()?.ToLower())
 							{
 								case "left":
-									align = FontTableD.Left;
+									align = HtmlAlignKind.Left;
 									break;
 
 								case "right":
-									align = FontTableD.Right;
+									align = HtmlAlignKind.Right;
 									break;
 
 								case "top":
-									align = FontTableD.Top;
+									align = HtmlAlignKind.Top;
 									break;
 
 								case "bottom":
-									align = FontTableD.Bottom;
+									align = HtmlAlignKind.Bottom;
 									break;
 
 								default:
-									align = FontTableD.None;
+									align = HtmlAlignKind.None;
 									break;
 							}
 						}
@@ -109,7 +109,7 @@ namespace HtmlElements
 		/// <value>
 		/// The alignment read from the caption tag.
 		/// </value>   
-		internal FontTableD Align
+		internal HtmlAlignKind Align
 		{ 
 			[DebuggerHidden, DebuggerStepThrough]
 			get { return align; }

@@ -114,13 +114,13 @@ namespace HtmlElements
 	
 			switch(paragraph.BoxStyles.Display)
 			{
-				case gi.EnumP.None : 
+				case gi.DisplayKind.None : 
 					paragraph = null;
 					visible = false;
 					context.LevelAdded = false;
 					break;
 					
-				case gi.EnumP.Inline :
+				case gi.DisplayKind.Inline :
 					isInline = true;
 					break;
 			}
@@ -136,12 +136,12 @@ namespace HtmlElements
 				// under this tag's hash, so the content inherits it.
 				if (((ca.TextStyle)paragraph.Styles).IsDefaultTextAlign||paragraph.IsOwnStyle)
 				{
-					((ca.TextStyle)paragraph.Styles).TextAlign = gi.EnumAa.Center;
+					((ca.TextStyle)paragraph.Styles).TextAlign = gi.TextAlignKind.Center;
 
 					gi.StyleEntry[] entries = new gi.StyleEntry[1];
 					gi.TextAlignStyle alignStyle = new gi.TextAlignStyle();
 					alignStyle.TextAlignValue = new gi.TextAlignValue(
-							gi.EnumAa.Center );
+							gi.TextAlignKind.Center );
 					entries[0] = new gi.StyleEntry(1982903832,alignStyle);
 					
 					gi.StyleEntry2 style = new gi.StyleEntry2( entries );

@@ -140,13 +140,13 @@ namespace HtmlElements
 			// below.
 			switch(span.BoxStyles.Display)
 			{
-				case gi.EnumP.None : 
+				case gi.DisplayKind.None : 
 					span = null;
 					visible = false;
 					context.LevelAdded = false;
 					break;
 					
-				case gi.EnumP.Inline :
+				case gi.DisplayKind.Inline :
 					isInline = true;
 					break;
 			}

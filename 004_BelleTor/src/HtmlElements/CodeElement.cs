@@ -157,13 +157,13 @@ namespace HtmlElements
 			// below still runs.
 			switch(microcode.BoxStyles.Display)
 			{
-				case gi.EnumP.None : 
+				case gi.DisplayKind.None : 
 					microcode = null;
 					visible = false;
 					context.LevelAdded = false;
 					break;
 					
-				case gi.EnumP.Inline :
+				case gi.DisplayKind.Inline :
 					isInline = true;
 					break;
 			}

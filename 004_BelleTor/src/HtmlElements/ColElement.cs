@@ -39,7 +39,7 @@ namespace HtmlElements
             }
         }
 
-        internal override FontTableA ContentID => FontTableA.Col;
+        internal override HtmlContentKind ContentID => HtmlContentKind.Col;
 
         /// <summary>
         /// Builds one style entry for each of align, valign and width that the tag set, plus a span
@@ -54,13 +54,13 @@ namespace HtmlElements
             ColumnWidth widthStyle = null;
             SpanCountDeclaration span = new SpanCountDeclaration();
             span.SpanCount = 1;
-            if (tag.Align != EnumAa.NotSet)
+            if (tag.Align != TextAlignKind.NotSet)
             {
                 alignStyle = new TextAlignStyle();
                 alignStyle.TextAlignValue = new TextAlignValue(tag.Align);
                 count++;
             }
-            if (tag.VAlign != EnumE.None)
+            if (tag.VAlign != VerticalAlignKind.None)
             {
                 verticalAlignStyle = new AlignAttribute();
                 verticalAlignStyle.AlignValue = new VerticalAlignValue(tag.VAlign, Length2.Zero);
@@ -246,7 +246,7 @@ namespace HtmlElements
 
         internal System.Collections.Generic.List<LayoutElement> ColElements => colElements;
 
-        internal override FontTableA ContentID => FontTableA.ColGroup;
+        internal override HtmlContentKind ContentID => HtmlContentKind.ColGroup;
 
         internal int NextColumnIndex => nextColumnIndex;
 
@@ -262,13 +262,13 @@ namespace HtmlElements
             ColumnWidth widthStyle = null;
             SpanCountDeclaration span = new SpanCountDeclaration();
             span.SpanCount = 1;
-            if (tag.Align != EnumAa.NotSet)
+            if (tag.Align != TextAlignKind.NotSet)
             {
                 alignStyle = new TextAlignStyle();
                 alignStyle.TextAlignValue = new TextAlignValue(tag.Align);
                 count++;
             }
-            if (tag.VAlign != EnumE.None)
+            if (tag.VAlign != VerticalAlignKind.None)
             {
                 verticalAlignStyle = new AlignAttribute();
                 verticalAlignStyle.AlignValue = new VerticalAlignValue(tag.VAlign, Length2.Zero);
@@ -279,7 +279,7 @@ namespace HtmlElements
                 LengthWithAuto widthValue = new LengthWithAuto(UnitResolver.GetValueInPoints(tag.Width));
                 // Only the column group flags a percentage width; the value is still the one
                 // converted to points above.
-                if (tag.Width.Value.PropertyUnit == EnumH.Percent)
+                if (tag.Width.Value.PropertyUnit == LengthUnit.Percent)
                 {
                     widthValue.Percentage = true;
                 }
@@ -479,9 +479,9 @@ namespace HtmlElements
 
     internal class ColGroupTag : HtmlTagBase
     {
-        private EnumAa align = EnumAa.NotSet;
+        private TextAlignKind align = TextAlignKind.NotSet;
 
-        private EnumE verticalAlign;
+        private VerticalAlignKind verticalAlign;
 
         /// <summary>
         /// int.MinValue marks "no span attribute", and BuildColumnStyles then uses 1.
@@ -492,7 +492,7 @@ namespace HtmlElements
         /// A zero width means unset, both for the first-value-wins check in parsing and for
         /// skipping the width style.
         /// </summary>
-        private StyleValueHolder width = new StyleValueHolder(new LengthValue2(EnumH.Auto, 0f));
+        private StyleValueHolder width = new StyleValueHolder(new LengthValue2(LengthUnit.Auto, 0f));
 
         internal ColGroupTag()
         {
@@ -527,7 +527,7 @@ namespace HtmlElements
                     }
                     break;
                 case 623704577:
-                    if (align == EnumAa.NotSet)
+                    if (align == TextAlignKind.NotSet)
                     {
                         string alignText = tokenizer.ReadAttributeValue();
                         if (alignText != null)
@@ -535,21 +535,21 @@ namespace HtmlElements
                             switch (alignText.ToLower())
                             {
                             case "left":
-                                align = EnumAa.Left;
+                                align = TextAlignKind.Left;
                                 break;
                             case "right":
-                                align = EnumAa.Right;
+                                align = TextAlignKind.Right;
                                 break;
                             case "center":
-                                align = EnumAa.Center;
+                                align = TextAlignKind.Center;
                                 break;
                             case "justify":
-                                align = EnumAa.Justify;
+                                align = TextAlignKind.Justify;
                                 break;
                             // An unrecognised align value falls back to left, while a missing
                             // value (null) leaves align at NotSet.
                             default:
-                                align = EnumAa.Left;
+                                align = TextAlignKind.Left;
                                 break;
                             }
                         }
@@ -568,7 +568,7 @@ namespace HtmlElements
                     }
                     break;
                 case 188645405:
-                    if (verticalAlign == EnumE.None)
+                    if (verticalAlign == VerticalAlignKind.None)
                     {
                         string verticalAlignText = tokenizer.ReadAttributeValue();
                         if (verticalAlignText != null)
@@ -576,21 +576,21 @@ namespace HtmlElements
                             switch (verticalAlignText.ToLower())
                             {
                             case "top":
-                                verticalAlign = EnumE.Top;
+                                verticalAlign = VerticalAlignKind.Top;
                                 break;
                             case "middle":
-                                verticalAlign = EnumE.Middle;
+                                verticalAlign = VerticalAlignKind.Middle;
                                 break;
                             case "bottom":
-                                verticalAlign = EnumE.Bottom;
+                                verticalAlign = VerticalAlignKind.Bottom;
                                 break;
                             case "baseline":
-                                verticalAlign = EnumE.Baseline;
+                                verticalAlign = VerticalAlignKind.Baseline;
                                 break;
                             // An unrecognised valign value becomes middle, while a null value
                             // leaves it unset.
                             default:
-                                verticalAlign = EnumE.Middle;
+                                verticalAlign = VerticalAlignKind.Middle;
                                 break;
                             }
                         }
@@ -608,9 +608,9 @@ namespace HtmlElements
                             // Any unit other than pixel or percent is reinterpreted as pixels with
                             // the same number. For example, "2em" becomes 2 pixels.
                             width = new StyleValueHolder(context.Parser.ParseLength(text.ToLower()));
-                            if (width.Value.PropertyUnit != EnumH.Pixel && width.Value.PropertyUnit != EnumH.Percent)
+                            if (width.Value.PropertyUnit != LengthUnit.Pixel && width.Value.PropertyUnit != LengthUnit.Percent)
                             {
-                                width = new StyleValueHolder(new LengthValue2(EnumH.Pixel, width.Value.PropertyValue));
+                                width = new StyleValueHolder(new LengthValue2(LengthUnit.Pixel, width.Value.PropertyValue));
                             }
                         }
                     }
@@ -625,11 +625,11 @@ namespace HtmlElements
             tokenizer.SkipToTagClose();
         }
 
-        internal EnumAa Align => align;
+        internal TextAlignKind Align => align;
 
         internal int Span => span;
 
-        internal EnumE VAlign => verticalAlign;
+        internal VerticalAlignKind VAlign => verticalAlign;
 
         internal StyleValueHolder Width => width;
 
@@ -642,7 +642,7 @@ namespace HtmlElements
     {
         private int span = int.MinValue;
 
-        private StyleValueHolder width = new StyleValueHolder(new LengthValue2(EnumH.Auto, 0f));
+        private StyleValueHolder width = new StyleValueHolder(new LengthValue2(LengthUnit.Auto, 0f));
 
         internal ColTag(HtmlTokenizer tokenizer, StyleContext context)
         {
@@ -699,9 +699,9 @@ namespace HtmlElements
                             // Units other than pixel and percent keep their number but are treated
                             // as pixels, so "10pt" becomes 10 pixels.
                             width = new StyleValueHolder(context.Parser.ParseLength(text.ToLower()));
-                            if (width.Value.PropertyUnit != EnumH.Pixel && width.Value.PropertyUnit != EnumH.Percent)
+                            if (width.Value.PropertyUnit != LengthUnit.Pixel && width.Value.PropertyUnit != LengthUnit.Percent)
                             {
-                                width = new StyleValueHolder(new LengthValue2(EnumH.Pixel, width.Value.PropertyValue));
+                                width = new StyleValueHolder(new LengthValue2(LengthUnit.Pixel, width.Value.PropertyValue));
                             }
                         }
                     }
@@ -725,9 +725,9 @@ namespace HtmlElements
 
     internal abstract class ColumnTagBase : HtmlTagBase
     {
-        private EnumAa align = EnumAa.NotSet;
+        private TextAlignKind align = TextAlignKind.NotSet;
 
-        private EnumE verticalAlign;
+        private VerticalAlignKind verticalAlign;
 
         public ColumnTagBase()
         {
@@ -739,7 +739,7 @@ namespace HtmlElements
         /// </summary>
         internal void ParseAlign(HtmlTokenizer tokenizer)
         {
-            if (align == EnumAa.NotSet)
+            if (align == TextAlignKind.NotSet)
             {
                 string text = tokenizer.ReadAttributeValue();
                 if (text != null)
@@ -747,19 +747,19 @@ namespace HtmlElements
                     switch (text.ToLower())
                     {
                     default:
-                        align = EnumAa.Left;
+                        align = TextAlignKind.Left;
                         break;
                     case "left":
-                        align = EnumAa.Left;
+                        align = TextAlignKind.Left;
                         break;
                     case "right":
-                        align = EnumAa.Right;
+                        align = TextAlignKind.Right;
                         break;
                     case "center":
-                        align = EnumAa.Center;
+                        align = TextAlignKind.Center;
                         break;
                     case "justify":
-                        align = EnumAa.Justify;
+                        align = TextAlignKind.Justify;
                         break;
                     }
                 }
@@ -772,7 +772,7 @@ namespace HtmlElements
         /// </summary>
         internal void ParseVerticalAlign(HtmlTokenizer tokenizer)
         {
-            if (verticalAlign == EnumE.None)
+            if (verticalAlign == VerticalAlignKind.None)
             {
                 string text = tokenizer.ReadAttributeValue();
                 if (text != null)
@@ -780,28 +780,28 @@ namespace HtmlElements
                     switch (text.ToLower())
                     {
                     default:
-                        verticalAlign = EnumE.Middle;
+                        verticalAlign = VerticalAlignKind.Middle;
                         break;
                     case "top":
-                        verticalAlign = EnumE.Top;
+                        verticalAlign = VerticalAlignKind.Top;
                         break;
                     case "middle":
-                        verticalAlign = EnumE.Middle;
+                        verticalAlign = VerticalAlignKind.Middle;
                         break;
                     case "bottom":
-                        verticalAlign = EnumE.Bottom;
+                        verticalAlign = VerticalAlignKind.Bottom;
                         break;
                     case "baseline":
-                        verticalAlign = EnumE.Baseline;
+                        verticalAlign = VerticalAlignKind.Baseline;
                         break;
                     }
                 }
             }
         }
 
-        internal EnumAa Align => align;
+        internal TextAlignKind Align => align;
 
-        internal EnumE VAlign => verticalAlign;
+        internal VerticalAlignKind VAlign => verticalAlign;
     }
 
     internal class DdElement : HtmlLayoutNode
@@ -848,20 +848,20 @@ namespace HtmlElements
             BoxStyle boxStyles = element.BoxStyles;
             bool visible = true;
             bool holdElementWidth = false;
-            EnumP? display = boxStyles.Display;
+            DisplayKind? display = boxStyles.Display;
             if (display.HasValue)
             {
                 switch (display.GetValueOrDefault())
                 {
                 // display:none drops the element, and this method then returns null, but the stack
                 // level below is still popped.
-                case EnumP.None:
+                case DisplayKind.None:
                     element = null;
                     visible = false;
                     context.LevelAdded = false;
                     break;
                 // For inline-block, the element's width is kept during unit resolution.
-                case EnumP.InlineBlock:
+                case DisplayKind.InlineBlock:
                     holdElementWidth = true;
                     break;
                 }
@@ -1042,17 +1042,17 @@ namespace HtmlElements
             bool visible = true;
             bool holdElementWidth = false;
             BoxStyle boxStyles = element.BoxStyles;
-            EnumP? display = boxStyles.Display;
+            DisplayKind? display = boxStyles.Display;
             if (display.HasValue)
             {
                 switch (display.GetValueOrDefault())
                 {
-                case EnumP.None:
+                case DisplayKind.None:
                     element = null;
                     visible = false;
                     context.LevelAdded = false;
                     break;
-                case EnumP.InlineBlock:
+                case DisplayKind.InlineBlock:
                     holdElementWidth = true;
                     break;
                 }
@@ -1136,17 +1136,17 @@ namespace HtmlElements
             }
             bool visible = true;
             bool holdElementWidth = false;
-            EnumP? display = element.BoxStyles.Display;
+            DisplayKind? display = element.BoxStyles.Display;
             if (display.HasValue)
             {
                 switch (display.GetValueOrDefault())
                 {
-                case EnumP.None:
+                case DisplayKind.None:
                     element = null;
                     visible = false;
                     context.LevelAdded = false;
                     break;
-                case EnumP.InlineBlock:
+                case DisplayKind.InlineBlock:
                     holdElementWidth = true;
                     break;
                 }
@@ -1168,25 +1168,25 @@ namespace HtmlElements
                 // with underline.
                 switch (style.TextDecoration[0])
                 {
-                case EnumN.None:
+                case TextDecorationKind.None:
                     if (style.IsDefaultTextDecoration)
                     {
-                        style.TextDecoration[0] = EnumN.Underline;
+                        style.TextDecoration[0] = TextDecorationKind.Underline;
                     }
                     break;
                 default:
-                    style.TextDecoration[0] = EnumN.Underline;
+                    style.TextDecoration[0] = TextDecorationKind.Underline;
                     break;
-                case EnumN.LineThrough:
-                case EnumN.Overline:
+                case TextDecorationKind.LineThrough:
+                case TextDecorationKind.Overline:
                     {
                         if (!style.IsDefaultTextDecoration && style.TextDecoration.Length >= 1)
                         {
-                            EnumN[] decorations = new EnumN[style.TextDecoration.Length + 1];
+                            TextDecorationKind[] decorations = new TextDecorationKind[style.TextDecoration.Length + 1];
                             Array.Copy(style.TextDecoration, 0, decorations, 0, style.TextDecoration.Length);
                             int index = 0;
                             index = style.TextDecoration.Length;
-                            decorations[index] = EnumN.Underline;
+                            decorations[index] = TextDecorationKind.Underline;
                             style.TextDecoration = decorations;
                         }
                         break;
@@ -1338,21 +1338,21 @@ namespace HtmlElements
                 case 2235034:
                     // Only the first type attribute counts. Unknown values and a null value both
                     // map to Disc through the default branch.
-                    if (StyleType == FontTableB.NotSet)
+                    if (StyleType == ListMarkerStyle.NotSet)
                     {
                         switch (tokenizer.ReadAttributeValue())
                         {
                         default:
-                            StyleType = FontTableB.Disc;
+                            StyleType = ListMarkerStyle.Disc;
                             break;
                         case "disc":
-                            StyleType = FontTableB.Disc;
+                            StyleType = ListMarkerStyle.Disc;
                             break;
                         case "square":
-                            StyleType = FontTableB.Square;
+                            StyleType = ListMarkerStyle.Square;
                             break;
                         case "circle":
-                            StyleType = FontTableB.Circle;
+                            StyleType = ListMarkerStyle.Circle;
                             break;
                         }
                     }
@@ -1378,13 +1378,13 @@ namespace HtmlElements
         /// NotSet means that no type attribute has been read yet, and it also guards against a
         /// second type attribute.
         /// </summary>
-        private FontTableB styleType = FontTableB.NotSet;
+        private ListMarkerStyle styleType = ListMarkerStyle.NotSet;
 
         internal ListTagBase()
         {
         }
 
-        internal FontTableB StyleType
+        internal ListMarkerStyle StyleType
         {
             get
             {

@@ -58,22 +58,22 @@ namespace HtmlElements
         /// </summary>
         private void PushAlignStyle(StyleContext _formatter)
         {
-            if (_htmlTag.Align != FontTableD.None)
+            if (_htmlTag.Align != HtmlAlignKind.None)
             {
                 TextAlignStyle alignStyle = new TextAlignStyle();
                 switch (_htmlTag.Align)
                 {
-                    case FontTableD.Center:
-                        alignStyle.TextAlignValue = new TextAlignValue(EnumAa.Center);
+                    case HtmlAlignKind.Center:
+                        alignStyle.TextAlignValue = new TextAlignValue(TextAlignKind.Center);
                         break;
-                    case FontTableD.Justify:
-                        alignStyle.TextAlignValue = new TextAlignValue(EnumAa.Justify);
+                    case HtmlAlignKind.Justify:
+                        alignStyle.TextAlignValue = new TextAlignValue(TextAlignKind.Justify);
                         break;
-                    case FontTableD.Right:
-                        alignStyle.TextAlignValue = new TextAlignValue(EnumAa.Right);
+                    case HtmlAlignKind.Right:
+                        alignStyle.TextAlignValue = new TextAlignValue(TextAlignKind.Right);
                         break;
                     default:
-                        alignStyle.TextAlignValue = new TextAlignValue(EnumAa.Left);
+                        alignStyle.TextAlignValue = new TextAlignValue(TextAlignKind.Left);
                         break;
                 }
                 StyleEntry[] entries = new StyleEntry[1];
@@ -110,24 +110,24 @@ namespace HtmlElements
             {
                 switch (_ele.BoxStyles.Display)
                 {
-                    case EnumP.None:
+                    case DisplayKind.None:
                         _ele = null;
                         ok = false;
                         _formatter.LevelAdded = false;
                         break;
 
                     // Table-part display values on a div clear its margins.
-                    case EnumP.TableRowGroup:
-                    case EnumP.TableHeaderGroup:
-                    case EnumP.TableFooterGroup:
-                    case EnumP.TableRow:
-                    case EnumP.TableColumnGroup:
-                    case EnumP.TableColumn:
+                    case DisplayKind.TableRowGroup:
+                    case DisplayKind.TableHeaderGroup:
+                    case DisplayKind.TableFooterGroup:
+                    case DisplayKind.TableRow:
+                    case DisplayKind.TableColumnGroup:
+                    case DisplayKind.TableColumn:
                         _ele.BoxStyles.Margin.Reset();
                         break;
 
                     // Inline display is passed to unit resolution as the flowRoot flag.
-                    case EnumP.Inline:
+                    case DisplayKind.Inline:
                         flowRoot = true;
                         break;
                 }
@@ -171,7 +171,7 @@ namespace HtmlElements
 
     class DivElement : HtmlTagBase
     {
-        FontTableD _align;
+        HtmlAlignKind _align;
 
         /// <summary>
         /// For id, class, style and align only the first occurrence counts; later duplicates fall
@@ -211,26 +211,26 @@ namespace HtmlElements
                         break;
 
                     case 623704577:
-                       if (_align == FontTableD.None)
+                       if (_align == HtmlAlignKind.None)
                         {
                             // An unrecognised align value maps to Left, not None, so it still
                             // pushes a left-align style.
                             switch (p.ReadAttributeValue()?.ToLower())
                             {
                                 case "left":
-                                    _align = FontTableD.Left;
+                                    _align = HtmlAlignKind.Left;
                                     break;
                                 case "right":
-                                    _align = FontTableD.Right;
+                                    _align = HtmlAlignKind.Right;
                                     break;
                                 case "center":
-                                    _align = FontTableD.Center;
+                                    _align = HtmlAlignKind.Center;
                                     break;
                                 case "justify":
-                                    _align = FontTableD.Justify;
+                                    _align = HtmlAlignKind.Justify;
                                     break;
                                 default:
-                                    _align = FontTableD.Left;
+                                    _align = HtmlAlignKind.Left;
                                     break;
                             }
                         }
@@ -244,7 +244,7 @@ namespace HtmlElements
             p.SkipToTagClose();
         }
 
-        internal FontTableD Align
+        internal HtmlAlignKind Align
         {
             get
             {
@@ -455,13 +455,13 @@ namespace HtmlElements
             {
                 switch (_ele.BoxStyles.Display)
                 {
-                    case EnumP.None:
+                    case DisplayKind.None:
                         _ele = null;
                         ok = false;
                         _formatter.LevelAdded = false;
                         break;
 
-                    case EnumP.Inline:
+                    case DisplayKind.Inline:
                         flowRoot = true;
                         break;
                 }
@@ -705,13 +705,13 @@ namespace HtmlElements
             {
                 switch (_ele.BoxStyles.Display)
                 {
-                    case EnumP.None:
+                    case DisplayKind.None:
                         _ele = null;
                         ok = false;
                         _formatter.LevelAdded = false;
                         break;
 
-                    case EnumP.Inline:
+                    case DisplayKind.Inline:
                         flowRoot = true;
                         break;
                 }
@@ -892,8 +892,8 @@ namespace HtmlElements
                         hlc.IsContainBlockElement = true;
                         // A first child that is a block, in normal flow and not floated starts the
                         // line list right away, so the next inline child opens a fresh line.
-                        if ((_ele.BoxStyles.Position != EnumU.Absolute)
-                           && (_ele.BoxStyles.Float == EnumR.None))
+                        if ((_ele.BoxStyles.Position != PositionKind.Absolute)
+                           && (_ele.BoxStyles.Float == FloatKind.None))
                         {
                             tl = new LineList(hlc);
                             hlc = null;
@@ -908,19 +908,19 @@ namespace HtmlElements
                     dtUsed = HtmlLayoutNode.IsFloatingElement(_ele);
                 }
 
-                EnumO? co = null;
+                ClearKind? co = null;
                 for (int ii = 1; ii < ctCount; ii++)
                 {
                     // A line-break entry right after an absolute child, or one that opens no line,
                     // is skipped by advancing ii. After a floated child the break is ignored.
-                    if (Contents[ii].ContentID == FontTableA.Crlf &&
+                    if (Contents[ii].ContentID == HtmlContentKind.Crlf &&
                        (_ele != null))
                     {
-                        if (hlc == null || _ele.BoxStyles.Position == EnumU.Absolute)
+                        if (hlc == null || _ele.BoxStyles.Position == PositionKind.Absolute)
                         {
                             ++ii;
                         }
-                        else if (_ele.BoxStyles.Float != EnumR.None)
+                        else if (_ele.BoxStyles.Float != FloatKind.None)
                         {
                             continue;
                         }
@@ -952,7 +952,7 @@ namespace HtmlElements
                             {
                                 if (_ele.BoxStyles.Clear != null)
                                 {
-                                    if (_ele.BoxStyles.Clear.Value != EnumO.None)
+                                    if (_ele.BoxStyles.Clear.Value != ClearKind.None)
                                     {
                                         co = _ele.BoxStyles.Clear;
                                     }
@@ -996,8 +996,8 @@ namespace HtmlElements
                         // Absolute children are treated as blocks here even when floated, and
                         // non-floated containers are treated as blocks too.
                         if (this.Contents[ii].IsContainer &&
-                           (_ele.BoxStyles.Position == EnumU.Absolute ||
-                           _ele.BoxStyles.Float == EnumR.None))
+                           (_ele.BoxStyles.Position == PositionKind.Absolute ||
+                           _ele.BoxStyles.Float == FloatKind.None))
                         {
                             if (dtUsed)
                             {
@@ -1047,7 +1047,7 @@ namespace HtmlElements
                             // The line break right after a block child is dropped, since the block
                             // already ends its line. ctCount is kept in step with the removal.
                             if ((ii + 1 < ctCount) &&
-                            (Contents[ii + 1].ContentID == FontTableA.Crlf))
+                            (Contents[ii + 1].ContentID == HtmlContentKind.Crlf))
                             {
                                 Contents.RemoveAt(ii + 1);
 
@@ -1174,9 +1174,9 @@ namespace HtmlElements
             MetricLength side = new MetricLength(Length2.Points(9f));
 
             // Each value is marked as an absolute length so unit resolution does not rescale it.
-            top.MetricType = EnumH.Points;
-            bottom.MetricType = EnumH.Points;
-            side.MetricType = EnumH.Points;
+            top.MetricType = LengthUnit.Points;
+            bottom.MetricType = LengthUnit.Points;
+            side.MetricType = LengthUnit.Points;
 
             // Entry 0 takes the 3.75pt value and entries 2 and 3 take the 7.5pt value. The slots
             // are keyed by hash, so reordering them changes nothing, but swapping the values
@@ -1200,11 +1200,11 @@ namespace HtmlElements
         private BorderDeclaration GetEmBorderSideValues(Length2 dom_size, string color)
         {
             BorderDeclaration values = new BorderDeclaration();
-            BorderStyleValue style = new BorderStyleValue(EnumD.Inset);
+            BorderStyleValue style = new BorderStyleValue(BorderStyleKind.Inset);
             BorderColorValue color_value = new BorderColorValue(color);
 
             BorderWidthValue width = new BorderWidthValue(dom_size);
-            width.MetricType = EnumH.Points;
+            width.MetricType = LengthUnit.Points;
 
             values.ArrayValues[0] = new HashedStyleEntry<BorderValueBase>(
                548864878, style);
@@ -1257,13 +1257,13 @@ namespace HtmlElements
             {
                 switch (tempbox.Display)
                 {
-                    case EnumP.None:
+                    case DisplayKind.None:
                         _ele = null;
                         ok = false;
                         _formatter.LevelAdded = false;
                         break;
 
-                    case EnumP.Inline:
+                    case DisplayKind.Inline:
                         flowRoot = true;
                         break;
                 }
@@ -1291,7 +1291,7 @@ namespace HtmlElements
                 // absolute and are not resolved again.
                 SetEmPadding(_ele);
 
-                if (tempbox.Position == EnumU.Absolute)
+                if (tempbox.Position == PositionKind.Absolute)
                 {
                     SetElementAttributes(_ele, _formatter);
                 }
@@ -1299,14 +1299,14 @@ namespace HtmlElements
                 {
                     switch (tempbox.Float)
                     {
-                        case EnumR.Left:
-                        case EnumR.Right:
+                        case FloatKind.Left:
+                        case FloatKind.Right:
                             SetElementAttributes(_ele, _formatter);
                             break;
                         default:
                             // An inline fieldset loses its vertical margins and is flagged as
                             // non-block so it flows within its parent's line.
-                            if (tempbox.Display == EnumP.Inline)
+                            if (tempbox.Display == DisplayKind.Inline)
                             {
                                 tempbox.Margin.Top = Length2.Zero;
                                 tempbox.Margin.Bottom = Length2.Zero;

@@ -128,7 +128,7 @@ namespace HtmlElements
 						break;
 				}
 				fontSizeProperty = new FontSizeValue(fontSize);
-				fontSizeProperty.MetricType = EnumH.Points;
+				fontSizeProperty.MetricType = LengthUnit.Points;
 				int propertyElementCount = 0;
 				// The size entry reuses the same hash that FontTag matches for the size attribute
 				// name.
@@ -150,7 +150,7 @@ namespace HtmlElements
 				fontElements[propertyElementCount] = new HashedStyleEntry<FontValueBase>(144877216, new FontStyleValue(FontStyleKind.Normal));
 				fontElements[propertyElementCount].PropertyValue.Inherited = true;
 				propertyElementCount++;
-				fontElements[propertyElementCount] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Normal));
+				fontElements[propertyElementCount] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(FontWeightKind.Normal));
 				fontElements[propertyElementCount].PropertyValue.Inherited = true;
 
 				fontProperty.IsSetProperty = false;
@@ -174,7 +174,7 @@ namespace HtmlElements
 					fontElements[propertyElementCount] = new HashedStyleEntry<FontValueBase>(144877216, new FontStyleValue(FontStyleKind.Normal));
 					fontElements[propertyElementCount].PropertyValue.Inherited = true;
 					propertyElementCount++;
-					fontElements[propertyElementCount] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Normal));
+					fontElements[propertyElementCount] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(FontWeightKind.Normal));
 					fontElements[propertyElementCount].PropertyValue.Inherited = true;
 
 					fontProperty.IsSetProperty = false;
@@ -331,19 +331,19 @@ namespace HtmlElements
 				usagePattern.ApplyBoxStyles(boxElement);
 			bool renderElement = true;
 			bool isInline = false;
-			EnumP? fontDisplay = boxElement.BoxStyles.Display;
+			DisplayKind? fontDisplay = boxElement.BoxStyles.Display;
 			if (fontDisplay.HasValue==true)
 			{
 				switch (fontDisplay.GetValueOrDefault())
 				{
-					case EnumP.None:
+					case DisplayKind.None:
 						// With display:none, null is returned and LevelAdded is cleared. The style
 						// level is still popped below.
 						boxElement = null;
 						renderElement = false;
 						usagePattern.LevelAdded = false;
 						break;
-					case EnumP.Inline:
+					case DisplayKind.Inline:
 						isInline = true;
 						break;
 				}

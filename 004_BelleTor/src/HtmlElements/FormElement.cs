@@ -69,17 +69,17 @@ namespace HtmlElements
 			usagePattern.ApplyBoxStyles(formElement);
 			bool renderElement = true;
 			bool isInline = false;
-			EnumP? fontDisplay = formElement.BoxStyles.Display;
+			DisplayKind? fontDisplay = formElement.BoxStyles.Display;
 			if (fontDisplay.HasValue == true)
 			{
 				switch (fontDisplay.GetValueOrDefault())
 				{
-					case EnumP.None:
+					case DisplayKind.None:
 						formElement = null;
 						renderElement = false;
 						usagePattern.LevelAdded = false;
 						break;
-					case EnumP.Inline:
+					case DisplayKind.Inline:
 						isInline = true;
 						break;
 				}

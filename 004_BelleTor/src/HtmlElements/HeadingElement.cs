@@ -60,22 +60,22 @@ namespace HtmlElements
 		/// </summary>
 		private void ApplyAlignAttribute(StyleContext usagePattern)
 		{
-			if (headingTag.Align != FontTableD.None)
+			if (headingTag.Align != HtmlAlignKind.None)
 			{
 				TextAlignStyle textAlignProperty = new TextAlignStyle();
 				switch (headingTag.Align)
 				{
-					case FontTableD.Center:
-						textAlignProperty.TextAlignValue = new TextAlignValue(EnumAa.Center);
+					case HtmlAlignKind.Center:
+						textAlignProperty.TextAlignValue = new TextAlignValue(TextAlignKind.Center);
 						break;
-					case FontTableD.Justify:
-						textAlignProperty.TextAlignValue = new TextAlignValue(EnumAa.Justify);
+					case HtmlAlignKind.Justify:
+						textAlignProperty.TextAlignValue = new TextAlignValue(TextAlignKind.Justify);
 						break;
-					case FontTableD.Right:
-						textAlignProperty.TextAlignValue = new TextAlignValue(EnumAa.Right);
+					case HtmlAlignKind.Right:
+						textAlignProperty.TextAlignValue = new TextAlignValue(TextAlignKind.Right);
 						break;
 					default:
-						textAlignProperty.TextAlignValue = new TextAlignValue(EnumAa.Left);
+						textAlignProperty.TextAlignValue = new TextAlignValue(TextAlignKind.Left);
 						break;
 				}
 
@@ -123,17 +123,17 @@ namespace HtmlElements
 			usagePattern.ApplyBoxStyles(heading);
 			bool renderElement = true;
 			bool isInline = false;
-			EnumP? fontDisplay = heading.BoxStyles.Display;
+			DisplayKind? fontDisplay = heading.BoxStyles.Display;
 			if (fontDisplay.HasValue == true)
 			{
 				switch (fontDisplay.GetValueOrDefault())
 				{
-					case EnumP.None:
+					case DisplayKind.None:
 						heading = null;
 						renderElement = false;
 						usagePattern.LevelAdded = false;
 						break;
-					case EnumP.Inline:
+					case DisplayKind.Inline:
 						isInline = true;
 						break;
 				}

@@ -9,9 +9,9 @@ namespace HtmlElements
 	internal abstract class HeadingTag : HtmlTagBase
 	{
 		#region Member variables
-		private FontTableD align;
+		private HtmlAlignKind align;
 
-		internal FontTableD Align
+		internal HtmlAlignKind Align
 		{
 			get
 			{
@@ -67,19 +67,19 @@ namespace HtmlElements
 							switch (attrValue)
 							{
 								case "left":
-									align = FontTableD.Left;
+									align = HtmlAlignKind.Left;
 									break;
 								case "right":
-									align = FontTableD.Right;
+									align = HtmlAlignKind.Right;
 									break;
 								case "center":
-									align = FontTableD.Center;
+									align = HtmlAlignKind.Center;
 									break;
 								case "justify":
-									align = FontTableD.Justify;
+									align = HtmlAlignKind.Justify;
 									break;
 								default:
-									align = FontTableD.Left;
+									align = HtmlAlignKind.Left;
 									break;
 							}
 

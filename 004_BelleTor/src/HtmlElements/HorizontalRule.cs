@@ -8,10 +8,10 @@ namespace HtmlElements
     /// </summary>
     internal class HorizontalRule : HtmlTagBase
     {
-        private FontTableD align;
+        private HtmlAlignKind align;
         private string noShade;
-        private StyleValueHolder size = new(new LengthValue2(EnumH.Auto, 0f));
-        private StyleValueHolder width = new(new LengthValue2(EnumH.Auto, 0f));
+        private StyleValueHolder size = new(new LengthValue2(LengthUnit.Auto, 0f));
+        private StyleValueHolder width = new(new LengthValue2(LengthUnit.Auto, 0f));
 
         internal HorizontalRule() { }
         internal HorizontalRule(HtmlTokenizer tokenizer, StyleContext styles)
@@ -45,19 +45,19 @@ namespace HtmlElements
                             switch (tokenizer.ReadAttributeValue()?.ToLower())
                             {
                                 case "left":
-                                    Align = FontTableD.Left;
+                                    Align = HtmlAlignKind.Left;
                                     break;
                                 case "right":
-                                    Align = FontTableD.Right;
+                                    Align = HtmlAlignKind.Right;
                                     break;
                                 case "center":
-                                    Align = FontTableD.Center;
+                                    Align = HtmlAlignKind.Center;
                                     break;
                                 case "justify":
-                                    Align = FontTableD.Justify;
+                                    Align = HtmlAlignKind.Justify;
                                     break;
                                 default:
-                                    Align = FontTableD.Center;
+                                    Align = HtmlAlignKind.Center;
                                     break;
                             }
                         break;
@@ -82,8 +82,8 @@ namespace HtmlElements
                                 // Points and percentages are kept as they are. Any other unit
                                 // keeps its number but is relabelled as points, so "2px" becomes
                                 // 2pt rather than being converted.
-                                if (size.Value.PropertyUnit != EnumH.Points && size.Value.PropertyUnit != EnumH.Percent)
-                                    size = new StyleValueHolder(new LengthValue2(EnumH.Points, size.Value.PropertyValue));
+                                if (size.Value.PropertyUnit != LengthUnit.Points && size.Value.PropertyUnit != LengthUnit.Percent)
+                                    size = new StyleValueHolder(new LengthValue2(LengthUnit.Points, size.Value.PropertyValue));
                             }
                         }
                         break;
@@ -97,8 +97,8 @@ namespace HtmlElements
                             if (widthValue != null && widthValue.Length > 0)
                             {
                                 width = new StyleValueHolder(styles.Parser.ParseLength(widthValue.ToLower()));
-                                if (width.Value.PropertyUnit != EnumH.Points && width.Value.PropertyUnit != EnumH.Percent)
-                                    width = new StyleValueHolder(new LengthValue2(EnumH.Points, width.Value.PropertyValue));
+                                if (width.Value.PropertyUnit != LengthUnit.Points && width.Value.PropertyUnit != LengthUnit.Percent)
+                                    width = new StyleValueHolder(new LengthValue2(LengthUnit.Points, width.Value.PropertyValue));
                             }
                         }
                         break;
@@ -111,7 +111,7 @@ namespace HtmlElements
             tokenizer.SkipToTagClose();
         }
 
-        internal FontTableD Align { get { return align; } set { align = value; } }
+        internal HtmlAlignKind Align { get { return align; } set { align = value; } }
         internal StyleValueHolder Size { get { return size; } }
         internal StyleValueHolder Width { get { return width; } }
         internal string NoShade { get { return noShade; } }

@@ -58,20 +58,20 @@ namespace HtmlElements
 
 			switch (hrTag.Align)
 			{
-				case FontTableD.Justify:
-					textAlignProperty.TextAlignValue = new TextAlignValue(EnumAa.Justify);
+				case HtmlAlignKind.Justify:
+					textAlignProperty.TextAlignValue = new TextAlignValue(TextAlignKind.Justify);
 					break;
-				case FontTableD.Right:
-					textAlignProperty.TextAlignValue = new TextAlignValue(EnumAa.Right);
+				case HtmlAlignKind.Right:
+					textAlignProperty.TextAlignValue = new TextAlignValue(TextAlignKind.Right);
 					break;
-				case FontTableD.Left:
-					textAlignProperty.TextAlignValue = new TextAlignValue(EnumAa.Left);
+				case HtmlAlignKind.Left:
+					textAlignProperty.TextAlignValue = new TextAlignValue(TextAlignKind.Left);
 					break;
 				default:
 					// A missing or center align is normalized to Center. That makes the align
 					// entry below always written, and so the first counted slot is always filled.
-					hrTag.Align = FontTableD.Center;
-					textAlignProperty.TextAlignValue = new TextAlignValue(EnumAa.Center);
+					hrTag.Align = HtmlAlignKind.Center;
+					textAlignProperty.TextAlignValue = new TextAlignValue(TextAlignKind.Center);
 					break;
 			}
 
@@ -81,7 +81,7 @@ namespace HtmlElements
 			{
 				widthProperty = new ColumnWidth();
                 widthProperty.WidthValue = new LengthWithAuto(UnitResolver.GetValueInPoints(hrTag.Width));
-				if (hrTag.Width.Value.PropertyUnit == EnumH.Percent)
+				if (hrTag.Width.Value.PropertyUnit == LengthUnit.Percent)
 				{
 					// The percentage flag is kept, so a width such as 50% stays relative to the
 					// container.
@@ -101,7 +101,7 @@ namespace HtmlElements
 
 			StyleEntry[] prop = new StyleEntry[propertyCount];
 			propertyCount = 0;
-			if (hrTag.Align != FontTableD.None)
+			if (hrTag.Align != HtmlAlignKind.None)
 			{
 				prop[propertyCount] = new StyleEntry(1982903832, textAlignProperty);
 				propertyCount++;
@@ -172,13 +172,13 @@ namespace HtmlElements
 			BorderColorValue borderBottomColor = null;
 			if (isShade == true)
 			{
-				borderType = new BorderStyleValue(EnumD.Inset);
+				borderType = new BorderStyleValue(BorderStyleKind.Inset);
 				borderTopColor = new BorderColorValue("#9A9A9A");
 				borderBottomColor = new BorderColorValue("#EEEEEE");
 			}
 			else
 			{
-				borderType = new BorderStyleValue(EnumD.Solid);
+				borderType = new BorderStyleValue(BorderStyleKind.Solid);
 				borderTopColor = new BorderColorValue("#808080");
 				borderBottomColor = new BorderColorValue("#808080");
 			}
@@ -216,17 +216,17 @@ namespace HtmlElements
 			usagePattern.ApplyBoxStyles(hrElement);
 			bool renderElement = true;
 			bool isInline = false;
-			EnumP? fontDisplay = hrElement.BoxStyles.Display;
+			DisplayKind? fontDisplay = hrElement.BoxStyles.Display;
 			if (fontDisplay.HasValue == true)
 			{
 				switch (fontDisplay.GetValueOrDefault())
 				{
-					case EnumP.None:
+					case DisplayKind.None:
 						hrElement = null;
 						renderElement = false;
 						usagePattern.LevelAdded = false;
 						break;
-					case EnumP.Inline:
+					case DisplayKind.Inline:
 						isInline = true;
 						break;
 				}

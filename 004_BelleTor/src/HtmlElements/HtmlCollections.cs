@@ -132,7 +132,7 @@ namespace HtmlElements
 			if (!selectBox.BoxStyles.Width.HasValue)
 			{
 				selectBox.BoxStyles.Width = maxWidth;
-				selectBox.BoxStyles.WidthMetricType = EnumH.Points;
+				selectBox.BoxStyles.WidthMetricType = LengthUnit.Points;
 			}
 			else
 			{
@@ -232,7 +232,7 @@ namespace HtmlElements
 
 			selectBox.Lines = lines;
 			selectBox.BoxStyles.Width = maxWidth;
-			selectBox.BoxStyles.WidthMetricType = EnumH.Points;
+			selectBox.BoxStyles.WidthMetricType = LengthUnit.Points;
 			SetLineWidths(selectBox.Lines, maxWidth);
 		}
 
@@ -266,7 +266,7 @@ namespace HtmlElements
 			}
 
 			selectBox.BoxStyles.Width = maxWidth;
-			selectBox.BoxStyles.WidthMetricType = EnumH.Points;
+			selectBox.BoxStyles.WidthMetricType = LengthUnit.Points;
 
 			int totalLines = CountLines(infos);
 			if (totalLines <= _selectTag.Size)
@@ -583,7 +583,7 @@ namespace HtmlElements
 				boxStyle.Width = Length2.Subtract(Length2.Subtract(width, boxStyle.LeftWidth), boxStyle.RightWidth);
 				if (elementNode.Element.Id == OptGroupHash)
 					SetLineWidths(((BoxLayoutElement)elementNode.Element).Lines, boxStyle.Width.Value);
-				boxStyle.WidthMetricType = EnumH.Points;
+				boxStyle.WidthMetricType = LengthUnit.Points;
 			}
 		}
 
@@ -628,7 +628,7 @@ namespace HtmlElements
 		{
 			PaddingArrayRule rule = new PaddingArrayRule();
 			MetricLength length = new MetricLength(Length2.FromPoints(0.75f));
-			length.MetricType = EnumH.Points;
+			length.MetricType = LengthUnit.Points;
 			// The four entries share one length object.
 			rule.Array[0] = new HashedStyleEntry<MetricLength>(136794, length);
 			rule.Array[1] = new HashedStyleEntry<MetricLength>(426354259, length);
@@ -640,10 +640,10 @@ namespace HtmlElements
 		private BorderDeclaration CreateDefaultBorder(Length2 width, string color)
 		{
 			BorderDeclaration border = new BorderDeclaration();
-			BorderStyleValue borderStyle = new BorderStyleValue(EnumD.Inset);
+			BorderStyleValue borderStyle = new BorderStyleValue(BorderStyleKind.Inset);
 			BorderColorValue borderColor = new BorderColorValue(color);
 			BorderWidthValue borderWidth = new BorderWidthValue(width);
-			borderWidth.MetricType = EnumH.Points;
+			borderWidth.MetricType = LengthUnit.Points;
 			border.ArrayValues[0] = new HashedStyleEntry<BorderValueBase>(548864878, borderStyle);
 			border.ArrayValues[1] = new HashedStyleEntry<BorderValueBase>(663309508, borderWidth);
 			border.ArrayValues[2] = new HashedStyleEntry<BorderValueBase>(83960424, borderColor);
@@ -681,12 +681,12 @@ namespace HtmlElements
 			{
 				switch (selectBox.BoxStyles.Display)
 				{
-					case EnumP.None:
+					case DisplayKind.None:
 						selectBox = null;
 						addElement = false;
 						styleSheet.LevelAdded = false;
 						break;
-					case EnumP.Inline:
+					case DisplayKind.Inline:
 						setInlineDisplay = true;
 						break;
 				}

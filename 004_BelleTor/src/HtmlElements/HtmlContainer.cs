@@ -61,19 +61,19 @@ namespace HtmlElements
 
 			bool isDisplayed = true;
 			bool isInline = false;
-			EnumP? display = element.BoxStyles.Display;
+			DisplayKind? display = element.BoxStyles.Display;
 			if (display.HasValue)
 			{
 				switch (display.Value)
 				{
 					// display:none drops the element and returns null to the caller, but the level
 					// cleanup below still runs.
-					case EnumP.None:
+					case DisplayKind.None:
 						element = null;
 						isDisplayed = false;
 						context.LevelAdded = false;
 						break;
-					case EnumP.Inline:
+					case DisplayKind.Inline:
 						isInline = true;
 						break;
 				}

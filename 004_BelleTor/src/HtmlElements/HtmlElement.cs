@@ -65,7 +65,7 @@ namespace HtmlElements
 
 			BoxStyle tagStyles = containerElement.BoxStyles;
 			// Display none drops the element; an inline display resolves units as inline.
-			if (tagStyles.Display == EnumP.None)
+			if (tagStyles.Display == DisplayKind.None)
 			{
 				containerElement = null;
 				addElement = false;
@@ -93,7 +93,7 @@ namespace HtmlElements
 				StyleResolver.UpdateLineHeight(containerElement, styleSheet);
 
 				UnitResolver.ResolveAllUnits(textStyle, tagStyles,
-					IsInlineContent && tagStyles.Display == EnumP.Inline);
+					IsInlineContent && tagStyles.Display == DisplayKind.Inline);
 				LayoutElement(containerElement, styleSheet);
 			}
 
@@ -161,9 +161,9 @@ namespace HtmlElements
 	/// </summary>
 	internal class StyleContextElement : HtmlLayoutNode
 	{
-		internal override FontTableA ContentID
+		internal override HtmlContentKind ContentID
 		{
-			get { return FontTableA.LineBreak; }
+			get { return HtmlContentKind.LineBreak; }
 		}
 
 		internal override LayoutElement BuildLayoutElement(StyleContext styleSheet, LayoutElement parentElement)

@@ -25,9 +25,9 @@ internal class HeaderCellElement : TableElementBase {
 			return true;
 		}
 	}
-	internal override FontTableA ContentID{
+	internal override HtmlContentKind ContentID{
 		get{
-			return FontTableA.HeaderCell;
+			return HtmlContentKind.HeaderCell;
 		}
 	}
 	/// <summary>
@@ -43,7 +43,7 @@ internal class HeaderCellElement : TableElementBase {
 		Styling.ColumnWidth width=null;
 		Styling.HeightRule height=null;
 		Styling.WhiteSpaceProperty whiteSpace=null;
-		if(headerCell.Align!=Styling.EnumAa.NotSet){
+		if(headerCell.Align!=Styling.TextAlignKind.NotSet){
 			textAlign=new Styling.TextAlignStyle();
 			textAlign.TextAlignValue=new Styling.TextAlignValue(headerCell.Align);
 			count++;
@@ -63,9 +63,9 @@ internal class HeaderCellElement : TableElementBase {
 			Styling.HashedStyleEntry<Styling.BackgroundValueBase>[] backgroundEntries=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>[5];
 			backgroundEntries[0]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(510035525,new Styling.BackgroundColorValue(headerCell.BgColor));
 			backgroundEntries[1]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(137106767,new Styling.BackgroundImageValue(null));
-			backgroundEntries[2]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(19010090,new Styling.BackgroundRepeatValue(Styling.EnumZ.Repeat));
-			backgroundEntries[3]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(808234079,new Styling.BackgroundAttachmentValue(Styling.EnumL.Scroll));
-			backgroundEntries[4]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(440052479,new Styling.BackgroundPositionValue(Styling.EnumQ.LeftTop,Units.Length2.Zero,Styling.EnumH.Auto,Units.Length2.Zero,Styling.EnumH.Auto));
+			backgroundEntries[2]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(19010090,new Styling.BackgroundRepeatValue(Styling.BackgroundRepeatKind.Repeat));
+			backgroundEntries[3]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(808234079,new Styling.BackgroundAttachmentValue(Styling.BackgroundAttachmentKind.Scroll));
+			backgroundEntries[4]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(440052479,new Styling.BackgroundPositionValue(Styling.BackgroundPositionKind.LeftTop,Units.Length2.Zero,Styling.LengthUnit.Auto,Units.Length2.Zero,Styling.LengthUnit.Auto));
 			background=new Styling.BackgroundRule();
 			background.BackgroundArray=backgroundEntries;
 			count++;
@@ -74,7 +74,7 @@ internal class HeaderCellElement : TableElementBase {
 		// like no width attribute.
 		if(headerCell.Width.Value.PropertyValue!=0f){
 			Styling.LengthWithAuto widthValue=new Styling.LengthWithAuto(Layout.UnitResolver.GetValueInPoints(headerCell.Width));
-			if(headerCell.Width.Value.PropertyUnit==Styling.EnumH.Percent){
+			if(headerCell.Width.Value.PropertyUnit==Styling.LengthUnit.Percent){
 				widthValue.Percentage=true;
 			}
 			width=new Styling.ColumnWidth();
@@ -83,7 +83,7 @@ internal class HeaderCellElement : TableElementBase {
 		}
 		if(headerCell.Height.Value.PropertyValue!=0f){
 			Styling.LengthWithAuto heightValue=new Styling.LengthWithAuto(Layout.UnitResolver.GetValueInPoints(headerCell.Height));
-			if(headerCell.Height.Value.PropertyUnit==Styling.EnumH.Percent){
+			if(headerCell.Height.Value.PropertyUnit==Styling.LengthUnit.Percent){
 				heightValue.Percentage=true;
 			}
 			height=new Styling.HeightRule();
@@ -92,7 +92,7 @@ internal class HeaderCellElement : TableElementBase {
 		}
 		if(headerCell.NoWrap){
 			whiteSpace=new Styling.WhiteSpaceProperty();
-			whiteSpace.SpaceValue=new Styling.WhiteSpaceValue(Styling.EnumG.NoWrap);
+			whiteSpace.SpaceValue=new Styling.WhiteSpaceValue(Styling.WhiteSpaceKind.NoWrap);
 			count++;
 		}
 		// The array can have length zero; unlike the row version, an empty level is still pushed
@@ -150,22 +150,22 @@ internal class HeaderCellElement : TableElementBase {
 				cell.BoxStyles.BorderGiven=true;
 			} else {
 				if(!cell.BoxStyles.Border.IsRightStyle){
-					cell.BoxStyles.Border.RightStyle=Styling.EnumD.Solid;
+					cell.BoxStyles.Border.RightStyle=Styling.BorderStyleKind.Solid;
 					cell.BoxStyles.Border.RightWidth=border.RightWidth;
 					cell.BoxStyles.Border.RightMetricType=border.RightMetricType;
 				}
 				if(!cell.BoxStyles.Border.IsLeftStyle){
-					cell.BoxStyles.Border.LeftStyle=Styling.EnumD.Solid;
+					cell.BoxStyles.Border.LeftStyle=Styling.BorderStyleKind.Solid;
 					cell.BoxStyles.Border.LeftWidth=border.LeftWidth;
 					cell.BoxStyles.Border.LeftMetricType=border.LeftMetricType;
 				}
 				if(!cell.BoxStyles.Border.IsTopStyle){
-					cell.BoxStyles.Border.TopStyle=Styling.EnumD.Solid;
+					cell.BoxStyles.Border.TopStyle=Styling.BorderStyleKind.Solid;
 					cell.BoxStyles.Border.TopWidth=border.TopWidth;
 					cell.BoxStyles.Border.TopMetricType=border.TopMetricType;
 				}
 				if(!cell.BoxStyles.Border.IsBottomStyle){
-					cell.BoxStyles.Border.BottomStyle=Styling.EnumD.Solid;
+					cell.BoxStyles.Border.BottomStyle=Styling.BorderStyleKind.Solid;
 					cell.BoxStyles.Border.BottomWidth=border.BottomWidth;
 					cell.BoxStyles.Border.BottomMetricType=border.BottomMetricType;
 				}
@@ -199,9 +199,9 @@ internal class HeaderCellElement : TableElementBase {
 		// Header defaults: centred unless align was given, and always bold, even when a style set
 		// another weight.
 		if(useDefaultAlign){
-			((Layout.TextStyle)cell.Styles).TextAlign=Styling.EnumAa.Center;
+			((Layout.TextStyle)cell.Styles).TextAlign=Styling.TextAlignKind.Center;
 		}
-		((Layout.TextStyle)cell.Styles).Font.Weight=Styling.EnumM.Bold;
+		((Layout.TextStyle)cell.Styles).Font.Weight=Styling.FontWeightKind.Bold;
 		((Layout.TextStyle)cell.Styles).ColSpan=headerCell.ColSpan;
 		((Layout.TextStyle)cell.Styles).RowSpan=headerCell.RowSpan;
 	}
@@ -225,22 +225,22 @@ internal class HeaderCellElement : TableElementBase {
 		bool visible=true;
 		bool isInline=false;
 		switch(cell.BoxStyles.Display){
-		case Styling.EnumP.None:
+		case Styling.DisplayKind.None:
 			// With display:none the method returns null; the caller drops the element from its
 			// contents.
 			cell=null;
 			visible=false;
 			break;
-		case Styling.EnumP.Inline:
+		case Styling.DisplayKind.Inline:
 			isInline=true;
 			break;
 		}
 		if(visible){
 			Units.Length2? height=cell.BoxStyles.Height;
 			// A percentage height on a cell is discarded and treated as auto.
-			if(height.HasValue && cell.BoxStyles.HeightMetricType==Styling.EnumH.Percent){
+			if(height.HasValue && cell.BoxStyles.HeightMetricType==Styling.LengthUnit.Percent){
 				cell.BoxStyles.Height=null;
-				cell.BoxStyles.HeightMetricType=Styling.EnumH.Auto;
+				cell.BoxStyles.HeightMetricType=Styling.LengthUnit.Auto;
 				cell.BoxStyles.HeightPercentage=false;
 			}
 			cell.MarqueeEnable=parent.MarqueeEnable;
@@ -252,9 +252,9 @@ internal class HeaderCellElement : TableElementBase {
 			ApplyCellStyles(cell,context,isInline);
 			// Floats are ignored inside table cells; left and right are reset to none.
 			switch(cell.BoxStyles.Float){
-			case Styling.EnumR.Left:
-			case Styling.EnumR.Right:
-				cell.BoxStyles.Float=Styling.EnumR.None;
+			case Styling.FloatKind.Left:
+			case Styling.FloatKind.Right:
+				cell.BoxStyles.Float=Styling.FloatKind.None;
 				break;
 			}
 			LayoutInlineChildren(cell,context);
@@ -402,7 +402,7 @@ internal class TableHeadElement : TableElementBase {
 		int count=0;
 		Styling.TextAlignStyle textAlign=null;
 		Styling.AlignAttribute verticalAlign=null;
-		if(section.Align!=Styling.EnumAa.NotSet){
+		if(section.Align!=Styling.TextAlignKind.NotSet){
 			textAlign=new Styling.TextAlignStyle();
 			textAlign.TextAlignValue=new Styling.TextAlignValue(section.Align);
 			count++;
@@ -432,7 +432,7 @@ internal class TableHeadElement : TableElementBase {
 	/// there is a single row it is both first and last; middle rows are left as they are.
 	/// </summary>
 	private void CollapseRowBorders(Layout.LineList lines,Layout.TableHeaderElement header,int rowCount){
-		if(ParentTableStyle!=null && ParentTableStyle.BorderCollapse==Styling.EnumC.Collapse){
+		if(ParentTableStyle!=null && ParentTableStyle.BorderCollapse==Styling.BorderCollapseKind.Collapse){
 			bool isFirst=false;
 			bool isLast=false;
 			Layout.BoxLayoutElement row=(Layout.BoxLayoutElement)lines.Head.Line.Elements.Head.Element;
@@ -464,12 +464,12 @@ internal class TableHeadElement : TableElementBase {
 		bool visible=true;
 		bool isInline=false;
 		switch(header.BoxStyles.Display){
-		case Styling.EnumP.None:
+		case Styling.DisplayKind.None:
 			header=null;
 			visible=false;
 			context.LevelAdded=false;
 			break;
-		case Styling.EnumP.Inline:
+		case Styling.DisplayKind.Inline:
 			isInline=true;
 			break;
 		}
@@ -661,8 +661,8 @@ internal class HeaderCell : ColumnTagBase {
 	/// </summary>
 	private int colSpan=int.MinValue;
 	private int rowSpan=int.MinValue;
-	private Styling.StyleValueHolder width=new Styling.StyleValueHolder(new Styling.LengthValue2(Styling.EnumH.Auto,0f));
-	private Styling.StyleValueHolder height=new Styling.StyleValueHolder(new Styling.LengthValue2(Styling.EnumH.Auto,0f));
+	private Styling.StyleValueHolder width=new Styling.StyleValueHolder(new Styling.LengthValue2(Styling.LengthUnit.Auto,0f));
+	private Styling.StyleValueHolder height=new Styling.StyleValueHolder(new Styling.LengthValue2(Styling.LengthUnit.Auto,0f));
 	internal HeaderCell(HtmlTokenizer tokenizer,Styling.StyleContext context){
 		while(!tokenizer.IsTagEnd()){
 			switch(tokenizer.ReadAttributeName()){
@@ -712,9 +712,9 @@ internal class HeaderCell : ColumnTagBase {
 						height=new Styling.StyleValueHolder(context.Parser.ParseLength(heightText.ToLower()));
 						// Units other than pixel and percent keep their number but become pixels,
 						// e.g. "2in" is stored as 2 pixels.
-						if(height.Value.PropertyUnit!=Styling.EnumH.Pixel){
-							if(height.Value.PropertyUnit!=Styling.EnumH.Percent){
-								height=new Styling.StyleValueHolder(new Styling.LengthValue2(Styling.EnumH.Pixel,height.Value.PropertyValue));
+						if(height.Value.PropertyUnit!=Styling.LengthUnit.Pixel){
+							if(height.Value.PropertyUnit!=Styling.LengthUnit.Percent){
+								height=new Styling.StyleValueHolder(new Styling.LengthValue2(Styling.LengthUnit.Pixel,height.Value.PropertyValue));
 							}
 						}
 					}
@@ -751,9 +751,9 @@ internal class HeaderCell : ColumnTagBase {
 						width=new Styling.StyleValueHolder(context.Parser.ParseLength(widthText.ToLower()));
 						// Any unit other than pixel or percent is turned into pixels with the same
 						// number, so "3em" becomes 3 pixels rather than three font sizes.
-						if(width.Value.PropertyUnit!=Styling.EnumH.Pixel){
-							if(width.Value.PropertyUnit!=Styling.EnumH.Percent){
-								width=new Styling.StyleValueHolder(new Styling.LengthValue2(Styling.EnumH.Pixel,width.Value.PropertyValue));
+						if(width.Value.PropertyUnit!=Styling.LengthUnit.Pixel){
+							if(width.Value.PropertyUnit!=Styling.LengthUnit.Percent){
+								width=new Styling.StyleValueHolder(new Styling.LengthValue2(Styling.LengthUnit.Pixel,width.Value.PropertyValue));
 							}
 						}
 					}
@@ -846,9 +846,9 @@ internal class TableRowElement2 : TableElementBase {
 			isContainer=value;
 		}
 	}
-	internal override FontTableA ContentID{
+	internal override HtmlContentKind ContentID{
 		get{
-			return FontTableA.TableRow;
+			return HtmlContentKind.TableRow;
 		}
 	}
 	/// <summary>
@@ -939,7 +939,7 @@ internal class TableRowElement2 : TableElementBase {
 		Styling.TextAlignStyle textAlign=null;
 		Styling.AlignAttribute verticalAlign=null;
 		Styling.BackgroundRule background=null;
-		if(rowTag.Align!=Styling.EnumAa.NotSet){
+		if(rowTag.Align!=Styling.TextAlignKind.NotSet){
 			textAlign=new Styling.TextAlignStyle();
 			textAlign.TextAlignValue=new Styling.TextAlignValue(rowTag.Align);
 			count++;
@@ -953,9 +953,9 @@ internal class TableRowElement2 : TableElementBase {
 			Styling.HashedStyleEntry<Styling.BackgroundValueBase>[] backgroundEntries=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>[5];
 			backgroundEntries[0]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(510035525,new Styling.BackgroundColorValue(rowTag.BgColor));
 			backgroundEntries[1]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(137106767,new Styling.BackgroundImageValue(null));
-			backgroundEntries[2]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(19010090,new Styling.BackgroundRepeatValue(Styling.EnumZ.Repeat));
-			backgroundEntries[3]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(808234079,new Styling.BackgroundAttachmentValue(Styling.EnumL.Scroll));
-			backgroundEntries[4]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(440052479,new Styling.BackgroundPositionValue(Styling.EnumQ.LeftTop,Units.Length2.Zero,Styling.EnumH.Auto,Units.Length2.Zero,Styling.EnumH.Auto));
+			backgroundEntries[2]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(19010090,new Styling.BackgroundRepeatValue(Styling.BackgroundRepeatKind.Repeat));
+			backgroundEntries[3]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(808234079,new Styling.BackgroundAttachmentValue(Styling.BackgroundAttachmentKind.Scroll));
+			backgroundEntries[4]=new Styling.HashedStyleEntry<Styling.BackgroundValueBase>(440052479,new Styling.BackgroundPositionValue(Styling.BackgroundPositionKind.LeftTop,Units.Length2.Zero,Styling.LengthUnit.Auto,Units.Length2.Zero,Styling.LengthUnit.Auto));
 			background=new Styling.BackgroundRule();
 			background.BackgroundArray=backgroundEntries;
 			count++;
@@ -993,12 +993,12 @@ internal class TableRowElement2 : TableElementBase {
 		bool visible=true;
 		bool isInline=false;
 		switch(row.BoxStyles.Display){
-		case Styling.EnumP.None:
+		case Styling.DisplayKind.None:
 			row=null;
 			visible=false;
 			context.LevelAdded=false;
 			break;
-		case Styling.EnumP.Inline:
+		case Styling.DisplayKind.Inline:
 			isInline=true;
 			break;
 		}
@@ -1013,7 +1013,7 @@ internal class TableRowElement2 : TableElementBase {
 				row.BackgroundImageResource=Layout.ImageCache.LoadImage(context,row.BoxStyles.Background.ImageUrl,context.BaseHtmlPath);
 			}
 			switch(row.BoxStyles.Display){
-			case Styling.EnumP.Inline:
+			case Styling.DisplayKind.Inline:
 				// An inline row stops being a container for the rest of this element's life.
 				isContainer=false;
 				break;

@@ -3,7 +3,7 @@ namespace HtmlElements
     /// <summary>
     /// What an HTML content node is, where its parent has to treat it apart (HtmlLayoutNode.ContentID).
     /// </summary>
-    internal enum FontTableA
+    internal enum HtmlContentKind
     {
         Undefined = 0,
         LineBreak = 1,
@@ -24,7 +24,7 @@ namespace HtmlElements
     /// styles come first (a list item keeps a type up to Square), the numbering styles follow
     /// from UpperAlpha, and NotSet (no type given yet) after them.
     /// </summary>
-    internal enum FontTableB
+    internal enum ListMarkerStyle
     {
         Disc = 0,
         Circle = 1,
@@ -42,7 +42,7 @@ namespace HtmlElements
     /// <summary>
     /// Kind of an HTML list. The last member is used by no caller. The names were lost; they follow the callers.
     /// </summary>
-    internal enum FontTableC
+    internal enum HtmlListKind
     {
         Unordered = 0,
 
@@ -56,7 +56,7 @@ namespace HtmlElements
     /// <summary>
     /// HTML align attribute. None is the value when none was given (an image's middle is Center). The names were lost; they follow the callers.
     /// </summary>
-    internal enum FontTableD
+    internal enum HtmlAlignKind
     {
         None = 0,
 
@@ -76,7 +76,7 @@ namespace HtmlElements
     /// <summary>
     /// Type of an HTML input element. The names were lost; they follow the callers.
     /// </summary>
-    internal enum FontTableE
+    internal enum InputKind
     {
         None = 0,
 
@@ -106,7 +106,7 @@ namespace HtmlElements
     /// <summary>
     /// Kind of an embedded object's content.
     /// </summary>
-    internal enum FontTableF
+    internal enum EmbeddedContentKind
     {
         Unknown = 0,
         Image = 1,
@@ -115,7 +115,7 @@ namespace HtmlElements
     /// <summary>
     /// HTML table frame attribute. The names were lost; they follow the callers.
     /// </summary>
-    internal enum FontTableG
+    internal enum TableFrameKind
     {
         Void = 0,
 
@@ -139,7 +139,7 @@ namespace HtmlElements
     /// <summary>
     /// HTML table rules attribute. The names were lost; they follow the callers.
     /// </summary>
-    internal enum FontTableH
+    internal enum TableRulesKind
     {
         None = 0,
 

@@ -79,11 +79,11 @@ namespace HtmlElements
 			get{return(this._TagName);}
 		}
 
-		internal virtual FontTableA ContentID
+		internal virtual HtmlContentKind ContentID
 		{
 			get
 			{
-				return FontTableA.Undefined;
+				return HtmlContentKind.Undefined;
 			}
 		}
 
@@ -116,7 +116,7 @@ namespace HtmlElements
 
 			if(IsNoNewElementListToEstablish)
 			{
-				LayoutNode.BoxStyles.CollapseMargin(EnumT.Both, nodeBoxStyles);
+				LayoutNode.BoxStyles.CollapseMargin(MarginCollapseKind.Both, nodeBoxStyles);
 				LayoutElement.BoxStyles=nodeBoxStyles;
 			}
 		}
@@ -153,10 +153,10 @@ namespace HtmlElements
 			bool IsTableToBeSuperimposed=false;
 
 			//first check to see if the incoming table has its position holder set
-			if(LayoutElement.BoxStyles.Position==EnumU.Absolute)
+			if(LayoutElement.BoxStyles.Position==PositionKind.Absolute)
 			{
-				if(LayoutElement.BoxStyles.PositionOffset==EnumV.Vertical ||
-					LayoutElement.BoxStyles.PositionOffset==EnumV.Horizontal)
+				if(LayoutElement.BoxStyles.PositionOffset==PositionedOffsets.Vertical ||
+					LayoutElement.BoxStyles.PositionOffset==PositionedOffsets.Horizontal)
 				{
 					LayoutElement.PositionIdentifier=PositionIdentifier;
 
@@ -168,7 +168,7 @@ namespace HtmlElements
 					{
 						// Both branches add the element the same way, so the parent's position
 						// does not change where the child is placed.
-						if(LayoutNode.BoxStyles.Position==EnumU.Static)
+						if(LayoutNode.BoxStyles.Position==PositionKind.Static)
 						{
 							LayoutNode.ExtractedLines.Current.Line.Elements.Append(LayoutElement);
 						}
@@ -203,7 +203,7 @@ namespace HtmlElements
 			}
 			else
 			{
-				if(LayoutElement.BoxStyles.Position==EnumU.Relative)
+				if(LayoutElement.BoxStyles.Position==PositionKind.Relative)
 				{
 					IsTableToBeSuperimposed=true;	//Force a nodeBoxStyles in the else clause to execute
 				}
@@ -282,7 +282,7 @@ namespace HtmlElements
 			// won't mess with the current elements layout
 			if(LayoutElement.Id!=11228793)
 			{
-				if(LayoutElement.BoxStyles.Position==EnumU.Absolute ||LayoutElement.BoxStyles.Position==EnumU.Relative)
+				if(LayoutElement.BoxStyles.Position==PositionKind.Absolute ||LayoutElement.BoxStyles.Position==PositionKind.Relative)
 				{
 					BoxLayoutElement localNode=(BoxLayoutElement)LayoutElement;
 					if(localNode.ExtractedLines==null)
@@ -315,7 +315,7 @@ namespace HtmlElements
 		/// any other combination takes the pending value. The pending value is consumed (set to
 		/// null) so it applies to one element only.
 		/// </summary>
-		internal void ApplyClearStyle(LayoutElement LayoutElement,ref EnumO? Clear)
+		internal void ApplyClearStyle(LayoutElement LayoutElement,ref ClearKind? Clear)
 		{
 			if(Clear!=null)
 			{
@@ -327,20 +327,20 @@ namespace HtmlElements
 				{
 					switch (LayoutElement.BoxStyles.Clear)
 					{
-						case EnumO.Left:
-							if(Clear.Value==EnumO.Right)
+						case ClearKind.Left:
+							if(Clear.Value==ClearKind.Right)
 							{
-								LayoutElement.BoxStyles.Clear=EnumO.Both;
+								LayoutElement.BoxStyles.Clear=ClearKind.Both;
 							}
 							else 
 							{
 								LayoutElement.BoxStyles.Clear=Clear;
 							}
 							break;
-						case EnumO.Right:
-							if(Clear.Value==EnumO.Left)
+						case ClearKind.Right:
+							if(Clear.Value==ClearKind.Left)
 							{
-								LayoutElement.BoxStyles.Clear=EnumO.Both;
+								LayoutElement.BoxStyles.Clear=ClearKind.Both;
 							}
 							else 
 							{
@@ -362,12 +362,12 @@ namespace HtmlElements
 		/// </summary>
 		internal static bool IsFloatingElement(LayoutElement LayoutElement)
 		{
-			EnumR flt=LayoutElement.BoxStyles.Float;
-			if(flt==EnumR.Left || flt==EnumR.Right)
+			FloatKind flt=LayoutElement.BoxStyles.Float;
+			if(flt==FloatKind.Left || flt==FloatKind.Right)
 			{
 				if(LayoutElement.BoxStyles.Clear!=null)
 				{
-					if(LayoutElement.BoxStyles.Clear.Value==EnumO.None)
+					if(LayoutElement.BoxStyles.Clear.Value==ClearKind.None)
 					{
 						return true;		// default
 					}
@@ -465,9 +465,9 @@ namespace HtmlElements
 		{
 			bool status=false;
 			
-			if(Contents[curIndex-1].IsContainer==false && Contents[curIndex-1].ContentID!=FontTableA.LineBreak)
+			if(Contents[curIndex-1].IsContainer==false && Contents[curIndex-1].ContentID!=HtmlContentKind.LineBreak)
 			{
-				if(Contents[curIndex].ContentID!=FontTableA.LineBreak)
+				if(Contents[curIndex].ContentID!=HtmlContentKind.LineBreak)
 				{
 					StyleContextElement styleElement=new StyleContextElement();
 					Contents.AddBefore(styleElement,curIndex);
@@ -495,7 +495,7 @@ namespace HtmlElements
 				LayoutElement.MarqueeDefaultHeight=LayoutElement.ParentLayoutElement.MarqueeDefaultHeight;
 			}
 
-			if(LayoutElement.BoxStyles.Position==EnumU.Absolute)
+			if(LayoutElement.BoxStyles.Position==PositionKind.Absolute)
 			{
 				// Absolute, left-float and right-float elements are always stacked as blocks; only
 				// a display of block does the same for other elements, and everything else is laid
@@ -507,13 +507,13 @@ namespace HtmlElements
 			{
 				switch (LayoutElement.BoxStyles.Float)
 				{
-					case EnumR.Left:
+					case FloatKind.Left:
 					{
 						this.LayoutInlineChildren(LayoutElement,pageLayout);
 						LayoutElement.IsBlockElement=true;
 						return;
 					}
-					case EnumR.Right:
+					case FloatKind.Right:
 					{
 						this.LayoutInlineChildren(LayoutElement,pageLayout);
 						LayoutElement.IsBlockElement=true;
@@ -527,8 +527,8 @@ namespace HtmlElements
 				{
 					// now that we have the display attribute defined, we attempt to convert the cuurent
 					// inline element into a block element
-					EnumP? displayVal=LayoutElement.BoxStyles.Display;
-					if(displayVal!=null && (EnumP)displayVal==EnumP.Block)
+					DisplayKind? displayVal=LayoutElement.BoxStyles.Display;
+					if(displayVal!=null && (DisplayKind)displayVal==DisplayKind.Block)
 					{
 						this.LayoutInlineChildren(LayoutElement,pageLayout);
 						LayoutElement.IsBlockElement=true;
@@ -561,11 +561,11 @@ namespace HtmlElements
 			// Text indent is resolved before any branch returns, so positioned, floated and inline
 			// containers all get it.
 			UnitResolver.ResolveTextIndent((TextStyle)LayoutElement.Styles,LayoutElement.BoxStyles);
-			EnumU BoxStylesPosition=BoxStyles.Position;
+			PositionKind BoxStylesPosition=BoxStyles.Position;
 			switch(BoxStylesPosition)
 			{
-				case EnumU.Absolute:
-				case EnumU.Relative:
+				case PositionKind.Absolute:
+				case PositionKind.Relative:
 				{
 					LayoutInlineChildren(LayoutElement,pageLayout);
 					return;
@@ -576,15 +576,15 @@ namespace HtmlElements
 				}
 			}
 
-			EnumR tableStyleFloat=BoxStyles.Float;
+			FloatKind tableStyleFloat=BoxStyles.Float;
 			switch(tableStyleFloat)
 			{
-				case EnumR.Left:
+				case FloatKind.Left:
 				{
 					LayoutInlineChildren(LayoutElement,pageLayout);
 					return;
 				}
-				case EnumR.Right:
+				case FloatKind.Right:
 				{
 					LayoutInlineChildren(LayoutElement,pageLayout);
 					return;
@@ -595,12 +595,12 @@ namespace HtmlElements
 				}
 			}
 
-			EnumP? displayVal=BoxStyles.Display;
+			DisplayKind? displayVal=BoxStyles.Display;
 			if(displayVal!=null)
 			{
-				switch ((EnumP)displayVal)
+				switch ((DisplayKind)displayVal)
 				{
-					case EnumP.Inline:
+					case DisplayKind.Inline:
 					{
 						// An inline container drops its vertical margins, so it does not push
 						// surrounding lines apart.
@@ -654,8 +654,8 @@ namespace HtmlElements
 				LayoutLine ExtractedLines=null;
 
 				if(!Contents[0].IsContainer &&(LayoutElement.BoxStyles.Display==null ||
-					LayoutElement.BoxStyles.Display.Value==EnumP.Inline ||
-					LayoutElement.BoxStyles.Display.Value==EnumP.InlineBlock))
+					LayoutElement.BoxStyles.Display.Value==DisplayKind.Inline ||
+					LayoutElement.BoxStyles.Display.Value==DisplayKind.InlineBlock))
 				{
 					Layout.LayoutElement layoutComponent=null;
 					layoutComponent=Contents[0].BuildLayoutElement(pageLayout,LayoutElement);
@@ -687,8 +687,8 @@ namespace HtmlElements
 						Contents[NodeIndex].IsPreTextContent=this._IsContainsPreText;
 						Layout.LayoutElement layoutComponentSecond=null;
 						if(!Contents[NodeIndex].IsContainer && (LayoutElement.BoxStyles.Display==null ||
-							LayoutElement.BoxStyles.Display.Value==EnumP.Inline ||
-							LayoutElement.BoxStyles.Display.Value==EnumP.InlineBlock))
+							LayoutElement.BoxStyles.Display.Value==DisplayKind.Inline ||
+							LayoutElement.BoxStyles.Display.Value==DisplayKind.InlineBlock))
 						{
 							layoutComponentSecond=Contents[NodeIndex].BuildLayoutElement(pageLayout,
 								LayoutElement);
@@ -768,8 +768,8 @@ namespace HtmlElements
 				case 445520207:
 					break;
 				default:
-					if(LayoutElement.BoxStyles.Position!=EnumU.Absolute &&
-						LayoutElement.BoxStyles.Float==EnumR.None)
+					if(LayoutElement.BoxStyles.Position!=PositionKind.Absolute &&
+						LayoutElement.BoxStyles.Float==FloatKind.None)
 					{
 						LayoutElement.BoxStyles.Width=null;
 					}
@@ -818,26 +818,26 @@ namespace HtmlElements
 					//The class needs to be a container or the tag
 					//itself need to explicitly be a tag that
 					//stack the text
-					if(Contents[0].IsContainer || layoutElement.BoxStyles.Position==EnumU.Absolute ||
-						layoutElement.BoxStyles.Position==EnumU.Relative ||
-						layoutElement.BoxStyles.Float!=EnumR.None)
+					if(Contents[0].IsContainer || layoutElement.BoxStyles.Position==PositionKind.Absolute ||
+						layoutElement.BoxStyles.Position==PositionKind.Relative ||
+						layoutElement.BoxStyles.Float!=FloatKind.None)
 					{
 						ExtractedLine.IsContainBlockElement=true;
 
 						// Check to see if it has a Position value
-						if(layoutElement.BoxStyles.Position!=EnumU.Absolute &&
-							layoutElement.BoxStyles.Position!=EnumU.Relative &&
-							layoutElement.BoxStyles.Float==EnumR.None)
+						if(layoutElement.BoxStyles.Position!=PositionKind.Absolute &&
+							layoutElement.BoxStyles.Position!=PositionKind.Relative &&
+							layoutElement.BoxStyles.Float==FloatKind.None)
 						{
 							// A plain in-flow container goes straight into the list as its own
 							// line, and the pending line is cleared.
 							ExtractedLineStringList=new LineList(ExtractedLine);
 							ExtractedLine=null;
 						}
-						else if(layoutElement.BoxStyles.Position==EnumU.Absolute)
+						else if(layoutElement.BoxStyles.Position==PositionKind.Absolute)
 						{
-							if(layoutElement.BoxStyles.PositionOffset==EnumV.Vertical ||
-								layoutElement.BoxStyles.PositionOffset==EnumV.Horizontal)
+							if(layoutElement.BoxStyles.PositionOffset==PositionedOffsets.Vertical ||
+								layoutElement.BoxStyles.PositionOffset==PositionedOffsets.Horizontal)
 							{
 								layoutElement.PositionIdentifier=PositionIdentifierCount;
 								// need to account for stacking in the manner by which it was recieved/drawn
@@ -855,7 +855,7 @@ namespace HtmlElements
 									ref ExtractedLineStringList, layoutElement);
 							}
 						}
-						else if(layoutElement.BoxStyles.Position==EnumU.Relative)
+						else if(layoutElement.BoxStyles.Position==PositionKind.Relative)
 						{
 							StackTableExtractedLines(LayoutElement,ref ExtractedLine,
 								ref ExtractedLineStringList, layoutElement);
@@ -879,12 +879,12 @@ namespace HtmlElements
 					{
 						if(isPositionHolderElement==true)
 						{
-							LayoutElement.BoxStyles.CollapseMargin(EnumT.Both, nodeBoxStyles);
+							LayoutElement.BoxStyles.CollapseMargin(MarginCollapseKind.Both, nodeBoxStyles);
 						}
 					}
 					else if(isPositionHolderElement==true && isTableContent==false)
 					{
-						LayoutElement.BoxStyles.CollapseMargin(EnumT.Top, nodeBoxStyles);
+						LayoutElement.BoxStyles.CollapseMargin(MarginCollapseKind.Top, nodeBoxStyles);
 					}
 					layoutElement.BoxStyles=nodeBoxStyles;
 					//Clear flag
@@ -895,20 +895,20 @@ namespace HtmlElements
 					isTableContent=true;
 				}
 
-				EnumO? fltClear;
+				ClearKind? fltClear;
 				fltClear=null;
 
 				for(int NodeIndex=1;NodeIndex<count;NodeIndex++)
 				{
 					// A line break after an absolute element, or when no line is pending, is
 					// skipped by moving past it; after a float it is ignored.
-					if(Contents[NodeIndex].ContentID==FontTableA.LineBreak && layoutElement!=null)
+					if(Contents[NodeIndex].ContentID==HtmlContentKind.LineBreak && layoutElement!=null)
 					{
-						if(ExtractedLine==null || layoutElement.BoxStyles.Position==EnumU.Absolute)
+						if(ExtractedLine==null || layoutElement.BoxStyles.Position==PositionKind.Absolute)
 						{
 							NodeIndex+=1;
 						}
-						else if(layoutElement.BoxStyles.Float!=EnumR.None)
+						else if(layoutElement.BoxStyles.Float!=FloatKind.None)
 						{
 							continue;
 						}
@@ -937,7 +937,7 @@ namespace HtmlElements
 							if(ExtractedLine!=null)
 							{
 								if(layoutElement.BoxStyles.Clear!=null &&
-									layoutElement.BoxStyles.Clear!=EnumO.None)
+									layoutElement.BoxStyles.Clear!=ClearKind.None)
 								{
 									fltClear=layoutElement.BoxStyles.Clear;
 								}
@@ -976,7 +976,7 @@ namespace HtmlElements
 						else
 						{
 							if(layoutElement.BoxStyles.Clear!=null &&
-								layoutElement.BoxStyles.Clear==EnumO.Both)
+								layoutElement.BoxStyles.Clear==ClearKind.Both)
 							{
 								isFloatLine=false;
 							}
@@ -984,14 +984,14 @@ namespace HtmlElements
 							ApplyClearStyle(layoutElement,ref fltClear);
 
 							if(Contents[NodeIndex].IsContainer==false ||
-								layoutElement.BoxStyles.Position==EnumU.Absolute ||
-								layoutElement.BoxStyles.Position==EnumU.Relative ||
-								layoutElement.BoxStyles.Float!=EnumR.None)
+								layoutElement.BoxStyles.Position==PositionKind.Absolute ||
+								layoutElement.BoxStyles.Position==PositionKind.Relative ||
+								layoutElement.BoxStyles.Float!=FloatKind.None)
 							{
 								if(ExtractedLine!=null)
 								{
-									if((layoutElement.BoxStyles.Position==EnumU.Absolute ||
-										layoutElement.BoxStyles.Position==EnumU.Relative) &&
+									if((layoutElement.BoxStyles.Position==PositionKind.Absolute ||
+										layoutElement.BoxStyles.Position==PositionKind.Relative) &&
 										isNewLayoutNeeded)
 									{
 										StackTableExtractedLines(LayoutElement,ref ExtractedLine, ref ExtractedLineStringList,
@@ -1007,7 +1007,7 @@ namespace HtmlElements
 										// TryAppendContent.
 										if(IsLineBreakingTag(NodeIndex) && layoutElement.Id!=34721)
 										{
-											if(layoutElement.BoxStyles.Position==EnumU.Relative)
+											if(layoutElement.BoxStyles.Position==PositionKind.Relative)
 											{
 												StackTableExtractedLines(LayoutElement,ref ExtractedLine,
 													ref ExtractedLineStringList, layoutElement,PositionIdentifierCount);
@@ -1026,7 +1026,7 @@ namespace HtmlElements
 
 										// A line break followed by another line-breaking tag is
 										// left out, so two breaks in a row add only one break.
-										if((Contents[NodeIndex].ContentID!=FontTableA.LineBreak ||
+										if((Contents[NodeIndex].ContentID!=HtmlContentKind.LineBreak ||
 											(NodeIndex+1)>=count || !IsLineBreakingTag(NodeIndex+1)) &&
 											isPositionHolderSet==false)
 										{
@@ -1037,7 +1037,7 @@ namespace HtmlElements
 								else
 								{
 									if(layoutElement.IsBlockElement || (layoutElement.Id==46415 &&
-										layoutElement.BoxStyles.Position!=EnumU.Static))
+										layoutElement.BoxStyles.Position!=PositionKind.Static))
 									{
 										StackTableExtractedLines(LayoutElement, ref ExtractedLine,
 											ref ExtractedLineStringList,
@@ -1136,7 +1136,7 @@ namespace HtmlElements
 
 								if((NodeIndex+1)<count)
 								{
-									if(Contents[NodeIndex+1].ContentID==FontTableA.LineBreak)
+									if(Contents[NodeIndex+1].ContentID==HtmlContentKind.LineBreak)
 									{
 										// A line break right after a block container is dropped,
 										// because the block already ends its line.

@@ -211,12 +211,12 @@ internal class BigBlock : HtmlLayoutNode
         {
             switch (element.BoxStyles.Display.GetValueOrDefault())
             {
-                case EnumP.None:
+                case DisplayKind.None:
                     element = null;
                     display = false;
                     context.LevelAdded = false;
                     break;
-                case EnumP.Inline:
+                case DisplayKind.Inline:
                     isInline = true;
                     break;
             }
@@ -345,12 +345,12 @@ internal class BlockquoteBlock : HtmlLayoutNode
         {
             switch (element.BoxStyles.Display.GetValueOrDefault())
             {
-                case EnumP.None:
+                case DisplayKind.None:
                     element = null;
                     display = false;
                     context.LevelAdded = false;
                     break;
-                case EnumP.Inline:
+                case DisplayKind.Inline:
                     isInline = true;
                     break;
             }
@@ -549,7 +549,7 @@ internal class BodyBlock : HtmlLayoutNode
             colorAttribute.Value = new ColorValue(tag.TextColor);
             count++;
         }
-        if (tag.HeaderFooterTextAlign != EnumAa.NotSet)
+        if (tag.HeaderFooterTextAlign != TextAlignKind.NotSet)
         {
             textAlignStyle = new TextAlignStyle();
             textAlignStyle.TextAlignValue = new TextAlignValue(tag.HeaderFooterTextAlign);
@@ -563,9 +563,9 @@ internal class BodyBlock : HtmlLayoutNode
             {
                 new HashedStyleEntry<BackgroundValueBase>(510035525, new BackgroundColorValue(tag.BgColor)),
                 new HashedStyleEntry<BackgroundValueBase>(137106767, new BackgroundImageValue(tag.Background)),
-                new HashedStyleEntry<BackgroundValueBase>(19010090, new BackgroundRepeatValue(EnumZ.Off)),
-                new HashedStyleEntry<BackgroundValueBase>(808234079, new BackgroundAttachmentValue(EnumL.Stretch)),
-                new HashedStyleEntry<BackgroundValueBase>(440052479, new BackgroundPositionValue(EnumQ.LeftTop, Length2.Zero, EnumH.Points, Length2.Zero, EnumH.Points))
+                new HashedStyleEntry<BackgroundValueBase>(19010090, new BackgroundRepeatValue(BackgroundRepeatKind.Off)),
+                new HashedStyleEntry<BackgroundValueBase>(808234079, new BackgroundAttachmentValue(BackgroundAttachmentKind.Stretch)),
+                new HashedStyleEntry<BackgroundValueBase>(440052479, new BackgroundPositionValue(BackgroundPositionKind.LeftTop, Length2.Zero, LengthUnit.Points, Length2.Zero, LengthUnit.Points))
             };
             backgroundRule = new BackgroundRule();
             backgroundRule.BackgroundArray = entries;
@@ -633,12 +633,12 @@ internal class BodyBlock : HtmlLayoutNode
         {
             switch (element.BoxStyles.Display.GetValueOrDefault())
             {
-                case EnumP.None:
+                case DisplayKind.None:
                     element = null;
                     display = false;
                     context.LevelAdded = false;
                     break;
-                case EnumP.Inline:
+                case DisplayKind.Inline:
                     isInline = true;
                     break;
             }
@@ -738,7 +738,7 @@ internal class BodyTag : HtmlTagBase
 
     private string background;
 
-    private EnumAa headerFooterTextAlign;
+    private TextAlignKind headerFooterTextAlign;
 
     internal string BgColor => bgColor;
 
@@ -746,7 +746,7 @@ internal class BodyTag : HtmlTagBase
 
     internal string Background => background;
 
-    internal EnumAa HeaderFooterTextAlign
+    internal TextAlignKind HeaderFooterTextAlign
     {
         get
         {
@@ -768,12 +768,12 @@ internal class BodyTag : HtmlTagBase
     /// </summary>
     internal BodyTag()
     {
-        headerFooterTextAlign = EnumAa.NotSet;
+        headerFooterTextAlign = TextAlignKind.NotSet;
     }
 
     internal BodyTag(HtmlTokenizer tokenizer, StyleContext context)
     {
-        headerFooterTextAlign = EnumAa.NotSet;
+        headerFooterTextAlign = TextAlignKind.NotSet;
         ParseAttributes(tokenizer, context);
     }
 
@@ -902,12 +902,12 @@ internal class BoldBlock : HtmlLayoutNode
         {
             switch (element.BoxStyles.Display.GetValueOrDefault())
             {
-                case EnumP.None:
+                case DisplayKind.None:
                     element = null;
                     display = false;
                     context.LevelAdded = false;
                     break;
-                case EnumP.Inline:
+                case DisplayKind.Inline:
                     isInline = true;
                     break;
             }
@@ -973,12 +973,12 @@ internal class LineBreakBlock : HtmlLayoutNode
         {
             switch (element.BoxStyles.Display.GetValueOrDefault())
             {
-                case EnumP.None:
+                case DisplayKind.None:
                     element = null;
                     display = false;
                     context.LevelAdded = false;
                     break;
-                case EnumP.Inline:
+                case DisplayKind.Inline:
                     isInline = true;
                     break;
             }
@@ -1199,22 +1199,22 @@ internal class ButtonBlock : HtmlLayoutNode
         if (margin.IsDefaultBottom)
         {
             margin.Bottom = Length2.FromPoints(0.25f);
-            margin.BottomMetricType = EnumH.Points;
+            margin.BottomMetricType = LengthUnit.Points;
         }
         if (margin.IsDefaultTop)
         {
             margin.Top = Length2.FromPoints(0.25f);
-            margin.TopMetricType = EnumH.Points;
+            margin.TopMetricType = LengthUnit.Points;
         }
         if (margin.IsDefaultLeft)
         {
             margin.Left = Length2.FromPoints(0.25f);
-            margin.LeftMetricType = EnumH.Points;
+            margin.LeftMetricType = LengthUnit.Points;
         }
         if (margin.IsDefaultRight)
         {
             margin.Right = Length2.FromPoints(0.25f);
-            margin.RightMetricType = EnumH.Points;
+            margin.RightMetricType = LengthUnit.Points;
         }
     }
 
@@ -1227,8 +1227,8 @@ internal class ButtonBlock : HtmlLayoutNode
         PaddingArrayRule padding = new PaddingArrayRule();
         MetricLength horizontal = new MetricLength(Length2.FromPoints(6f));
         MetricLength vertical = new MetricLength(Length2.FromPoints(0.75f));
-        horizontal.MetricType = EnumH.Points;
-        vertical.MetricType = EnumH.Points;
+        horizontal.MetricType = LengthUnit.Points;
+        vertical.MetricType = LengthUnit.Points;
         padding.Array[0] = new HashedStyleEntry<MetricLength>(136794, vertical);
         padding.Array[1] = new HashedStyleEntry<MetricLength>(426354259, vertical);
         padding.Array[2] = new HashedStyleEntry<MetricLength>(7021096, horizontal);
@@ -1243,10 +1243,10 @@ internal class ButtonBlock : HtmlLayoutNode
     private static BorderDeclaration CreateDefaultBorder(Length2 width, string color)
     {
         BorderDeclaration border = new BorderDeclaration();
-        BorderStyleValue borderStyle = new BorderStyleValue(EnumD.Solid);
+        BorderStyleValue borderStyle = new BorderStyleValue(BorderStyleKind.Solid);
         BorderColorValue borderColor = new BorderColorValue(color);
         BorderWidthValue borderWidth = new BorderWidthValue(width);
-        borderWidth.MetricType = EnumH.Points;
+        borderWidth.MetricType = LengthUnit.Points;
         border.ArrayValues[0] = new HashedStyleEntry<BorderValueBase>(548864878, borderStyle);
         border.ArrayValues[1] = new HashedStyleEntry<BorderValueBase>(663309508, borderWidth);
         border.ArrayValues[2] = new HashedStyleEntry<BorderValueBase>(83960424, borderColor);
@@ -1316,12 +1316,12 @@ internal class ButtonBlock : HtmlLayoutNode
         {
             switch (element.BoxStyles.Display.GetValueOrDefault())
             {
-                case EnumP.None:
+                case DisplayKind.None:
                     element = null;
                     dontDisplay = false;
                     context.LevelAdded = false;
                     break;
-                case EnumP.Inline:
+                case DisplayKind.Inline:
                     isInline = true;
                     break;
             }

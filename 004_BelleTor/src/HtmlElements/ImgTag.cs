@@ -87,38 +87,38 @@ namespace HtmlElements
             }
             switch (this.image.Align)
             {
-                case FontTableD.Left:
+                case HtmlAlignKind.Left:
                     // The legacy align attribute sets float only when CSS did not, and vertical
                     // alignment only when it is still None.
                     if (!styles.IsFloatGiven)
                     {
-                        styles.Float = EnumR.Left;
+                        styles.Float = FloatKind.Left;
                     }
                     break;
-                case FontTableD.Right:
+                case HtmlAlignKind.Right:
                     if (!styles.IsFloatGiven)
                     {
-                        styles.Float = EnumR.Right;
+                        styles.Float = FloatKind.Right;
                     }
                     break;
-                case FontTableD.Top:
-                    if (style.VerticalAlignType == EnumE.None)
+                case HtmlAlignKind.Top:
+                    if (style.VerticalAlignType == VerticalAlignKind.None)
                     {
-                        style.VerticalAlignType = EnumE.Top;
+                        style.VerticalAlignType = VerticalAlignKind.Top;
                         style.VerticalAlignValue = Length2.Zero;
                     }
                     break;
-                case FontTableD.Bottom:
-                    if (style.VerticalAlignType == EnumE.None)
+                case HtmlAlignKind.Bottom:
+                    if (style.VerticalAlignType == VerticalAlignKind.None)
                     {
-                        style.VerticalAlignType = EnumE.Bottom;
+                        style.VerticalAlignType = VerticalAlignKind.Bottom;
                         style.VerticalAlignValue = Length2.Zero;
                     }
                     break;
-                case FontTableD.Center:
-                    if (style.VerticalAlignType == EnumE.None)
+                case HtmlAlignKind.Center:
+                    if (style.VerticalAlignType == VerticalAlignKind.None)
                     {
-                        style.VerticalAlignType = EnumE.Middle;
+                        style.VerticalAlignType = VerticalAlignKind.Middle;
                         style.VerticalAlignValue = Length2.Zero;
                     }
                     break;
@@ -158,7 +158,7 @@ namespace HtmlElements
                     // Fills four style/width pairs, all black, with the attribute's number as
                     // every width, so border="2" gives four equal black edges of width 2.
                     BorderDeclaration border = new BorderDeclaration();
-                    BorderStyleValue t = new BorderStyleValue(EnumD.Solid);
+                    BorderStyleValue t = new BorderStyleValue(BorderStyleKind.Solid);
                     BorderWidthValue w = new BorderWidthValue(Length2.FromValue((float)image.Border));
                     border.ArrayValues[0] = new HashedStyleEntry<BorderValueBase>(548864878, t);
                     border.ArrayValues[1] = new HashedStyleEntry<BorderValueBase>(663309508, w);
@@ -192,13 +192,13 @@ namespace HtmlElements
             {
                 switch (elementImage.BoxStyles.Display.Value)
                 {
-                    case EnumP.None:
+                    case DisplayKind.None:
                         // Display none returns null to the caller, and no source loading or
                         // attribute styling is done.
                         elementImage = null;
                         normalFlow = false;
                         break;
-                    case EnumP.ListItem:
+                    case DisplayKind.ListItem:
                         isListItem = true;
                         break;
                 }
@@ -267,16 +267,16 @@ namespace HtmlElements
                 ProcessImageAttributes((ImageElement)elementImage.Styles, elementImage.BoxStyles);
                 // An absolutely positioned or floated image is never marked as a container;
                 // otherwise only an explicit inline display marks it.
-                if (styles.Position != EnumU.Absolute)
+                if (styles.Position != PositionKind.Absolute)
                 {
-                    EnumR styleFloat = styles.Float;
-                    if (styleFloat != EnumR.Left && styleFloat != EnumR.Right)
+                    FloatKind styleFloat = styles.Float;
+                    if (styleFloat != FloatKind.Left && styleFloat != FloatKind.Right)
                     {
                         if (elementImage.BoxStyles.Display.HasValue)
                         {
                             switch (elementImage.BoxStyles.Display.Value)
                             {
-                                case EnumP.Inline:
+                                case DisplayKind.Inline:
                                     this.isContainer = true;
                                     break;
                             }
@@ -301,14 +301,14 @@ namespace HtmlElements
     {
         private string alt;
         private string src;
-        private FontTableD align = FontTableD.None;
+        private HtmlAlignKind align = HtmlAlignKind.None;
         /// <summary>
         /// int.MinValue means no usable border attribute was read.
         /// </summary>
         private int border = int.MinValue;
         private LengthWithAuto height = new LengthWithAuto(Length2.FromValue(0f));
         private bool heightGiven = false;
-        private StyleValueHolder width = new StyleValueHolder(new LengthValue2(EnumH.Auto, 0f));
+        private StyleValueHolder width = new StyleValueHolder(new LengthValue2(LengthUnit.Auto, 0f));
         internal ImgTag()
         {
         }
@@ -346,22 +346,22 @@ namespace HtmlElements
                     case 623704577: //align
                         // Only the first align attribute with a value counts; a null value leaves
                         // align None so a later one can still set it.
-                        if (this.align == FontTableD.None)
+                        if (this.align == HtmlAlignKind.None)
                         {
                             string alignStr = tokenizer.ReadAttributeValue();
                             if (alignStr != null)
                             {
                                 switch (alignStr.ToLower())
                                 {
-                                    case "top": align = FontTableD.Top; break;
-                                    case "bottom": align = FontTableD.Bottom; break;
-                                    case "middle": align = FontTableD.Center; break;
-                                    case "center": align = FontTableD.Center; break;
-                                    case "left": align = FontTableD.Left; break;
-                                    case "right": align = FontTableD.Right; break;
+                                    case "top": align = HtmlAlignKind.Top; break;
+                                    case "bottom": align = HtmlAlignKind.Bottom; break;
+                                    case "middle": align = HtmlAlignKind.Center; break;
+                                    case "center": align = HtmlAlignKind.Center; break;
+                                    case "left": align = HtmlAlignKind.Left; break;
+                                    case "right": align = HtmlAlignKind.Right; break;
                                     // Any unrecognised non-null align word falls back to bottom;
                                     // "center" is treated as middle.
-                                    default: align = FontTableD.Bottom; break;
+                                    default: align = HtmlAlignKind.Bottom; break;
                                 }
                             }
                         }
@@ -409,7 +409,7 @@ namespace HtmlElements
                                     LengthValue2 dimension = parser.Parser.ParseLength(heightStr);
                                     this.height = new LengthWithAuto(UnitResolver.GetValueInPoints(new StyleValueHolder(dimension)));
                                     this.height.MetricType = dimension.PropertyUnit;
-                                    if (dimension.PropertyUnit == EnumH.Percent)
+                                    if (dimension.PropertyUnit == LengthUnit.Percent)
                                         this.height.Percentage = true;
                                 }
                                 else
@@ -417,7 +417,7 @@ namespace HtmlElements
                                     if (heightStr.ToLower() == "auto")
                                     {
                                         this.height.Auto = true;
-                                        this.height.MetricType = EnumH.Auto;
+                                        this.height.MetricType = LengthUnit.Auto;
                                     }
 
                                 }
@@ -440,11 +440,11 @@ namespace HtmlElements
                                 this.width = new StyleValueHolder(parser.Parser.ParseLength(widthStr));
                                 // Units other than px and percent are dropped and the number kept
                                 // as px, so "2em" becomes 2px.
-                                if (this.width.Value.PropertyUnit != EnumH.Pixel)
+                                if (this.width.Value.PropertyUnit != LengthUnit.Pixel)
                                 {
-                                    if (this.width.Value.PropertyUnit != EnumH.Percent)
+                                    if (this.width.Value.PropertyUnit != LengthUnit.Percent)
                                     {
-                                        this.width = new StyleValueHolder(new LengthValue2(EnumH.Pixel, this.width.Value.PropertyValue));
+                                        this.width = new StyleValueHolder(new LengthValue2(LengthUnit.Pixel, this.width.Value.PropertyValue));
                                     }
                                 }
                             }
@@ -482,7 +482,7 @@ namespace HtmlElements
             }
         }
 
-        internal FontTableD Align
+        internal HtmlAlignKind Align
         {
             get
             {

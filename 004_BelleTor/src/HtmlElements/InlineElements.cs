@@ -105,14 +105,14 @@ namespace HtmlElements
       bool isVisible = true;
       bool isInline = false;
       BoxStyle boxStyle = element.BoxStyles;
-      EnumP? display = boxStyle.Display;
+      DisplayKind? display = boxStyle.Display;
       if (display.HasValue)
       {
         switch (display.GetValueOrDefault())
         {
           // display:none drops the whole subtree. The method then returns null, so callers must
           // accept a null layout element.
-          case EnumP.None:
+          case DisplayKind.None:
             {
               element = null;
               isVisible = false;
@@ -121,7 +121,7 @@ namespace HtmlElements
             }
           // Only inline changes how units are resolved below; any other display value is treated
           // as non-inline.
-          case EnumP.Inline:
+          case DisplayKind.Inline:
             {
               isInline = true;
               break;
@@ -382,19 +382,19 @@ namespace HtmlElements
       bool isVisible = true;
       bool isInline = false;
       BoxStyle boxStyle = element.BoxStyles;
-      EnumP? display = boxStyle.Display;
+      DisplayKind? display = boxStyle.Display;
       if (display.HasValue)
       {
         switch (display.GetValueOrDefault())
         {
-          case EnumP.None:
+          case DisplayKind.None:
             {
               element = null;
               isVisible = false;
               context.LevelAdded = false;
               break;
             }
-          case EnumP.Inline:
+          case DisplayKind.Inline:
             {
               isInline = true;
               break;
@@ -413,17 +413,17 @@ namespace HtmlElements
         // Only the first decoration slot is inspected. If nothing was declared, line-through is
         // applied; underline and overline declared by the author are kept as they are; any other
         // value is replaced with line-through.
-        EnumN decoration = textStyle.TextDecoration[0];
-        if (decoration == EnumN.None)
+        TextDecorationKind decoration = textStyle.TextDecoration[0];
+        if (decoration == TextDecorationKind.None)
         {
           // An explicit none that differs from the default is honoured, so an author can remove
           // the strike with CSS.
           if (textStyle.IsDefaultTextDecoration)
-            textStyle.TextDecoration[0] = EnumN.LineThrough;
+            textStyle.TextDecoration[0] = TextDecorationKind.LineThrough;
         }
-        else if (decoration != EnumN.Underline && decoration != EnumN.Overline)
+        else if (decoration != TextDecorationKind.Underline && decoration != TextDecorationKind.Overline)
         {
-          textStyle.TextDecoration[0] = EnumN.LineThrough;
+          textStyle.TextDecoration[0] = TextDecorationKind.LineThrough;
         }
         LayoutElement(element, context);
       }
@@ -561,19 +561,19 @@ namespace HtmlElements
       bool isVisible = true;
       bool isInline = false;
       BoxStyle boxStyle = element.BoxStyles;
-      EnumP? display = boxStyle.Display;
+      DisplayKind? display = boxStyle.Display;
       if (display.HasValue)
       {
         switch (display.GetValueOrDefault())
         {
-          case EnumP.None:
+          case DisplayKind.None:
             {
               element = null;
               isVisible = false;
               context.LevelAdded = false;
               break;
             }
-          case EnumP.Inline:
+          case DisplayKind.Inline:
             {
               isInline = true;
               break;
@@ -596,7 +596,7 @@ namespace HtmlElements
         ResourceReference properties = StyleResolver.GetElementProperties(element);
         StyleEntry2 inlineStyle = new StyleEntry2(new StyleEntry[] { new StyleEntry(6968946, properties) });
         context.PushElement(HtmlTag.HashName, inlineStyle);
-        ((TextStyle)element.Styles).Font.Weight = EnumM.Bold;
+        ((TextStyle)element.Styles).Font.Weight = FontWeightKind.Bold;
         StyleResolver.AdjustFontSize(element);
         StyleResolver.UpdateLineHeight(element, context);
         UnitResolver.ResolveAllUnits(textStyle, boxStyle, isInline);
@@ -738,19 +738,19 @@ namespace HtmlElements
       bool isVisible = true;
       bool isInline = false;
       BoxStyle boxStyle = element.BoxStyles;
-      EnumP? display = boxStyle.Display;
+      DisplayKind? display = boxStyle.Display;
       if (display.HasValue)
       {
         switch (display.GetValueOrDefault())
         {
-          case EnumP.None:
+          case DisplayKind.None:
             {
               element = null;
               isVisible = false;
               context.LevelAdded = false;
               break;
             }
-          case EnumP.Inline:
+          case DisplayKind.Inline:
             {
               isInline = true;
               break;
@@ -774,8 +774,8 @@ namespace HtmlElements
           element.BackgroundImageResource = ImageCache.LoadImage(context, boxStyle.Background.ImageUrl, context.BaseHtmlPath);
         // Only the default baseline alignment is turned into sub. A vertical-align set explicitly
         // by CSS wins over the tag's own meaning.
-        if (textStyle.VerticalAlign == EnumE.Baseline)
-          textStyle.VerticalAlign = EnumE.Sub;
+        if (textStyle.VerticalAlign == VerticalAlignKind.Baseline)
+          textStyle.VerticalAlign = VerticalAlignKind.Sub;
         LayoutElement(element, context);
       }
 
@@ -910,19 +910,19 @@ namespace HtmlElements
       bool isVisible = true;
       bool isInline = false;
       BoxStyle boxStyle = element.BoxStyles;
-      EnumP? display = boxStyle.Display;
+      DisplayKind? display = boxStyle.Display;
       if (display.HasValue)
       {
         switch (display.GetValueOrDefault())
         {
-          case EnumP.None:
+          case DisplayKind.None:
             {
               element = null;
               isVisible = false;
               context.LevelAdded = false;
               break;
             }
-          case EnumP.Inline:
+          case DisplayKind.Inline:
             {
               isInline = true;
               break;
@@ -946,8 +946,8 @@ namespace HtmlElements
         UnitResolver.ResolveAllUnits(textStyle, element.BoxStyles, isInline);
         // Same rule as sub: only the baseline default becomes super, and any explicit
         // vertical-align is left alone.
-        if (textStyle.VerticalAlign == EnumE.Baseline)
-          textStyle.VerticalAlign = EnumE.Super;
+        if (textStyle.VerticalAlign == VerticalAlignKind.Baseline)
+          textStyle.VerticalAlign = VerticalAlignKind.Super;
         LayoutElement(element, context);
       }
 

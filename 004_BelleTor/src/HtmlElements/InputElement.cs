@@ -75,19 +75,19 @@ internal class InputElement : HtmlLayoutNode
 		}
 		bool flag = true;
 		bool isInline = false;
-		EnumP? display = paragraph.BoxStyles.Display;
+		DisplayKind? display = paragraph.BoxStyles.Display;
 		if (display.HasValue)
 		{
 			switch (display.GetValueOrDefault())
 			{
-			case EnumP.None:
+			case DisplayKind.None:
 				// With display none nothing is produced and null is returned. The style level is
 				// still popped below.
 				paragraph = null;
 				flag = false;
 				bodyHtml.LevelAdded = false;
 				break;
-			case EnumP.Inline:
+			case DisplayKind.Inline:
 				isInline = true;
 				break;
 			}
@@ -104,17 +104,17 @@ internal class InputElement : HtmlLayoutNode
 			}
 			// A default "none" decoration and any decoration other than overline or line-through
 			// both become underline. A decoration of "none" that was set explicitly is kept.
-			EnumN decoration = textStyle.TextDecoration[0];
-			if (decoration == EnumN.None)
+			TextDecorationKind decoration = textStyle.TextDecoration[0];
+			if (decoration == TextDecorationKind.None)
 			{
 				if (textStyle.IsDefaultTextDecoration)
 				{
-					textStyle.TextDecoration[0] = EnumN.Underline;
+					textStyle.TextDecoration[0] = TextDecorationKind.Underline;
 				}
 			}
-			else if (decoration != EnumN.Overline && decoration != EnumN.LineThrough)
+			else if (decoration != TextDecorationKind.Overline && decoration != TextDecorationKind.LineThrough)
 			{
-				textStyle.TextDecoration[0] = EnumN.Underline;
+				textStyle.TextDecoration[0] = TextDecorationKind.Underline;
 			}
 			LayoutElement(paragraph, bodyHtml);
 		}

@@ -31,13 +31,13 @@ internal class InputTag : HtmlTagBase
 	/// </summary>
 	private int size = int.MinValue;
 
-	private FontTableE inputType = FontTableE.None;
+	private InputKind inputType = InputKind.None;
 
 	internal override int HashName => 445520207;
 
 	internal override string Name => "input";
 
-	internal FontTableE InputElementType => inputType;
+	internal InputKind InputElementType => inputType;
 
 	internal int Size
 	{
@@ -101,34 +101,34 @@ internal class InputTag : HtmlTagBase
 					switch (typeName)
 					{
 					case "text":
-						inputType = FontTableE.Text;
+						inputType = InputKind.Text;
 						break;
 					case "password":
-						inputType = FontTableE.Password;
+						inputType = InputKind.Password;
 						break;
 					case "button":
-						inputType = FontTableE.Button;
+						inputType = InputKind.Button;
 						break;
 					case "reset":
-						inputType = FontTableE.Reset;
+						inputType = InputKind.Reset;
 						break;
 					case "submit":
-						inputType = FontTableE.Submit;
+						inputType = InputKind.Submit;
 						break;
 					case "checkbox":
-						inputType = FontTableE.Checkbox;
+						inputType = InputKind.Checkbox;
 						break;
 					case "radio":
-						inputType = FontTableE.Radio;
+						inputType = InputKind.Radio;
 						break;
 					case "image":
-						inputType = FontTableE.Image;
+						inputType = InputKind.Image;
 						break;
 					case "file":
-						inputType = FontTableE.File;
+						inputType = InputKind.File;
 						break;
 					case "hidden":
-						inputType = FontTableE.Hidden;
+						inputType = InputKind.Hidden;
 						break;
 					}
 				}
@@ -172,9 +172,9 @@ internal class InputTag : HtmlTagBase
 			}
 		}
 		// A missing type or an unrecognised one falls back to a text input.
-		if (typeName == null || inputType == FontTableE.None)
+		if (typeName == null || inputType == InputKind.None)
 		{
-			inputType = FontTableE.Text;
+			inputType = InputKind.Text;
 		}
 		// Consumes the rest of the tag so the next read starts after its closing bracket.
 		parser.SkipToTagClose();

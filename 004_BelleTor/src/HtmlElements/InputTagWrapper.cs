@@ -41,18 +41,18 @@ namespace HtmlElements
 		{
 			switch (input.InputElementType)
 			{
-			case FontTableE.Text:
-			case FontTableE.Password:
+			case InputKind.Text:
+			case InputKind.Password:
 				return new FormInputElement();
-			case FontTableE.Checkbox:
+			case InputKind.Checkbox:
 				return new HtmlCheckBoxElement();
-			case FontTableE.Radio:
+			case InputKind.Radio:
 				return new RadioButtonElement();
-			case FontTableE.File:
+			case InputKind.File:
 				return new InputFileElement();
-			case FontTableE.Button:
-			case FontTableE.Reset:
-			case FontTableE.Submit:
+			case InputKind.Button:
+			case InputKind.Reset:
+			case InputKind.Submit:
 				return new HtmlInputButtonElement();
 			default:
 				return null;
@@ -61,14 +61,14 @@ namespace HtmlElements
 
 		internal override LayoutElement BuildLayoutElement(StyleContext context, LayoutElement parent)
 		{
-			if (input.InputElementType == FontTableE.Image)
+			if (input.InputElementType == InputKind.Image)
 			{
 				// An image input is its image, built as an img tag's from the input's src, alt,
 				// id, class and style.
 				LayoutElement image = new ImgTagWrapper(new ImgTag { Src = input.Src, Alt = input.Alt, ID = input.ID, ClassRule = input.ClassRule, InlineStyle = input.InlineStyle }).BuildLayoutElement(context, parent);
 				if (image != null)
 				{
-					image.InputElementType = FontTableE.Image;
+					image.InputElementType = InputKind.Image;
 				}
 				return image;
 			}
@@ -83,17 +83,17 @@ namespace HtmlElements
 			element.InputElementType = input.InputElementType;
 			bool visible = true;
 			bool isInline = false;
-			EnumP? display = element.BoxStyles.Display;
+			DisplayKind? display = element.BoxStyles.Display;
 			if (display.HasValue)
 			{
 				switch (display.GetValueOrDefault())
 				{
-				case EnumP.None:
+				case DisplayKind.None:
 					element = null;
 					visible = false;
 					context.LevelAdded = false;
 					break;
-				case EnumP.Inline:
+				case DisplayKind.Inline:
 					isInline = true;
 					break;
 				}
@@ -114,20 +114,20 @@ namespace HtmlElements
 				LayoutElement content;
 				switch (input.InputElementType)
 				{
-				case FontTableE.Checkbox:
-				case FontTableE.Radio:
+				case InputKind.Checkbox:
+				case InputKind.Radio:
 					// The mark is a cross, or a dot for a radio button, a space when not checked;
 					// the box is one font size square.
-					content = CreateMark(input.Checked ? (input.InputElementType == FontTableE.Checkbox ? '\u00D7' : '\u25CF') : ' ', element, context);
+					content = CreateMark(input.Checked ? (input.InputElementType == InputKind.Checkbox ? '\u00D7' : '\u25CF') : ' ', element, context);
 					if (!element.BoxStyles.Width.HasValue)
 					{
 						element.BoxStyles.Width = Length2.FromPoints(fontSize);
-						element.BoxStyles.WidthMetricType = EnumH.Points;
+						element.BoxStyles.WidthMetricType = LengthUnit.Points;
 					}
 					if (!element.BoxStyles.Height.HasValue)
 					{
 						element.BoxStyles.Height = Length2.FromPoints(fontSize);
-						element.BoxStyles.HeightMetricType = EnumH.Points;
+						element.BoxStyles.HeightMetricType = LengthUnit.Points;
 					}
 					TextAreaElement.ApplyDefaultStyles(element, input.Disabled);
 					if (element is HtmlCheckBoxElement)
@@ -144,12 +144,12 @@ namespace HtmlElements
 						((RadioButtonElement)element).Attributes = HtmlTag.Attributes;
 					}
 					break;
-				case FontTableE.Text:
-				case FontTableE.Password:
-				case FontTableE.File:
+				case InputKind.Text:
+				case InputKind.Password:
+				case InputKind.File:
 					{
 						string value = input.Value ?? string.Empty;
-						if (input.InputElementType == FontTableE.Password)
+						if (input.InputElementType == InputKind.Password)
 						{
 							value = new string('*', value.Length);
 						}
@@ -158,14 +158,14 @@ namespace HtmlElements
 						if (!element.BoxStyles.Width.HasValue)
 						{
 							element.BoxStyles.Width = Length2.FromPoints(font.Font.GetTextWidth(new char[] { 'n' }, fontSize) * input.Size);
-							element.BoxStyles.WidthMetricType = EnumH.Points;
+							element.BoxStyles.WidthMetricType = LengthUnit.Points;
 							element.BoxStyles.WidthPercentage = false;
 						}
 						// One line high, as a one-row textarea.
 						if (!element.BoxStyles.Height.HasValue)
 						{
 							element.BoxStyles.Height = Length2.FromPoints(font.Font.GetDefaultLeading(fontSize));
-							element.BoxStyles.HeightMetricType = EnumH.Points;
+							element.BoxStyles.HeightMetricType = LengthUnit.Points;
 						}
 						TextAreaElement.ApplyDefaultStyles(element, input.Disabled);
 						if (element is InputFileElement)
@@ -185,20 +185,20 @@ namespace HtmlElements
 						string value = input.Value;
 						if (value == null)
 						{
-							value = input.InputElementType == FontTableE.Reset ? "Reset" : input.InputElementType == FontTableE.Submit ? "Submit" : string.Empty;
+							value = input.InputElementType == InputKind.Reset ? "Reset" : input.InputElementType == InputKind.Submit ? "Submit" : string.Empty;
 						}
 						content = CreateText(value, element, context);
 						// The box is drawn clipped to its width and height: those of its text.
 						if (!element.BoxStyles.Width.HasValue)
 						{
 							element.BoxStyles.Width = Length2.FromPoints(font.Font.GetTextWidth(value.ToCharArray(), fontSize));
-							element.BoxStyles.WidthMetricType = EnumH.Points;
+							element.BoxStyles.WidthMetricType = LengthUnit.Points;
 							element.BoxStyles.WidthPercentage = false;
 						}
 						if (!element.BoxStyles.Height.HasValue)
 						{
 							element.BoxStyles.Height = Length2.FromPoints(font.Font.GetDefaultLeading(fontSize));
-							element.BoxStyles.HeightMetricType = EnumH.Points;
+							element.BoxStyles.HeightMetricType = LengthUnit.Points;
 						}
 						ButtonBlock.ApplyDefaultButtonStyle(element);
 						HtmlInputButtonElement button = (HtmlInputButtonElement)element;

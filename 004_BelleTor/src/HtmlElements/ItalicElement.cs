@@ -70,17 +70,17 @@ internal class ItalicElement : HtmlLayoutNode
 		}
 		bool flag = true;
 		bool isInline = false;
-		EnumP? display = textBlock.BoxStyles.Display;
+		DisplayKind? display = textBlock.BoxStyles.Display;
 		if (display.HasValue)
 		{
 			switch (display.GetValueOrDefault())
 			{
-			case EnumP.None:
+			case DisplayKind.None:
 				textBlock = null;
 				flag = false;
 				bodyHtml.LevelAdded = false;
 				break;
-			case EnumP.Inline:
+			case DisplayKind.Inline:
 				isInline = true;
 				break;
 			}

@@ -69,17 +69,17 @@ internal class KbdElement : HtmlLayoutNode
 		}
 		bool flag = true;
 		bool isInline = false;
-		EnumP? display = wrapper.BoxStyles.Display;
+		DisplayKind? display = wrapper.BoxStyles.Display;
 		if (display.HasValue)
 		{
 			switch (display.GetValueOrDefault())
 			{
-			case EnumP.None:
+			case DisplayKind.None:
 				wrapper = null;
 				flag = false;
 				bodyHtml.LevelAdded = false;
 				break;
-			case EnumP.Inline:
+			case DisplayKind.Inline:
 				isInline = true;
 				break;
 			}

@@ -51,17 +51,17 @@ internal class LabelElement : HtmlLayoutNode
 		bodyHtml.ApplyBoxStyles(label);
 		bool flag = true;
 		bool isInline = false;
-		EnumP? display = label.BoxStyles.Display;
+		DisplayKind? display = label.BoxStyles.Display;
 		if (display.HasValue)
 		{
 			switch (display.GetValueOrDefault())
 			{
-			case EnumP.None:
+			case DisplayKind.None:
 				label = null;
 				flag = false;
 				bodyHtml.LevelAdded = false;
 				break;
-			case EnumP.Inline:
+			case DisplayKind.Inline:
 				isInline = true;
 				break;
 			}

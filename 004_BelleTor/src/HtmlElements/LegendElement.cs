@@ -50,17 +50,17 @@ internal class LegendElement : HtmlLayoutNode
 		bodyHtml.ApplyBoxStyles(block);
 		bool flag = true;
 		bool isInline = false;
-		EnumP? display = block.BoxStyles.Display;
+		DisplayKind? display = block.BoxStyles.Display;
 		if (display.HasValue)
 		{
 			switch (display.GetValueOrDefault())
 			{
-			case EnumP.None:
+			case DisplayKind.None:
 				block = null;
 				flag = false;
 				bodyHtml.LevelAdded = false;
 				break;
-			case EnumP.Inline:
+			case DisplayKind.Inline:
 				isInline = true;
 				break;
 			}
@@ -135,8 +135,8 @@ internal class LegendElement : HtmlLayoutNode
 		PaddingArrayRule rule = new PaddingArrayRule();
 		MetricLength paramValue = new MetricLength(Length2.FromPoints(1.5f));
 		MetricLength paramValue2 = new MetricLength(Length2.Zero);
-		paramValue.MetricType = EnumH.Auto;
-		paramValue2.MetricType = EnumH.Auto;
+		paramValue.MetricType = LengthUnit.Auto;
+		paramValue2.MetricType = LengthUnit.Auto;
 		rule.Array[0] = new HashedStyleEntry<MetricLength>(136794, paramValue2);
 		rule.Array[1] = new HashedStyleEntry<MetricLength>(426354259, paramValue2);
 		rule.Array[2] = new HashedStyleEntry<MetricLength>(7021096, paramValue);

@@ -53,17 +53,17 @@ internal class ListElement : HtmlLayoutNode
 		bodyHtml.ApplyBoxStyles(listItem);
 		bool flag = true;
 		bool isInline = false;
-		EnumP? display = listItem.BoxStyles.Display;
+		DisplayKind? display = listItem.BoxStyles.Display;
 		if (display.HasValue)
 		{
 			switch (display.GetValueOrDefault())
 			{
-			case EnumP.None:
+			case DisplayKind.None:
 				listItem = null;
 				flag = false;
 				bodyHtml.LevelAdded = false;
 				break;
-			case EnumP.Inline:
+			case DisplayKind.Inline:
 				isInline = true;
 				break;
 			}
@@ -77,21 +77,21 @@ internal class ListElement : HtmlLayoutNode
 			// When neither this item nor its parent list (element id 2595) set a marker, the
 			// marker is chosen by nesting depth: 1 gives circle, 2 gives square, and any other
 			// depth gives disc. If the parent list did set a marker, the item copies it.
-			if (textStyle.ListLayoutStyle.ListType == FontTableB.NotSet && fixedLayoutElement.Id == 2595)
+			if (textStyle.ListLayoutStyle.ListType == ListMarkerStyle.NotSet && fixedLayoutElement.Id == 2595)
 			{
-				if (((TextStyle)fixedLayoutElement.Styles).ListLayoutStyle.ListType == FontTableB.NotSet)
+				if (((TextStyle)fixedLayoutElement.Styles).ListLayoutStyle.ListType == ListMarkerStyle.NotSet)
 				{
 					switch (fixedLayoutElement.NestedLevel)
 					{
 					case 1:
-						textStyle.ListLayoutStyle.ListType = FontTableB.Circle;
+						textStyle.ListLayoutStyle.ListType = ListMarkerStyle.Circle;
 						break;
 					case 2:
-						textStyle.ListLayoutStyle.ListType = FontTableB.Square;
+						textStyle.ListLayoutStyle.ListType = ListMarkerStyle.Square;
 						break;
 					case 3:
 					default:
-						textStyle.ListLayoutStyle.ListType = FontTableB.Disc;
+						textStyle.ListLayoutStyle.ListType = ListMarkerStyle.Disc;
 						break;
 					}
 				}
@@ -123,14 +123,14 @@ internal class ListElement : HtmlLayoutNode
 
 	private void PushListStyle(StyleContext bodyHtml)
 	{
-		if (listItemTag.Type != FontTableB.NotSet)
+		if (listItemTag.Type != ListMarkerStyle.NotSet)
 		{
 			ListMarker marker = new ListMarker();
 			ListStyleImageValue paramValue = new ListStyleImageValue(null);
-			ListStylePositionValue paramValue2 = new ListStylePositionValue(EnumY.Outside);
-			ListStyleTypeValue paramValue3 = new ListStyleTypeValue(FontTableB.NotSet);
+			ListStylePositionValue paramValue2 = new ListStylePositionValue(ListStylePositionKind.Outside);
+			ListStyleTypeValue paramValue3 = new ListStyleTypeValue(ListMarkerStyle.NotSet);
 			// Only marker types up to Square are kept; any later type falls back to Default.
-			if (listItemTag.Type <= FontTableB.Square)
+			if (listItemTag.Type <= ListMarkerStyle.Square)
 			{
 				paramValue3 = new ListStyleTypeValue(listItemTag.Type);
 			}

@@ -61,7 +61,7 @@ namespace HtmlElements
 			InitExtractedLines(list);
 			// Ordered and unordered lists get a default left padding of 30 when none is given,
 			// leaving room for the markers; definition lists keep their padding.
-			if (list.ListType != FontTableC.Definition)
+			if (list.ListType != HtmlListKind.Definition)
 			{
 				if (!list.BoxStyles.PaddingGiven || !list.BoxStyles.Padding.LeftGiven)
 				{
@@ -81,7 +81,7 @@ namespace HtmlElements
 						currentLine.IsContainBlockElement = true;
 						// A first child that is in normal flow and not floated becomes a line of
 						// its own and closes it at once.
-						if (element.BoxStyles.Position != EnumU.Absolute && element.BoxStyles.Position != EnumU.Relative && element.BoxStyles.Float == EnumR.None)
+						if (element.BoxStyles.Position != PositionKind.Absolute && element.BoxStyles.Position != PositionKind.Relative && element.BoxStyles.Float == FloatKind.None)
 						{
 							lines = new LineList(currentLine);
 							currentLine = null;
@@ -90,9 +90,9 @@ namespace HtmlElements
 						{
 							// An absolute first child offset to the right or bottom goes straight
 							// to the extracted lines and opens no line here.
-							if (element.BoxStyles.Position == EnumU.Absolute)
+							if (element.BoxStyles.Position == PositionKind.Absolute)
 							{
-								if (element.BoxStyles.PositionOffset == EnumV.Horizontal || element.BoxStyles.PositionOffset == EnumV.Vertical)
+								if (element.BoxStyles.PositionOffset == PositionedOffsets.Horizontal || element.BoxStyles.PositionOffset == PositionedOffsets.Vertical)
 								{
 									list.ExtractedLines.Current.Line.Elements.Append(element);
 									currentLine = null;
@@ -102,7 +102,7 @@ namespace HtmlElements
 									AddFirstPositionedElement(list, ref currentLine, ref lines, element);
 								}
 							}
-							else if (element.BoxStyles.Position == EnumU.Relative)
+							else if (element.BoxStyles.Position == PositionKind.Relative)
 							{
 								AddFirstPositionedElement(list, ref currentLine, ref lines, element);
 							}
@@ -124,14 +124,14 @@ namespace HtmlElements
 					{
 						if (canMerge)
 						{
-							list.BoxStyles.CollapseMargin(EnumT.Both, childBoxStyle);
+							list.BoxStyles.CollapseMargin(MarginCollapseKind.Both, childBoxStyle);
 						}
 					}
 					else
 					{
 						if (canMerge)
 						{
-							list.BoxStyles.CollapseMargin(EnumT.Top, childBoxStyle);
+							list.BoxStyles.CollapseMargin(MarginCollapseKind.Top, childBoxStyle);
 						}
 					}
 					// CollapseMargin may adjust the child's box style, so it is assigned back to
@@ -160,19 +160,19 @@ namespace HtmlElements
 						}
 					}
 				}
-				EnumO? clearValue = null;
+				ClearKind? clearValue = null;
 				for (int index = 1; index < count; ++index)
 				{
 					// A whitespace entry after an element that opened no line, or after an
 					// absolute one, is skipped by moving past it; after a float in an open line it
 					// is dropped with continue, leaving element unchanged.
-					if (Contents[index].ContentID == FontTableA.WhiteSpace && element != null)
+					if (Contents[index].ContentID == HtmlContentKind.WhiteSpace && element != null)
 					{
-						if (currentLine == null || element.BoxStyles.Position == EnumU.Absolute)
+						if (currentLine == null || element.BoxStyles.Position == PositionKind.Absolute)
 						{
 							++index;
 						}
-						else if (element.BoxStyles.Float != EnumR.None)
+						else if (element.BoxStyles.Float != FloatKind.None)
 						{
 							continue;
 						}
@@ -197,11 +197,11 @@ namespace HtmlElements
 						{
 							if (currentLine != null)
 							{
-								EnumO? clear = element.BoxStyles.Clear;
+								ClearKind? clear = element.BoxStyles.Clear;
 								if (clear.HasValue)
 								{
-									EnumO? clear2 = element.BoxStyles.Clear;
-									if (clear2.Value != EnumO.None)
+									ClearKind? clear2 = element.BoxStyles.Clear;
+									if (clear2.Value != ClearKind.None)
 									{
 										clearValue = element.BoxStyles.Clear;
 									}
@@ -238,8 +238,8 @@ namespace HtmlElements
 						}
 						else
 						{
-							EnumO? clear3 = element.BoxStyles.Clear;
-							EnumO clearBoth = EnumO.Both;
+							ClearKind? clear3 = element.BoxStyles.Clear;
+							ClearKind clearBoth = ClearKind.Both;
 							if (clear3.GetValueOrDefault() == clearBoth & clear3.HasValue)
 							{
 								lastWasFloating = false;
@@ -281,14 +281,14 @@ namespace HtmlElements
 									}
 								}
 							}
-							if (!Contents[index].IsContainer || element.BoxStyles.Position == EnumU.Absolute || element.BoxStyles.Position == EnumU.Relative || element.BoxStyles.Float != EnumR.None)
+							if (!Contents[index].IsContainer || element.BoxStyles.Position == PositionKind.Absolute || element.BoxStyles.Position == PositionKind.Relative || element.BoxStyles.Float != FloatKind.None)
 							{
 								if (currentLine != null)
 								{
 									// Positioned elements only take the holder path when an
 									// in-flow element came before; otherwise they join the current
 									// line.
-									if ((element.BoxStyles.Position == EnumU.Absolute || element.BoxStyles.Position == EnumU.Relative) & lastWasInFlow)
+									if ((element.BoxStyles.Position == PositionKind.Absolute || element.BoxStyles.Position == PositionKind.Relative) & lastWasInFlow)
 									{
 										AddPositionedElement(list, ref currentLine, ref lines, element);
 									}
@@ -297,7 +297,7 @@ namespace HtmlElements
 										bool handled = false;
 										if (IsLineBreakingTag(index) && element.Id != 34721)
 										{
-											if (element.BoxStyles.Position == EnumU.Relative)
+											if (element.BoxStyles.Position == PositionKind.Relative)
 											{
 												AddPositionedElement(list, ref currentLine, ref lines, element);
 												handled = true;
@@ -313,13 +313,13 @@ namespace HtmlElements
 										}
 										// Whitespace that sits right before a line-breaking tag is
 										// not added to the current line.
-										if ((Contents[index].ContentID != FontTableA.WhiteSpace || index + 1 >= count || !IsLineBreakingTag(index + 1)) && !handled)
+										if ((Contents[index].ContentID != HtmlContentKind.WhiteSpace || index + 1 >= count || !IsLineBreakingTag(index + 1)) && !handled)
 										{
 											currentLine.Elements.Append(element);
 										}
 									}
 								}
-								else if (element.IsBlockElement || (element.Id == 46415 && element.BoxStyles.Position != EnumU.Static))
+								else if (element.IsBlockElement || (element.Id == 46415 && element.BoxStyles.Position != PositionKind.Static))
 								{
 									AddPositionedElement(list, ref currentLine, ref lines, element);
 								}
@@ -408,7 +408,7 @@ namespace HtmlElements
 								// line.
 								if (index + 1 < count)
 								{
-									if (Contents[index + 1].ContentID == FontTableA.WhiteSpace)
+									if (Contents[index + 1].ContentID == HtmlContentKind.WhiteSpace)
 									{
 										Contents.RemoveAt(index + 1);
 										--count;
@@ -427,7 +427,7 @@ namespace HtmlElements
 							canMerge = list.BoxStyles.CanMergeWith(childBoxStyle);
 							if (canMerge)
 							{
-								list.BoxStyles.CollapseMargin(EnumT.Bottom, childBoxStyle);
+								list.BoxStyles.CollapseMargin(MarginCollapseKind.Bottom, childBoxStyle);
 								element.BoxStyles = childBoxStyle;
 							}
 						}
@@ -464,7 +464,7 @@ namespace HtmlElements
 			childBoxStyle = child.BoxStyles;
 			if (canMerge)
 			{
-				parent.BoxStyles.CollapseMargin(EnumT.Bottom, childBoxStyle);
+				parent.BoxStyles.CollapseMargin(MarginCollapseKind.Bottom, childBoxStyle);
 				child.BoxStyles = childBoxStyle;
 			}
 		}
@@ -490,15 +490,15 @@ namespace HtmlElements
 		private void AddPositionedElement(BoxLayoutElement parent, ref LayoutLine currentLine, ref LineList lines, LayoutElement element)
 		{
 			bool needsHolder = false;
-			if (element.BoxStyles.Position == EnumU.Absolute)
+			if (element.BoxStyles.Position == PositionKind.Absolute)
 			{
-				if (element.BoxStyles.PositionOffset == EnumV.Horizontal || element.BoxStyles.PositionOffset == EnumV.Vertical)
+				if (element.BoxStyles.PositionOffset == PositionedOffsets.Horizontal || element.BoxStyles.PositionOffset == PositionedOffsets.Vertical)
 				{
 					if (element.BoxStyles.IsStackingChild && parent.BoxStyles.IsStackingParent)
 					{
 						parent.ExtractedLines.Current.Line.Elements.Append(element);
 					}
-					else if (parent.BoxStyles.Position == EnumU.Static)
+					else if (parent.BoxStyles.Position == PositionKind.Static)
 					{
 						parent.ExtractedLines.Current.Line.Elements.Append(element);
 					}
@@ -512,7 +512,7 @@ namespace HtmlElements
 					needsHolder = true;
 				}
 			}
-			else if (element.BoxStyles.Position == EnumU.Relative)
+			else if (element.BoxStyles.Position == PositionKind.Relative)
 			{
 				needsHolder = true;
 			}
@@ -566,14 +566,14 @@ namespace HtmlElements
 		/// </summary>
 		private void AddListStyleRule(StyleContext context)
 		{
-			if (listTag.StyleType != FontTableB.None)
+			if (listTag.StyleType != ListMarkerStyle.None)
 			{
 				ListMarker listMarker = new ListMarker();
 				ListStyleImageValue imageValue = new ListStyleImageValue(null);
-				ListStylePositionValue positionValue = new ListStylePositionValue(EnumY.Outside);
-				ListStyleTypeValue typeValue = new ListStyleTypeValue(FontTableB.NotSet);
-				FontTableB styleType = listTag.StyleType;
-				if (styleType >= FontTableB.UpperAlpha && styleType < FontTableB.NotSet && styleType != FontTableB.None)
+				ListStylePositionValue positionValue = new ListStylePositionValue(ListStylePositionKind.Outside);
+				ListStyleTypeValue typeValue = new ListStyleTypeValue(ListMarkerStyle.NotSet);
+				ListMarkerStyle styleType = listTag.StyleType;
+				if (styleType >= ListMarkerStyle.UpperAlpha && styleType < ListMarkerStyle.NotSet && styleType != ListMarkerStyle.None)
 				{
 					typeValue = new ListStyleTypeValue(listTag.StyleType);
 				}
@@ -605,19 +605,19 @@ namespace HtmlElements
 			BoxMetrics margin = boxStyles.Margin;
 			bool isVisible = true;
 			bool isInFlowElement = false;
-			EnumP? display = boxStyles.Display;
+			DisplayKind? display = boxStyles.Display;
 			if (display.HasValue)
 			{
 				switch (display.GetValueOrDefault())
 				{
-				case EnumP.None:
+				case DisplayKind.None:
 					// Display none returns null and clears LevelAdded; the level is still unwound
 					// below.
 					listElement = null;
 					isVisible = false;
 					context.LevelAdded = false;
 					break;
-				case EnumP.Inline:
+				case DisplayKind.Inline:
 					isInFlowElement = true;
 					break;
 				}
@@ -636,25 +636,25 @@ namespace HtmlElements
 					{
 						if (hashName == 2613)
 						{
-							listElement.ListType = FontTableC.Definition;
+							listElement.ListType = HtmlListKind.Definition;
 							hideMarker = true;
 						}
 					}
 					else
 					{
-						listElement.ListType = FontTableC.Ordered;
+						listElement.ListType = HtmlListKind.Ordered;
 						int start = ((OlTag) listTag).Start;
 						// A not-set or decimal style on the tag gives way to the list type from
 						// the resolved styles; if that is also not set, decimal is used.
-						if (listTag.StyleType == FontTableB.NotSet || listTag.StyleType == FontTableB.Decimal)
+						if (listTag.StyleType == ListMarkerStyle.NotSet || listTag.StyleType == ListMarkerStyle.Decimal)
 						{
-							if (styles.ListLayoutStyle.ListType != FontTableB.NotSet)
+							if (styles.ListLayoutStyle.ListType != ListMarkerStyle.NotSet)
 							{
 								listTag.StyleType = styles.ListLayoutStyle.ListType;
 							}
 							else
 							{
-								listTag.StyleType = FontTableB.Decimal;
+								listTag.StyleType = ListMarkerStyle.Decimal;
 							}
 						}
 						listElement.ListStyleType = listTag.StyleType;
@@ -672,10 +672,10 @@ namespace HtmlElements
 						listElement.NestedLevel = listElement.ParentLayoutElement.NestedLevel;
 					}
 					listElement.NestedLevel++;
-					listElement.ListType = FontTableC.Unordered;
+					listElement.ListType = HtmlListKind.Unordered;
 					if (styles.ListLayoutStyle.ImageUrl == null)
 					{
-						if (styles.ListLayoutStyle.ListType != FontTableB.NotSet)
+						if (styles.ListLayoutStyle.ListType != ListMarkerStyle.NotSet)
 						{
 							marker.ListStyleType = styles.ListLayoutStyle.ListType;
 						}
@@ -686,23 +686,23 @@ namespace HtmlElements
 							switch (listElement.NestedLevel)
 							{
 							case 1:
-								marker.ListStyleType = FontTableB.Disc;
+								marker.ListStyleType = ListMarkerStyle.Disc;
 								break;
 							case 2:
-								marker.ListStyleType = FontTableB.Circle;
+								marker.ListStyleType = ListMarkerStyle.Circle;
 								break;
 							case 3:
-								marker.ListStyleType = FontTableB.Square;
+								marker.ListStyleType = ListMarkerStyle.Square;
 								break;
 							default:
-								marker.ListStyleType = FontTableB.Square;
+								marker.ListStyleType = ListMarkerStyle.Square;
 								break;
 							}
 							// The chosen bullet is written back to the shared list style so later
 							// items and nested lists read the same type.
 							styles.ListLayoutStyle.ListType = marker.ListStyleType;
 						}
-						if (styles.ListLayoutStyle.ListType == FontTableB.None || styles.ListLayoutStyle.ListType == FontTableB.NotSet)
+						if (styles.ListLayoutStyle.ListType == ListMarkerStyle.None || styles.ListLayoutStyle.ListType == ListMarkerStyle.NotSet)
 						{
 							// With no image and the style type resolved to none or not-set, the
 							// marker is suppressed for every item.
@@ -748,7 +748,7 @@ namespace HtmlElements
 					listElement.MarqueeWidth = parent.MarqueeWidth;
 					listElement.MarqueeDefaultHeight = parent.MarqueeDefaultHeight;
 				}
-				if (boxStyles.Position == EnumU.Absolute)
+				if (boxStyles.Position == PositionKind.Absolute)
 				{
 					LayoutListItems(listElement, context, hideMarker, marker, imageUrl);
 				}
@@ -756,18 +756,18 @@ namespace HtmlElements
 				{
 					switch (boxStyles.Float)
 					{
-					case EnumR.Left:
+					case FloatKind.Left:
 						LayoutListItems(listElement, context, hideMarker, marker, imageUrl);
 						break;
-					case EnumR.Right:
+					case FloatKind.Right:
 						LayoutListItems(listElement, context, hideMarker, marker, imageUrl);
 						break;
 					default:
 						{
-							EnumP? display2 = boxStyles.Display;
+							DisplayKind? display2 = boxStyles.Display;
 							// An inline list drops its vertical margins and lays out its children
 							// inline rather than as list items.
-							if (display2.HasValue && display2.GetValueOrDefault() == EnumP.Inline)
+							if (display2.HasValue && display2.GetValueOrDefault() == DisplayKind.Inline)
 							{
 								margin.Top = Length2.Zero;
 								margin.Bottom = Length2.Zero;
@@ -890,7 +890,7 @@ namespace HtmlElements
 	/// </summary>
 	internal class ListItemTag : HtmlTagBase
 	{
-		private FontTableB listType = FontTableB.NotSet;
+		private ListMarkerStyle listType = ListMarkerStyle.NotSet;
 		private int typeValue = int.MinValue;
 		internal ListItemTag(HtmlTokenizer tokenizer, StyleContext context)
 		{
@@ -921,39 +921,39 @@ namespace HtmlElements
 					}
 					break;
 				case 2235034:
-					if (listType == FontTableB.NotSet)
+					if (listType == ListMarkerStyle.NotSet)
 					{
 						string text = tokenizer.ReadAttributeValue();
 						
 						switch(text)
 						{
 						case "A":
-							listType = FontTableB.UpperAlpha;
+							listType = ListMarkerStyle.UpperAlpha;
 							break;
 						case "a":
-							listType = FontTableB.LowerAlpha;
+							listType = ListMarkerStyle.LowerAlpha;
 							break;
 						case "I":
-							listType = FontTableB.UpperRoman;
+							listType = ListMarkerStyle.UpperRoman;
 							break;
 						case "i":
-							listType = FontTableB.LowerRoman;
+							listType = ListMarkerStyle.LowerRoman;
 							break;
 						case "1":
-							listType = FontTableB.Decimal;
+							listType = ListMarkerStyle.Decimal;
 							break;
 						case "disc":
-							listType = FontTableB.Disc;
+							listType = ListMarkerStyle.Disc;
 							break;
 						case "square":
-							listType = FontTableB.Square;
+							listType = ListMarkerStyle.Square;
 							break;
 						case "circle":
-							listType = FontTableB.Circle;
+							listType = ListMarkerStyle.Circle;
 							break;
 						default:
 							// Unknown type values fall back to disc.
-							listType = FontTableB.Disc;
+							listType = ListMarkerStyle.Disc;
 							break;
 						}
 					}
@@ -976,7 +976,7 @@ namespace HtmlElements
 			}
 			tokenizer.SkipToTagClose();
 		}
-		internal FontTableB Type
+		internal ListMarkerStyle Type
 		{
 			get
 			{
@@ -1050,7 +1050,7 @@ namespace HtmlElements
 			{
 				columnWidth = new ColumnWidth();
 				columnWidth.WidthValue = new LengthWithAuto(UnitResolver.GetValueInPoints(marqueeTag.Width));
-				if (marqueeTag.Width.Value.PropertyUnit == EnumH.Percent)
+				if (marqueeTag.Width.Value.PropertyUnit == LengthUnit.Percent)
 				{
 					columnWidth.WidthValue.Percentage = true;
 				}
@@ -1059,7 +1059,7 @@ namespace HtmlElements
 			if (marqueeTag.Height.Value.PropertyValue != 0f)
 			{
 				LengthWithAuto heightValue = new LengthWithAuto(UnitResolver.GetValueInPoints(marqueeTag.Height));
-				if (marqueeTag.Height.Value.PropertyUnit == EnumH.Percent)
+				if (marqueeTag.Height.Value.PropertyUnit == LengthUnit.Percent)
 				{
 					heightValue.Percentage = true;
 				}
@@ -1108,17 +1108,17 @@ namespace HtmlElements
 			context.ApplyBoxStyles(blockElement);
 			bool isVisible = true;
 			bool isInFlowElement = false;
-			EnumP? display = blockElement.BoxStyles.Display;
+			DisplayKind? display = blockElement.BoxStyles.Display;
 			if (display.HasValue)
 			{
 				switch (display.GetValueOrDefault())
 				{
-				case EnumP.None:
+				case DisplayKind.None:
 					blockElement = null;
 					isVisible = false;
 					context.LevelAdded = false;
 					break;
-				case EnumP.Inline:
+				case DisplayKind.Inline:
 					isInFlowElement = true;
 					break;
 				}
@@ -1155,14 +1155,14 @@ namespace HtmlElements
 				// A marquee nested directly in another marquee gets no vertical scroll setup.
 				if (parent.Id != 594666565)
 				{
-					if (marqueeTag.MarqueeDirection == EnumS.Up || marqueeTag.MarqueeDirection == EnumS.Down)
+					if (marqueeTag.MarqueeDirection == MarqueeDirectionKind.Up || marqueeTag.MarqueeDirection == MarqueeDirectionKind.Down)
 					{
 						if (!blockElement.BoxStyles.Height.HasValue)
 						{
 							// Vertical marquees with no height get a default of 150 points, since
 							// scrolling needs a fixed box.
 							blockElement.BoxStyles.Height = new Length2?(Length2.FromValue(150f));
-							blockElement.BoxStyles.HeightMetricType = EnumH.Points;
+							blockElement.BoxStyles.HeightMetricType = LengthUnit.Points;
 						}
 						blockElement.MarqueeHeight = blockElement.BoxStyles.Height.Value;
 						blockElement.MarqueeDirection = true;
@@ -1234,11 +1234,11 @@ namespace HtmlElements
 	internal class MarqueeTag : HtmlTagBase
 	{
 		private string bgColor;
-		private StyleValueHolder width = new StyleValueHolder(new LengthValue2(EnumH.Auto, 0f));
-		private StyleValueHolder height = new StyleValueHolder(new LengthValue2(EnumH.Auto, 0f));
-		private StyleValueHolder hspace = new StyleValueHolder(new LengthValue2(EnumH.Auto, 0f));
-		private StyleValueHolder vspace = new StyleValueHolder(new LengthValue2(EnumH.Auto, 0f));
-		private EnumS direction = EnumS.NotSet;
+		private StyleValueHolder width = new StyleValueHolder(new LengthValue2(LengthUnit.Auto, 0f));
+		private StyleValueHolder height = new StyleValueHolder(new LengthValue2(LengthUnit.Auto, 0f));
+		private StyleValueHolder hspace = new StyleValueHolder(new LengthValue2(LengthUnit.Auto, 0f));
+		private StyleValueHolder vspace = new StyleValueHolder(new LengthValue2(LengthUnit.Auto, 0f));
+		private MarqueeDirectionKind direction = MarqueeDirectionKind.NotSet;
 		internal MarqueeTag(HtmlTokenizer tokenizer, StyleContext context)
 		{
 			while (!tokenizer.IsTagEnd())
@@ -1276,11 +1276,11 @@ namespace HtmlElements
 						if (text != null && text.Length > 0)
 						{
 							width = new StyleValueHolder(context.Parser.ParseLength(text.ToLower()));
-							if (width.Value.PropertyUnit != EnumH.Pixel)
+							if (width.Value.PropertyUnit != LengthUnit.Pixel)
 							{
-								if (width.Value.PropertyUnit != EnumH.Percent)
+								if (width.Value.PropertyUnit != LengthUnit.Percent)
 								{
-									width = new StyleValueHolder(new LengthValue2(EnumH.Pixel, width.Value.PropertyValue));
+									width = new StyleValueHolder(new LengthValue2(LengthUnit.Pixel, width.Value.PropertyValue));
 								}
 							}
 						}
@@ -1295,9 +1295,9 @@ namespace HtmlElements
 							height = new StyleValueHolder(context.Parser.ParseLength(text.ToLower()));
 							// Height units other than pixel become pixels, so percent heights are
 							// not kept from the attribute.
-							if (height.Value.PropertyUnit != EnumH.Pixel)
+							if (height.Value.PropertyUnit != LengthUnit.Pixel)
 							{
-								height = new StyleValueHolder(new LengthValue2(EnumH.Pixel, height.Value.PropertyValue));
+								height = new StyleValueHolder(new LengthValue2(LengthUnit.Pixel, height.Value.PropertyValue));
 							}
 						}
 					}
@@ -1329,22 +1329,22 @@ namespace HtmlElements
 					}
 					break;
 				case 67814465:
-					if (direction == EnumS.NotSet)
+					if (direction == MarqueeDirectionKind.NotSet)
 					{
 						// Directions other than left, right, up and down leave the value not set.
 						switch (tokenizer.ReadAttributeValue()?.ToLower())
 						{
 						case "left":
-							direction = EnumS.Left;
+							direction = MarqueeDirectionKind.Left;
 							break;
 						case "right":
-							direction = EnumS.Right;
+							direction = MarqueeDirectionKind.Right;
 							break;
 						case "up":
-							direction = EnumS.Up;
+							direction = MarqueeDirectionKind.Up;
 							break;
 						case "down":
-							direction = EnumS.Down;
+							direction = MarqueeDirectionKind.Down;
 							break;
 						}
 					}
@@ -1391,7 +1391,7 @@ namespace HtmlElements
 				return bgColor;
 			}
 		}
-		internal EnumS MarqueeDirection
+		internal MarqueeDirectionKind MarqueeDirection
 		{
 			get
 			{

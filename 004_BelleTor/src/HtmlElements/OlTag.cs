@@ -48,24 +48,24 @@ namespace HtmlElements
                 case 2235034:
                     // The type attribute is case-sensitive: a and A, i and I are different
                     // numberings. Unknown values map to Decimal.
-                    if (StyleType == FontTableB.NotSet)
+                    if (StyleType == ListMarkerStyle.NotSet)
                     {
                         switch (tokenizer.ReadAttributeValue())
                         {
                         case "a":
-                            StyleType = FontTableB.LowerAlpha;
+                            StyleType = ListMarkerStyle.LowerAlpha;
                             break;
                         case "A":
-                            StyleType = FontTableB.UpperAlpha;
+                            StyleType = ListMarkerStyle.UpperAlpha;
                             break;
                         case "i":
-                            StyleType = FontTableB.LowerRoman;
+                            StyleType = ListMarkerStyle.LowerRoman;
                             break;
                         case "I":
-                            StyleType = FontTableB.UpperRoman;
+                            StyleType = ListMarkerStyle.UpperRoman;
                             break;
                         default:
-                            StyleType = FontTableB.Decimal;
+                            StyleType = ListMarkerStyle.Decimal;
                             break;
                         }
                     }

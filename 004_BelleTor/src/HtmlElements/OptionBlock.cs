@@ -171,13 +171,13 @@ namespace HtmlElements
 				border.BottomWidth = Length2.Zero;
 			}
 			element.BoxStyles.Margin.Top = Length2.Zero;
-			element.BoxStyles.Margin.TopMetricType = EnumH.Points;
+			element.BoxStyles.Margin.TopMetricType = LengthUnit.Points;
 			element.BoxStyles.Margin.Left = Length2.Zero;
-			element.BoxStyles.Margin.LeftMetricType = EnumH.Points;
+			element.BoxStyles.Margin.LeftMetricType = LengthUnit.Points;
 			element.BoxStyles.Margin.Right = Length2.Zero;
-			element.BoxStyles.Margin.RightMetricType = EnumH.Points;
+			element.BoxStyles.Margin.RightMetricType = LengthUnit.Points;
 			element.BoxStyles.Margin.Bottom = Length2.Zero;
-			element.BoxStyles.Margin.BottomMetricType = EnumH.Points;
+			element.BoxStyles.Margin.BottomMetricType = LengthUnit.Points;
 			// Given padding keeps its object but is overwritten with the same 2.25 and 3.75 points
 			// as the defaults.
 			if (element.BoxStyles.PaddingGiven)
@@ -203,7 +203,7 @@ namespace HtmlElements
 					this.ApplySelectedBackground(element);
 				}
 			}
-			element.BoxStyles.Float = EnumR.None;
+			element.BoxStyles.Float = FloatKind.None;
 		}
 
 		/// <summary>
@@ -266,8 +266,8 @@ namespace HtmlElements
 			PaddingArrayRule rule = new PaddingArrayRule();
 			MetricLength left = new MetricLength(Length2.FromValue(2.25f));
 			MetricLength right = new MetricLength(Length2.FromValue(3.75f));
-			left.MetricType = EnumH.Points;
-			right.MetricType = EnumH.Points;
+			left.MetricType = LengthUnit.Points;
+			right.MetricType = LengthUnit.Points;
 			rule.Array[2] = new HashedStyleEntry<MetricLength>(7021096, left);
 			rule.Array[3] = new HashedStyleEntry<MetricLength>(448574430, right);
 			return rule;
@@ -306,11 +306,11 @@ namespace HtmlElements
 				newWidth = new Length2?(Length2.Add(currentWidth.GetValueOrDefault(), textLength));
 			}
 			boxStyle.Width = newWidth;
-			box.BoxStyles.WidthMetricType = EnumH.Points;
+			box.BoxStyles.WidthMetricType = LengthUnit.Points;
 			if (leading != 0.0f)
 			{
 				box.BoxStyles.Height = new Length2?(Length2.FromValue(leading));
-				box.BoxStyles.HeightMetricType = EnumH.Points;
+				box.BoxStyles.HeightMetricType = LengthUnit.Points;
 			}
 			return textWidth;
 		}
@@ -328,17 +328,17 @@ namespace HtmlElements
 			context.ApplyBoxStyles(element);
 			bool visible = true;
 			bool isInline = false;
-			EnumP? display = element.BoxStyles.Display;
+			DisplayKind? display = element.BoxStyles.Display;
 			if (display.HasValue)
 			{
 				switch (display.GetValueOrDefault())
 				{
-				case EnumP.None:
+				case DisplayKind.None:
 					element = null;
 					visible = false;
 					context.LevelAdded = false;
 					break;
-				case EnumP.Inline:
+				case DisplayKind.Inline:
 					isInline = true;
 					break;
 				}

@@ -59,24 +59,24 @@ namespace HtmlElements
 		/// </summary>
 		private void ApplyParagraphAlign(StyleContext context)
 		{
-			if (this.paragraphTag.ParagraphAlign != FontTableD.None)
+			if (this.paragraphTag.ParagraphAlign != HtmlAlignKind.None)
 			{
 				TextAlignStyle alignStyle = new TextAlignStyle();
 				// Any value outside the four cases leaves alignStyle with no TextAlignValue, while
 				// it still gets pushed.
 				switch (this.paragraphTag.ParagraphAlign)
 				{
-				case FontTableD.Center:
-					alignStyle.TextAlignValue = new TextAlignValue(EnumAa.Center);
+				case HtmlAlignKind.Center:
+					alignStyle.TextAlignValue = new TextAlignValue(TextAlignKind.Center);
 					break;
-				case FontTableD.Justify:
-					alignStyle.TextAlignValue = new TextAlignValue(EnumAa.Justify);
+				case HtmlAlignKind.Justify:
+					alignStyle.TextAlignValue = new TextAlignValue(TextAlignKind.Justify);
 					break;
-				case FontTableD.Right:
-					alignStyle.TextAlignValue = new TextAlignValue(EnumAa.Right);
+				case HtmlAlignKind.Right:
+					alignStyle.TextAlignValue = new TextAlignValue(TextAlignKind.Right);
 					break;
-				case FontTableD.Left:
-					alignStyle.TextAlignValue = new TextAlignValue(EnumAa.Left);
+				case HtmlAlignKind.Left:
+					alignStyle.TextAlignValue = new TextAlignValue(TextAlignKind.Left);
 					break;
 				}
 				StyleEntry[] entries = new StyleEntry[1];
@@ -106,17 +106,17 @@ namespace HtmlElements
 			bool visible = true;
 			bool isInline = false;
 			Layout.BoxStyle boxStyle = element.BoxStyles;
-			EnumP? display = boxStyle.Display;
+			DisplayKind? display = boxStyle.Display;
 			if (display.HasValue)
 			{
 				switch (display.GetValueOrDefault())
 				{
-				case EnumP.None:
+				case DisplayKind.None:
 					element = null;
 					visible = false;
 					context.LevelAdded = false;
 					break;
-				case EnumP.Inline:
+				case DisplayKind.Inline:
 					isInline = true;
 					break;
 				}

@@ -10,7 +10,7 @@ namespace HtmlElements
 	/// </summary>
 	internal class ParagraphTag : HtmlTagBase
 	{
-		private FontTableD align;
+		private HtmlAlignKind align;
 
 		internal ParagraphTag(HtmlTokenizer tokenizer, StyleContext context)
 		{
@@ -46,24 +46,24 @@ namespace HtmlElements
 					string alignValue = tokenizer.ReadAttributeValue();
 					// The value is read even when align is already set, so the tokenizer moves
 					// past it.
-					if (this.align == FontTableD.None && alignValue != null)
+					if (this.align == HtmlAlignKind.None && alignValue != null)
 					{
 						switch (alignValue.ToLower())
 						{
 						case "left":
-							this.align = FontTableD.Left;
+							this.align = HtmlAlignKind.Left;
 							break;
 						case "right":
-							this.align = FontTableD.Right;
+							this.align = HtmlAlignKind.Right;
 							break;
 						case "center":
-							this.align = FontTableD.Center;
+							this.align = HtmlAlignKind.Center;
 							break;
 						case "justify":
-							this.align = FontTableD.Justify;
+							this.align = HtmlAlignKind.Justify;
 							break;
 						default:
-							this.align = FontTableD.Left;
+							this.align = HtmlAlignKind.Left;
 							break;
 						}
 					}
@@ -84,7 +84,7 @@ namespace HtmlElements
 			}
 		}
 
-		internal FontTableD ParagraphAlign
+		internal HtmlAlignKind ParagraphAlign
 		{
 			get
 			{

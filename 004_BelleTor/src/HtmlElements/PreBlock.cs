@@ -85,7 +85,7 @@ namespace HtmlElements
 						line.IsContainBlockElement = true;
 						// A first block that is neither absolute nor floated closes its line at once;
 						// an absolute or floated one stays open for following content.
-						if (child.BoxStyles.Position != EnumU.Absolute && child.BoxStyles.Float == EnumR.None)
+						if (child.BoxStyles.Position != PositionKind.Absolute && child.BoxStyles.Float == FloatKind.None)
 						{
 							lines = new Layout.LineList(line);
 							line = null;
@@ -93,8 +93,8 @@ namespace HtmlElements
 						afterFloat = HtmlLayoutNode.IsFloatingElement(child);
 					}
 				}
-				EnumO? clear;
-				clear = default(EnumO?);
+				ClearKind? clear;
+				clear = default(ClearKind?);
 				for (int index = 1; index < this.Contents.Count; index++)
 				{
 					this.Contents[index].IsPreTextContent = this.IsPreTextContent;
@@ -116,7 +116,7 @@ namespace HtmlElements
 								// ApplyClearStyle to the next child.
 								if (child.BoxStyles.Clear.HasValue)
 								{
-									if (child.BoxStyles.Clear.Value != EnumO.None)
+									if (child.BoxStyles.Clear.Value != ClearKind.None)
 									{
 										clear = child.BoxStyles.Clear;
 									}
@@ -148,7 +148,7 @@ namespace HtmlElements
 						else
 						{
 							this.ApplyClearStyle(child, ref clear);
-							if (!this.Contents[index].IsContainer || child.BoxStyles.Position == EnumU.Absolute || child.BoxStyles.Float != EnumR.None)
+							if (!this.Contents[index].IsContainer || child.BoxStyles.Position == PositionKind.Absolute || child.BoxStyles.Float != FloatKind.None)
 							{
 								if (line != null)
 								{
@@ -271,17 +271,17 @@ namespace HtmlElements
 			Layout.BoxStyle boxStyle = element.BoxStyles;
 			bool visible = true;
 			bool isInline = false;
-			EnumP? display = boxStyle.Display;
+			DisplayKind? display = boxStyle.Display;
 			if (display.HasValue)
 			{
 				switch (display.GetValueOrDefault())
 				{
-				case EnumP.None:
+				case DisplayKind.None:
 					element = null;
 					visible = false;
 					context.LevelAdded = false;
 					break;
-				case EnumP.Inline:
+				case DisplayKind.Inline:
 					isInline = true;
 					break;
 				}
@@ -306,7 +306,7 @@ namespace HtmlElements
 				StyleResolver.AdjustFontSize(element);
 				StyleResolver.UpdateLineHeight(element, context);
 				// Default margins are applied a second time, after font sizes are resolved.
-				if (boxStyle.Display != EnumP.Inline)
+				if (boxStyle.Display != DisplayKind.Inline)
 				{
 					boxStyle.Margin.ApplyHeadingDefaults(new int?(element.Id));
 				}
@@ -323,18 +323,18 @@ namespace HtmlElements
 					element.MarqueeWidth = parent.MarqueeWidth;
 					element.MarqueeDefaultHeight = parent.MarqueeDefaultHeight;
 				}
-				if (boxStyle.Position == EnumU.Absolute)
+				if (boxStyle.Position == PositionKind.Absolute)
 				{
 					this.LayoutLines(element, context);
 				}
 				else
 				{
-					EnumR floatValue = boxStyle.Float;
-					if (floatValue == EnumR.Left || floatValue == EnumR.Right)
+					FloatKind floatValue = boxStyle.Float;
+					if (floatValue == FloatKind.Left || floatValue == FloatKind.Right)
 					{
 						this.LayoutLines(element, context);
 					}
-					else if (boxStyle.Display == EnumP.Inline)
+					else if (boxStyle.Display == DisplayKind.Inline)
 					{
 						// An inline pre has no vertical margins.
 						boxStyle.Margin.Top = Length2.Zero;

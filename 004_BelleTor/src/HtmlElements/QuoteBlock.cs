@@ -85,17 +85,17 @@ namespace HtmlElements
 			bool visible = true;
 			bool isInline = false;
 			Layout.BoxStyle boxStyle = element.BoxStyles;
-			EnumP? display = boxStyle.Display;
+			DisplayKind? display = boxStyle.Display;
 			if (display.HasValue)
 			{
 				switch (display.GetValueOrDefault())
 				{
-				case EnumP.None:
+				case DisplayKind.None:
 					element = null;
 					visible = false;
 					context.LevelAdded = false;
 					break;
-				case EnumP.Inline:
+				case DisplayKind.Inline:
 					isInline = true;
 					break;
 				}

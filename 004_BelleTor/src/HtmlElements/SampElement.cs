@@ -77,12 +77,12 @@ namespace HtmlElements
 				{
 					// Display none drops the element; the method then returns null and marks that
 					// no style level was added.
-					case EnumP.None:
+					case DisplayKind.None:
 						containerElement = null;
 						addElement = false;
 						styleSheet.LevelAdded = false;
 						break;
-					case EnumP.Inline:
+					case DisplayKind.Inline:
 						setInlineDisplay = true;
 						break;
 				}

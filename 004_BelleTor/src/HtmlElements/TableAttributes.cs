@@ -20,9 +20,9 @@ namespace HtmlElements
         /// <summary>
         /// Default cellpadding is 1px; any parsed unit is treated as px with the same number.
         /// </summary>
-        private StyleValueHolder cellPadding = new StyleValueHolder(new LengthValue2(EnumH.Pixel, 1f));
+        private StyleValueHolder cellPadding = new StyleValueHolder(new LengthValue2(LengthUnit.Pixel, 1f));
         private int cellSpacing = int.MinValue;
-        private StyleValueHolder width = new StyleValueHolder(new LengthValue2(EnumH.Auto, 0f));
+        private StyleValueHolder width = new StyleValueHolder(new LengthValue2(LengthUnit.Auto, 0f));
         internal TableAttributes(HtmlTokenizer tokenizer, StyleContext styleContext)
         {
             while (!tokenizer.IsTagEnd())
@@ -82,9 +82,9 @@ namespace HtmlElements
                         if ((paddingText != null) && paddingText.Length > 0)
                         {
                             cellPadding = new StyleValueHolder(styleContext.Parser.ParseLength(paddingText));
-                            if ((cellPadding.Value.PropertyUnit) != EnumH.Pixel)
+                            if ((cellPadding.Value.PropertyUnit) != LengthUnit.Pixel)
                             {
-                                cellPadding = new StyleValueHolder(new LengthValue2(EnumH.Pixel, cellPadding.Value.PropertyValue));
+                                cellPadding = new StyleValueHolder(new LengthValue2(LengthUnit.Pixel, cellPadding.Value.PropertyValue));
                             }
 
                         }
@@ -140,11 +140,11 @@ namespace HtmlElements
                             if ((widthText != null) && widthText.Length > 0)
                             {
                                 width = new StyleValueHolder(styleContext.Parser.ParseLength(widthText));
-                                if (width.Value.PropertyUnit != EnumH.Pixel)
+                                if (width.Value.PropertyUnit != LengthUnit.Pixel)
                                 {
-                                    if (width.Value.PropertyUnit != EnumH.Percent)
+                                    if (width.Value.PropertyUnit != LengthUnit.Percent)
                                     {
-                                        width = new StyleValueHolder(new LengthValue2(EnumH.Pixel, width.Value.PropertyValue));
+                                        width = new StyleValueHolder(new LengthValue2(LengthUnit.Pixel, width.Value.PropertyValue));
                                     }
                                 }
                             }

@@ -50,11 +50,11 @@ namespace HtmlElements
 			}
 		}
 		
-		internal override FontTableA ContentID
+		internal override HtmlContentKind ContentID
 		{
 			get
 			{
-				return FontTableA.TableCell;
+				return HtmlContentKind.TableCell;
 			}
 		}
 		
@@ -71,7 +71,7 @@ namespace HtmlElements
 			ColumnWidth width = null;
 			HeightRule height = null;
 			WhiteSpaceProperty whiteSpace = null;
-			if (cellTag.Align != EnumAa.NotSet)
+			if (cellTag.Align != TextAlignKind.NotSet)
 			{
 				textAlign = new TextAlignStyle();
 				textAlign.TextAlignValue = new TextAlignValue(cellTag.Align);
@@ -90,9 +90,9 @@ namespace HtmlElements
 				HashedStyleEntry<BackgroundValueBase>[] backgroundEntries = new HashedStyleEntry<BackgroundValueBase>[5];
 				backgroundEntries[0] = new HashedStyleEntry<BackgroundValueBase>(510035525, new BackgroundColorValue(cellTag.BgColor));
 				backgroundEntries[1] = new HashedStyleEntry<BackgroundValueBase>(137106767, new BackgroundImageValue(null));
-				backgroundEntries[2] = new HashedStyleEntry<BackgroundValueBase>(19010090, new BackgroundRepeatValue(EnumZ.Repeat));
-				backgroundEntries[3] = new HashedStyleEntry<BackgroundValueBase>(808234079, new BackgroundAttachmentValue(EnumL.Scroll));
-				backgroundEntries[4] = new HashedStyleEntry<BackgroundValueBase>(440052479, new BackgroundPositionValue(EnumQ.LeftTop, Length2.Zero, EnumH.Auto, Length2.Zero, EnumH.Auto));
+				backgroundEntries[2] = new HashedStyleEntry<BackgroundValueBase>(19010090, new BackgroundRepeatValue(BackgroundRepeatKind.Repeat));
+				backgroundEntries[3] = new HashedStyleEntry<BackgroundValueBase>(808234079, new BackgroundAttachmentValue(BackgroundAttachmentKind.Scroll));
+				backgroundEntries[4] = new HashedStyleEntry<BackgroundValueBase>(440052479, new BackgroundPositionValue(BackgroundPositionKind.LeftTop, Length2.Zero, LengthUnit.Auto, Length2.Zero, LengthUnit.Auto));
 				background = new BackgroundRule();
 				background.BackgroundArray = backgroundEntries;
 				count++;
@@ -101,7 +101,7 @@ namespace HtmlElements
 			if (cellTag.Width.Value.PropertyValue != 0f)
 			{
 				LengthWithAuto widthValue = new LengthWithAuto(UnitResolver.GetValueInPoints(cellTag.Width));
-				if (cellTag.Width.Value.PropertyUnit == EnumH.Percent)
+				if (cellTag.Width.Value.PropertyUnit == LengthUnit.Percent)
 				{
 					widthValue.Percentage = true;
 				}
@@ -112,7 +112,7 @@ namespace HtmlElements
 			if (cellTag.Height.Value.PropertyValue != 0f)
 			{
 				LengthWithAuto heightValue = new LengthWithAuto(UnitResolver.GetValueInPoints(cellTag.Height));
-				if (cellTag.Height.Value.PropertyUnit == EnumH.Percent)
+				if (cellTag.Height.Value.PropertyUnit == LengthUnit.Percent)
 				{
 					heightValue.Percentage = true;
 				}
@@ -123,7 +123,7 @@ namespace HtmlElements
 			if (cellTag.NoWrap)
 			{
 				whiteSpace = new WhiteSpaceProperty();
-				whiteSpace.SpaceValue = new WhiteSpaceValue(EnumG.NoWrap);
+				whiteSpace.SpaceValue = new WhiteSpaceValue(WhiteSpaceKind.NoWrap);
 				count++;
 			}
 			StyleEntry[] entries = new StyleEntry[count];
@@ -187,25 +187,25 @@ namespace HtmlElements
 				{
 					if (!cell.BoxStyles.Border.IsRightStyle)
 					{
-						cell.BoxStyles.Border.RightStyle = EnumD.Inset;
+						cell.BoxStyles.Border.RightStyle = BorderStyleKind.Inset;
 						cell.BoxStyles.Border.RightWidth = border.RightWidth;
 						cell.BoxStyles.Border.RightMetricType = border.RightMetricType;
 					}
 					if (!cell.BoxStyles.Border.IsLeftStyle)
 					{
-						cell.BoxStyles.Border.LeftStyle = EnumD.Inset;
+						cell.BoxStyles.Border.LeftStyle = BorderStyleKind.Inset;
 						cell.BoxStyles.Border.LeftWidth = border.LeftWidth;
 						cell.BoxStyles.Border.LeftMetricType = border.LeftMetricType;
 					}
 					if (!cell.BoxStyles.Border.IsTopStyle)
 					{
-						cell.BoxStyles.Border.TopStyle = EnumD.Inset;
+						cell.BoxStyles.Border.TopStyle = BorderStyleKind.Inset;
 						cell.BoxStyles.Border.TopWidth = border.TopWidth;
 						cell.BoxStyles.Border.TopMetricType = border.TopMetricType;
 					}
 					if (!cell.BoxStyles.Border.IsBottomStyle)
 					{
-						cell.BoxStyles.Border.BottomStyle = EnumD.Inset;
+						cell.BoxStyles.Border.BottomStyle = BorderStyleKind.Inset;
 						cell.BoxStyles.Border.BottomWidth = border.BottomWidth;
 						cell.BoxStyles.Border.BottomMetricType = border.BottomMetricType;
 					}
@@ -266,16 +266,16 @@ namespace HtmlElements
 			bool visible = true;
 			bool isBlock = false;
 			BoxStyle boxStyle = layoutCell.BoxStyles;
-			EnumP? display = boxStyle.Display;
+			DisplayKind? display = boxStyle.Display;
 			if (display.HasValue)
 			{
 				switch (display.GetValueOrDefault())
 				{
-					case EnumP.None:
+					case DisplayKind.None:
 						layoutCell = null;
 						visible = false;
 						break;
-					case EnumP.Block:
+					case DisplayKind.Block:
 						isBlock = true;
 						break;
 				}
@@ -285,10 +285,10 @@ namespace HtmlElements
 				// Cell margins are discarded, and percentage heights are dropped to auto.
 				layoutCell.BoxStyles.Margin.Reset();
 				Length2? cellHeight = boxStyle.Height;
-				if (cellHeight.HasValue && boxStyle.HeightMetricType == EnumH.Percent)
+				if (cellHeight.HasValue && boxStyle.HeightMetricType == LengthUnit.Percent)
 				{
 					boxStyle.Height = null;
-					boxStyle.HeightMetricType = EnumH.Auto;
+					boxStyle.HeightMetricType = LengthUnit.Auto;
 					boxStyle.HeightPercentage = false;
 				}
 				layoutCell.MarqueeEnable = parent.MarqueeEnable;
@@ -299,11 +299,11 @@ namespace HtmlElements
 					layoutCell.MarqueeDefaultHeight = parent.MarqueeDefaultHeight;
 				}
 				ApplyCellStyles(layoutCell, context, isBlock);
-				EnumR floatValue = boxStyle.Float;
+				FloatKind floatValue = boxStyle.Float;
 				// Left and right floats are reset so the cell stays in its row's flow.
-				if (floatValue == EnumR.Left || floatValue == EnumR.Right)
+				if (floatValue == FloatKind.Left || floatValue == FloatKind.Right)
 				{
-					boxStyle.Float = EnumR.None;
+					boxStyle.Float = FloatKind.None;
 				}
 				LayoutInlineChildren(layoutCell, context);
 				layoutCell.TableStyles = ParentTableStyle;

@@ -18,11 +18,11 @@ namespace HtmlElements
 		
 		private int colSpan = int.MinValue;
 		
-		private StyleValueHolder height = new StyleValueHolder(new LengthValue2(EnumH.Auto, 0f));
+		private StyleValueHolder height = new StyleValueHolder(new LengthValue2(LengthUnit.Auto, 0f));
 		
 		private int rowSpan = int.MinValue;
 		
-		private StyleValueHolder width = new StyleValueHolder(new LengthValue2(EnumH.Auto, 0f));
+		private StyleValueHolder width = new StyleValueHolder(new LengthValue2(LengthUnit.Auto, 0f));
 		
 		internal TableDataCell(HtmlTokenizer parser, StyleContext context)
 		{
@@ -82,11 +82,11 @@ namespace HtmlElements
 								height = new StyleValueHolder(context.Parser.ParseLength(heightText.ToLower()));
 								// Units other than pixels and percentages keep their number but
 								// are read as pixels; "2em" becomes 2 pixels.
-								if (height.Value.PropertyUnit != EnumH.Pixel)
+								if (height.Value.PropertyUnit != LengthUnit.Pixel)
 								{
-									if (height.Value.PropertyUnit != EnumH.Percent)
+									if (height.Value.PropertyUnit != LengthUnit.Percent)
 									{
-										height = new StyleValueHolder(new LengthValue2(EnumH.Pixel, height.Value.PropertyValue));
+										height = new StyleValueHolder(new LengthValue2(LengthUnit.Pixel, height.Value.PropertyValue));
 									}
 								}
 							}
@@ -123,11 +123,11 @@ namespace HtmlElements
 							if (widthText != null && widthText.Length > 0 && !widthText.Contains("*"))
 							{
 								width = new StyleValueHolder(context.Parser.ParseLength(widthText.ToLower()));
-								if (width.Value.PropertyUnit != EnumH.Pixel)
+								if (width.Value.PropertyUnit != LengthUnit.Pixel)
 								{
-									if (width.Value.PropertyUnit != EnumH.Percent)
+									if (width.Value.PropertyUnit != LengthUnit.Percent)
 									{
-										width = new StyleValueHolder(new LengthValue2(EnumH.Pixel, width.Value.PropertyValue));
+										width = new StyleValueHolder(new LengthValue2(LengthUnit.Pixel, width.Value.PropertyValue));
 									}
 								}
 							}

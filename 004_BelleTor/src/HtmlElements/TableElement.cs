@@ -209,18 +209,18 @@ namespace HtmlElements
         /// the table all resolve to Top. Any other table value leaves the caption at Inherit, and
         /// the caller's switch then places it above.
         /// </summary>
-        private void ResolveCaptionSide(Layout.TableElement caption, EnumW tableSide)
+        private void ResolveCaptionSide(Layout.TableElement caption, BoxSide tableSide)
         {
             switch (tableSide)
             {
-                case EnumW.Top:
-                case EnumW.Normal:
-                case EnumW.None:
-                case EnumW.Inherit:
-                    caption.TableStyles.CaptionSide = EnumW.Top;
+                case BoxSide.Top:
+                case BoxSide.Normal:
+                case BoxSide.None:
+                case BoxSide.Inherit:
+                    caption.TableStyles.CaptionSide = BoxSide.Top;
                     break;
-                case EnumW.Bottom:
-                    caption.TableStyles.CaptionSide = EnumW.Bottom;
+                case BoxSide.Bottom:
+                    caption.TableStyles.CaptionSide = BoxSide.Bottom;
                     break;
             }
 
@@ -242,8 +242,8 @@ namespace HtmlElements
             {
                 for (int index = 0; index < Contents.Count; index++)
                 {
-                    FontTableA contentId = Contents[index].ContentID;
-                    if ((contentId == FontTableA.ColGroup) || (contentId == FontTableA.Col))
+                    HtmlContentKind contentId = Contents[index].ContentID;
+                    if ((contentId == HtmlContentKind.ColGroup) || (contentId == HtmlContentKind.Col))
                     {
                         ((TableElementBase)Contents[index]).TableIndex = TableIndex;
                         if ((groupCount) == 0)
@@ -252,7 +252,7 @@ namespace HtmlElements
                         }
 
                         groupCount++;
-                        if (Contents[index].ContentID == FontTableA.Col)
+                        if (Contents[index].ContentID == HtmlContentKind.Col)
                         {
                             ((ColElement)Contents[index]).ColIndex = columnIndex;
                             column = Contents[index].BuildLayoutElement(styleContext, table);
@@ -275,7 +275,7 @@ namespace HtmlElements
                             }
                         }
                         ;
-                        if (Contents[index].ContentID == FontTableA.Col)
+                        if (Contents[index].ContentID == HtmlContentKind.Col)
                         {
                             // A col moves the next index on by its span, e.g. col span 3 starting
                             // at 2 puts the next column at 5. A colgroup reports its own next
@@ -314,7 +314,7 @@ namespace HtmlElements
             }
 
             resolver.CopyEmptyCellBoxStyles();
-            if (((table.TableStyles.Rules != FontTableH.None) || (table.TableStyles.BorderCollapse == EnumC.Collapse)))
+            if (((table.TableStyles.Rules != TableRulesKind.None) || (table.TableStyles.BorderCollapse == BorderCollapseKind.Collapse)))
             {
                 resolver.InitializeCollapseBorders();
             }
@@ -416,7 +416,7 @@ namespace HtmlElements
             // values, plus repeat, scroll and a zero position, are stored. The other may be null.
             if ((tableTag.BgColor != null) || (tableTag.Background != null))
             {
-                HashedStyleEntry<BackgroundValueBase>[] backgrounds = new HashedStyleEntry<BackgroundValueBase>[]{new HashedStyleEntry<BackgroundValueBase>(510035525, new BackgroundColorValue(tableTag.BgColor)), new HashedStyleEntry<BackgroundValueBase>(137106767, new BackgroundImageValue(tableTag.Background)), new HashedStyleEntry<BackgroundValueBase>(19010090, new BackgroundRepeatValue(EnumZ.Repeat)), new HashedStyleEntry<BackgroundValueBase>(808234079, new BackgroundAttachmentValue(EnumL.Scroll)), new HashedStyleEntry<BackgroundValueBase>(440052479, new BackgroundPositionValue(EnumQ.Specified, Length2.Zero, EnumH.Points, Length2.Zero, EnumH.Points))};
+                HashedStyleEntry<BackgroundValueBase>[] backgrounds = new HashedStyleEntry<BackgroundValueBase>[]{new HashedStyleEntry<BackgroundValueBase>(510035525, new BackgroundColorValue(tableTag.BgColor)), new HashedStyleEntry<BackgroundValueBase>(137106767, new BackgroundImageValue(tableTag.Background)), new HashedStyleEntry<BackgroundValueBase>(19010090, new BackgroundRepeatValue(BackgroundRepeatKind.Repeat)), new HashedStyleEntry<BackgroundValueBase>(808234079, new BackgroundAttachmentValue(BackgroundAttachmentKind.Scroll)), new HashedStyleEntry<BackgroundValueBase>(440052479, new BackgroundPositionValue(BackgroundPositionKind.Specified, Length2.Zero, LengthUnit.Points, Length2.Zero, LengthUnit.Points))};
                 backgroundRule = new BackgroundRule();
                 backgroundRule.BackgroundArray = backgrounds;
                 count++;
@@ -426,7 +426,7 @@ namespace HtmlElements
                 LengthWithAuto widthValue = new LengthWithAuto(UnitResolver.GetValueInPoints(tableTag.Width));
                 widthRule = new ColumnWidth();
                 widthRule.WidthValue = widthValue;
-                if ((tableTag.Width.Value.PropertyUnit) == EnumH.Percent)
+                if ((tableTag.Width.Value.PropertyUnit) == LengthUnit.Percent)
                 {
                     widthRule.WidthValue.Percentage = true;
                 }
@@ -468,7 +468,7 @@ namespace HtmlElements
         {
             TableStyleSet tableStyles = table.TableStyles;
             BoxStyle boxStyles = table.BoxStyles;
-            if ((tableStyles.BorderCollapse) == EnumC.Collapse)
+            if ((tableStyles.BorderCollapse) == BorderCollapseKind.Collapse)
             {
                 tableStyles.HorizontalBorderSpacing = Length2.Zero;
                 tableStyles.VerticalBorderSpacing = Length2.Zero;
@@ -477,7 +477,7 @@ namespace HtmlElements
             // Without a rules attribute and in the separate border model, cellspacing is used:
             // pixels times 0.75 gives points, so the default 2 becomes 1.5pt. With rules present,
             // spacing is forced to zero and the rules value is mapped.
-            if (((tableTag.Rules == null) && (tableStyles.BorderCollapse) != EnumC.Collapse))
+            if (((tableTag.Rules == null) && (tableStyles.BorderCollapse) != BorderCollapseKind.Collapse))
             {
                 if (!tableStyles.BorderSpacingGiven)
                 {
@@ -494,19 +494,19 @@ namespace HtmlElements
                 switch (tableTag.Rules)
                 {
                     case "groups":
-                        tableStyles.Rules = FontTableH.Groups;
+                        tableStyles.Rules = TableRulesKind.Groups;
                         break;
                     case "rows":
-                        tableStyles.Rules = FontTableH.Rows;
+                        tableStyles.Rules = TableRulesKind.Rows;
                         break;
                     case "cols":
-                        tableStyles.Rules = FontTableH.Cols;
+                        tableStyles.Rules = TableRulesKind.Cols;
                         break;
                     case "all":
-                        tableStyles.Rules = FontTableH.All;
+                        tableStyles.Rules = TableRulesKind.All;
                         break;
                     default:
-                        tableStyles.Rules = FontTableH.None;
+                        tableStyles.Rules = TableRulesKind.None;
                         break;
                 }
             }
@@ -514,23 +514,23 @@ namespace HtmlElements
             {
                 switch (tableTag.Align)
                 {
-                    case EnumAa.Left:
-                        boxStyles.Float = EnumR.Left;
+                    case TextAlignKind.Left:
+                        boxStyles.Float = FloatKind.Left;
                         break;
-                    case EnumAa.Right:
-                        boxStyles.Float = EnumR.Right;
+                    case TextAlignKind.Right:
+                        boxStyles.Float = FloatKind.Right;
                         break;
                     // align=center does not float the table; it sets center text alignment
                     // instead.
-                    case EnumAa.Center:
-                        ((TextStyle)table.Styles).TextAlign = EnumAa.Center;
+                    case TextAlignKind.Center:
+                        ((TextStyle)table.Styles).TextAlign = TextAlignKind.Center;
                         break;
                 }
             }
 
             // Cells get a border only when a border attribute exists and the table is not hidden.
             // Without the attribute, cellBorder stays null.
-            if ((tableTag.Border != int.MinValue) && (boxStyles.Visibility != EnumB.Hidden))
+            if ((tableTag.Border != int.MinValue) && (boxStyles.Visibility != VisibilityKind.Hidden))
             {
                 cellBorder = CreateBorder(false);
             }
@@ -549,7 +549,7 @@ namespace HtmlElements
                         switch (tableTag.Frames)
                         {
                             case "void":
-                                tableStyles.Frame = FontTableG.Void;
+                                tableStyles.Frame = TableFrameKind.Void;
                                 border.ArrayValues[1].PropertyValue = new BorderWidthValue(Length2.Zero);
                                 border.ArrayValues[3].PropertyValue = new BorderWidthValue(Length2.Zero);
                                 border.ArrayValues[5].PropertyValue = new BorderWidthValue(Length2.Zero);
@@ -559,41 +559,41 @@ namespace HtmlElements
                                 border.ArrayValues[3].PropertyValue = new BorderWidthValue(Length2.Zero);
                                 border.ArrayValues[5].PropertyValue = new BorderWidthValue(Length2.Zero);
                                 border.ArrayValues[7].PropertyValue = new BorderWidthValue(Length2.Zero);
-                                tableStyles.Frame = FontTableG.Above;
+                                tableStyles.Frame = TableFrameKind.Above;
                                 break;
                             case "below":
                                 border.ArrayValues[1].PropertyValue = new BorderWidthValue(Length2.Zero);
                                 border.ArrayValues[3].PropertyValue = new BorderWidthValue(Length2.Zero);
                                 border.ArrayValues[7].PropertyValue = new BorderWidthValue(Length2.Zero);
-                                tableStyles.Frame = FontTableG.Below;
+                                tableStyles.Frame = TableFrameKind.Below;
                                 break;
                             case "hsides":
                                 border.ArrayValues[3].PropertyValue = new BorderWidthValue(Length2.Zero);
                                 border.ArrayValues[7].PropertyValue = new BorderWidthValue(Length2.Zero);
-                                tableStyles.Frame = FontTableG.Hsides;
+                                tableStyles.Frame = TableFrameKind.Hsides;
                                 break;
                             case "lhs":
                                 border.ArrayValues[1].PropertyValue = new BorderWidthValue(Length2.Zero);
                                 border.ArrayValues[3].PropertyValue = new BorderWidthValue(Length2.Zero);
                                 border.ArrayValues[5].PropertyValue = new BorderWidthValue(Length2.Zero);
-                                tableStyles.Frame = FontTableG.Lhs;
+                                tableStyles.Frame = TableFrameKind.Lhs;
                                 break;
                             case "rhs":
                                 border.ArrayValues[1].PropertyValue = new BorderWidthValue(Length2.Zero);
                                 border.ArrayValues[5].PropertyValue = new BorderWidthValue(Length2.Zero);
                                 border.ArrayValues[7].PropertyValue = new BorderWidthValue(Length2.Zero);
-                                tableStyles.Frame = FontTableG.Rhs;
+                                tableStyles.Frame = TableFrameKind.Rhs;
                                 break;
                             case "vsides":
                                 border.ArrayValues[1].PropertyValue = new BorderWidthValue(Length2.Zero);
                                 border.ArrayValues[5].PropertyValue = new BorderWidthValue(Length2.Zero);
-                                tableStyles.Frame = FontTableG.Vsides;
+                                tableStyles.Frame = TableFrameKind.Vsides;
                                 break;
                             case "box":
-                                tableStyles.Frame = FontTableG.Box;
+                                tableStyles.Frame = TableFrameKind.Box;
                                 break;
                             default:
-                                tableStyles.Frame = FontTableG.Border;
+                                tableStyles.Frame = TableFrameKind.Border;
                                 break;
                         }
                         tableStyles.FrameGiven = true;
@@ -643,10 +643,10 @@ namespace HtmlElements
             }
             // When no alignment was resolved, Left is pushed as a new level so the table's content
             // does not take the default.
-            if ((textStyle.TextAlign == EnumAa.NotSet))
+            if ((textStyle.TextAlign == TextAlignKind.NotSet))
             {
                 TextAlignStyle alignStyle = new TextAlignStyle();
-                alignStyle.TextAlignValue = new TextAlignValue(EnumAa.Left);
+                alignStyle.TextAlignValue = new TextAlignValue(TextAlignKind.Left);
                 StyleEntry2 alignEntry = new StyleEntry2(new StyleEntry[]{new StyleEntry(1982903832, alignStyle)});
                 styleContext.PushElement(HtmlTag.HashName, alignEntry);
                 styleContext.LevelAdded = true;
@@ -661,7 +661,7 @@ namespace HtmlElements
         private BorderDeclaration CreateBorder(bool useAttributeWidth)
         {
             BorderDeclaration border = new BorderDeclaration();
-            BorderStyleValue style = new BorderStyleValue(EnumD.Outset);
+            BorderStyleValue style = new BorderStyleValue(BorderStyleKind.Outset);
             BorderWidthValue width = null;
             if ((useAttributeWidth) && (tableTag.Border != int.MinValue))
             {
@@ -676,7 +676,7 @@ namespace HtmlElements
                 width = new BorderWidthValue(Length2.Zero);
             }
 
-            width.MetricType = EnumH.Points;
+            width.MetricType = LengthUnit.Points;
             border.ArrayValues[0] = new HashedStyleEntry<BorderValueBase>(548864878, style);
             border.ArrayValues[1] = new HashedStyleEntry<BorderValueBase>(663309508, width);
             border.ArrayValues[2] = new HashedStyleEntry<BorderValueBase>(1274012590, style);
@@ -710,19 +710,19 @@ namespace HtmlElements
             bool visible = true;
             bool colGroupPushed = false;
             bool isInline = false;
-            EnumP? display;
+            DisplayKind? display;
             if ((table.BoxStyles.DisplayGiven))
             {
                 display = table.BoxStyles.Display;
                 switch (display)
                 {
-                    case EnumP.None:
+                    case DisplayKind.None:
                         visible = false;
                         // With display none nothing is built, but the style stack is still unwound
                         // at the end.
                         table = null;
                         break;
-                    case EnumP.InlineTable:
+                    case DisplayKind.InlineTable:
                         isInline = true;
                         break;
                 }
@@ -750,7 +750,7 @@ namespace HtmlElements
 
                 ApplyTableAttributes(styleContext, table, isInline);
                 display = table.BoxStyles.Display;
-                if ((display) == EnumP.InlineTable)
+                if ((display) == DisplayKind.InlineTable)
                 {
                     isContainer = false;
                     table.IsBlockElement = false;
@@ -778,7 +778,7 @@ namespace HtmlElements
                 TableHeaderElement header = null;
                 TableElementBase content = null;
                 InitExtractedLines(table);
-                if (!table.BoxStyles.Visibility.Equals(EnumB.Collapse))
+                if (!table.BoxStyles.Visibility.Equals(VisibilityKind.Collapse))
                 {
                     if ((Contents != null) && (Contents.Count > 0))
                     {
@@ -883,14 +883,14 @@ namespace HtmlElements
                                 // Captions before the table are prepended in order, so with
                                 // several top captions the last one ends up first.
                                 Layout.TableElement caption = (Layout.TableElement)captions[captionIndex];
-                                if ((caption.TableStyles.CaptionSide == EnumW.Inherit))
+                                if ((caption.TableStyles.CaptionSide == BoxSide.Inherit))
                                 {
                                     ResolveCaptionSide(caption, table.TableStyles.CaptionSide);
                                 }
 
                                 switch (caption.TableStyles.CaptionSide)
                                 {
-                                    case EnumW.Bottom:
+                                    case BoxSide.Bottom:
                                         if ((lines is null))
                                         {
                                             lines = new LineList(new LayoutLine(caption));

@@ -46,11 +46,11 @@ namespace HtmlElements
 			}
 		}
 		
-		internal override FontTableA ContentID
+		internal override HtmlContentKind ContentID
 		{
 			get
 			{
-				return FontTableA.TableBody;
+				return HtmlContentKind.TableBody;
 			}
 		}
 		
@@ -133,7 +133,7 @@ namespace HtmlElements
 			int count = 0;
 			TextAlignStyle textAlign = null;
 			AlignAttribute verticalAlign = null;
-			if (bodyTag.Align != EnumAa.NotSet)
+			if (bodyTag.Align != TextAlignKind.NotSet)
 			{
 				textAlign = new TextAlignStyle();
 				textAlign.TextAlignValue = new TextAlignValue(bodyTag.Align);
@@ -148,7 +148,7 @@ namespace HtmlElements
 			else
 			{
 				verticalAlign = new AlignAttribute();
-				verticalAlign.AlignValue = new VerticalAlignValue(EnumE.Middle, Length2.Zero);
+				verticalAlign.AlignValue = new VerticalAlignValue(VerticalAlignKind.Middle, Length2.Zero);
 				count++;
 			}
 			StyleEntry[] entries = new StyleEntry[count];
@@ -181,7 +181,7 @@ namespace HtmlElements
 		/// </summary>
 		private void CollapseRowBorders(LineList lines, TableElement3 table, int rowCount)
 		{
-			if (ParentTableStyle != null && ParentTableStyle.BorderCollapse == EnumC.Collapse)
+			if (ParentTableStyle != null && ParentTableStyle.BorderCollapse == BorderCollapseKind.Collapse)
 			{
 				bool isFirst = false;
 				bool isLast = false;
@@ -217,19 +217,19 @@ namespace HtmlElements
 			context.ApplyBoxStyles(table);
 			bool visible = true;
 			bool isBlock = false;
-			EnumP? display = table.BoxStyles.Display;
+			DisplayKind? display = table.BoxStyles.Display;
 			if (display.HasValue)
 			{
 				switch (display.GetValueOrDefault())
 				{
-					case EnumP.None:
+					case DisplayKind.None:
 						// With display none the table is dropped and null returned; the style
 						// level is still popped below.
 						table = null;
 						visible = false;
 						context.LevelAdded = false;
 						break;
-					case EnumP.Block:
+					case DisplayKind.Block:
 						isBlock = true;
 						break;
 				}

@@ -602,14 +602,14 @@ namespace HtmlElements
 		/// </summary>
 		private void CollapseLeftBorder(ca.LayoutElement element,ca.LayoutElement other) 
 		{ 
-			if(other.BoxStyles.Border.LeftStyle == gi.EnumD.Hidden) 
+			if(other.BoxStyles.Border.LeftStyle == gi.BorderStyleKind.Hidden) 
 			{ 
 				element.BoxStyles.Border.LeftWidth = an.Length2.Zero;
-				element.BoxStyles.Border.LeftStyle = gi.EnumD.Hidden;
+				element.BoxStyles.Border.LeftStyle = gi.BorderStyleKind.Hidden;
 				return; 
 			}
  
-			if(element.BoxStyles.Border.LeftStyle != gi.EnumD.None) 
+			if(element.BoxStyles.Border.LeftStyle != gi.BorderStyleKind.None) 
 			{ 
 				if(an.Length2.LessThan(element.BoxStyles.Border.LeftWidth, other.BoxStyles.Border.LeftWidth)) 
 				{ 
@@ -623,7 +623,7 @@ namespace HtmlElements
 			} 
 			else 
 			{ 
-				if(other.BoxStyles.Border.LeftStyle != gi.EnumD.None) 
+				if(other.BoxStyles.Border.LeftStyle != gi.BorderStyleKind.None) 
 				{ 
 					CopyLeftBorder(element,other);
 				} 
@@ -638,14 +638,14 @@ namespace HtmlElements
 
 		private void CollapseRightBorder(ca.LayoutElement element,ca.LayoutElement other) 
 		{ 
-			if(other.BoxStyles.Border.RightStyle == gi.EnumD.Hidden) 
+			if(other.BoxStyles.Border.RightStyle == gi.BorderStyleKind.Hidden) 
 			{ 
 				element.BoxStyles.Border.RightWidth = an.Length2.Zero;
-				element.BoxStyles.Border.RightStyle = gi.EnumD.Hidden;
+				element.BoxStyles.Border.RightStyle = gi.BorderStyleKind.Hidden;
 				return; 
 			}
 			
-			if(element.BoxStyles.Border.RightStyle != gi.EnumD.None) 
+			if(element.BoxStyles.Border.RightStyle != gi.BorderStyleKind.None) 
 			{ 
 				if(an.Length2.LessThan(element.BoxStyles.Border.RightWidth, other.BoxStyles.Border.RightWidth)) 
 				{ 
@@ -659,7 +659,7 @@ namespace HtmlElements
 			} 
 			else 
 			{ 
-				if(other.BoxStyles.Border.RightStyle != gi.EnumD.None) 
+				if(other.BoxStyles.Border.RightStyle != gi.BorderStyleKind.None) 
 				{ 
 					CopyRightBorder(element,other);
 				} 
@@ -674,14 +674,14 @@ namespace HtmlElements
 
 		private void CollapseTopBorder(ca.LayoutElement element,ca.LayoutElement other) 
 		{ 
-			if(other.BoxStyles.Border.TopStyle == gi.EnumD.Hidden) 
+			if(other.BoxStyles.Border.TopStyle == gi.BorderStyleKind.Hidden) 
 			{ 
 				element.BoxStyles.Border.TopWidth = an.Length2.Zero;
-				element.BoxStyles.Border.TopStyle = gi.EnumD.Hidden;
+				element.BoxStyles.Border.TopStyle = gi.BorderStyleKind.Hidden;
 				return; 
 			}
 			
-			if(element.BoxStyles.Border.TopStyle != gi.EnumD.None) 
+			if(element.BoxStyles.Border.TopStyle != gi.BorderStyleKind.None) 
 			{ 
 				if(an.Length2.LessThan(element.BoxStyles.Border.TopWidth, other.BoxStyles.Border.TopWidth)) 
 				{ 
@@ -695,7 +695,7 @@ namespace HtmlElements
 			} 
 			else 
 			{ 
-				if(other.BoxStyles.Border.TopStyle != gi.EnumD.None) 
+				if(other.BoxStyles.Border.TopStyle != gi.BorderStyleKind.None) 
 				{ 
 					CopyTopBorder(element,other);
 				} 
@@ -710,14 +710,14 @@ namespace HtmlElements
 
 		private void CollapseBottomBorder(ca.LayoutElement element,ca.LayoutElement other) 
 		{ 
-			if(other.BoxStyles.Border.BottomStyle == gi.EnumD.Hidden) 
+			if(other.BoxStyles.Border.BottomStyle == gi.BorderStyleKind.Hidden) 
 			{ 
 				element.BoxStyles.Border.BottomWidth = an.Length2.Zero;
-				element.BoxStyles.Border.BottomStyle = gi.EnumD.Hidden;
+				element.BoxStyles.Border.BottomStyle = gi.BorderStyleKind.Hidden;
 				return; 
 			}
 			
-			if(element.BoxStyles.Border.BottomStyle != gi.EnumD.None) 
+			if(element.BoxStyles.Border.BottomStyle != gi.BorderStyleKind.None) 
 			{ 
 				if(an.Length2.LessThan(element.BoxStyles.Border.BottomWidth, other.BoxStyles.Border.BottomWidth)) 
 				{ 
@@ -731,7 +731,7 @@ namespace HtmlElements
 			} 
 			else 
 			{ 
-				if(other.BoxStyles.Border.BottomStyle != gi.EnumD.None) 
+				if(other.BoxStyles.Border.BottomStyle != gi.BorderStyleKind.None) 
 				{ 
 					CopyBottomBorder(element,other);
 				} 

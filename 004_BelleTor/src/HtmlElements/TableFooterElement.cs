@@ -73,11 +73,11 @@ private TableFooterTag tag;
     /// <summary>
     /// get content id
     /// </summary>
-    internal override FontTableA ContentID
+    internal override HtmlContentKind ContentID
     {
         get
         {
-            return FontTableA.TFootAndTBody;
+            return HtmlContentKind.TFootAndTBody;
         }
     }
 
@@ -172,7 +172,7 @@ private TableFooterTag tag;
         Styling.AlignAttribute verticalAlign = null;
         // Align and valign attributes become a style level pushed before the tag's own styles, so
         // CSS can override them.
-        if (tag.Align != Styling.EnumAa.NotSet)
+        if (tag.Align != Styling.TextAlignKind.NotSet)
         {
             textAlign = new Styling.TextAlignStyle();
             textAlign.TextAlignValue = new Styling.TextAlignValue(tag.Align);
@@ -233,7 +233,7 @@ private TableFooterTag tag;
     private void ApplyCollapsedBorders(Layout.LineList lines, Layout.TableFooterElement area, int rowCount)
     {
         // Only for a parent table with border-collapse set to collapse.
-        if (ParentTableStyle != null && ParentTableStyle.BorderCollapse == Styling.EnumC.Collapse)
+        if (ParentTableStyle != null && ParentTableStyle.BorderCollapse == Styling.BorderCollapseKind.Collapse)
         {
             bool head = false;
             bool tail = false;
@@ -273,17 +273,17 @@ private TableFooterTag tag;
         bool visible = true;
         bool isInline = false;
         Layout.BoxStyle boxStyle = area.BoxStyles;
-        System.Nullable<Styling.EnumP> display = boxStyle.Display;
+        System.Nullable<Styling.DisplayKind> display = boxStyle.Display;
         if (display.HasValue)
         {
             switch (display.GetValueOrDefault())
             {
-            case Styling.EnumP.None:
+            case Styling.DisplayKind.None:
                 area = null;
                 visible = false;
                 styles.LevelAdded = false;
                 break;
-            case Styling.EnumP.Inline:
+            case Styling.DisplayKind.Inline:
                 isInline = true;
                 break;
             }

@@ -80,17 +80,17 @@ namespace HtmlElements
 			bool visible = true;
 			bool isBlock = false;
 			BoxStyle boxStyle = paragraph.BoxStyles;
-			EnumP? display = boxStyle.Display;
+			DisplayKind? display = boxStyle.Display;
 			if (display.HasValue)
 			{
 				switch (display.GetValueOrDefault())
 				{
-					case EnumP.None:
+					case DisplayKind.None:
 						paragraph = null;
 						visible = false;
 						context.LevelAdded = false;
 						break;
-					case EnumP.Block:
+					case DisplayKind.Block:
 						isBlock = true;
 						break;
 				}

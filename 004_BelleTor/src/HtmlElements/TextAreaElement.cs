@@ -107,7 +107,7 @@ internal class TextAreaElement:HtmlLayoutNode
 		if (!area.BoxStyles.Width.HasValue)
 		{
 			area.BoxStyles.Width = GetAreaWidth(fontSet.Font, textStyle.Font.FontSize);
-			area.BoxStyles.WidthMetricType = Styling.EnumH.Points;
+			area.BoxStyles.WidthMetricType = Styling.LengthUnit.Points;
 			area.BoxStyles.WidthPercentage = false;
 		}
 
@@ -116,7 +116,7 @@ internal class TextAreaElement:HtmlLayoutNode
 		if (!area.BoxStyles.Height.HasValue)
 		{
 			area.BoxStyles.Height = GetAreaHeight(fontSet.Font, textStyle.Font.FontSize);
-			area.BoxStyles.HeightMetricType = Styling.EnumH.Points;
+			area.BoxStyles.HeightMetricType = Styling.LengthUnit.Points;
 		}
 
 	}
@@ -263,7 +263,7 @@ internal class TextAreaElement:HtmlLayoutNode
 		Styling.PaddingArrayRule padding = new Styling.PaddingArrayRule();
 		// One length object is shared by all four sides, so a change to it shows on every side.
 		Styling.MetricLength length = new Styling.MetricLength(Units.Length2.FromPoints(1.5f));
-		length.MetricType = Styling.EnumH.Points;
+		length.MetricType = Styling.LengthUnit.Points;
 		padding.Array[0] = new Styling.HashedStyleEntry<Styling.MetricLength>(136794, length);
 		padding.Array[1] = new Styling.HashedStyleEntry<Styling.MetricLength>(426354259, length);
 		padding.Array[2] = new Styling.HashedStyleEntry<Styling.MetricLength>(7021096, length);
@@ -283,7 +283,7 @@ internal class TextAreaElement:HtmlLayoutNode
 		Styling.BorderDeclaration border = new Styling.BorderDeclaration();
 		// Style, width and colour values are each shared across the four sides, filled as triples
 		// for each side.
-		Styling.BorderStyleValue styleValue = new Styling.BorderStyleValue(Styling.EnumD.Solid);
+		Styling.BorderStyleValue styleValue = new Styling.BorderStyleValue(Styling.BorderStyleKind.Solid);
 		Styling.BorderColorValue colorValue = new Styling.BorderColorValue(color);
 		Styling.BorderWidthValue widthValue = new Styling.BorderWidthValue(width);
 		border.ArrayValues[0] = new Styling.HashedStyleEntry<Styling.BorderValueBase>(548864878, styleValue);
@@ -329,14 +329,14 @@ internal class TextAreaElement:HtmlLayoutNode
 				line.IsContainBlockElement = true;
 				// A non-absolute left float that is a block closes its line at once, so later
 				// elements start a new line.
-				if (element.BoxStyles.Position != Styling.EnumU.Absolute && element.BoxStyles.Float == Styling.EnumR.Left)
+				if (element.BoxStyles.Position != Styling.PositionKind.Absolute && element.BoxStyles.Float == Styling.FloatKind.Left)
 				{
 					lines = new Layout.LineList(line);
 					line = null;
 				}
 				isFloating = IsFloatingElement(element);
 			}
-			System.Nullable<Styling.EnumO> clear = null;
+			System.Nullable<Styling.ClearKind> clear = null;
 			// Starts at 1 because the first child was handled above.
 			for (int i = 1; i < Contents.Count; i++)
 			{
@@ -355,7 +355,7 @@ internal class TextAreaElement:HtmlLayoutNode
 						{
 							if (element.BoxStyles.Clear.HasValue)
 							{
-								if (element.BoxStyles.Clear.Value != Styling.EnumO.None)
+								if (element.BoxStyles.Clear.Value != Styling.ClearKind.None)
 								{
 									clear = element.BoxStyles.Clear;
 								}
@@ -387,7 +387,7 @@ internal class TextAreaElement:HtmlLayoutNode
 					else
 					{
 						ApplyClearStyle(element, ref clear);
-						if (!Contents[i].IsContainer || element.BoxStyles.Position == Styling.EnumU.Absolute || element.BoxStyles.Float != Styling.EnumR.Left)
+						if (!Contents[i].IsContainer || element.BoxStyles.Position == Styling.PositionKind.Absolute || element.BoxStyles.Float != Styling.FloatKind.Left)
 						{
 							//is not block based
 							if (line != null)
@@ -520,19 +520,19 @@ internal class TextAreaElement:HtmlLayoutNode
 		bool visible = true;
 		bool isInline = false;
 		Layout.BoxStyle boxStyle = area.BoxStyles;
-		System.Nullable<Styling.EnumP> display = boxStyle.Display;
+		System.Nullable<Styling.DisplayKind> display = boxStyle.Display;
 		if (display.HasValue)
 		{
 			switch (display.GetValueOrDefault())
 			{
-			case Styling.EnumP.None:
+			case Styling.DisplayKind.None:
 				// With display none the method returns null, and LevelAdded is cleared so nothing
 				// extra is restored.
 				area = null;
 				visible = false;
 				styles.LevelAdded = false;
 				break;
-			case Styling.EnumP.Inline:
+			case Styling.DisplayKind.Inline:
 				isInline = true;
 				break;
 			}
@@ -569,7 +569,7 @@ internal class TextAreaElement:HtmlLayoutNode
 			if (boxStyle.DisplayGiven)
 			{
 				display = boxStyle.Display;
-				Styling.EnumP block = Styling.EnumP.Block;
+				Styling.DisplayKind block = Styling.DisplayKind.Block;
 				// An explicit display:block makes the area act as a container.
 				if ((display.GetValueOrDefault() == block) && display.HasValue)
 				{

@@ -73,20 +73,20 @@ internal class UnderlineElementBox : HtmlLayoutNode
 		bool flag = true;
 		bool flag2 = false;
 		BoxStyle boxStyles = element.BoxStyles;
-		EnumP? display = boxStyles.Display;
-		EnumP valueOrDefault = display.GetValueOrDefault();
+		DisplayKind? display = boxStyles.Display;
+		DisplayKind valueOrDefault = display.GetValueOrDefault();
 		if (display.HasValue)
 		{
 			switch (valueOrDefault)
 			{
-			case EnumP.None:
+			case DisplayKind.None:
 				// With display none no element is produced and the caller receives null; the level
 				// bookkeeping below still runs.
 				element = null;
 				flag = false;
 				context.LevelAdded = false;
 				break;
-			case EnumP.Block:
+			case DisplayKind.Block:
 				flag2 = true;
 				break;
 			default:
@@ -106,29 +106,29 @@ internal class UnderlineElementBox : HtmlLayoutNode
 			{
 				context.LevelAdded = true;
 				TextDecorationProperty decoration = new TextDecorationProperty();
-				decoration.DecorationValue = new TextDecorationValue[1] { new TextDecorationValue(EnumN.Underline) };
+				decoration.DecorationValue = new TextDecorationValue[1] { new TextDecorationValue(TextDecorationKind.Underline) };
 				StyleEntry2 entry = new StyleEntry2(new StyleEntry[1] { new StyleEntry(633671921, decoration) });
 				context.PushElement(HtmlTag.HashName, entry);
 			}
 			StyleResolver.AdjustFontSize(element);
 			StyleResolver.UpdateLineHeight(element, context);
 			UnitResolver.ResolveAllUnits(textStyle, boxStyles, flag2);
-			EnumN decorationKind = textStyle.TextDecoration[0];
+			TextDecorationKind decorationKind = textStyle.TextDecoration[0];
 			// None becomes underline only when no decoration was set; overline and line-through
 			// are kept; any other value becomes underline.
 			switch (decorationKind)
 			{
-			case EnumN.None:
+			case TextDecorationKind.None:
 				if (textStyle.IsDefaultTextDecoration)
 				{
-					textStyle.TextDecoration[0] = EnumN.Underline;
+					textStyle.TextDecoration[0] = TextDecorationKind.Underline;
 				}
 				break;
-			case EnumN.Overline:
-			case EnumN.LineThrough:
+			case TextDecorationKind.Overline:
+			case TextDecorationKind.LineThrough:
 				break;
 			default:
-				textStyle.TextDecoration[0] = EnumN.Underline;
+				textStyle.TextDecoration[0] = TextDecorationKind.Underline;
 				break;
 			}
 			LayoutElement(element, context);

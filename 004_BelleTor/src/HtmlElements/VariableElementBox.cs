@@ -71,19 +71,19 @@ internal class VariableElementBox : HtmlLayoutNode
 		bool flag = true;
 		bool flag2 = false;
 		BoxStyle boxStyles = element.BoxStyles;
-		EnumP? display = boxStyles.Display;
-		EnumP valueOrDefault = display.GetValueOrDefault();
+		DisplayKind? display = boxStyles.Display;
+		DisplayKind valueOrDefault = display.GetValueOrDefault();
 		if (display.HasValue)
 		{
 			switch (valueOrDefault)
 			{
-			case EnumP.None:
+			case DisplayKind.None:
 				// display none yields a null element; the level is still popped below.
 				element = null;
 				flag = false;
 				context.LevelAdded = false;
 				break;
-			case EnumP.Block:
+			case DisplayKind.Block:
 				flag2 = true;
 				break;
 			default:

@@ -260,7 +260,7 @@ internal class BackgroundImagePainter
             // matters along a repeated direction.
             switch (style.Background.Repeat)
             {
-                case EnumZ.Repeat:
+                case BackgroundRepeatKind.Repeat:
                     // Images no more than MinimumTileSize pixels on a side are flagged, because
                     // tiling them makes many draw operations.
                     if (this.imageData.Width <= MinimumTileSize || this.imageData.Height <= MinimumTileSize)
@@ -271,11 +271,11 @@ internal class BackgroundImagePainter
                     this.DrawRepeatBoth(canvas, x, y, width, height);
 
                     break;
-                case EnumZ.NoRepeat:
+                case BackgroundRepeatKind.NoRepeat:
                     this.DrawNoRepeat(canvas, x, y, width, height);
 
                     break;
-                case EnumZ.RepeatX:
+                case BackgroundRepeatKind.RepeatX:
                     if (this.imageData.Width <= MinimumTileSize)
                     {
                         this.MarkSmallImage();
@@ -284,7 +284,7 @@ internal class BackgroundImagePainter
                     this.DrawRepeatX(canvas, x, y, width, height);
 
                     break;
-                case EnumZ.RepeatY:
+                case BackgroundRepeatKind.RepeatY:
                     if (this.imageData.Height <= MinimumTileSize)
                     {
                         this.MarkSmallImage();
@@ -342,60 +342,60 @@ internal class BackgroundImagePainter
     {
         switch (style.Background.PositionType)
         {
-            case EnumQ.LeftTop:
+            case BackgroundPositionKind.LeftTop:
                 style.Background.OffsetX = (Length2)0f;
                 style.Background.OffsetY = (Length2)0f;
                 break;
-            case EnumQ.CenterTop:
+            case BackgroundPositionKind.CenterTop:
                 style.Background.OffsetX = (Length2)50f;
                 style.Background.OffsetY = (Length2)0f;
                 break;
-            case EnumQ.RightTop:
+            case BackgroundPositionKind.RightTop:
                 style.Background.OffsetX = (Length2)100f;
                 style.Background.OffsetY = (Length2)0f;
                 break;
-            case EnumQ.LeftBottom:
+            case BackgroundPositionKind.LeftBottom:
                 style.Background.OffsetX = (Length2)0f;
                 style.Background.OffsetY = (Length2)100f;
                 break;
-            case EnumQ.RightBottom:
+            case BackgroundPositionKind.RightBottom:
                 style.Background.OffsetX = (Length2)100f;
                 style.Background.OffsetY = (Length2)100f;
                 break;
-            case EnumQ.CenterBottom:
+            case BackgroundPositionKind.CenterBottom:
                 style.Background.OffsetX = (Length2)50f;
                 style.Background.OffsetY = (Length2)100f;
                 break;
-            case EnumQ.LeftCenter:
+            case BackgroundPositionKind.LeftCenter:
                 style.Background.OffsetX = (Length2)0f;
                 style.Background.OffsetY = (Length2)50f;
                 break;
-            case EnumQ.RightCenter:
+            case BackgroundPositionKind.RightCenter:
                 style.Background.OffsetX = (Length2)100f;
                 style.Background.OffsetY = (Length2)50f;
                 break;
-            case EnumQ.CenterCenter:
+            case BackgroundPositionKind.CenterCenter:
                 style.Background.OffsetX = (Length2)50f;
                 style.Background.OffsetY = (Length2)50f;
                 break;
-            case EnumQ.Specified: // user specifies a position
+            case BackgroundPositionKind.Specified: // user specifies a position
                 break;
-            case EnumQ.Custom:
+            case BackgroundPositionKind.Custom:
                 break;
         }
 
         // After this every branch sees Specified, which is what DrawRepeatBoth, DrawRepeatY and
         // DrawInlineRepeat check for.
-        style.Background.PositionType = EnumQ.Specified;
+        style.Background.PositionType = BackgroundPositionKind.Specified;
 
-        if (style.Background.Position.XUnit == EnumH.Auto)
+        if (style.Background.Position.XUnit == LengthUnit.Auto)
         {
-            style.Background.Position.XUnit = EnumH.Percent;
+            style.Background.Position.XUnit = LengthUnit.Percent;
         }
 
-        if (style.Background.Position.YUnit == EnumH.Auto)
+        if (style.Background.Position.YUnit == LengthUnit.Auto)
         {
-            style.Background.Position.YUnit = EnumH.Percent;
+            style.Background.Position.YUnit = LengthUnit.Percent;
         }
     }
 
@@ -404,14 +404,14 @@ internal class BackgroundImagePainter
     /// percent; other axes keep their incoming values. For example, 50 over a 200-point width gives
     /// 100.
     /// </summary>
-    private void ComputePercentOffsets(ref Length2 resultX, ref Length2 resultY, EnumH xUnit, EnumH yUnit, Length2 width, Length2 height)
+    private void ComputePercentOffsets(ref Length2 resultX, ref Length2 resultY, LengthUnit xUnit, LengthUnit yUnit, Length2 width, Length2 height)
     {
-        if (xUnit == EnumH.Percent)
+        if (xUnit == LengthUnit.Percent)
         {
             resultX = (Length2)((float)(style.Background.Position.X / 100) * (float)width);
         }
 
-        if (yUnit == EnumH.Percent)
+        if (yUnit == LengthUnit.Percent)
         {
             resultY = (Length2)((float)(style.Background.Position.Y / 100) * (float)height);
         }
@@ -422,9 +422,9 @@ internal class BackgroundImagePainter
     /// the first tile starts at. For percentages, the same percentage of the box aligns with the
     /// same percentage of the image.
     /// </summary>
-    private void ComputeAxisOffset(ref Length2 size, ref Length2 imageSize, ref Length2 position, ref Length2 offset, ref Length2 clipOffset, EnumH unit)
+    private void ComputeAxisOffset(ref Length2 size, ref Length2 imageSize, ref Length2 position, ref Length2 offset, ref Length2 clipOffset, LengthUnit unit)
     {
-        if (unit == EnumH.Percent)
+        if (unit == LengthUnit.Percent)
         {
             Length2 percent;
 
@@ -548,7 +548,7 @@ internal class BackgroundImagePainter
     {
         // After ResolvePosition the type is always Specified, so this guard only skips drawing
         // when ResolvePosition has not run.
-        if (style.Background.PositionType == EnumQ.Specified)
+        if (style.Background.PositionType == BackgroundPositionKind.Specified)
         {
             this.DrawRepeated(canvas, x, y, width, height);
         }
@@ -575,7 +575,7 @@ internal class BackgroundImagePainter
         {
             this.remainingProgress = width;
 
-            if (style.Background.Position.YUnit == EnumH.Percent)
+            if (style.Background.Position.YUnit == LengthUnit.Percent)
             {
                 // computes yOffset before subtracting from new height
                 positionY = (Length2)((float)height * (float)style.Background.OffsetY) / 100;
@@ -627,7 +627,7 @@ internal class BackgroundImagePainter
             // process x axis background calculations
             if (canDraw)
             {
-                if (style.Background.Position.XUnit == EnumH.Percent)
+                if (style.Background.Position.XUnit == LengthUnit.Percent)
                 {
                     // computes xOffset before subtracting from new width
                     positionX = (Length2)((float)width * (float)style.Background.OffsetX) / 100;
@@ -731,13 +731,13 @@ internal class BackgroundImagePainter
 
     private void DrawRepeatX(ContentCanvas canvas, Length2 x, Length2 y, Length2 width, Length2 height)
     {
-        EnumQ positionType = style.Background.PositionType;
+        BackgroundPositionKind positionType = style.Background.PositionType;
         switch (positionType)
         {
-            case EnumQ.Specified:
+            case BackgroundPositionKind.Specified:
                 DrawRepeatXPositioned(canvas, x, y, width, height);
                 break;
-            case EnumQ.Custom:
+            case BackgroundPositionKind.Custom:
                 DrawRepeatXPositioned(canvas, x, y, width, height);
                 break;
         }
@@ -763,7 +763,7 @@ internal class BackgroundImagePainter
         if (!this.isInlineBackgroundProcessDone)
         {
             // process x axis background calculations
-            if (style.Background.Position.XUnit == EnumH.Percent)
+            if (style.Background.Position.XUnit == LengthUnit.Percent)
             {
                 // computes xOffset before subtracting from new width
                 positionX = (Length2)((float)width * (float)style.Background.OffsetX) / 100;
@@ -813,7 +813,7 @@ internal class BackgroundImagePainter
             if (canDraw)
             {
                 // process y axis background calculations
-                if (style.Background.Position.YUnit == EnumH.Percent)
+                if (style.Background.Position.YUnit == LengthUnit.Percent)
                 {
                     // computes yOffset before subtracting from new height
                     positionY = (Length2)((float)height * (float)style.Background.OffsetY) / 100;
@@ -884,7 +884,7 @@ internal class BackgroundImagePainter
 
     private void DrawRepeatY(ContentCanvas canvas, Length2 x, Length2 y, Length2 width, Length2 height)
     {
-        if (style.Background.PositionType == EnumQ.Specified)
+        if (style.Background.PositionType == BackgroundPositionKind.Specified)
         {
             this.DrawRepeatYPositioned(canvas, x, y, width, height);
         }
@@ -904,7 +904,7 @@ internal class BackgroundImagePainter
 
         Length2 positionX = Length2.Zero, positionY = Length2.Zero;
 
-        if (style.Background.PositionType == EnumQ.Specified)
+        if (style.Background.PositionType == BackgroundPositionKind.Specified)
         {
             Length2 clipX = Length2.Zero;
             Length2 clipY = Length2.Zero;
@@ -921,13 +921,13 @@ internal class BackgroundImagePainter
             this.ComputePercentOffsets(ref boxOffsetX, ref boxOffsetY, style.Background.Position.XUnit, style.Background.Position.YUnit, width, height);
             this.ComputePercentOffsets(ref clipX, ref clipY, style.Background.Position.XUnit, style.Background.Position.YUnit, imageWidth, imageHeight);
 
-            if (style.Background.Position.YUnit == EnumH.Percent)
+            if (style.Background.Position.YUnit == LengthUnit.Percent)
             {
                 // For percentages, the point at that percent of the image sits at that percent of
                 // the box, so 100% puts the image's right or bottom edge on the box edge.
                 positionY = boxOffsetY - clipY;
             }
-            if (style.Background.Position.XUnit == EnumH.Percent)
+            if (style.Background.Position.XUnit == LengthUnit.Percent)
             {
                 positionX = boxOffsetX - clipX;
             }
@@ -1050,16 +1050,16 @@ internal class BackgroundImagePainter
             // DrawInlineRepeat, and no small-image check is done.
             switch (style.Background.Repeat)
             {
-                case EnumZ.Repeat:
+                case BackgroundRepeatKind.Repeat:
                     this.DrawInlineRepeat(canvas, x, y, width, height);
                     break;
-                case EnumZ.NoRepeat:
+                case BackgroundRepeatKind.NoRepeat:
                     this.DrawNoRepeat(canvas, x, y, width, height);
                     break;
-                case EnumZ.RepeatX:
+                case BackgroundRepeatKind.RepeatX:
                     this.DrawRepeatX(canvas, x, y, width, height);
                     break;
-                case EnumZ.RepeatY:
+                case BackgroundRepeatKind.RepeatY:
                     this.DrawRepeatY(canvas, x, y, width, height);
                     break;
                 default:
@@ -1071,7 +1071,7 @@ internal class BackgroundImagePainter
 
     private void DrawInlineRepeat(ContentCanvas canvas, Length2 x, Length2 y, Length2 width, Length2 height)
     {
-        if (style.Background.PositionType == EnumQ.Specified)
+        if (style.Background.PositionType == BackgroundPositionKind.Specified)
         {
             DrawInlineRepeatPositioned(canvas, x, y, width, height);
         }

@@ -12,14 +12,14 @@ namespace Layout
     {
         private Graphics.BelleTor.Color2 color;
         private string imageUrl;
-        private App.Html.Styling.EnumZ repeat;
-        private App.Html.Styling.EnumL attachment;
-        private App.Html.Styling.EnumQ positionType = App.Html.Styling.EnumQ.LeftTop;
+        private App.Html.Styling.BackgroundRepeatKind repeat;
+        private App.Html.Styling.BackgroundAttachmentKind attachment;
+        private App.Html.Styling.BackgroundPositionKind positionType = App.Html.Styling.BackgroundPositionKind.LeftTop;
         /// <summary>
         /// Defaults to a 0% 0% position, so a block with no background-position starts at the
         /// top-left corner.
         /// </summary>
-        private App.Html.Styling.BackgroundPositionValue position = new App.Html.Styling.BackgroundPositionValue(App.Html.Styling.EnumQ.Specified, Units.Length2.Convert(0.0f), App.Html.Styling.EnumH.Percent, Units.Length2.Convert(0.0f), App.Html.Styling.EnumH.Percent);
+        private App.Html.Styling.BackgroundPositionValue position = new App.Html.Styling.BackgroundPositionValue(App.Html.Styling.BackgroundPositionKind.Specified, Units.Length2.Convert(0.0f), App.Html.Styling.LengthUnit.Percent, Units.Length2.Convert(0.0f), App.Html.Styling.LengthUnit.Percent);
 
         private Units.Length2 offsetX;
         private Units.Length2 offsetY;
@@ -82,17 +82,17 @@ namespace Layout
             get { return this.imageUrl; }
         }
 
-        internal App.Html.Styling.EnumZ Repeat
+        internal App.Html.Styling.BackgroundRepeatKind Repeat
         {
             get { return this.repeat; }
         }
 
-        internal App.Html.Styling.EnumL Attachment
+        internal App.Html.Styling.BackgroundAttachmentKind Attachment
         {
             get { return this.attachment; }
         }
 
-        internal App.Html.Styling.EnumQ PositionType
+        internal App.Html.Styling.BackgroundPositionKind PositionType
         {
             get { return this.positionType; }
             set { this.positionType = value; }

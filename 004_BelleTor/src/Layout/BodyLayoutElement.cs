@@ -269,7 +269,7 @@ namespace Layout
                     // Left/Top. When Left or Top is missing, zero is used.
                     switch (ai1element.BoxStyles.Position)
                     {
-                        case App.Html.Styling.EnumU.Absolute:
+                        case App.Html.Styling.PositionKind.Absolute:
                             // Bottom and Right are converted to Top and Left first, so the branch
                             // below only needs to read Left and Top.
                             ResolveBottomRightOffsets(ai1element);
@@ -283,11 +283,11 @@ namespace Layout
                             y = Units.Length2.Add(y, Units.Length2.Add(ai1element.X, a5));
                             x = Units.Length2.Add(x, Units.Length2.Add(ai1element.Y, a6));
                             break;
-                        case App.Html.Styling.EnumU.Relative:
+                        case App.Html.Styling.PositionKind.Relative:
                             switch (ai1element.BoxStyles.PositionOffset)
                             {
-                                case App.Html.Styling.EnumV.Vertical:
-                                case App.Html.Styling.EnumV.Horizontal:
+                                case App.Html.Styling.PositionedOffsets.Vertical:
+                                case App.Html.Styling.PositionedOffsets.Horizontal:
                                     // An element that does not come from this parent also adds its
                                     // parent's origin before its own offset.
                                     if (a4)
@@ -353,7 +353,7 @@ namespace Layout
                     Units.Length2 a6;
                     switch (bc1element.BoxStyles.Position)
                     {
-                        case App.Html.Styling.EnumU.Absolute:
+                        case App.Html.Styling.PositionKind.Absolute:
                             ResolveBottomRightOffsets(bc1element);
                             a5 = bc1element.BoxStyles.Left.HasValue ? bc1element.BoxStyles.Left.Value : Units.Length2.Zero;
                             a6 = bc1element.BoxStyles.Top.HasValue ? bc1element.BoxStyles.Top.Value : Units.Length2.Zero;
@@ -366,11 +366,11 @@ namespace Layout
                             y = Units.Length2.Add(y, Units.Length2.Add(bc1element.X, a5));
                             x = Units.Length2.Add(x, Units.Length2.Add(bc1element.Y, a6));
                             break;
-                        case App.Html.Styling.EnumU.Relative:
+                        case App.Html.Styling.PositionKind.Relative:
                             switch (bc1element.BoxStyles.PositionOffset)
                             {
-                                case App.Html.Styling.EnumV.Vertical:
-                                case App.Html.Styling.EnumV.Horizontal:
+                                case App.Html.Styling.PositionedOffsets.Vertical:
+                                case App.Html.Styling.PositionedOffsets.Horizontal:
                                     if (a4)
                                     {
                                         y = Units.Length2.Add(y, bc1element.ParentLayoutElement.X);
@@ -649,7 +649,7 @@ namespace Layout
             int a5 = FindNonNegativeZIndexIndex(a4);
             // Negative z-index elements are painted here only when the body itself is static. For
             // absolute or relative bodies they are not drawn before the lines.
-            if (BoxStyles.Position != App.Html.Styling.EnumU.Absolute && BoxStyles.Position != App.Html.Styling.EnumU.Relative)
+            if (BoxStyles.Position != App.Html.Styling.PositionKind.Absolute && BoxStyles.Position != App.Html.Styling.PositionKind.Relative)
             {
                 if (a5 > 0)
                 {
@@ -661,7 +661,7 @@ namespace Layout
             Units.Length2 yy = yruler;
             switch (BoxStyles.Position)
             {
-                case App.Html.Styling.EnumU.Relative:
+                case App.Html.Styling.PositionKind.Relative:
                     if (BoxStyles.Left.HasValue) ai1ruler = Units.Length2.Add(ai1ruler, BoxStyles.Left.Value);
                     // A Right offset replaces the Left result rather than adding to it, so Right
                     // wins when both are set.
@@ -675,7 +675,7 @@ namespace Layout
                     // Width, and this change stays on the element.
                     Width = Units.Length2.Subtract(Width, Units.Length2.Add(BoxStyles.LeftWidth, BoxStyles.RightWidth));
                     break;
-                case App.Html.Styling.EnumU.Absolute:
+                case App.Html.Styling.PositionKind.Absolute:
                     if (BoxStyles.Left.HasValue) ai1ruler = Units.Length2.Add(ai1ruler, BoxStyles.Left.Value);
                     else
                     if (BoxStyles.Right.HasValue && Units.Length2.NotEqual(BoxStyles.Right.Value, Units.Length2.Zero)) ai1ruler = Units.Length2.Subtract(Width, BoxStyles.Right.Value);
@@ -717,8 +717,8 @@ namespace Layout
                     {
                         // Every line takes its visibility from the body. Both Visible and Collapse
                         // draw the line.
-                        App.Html.Styling.EnumB q1Styles = BoxStyles.Visibility;
-                        if (q1Styles == App.Html.Styling.EnumB.Visible || q1Styles == App.Html.Styling.EnumB.Collapse)
+                        App.Html.Styling.VisibilityKind q1Styles = BoxStyles.Visibility;
+                        if (q1Styles == App.Html.Styling.VisibilityKind.Visible || q1Styles == App.Html.Styling.VisibilityKind.Collapse)
                         {
                             q1line.Visibility = true;
                         }
@@ -790,7 +790,7 @@ namespace Layout
             // before the lines, and the rest after them.
             List<ElementRef> a4 = SortByZIndex(this.PositionBoundingElement.BoundingElementList);
             int a5 = FindNonNegativeZIndexIndex(a4);
-            if (BoxStyles.Position != App.Html.Styling.EnumU.Absolute && BoxStyles.Position != App.Html.Styling.EnumU.Relative)
+            if (BoxStyles.Position != App.Html.Styling.PositionKind.Absolute && BoxStyles.Position != App.Html.Styling.PositionKind.Relative)
             {
                 if (a5 > 0)
                 {
@@ -802,7 +802,7 @@ namespace Layout
             Units.Length2 yy = yruler;
             switch (BoxStyles.Position)
             {
-                case App.Html.Styling.EnumU.Relative:
+                case App.Html.Styling.PositionKind.Relative:
                     if (BoxStyles.Left.HasValue) ai1ruler = Units.Length2.Add(ai1ruler, BoxStyles.Left.Value);
                     if (BoxStyles.Right.HasValue) ai1ruler = Units.Length2.Subtract(MaximumWidth, Units.Length2.Add(Width, BoxStyles.Right.Value));
 
@@ -812,7 +812,7 @@ namespace Layout
                     yruler = Units.Length2.Add(yruler, Y);
                     Width = Units.Length2.Subtract(Width, Units.Length2.Add(BoxStyles.LeftWidth, BoxStyles.RightWidth));
                     break;
-                case App.Html.Styling.EnumU.Absolute:
+                case App.Html.Styling.PositionKind.Absolute:
                     if (BoxStyles.Left.HasValue) ai1ruler = Units.Length2.Add(ai1ruler, BoxStyles.Left.Value);
                     else
                     if (BoxStyles.Right.HasValue && Units.Length2.NotEqual(BoxStyles.Right.Value, Units.Length2.Zero)) ai1ruler = Units.Length2.Subtract(Width, BoxStyles.Right.Value);
@@ -861,7 +861,7 @@ namespace Layout
                     // The first relative line met is deferred once and the walk moves on. If that
                     // leaves the end of the list, a second pass is started from the head so the
                     // deferred line is drawn after the static content.
-                    if (q1line.CssPosition == App.Html.Styling.EnumU.Relative && a7 == false)
+                    if (q1line.CssPosition == App.Html.Styling.PositionKind.Relative && a7 == false)
                     {
                         q1lineHead = q1lineHead.Next;
                         a7 = true;
@@ -875,13 +875,13 @@ namespace Layout
                     if (a8)
                         switch (q1line.CssPosition)
                         {
-                            case App.Html.Styling.EnumU.Static:
-                            case App.Html.Styling.EnumU.Fixed:
+                            case App.Html.Styling.PositionKind.Static:
+                            case App.Html.Styling.PositionKind.Fixed:
                                 q1lineHead = q1lineHead.Next;
                                 continue;
                         }
-                    App.Html.Styling.EnumB q1Styles = BoxStyles.Visibility;
-                    if (q1Styles == App.Html.Styling.EnumB.Visible || q1Styles == App.Html.Styling.EnumB.Collapse)
+                    App.Html.Styling.VisibilityKind q1Styles = BoxStyles.Visibility;
+                    if (q1Styles == App.Html.Styling.VisibilityKind.Visible || q1Styles == App.Html.Styling.VisibilityKind.Collapse)
                     {
                         q1line.Visibility = true;
                     }

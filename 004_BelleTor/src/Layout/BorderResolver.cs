@@ -90,18 +90,18 @@ namespace Layout
 					}
 					// Hidden beats every other style. It zeroes both sides and marks both Hidden,
 					// so later passes also see the edge as suppressed.
-					if (ehBaseTableElement.BoxStyles.Border.RightStyle == EnumD.Hidden || ehBaseTableElement2.BoxStyles.Border.LeftStyle == EnumD.Hidden)
+					if (ehBaseTableElement.BoxStyles.Border.RightStyle == BorderStyleKind.Hidden || ehBaseTableElement2.BoxStyles.Border.LeftStyle == BorderStyleKind.Hidden)
 					{
 						ehBaseTableElement.BoxStyles.Border.RightWidth = Length2.Zero;
 						ehBaseTableElement.BoxStyles.Border.OriginalRightWidth = Length2.Zero;
 						ehBaseTableElement2.BoxStyles.Border.LeftWidth = Length2.Zero;
 						ehBaseTableElement2.BoxStyles.Border.OriginalLeftWidth = Length2.Zero;
-						ehBaseTableElement2.BoxStyles.Border.LeftStyle = EnumD.Hidden;
-						ehBaseTableElement.BoxStyles.Border.RightStyle = EnumD.Hidden;
+						ehBaseTableElement2.BoxStyles.Border.LeftStyle = BorderStyleKind.Hidden;
+						ehBaseTableElement.BoxStyles.Border.RightStyle = BorderStyleKind.Hidden;
 					}
-					else if (ehBaseTableElement.BoxStyles.Border.RightStyle == EnumD.None)
+					else if (ehBaseTableElement.BoxStyles.Border.RightStyle == BorderStyleKind.None)
 					{
-						if (ehBaseTableElement2.BoxStyles.Border.LeftStyle == EnumD.None)
+						if (ehBaseTableElement2.BoxStyles.Border.LeftStyle == BorderStyleKind.None)
 						{
 							ehBaseTableElement.BoxStyles.Border.RightWidth = Length2.Zero;
 							ehBaseTableElement2.BoxStyles.Border.LeftWidth = Length2.Zero;
@@ -196,20 +196,20 @@ namespace Layout
 					}
 					// Unlike the horizontal pass, this also sets the Original*Style fields to
 					// Hidden, because the span pass below reads OriginalTopStyle.
-					if (ehBaseTableElement.BoxStyles.Border.BottomStyle == EnumD.Hidden || ehBaseTableElement2.BoxStyles.Border.TopStyle == EnumD.Hidden)
+					if (ehBaseTableElement.BoxStyles.Border.BottomStyle == BorderStyleKind.Hidden || ehBaseTableElement2.BoxStyles.Border.TopStyle == BorderStyleKind.Hidden)
 					{
 						ehBaseTableElement2.BoxStyles.Border.TopWidth = Length2.Zero;
 						ehBaseTableElement.BoxStyles.Border.BottomWidth = Length2.Zero;
-						ehBaseTableElement2.BoxStyles.Border.TopStyle = EnumD.Hidden;
+						ehBaseTableElement2.BoxStyles.Border.TopStyle = BorderStyleKind.Hidden;
 						ehBaseTableElement2.BoxStyles.Border.OriginalTopWidth = Length2.Zero;
 						ehBaseTableElement.BoxStyles.Border.OriginalBottomWidth = Length2.Zero;
-						ehBaseTableElement2.BoxStyles.Border.OriginalTopStyle = EnumD.Hidden;
-						ehBaseTableElement.BoxStyles.Border.OriginalBottomStyle = EnumD.Hidden;
-						ehBaseTableElement.BoxStyles.Border.BottomStyle = EnumD.Hidden;
+						ehBaseTableElement2.BoxStyles.Border.OriginalTopStyle = BorderStyleKind.Hidden;
+						ehBaseTableElement.BoxStyles.Border.OriginalBottomStyle = BorderStyleKind.Hidden;
+						ehBaseTableElement.BoxStyles.Border.BottomStyle = BorderStyleKind.Hidden;
 					}
-					else if (ehBaseTableElement.BoxStyles.Border.BottomStyle == EnumD.None)
+					else if (ehBaseTableElement.BoxStyles.Border.BottomStyle == BorderStyleKind.None)
 					{
-						if (ehBaseTableElement2.BoxStyles.Border.TopStyle == EnumD.None)
+						if (ehBaseTableElement2.BoxStyles.Border.TopStyle == BorderStyleKind.None)
 						{
 							ehBaseTableElement.BoxStyles.Border.BottomWidth = Length2.Zero;
 							ehBaseTableElement2.BoxStyles.Border.TopWidth = Length2.Zero;
@@ -269,11 +269,11 @@ namespace Layout
 		private void ResolveLeftOuterBorder()
 		{
 			int firstColumn = 0;
-			EnumD borderStyle = rowGroupElement.BoxStyles.Border.LeftStyle;
+			BorderStyleKind borderStyle = rowGroupElement.BoxStyles.Border.LeftStyle;
 			LayoutElement ehBaseTableElement = null;
 			// A Hidden table edge suppresses the first-column cell borders whatever their own
 			// style is.
-			if (borderStyle == EnumD.Hidden)
+			if (borderStyle == BorderStyleKind.Hidden)
 			{
 				for (int i = 0; i < cellGrid.Length; i++)
 				{
@@ -284,10 +284,10 @@ namespace Layout
 						continue;
 					}
 					ehBaseTableElement.BoxStyles.Border.LeftWidth = Length2.Zero;
-					ehBaseTableElement.BoxStyles.Border.LeftStyle = EnumD.Hidden;
+					ehBaseTableElement.BoxStyles.Border.LeftStyle = BorderStyleKind.Hidden;
 				}
 			}
-			else if (borderStyle != EnumD.None)
+			else if (borderStyle != BorderStyleKind.None)
 			{
 				for (int j = 0; j < cellGrid.Length; j++)
 				{
@@ -297,7 +297,7 @@ namespace Layout
 						continue;
 					}
 					// A Hidden cell border still beats the table border at the outer edge.
-					if (ehBaseTableElement.BoxStyles.Border.LeftStyle == EnumD.Hidden)
+					if (ehBaseTableElement.BoxStyles.Border.LeftStyle == BorderStyleKind.Hidden)
 					{
 						ehBaseTableElement.BoxStyles.Border.OriginalLeftWidth = Length2.Zero;
 					}
@@ -330,7 +330,7 @@ namespace Layout
 					// With no table border, a cell with style None gets width 0. Any other style
 					// keeps half its own width.
 					Length2 oHtmlTableLengthProperty2 = Length2.Zero;
-					if (ehBaseTableElement.BoxStyles.Border.LeftStyle != EnumD.None)
+					if (ehBaseTableElement.BoxStyles.Border.LeftStyle != BorderStyleKind.None)
 					{
 						oHtmlTableLengthProperty2 = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement.BoxStyles.Border.LeftWidth) / 2f);
 					}
@@ -356,10 +356,10 @@ namespace Layout
 		private void ResolveRightOuterBorder()
 		{
 			int lastColumn = columnCount - 1;
-			EnumD borderStyle = rowGroupElement.BoxStyles.Border.RightStyle;
+			BorderStyleKind borderStyle = rowGroupElement.BoxStyles.Border.RightStyle;
 			LayoutElement ehBaseTableElement = null;
 			// Same rules as ResolveLeftOuterBorder, applied to the last column.
-			if (borderStyle == EnumD.Hidden)
+			if (borderStyle == BorderStyleKind.Hidden)
 			{
 				for (int i = 0; i < cellGrid.Length; i++)
 				{
@@ -370,7 +370,7 @@ namespace Layout
 						continue;
 					}
 					ehBaseTableElement.BoxStyles.Border.OriginalRightWidth = Length2.Zero;
-					ehBaseTableElement.BoxStyles.Border.OriginalRightStyle = EnumD.Hidden;
+					ehBaseTableElement.BoxStyles.Border.OriginalRightStyle = BorderStyleKind.Hidden;
 				}
 			}
 			else
@@ -379,7 +379,7 @@ namespace Layout
 				// no-border branch a None cell therefore gets the previous row's half width, not
 				// zero.
 				Length2 oHtmlTableLengthProperty = Length2.Zero;
-				if (borderStyle != EnumD.None)
+				if (borderStyle != BorderStyleKind.None)
 				{
 					for (int j = 0; j < cellGrid.Length; j++)
 					{
@@ -388,7 +388,7 @@ namespace Layout
 						{
 							continue;
 						}
-						if (ehBaseTableElement.BoxStyles.Border.RightStyle == EnumD.Hidden)
+						if (ehBaseTableElement.BoxStyles.Border.RightStyle == BorderStyleKind.Hidden)
 						{
 							ehBaseTableElement.BoxStyles.Border.OriginalRightWidth = Length2.Zero;
 						}
@@ -418,7 +418,7 @@ namespace Layout
 						{
 							continue;
 						}
-						if (ehBaseTableElement.BoxStyles.Border.RightStyle != EnumD.None)
+						if (ehBaseTableElement.BoxStyles.Border.RightStyle != BorderStyleKind.None)
 						{
 							oHtmlTableLengthProperty = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement.BoxStyles.Border.RightWidth) / 2f);
 						}
@@ -447,10 +447,10 @@ namespace Layout
 		private void ResolveTopOuterBorder()
 		{
 			int firstRow = 0;
-			EnumD borderStyle = rowGroupElement.BoxStyles.Border.TopStyle;
+			BorderStyleKind borderStyle = rowGroupElement.BoxStyles.Border.TopStyle;
 			LayoutElement ehBaseTableElement = null;
 			Length2 oHtmlTableLengthProperty = Length2.Zero;
-			if (borderStyle == EnumD.Hidden)
+			if (borderStyle == BorderStyleKind.Hidden)
 			{
 				rowGroupElement.BoxStyles.Border.TopWidth = Length2.Zero;
 				for (int i = 0; i < columnCount; i++)
@@ -466,7 +466,7 @@ namespace Layout
 					ehBaseTableElement.BoxStyles.Border.OriginalTopStyle = ehBaseTableElement.BoxStyles.Border.TopStyle;
 				}
 			}
-			else if (borderStyle != EnumD.None)
+			else if (borderStyle != BorderStyleKind.None)
 			{
 				for (int j = 0; j < columnCount; j++)
 				{
@@ -478,7 +478,7 @@ namespace Layout
 					{
 						continue;
 					}
-					if (ehBaseTableElement.BoxStyles.Border.TopStyle == EnumD.Hidden)
+					if (ehBaseTableElement.BoxStyles.Border.TopStyle == BorderStyleKind.Hidden)
 					{
 						ehBaseTableElement.BoxStyles.Border.OriginalTopWidth = Length2.Zero;
 					}
@@ -509,7 +509,7 @@ namespace Layout
 					{
 						continue;
 					}
-					if (ehBaseTableElement.BoxStyles.Border.TopStyle != EnumD.None)
+					if (ehBaseTableElement.BoxStyles.Border.TopStyle != BorderStyleKind.None)
 					{
 						oHtmlTableLengthProperty = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement.BoxStyles.Border.TopWidth) / 2f);
 						ehBaseTableElement.BoxStyles.Border.OriginalTopWidth = oHtmlTableLengthProperty;
@@ -538,10 +538,10 @@ namespace Layout
 		private void ResolveBottomOuterBorder()
 		{
 			int lastRow = cellGrid.Length - 1;
-			EnumD borderStyle = rowGroupElement.BoxStyles.Border.BottomStyle;
+			BorderStyleKind borderStyle = rowGroupElement.BoxStyles.Border.BottomStyle;
 			LayoutElement ehBaseTableElement = null;
 			Length2 oHtmlTableLengthProperty = Length2.Zero;
-			if (borderStyle == EnumD.Hidden)
+			if (borderStyle == BorderStyleKind.Hidden)
 			{
 				rowGroupElement.BoxStyles.Border.BottomWidth = Length2.Zero;
 				for (int i = 0; i < columnCount; i++)
@@ -556,7 +556,7 @@ namespace Layout
 					}
 				}
 			}
-			else if (borderStyle != EnumD.None)
+			else if (borderStyle != BorderStyleKind.None)
 			{
 				for (int j = 0; j < columnCount; j++)
 				{
@@ -565,7 +565,7 @@ namespace Layout
 					{
 						continue;
 					}
-					if (ehBaseTableElement.BoxStyles.Border.BottomStyle == EnumD.Hidden)
+					if (ehBaseTableElement.BoxStyles.Border.BottomStyle == BorderStyleKind.Hidden)
 					{
 						ehBaseTableElement.BoxStyles.Border.OriginalBottomWidth = Length2.Zero;
 					}
@@ -596,7 +596,7 @@ namespace Layout
 					{
 						continue;
 					}
-					if (ehBaseTableElement.BoxStyles.Border.BottomStyle != EnumD.None)
+					if (ehBaseTableElement.BoxStyles.Border.BottomStyle != BorderStyleKind.None)
 					{
 						oHtmlTableLengthProperty = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement.BoxStyles.Border.BottomWidth) / 2f);
 						ehBaseTableElement.BoxStyles.Border.OriginalBottomStyle = ehBaseTableElement.BoxStyles.Border.BottomStyle;
@@ -625,7 +625,7 @@ namespace Layout
 		private void UseRightCellLeftBorder(LayoutElement ehBaseTableElement1, LayoutElement ehBaseTableElement2)
 		{
 			Length2 oHtmlTableLengthProperty = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement2.BoxStyles.Border.LeftWidth) / 2f);
-			EnumD enmBorderStyle = ehBaseTableElement2.BoxStyles.Border.LeftStyle;
+			BorderStyleKind enmBorderStyle = ehBaseTableElement2.BoxStyles.Border.LeftStyle;
 			Color2 clrColor = ehBaseTableElement2.BoxStyles.Border.LeftColor;
 			ehBaseTableElement2.BoxStyles.Border.OriginalLeftWidth = oHtmlTableLengthProperty;
 			ehBaseTableElement2.BoxStyles.Border.OriginalLeftStyle = enmBorderStyle;
@@ -641,7 +641,7 @@ namespace Layout
 		private void UseLeftCellRightBorder(LayoutElement ehBaseTableElement1, LayoutElement ehBaseTableElement2)
 		{
 			Length2 oHtmlTableLengthProperty = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement1.BoxStyles.Border.RightWidth) / 2f);
-			EnumD enmBorderStyle = ehBaseTableElement1.BoxStyles.Border.RightStyle;
+			BorderStyleKind enmBorderStyle = ehBaseTableElement1.BoxStyles.Border.RightStyle;
 			Color2 clrColor = ehBaseTableElement1.BoxStyles.Border.RightColor;
 			ehBaseTableElement2.BoxStyles.Border.OriginalLeftWidth = oHtmlTableLengthProperty;
 			ehBaseTableElement2.BoxStyles.Border.OriginalLeftStyle = enmBorderStyle;
@@ -658,7 +658,7 @@ namespace Layout
 		private void UseLowerCellTopBorder(LayoutElement ehBaseTableElement1, LayoutElement ehBaseTableElement2)
 		{
 			Length2 oHtmlTableLengthProperty = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement2.BoxStyles.Border.TopWidth) / 2f);
-			EnumD enmBorderStyle = ehBaseTableElement2.BoxStyles.Border.TopStyle;
+			BorderStyleKind enmBorderStyle = ehBaseTableElement2.BoxStyles.Border.TopStyle;
 			Color2 clrColor = ehBaseTableElement2.BoxStyles.Border.TopColor;
 			ehBaseTableElement2.BoxStyles.Border.TopWidth = oHtmlTableLengthProperty;
 			ehBaseTableElement2.BoxStyles.Border.OriginalTopWidth = oHtmlTableLengthProperty;
@@ -676,7 +676,7 @@ namespace Layout
 		private void UseUpperCellBottomBorder(LayoutElement ehBaseTableElement1, LayoutElement ehBaseTableElement2)
 		{
 			Length2 oHtmlTableLengthProperty = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableElement1.BoxStyles.Border.BottomWidth) / 2f);
-			EnumD enmBorderStyle = ehBaseTableElement1.BoxStyles.Border.BottomStyle;
+			BorderStyleKind enmBorderStyle = ehBaseTableElement1.BoxStyles.Border.BottomStyle;
 			Color2 clrColor = ehBaseTableElement1.BoxStyles.Border.BottomColor;
 			ehBaseTableElement1.BoxStyles.Border.BottomWidth = oHtmlTableLengthProperty;
 			ehBaseTableElement2.BoxStyles.Border.OriginalTopWidth = oHtmlTableLengthProperty;
@@ -765,16 +765,16 @@ namespace Layout
 		private Length2 ResolveSharedLeftBorder(TableCellElement ehBaseTableCellElement1, TableCellElement ehBaseTableCellElement2, bool isOriginalBorder = false)
 		{
 			Length2 sharedWidth = Length2.Zero;
-			EnumD bRightBorderStyle = ehBaseTableCellElement1.BoxStyles.Border.RightStyle;
+			BorderStyleKind bRightBorderStyle = ehBaseTableCellElement1.BoxStyles.Border.RightStyle;
 			Color2 sharedColor = ehBaseTableCellElement1.BoxStyles.Border.RightColor;
-			if (ehBaseTableCellElement1.BoxStyles.Border.RightStyle == EnumD.Hidden || ehBaseTableCellElement2.BoxStyles.Border.LeftStyle == EnumD.Hidden)
+			if (ehBaseTableCellElement1.BoxStyles.Border.RightStyle == BorderStyleKind.Hidden || ehBaseTableCellElement2.BoxStyles.Border.LeftStyle == BorderStyleKind.Hidden)
 			{
 				ehBaseTableCellElement2.BoxStyles.Border.LeftWidth = sharedWidth;
-				ehBaseTableCellElement2.BoxStyles.Border.LeftStyle = EnumD.Hidden;
+				ehBaseTableCellElement2.BoxStyles.Border.LeftStyle = BorderStyleKind.Hidden;
 			}
 			else
 			{
-				if (ehBaseTableCellElement1.BoxStyles.Border.RightStyle != EnumD.None)
+				if (ehBaseTableCellElement1.BoxStyles.Border.RightStyle != BorderStyleKind.None)
 				{
 					if (Length2.GreaterThan(ehBaseTableCellElement1.BoxStyles.Border.RightWidth, ehBaseTableCellElement2.BoxStyles.Border.LeftWidth))
 					{
@@ -791,7 +791,7 @@ namespace Layout
 						sharedWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableCellElement1.BoxStyles.Border.RightWidth) / 2f);
 					}
 				}
-				else if (ehBaseTableCellElement2.BoxStyles.Border.LeftStyle != EnumD.None)
+				else if (ehBaseTableCellElement2.BoxStyles.Border.LeftStyle != BorderStyleKind.None)
 				{
 					sharedWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableCellElement2.BoxStyles.Border.LeftWidth) / 2f);
 					bRightBorderStyle = ehBaseTableCellElement2.BoxStyles.Border.LeftStyle;
@@ -814,16 +814,16 @@ namespace Layout
 		private Length2 ResolveSharedRightBorder(TableCellElement ehBaseTableCellElement1, TableCellElement ehBaseTableCellElement2, bool isOriginalBorder = false)
 		{
 			Length2 sharedWidth = Length2.Zero;
-			EnumD bRightBorderStyle = ehBaseTableCellElement1.BoxStyles.Border.RightStyle;
+			BorderStyleKind bRightBorderStyle = ehBaseTableCellElement1.BoxStyles.Border.RightStyle;
 			Color2 sharedColor = ehBaseTableCellElement1.BoxStyles.Border.RightColor;
-			if (ehBaseTableCellElement1.BoxStyles.Border.RightStyle == EnumD.Hidden || ehBaseTableCellElement2.BoxStyles.Border.LeftStyle == EnumD.Hidden)
+			if (ehBaseTableCellElement1.BoxStyles.Border.RightStyle == BorderStyleKind.Hidden || ehBaseTableCellElement2.BoxStyles.Border.LeftStyle == BorderStyleKind.Hidden)
 			{
 				ehBaseTableCellElement1.BoxStyles.Border.RightWidth = Length2.Zero;
 				ehBaseTableCellElement1.BoxStyles.Border.OriginalRightWidth = Length2.Zero;
 			}
 			else
 			{
-				if (ehBaseTableCellElement1.BoxStyles.Border.RightStyle != EnumD.None)
+				if (ehBaseTableCellElement1.BoxStyles.Border.RightStyle != BorderStyleKind.None)
 				{
 					if (Length2.GreaterThan(ehBaseTableCellElement1.BoxStyles.Border.RightWidth, ehBaseTableCellElement2.BoxStyles.Border.LeftWidth))
 					{
@@ -840,7 +840,7 @@ namespace Layout
 						sharedWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableCellElement1.BoxStyles.Border.RightWidth) / 2f);
 					}
 				}
-				else if (ehBaseTableCellElement2.BoxStyles.Border.LeftStyle != EnumD.None)
+				else if (ehBaseTableCellElement2.BoxStyles.Border.LeftStyle != BorderStyleKind.None)
 				{
 					sharedWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableCellElement2.BoxStyles.Border.LeftWidth) / 2f);
 					bRightBorderStyle = ehBaseTableCellElement2.BoxStyles.Border.LeftStyle;
@@ -952,16 +952,16 @@ namespace Layout
 		private Length2 ResolveSharedTopBorder(TableCellElement ehBaseTableCellElement1, TableCellElement ehBaseTableCellElement2, bool isOriginalBorder = false)
 		{
 			Length2 sharedWidth = Length2.Zero;
-			EnumD bBottomBorderStyle = ehBaseTableCellElement1.BoxStyles.Border.BottomStyle;
+			BorderStyleKind bBottomBorderStyle = ehBaseTableCellElement1.BoxStyles.Border.BottomStyle;
 			Color2 sharedColor = ehBaseTableCellElement1.BoxStyles.Border.BottomColor;
-			if (ehBaseTableCellElement1.BoxStyles.Border.BottomStyle == EnumD.Hidden || ehBaseTableCellElement2.BoxStyles.Border.TopStyle == EnumD.Hidden)
+			if (ehBaseTableCellElement1.BoxStyles.Border.BottomStyle == BorderStyleKind.Hidden || ehBaseTableCellElement2.BoxStyles.Border.TopStyle == BorderStyleKind.Hidden)
 			{
-				ehBaseTableCellElement2.BoxStyles.Border.TopStyle = EnumD.Hidden;
-				ehBaseTableCellElement2.BoxStyles.Border.OriginalTopStyle = EnumD.Hidden;
+				ehBaseTableCellElement2.BoxStyles.Border.TopStyle = BorderStyleKind.Hidden;
+				ehBaseTableCellElement2.BoxStyles.Border.OriginalTopStyle = BorderStyleKind.Hidden;
 			}
 			else
 			{
-				if (ehBaseTableCellElement1.BoxStyles.Border.BottomStyle != EnumD.None)
+				if (ehBaseTableCellElement1.BoxStyles.Border.BottomStyle != BorderStyleKind.None)
 				{
 					if (Length2.GreaterThan(ehBaseTableCellElement1.BoxStyles.Border.BottomWidth, ehBaseTableCellElement2.BoxStyles.Border.TopWidth))
 					{
@@ -978,7 +978,7 @@ namespace Layout
 						sharedWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableCellElement1.BoxStyles.Border.BottomWidth) / 2f);
 					}
 				}
-				else if (ehBaseTableCellElement2.BoxStyles.Border.TopStyle != EnumD.None)
+				else if (ehBaseTableCellElement2.BoxStyles.Border.TopStyle != BorderStyleKind.None)
 				{
 					sharedWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableCellElement2.BoxStyles.Border.TopWidth) / 2f);
 					bBottomBorderStyle = ehBaseTableCellElement2.BoxStyles.Border.TopStyle;
@@ -1003,16 +1003,16 @@ namespace Layout
 		private Length2 ResolveSharedBottomBorder(TableCellElement ehBaseTableCellElement1, TableCellElement ehBaseTableCellElement2, bool isOriginalBorder = false)
 		{
 			Length2 sharedWidth = Length2.Zero;
-			EnumD bBottomBorderStyle = ehBaseTableCellElement1.BoxStyles.Border.BottomStyle;
+			BorderStyleKind bBottomBorderStyle = ehBaseTableCellElement1.BoxStyles.Border.BottomStyle;
 			Color2 sharedColor = ehBaseTableCellElement1.BoxStyles.Border.BottomColor;
-			if (ehBaseTableCellElement1.BoxStyles.Border.BottomStyle == EnumD.Hidden || ehBaseTableCellElement2.BoxStyles.Border.TopStyle == EnumD.Hidden)
+			if (ehBaseTableCellElement1.BoxStyles.Border.BottomStyle == BorderStyleKind.Hidden || ehBaseTableCellElement2.BoxStyles.Border.TopStyle == BorderStyleKind.Hidden)
 			{
 				ehBaseTableCellElement1.BoxStyles.Border.BottomWidth = sharedWidth;
-				ehBaseTableCellElement1.BoxStyles.Border.OriginalBottomStyle = EnumD.Hidden;
+				ehBaseTableCellElement1.BoxStyles.Border.OriginalBottomStyle = BorderStyleKind.Hidden;
 			}
 			else
 			{
-				if (ehBaseTableCellElement1.BoxStyles.Border.BottomStyle != EnumD.None)
+				if (ehBaseTableCellElement1.BoxStyles.Border.BottomStyle != BorderStyleKind.None)
 				{
 					if (Length2.GreaterThan(ehBaseTableCellElement1.BoxStyles.Border.BottomWidth, ehBaseTableCellElement2.BoxStyles.Border.TopWidth))
 					{
@@ -1029,7 +1029,7 @@ namespace Layout
 						sharedWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableCellElement1.BoxStyles.Border.BottomWidth) / 2f);
 					}
 				}
-				else if (ehBaseTableCellElement2.BoxStyles.Border.TopStyle != EnumD.None)
+				else if (ehBaseTableCellElement2.BoxStyles.Border.TopStyle != BorderStyleKind.None)
 				{
 					sharedWidth = Length2.FromSingle((float)Length2.FromSingle(ehBaseTableCellElement2.BoxStyles.Border.TopWidth) / 2f);
 					bBottomBorderStyle = ehBaseTableCellElement2.BoxStyles.Border.TopStyle;
@@ -1100,13 +1100,13 @@ namespace Layout
 		/// </summary>
 		private void ApplyColumnGroupLeftBorder(LayoutElement ehBaseTableElement1, LayoutElement ehBaseTableElement2, bool isOriginalBorderWidth)
 		{
-			if (ehBaseTableElement2.BoxStyles.Border.LeftStyle == EnumD.Hidden)
+			if (ehBaseTableElement2.BoxStyles.Border.LeftStyle == BorderStyleKind.Hidden)
 			{
 				ehBaseTableElement1.BoxStyles.Border.LeftWidth = Length2.Zero;
-				ehBaseTableElement1.BoxStyles.Border.LeftStyle = EnumD.Hidden;
+				ehBaseTableElement1.BoxStyles.Border.LeftStyle = BorderStyleKind.Hidden;
 				return;
 			}
-			if (ehBaseTableElement1.BoxStyles.Border.LeftStyle != EnumD.None)
+			if (ehBaseTableElement1.BoxStyles.Border.LeftStyle != BorderStyleKind.None)
 			{
 				if (Length2.LessThan(ehBaseTableElement1.BoxStyles.Border.LeftWidth, ehBaseTableElement2.BoxStyles.Border.LeftWidth))
 				{
@@ -1118,7 +1118,7 @@ namespace Layout
 					CopyLeftBorder(ehBaseTableElement1, ehBaseTableElement2, isOriginalBorderWidth);
 				}
 			}
-			else if (ehBaseTableElement2.BoxStyles.Border.LeftStyle != EnumD.None)
+			else if (ehBaseTableElement2.BoxStyles.Border.LeftStyle != BorderStyleKind.None)
 			{
 				CopyLeftBorder(ehBaseTableElement1, ehBaseTableElement2, isOriginalBorderWidth);
 			}
@@ -1130,13 +1130,13 @@ namespace Layout
 
 		private void ApplyColumnGroupRightBorder(LayoutElement ehBaseTableElement1, LayoutElement ehBaseTableElement2, bool isOriginalBorderWidth)
 		{
-			if (ehBaseTableElement2.BoxStyles.Border.RightStyle == EnumD.Hidden)
+			if (ehBaseTableElement2.BoxStyles.Border.RightStyle == BorderStyleKind.Hidden)
 			{
 				ehBaseTableElement1.BoxStyles.Border.RightWidth = Length2.Zero;
-				ehBaseTableElement1.BoxStyles.Border.RightStyle = EnumD.Hidden;
+				ehBaseTableElement1.BoxStyles.Border.RightStyle = BorderStyleKind.Hidden;
 				return;
 			}
-			if (ehBaseTableElement1.BoxStyles.Border.RightStyle != EnumD.None)
+			if (ehBaseTableElement1.BoxStyles.Border.RightStyle != BorderStyleKind.None)
 			{
 				if (Length2.LessThan(ehBaseTableElement1.BoxStyles.Border.RightWidth, ehBaseTableElement2.BoxStyles.Border.RightWidth))
 				{
@@ -1148,7 +1148,7 @@ namespace Layout
 					CopyRightBorder(ehBaseTableElement1, ehBaseTableElement2, isOriginalBorderWidth);
 				}
 			}
-			else if (ehBaseTableElement2.BoxStyles.Border.RightStyle != EnumD.None)
+			else if (ehBaseTableElement2.BoxStyles.Border.RightStyle != BorderStyleKind.None)
 			{
 				CopyRightBorder(ehBaseTableElement1, ehBaseTableElement2, isOriginalBorderWidth);
 			}
@@ -1160,13 +1160,13 @@ namespace Layout
 
 		private void ApplyColumnGroupTopBorder(LayoutElement ehBaseTableElement1, LayoutElement ehBaseTableElement2, bool isOriginalBorderWidth)
 		{
-			if (ehBaseTableElement2.BoxStyles.Border.TopStyle == EnumD.Hidden)
+			if (ehBaseTableElement2.BoxStyles.Border.TopStyle == BorderStyleKind.Hidden)
 			{
 				ehBaseTableElement1.BoxStyles.Border.TopWidth = Length2.Zero;
-				ehBaseTableElement1.BoxStyles.Border.TopStyle = EnumD.Hidden;
+				ehBaseTableElement1.BoxStyles.Border.TopStyle = BorderStyleKind.Hidden;
 				return;
 			}
-			if (ehBaseTableElement1.BoxStyles.Border.TopStyle != EnumD.None)
+			if (ehBaseTableElement1.BoxStyles.Border.TopStyle != BorderStyleKind.None)
 			{
 				if (Length2.LessThan(ehBaseTableElement1.BoxStyles.Border.TopWidth, ehBaseTableElement2.BoxStyles.Border.TopWidth))
 				{
@@ -1178,7 +1178,7 @@ namespace Layout
 					CopyTopBorder(ehBaseTableElement1, ehBaseTableElement2, isOriginalBorderWidth);
 				}
 			}
-			else if (ehBaseTableElement2.BoxStyles.Border.TopStyle != EnumD.None)
+			else if (ehBaseTableElement2.BoxStyles.Border.TopStyle != BorderStyleKind.None)
 			{
 				CopyTopBorder(ehBaseTableElement1, ehBaseTableElement2, isOriginalBorderWidth);
 			}
@@ -1190,13 +1190,13 @@ namespace Layout
 
 		private void ApplyColumnGroupBottomBorder(LayoutElement ehBaseTableElement1, LayoutElement ehBaseTableElement2, bool isOriginalBorderWidth)
 		{
-			if (ehBaseTableElement2.BoxStyles.Border.BottomStyle == EnumD.Hidden)
+			if (ehBaseTableElement2.BoxStyles.Border.BottomStyle == BorderStyleKind.Hidden)
 			{
 				ehBaseTableElement1.BoxStyles.Border.BottomWidth = Length2.Zero;
-				ehBaseTableElement1.BoxStyles.Border.BottomStyle = EnumD.Hidden;
+				ehBaseTableElement1.BoxStyles.Border.BottomStyle = BorderStyleKind.Hidden;
 				return;
 			}
-			if (ehBaseTableElement1.BoxStyles.Border.BottomStyle != EnumD.None)
+			if (ehBaseTableElement1.BoxStyles.Border.BottomStyle != BorderStyleKind.None)
 			{
 				if (Length2.LessThan(ehBaseTableElement1.BoxStyles.Border.BottomWidth, ehBaseTableElement2.BoxStyles.Border.BottomWidth))
 				{
@@ -1208,7 +1208,7 @@ namespace Layout
 					CopyBottomBorder(ehBaseTableElement1, ehBaseTableElement2, isOriginalBorderWidth);
 				}
 			}
-			else if (ehBaseTableElement2.BoxStyles.Border.BottomStyle != EnumD.None)
+			else if (ehBaseTableElement2.BoxStyles.Border.BottomStyle != BorderStyleKind.None)
 			{
 				CopyBottomBorder(ehBaseTableElement1, ehBaseTableElement2, isOriginalBorderWidth);
 			}

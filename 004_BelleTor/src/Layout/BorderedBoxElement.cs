@@ -66,18 +66,18 @@ namespace Layout
         private void Draw_HR(ContentWriter Page, Length2 StartX, Length2 BaseLine, Length2 Width)
         {
             // Nothing is drawn when there is no top border style.
-            if (BoxStyles.Border.TopStyle != EnumD.None)
+            if (BoxStyles.Border.TopStyle != BorderStyleKind.None)
             {
                 DashPattern lineStyle = DashPattern.None;
                 // Dotted maps to dots and dashed to dash. Every other style falls back to a solid
                 // line.
                 switch (BoxStyles.Border.TopStyle)
                 {
-                    case EnumD.Dotted:
+                    case BorderStyleKind.Dotted:
                         {
                             lineStyle = DashPattern.Dots; break;
                         }
-                    case EnumD.Dashed:
+                    case BorderStyleKind.Dashed:
                         {
                             lineStyle = DashPattern.Dash; break;
                         }
@@ -99,7 +99,7 @@ namespace Layout
                     Page.Write_S();
                 // Clearing the top style makes a second call draw nothing. It also stops the
                 // regular border drawing from stroking the top edge again.
-                BoxStyles.Border.TopStyle = EnumD.None;
+                BoxStyles.Border.TopStyle = BorderStyleKind.None;
             }
         }
         /// <param name="Width">Width</param>
@@ -126,7 +126,7 @@ namespace Layout
             // With absolute positioning, Left takes priority over Right. A Right of zero is
             // ignored. A nonzero Right places the box from the maximum width, for example 500 − 20
             // = 480.
-            if (BoxStyles.Position == EnumU.Absolute)
+            if (BoxStyles.Position == PositionKind.Absolute)
             {
                     if (BoxStyles.Left != null)
                         StartX = Length2.Add(StartX, BoxStyles.Left.Value);
@@ -145,7 +145,7 @@ namespace Layout
                                 BaseLine = Length2.Subtract(this.MaximumHeight, BoxStyles.Bottom.Value);
                 }
             }
-            else if (BoxStyles.Position == EnumU.Relative)
+            else if (BoxStyles.Position == PositionKind.Relative)
             {
                     if (BoxStyles.Left != null)
                         StartX = Length2.Add(StartX, BoxStyles.Left.Value);
@@ -239,7 +239,7 @@ namespace Layout
                 // and after the left border width (when a left border style is set).
                 if (!IsLeftBorder)
                     StartX = Length2.Add(StartX, BoxStyles.Padding.Left);
-                if (BoxStyles.Border.LeftStyle != EnumD.None)
+                if (BoxStyles.Border.LeftStyle != BorderStyleKind.None)
                     StartX = Length2.Add(StartX, BoxStyles.Border.LeftWidth);
                 int grid = 0;
                 LineNode node = this.Lines.Head;
@@ -253,10 +253,10 @@ namespace Layout
                         grid++;
                     }
                     LayoutLine line = node.Line;
-                    EnumB visibility = this.BoxStyles.Visibility;
+                    VisibilityKind visibility = this.BoxStyles.Visibility;
                     // Inherit is treated as visible. Any other visibility hides the line but still
                     // advances layout.
-                    if (visibility == EnumB.Visible || visibility == EnumB.Inherit)
+                    if (visibility == VisibilityKind.Visible || visibility == VisibilityKind.Inherit)
                         line.Visibility = true;
                     else
                         line.Visibility = false;
@@ -287,7 +287,7 @@ namespace Layout
             BoxStyles.Border.IsTopBorder = IsTopBorder;
             BoxStyles.Border.IsBottomBorder = IsBottomBorder;
             StartX = Length2.Add(StartX, this.AlignX);
-            if (BoxStyles.Position == EnumU.Absolute)
+            if (BoxStyles.Position == PositionKind.Absolute)
             {
                 {
                         if (BoxStyles.Left != null)
@@ -308,7 +308,7 @@ namespace Layout
                     }
                 }
             }
-            else if (BoxStyles.Position == EnumU.Relative)
+            else if (BoxStyles.Position == PositionKind.Relative)
             {
                 {
                         if (BoxStyles.Left != null)
@@ -395,7 +395,7 @@ namespace Layout
             {
                 if (!IsLeftBorder)
                     StartX = Length2.Add(StartX, BoxStyles.Padding.Left);
-                if (BoxStyles.Border.LeftStyle != EnumD.None)
+                if (BoxStyles.Border.LeftStyle != BorderStyleKind.None)
                     StartX = Length2.Add(StartX, BoxStyles.Border.LeftWidth);
                 int grid = 0;
                 LineNode node = this.Lines.Head;
@@ -407,8 +407,8 @@ namespace Layout
                         grid++;
                     }
                     LayoutLine line = node.Line;
-                    EnumB visibility = this.BoxStyles.Visibility;
-                    if (visibility == EnumB.Visible || visibility == EnumB.Inherit)
+                    VisibilityKind visibility = this.BoxStyles.Visibility;
+                    if (visibility == VisibilityKind.Visible || visibility == VisibilityKind.Inherit)
                         line.Visibility = true;
                     else
                         line.Visibility = false;

@@ -264,11 +264,11 @@ namespace Layout
 		{
 			BoxStyle boxStyles = _element.BoxStyles;
 
-			if(boxStyles.Width.HasValue || (boxStyles.WidthMetricType == EnumH.Auto && boxStyles.WidthAuto))
+			if(boxStyles.Width.HasValue || (boxStyles.WidthMetricType == LengthUnit.Auto && boxStyles.WidthAuto))
 			{
 				switch(boxStyles.WidthMetricType)
 				{
-					case EnumH.Percent:
+					case LengthUnit.Percent:
 						// The availableWidth argument is replaced by the parent-based reference,
 						// so for percentages the passed value never affects the result.
 						availableWidth = GetPercentageWidthReference(_element);
@@ -276,32 +276,32 @@ namespace Layout
 						// box area gives (600-100)*0.5 = 250.
 						Length2 widthFinalValue = Length2.FromSingle((float)(Length2.FromSingle(availableWidth))*((float)(Length2.FromSingle(boxStyles.Width.Value))/100));
 						boxStyles.Width = widthFinalValue;
-						boxStyles.WidthMetricType = EnumH.Points;
+						boxStyles.WidthMetricType = LengthUnit.Points;
 						boxStyles.WidthPercentage = false;
 						isWidthChanged = true;
 					break;
 						
-					case EnumH.Auto:
+					case LengthUnit.Auto:
 						_element.GetMaxNonBreakableContentWidth();
-						boxStyles.WidthMetricType = EnumH.Points;
+						boxStyles.WidthMetricType = LengthUnit.Points;
 						isWidthAuto = true;
 					break;
 				}
 			}
 	
-			if(boxStyles.IsMinwidthSet && boxStyles.MinWidthMetricType == EnumH.Percent)
+			if(boxStyles.IsMinwidthSet && boxStyles.MinWidthMetricType == LengthUnit.Percent)
 			{
 				availableWidth = GetPercentageWidthReference(_element);
 				Length2 minWidthFinalValue = Length2.FromSingle((float)(Length2.FromSingle(availableWidth))*((float)(Length2.FromSingle(boxStyles.MinWidth))/100));
 				boxStyles.MinWidth = minWidthFinalValue;
-				boxStyles.MinWidthMetricType = EnumH.Points;
+				boxStyles.MinWidthMetricType = LengthUnit.Points;
 			}
-			if(boxStyles.IsMaxwidthSet && boxStyles.MaxWidthMetricType == EnumH.Percent)
+			if(boxStyles.IsMaxwidthSet && boxStyles.MaxWidthMetricType == LengthUnit.Percent)
 			{
 				availableWidth = GetPercentageWidthReference(_element);
 				Length2 maxWidthFinalValue = Length2.FromSingle((float)(Length2.FromSingle(availableWidth))*((float)(Length2.FromSingle(boxStyles.MaxWidth))/100));
 				boxStyles.MaxWidth = maxWidthFinalValue;
-				boxStyles.MaxWidthMetricType = EnumH.Points;
+				boxStyles.MaxWidthMetricType = LengthUnit.Points;
 			}
 		}
 		
@@ -317,7 +317,7 @@ namespace Layout
 			}
 			else
 			{
-				if(element.BoxStyles.Position == EnumU.Relative) 
+				if(element.BoxStyles.Position == PositionKind.Relative) 
 				{
 					tempWidth = element.ParentLayoutElement.Width;
 				}
@@ -340,7 +340,7 @@ namespace Layout
 			{
 				switch(boxStyles.HeightMetricType)
 				{
-					case EnumH.Percent:
+					case LengthUnit.Percent:
 						availableHeight = GetPercentageHeightReference(_element, ref isParentRefAvail);
 						// With no usable parent height the percentage height is discarded and
 						// treated as unset rather than resolved against zero.
@@ -348,42 +348,42 @@ namespace Layout
 						{
 							Length2 heightFinalValue = Length2.FromSingle((float)(Length2.FromSingle(availableHeight))*((float)(Length2.FromSingle(boxStyles.Height.Value))/100));
 							boxStyles.Height = heightFinalValue;
-							boxStyles.HeightMetricType = EnumH.Points;
+							boxStyles.HeightMetricType = LengthUnit.Points;
 						}
 						else
 						{
 							boxStyles.Height = null;
-							boxStyles.HeightMetricType = EnumH.Auto;
+							boxStyles.HeightMetricType = LengthUnit.Auto;
 						}
 						boxStyles.HeightPercentage = false;
 					break;
 						
-					case EnumH.Auto:
+					case LengthUnit.Auto:
 						boxStyles.Height = availableHeight;
-						boxStyles.HeightMetricType = EnumH.Points;
+						boxStyles.HeightMetricType = LengthUnit.Points;
 						isHeightSet = true;
 					break;
 				}
 			}
 		
-			if(boxStyles.IsMinHeightSet && boxStyles.MinHeightMetricType == EnumH.Percent)
+			if(boxStyles.IsMinHeightSet && boxStyles.MinHeightMetricType == LengthUnit.Percent)
 			{
 				availableHeight = GetPercentageHeightReference(_element, ref isParentRefAvail);
 				if(isParentRefAvail)
 				{
 					Length2 minHeightFinalValue = Length2.FromSingle((float)(Length2.FromSingle(availableHeight))*((float)(Length2.FromSingle(boxStyles.MinHeight))/100));
 					boxStyles.MinHeight = minHeightFinalValue;
-					boxStyles.MinHeightMetricType = EnumH.Points;
+					boxStyles.MinHeightMetricType = LengthUnit.Points;
 				}
 			}
-			if(boxStyles.IsMaxHeightSet && boxStyles.MaxHeightMetricType == EnumH.Percent)
+			if(boxStyles.IsMaxHeightSet && boxStyles.MaxHeightMetricType == LengthUnit.Percent)
 			{
 				availableHeight = GetPercentageHeightReference(_element, ref isParentRefAvail);
 				if(isParentRefAvail)
 				{
 					Length2 maxHeightFinalValue = Length2.FromSingle((float)(Length2.FromSingle(availableHeight))*((float)(Length2.FromSingle(boxStyles.MaxHeight))/100));
 					boxStyles.MaxHeight = maxHeightFinalValue;
-					boxStyles.MaxHeightMetricType = EnumH.Points;
+					boxStyles.MaxHeightMetricType = LengthUnit.Points;
 				}
 			}
 		}
@@ -434,16 +434,16 @@ namespace Layout
 
 			// To Convert into pt.
 			if(boxStyles.Height.HasValue && 
-				boxStyles.HeightMetricType != EnumH.Auto)
+				boxStyles.HeightMetricType != LengthUnit.Auto)
 			{
-				if(boxStyles.HeightMetricType == EnumH.Percent)
+				if(boxStyles.HeightMetricType == LengthUnit.Percent)
 				{
 					Length2 percentageHeight = GetAncestorHeight();
 					// This percentage is taken from the first ancestor with a positive height, or
 					// from the page height, not from GetPercentageHeightReference.
 					_element.Height = Length2.FromSingle((float)(Length2.FromSingle(percentageHeight))*((float)(Length2.FromSingle(boxStyles.Height.Value))/100));
 					boxStyles.Height = _element.Height;
-					boxStyles.HeightMetricType = EnumH.Points;
+					boxStyles.HeightMetricType = LengthUnit.Points;
 					isPercentageHeight = true;
 				}
 				else if(Length2.NotEqual(boxStyles.Height.Value,Length2.Zero))
@@ -455,11 +455,11 @@ namespace Layout
 
 				switch(boxStyles.Position)
 				{
-					case EnumU.Relative:
+					case PositionKind.Relative:
 						ApplyVerticalOffsets(_element.Height, _element.Height, true, false);
 					break;
-					case EnumU.Static:
-					case EnumU.Absolute:
+					case PositionKind.Static:
+					case PositionKind.Absolute:
 					break;
 					default :
 						ApplyVerticalOffsets(_element.Height, _element.Height, false, false);
@@ -492,17 +492,17 @@ namespace Layout
 				}
 			}
 			else if(boxStyles.Height.HasValue && 
-					boxStyles.HeightMetricType == EnumH.Auto)
+					boxStyles.HeightMetricType == LengthUnit.Auto)
 			{
 				ResolvePercentageSpacing(parentWidth);
 
 				switch(boxStyles.Position)
 				{
-					case EnumU.Relative:
+					case PositionKind.Relative:
 						ApplyVerticalOffsets(parentHeight, _element.Height, true, true);
 					break;
-					case EnumU.Static:
-					case EnumU.Absolute:
+					case PositionKind.Static:
+					case PositionKind.Absolute:
 					break;
 					default :
 						ApplyVerticalOffsets(_element.Height, _element.Height, false, true);
@@ -547,11 +547,11 @@ namespace Layout
 				}
 				else
 				{
-					if(child.BoxStyles.Position == EnumU.Static && _element.BoxStyles.Position == EnumU.Static)
+					if(child.BoxStyles.Position == PositionKind.Static && _element.BoxStyles.Position == PositionKind.Static)
 					{
 						child.PositionBoundingElement = _element.PositionBoundingElement;
 					}
-					else if(_element.BoxStyles.Position != EnumU.Static)
+					else if(_element.BoxStyles.Position != PositionKind.Static)
 					{
 						child.PositionBoundingElement = _element.OwnPositionBoundingElement;
 					}
@@ -565,8 +565,8 @@ namespace Layout
 	
 		private bool SharesParentBoundingElement()
 		{
-			return (_element.BoxStyles.Float == EnumR.None && 
-				_element.BoxStyles.Position != EnumU.Relative && 
+			return (_element.BoxStyles.Float == FloatKind.None && 
+				_element.BoxStyles.Position != PositionKind.Relative && 
 				_element.Id != TableCellElementId && 
 				_element.Id != TableHeaderCellElementId);
 		}
@@ -588,8 +588,8 @@ namespace Layout
 			}
 
 			if(child.BoxStyles.DisplayGiven
-				&& child.BoxStyles.Display == EnumP.Inline 
-				&& child.BoxStyles.Float == EnumR.None)
+				&& child.BoxStyles.Display == DisplayKind.Inline 
+				&& child.BoxStyles.Float == FloatKind.None)
 			{
 				if(child.Id == ImageElementId)
 				{
@@ -676,7 +676,7 @@ namespace Layout
 
 			Length2 totalVerticalBorderSpace = Length2.Zero;
 
-			if(tableStyles.BorderCollapse != EnumC.Collapse)
+			if(tableStyles.BorderCollapse != BorderCollapseKind.Collapse)
 				totalVerticalBorderSpace = Length2.FromSingle( verticalBorderSpace * (lines.LineCount - 1));
 
 			foreach(DictionaryEntry entry in rowHeights)
@@ -733,7 +733,7 @@ namespace Layout
 
 			Length2 totalVerticalBorderSpace = Length2.Zero;
 
-			if(tableStyles.BorderCollapse != EnumC.Collapse)
+			if(tableStyles.BorderCollapse != BorderCollapseKind.Collapse)
 				totalVerticalBorderSpace = Length2.FromSingle( verticalBorderSpace * (rowHeights.Count+1));
 
 			foreach(DictionaryEntry entry in rowHeights)
@@ -742,7 +742,7 @@ namespace Layout
 			}
 
 			Length2 paddingMargin = Length2.Zero;
-			if(tableStyles.BorderCollapse == EnumC.Collapse)
+			if(tableStyles.BorderCollapse == BorderCollapseKind.Collapse)
 			{
 				paddingMargin = Length2.Add(paddingMargin,Length2.Add(currentBoxStyle.CollapsedTopHeight,currentBoxStyle.CollapsedBottomHeight));
 			}
@@ -1325,9 +1325,9 @@ namespace Layout
 
 			bool addedToUnMarginedBox = false;
 
-			if(boxStyles.LeftMetricType == EnumH.Auto) 
+			if(boxStyles.LeftMetricType == LengthUnit.Auto) 
 			{
-				if(boxStyles.RightMetricType == EnumH.Auto) 
+				if(boxStyles.RightMetricType == LengthUnit.Auto) 
 				{
 					// When both offsets are auto the values are written back unchanged, and a
 					// relative box is marked so that auto margins are not centred around it.
@@ -1348,7 +1348,7 @@ namespace Layout
 					}
 				}
 			}
-			else if(boxStyles.RightMetricType == EnumH.Auto) 
+			else if(boxStyles.RightMetricType == LengthUnit.Auto) 
 			{
 				leftWidth = boxStyles.Left.Value;
 
@@ -1390,9 +1390,9 @@ namespace Layout
 
 			bool addedToUnMarginedBox = false;
 
-			if(boxStyles.TopMetricType == EnumH.Auto) 
+			if(boxStyles.TopMetricType == LengthUnit.Auto) 
 			{
-				if(boxStyles.BottomMetricType == EnumH.Auto) 
+				if(boxStyles.BottomMetricType == LengthUnit.Auto) 
 				{
 					boxStyles.Top = topHeight;
 					boxStyles.Bottom = bottomHeight;
@@ -1400,7 +1400,7 @@ namespace Layout
 				}
 				else
 				{
-					if(boxStyles.BottomMetricType == EnumH.Percent)
+					if(boxStyles.BottomMetricType == LengthUnit.Percent)
 					{
 						if(boxStyles.Height.HasValue)
 						{
@@ -1413,7 +1413,7 @@ namespace Layout
 						{
 							boxStyles.Bottom = PercentOf((float)(Length2.FromSingle(availableHeight)), boxStyles.Bottom.Value, boxStyles.BottomMetricType);
 						}
-						boxStyles.BottomMetricType = EnumH.Points;
+						boxStyles.BottomMetricType = LengthUnit.Points;
 					}
 
 					boxStyles.Top = topHeight;
@@ -1429,7 +1429,7 @@ namespace Layout
 					addedToUnMarginedBox = isRelative;
 				}
 			}
-			else if(boxStyles.BottomMetricType == EnumH.Auto) 
+			else if(boxStyles.BottomMetricType == LengthUnit.Auto) 
 			{
 				topHeight = boxStyles.Top;
 				
@@ -1451,7 +1451,7 @@ namespace Layout
 				}
 			}
 
-			if(boxStyles.TopMetricType == EnumH.Percent)
+			if(boxStyles.TopMetricType == LengthUnit.Percent)
 			{
 				topHeight = boxStyles.Top;
 			}
@@ -1467,46 +1467,46 @@ namespace Layout
 			// Percentage margins and padding are all taken from the width, vertical ones included.
 			float percentageReference = (float)Length2.FromSingle(referenceWidth);
 
-			if(margin.LeftMetricType == EnumH.Percent)
+			if(margin.LeftMetricType == LengthUnit.Percent)
 			{
 				margin.Left = PercentOf(percentageReference, margin.Left);
-				margin.LeftMetricType = EnumH.Points;
+				margin.LeftMetricType = LengthUnit.Points;
 			}
-			if(margin.RightMetricType == EnumH.Percent)
+			if(margin.RightMetricType == LengthUnit.Percent)
 			{
 				margin.Right = PercentOf(percentageReference, margin.Right);
-				margin.RightMetricType = EnumH.Points;
+				margin.RightMetricType = LengthUnit.Points;
 			}
-			if(margin.TopMetricType == EnumH.Percent)
+			if(margin.TopMetricType == LengthUnit.Percent)
 			{
 				margin.Top = PercentOf(percentageReference, margin.Top);
-				margin.TopMetricType = EnumH.Points;
+				margin.TopMetricType = LengthUnit.Points;
 			}
-			if(margin.BottomMetricType == EnumH.Percent)
+			if(margin.BottomMetricType == LengthUnit.Percent)
 			{
 				margin.Bottom = PercentOf(percentageReference, margin.Bottom);
-				margin.BottomMetricType = EnumH.Points;
+				margin.BottomMetricType = LengthUnit.Points;
 			}
 
-			if(padding.LeftMetricType == EnumH.Percent)
+			if(padding.LeftMetricType == LengthUnit.Percent)
 			{
 				padding.Left = PercentOf(percentageReference, padding.Left);
-				padding.LeftMetricType = EnumH.Points;
+				padding.LeftMetricType = LengthUnit.Points;
 			}
-			if(padding.RightMetricType == EnumH.Percent)
+			if(padding.RightMetricType == LengthUnit.Percent)
 			{
 				padding.Right = PercentOf(percentageReference, padding.Right);
-				padding.RightMetricType = EnumH.Points;
+				padding.RightMetricType = LengthUnit.Points;
 			}
-			if(padding.TopMetricType == EnumH.Percent)
+			if(padding.TopMetricType == LengthUnit.Percent)
 			{
 				padding.Top = PercentOf(percentageReference, padding.Top);
-				padding.TopMetricType = EnumH.Points;
+				padding.TopMetricType = LengthUnit.Points;
 			}
-			if(padding.BottomMetricType == EnumH.Percent)
+			if(padding.BottomMetricType == LengthUnit.Percent)
 			{
 				padding.Bottom = PercentOf(percentageReference, padding.Bottom);
-				padding.BottomMetricType = EnumH.Points;
+				padding.BottomMetricType = LengthUnit.Points;
 			}
 		}
 
@@ -1515,10 +1515,10 @@ namespace Layout
 			return Length2.FromSingle(reference*((float)Length2.FromSingle(percentage)/100f));
 		}
 
-		private Length2 PercentOf(float reference, Length2 value, EnumH metricType)
+		private Length2 PercentOf(float reference, Length2 value, LengthUnit metricType)
 		{
 			Length2 result = value;
-			if(metricType == EnumH.Percent)
+			if(metricType == LengthUnit.Percent)
 			{
 				result = Length2.FromSingle(reference*((float)Length2.FromSingle(value)/100f));
 			}
@@ -1536,11 +1536,11 @@ namespace Layout
 
 			Length2 leftWidthMargin = (left.HasValue) ? left.Value : Length2.Zero, rightWidthMargin = (right.HasValue) ? right.Value : Length2.Zero;
 
-			if(margin.LeftMetricType == EnumH.Auto) 
+			if(margin.LeftMetricType == LengthUnit.Auto) 
 			{
-				if(margin.RightMetricType == EnumH.Auto) 
+				if(margin.RightMetricType == LengthUnit.Auto) 
 				{
-					if(_element.BoxStyles.Float == EnumR.None && Length2.NotEqual(width,Length2.Zero) && !addedToUnMarginedBox)
+					if(_element.BoxStyles.Float == FloatKind.None && Length2.NotEqual(width,Length2.Zero) && !addedToUnMarginedBox)
 					{
 						// Auto left and right margins centre the box: for example available 600,
 						// width 400 and offsets of 0 give margins of 100 each. Negative leftover
@@ -1558,7 +1558,7 @@ namespace Layout
 				{
 					// With only the left margin auto, it takes up all the remaining space and
 					// pushes the box to the right, or becomes zero when nothing is left.
-					if(_element.BoxStyles.Float == EnumR.None && Length2.GreaterThan(availableWidth,Length2.Add(Length2.Add(width,leftBoxWidth),rightBoxWidth)))
+					if(_element.BoxStyles.Float == FloatKind.None && Length2.GreaterThan(availableWidth,Length2.Add(Length2.Add(width,leftBoxWidth),rightBoxWidth)))
 					{
 						margin.Left = Length2.Subtract(availableWidth, Length2.Add(Length2.Add(width,leftBoxWidth),rightBoxWidth));
 					}
@@ -1568,7 +1568,7 @@ namespace Layout
 					}
 				}
 			}
-			else if(margin.RightMetricType == EnumH.Auto && _element.BoxStyles.Float == EnumR.None) 
+			else if(margin.RightMetricType == LengthUnit.Auto && _element.BoxStyles.Float == FloatKind.None) 
 			{
 				if(Length2.GreaterThan(availableWidth,Length2.Add(Length2.Add(width,leftBoxWidth),rightBoxWidth)))
 				{
@@ -1587,9 +1587,9 @@ namespace Layout
 			BoxMetrics margin = _element.BoxStyles.Margin;
 			Length2 topWidthMargin = (top.HasValue) ? top.Value : Length2.Zero, bottomWidthMargin = (bottom.HasValue) ? bottom.Value : Length2.Zero;
 
-			if(margin.TopMetricType == EnumH.Auto) 
+			if(margin.TopMetricType == LengthUnit.Auto) 
 			{
-				if(margin.BottomMetricType == EnumH.Auto) 
+				if(margin.BottomMetricType == LengthUnit.Auto) 
 				{
 					if(Length2.NotEqual(height,Length2.Zero) && !addedToUnMarginedBox)
 					{
@@ -1607,7 +1607,7 @@ namespace Layout
 					margin.Top = Length2.Zero;
 				}
 			}
-			else if(margin.BottomMetricType == EnumH.Auto) 
+			else if(margin.BottomMetricType == LengthUnit.Auto) 
 			{
 				margin.Bottom = Length2.Zero;
 			}
@@ -1663,9 +1663,9 @@ namespace Layout
 				{
 					switch(boxStyles.Position)
 					{
-						case EnumU.Absolute:
+						case PositionKind.Absolute:
 						break;
-						case EnumU.Relative :						
+						case PositionKind.Relative :						
 							ApplyHorizontalOffsets(_element.Width, _element.MaximumWidth, true, isAutoWidth);
 							ApplyVerticalOffsets(_element.Height, _element.Height, true, isAutoHeight);
 						break;
@@ -1731,7 +1731,7 @@ namespace Layout
 				case TableCellElementId:
 				case TableHeaderCellElementId:
 				case TableElementId:
-					bool isCollpase = (_element.TableStyles.BorderCollapse == EnumC.Collapse);
+					bool isCollpase = (_element.TableStyles.BorderCollapse == BorderCollapseKind.Collapse);
 
 					if(Length2.GreaterThan(height,Length2.Zero) && _element.Lines.SplittedLineList != null)
 					{
@@ -1938,11 +1938,11 @@ namespace Layout
 			BoxStyle boxStyles = _element.BoxStyles;
 			Length2 leftRightWidth = Length2.Zero;
 
-			if(boxStyles.Margin.LeftMetricType != EnumH.Auto)
+			if(boxStyles.Margin.LeftMetricType != LengthUnit.Auto)
 			{
 				leftRightWidth = Length2.Add(leftRightWidth, boxStyles.Margin.Left);
 			}
-			if(boxStyles.Margin.RightMetricType != EnumH.Auto)
+			if(boxStyles.Margin.RightMetricType != LengthUnit.Auto)
 			{
 				leftRightWidth = Length2.Add(leftRightWidth, boxStyles.Margin.Right);
 			}
@@ -1954,7 +1954,7 @@ namespace Layout
 				case TableElementId:
 					Length2 totalBorder;
 
-					if(_element.TableStyles.BorderCollapse == EnumC.Collapse)
+					if(_element.TableStyles.BorderCollapse == BorderCollapseKind.Collapse)
 					{
 						totalBorder=Length2.Add(boxStyles.Border.OriginalLeftWidth,boxStyles.Border.OriginalRightWidth);
 						return  Length2.Add(Length2.Add(Length2.Add(boxStyles.Margin.Left,boxStyles.Margin.Right),totalBorder),GetHorizontalPadding());
@@ -1972,7 +1972,7 @@ namespace Layout
 
 				case TableCellElementId:
 				case TableHeaderCellElementId:
-					if(_element.TableStyles.BorderCollapse == EnumC.Collapse)
+					if(_element.TableStyles.BorderCollapse == BorderCollapseKind.Collapse)
 					{
 						totalBorder=Length2.Add(boxStyles.Border.OriginalLeftWidth,boxStyles.Border.OriginalRightWidth);
 						return  Length2.Add(Length2.Add(Length2.Add(boxStyles.Margin.Left,boxStyles.Margin.Right),totalPadding),totalBorder);
@@ -2004,7 +2004,7 @@ namespace Layout
 			switch(_element.Id)
 			{
 				case TableElementId:
-					if(_element.TableStyles.BorderCollapse == EnumC.Collapse)
+					if(_element.TableStyles.BorderCollapse == BorderCollapseKind.Collapse)
 					{
 						Length2 totalBorderCollapse = Length2.Add(border.OriginalTopWidth,border.OriginalBottomWidth);
 						// The shared top border adds the difference between its widest and
@@ -2029,7 +2029,7 @@ namespace Layout
 				
 				case TableCellElementId:
 				case TableHeaderCellElementId:
-					if(_element.TableStyles.BorderCollapse == EnumC.Collapse)
+					if(_element.TableStyles.BorderCollapse == BorderCollapseKind.Collapse)
 					{
 						Length2 totalBorderCollapse = Length2.Add(border.OriginalTopWidth,border.OriginalBottomWidth);
 						if(Length2.NotEqual(border.MinimumSharedTopBorderWidth, Length2.MaxValue) && Length2.NotEqual(border.MaximumSharedTopBorderWidth, Length2.MinValue))
@@ -2071,7 +2071,7 @@ namespace Layout
 						case TableCellElementId:
 						case TableHeaderCellElementId:
 						case TableElementId:
-							if(_element.TableStyles.BorderCollapse == EnumC.Collapse)
+							if(_element.TableStyles.BorderCollapse == BorderCollapseKind.Collapse)
 							{
 								tempHeight = Length2.Add(tempHeight,boxStyles.Border.OriginalTopWidth);
 							}
@@ -2108,7 +2108,7 @@ namespace Layout
 						case TableCellElementId:
 						case TableHeaderCellElementId:
 						case TableElementId:
-							if(_element.TableStyles.BorderCollapse == EnumC.Collapse)
+							if(_element.TableStyles.BorderCollapse == BorderCollapseKind.Collapse)
 							{
 								tempHeight = Length2.Add(tempHeight,boxStyles.Border.OriginalBottomWidth);
 							}
@@ -2220,7 +2220,7 @@ namespace Layout
 
 			if(_element.IsFloatEnable)
 			{
-				if(objectToBeEvaluvated.BoxStyles.Float == EnumR.None)
+				if(objectToBeEvaluvated.BoxStyles.Float == FloatKind.None)
 				{
 					// Inside a float area only a child that is not floating is offset by the
 					// parent's Y; a floating child keeps its Y relative to the float.
@@ -2236,10 +2236,10 @@ namespace Layout
 				objectToBeEvaluvated.Y = Length2.Add(_element.Y, offsetY);
 			}
 
-			if(objectToBeEvaluvated.BoxStyles.PositionOffset == EnumV.Horizontal || objectToBeEvaluvated.BoxStyles.PositionOffset == EnumV.Vertical)
+			if(objectToBeEvaluvated.BoxStyles.PositionOffset == PositionedOffsets.Horizontal || objectToBeEvaluvated.BoxStyles.PositionOffset == PositionedOffsets.Vertical)
 			{
 				objectToBeEvaluvated.ParentLayoutElement = _element;
-				if(objectToBeEvaluvated.BoxStyles.Position == EnumU.Relative)
+				if(objectToBeEvaluvated.BoxStyles.Position == PositionKind.Relative)
 				{
 					// A relative child with a relative or absolute parent gets its top offset as
 					// its Y instead of the line offset.
@@ -2250,7 +2250,7 @@ namespace Layout
 					objectToBeEvaluvated.Y = offsetY;
 				}
 			}
-			else if(objectToBeEvaluvated.BoxStyles.Position == EnumU.Fixed)
+			else if(objectToBeEvaluvated.BoxStyles.Position == PositionKind.Fixed)
 			{
 				objectToBeEvaluvated.Y = offsetY;
 				objectToBeEvaluvated.ParentLayoutElement = _element;
@@ -2328,7 +2328,7 @@ namespace Layout
 					if(!node.Element.BoxStyles.Width.HasValue && _element.ColumnWidths.Count > 0)
 					{
 						node.Element.BoxStyles.Width = _element.Width;
-						node.Element.BoxStyles.WidthMetricType = EnumH.Points;
+						node.Element.BoxStyles.WidthMetricType = LengthUnit.Points;
 					}
 				break;
 				case LabelElementId:
@@ -2340,7 +2340,7 @@ namespace Layout
 				break;
 			}
 
-			if(objectToBeEvaluvated.BoxStyles.Float != EnumR.None)
+			if(objectToBeEvaluvated.BoxStyles.Float != FloatKind.None)
 			{
 				availableWidth = _element.MaximumWidth;
 			}
@@ -2381,7 +2381,7 @@ namespace Layout
 					if(objectToBeEvaluvated.BoxStyles.Width.HasValue && Length2.NotEqual(objectToBeEvaluvated.BoxStyles.Width.Value, Length2.Zero))
 					{
 						objectToBeEvaluvated.Width = Length2.Add(objectToBeEvaluvated.BoxStyles.Width.Value, paddingLeftnRight);
-						if(objectToBeEvaluvated.BoxStyles.Position == EnumU.Relative)
+						if(objectToBeEvaluvated.BoxStyles.Position == PositionKind.Relative)
 						{
 							objectToBeEvaluvated.MaximumWidth = _element.MaximumWidth;
 						}
@@ -2394,13 +2394,13 @@ namespace Layout
 					{						
 						objectToBeEvaluvated.MaximumWidth = Length2.Subtract(_element.MaximumWidth,_element.BoxAreaWidth);
 						TextStyle childTextStyle = (TextStyle)objectToBeEvaluvated.Styles;
-						if(childTextStyle.TextIndentMetricType == EnumH.Percent)
+						if(childTextStyle.TextIndentMetricType == LengthUnit.Percent)
 						{
 							// A percentage text indent is resolved against availableWidth and then
 							// copied to the first line, since that line may have been built
 							// already.
 							childTextStyle.TextIndent = Length2.FromSingle((float)(Length2.FromSingle(availableWidth))*((float)(Length2.FromSingle(childTextStyle.TextIndent.Value))/100));
-							childTextStyle.TextIndentMetricType = EnumH.Points;
+							childTextStyle.TextIndentMetricType = LengthUnit.Points;
 							if(objectToBeEvaluvated.Id != ImageElementId && !objectToBeEvaluvated.IsSplittedElement)
 							{
 								LineList lines = ((BoxLayoutElement)objectToBeEvaluvated).Lines;
@@ -2509,7 +2509,7 @@ namespace Layout
 			
 			// The content-based width is computed only when the width is unset or a percentage; a
 			// fixed width is returned directly with margins and padding added.
-			if(!boxStyles.Width.HasValue || boxStyles.WidthMetricType == EnumH.Percent)
+			if(!boxStyles.Width.HasValue || boxStyles.WidthMetricType == LengthUnit.Percent)
 			{
 				if(_element.Lines != null)
 				{
@@ -2529,7 +2529,7 @@ namespace Layout
 							wordCount++;
 							if(currentElement.BoxStyles.DisplayGiven)
 							{
-								if(currentElement.BoxStyles.Display == EnumP.Inline)
+								if(currentElement.BoxStyles.Display == DisplayKind.Inline)
 								{
 									temp = AccumulateInlineWidth(currentElement, currentElementMaxWidth, temp, ref totalWidth, prevBlock,prevEndwithSpace);
 									prevBlock = true;
@@ -2624,11 +2624,11 @@ namespace Layout
 			Length2 totalMargin = GetHorizontalExtras();
 			bool prevEndwithSpace = _element.PreviousElementEndWithSpace;
 			bool prevBlock = true;
-			bool isInFloatArea = _element.BoxStyles.Float != EnumR.None || _element.IsFloatEnable;
+			bool isInFloatArea = _element.BoxStyles.Float != FloatKind.None || _element.IsFloatEnable;
 			Length2 totalLineWidth = Length2.Zero;
 
 			// Table cells always measure their content, even when they have a fixed width.
-			if(!_element.BoxStyles.Width.HasValue || _element.BoxStyles.WidthMetricType == EnumH.Percent || _element.Id == TableHeaderCellElementId || _element.Id == TableCellElementId)
+			if(!_element.BoxStyles.Width.HasValue || _element.BoxStyles.WidthMetricType == LengthUnit.Percent || _element.Id == TableHeaderCellElementId || _element.Id == TableCellElementId)
 			{
 				if(_element.Lines != null)
 				{
@@ -2660,7 +2660,7 @@ namespace Layout
 								_element.WordCount = currentElement.WordCount;
 								if(currentElement.BoxStyles.DisplayGiven)
 								{
-									if(currentElement.BoxStyles.Display == EnumP.Inline)
+									if(currentElement.BoxStyles.Display == DisplayKind.Inline)
 									{
 										if(prevBlock)
 										{
@@ -2687,7 +2687,7 @@ namespace Layout
 								}
 								else if(prevBlock)
 								{
-									if((!currentElement.IsBlockElement && !currentElement.IsFloatEnable) || currentElement.BoxStyles.Float != EnumR.None)
+									if((!currentElement.IsBlockElement && !currentElement.IsFloatEnable) || currentElement.BoxStyles.Float != FloatKind.None)
 									{
 										tempPrev = Length2.Add(tempPrev,currentElementMaxWidth);
 									}
@@ -2725,7 +2725,7 @@ namespace Layout
 								}
 								else
 								{
-									if((!currentElement.IsBlockElement && !currentElement.IsFloatEnable)  || currentElement.BoxStyles.Float != EnumR.None)
+									if((!currentElement.IsBlockElement && !currentElement.IsFloatEnable)  || currentElement.BoxStyles.Float != FloatKind.None)
 									{
 										if(Length2.GreaterThan(tempPrev,currentElementMaxWidth) && Length2.GreaterThan(tempPrev,prevCurrent))
 										{
@@ -2796,7 +2796,7 @@ namespace Layout
 				case TableCellElementId:
 				case TableHeaderCellElementId:
 				case TableElementId:
-					if(_element.TableStyles.BorderCollapse == EnumC.Collapse)
+					if(_element.TableStyles.BorderCollapse == BorderCollapseKind.Collapse)
 					{
 						tempPWidth = Length2.Add(tempPWidth,boxStyles.Border.OriginalLeftWidth);
 						tempPWidth = Length2.Add(tempPWidth,boxStyles.Border.OriginalRightWidth);

@@ -233,7 +233,7 @@ namespace Layout
                     }
                 }
             }
-            if (BoxStyles.Width.HasValue && BoxStyles.WidthMetricType != EnumH.Percent && BoxStyles.Width.Value > widest)
+            if (BoxStyles.Width.HasValue && BoxStyles.WidthMetricType != LengthUnit.Percent && BoxStyles.Width.Value > widest)
             {
                 widest = BoxStyles.Width.Value;
             }
@@ -283,7 +283,7 @@ namespace Layout
                     widest = lineWidth;
                 }
             }
-            if (BoxStyles.Width.HasValue && BoxStyles.WidthMetricType != EnumH.Percent)
+            if (BoxStyles.Width.HasValue && BoxStyles.WidthMetricType != LengthUnit.Percent)
             {
                 widest = BoxStyles.Width.Value;
             }
@@ -296,7 +296,7 @@ namespace Layout
         /// </summary>
         internal void SetWidthConstraints(Length2 availableWidth, Length2 availableHeight)
         {
-            if (BoxStyles.Width.HasValue && BoxStyles.WidthMetricType != EnumH.Percent && BoxStyles.Width.Value > Length2.Zero)
+            if (BoxStyles.Width.HasValue && BoxStyles.WidthMetricType != LengthUnit.Percent && BoxStyles.Width.Value > Length2.Zero)
             {
                 MaximumWidth = BoxStyles.Width.Value + GetContentExtent();
             }
@@ -570,7 +570,7 @@ namespace Layout
         internal BoxLayoutElement LayoutBlockBox(Length2 availableWidth, Length2 availableHeight)
         {
             ListElement list = this as ListElement;
-            if (list != null && list.ListType == HtmlElements.FontTableC.Ordered && !IsSplittedElement)
+            if (list != null && list.ListType == HtmlElements.HtmlListKind.Ordered && !IsSplittedElement)
             {
                 NumberListItems(list);
             }
@@ -587,7 +587,7 @@ namespace Layout
             }
             SetWidthConstraints(availableWidth, availableHeight);
             BoxModel.LayoutBoxWithAreas(availableWidth, availableHeight);
-            if (!BoxStyles.Width.HasValue || BoxStyles.WidthMetricType == EnumH.Percent)
+            if (!BoxStyles.Width.HasValue || BoxStyles.WidthMetricType == LengthUnit.Percent)
             {
                 Width = MaximumWidth > Length2.Zero ? MaximumWidth : availableWidth;
             }
@@ -857,17 +857,17 @@ namespace Layout
             }
         }
 
-        private static SectionNumberStyle GetNumberStyle(HtmlElements.FontTableB style)
+        private static SectionNumberStyle GetNumberStyle(HtmlElements.ListMarkerStyle style)
         {
             switch (style)
             {
-                case HtmlElements.FontTableB.LowerAlpha:
+                case HtmlElements.ListMarkerStyle.LowerAlpha:
                     return SectionNumberStyle.AlphabeticLowerCase;
-                case HtmlElements.FontTableB.UpperAlpha:
+                case HtmlElements.ListMarkerStyle.UpperAlpha:
                     return SectionNumberStyle.AlphabeticUpperCase;
-                case HtmlElements.FontTableB.LowerRoman:
+                case HtmlElements.ListMarkerStyle.LowerRoman:
                     return SectionNumberStyle.RomanLowerCase;
-                case HtmlElements.FontTableB.UpperRoman:
+                case HtmlElements.ListMarkerStyle.UpperRoman:
                     return SectionNumberStyle.RomanUpperCase;
                 default:
                     return SectionNumberStyle.Numeric;

@@ -16,10 +16,10 @@ namespace Layout
 		private bool bottomGiven = false;
 		private bool leftGiven = false;
 		private bool rightGiven = false;
-		private EnumH topMetricType = EnumH.Points;
-		private EnumH rightMetricType = EnumH.Points;
-		private EnumH bottomMetricType = EnumH.Points;
-		private EnumH leftMetricType = EnumH.Points;
+		private LengthUnit topMetricType = LengthUnit.Points;
+		private LengthUnit rightMetricType = LengthUnit.Points;
+		private LengthUnit bottomMetricType = LengthUnit.Points;
+		private LengthUnit leftMetricType = LengthUnit.Points;
 		internal BoxSpacing()
 		{
 		}
@@ -96,7 +96,7 @@ namespace Layout
 			}
 		}
 
-		internal EnumH TopMetricType
+		internal LengthUnit TopMetricType
 		{
 			get
 			{
@@ -109,7 +109,7 @@ namespace Layout
 			}
 		}
 
-		internal EnumH RightMetricType
+		internal LengthUnit RightMetricType
 		{
 			get
 			{
@@ -122,7 +122,7 @@ namespace Layout
 			}
 		}
 
-		internal EnumH BottomMetricType
+		internal LengthUnit BottomMetricType
 		{
 			get
 			{
@@ -135,7 +135,7 @@ namespace Layout
 			}
 		}
 
-		internal EnumH LeftMetricType
+		internal LengthUnit LeftMetricType
 		{
 			get
 			{
@@ -221,7 +221,7 @@ namespace Layout
 						// A percentage value is recorded as Percentage whatever its metric type.
 						if (entries[i].PropertyValue.Percentage)
 						{
-							topMetricType = EnumH.Percent;
+							topMetricType = LengthUnit.Percent;
 						}
 						else
 						{
@@ -237,7 +237,7 @@ namespace Layout
 						rightGiven = true;
 						if (entries[i].PropertyValue.Percentage)
 						{
-							rightMetricType = EnumH.Percent;
+							rightMetricType = LengthUnit.Percent;
 						}
 						else
 						{
@@ -253,7 +253,7 @@ namespace Layout
 						bottomGiven = true;
 						if (entries[i].PropertyValue.Percentage)
 						{
-							bottomMetricType = EnumH.Percent;
+							bottomMetricType = LengthUnit.Percent;
 						}
 						else
 						{
@@ -269,7 +269,7 @@ namespace Layout
 						leftGiven = true;
 						if (entries[i].PropertyValue.Percentage)
 						{
-							leftMetricType = EnumH.Percent;
+							leftMetricType = LengthUnit.Percent;
 						}
 						else
 						{

@@ -16,29 +16,29 @@ namespace Layout
         private BoxSpacing padding;
         private PaddingValues clip;
         private Length2? bottom;
-        private EnumU position;
-        private EnumV positionOffset;
-        private EnumR floatValue;
-        private EnumO? clear;
+        private PositionKind position;
+        private PositionedOffsets positionOffset;
+        private FloatKind floatValue;
+        private ClearKind? clear;
         private Length2? right;
-        private EnumP? display;
-        private EnumB visibility;
+        private DisplayKind? display;
+        private VisibilityKind visibility;
         private Length2? width;
         private Length2? height;
         private Length2 minWidth;
         private Length2 maxWidth;
         private Length2 minHeight;
         private Length2 maxHeight;
-        private EnumH widthMetricType;
-        private EnumH minWidthMetricType;
-        private EnumH maxWidthMetricType;
-        private EnumH heightMetricType;
-        private EnumH minHeightMetricType;
-        private EnumH maxHeightMetricType;
-        private EnumH leftMetricType;
-        private EnumH rightMetricType;
-        private EnumH topMetricType;
-        private EnumH bottomMetricType;
+        private LengthUnit widthMetricType;
+        private LengthUnit minWidthMetricType;
+        private LengthUnit maxWidthMetricType;
+        private LengthUnit heightMetricType;
+        private LengthUnit minHeightMetricType;
+        private LengthUnit maxHeightMetricType;
+        private LengthUnit leftMetricType;
+        private LengthUnit rightMetricType;
+        private LengthUnit topMetricType;
+        private LengthUnit bottomMetricType;
         private bool heightPercentage;
         private bool widthPercentage;
         private bool widthAuto;
@@ -68,25 +68,25 @@ namespace Layout
             this.margin = new BoxMetrics();
             this.padding = new BoxSpacing();
             this.clip = null;
-            this.position = EnumU.Static;
-            this.positionOffset = EnumV.None;
+            this.position = PositionKind.Static;
+            this.positionOffset = PositionedOffsets.None;
             this.display = null;
-            this.floatValue = EnumR.None;
+            this.floatValue = FloatKind.None;
             this.clear = null;
-            this.visibility = EnumB.Visible;
+            this.visibility = VisibilityKind.Visible;
             this.heightPercentage = false;
             this.widthPercentage = false;
             this.widthAuto = false;
-            this.widthMetricType = EnumH.Auto;
-            this.minWidthMetricType = EnumH.Pixel;
-            this.maxWidthMetricType = EnumH.Pixel;
-            this.heightMetricType = EnumH.Auto;
-            this.minHeightMetricType = EnumH.Pixel;
-            this.maxHeightMetricType = EnumH.Pixel;
-            this.leftMetricType = EnumH.Auto;
-            this.rightMetricType = EnumH.Auto;
-            this.topMetricType = EnumH.Auto;
-            this.bottomMetricType = EnumH.Auto;
+            this.widthMetricType = LengthUnit.Auto;
+            this.minWidthMetricType = LengthUnit.Pixel;
+            this.maxWidthMetricType = LengthUnit.Pixel;
+            this.heightMetricType = LengthUnit.Auto;
+            this.minHeightMetricType = LengthUnit.Pixel;
+            this.maxHeightMetricType = LengthUnit.Pixel;
+            this.leftMetricType = LengthUnit.Auto;
+            this.rightMetricType = LengthUnit.Auto;
+            this.topMetricType = LengthUnit.Auto;
+            this.bottomMetricType = LengthUnit.Auto;
             this.borderGiven = false;
             this.isMargin = false;
             this.paddingGiven = false;
@@ -134,11 +134,11 @@ namespace Layout
                         // length.
                         if (leftProperty.LeftLength.Auto)
                         {
-                            this.leftMetricType = EnumH.Auto;
+                            this.leftMetricType = LengthUnit.Auto;
                         }
                         else if (leftProperty.LeftLength.Percentage)
                         {
-                            this.leftMetricType = EnumH.Percent;
+                            this.leftMetricType = LengthUnit.Percent;
                             this.left = new Length2?(leftProperty.LeftLength.Length);
                         }
                         else
@@ -148,15 +148,15 @@ namespace Layout
                         }
                         // Merges the horizontal axis into positionOffset: None or Horizontal
                         // becomes Horizontal, Vertical becomes Both, and Both stays Both.
-                        if (this.positionOffset != EnumV.Both)
+                        if (this.positionOffset != PositionedOffsets.Both)
                         {
-                            if (this.positionOffset != EnumV.Vertical)
+                            if (this.positionOffset != PositionedOffsets.Vertical)
                             {
-                                this.positionOffset = EnumV.Horizontal;
+                                this.positionOffset = PositionedOffsets.Horizontal;
                             }
                             else
                             {
-                                this.positionOffset = EnumV.Both;
+                                this.positionOffset = PositionedOffsets.Both;
                             }
                         }
                         this.isLeft = true;
@@ -166,12 +166,12 @@ namespace Layout
                         if (topRule.TopLength.Auto)
                         {
                             // Unlike left, right and bottom, an auto top still stores its length.
-                            this.topMetricType = EnumH.Auto;
+                            this.topMetricType = LengthUnit.Auto;
                             this.top = new Length2?(topRule.TopLength.Length);
                         }
                         else if (topRule.TopLength.Percentage)
                         {
-                            this.topMetricType = EnumH.Percent;
+                            this.topMetricType = LengthUnit.Percent;
                             this.top = new Length2?(topRule.TopLength.Length);
                         }
                         else
@@ -179,20 +179,20 @@ namespace Layout
                             this.topMetricType = topRule.TopLength.MetricType;
                             this.top = new Length2?(topRule.TopLength.Length);
                         }
-                        if (this.positionOffset != EnumV.Both)
+                        if (this.positionOffset != PositionedOffsets.Both)
                         {
-                            if (this.positionOffset != EnumV.Horizontal)
+                            if (this.positionOffset != PositionedOffsets.Horizontal)
                             {
-                                this.positionOffset = EnumV.Vertical;
+                                this.positionOffset = PositionedOffsets.Vertical;
                             }
                             else
                             {
-                                this.positionOffset = EnumV.Both;
+                                this.positionOffset = PositionedOffsets.Both;
                             }
                         }
                         // isTop is set only when the element is relative or absolute, so it
                         // reflects the position at the time the offsets are applied.
-                        if (this.position == EnumU.Relative || this.position == EnumU.Absolute)
+                        if (this.position == PositionKind.Relative || this.position == PositionKind.Absolute)
                         {
                             this.isTop = true;
                         }
@@ -205,11 +205,11 @@ namespace Layout
                         LengthProperty rightProperty = (LengthProperty)declaration;
                         if (rightProperty.RightLength.Auto)
                         {
-                            this.rightMetricType = EnumH.Auto;
+                            this.rightMetricType = LengthUnit.Auto;
                         }
                         else if (rightProperty.RightLength.Percentage)
                         {
-                            this.rightMetricType = EnumH.Percent;
+                            this.rightMetricType = LengthUnit.Percent;
                             this.right = new Length2?(rightProperty.RightLength.Length);
                         }
                         else
@@ -217,15 +217,15 @@ namespace Layout
                             this.rightMetricType = rightProperty.RightLength.MetricType;
                             this.right = new Length2?(rightProperty.RightLength.Length);
                         }
-                        if (this.positionOffset != EnumV.Both)
+                        if (this.positionOffset != PositionedOffsets.Both)
                         {
-                            if (this.positionOffset != EnumV.Vertical)
+                            if (this.positionOffset != PositionedOffsets.Vertical)
                             {
-                                this.positionOffset = EnumV.Horizontal;
+                                this.positionOffset = PositionedOffsets.Horizontal;
                             }
                             else
                             {
-                                this.positionOffset = EnumV.Both;
+                                this.positionOffset = PositionedOffsets.Both;
                             }
                         }
                         this.isRight = true;
@@ -234,11 +234,11 @@ namespace Layout
                         BottomLengthDeclaration bottomDeclaration = (BottomLengthDeclaration)declaration;
                         if (bottomDeclaration.BottomLength.Auto)
                         {
-                            this.bottomMetricType = EnumH.Auto;
+                            this.bottomMetricType = LengthUnit.Auto;
                         }
                         else if (bottomDeclaration.BottomLength.Percentage)
                         {
-                            this.bottomMetricType = EnumH.Percent;
+                            this.bottomMetricType = LengthUnit.Percent;
                             this.bottom = new Length2?(bottomDeclaration.BottomLength.Length);
                         }
                         else
@@ -249,15 +249,15 @@ namespace Layout
                             // bottom, so percent and auto bottoms leave it unchanged.
                             this.totalBottom = this.bottom;
                         }
-                        if (this.positionOffset != EnumV.Both)
+                        if (this.positionOffset != PositionedOffsets.Both)
                         {
-                            if (this.positionOffset != EnumV.Horizontal)
+                            if (this.positionOffset != PositionedOffsets.Horizontal)
                             {
-                                this.positionOffset = EnumV.Vertical;
+                                this.positionOffset = PositionedOffsets.Vertical;
                             }
                             else
                             {
-                                this.positionOffset = EnumV.Both;
+                                this.positionOffset = PositionedOffsets.Both;
                             }
                         }
                         continue;
@@ -343,7 +343,7 @@ namespace Layout
                         {
                             if (maxHeightRule.HeightValue.Percentage)
                             {
-                                this.maxHeightMetricType = EnumH.Percent;
+                                this.maxHeightMetricType = LengthUnit.Percent;
                                 this.maxHeight = maxHeightRule.HeightValue.Length;
                             }
                             else
@@ -367,7 +367,7 @@ namespace Layout
                         {
                             if (minHeightRule.HeightValue.Percentage)
                             {
-                                this.minHeightMetricType = EnumH.Percent;
+                                this.minHeightMetricType = LengthUnit.Percent;
                                 this.minHeight = minHeightRule.HeightValue.Length;
                             }
                             else
@@ -394,7 +394,7 @@ namespace Layout
                         this.position = positionProperty.PositionValue.Type;
                         // A static position leaves the buffered offsets unapplied, so static boxes
                         // keep null offsets.
-                        if (this.position != EnumU.Static)
+                        if (this.position != PositionKind.Static)
                         {
                             if (this.pendingOffsets != null)
                             {
@@ -416,7 +416,7 @@ namespace Layout
                 case 503613957:
                     {
                         ClearDeclaration clearDeclaration = (ClearDeclaration)source;
-                        this.clear = new EnumO?(clearDeclaration.Side.Clear);
+                        this.clear = new ClearKind?(clearDeclaration.Side.Clear);
                         break;
                     }
                 case 663292235:
@@ -426,7 +426,7 @@ namespace Layout
                         {
                             if (minWidthRule.WidthValue.Percentage)
                             {
-                                this.minWidthMetricType = EnumH.Percent;
+                                this.minWidthMetricType = LengthUnit.Percent;
                                 this.minWidth = minWidthRule.WidthValue.Length;
                             }
                             else
@@ -445,7 +445,7 @@ namespace Layout
                         {
                             if (maxWidthRule.WidthValue.Percentage)
                             {
-                                this.maxWidthMetricType = EnumH.Percent;
+                                this.maxWidthMetricType = LengthUnit.Percent;
                                 this.maxWidth = maxWidthRule.WidthValue.Length;
                             }
                             else
@@ -465,7 +465,7 @@ namespace Layout
                         DisplayRule displayRule = (DisplayRule)source;
                         if (displayRule.TextDisplay != null)
                         {
-                            this.display = new EnumP?(displayRule.TextDisplay.Value);
+                            this.display = new DisplayKind?(displayRule.TextDisplay.Value);
                             this.displayGiven = true;
                         }
                         break;
@@ -477,11 +477,11 @@ namespace Layout
                         {
                             if (heightRule.HeightValue.Auto)
                             {
-                                this.heightMetricType = EnumH.Auto;
+                                this.heightMetricType = LengthUnit.Auto;
                             }
                             else if (heightRule.HeightValue.Percentage)
                             {
-                                this.heightMetricType = EnumH.Percent;
+                                this.heightMetricType = LengthUnit.Percent;
                                 this.height = new Length2?(heightRule.HeightValue.Length);
                                 this.heightPercentage = true;
                             }
@@ -500,12 +500,12 @@ namespace Layout
                         {
                             if (columnWidth.WidthValue.Auto)
                             {
-                                this.widthMetricType = EnumH.Auto;
+                                this.widthMetricType = LengthUnit.Auto;
                                 this.widthAuto = true;
                             }
                             else if (columnWidth.WidthValue.Percentage)
                             {
-                                this.widthMetricType = EnumH.Percent;
+                                this.widthMetricType = LengthUnit.Percent;
                                 this.width = new Length2?(columnWidth.WidthValue.Length);
                                 this.widthPercentage = true;
                             }
@@ -523,7 +523,7 @@ namespace Layout
                         // z-index is taken only for absolute or relative boxes, so the position
                         // must be added first. A z-index declared earlier, or on a static box, is
                         // dropped.
-                        if (this.position == EnumU.Absolute || this.position == EnumU.Relative)
+                        if (this.position == PositionKind.Absolute || this.position == PositionKind.Relative)
                         {
                             // An auto z-index makes the box a stacking child but not a stacking
                             // parent. A numeric one makes it both.
@@ -566,8 +566,8 @@ namespace Layout
         {
             if (other != null)
             {
-                if (other.IsFloatGiven || other.Position == EnumU.Absolute || other.BorderGiven || other.Float != EnumR.None
-                    || this.Position == EnumU.Absolute || this.BorderGiven || this.IsFloatGiven)
+                if (other.IsFloatGiven || other.Position == PositionKind.Absolute || other.BorderGiven || other.Float != FloatKind.None
+                    || this.Position == PositionKind.Absolute || this.BorderGiven || this.IsFloatGiven)
                 {
                     return false;
                 }
@@ -624,11 +624,11 @@ namespace Layout
         /// style on that side. The bottom margin only collapses when this box has no explicit
         /// height.
         /// </summary>
-        internal void CollapseMargin(EnumT side, BoxStyle child)
+        internal void CollapseMargin(MarginCollapseKind side, BoxStyle child)
         {
             switch (side)
             {
-                case EnumT.Bottom:
+                case MarginCollapseKind.Bottom:
                     if (!child.Border.IsBottomStyle)
                     {
                         if (!this.Height.HasValue)
@@ -637,13 +637,13 @@ namespace Layout
                         }
                     }
                     break;
-                case EnumT.Top:
+                case MarginCollapseKind.Top:
                     if (!child.Border.IsTopStyle)
                     {
                         this.Margin.MergeTop(child.Margin);
                     }
                     break;
-                case EnumT.Both:
+                case MarginCollapseKind.Both:
                     if (!child.Border.IsBottomStyle)
                     {
                         if (!this.Height.HasValue)
@@ -775,7 +775,7 @@ namespace Layout
             }
         }
 
-        internal EnumR Float
+        internal FloatKind Float
         {
             get
             {
@@ -787,7 +787,7 @@ namespace Layout
             }
         }
 
-        internal EnumO? Clear
+        internal ClearKind? Clear
         {
             get
             {
@@ -811,7 +811,7 @@ namespace Layout
             }
         }
 
-        internal EnumU Position
+        internal PositionKind Position
         {
             get
             {
@@ -823,7 +823,7 @@ namespace Layout
             }
         }
 
-        internal EnumV PositionOffset
+        internal PositionedOffsets PositionOffset
         {
             get
             {
@@ -843,7 +843,7 @@ namespace Layout
             }
         }
 
-        internal EnumP? Display
+        internal DisplayKind? Display
         {
             get
             {
@@ -967,7 +967,7 @@ namespace Layout
             }
         }
 
-        internal EnumH HeightMetricType
+        internal LengthUnit HeightMetricType
         {
             get
             {
@@ -991,7 +991,7 @@ namespace Layout
             }
         }
 
-        internal EnumH MaxHeightMetricType
+        internal LengthUnit MaxHeightMetricType
         {
             get
             {
@@ -1015,7 +1015,7 @@ namespace Layout
             }
         }
 
-        internal EnumH MinHeightMetricType
+        internal LengthUnit MinHeightMetricType
         {
             get
             {
@@ -1059,7 +1059,7 @@ namespace Layout
             }
         }
 
-        internal EnumH WidthMetricType
+        internal LengthUnit WidthMetricType
         {
             get
             {
@@ -1083,7 +1083,7 @@ namespace Layout
             }
         }
 
-        internal EnumH MaxWidthMetricType
+        internal LengthUnit MaxWidthMetricType
         {
             get
             {
@@ -1107,7 +1107,7 @@ namespace Layout
             }
         }
 
-        internal EnumH MinWidthMetricType
+        internal LengthUnit MinWidthMetricType
         {
             get
             {
@@ -1119,7 +1119,7 @@ namespace Layout
             }
         }
 
-        internal EnumH TopMetricType
+        internal LengthUnit TopMetricType
         {
             get
             {
@@ -1131,7 +1131,7 @@ namespace Layout
             }
         }
 
-        internal EnumH RightMetricType
+        internal LengthUnit RightMetricType
         {
             get
             {
@@ -1143,7 +1143,7 @@ namespace Layout
             }
         }
 
-        internal EnumH BottomMetricType
+        internal LengthUnit BottomMetricType
         {
             get
             {
@@ -1155,7 +1155,7 @@ namespace Layout
             }
         }
 
-        internal EnumH LeftMetricType
+        internal LengthUnit LeftMetricType
         {
             get
             {
@@ -1179,7 +1179,7 @@ namespace Layout
             }
         }
 
-        internal EnumB Visibility
+        internal VisibilityKind Visibility
         {
             get
             {

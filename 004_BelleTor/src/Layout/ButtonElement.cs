@@ -146,7 +146,7 @@ namespace Layout
                 x = Length2.Add(x, this.BoxStyles.Padding.Left);
                 // The left border width is added only when a left border style is present, but the
                 // left padding is always added.
-                if (this.BoxStyles.Border.LeftStyle != EnumD.None)
+                if (this.BoxStyles.Border.LeftStyle != BorderStyleKind.None)
                 {
                     x = Length2.Add(x, this.BoxStyles.Border.LeftWidth);
                 }
@@ -191,7 +191,7 @@ namespace Layout
             // height.
             switch (this.BoxStyles.Position)
             {
-                case EnumU.Absolute:
+                case PositionKind.Absolute:
                     if (this.BoxStyles.IsZindex)
                     {
                         if (this.BoxStyles.Left != null)
@@ -225,7 +225,7 @@ namespace Layout
                     break;
                 // Relative offsets move from the current position, except a positive right, which
                 // gives x as the width minus right.
-                case EnumU.Relative:
+                case PositionKind.Relative:
                     if (this.BoxStyles.Left != null)
                     {
                         x = Length2.Add(x, this.BoxStyles.Left.Value);
@@ -262,8 +262,8 @@ namespace Layout
                     // Visibility set to false.
                     switch (this.BoxStyles.Visibility)
                     {
-                        case EnumB.Visible:
-                        case EnumB.Inherit:
+                        case VisibilityKind.Visible:
+                        case VisibilityKind.Inherit:
                             line.Visibility = true;
                             break;
                         default:
@@ -315,7 +315,7 @@ namespace Layout
             this.BoxStyles.Border.IsBottomBorder = this.IsBottomBorder;
             switch (this.BoxStyles.Position)
             {
-                case EnumU.Absolute:
+                case PositionKind.Absolute:
                     if (this.BoxStyles.IsZindex)
                     {
                         if (this.BoxStyles.Left != null)
@@ -346,7 +346,7 @@ namespace Layout
                         }
                     }
                     break;
-                case EnumU.Relative:
+                case PositionKind.Relative:
                     if (this.BoxStyles.Left != null)
                     {
                         x = Length2.Add(x, this.BoxStyles.Left.Value);
@@ -379,8 +379,8 @@ namespace Layout
                     LayoutLine line = lineNode.Line;
                     switch (this.BoxStyles.Visibility)
                     {
-                        case EnumB.Visible:
-                        case EnumB.Inherit:
+                        case VisibilityKind.Visible:
+                        case VisibilityKind.Inherit:
                             line.Visibility = true;
                             break;
                         default:

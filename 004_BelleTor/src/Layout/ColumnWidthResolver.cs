@@ -68,7 +68,7 @@ namespace Layout
             Units.Length2? width = table.BoxStyles.Width;
             if (width.HasValue)
             {
-                if (table.BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Percent)
+                if (table.BoxStyles.WidthMetricType == App.Html.Styling.LengthUnit.Percent)
                 {
                     float available = (float)Units.Length2.Convert(availableWidth);
                     width = table.BoxStyles.Width;
@@ -123,7 +123,7 @@ namespace Layout
                                 var width = element.BoxStyles.Width;
                                 if (width.HasValue)
                                 {
-                                    if (element.BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Percent)
+                                    if (element.BoxStyles.WidthMetricType == App.Html.Styling.LengthUnit.Percent)
                                     {
                                         float available = (float)Units.Length2.Convert(availableWidth);
                                         width = element.BoxStyles.Width;
@@ -179,13 +179,13 @@ namespace Layout
                     result = Units.Length2.Add(result, spacing);
                 }
             }
-            if (table.TableStyles.BorderCollapse != App.Html.Styling.EnumC.Collapse)
+            if (table.TableStyles.BorderCollapse != App.Html.Styling.BorderCollapseKind.Collapse)
             {
-                if (table.BoxStyles.Border.LeftStyle != App.Html.Styling.EnumD.None)
+                if (table.BoxStyles.Border.LeftStyle != App.Html.Styling.BorderStyleKind.None)
                 {
                     result = Units.Length2.Add(result, table.BoxStyles.Border.LeftWidth);
                 }
-                if (table.BoxStyles.Border.RightStyle != App.Html.Styling.EnumD.None)
+                if (table.BoxStyles.Border.RightStyle != App.Html.Styling.BorderStyleKind.None)
                 {
                     result = Units.Length2.Add(result, table.BoxStyles.Border.RightWidth);
                 }

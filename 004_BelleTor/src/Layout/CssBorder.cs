@@ -85,7 +85,7 @@ namespace Layout
 			this.isDefaultStyle = other.IsDefaultStyle;
 		}
 
-		internal FontTableB ListStyleType
+		internal ListMarkerStyle ListStyleType
 		{
 			get
 			{
@@ -113,7 +113,7 @@ namespace Layout
 		{
 			get
 			{
-				if (this.topStyle != EnumD.None && this.topStyle != EnumD.Hidden)
+				if (this.topStyle != BorderStyleKind.None && this.topStyle != BorderStyleKind.Hidden)
 				{
 					return this.topWidth;
 				}
@@ -125,7 +125,7 @@ namespace Layout
 			}
 		}
 
-		internal EnumD TopStyle
+		internal BorderStyleKind TopStyle
 		{
 			get
 			{
@@ -137,7 +137,7 @@ namespace Layout
 			}
 		}
 
-		internal EnumH TopMetricType
+		internal LengthUnit TopMetricType
 		{
 			get
 			{
@@ -165,7 +165,7 @@ namespace Layout
 		{
 			get
 			{
-				if (this.bottomStyle != EnumD.None && this.bottomStyle != EnumD.Hidden)
+				if (this.bottomStyle != BorderStyleKind.None && this.bottomStyle != BorderStyleKind.Hidden)
 				{
 					return this.bottomWidth;
 				}
@@ -177,7 +177,7 @@ namespace Layout
 			}
 		}
 
-		internal EnumD BottomStyle
+		internal BorderStyleKind BottomStyle
 		{
 			get
 			{
@@ -189,7 +189,7 @@ namespace Layout
 			}
 		}
 
-		internal EnumH BottomMetricType
+		internal LengthUnit BottomMetricType
 		{
 			get
 			{
@@ -217,7 +217,7 @@ namespace Layout
 		{
 			get
 			{
-				if (this.leftStyle != EnumD.None && this.leftStyle != EnumD.Hidden)
+				if (this.leftStyle != BorderStyleKind.None && this.leftStyle != BorderStyleKind.Hidden)
 				{
 					return this.leftWidth;
 				}
@@ -229,7 +229,7 @@ namespace Layout
 			}
 		}
 
-		internal EnumD LeftStyle
+		internal BorderStyleKind LeftStyle
 		{
 			get
 			{
@@ -241,7 +241,7 @@ namespace Layout
 			}
 		}
 
-		internal EnumH LeftMetricType
+		internal LengthUnit LeftMetricType
 		{
 			get
 			{
@@ -269,7 +269,7 @@ namespace Layout
 		{
 			get
 			{
-				if (this.rightStyle != EnumD.None && this.rightStyle != EnumD.Hidden)
+				if (this.rightStyle != BorderStyleKind.None && this.rightStyle != BorderStyleKind.Hidden)
 				{
 					return this.rightWidth;
 				}
@@ -281,7 +281,7 @@ namespace Layout
 			}
 		}
 
-		internal EnumD RightStyle
+		internal BorderStyleKind RightStyle
 		{
 			get
 			{
@@ -293,7 +293,7 @@ namespace Layout
 			}
 		}
 
-		internal EnumH RightMetricType
+		internal LengthUnit RightMetricType
 		{
 			get
 			{
@@ -329,7 +329,7 @@ namespace Layout
 			}
 		}
 
-		internal EnumD OriginalTopStyle
+		internal BorderStyleKind OriginalTopStyle
 		{
 			get
 			{
@@ -365,7 +365,7 @@ namespace Layout
 			}
 		}
 
-		internal EnumD OriginalBottomStyle
+		internal BorderStyleKind OriginalBottomStyle
 		{
 			get
 			{
@@ -401,7 +401,7 @@ namespace Layout
 			}
 		}
 
-		internal EnumD OriginalLeftStyle
+		internal BorderStyleKind OriginalLeftStyle
 		{
 			get
 			{
@@ -437,7 +437,7 @@ namespace Layout
 			}
 		}
 
-		internal EnumD OriginalRightStyle
+		internal BorderStyleKind OriginalRightStyle
 		{
 			get
 			{
@@ -870,7 +870,7 @@ namespace Layout
 				bool plainFirst = false;
 				switch (this.topStyle)
 				{
-				case EnumD.Double:
+				case BorderStyleKind.Double:
 					canvas.SetStrokeColor(this.topColor);
 					this.ApplyLineStyle(canvas, this.topStyle, lineWidth);
 					if (this.isLeftBorder || this.isRightBorder)
@@ -885,7 +885,7 @@ namespace Layout
 					canvas.Write_re(x + lineWidth * 2f + lineWidth / 2f, y + lineWidth * 2f + lineWidth / 2f, bw - lineWidth - lineWidth * 4f, page_dy - lineWidth - lineWidth * 4f);
 					canvas.Write_s_();
 					break;
-				case EnumD.Solid:
+				case BorderStyleKind.Solid:
 					canvas.SetStrokeColor(this.topColor);
 					this.ApplyLineStyle(canvas, this.topStyle, lineWidth);
 					// Strokes are centred on the path, so the rectangle is moved inward by half
@@ -898,15 +898,15 @@ namespace Layout
 					canvas.Write_re(x, y, bw, page_dy);
 					canvas.Write_S();
 					break;
-				case EnumD.Inset:
+				case BorderStyleKind.Inset:
 					plainFirst = false;
-					this.DrawBevelBox(canvas, x, y, lineWidth, bw, page_dy, plainFirst, EnumD.Inset);
+					this.DrawBevelBox(canvas, x, y, lineWidth, bw, page_dy, plainFirst, BorderStyleKind.Inset);
 					break;
-				case EnumD.Outset:
+				case BorderStyleKind.Outset:
 					plainFirst = true;
-					this.DrawBevelBox(canvas, x, y, lineWidth, bw, page_dy, plainFirst, EnumD.Outset);
+					this.DrawBevelBox(canvas, x, y, lineWidth, bw, page_dy, plainFirst, BorderStyleKind.Outset);
 					break;
-				case EnumD.Groove:
+				case BorderStyleKind.Groove:
 				{
 					// Groove and ridge are two nested bevel boxes, each half the border width. The
 					// inner one is offset by half the width. The two styles differ only in which
@@ -914,19 +914,19 @@ namespace Layout
 					float innerX = x + lineWidth / 2f;
 					float innerY = y + lineWidth / 2f;
 					plainFirst = true;
-					this.DrawBevelBox(canvas, innerX, innerY, lineWidth / 2f, bw - lineWidth, page_dy - lineWidth, plainFirst, EnumD.Groove);
+					this.DrawBevelBox(canvas, innerX, innerY, lineWidth / 2f, bw - lineWidth, page_dy - lineWidth, plainFirst, BorderStyleKind.Groove);
 					plainFirst = false;
-					this.DrawBevelBox(canvas, x, y, lineWidth / 2f, bw, page_dy, plainFirst, EnumD.Groove);
+					this.DrawBevelBox(canvas, x, y, lineWidth / 2f, bw, page_dy, plainFirst, BorderStyleKind.Groove);
 					break;
 				}
-				case EnumD.Ridge:
+				case BorderStyleKind.Ridge:
 				{
 					float innerX = x + lineWidth / 2f;
 					float innerY = y + lineWidth / 2f;
 					plainFirst = false;
-					this.DrawBevelBox(canvas, innerX, innerY, lineWidth / 2f, bw - lineWidth, page_dy - lineWidth, plainFirst, EnumD.Ridge);
+					this.DrawBevelBox(canvas, innerX, innerY, lineWidth / 2f, bw - lineWidth, page_dy - lineWidth, plainFirst, BorderStyleKind.Ridge);
 					plainFirst = true;
-					this.DrawBevelBox(canvas, x, y, lineWidth / 2f, bw, page_dy, plainFirst, EnumD.Ridge);
+					this.DrawBevelBox(canvas, x, y, lineWidth / 2f, bw, page_dy, plainFirst, BorderStyleKind.Ridge);
 					break;
 				}
 				// Dashed, dotted and any other style are not drawn as one outline; they fall back
@@ -959,19 +959,19 @@ namespace Layout
 		/// </summary>
 		private void ResetNoneWidths()
 		{
-			if (this.leftStyle == EnumD.None)
+			if (this.leftStyle == BorderStyleKind.None)
 			{
 				this.leftWidth = Length2.Zero;
 			}
-			if (this.rightStyle == EnumD.None)
+			if (this.rightStyle == BorderStyleKind.None)
 			{
 				this.rightWidth = Length2.Zero;
 			}
-			if (this.topStyle == EnumD.None)
+			if (this.topStyle == BorderStyleKind.None)
 			{
 				this.topWidth = Length2.Zero;
 			}
-			if (this.bottomStyle == EnumD.None)
+			if (this.bottomStyle == BorderStyleKind.None)
 			{
 				this.bottomWidth = Length2.Zero;
 			}
@@ -983,7 +983,7 @@ namespace Layout
 		/// plainFirst chooses which pair gets topColor unshaded and which gets the darker shade,
 		/// giving the raised or sunken look.
 		/// </summary>
-		private void DrawBevelBox(ContentCanvas currentEditPage, float x, float y, float height, float bw, float page_dy, bool plainFirst, EnumD style)
+		private void DrawBevelBox(ContentCanvas currentEditPage, float x, float y, float height, float bw, float page_dy, bool plainFirst, BorderStyleKind style)
 		{
 			if (plainFirst)
 			{
@@ -1058,9 +1058,9 @@ namespace Layout
 			// this guard holds.
 			if (dots.Length != 0)
 			{
-				if (this.leftStyle == EnumD.Double || this.rightStyle == EnumD.Double)
+				if (this.leftStyle == BorderStyleKind.Double || this.rightStyle == BorderStyleKind.Double)
 				{
-					if (this.rightStyle == EnumD.None || this.rightStyle == EnumD.Dotted)
+					if (this.rightStyle == BorderStyleKind.None || this.rightStyle == BorderStyleKind.Dotted)
 					{
 						canvas.Write_Tm(x + borderWidth - barw, baseline);
 					}
@@ -1070,17 +1070,17 @@ namespace Layout
 					}
 					canvas.ShowText(dots, 0, 1, false);
 				}
-				else if (this.rightStyle == EnumD.Dotted || this.rightStyle == EnumD.None)
+				else if (this.rightStyle == BorderStyleKind.Dotted || this.rightStyle == BorderStyleKind.None)
 				{
 					canvas.Write_Tm(x + borderWidth - barw, baseline);
 					canvas.ShowText(dots, 0, 1, false);
 				}
-				if (this.leftStyle == EnumD.Double || this.rightStyle == EnumD.Double)
+				if (this.leftStyle == BorderStyleKind.Double || this.rightStyle == BorderStyleKind.Double)
 				{
 					canvas.Write_Tm(x + barw + spacing, baseline);
 					canvas.ShowText(dots, 0, 1, false);
 				}
-				else if (this.leftStyle == EnumD.Dotted || this.leftStyle == EnumD.None)
+				else if (this.leftStyle == BorderStyleKind.Dotted || this.leftStyle == BorderStyleKind.None)
 				{
 					canvas.Write_Tm(x, baseline);
 					canvas.ShowText(dots, 0, 1, false);
@@ -1108,7 +1108,7 @@ namespace Layout
 			float remaining = borderWidth;
 			float dotWidth = this.PrepareDotFont(canvas, barw, this.leftColor);
 			char[] dot = Convert.ToChar(108).ToString().ToCharArray();
-			if ((this.bottomStyle == EnumD.Dotted && Length2.NotEqual(this.BottomWidth, Length2.Zero)) || this.IsBottomBorder || (this.topStyle != EnumD.None && this.bottomStyle == EnumD.None))
+			if ((this.bottomStyle == BorderStyleKind.Dotted && Length2.NotEqual(this.BottomWidth, Length2.Zero)) || this.IsBottomBorder || (this.topStyle != BorderStyleKind.None && this.bottomStyle == BorderStyleKind.None))
 			{
 				if (borderWidth - top >= dotWidth)
 				{
@@ -1121,7 +1121,7 @@ namespace Layout
 			{
 				remaining -= bottom;
 			}
-			if (this.topStyle == EnumD.Dotted && !this.isTopBorder)
+			if (this.topStyle == BorderStyleKind.Dotted && !this.isTopBorder)
 			{
 				remaining -= top;
 			}
@@ -1164,7 +1164,7 @@ namespace Layout
 			{
 				start = y + top + gap;
 			}
-			if (y == 0f && this.isTopBorder && this.bottomStyle != EnumD.Dotted)
+			if (y == 0f && this.isTopBorder && this.bottomStyle != BorderStyleKind.Dotted)
 			{
 				gap += gap / (float)count;
 			}
@@ -1183,7 +1183,7 @@ namespace Layout
 					{
 						position += gap / (float)count;
 					}
-					if ((this.topStyle != EnumD.Dotted && drawn > count) || drawn >= count)
+					if ((this.topStyle != BorderStyleKind.Dotted && drawn > count) || drawn >= count)
 					{
 						break;
 					}
@@ -1204,7 +1204,7 @@ namespace Layout
 			char[] dot = Convert.ToChar(108).ToString().ToCharArray();
 			float dotWidth = this.PrepareDotFont(canvas, barw, this.rightColor);
 			float dotX = x + borderWidth - dotWidth;
-			if ((this.bottomStyle == EnumD.Dotted && Length2.NotEqual(this.BottomWidth, Length2.Zero)) || this.IsBottomBorder || (this.topStyle != EnumD.None && this.bottomStyle == EnumD.None))
+			if ((this.bottomStyle == BorderStyleKind.Dotted && Length2.NotEqual(this.BottomWidth, Length2.Zero)) || this.IsBottomBorder || (this.topStyle != BorderStyleKind.None && this.bottomStyle == BorderStyleKind.None))
 			{
 				if (page_dy - top >= dotWidth)
 				{
@@ -1217,7 +1217,7 @@ namespace Layout
 			{
 				remaining -= bottom;
 			}
-			if (this.topStyle == EnumD.Dotted && !this.isTopBorder)
+			if (this.topStyle == BorderStyleKind.Dotted && !this.isTopBorder)
 			{
 				remaining -= top;
 			}
@@ -1255,7 +1255,7 @@ namespace Layout
 			{
 				start = y + top + gap;
 			}
-			if (y == 0f && this.isTopBorder && this.bottomStyle != EnumD.Dotted)
+			if (y == 0f && this.isTopBorder && this.bottomStyle != BorderStyleKind.Dotted)
 			{
 				gap += gap / (float)count;
 			}
@@ -1272,7 +1272,7 @@ namespace Layout
 					{
 						position += gap / (float)count;
 					}
-					if ((this.topStyle != EnumD.Dotted && drawn > count) || drawn >= count)
+					if ((this.topStyle != BorderStyleKind.Dotted && drawn > count) || drawn >= count)
 					{
 						break;
 					}
@@ -1306,46 +1306,46 @@ namespace Layout
 		{
 			float lineWidth = (float)Length2.FromSingle(this.topWidth);
 			this.ApplyLineStyle(canvas, this.topStyle, lineWidth);
-			if (lineWidth != 0f && this.topColor != null && this.topStyle != EnumD.None)
+			if (lineWidth != 0f && this.topColor != null && this.topStyle != BorderStyleKind.None)
 			{
 				canvas.SetStrokeColor(this.topColor);
 				switch (this.topStyle)
 				{
-				case EnumD.Dashed:
+				case BorderStyleKind.Dashed:
 					this.DrawDashedTop(canvas, x, y, lineWidth, page_dx);
 					break;
-				case EnumD.Double:
+				case BorderStyleKind.Double:
 					this.DrawDoubleTop(canvas, x, y, lineWidth, page_dx);
 					break;
-				case EnumD.Inset:
+				case BorderStyleKind.Inset:
 					// isInset is shared state read by the edge helpers. Each case sets it right
 					// before drawing, so its value from an earlier side never leaks in.
 					this.isInset = false;
 					canvas.SetFillColor(RgbColor.Black);
 					this.DrawTopEdge(canvas, x, y, lineWidth, page_dx, this.topStyle);
 					break;
-				case EnumD.Outset:
+				case BorderStyleKind.Outset:
 					this.isInset = true;
 					this.DrawTopEdge(canvas, x, y, lineWidth, page_dx, this.topStyle);
 					canvas.SetFillColor(RgbColor.Black);
 					break;
-				case EnumD.Groove:
-				case EnumD.Ridge:
+				case BorderStyleKind.Groove:
+				case BorderStyleKind.Ridge:
 					canvas.SetFillColor(RgbColor.Black);
 					// Groove and ridge draw the same edge twice at half width, with isInset
 					// flipped between passes so one half is plain and one shaded.
-					this.isInset = (this.topStyle == EnumD.Groove);
+					this.isInset = (this.topStyle == BorderStyleKind.Groove);
 					this.DrawTopEdge(canvas, x, y, lineWidth / 2f, page_dx, this.topStyle);
-					this.isInset = (this.topStyle != EnumD.Groove);
+					this.isInset = (this.topStyle != BorderStyleKind.Groove);
 					this.DrawTopEdge(canvas, x, y, lineWidth / 2f, page_dx, this.topStyle);
 					// Resets the once-only shift marker so the next box starts its groove or ridge
 					// with the full offset.
 					this.topFlag = false;
 					break;
-				case EnumD.Solid:
-					this.DrawTopEdge(canvas, x, y, lineWidth, page_dx, EnumD.Solid);
+				case BorderStyleKind.Solid:
+					this.DrawTopEdge(canvas, x, y, lineWidth, page_dx, BorderStyleKind.Solid);
 					break;
-				case EnumD.Dotted:
+				case BorderStyleKind.Dotted:
 				{
 					float dotWidth = this.PrepareDotFont(canvas, lineWidth, this.topColor);
 					this.DrawDottedHorizontal(canvas, x, y, dotWidth, page_dx, 0f);
@@ -1370,46 +1370,46 @@ namespace Layout
 		{
 			float lineWidth = (float)Length2.FromSingle(this.bottomWidth);
 			this.ApplyLineStyle(canvas, this.bottomStyle, lineWidth);
-			if (lineWidth != 0f && this.bottomColor != null && this.bottomStyle != EnumD.None)
+			if (lineWidth != 0f && this.bottomColor != null && this.bottomStyle != BorderStyleKind.None)
 			{
 				canvas.SetStrokeColor(this.bottomColor);
 				switch (this.bottomStyle)
 				{
-				case EnumD.Dashed:
+				case BorderStyleKind.Dashed:
 					this.DrawDashedBottom(canvas, x, y, lineWidth, page_dx, borderWidth);
 					break;
-				case EnumD.Double:
+				case BorderStyleKind.Double:
 					this.DrawDoubleBottom(canvas, x, y, lineWidth, page_dx, borderWidth);
 					break;
-				case EnumD.Inset:
+				case BorderStyleKind.Inset:
 					this.isInset = false;
 					this.DrawBottomEdge(canvas, x, y, lineWidth, page_dx, borderWidth, this.bottomStyle);
 					canvas.SetFillColor(RgbColor.Black);
 					break;
-				case EnumD.Outset:
+				case BorderStyleKind.Outset:
 					this.isInset = true;
 					canvas.SetFillColor(RgbColor.Black);
 					this.DrawBottomEdge(canvas, x, y, lineWidth, page_dx, borderWidth, this.bottomStyle);
 					canvas.SetFillColor(RgbColor.Black);
 					break;
-				case EnumD.Groove:
-				case EnumD.Ridge:
+				case BorderStyleKind.Groove:
+				case BorderStyleKind.Ridge:
 				{
 					// The inner pass is moved down by half the width and shortened by the full
 					// width so it nests inside the outer pass.
 					float innerY = y + lineWidth / 2f;
 					canvas.SetFillColor(RgbColor.Black);
-					this.isInset = (this.bottomStyle == EnumD.Groove);
+					this.isInset = (this.bottomStyle == BorderStyleKind.Groove);
 					this.DrawBottomEdge(canvas, x, innerY, lineWidth / 2f, page_dx, borderWidth - lineWidth, this.bottomStyle);
-					this.isInset = (this.bottomStyle != EnumD.Groove);
+					this.isInset = (this.bottomStyle != BorderStyleKind.Groove);
 					this.DrawBottomEdge(canvas, x, y, lineWidth / 2f, page_dx, borderWidth, this.bottomStyle);
 					this.bottomFlag = false;
 					break;
 				}
-				case EnumD.Solid:
-					this.DrawBottomEdge(canvas, x, y, lineWidth, page_dx, borderWidth, EnumD.Solid);
+				case BorderStyleKind.Solid:
+					this.DrawBottomEdge(canvas, x, y, lineWidth, page_dx, borderWidth, BorderStyleKind.Solid);
 					break;
-				case EnumD.Dotted:
+				case BorderStyleKind.Dotted:
 				{
 					float dotWidth = this.PrepareDotFont(canvas, lineWidth, this.bottomColor);
 					this.DrawDottedHorizontal(canvas, x, y, dotWidth, page_dx, borderWidth);
@@ -1431,38 +1431,38 @@ namespace Layout
 		{
 			float lineWidth = (float)Length2.FromSingle(this.leftWidth);
 			this.ApplyLineStyle(canvas, this.leftStyle, lineWidth);
-			if (lineWidth != 0f && this.leftColor != null && this.leftStyle != EnumD.None)
+			if (lineWidth != 0f && this.leftColor != null && this.leftStyle != BorderStyleKind.None)
 			{
 				canvas.SetStrokeColor(this.leftColor);
 				switch (this.leftStyle)
 				{
-				case EnumD.Dashed:
+				case BorderStyleKind.Dashed:
 					this.DrawDashedLeft(canvas, x, y, lineWidth, borderWidth);
 					break;
-				case EnumD.Double:
+				case BorderStyleKind.Double:
 					this.DrawDoubleLeft(canvas, x, y, lineWidth, borderWidth);
 					break;
-				case EnumD.Inset:
+				case BorderStyleKind.Inset:
 					this.isInset = false;
 					this.DrawLeftEdge(canvas, x, y, lineWidth, borderWidth, this.leftStyle);
 					break;
-				case EnumD.Outset:
+				case BorderStyleKind.Outset:
 					this.isInset = true;
 					this.DrawLeftEdge(canvas, x, y, lineWidth, borderWidth, this.leftStyle);
 					break;
-				case EnumD.Groove:
-				case EnumD.Ridge:
-					this.isInset = (this.leftStyle == EnumD.Groove);
+				case BorderStyleKind.Groove:
+				case BorderStyleKind.Ridge:
+					this.isInset = (this.leftStyle == BorderStyleKind.Groove);
 					canvas.SetFillColor(RgbColor.Black);
 					this.DrawLeftEdge(canvas, x, y, lineWidth / 2f, borderWidth, this.leftStyle);
-					this.isInset = (this.leftStyle != EnumD.Groove);
+					this.isInset = (this.leftStyle != BorderStyleKind.Groove);
 					this.DrawLeftEdge(canvas, x, y, lineWidth / 2f, borderWidth, this.leftStyle);
 					this.leftFlag = false;
 					break;
-				case EnumD.Solid:
-					this.DrawLeftEdge(canvas, x, y, lineWidth, borderWidth, EnumD.Solid);
+				case BorderStyleKind.Solid:
+					this.DrawLeftEdge(canvas, x, y, lineWidth, borderWidth, BorderStyleKind.Solid);
 					break;
-				case EnumD.Dotted:
+				case BorderStyleKind.Dotted:
 					this.DrawDottedLeft(canvas, x, y, lineWidth, borderWidth);
 					break;
 				default:
@@ -1482,39 +1482,39 @@ namespace Layout
 		{
 			float lineWidth = (float)Length2.FromSingle(this.rightWidth);
 			this.ApplyLineStyle(canvas, this.rightStyle, lineWidth);
-			if (lineWidth != 0f && this.rightColor != null && this.rightStyle != EnumD.None)
+			if (lineWidth != 0f && this.rightColor != null && this.rightStyle != BorderStyleKind.None)
 			{
 				canvas.SetStrokeColor(this.rightColor);
 				switch (this.rightStyle)
 				{
-				case EnumD.Dashed:
+				case BorderStyleKind.Dashed:
 					this.DrawDashedRight(canvas, x, y, lineWidth, page_dx, page_dy);
 					break;
-				case EnumD.Double:
+				case BorderStyleKind.Double:
 					this.DrawDoubleRight(canvas, x, y, lineWidth, page_dx, page_dy);
 					break;
-				case EnumD.Inset:
+				case BorderStyleKind.Inset:
 					this.isInset = false;
 					this.DrawRightEdge(canvas, x, y, lineWidth, page_dx, page_dy, this.rightStyle);
 					canvas.SetFillColor(RgbColor.Black);
 					break;
-				case EnumD.Outset:
+				case BorderStyleKind.Outset:
 					this.isInset = true;
 					this.DrawRightEdge(canvas, x, y, lineWidth, page_dx, page_dy, this.rightStyle);
 					break;
-				case EnumD.Groove:
-				case EnumD.Ridge:
+				case BorderStyleKind.Groove:
+				case BorderStyleKind.Ridge:
 					canvas.SetFillColor(RgbColor.Black);
-					this.isInset = (this.rightStyle == EnumD.Groove);
+					this.isInset = (this.rightStyle == BorderStyleKind.Groove);
 					this.DrawRightEdge(canvas, x, y, lineWidth / 2f, page_dx - lineWidth, page_dy, this.rightStyle);
-					this.isInset = (this.rightStyle != EnumD.Groove);
+					this.isInset = (this.rightStyle != BorderStyleKind.Groove);
 					this.DrawRightEdge(canvas, x, y, lineWidth / 2f, page_dx, page_dy, this.rightStyle);
 					this.rightFlag = false;
 					break;
-				case EnumD.Solid:
-					this.DrawRightEdge(canvas, x, y, lineWidth, page_dx, page_dy, EnumD.Solid);
+				case BorderStyleKind.Solid:
+					this.DrawRightEdge(canvas, x, y, lineWidth, page_dx, page_dy, BorderStyleKind.Solid);
 					break;
-				case EnumD.Dotted:
+				case BorderStyleKind.Dotted:
 					this.DrawDottedRight(canvas, x, y, lineWidth, page_dx, page_dy);
 					break;
 				default:
@@ -1544,7 +1544,7 @@ namespace Layout
 			// starts flush at y instead of below the top width.
 			if (Length2.NotEqual(this.topWidth, Length2.Zero))
 			{
-				if (this.topStyle == EnumD.Dotted)
+				if (this.topStyle == BorderStyleKind.Dotted)
 				{
 					canvas.Write_l_(x + barwidth, y);
 					canvas.Write_l_(x + barwidth, y + top * 2f);
@@ -1590,7 +1590,7 @@ namespace Layout
 			canvas.Write_f();
 			if (Length2.NotEqual(this.bottomWidth, Length2.Zero))
 			{
-				if (this.bottomStyle == EnumD.Dotted)
+				if (this.bottomStyle == BorderStyleKind.Dotted)
 				{
 					canvas.Write_m_(x, y + borderWidth - (bottom + barwidth));
 					canvas.Write_l_(x, y + borderWidth);
@@ -1677,7 +1677,7 @@ namespace Layout
 			if (Length2.NotEqual(this.topWidth, Length2.Zero))
 			{
 				canvas.Write_m_(x + borderWidth, y);
-				if (this.topStyle == EnumD.Dotted)
+				if (this.topStyle == BorderStyleKind.Dotted)
 				{
 					if (this.isTopBorder)
 					{
@@ -1733,7 +1733,7 @@ namespace Layout
 			canvas.Write_f();
 			if (Length2.NotEqual(this.bottomWidth, Length2.Zero))
 			{
-				if (this.bottomStyle == EnumD.Dotted)
+				if (this.bottomStyle == BorderStyleKind.Dotted)
 				{
 					canvas.Write_m_(x + borderWidth, y + page_dy - bottom * 2f);
 					canvas.Write_l_(x + borderWidth - barwidth, y + page_dy - bottom * 2f);
@@ -1813,7 +1813,7 @@ namespace Layout
 			float offset = 0f;
 			canvas.SetFillColor(this.topColor);
 			canvas.Write_m_(x, y);
-			if (Length2.NotEqual(this.leftWidth, Length2.Zero) && this.leftStyle != EnumD.Dotted)
+			if (Length2.NotEqual(this.leftWidth, Length2.Zero) && this.leftStyle != BorderStyleKind.Dotted)
 			{
 				canvas.Write_l_(x + left, y + barwidth);
 				canvas.Write_l_(x + left + barwidth, y + barwidth);
@@ -1830,7 +1830,7 @@ namespace Layout
 				offset += barwidth * 2f;
 			}
 			canvas.Write_f();
-			if (Length2.NotEqual(this.rightWidth, Length2.Zero) && this.rightStyle != EnumD.Dotted)
+			if (Length2.NotEqual(this.rightWidth, Length2.Zero) && this.rightStyle != BorderStyleKind.Dotted)
 			{
 				canvas.Write_m_(x + borderWidth, y);
 				canvas.Write_l_(x + borderWidth - right, y + barwidth);
@@ -1876,7 +1876,7 @@ namespace Layout
 			float remaining = borderWidth;
 			float offset = 0f;
 			canvas.SetFillColor(this.bottomColor);
-			if (Length2.NotEqual(this.leftWidth, Length2.Zero) && this.leftStyle != EnumD.Dotted)
+			if (Length2.NotEqual(this.leftWidth, Length2.Zero) && this.leftStyle != BorderStyleKind.Dotted)
 			{
 				canvas.Write_m_(x, y + page_dy);
 				canvas.Write_l_(x + left, y + page_dy - barwidth);
@@ -1895,7 +1895,7 @@ namespace Layout
 				offset += barwidth * 2f;
 			}
 			canvas.Write_f();
-			if (Length2.NotEqual(this.rightWidth, Length2.Zero) && this.rightStyle != EnumD.Dotted)
+			if (Length2.NotEqual(this.rightWidth, Length2.Zero) && this.rightStyle != BorderStyleKind.Dotted)
 			{
 				canvas.Write_m_(x + borderWidth, y + page_dy);
 				canvas.Write_l_(x + borderWidth - right, y + page_dy - barwidth);
@@ -1950,7 +1950,7 @@ namespace Layout
 			canvas.Write_m_(x, y);
 			if (Length2.NotEqual(this.topWidth, Length2.Zero))
 			{
-				if (this.topStyle == EnumD.Dotted)
+				if (this.topStyle == BorderStyleKind.Dotted)
 				{
 					canvas.Write_l_(x + third, y);
 				}
@@ -1965,7 +1965,7 @@ namespace Layout
 			}
 			if (Length2.NotEqual(this.bottomWidth, Length2.Zero))
 			{
-				if (this.bottomStyle == EnumD.Dotted)
+				if (this.bottomStyle == BorderStyleKind.Dotted)
 				{
 					canvas.Write_l_(x + third, y + borderWidth);
 				}
@@ -1987,7 +1987,7 @@ namespace Layout
 			canvas.Write_m_(x + third * 2f, y + topThird * 2f);
 			if (Length2.NotEqual(this.topWidth, Length2.Zero))
 			{
-				if (this.topStyle == EnumD.Dotted)
+				if (this.topStyle == BorderStyleKind.Dotted)
 				{
 					canvas.Write_l_(x + third * 2f, y);
 					canvas.Write_l_(x + third * 3f, y);
@@ -2003,7 +2003,7 @@ namespace Layout
 			}
 			if (Length2.NotEqual(this.bottomWidth, Length2.Zero))
 			{
-				if (this.bottomStyle == EnumD.Dotted)
+				if (this.bottomStyle == BorderStyleKind.Dotted)
 				{
 					canvas.Write_l_(x + third * 3f, y + borderWidth);
 				}
@@ -2051,7 +2051,7 @@ namespace Layout
 			}
 			if (Length2.NotEqual(this.bottomWidth, Length2.Zero))
 			{
-				if (this.bottomStyle == EnumD.Dotted)
+				if (this.bottomStyle == BorderStyleKind.Dotted)
 				{
 					canvas.Write_l_(x + borderWidth - third, y + page_dy);
 				}
@@ -2066,7 +2066,7 @@ namespace Layout
 			}
 			canvas.Write_l_(x + borderWidth, y + page_dy);
 			canvas.Write_f();
-			if (this.topStyle == EnumD.Dotted)
+			if (this.topStyle == BorderStyleKind.Dotted)
 			{
 				canvas.Write_m_(x + borderWidth - barwidth + third, y);
 			}
@@ -2076,7 +2076,7 @@ namespace Layout
 			}
 			if (Length2.NotEqual(this.topWidth, Length2.Zero))
 			{
-				if (this.topStyle == EnumD.Dotted)
+				if (this.topStyle == BorderStyleKind.Dotted)
 				{
 					canvas.Write_l_(x + borderWidth - barwidth, y);
 				}
@@ -2091,7 +2091,7 @@ namespace Layout
 			}
 			if (Length2.NotEqual(this.bottomWidth, Length2.Zero))
 			{
-				if (this.bottomStyle == EnumD.Dotted)
+				if (this.bottomStyle == BorderStyleKind.Dotted)
 				{
 					canvas.Write_l_(x + borderWidth - barwidth, y + page_dy);
 				}
@@ -2120,11 +2120,11 @@ namespace Layout
 			float rightThird = (float)Length2.FromSingle(this.rightWidth) / 3f;
 			canvas.SetFillColor(this.bottomColor);
 			canvas.Write_m_(x, y + borderWidth);
-			if (this.leftStyle == EnumD.Dotted)
+			if (this.leftStyle == BorderStyleKind.Dotted)
 			{
 				leftThird = 0f;
 			}
-			if (this.rightStyle == EnumD.Dotted)
+			if (this.rightStyle == BorderStyleKind.Dotted)
 			{
 				rightThird = 0f;
 			}
@@ -2172,11 +2172,11 @@ namespace Layout
 			float leftThird = (float)Length2.FromSingle(this.leftWidth) / 3f;
 			canvas.SetFillColor(this.topColor);
 			canvas.Write_m_(x, y);
-			if (this.leftStyle == EnumD.Dotted)
+			if (this.leftStyle == BorderStyleKind.Dotted)
 			{
 				leftThird = 0f;
 			}
-			if (this.rightStyle == EnumD.Dotted)
+			if (this.rightStyle == BorderStyleKind.Dotted)
 			{
 				rightThird = 0f;
 			}
@@ -2225,12 +2225,12 @@ namespace Layout
 		/// barwidth is the full width, or half of it for each pass of groove/ridge. isInset selects
 		/// the plain or shaded fill.
 		/// </summary>
-		private void DrawTopEdge(ContentCanvas canvas, float x, float y, float barwidth, float borderWidth, EnumD type)
+		private void DrawTopEdge(ContentCanvas canvas, float x, float y, float barwidth, float borderWidth, BorderStyleKind type)
 		{
 			float left = (float)Length2.FromSingle(this.leftWidth);
 			float right = (float)Length2.FromSingle(this.rightWidth);
 			float top = (float)Length2.FromSingle(this.topWidth);
-			if (this.topStyle == EnumD.Solid || this.isInset)
+			if (this.topStyle == BorderStyleKind.Solid || this.isInset)
 			{
 				canvas.SetFillColor(this.topColor);
 			}
@@ -2242,7 +2242,7 @@ namespace Layout
 			{
 				canvas.SetFillColor(GrayColor.LightGrey);
 			}
-			if (Length2.NotEqual(this.leftWidth, Length2.Zero) && this.leftStyle != EnumD.None)
+			if (Length2.NotEqual(this.leftWidth, Length2.Zero) && this.leftStyle != BorderStyleKind.None)
 			{
 				if (Length2.Equal(this.leftWidth, this.topWidth))
 				{
@@ -2251,12 +2251,12 @@ namespace Layout
 					// pass, ready for the next box.
 					if (!this.topFlag)
 					{
-						if (this.topStyle == EnumD.Groove || this.topStyle == EnumD.Ridge)
+						if (this.topStyle == BorderStyleKind.Groove || this.topStyle == BorderStyleKind.Ridge)
 						{
-							if (this.leftStyle == EnumD.Dotted)
+							if (this.leftStyle == BorderStyleKind.Dotted)
 							{
 								y += barwidth;
-								if (this.rightStyle != EnumD.Dotted)
+								if (this.rightStyle != BorderStyleKind.Dotted)
 								{
 									if (Length2.NotEqual(this.topWidth, Length2.Zero) && right != 0f)
 									{
@@ -2275,7 +2275,7 @@ namespace Layout
 								x += barwidth;
 								if (Length2.NotEqual(this.topWidth, Length2.Zero) && right != 0f)
 								{
-									if (this.rightStyle == EnumD.Dotted)
+									if (this.rightStyle == BorderStyleKind.Dotted)
 									{
 										borderWidth -= left / 2f;
 									}
@@ -2294,10 +2294,10 @@ namespace Layout
 					}
 					// A dotted neighbour gets a square end instead of a slant, because the dot
 					// glyphs do not fill a mitre.
-					if (this.leftStyle == EnumD.Dotted || this.rightStyle == EnumD.Dotted)
+					if (this.leftStyle == BorderStyleKind.Dotted || this.rightStyle == BorderStyleKind.Dotted)
 					{
 						canvas.Write_m_(x, y);
-						if (this.leftStyle == EnumD.Double)
+						if (this.leftStyle == BorderStyleKind.Double)
 						{
 							canvas.Write_l_(x + barwidth, y + barwidth);
 						}
@@ -2307,9 +2307,9 @@ namespace Layout
 						}
 						if (Length2.NotEqual(this.rightWidth, Length2.Zero))
 						{
-							if (this.topStyle == EnumD.Groove || this.topStyle == EnumD.Ridge)
+							if (this.topStyle == BorderStyleKind.Groove || this.topStyle == BorderStyleKind.Ridge)
 							{
-								if (this.rightStyle == EnumD.Dotted)
+								if (this.rightStyle == BorderStyleKind.Dotted)
 								{
 									canvas.Write_l_(x + borderWidth, y + barwidth);
 								}
@@ -2318,7 +2318,7 @@ namespace Layout
 									canvas.Write_l_(x + borderWidth - right / 2f, y + barwidth);
 								}
 							}
-							else if (this.rightStyle == EnumD.Dotted)
+							else if (this.rightStyle == BorderStyleKind.Dotted)
 							{
 								canvas.Write_l_(x + borderWidth, y + barwidth);
 							}
@@ -2338,7 +2338,7 @@ namespace Layout
 						canvas.Write_l_(x + barwidth, y + barwidth);
 						if (Length2.NotEqual(this.rightWidth, Length2.Zero))
 						{
-							if (this.topStyle == EnumD.Groove || this.topStyle == EnumD.Ridge)
+							if (this.topStyle == BorderStyleKind.Groove || this.topStyle == BorderStyleKind.Ridge)
 							{
 								canvas.Write_l_(x + borderWidth - right / 2f, y + barwidth);
 							}
@@ -2357,7 +2357,7 @@ namespace Layout
 				{
 					if (!this.topFlag)
 					{
-						if (this.topStyle == EnumD.Groove || this.topStyle == EnumD.Ridge)
+						if (this.topStyle == BorderStyleKind.Groove || this.topStyle == BorderStyleKind.Ridge)
 						{
 							x += left / 2f;
 							y += top / 2f;
@@ -2373,7 +2373,7 @@ namespace Layout
 						}
 					}
 					canvas.Write_m_(x, y);
-					if (this.topStyle == EnumD.Groove || this.topStyle == EnumD.Ridge)
+					if (this.topStyle == BorderStyleKind.Groove || this.topStyle == BorderStyleKind.Ridge)
 					{
 						canvas.Write_l_(x + left / 2f, y + top / 2f);
 					}
@@ -2381,13 +2381,13 @@ namespace Layout
 					{
 						canvas.Write_l_(x + left, y + top);
 					}
-					if (Length2.NotEqual(this.rightWidth, Length2.Zero) && this.rightStyle != EnumD.None)
+					if (Length2.NotEqual(this.rightWidth, Length2.Zero) && this.rightStyle != BorderStyleKind.None)
 					{
-						if (this.topStyle == EnumD.Groove || this.topStyle == EnumD.Ridge)
+						if (this.topStyle == BorderStyleKind.Groove || this.topStyle == BorderStyleKind.Ridge)
 						{
 							canvas.Write_l_(x + borderWidth - right / 2f, y + top / 2f);
 						}
-						else if (this.rightStyle == EnumD.Dotted)
+						else if (this.rightStyle == BorderStyleKind.Dotted)
 						{
 							canvas.Write_l_(x + borderWidth, y + top);
 						}
@@ -2403,20 +2403,20 @@ namespace Layout
 				}
 				canvas.Write_l_(x + borderWidth, y);
 			}
-			else if (Length2.NotEqual(this.rightWidth, Length2.Zero) && this.rightStyle != EnumD.None)
+			else if (Length2.NotEqual(this.rightWidth, Length2.Zero) && this.rightStyle != BorderStyleKind.None)
 			{
 				if (Length2.Equal(this.topWidth, this.rightWidth))
 				{
 					if (!this.topFlag)
 					{
-						if (this.topStyle == EnumD.Groove || this.topStyle == EnumD.Ridge)
+						if (this.topStyle == BorderStyleKind.Groove || this.topStyle == BorderStyleKind.Ridge)
 						{
 							y += barwidth;
 							borderWidth -= right / 2f;
 							this.topFlag = true;
 						}
 					}
-					if (this.leftStyle == EnumD.Dotted || this.rightStyle == EnumD.Dotted)
+					if (this.leftStyle == BorderStyleKind.Dotted || this.rightStyle == BorderStyleKind.Dotted)
 					{
 						canvas.Write_m_(x, y);
 						canvas.Write_l_(x + borderWidth, y);
@@ -2433,7 +2433,7 @@ namespace Layout
 				}
 				else
 				{
-					if (this.topStyle == EnumD.Groove || this.topStyle == EnumD.Ridge)
+					if (this.topStyle == BorderStyleKind.Groove || this.topStyle == BorderStyleKind.Ridge)
 					{
 						top /= 2f;
 						right /= 2f;
@@ -2452,7 +2452,7 @@ namespace Layout
 			}
 			else
 			{
-				if (!this.topFlag && (this.topStyle == EnumD.Groove || this.topStyle == EnumD.Ridge))
+				if (!this.topFlag && (this.topStyle == BorderStyleKind.Groove || this.topStyle == BorderStyleKind.Ridge))
 				{
 					y += barwidth;
 					this.topFlag = true;
@@ -2469,16 +2469,16 @@ namespace Layout
 		/// Bottom counterpart of DrawTopEdge. A dotted neighbour counts as zero width, so the
 		/// bottom runs square to the box edge.
 		/// </summary>
-		private void DrawBottomEdge(ContentCanvas canvas, float x, float y, float barwidth, float borderWidth, float page_dy, EnumD type)
+		private void DrawBottomEdge(ContentCanvas canvas, float x, float y, float barwidth, float borderWidth, float page_dy, BorderStyleKind type)
 		{
 			float left = (float)Length2.FromSingle(this.leftWidth);
 			float right = (float)Length2.FromSingle(this.rightWidth);
 			float depth = barwidth;
-			if (this.leftStyle == EnumD.Dotted)
+			if (this.leftStyle == BorderStyleKind.Dotted)
 			{
 				left = 0f;
 			}
-			if (this.rightStyle == EnumD.Dotted)
+			if (this.rightStyle == BorderStyleKind.Dotted)
 			{
 				right = 0f;
 			}
@@ -2503,7 +2503,7 @@ namespace Layout
 				// instance then skip the shift until DrawBottomBorder clears the flag.
 				if (!this.bottomFlag)
 				{
-					if (this.bottomStyle == EnumD.Groove || this.bottomStyle == EnumD.Ridge)
+					if (this.bottomStyle == BorderStyleKind.Groove || this.bottomStyle == BorderStyleKind.Ridge)
 					{
 						x += left / 2f;
 						borderWidth -= left / 2f + right / 2f;
@@ -2512,12 +2512,12 @@ namespace Layout
 				}
 				canvas.Write_m_(x, y + page_dy);
 				canvas.Write_l_(x + borderWidth, y + page_dy);
-				if (this.bottomStyle == EnumD.Groove || this.bottomStyle == EnumD.Ridge)
+				if (this.bottomStyle == BorderStyleKind.Groove || this.bottomStyle == BorderStyleKind.Ridge)
 				{
 					canvas.Write_l_(x + borderWidth - right / 2f, y + page_dy - barwidth);
 					canvas.Write_l_(x + left / 2f, y + page_dy - barwidth);
 				}
-				else if (this.leftStyle == EnumD.Dotted)
+				else if (this.leftStyle == BorderStyleKind.Dotted)
 				{
 					canvas.Write_l_(x + borderWidth - right, y + page_dy - barwidth);
 					canvas.Write_l_(x, y + page_dy - barwidth);
@@ -2534,7 +2534,7 @@ namespace Layout
 				{
 					if (!this.bottomFlag)
 					{
-						if (this.bottomStyle == EnumD.Groove || this.bottomStyle == EnumD.Ridge)
+						if (this.bottomStyle == BorderStyleKind.Groove || this.bottomStyle == BorderStyleKind.Ridge)
 						{
 							borderWidth -= barwidth;
 						}
@@ -2543,7 +2543,7 @@ namespace Layout
 					canvas.Write_m_(x, y + page_dy);
 					if (Length2.NotEqual(this.leftWidth, Length2.Zero))
 					{
-						if (this.bottomStyle == EnumD.Groove || this.bottomStyle == EnumD.Ridge)
+						if (this.bottomStyle == BorderStyleKind.Groove || this.bottomStyle == BorderStyleKind.Ridge)
 						{
 							canvas.Write_l_(x + left / 2f, y + page_dy - barwidth);
 						}
@@ -2562,7 +2562,7 @@ namespace Layout
 				}
 				else
 				{
-					if (this.bottomStyle == EnumD.Groove || this.bottomStyle == EnumD.Ridge)
+					if (this.bottomStyle == BorderStyleKind.Groove || this.bottomStyle == BorderStyleKind.Ridge)
 					{
 						right /= 2f;
 						if (!this.bottomFlag)
@@ -2576,7 +2576,7 @@ namespace Layout
 					canvas.Write_l_(x + borderWidth - right, y + page_dy - depth);
 					if (Length2.NotEqual(this.leftWidth, Length2.Zero))
 					{
-						if (this.bottomStyle == EnumD.Groove || this.bottomStyle == EnumD.Ridge)
+						if (this.bottomStyle == BorderStyleKind.Groove || this.bottomStyle == BorderStyleKind.Ridge)
 						{
 							canvas.Write_l_(x + left / 2f, y + page_dy - depth);
 						}
@@ -2593,7 +2593,7 @@ namespace Layout
 			}
 			else if (Length2.NotEqual(this.leftWidth, Length2.Zero))
 			{
-				if (this.bottomStyle == EnumD.Groove || this.bottomStyle == EnumD.Ridge)
+				if (this.bottomStyle == BorderStyleKind.Groove || this.bottomStyle == BorderStyleKind.Ridge)
 				{
 					left /= 2f;
 					if (!this.bottomFlag)
@@ -2632,17 +2632,17 @@ namespace Layout
 		/// Its ends step in by the top and bottom widths so the corners meet those sides. A shared
 		/// top or bottom runs to the edge instead.
 		/// </summary>
-		private void DrawLeftEdge(ContentCanvas canvas, float x, float y, float height, float page_dx, EnumD type)
+		private void DrawLeftEdge(ContentCanvas canvas, float x, float y, float height, float page_dx, BorderStyleKind type)
 		{
 			float bottom = (float)Length2.FromSingle(this.bottomWidth);
 			float top = (float)Length2.FromSingle(this.topWidth);
 			// If either neighbour is dotted, the bottom is not inset, because dots do not form a
 			// corner the strip must meet.
-			if (this.topStyle == EnumD.Dotted || this.bottomStyle == EnumD.Dotted)
+			if (this.topStyle == BorderStyleKind.Dotted || this.bottomStyle == BorderStyleKind.Dotted)
 			{
 				bottom = 0f;
 			}
-			if (this.leftStyle == EnumD.Solid || this.isInset)
+			if (this.leftStyle == BorderStyleKind.Solid || this.isInset)
 			{
 				canvas.SetFillColor(this.leftColor);
 			}
@@ -2654,14 +2654,14 @@ namespace Layout
 			{
 				canvas.SetFillColor(GrayColor.LightGrey);
 			}
-			if (Length2.NotEqual(this.bottomWidth, Length2.Zero) && this.bottomStyle != EnumD.None && (this.leftStyle == EnumD.Groove || this.leftStyle == EnumD.Ridge))
+			if (Length2.NotEqual(this.bottomWidth, Length2.Zero) && this.bottomStyle != BorderStyleKind.None && (this.leftStyle == BorderStyleKind.Groove || this.leftStyle == BorderStyleKind.Ridge))
 			{
 				bottom /= 2f;
 			}
-			if (Length2.NotEqual(this.topWidth, Length2.Zero) && this.topStyle != EnumD.None)
+			if (Length2.NotEqual(this.topWidth, Length2.Zero) && this.topStyle != BorderStyleKind.None)
 			{
 				float topInset = 0f;
-				if (this.leftStyle == EnumD.Groove || this.leftStyle == EnumD.Ridge)
+				if (this.leftStyle == BorderStyleKind.Groove || this.leftStyle == BorderStyleKind.Ridge)
 				{
 					// On the first groove/ridge pass the strip is moved in by its own width and
 					// shortened at both ends; leftFlag keeps the second pass from moving it again.
@@ -2678,7 +2678,7 @@ namespace Layout
 						{
 							topInset = top / 2f;
 						}
-						if (this.topStyle != EnumD.Dotted && !this.isTopBorder)
+						if (this.topStyle != BorderStyleKind.Dotted && !this.isTopBorder)
 						{
 							y += topInset;
 							if (!this.isBottomBorder || bottom == 0f)
@@ -2690,7 +2690,7 @@ namespace Layout
 						{
 							page_dx += topInset;
 						}
-						if (!this.isBottomBorder && this.topStyle == EnumD.Dotted && this.bottomStyle == EnumD.Double)
+						if (!this.isBottomBorder && this.topStyle == BorderStyleKind.Dotted && this.bottomStyle == BorderStyleKind.Double)
 						{
 							page_dx -= height;
 						}
@@ -2708,11 +2708,11 @@ namespace Layout
 				{
 					topInset = top;
 				}
-				if (this.topStyle == EnumD.Dotted)
+				if (this.topStyle == BorderStyleKind.Dotted)
 				{
 					canvas.Write_m_(x, y);
 					canvas.Write_l_(x + height, y);
-					if (this.isBottomBorder || this.bottomStyle == EnumD.Dotted || this.bottomStyle == EnumD.Solid)
+					if (this.isBottomBorder || this.bottomStyle == BorderStyleKind.Dotted || this.bottomStyle == BorderStyleKind.Solid)
 					{
 						canvas.Write_l_(x + height, y + page_dx);
 					}
@@ -2747,11 +2747,11 @@ namespace Layout
 			else
 			{
 				float bottomInset = 0f;
-				if (Length2.NotEqual(this.bottomWidth, Length2.Zero) && this.bottomStyle != EnumD.None)
+				if (Length2.NotEqual(this.bottomWidth, Length2.Zero) && this.bottomStyle != BorderStyleKind.None)
 				{
 					if (Length2.Equal(this.leftWidth, this.bottomWidth))
 					{
-						if (this.leftStyle == EnumD.Groove || this.leftStyle == EnumD.Ridge)
+						if (this.leftStyle == BorderStyleKind.Groove || this.leftStyle == BorderStyleKind.Ridge)
 						{
 							if (!this.leftFlag)
 							{
@@ -2763,7 +2763,7 @@ namespace Layout
 					}
 					else
 					{
-						if (this.leftStyle == EnumD.Groove || this.leftStyle == EnumD.Ridge)
+						if (this.leftStyle == BorderStyleKind.Groove || this.leftStyle == BorderStyleKind.Ridge)
 						{
 							// This branch is guarded by flag rather than leftFlag, and
 							// DrawLeftBorder resets only leftFlag.
@@ -2778,7 +2778,7 @@ namespace Layout
 				}
 				else if (!this.leftFlag)
 				{
-					if (this.leftStyle == EnumD.Groove || this.leftStyle == EnumD.Ridge)
+					if (this.leftStyle == BorderStyleKind.Groove || this.leftStyle == BorderStyleKind.Ridge)
 					{
 						x += height;
 						this.leftFlag = true;
@@ -2804,12 +2804,12 @@ namespace Layout
 		/// inner is the inward step at the bottom corner; for groove and ridge it is reduced to one
 		/// pass's width.
 		/// </summary>
-		private void DrawRightEdge(ContentCanvas canvas, float x, float y, float height, float page_dx, float page_dy, EnumD type)
+		private void DrawRightEdge(ContentCanvas canvas, float x, float y, float height, float page_dx, float page_dy, BorderStyleKind type)
 		{
 			float top = (float)Length2.FromSingle(this.topWidth);
 			float bottom = (float)Length2.FromSingle(this.bottomWidth);
 			float inner = (float)Length2.FromSingle(this.rightWidth);
-			if (this.topStyle == EnumD.Dotted || this.bottomStyle == EnumD.Dotted)
+			if (this.topStyle == BorderStyleKind.Dotted || this.bottomStyle == BorderStyleKind.Dotted)
 			{
 				bottom = 0f;
 			}
@@ -2828,7 +2828,7 @@ namespace Layout
 			{
 				canvas.SetFillColor(this.rightColor);
 			}
-			if (Length2.NotEqual(this.topWidth, Length2.Zero) && (this.rightStyle == EnumD.Groove || this.rightStyle == EnumD.Ridge))
+			if (Length2.NotEqual(this.topWidth, Length2.Zero) && (this.rightStyle == BorderStyleKind.Groove || this.rightStyle == BorderStyleKind.Ridge))
 			{
 				top /= 2f;
 			}
@@ -2840,12 +2840,12 @@ namespace Layout
 					// DrawRightBorder clears it after the second pass.
 					if (!this.rightFlag)
 					{
-						if (this.rightStyle == EnumD.Groove || this.rightStyle == EnumD.Ridge)
+						if (this.rightStyle == BorderStyleKind.Groove || this.rightStyle == BorderStyleKind.Ridge)
 						{
 							x += height;
 							if (Length2.NotEqual(this.topWidth, Length2.Zero))
 							{
-								if (this.topStyle != EnumD.Dotted)
+								if (this.topStyle != BorderStyleKind.Dotted)
 								{
 									if (this.isBottomBorder)
 									{
@@ -2871,7 +2871,7 @@ namespace Layout
 										}
 									}
 								}
-								if (!this.isBottomBorder && this.topStyle == EnumD.Dotted && this.bottomStyle == EnumD.Double)
+								if (!this.isBottomBorder && this.topStyle == BorderStyleKind.Dotted && this.bottomStyle == BorderStyleKind.Double)
 								{
 									page_dy -= height;
 								}
@@ -2883,11 +2883,11 @@ namespace Layout
 							this.rightFlag = true;
 						}
 					}
-					if (this.topStyle == EnumD.Dotted)
+					if (this.topStyle == BorderStyleKind.Dotted)
 					{
 						canvas.Write_m_(x + page_dx, y);
 						canvas.Write_l_(x + page_dx - height, y);
-						if (this.isBottomBorder || this.bottomStyle == EnumD.Dotted || this.bottomStyle == EnumD.Solid)
+						if (this.isBottomBorder || this.bottomStyle == BorderStyleKind.Dotted || this.bottomStyle == BorderStyleKind.Solid)
 						{
 							canvas.Write_l_(x + page_dx - height, y + page_dy);
 						}
@@ -2901,7 +2901,7 @@ namespace Layout
 					{
 						canvas.Write_m_(x + page_dx, y);
 						canvas.Write_l_(x + page_dx, y + page_dy);
-						if (this.topStyle == EnumD.Dotted || this.bottomStyle == EnumD.Dotted)
+						if (this.topStyle == BorderStyleKind.Dotted || this.bottomStyle == BorderStyleKind.Dotted)
 						{
 							canvas.Write_l_(x + page_dx - height, y + page_dy);
 						}
@@ -2913,7 +2913,7 @@ namespace Layout
 						{
 							canvas.Write_l_(x + page_dx - height, y + page_dy - height);
 						}
-						if (this.topStyle == EnumD.Double || this.bottomStyle == EnumD.Double || this.topStyle == EnumD.Dotted || this.bottomStyle == EnumD.Dotted)
+						if (this.topStyle == BorderStyleKind.Double || this.bottomStyle == BorderStyleKind.Double || this.topStyle == BorderStyleKind.Dotted || this.bottomStyle == BorderStyleKind.Dotted)
 						{
 							if (this.isTopBorder)
 							{
@@ -2932,7 +2932,7 @@ namespace Layout
 				}
 				else
 				{
-					if (this.rightStyle == EnumD.Groove || this.rightStyle == EnumD.Ridge)
+					if (this.rightStyle == BorderStyleKind.Groove || this.rightStyle == BorderStyleKind.Ridge)
 					{
 						bottom /= 2f;
 						inner = height;
@@ -2956,7 +2956,7 @@ namespace Layout
 					canvas.Write_l_(x + page_dx - inner, y + page_dy - bottom);
 					if (Length2.NotEqual(this.topWidth, Length2.Zero))
 					{
-						if (this.rightStyle == EnumD.Groove || this.rightStyle == EnumD.Ridge)
+						if (this.rightStyle == BorderStyleKind.Groove || this.rightStyle == BorderStyleKind.Ridge)
 						{
 							canvas.Write_l_(x + page_dx - height, y + top / 2f);
 						}
@@ -2971,12 +2971,12 @@ namespace Layout
 					}
 				}
 			}
-			else if (Length2.NotEqual(this.topWidth, Length2.Zero) && this.topStyle != EnumD.None)
+			else if (Length2.NotEqual(this.topWidth, Length2.Zero) && this.topStyle != BorderStyleKind.None)
 			{
 				float topInset = 0f;
 				if (Length2.Equal(this.topWidth, this.rightWidth))
 				{
-					if (this.rightStyle == EnumD.Groove || this.rightStyle == EnumD.Ridge)
+					if (this.rightStyle == BorderStyleKind.Groove || this.rightStyle == BorderStyleKind.Ridge)
 					{
 						if (!this.rightFlag)
 						{
@@ -2993,7 +2993,7 @@ namespace Layout
 				}
 				else
 				{
-					if (this.rightStyle == EnumD.Groove || this.rightStyle == EnumD.Ridge)
+					if (this.rightStyle == BorderStyleKind.Groove || this.rightStyle == BorderStyleKind.Ridge)
 					{
 						if (!this.rightFlag)
 						{
@@ -3005,7 +3005,7 @@ namespace Layout
 					}
 					topInset = top;
 				}
-				if (this.topStyle == EnumD.Dotted || this.bottomStyle == EnumD.Dotted)
+				if (this.topStyle == BorderStyleKind.Dotted || this.bottomStyle == BorderStyleKind.Dotted)
 				{
 					canvas.Write_m_(x + page_dx, y);
 					canvas.Write_l_(x + page_dx - height, y);
@@ -3031,7 +3031,7 @@ namespace Layout
 			{
 				if (!this.rightFlag)
 				{
-					if (this.rightStyle == EnumD.Groove || this.rightStyle == EnumD.Ridge)
+					if (this.rightStyle == BorderStyleKind.Groove || this.rightStyle == BorderStyleKind.Ridge)
 					{
 						x += height;
 						this.rightFlag = true;
@@ -3049,24 +3049,24 @@ namespace Layout
 		/// Sets the stroke width and dash pattern for a style. For Double the stroke is one third
 		/// of the border width, matching the band size used by the double helpers.
 		/// </summary>
-		private void ApplyLineStyle(ContentCanvas canvas, EnumD type, float width)
+		private void ApplyLineStyle(ContentCanvas canvas, BorderStyleKind type, float width)
 		{
-			if (type == EnumD.Double)
+			if (type == BorderStyleKind.Double)
 			{
 				width /= 3f;
 			}
 			canvas.SetLineWidth(width);
 			switch (type)
 			{
-			case EnumD.Inset:
-			case EnumD.Groove:
-			case EnumD.Outset:
-			case EnumD.Ridge:
-			case EnumD.Solid:
-			case EnumD.Double:
+			case BorderStyleKind.Inset:
+			case BorderStyleKind.Groove:
+			case BorderStyleKind.Outset:
+			case BorderStyleKind.Ridge:
+			case BorderStyleKind.Solid:
+			case BorderStyleKind.Double:
 				canvas.SetLineStyle(DashPattern.Solid);
 				return;
-			case EnumD.Dashed:
+			case BorderStyleKind.Dashed:
 			{
 				float[] pattern = new float[2];
 				// The dash length grows with the rounded width and the gap is three quarters of
@@ -3076,7 +3076,7 @@ namespace Layout
 				canvas.SetLineStyle(new DashPattern(pattern));
 				return;
 			}
-			case EnumD.Dotted:
+			case BorderStyleKind.Dotted:
 				canvas.SetLineStyle(DashPattern.Dots);
 				return;
 			// Other styles keep whatever dash pattern the canvas already has.
@@ -3089,7 +3089,7 @@ namespace Layout
 		/// Sets a darker fill for the shadowed half of a 3-D border. Only RgbColor values are
 		/// handled; for any other colour type the fill is left as it was.
 		/// </summary>
-		private void SetShadedFillColor(ContentCanvas canvas, Color2 color, EnumD type)
+		private void SetShadedFillColor(ContentCanvas canvas, Color2 color, BorderStyleKind type)
 		{
 			if (color is RgbColor)
 			{
@@ -3098,7 +3098,7 @@ namespace Layout
 				float green = rgbColor.G;
 				float blue = rgbColor.B;
 				// A Solid type always fills with bottomColor, whatever colour was passed in.
-				if (type == EnumD.Solid)
+				if (type == BorderStyleKind.Solid)
 				{
 					canvas.SetFillColor(this.bottomColor);
 					return;
@@ -3237,7 +3237,7 @@ namespace Layout
 					this.topMetricType = proprtyCollection[i].PropertyValue.CssBorderWidth.MetricType;
 					// A width whose metric type is None is stored as zero, so the side draws
 					// nothing even if its style is visible.
-					if (this.topMetricType == EnumH.Auto)
+					if (this.topMetricType == LengthUnit.Auto)
 					{
 						this.topWidth = Length2.Zero;
 					}
@@ -3260,7 +3260,7 @@ namespace Layout
 				case 1930785673:
 					this.bottomWidth = proprtyCollection[i].PropertyValue.CssBorderWidth.Width;
 					this.bottomMetricType = proprtyCollection[i].PropertyValue.CssBorderWidth.MetricType;
-					if (this.bottomMetricType == EnumH.Auto)
+					if (this.bottomMetricType == LengthUnit.Auto)
 					{
 						this.bottomWidth = Length2.Zero;
 					}
@@ -3283,7 +3283,7 @@ namespace Layout
 				case 1656587748:
 					this.leftWidth = proprtyCollection[i].PropertyValue.CssBorderWidth.Width;
 					this.leftMetricType = proprtyCollection[i].PropertyValue.CssBorderWidth.MetricType;
-					if (this.leftMetricType == EnumH.Auto)
+					if (this.leftMetricType == LengthUnit.Auto)
 					{
 						this.leftWidth = Length2.Zero;
 					}
@@ -3306,7 +3306,7 @@ namespace Layout
 				case 789921929:
 					this.rightWidth = proprtyCollection[i].PropertyValue.CssBorderWidth.Width;
 					this.rightMetricType = proprtyCollection[i].PropertyValue.CssBorderWidth.MetricType;
-					if (this.rightMetricType == EnumH.Auto)
+					if (this.rightMetricType == LengthUnit.Auto)
 					{
 						this.rightWidth = Length2.Zero;
 					}
@@ -3351,7 +3351,7 @@ namespace Layout
 		/// </summary>
 		internal void DrawBorders(ContentCanvas currentEditPage, Length2 x, Length2 y, Length2 bw, Length2 page_dy)
 		{
-			if ((this.topStyle != EnumD.None && this.topStyle != EnumD.Hidden) || (this.bottomStyle != EnumD.None && this.bottomStyle != EnumD.Hidden) || (this.leftStyle != EnumD.None && this.leftStyle != EnumD.Hidden) || (this.rightStyle != EnumD.None && this.rightStyle != EnumD.Hidden))
+			if ((this.topStyle != BorderStyleKind.None && this.topStyle != BorderStyleKind.Hidden) || (this.bottomStyle != BorderStyleKind.None && this.bottomStyle != BorderStyleKind.Hidden) || (this.leftStyle != BorderStyleKind.None && this.leftStyle != BorderStyleKind.Hidden) || (this.rightStyle != BorderStyleKind.None && this.rightStyle != BorderStyleKind.Hidden))
 			{
 				// Any text mode left by earlier content is ended before path operators are
 				// written.
@@ -3372,19 +3372,19 @@ namespace Layout
 					// Sides are drawn right, top, left, bottom. Where their filled shapes overlap
 					// at corners, the later side paints over the earlier one, so changing this
 					// order changes which colour shows in each corner.
-					if (!this.isRightBorder && Length2.GreaterThan(bw, Length2.Zero) && this.rightStyle != EnumD.None)
+					if (!this.isRightBorder && Length2.GreaterThan(bw, Length2.Zero) && this.rightStyle != BorderStyleKind.None)
 					{
 						this.DrawRightBorder(currentEditPage, (float)Length2.FromSingle(x), (float)Length2.FromSingle(y), (float)Length2.FromSingle(bw), (float)Length2.FromSingle(page_dy));
 					}
-					if (!this.isTopBorder && Length2.GreaterThan(bw, Length2.Zero) && this.topStyle != EnumD.None)
+					if (!this.isTopBorder && Length2.GreaterThan(bw, Length2.Zero) && this.topStyle != BorderStyleKind.None)
 					{
 						this.DrawTopBorder(currentEditPage, (float)Length2.FromSingle(x), (float)Length2.FromSingle(y), (float)Length2.FromSingle(bw));
 					}
-					if (!this.isLeftBorder && Length2.GreaterThan(bw, Length2.Zero) && this.leftStyle != EnumD.None)
+					if (!this.isLeftBorder && Length2.GreaterThan(bw, Length2.Zero) && this.leftStyle != BorderStyleKind.None)
 					{
 						this.DrawLeftBorder(currentEditPage, (float)Length2.FromSingle(x), (float)Length2.FromSingle(y), (float)Length2.FromSingle(page_dy));
 					}
-					if (!this.isBottomBorder && Length2.GreaterThan(bw, Length2.Zero) && this.bottomStyle != EnumD.None)
+					if (!this.isBottomBorder && Length2.GreaterThan(bw, Length2.Zero) && this.bottomStyle != BorderStyleKind.None)
 					{
 						this.DrawBottomBorder(currentEditPage, (float)Length2.FromSingle(x), (float)Length2.FromSingle(y), (float)Length2.FromSingle(bw), (float)Length2.FromSingle(page_dy));
 					}
@@ -3415,13 +3415,13 @@ namespace Layout
 
 		private Length2 rightWidth = Length2.FromSingle(2.25f);
 
-		private EnumD topStyle;
+		private BorderStyleKind topStyle;
 
-		private EnumD bottomStyle;
+		private BorderStyleKind bottomStyle;
 
-		private EnumD leftStyle;
+		private BorderStyleKind leftStyle;
 
-		private EnumD rightStyle;
+		private BorderStyleKind rightStyle;
 
 		private Color2 originalTopColor = RgbColor.Black;
 
@@ -3439,13 +3439,13 @@ namespace Layout
 
 		private Length2 originalRightWidth = Length2.Zero;
 
-		private EnumD originalTopStyle;
+		private BorderStyleKind originalTopStyle;
 
-		private EnumD originalBottomStyle;
+		private BorderStyleKind originalBottomStyle;
 
-		private EnumD originalLeftStyle;
+		private BorderStyleKind originalLeftStyle;
 
-		private EnumD originalRightStyle;
+		private BorderStyleKind originalRightStyle;
 
 		private bool isOriginalRightBorderReplaced;
 
@@ -3501,7 +3501,7 @@ namespace Layout
 
 		private Length2 width = Length2.Zero;
 
-		private FontTableB listStyleType = FontTableB.None;
+		private ListMarkerStyle listStyleType = ListMarkerStyle.None;
 
 		private bool isRightStyle;
 
@@ -3523,13 +3523,13 @@ namespace Layout
 
 		private Color2 textColor = RgbColor.Black;
 
-		private EnumH topMetricType;
+		private LengthUnit topMetricType;
 
-		private EnumH bottomMetricType;
+		private LengthUnit bottomMetricType;
 
-		private EnumH leftMetricType;
+		private LengthUnit leftMetricType;
 
-		private EnumH rightMetricType;
+		private LengthUnit rightMetricType;
 
 		/// <summary>
 		/// Starts true and becomes false as soon as any recognised border entry is applied.

@@ -16,9 +16,9 @@ namespace Layout
             set { textStyle = (TextStyle)value; }
         }
 
-        HtmlElements.FontTableF embeddedType = HtmlElements.FontTableF.Unknown;
+        HtmlElements.EmbeddedContentKind embeddedType = HtmlElements.EmbeddedContentKind.Unknown;
 
-        internal HtmlElements.FontTableF TypeEmbeded
+        internal HtmlElements.EmbeddedContentKind TypeEmbeded
         {
             get { return embeddedType; }
             set { embeddedType = value; }
@@ -109,7 +109,7 @@ namespace Layout
             DrawBox(writer, x, y);
             // Objects that are not images are drawn as an outlined rectangle, so their space shows
             // on the page. It is a 0.4pt dark green stroke.
-            if (embeddedType != HtmlElements.FontTableF.Image)
+            if (embeddedType != HtmlElements.EmbeddedContentKind.Image)
             {
                 writer.SetLineWidth(0.4f);
                 writer.SetLineStyle(Graphics.BelleTor.DashPattern.Solid);
@@ -151,7 +151,7 @@ namespace Layout
                 relations.Add(new RelationEntry(GetHashCode(), lassociatedelement));
             }
             DrawWithRelations(writer, x, y, lassociatedelement, ref relations);
-            if (embeddedType != HtmlElements.FontTableF.Image)
+            if (embeddedType != HtmlElements.EmbeddedContentKind.Image)
             {
                 writer.SetLineWidth(0.4f);
                 writer.SetLineStyle(Graphics.BelleTor.DashPattern.Solid);

@@ -164,7 +164,7 @@ namespace Layout
             switch (floatBox.BoxStyles.Float)
             {
 
-                case EnumR.Left:
+                case FloatKind.Left:
 
                     leftFloats.Add(new ElementRef(floatBox));
                     // The sort runs after each add, keeping leftFloats ordered by increasing Y +
@@ -172,7 +172,7 @@ namespace Layout
                     SortByBottom(leftFloats);
                     break;
 
-                case EnumR.Right:
+                case FloatKind.Right:
 
                     rightFloats.Add(new ElementRef(floatBox));
                     SortByBottom(rightFloats);

@@ -27,7 +27,7 @@ namespace Layout
         /// </summary>
         internal FontSet DefaultFont
         {
-            get { return GetFontSet(FontRegistry.DefaultFontName, (int)EnumM.Normal, FontStyleKind.Normal, null); }
+            get { return GetFontSet(FontRegistry.DefaultFontName, (int)FontWeightKind.Normal, FontStyleKind.Normal, null); }
         }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace Layout
         /// </summary>
         internal FontSet DefaultEntityFont
         {
-            get { return GetFontSet(EntityFamily, (int)EnumM.Normal, FontStyleKind.Normal, null) ?? DefaultFont; }
+            get { return GetFontSet(EntityFamily, (int)FontWeightKind.Normal, FontStyleKind.Normal, null) ?? DefaultFont; }
         }
 
         /// <summary>

@@ -12,8 +12,8 @@ namespace Layout
 	internal class FontStyleState 
 	{
 		private Core.BelleTor.PageElements.Html.FontStyleKind style;
-		private EnumI variant;
-		private EnumM weight = EnumM.Normal;
+		private FontVariantKind variant;
+		private FontWeightKind weight = FontWeightKind.Normal;
 		private Length2 fontSize = Length2.Zero;
 		private Length2 percentageValue;
 		private ResultCode fontPercentage;
@@ -25,7 +25,7 @@ namespace Layout
 		private bool isDefaultFontSize = true;
 		private bool isDefaultFontWeight = true;
 		private bool isDefaultFontStyle = true;
-		private EnumH fontSizeMetricType = EnumH.Points; // default font-size unit
+		private LengthUnit fontSizeMetricType = LengthUnit.Points; // default font-size unit
 		internal FontStyleState()
 		{
 		}
@@ -79,11 +79,11 @@ namespace Layout
 			get{ return this.style; }
 			set{ this.style = value; }
 		}
-		internal EnumI Variant
+		internal FontVariantKind Variant
 		{			
 			get{ return this.variant; }
 		}
-		internal EnumM Weight
+		internal FontWeightKind Weight
 		{
 			get{ return this.weight; }
 			set{ this.weight = value; }
@@ -93,7 +93,7 @@ namespace Layout
 			get{ return this.fontSize; }
 			set{ this.fontSize = value; }
 		}
-		internal EnumH FontSizeMetricType
+		internal LengthUnit FontSizeMetricType
 		{
 			get{ return this.fontSizeMetricType; }
 			set{ this.fontSizeMetricType = value; }

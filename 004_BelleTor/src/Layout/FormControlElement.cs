@@ -127,7 +127,7 @@ namespace Layout
             {
                 // Relative offsets move the box from its laid-out position; Left and Top add, and
                 // a positive Bottom subtracts from y.
-                case EnumU.Relative:
+                case PositionKind.Relative:
                 {
                     if (BoxStyles.Left != null)
                     {
@@ -162,7 +162,7 @@ namespace Layout
 
                 // Absolute Top and a positive Bottom replace y, with Bottom measured up from the
                 // page height.
-                case EnumU.Absolute:
+                case PositionKind.Absolute:
                 {
                     // With a z-index, a given Left is applied even when negative.
                     if (BoxStyles.IsZindex && BoxStyles.Left != null)
@@ -226,8 +226,8 @@ namespace Layout
                     // they are still passed on to be drawn.
                     switch (BoxStyles.Visibility)
                     {
-                        case EnumB.Visible:
-                        case EnumB.Inherit:
+                        case VisibilityKind.Visible:
+                        case VisibilityKind.Inherit:
                         {
                             line.Visibility = true;
                             break;
@@ -267,7 +267,7 @@ namespace Layout
 
             switch (BoxStyles.Position)
             {
-                case EnumU.Relative:
+                case PositionKind.Relative:
                 {
                     if (BoxStyles.Left != null)
                     {
@@ -298,7 +298,7 @@ namespace Layout
                     break;
                 }
 
-                case EnumU.Absolute:
+                case PositionKind.Absolute:
                 {
                     if (BoxStyles.IsZindex && BoxStyles.Left != null)
                     {
@@ -353,8 +353,8 @@ namespace Layout
                     LayoutLine line = node.Line;
                     switch (BoxStyles.Visibility)
                     {
-                        case EnumB.Visible:
-                        case EnumB.Inherit:
+                        case VisibilityKind.Visible:
+                        case VisibilityKind.Inherit:
                         {
                             line.Visibility = true;
                             break;

@@ -122,7 +122,7 @@ namespace Layout
 
             switch (BoxStyles.Position)
             {
-                case EnumU.Relative:
+                case PositionKind.Relative:
                     if (BoxStyles.Left != null)
                     {
                         x = x + BoxStyles.Left.Value;
@@ -142,7 +142,7 @@ namespace Layout
                         y = y - BoxStyles.Bottom.Value;
                     }
                     break;
-                case EnumU.Absolute:
+                case PositionKind.Absolute:
                     // With a z-index any left value is added, including zero or negative values;
                     // without one, only a positive left is added.
                     if (BoxStyles.IsZindex)
@@ -230,7 +230,7 @@ namespace Layout
 
             switch (BoxStyles.Position)
             {
-                case EnumU.Relative:
+                case PositionKind.Relative:
                     if (BoxStyles.Left != null)
                     {
                         x = x + BoxStyles.Left.Value;
@@ -248,7 +248,7 @@ namespace Layout
                         y = y - BoxStyles.Bottom.Value;
                     }
                     break;
-                case EnumU.Absolute:
+                case PositionKind.Absolute:
                     if (BoxStyles.IsZindex)
                     {
                         x = x + (BoxStyles.Left == null ? Length2.Zero : BoxStyles.Left.Value);
@@ -312,7 +312,7 @@ namespace Layout
                     // password.
                     if (figure.AlternateText == null)
                     {
-                        if (InputElementType == FontTableE.Text)
+                        if (InputElementType == InputKind.Text)
                         {
                             figure.AlternateText = "InputText" + HtmlArea.GetNextId(4);
                         }
@@ -409,11 +409,11 @@ namespace Layout
                 _size = value;
             }
         }
-        FontTableE _inputElementType = FontTableE.None;
+        InputKind _inputElementType = InputKind.None;
         /// <summary>
         /// Input Element Type
         /// </summary>
-        internal override FontTableE InputElementType
+        internal override InputKind InputElementType
         {
             get
             {

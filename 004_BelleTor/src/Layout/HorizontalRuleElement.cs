@@ -96,24 +96,24 @@ namespace Layout
             Units.Length2 tempwidth = width;
             Units.Length2 tempheight = height;
 
-            if (BoxStyles.Border.LeftStyle != App.Html.Styling.EnumD.None)
+            if (BoxStyles.Border.LeftStyle != App.Html.Styling.BorderStyleKind.None)
             {
               tempx=Units.Length2.Add(tempx,BoxStyles.Border.LeftWidth);
               tempwidth=Units.Length2.Subtract(tempwidth,BoxStyles.Border.LeftWidth);
             }
 
-            if (BoxStyles.Border.TopStyle != App.Html.Styling.EnumD.None) 
+            if (BoxStyles.Border.TopStyle != App.Html.Styling.BorderStyleKind.None) 
           {
             tempy = Units.Length2.Add(tempy,BoxStyles.Border.TopWidth); 
             tempheight=Units.Length2.Subtract(tempheight,BoxStyles.Border.TopWidth);
           }
 
-            if (BoxStyles.Border.RightStyle != App.Html.Styling.EnumD.None)
+            if (BoxStyles.Border.RightStyle != App.Html.Styling.BorderStyleKind.None)
             {
                 tempwidth = Units.Length2.Subtract(tempwidth,BoxStyles.Border.RightWidth);
             }
 
-            if (BoxStyles.Border.BottomStyle != App.Html.Styling.EnumD.None)
+            if (BoxStyles.Border.BottomStyle != App.Html.Styling.BorderStyleKind.None)
             {
                 tempheight = Units.Length2.Subtract(tempheight,BoxStyles.Border.BottomWidth);
             }
@@ -174,11 +174,11 @@ namespace Layout
 
 
             // Hidden and collapsed rules draw neither border nor fill.
-            if (BoxStyles.Visibility.Equals(App.Html.Styling.EnumB.Hidden))
+            if (BoxStyles.Visibility.Equals(App.Html.Styling.VisibilityKind.Hidden))
             {
                 return;
             }
-            if (BoxStyles.Visibility.Equals(App.Html.Styling.EnumB.Collapse))
+            if (BoxStyles.Visibility.Equals(App.Html.Styling.VisibilityKind.Collapse))
             {
                 return;
             }
@@ -211,17 +211,17 @@ namespace Layout
             // without its margins.
             Units.Length2 verticalMargin = Units.Length2.Add(BoxStyles.Margin.Top,BoxStyles.Margin.Bottom); 
             Units.Length2 offset = Units.Length2.Subtract(MaximumWidth,BoxAreaWidth);
-            App.Html.Styling.EnumAa textAlign = styles.TextAlign;
+            App.Html.Styling.TextAlignKind textAlign = styles.TextAlign;
 
             switch (textAlign)
             {
-                case App.Html.Styling.EnumAa.Center:
+                case App.Html.Styling.TextAlignKind.Center:
                     // Center: offset becomes (page width - box width) - (max width - box width).
                     // For example, with page 500, max 400 and box 100, that is 400 - 300 = 100.
                     offset = Units.Length2.Subtract(Units.Length2.Subtract(ActualPageWidth,BoxAreaWidth),offset);
                     x = Units.Length2.Add(x,offset);
                     break;
-                case App.Html.Styling.EnumAa.Right:
+                case App.Html.Styling.TextAlignKind.Right:
                     // Right: when the width is zero, or the parent has this Id, the page width is
                     // the reference; otherwise the maximum width is. The result is then halved.
                     if ((BoxStyles.Width.HasValue && Units.Length2.AreEqual(BoxStyles.Width.Value, Units.Length2.Zero)) || this.ParentLayoutElement.Id == 11228793)

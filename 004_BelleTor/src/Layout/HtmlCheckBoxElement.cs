@@ -142,7 +142,7 @@ namespace Layout {
             // measured back from MaximumWidth or ActualPageHeight. Absolute position: the offsets
             // are applied relative to the incoming x/y or Width instead.
             switch (BoxStyles.Position) {
-                case EnumU.Relative:
+                case PositionKind.Relative:
                     // With IsZindex set, a given Left is applied without checking its sign.
                     if (BoxStyles.IsZindex && BoxStyles.Left != null) {
                         LineElementX = Length2.Add(LineElementX, BoxStyles.Left.Value);
@@ -163,7 +163,7 @@ namespace Layout {
                         LTy = Length2.Subtract(ActualPageHeight, BoxStyles.Bottom.Value);
                     }
                     break;
-                case EnumU.Absolute:
+                case PositionKind.Absolute:
                     if (BoxStyles.Left != null) {
                         LineElementX = Length2.Add(LineElementX, BoxStyles.Left.Value);
                     }
@@ -241,8 +241,8 @@ namespace Layout {
             while (Line != null && Line.Line != null) {
                 firstLine = Line.Line;
                 switch (BoxStyles.Visibility) {
-                    case EnumB.Visible:
-                    case EnumB.Inherit:
+                    case VisibilityKind.Visible:
+                    case VisibilityKind.Inherit:
                         firstLine.Visibility = true;
                         break;
                     default:
@@ -291,7 +291,7 @@ namespace Layout {
             Length2 PageAreaReferenceX;
 
             switch (BoxStyles.Position) {
-                case EnumU.Relative:
+                case PositionKind.Relative:
                     if (BoxStyles.IsZindex && BoxStyles.Left != null) {
                         LineElementX = Length2.Add(LineElementX, BoxStyles.Left.Value);
                     }
@@ -311,7 +311,7 @@ namespace Layout {
                         LTy = Length2.Subtract(ActualPageHeight, BoxStyles.Bottom.Value);
                     }
                     break;
-                case EnumU.Absolute:
+                case PositionKind.Absolute:
                     if (BoxStyles.Left != null) {
                         LineElementX = Length2.Add(LineElementX, BoxStyles.Left.Value);
                     }
@@ -380,8 +380,8 @@ namespace Layout {
             while (Line != null && Line.Line != null) {
                 firstLine = Line.Line;
                 switch (BoxStyles.Visibility) {
-                    case EnumB.Visible:
-                    case EnumB.Inherit:
+                    case VisibilityKind.Visible:
+                    case VisibilityKind.Inherit:
                         firstLine.Visibility = true;
                         break;
                     default:

@@ -141,13 +141,13 @@ namespace Layout
 			// passed rectangle. For NoRepeat and other values, the passed rectangle is kept.
 			switch (BoxStyles.Background.Repeat)
 			{
-			case App.Html.Styling.EnumZ.Repeat:
-			case App.Html.Styling.EnumZ.RepeatX:
-			case App.Html.Styling.EnumZ.RepeatY:
+			case App.Html.Styling.BackgroundRepeatKind.Repeat:
+			case App.Html.Styling.BackgroundRepeatKind.RepeatX:
+			case App.Html.Styling.BackgroundRepeatKind.RepeatY:
 				width = Width;
 				height = Height;
 				break;
-			case App.Html.Styling.EnumZ.NoRepeat:
+			case App.Html.Styling.BackgroundRepeatKind.NoRepeat:
 				break;
 			}
 			backgroundImage.PaintBackground(BoxStyles, writer, x, y, width, height);
@@ -162,13 +162,13 @@ namespace Layout
 			}
 			switch (BoxStyles.Background.Repeat)
 			{
-			case App.Html.Styling.EnumZ.Repeat:
-			case App.Html.Styling.EnumZ.RepeatX:
-			case App.Html.Styling.EnumZ.RepeatY:
+			case App.Html.Styling.BackgroundRepeatKind.Repeat:
+			case App.Html.Styling.BackgroundRepeatKind.RepeatX:
+			case App.Html.Styling.BackgroundRepeatKind.RepeatY:
 				width = Width;
 				height = Height;
 				break;
-			case App.Html.Styling.EnumZ.NoRepeat:
+			case App.Html.Styling.BackgroundRepeatKind.NoRepeat:
 				break;
 			}
 			backgroundImage.PaintWithGraphicsState(BoxStyles, writer, x, y, width, height);
@@ -184,14 +184,14 @@ namespace Layout
 			Units.Length2 left = Units.Length2.Zero;
 			Units.Length2 right = Units.Length2.Zero;
 			bool skipCentering = false;
-			if (BoxStyles.LeftMetricType == App.Html.Styling.EnumH.Auto && BoxStyles.RightMetricType == App.Html.Styling.EnumH.Auto)
+			if (BoxStyles.LeftMetricType == App.Html.Styling.LengthUnit.Auto && BoxStyles.RightMetricType == App.Html.Styling.LengthUnit.Auto)
 			{
 				BoxStyles.Left = left;
 				BoxStyles.Right = right;
 				// A relative element with both offsets auto skips centering.
 				skipCentering = isRelative;
 			}
-			else if (BoxStyles.LeftMetricType != App.Html.Styling.EnumH.Auto && BoxStyles.RightMetricType == App.Html.Styling.EnumH.Auto)
+			else if (BoxStyles.LeftMetricType != App.Html.Styling.LengthUnit.Auto && BoxStyles.RightMetricType == App.Html.Styling.LengthUnit.Auto)
 			{
 				left = BoxStyles.Left.Value;
 				if (adjustWidth)
@@ -200,7 +200,7 @@ namespace Layout
 				}
 				BoxStyles.Right = right;
 			}
-			else if (BoxStyles.LeftMetricType == App.Html.Styling.EnumH.Auto && BoxStyles.RightMetricType != App.Html.Styling.EnumH.Auto)
+			else if (BoxStyles.LeftMetricType == App.Html.Styling.LengthUnit.Auto && BoxStyles.RightMetricType != App.Html.Styling.LengthUnit.Auto)
 			{
 				BoxStyles.Left = left;
 				right = BoxStyles.Right.Value;
@@ -215,7 +215,7 @@ namespace Layout
 				left = BoxStyles.Left.Value;
 				right = BoxStyles.Right.Value;
 			}
-			if (BoxStyles.Float == App.Html.Styling.EnumR.Center)
+			if (BoxStyles.Float == App.Html.Styling.FloatKind.Center)
 			{
 				CenterHorizontally(width, availableWidth, left, right, skipCentering);
 			}
@@ -229,7 +229,7 @@ namespace Layout
 		private void CenterHorizontally(Units.Length2 width, Units.Length2 availableWidth, Units.Length2 left, Units.Length2 right, bool skipCentering)
 		{
 			Units.Length2 margin = Units.Length2.Zero;
-			if (BoxStyles.Margin.LeftMetricType == App.Html.Styling.EnumH.Auto && BoxStyles.Margin.RightMetricType == App.Html.Styling.EnumH.Auto)
+			if (BoxStyles.Margin.LeftMetricType == App.Html.Styling.LengthUnit.Auto && BoxStyles.Margin.RightMetricType == App.Html.Styling.LengthUnit.Auto)
 			{
 				if (!Units.Length2.NotEqual(width, Units.Length2.Zero) || skipCentering)
 				{
@@ -243,11 +243,11 @@ namespace Layout
 					BoxStyles.Margin.Right = margin;
 				}
 			}
-			else if (BoxStyles.Margin.LeftMetricType != App.Html.Styling.EnumH.Auto && BoxStyles.Margin.RightMetricType == App.Html.Styling.EnumH.Auto)
+			else if (BoxStyles.Margin.LeftMetricType != App.Html.Styling.LengthUnit.Auto && BoxStyles.Margin.RightMetricType == App.Html.Styling.LengthUnit.Auto)
 			{
 				BoxStyles.Margin.Right = Units.Length2.Zero;
 			}
-			else if (BoxStyles.Margin.LeftMetricType == App.Html.Styling.EnumH.Auto && BoxStyles.Margin.RightMetricType != App.Html.Styling.EnumH.Auto)
+			else if (BoxStyles.Margin.LeftMetricType == App.Html.Styling.LengthUnit.Auto && BoxStyles.Margin.RightMetricType != App.Html.Styling.LengthUnit.Auto)
 			{
 				BoxStyles.Margin.Left = Units.Length2.Zero;
 			}
@@ -259,16 +259,16 @@ namespace Layout
 		/// </summary>
 		private void ResolvePercentOffsets(Units.Length2 availableWidth)
 		{
-			if (BoxStyles.LeftMetricType == App.Html.Styling.EnumH.Percent && BoxStyles.RightMetricType == App.Html.Styling.EnumH.Percent)
+			if (BoxStyles.LeftMetricType == App.Html.Styling.LengthUnit.Percent && BoxStyles.RightMetricType == App.Html.Styling.LengthUnit.Percent)
 			{
 				BoxStyles.Left = Units.Length2.FromFloat((float)Units.Length2.ToDouble(availableWidth) * (float)Units.Length2.ToDouble(BoxStyles.Left.Value) / 100f);
 				BoxStyles.Right = Units.Length2.FromFloat((float)Units.Length2.ToDouble(availableWidth) * (float)Units.Length2.ToDouble(BoxStyles.Right.Value) / 100f);
 			}
-			else if (BoxStyles.LeftMetricType == App.Html.Styling.EnumH.Percent && BoxStyles.RightMetricType != App.Html.Styling.EnumH.Percent)
+			else if (BoxStyles.LeftMetricType == App.Html.Styling.LengthUnit.Percent && BoxStyles.RightMetricType != App.Html.Styling.LengthUnit.Percent)
 			{
 				BoxStyles.Left = Units.Length2.FromFloat((float)Units.Length2.ToDouble(availableWidth) * (float)Units.Length2.ToDouble(BoxStyles.Left.Value) / 100f);
 			}
-			else if (BoxStyles.LeftMetricType != App.Html.Styling.EnumH.Percent && BoxStyles.RightMetricType == App.Html.Styling.EnumH.Percent)
+			else if (BoxStyles.LeftMetricType != App.Html.Styling.LengthUnit.Percent && BoxStyles.RightMetricType == App.Html.Styling.LengthUnit.Percent)
 			{
 				BoxStyles.Right = Units.Length2.FromFloat((float)Units.Length2.ToDouble(availableWidth) * (float)Units.Length2.ToDouble(BoxStyles.Right.Value) / 100f);
 			}
@@ -319,11 +319,11 @@ namespace Layout
 					naturalWidth = imageData.SourceImageData.Width * 0.75f;
 					naturalHeight = imageData.SourceImageData.Height * 0.75f;
 					width = Units.Length2.FromFloat(naturalWidth);
-					if (BoxStyles.WidthMetricType != App.Html.Styling.EnumH.Percent)
+					if (BoxStyles.WidthMetricType != App.Html.Styling.LengthUnit.Percent)
 					{
-						if (BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Auto)
+						if (BoxStyles.WidthMetricType == App.Html.Styling.LengthUnit.Auto)
 						{
-							if (BoxStyles.HeightMetricType != App.Html.Styling.EnumH.Auto && BoxStyles.HeightMetricType != App.Html.Styling.EnumH.Percent)
+							if (BoxStyles.HeightMetricType != App.Html.Styling.LengthUnit.Auto && BoxStyles.HeightMetricType != App.Html.Styling.LengthUnit.Percent)
 							{
 								// This path assumes BoxStyles.Height has a value whenever its
 								// metric is absolute.
@@ -333,7 +333,7 @@ namespace Layout
 								width = Units.Length2.FromFloat(naturalWidth * scale);
 							}
 						}
-						else if (BoxStyles.WidthMetricType != App.Html.Styling.EnumH.Auto && BoxStyles.HeightMetricType == App.Html.Styling.EnumH.Auto)
+						else if (BoxStyles.WidthMetricType != App.Html.Styling.LengthUnit.Auto && BoxStyles.HeightMetricType == App.Html.Styling.LengthUnit.Auto)
 						{
 							Units.Length2? styleWidth = BoxStyles.Width;
 							width = styleWidth.Value;
@@ -452,12 +452,12 @@ namespace Layout
 		internal override void Draw2(Core.BelleTor.IO.ContentWriter writer, Units.Length2 x, Units.Length2 y)
 		{
 			// Hidden and collapsed images take up layout space but draw nothing.
-			if (BoxStyles.Visibility.Equals(App.Html.Styling.EnumB.Hidden) || BoxStyles.Visibility.Equals(App.Html.Styling.EnumB.Collapse))
+			if (BoxStyles.Visibility.Equals(App.Html.Styling.VisibilityKind.Hidden) || BoxStyles.Visibility.Equals(App.Html.Styling.VisibilityKind.Collapse))
 			{
 				return;
 			}
 			writer.SetGraphicsMode();
-			if (BoxStyles.Float == App.Html.Styling.EnumR.Center && !IsFloatEnable && BoxStyles.Position == App.Html.Styling.EnumU.Static)
+			if (BoxStyles.Float == App.Html.Styling.FloatKind.Center && !IsFloatEnable && BoxStyles.Position == App.Html.Styling.PositionKind.Static)
 			{
 				x = Units.Length2.Add(x, AlignX);
 				x = Units.Length2.Add(x, BoundX);
@@ -469,7 +469,7 @@ namespace Layout
 			// of the top border width is added back so the stroke is centred on the edge.
 			borderY = ((!Units.Length2.GreaterThanOrEqual(Units.Length2.Subtract(y, Height), Units.Length2.Zero)) ? y : Units.Length2.Add(Units.Length2.Subtract(y, Height), Units.Length2.FromFloat((float)Units.Length2.ToDouble(BoxStyles.TopHeight) / 2f)));
 			Units.Length2 backgroundX = x;
-			if (BoxStyles.Position == App.Html.Styling.EnumU.Relative)
+			if (BoxStyles.Position == App.Html.Styling.PositionKind.Relative)
 			{
 				backgroundX = Units.Length2.Add(x, RelativeX);
 			}
@@ -479,8 +479,8 @@ namespace Layout
 			PaintBackground(writer, Units.Length2.Add(Units.Length2.Add(backgroundX, BoxStyles.Margin.Left), BoxStyles.Border.LeftWidth), Units.Length2.Add(Units.Length2.Add(borderY, BoxStyles.Margin.Top), BoxStyles.Border.TopWidth), Units.Length2.Subtract(Width, horizontalMargin), Units.Length2.Subtract(Height, verticalMargin));
 			switch (BoxStyles.Position)
 			{
-			case App.Html.Styling.EnumU.Relative:
-			case App.Html.Styling.EnumU.Absolute:
+			case App.Html.Styling.PositionKind.Relative:
+			case App.Html.Styling.PositionKind.Absolute:
 				y = Units.Length2.Subtract(y, BoxStyles.TopHeight);
 				break;
 			}
@@ -489,7 +489,7 @@ namespace Layout
 			float bottomHeight = (float)Units.Length2.ToDouble(BoxStyles.BottomHeight);
 			// A right float measures from its right border width, and all other boxes from the
 			// left.
-			if (BoxStyles.Float == App.Html.Styling.EnumR.Right)
+			if (BoxStyles.Float == App.Html.Styling.FloatKind.Right)
 			{
 				x = Units.Length2.Add(x, BoxStyles.RightWidth);
 			}
@@ -551,8 +551,8 @@ namespace Layout
 			// The placeholder box is drawn from its bottom edge upward, so y is moved down by the
 			// full height first.
 			y = Units.Length2.Subtract(y, Units.Length2.FromFloat(height));
-			Units.Length2 iconWidth = UnitResolver.GetValueInPoints(new App.Html.Styling.StyleValueHolder(new App.Html.Styling.LengthValue2(App.Html.Styling.EnumH.Pixel, 28f)));
-			Units.Length2 iconHeight = UnitResolver.GetValueInPoints(new App.Html.Styling.StyleValueHolder(new App.Html.Styling.LengthValue2(App.Html.Styling.EnumH.Pixel, 30f)));
+			Units.Length2 iconWidth = UnitResolver.GetValueInPoints(new App.Html.Styling.StyleValueHolder(new App.Html.Styling.LengthValue2(App.Html.Styling.LengthUnit.Pixel, 28f)));
+			Units.Length2 iconHeight = UnitResolver.GetValueInPoints(new App.Html.Styling.StyleValueHolder(new App.Html.Styling.LengthValue2(App.Html.Styling.LengthUnit.Pixel, 30f)));
 			writer.SetLineWidth(0.5f);
 			writer.SetLineStyle(Graphics.BelleTor.DashPattern.Solid);
 			writer.SetStrokeColor(Graphics.BelleTor.GrayColor.DarkGray);
@@ -631,10 +631,10 @@ namespace Layout
 				figure = new Graphics.BelleTor.StructureElement(Graphics.BelleTor.StructureTagType.Figure, true);
 				figure.Parent = parentTag;
 			}
-			if (!BoxStyles.Visibility.Equals(App.Html.Styling.EnumB.Hidden) && !BoxStyles.Visibility.Equals(App.Html.Styling.EnumB.Collapse))
+			if (!BoxStyles.Visibility.Equals(App.Html.Styling.VisibilityKind.Hidden) && !BoxStyles.Visibility.Equals(App.Html.Styling.VisibilityKind.Collapse))
 			{
 				writer.SetGraphicsMode();
-				if (BoxStyles.Float == App.Html.Styling.EnumR.Center && !IsFloatEnable && BoxStyles.Position == App.Html.Styling.EnumU.Static)
+				if (BoxStyles.Float == App.Html.Styling.FloatKind.Center && !IsFloatEnable && BoxStyles.Position == App.Html.Styling.PositionKind.Static)
 				{
 					// Render offsets a centred image by AlignX, as Draw2 does.
 					x = Units.Length2.Add(x, AlignX);
@@ -645,7 +645,7 @@ namespace Layout
 				Units.Length2 borderY = y;
 				borderY = ((!Units.Length2.GreaterThanOrEqual(Units.Length2.Subtract(y, Height), Units.Length2.Zero)) ? y : Units.Length2.Add(Units.Length2.Subtract(y, Height), Units.Length2.FromFloat((float)Units.Length2.ToDouble(BoxStyles.TopHeight) / 2f)));
 				Units.Length2 backgroundX = x;
-				if (BoxStyles.Position == App.Html.Styling.EnumU.Relative)
+				if (BoxStyles.Position == App.Html.Styling.PositionKind.Relative)
 				{
 					backgroundX = Units.Length2.Add(x, RelativeX);
 				}
@@ -655,15 +655,15 @@ namespace Layout
 				PaintBackgroundWithState(writer, Units.Length2.Add(Units.Length2.Add(backgroundX, BoxStyles.Margin.Left), BoxStyles.Border.LeftWidth), Units.Length2.Add(Units.Length2.Add(borderY, BoxStyles.Margin.Top), BoxStyles.Border.TopWidth), Units.Length2.Subtract(Width, horizontalMargin), Units.Length2.Subtract(Height, verticalMargin));
 				switch (BoxStyles.Position)
 				{
-				case App.Html.Styling.EnumU.Relative:
-				case App.Html.Styling.EnumU.Absolute:
+				case App.Html.Styling.PositionKind.Relative:
+				case App.Html.Styling.PositionKind.Absolute:
 					y = Units.Length2.Subtract(y, BoxStyles.TopHeight);
 					break;
 				}
 				float pdfX = 0f;
 				float pdfY = 0f;
 				float bottomHeight = (float)Units.Length2.ToDouble(BoxStyles.BottomHeight);
-				if (BoxStyles.Float == App.Html.Styling.EnumR.Right)
+				if (BoxStyles.Float == App.Html.Styling.FloatKind.Right)
 				{
 					x = Units.Length2.Add(x, BoxStyles.RightWidth);
 				}
@@ -714,8 +714,8 @@ namespace Layout
 				else
 				{
 					y = Units.Length2.Subtract(y, Units.Length2.FromFloat(height));
-					Units.Length2 iconWidth = UnitResolver.GetValueInPoints(new App.Html.Styling.StyleValueHolder(new App.Html.Styling.LengthValue2(App.Html.Styling.EnumH.Pixel, 28f)));
-					Units.Length2 iconHeight = UnitResolver.GetValueInPoints(new App.Html.Styling.StyleValueHolder(new App.Html.Styling.LengthValue2(App.Html.Styling.EnumH.Pixel, 30f)));
+					Units.Length2 iconWidth = UnitResolver.GetValueInPoints(new App.Html.Styling.StyleValueHolder(new App.Html.Styling.LengthValue2(App.Html.Styling.LengthUnit.Pixel, 28f)));
+					Units.Length2 iconHeight = UnitResolver.GetValueInPoints(new App.Html.Styling.StyleValueHolder(new App.Html.Styling.LengthValue2(App.Html.Styling.LengthUnit.Pixel, 30f)));
 					writer.SetLineWidth(0.5f);
 					writer.SetLineStyle(Graphics.BelleTor.DashPattern.Solid);
 					writer.SetStrokeColor(Graphics.BelleTor.GrayColor.DarkGray);
@@ -775,7 +775,7 @@ namespace Layout
 				}
 				// An image input without alt text gets generated alternate text, so the Figure
 				// still carries some.
-				if (InputElementType == HtmlElements.FontTableE.Image && styles.Alt == null)
+				if (InputElementType == HtmlElements.InputKind.Image && styles.Alt == null)
 				{
 					figure.AlternateText = "InputImage" + Core.BelleTor.PageElements.Html.HtmlArea.GetNextId(11);
 				}
@@ -794,11 +794,11 @@ namespace Layout
 		{
 			switch (BoxStyles.Float)
 			{
-			case App.Html.Styling.EnumR.Left:
+			case App.Html.Styling.FloatKind.Left:
 				X = currentX;
 				currentX = Units.Length2.Add(currentX, Width);
 				break;
-			case App.Html.Styling.EnumR.Right:
+			case App.Html.Styling.FloatKind.Right:
 			{
 				if (ParentBoundingElement.BoundingRightElementList.Count >= 1)
 				{
@@ -863,12 +863,12 @@ namespace Layout
 			lowerPart.basePath = basePath;
 			switch (BoxStyles.Position)
 			{
-			case App.Html.Styling.EnumU.Relative:
-			case App.Html.Styling.EnumU.Absolute:
+			case App.Html.Styling.PositionKind.Relative:
+			case App.Html.Styling.PositionKind.Absolute:
 				switch (BoxStyles.PositionOffset)
 				{
-				case App.Html.Styling.EnumV.Vertical:
-				case App.Html.Styling.EnumV.Horizontal:
+				case App.Html.Styling.PositionedOffsets.Vertical:
+				case App.Html.Styling.PositionedOffsets.Horizontal:
 					// A top offset applies only to the first part. The continuation starts at
 					// zero, so it is not shifted a second time.
 					if (BoxStyles.Top.HasValue)
@@ -891,9 +891,9 @@ namespace Layout
 			lowerPart.imageData = new ImageClipData(imageData.SourceImageData, Units.Length2.Zero, Units.Length2.Add(imageData.ClipStartY, splitHeight), Width, Units.Length2.Subtract(Height, splitHeight));
 			lowerPart.originalImageHeight = originalImageHeight;
 			lowerPart.BoxStyles.Width = (lowerPart.Width = Width);
-			lowerPart.BoxStyles.WidthMetricType = App.Html.Styling.EnumH.Points;
+			lowerPart.BoxStyles.WidthMetricType = App.Html.Styling.LengthUnit.Points;
 			lowerPart.BoxStyles.Height = (lowerPart.Height = Units.Length2.Subtract(Height, splitHeight));
-			lowerPart.BoxStyles.HeightMetricType = App.Html.Styling.EnumH.Points;
+			lowerPart.BoxStyles.HeightMetricType = App.Html.Styling.LengthUnit.Points;
 			lowerPart.naturalWidth = naturalWidth;
 			lowerPart.naturalHeight = naturalHeight;
 			lowerPart.scale = scale;
@@ -925,11 +925,11 @@ namespace Layout
 				naturalHeight = imageData.SourceImageData.Height * 0.75f;
 				// With both dimensions auto, the natural size is used. The metric types are
 				// switched to pt, so later passes treat the size as explicit.
-				if (BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Auto && BoxStyles.HeightMetricType == App.Html.Styling.EnumH.Auto)
+				if (BoxStyles.WidthMetricType == App.Html.Styling.LengthUnit.Auto && BoxStyles.HeightMetricType == App.Html.Styling.LengthUnit.Auto)
 				{
 					Width = Units.Length2.FromFloat(naturalWidth);
 					Height = Units.Length2.FromFloat(naturalHeight);
-					if (BoxStyles.Position == App.Html.Styling.EnumU.Relative)
+					if (BoxStyles.Position == App.Html.Styling.PositionKind.Relative)
 					{
 						ResolveHorizontalOffsets(Width, availableWidth, isRelative: true, adjustWidth: true);
 					}
@@ -937,12 +937,12 @@ namespace Layout
 					{
 						ResolveHorizontalOffsets(Width, availableWidth, isRelative: false, adjustWidth: true);
 					}
-					BoxStyles.WidthMetricType = App.Html.Styling.EnumH.Points;
-					BoxStyles.HeightMetricType = App.Html.Styling.EnumH.Points;
+					BoxStyles.WidthMetricType = App.Html.Styling.LengthUnit.Points;
+					BoxStyles.HeightMetricType = App.Html.Styling.LengthUnit.Points;
 				}
-				else if (BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Auto && BoxStyles.HeightMetricType != App.Html.Styling.EnumH.Auto)
+				else if (BoxStyles.WidthMetricType == App.Html.Styling.LengthUnit.Auto && BoxStyles.HeightMetricType != App.Html.Styling.LengthUnit.Auto)
 				{
-					if (BoxStyles.HeightMetricType == App.Html.Styling.EnumH.Percent)
+					if (BoxStyles.HeightMetricType == App.Html.Styling.LengthUnit.Percent)
 					{
 						Units.Length2 containingHeight = GetContainingHeight(Units.Length2.FromFloat(naturalHeight));
 						// A percentage height is taken from the height found by
@@ -950,7 +950,7 @@ namespace Layout
 						// resolved against a percentage again.
 						Height = Units.Length2.FromFloat((float)Units.Length2.ToDouble(containingHeight) * ((float)Units.Length2.ToDouble(BoxStyles.Height.Value) / 100f));
 						BoxStyles.Height = Height;
-						BoxStyles.HeightMetricType = App.Html.Styling.EnumH.Points;
+						BoxStyles.HeightMetricType = App.Html.Styling.LengthUnit.Points;
 					}
 					else if (BoxStyles.Height.HasValue)
 					{
@@ -964,13 +964,13 @@ namespace Layout
 					scale = heightPoints / naturalHeight;
 					Width = Units.Length2.FromFloat(naturalWidth * scale);
 				}
-				else if (BoxStyles.WidthMetricType != App.Html.Styling.EnumH.Auto && BoxStyles.HeightMetricType == App.Html.Styling.EnumH.Auto)
+				else if (BoxStyles.WidthMetricType != App.Html.Styling.LengthUnit.Auto && BoxStyles.HeightMetricType == App.Html.Styling.LengthUnit.Auto)
 				{
-					if (BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Percent)
+					if (BoxStyles.WidthMetricType == App.Html.Styling.LengthUnit.Percent)
 					{
 						Width = Units.Length2.FromFloat((float)Units.Length2.ToDouble(MaximumWidth) * ((float)Units.Length2.ToDouble(BoxStyles.Width.Value) / 100f));
 						BoxStyles.Width = Width;
-						BoxStyles.WidthMetricType = App.Html.Styling.EnumH.Points;
+						BoxStyles.WidthMetricType = App.Html.Styling.LengthUnit.Points;
 					}
 					else
 					{
@@ -980,7 +980,7 @@ namespace Layout
 					scale = widthPoints / naturalWidth;
 					Height = Units.Length2.FromFloat(naturalHeight * scale);
 					Width = BoxStyles.Width.Value;
-					if (BoxStyles.Position == App.Html.Styling.EnumU.Relative)
+					if (BoxStyles.Position == App.Html.Styling.PositionKind.Relative)
 					{
 						ResolveHorizontalOffsets(Width, availableWidth, isRelative: true, adjustWidth: true);
 					}
@@ -991,18 +991,18 @@ namespace Layout
 				}
 				else
 				{
-					if (BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Percent && BoxStyles.HeightMetricType == App.Html.Styling.EnumH.Percent)
+					if (BoxStyles.WidthMetricType == App.Html.Styling.LengthUnit.Percent && BoxStyles.HeightMetricType == App.Html.Styling.LengthUnit.Percent)
 					{
 						Width = Units.Length2.FromFloat((float)Units.Length2.ToDouble(MaximumWidth) * (float)Units.Length2.ToDouble(BoxStyles.Width.Value) / 100f);
 						Units.Length2 containingHeight = GetContainingHeight(Units.Length2.FromFloat(naturalHeight));
 						Height = Units.Length2.FromFloat((float)Units.Length2.ToDouble(containingHeight) * (float)Units.Length2.ToDouble(BoxStyles.Height.Value) / 100f);
 					}
-					else if (BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Percent && BoxStyles.HeightMetricType != App.Html.Styling.EnumH.Percent)
+					else if (BoxStyles.WidthMetricType == App.Html.Styling.LengthUnit.Percent && BoxStyles.HeightMetricType != App.Html.Styling.LengthUnit.Percent)
 					{
 						Width = Units.Length2.FromFloat((float)Units.Length2.ToDouble(MaximumWidth) * (float)Units.Length2.ToDouble(BoxStyles.Width.Value) / 100f);
 						Height = BoxStyles.Height.Value;
 					}
-					else if (BoxStyles.WidthMetricType != App.Html.Styling.EnumH.Percent && BoxStyles.HeightMetricType == App.Html.Styling.EnumH.Percent)
+					else if (BoxStyles.WidthMetricType != App.Html.Styling.LengthUnit.Percent && BoxStyles.HeightMetricType == App.Html.Styling.LengthUnit.Percent)
 					{
 						Width = BoxStyles.Width.Value;
 						Units.Length2 containingHeight = GetContainingHeight(Units.Length2.FromFloat(naturalHeight));
@@ -1037,7 +1037,7 @@ namespace Layout
 							Height = Units.Length2.FromFloat(naturalHeight);
 						}
 					}
-					if (BoxStyles.Position == App.Html.Styling.EnumU.Relative)
+					if (BoxStyles.Position == App.Html.Styling.PositionKind.Relative)
 					{
 						ResolveHorizontalOffsets(Width, availableWidth, isRelative: true, adjustWidth: true);
 					}
@@ -1053,39 +1053,39 @@ namespace Layout
 			}
 			else if (BoxStyles.Width.HasValue && Units.Length2.NotEqual(BoxStyles.Width.Value, Units.Length2.Zero))
 			{
-				if (BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Percent)
+				if (BoxStyles.WidthMetricType == App.Html.Styling.LengthUnit.Percent)
 				{
 					Width = Units.Length2.FromFloat((float)Units.Length2.ToDouble(MaximumWidth) * ((float)Units.Length2.ToDouble(BoxStyles.Width.Value) / 100f));
 					BoxStyles.Width = Width;
-					BoxStyles.WidthMetricType = App.Html.Styling.EnumH.Points;
+					BoxStyles.WidthMetricType = App.Html.Styling.LengthUnit.Points;
 				}
 				else
 				{
 					Width = BoxStyles.Width.Value;
 				}
-				if (!BoxStyles.Height.HasValue && BoxStyles.WidthMetricType != App.Html.Styling.EnumH.Percent)
+				if (!BoxStyles.Height.HasValue && BoxStyles.WidthMetricType != App.Html.Styling.LengthUnit.Percent)
 				{
 					BoxStyles.Height = Width;
-					BoxStyles.HeightMetricType = App.Html.Styling.EnumH.Points;
+					BoxStyles.HeightMetricType = App.Html.Styling.LengthUnit.Points;
 				}
 				Height = BoxStyles.Height.Value;
 			}
 			else if (BoxStyles.Height.HasValue && Units.Length2.NotEqual(BoxStyles.Height.Value, Units.Length2.Zero))
 			{
-				if (BoxStyles.HeightMetricType == App.Html.Styling.EnumH.Percent)
+				if (BoxStyles.HeightMetricType == App.Html.Styling.LengthUnit.Percent)
 				{
 					Height = Units.Length2.FromFloat((float)Units.Length2.ToDouble(MaximumHeight) * ((float)Units.Length2.ToDouble(BoxStyles.Height.Value) / 100f));
 					BoxStyles.Height = Height;
-					BoxStyles.HeightMetricType = App.Html.Styling.EnumH.Points;
+					BoxStyles.HeightMetricType = App.Html.Styling.LengthUnit.Points;
 				}
 				else
 				{
 					Height = BoxStyles.Height.Value;
 				}
-				if (!BoxStyles.Width.HasValue && BoxStyles.HeightMetricType != App.Html.Styling.EnumH.Percent)
+				if (!BoxStyles.Width.HasValue && BoxStyles.HeightMetricType != App.Html.Styling.LengthUnit.Percent)
 				{
 					BoxStyles.Width = Height;
-					BoxStyles.WidthMetricType = App.Html.Styling.EnumH.Points;
+					BoxStyles.WidthMetricType = App.Html.Styling.LengthUnit.Points;
 				}
 				Width = BoxStyles.Width.Value;
 			}

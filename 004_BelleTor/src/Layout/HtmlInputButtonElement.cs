@@ -143,7 +143,7 @@ namespace Layout {
                         LayoutLine FirstLine = Line.Line;
                         LTy = Length2.Add(Length2.Add(LTy, TextY), FirstLine.Ascender);
                         LTy = Length2.Subtract(Length2.Subtract(LTy, Ascender), BoxStyles.Padding.Top);
-                        if (BoxStyles.BorderGiven && BoxStyles.Border.TopStyle != App.Html.Styling.EnumD.None) {
+                        if (BoxStyles.BorderGiven && BoxStyles.Border.TopStyle != App.Html.Styling.BorderStyleKind.None) {
                             LTy = Length2.Subtract(LTy, BoxStyles.Border.TopWidth);
                         }
                     }
@@ -210,10 +210,10 @@ namespace Layout {
                     // Without a name, the alternate text falls back to a type label plus the arcj
                     // suffix.
                     if (Tag.AlternateText == null) {
-                        if (this.InputElementType == FontTableE.Button) {
+                        if (this.InputElementType == InputKind.Button) {
                             Tag.AlternateText = "InputButton" + (Core.BelleTor.PageElements.Html.HtmlArea.GetNextId(6));
                         }
-                        else if (this.InputElementType == FontTableE.Reset) {
+                        else if (this.InputElementType == InputKind.Reset) {
                             Tag.AlternateText = "InputReset" + (Core.BelleTor.PageElements.Html.HtmlArea.GetNextId(7));
                         }
                         else {
@@ -235,7 +235,7 @@ namespace Layout {
                         LayoutLine FirstLine = Line.Line;
                         LTy = Length2.Add(Length2.Add(LTy, TextY), FirstLine.Ascender);
                         LTy = Length2.Subtract(Length2.Subtract(LTy, Ascender), BoxStyles.Padding.Top);
-                        if (BoxStyles.BorderGiven && BoxStyles.Border.TopStyle != App.Html.Styling.EnumD.None) {
+                        if (BoxStyles.BorderGiven && BoxStyles.Border.TopStyle != App.Html.Styling.BorderStyleKind.None) {
                             LTy = Length2.Subtract(LTy, BoxStyles.Border.TopWidth);
                         }
                     }

@@ -344,16 +344,16 @@ internal class HtmlTextElement : LayoutElement
 			// Underline sits 0.2 of the font size below the baseline. Overline moves up by
 			// baseline/2.5 and back down by 0.1 em. Line-through moves up by the baseline plus 0.1
 			// em. The stroke is 0.05 em thick.
-			case EnumN.Underline:
+			case TextDecorationKind.Underline:
 				y += fontSize * 0.2f;
 				isDecorated = true;
 				break;
-			case EnumN.Overline:
+			case TextDecorationKind.Overline:
 				y -= baseline / 2.5f;
 				y += fontSize * 0.1f;
 				isDecorated = true;
 				break;
-			case EnumN.LineThrough:
+			case TextDecorationKind.LineThrough:
 				y -= baseline + fontSize * 0.1f;
 				isDecorated = true;
 				break;
@@ -383,16 +383,16 @@ internal class HtmlTextElement : LayoutElement
 		{
 			switch (styles.TextDecoration[i])
 			{
-			case EnumN.Underline:
+			case TextDecorationKind.Underline:
 				y += fontSize * 0.2f;
 				isDecorated = true;
 				break;
-			case EnumN.Overline:
+			case TextDecorationKind.Overline:
 				y -= baseline / 2.5f;
 				y += fontSize * 0.1f;
 				isDecorated = true;
 				break;
-			case EnumN.LineThrough:
+			case TextDecorationKind.LineThrough:
 				y -= baseline + fontSize * 0.1f;
 				isDecorated = true;
 				break;
@@ -434,7 +434,7 @@ internal class HtmlTextElement : LayoutElement
 			{
 				// Capitalize upper-cases the first character after every space and the first
 				// character of the run. Other characters are left unchanged.
-				if (i + 1 < end && styles.TextTransform == EnumF.Capitalize && text[i + 1] != ' ')
+				if (i + 1 < end && styles.TextTransform == TextTransformKind.Capitalize && text[i + 1] != ' ')
 				{
 					text[i + 1] = char.ToUpper(text[i + 1]);
 				}
@@ -442,13 +442,13 @@ internal class HtmlTextElement : LayoutElement
 			}
 			switch (styles.TextTransform)
 			{
-			case EnumF.Uppercase:
+			case TextTransformKind.Uppercase:
 				text[i] = char.ToUpper(text[i]);
 				break;
-			case EnumF.Lowercase:
+			case TextTransformKind.Lowercase:
 				text[i] = char.ToLower(text[i]);
 				break;
-			case EnumF.Capitalize:
+			case TextTransformKind.Capitalize:
 				if (i == startIndex)
 				{
 					text[i] = char.ToUpper(text[i]);
@@ -755,7 +755,7 @@ internal class HtmlTextElement : LayoutElement
 			startIndex++;
 			Length--;
 		}
-		if (styles.TextAlign == EnumAa.Right || IsFloatEnable)
+		if (styles.TextAlign == TextAlignKind.Right || IsFloatEnable)
 		{
 			if (startIndex < Length && text.Length > startIndex + Length && text[startIndex + Length - 1] == ' ' && !isPreText)
 			{
@@ -814,12 +814,12 @@ internal class HtmlTextElement : LayoutElement
 			// scaled by the line box's largest font so far, or by its own font before it has any.
 			LayoutElement lineBox = ParentLayoutElement.ParentLayoutElement;
 			float lineFontSize = (float)(lineBox.MaxFontSize > Length2.Zero ? lineBox.MaxFontSize : ((TextStyle)lineBox.Styles).Font.FontSize);
-			if (SuperScriptEnable || styles.VerticalAlign == EnumE.Super)
+			if (SuperScriptEnable || styles.VerticalAlign == VerticalAlignKind.Super)
 			{
 				ParentLayoutElement.SuperscriptCharYPosition = textFont.Font.SuperscriptCharYPosition * fontSize / 1000f;
 				ParentLayoutElement.SuperscriptCharYPositionForParent = textFont.Font.SuperscriptCharYPosition * lineFontSize / 1000f;
 			}
-			else if (SubScriptEnable || styles.VerticalAlign == EnumE.Sub)
+			else if (SubScriptEnable || styles.VerticalAlign == VerticalAlignKind.Sub)
 			{
 				ParentLayoutElement.SubscriptCharYPosition = textFont.Font.SubscriptCharYPosition * lineFontSize / 1000f;
 				ParentLayoutElement.SubscriptCharYPositionForParent = textFont.Font.SubscriptCharYPosition * lineFontSize / 1000f;
@@ -982,7 +982,7 @@ internal class HtmlTextElement : LayoutElement
 			startIndex++;
 			Length--;
 		}
-		if ((styles.TextAlign == EnumAa.Right || IsFloatEnable) && startIndex < text.Length && text[startIndex + Length - 1] == ' ' && !isPreText)
+		if ((styles.TextAlign == TextAlignKind.Right || IsFloatEnable) && startIndex < text.Length && text[startIndex + Length - 1] == ' ' && !isPreText)
 		{
 			Length--;
 		}
@@ -1133,10 +1133,10 @@ internal class HtmlTextElement : LayoutElement
 		{
 			switch (styles.TextAlign)
 			{
-			case EnumAa.Right:
+			case TextAlignKind.Right:
 				AlignX = AlignX - (measuredWidth - Width);
 				break;
-			case EnumAa.Center:
+			case TextAlignKind.Center:
 				AlignX = AlignX - (measuredWidth - Width) / 2;
 				break;
 			}
@@ -1568,53 +1568,53 @@ internal class HtmlTextElement : LayoutElement
 		{
 			styles.ParentFontWeight = (int)((TextStyle)ParentLayoutElement.ParentLayoutElement.Styles).Font.Weight;
 		}
-		if (style.Font.Weight == EnumM.Bolder)
+		if (style.Font.Weight == FontWeightKind.Bolder)
 		{
 			styles.Font.Weight = GetBolderWeight(styles);
 		}
-		else if (style.Font.Weight == EnumM.Lighter)
+		else if (style.Font.Weight == FontWeightKind.Lighter)
 		{
 			styles.Font.Weight = GetLighterWeight(styles);
 		}
 	}
 
-	private EnumM GetBolderWeight(TextStyle style)
+	private FontWeightKind GetBolderWeight(TextStyle style)
 	{
-		EnumM result = EnumM.Normal;
+		FontWeightKind result = FontWeightKind.Normal;
 		int parentFontWeight = style.ParentFontWeight;
 		// Bolder maps 100–300 to normal, 400–500 to bold and 600–900 to 900. Weights outside these
 		// ranges fall back to normal.
 		if (parentFontWeight >= 100 && parentFontWeight <= 300)
 		{
-			result = EnumM.Normal;
+			result = FontWeightKind.Normal;
 		}
 		else if (parentFontWeight >= 400 && parentFontWeight <= 500)
 		{
-			result = EnumM.Bold;
+			result = FontWeightKind.Bold;
 		}
 		else if (parentFontWeight >= 600 && parentFontWeight <= 900)
 		{
-			result = EnumM.Weight900;
+			result = FontWeightKind.Weight900;
 		}
 		return result;
 	}
 
-	private EnumM GetLighterWeight(TextStyle style)
+	private FontWeightKind GetLighterWeight(TextStyle style)
 	{
-		EnumM result = EnumM.Normal;
+		FontWeightKind result = FontWeightKind.Normal;
 		int parentFontWeight = style.ParentFontWeight;
 		// Lighter maps 100–500 to 100, 600–700 to normal and 800–900 to bold.
 		if (parentFontWeight >= 100 && parentFontWeight <= 500)
 		{
-			result = EnumM.Weight100;
+			result = FontWeightKind.Weight100;
 		}
 		else if (parentFontWeight >= 600 && parentFontWeight <= 700)
 		{
-			result = EnumM.Normal;
+			result = FontWeightKind.Normal;
 		}
 		else if (parentFontWeight >= 800 && parentFontWeight <= 900)
 		{
-			result = EnumM.Bold;
+			result = FontWeightKind.Bold;
 		}
 		return result;
 	}

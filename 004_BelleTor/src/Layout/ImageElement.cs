@@ -19,7 +19,7 @@ namespace Layout
         string _alt;
         PdfFont _altTextFont ;
 
-        EnumE _verticalAlignType;
+        VerticalAlignKind _verticalAlignType;
         Length2 _verticalAlignValue;
         bool _valuesUpdated;
         Color2 _textColor;
@@ -28,7 +28,7 @@ namespace Layout
         {            
             _alt = null;
             _altTextFont = null;
-            _verticalAlignType = new EnumE();
+            _verticalAlignType = new VerticalAlignKind();
             _verticalAlignValue = Length2.Zero;
             // Black is the text colour until a colour attribute sets another one.
             _textColor = Color2.ParseColor("black");
@@ -66,7 +66,7 @@ namespace Layout
 
 
 
-        internal EnumE VerticalAlignType
+        internal VerticalAlignKind VerticalAlignType
         {
             get
             {

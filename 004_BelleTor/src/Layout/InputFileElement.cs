@@ -83,7 +83,7 @@ namespace Layout {
 					line = currentLine.Line;
 					elementY = Length2.Add(Length2.Add(elementY, TextY), line.Ascender);
 					elementY = Length2.Subtract(Length2.Subtract(elementY, Ascender), BoxStyles.Padding.Top);
-					if (BoxStyles.BorderGiven && BoxStyles.Border.TopStyle != App.Html.Styling.EnumD.None) {
+					if (BoxStyles.BorderGiven && BoxStyles.Border.TopStyle != App.Html.Styling.BorderStyleKind.None) {
 						elementY = Length2.Subtract(elementY, BoxStyles.Border.TopWidth);
 					}
 				}
@@ -91,8 +91,8 @@ namespace Layout {
 			while (currentLine != null && currentLine.Line != null) {
 				line = currentLine.Line;
 				switch (BoxStyles.Visibility) {
-					case EnumB.Visible:
-					case EnumB.Inherit:
+					case VisibilityKind.Visible:
+					case VisibilityKind.Inherit:
 						line.Visibility = true;
 						break;
 					default:
@@ -152,7 +152,7 @@ namespace Layout {
 					line = currentLine.Line;
 					elementY = Length2.Add(Length2.Add(elementY, TextY), line.Ascender);
 					elementY = Length2.Subtract(Length2.Subtract(elementY, Ascender), BoxStyles.Padding.Top);
-					if (BoxStyles.BorderGiven && BoxStyles.Border.TopStyle != App.Html.Styling.EnumD.None) {
+					if (BoxStyles.BorderGiven && BoxStyles.Border.TopStyle != App.Html.Styling.BorderStyleKind.None) {
 						elementY = Length2.Subtract(elementY, BoxStyles.Border.TopWidth);
 					}
 				}
@@ -167,8 +167,8 @@ namespace Layout {
 			while (currentLine != null && currentLine.Line != null) {
 				line = currentLine.Line;
 				switch (BoxStyles.Visibility) {
-					case EnumB.Visible:
-					case EnumB.Inherit:
+					case VisibilityKind.Visible:
+					case VisibilityKind.Inherit:
 						line.Visibility = true;
 						break;
 					default:

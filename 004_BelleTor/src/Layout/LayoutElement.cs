@@ -112,7 +112,7 @@ namespace Layout
         private Units.Length2 invalidBlockElementY = Units.Length2.Zero;
         private Units.Length2 textY = Units.Length2.Zero;
         private Units.Length2 formElementBaseLine = Units.Length2.Zero;
-        private HtmlElements.FontTableE inputElementType = HtmlElements.FontTableE.None;
+        private HtmlElements.InputKind inputElementType = HtmlElements.InputKind.None;
         private Units.Length2 alignX = Units.Length2.Zero;
         private Units.Length2 actualPageHeight = Units.Length2.Zero;
         private Units.Length2 actualPageWidth = Units.Length2.Zero;
@@ -841,7 +841,7 @@ namespace Layout
         {
             return maxNonBreakableContentWidth;
         }
-        internal virtual HtmlElements.FontTableE InputElementType
+        internal virtual HtmlElements.InputKind InputElementType
         {
             get { return inputElementType; }
             set { inputElementType = value; }

@@ -55,7 +55,7 @@ internal class LayoutLine
 
     private bool isContainsPositionNoNeedToDraw;
 
-    private EnumU cssPosition;
+    private PositionKind cssPosition;
 
     private bool isAlreadyDraw;
 
@@ -373,7 +373,7 @@ internal class LayoutLine
         }
     }
 
-    internal EnumU CssPosition
+    internal PositionKind CssPosition
     {
         get
         {
@@ -746,7 +746,7 @@ internal class LayoutLine
     /// and descent 2 give 10 - 5 + 8 = 13. A field only replaces the current pick when it is
     /// strictly taller.
     /// </summary>
-    private Length2 FindFormElementTextY(LayoutLine line, ref Length2 maxHeight, ref FontTableE inputType)
+    private Length2 FindFormElementTextY(LayoutLine line, ref Length2 maxHeight, ref InputKind inputType)
     {
         Length2 textY = Length2.Zero;
         for (ElementNode node = line.Elements.Head; node != null && node.Element != null; node = node.Next)
@@ -756,7 +756,7 @@ internal class LayoutLine
             switch (element.Id)
             {
                 case 445520207:
-                    if (element.InputElementType != FontTableE.Checkbox && element.InputElementType != FontTableE.Radio && maxHeight < element.Height)
+                    if (element.InputElementType != InputKind.Checkbox && element.InputElementType != InputKind.Radio && maxHeight < element.Height)
                     {
                         inputType = element.InputElementType;
                         maxHeight = element.Height;
@@ -802,10 +802,10 @@ internal class LayoutLine
         Length2 extraHeight = Length2.Zero;
         while (node != null && node.Element != null)
         {
-            if (node.Element.Id == 445520207 && node.Element.InputElementType != FontTableE.Checkbox && node.Element.InputElementType != FontTableE.Radio)
+            if (node.Element.Id == 445520207 && node.Element.InputElementType != InputKind.Checkbox && node.Element.InputElementType != InputKind.Radio)
             {
                 BoxLayoutElement formElement = (BoxLayoutElement)(object)node.Element;
-                if (formElement.Height < Height && formElement.InputElementType != FontTableE.TextArea)
+                if (formElement.Height < Height && formElement.InputElementType != InputKind.TextArea)
                 {
                     formElement.NeedElementYAdjustment = true;
                     if (useBaseLine)
@@ -834,7 +834,7 @@ internal class LayoutLine
             {
                 BoxLayoutElement inputElement = (BoxLayoutElement)(object)node.Element;
                 inputElement.NeedElementYAdjustment = true;
-                if (node.Element.InputElementType != FontTableE.Checkbox && node.Element.InputElementType != FontTableE.Radio && inputElement.Height < Height && inputElement.InputElementType != FontTableE.TextArea)
+                if (node.Element.InputElementType != InputKind.Checkbox && node.Element.InputElementType != InputKind.Radio && inputElement.Height < Height && inputElement.InputElementType != InputKind.TextArea)
                 {
                     inputElement.NeedElementYAdjustment = true;
                     if (useBaseLine)
@@ -879,7 +879,7 @@ internal class LayoutLine
                 {
                     if (element.Id == id || element.Id == 2014)
                     {
-                        if (element.InputElementType != FontTableE.Checkbox && element.InputElementType != FontTableE.Radio)
+                        if (element.InputElementType != InputKind.Checkbox && element.InputElementType != InputKind.Radio)
                         {
                             return true;
                         }
@@ -916,7 +916,7 @@ internal class LayoutLine
         Length2 maxHeight = Length2.Zero;
         while (node != null && node.Element != null)
         {
-            if (node.Element.Id == 144937050 && node.Element.BoxStyles.Display == EnumP.InlineTable)
+            if (node.Element.Id == 144937050 && node.Element.BoxStyles.Display == DisplayKind.InlineTable)
             {
                 node = node.Next;
                 continue;
@@ -937,7 +937,7 @@ internal class LayoutLine
     private LayoutElement FindNonFloatingElement(ElementNode node)
     {
         LayoutElement element = node.Element;
-        while (element.BoxStyles.Float != EnumR.None)
+        while (element.BoxStyles.Float != FloatKind.None)
         {
             node = node.Next;
             if (node == null)
@@ -1181,21 +1181,21 @@ internal class LayoutLine
     /// </summary>
     private Length2 ResolveElementVerticalAlign(LayoutElement element, ref Length2 shift, Length2 maxShift)
     {
-        EnumE verticalAlign = EnumE.None;
+        VerticalAlignKind verticalAlign = VerticalAlignKind.None;
         verticalAlign = ((element.Id != 46415) ? ((TextStyle)(object)element.Styles).VerticalAlign : ((ImageElement)(object)element.Styles).VerticalAlignType);
         if (element.Id == 9705568 && ((EntityElement)(object)element).HasEntity)
         {
             verticalAlign = ((TextStyle)(object)element.ParentLayoutElement.Styles).VerticalAlign;
         }
-        if (verticalAlign == EnumE.None)
+        if (verticalAlign == VerticalAlignKind.None)
         {
             if (element.SuperScriptEnable)
             {
-                verticalAlign = EnumE.Super;
+                verticalAlign = VerticalAlignKind.Super;
             }
             if (element.SubScriptEnable)
             {
-                verticalAlign = EnumE.Sub;
+                verticalAlign = VerticalAlignKind.Sub;
             }
         }
         Length2 maxDescender = Length2.Zero;
@@ -1205,25 +1205,25 @@ internal class LayoutLine
         Length2 tallestHeight = FindTallestAlignedElement(element, verticalAlign, Elements, ref maxAscender, ref maxDescender);
         switch (verticalAlign)
         {
-            case EnumE.None:
-            case EnumE.Baseline:
+            case VerticalAlignKind.None:
+            case VerticalAlignKind.Baseline:
                 return Length2.Zero;
-            case EnumE.Sub:
+            case VerticalAlignKind.Sub:
                 return AlignSub(element, ref shift, maxShift, verticalAlign, maxAscender);
-            case EnumE.Super:
+            case VerticalAlignKind.Super:
                 return AlignSuper(element, ref shift, maxShift, verticalAlign);
-            case EnumE.Top:
+            case VerticalAlignKind.Top:
                 return AlignTop(element, verticalAlign, maxAscender);
-            case EnumE.TextTop:
+            case VerticalAlignKind.TextTop:
                 return AlignTextTop(element, ref shift, maxShift, verticalAlign, maxAscender, maxDescender, tallestHeight);
-            case EnumE.Middle:
+            case VerticalAlignKind.Middle:
                 return AlignMiddle(element, ref shift, maxShift, verticalAlign, maxAscender);
-            case EnumE.Bottom:
+            case VerticalAlignKind.Bottom:
                 return AlignBottom(element, verticalAlign);
-            case EnumE.TextBottom:
+            case VerticalAlignKind.TextBottom:
                 return AlignTextBottom(element, verticalAlign, maxDescender);
-            case EnumE.Length:
-            case EnumE.Percentage:
+            case VerticalAlignKind.Length:
+            case VerticalAlignKind.Percentage:
                 return AlignByValue(element, ref shift, maxShift, verticalAlign);
         }
         return Length2.Zero;
@@ -1234,7 +1234,7 @@ internal class LayoutLine
     /// element ascent. An element as tall as the line stays put, and its siblings are shifted
     /// instead.
     /// </summary>
-    private Length2 AlignTop(LayoutElement element, EnumE verticalAlign, Length2 maxAscender)
+    private Length2 AlignTop(LayoutElement element, VerticalAlignKind verticalAlign, Length2 maxAscender)
     {
         Length2 elementHeight = element.Height;
         if (element.Id == 46415)
@@ -1256,7 +1256,7 @@ internal class LayoutLine
         return Length2.Zero;
     }
 
-    private Length2 AlignBottom(LayoutElement element, EnumE verticalAlign)
+    private Length2 AlignBottom(LayoutElement element, VerticalAlignKind verticalAlign)
     {
         Length2 elementHeight = element.Height;
         if (element.Id == 46415)
@@ -1293,7 +1293,7 @@ internal class LayoutLine
     /// sub inside a sub drops by the sum of both positions. subscriptAdjustment remembers how much
     /// the line has already grown, so the growth is not counted twice.
     /// </summary>
-    private Length2 AlignSub(LayoutElement element, ref Length2 shift, Length2 maxShift, EnumE verticalAlign, Length2 maxAscender)
+    private Length2 AlignSub(LayoutElement element, ref Length2 shift, Length2 maxShift, VerticalAlignKind verticalAlign, Length2 maxAscender)
     {
         Length2 position = Length2.Zero;
         if (element.Id == 235744)
@@ -1365,7 +1365,7 @@ internal class LayoutLine
     /// with every overflow. Overflow beyond it raises the line through shift and pushes siblings
     /// down. Overflow still inside it only accumulates in superscriptShift.
     /// </summary>
-    private Length2 AlignSuper(LayoutElement element, ref Length2 shift, Length2 maxShift, EnumE verticalAlign)
+    private Length2 AlignSuper(LayoutElement element, ref Length2 shift, Length2 maxShift, VerticalAlignKind verticalAlign)
     {
         Length2 position = Length2.Zero;
         if (element.Id == 137440)
@@ -1465,7 +1465,7 @@ internal class LayoutLine
     /// value, smaller returns the descender, and larger either lifts the element or shifts its
     /// siblings.
     /// </summary>
-    private Length2 AlignTextTop(LayoutElement element, ref Length2 shift, Length2 maxShift, EnumE verticalAlign, Length2 maxAscender, Length2 maxDescender, Length2 tallestHeight)
+    private Length2 AlignTextTop(LayoutElement element, ref Length2 shift, Length2 maxShift, VerticalAlignKind verticalAlign, Length2 maxAscender, Length2 maxDescender, Length2 tallestHeight)
     {
         Length2 offset = Length2.Zero;
         Length2 parentFontSize = ((TextStyle)(object)element.ParentLayoutElement.Styles).Font.FontSize;
@@ -1545,7 +1545,7 @@ internal class LayoutLine
     /// Text-bottom: returns the difference between the element's descender and the parent's
     /// descender. An element that fills the line shifts its siblings instead.
     /// </summary>
-    private Length2 AlignTextBottom(LayoutElement element, EnumE verticalAlign, Length2 maxDescender)
+    private Length2 AlignTextBottom(LayoutElement element, VerticalAlignKind verticalAlign, Length2 maxDescender)
     {
         Length2 parentDescender = element.ParentLayoutElement.Descender;
         Length2 elementHeight = element.Height;
@@ -1586,7 +1586,7 @@ internal class LayoutLine
     /// Example: line 20, element 12 and ascent 8 give 10 - 12 + 2 = 0, plus the small non-zero
     /// constant.
     /// </summary>
-    private Length2 AlignMiddle(LayoutElement element, ref Length2 shift, Length2 maxShift, EnumE verticalAlign, Length2 maxAscender)
+    private Length2 AlignMiddle(LayoutElement element, ref Length2 shift, Length2 maxShift, VerticalAlignKind verticalAlign, Length2 maxAscender)
     {
         Length2 offset = Length2.Zero;
         Length2 siblingShift = Length2.Zero;
@@ -1652,7 +1652,7 @@ internal class LayoutLine
     /// positive value lifts the element. Once it would exceed the line, the excess grows the line
     /// and the siblings are shifted.
     /// </summary>
-    private Length2 AlignByValue(LayoutElement element, ref Length2 shift, Length2 maxShift, EnumE verticalAlign)
+    private Length2 AlignByValue(LayoutElement element, ref Length2 shift, Length2 maxShift, VerticalAlignKind verticalAlign)
     {
         Length2 value = Length2.Zero;
         Length2 elementHeight = element.Height;
@@ -1660,7 +1660,7 @@ internal class LayoutLine
         {
             value = ((ImageElement)(object)element.Styles).VerticalAlignValue;
             elementHeight = elementHeight + (Length2)3f;
-            if (verticalAlign == EnumE.Percentage)
+            if (verticalAlign == VerticalAlignKind.Percentage)
             {
                 value = (Length2)((float)(double)value * ((float)(double)(element.ParentLayoutElement.Ascender + element.ParentLayoutElement.Descender) / 100f));
             }
@@ -1668,7 +1668,7 @@ internal class LayoutLine
         else
         {
             value = ((TextStyle)(object)element.Styles).VerticalAlignNumeralValue.Value;
-            if (verticalAlign == EnumE.Percentage)
+            if (verticalAlign == VerticalAlignKind.Percentage)
             {
                 value = (Length2)((float)(double)value * ((float)(double)element.DefaultLineHeight / 100f));
             }
@@ -1714,7 +1714,7 @@ internal class LayoutLine
     /// restores the previous ascender and descender, so they always belong to the chosen tallest
     /// element.
     /// </summary>
-    private Length2 FindTallestAlignedElement(LayoutElement element, EnumE verticalAlign, ElementList list, ref Length2 maxAscender, ref Length2 maxDescender)
+    private Length2 FindTallestAlignedElement(LayoutElement element, VerticalAlignKind verticalAlign, ElementList list, ref Length2 maxAscender, ref Length2 maxDescender)
     {
         ElementNode node = list.Head;
         LayoutElement current = null;
@@ -1722,14 +1722,14 @@ internal class LayoutLine
         while (node != null && node.Element != null)
         {
             current = node.Element;
-            EnumE currentAlign = EnumE.None;
+            VerticalAlignKind currentAlign = VerticalAlignKind.None;
             currentAlign = ((current.Id != 46415) ? ((TextStyle)(object)current.Styles).VerticalAlign : ((ImageElement)(object)current.Styles).VerticalAlignType);
             switch (current.Id)
             {
                 case 100:
                 case 101:
                 case 102:
-                    if ((currentAlign == EnumE.None || currentAlign == EnumE.Baseline || currentAlign == verticalAlign) && current.Length > 1 && tallestHeight < current.Height)
+                    if ((currentAlign == VerticalAlignKind.None || currentAlign == VerticalAlignKind.Baseline || currentAlign == verticalAlign) && current.Length > 1 && tallestHeight < current.Height)
                     {
                         maxAscender = current.Ascender;
                         tallestHeight = current.Height;
@@ -1740,7 +1740,7 @@ internal class LayoutLine
                     }
                     break;
                 case 46415:
-                    if ((currentAlign == EnumE.None || currentAlign == EnumE.Baseline || currentAlign == verticalAlign) && ((object)current != element && tallestHeight < current.Height))
+                    if ((currentAlign == VerticalAlignKind.None || currentAlign == VerticalAlignKind.Baseline || currentAlign == verticalAlign) && ((object)current != element && tallestHeight < current.Height))
                     {
                         maxAscender = current.Height;
                         tallestHeight = current.Height;
@@ -1784,7 +1784,7 @@ internal class LayoutLine
     /// Only elements with Ids 100, 101, 102 and 46415 are changed directly. Returns the largest
     /// nested result.
     /// </summary>
-    private Length2 AdjustSiblingElements(LayoutElement element, EnumE verticalAlign, ElementList list, Length2 offset, bool useDescender, bool updateParent)
+    private Length2 AdjustSiblingElements(LayoutElement element, VerticalAlignKind verticalAlign, ElementList list, Length2 offset, bool useDescender, bool updateParent)
     {
         ElementNode node = list.Head;
         LayoutElement current = null;
@@ -1838,29 +1838,29 @@ internal class LayoutLine
     /// Siblings with their own alignment go through AdjustMixedAlignElement. Top and Middle replace
     /// the value, while Sub and Super add to it.
     /// </summary>
-    private Length2 AdjustSiblingElement(LayoutElement element, LayoutElement sibling, EnumE verticalAlign, Length2 offset, bool useDescender, bool updateParent)
+    private Length2 AdjustSiblingElement(LayoutElement element, LayoutElement sibling, VerticalAlignKind verticalAlign, Length2 offset, bool useDescender, bool updateParent)
     {
         Length2 result = Length2.Zero;
-        EnumE siblingAlign = EnumE.None;
+        VerticalAlignKind siblingAlign = VerticalAlignKind.None;
         siblingAlign = ((sibling.Id != 46415) ? ((TextStyle)(object)sibling.Styles).VerticalAlign : ((ImageElement)(object)sibling.Styles).VerticalAlignType);
-        if (siblingAlign == EnumE.None || siblingAlign == EnumE.Baseline)
+        if (siblingAlign == VerticalAlignKind.None || siblingAlign == VerticalAlignKind.Baseline)
         {
             switch (verticalAlign)
             {
-                case EnumE.Top:
-                case EnumE.Middle:
+                case VerticalAlignKind.Top:
+                case VerticalAlignKind.Middle:
                     if (sibling.Height < height)
                     {
                         sibling.VerticalAlignAdjustmentValue = -(-Ascender + offset);
                     }
                     break;
-                case EnumE.TextTop:
-                case EnumE.Bottom:
+                case VerticalAlignKind.TextTop:
+                case VerticalAlignKind.Bottom:
                     if (sibling.Height < height)
                     {
                         if (useDescender)
                         {
-                            if (verticalAlign == EnumE.TextTop)
+                            if (verticalAlign == VerticalAlignKind.TextTop)
                             {
                                 sibling.VerticalAlignAdjustmentValue = offset - sibling.Ascender + sibling.Descender;
                                 break;
@@ -1873,8 +1873,8 @@ internal class LayoutLine
                         }
                     }
                     break;
-                case EnumE.Sub:
-                case EnumE.Super:
+                case VerticalAlignKind.Sub:
+                case VerticalAlignKind.Super:
                     if (sibling.Height <= height)
                     {
                         sibling.VerticalAlignAdjustmentValue = sibling.VerticalAlignAdjustmentValue + offset;
@@ -1887,9 +1887,9 @@ internal class LayoutLine
                         }
                     }
                     break;
-                case EnumE.TextBottom:
-                case EnumE.Length:
-                case EnumE.Percentage:
+                case VerticalAlignKind.TextBottom:
+                case VerticalAlignKind.Length:
+                case VerticalAlignKind.Percentage:
                     sibling.VerticalAlignAdjustmentValue = offset;
                     break;
             }
@@ -1909,7 +1909,7 @@ internal class LayoutLine
     /// Adjusts a sibling that has its own alignment. It is changed only when the aligning element
     /// fills the line height and the sibling is shorter. Sub and super always add.
     /// </summary>
-    private Length2 AdjustMixedAlignElement(LayoutElement element, EnumE verticalAlign, EnumE siblingAlign, LayoutElement sibling, Length2 offset)
+    private Length2 AdjustMixedAlignElement(LayoutElement element, VerticalAlignKind verticalAlign, VerticalAlignKind siblingAlign, LayoutElement sibling, Length2 offset)
     {
         Length2 result = Length2.Zero;
         Length2 elementHeight = element.Height;
@@ -1924,7 +1924,7 @@ internal class LayoutLine
         }
         switch (verticalAlign)
         {
-            case EnumE.Top:
+            case VerticalAlignKind.Top:
                 if (elementHeight == Height && siblingHeight < Height)
                 {
                     if (siblingAlign == verticalAlign)
@@ -1944,24 +1944,24 @@ internal class LayoutLine
                     }
                 }
                 break;
-            case EnumE.Middle:
-                if (elementHeight == Height && siblingHeight < Height && siblingAlign != EnumE.Top && siblingAlign != EnumE.Bottom)
+            case VerticalAlignKind.Middle:
+                if (elementHeight == Height && siblingHeight < Height && siblingAlign != VerticalAlignKind.Top && siblingAlign != VerticalAlignKind.Bottom)
                 {
                     sibling.VerticalAlignAdjustmentValue = sibling.VerticalAlignAdjustmentValue + -(-Ascender + offset);
                 }
                 break;
-            case EnumE.TextTop:
-            case EnumE.Bottom:
-            case EnumE.TextBottom:
-            case EnumE.Length:
-            case EnumE.Percentage:
+            case VerticalAlignKind.TextTop:
+            case VerticalAlignKind.Bottom:
+            case VerticalAlignKind.TextBottom:
+            case VerticalAlignKind.Length:
+            case VerticalAlignKind.Percentage:
                 if (elementHeight == Height && siblingHeight < Height)
                 {
                     sibling.VerticalAlignAdjustmentValue = sibling.VerticalAlignAdjustmentValue + offset;
                 }
                 break;
-            case EnumE.Sub:
-            case EnumE.Super:
+            case VerticalAlignKind.Sub:
+            case VerticalAlignKind.Super:
                 sibling.VerticalAlignAdjustmentValue = sibling.VerticalAlignAdjustmentValue + offset;
                 break;
         }
@@ -1973,7 +1973,7 @@ internal class LayoutLine
     /// Descenders from Id 46415 items count only when they are baseline-aligned. Returns the
     /// maximum ascender, with height and descender passed out by ref.
     /// </summary>
-    private Length2 FindTallestOtherElement(ElementList list, EnumE verticalAlign, LayoutElement element, ref Length2 tallestHeight, ref Length2 maxDescender)
+    private Length2 FindTallestOtherElement(ElementList list, VerticalAlignKind verticalAlign, LayoutElement element, ref Length2 tallestHeight, ref Length2 maxDescender)
     {
         ElementNode node = list.Head;
         LayoutElement current = null;
@@ -2001,7 +2001,7 @@ internal class LayoutLine
                     {
                         maxAscender = current.Height;
                         tallestHeight = current.Height;
-                        if (maxDescender < current.Descender && (((ImageElement)(object)current.Styles).VerticalAlignType == EnumE.None || ((ImageElement)(object)current.Styles).VerticalAlignType == EnumE.Baseline))
+                        if (maxDescender < current.Descender && (((ImageElement)(object)current.Styles).VerticalAlignType == VerticalAlignKind.None || ((ImageElement)(object)current.Styles).VerticalAlignType == VerticalAlignKind.Baseline))
                         {
                             maxDescender = current.Descender;
                         }
@@ -2077,11 +2077,11 @@ internal class LayoutLine
                 LayoutElement element = FindNonFloatingElement(head);
                 if (element.IsBlockElement && !HtmlLayoutNode.IsFloatingElement(element))
                 {
-                    if (element.BoxStyles.Margin.TopMetricType == EnumH.Percent)
+                    if (element.BoxStyles.Margin.TopMetricType == LengthUnit.Percent)
                     {
                         marginTopNeedToResolve = true;
                     }
-                    if (element.BoxStyles.Margin.BottomMetricType == EnumH.Percent)
+                    if (element.BoxStyles.Margin.BottomMetricType == LengthUnit.Percent)
                     {
                         marginBottomNeedToResolve = true;
                     }
@@ -2286,10 +2286,10 @@ internal class LayoutLine
         {
             Length2 maxHeight = Length2.Zero;
             Length2 textY = Length2.Zero;
-            FontTableE inputType = FontTableE.None;
+            InputKind inputType = InputKind.None;
             textY = FindFormElementTextY(this, ref maxHeight, ref inputType);
             bool useBaseLine = false;
-            if (height == maxHeight && inputType != FontTableE.TextArea)
+            if (height == maxHeight && inputType != InputKind.TextArea)
             {
                 formElementBaseLineY = textY;
                 return AlignFormElements(useBaseLine);
@@ -2330,7 +2330,7 @@ internal class LayoutLine
                     }
                     break;
                 default:
-                    if (newYFromCheckLineFit == Length2.Zero && box.BoxStyles.LeftWidth < boundingX && head.Element.BoxStyles.Position != EnumU.Absolute)
+                    if (newYFromCheckLineFit == Length2.Zero && box.BoxStyles.LeftWidth < boundingX && head.Element.BoxStyles.Position != PositionKind.Absolute)
                     {
                         head.Element.BoundX = boundingX - box.ParentLeftBoxAreaWidth;
                     }
@@ -2437,7 +2437,7 @@ internal class LayoutLine
         }
         switch (textStyle.TextAlign)
         {
-            case EnumAa.Right:
+            case TextAlignKind.Right:
                 if (!(availableWidth > offset))
                 {
                     break;
@@ -2453,7 +2453,7 @@ internal class LayoutLine
                     node = node.Next;
                 }
                 break;
-            case EnumAa.Center:
+            case TextAlignKind.Center:
                 if (availableWidth > offset)
                 {
                     if (!canAlign)
@@ -2496,7 +2496,7 @@ internal class LayoutLine
                     node.Element.AlignX = node.Element.AlignX + offset;
                 }
                 break;
-            case EnumAa.Justify:
+            case TextAlignKind.Justify:
                 if (IsLineEndWithBreak || lineNode == null || WordCount <= 1)
                 {
                     break;
@@ -2516,7 +2516,7 @@ internal class LayoutLine
                     node.Element.Width = node.Element.Width + (Length2)((node.Element.WordCount - 1) * (float)(double)offset);
                     // Re-assigning the style when text-decoration is set, so decorations are drawn
                     // over the widened text.
-                    if (textStyle.TextDecoration[0] != EnumN.None)
+                    if (textStyle.TextDecoration[0] != TextDecorationKind.None)
                     {
                         node.Element.Styles = textStyle;
                     }
@@ -2534,7 +2534,7 @@ internal class LayoutLine
     {
         ElementNode node = Elements.Head;
         TextStyle textStyle = (TextStyle)(object)box.Styles;
-        if (textStyle.TextAlign != EnumAa.Justify)
+        if (textStyle.TextAlign != TextAlignKind.Justify)
         {
             return;
         }
@@ -2544,7 +2544,7 @@ internal class LayoutLine
             {
                 node.Element.WordSpace = node.Element.WordSpace + box.WordSpace;
                 node.Element.Width = node.Element.Width + (Length2)(node.Element.WordCount * (float)(double)box.WordSpace);
-                if (textStyle.TextDecoration[0] != EnumN.None)
+                if (textStyle.TextDecoration[0] != TextDecorationKind.None)
                 {
                     node.Element.Styles = textStyle;
                 }
@@ -2601,7 +2601,7 @@ internal class LayoutLine
         }
         switch (textStyle.TextAlign)
         {
-            case EnumAa.Right:
+            case TextAlignKind.Right:
                 if (availableWidth > offset)
                 {
                     offset = availableWidth - box.BoxAreaWidth - offset;
@@ -2614,7 +2614,7 @@ internal class LayoutLine
                     }
                 }
                 break;
-            case EnumAa.Center:
+            case TextAlignKind.Center:
                 if (availableWidth > offset)
                 {
                     if (node.Element.Id == 33 && node.Element.BoxStyles.Width.HasValue && node.Element.BoxStyles.Width.Value >= offset)
@@ -2645,7 +2645,7 @@ internal class LayoutLine
                     node.Element.AlignX = node.Element.AlignX + offset;
                 }
                 break;
-            case EnumAa.Justify:
+            case TextAlignKind.Justify:
                 if (IsLineEndWithBreak || lineNode == null || WordCount <= 1)
                 {
                     break;
@@ -2659,7 +2659,7 @@ internal class LayoutLine
                 {
                     node.Element.WordSpace = node.Element.WordSpace + offset;
                     node.Element.Width = node.Element.Width + (Length2)((node.Element.WordCount - 1) * (float)(double)offset);
-                    if (textStyle.TextDecoration[0] != EnumN.None)
+                    if (textStyle.TextDecoration[0] != TextDecorationKind.None)
                     {
                         node.Element.Styles = textStyle;
                     }
@@ -2667,7 +2667,7 @@ internal class LayoutLine
                 }
                 break;
         }
-        if (box.Id == 1000 && textStyle.TextAlign != EnumAa.Left && ((ListItemElement)(object)box).StyleElement != null)
+        if (box.Id == 1000 && textStyle.TextAlign != TextAlignKind.Left && ((ListItemElement)(object)box).StyleElement != null)
         {
             ((ListItemElement)(object)box).StyleElement.AlignX = offset;
         }
@@ -2810,7 +2810,7 @@ internal class LayoutLine
                 case 102:
                     break;
                 default:
-                    if (node.Element.Id == 144937050 && node.Element.BoxStyles.Display == EnumP.InlineTable)
+                    if (node.Element.Id == 144937050 && node.Element.BoxStyles.Display == DisplayKind.InlineTable)
                     {
                         node.Element.Draw2(writer, left + offsetX + indent, top + Y - adjustTableDisplay);
                     }
@@ -2879,10 +2879,10 @@ internal class LayoutLine
             {
                 if (node.Element.Styles is TextStyle)
                 {
-                    EnumN[] textDecoration = ((TextStyle)node.Element.Styles).TextDecoration;
-                    foreach (EnumN decoration in textDecoration)
+                    TextDecorationKind[] textDecoration = ((TextStyle)node.Element.Styles).TextDecoration;
+                    foreach (TextDecorationKind decoration in textDecoration)
                     {
-                        if (decoration != EnumN.None)
+                        if (decoration != TextDecorationKind.None)
                         {
                             needTextTag = true;
                             break;
@@ -2928,7 +2928,7 @@ internal class LayoutLine
             Length2 topOffset;
             switch (node.Element.BoxStyles.Position)
             {
-                case EnumU.Relative:
+                case PositionKind.Relative:
                     {
                         // Relative and absolute elements restart offsetX, and left/top are
                         // replaced by the computed position for this element only. isPositioned is
@@ -2964,11 +2964,11 @@ internal class LayoutLine
                         left = positionX;
                         break;
                     }
-                case EnumU.Absolute:
+                case PositionKind.Absolute:
                     switch (node.Element.BoxStyles.PositionOffset)
                     {
-                        case EnumV.Horizontal:
-                        case EnumV.Vertical:
+                        case PositionedOffsets.Horizontal:
+                        case PositionedOffsets.Vertical:
                             offsetX = Length2.Zero;
                             isPositioned = true;
                             // The parent is dereferenced here before the null check below, so this
@@ -3160,7 +3160,7 @@ internal class LayoutLine
                 case 102:
                     break;
                 default:
-                    if (node.Element.Id == 144937050 && node.Element.BoxStyles.Display == EnumP.InlineTable)
+                    if (node.Element.Id == 144937050 && node.Element.BoxStyles.Display == DisplayKind.InlineTable)
                     {
                         node.Element.Render(writer, left + offsetX + indent, top + Y - adjustTableDisplay, structureElement, ref relations);
                     }
@@ -3172,7 +3172,7 @@ internal class LayoutLine
             }
             // Absolute elements are out of flow and do not advance offsetX for the following
             // elements.
-            if (node.Element.BoxStyles.Position != EnumU.Absolute)
+            if (node.Element.BoxStyles.Position != PositionKind.Absolute)
             {
                 if (node.Element.Id == 86163053)
                 {
@@ -3283,7 +3283,7 @@ internal class LayoutLine
     /// Only a leading block element supplies page-break styles. Otherwise the ref values are left
     /// as they were.
     /// </summary>
-    internal void GetPageBreakStyles(ref EnumA pageBreakBefore, ref EnumA pageBreakAfter)
+    internal void GetPageBreakStyles(ref PageBreakKind pageBreakBefore, ref PageBreakKind pageBreakAfter)
     {
         if (Elements != null)
         {
@@ -3307,7 +3307,7 @@ internal class LayoutLine
             ElementNode head = Elements.Head;
             if (head != null && head.Element != null && head.Element.IsBlockElement)
             {
-                ((TextStyle)head.Element.Styles).PageBreakBefore = EnumA.Auto;
+                ((TextStyle)head.Element.Styles).PageBreakBefore = PageBreakKind.Auto;
             }
         }
     }
@@ -3319,7 +3319,7 @@ internal class LayoutLine
             ElementNode head = Elements.Head;
             if (head != null && head.Element != null && head.Element.IsBlockElement)
             {
-                ((TextStyle)head.Element.Styles).PageBreakAfter = EnumA.Auto;
+                ((TextStyle)head.Element.Styles).PageBreakAfter = PageBreakKind.Auto;
             }
         }
     }
@@ -3342,7 +3342,7 @@ internal class LayoutLine
             if (head != null && head.Element != null)
             {
                 BoxStyle boxStyles = head.Element.BoxStyles;
-                if (boxStyles.Display.HasValue && boxStyles.Display == EnumP.Block)
+                if (boxStyles.Display.HasValue && boxStyles.Display == DisplayKind.Block)
                 {
                     previousIsBlockDisplay = true;
                 }
@@ -3354,7 +3354,7 @@ internal class LayoutLine
             if (head != null && head.Element != null)
             {
                 BoxStyle boxStyles2 = head.Element.BoxStyles;
-                if (boxStyles2.Display.HasValue && boxStyles2.Display == EnumP.Block)
+                if (boxStyles2.Display.HasValue && boxStyles2.Display == DisplayKind.Block)
                 {
                     isBlockDisplay = true;
                 }
@@ -3414,7 +3414,7 @@ internal class LayoutLine
         {
             // A static leading block reports its top margin space through collapsedMargin. An
             // absolute one does not, though it is still offset by it. A relative one does both.
-            if (elements.Head.Element.BoxStyles.Position != EnumU.Absolute && elements.Head.Element.BoxStyles.Position != EnumU.Relative)
+            if (elements.Head.Element.BoxStyles.Position != PositionKind.Absolute && elements.Head.Element.BoxStyles.Position != PositionKind.Relative)
             {
                 collapsedMargin = GetTopMarginSpace();
                 lineY = previousLine.Y + previousLine.Height + collapsedMargin;
@@ -3422,7 +3422,7 @@ internal class LayoutLine
             }
             else
             {
-                if (elements.Head.Element.BoxStyles.Position == EnumU.Relative)
+                if (elements.Head.Element.BoxStyles.Position == PositionKind.Relative)
                 {
                     collapsedMargin = GetTopMarginSpace();
                 }

@@ -39,10 +39,10 @@ namespace Layout
 
 			Units.Length2 offset = lineWidth;
 			Units.Length2 elementWidth = element.Width;
-			App.Html.Styling.EnumAa textAlign =((TextStyle)element.Styles).TextAlign;
+			App.Html.Styling.TextAlignKind textAlign =((TextStyle)element.Styles).TextAlign;
 			
 			switch (textAlign) {
-				case App.Html.Styling.EnumAa.Center:	// element is center aligned
+				case App.Html.Styling.TextAlignKind.Center:	// element is center aligned
 					offset = Units.Length2.Subtract(Units.Length2.Subtract(elementWidth, element.BoxAreaWidth), offset); 
 
 					if (Units.Length2.GreaterThan(offset, Units.Length2.Zero)) {	
@@ -51,7 +51,7 @@ namespace Layout
 
 					break;
 
-				case App.Html.Styling.EnumAa.Right: // element is right aligned
+				case App.Html.Styling.TextAlignKind.Right: // element is right aligned
 					if (Units.Length2.GreaterThan(elementWidth, offset)) {
 						offset = Units.Length2.Subtract(Units.Length2.Subtract(elementWidth, element.BoxAreaWidth), offset);               
 						if (Units.Length2.GreaterThan(offset, Units.Length2.Zero)) {
@@ -174,7 +174,7 @@ namespace Layout
 			Units.Length2 tempWidth = Units.Length2.Subtract(element.Width,horizontalMargin);
 			Units.Length2 tempHeight = Units.Length2.Subtract(element.Height,verticalMargin);
 			element.DrawBackground(this, Units.Length2.Zero, Units.Length2.Zero, tempWidth, tempHeight);
-			if(box.Border.LeftStyle != App.Html.Styling.EnumD.None)
+			if(box.Border.LeftStyle != App.Html.Styling.BorderStyleKind.None)
 			{
 				currentX = Units.Length2.Add(currentX, box.Border.LeftWidth);
 			}
@@ -188,7 +188,7 @@ namespace Layout
 			// was given.
 			currentY = Units.Length2.Add(currentY,box.Padding.Top);
 			
-			if(box.BorderGiven && box.Border.TopStyle != App.Html.Styling.EnumD.None){
+			if(box.BorderGiven && box.Border.TopStyle != App.Html.Styling.BorderStyleKind.None){
 				currentY = Units.Length2.Add(currentY, box.Border.TopWidth);
 			}
 		}

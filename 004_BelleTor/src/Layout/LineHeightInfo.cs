@@ -26,6 +26,6 @@ private System.Nullable<Length2>actualLineHeight;
 
 private ResultCode lineHeightMetricType=ResultCode.Normal;
 
-private EnumH lineHeightLengthType;internal System.Nullable<Length2>LineHeight{get{return lineHeight;}set{lineHeight=value;}}internal System.Nullable<Length2>ActualLineHeight{get{return actualLineHeight;}set{actualLineHeight=value;}}internal ResultCode LineHeightMetricType{get{return lineHeightMetricType;}set{lineHeightMetricType=value;}}internal EnumH LineHeightLengthType{get{return lineHeightLengthType;}}internal LineHeightInfo Copy(){return new LineHeightInfo(this);}}
+private LengthUnit lineHeightLengthType;internal System.Nullable<Length2>LineHeight{get{return lineHeight;}set{lineHeight=value;}}internal System.Nullable<Length2>ActualLineHeight{get{return actualLineHeight;}set{actualLineHeight=value;}}internal ResultCode LineHeightMetricType{get{return lineHeightMetricType;}set{lineHeightMetricType=value;}}internal LengthUnit LineHeightLengthType{get{return lineHeightLengthType;}}internal LineHeightInfo Copy(){return new LineHeightInfo(this);}}
 
 }

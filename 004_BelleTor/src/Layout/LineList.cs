@@ -590,7 +590,7 @@ internal class LineList
         Length2 topMargin = Length2.Zero;
         Length2 spacingOffset = Length2.Zero;
         bool isTrue = true;
-        if (representElement.BoxStyles.Position == EnumU.Absolute)
+        if (representElement.BoxStyles.Position == PositionKind.Absolute)
         {
             topMargin = representElement.BoxStyles.Top != null ? (Length2)representElement.BoxStyles.Top : Length2.Zero;
         }
@@ -617,7 +617,7 @@ internal class LineList
         // not worked out again and the passed availableWidth is used as is.
         if (!representElement.IsNeedsToQuery)
         {
-            if (representElement.BoxStyles.Position != EnumU.Absolute && representElement.Id != 3418 && representElement.Id != 3034)
+            if (representElement.BoxStyles.Position != PositionKind.Absolute && representElement.Id != 3418 && representElement.Id != 3034)
             {
                 leftWidth = representElement.ParentBoundingElement.GetLeftClearance(Length2.Add(Length2.Add(Length2.Add(Length2.Add(representElement.Y, yPos), representElement.ClearY), topMargin), spacingOffset));
                 rightWidth = representElement.ParentBoundingElement.GetRightClearance(Length2.Add(Length2.Add(Length2.Add(Length2.Add(representElement.Y, yPos), representElement.ClearY), topMargin), spacingOffset), representElement);
@@ -870,7 +870,7 @@ internal class LineList
     {
         if (representElement != null)
         {
-            if (representElement.BoxStyles.Position == EnumU.Absolute)
+            if (representElement.BoxStyles.Position == PositionKind.Absolute)
             {
                 return true;
             }
@@ -1848,25 +1848,25 @@ internal class LineList
     }
 
     /// <summary>
-    /// True only for the listed ids when the box is not positioned as EnumU.Fixed, not floated as
-    /// EnumR.Left or EnumR.Right, and not displayed as EnumP.Block. Only these skip the float fit check when
+    /// True only for the listed ids when the box is not positioned as PositionKind.Fixed, not floated as
+    /// FloatKind.Left or FloatKind.Right, and not displayed as DisplayKind.Block. Only these skip the float fit check when
     /// width is positive.
     /// </summary>
     private bool IsLineBreakAvailable(LayoutElement representElement)
     {
-        if (representElement.BoxStyles.Position == EnumU.Fixed)
+        if (representElement.BoxStyles.Position == PositionKind.Fixed)
         {
             return false;
         }
 
-        EnumR cssFloat = representElement.BoxStyles.Float;
-        if (cssFloat == EnumR.Left || cssFloat == EnumR.Right)
+        FloatKind cssFloat = representElement.BoxStyles.Float;
+        if (cssFloat == FloatKind.Left || cssFloat == FloatKind.Right)
         {
             return false;
         }
 
-        EnumP? cssDisplay = representElement.BoxStyles.Display;
-        if (cssDisplay != null && cssDisplay == EnumP.Block)
+        DisplayKind? cssDisplay = representElement.BoxStyles.Display;
+        if (cssDisplay != null && cssDisplay == DisplayKind.Block)
         {
             return false;
         }
@@ -2045,8 +2045,8 @@ internal class LineList
         bool spanBaseLineAlign = false;
         bool isCheckLineFitApplied = false;
         bool moveInlineToNextPage = false;
-        EnumA newPageBreakDecision = EnumA.Auto;
-        EnumA tmpNewPageBreakDecision = EnumA.Auto;
+        PageBreakKind newPageBreakDecision = PageBreakKind.Auto;
+        PageBreakKind tmpNewPageBreakDecision = PageBreakKind.Auto;
         LayoutLine nextLine = null;
         Length2 borderHeight = Length2.Zero;
         bool isid4Head = representElement.HtmlAreaRef.BodyLayoutElement.GetRequiredHeightEnable;
@@ -2080,12 +2080,12 @@ internal class LineList
                     else
                     {
                         // With more than one element, the line is skipped only when every element
-                        // has position EnumU.Absolute. One other element makes it lay out normally.
+                        // has position PositionKind.Absolute. One other element makes it lay out normally.
                         bool positionedLine = true;
                         ElementNode eachElement = eachLine.Elements.Head;
                         while (eachElement != null)
                         {
-                            if (eachElement.Element.BoxStyles.Position != EnumU.Absolute)
+                            if (eachElement.Element.BoxStyles.Position != PositionKind.Absolute)
                             {
                                 positionedLine = false;
                                 break;
@@ -2128,8 +2128,8 @@ internal class LineList
                 eachLine.GetPageBreakStyles(ref tmpNewPageBreakDecision, ref newPageBreakDecision);
                 // A break-before is honoured only when this is not the first block line or the
                 // box's vertical position has moved from the page height. Otherwise the decision
-                // is reset to EnumA.Auto so the first line is not pushed to an empty page.
-                if (tmpNewPageBreakDecision == EnumA.Always)
+                // is reset to PageBreakKind.Auto so the first line is not pushed to an empty page.
+                if (tmpNewPageBreakDecision == PageBreakKind.Always)
                 {
                     eachLine.SetPageBreakBefore();
                     if (totalLineCount > 1 || Length2.LessThan(baseYPos, representElement.ActualPageHeight))
@@ -2145,13 +2145,13 @@ internal class LineList
                     }
                     else
                     {
-                        tmpNewPageBreakDecision = EnumA.Auto;
+                        tmpNewPageBreakDecision = PageBreakKind.Auto;
                     }
                 }
 
                 // This rechecks the decision because the first-line case above may have cleared
-                // EnumA.Always to EnumA.Auto.
-                if (tmpNewPageBreakDecision != EnumA.Always)
+                // PageBreakKind.Always to PageBreakKind.Auto.
+                if (tmpNewPageBreakDecision != PageBreakKind.Always)
                 {
                     // PrepareLine must run before ApplyRowSpacing. It links PreviousLine, which
                     // ApplyRowSpacing tests, and it sets the line's Y that the spacing then
@@ -2243,7 +2243,7 @@ internal class LineList
                                 minTop = Length2.Add(minTop, eachLine.Height);
                             }
 
-                            if (newPageBreakDecision == EnumA.Always)
+                            if (newPageBreakDecision == PageBreakKind.Always)
                             {
                                 eachLine.SetPageBreakAfter();
                                 // On the last line of a non-11228793 box, a break-after is pushed
@@ -2251,7 +2251,7 @@ internal class LineList
                                 // move.
                                 if (lineNextItem.Next == null && representElement.Id != 11228793)
                                 {
-                                    ((TextStyle)representElement.Styles).PageBreakAfter = EnumA.Always;
+                                    ((TextStyle)representElement.Styles).PageBreakAfter = PageBreakKind.Always;
                                 }
                                 else
                                 {
@@ -2405,8 +2405,8 @@ internal class LineList
                         lineNextItem = lineNextItem != null ? lineNextItem.Next : null;
                     }
 
-                    newPageBreakDecision = EnumA.Auto;
-                    tmpNewPageBreakDecision = EnumA.Auto;
+                    newPageBreakDecision = PageBreakKind.Auto;
+                    tmpNewPageBreakDecision = PageBreakKind.Auto;
                 }
                 else
                 {

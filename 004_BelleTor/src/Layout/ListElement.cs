@@ -13,9 +13,9 @@ namespace Layout
     {
         private TextStyle textStyle = new TextStyle();
 
-        private FontTableC listType = FontTableC.Definition;
+        private HtmlListKind listType = HtmlListKind.Definition;
 
-        private FontTableB listStyleType = FontTableB.None;
+        private ListMarkerStyle listStyleType = ListMarkerStyle.None;
 
         private int styleListCount = 1;
 
@@ -23,7 +23,7 @@ namespace Layout
 
         private bool isIgnoreTopMargin;
 
-        private int id;internal ListElement(int id){this.id=id;}internal override StyleBase Styles{get{return textStyle;}set{textStyle= (TextStyle)value;}}internal override int Id{get{return id;}}internal override bool IsBlockElement{get{return isBlockElement;}set{isBlockElement= value;}}internal FontTableC ListType{get{return listType;}set{listType= value;}}internal FontTableB ListStyleType{get{return listStyleType;}set{listStyleType= value;}}internal int StyleListCount{get{return styleListCount;}set{styleListCount= value;}}internal override BoxLayoutElement GetSplittedElement{get {ListElement element=new ListElement(id);element.MarqueeDirection=MarqueeDirection;element.MarqueeEnable=MarqueeEnable;return element;}}internal override bool IsIgnoreTopMargin{get{return isIgnoreTopMargin;}set{isIgnoreTopMargin= value;}}internal override Length2 GetMaxNonBreakableContentWidth(){ EnsureMaxNonBreakableWidth();return MaxNonBreakableContentWidth;
+        private int id;internal ListElement(int id){this.id=id;}internal override StyleBase Styles{get{return textStyle;}set{textStyle= (TextStyle)value;}}internal override int Id{get{return id;}}internal override bool IsBlockElement{get{return isBlockElement;}set{isBlockElement= value;}}internal HtmlListKind ListType{get{return listType;}set{listType= value;}}internal ListMarkerStyle ListStyleType{get{return listStyleType;}set{listStyleType= value;}}internal int StyleListCount{get{return styleListCount;}set{styleListCount= value;}}internal override BoxLayoutElement GetSplittedElement{get {ListElement element=new ListElement(id);element.MarqueeDirection=MarqueeDirection;element.MarqueeEnable=MarqueeEnable;return element;}}internal override bool IsIgnoreTopMargin{get{return isIgnoreTopMargin;}set{isIgnoreTopMargin= value;}}internal override Length2 GetMaxNonBreakableContentWidth(){ EnsureMaxNonBreakableWidth();return MaxNonBreakableContentWidth;
 }internal override void Arrange(){ EnsureMaximumContentWidth();
 }internal override LayoutElement Split(Length2 width,Length2 height){ if(IsBlockElement){return  LayoutBlockBox(width,height);      }
 return LayoutWithSizing(width,height);

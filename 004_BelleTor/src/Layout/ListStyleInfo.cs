@@ -8,9 +8,9 @@ namespace Layout
     /// URL.
     /// </summary>
     internal class ListStyleInfo
-    {private FontTableB listType=FontTableB.NotSet;
+    {private ListMarkerStyle listType=ListMarkerStyle.NotSet;
 
-private EnumY listPosition=EnumY.Outside;
+private ListStylePositionKind listPosition=ListStylePositionKind.Outside;
 
 private string imageUrl;internal ListStyleInfo(){}internal ListStyleInfo(ListStyleInfo other){listType=other.ListType;
 
@@ -24,6 +24,6 @@ case 389285250:listPosition=entries[i].PropertyValue.CssListStylePosition.Positi
 listType=entries[i].PropertyValue.CssListStyleType.ListType;continue;case 0:break;default:continue;}
 // A zero hash ends the switch; the scan stops at the first non-inherited value there, so later
 // entries are ignored.
-if(entries[i].PropertyValue!=null){if(!entries[i].PropertyValue.Inherited){i=entries.Length;}}}}internal  string ImageUrl{get{return imageUrl;}}internal FontTableB ListType{get{return listType;}set{listType= value;}}internal EnumY ListPosition{get{return listPosition;}}internal ListStyleInfo Copy(){return new ListStyleInfo(this);}}
+if(entries[i].PropertyValue!=null){if(!entries[i].PropertyValue.Inherited){i=entries.Length;}}}}internal  string ImageUrl{get{return imageUrl;}}internal ListMarkerStyle ListType{get{return listType;}set{listType= value;}}internal ListStylePositionKind ListPosition{get{return listPosition;}}internal ListStyleInfo Copy(){return new ListStyleInfo(this);}}
 
 }

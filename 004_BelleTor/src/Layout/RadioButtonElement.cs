@@ -90,7 +90,7 @@ namespace Layout {
 				// non-zero. Right and bottom replace the coordinate outright, measured from the
 				// maximum width and the actual page height. Top replaces Y instead of offsetting
 				// it.
-				case EnumU.Relative:
+				case PositionKind.Relative:
 					if (BoxStyles.IsZindex && BoxStyles.Left != null) {
 						elementX = Length2.Add(elementX, BoxStyles.Left.Value);
 					} else if (BoxStyles.Left != null && Length2.GreaterThanOrEqual(BoxStyles.Left.Value, Length2.Zero)) {
@@ -111,7 +111,7 @@ namespace Layout {
 				// For absolute position, left and top offset the incoming coordinates. A positive
 				// right value resets X from Width, and a positive bottom value is taken away from
 				// Y.
-				case EnumU.Absolute:
+				case PositionKind.Absolute:
 					if (BoxStyles.Left != null) {
 						elementX = Length2.Add(elementX, BoxStyles.Left.Value);
 					}
@@ -174,8 +174,8 @@ namespace Layout {
 			while (currentLine != null && currentLine.Line != null) {
 				line = currentLine.Line;
 				switch (BoxStyles.Visibility) {
-					case EnumB.Visible:
-					case EnumB.Inherit:
+					case VisibilityKind.Visible:
+					case VisibilityKind.Inherit:
 						line.Visibility = true;
 						break;
 					default:
@@ -213,7 +213,7 @@ namespace Layout {
 			this.BoxStyles.Border.IsTopBorder = this.IsTopBorder;
 			this.BoxStyles.Border.IsBottomBorder = this.IsBottomBorder;
 			switch (BoxStyles.Position) {
-				case EnumU.Relative:
+				case PositionKind.Relative:
 					if (BoxStyles.IsZindex && BoxStyles.Left != null) {
 						elementX = Length2.Add(elementX, BoxStyles.Left.Value);
 					} else if (BoxStyles.Left != null && Length2.GreaterThanOrEqual(BoxStyles.Left.Value, Length2.Zero)) {
@@ -229,7 +229,7 @@ namespace Layout {
 						elementY = Length2.Subtract(ActualPageHeight, BoxStyles.Bottom.Value);
 					}
 					break;
-				case EnumU.Absolute:
+				case PositionKind.Absolute:
 					if (BoxStyles.Left != null) {
 						elementX = Length2.Add(elementX, BoxStyles.Left.Value);
 					}
@@ -287,8 +287,8 @@ namespace Layout {
 			while (currentLine != null && currentLine.Line != null) {
 				line = currentLine.Line;
 				switch (BoxStyles.Visibility) {
-					case EnumB.Visible:
-					case EnumB.Inherit:
+					case VisibilityKind.Visible:
+					case VisibilityKind.Inherit:
 						line.Visibility = true;
 						break;
 					default:

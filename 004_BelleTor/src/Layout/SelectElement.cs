@@ -109,7 +109,7 @@ writer, ref Length2 x, ref Length2 y) {
                     BoxStyles.Padding.Left);
                 if (BoxStyles.Border.
                     LeftStyle !=
-                    App.Html.Styling.EnumD.None) {
+                    App.Html.Styling.BorderStyleKind.None) {
                     x = Length2.
                      Add(x,
                      BoxStyles.Border.LeftWidth);
@@ -205,14 +205,14 @@ writer, Length2 x, Length2 y) {
                     line != null && line.Line != null;
                     line = line.Next) {
                     LayoutLine lineBox = line.Line;
-                    EnumB
+                    VisibilityKind
                              visibility = BoxStyles.Visibility;
                     // Lines are drawn as visible only for Visible or Inherit; any other visibility
                     // hides them.
                     if (visibility ==
-                        EnumB.Visible ||
+                        VisibilityKind.Visible ||
                         visibility ==
-                        EnumB.Inherit) {
+                        VisibilityKind.Inherit) {
                         lineBox.Visibility = true;
                     }
                     else {
@@ -300,12 +300,12 @@ parent, ref List<RelationEntry> relations) {
                     line != null && line.Line != null;
                     line = line.Next) {
                     LayoutLine lineBox = line.Line;
-                    EnumB
+                    VisibilityKind
                              visibility = BoxStyles.Visibility;
                     if (visibility ==
-                        EnumB.Visible ||
+                        VisibilityKind.Visible ||
                         visibility ==
-                        EnumB.Inherit) {
+                        VisibilityKind.Inherit) {
                         lineBox.Visibility = true;
                     }
                     else {

@@ -115,7 +115,7 @@ namespace Layout
             x = Units.Length2.Add(x, AlignX);
             switch (BoxStyles.Position)
             {
-                case App.Html.Styling.EnumU.Absolute:
+                case App.Html.Styling.PositionKind.Absolute:
                     if (BoxStyles.IsZindex && BoxStyles.Left != null)
                     {
                         x = Units.Length2.Add(x, BoxStyles.Left!.Value);
@@ -146,7 +146,7 @@ namespace Layout
                         }
                     }
                     break;
-                case App.Html.Styling.EnumU.Relative:
+                case App.Html.Styling.PositionKind.Relative:
                     if (BoxStyles.Left != null)
                     {
                         x = Units.Length2.Add(x, BoxStyles.Left!.Value);
@@ -184,8 +184,8 @@ namespace Layout
                     LayoutLine lline2 = lline.Line;
                     switch (BoxStyles.Visibility)
                     {
-                        case App.Html.Styling.EnumB.Inherit:
-                        case App.Html.Styling.EnumB.Visible:
+                        case App.Html.Styling.VisibilityKind.Inherit:
+                        case App.Html.Styling.VisibilityKind.Visible:
                             lline2.Visibility = true;
                             break;
                         default:
@@ -210,7 +210,7 @@ namespace Layout
             x = Units.Length2.Add(x, AlignX);
             switch (BoxStyles.Position)
             {
-                case App.Html.Styling.EnumU.Absolute:
+                case App.Html.Styling.PositionKind.Absolute:
                     if (BoxStyles.IsZindex && BoxStyles.Left != null)
                     {
                         x = Units.Length2.Add(x, BoxStyles.Left!.Value);
@@ -241,7 +241,7 @@ namespace Layout
                         }
                     }
                     break;
-                case App.Html.Styling.EnumU.Relative:
+                case App.Html.Styling.PositionKind.Relative:
                     if (BoxStyles.Left != null)
                     {
                         x = Units.Length2.Add(x, BoxStyles.Left!.Value);
@@ -279,8 +279,8 @@ namespace Layout
                     LayoutLine lline2 = lline.Line;
                     switch (BoxStyles.Visibility)
                     {
-                        case App.Html.Styling.EnumB.Inherit:
-                        case App.Html.Styling.EnumB.Visible:
+                        case App.Html.Styling.VisibilityKind.Inherit:
+                        case App.Html.Styling.VisibilityKind.Visible:
                             lline2.Visibility = true;
                             break;
                         default:

@@ -48,24 +48,24 @@ internal class TableBorderRenderer
 			{
 				switch (columnLines[i].Style)
 				{
-				case EnumD.Solid:
+				case BorderStyleKind.Solid:
 					DrawSolidVertical(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(columnLines[i].BorderWidth), (float)Length2.Points(columnLines[i].RowHeight), columnLines[i].Color);
 					break;
-				case EnumD.Double:
+				case BorderStyleKind.Double:
 					DrawDoubleVertical(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(columnLines[i].BorderWidth), (float)Length2.Points(columnLines[i].RowHeight), columnLines[i].Color);
 					break;
-				case EnumD.Dashed:
+				case BorderStyleKind.Dashed:
 					DrawDashedVertical(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(columnLines[i].BorderWidth), (float)Length2.Points(columnLines[i].RowHeight), columnLines[i].Color);
 					break;
-				case EnumD.Dotted:
+				case BorderStyleKind.Dotted:
 					DrawDottedVertical(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(columnLines[i].BorderWidth), (float)Length2.Points(columnLines[i].RowHeight), columnLines[i].Color);
 					break;
-				case EnumD.Groove:
-				case EnumD.Inset:
+				case BorderStyleKind.Groove:
+				case BorderStyleKind.Inset:
 					DrawTwoToneVertical(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(columnLines[i].BorderWidth), (float)Length2.Points(columnLines[i].RowHeight), columnLines[i].Color, sameStyle: true);
 					break;
-				case EnumD.Ridge:
-				case EnumD.Outset:
+				case BorderStyleKind.Ridge:
+				case BorderStyleKind.Outset:
 					DrawTwoToneVertical(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(columnLines[i].BorderWidth), (float)Length2.Points(columnLines[i].RowHeight), columnLines[i].Color, sameStyle: false);
 					break;
 				}
@@ -159,24 +159,24 @@ internal class TableBorderRenderer
 			{
 				switch (rowLines[i].Style)
 				{
-				case EnumD.Solid:
+				case BorderStyleKind.Solid:
 					DrawSolidHorizontal(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(rowLines[i].BorderWidth), lineY, rowLines[i].Color);
 					break;
-				case EnumD.Double:
+				case BorderStyleKind.Double:
 					DrawDoubleHorizontal(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(rowLines[i].BorderWidth), lineY, rowLines[i].Color);
 					break;
-				case EnumD.Dashed:
+				case BorderStyleKind.Dashed:
 					DrawDashedHorizontal(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(rowLines[i].BorderWidth), lineY, rowLines[i].Color);
 					break;
-				case EnumD.Dotted:
+				case BorderStyleKind.Dotted:
 					DrawDottedHorizontal(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(rowLines[i].BorderWidth), lineY, rowLines[i].Color);
 					break;
-				case EnumD.Groove:
-				case EnumD.Inset:
+				case BorderStyleKind.Groove:
+				case BorderStyleKind.Inset:
 					DrawTwoToneHorizontal(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(rowLines[i].BorderWidth), lineY, rowLines[i].Color, sameStyle: true);
 					break;
-				case EnumD.Ridge:
-				case EnumD.Outset:
+				case BorderStyleKind.Ridge:
+				case BorderStyleKind.Outset:
 					DrawTwoToneHorizontal(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(rowLines[i].BorderWidth), lineY, rowLines[i].Color, sameStyle: false);
 					break;
 				}
@@ -225,24 +225,24 @@ internal class TableBorderRenderer
 			{
 				switch (tableColumnLines[i].Style)
 				{
-				case EnumD.Solid:
+				case BorderStyleKind.Solid:
 					DrawSolidVertical(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(tableColumnLines[i].BorderWidth), (float)Length2.Points(tableColumnLines[i].RowHeight), tableColumnLines[i].Color);
 					break;
-				case EnumD.Double:
+				case BorderStyleKind.Double:
 					DrawDoubleVertical(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(tableColumnLines[i].BorderWidth), (float)Length2.Points(tableColumnLines[i].RowHeight), tableColumnLines[i].Color);
 					break;
-				case EnumD.Dashed:
+				case BorderStyleKind.Dashed:
 					DrawDashedVertical(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(tableColumnLines[i].BorderWidth), (float)Length2.Points(tableColumnLines[i].RowHeight), tableColumnLines[i].Color);
 					break;
-				case EnumD.Dotted:
+				case BorderStyleKind.Dotted:
 					DrawDottedVertical(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(tableColumnLines[i].BorderWidth), (float)Length2.Points(tableColumnLines[i].RowHeight), tableColumnLines[i].Color);
 					break;
-				case EnumD.Groove:
-				case EnumD.Inset:
+				case BorderStyleKind.Groove:
+				case BorderStyleKind.Inset:
 					DrawTwoToneVertical(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(tableColumnLines[i].BorderWidth), (float)Length2.Points(tableColumnLines[i].RowHeight), tableColumnLines[i].Color, sameStyle: true);
 					break;
-				case EnumD.Ridge:
-				case EnumD.Outset:
+				case BorderStyleKind.Ridge:
+				case BorderStyleKind.Outset:
 					DrawTwoToneVertical(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(tableColumnLines[i].BorderWidth), (float)Length2.Points(tableColumnLines[i].RowHeight), tableColumnLines[i].Color, sameStyle: false);
 					break;
 				}
@@ -300,24 +300,24 @@ internal class TableBorderRenderer
 			{
 				switch (tableRowLines[i].Style)
 				{
-				case EnumD.Solid:
+				case BorderStyleKind.Solid:
 					DrawSolidHorizontal(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocationBase), (float)Length2.Points(tableRowLines[i].BorderWidth), lineY, tableRowLines[i].Color);
 					break;
-				case EnumD.Double:
+				case BorderStyleKind.Double:
 					DrawDoubleHorizontal(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocationBase), (float)Length2.Points(tableRowLines[i].BorderWidth), lineY, tableRowLines[i].Color);
 					break;
-				case EnumD.Dashed:
+				case BorderStyleKind.Dashed:
 					DrawDashedHorizontal(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocationBase), (float)Length2.Points(tableRowLines[i].BorderWidth), lineY, tableRowLines[i].Color);
 					break;
-				case EnumD.Dotted:
+				case BorderStyleKind.Dotted:
 					DrawDottedHorizontal(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocationBase), (float)Length2.Points(tableRowLines[i].BorderWidth), lineY, tableRowLines[i].Color);
 					break;
-				case EnumD.Groove:
-				case EnumD.Inset:
+				case BorderStyleKind.Groove:
+				case BorderStyleKind.Inset:
 					DrawTwoToneHorizontal(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocationBase), (float)Length2.Points(tableRowLines[i].BorderWidth), lineY, tableRowLines[i].Color, sameStyle: true);
 					break;
-				case EnumD.Ridge:
-				case EnumD.Outset:
+				case BorderStyleKind.Ridge:
+				case BorderStyleKind.Outset:
 					DrawTwoToneHorizontal(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocationBase), (float)Length2.Points(tableRowLines[i].BorderWidth), lineY, tableRowLines[i].Color, sameStyle: false);
 					break;
 				}

@@ -103,7 +103,7 @@ namespace Layout
                             if (elementNode.Element.BoxStyles.Width.HasValue)
                             {
                                 width = elementNode.Element.BoxStyles.Width.Value;
-                                if (elementNode.Element.BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Percent && Units.Length2.GreaterThan(width, Units.Length2.Zero))
+                                if (elementNode.Element.BoxStyles.WidthMetricType == App.Html.Styling.LengthUnit.Percent && Units.Length2.GreaterThan(width, Units.Length2.Zero))
                                 {
                                     // Percentage widths at or past the end of the array are
                                     // dropped silently. The ColWidth branch below has no such
@@ -191,7 +191,7 @@ namespace Layout
                         columnIndex = ((TableCellElement)elementNode.Element).ColumnIndex;
                         if (elementNode.Element.BoxStyles.Width.HasValue)
                         {
-                            if (elementNode.Element.BoxStyles.WidthMetricType == App.Html.Styling.EnumH.Percent)
+                            if (elementNode.Element.BoxStyles.WidthMetricType == App.Html.Styling.LengthUnit.Percent)
                             {
                                 // Percentage example: availableWidth 500 with width 40 gives 500 *
                                 // (40 / 100) = 200.
@@ -216,7 +216,7 @@ namespace Layout
                             // and it builds up across calls. The fixed layout reads it as
                             // AssignedColumnCount.
                             assignedColWidthCount += 1;
-                            if (((TableCellElement)elementNode.Element).ColWidth.WidthValue.MetricType == App.Html.Styling.EnumH.Ems)
+                            if (((TableCellElement)elementNode.Element).ColWidth.WidthValue.MetricType == App.Html.Styling.LengthUnit.Ems)
                             {
                                 // Em widths are multiplied by the font size cut down to a whole
                                 // number. A 2em width at 12.5pt becomes 2 * 12 = 24.
@@ -409,12 +409,12 @@ namespace Layout
                     // throw here.
                     if (elementNode.Element != null)
                     {
-                        if (elementNode.Element.BoxStyles.Border.LeftStyle != App.Html.Styling.EnumD.None && elementNode.Element.BoxStyles.Border.LeftStyle != App.Html.Styling.EnumD.Hidden)
+                        if (elementNode.Element.BoxStyles.Border.LeftStyle != App.Html.Styling.BorderStyleKind.None && elementNode.Element.BoxStyles.Border.LeftStyle != App.Html.Styling.BorderStyleKind.Hidden)
                         {
                             x = Units.Length2.Add(x, elementNode.Element.BoxStyles.Border.LeftWidth);
                             width = Units.Length2.Subtract(width, elementNode.Element.BoxStyles.Border.LeftWidth);
                         }
-                        if (elementNode.Element.BoxStyles.Border.TopStyle != App.Html.Styling.EnumD.None && elementNode.Element.BoxStyles.Border.TopStyle != App.Html.Styling.EnumD.Hidden)
+                        if (elementNode.Element.BoxStyles.Border.TopStyle != App.Html.Styling.BorderStyleKind.None && elementNode.Element.BoxStyles.Border.TopStyle != App.Html.Styling.BorderStyleKind.Hidden)
                         {
                             y = Units.Length2.Add(y, elementNode.Element.BoxStyles.Border.TopWidth);
                             height = Units.Length2.Subtract(height, elementNode.Element.BoxStyles.Border.TopWidth);
@@ -423,11 +423,11 @@ namespace Layout
                         {
                             elementNode = elementNode.Next;
                         }
-                        if (elementNode.Element.BoxStyles.Border.RightStyle != App.Html.Styling.EnumD.None && elementNode.Element.BoxStyles.Border.RightStyle != App.Html.Styling.EnumD.Hidden)
+                        if (elementNode.Element.BoxStyles.Border.RightStyle != App.Html.Styling.BorderStyleKind.None && elementNode.Element.BoxStyles.Border.RightStyle != App.Html.Styling.BorderStyleKind.Hidden)
                         {
                             width = Units.Length2.Subtract(width, elementNode.Element.BoxStyles.Border.RightWidth);
                         }
-                        if (elementNode.Element.BoxStyles.Border.BottomStyle != App.Html.Styling.EnumD.None && elementNode.Element.BoxStyles.Border.BottomStyle != App.Html.Styling.EnumD.Hidden)
+                        if (elementNode.Element.BoxStyles.Border.BottomStyle != App.Html.Styling.BorderStyleKind.None && elementNode.Element.BoxStyles.Border.BottomStyle != App.Html.Styling.BorderStyleKind.Hidden)
                         {
                             height = Units.Length2.Subtract(height, elementNode.Element.BoxStyles.Border.BottomWidth);
                         }
@@ -455,12 +455,12 @@ namespace Layout
                     ElementNode elementNode = line.Elements.Head;
                     if (elementNode.Element != null)
                     {
-                        if (elementNode.Element.BoxStyles.Border.LeftStyle != App.Html.Styling.EnumD.None && elementNode.Element.BoxStyles.Border.LeftStyle != App.Html.Styling.EnumD.Hidden)
+                        if (elementNode.Element.BoxStyles.Border.LeftStyle != App.Html.Styling.BorderStyleKind.None && elementNode.Element.BoxStyles.Border.LeftStyle != App.Html.Styling.BorderStyleKind.Hidden)
                         {
                             x = Units.Length2.Add(x, elementNode.Element.BoxStyles.Border.LeftWidth);
                             width = Units.Length2.Subtract(width, elementNode.Element.BoxStyles.Border.LeftWidth);
                         }
-                        if (elementNode.Element.BoxStyles.Border.TopStyle != App.Html.Styling.EnumD.None && elementNode.Element.BoxStyles.Border.TopStyle != App.Html.Styling.EnumD.Hidden)
+                        if (elementNode.Element.BoxStyles.Border.TopStyle != App.Html.Styling.BorderStyleKind.None && elementNode.Element.BoxStyles.Border.TopStyle != App.Html.Styling.BorderStyleKind.Hidden)
                         {
                             y = Units.Length2.Add(y, elementNode.Element.BoxStyles.Border.TopWidth);
                             height = Units.Length2.Subtract(height, elementNode.Element.BoxStyles.Border.TopWidth);
@@ -469,11 +469,11 @@ namespace Layout
                         {
                             elementNode = elementNode.Next;
                         }
-                        if (elementNode.Element.BoxStyles.Border.RightStyle != App.Html.Styling.EnumD.None && elementNode.Element.BoxStyles.Border.RightStyle != App.Html.Styling.EnumD.Hidden)
+                        if (elementNode.Element.BoxStyles.Border.RightStyle != App.Html.Styling.BorderStyleKind.None && elementNode.Element.BoxStyles.Border.RightStyle != App.Html.Styling.BorderStyleKind.Hidden)
                         {
                             width = Units.Length2.Subtract(width, elementNode.Element.BoxStyles.Border.RightWidth);
                         }
-                        if (elementNode.Element.BoxStyles.Border.BottomStyle != App.Html.Styling.EnumD.None && elementNode.Element.BoxStyles.Border.BottomStyle != App.Html.Styling.EnumD.Hidden)
+                        if (elementNode.Element.BoxStyles.Border.BottomStyle != App.Html.Styling.BorderStyleKind.None && elementNode.Element.BoxStyles.Border.BottomStyle != App.Html.Styling.BorderStyleKind.Hidden)
                         {
                             height = Units.Length2.Subtract(height, elementNode.Element.BoxStyles.Border.BottomWidth);
                         }

@@ -16,7 +16,7 @@ namespace Layout {
 
         private Graphics.BelleTor.Color2 color;
 
-        private App.Html.Styling.EnumD style;
+        private App.Html.Styling.BorderStyleKind style;
 
         private Units.Length2 leftBorderWidth;
 
@@ -185,7 +185,7 @@ namespace Layout {
             }
         }
 
-        internal App.Html.Styling.EnumD Style {
+        internal App.Html.Styling.BorderStyleKind Style {
             get {
                 return style;
             }

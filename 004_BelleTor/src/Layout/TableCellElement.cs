@@ -125,44 +125,44 @@ internal class TableCellElement : BoxLayoutElement
 	/// </summary>
 	private void DrawBackground(ContentWriter writer, Length2 x, Length2 y, Length2 width, Length2 height)
 	{
-		if (tableStyles.BorderCollapse != EnumC.Collapse)
+		if (tableStyles.BorderCollapse != BorderCollapseKind.Collapse)
 		{
-			if (BoxStyles.Border.LeftStyle != EnumD.None && BoxStyles.Border.LeftStyle != EnumD.None)
+			if (BoxStyles.Border.LeftStyle != BorderStyleKind.None && BoxStyles.Border.LeftStyle != BorderStyleKind.None)
 			{
 				width = Length2.Subtract(width, BoxStyles.Border.LeftWidth);
 				x = Length2.Add(x, BoxStyles.Border.LeftWidth);
 			}
-			if (BoxStyles.Border.RightStyle != EnumD.None && BoxStyles.Border.RightStyle != EnumD.None)
+			if (BoxStyles.Border.RightStyle != BorderStyleKind.None && BoxStyles.Border.RightStyle != BorderStyleKind.None)
 			{
 				width = Length2.Subtract(width, BoxStyles.Border.RightWidth);
 			}
-			if (BoxStyles.Border.TopStyle != EnumD.None && BoxStyles.Border.TopStyle != EnumD.None)
+			if (BoxStyles.Border.TopStyle != BorderStyleKind.None && BoxStyles.Border.TopStyle != BorderStyleKind.None)
 			{
 				height = Length2.Subtract(height, BoxStyles.Border.TopWidth);
 				y = Length2.Add(y, BoxStyles.Border.TopWidth);
 			}
-			if (BoxStyles.Border.BottomStyle != EnumD.None && BoxStyles.Border.BottomStyle != EnumD.None)
+			if (BoxStyles.Border.BottomStyle != BorderStyleKind.None && BoxStyles.Border.BottomStyle != BorderStyleKind.None)
 			{
 				height = Length2.Subtract(height, BoxStyles.Border.BottomWidth);
 			}
 		}
 		else
 		{
-			if (BoxStyles.Border.OriginalLeftStyle != EnumD.None && BoxStyles.Border.OriginalLeftStyle != EnumD.None)
+			if (BoxStyles.Border.OriginalLeftStyle != BorderStyleKind.None && BoxStyles.Border.OriginalLeftStyle != BorderStyleKind.None)
 			{
 				width = Length2.Subtract(width, BoxStyles.Border.OriginalLeftWidth);
 				x = Length2.Add(x, BoxStyles.Border.OriginalLeftWidth);
 			}
-			if (BoxStyles.Border.OriginalRightStyle != EnumD.None && BoxStyles.Border.OriginalRightStyle != EnumD.None)
+			if (BoxStyles.Border.OriginalRightStyle != BorderStyleKind.None && BoxStyles.Border.OriginalRightStyle != BorderStyleKind.None)
 			{
 				width = Length2.Subtract(width, BoxStyles.Border.OriginalRightWidth);
 			}
-			if (BoxStyles.Border.OriginalTopStyle != EnumD.None && BoxStyles.Border.OriginalTopStyle != EnumD.None)
+			if (BoxStyles.Border.OriginalTopStyle != BorderStyleKind.None && BoxStyles.Border.OriginalTopStyle != BorderStyleKind.None)
 			{
 				height = Length2.Subtract(height, BoxStyles.Border.OriginalTopWidth);
 				y = Length2.Add(y, BoxStyles.Border.OriginalTopWidth);
 			}
-			if (BoxStyles.Border.OriginalBottomStyle != EnumD.None && BoxStyles.Border.OriginalBottomStyle != EnumD.None)
+			if (BoxStyles.Border.OriginalBottomStyle != BorderStyleKind.None && BoxStyles.Border.OriginalBottomStyle != BorderStyleKind.None)
 			{
 				height = Length2.Subtract(height, BoxStyles.Border.OriginalBottomWidth);
 			}
@@ -180,44 +180,44 @@ internal class TableCellElement : BoxLayoutElement
 	/// </summary>
 	private void RenderBackground(ContentWriter writer, Length2 x, Length2 y, Length2 width, Length2 height)
 	{
-		if (tableStyles.BorderCollapse != EnumC.Collapse)
+		if (tableStyles.BorderCollapse != BorderCollapseKind.Collapse)
 		{
-			if (BoxStyles.Border.LeftStyle != EnumD.None && BoxStyles.Border.LeftStyle != EnumD.None)
+			if (BoxStyles.Border.LeftStyle != BorderStyleKind.None && BoxStyles.Border.LeftStyle != BorderStyleKind.None)
 			{
 				width = Length2.Subtract(width, BoxStyles.Border.LeftWidth);
 				x = Length2.Add(x, BoxStyles.Border.LeftWidth);
 			}
-			if (BoxStyles.Border.RightStyle != EnumD.None && BoxStyles.Border.RightStyle != EnumD.None)
+			if (BoxStyles.Border.RightStyle != BorderStyleKind.None && BoxStyles.Border.RightStyle != BorderStyleKind.None)
 			{
 				width = Length2.Subtract(width, BoxStyles.Border.RightWidth);
 			}
-			if (BoxStyles.Border.TopStyle != EnumD.None && BoxStyles.Border.TopStyle != EnumD.None)
+			if (BoxStyles.Border.TopStyle != BorderStyleKind.None && BoxStyles.Border.TopStyle != BorderStyleKind.None)
 			{
 				height = Length2.Subtract(height, BoxStyles.Border.TopWidth);
 				y = Length2.Add(y, BoxStyles.Border.TopWidth);
 			}
-			if (BoxStyles.Border.BottomStyle != EnumD.None && BoxStyles.Border.BottomStyle != EnumD.None)
+			if (BoxStyles.Border.BottomStyle != BorderStyleKind.None && BoxStyles.Border.BottomStyle != BorderStyleKind.None)
 			{
 				height = Length2.Subtract(height, BoxStyles.Border.BottomWidth);
 			}
 		}
 		else
 		{
-			if (BoxStyles.Border.OriginalLeftStyle != EnumD.None && BoxStyles.Border.OriginalLeftStyle != EnumD.None)
+			if (BoxStyles.Border.OriginalLeftStyle != BorderStyleKind.None && BoxStyles.Border.OriginalLeftStyle != BorderStyleKind.None)
 			{
 				width = Length2.Subtract(width, BoxStyles.Border.OriginalLeftWidth);
 				x = Length2.Add(x, BoxStyles.Border.OriginalLeftWidth);
 			}
-			if (BoxStyles.Border.OriginalRightStyle != EnumD.None && BoxStyles.Border.OriginalRightStyle != EnumD.None)
+			if (BoxStyles.Border.OriginalRightStyle != BorderStyleKind.None && BoxStyles.Border.OriginalRightStyle != BorderStyleKind.None)
 			{
 				width = Length2.Subtract(width, BoxStyles.Border.OriginalRightWidth);
 			}
-			if (BoxStyles.Border.OriginalTopStyle != EnumD.None && BoxStyles.Border.OriginalTopStyle != EnumD.None)
+			if (BoxStyles.Border.OriginalTopStyle != BorderStyleKind.None && BoxStyles.Border.OriginalTopStyle != BorderStyleKind.None)
 			{
 				height = Length2.Subtract(height, BoxStyles.Border.OriginalTopWidth);
 				y = Length2.Add(y, BoxStyles.Border.OriginalTopWidth);
 			}
-			if (BoxStyles.Border.OriginalBottomStyle != EnumD.None && BoxStyles.Border.OriginalBottomStyle != EnumD.None)
+			if (BoxStyles.Border.OriginalBottomStyle != BorderStyleKind.None && BoxStyles.Border.OriginalBottomStyle != BorderStyleKind.None)
 			{
 				height = Length2.Subtract(height, BoxStyles.Border.OriginalBottomWidth);
 			}
@@ -331,11 +331,11 @@ internal class TableCellElement : BoxLayoutElement
 		Length2 offset = line.Width;
 		switch (textStyle.TextAlign)
 		{
-		case EnumAa.Right:
+		case TextAlignKind.Right:
 			offset = Length2.Subtract(Length2.Subtract(Width, horizontalSpace), offset);
 			ShiftElements(head, offset);
 			break;
-		case EnumAa.Center:
+		case TextAlignKind.Center:
 			offset = Length2.Subtract(Length2.Subtract(Width, horizontalSpace), offset);
 			offset = Length2.Divide(offset, 2);
 			offset = Length2.Add(offset, GetLeftSpace());
@@ -390,7 +390,7 @@ internal class TableCellElement : BoxLayoutElement
 			}
 			// An unset vertical-align is inherited from the parent row and written back into this
 			// cell's style, so later calls see the inherited value.
-			if (textStyle.VerticalAlign == EnumE.None)
+			if (textStyle.VerticalAlign == VerticalAlignKind.None)
 			{
 				textStyle.VerticalAlign = ((TextStyle)ParentLayoutElement.Styles).VerticalAlign;
 				textStyle.VerticalAlignNumeralValue = ((TextStyle)ParentLayoutElement.Styles).VerticalAlignNumeralValue;
@@ -405,16 +405,16 @@ internal class TableCellElement : BoxLayoutElement
 				}
 				offset = contentHeight;
 				break;
-			case EnumE.Baseline:
-			case EnumE.Sub:
-			case EnumE.Super:
-			case EnumE.TextTop:
-			case EnumE.TextBottom:
-			case EnumE.Top:
-			case EnumE.Length:
-			case EnumE.Percentage:
+			case VerticalAlignKind.Baseline:
+			case VerticalAlignKind.Sub:
+			case VerticalAlignKind.Super:
+			case VerticalAlignKind.TextTop:
+			case VerticalAlignKind.TextBottom:
+			case VerticalAlignKind.Top:
+			case VerticalAlignKind.Length:
+			case VerticalAlignKind.Percentage:
 				break;
-			case EnumE.Bottom:
+			case VerticalAlignKind.Bottom:
 				contentHeight = Length2.Subtract(Length2.Subtract(Height, topSpace), contentHeight);
 				offset = contentHeight;
 				break;
@@ -454,7 +454,7 @@ internal class TableCellElement : BoxLayoutElement
 
 	private Length2 GetTopSpace()
 	{
-		if (tableStyles.BorderCollapse != EnumC.Collapse)
+		if (tableStyles.BorderCollapse != BorderCollapseKind.Collapse)
 		{
 			return Length2.Add(Length2.Add(BoxStyles.Border.TopWidth, BoxStyles.Margin.Top), BoxStyles.Padding.Top);
 		}
@@ -467,7 +467,7 @@ internal class TableCellElement : BoxLayoutElement
 
 	private Length2 GetBottomSpace()
 	{
-		if (tableStyles.BorderCollapse != EnumC.Collapse)
+		if (tableStyles.BorderCollapse != BorderCollapseKind.Collapse)
 		{
 			return Length2.Add(Length2.Add(BoxStyles.Border.BottomWidth, BoxStyles.Margin.Bottom), BoxStyles.Padding.Bottom);
 		}
@@ -476,7 +476,7 @@ internal class TableCellElement : BoxLayoutElement
 
 	private Length2 GetLeftSpace()
 	{
-		if (tableStyles.BorderCollapse != EnumC.Collapse)
+		if (tableStyles.BorderCollapse != BorderCollapseKind.Collapse)
 		{
 			return Length2.Add(Length2.Add(BoxStyles.Border.LeftWidth, BoxStyles.Margin.Left), BoxStyles.Padding.Left);
 		}
@@ -485,7 +485,7 @@ internal class TableCellElement : BoxLayoutElement
 
 	private Length2 GetRightSpace()
 	{
-		if (tableStyles.BorderCollapse != EnumC.Collapse)
+		if (tableStyles.BorderCollapse != BorderCollapseKind.Collapse)
 		{
 			return Length2.Add(Length2.Add(BoxStyles.Border.RightWidth, BoxStyles.Margin.Right), BoxStyles.Padding.Right);
 		}
@@ -539,8 +539,8 @@ internal class TableCellElement : BoxLayoutElement
 					startsWithSpace = elementNode.Element.StartWithSpace;
 					if (elementNode.Element.BoxStyles.DisplayGiven)
 					{
-						EnumP? display = elementNode.Element.BoxStyles.Display;
-						if (display.HasValue && display.GetValueOrDefault() == EnumP.Inline)
+						DisplayKind? display = elementNode.Element.BoxStyles.Display;
+						if (display.HasValue && display.GetValueOrDefault() == DisplayKind.Inline)
 						{
 							if (inInlineRun)
 							{
@@ -698,7 +698,7 @@ internal class TableCellElement : BoxLayoutElement
 		Width = width;
 		MaximumWidth = width;
 		BoxStyles.Width = width;
-		BoxStyles.WidthMetricType = EnumH.Points;
+		BoxStyles.WidthMetricType = LengthUnit.Points;
 		BoxStyles.WidthPercentage = false;
 		return LayoutBlockBox(width, height);
 	}
@@ -721,9 +721,9 @@ internal class TableCellElement : BoxLayoutElement
 		{
 			DrawBackground(writer, x, boxY, boxWidth, boxHeight);
 			Length2 paddingLeft = BoxStyles.Padding.Left;
-			if (tableStyles.BorderCollapse != EnumC.Collapse)
+			if (tableStyles.BorderCollapse != BorderCollapseKind.Collapse)
 			{
-				if (BoxStyles.Border.LeftStyle != EnumD.None)
+				if (BoxStyles.Border.LeftStyle != BorderStyleKind.None)
 				{
 					leftBorder = BoxStyles.Border.LeftWidth;
 				}
@@ -731,7 +731,7 @@ internal class TableCellElement : BoxLayoutElement
 			}
 			else
 			{
-				if (BoxStyles.Border.OriginalLeftStyle != EnumD.None)
+				if (BoxStyles.Border.OriginalLeftStyle != BorderStyleKind.None)
 				{
 					leftBorder = BoxStyles.Border.OriginalLeftWidth;
 				}
@@ -747,8 +747,8 @@ internal class TableCellElement : BoxLayoutElement
 			while (lineNode != null && lineNode.Line != null)
 			{
 				LayoutLine line = lineNode.Line;
-				EnumB visibility = BoxStyles.Visibility;
-				if (visibility == EnumB.Visible || visibility == EnumB.Inherit)
+				VisibilityKind visibility = BoxStyles.Visibility;
+				if (visibility == VisibilityKind.Visible || visibility == VisibilityKind.Inherit)
 				{
 					line.Visibility = true;
 				}
@@ -760,7 +760,7 @@ internal class TableCellElement : BoxLayoutElement
 				{
 					AlignLine(line);
 					lineY = Length2.Add(y, verticalOffset);
-					if (textStyle.TextAlign == EnumAa.NotSet || textStyle.TextAlign == EnumAa.Left)
+					if (textStyle.TextAlign == TextAlignKind.NotSet || textStyle.TextAlign == TextAlignKind.Left)
 					{
 						line.DrawElements(writer, Length2.Add(Length2.Add(x, paddingLeft), leftBorder), lineY);
 					}
@@ -776,7 +776,7 @@ internal class TableCellElement : BoxLayoutElement
 		else
 		{
 			DrawBackground(writer, x, boxY, boxWidth, boxHeight);
-			if (tableStyles.BorderCollapse != EnumC.Collapse)
+			if (tableStyles.BorderCollapse != BorderCollapseKind.Collapse)
 			{
 				BoxStyles.Border.DrawBorders(writer, x, boxY, boxWidth, boxHeight);
 			}
@@ -831,9 +831,9 @@ internal class TableCellElement : BoxLayoutElement
 		{
 			RenderBackground(writer, x, boxY, boxWidth, boxHeight);
 			Length2 paddingLeft = BoxStyles.Padding.Left;
-			if (tableStyles.BorderCollapse != EnumC.Collapse)
+			if (tableStyles.BorderCollapse != BorderCollapseKind.Collapse)
 			{
-				if (BoxStyles.Border.LeftStyle != EnumD.None)
+				if (BoxStyles.Border.LeftStyle != BorderStyleKind.None)
 				{
 					leftBorder = BoxStyles.Border.LeftWidth;
 				}
@@ -841,7 +841,7 @@ internal class TableCellElement : BoxLayoutElement
 			}
 			else
 			{
-				if (BoxStyles.Border.OriginalLeftStyle != EnumD.None)
+				if (BoxStyles.Border.OriginalLeftStyle != BorderStyleKind.None)
 				{
 					leftBorder = BoxStyles.Border.OriginalLeftWidth;
 				}
@@ -855,8 +855,8 @@ internal class TableCellElement : BoxLayoutElement
 			while (lineNode != null && lineNode.Line != null)
 			{
 				LayoutLine line = lineNode.Line;
-				EnumB visibility = BoxStyles.Visibility;
-				if (visibility == EnumB.Visible || visibility == EnumB.Inherit)
+				VisibilityKind visibility = BoxStyles.Visibility;
+				if (visibility == VisibilityKind.Visible || visibility == VisibilityKind.Inherit)
 				{
 					line.Visibility = true;
 				}
@@ -868,7 +868,7 @@ internal class TableCellElement : BoxLayoutElement
 				{
 					AlignLine(line);
 					lineY = Length2.Add(y, verticalOffset);
-					if (textStyle.TextAlign == EnumAa.NotSet || textStyle.TextAlign == EnumAa.Left)
+					if (textStyle.TextAlign == TextAlignKind.NotSet || textStyle.TextAlign == TextAlignKind.Left)
 					{
 						line.DrawElementsWithPosition(writer, Length2.Add(Length2.Add(x, paddingLeft), leftBorder), lineY, cellElement, ref relations);
 					}
@@ -884,7 +884,7 @@ internal class TableCellElement : BoxLayoutElement
 		else
 		{
 			RenderBackground(writer, x, boxY, boxWidth, boxHeight);
-			if (tableStyles.BorderCollapse != EnumC.Collapse)
+			if (tableStyles.BorderCollapse != BorderCollapseKind.Collapse)
 			{
 				BoxStyles.Border.DrawBorders(writer, x, boxY, boxWidth, boxHeight);
 			}

@@ -118,9 +118,9 @@ namespace Layout
 			// Under collapsed borders the cell's width and height include its border widths, so
 			// each side whose style is not None is taken off the area before the background image
 			// is painted, and the image never covers a drawn border.
-			if ( this.tableStyles.BorderCollapse == EnumC.Collapse )
+			if ( this.tableStyles.BorderCollapse == BorderCollapseKind.Collapse )
 			{
-				if ( this.BoxStyles.Border.LeftStyle != EnumD.None )
+				if ( this.BoxStyles.Border.LeftStyle != BorderStyleKind.None )
 				{
 					width = Length2.Subtract( width, this.BoxStyles.Border.LeftWidth );
 					// A left border moves the start of the painted area right by its width as well
@@ -130,19 +130,19 @@ namespace Layout
 
 				}
 
-				if ( this.BoxStyles.Border.RightStyle != EnumD.None )
+				if ( this.BoxStyles.Border.RightStyle != BorderStyleKind.None )
 				{
 					width = Length2.Subtract( width, this.BoxStyles.Border.RightWidth );
 				}
 
-				if ( this.BoxStyles.Border.TopStyle != EnumD.None )
+				if ( this.BoxStyles.Border.TopStyle != BorderStyleKind.None )
 				{
 					height = Length2.Subtract( height, this.BoxStyles.Border.TopWidth );
 					// A top border likewise moves the start of the area down by its width.
 					y = Length2.Add( y, this.BoxStyles.Border.TopWidth );
 				}
 
-				if ( this.BoxStyles.Border.BottomStyle != EnumD.None )
+				if ( this.BoxStyles.Border.BottomStyle != BorderStyleKind.None )
 				{
 					height = Length2.Subtract( height, this.BoxStyles.Border.BottomWidth );
 				}
@@ -167,27 +167,27 @@ namespace Layout
 			Length2 width = this.colWidth;
 			Length2 height = this.colHeight;
 
-			if ( this.tableStyles.BorderCollapse == EnumC.Collapse )
+			if ( this.tableStyles.BorderCollapse == BorderCollapseKind.Collapse )
 			{
-				if ( this.BoxStyles.Border.LeftStyle != EnumD.None )
+				if ( this.BoxStyles.Border.LeftStyle != BorderStyleKind.None )
 				{
 					width = Length2.Subtract( width, this.BoxStyles.Border.LeftWidth );
 					x = Length2.Add( x, this.BoxStyles.Border.LeftWidth );
 
 				}
 
-				if ( this.BoxStyles.Border.RightStyle != EnumD.None )
+				if ( this.BoxStyles.Border.RightStyle != BorderStyleKind.None )
 				{
 					width = Length2.Subtract( width, this.BoxStyles.Border.RightWidth );
 				}
 
-				if ( this.BoxStyles.Border.TopStyle != EnumD.None )
+				if ( this.BoxStyles.Border.TopStyle != BorderStyleKind.None )
 				{
 					height = Length2.Subtract( height, this.BoxStyles.Border.TopWidth );
 					y = Length2.Add( y, this.BoxStyles.Border.TopWidth );
 				}
 
-				if ( this.BoxStyles.Border.BottomStyle != EnumD.None )
+				if ( this.BoxStyles.Border.BottomStyle != BorderStyleKind.None )
 				{
 					height = Length2.Subtract( height, this.BoxStyles.Border.BottomWidth );
 				}

@@ -85,7 +85,7 @@ namespace Layout
                 // a parent.
                 if (parent.Id == 144937050)
                 {
-                    if (parent.TableStyles.BorderCollapse == EnumC.Collapse)
+                    if (parent.TableStyles.BorderCollapse == BorderCollapseKind.Collapse)
                     {
                         topOffset = parent.BoxStyles.CollapsedTopHeight;
                     }
@@ -116,7 +116,7 @@ namespace Layout
                 Length2 topOffset = Length2.Zero;
                 if (parent.Id == 144937050)
                 {
-                    if (parent.TableStyles.BorderCollapse == EnumC.Collapse)
+                    if (parent.TableStyles.BorderCollapse == BorderCollapseKind.Collapse)
                     {
                         topOffset = parent.BoxStyles.CollapsedTopHeight;
                     }

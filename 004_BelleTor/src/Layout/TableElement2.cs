@@ -365,12 +365,12 @@ namespace Layout
 
 		private void DrawTableBorders(ContentWriter writer, Length2 x, Length2 y, Length2[] captionHeights, Length2 height)
 		{
-			if (BoxStyles.Visibility == EnumB.Hidden)
+			if (BoxStyles.Visibility == VisibilityKind.Hidden)
 			{
 				return;
 			}
 			y = Length2.Add(y, BoxStyles.Margin.Top);
-			if (tableStyles.BorderCollapse != EnumC.Collapse)
+			if (tableStyles.BorderCollapse != BorderCollapseKind.Collapse)
 			{
 				DrawSeparateBorders(writer, x, y, captionHeights, height);
 			}
@@ -450,7 +450,7 @@ namespace Layout
 			Length2 top = y;
 			Length2 width = tableWidth;
 			Length2 height = Length2.Subtract(Length2.Subtract(Height, BoxStyles.Margin.Bottom), BoxStyles.Margin.Top);
-			if (tableStyles.BorderCollapse != EnumC.Collapse)
+			if (tableStyles.BorderCollapse != BorderCollapseKind.Collapse)
 			{
 				if (BoxStyles.Border.LeftStyle != 0)
 				{
@@ -513,7 +513,7 @@ namespace Layout
 			Length2 top = y;
 			Length2 width = tableWidth;
 			Length2 height = Length2.Subtract(Length2.Subtract(Height, BoxStyles.Margin.Bottom), BoxStyles.Margin.Top);
-			if (tableStyles.BorderCollapse != EnumC.Collapse)
+			if (tableStyles.BorderCollapse != BorderCollapseKind.Collapse)
 			{
 				if (BoxStyles.Border.LeftStyle != 0)
 				{
@@ -590,7 +590,7 @@ namespace Layout
 				for (int i = 0; i < colGroupElements.Count; i++)
 				{
 					TableCellElement2 column = (TableCellElement2)colGroupElements[i];
-					if (column.BoxStyles.Visibility == EnumB.Collapse)
+					if (column.BoxStyles.Visibility == VisibilityKind.Collapse)
 					{
 						int colSpan = ((TextStyle)column.Styles).ColSpan;
 						int columnIndex = column.ColumnIndex;
@@ -625,7 +625,7 @@ namespace Layout
 						case 889490394:
 						case 442866842:
 						case 718642778:
-							if (line.Elements.Head.Element.BoxStyles.Visibility == EnumB.Collapse)
+							if (line.Elements.Head.Element.BoxStyles.Visibility == VisibilityKind.Collapse)
 							{
 								line.Elements = null;
 								line = null;
@@ -636,7 +636,7 @@ namespace Layout
 							}
 							break;
 						case 1946:
-							if (line.Elements.Head.Element.BoxStyles.Visibility == EnumB.Collapse)
+							if (line.Elements.Head.Element.BoxStyles.Visibility == VisibilityKind.Collapse)
 							{
 								line.Elements = null;
 								line = null;
@@ -677,7 +677,7 @@ namespace Layout
 				{
 					line.RemoveElement(elementNode);
 				}
-				else if (((TableCellElement)elementNode.Element).BoxStyles.Visibility == EnumB.Collapse)
+				else if (((TableCellElement)elementNode.Element).BoxStyles.Visibility == VisibilityKind.Collapse)
 				{
 					line.RemoveElement(elementNode);
 				}
@@ -692,10 +692,10 @@ namespace Layout
 		{
 			// A centred table inside an element with Id 141185593 takes center alignment, and then
 			// AlignX shifts x.
-			EnumAa textAlign = ((TextStyle)ParentLayoutElement.Styles).TextAlign;
-			if (ParentLayoutElement.Id == 141185593 && textAlign == EnumAa.Center)
+			TextAlignKind textAlign = ((TextStyle)ParentLayoutElement.Styles).TextAlign;
+			if (ParentLayoutElement.Id == 141185593 && textAlign == TextAlignKind.Center)
 			{
-				textStyle.TextAlign = EnumAa.Center;
+				textStyle.TextAlign = TextAlignKind.Center;
 			}
 			return Length2.Add(x, AlignX);
 		}
@@ -839,7 +839,7 @@ namespace Layout
 			Length2 horizontalStart = Length2.Add(x, horizontalSpacing);
 			Length2 verticalStart = Length2.Add(Length2.Add(y, verticalSpacing), captionHeights[0]);
 			Length2 columnHeight = Length2.Subtract(Length2.Subtract(Length2.Subtract(Height, Length2.Multiply(verticalSpacing, 2)), captionHeights[0]), captionHeights[1]);
-			if (tableStyles.BorderCollapse != EnumC.Collapse)
+			if (tableStyles.BorderCollapse != BorderCollapseKind.Collapse)
 			{
 				if (BoxStyles.Border.LeftStyle != 0)
 				{
@@ -894,7 +894,7 @@ namespace Layout
 			Length2 horizontalStart = Length2.Add(x, horizontalSpacing);
 			Length2 verticalStart = Length2.Add(Length2.Add(y, verticalSpacing), captionHeights[0]);
 			Length2 columnHeight = Length2.Subtract(Length2.Subtract(Length2.Subtract(Height, Length2.Multiply(verticalSpacing, 2)), captionHeights[0]), captionHeights[1]);
-			if (tableStyles.BorderCollapse != EnumC.Collapse)
+			if (tableStyles.BorderCollapse != BorderCollapseKind.Collapse)
 			{
 				if (BoxStyles.Border.LeftStyle != 0)
 				{
@@ -1063,7 +1063,7 @@ namespace Layout
 							}
 						}
 					}
-					if (BoxStyles.Width.HasValue && BoxStyles.WidthMetricType != EnumH.Percent && Length2.GreaterThan(BoxStyles.Width.Value, widest))
+					if (BoxStyles.Width.HasValue && BoxStyles.WidthMetricType != LengthUnit.Percent && Length2.GreaterThan(BoxStyles.Width.Value, widest))
 					{
 						MaxNonBreakableContentWidth = Length2.Add(BoxStyles.Width.Value, extent);
 					}
@@ -1128,7 +1128,7 @@ namespace Layout
 				// This must run after the widths are assigned, because it writes into ColumnWidths
 				// at the hidden indexes.
 				RemoveHiddenColumns();
-				if (tableStyles.BorderCollapse == EnumC.Collapse)
+				if (tableStyles.BorderCollapse == BorderCollapseKind.Collapse)
 				{
 					TableStructure.CollapseBorder.ComputeSpannedColumnWidths();
 				}
@@ -1179,7 +1179,7 @@ namespace Layout
 			}
 			// Collapsed tables always add the original border widths. Separate tables add a side's
 			// width only when that side has a border style.
-			if (tableStyles.BorderCollapse == EnumC.Collapse)
+			if (tableStyles.BorderCollapse == BorderCollapseKind.Collapse)
 			{
 				tableWidth = Length2.Add(tableWidth, BoxStyles.Border.OriginalLeftWidth);
 				tableWidth = Length2.Add(tableWidth, BoxStyles.Border.OriginalRightWidth);
@@ -1264,7 +1264,7 @@ namespace Layout
 			DrawBackground(writer, x, y, captionHeights);
 			DrawColumnGroups(writer, x, y, horizontalSpacing, verticalSpacing, captionHeights);
 			// Separate borders use the summed fitted row heights plus spacing, not the box height.
-			if (tableStyles.BorderCollapse != EnumC.Collapse)
+			if (tableStyles.BorderCollapse != BorderCollapseKind.Collapse)
 			{
 				int rowCount = 0;
 				height = SumFittedRowHeights(Lines, ref rowCount);
@@ -1301,7 +1301,7 @@ namespace Layout
 			Length2 height = Length2.Subtract(Length2.Subtract(Height, BoxStyles.Margin.Top), BoxStyles.Margin.Bottom);
 			RenderBackground(writer, x, y, captionHeights);
 			RenderColumnGroups(writer, x, y, horizontalSpacing, verticalSpacing, captionHeights, structureElement);
-			if (tableStyles.BorderCollapse != EnumC.Collapse)
+			if (tableStyles.BorderCollapse != BorderCollapseKind.Collapse)
 			{
 				int rowCount = 0;
 				height = SumFittedRowHeights(Lines, ref rowCount);

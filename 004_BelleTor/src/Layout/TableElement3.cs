@@ -143,21 +143,21 @@ namespace Layout
 		{
 			Length2 width = Width;
 			Length2 height = GetAdjustedHeight(spacing);
-			if (tableStyleSet.BorderCollapse == EnumC.Collapse)
+			if (tableStyleSet.BorderCollapse == BorderCollapseKind.Collapse)
 			{
-				if (BoxStyles.Border.LeftStyle != EnumD.None)
+				if (BoxStyles.Border.LeftStyle != BorderStyleKind.None)
 				{
 					width = Length2.Subtract(width, BoxStyles.Border.LeftWidth);
 				}
-				if (BoxStyles.Border.RightStyle != EnumD.None)
+				if (BoxStyles.Border.RightStyle != BorderStyleKind.None)
 				{
 					width = Length2.Subtract(width, BoxStyles.Border.RightWidth);
 				}
-				if (BoxStyles.Border.TopStyle != EnumD.None)
+				if (BoxStyles.Border.TopStyle != BorderStyleKind.None)
 				{
 					height = Length2.Subtract(height, BoxStyles.Border.TopWidth);
 				}
-				if (BoxStyles.Border.BottomStyle != EnumD.None)
+				if (BoxStyles.Border.BottomStyle != BorderStyleKind.None)
 				{
 					height = Length2.Subtract(height, BoxStyles.Border.BottomWidth);
 				}
@@ -180,21 +180,21 @@ namespace Layout
 		{
 			Length2 width = Width;
 			Length2 height = GetAdjustedHeight(spacing);
-			if (tableStyleSet.BorderCollapse == EnumC.Collapse)
+			if (tableStyleSet.BorderCollapse == BorderCollapseKind.Collapse)
 			{
-				if (BoxStyles.Border.LeftStyle != EnumD.None)
+				if (BoxStyles.Border.LeftStyle != BorderStyleKind.None)
 				{
 					width = Length2.Subtract(width, BoxStyles.Border.LeftWidth);
 				}
-				if (BoxStyles.Border.RightStyle != EnumD.None)
+				if (BoxStyles.Border.RightStyle != BorderStyleKind.None)
 				{
 					width = Length2.Subtract(width, BoxStyles.Border.RightWidth);
 				}
-				if (BoxStyles.Border.TopStyle != EnumD.None)
+				if (BoxStyles.Border.TopStyle != BorderStyleKind.None)
 				{
 					height = Length2.Subtract(height, BoxStyles.Border.TopWidth);
 				}
-				if (BoxStyles.Border.BottomStyle != EnumD.None)
+				if (BoxStyles.Border.BottomStyle != BorderStyleKind.None)
 				{
 					height = Length2.Subtract(height, BoxStyles.Border.BottomWidth);
 				}

@@ -86,21 +86,21 @@ namespace Layout
 		{
 			Length2 width = Width;
 			Length2 height = Height;
-			if (tableStyles.BorderCollapse == EnumC.Separate)
+			if (tableStyles.BorderCollapse == BorderCollapseKind.Separate)
 			{
-				if (BoxStyles.Border.LeftStyle != EnumD.None)
+				if (BoxStyles.Border.LeftStyle != BorderStyleKind.None)
 				{
 					width = Length2.Combine(width, BoxStyles.Border.LeftWidth);
 				}
-				if (BoxStyles.Border.RightStyle != EnumD.None)
+				if (BoxStyles.Border.RightStyle != BorderStyleKind.None)
 				{
 					width = Length2.Combine(width, BoxStyles.Border.RightWidth);
 				}
-				if (BoxStyles.Border.TopStyle != EnumD.None)
+				if (BoxStyles.Border.TopStyle != BorderStyleKind.None)
 				{
 					height = Length2.Combine(height, BoxStyles.Border.TopWidth);
 				}
-				if (BoxStyles.Border.BottomStyle != EnumD.None)
+				if (BoxStyles.Border.BottomStyle != BorderStyleKind.None)
 				{
 					height = Length2.Combine(height, BoxStyles.Border.BottomWidth);
 				}
@@ -119,21 +119,21 @@ namespace Layout
 		{
 			Length2 width = Width;
 			Length2 height = Height;
-			if (tableStyles.BorderCollapse == EnumC.Separate)
+			if (tableStyles.BorderCollapse == BorderCollapseKind.Separate)
 			{
-				if (BoxStyles.Border.LeftStyle != EnumD.None)
+				if (BoxStyles.Border.LeftStyle != BorderStyleKind.None)
 				{
 					width = Length2.Combine(width, BoxStyles.Border.LeftWidth);
 				}
-				if (BoxStyles.Border.RightStyle != EnumD.None)
+				if (BoxStyles.Border.RightStyle != BorderStyleKind.None)
 				{
 					width = Length2.Combine(width, BoxStyles.Border.RightWidth);
 				}
-				if (BoxStyles.Border.TopStyle != EnumD.None)
+				if (BoxStyles.Border.TopStyle != BorderStyleKind.None)
 				{
 					height = Length2.Combine(height, BoxStyles.Border.TopWidth);
 				}
-				if (BoxStyles.Border.BottomStyle != EnumD.None)
+				if (BoxStyles.Border.BottomStyle != BorderStyleKind.None)
 				{
 					height = Length2.Combine(height, BoxStyles.Border.BottomWidth);
 				}
@@ -354,21 +354,21 @@ namespace Layout
 		{
 			Length2 width = Width;
 			Length2 height = Height;
-			if (tableStyles.BorderCollapse == EnumC.Separate)
+			if (tableStyles.BorderCollapse == BorderCollapseKind.Separate)
 			{
-				if (BoxStyles.Border.LeftStyle != EnumD.None)
+				if (BoxStyles.Border.LeftStyle != BorderStyleKind.None)
 				{
 					width = Length2.Combine(width, BoxStyles.Border.LeftWidth);
 				}
-				if (BoxStyles.Border.RightStyle != EnumD.None)
+				if (BoxStyles.Border.RightStyle != BorderStyleKind.None)
 				{
 					width = Length2.Combine(width, BoxStyles.Border.RightWidth);
 				}
-				if (BoxStyles.Border.TopStyle != EnumD.None)
+				if (BoxStyles.Border.TopStyle != BorderStyleKind.None)
 				{
 					height = Length2.Combine(height, BoxStyles.Border.TopWidth);
 				}
-				if (BoxStyles.Border.BottomStyle != EnumD.None)
+				if (BoxStyles.Border.BottomStyle != BorderStyleKind.None)
 				{
 					height = Length2.Combine(height, BoxStyles.Border.BottomWidth);
 				}
@@ -387,21 +387,21 @@ namespace Layout
 		{
 			Length2 width = Width;
 			Length2 height = Height;
-			if (tableStyles.BorderCollapse == EnumC.Separate)
+			if (tableStyles.BorderCollapse == BorderCollapseKind.Separate)
 			{
-				if (BoxStyles.Border.LeftStyle != EnumD.None)
+				if (BoxStyles.Border.LeftStyle != BorderStyleKind.None)
 				{
 					width = Length2.Combine(width, BoxStyles.Border.LeftWidth);
 				}
-				if (BoxStyles.Border.RightStyle != EnumD.None)
+				if (BoxStyles.Border.RightStyle != BorderStyleKind.None)
 				{
 					width = Length2.Combine(width, BoxStyles.Border.RightWidth);
 				}
-				if (BoxStyles.Border.TopStyle != EnumD.None)
+				if (BoxStyles.Border.TopStyle != BorderStyleKind.None)
 				{
 					height = Length2.Combine(height, BoxStyles.Border.TopWidth);
 				}
-				if (BoxStyles.Border.BottomStyle != EnumD.None)
+				if (BoxStyles.Border.BottomStyle != BorderStyleKind.None)
 				{
 					height = Length2.Combine(height, BoxStyles.Border.BottomWidth);
 				}

@@ -9,33 +9,33 @@ namespace Layout
     /// </summary>
     internal class TableStyleSet : StyleBase
     {
-        private HtmlElements.FontTableG frame;
-        private HtmlElements.FontTableH rules;
+        private HtmlElements.TableFrameKind frame;
+        private HtmlElements.TableRulesKind rules;
         private System.Nullable<Units.Length2> horizontalBorderSpacing;
         private System.Nullable<Units.Length2> verticalBorderSpacing;
-        private App.Html.Styling.EnumC borderCollapse;
+        private App.Html.Styling.BorderCollapseKind borderCollapse;
         private string tableLayout;
-        private App.Html.Styling.EnumX emptyCells;
-        private App.Html.Styling.EnumW captionSide;
+        private App.Html.Styling.EmptyCellsKind emptyCells;
+        private App.Html.Styling.BoxSide captionSide;
         private bool borderSpacingGiven;
         private bool rulesGiven;
         private bool frameGiven;
 
         internal TableStyleSet()
         {
-            frame = HtmlElements.FontTableG.Box;
-            rules = HtmlElements.FontTableH.None;
+            frame = HtmlElements.TableFrameKind.Box;
+            rules = HtmlElements.TableRulesKind.None;
             // Spacing starts as null, not zero. TableBox reads HorizontalBorderSpacing.Value
             // without a check in several places, so it must be set before layout or those reads
             // throw.
             horizontalBorderSpacing = null;
             verticalBorderSpacing = null;
-            borderCollapse = App.Html.Styling.EnumC.Separate;
+            borderCollapse = App.Html.Styling.BorderCollapseKind.Separate;
             // Only the exact lowercase string "fixed" switches ColumnWidthResolver to the fixed
             // layout algorithm; any other value, including null, selects the automatic one.
             tableLayout = "auto";
-            emptyCells = App.Html.Styling.EnumX.Normal;
-            captionSide = App.Html.Styling.EnumW.Top;
+            emptyCells = App.Html.Styling.EmptyCellsKind.Normal;
+            captionSide = App.Html.Styling.BoxSide.Top;
             borderSpacingGiven = false;
             rulesGiven = false;
             frameGiven = false;
@@ -46,7 +46,7 @@ namespace Layout
             get { return StyleBase.TableAttributes; }
         }
 
-        internal HtmlElements.FontTableG Frame
+        internal HtmlElements.TableFrameKind Frame
         {
             get { return frame; }
             set { frame = value; }
@@ -58,7 +58,7 @@ namespace Layout
             set { frameGiven = value; }
         }
 
-        internal HtmlElements.FontTableH Rules
+        internal HtmlElements.TableRulesKind Rules
         {
             get { return rules; }
             set { rules = value; }
@@ -88,7 +88,7 @@ namespace Layout
             set { borderSpacingGiven = value; }
         }
 
-        internal App.Html.Styling.EnumC BorderCollapse
+        internal App.Html.Styling.BorderCollapseKind BorderCollapse
         {
             get { return borderCollapse; }
             set { borderCollapse = value; }
@@ -100,13 +100,13 @@ namespace Layout
             set { tableLayout = value; }
         }
 
-        internal App.Html.Styling.EnumX EmptyCells
+        internal App.Html.Styling.EmptyCellsKind EmptyCells
         {
             get { return emptyCells; }
             set { emptyCells = value; }
         }
 
-        internal App.Html.Styling.EnumW CaptionSide
+        internal App.Html.Styling.BoxSide CaptionSide
         {
             get { return captionSide; }
             set { captionSide = value; }

@@ -325,13 +325,13 @@ namespace Layout
 
 		AssignedAdjustableLineHeight = Height;
 
-		if (SuperScriptEnable || ((TextStyle)element.Styles).VerticalAlign == App.Html.Styling.EnumE.Super) {
+		if (SuperScriptEnable || ((TextStyle)element.Styles).VerticalAlign == App.Html.Styling.VerticalAlignKind.Super) {
 		  // Superscript and subscript offsets are font units per 1000 scaled by the font size.
 		  // Example: 350 units at size 12 gives 4.2. This needs a grandparent element to exist.
 		  ParentLayoutElement.SuperscriptCharYPosition = (Units.Length2)(textFont.Font.SuperscriptCharYPosition * ((float)fontSize / 1000));
 		  ParentLayoutElement.SuperscriptCharYPositionForParent = (Units.Length2)(textFont.Font.SuperscriptCharYPosition * ((float)ParentLayoutElement.ParentLayoutElement.MaxFontSize / 1000));
 		}
-		else if (SubScriptEnable || ((TextStyle)element.Styles).VerticalAlign == App.Html.Styling.EnumE.Sub) {
+		else if (SubScriptEnable || ((TextStyle)element.Styles).VerticalAlign == App.Html.Styling.VerticalAlignKind.Sub) {
 		  ParentLayoutElement.SubscriptCharYPosition = (Units.Length2)(textFont.Font.SubscriptCharYPosition * ((float)ParentLayoutElement.ParentLayoutElement.MaxFontSize / 1000));
 		  ParentLayoutElement.SubscriptCharYPositionForParent = (Units.Length2)(textFont.Font.SubscriptCharYPosition * ((float)ParentLayoutElement.MaxFontSize / 1000));
 		}

@@ -17,18 +17,18 @@ namespace Layout
         {
             font = new FontStyleState();
             listLayoutStyle = new ListStyleInfo();
-            whiteSpace = EnumG.Normal;
-            textDirection = EnumAb.Ltr;
-            fontStretch = EnumAc.Normal;
-            verticalAlign = EnumE.Baseline;
+            whiteSpace = WhiteSpaceKind.Normal;
+            textDirection = DirectionKind.Ltr;
+            fontStretch = FontStretchKind.Normal;
+            verticalAlign = VerticalAlignKind.Baseline;
             textColor = Color2.ParseColor("black");
             // The decoration array starts with a single slot set to None. The text-decoration
             // attribute replaces the whole array.
-            textDecoration[0] = EnumN.None;
-            textAlign = EnumAa.Left;
-            textTransform = EnumF.None;
-            pageBreakAfter = EnumA.Auto;
-            pageBreakBefore = EnumA.Auto;
+            textDecoration[0] = TextDecorationKind.None;
+            textAlign = TextAlignKind.Left;
+            textTransform = TextTransformKind.None;
+            pageBreakAfter = PageBreakKind.Auto;
+            pageBreakBefore = PageBreakKind.Auto;
             letterSpace = new Length2?(Length2.Zero);
             verticalAlignNumeralValue = new Length2?(Length2.Zero);
             wordSpace = new Length2?(Length2.Zero);
@@ -36,17 +36,17 @@ namespace Layout
             fontSizeAdjust = new Length2?(Length2.Zero);
             textIndent = null;
             href = null;
-            textIndentMetricType = EnumH.Pixel;
-            letterSpaceUnitType = EnumH.Pixel;
-            wordSpaceUnitType = EnumH.Pixel;
+            textIndentMetricType = LengthUnit.Pixel;
+            letterSpaceUnitType = LengthUnit.Pixel;
+            wordSpaceUnitType = LengthUnit.Pixel;
             parentFontWeight = 0;
         }
 
         private FontStyleState font;
-        private EnumAb textDirection;
-        private EnumAc fontStretch;
-        private EnumA pageBreakBefore;
-        private EnumE verticalAlign;
+        private DirectionKind textDirection;
+        private FontStretchKind fontStretch;
+        private PageBreakKind pageBreakBefore;
+        private VerticalAlignKind verticalAlign;
         private Length2? letterSpace;
         private Length2? verticalAlignNumeralValue;
         private Length2? wordSpace;
@@ -58,15 +58,15 @@ namespace Layout
         private ListMarker listMarker;
         private bool noWrap;
         private string href;
-        private EnumH textIndentMetricType;
-        private EnumH letterSpaceUnitType;
-        private EnumH wordSpaceUnitType;
-        private EnumAa textAlign;
+        private LengthUnit textIndentMetricType;
+        private LengthUnit letterSpaceUnitType;
+        private LengthUnit wordSpaceUnitType;
+        private TextAlignKind textAlign;
         private System.Collections.Generic.List<string> cssStyleFontNameList = new System.Collections.Generic.List<string>();
         private int parentFontWeight;
-        private EnumG whiteSpace;
+        private WhiteSpaceKind whiteSpace;
 
-        private EnumN[] textDecoration = new EnumN[1];
+        private TextDecorationKind[] textDecoration = new TextDecorationKind[1];
 
         private Color2 textColor;
 
@@ -79,9 +79,9 @@ namespace Layout
         private bool isDefaultTextDecoration = true;
         private int colSpan = 1;
         private int rowSpan = 1;
-        private EnumF textTransform;
+        private TextTransformKind textTransform;
 
-        private EnumA pageBreakAfter;
+        private PageBreakKind pageBreakAfter;
 
         #region Internal Methods
 
@@ -136,7 +136,7 @@ namespace Layout
 
                 case 202920309: // vertical-align
                     this.verticalAlign = ((AlignAttribute)attributeValue).AlignValue.Type;
-                    if (this.verticalAlign == EnumE.Length || this.verticalAlign == EnumE.Percentage)
+                    if (this.verticalAlign == VerticalAlignKind.Length || this.verticalAlign == VerticalAlignKind.Percentage)
                     {
                         this.verticalAlignNumeralValue = ((AlignAttribute)attributeValue).AlignValue.Length;
                     }                  
@@ -201,7 +201,7 @@ namespace Layout
                     int typeCount = ((TextDecorationProperty)attributeValue).DecorationValue.Length;
                     // Null entries keep the enum default. The decoration is only marked as set if
                     // at least one entry is non-null.
-                    this.textDecoration = new EnumN[typeCount];
+                    this.textDecoration = new TextDecorationKind[typeCount];
                     for (int i = 0; i < typeCount; i++)
                     {
                         if (((TextDecorationProperty)attributeValue).DecorationValue[i] != null)
@@ -270,7 +270,7 @@ namespace Layout
         /// <summary>
         /// Gets or sets the WhiteSpace type of the element.
         /// </summary>
-        internal EnumG WhiteSpace
+        internal WhiteSpaceKind WhiteSpace
         {
             get { return whiteSpace; }
             set { whiteSpace = value; }
@@ -279,7 +279,7 @@ namespace Layout
         /// <summary>
         /// Gets or sets a TextDirection of the element.
         /// </summary>
-        internal EnumAb TextDirection
+        internal DirectionKind TextDirection
         {
             get { return textDirection; }
             set { textDirection = value; }
@@ -288,7 +288,7 @@ namespace Layout
         /// <summary>
         /// Gets or sets a FontStretch of the element.
         /// </summary>
-        internal EnumAc FontStretch
+        internal FontStretchKind FontStretch
         {
             get { return fontStretch; }
             set { fontStretch = value; }
@@ -303,7 +303,7 @@ namespace Layout
             set { letterSpace = value; }
         }
 
-        internal EnumH LetterSpaceUnitType
+        internal LengthUnit LetterSpaceUnitType
         {
             get { return letterSpaceUnitType; }
             set { letterSpaceUnitType = value; }
@@ -312,7 +312,7 @@ namespace Layout
         /// <summary>
         /// Gets or sets a vertical alignment of the element.
         /// </summary>
-        internal EnumE VerticalAlign
+        internal VerticalAlignKind VerticalAlign
         {
             get { return verticalAlign; }
             set { verticalAlign = value; }
@@ -339,7 +339,7 @@ namespace Layout
             set { wordSpace = value; }
         }
 
-        internal EnumH WordSpaceUnitType
+        internal LengthUnit WordSpaceUnitType
         {
             get { return wordSpaceUnitType; }
             set { wordSpaceUnitType = value; }
@@ -348,7 +348,7 @@ namespace Layout
         /// <summary>
         /// Gets or sets a text TextDecoration of the element.
         /// </summary>
-        internal EnumN[] TextDecoration
+        internal TextDecorationKind[] TextDecoration
         {
             get { return textDecoration; }
             set { textDecoration = value; }
@@ -378,7 +378,7 @@ namespace Layout
             set { textIndent = value; }
         }
 
-        internal EnumH TextIndentMetricType
+        internal LengthUnit TextIndentMetricType
         {
             get { return textIndentMetricType; }
             set { textIndentMetricType = value; }
@@ -387,7 +387,7 @@ namespace Layout
         /// <summary>
         /// Gets or sets a TextAlign of the element.
         /// </summary>
-        internal EnumAa TextAlign
+        internal TextAlignKind TextAlign
         {
             get { return textAlign; }
             set { textAlign = value; }
@@ -396,7 +396,7 @@ namespace Layout
         /// <summary>
         /// Gets or sets a TextTransform of the element.
         /// </summary>
-        internal EnumF TextTransform
+        internal TextTransformKind TextTransform
         {
             get { return textTransform; }
             set { textTransform = value; }
@@ -465,7 +465,7 @@ namespace Layout
         /// <summary>
         /// Gets or sets a PageBreakBefore of the element.
         /// </summary>
-        internal EnumA PageBreakBefore
+        internal PageBreakKind PageBreakBefore
         {
             get { return pageBreakBefore; }
             set { pageBreakBefore = value; }
@@ -474,7 +474,7 @@ namespace Layout
         /// <summary>
         /// Gets or sets a PageBreakAfter of the element.
         /// </summary>
-        internal EnumA PageBreakAfter
+        internal PageBreakKind PageBreakAfter
         {
             get { return pageBreakAfter; }
             set { pageBreakAfter = value; }

@@ -10,15 +10,15 @@ namespace Layout
         {
             // Only em offsets are converted here. Other units are left for later resolution
             // against the box size.
-            if (background.Position.XUnit == App.Html.Styling.EnumH.Ems)
+            if (background.Position.XUnit == App.Html.Styling.LengthUnit.Ems)
             {
                 background.OffsetX = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(background.Position.X), fontSize, background.Position.XUnit);
-                background.Position.XUnit = App.Html.Styling.EnumH.Points;
+                background.Position.XUnit = App.Html.Styling.LengthUnit.Points;
             }
-            if (background.Position.YUnit == App.Html.Styling.EnumH.Ems)
+            if (background.Position.YUnit == App.Html.Styling.LengthUnit.Ems)
             {
                 background.OffsetY = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(background.Position.Y), fontSize, background.Position.YUnit);
-                background.Position.YUnit = App.Html.Styling.EnumH.Points;
+                background.Position.YUnit = App.Html.Styling.LengthUnit.Points;
             }
         }
 
@@ -31,21 +31,21 @@ namespace Layout
             border.BottomWidth = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(border.BottomWidth), fontSize, border.BottomMetricType);
             border.LeftWidth = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(border.LeftWidth), fontSize, border.LeftMetricType);
             border.RightWidth = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(border.RightWidth), fontSize, border.RightMetricType);
-            if (border.TopMetricType == App.Html.Styling.EnumH.Ems)
+            if (border.TopMetricType == App.Html.Styling.LengthUnit.Ems)
             {
-                border.TopMetricType = App.Html.Styling.EnumH.Points;
+                border.TopMetricType = App.Html.Styling.LengthUnit.Points;
             }
-            if (border.BottomMetricType == App.Html.Styling.EnumH.Ems)
+            if (border.BottomMetricType == App.Html.Styling.LengthUnit.Ems)
             {
-                border.BottomMetricType = App.Html.Styling.EnumH.Points;
+                border.BottomMetricType = App.Html.Styling.LengthUnit.Points;
             }
-            if (border.LeftMetricType == App.Html.Styling.EnumH.Ems)
+            if (border.LeftMetricType == App.Html.Styling.LengthUnit.Ems)
             {
-                border.LeftMetricType = App.Html.Styling.EnumH.Points;
+                border.LeftMetricType = App.Html.Styling.LengthUnit.Points;
             }
-            if (border.RightMetricType == App.Html.Styling.EnumH.Ems)
+            if (border.RightMetricType == App.Html.Styling.LengthUnit.Ems)
             {
-                border.RightMetricType = App.Html.Styling.EnumH.Points;
+                border.RightMetricType = App.Html.Styling.LengthUnit.Points;
             }
         }
 
@@ -78,21 +78,21 @@ namespace Layout
                 margin.MinBottom = margin.OriginalBottom = margin.Bottom;
                 margin.MaxBottom = ldha = margin.OriginalBottom;
             }
-            if (margin.TopMetricType == App.Html.Styling.EnumH.Ems)
+            if (margin.TopMetricType == App.Html.Styling.LengthUnit.Ems)
             {
-                margin.TopMetricType = App.Html.Styling.EnumH.Points;
+                margin.TopMetricType = App.Html.Styling.LengthUnit.Points;
             }
-            if (margin.BottomMetricType == App.Html.Styling.EnumH.Ems)
+            if (margin.BottomMetricType == App.Html.Styling.LengthUnit.Ems)
             {
-                margin.BottomMetricType = App.Html.Styling.EnumH.Points;
+                margin.BottomMetricType = App.Html.Styling.LengthUnit.Points;
             }
-            if (margin.LeftMetricType == App.Html.Styling.EnumH.Ems)
+            if (margin.LeftMetricType == App.Html.Styling.LengthUnit.Ems)
             {
-                margin.LeftMetricType = App.Html.Styling.EnumH.Points;
+                margin.LeftMetricType = App.Html.Styling.LengthUnit.Points;
             }
-            if (margin.RightMetricType == App.Html.Styling.EnumH.Ems)
+            if (margin.RightMetricType == App.Html.Styling.LengthUnit.Ems)
             {
-                margin.RightMetricType = App.Html.Styling.EnumH.Points;
+                margin.RightMetricType = App.Html.Styling.LengthUnit.Points;
             }
         }
 
@@ -102,21 +102,21 @@ namespace Layout
             padding.Bottom = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(padding.Bottom), fontSize, padding.BottomMetricType);
             padding.Left = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(padding.Left), fontSize, padding.LeftMetricType);
             padding.Right = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(padding.Right), fontSize, padding.RightMetricType);
-            if (padding.TopMetricType == App.Html.Styling.EnumH.Ems)
+            if (padding.TopMetricType == App.Html.Styling.LengthUnit.Ems)
             {
-                padding.TopMetricType = App.Html.Styling.EnumH.Points;
+                padding.TopMetricType = App.Html.Styling.LengthUnit.Points;
             }
-            if (padding.BottomMetricType == App.Html.Styling.EnumH.Ems)
+            if (padding.BottomMetricType == App.Html.Styling.LengthUnit.Ems)
             {
-                padding.BottomMetricType = App.Html.Styling.EnumH.Points;
+                padding.BottomMetricType = App.Html.Styling.LengthUnit.Points;
             }
-            if (padding.LeftMetricType == App.Html.Styling.EnumH.Ems)
+            if (padding.LeftMetricType == App.Html.Styling.LengthUnit.Ems)
             {
-                padding.LeftMetricType = App.Html.Styling.EnumH.Points;
+                padding.LeftMetricType = App.Html.Styling.LengthUnit.Points;
             }
-            if (padding.RightMetricType == App.Html.Styling.EnumH.Ems)
+            if (padding.RightMetricType == App.Html.Styling.LengthUnit.Ems)
             {
-                padding.RightMetricType = App.Html.Styling.EnumH.Points;
+                padding.RightMetricType = App.Html.Styling.LengthUnit.Points;
             }
         }
 
@@ -124,37 +124,37 @@ namespace Layout
         {
             // Percent offsets are skipped because they need the containing block's size, which is
             // not known here.
-            if ((boxStyles.Left != null) && (boxStyles.LeftMetricType != App.Html.Styling.EnumH.Percent))
+            if ((boxStyles.Left != null) && (boxStyles.LeftMetricType != App.Html.Styling.LengthUnit.Percent))
             {
                 boxStyles.Left = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle((Units.Length2)boxStyles.Left), fontSize, boxStyles.LeftMetricType);
             }
-            if ((boxStyles.Right != null) && (boxStyles.RightMetricType != App.Html.Styling.EnumH.Percent))
+            if ((boxStyles.Right != null) && (boxStyles.RightMetricType != App.Html.Styling.LengthUnit.Percent))
             {
                 boxStyles.Right = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle((Units.Length2)boxStyles.Right), fontSize, boxStyles.RightMetricType);
             }
-            if ((boxStyles.Top != null) && (boxStyles.TopMetricType != App.Html.Styling.EnumH.Percent))
+            if ((boxStyles.Top != null) && (boxStyles.TopMetricType != App.Html.Styling.LengthUnit.Percent))
             {
                 boxStyles.Top = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle((Units.Length2)boxStyles.Top), fontSize, boxStyles.TopMetricType);
             }
-            if ((boxStyles.Bottom != null) && (boxStyles.BottomMetricType != App.Html.Styling.EnumH.Percent))
+            if ((boxStyles.Bottom != null) && (boxStyles.BottomMetricType != App.Html.Styling.LengthUnit.Percent))
             {
                 boxStyles.Bottom = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle((Units.Length2)boxStyles.Bottom), fontSize, boxStyles.BottomMetricType);
             }
-            if (boxStyles.TopMetricType == App.Html.Styling.EnumH.Ems)
+            if (boxStyles.TopMetricType == App.Html.Styling.LengthUnit.Ems)
             {
-                boxStyles.TopMetricType = App.Html.Styling.EnumH.Points;
+                boxStyles.TopMetricType = App.Html.Styling.LengthUnit.Points;
             }
-            if (boxStyles.BottomMetricType == App.Html.Styling.EnumH.Ems)
+            if (boxStyles.BottomMetricType == App.Html.Styling.LengthUnit.Ems)
             {
-                boxStyles.BottomMetricType = App.Html.Styling.EnumH.Points;
+                boxStyles.BottomMetricType = App.Html.Styling.LengthUnit.Points;
             }
-            if (boxStyles.LeftMetricType == App.Html.Styling.EnumH.Ems)
+            if (boxStyles.LeftMetricType == App.Html.Styling.LengthUnit.Ems)
             {
-                boxStyles.LeftMetricType = App.Html.Styling.EnumH.Points;
+                boxStyles.LeftMetricType = App.Html.Styling.LengthUnit.Points;
             }
-            if (boxStyles.RightMetricType == App.Html.Styling.EnumH.Ems)
+            if (boxStyles.RightMetricType == App.Html.Styling.LengthUnit.Ems)
             {
-                boxStyles.RightMetricType = App.Html.Styling.EnumH.Points;
+                boxStyles.RightMetricType = App.Html.Styling.LengthUnit.Points;
             }
         }
 
@@ -165,16 +165,16 @@ namespace Layout
         /// <param name="parentSize">Parents size.</param>
         /// <param name="metricType">Type of metric.</param>
         /// <returns>Converted element value.</returns>
-        internal static Units.Length2 ConvertToPoints(float value, float parentSize, App.Html.Styling.EnumH metricType)
+        internal static Units.Length2 ConvertToPoints(float value, float parentSize, App.Html.Styling.LengthUnit metricType)
         {
             // Units that have no case below, such as points, pass through unchanged.
             float lconvertedval = value;
             switch (metricType)
             {
-                case App.Html.Styling.EnumH.Ems:
+                case App.Html.Styling.LengthUnit.Ems:
                     lconvertedval = value * parentSize;
                     break;
-                case App.Html.Styling.EnumH.Percent:
+                case App.Html.Styling.LengthUnit.Percent:
                     // A percent value of zero or below is returned as it is. Only positive
                     // percentages are scaled, for example 50% of 12 gives 6.
                     if (value > 0.0)
@@ -182,7 +182,7 @@ namespace Layout
                         lconvertedval = (float)(value * parentSize / 100.0);
                     }
                     break;
-                case App.Html.Styling.EnumH.Exs:
+                case App.Html.Styling.LengthUnit.Exs:
                     // An ex is taken as half the reference size. With a 12pt font, 2ex gives 12pt.
                     lconvertedval = value * (float)((parentSize / 2.0));
                     break;
@@ -202,26 +202,26 @@ namespace Layout
             lelementvalue = valueHolder.Value;
             switch (lelementvalue.PropertyUnit)
             {
-                case App.Html.Styling.EnumH.Centimeters:
+                case App.Html.Styling.LengthUnit.Centimeters:
                     // Absolute units are converted at 72 points per inch. So 1cm = 72/2.54 ≈
                     // 28.35pt, 1mm ≈ 2.835pt, and 1 pica = 12pt.
                     lconvertedval = lelementvalue.PropertyValue * 28.346457f;
                     break;
-                case App.Html.Styling.EnumH.Inches:
+                case App.Html.Styling.LengthUnit.Inches:
                     lconvertedval = lelementvalue.PropertyValue * 72;
                     break;
-                case App.Html.Styling.EnumH.Picas:
+                case App.Html.Styling.LengthUnit.Picas:
                     lconvertedval = lelementvalue.PropertyValue * 12;
                     break;
-                case App.Html.Styling.EnumH.Millimeters:
+                case App.Html.Styling.LengthUnit.Millimeters:
                     lconvertedval = lelementvalue.PropertyValue * 2.8346457f;
                     break;
-                case App.Html.Styling.EnumH.Percent:
-                case App.Html.Styling.EnumH.Points:
+                case App.Html.Styling.LengthUnit.Percent:
+                case App.Html.Styling.LengthUnit.Points:
                 // Relative units keep their raw number here. ConvertToPoints scales them later
                 // once the font or parent size is known.
-                case App.Html.Styling.EnumH.Ems:
-                case App.Html.Styling.EnumH.Exs:
+                case App.Html.Styling.LengthUnit.Ems:
+                case App.Html.Styling.LengthUnit.Exs:
                     {
                         lconvertedval = lelementvalue.PropertyValue;
                         break;
@@ -248,18 +248,18 @@ namespace Layout
             {
                 switch (styles.TextIndentMetricType)
                 {
-                    case App.Html.Styling.EnumH.Percent:
+                    case App.Html.Styling.LengthUnit.Percent:
                         // Percent indents stay unresolved while the parent width is unknown. They
                         // keep the Percent tag, so a later pass can tell they were not converted.
                         if ((parentBoxStyles.Width != null))
                         {
                             styles.TextIndent = Units.Length2.FromSingle((float)Units.Length2.FromSingle(parentBoxStyles.Width!.Value) * ((float)Units.Length2.FromSingle(styles.TextIndent!.Value) / 100));
-                            styles.TextIndentMetricType = App.Html.Styling.EnumH.Points;
+                            styles.TextIndentMetricType = App.Html.Styling.LengthUnit.Points;
                         }
                         break;
-                    case App.Html.Styling.EnumH.Ems:
+                    case App.Html.Styling.LengthUnit.Ems:
                         styles.TextIndent = Units.Length2.FromSingle((float)Units.Length2.FromSingle(styles.TextIndent!.Value) * (float)Units.Length2.FromSingle(styles.Font.FontSize));
-                        styles.TextIndentMetricType = App.Html.Styling.EnumH.Points;
+                        styles.TextIndentMetricType = App.Html.Styling.LengthUnit.Points;
                         break;
                 }
             }
@@ -289,9 +289,9 @@ namespace Layout
             // LetterSpace and WordSpace must already hold values before this point, because they
             // are cast straight from the nullable type.
             styles.LetterSpace = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle((Units.Length2)styles.LetterSpace!), lfontsizeinpoints, styles.LetterSpaceUnitType);
-            styles.LetterSpaceUnitType = App.Html.Styling.EnumH.Points;
+            styles.LetterSpaceUnitType = App.Html.Styling.LengthUnit.Points;
             styles.WordSpace = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle((Units.Length2)styles.WordSpace!), lfontsizeinpoints, styles.WordSpaceUnitType);
-            styles.WordSpaceUnitType = App.Html.Styling.EnumH.Points;
+            styles.WordSpaceUnitType = App.Html.Styling.LengthUnit.Points;
             ResolveBackgroundPosition(lfontsizeinpoints, boxStyles.Background);
             ResolveBorderWidths(lfontsizeinpoints, boxStyles.Border);
             ResolveMargins(lfontsizeinpoints, boxStyles.Margin, ignoreVerticalMargins);
@@ -300,42 +300,42 @@ namespace Layout
             // schemes ignore them.
             switch (boxStyles.Position)
             {
-                case App.Html.Styling.EnumU.Absolute:
-                case App.Html.Styling.EnumU.Relative:
+                case App.Html.Styling.PositionKind.Absolute:
+                case App.Html.Styling.PositionKind.Relative:
                     ResolvePositionOffsets(lfontsizeinpoints, boxStyles);
                     break;
             }
-            if ((boxStyles.Height != null) && (boxStyles.HeightMetricType == App.Html.Styling.EnumH.Ems))
+            if ((boxStyles.Height != null) && (boxStyles.HeightMetricType == App.Html.Styling.LengthUnit.Ems))
             {
                 boxStyles.Height = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle((Units.Length2)boxStyles.Height!), lfontsizeinpoints, boxStyles.HeightMetricType);
-                boxStyles.HeightMetricType = App.Html.Styling.EnumH.Points;
+                boxStyles.HeightMetricType = App.Html.Styling.LengthUnit.Points;
             }
             // Max and min limits are converted only when they are positive. A zero or negative
             // value means no limit was set.
-            if (Units.Length2.GreaterThan(boxStyles.MaxHeight, Units.Length2.Zero) && (boxStyles.MaxHeightMetricType == App.Html.Styling.EnumH.Ems))
+            if (Units.Length2.GreaterThan(boxStyles.MaxHeight, Units.Length2.Zero) && (boxStyles.MaxHeightMetricType == App.Html.Styling.LengthUnit.Ems))
             {
                 boxStyles.MaxHeight = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(boxStyles.MaxHeight), lfontsizeinpoints, boxStyles.MaxHeightMetricType);
-                boxStyles.MaxHeightMetricType = App.Html.Styling.EnumH.Points;
+                boxStyles.MaxHeightMetricType = App.Html.Styling.LengthUnit.Points;
             }
-            if (Units.Length2.GreaterThan(boxStyles.MinHeight, Units.Length2.Zero) && (boxStyles.MinHeightMetricType == App.Html.Styling.EnumH.Ems))
+            if (Units.Length2.GreaterThan(boxStyles.MinHeight, Units.Length2.Zero) && (boxStyles.MinHeightMetricType == App.Html.Styling.LengthUnit.Ems))
             {
                 boxStyles.MinHeight = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(boxStyles.MinHeight), lfontsizeinpoints, boxStyles.MinHeightMetricType);
-                boxStyles.MinHeightMetricType = App.Html.Styling.EnumH.Points;
+                boxStyles.MinHeightMetricType = App.Html.Styling.LengthUnit.Points;
             }
-            if ((boxStyles.Width != null) && (boxStyles.WidthMetricType == App.Html.Styling.EnumH.Ems))
+            if ((boxStyles.Width != null) && (boxStyles.WidthMetricType == App.Html.Styling.LengthUnit.Ems))
             {
                 boxStyles.Width = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle((Units.Length2)boxStyles.Width!), lfontsizeinpoints, boxStyles.WidthMetricType);
-                boxStyles.WidthMetricType = App.Html.Styling.EnumH.Points;
+                boxStyles.WidthMetricType = App.Html.Styling.LengthUnit.Points;
             }
-            if (Units.Length2.GreaterThan(boxStyles.MaxWidth, Units.Length2.Zero) && (boxStyles.MaxWidthMetricType == App.Html.Styling.EnumH.Ems))
+            if (Units.Length2.GreaterThan(boxStyles.MaxWidth, Units.Length2.Zero) && (boxStyles.MaxWidthMetricType == App.Html.Styling.LengthUnit.Ems))
             {
                 boxStyles.MaxWidth = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(boxStyles.MaxWidth), lfontsizeinpoints, boxStyles.MaxWidthMetricType);
-                boxStyles.MaxWidthMetricType = App.Html.Styling.EnumH.Points;
+                boxStyles.MaxWidthMetricType = App.Html.Styling.LengthUnit.Points;
             }
-            if (Units.Length2.GreaterThan(boxStyles.MinWidth, Units.Length2.Zero) && (boxStyles.MinWidthMetricType == App.Html.Styling.EnumH.Ems))
+            if (Units.Length2.GreaterThan(boxStyles.MinWidth, Units.Length2.Zero) && (boxStyles.MinWidthMetricType == App.Html.Styling.LengthUnit.Ems))
             {
                 boxStyles.MinWidth = UnitResolver.ConvertToPoints((float)Units.Length2.FromSingle(boxStyles.MinWidth), lfontsizeinpoints, boxStyles.MinWidthMetricType);
-                boxStyles.MinWidthMetricType = App.Html.Styling.EnumH.Points;
+                boxStyles.MinWidthMetricType = App.Html.Styling.LengthUnit.Points;
             }
         }
     }

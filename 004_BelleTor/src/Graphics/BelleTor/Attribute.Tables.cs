@@ -68,9 +68,9 @@ namespace Graphics.BelleTor
 		/// The decoration of text as TextDecorationType and its rise as BaselineShift; "no
 		/// decoration" and a rise of 0 are the defaults and are not written.
 		/// </summary>
-		internal void SetTextDecoration(EnumN decoration, float textRise)
+		internal void SetTextDecoration(TextDecorationKind decoration, float textRise)
 		{
-			if (decoration != EnumN.None)
+			if (decoration != TextDecorationKind.None)
 			{
 				this["TextDecorationType"] = TextDecorationNames[(int)decoration];
 			}
@@ -80,16 +80,16 @@ namespace Graphics.BelleTor
 			}
 		}
 
-		internal void SetTextDecoration(dym text)
+		internal void SetTextDecoration(ITextDecorationSource text)
 		{
-			SetTextDecoration(text.Underline ? EnumN.Underline : EnumN.None, text.TextRise);
+			SetTextDecoration(text.Underline ? TextDecorationKind.Underline : TextDecorationKind.None, text.TextRise);
 		}
 
 		/// <summary>
 		/// Fills the entries left without a value from the text drawn in the rectangle x, y, width,
 		/// height.
 		/// </summary>
-		internal void FillTextDecoration(dym text, PageElement element, ContentWriter writer, float x, float y, float width, float height)
+		internal void FillTextDecoration(ITextDecorationSource text, PageElement element, ContentWriter writer, float x, float y, float width, float height)
 		{
 			SetMeasured("TextDecorationType", text.Underline ? "Underline" : "None", true);
 			SetMeasured("BaselineShift", text.TextRise, true);

@@ -1024,7 +1024,7 @@ namespace Graphics.BelleTor
 		/// Runs even when includeDefaultAttributes is false. A new attribute is kept only if the
 		/// text is underlined or raised or lowered. Plain text does not add an empty attribute.
 		/// </summary>
-		internal void ApplyTextDecoration(dym text, PageElement element, ContentWriter writer, float x, float y, float width, float height)
+		internal void ApplyTextDecoration(ITextDecorationSource text, PageElement element, ContentWriter writer, float x, float y, float width, float height)
 		{
 			attributeNullValuesSpecified = true;
 			int num = ((attributeLists == null) ? 0 : AttributeLists.Count);
@@ -1071,13 +1071,13 @@ namespace Graphics.BelleTor
 		/// A new attribute is created only for a non-default decoration or a non-zero rise.
 		/// Otherwise an existing first attribute is updated in place.
 		/// </summary>
-		internal void ApplyTextRise(EnumN decoration, float textRise)
+		internal void ApplyTextRise(TextDecorationKind decoration, float textRise)
 		{
 			attributeNullValuesSpecified = true;
 			if (((attributeLists == null) ? 0 : AttributeLists.Count) == 0)
 			{
 				Attribute obj = new Attribute(AttributeOwner.Layout);
-				if (decoration != default(EnumN) || textRise != 0f)
+				if (decoration != default(TextDecorationKind) || textRise != 0f)
 				{
 					obj.SetTextDecoration(decoration, textRise);
 					AttributeLists.Add(obj);

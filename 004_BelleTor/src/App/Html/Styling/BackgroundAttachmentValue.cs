@@ -9,16 +9,16 @@ namespace App.Html.Styling
 	/// </summary>
 	internal class BackgroundAttachmentValue : BackgroundValueBase
 	{
-		private EnumL attachment;
+		private BackgroundAttachmentKind attachment;
 		#region Constructors And Destructors
-		internal BackgroundAttachmentValue (EnumL value)
+		internal BackgroundAttachmentValue (BackgroundAttachmentKind value)
 		{
 			attachment = value;
 		}
 		#endregion
 
 		#region Properties
-		internal EnumL Attachment {
+		internal BackgroundAttachmentKind Attachment {
 			get { return attachment; }
 		}
 

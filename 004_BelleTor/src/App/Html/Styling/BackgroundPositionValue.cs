@@ -9,13 +9,13 @@ namespace App.Html.Styling
 	/// </summary>
 	internal class BackgroundPositionValue : BackgroundValueBase
 	{
-		private EnumQ positionType;
+		private BackgroundPositionKind positionType;
 		private Units.Length2 x;
 		private Units.Length2 y;
-		private EnumH xUnit;
-		private EnumH yUnit;
+		private LengthUnit xUnit;
+		private LengthUnit yUnit;
 		#region Constructors And Destructors
-		internal BackgroundPositionValue (EnumQ type, Units.Length2 horizontal, EnumH horizontalUnit, Units.Length2 vertical, EnumH verticalUnit)
+		internal BackgroundPositionValue (BackgroundPositionKind type, Units.Length2 horizontal, LengthUnit horizontalUnit, Units.Length2 vertical, LengthUnit verticalUnit)
 		{
 			positionType = type;
 			x = horizontal;
@@ -30,7 +30,7 @@ namespace App.Html.Styling
 			get { return x; }
 		}
 
-		internal EnumH XUnit {
+		internal LengthUnit XUnit {
 			get { return xUnit; }
 			set { xUnit = value; }
 		}
@@ -39,12 +39,12 @@ namespace App.Html.Styling
 			get { return y; }
 		}
 
-		internal EnumH YUnit {
+		internal LengthUnit YUnit {
 			get { return yUnit; }
 			set { yUnit = value; }
 		}
 
-		internal EnumQ PositionType {
+		internal BackgroundPositionKind PositionType {
 			get { return positionType; }
 		}
 

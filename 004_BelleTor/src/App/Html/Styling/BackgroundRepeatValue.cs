@@ -8,16 +8,16 @@ namespace App.Html.Styling
 	/// </summary>
 	internal class BackgroundRepeatValue : BackgroundValueBase
 	{
-		private EnumZ repeat;
+		private BackgroundRepeatKind repeat;
 		#region Constructors And Destructors
-		internal BackgroundRepeatValue (EnumZ value)
+		internal BackgroundRepeatValue (BackgroundRepeatKind value)
 		{
 			repeat = value;
 		}
 		#endregion
 
 		#region Properties
-		internal EnumZ Repeat {
+		internal BackgroundRepeatKind Repeat {
 			get { return repeat; }
 		}
 

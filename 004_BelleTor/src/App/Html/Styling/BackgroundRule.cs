@@ -117,8 +117,8 @@ namespace App.Html.Styling
             {
                 BackgroundValueBase[] inherited = new BackgroundValueBase[]
                 {
-                    new BackgroundColorValue("inherit"), new BackgroundImageValue("none"), new BackgroundRepeatValue(EnumZ.Repeat),
-                    new BackgroundAttachmentValue(EnumL.Scroll), new BackgroundPositionValue(EnumQ.LeftTop, Length2.Zero, EnumH.Percent, Length2.Zero, EnumH.Percent)
+                    new BackgroundColorValue("inherit"), new BackgroundImageValue("none"), new BackgroundRepeatValue(BackgroundRepeatKind.Repeat),
+                    new BackgroundAttachmentValue(BackgroundAttachmentKind.Scroll), new BackgroundPositionValue(BackgroundPositionKind.LeftTop, Length2.Zero, LengthUnit.Percent, Length2.Zero, LengthUnit.Percent)
                 };
                 int[] hashes = new int[] { ColorHash, ImageHash, RepeatHash, AttachmentHash, PositionHash };
                 for (int i = 0; i < inherited.Length; i++)
@@ -200,13 +200,13 @@ namespace App.Html.Styling
             {
                 case "repeat":
                 case "inherit":
-                    return new BackgroundRepeatValue(EnumZ.Repeat);
+                    return new BackgroundRepeatValue(BackgroundRepeatKind.Repeat);
                 case "repeat-x":
-                    return new BackgroundRepeatValue(EnumZ.RepeatX);
+                    return new BackgroundRepeatValue(BackgroundRepeatKind.RepeatX);
                 case "repeat-y":
-                    return new BackgroundRepeatValue(EnumZ.RepeatY);
+                    return new BackgroundRepeatValue(BackgroundRepeatKind.RepeatY);
                 case "no-repeat":
-                    return new BackgroundRepeatValue(EnumZ.NoRepeat);
+                    return new BackgroundRepeatValue(BackgroundRepeatKind.NoRepeat);
                 default:
                     return null;
             }
@@ -218,9 +218,9 @@ namespace App.Html.Styling
             {
                 case "scroll":
                 case "inherit":
-                    return new BackgroundAttachmentValue(EnumL.Scroll);
+                    return new BackgroundAttachmentValue(BackgroundAttachmentKind.Scroll);
                 case "fixed":
-                    return new BackgroundAttachmentValue(EnumL.Fixed);
+                    return new BackgroundAttachmentValue(BackgroundAttachmentKind.Fixed);
                 default:
                     return null;
             }
@@ -254,7 +254,7 @@ namespace App.Html.Styling
             }
             if (words.Count == 1 && string.Compare(words[0], "inherit", true) == 0)
             {
-                return new BackgroundPositionValue(EnumQ.LeftTop, Length2.Zero, EnumH.Percent, Length2.Zero, EnumH.Percent);
+                return new BackgroundPositionValue(BackgroundPositionKind.LeftTop, Length2.Zero, LengthUnit.Percent, Length2.Zero, LengthUnit.Percent);
             }
             string first = words[0].ToLowerInvariant();
             string second = words.Count > 1 ? words[1].ToLowerInvariant() : "center";
@@ -269,19 +269,19 @@ namespace App.Html.Styling
             int row = KeywordIndex(second, "top", "bottom");
             if (column >= 0 && row >= 0)
             {
-                EnumQ[,] places = new EnumQ[,]
+                BackgroundPositionKind[,] places = new BackgroundPositionKind[,]
                 {
-                    { EnumQ.LeftTop, EnumQ.LeftCenter, EnumQ.LeftBottom },
-                    { EnumQ.CenterTop, EnumQ.CenterCenter, EnumQ.CenterBottom },
-                    { EnumQ.RightTop, EnumQ.RightCenter, EnumQ.RightBottom }
+                    { BackgroundPositionKind.LeftTop, BackgroundPositionKind.LeftCenter, BackgroundPositionKind.LeftBottom },
+                    { BackgroundPositionKind.CenterTop, BackgroundPositionKind.CenterCenter, BackgroundPositionKind.CenterBottom },
+                    { BackgroundPositionKind.RightTop, BackgroundPositionKind.RightCenter, BackgroundPositionKind.RightBottom }
                 };
-                return new BackgroundPositionValue(places[column, row], Length2.Zero, EnumH.Auto, Length2.Zero, EnumH.Auto);
+                return new BackgroundPositionValue(places[column, row], Length2.Zero, LengthUnit.Auto, Length2.Zero, LengthUnit.Auto);
             }
-            EnumH xUnit;
-            EnumH yUnit;
+            LengthUnit xUnit;
+            LengthUnit yUnit;
             Length2 x = PositionLength(block, first, column, out xUnit);
             Length2 y = PositionLength(block, second, row, out yUnit);
-            return new BackgroundPositionValue(EnumQ.Specified, x, xUnit, y, yUnit);
+            return new BackgroundPositionValue(BackgroundPositionKind.Specified, x, xUnit, y, yUnit);
         }
 
         /// <summary>
@@ -304,15 +304,15 @@ namespace App.Html.Styling
             return -1;
         }
 
-        private static Length2 PositionLength(StyleBlock block, string text, int keyword, out EnumH unit)
+        private static Length2 PositionLength(StyleBlock block, string text, int keyword, out LengthUnit unit)
         {
             if (keyword >= 0)
             {
-                unit = EnumH.Percent;
+                unit = LengthUnit.Percent;
                 return Length2.FromSingle(keyword * 50f);
             }
             LengthValue2 length = block.ParseLength(text);
-            unit = length.PropertyUnit == EnumH.Number ? EnumH.Pixel : length.PropertyUnit;
+            unit = length.PropertyUnit == LengthUnit.Number ? LengthUnit.Pixel : length.PropertyUnit;
             return Layout.UnitResolver.GetValueInPoints(new StyleValueHolder(length));
         }
         #endregion

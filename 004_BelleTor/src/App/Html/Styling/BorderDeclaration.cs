@@ -309,7 +309,7 @@ namespace App.Html.Styling
 				}
 			}
 			 else {
-				SetEntry (targets [1], new BorderStyleValue (EnumD.None));
+				SetEntry (targets [1], new BorderStyleValue (BorderStyleKind.None));
 				if (!hasColor) {
 					SetEntry (targets [2], new BorderColorValue ("none"));
 				}

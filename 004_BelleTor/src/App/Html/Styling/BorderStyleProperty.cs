@@ -15,28 +15,28 @@ namespace App.Html.Styling {
             switch (block.ReadKeywordHash())
             {
                 case 6662337:
-                    pageBreak = new PageBreakValue(EnumA.Auto);
+                    pageBreak = new PageBreakValue(PageBreakKind.Auto);
                     return;
                 case 705063489:
-                    pageBreak = new PageBreakValue(EnumA.Always);
+                    pageBreak = new PageBreakValue(PageBreakKind.Always);
                     return;
                 case 893228481:
-                    pageBreak = new PageBreakValue(EnumA.Avoid);
+                    pageBreak = new PageBreakValue(PageBreakKind.Avoid);
                     return;
                 case 7021096:
-                    pageBreak = new PageBreakValue(EnumA.Left);
+                    pageBreak = new PageBreakValue(PageBreakKind.Left);
                     return;
                 case 448574430:
-                    pageBreak = new PageBreakValue(EnumA.Right);
+                    pageBreak = new PageBreakValue(PageBreakKind.Right);
                     return;
                 // The inherit code keeps Auto as the stored value and only sets the Inherited
                 // flag, so readers must check the flag before using the value.
                 case 505607249:
-                    pageBreak = new PageBreakValue(EnumA.Auto);
+                    pageBreak = new PageBreakValue(PageBreakKind.Auto);
                     pageBreak.Inherited = true;
                     return;
                 default:
-                    pageBreak = new PageBreakValue(EnumA.Auto);
+                    pageBreak = new PageBreakValue(PageBreakKind.Auto);
                     return;
             }
         }

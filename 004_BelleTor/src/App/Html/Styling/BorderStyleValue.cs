@@ -8,16 +8,16 @@ namespace App.Html.Styling
 	/// </summary>
 	internal class BorderStyleValue : BorderValueBase
 	{
-		private EnumD border;
+		private BorderStyleKind border;
 		#region Constructors And Destructors
-		internal BorderStyleValue (EnumD value)
+		internal BorderStyleValue (BorderStyleKind value)
 		{
 			border = value;
 		}
 		#endregion
 
 		#region Properties
-		internal EnumD Border {
+		internal BorderStyleKind Border {
 			get { return border; }
 		}
 

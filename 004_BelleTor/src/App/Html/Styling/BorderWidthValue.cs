@@ -10,7 +10,7 @@ namespace App.Html.Styling
 	internal class BorderWidthValue : BorderValueBase
 	{
 		private Units.Length2 width;
-		private EnumH metricType;
+		private LengthUnit metricType;
 		#region Constructors And Destructors
 		internal BorderWidthValue (Units.Length2 value)
 		{
@@ -27,7 +27,7 @@ namespace App.Html.Styling
 			get { return this; }
 		}
 
-		internal EnumH MetricType {
+		internal LengthUnit MetricType {
 			get { return metricType; }
 			set { metricType = value; }
 		}

@@ -41,7 +41,7 @@ namespace App.Html.Styling
 				LengthValue2 metric = block.ParseLength(value);
 				bottomLength = new LengthWithAuto (Layout.UnitResolver.GetValueInPoints (new StyleValueHolder (metric)));
 				bottomLength.MetricType = metric.PropertyUnit;
-				if (metric.PropertyUnit == EnumH.Percent) {
+				if (metric.PropertyUnit == LengthUnit.Percent) {
 					bottomLength.Percentage = true;
 				}
 			}

@@ -26,23 +26,23 @@ namespace App.Html.Styling
 		{
 			switch (block.ReadKeywordHash()) {
 				case 136794: 
-					sideValue = new CaptionHolder (EnumW.Top);
+					sideValue = new CaptionHolder (BoxSide.Top);
 					break;
 				case 448574430: 
-					sideValue = new CaptionHolder (EnumW.Right);
+					sideValue = new CaptionHolder (BoxSide.Right);
 					break;
 				case 426354259: 
-					sideValue = new CaptionHolder (EnumW.Bottom);
+					sideValue = new CaptionHolder (BoxSide.Bottom);
 					break;
 				case 7021096: 
-					sideValue = new CaptionHolder (EnumW.Left);
+					sideValue = new CaptionHolder (BoxSide.Left);
 					break;
 				case 505607249: 
-					sideValue = new CaptionHolder (EnumW.Top);
+					sideValue = new CaptionHolder (BoxSide.Top);
 					sideValue.Inherited = true;
 					break;
 				default: 
-					sideValue = new CaptionHolder (EnumW.Top);
+					sideValue = new CaptionHolder (BoxSide.Top);
 					break;
 			}
 		}

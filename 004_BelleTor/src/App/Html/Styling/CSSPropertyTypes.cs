@@ -21,17 +21,17 @@ namespace App.Html.Styling
             switch (reader.ReadKeywordHash())
             {
                 case 165534:
-                    _direValue = new KeywordValue(EnumAb.Rtl);
+                    _direValue = new KeywordValue(DirectionKind.Rtl);
                     break;
                 case 124584:
-                    _direValue = new KeywordValue(EnumAb.Ltr);
+                    _direValue = new KeywordValue(DirectionKind.Ltr);
                     break;
                 case 505607249:
-                    _direValue = new KeywordValue(EnumAb.Ltr);
+                    _direValue = new KeywordValue(DirectionKind.Ltr);
                     _direValue.Inherited = true;
                     break;
                 default:
-                    _direValue = new KeywordValue(EnumAb.Ltr);
+                    _direValue = new KeywordValue(DirectionKind.Ltr);
                     break;
             }
         }
@@ -70,54 +70,54 @@ namespace App.Html.Styling
             switch (hashName)
             {
                 case 303405625:
-                    _DisValue = new IntrinsicValue(EnumP.Block);
+                    _DisValue = new IntrinsicValue(DisplayKind.Block);
                     break;
                 case 377074650:
-                    _DisValue = new IntrinsicValue(EnumP.InlineBlock);
+                    _DisValue = new IntrinsicValue(DisplayKind.InlineBlock);
                     break;
                 case 624855391:
-                    _DisValue = new IntrinsicValue(EnumP.Inline);
+                    _DisValue = new IntrinsicValue(DisplayKind.Inline);
                     break;
                 case 1463145847:
-                    _DisValue = new IntrinsicValue(EnumP.RunIn);
+                    _DisValue = new IntrinsicValue(DisplayKind.RunIn);
                     break;
                 case 1019416310:
-                    _DisValue = new IntrinsicValue(EnumP.ListItem);
+                    _DisValue = new IntrinsicValue(DisplayKind.ListItem);
                     break;
                 case 2250341:
-                    _DisValue = new IntrinsicValue(EnumP.None);
+                    _DisValue = new IntrinsicValue(DisplayKind.None);
                     break;
                 case 144937050:
-                    _DisValue = new IntrinsicValue(EnumP.Table);
+                    _DisValue = new IntrinsicValue(DisplayKind.Table);
                     break;
                 case 1034544365:
-                    _DisValue = new IntrinsicValue(EnumP.InlineTable);
+                    _DisValue = new IntrinsicValue(DisplayKind.InlineTable);
                     break;
                 case 1508020898:
-                    _DisValue = new IntrinsicValue(EnumP.TableCell);
+                    _DisValue = new IntrinsicValue(DisplayKind.TableCell);
                     break;
                 case 1340128247:
-                    _DisValue = new IntrinsicValue(EnumP.TableHeaderGroup);
+                    _DisValue = new IntrinsicValue(DisplayKind.TableHeaderGroup);
                     break;
                 case 1372277317:
-                    _DisValue = new IntrinsicValue(EnumP.TableFooterGroup);
+                    _DisValue = new IntrinsicValue(DisplayKind.TableFooterGroup);
                     break;
                 case 574840600:
-                    _DisValue = new IntrinsicValue(EnumP.TableColumn);
+                    _DisValue = new IntrinsicValue(DisplayKind.TableColumn);
                     break;
                 case 2088858008:
-                    _DisValue = new IntrinsicValue(EnumP.TableColumnGroup);
+                    _DisValue = new IntrinsicValue(DisplayKind.TableColumnGroup);
                     break;
                 case 160481058:
-                    _DisValue = new IntrinsicValue(EnumP.TableRow);
+                    _DisValue = new IntrinsicValue(DisplayKind.TableRow);
                     break;
                 case 1344088233:
-                    _DisValue = new IntrinsicValue(EnumP.TableRowGroup);
+                    _DisValue = new IntrinsicValue(DisplayKind.TableRowGroup);
                     break;
-                // Unlike the other keywords, this stores EnumP.Inherit and also sets the Inherited
+                // Unlike the other keywords, this stores DisplayKind.Inherit and also sets the Inherited
                 // flag.
                 case 505607249:
-                    _DisValue = new IntrinsicValue(EnumP.Inherit);
+                    _DisValue = new IntrinsicValue(DisplayKind.Inherit);
                     _DisValue.Inherited = true;
                     break;
             }
@@ -173,18 +173,18 @@ namespace App.Html.Styling
                     _height = new LengthWithAuto(UnitResolver.GetValueInPoints(new StyleValueHolder(length)));
                     switch (length.PropertyUnit)
                     {
-                        case EnumH.Ems:
-                        case EnumH.Exs:
+                        case LengthUnit.Ems:
+                        case LengthUnit.Exs:
                             _height.MetricType = length.PropertyUnit;
                             break;
-                        case EnumH.Percent:
+                        case LengthUnit.Percent:
                             _height.Percentage = true;
                             _height.MetricType = length.PropertyUnit;
                             break;
                         // Every other unit is recorded as Pixel, including units that are not
                         // pixels.
                         default:
-                            _height.MetricType = EnumH.Pixel;
+                            _height.MetricType = LengthUnit.Pixel;
                             break;
                     }
                     return;

@@ -100,48 +100,48 @@ namespace App.Html.Styling
             switch (reader.ReadKeywordHash())
             {
                 case 159335951:
-                    _stretch = new TypeValue(EnumAc.Condensed);
+                    _stretch = new TypeValue(FontStretchKind.Condensed);
                     break;
                 case 620802402:
-                    _stretch = new TypeValue(EnumAc.Expanded);
+                    _stretch = new TypeValue(FontStretchKind.Expanded);
                     break;
                 case 1601212088:
-                    _stretch = new TypeValue(EnumAc.ExtraCondensed);
+                    _stretch = new TypeValue(FontStretchKind.ExtraCondensed);
                     break;
                 case 44542997:
-                    _stretch = new TypeValue(EnumAc.ExtraExpanded);
+                    _stretch = new TypeValue(FontStretchKind.ExtraExpanded);
                     break;
                 case 427435049:
-                    _stretch = new TypeValue(EnumAc.Narrower);
+                    _stretch = new TypeValue(FontStretchKind.Narrower);
                     break;
                 case 22406709:
-                    _stretch = new TypeValue(EnumAc.Normal);
+                    _stretch = new TypeValue(FontStretchKind.Normal);
                     break;
                 case 759527055:
-                    _stretch = new TypeValue(EnumAc.SemiCondensed);
+                    _stretch = new TypeValue(FontStretchKind.SemiCondensed);
                     break;
                 case 1982999045:
-                    _stretch = new TypeValue(EnumAc.SemiExpanded);
+                    _stretch = new TypeValue(FontStretchKind.SemiExpanded);
                     break;
                 case 1601208723:
-                    _stretch = new TypeValue(EnumAc.UltraCondensed);
+                    _stretch = new TypeValue(FontStretchKind.UltraCondensed);
                     break;
                 case 44540734:
-                    _stretch = new TypeValue(EnumAc.UltraExpanded);
+                    _stretch = new TypeValue(FontStretchKind.UltraExpanded);
                     break;
                 // 505631718 differs from the inherited hash 505607249 only in a few digits.
                 // Swapping them would turn Wider into an inherited Normal.
                 case 505631718:
-                    _stretch = new TypeValue(EnumAc.Wider);
+                    _stretch = new TypeValue(FontStretchKind.Wider);
                     break;
                 // The inherited hash also yields Normal. It is told apart from a plain Normal only
                 // by the Inherited flag.
                 case 505607249:
-                    _stretch = new TypeValue(EnumAc.Normal);
+                    _stretch = new TypeValue(FontStretchKind.Normal);
                     _stretch.Inherited = true;
                     break;
                 default:
-                    _stretch = new TypeValue(EnumAc.Normal);
+                    _stretch = new TypeValue(FontStretchKind.Normal);
                     break;
             }
         }

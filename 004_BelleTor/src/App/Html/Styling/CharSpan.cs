@@ -348,13 +348,13 @@ namespace App.Html.Styling {
                             // An element selector with no relation starts a new chain. Before
                             // that, the chain built so far is closed over the selectors up to the
                             // previous index.
-                            if (selectorStack[i].SelectorType==EnumK.CssElementSelector) {
-                                if(((RelatedSelector)selectorStack[i]).RelationToParent==EnumJ.None) {
+                            if (selectorStack[i].SelectorType==SelectorKind.CssElementSelector) {
+                                if(((RelatedSelector)selectorStack[i]).RelationToParent==SelectorCombinator.None) {
                                         AddRelatedRule(chainStart,i-1,selectorStack);
                                         chainStart=i;
                                 }
                             }
-                            else if (selectorStack[i].SelectorType==EnumK.CssClassSelector) {
+                            else if (selectorStack[i].SelectorType==SelectorKind.CssClassSelector) {
                                     simpleSelectors.Add(selectorStack[i]);
                                     AddRelatedRule(chainStart,i -1,selectorStack);
                                     chainStart=-1;

@@ -21,23 +21,23 @@ namespace App.Html.Styling
 		{
 			switch (block.ReadKeywordHash()) {
 				case 7021096: 
-					side = new ClearValue (EnumO.Left);
+					side = new ClearValue (ClearKind.Left);
 					return;
 				case 448574430: 
-					side = new ClearValue (EnumO.Right);
+					side = new ClearValue (ClearKind.Right);
 					return;
 				case 12428921: 
-					side = new ClearValue (EnumO.Both);
+					side = new ClearValue (ClearKind.Both);
 					return;
 				case 2250341: 
-					side = new ClearValue (EnumO.None);
+					side = new ClearValue (ClearKind.None);
 					return;
 				case 505607249: 
-					side = new ClearValue (EnumO.None);
+					side = new ClearValue (ClearKind.None);
 					side.Inherited = true;
 					return;
 				default: 
-					side = new ClearValue (EnumO.None);
+					side = new ClearValue (ClearKind.None);
 					return;
 			}
 		}

@@ -8,16 +8,16 @@ namespace App.Html.Styling
 	/// </summary>
 	internal class ClearValue : ValueBase
 	{
-		private EnumO clear;
+		private ClearKind clear;
 		#region Constructors And Destructors
-		internal ClearValue (EnumO value)
+		internal ClearValue (ClearKind value)
 		{
 			clear = value;
 		}
 		#endregion
 
 		#region Properties
-		internal EnumO Clear {
+		internal ClearKind Clear {
 			get { return clear; }
 		}
 		#endregion

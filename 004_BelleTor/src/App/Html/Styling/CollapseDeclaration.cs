@@ -40,13 +40,13 @@ namespace App.Html.Styling
 		{
 			switch (block.ReadKeywordHash()) {
 				case 503783202: 
-					collapseValue = new CollapseHolder (EnumC.Separate);
+					collapseValue = new CollapseHolder (BorderCollapseKind.Separate);
 					return;
 				case 27497991: 
-					collapseValue = new CollapseHolder (EnumC.Collapse);
+					collapseValue = new CollapseHolder (BorderCollapseKind.Collapse);
 					return;
 				case 505607249: 
-					collapseValue = new CollapseHolder (EnumC.Separate);
+					collapseValue = new CollapseHolder (BorderCollapseKind.Separate);
 					collapseValue.Inherited = true;
 					return;
 			}

@@ -1776,13 +1776,13 @@ namespace App.Html.Styling
 
     internal class CollapseHolder : ValueBase
     {
-        private EnumC collapseValue;
-        internal CollapseHolder(EnumC value)
+        private BorderCollapseKind collapseValue;
+        internal CollapseHolder(BorderCollapseKind value)
         {
             collapseValue = value;
         }
 
-        internal EnumC CollapseValue
+        internal BorderCollapseKind CollapseValue
         {
             get
             {
@@ -1820,13 +1820,13 @@ namespace App.Html.Styling
 
     internal class CaptionHolder : ValueBase
     {
-        private EnumW captionValue;
-        internal CaptionHolder(EnumW value)
+        private BoxSide captionValue;
+        internal CaptionHolder(BoxSide value)
         {
             captionValue = value;
         }
 
-        internal EnumW CaptionValue
+        internal BoxSide CaptionValue
         {
             get
             {

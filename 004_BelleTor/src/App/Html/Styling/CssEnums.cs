@@ -3,7 +3,7 @@ namespace App.Html.Styling
     /// <summary>
     /// CSS page-break-before/after. The names were lost; they follow the callers.
     /// </summary>
-    internal enum EnumA
+    internal enum PageBreakKind
     {
         Auto = 0,
 
@@ -19,7 +19,7 @@ namespace App.Html.Styling
     /// <summary>
     /// CSS visibility. Inherit is a value of its own: a switch tells it apart from Visible.
     /// </summary>
-    internal enum EnumB
+    internal enum VisibilityKind
     {
         Visible = 0,
 
@@ -33,7 +33,7 @@ namespace App.Html.Styling
     /// <summary>
     /// CSS border-collapse. The names were lost; they follow the callers.
     /// </summary>
-    internal enum EnumC
+    internal enum BorderCollapseKind
     {
         Separate = 0,
 
@@ -43,7 +43,7 @@ namespace App.Html.Styling
     /// <summary>
     /// CSS border-style. The names were lost; they follow the callers.
     /// </summary>
-    internal enum EnumD
+    internal enum BorderStyleKind
     {
         None = 0,
 
@@ -69,7 +69,7 @@ namespace App.Html.Styling
     /// <summary>
     /// CSS vertical-align. None is the value when none was given; Length and Percentage carry a value. The names were lost; they follow the callers.
     /// </summary>
-    internal enum EnumE
+    internal enum VerticalAlignKind
     {
         None = 0,
 
@@ -97,7 +97,7 @@ namespace App.Html.Styling
     /// <summary>
     /// CSS text-transform. The names were lost; they follow the callers.
     /// </summary>
-    internal enum EnumF
+    internal enum TextTransformKind
     {
         None = 0,
 
@@ -111,7 +111,7 @@ namespace App.Html.Styling
     /// <summary>
     /// CSS white-space. The names were lost; they follow the callers.
     /// </summary>
-    internal enum EnumG
+    internal enum WhiteSpaceKind
     {
         Normal = 0,
 
@@ -125,7 +125,7 @@ namespace App.Html.Styling
     /// already in points. Auto stands for no length (auto, a keyword, or nothing given); Number is
     /// a bare number, which converts as pixels where a length is needed.
     /// </summary>
-    internal enum EnumH
+    internal enum LengthUnit
     {
         Points = 0,
 
@@ -153,7 +153,7 @@ namespace App.Html.Styling
     /// <summary>
     /// CSS font-variant.
     /// </summary>
-    internal enum EnumI
+    internal enum FontVariantKind
     {
         Normal = 0,
 
@@ -165,7 +165,7 @@ namespace App.Html.Styling
     /// <summary>
     /// How a selector step relates to the one before it. The names were lost; they follow the callers.
     /// </summary>
-    internal enum EnumJ
+    internal enum SelectorCombinator
     {
         None = 0,
 
@@ -179,7 +179,7 @@ namespace App.Html.Styling
     /// <summary>
     /// Kind of a CSS selector. The names were lost; they follow the callers.
     /// </summary>
-    internal enum EnumK
+    internal enum SelectorKind
     {
         CssElementSelector = 0,
 
@@ -189,7 +189,7 @@ namespace App.Html.Styling
     /// <summary>
     /// CSS background-attachment; Stretch fits the image to the box.
     /// </summary>
-    internal enum EnumL
+    internal enum BackgroundAttachmentKind
     {
         Scroll = 0,
 
@@ -201,7 +201,7 @@ namespace App.Html.Styling
     /// <summary>
     /// CSS font-weight: the members are the weight numbers (Normal is 400 and Bold 700).
     /// </summary>
-    internal enum EnumM : int
+    internal enum FontWeightKind : int
     {
         Normal = 400,
 
@@ -237,7 +237,7 @@ namespace App.Html.Styling
     /// overline, line-through) and StructureElement.ApplyTextRise, which treats the default as "no
     /// decoration".
     /// </summary>
-    internal enum EnumN
+    internal enum TextDecorationKind
     {
         None = 0,
 
@@ -251,7 +251,7 @@ namespace App.Html.Styling
     /// <summary>
     /// CSS clear. The names were lost; they follow the callers.
     /// </summary>
-    internal enum EnumO
+    internal enum ClearKind
     {
         None = 0,
 
@@ -265,7 +265,7 @@ namespace App.Html.Styling
     /// <summary>
     /// CSS display. The names were lost; they follow the callers.
     /// </summary>
-    internal enum EnumP
+    internal enum DisplayKind
     {
         Inline = 0,
 
@@ -304,7 +304,7 @@ namespace App.Html.Styling
     /// CSS background-position: the nine keyword places, Specified (lengths or percentages) and
     /// Custom. The default place is left top (0% 0%).
     /// </summary>
-    internal enum EnumQ
+    internal enum BackgroundPositionKind
     {
         LeftTop = 0,
 
@@ -332,7 +332,7 @@ namespace App.Html.Styling
     /// <summary>
     /// CSS float. The names were lost; they follow the callers.
     /// </summary>
-    internal enum EnumR
+    internal enum FloatKind
     {
         None = 0,
 
@@ -346,7 +346,7 @@ namespace App.Html.Styling
     /// <summary>
     /// Marquee direction. The names were lost; they follow the callers.
     /// </summary>
-    internal enum EnumS
+    internal enum MarqueeDirectionKind
     {
         NotSet = 0,
 
@@ -362,7 +362,7 @@ namespace App.Html.Styling
     /// <summary>
     /// Which margins of a child collapse into its parent (BoxStyle.CollapseMargin).
     /// </summary>
-    internal enum EnumT
+    internal enum MarginCollapseKind
     {
         Bottom = 0,
 
@@ -376,7 +376,7 @@ namespace App.Html.Styling
     /// <summary>
     /// CSS position. The names were lost; they follow the callers.
     /// </summary>
-    internal enum EnumU
+    internal enum PositionKind
     {
         Static = 0,
 
@@ -391,7 +391,7 @@ namespace App.Html.Styling
     /// Which offsets a positioned box was given: left/right (horizontal), top/bottom (vertical) or
     /// both.
     /// </summary>
-    internal enum EnumV
+    internal enum PositionedOffsets
     {
         None = 0,
 
@@ -405,7 +405,7 @@ namespace App.Html.Styling
     /// <summary>
     /// A box side (caption-side and the like). The names were lost; they follow the callers.
     /// </summary>
-    internal enum EnumW
+    internal enum BoxSide
     {
         Top = 0,
 
@@ -425,7 +425,7 @@ namespace App.Html.Styling
     /// <summary>
     /// CSS empty-cells: Normal (show) or Auto (hide).
     /// </summary>
-    internal enum EnumX
+    internal enum EmptyCellsKind
     {
         Normal = 0,
 
@@ -435,7 +435,7 @@ namespace App.Html.Styling
     /// <summary>
     /// CSS list-style-position.
     /// </summary>
-    internal enum EnumY
+    internal enum ListStylePositionKind
     {
         Outside = 0,
 
@@ -445,7 +445,7 @@ namespace App.Html.Styling
     /// <summary>
     /// CSS background-repeat; Off draws no image tiles.
     /// </summary>
-    internal enum EnumZ
+    internal enum BackgroundRepeatKind
     {
         Repeat = 0,
 
@@ -461,7 +461,7 @@ namespace App.Html.Styling
     /// <summary>
     /// Text alignment (CSS text-align, HTML align). NotSet is the value when none was given. The names were lost; they follow the callers.
     /// </summary>
-    internal enum EnumAa
+    internal enum TextAlignKind
     {
         NotSet = 0,
 
@@ -477,7 +477,7 @@ namespace App.Html.Styling
     /// <summary>
     /// CSS direction. The names were lost; they follow the callers.
     /// </summary>
-    internal enum EnumAb
+    internal enum DirectionKind
     {
         Ltr = 0,
 
@@ -487,7 +487,7 @@ namespace App.Html.Styling
     /// <summary>
     /// CSS font-stretch. The last member is used by no caller. The names were lost; they follow the callers.
     /// </summary>
-    internal enum EnumAc
+    internal enum FontStretchKind
     {
         Normal = 0,
 

@@ -177,7 +177,7 @@ namespace App.Html.Styling
 					Length2 value2 = UnitResolver.GetValueInPoints(cuserUnitInfo);
 					length = new LengthWithAuto(value2);
 					length.MetricType = value.PropertyUnit;
-					if (value.PropertyUnit == EnumH.Percent)
+					if (value.PropertyUnit == LengthUnit.Percent)
 					{
 						length.Percentage = true;
 					}
@@ -472,14 +472,14 @@ namespace App.Html.Styling
 				this.height = new AbsoluteLength(value2);
 				// Percent, Em and Ex keep their own unit in MetricType; every other unit is
 				// recorded as Point.
-				EnumH propertyUnit = value.PropertyUnit;
-				if (propertyUnit != EnumH.Percent)
+				LengthUnit propertyUnit = value.PropertyUnit;
+				if (propertyUnit != LengthUnit.Percent)
 				{
-					if (propertyUnit != EnumH.Ems)
+					if (propertyUnit != LengthUnit.Ems)
 					{
-						if (propertyUnit != EnumH.Exs)
+						if (propertyUnit != LengthUnit.Exs)
 						{
-							this.height.MetricType = EnumH.Points;
+							this.height.MetricType = LengthUnit.Points;
 							return;
 						}
 					}
@@ -532,7 +532,7 @@ namespace App.Html.Styling
 
 		private Length2 length;
 
-		private EnumH metricType;
+		private LengthUnit metricType;
 
 		internal bool Percentage
 		{
@@ -574,7 +574,7 @@ namespace App.Html.Styling
 			}
 		}
 
-		internal EnumH MetricType
+		internal LengthUnit MetricType
 		{
 			get
 			{
@@ -634,14 +634,14 @@ namespace App.Html.Styling
 				StyleValueHolder cuserUnitInfo = new StyleValueHolder(value);
 				Length2 value2 = UnitResolver.GetValueInPoints(cuserUnitInfo);
 				this.width = new AbsoluteLength(value2);
-				EnumH propertyUnit = value.PropertyUnit;
-				if (propertyUnit != EnumH.Percent)
+				LengthUnit propertyUnit = value.PropertyUnit;
+				if (propertyUnit != LengthUnit.Percent)
 				{
-					if (propertyUnit != EnumH.Ems)
+					if (propertyUnit != LengthUnit.Ems)
 					{
-						if (propertyUnit != EnumH.Exs)
+						if (propertyUnit != LengthUnit.Exs)
 						{
-							this.width.MetricType = EnumH.Points;
+							this.width.MetricType = LengthUnit.Points;
 							return;
 						}
 					}
@@ -727,14 +727,14 @@ namespace App.Html.Styling
 				StyleValueHolder cuserUnitInfo = new StyleValueHolder(value);
 				Length2 value2 = UnitResolver.GetValueInPoints(cuserUnitInfo);
 				this.height = new RelativeLength(value2);
-				EnumH propertyUnit = value.PropertyUnit;
-				if (propertyUnit != EnumH.Percent)
+				LengthUnit propertyUnit = value.PropertyUnit;
+				if (propertyUnit != LengthUnit.Percent)
 				{
-					if (propertyUnit != EnumH.Ems)
+					if (propertyUnit != LengthUnit.Ems)
 					{
-						if (propertyUnit != EnumH.Exs)
+						if (propertyUnit != LengthUnit.Exs)
 						{
-							this.height.MetricType = EnumH.Points;
+							this.height.MetricType = LengthUnit.Points;
 							return;
 						}
 					}
@@ -761,7 +761,7 @@ namespace App.Html.Styling
 
 		private Length2 length;
 
-		private EnumH metricType;
+		private LengthUnit metricType;
 
 		internal bool Percentage
 		{
@@ -791,7 +791,7 @@ namespace App.Html.Styling
 			}
 		}
 
-		internal EnumH MetricType
+		internal LengthUnit MetricType
 		{
 			get
 			{
@@ -851,14 +851,14 @@ namespace App.Html.Styling
 				StyleValueHolder cuserUnitInfo = new StyleValueHolder(value);
 				Length2 value2 = UnitResolver.GetValueInPoints(cuserUnitInfo);
 				this.width = new RelativeLength(value2);
-				EnumH propertyUnit = value.PropertyUnit;
-				if (propertyUnit != EnumH.Percent)
+				LengthUnit propertyUnit = value.PropertyUnit;
+				if (propertyUnit != LengthUnit.Percent)
 				{
-					if (propertyUnit != EnumH.Ems)
+					if (propertyUnit != LengthUnit.Ems)
 					{
-						if (propertyUnit != EnumH.Exs)
+						if (propertyUnit != LengthUnit.Exs)
 						{
-							this.width.MetricType = EnumH.Points;
+							this.width.MetricType = LengthUnit.Points;
 							return;
 						}
 					}
@@ -1110,7 +1110,7 @@ namespace App.Html.Styling
 					Length2 value2 = UnitResolver.GetValueInPoints(cuserUnitInfo);
 					length = new MetricLength(value2);
 					length.MetricType = value.PropertyUnit;
-					if (value.PropertyUnit == EnumH.Percent)
+					if (value.PropertyUnit == LengthUnit.Percent)
 					{
 						length.Percentage = true;
 					}
@@ -1368,26 +1368,26 @@ namespace App.Html.Styling
 			switch (block.ReadKeywordHash())
 			{
 			case 6662337:
-				this.after = new PageBreakValue(EnumA.Auto);
+				this.after = new PageBreakValue(PageBreakKind.Auto);
 				return;
 			case 705063489:
-				this.after = new PageBreakValue(EnumA.Always);
+				this.after = new PageBreakValue(PageBreakKind.Always);
 				return;
 			case 893228481:
-				this.after = new PageBreakValue(EnumA.Avoid);
+				this.after = new PageBreakValue(PageBreakKind.Avoid);
 				return;
 			case 7021096:
-				this.after = new PageBreakValue(EnumA.Left);
+				this.after = new PageBreakValue(PageBreakKind.Left);
 				return;
 			case 448574430:
-				this.after = new PageBreakValue(EnumA.Right);
+				this.after = new PageBreakValue(PageBreakKind.Right);
 				return;
 			case 505607249:
-				this.after = new PageBreakValue(EnumA.Auto);
+				this.after = new PageBreakValue(PageBreakKind.Auto);
 				this.after.Inherited = true;
 				return;
 			default:
-				this.after = new PageBreakValue(EnumA.Auto);
+				this.after = new PageBreakValue(PageBreakKind.Auto);
 				break;
 			}
 		}

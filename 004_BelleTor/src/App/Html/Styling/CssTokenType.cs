@@ -4,17 +4,17 @@ using Units;
 namespace App.Html.Styling
 {
     /// <summary>
-    /// Holds one EnumU value fixed at construction. There is no setter, so a different type needs a
+    /// Holds one PositionKind value fixed at construction. There is no setter, so a different type needs a
     /// new instance.
     /// </summary>
     internal class TypeValue2 : ValueBase
     {
-        private EnumU _type;
-        internal TypeValue2(EnumU type)
+        private PositionKind _type;
+        internal TypeValue2(PositionKind type)
         {
             _type = type;
         }
-        internal EnumU Type
+        internal PositionKind Type
         {
             get { return _type; }
         }
@@ -100,7 +100,7 @@ namespace App.Html.Styling
     {
         private bool _normal;
         private Length2 _length;
-        private EnumH _metricType;
+        private LengthUnit _metricType;
 
         internal LengthValue3(Length2 length)
         {
@@ -115,7 +115,7 @@ namespace App.Html.Styling
         {
             get { return _length; }
         }
-        internal EnumH MetricType
+        internal LengthUnit MetricType
         {
             get { return _metricType; }
             set { _metricType = value; }
@@ -141,12 +141,12 @@ namespace App.Html.Styling
 
     internal class KeywordValue : ValueBase
     {
-        private EnumAb _value;
-        internal KeywordValue(EnumAb value)
+        private DirectionKind _value;
+        internal KeywordValue(DirectionKind value)
         {
             _value = value;
         }
-        internal EnumAb Value
+        internal DirectionKind Value
         {
             get { return _value; }
         }
@@ -154,14 +154,14 @@ namespace App.Html.Styling
 
     internal class DisplayTypeValue : ValueBase
     {
-        private EnumF _type;
+        private TextTransformKind _type;
 
-        internal DisplayTypeValue(EnumF type)
+        internal DisplayTypeValue(TextTransformKind type)
         {
             _type = type;
         }
 
-        internal EnumF Type
+        internal TextTransformKind Type
         {
             get { return _type; }
         }
@@ -169,14 +169,14 @@ namespace App.Html.Styling
 
     internal class BoxTypeValue : ValueBase
     {
-        private EnumB _type;
+        private VisibilityKind _type;
 
-        internal BoxTypeValue(EnumB type)
+        internal BoxTypeValue(VisibilityKind type)
         {
             _type = type;
         }
 
-        internal EnumB Type
+        internal VisibilityKind Type
         {
             get { return _type; }
         }
@@ -218,12 +218,12 @@ namespace App.Html.Styling
 
     internal class CellTypeValue : ValueBase
     {
-        private EnumX _type;
-        internal CellTypeValue(EnumX type)
+        private EmptyCellsKind _type;
+        internal CellTypeValue(EmptyCellsKind type)
         {
             _type = type;
         }
-        internal EnumX Type
+        internal EmptyCellsKind Type
         {
             get { return _type; }
         }

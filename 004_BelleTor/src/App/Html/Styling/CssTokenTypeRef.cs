@@ -46,17 +46,17 @@ namespace App.Html.Styling
             {
                 // Only this hash produces Auto. Every other hash, known or not, ends as Normal.
                 case 2315247:
-                    _cellValue = new CellTypeValue(EnumX.Auto);
+                    _cellValue = new CellTypeValue(EmptyCellsKind.Auto);
                     break;
                 case 10066912:
-                    _cellValue = new CellTypeValue(EnumX.Normal);
+                    _cellValue = new CellTypeValue(EmptyCellsKind.Normal);
                     break;
                 case 505607249:
-                    _cellValue = new CellTypeValue(EnumX.Normal);
+                    _cellValue = new CellTypeValue(EmptyCellsKind.Normal);
                     _cellValue.Inherited = true;
                     break;
                 default:
-                    _cellValue = new CellTypeValue(EnumX.Normal);
+                    _cellValue = new CellTypeValue(EmptyCellsKind.Normal);
                     break;
             }
         }
@@ -91,21 +91,21 @@ namespace App.Html.Styling
             switch (reader.ReadKeywordHash())
             {
                 case 7021096:
-                    _float = new ExtrinsicValue(EnumR.Left);
+                    _float = new ExtrinsicValue(FloatKind.Left);
                     break;
                 case 448574430:
-                    _float = new ExtrinsicValue(EnumR.Right);
+                    _float = new ExtrinsicValue(FloatKind.Right);
                     break;
                 // DisplayRule also maps this hash to None.
                 case 2250341:
-                    _float = new ExtrinsicValue(EnumR.None);
+                    _float = new ExtrinsicValue(FloatKind.None);
                     break;
                 case 505607249:
-                    _float = new ExtrinsicValue(EnumR.None);
+                    _float = new ExtrinsicValue(FloatKind.None);
                     _float.Inherited = true;
                     break;
                 default:
-                    _float = new ExtrinsicValue(EnumR.None);
+                    _float = new ExtrinsicValue(FloatKind.None);
                     break;
             }
         }

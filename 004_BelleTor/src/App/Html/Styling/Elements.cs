@@ -19,7 +19,7 @@ namespace App.Html.Styling
 
         private bool normal = false;
 
-        private EnumH length;
+        private LengthUnit length;
 
         /// <summary>
         /// The constructor only stores the value. Normal, Number and Percentage start false, so a
@@ -74,7 +74,7 @@ namespace App.Html.Styling
             }
         }
 
-        internal EnumH Length
+        internal LengthUnit Length
         {
             get
             {
@@ -144,7 +144,7 @@ namespace App.Html.Styling
 
         private Length2 percentageValue;
 
-        private EnumH metricType;
+        private LengthUnit metricType;
 
         internal FontSizeValue(Length2 size)
         {
@@ -187,7 +187,7 @@ namespace App.Html.Styling
             }
         }
 
-        internal EnumH MetricType
+        internal LengthUnit MetricType
         {
             get
             {
@@ -236,14 +236,14 @@ namespace App.Html.Styling
 
     internal class FontVariantValue : FontValueBase
     {
-        private EnumI fontVariant;
+        private FontVariantKind fontVariant;
 
-        internal FontVariantValue(EnumI fontVariant)
+        internal FontVariantValue(FontVariantKind fontVariant)
         {
             this.fontVariant = fontVariant;
         }
 
-        internal EnumI FontVariant
+        internal FontVariantKind FontVariant
         {
             get
             {
@@ -262,14 +262,14 @@ namespace App.Html.Styling
 
     internal class FontWeightValue : FontValueBase
     {
-        private EnumM fontWeight;
+        private FontWeightKind fontWeight;
 
-        internal FontWeightValue(EnumM fontWeight)
+        internal FontWeightValue(FontWeightKind fontWeight)
         {
             this.fontWeight = fontWeight;
         }
 
-        internal EnumM FontWeight
+        internal FontWeightKind FontWeight
         {
             get
             {
@@ -350,14 +350,14 @@ namespace App.Html.Styling
         /// The field starts at Outside, but the constructor always overwrites it, so the
         /// initializer only shows the intended default.
         /// </summary>
-        private EnumY position = EnumY.Outside;
+        private ListStylePositionKind position = ListStylePositionKind.Outside;
 
-        internal ListStylePositionValue(EnumY position)
+        internal ListStylePositionValue(ListStylePositionKind position)
         {
             this.position = position;
         }
 
-        internal EnumY Position
+        internal ListStylePositionKind Position
         {
             get
             {
@@ -379,14 +379,14 @@ namespace App.Html.Styling
         /// <summary>
         /// The None initializer is always replaced by the constructor argument.
         /// </summary>
-        private FontTableB listType = FontTableB.None;
+        private ListMarkerStyle listType = ListMarkerStyle.None;
 
-        internal ListStyleTypeValue(FontTableB listType)
+        internal ListStyleTypeValue(ListMarkerStyle listType)
         {
             this.listType = listType;
         }
 
-        internal FontTableB ListType
+        internal ListMarkerStyle ListType
         {
             get
             {
@@ -416,7 +416,7 @@ namespace App.Html.Styling
 
         private Length2 length;
 
-        private EnumH metricType;
+        private LengthUnit metricType;
 
         internal LengthWithAuto(Length2 length)
         {
@@ -459,7 +459,7 @@ namespace App.Html.Styling
             }
         }
 
-        internal EnumH MetricType
+        internal LengthUnit MetricType
         {
             get
             {
@@ -519,7 +519,7 @@ namespace App.Html.Styling
 
         private bool percentage = false;
 
-        private EnumH metricType;
+        private LengthUnit metricType;
 
         internal MetricLength(Length2 length)
         {
@@ -546,7 +546,7 @@ namespace App.Html.Styling
             }
         }
 
-        internal EnumH MetricType
+        internal LengthUnit MetricType
         {
             get
             {
@@ -571,14 +571,14 @@ namespace App.Html.Styling
 
     internal class PageBreakValue : ValueBase
     {
-        private EnumA pageBreak;
+        private PageBreakKind pageBreak;
 
-        internal PageBreakValue(EnumA pageBreak)
+        internal PageBreakValue(PageBreakKind pageBreak)
         {
             this.pageBreak = pageBreak;
         }
 
-        internal EnumA PageBreak
+        internal PageBreakKind PageBreak
         {
             get
             {

@@ -4,20 +4,20 @@
 namespace App.Html.Styling
 {
 	/// <summary>
-	/// Holds one EnumR value, stored as given.
+	/// Holds one FloatKind value, stored as given.
 	/// </summary>
 	internal class ExtrinsicValue : ValueBase
 	{
-		private EnumR value;
+		private FloatKind value;
 		#region Constructors And Destructors
-		internal ExtrinsicValue (EnumR extrinsic)
+		internal ExtrinsicValue (FloatKind extrinsic)
 		{
 			value = extrinsic;
 		}
 		#endregion
 
 		#region Properties
-		internal EnumR Value {
+		internal FloatKind Value {
 			get { return value; }
 		}
 		#endregion

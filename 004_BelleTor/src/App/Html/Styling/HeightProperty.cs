@@ -32,10 +32,10 @@ namespace App.Html.Styling
                         this.heightValue = new LineHeightValue(Units.Length2.Convert(0f));
                         return;
                     }
-                    if (metric.PropertyUnit != EnumH.Number)
+                    if (metric.PropertyUnit != LengthUnit.Number)
                     {
                         this.heightValue = new LineHeightValue(Layout.UnitResolver.GetValueInPoints(new StyleValueHolder(metric)));
-                        if (metric.PropertyUnit == EnumH.Percent)
+                        if (metric.PropertyUnit == LengthUnit.Percent)
                         {
                             this.heightValue.Percentage = true;
                         }

@@ -4,20 +4,20 @@
 namespace App.Html.Styling
 {
 	/// <summary>
-	/// Holds one EnumP value, stored as given.
+	/// Holds one DisplayKind value, stored as given.
 	/// </summary>
 	internal class IntrinsicValue : ValueBase
 	{
-		private EnumP value;
+		private DisplayKind value;
 		#region Constructors And Destructors
-		internal IntrinsicValue (EnumP intrinsic)
+		internal IntrinsicValue (DisplayKind intrinsic)
 		{
 			value = intrinsic;
 		}
 		#endregion
 
 		#region Properties
-		internal EnumP Value {
+		internal DisplayKind Value {
 			get { return value; }
 		}
 		#endregion

@@ -88,11 +88,11 @@ namespace App.Html.Styling
                 }
                 else if ((!sub || subHash == PositionHash) && (lower == "inside" || lower == "outside"))
                 {
-                    SetEntry(PositionHash, new ListStylePositionValue(lower == "inside" ? EnumY.Inside : EnumY.Outside));
+                    SetEntry(PositionHash, new ListStylePositionValue(lower == "inside" ? ListStylePositionKind.Inside : ListStylePositionKind.Outside));
                 }
                 else if (!sub || subHash == TypeHash)
                 {
-                    FontTableB type;
+                    ListMarkerStyle type;
                     if (TryParseType(lower, out type))
                     {
                         SetEntry(TypeHash, new ListStyleTypeValue(type));
@@ -106,41 +106,41 @@ namespace App.Html.Styling
             isSet = ContainsEntry(ImageHash) && ContainsEntry(PositionHash) && ContainsEntry(TypeHash);
         }
 
-        private static bool TryParseType(string text, out FontTableB type)
+        private static bool TryParseType(string text, out ListMarkerStyle type)
         {
             switch (text)
             {
                 case "disc":
-                    type = FontTableB.Disc;
+                    type = ListMarkerStyle.Disc;
                     return true;
                 case "circle":
-                    type = FontTableB.Circle;
+                    type = ListMarkerStyle.Circle;
                     return true;
                 case "square":
-                    type = FontTableB.Square;
+                    type = ListMarkerStyle.Square;
                     return true;
                 case "decimal":
-                    type = FontTableB.Decimal;
+                    type = ListMarkerStyle.Decimal;
                     return true;
                 case "lower-alpha":
                 case "lower-latin":
-                    type = FontTableB.LowerAlpha;
+                    type = ListMarkerStyle.LowerAlpha;
                     return true;
                 case "upper-alpha":
                 case "upper-latin":
-                    type = FontTableB.UpperAlpha;
+                    type = ListMarkerStyle.UpperAlpha;
                     return true;
                 case "lower-roman":
-                    type = FontTableB.LowerRoman;
+                    type = ListMarkerStyle.LowerRoman;
                     return true;
                 case "upper-roman":
-                    type = FontTableB.UpperRoman;
+                    type = ListMarkerStyle.UpperRoman;
                     return true;
                 case "none":
-                    type = FontTableB.None;
+                    type = ListMarkerStyle.None;
                     return true;
                 default:
-                    type = FontTableB.NotSet;
+                    type = ListMarkerStyle.NotSet;
                     return false;
             }
         }
@@ -158,13 +158,13 @@ namespace App.Html.Styling
             }
             if (hash == 0 || hash == PositionHash)
             {
-                ListStyleBase position = new ListStylePositionValue(EnumY.Outside);
+                ListStyleBase position = new ListStylePositionValue(ListStylePositionKind.Outside);
                 position.Inherited = true;
                 SetEntry(PositionHash, position);
             }
             if (hash == 0 || hash == TypeHash)
             {
-                ListStyleBase type = new ListStyleTypeValue(FontTableB.NotSet);
+                ListStyleBase type = new ListStyleTypeValue(ListMarkerStyle.NotSet);
                 type.Inherited = true;
                 SetEntry(TypeHash, type);
             }

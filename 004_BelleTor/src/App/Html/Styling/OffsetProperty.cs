@@ -24,7 +24,7 @@ namespace App.Html.Styling
                 leftLength.MetricType = metric.PropertyUnit;
                 // Percentages are flagged so that they can be resolved later against the
                 // containing size.
-                if (metric.PropertyUnit == EnumH.Percent)
+                if (metric.PropertyUnit == LengthUnit.Percent)
                 {
                     leftLength.Percentage = true;
                     return;

@@ -19,25 +19,25 @@ namespace App.Html.Styling {
             switch (block.ReadKeywordHash())
             {
                 case 258479786:
-                    position = new TypeValue2(EnumU.Static);
+                    position = new TypeValue2(PositionKind.Static);
                     return;
                 case 677839623:
-                    position = new TypeValue2(EnumU.Absolute);
+                    position = new TypeValue2(PositionKind.Absolute);
                     return;
                 case 891372530:
-                    position = new TypeValue2(EnumU.Fixed);
+                    position = new TypeValue2(PositionKind.Fixed);
                     return;
                 case 436701568:
-                    position = new TypeValue2(EnumU.Relative);
+                    position = new TypeValue2(PositionKind.Relative);
                     return;
                 // The inherit code stores Static plus the Inherited flag; the flag, not the value,
                 // says to take the parent's position.
                 case 505607249:
-                    position = new TypeValue2(EnumU.Static);
+                    position = new TypeValue2(PositionKind.Static);
                     position.Inherited = true;
                     return;
                 default:
-                    position = new TypeValue2(EnumU.Static);
+                    position = new TypeValue2(PositionKind.Static);
                     return;
             }
         }
@@ -194,18 +194,18 @@ namespace App.Html.Styling {
     }
 
     internal class RelatedSelector:Selector {
-        private EnumJ relation;
+        private SelectorCombinator relation;
 
-        internal RelatedSelector(int hash,uint specificity,EnumJ relationToParent):base(hash,specificity) {
+        internal RelatedSelector(int hash,uint specificity,SelectorCombinator relationToParent):base(hash,specificity) {
             relation=relationToParent;
         }
 
-        internal EnumJ RelationToParent  {
+        internal SelectorCombinator RelationToParent  {
             get { return relation;}
         }
 
-        internal override EnumK SelectorType {
-            get { return EnumK.CssElementSelector; }
+        internal override SelectorKind SelectorType {
+            get { return SelectorKind.CssElementSelector; }
         }
     }
 
@@ -227,8 +227,8 @@ namespace App.Html.Styling {
             get { return specificity;}
         }
 
-        internal virtual EnumK SelectorType {
-            get { return EnumK.CssClassSelector;}
+        internal virtual SelectorKind SelectorType {
+            get { return SelectorKind.CssClassSelector;}
         }
     }
 
@@ -375,10 +375,10 @@ namespace App.Html.Styling {
             StackEntry candidate=elementStack.Top.Previous;
             StackEntry siblingCursor=null;
             for (int index=1; index < selectors.Count; index++) {
-                EnumJ relation=selectors[index-1].RelationToParent;
+                SelectorCombinator relation=selectors[index-1].RelationToParent;
                 int hash=selectors[index].SelectorHash;
                 switch (relation) {
-                    case EnumJ.Descendant:
+                    case SelectorCombinator.Descendant:
                         // Ancestor and parent steps reset the sibling cursor, so a later sibling
                         // step starts again from the top of the replace stack.
                         siblingCursor=null;
@@ -392,7 +392,7 @@ namespace App.Html.Styling {
                         // next step starts above it.
                         candidate=candidate.Previous;
                         break;
-                    case EnumJ.Child:
+                    case SelectorCombinator.Child:
                         siblingCursor=null;
                         current=candidate;
                         candidate=MatchParent(hash,candidate);
@@ -402,7 +402,7 @@ namespace App.Html.Styling {
                         }
                         candidate=candidate.Previous;
                         break;
-                    case EnumJ.Sibling:
+                    case SelectorCombinator.Sibling:
                         candidate=MatchSibling(hash,candidate,current,ref siblingCursor,replaceStack);
                         if (candidate==null)
                         {
@@ -469,7 +469,7 @@ namespace App.Html.Styling {
                                                         block.ParseLength(text);
                 lengthValue=new LengthWithAuto(UnitResolver.GetValueInPoints(new StyleValueHolder(length)));
                 lengthValue.MetricType=length.PropertyUnit;
-                if (length.PropertyUnit==EnumH.Percent) {
+                if (length.PropertyUnit==LengthUnit.Percent) {
                     lengthValue.Percentage=true;
                 }
             }

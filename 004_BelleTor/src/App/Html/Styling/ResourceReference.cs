@@ -136,7 +136,7 @@ namespace App.Html.Styling
             {
                 FontValueBase[] inherited = new FontValueBase[]
                 {
-                    new FontVariantValue(EnumI.Normal), new FontStyleValue(FontStyleKind.Normal), new FontWeightValue(EnumM.Normal),
+                    new FontVariantValue(FontVariantKind.Normal), new FontStyleValue(FontStyleKind.Normal), new FontWeightValue(FontWeightKind.Normal),
                     new FontSizeValue(Length2.FromPoints(FontSizeMedium)), NormalLineHeight(), new FontFamilyValue(null)
                 };
                 int[] hashes = new int[] { VariantHash, StyleHash, WeightHash, SizeHash, LineHeightHash, FamilyHash };
@@ -148,9 +148,9 @@ namespace App.Html.Styling
                 isSet = true;
                 return;
             }
-            FontValueBase variant = new FontVariantValue(EnumI.Normal);
+            FontValueBase variant = new FontVariantValue(FontVariantKind.Normal);
             FontValueBase style = new FontStyleValue(FontStyleKind.Normal);
-            FontValueBase weight = new FontWeightValue(EnumM.Normal);
+            FontValueBase weight = new FontWeightValue(FontWeightKind.Normal);
             FontValueBase size = null;
             FontValueBase lineHeight = NormalLineHeight();
             FontValueBase family = null;
@@ -182,7 +182,7 @@ namespace App.Html.Styling
                     }
                     if (lower == "small-caps")
                     {
-                        variant = new FontVariantValue(EnumI.SmallCaps);
+                        variant = new FontVariantValue(FontVariantKind.SmallCaps);
                         continue;
                     }
                     if (IsWeight(lower))
@@ -280,11 +280,11 @@ namespace App.Html.Styling
                 case VariantHash:
                     if (lower == "small-caps")
                     {
-                        value = new FontVariantValue(EnumI.SmallCaps);
+                        value = new FontVariantValue(FontVariantKind.SmallCaps);
                     }
                     else if (lower == "normal" || inherit)
                     {
-                        value = new FontVariantValue(EnumI.Normal);
+                        value = new FontVariantValue(FontVariantKind.Normal);
                     }
                     break;
                 case WeightHash:
@@ -294,7 +294,7 @@ namespace App.Html.Styling
                     }
                     else if (inherit)
                     {
-                        value = new FontWeightValue(EnumM.Normal);
+                        value = new FontWeightValue(FontWeightKind.Normal);
                     }
                     break;
                 case SizeHash:
@@ -333,20 +333,20 @@ namespace App.Html.Styling
             }
         }
 
-        private static EnumM ParseWeight(string text)
+        private static FontWeightKind ParseWeight(string text)
         {
             switch (text)
             {
                 case "bold":
-                    return EnumM.Bold;
+                    return FontWeightKind.Bold;
                 case "bolder":
-                    return EnumM.Bolder;
+                    return FontWeightKind.Bolder;
                 case "lighter":
-                    return EnumM.Lighter;
+                    return FontWeightKind.Lighter;
                 case "normal":
-                    return EnumM.Normal;
+                    return FontWeightKind.Normal;
                 default:
-                    return (EnumM)int.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
+                    return (FontWeightKind)int.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 
@@ -389,16 +389,16 @@ namespace App.Html.Styling
                         return null;
                     }
                     LengthValue2 length = block.ParseLength(text);
-                    if (length.PropertyUnit == EnumH.Percent)
+                    if (length.PropertyUnit == LengthUnit.Percent)
                     {
                         return PercentSize(length.PropertyValue);
                     }
                     FontSizeValue sized = new FontSizeValue(Layout.UnitResolver.GetValueInPoints(new StyleValueHolder(length)));
-                    sized.MetricType = length.PropertyUnit == EnumH.Number ? EnumH.Pixel : length.PropertyUnit;
+                    sized.MetricType = length.PropertyUnit == LengthUnit.Number ? LengthUnit.Pixel : length.PropertyUnit;
                     return sized;
             }
             FontSizeValue keyword = new FontSizeValue(Length2.FromPoints(points));
-            keyword.MetricType = EnumH.Points;
+            keyword.MetricType = LengthUnit.Points;
             return keyword;
         }
 
@@ -407,7 +407,7 @@ namespace App.Html.Styling
             FontSizeValue value = new FontSizeValue(Length2.Zero);
             value.Percentage = true;
             value.PercentageValue = Length2.FromSingle(percent);
-            value.MetricType = EnumH.Percent;
+            value.MetricType = LengthUnit.Percent;
             return value;
         }
 
@@ -420,14 +420,14 @@ namespace App.Html.Styling
             {
                 LengthValue2 length = block.ParseLength(text);
                 LineHeightValue height;
-                if (length.PropertyUnit == EnumH.Number)
+                if (length.PropertyUnit == LengthUnit.Number)
                 {
                     height = new LineHeightValue(Length2.Convert(length.PropertyValue));
                     height.Number = true;
                     return height;
                 }
                 height = new LineHeightValue(Layout.UnitResolver.GetValueInPoints(new StyleValueHolder(length)));
-                height.Percentage = length.PropertyUnit == EnumH.Percent;
+                height.Percentage = length.PropertyUnit == LengthUnit.Percent;
                 height.Length = length.PropertyUnit;
                 return height;
             }

@@ -216,17 +216,17 @@ namespace App.Html.Styling
                 return false;
             }
             List<string> compounds = new List<string>();
-            List<EnumJ> relations = new List<EnumJ>();
-            EnumJ relation = EnumJ.None;
+            List<SelectorCombinator> relations = new List<SelectorCombinator>();
+            SelectorCombinator relation = SelectorCombinator.None;
             int i = 0;
             while (i < text.Length)
             {
                 char c = text[i];
                 if (IsSpace(c))
                 {
-                    if (compounds.Count > 0 && relation == EnumJ.None)
+                    if (compounds.Count > 0 && relation == SelectorCombinator.None)
                     {
-                        relation = EnumJ.Descendant;
+                        relation = SelectorCombinator.Descendant;
                     }
                     i++;
                 }
@@ -236,7 +236,7 @@ namespace App.Html.Styling
                     {
                         return false;
                     }
-                    relation = c == '>' ? EnumJ.Child : EnumJ.Sibling;
+                    relation = c == '>' ? SelectorCombinator.Child : SelectorCombinator.Sibling;
                     i++;
                 }
                 else
@@ -256,11 +256,11 @@ namespace App.Html.Styling
                         i++;
                     }
                     compounds.Add(text.Substring(start, i - start));
-                    relations.Add(compounds.Count == 1 ? EnumJ.None : relation);
-                    relation = EnumJ.None;
+                    relations.Add(compounds.Count == 1 ? SelectorCombinator.None : relation);
+                    relation = SelectorCombinator.None;
                 }
             }
-            if (compounds.Count == 0 || (relation != EnumJ.None && relation != EnumJ.Descendant))
+            if (compounds.Count == 0 || (relation != SelectorCombinator.None && relation != SelectorCombinator.Descendant))
             {
                 return false;
             }
@@ -857,7 +857,7 @@ namespace App.Html.Styling
         {
             if (text == null)
             {
-                return new LengthValue2(EnumH.Auto, 0f);
+                return new LengthValue2(LengthUnit.Auto, 0f);
             }
             text = text.Trim();
             int i = 0;
@@ -872,30 +872,30 @@ namespace App.Html.Styling
             float number;
             if (i == 0 || !float.TryParse(text.Substring(0, i), NumberStyles.Float, CultureInfo.InvariantCulture, out number))
             {
-                return new LengthValue2(EnumH.Auto, 0f);
+                return new LengthValue2(LengthUnit.Auto, 0f);
             }
             switch (text.Substring(i).Trim().ToLowerInvariant())
             {
                 case "px":
-                    return new LengthValue2(EnumH.Pixel, number);
+                    return new LengthValue2(LengthUnit.Pixel, number);
                 case "pt":
-                    return new LengthValue2(EnumH.Points, number);
+                    return new LengthValue2(LengthUnit.Points, number);
                 case "em":
-                    return new LengthValue2(EnumH.Ems, number);
+                    return new LengthValue2(LengthUnit.Ems, number);
                 case "ex":
-                    return new LengthValue2(EnumH.Exs, number);
+                    return new LengthValue2(LengthUnit.Exs, number);
                 case "%":
-                    return new LengthValue2(EnumH.Percent, number);
+                    return new LengthValue2(LengthUnit.Percent, number);
                 case "cm":
-                    return new LengthValue2(EnumH.Centimeters, number);
+                    return new LengthValue2(LengthUnit.Centimeters, number);
                 case "mm":
-                    return new LengthValue2(EnumH.Millimeters, number);
+                    return new LengthValue2(LengthUnit.Millimeters, number);
                 case "in":
-                    return new LengthValue2(EnumH.Inches, number);
+                    return new LengthValue2(LengthUnit.Inches, number);
                 case "pc":
-                    return new LengthValue2(EnumH.Picas, number);
+                    return new LengthValue2(LengthUnit.Picas, number);
                 default:
-                    return new LengthValue2(EnumH.Number, number);
+                    return new LengthValue2(LengthUnit.Number, number);
             }
         }
 
@@ -930,7 +930,7 @@ namespace App.Html.Styling
                     pixels = 3f;
                     break;
             }
-            return new StyleValueHolder(new LengthValue2(EnumH.Pixel, pixels));
+            return new StyleValueHolder(new LengthValue2(LengthUnit.Pixel, pixels));
         }
 
         internal bool IsBorderStyleKeyword(string text)
@@ -956,30 +956,30 @@ namespace App.Html.Styling
         /// <summary>
         /// A border-style keyword; inherit and unknown words give None.
         /// </summary>
-        internal EnumD ParseBorderStyle(string text)
+        internal BorderStyleKind ParseBorderStyle(string text)
         {
             switch (text == null ? null : text.Trim().ToLowerInvariant())
             {
                 case "hidden":
-                    return EnumD.Hidden;
+                    return BorderStyleKind.Hidden;
                 case "dotted":
-                    return EnumD.Dotted;
+                    return BorderStyleKind.Dotted;
                 case "dashed":
-                    return EnumD.Dashed;
+                    return BorderStyleKind.Dashed;
                 case "solid":
-                    return EnumD.Solid;
+                    return BorderStyleKind.Solid;
                 case "double":
-                    return EnumD.Double;
+                    return BorderStyleKind.Double;
                 case "groove":
-                    return EnumD.Groove;
+                    return BorderStyleKind.Groove;
                 case "ridge":
-                    return EnumD.Ridge;
+                    return BorderStyleKind.Ridge;
                 case "inset":
-                    return EnumD.Inset;
+                    return BorderStyleKind.Inset;
                 case "outset":
-                    return EnumD.Outset;
+                    return BorderStyleKind.Outset;
                 default:
-                    return EnumD.None;
+                    return BorderStyleKind.None;
             }
         }
 

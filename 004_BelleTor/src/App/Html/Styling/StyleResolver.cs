@@ -114,7 +114,7 @@ namespace App.Html.Styling
             {
                 entries[0] = new HashedStyleEntry<FontValueBase>(2163680, new FontSizeValue(fontSize));
                 style.Font.FontSize = fontSize;
-                style.Font.FontSizeMetricType = EnumH.Points;
+                style.Font.FontSizeMetricType = LengthUnit.Points;
                 result.IsSetProperty = false;
             }
             else
@@ -124,7 +124,7 @@ namespace App.Html.Styling
                 {
                     entries[3].PropertyValue = new FontSizeValue(fontSize);
                     style.Font.FontSize = fontSize;
-                    style.Font.FontSizeMetricType = EnumH.Points;
+                    style.Font.FontSizeMetricType = LengthUnit.Points;
                 }
                 else if (!element.OwnFontSize)
                 {
@@ -145,7 +145,7 @@ namespace App.Html.Styling
                     }
                     entries[3].PropertyValue = new FontSizeValue(fontSize);
                     style.Font.FontSize = fontSize;
-                    style.Font.FontSizeMetricType = EnumH.Points;
+                    style.Font.FontSizeMetricType = LengthUnit.Points;
                 }
             }
             result.Array = entries;
@@ -221,9 +221,9 @@ namespace App.Html.Styling
             HashedStyleEntry<FontValueBase>[] entries = new HashedStyleEntry<FontValueBase>[6];
             if (style.Font.IsDefaultValue)
             {
-                entries[0] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Bold));
+                entries[0] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(FontWeightKind.Bold));
                 result.IsSetProperty = false;
-                style.Font.Weight = EnumM.Bold;
+                style.Font.Weight = FontWeightKind.Bold;
             }
             else
             {
@@ -233,8 +233,8 @@ namespace App.Html.Styling
                     int weight = (int)style.Font.Weight;
                     if ((weight > 200 && weight < 700) || weight == 0 || weight == 4)
                     {
-                        entries[2].PropertyValue = new FontWeightValue(EnumM.Bold);
-                        style.Font.Weight = EnumM.Bold;
+                        entries[2].PropertyValue = new FontWeightValue(FontWeightKind.Bold);
+                        style.Font.Weight = FontWeightKind.Bold;
                     }
                 }
             }
@@ -253,17 +253,17 @@ namespace App.Html.Styling
             HashedStyleEntry<FontValueBase>[] entries = new HashedStyleEntry<FontValueBase>[6];
             if (style.Font.IsDefaultValue)
             {
-                entries[0] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Bold));
+                entries[0] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(FontWeightKind.Bold));
                 result.IsSetProperty = false;
-                style.Font.Weight = EnumM.Bold;
+                style.Font.Weight = FontWeightKind.Bold;
             }
             else
             {
                 entries = ExpandFontEntries(style.TextFont.Array);
                 if (style.Font.IsDefaultFontWeight)
                 {
-                    entries[2].PropertyValue = new FontWeightValue(EnumM.Bold);
-                    style.Font.Weight = EnumM.Bold;
+                    entries[2].PropertyValue = new FontWeightValue(FontWeightKind.Bold);
+                    style.Font.Weight = FontWeightKind.Bold;
                 }
             }
             result.Array = entries;
@@ -286,12 +286,12 @@ namespace App.Html.Styling
             if (style.Font.IsDefaultFontSize)
             {
                 style.Font.FontSize = fontSize;
-                style.Font.Weight = EnumM.Bold;
+                style.Font.Weight = FontWeightKind.Bold;
                 result.IsSetProperty = false;
                 FontSizeValue sizeValue = new FontSizeValue(fontSize);
-                sizeValue.MetricType = EnumH.Points;
+                sizeValue.MetricType = LengthUnit.Points;
                 entries[0] = new HashedStyleEntry<FontValueBase>(2163680, sizeValue);
-                entries[1] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Bold));
+                entries[1] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(FontWeightKind.Bold));
             }
             else if (style.Font.FontPercentage == Layout.ResultCode.Percentage)
             {
@@ -301,13 +301,13 @@ namespace App.Html.Styling
                 }
                 style.Font.FontSize = fontSize;
                 style.Font.FontPercentage = Layout.ResultCode.Length;
-                style.Font.FontSizeMetricType = EnumH.Points;
-                style.Font.Weight = EnumM.Bold;
+                style.Font.FontSizeMetricType = LengthUnit.Points;
+                style.Font.Weight = FontWeightKind.Bold;
                 result.IsSetProperty = false;
                 FontSizeValue sizeValue2 = new FontSizeValue(fontSize);
-                sizeValue2.MetricType = EnumH.Points;
+                sizeValue2.MetricType = LengthUnit.Points;
                 entries[0] = new HashedStyleEntry<FontValueBase>(2163680, sizeValue2);
-                entries[1] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Bold));
+                entries[1] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(FontWeightKind.Bold));
             }
             else if (!element.OwnFontSize)
             {
@@ -333,16 +333,16 @@ namespace App.Html.Styling
                 case 3375:
                     break;
                 }
-                style.Font.FontSizeMetricType = EnumH.Points;
-                style.Font.Weight = EnumM.Bold;
+                style.Font.FontSizeMetricType = LengthUnit.Points;
+                style.Font.Weight = FontWeightKind.Bold;
                 result.IsSetProperty = false;
-                entries[1] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Bold));
+                entries[1] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(FontWeightKind.Bold));
             }
             else if (style.Font.IsDefaultFontWeight)
             {
-                style.Font.Weight = EnumM.Bold;
+                style.Font.Weight = FontWeightKind.Bold;
                 result.IsSetProperty = false;
-                entries[0] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(EnumM.Bold));
+                entries[0] = new HashedStyleEntry<FontValueBase>(791474706, new FontWeightValue(FontWeightKind.Bold));
             }
             result.Array = entries;
             return result;
@@ -367,7 +367,7 @@ namespace App.Html.Styling
             {
                 style.Font.FontSize = Units.Length2.Convert(10f);
                 FontSizeValue sizeValue = new FontSizeValue(style.Font.FontSize);
-                sizeValue.MetricType = EnumH.Points;
+                sizeValue.MetricType = LengthUnit.Points;
                 // The size goes into slot 0 or slot 1, depending on whether the family has already
                 // taken slot 0.
                 if (changed)
@@ -523,19 +523,19 @@ namespace App.Html.Styling
             {
                 switch (style.Font.FontSizeMetricType)
                 {
-                case EnumH.Percent:
+                case LengthUnit.Percent:
                     inheritedSize = GetInheritedFontSize(element);
                     style.Font.FontSize = Units.Length2.Convert(inheritedSize * ((float)Units.Length2.Convert(style.Font.PercentageValue) / 100f));
                     // The size is now absolute, so the own-size flag is cleared and a second pass
                     // will not scale it again.
                     element.OwnFontSize = false;
                     break;
-                case EnumH.Ems:
+                case LengthUnit.Ems:
                     inheritedSize = GetInheritedFontSize(element);
                     style.Font.FontSize = Units.Length2.Convert(inheritedSize * (float)Units.Length2.Convert(style.Font.FontSize));
                     element.OwnFontSize = false;
                     break;
-                case EnumH.Exs:
+                case LengthUnit.Exs:
                     inheritedSize = GetInheritedFontSize(element);
                     style.Font.FontSize = Units.Length2.Convert(inheritedSize * ((float)Units.Length2.Convert(style.Font.FontSize) / 2f));
                     element.OwnFontSize = false;
@@ -553,7 +553,7 @@ namespace App.Html.Styling
                     }
                     break;
                 }
-                style.Font.FontSizeMetricType = EnumH.Points;
+                style.Font.FontSizeMetricType = LengthUnit.Points;
                 return;
             }
             switch (element.Id)
@@ -571,7 +571,7 @@ namespace App.Html.Styling
             case 681579872:
                 // These elements keep the default they were given and inherit the parent size only
                 // when their size is relative.
-                if (style.Font.FontPercentage == Layout.ResultCode.Percentage || style.Font.FontSizeMetricType == EnumH.Ems || style.Font.FontSizeMetricType == EnumH.Exs)
+                if (style.Font.FontPercentage == Layout.ResultCode.Percentage || style.Font.FontSizeMetricType == LengthUnit.Ems || style.Font.FontSizeMetricType == LengthUnit.Exs)
                 {
                     style.Font.FontSize = parentFontSize;
                     return;
@@ -624,12 +624,12 @@ namespace App.Html.Styling
                     lineHeight = new Units.Length2?(Units.Length2.Convert((float)Units.Length2.Convert(lineHeight.Value) / 100f * (float)Units.Length2.Convert(style.Font.FontSize)));
                     style.LineHeight.LineHeight = new Units.Length2?(lineHeight.Value);
                 }
-                else if (style.LineHeight.LineHeightMetricType == Layout.ResultCode.Length && style.LineHeight.LineHeightLengthType == EnumH.Ems)
+                else if (style.LineHeight.LineHeightMetricType == Layout.ResultCode.Length && style.LineHeight.LineHeightLengthType == LengthUnit.Ems)
                 {
                     lineHeight = new Units.Length2?(Units.Length2.Convert((float)Units.Length2.Convert(lineHeight.Value) * (float)Units.Length2.Convert(style.Font.FontSize)));
                     style.LineHeight.LineHeight = new Units.Length2?(lineHeight.Value);
                 }
-                else if (style.LineHeight.LineHeightMetricType == Layout.ResultCode.Length && style.LineHeight.LineHeightLengthType == EnumH.Exs)
+                else if (style.LineHeight.LineHeightMetricType == Layout.ResultCode.Length && style.LineHeight.LineHeightLengthType == LengthUnit.Exs)
                 {
                     lineHeight = new Units.Length2?(Units.Length2.Convert((float)Units.Length2.Convert(lineHeight.Value) * ((float)Units.Length2.Convert(style.Font.FontSize) / 2f)));
                     style.LineHeight.LineHeight = new Units.Length2?(lineHeight.Value);

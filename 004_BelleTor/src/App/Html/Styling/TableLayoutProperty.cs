@@ -73,29 +73,29 @@ namespace App.Html.Styling {
             switch(block.ReadKeywordHash())
                 {
                 case 141185593:{
-                    alignValue=new TextAlignValue(EnumAa.Center);
+                    alignValue=new TextAlignValue(TextAlignKind.Center);
                     break;
                 }
                 case 258612623:{
-                    alignValue=new TextAlignValue(EnumAa.Justify);
+                    alignValue=new TextAlignValue(TextAlignKind.Justify);
                     break;
                 }
                 case 7021096:{
-                    alignValue=new TextAlignValue(EnumAa.Left);
+                    alignValue=new TextAlignValue(TextAlignKind.Left);
                     break;
                 }
                 case 448574430:{
-                    alignValue=new TextAlignValue(EnumAa.Right);
+                    alignValue=new TextAlignValue(TextAlignKind.Right);
                     break;
                 }
                 case 505607249:{
-                    alignValue=new TextAlignValue(EnumAa.Left);
+                    alignValue=new TextAlignValue(TextAlignKind.Left);
                     alignValue.Inherited=true;
                     break;
                 }
                 // Unrecognised keywords fall back to Left alignment.
                 default:{
-                    alignValue=new TextAlignValue(EnumAa.Left);
+                    alignValue=new TextAlignValue(TextAlignKind.Left);
                     break;
                 }
             }
@@ -120,11 +120,11 @@ namespace App.Html.Styling {
         }
     }
     internal class TextAlignValue:ValueBase{
-        private EnumAa align;
-        internal TextAlignValue(EnumAa align){
+        private TextAlignKind align;
+        internal TextAlignValue(TextAlignKind align){
             this.align=align;
         }
-        internal EnumAa Align {
+        internal TextAlignKind Align {
             get {
                 return align;
             }
@@ -274,29 +274,29 @@ namespace App.Html.Styling {
                 case 2250341:{
                     decorations=new TextDecorationValue[4];
                     index=0;
-                    decorations[index]=new TextDecorationValue(EnumN.None);
+                    decorations[index]=new TextDecorationValue(TextDecorationKind.None);
                     break;
                 }
                 case 2062126999:{
-                    decorations[index]=new TextDecorationValue(EnumN.LineThrough);
+                    decorations[index]=new TextDecorationValue(TextDecorationKind.LineThrough);
                     break;
                 }
                 case 679057223:{
-                    decorations[index]=new TextDecorationValue(EnumN.Overline);
+                    decorations[index]=new TextDecorationValue(TextDecorationKind.Overline);
                     break;
                 }
                 case 510131891:{
-                    decorations[index]=new TextDecorationValue(EnumN.Underline);
+                    decorations[index]=new TextDecorationValue(TextDecorationKind.Underline);
                     break;
                 }
                 case 505607249:{
-                    decorations[index]=new TextDecorationValue(EnumN.None);
+                    decorations[index]=new TextDecorationValue(TextDecorationKind.None);
                     decorations[index].Inherited=true;
                     break;
                 }
                 // Unrecognised keywords are stored as LineThrough.
                 default:{
-                    decorations[index]=new TextDecorationValue(EnumN.LineThrough);
+                    decorations[index]=new TextDecorationValue(TextDecorationKind.LineThrough);
                     break;
                 }
             }
@@ -319,11 +319,11 @@ namespace App.Html.Styling {
         }
     }
     internal class TextDecorationValue:ValueBase{
-        private EnumN type;
-        internal TextDecorationValue(EnumN type){
+        private TextDecorationKind type;
+        internal TextDecorationValue(TextDecorationKind type){
             this.type=type;
         }
-        internal EnumN Type {
+        internal TextDecorationKind Type {
             get {
                 return type;
             }
@@ -346,7 +346,7 @@ namespace App.Html.Styling {
                     indent=new RelativeLength(Layout.UnitResolver.GetValueInPoints(new StyleValueHolder(length)));
                     // A percentage is flagged so that layout can resolve it against the containing
                     // width. MetricType records the unit in both branches.
-                    if(length.PropertyUnit==EnumH.Percent)
+                    if(length.PropertyUnit==LengthUnit.Percent)
                     {
                         indent.Percentage=true;
                         indent.MetricType=length.PropertyUnit;
@@ -394,29 +394,29 @@ namespace App.Html.Styling {
             switch(block.ReadKeywordHash())
                 {
                 case 2250341:{
-                    transform=new DisplayTypeValue(EnumF.None);
+                    transform=new DisplayTypeValue(TextTransformKind.None);
                     break;
                 }
                 case 180347975:{
-                    transform=new DisplayTypeValue(EnumF.Capitalize);
+                    transform=new DisplayTypeValue(TextTransformKind.Capitalize);
                     break;
                 }
                 case 510027490:{
-                    transform=new DisplayTypeValue(EnumF.Lowercase);
+                    transform=new DisplayTypeValue(TextTransformKind.Lowercase);
                     break;
                 }
                 case 510007529:{
-                    transform=new DisplayTypeValue(EnumF.Uppercase);
+                    transform=new DisplayTypeValue(TextTransformKind.Uppercase);
                     break;
                 }
                 case 505607249:{
-                    transform=new DisplayTypeValue(EnumF.None);
+                    transform=new DisplayTypeValue(TextTransformKind.None);
                     transform.Inherited=true;
                     break;
                 }
                 // Unrecognised keywords give no transform.
                 default:{
-                    transform=new DisplayTypeValue(EnumF.None);
+                    transform=new DisplayTypeValue(TextTransformKind.None);
                     break;
                 }
             }
@@ -450,7 +450,7 @@ namespace App.Html.Styling {
                 top=new LengthWithAuto(Layout.UnitResolver.GetValueInPoints(new StyleValueHolder(length)));
                 // MetricType keeps the original unit even though the length is stored in points.
                 top.MetricType=length.PropertyUnit;
-                if(length.PropertyUnit==EnumH.Percent)
+                if(length.PropertyUnit==LengthUnit.Percent)
                     top.Percentage=true;
             }else {
                 text=block.ReadValue();
@@ -491,12 +491,12 @@ namespace App.Html.Styling {
         }
     }
     internal struct LengthValue2{
-        private EnumH unit;
+        private LengthUnit unit;
         private float value;
         /// <summary>
         /// The parameter order is unit first, then value.
         /// </summary>
-        internal LengthValue2(EnumH unit,float value){
+        internal LengthValue2(LengthUnit unit,float value){
             this.value=value;
             this.unit=unit;
         }
@@ -505,7 +505,7 @@ namespace App.Html.Styling {
                 return value;
             }
         }
-        internal EnumH PropertyUnit {
+        internal LengthUnit PropertyUnit {
             get {
                 return unit;
             }
@@ -543,55 +543,55 @@ namespace App.Html.Styling {
                 LengthValue2 length=block.ParseLength(text);
                 // A percentage keeps its raw number, so 50% is stored as 50. It is not converted
                 // to points like other lengths.
-                if(length.PropertyUnit==EnumH.Percent){
-                    alignValue=new VerticalAlignValue(EnumE.Percentage,Units.Length2.FromSingle(length.PropertyValue));
+                if(length.PropertyUnit==LengthUnit.Percent){
+                    alignValue=new VerticalAlignValue(VerticalAlignKind.Percentage,Units.Length2.FromSingle(length.PropertyValue));
                 }else {
-                    alignValue=new VerticalAlignValue(EnumE.Length,Layout.UnitResolver.GetValueInPoints(new StyleValueHolder(length)));
+                    alignValue=new VerticalAlignValue(VerticalAlignKind.Length,Layout.UnitResolver.GetValueInPoints(new StyleValueHolder(length)));
                 }
             }else {
                 switch(block.ReadKeywordHash())
                     {
                     case 673387239:{
-                        alignValue=new VerticalAlignValue(EnumE.Baseline,Units.Length2.FromSingle(0f));
+                        alignValue=new VerticalAlignValue(VerticalAlignKind.Baseline,Units.Length2.FromSingle(0f));
                         break;
                     }
                     case 235744:{
-                        alignValue=new VerticalAlignValue(EnumE.Sub,Units.Length2.FromSingle(0f));
+                        alignValue=new VerticalAlignValue(VerticalAlignKind.Sub,Units.Length2.FromSingle(0f));
                         break;
                     }
                     case 505551072:{
-                        alignValue=new VerticalAlignValue(EnumE.Super,Units.Length2.FromSingle(0f));
+                        alignValue=new VerticalAlignValue(VerticalAlignKind.Super,Units.Length2.FromSingle(0f));
                         break;
                     }
                     case 136794:{
-                        alignValue=new VerticalAlignValue(EnumE.Top,Units.Length2.FromSingle(0f));
+                        alignValue=new VerticalAlignValue(VerticalAlignKind.Top,Units.Length2.FromSingle(0f));
                         break;
                     }
                     case 1013804718:{
-                        alignValue=new VerticalAlignValue(EnumE.TextTop,Units.Length2.FromSingle(0f));
+                        alignValue=new VerticalAlignValue(VerticalAlignKind.TextTop,Units.Length2.FromSingle(0f));
                         break;
                     }
                     case 685200325:{
-                        alignValue=new VerticalAlignValue(EnumE.Middle,Units.Length2.FromSingle(0f));
+                        alignValue=new VerticalAlignValue(VerticalAlignKind.Middle,Units.Length2.FromSingle(0f));
                         break;
                     }
                     case 426354259:{
-                        alignValue=new VerticalAlignValue(EnumE.Bottom,Units.Length2.FromSingle(0f));
+                        alignValue=new VerticalAlignValue(VerticalAlignKind.Bottom,Units.Length2.FromSingle(0f));
                         break;
                     }
                     case 247074557:{
-                        alignValue=new VerticalAlignValue(EnumE.TextBottom,Units.Length2.FromSingle(0f));
+                        alignValue=new VerticalAlignValue(VerticalAlignKind.TextBottom,Units.Length2.FromSingle(0f));
                         break;
                     }
                     case 505607249:{
-                        alignValue=new VerticalAlignValue(EnumE.Baseline,Units.Length2.FromSingle(0f));
+                        alignValue=new VerticalAlignValue(VerticalAlignKind.Baseline,Units.Length2.FromSingle(0f));
                         alignValue.Inherited=true;
                         break;
                     }
                     // Unrecognised keywords fall back to Baseline, the same as the inherited case
                     // but without the flag.
                     default:{
-                        alignValue=new VerticalAlignValue(EnumE.Baseline,Units.Length2.FromSingle(0f));
+                        alignValue=new VerticalAlignValue(VerticalAlignKind.Baseline,Units.Length2.FromSingle(0f));
                         break;
                     }
                 }
@@ -599,9 +599,9 @@ namespace App.Html.Styling {
         }
     }
     internal class VerticalAlignValue:ValueBase{
-        private EnumE type;
+        private VerticalAlignKind type;
         private Units.Length2 length;
-        internal VerticalAlignValue(EnumE type,Units.Length2 length){
+        internal VerticalAlignValue(VerticalAlignKind type,Units.Length2 length){
             this.type=type;
             this.length=length;
         }
@@ -610,7 +610,7 @@ namespace App.Html.Styling {
                 return length;
             }
         }
-        internal EnumE Type {
+        internal VerticalAlignKind Type {
             get {
                 return type;
             }
@@ -625,25 +625,25 @@ namespace App.Html.Styling {
             switch(block.ReadKeywordHash())
                 {
                 case 27497991:{
-                    visibility=new BoxTypeValue(EnumB.Collapse);
+                    visibility=new BoxTypeValue(VisibilityKind.Collapse);
                     break;
                 }
                 case 148329381:{
-                    visibility=new BoxTypeValue(EnumB.Hidden);
+                    visibility=new BoxTypeValue(VisibilityKind.Hidden);
                     break;
                 }
                 case 960366471:{
-                    visibility=new BoxTypeValue(EnumB.Visible);
+                    visibility=new BoxTypeValue(VisibilityKind.Visible);
                     break;
                 }
                 case 505607249:{
-                    visibility=new BoxTypeValue(EnumB.Visible);
+                    visibility=new BoxTypeValue(VisibilityKind.Visible);
                     visibility.Inherited=true;
                     break;
                 }
                 // Unrecognised keywords fall back to Visible.
                 default:{
-                    visibility=new BoxTypeValue(EnumB.Visible);
+                    visibility=new BoxTypeValue(VisibilityKind.Visible);
                     break;
                 }
             }
@@ -693,33 +693,33 @@ namespace App.Html.Styling {
             switch(block.ReadKeywordHash())
                 {
                 case 24798759:{
-                    space=new WhiteSpaceValue(EnumG.NoWrap);
+                    space=new WhiteSpaceValue(WhiteSpaceKind.NoWrap);
                     break;
                 }
                 case 34721:{
-                    space=new WhiteSpaceValue(EnumG.Pre);
+                    space=new WhiteSpaceValue(WhiteSpaceKind.Pre);
                     break;
                 }
                 case 505607249:{
-                    space=new WhiteSpaceValue(EnumG.Normal);
+                    space=new WhiteSpaceValue(WhiteSpaceKind.Normal);
                     space.Inherited=true;
                     break;
                 }
                 // Only two keywords besides inherit are recognised. Everything else becomes
                 // Normal.
                 default:{
-                    space=new WhiteSpaceValue(EnumG.Normal);
+                    space=new WhiteSpaceValue(WhiteSpaceKind.Normal);
                     break;
                 }
             }
         }
     }
     internal class WhiteSpaceValue:ValueBase{
-        private EnumG type;
-        internal WhiteSpaceValue(EnumG type){
+        private WhiteSpaceKind type;
+        internal WhiteSpaceValue(WhiteSpaceKind type){
             this.type=type;
         }
-        internal EnumG Type {
+        internal WhiteSpaceKind Type {
             get {
                 return type;
             }
@@ -746,18 +746,18 @@ namespace App.Html.Styling {
                 // font-relative resolution, and percentages are flagged.
                 switch(length.PropertyUnit)
                 {
-                    case EnumH.Ems:
-                    case EnumH.Exs:
+                    case LengthUnit.Ems:
+                    case LengthUnit.Exs:
                         width.MetricType=length.PropertyUnit;
                         break;
-                    case EnumH.Percent:
+                    case LengthUnit.Percent:
                         width.Percentage=true;
                         width.MetricType=length.PropertyUnit;
                         break;
                     // Every other unit is recorded as Point, because the stored length is already
                     // in points.
                     default:
-                        width.MetricType=EnumH.Points;
+                        width.MetricType=LengthUnit.Points;
                         break;
                 }
             }else {

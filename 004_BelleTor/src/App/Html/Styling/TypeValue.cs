@@ -5,20 +5,20 @@ using System;
 namespace App.Html.Styling
 {
 	/// <summary>
-	/// Holds one EnumAc value, stored as given.
+	/// Holds one FontStretchKind value, stored as given.
 	/// </summary>
 	internal class TypeValue : ValueBase
 	{
-		private EnumAc type;
+		private FontStretchKind type;
 		#region Constructors And Destructors
-		internal TypeValue (EnumAc value)
+		internal TypeValue (FontStretchKind value)
 		{
 			type = value;
 		}
 		#endregion
 
 		#region Properties
-		internal EnumAc Type {
+		internal FontStretchKind Type {
 			get { return type; }
 		}
 		#endregion
