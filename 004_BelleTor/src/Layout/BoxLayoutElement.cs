@@ -836,7 +836,7 @@ namespace Layout
         /// </summary>
         private void NumberListItems(ListElement list)
         {
-            ib.ListMarker counter = new ib.ListMarker(GetNumberStyle(list.ListStyleType));
+            BelleTor.PageElements.ListMarker counter = new BelleTor.PageElements.ListMarker(GetNumberStyle(list.ListStyleType));
             counter.ContinueAfter(list.StyleListCount - 1);
             for (LineNode node = lines != null ? lines.Head : null; node != null && node.Line != null; node = node.Next)
             {

@@ -1,5 +1,4 @@
 using Core.BelleTor.IO;
-using ib;
 
 namespace BelleTor.PageElements
 {

@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Text;
 using Graphics.BelleTor;
 
-namespace ib
+namespace BelleTor.PageElements
 {
 	/// <summary>
 	/// Where a list broke off at the end of a page: one value per nesting level, read from the

@@ -37,7 +37,7 @@ namespace BelleTor.PageElements
 		private int tagOrder;
 		private ListItemLayout parentListItem;
 		private float baseHeight;
-		private ib.LineSequence reAssignedQOut;
+		private LineSequence reAssignedQOut;
 
 		internal ListContainer(float width, float height, PdfFont font, float fontSize, bool rightToLeft)
 		{
@@ -367,7 +367,7 @@ namespace BelleTor.PageElements
 			}
 		}
 
-		internal float MeasureItems(ib.LineSequence qIn)
+		internal float MeasureItems(LineSequence qIn)
 		{
 			// Requires SetItems to have been called. items is null before that.
 			return items.MeasureHeight(qIn);
@@ -478,7 +478,7 @@ namespace BelleTor.PageElements
 			}
 		}
 
-		internal float DrawItems(ContentWriter writer, float x, float y, ib.LineSequence qIn, float availableHeight)
+		internal float DrawItems(ContentWriter writer, float x, float y, LineSequence qIn, float availableHeight)
 		{
 			// The collection's own BaseHeight is reset by Add, so the container value is copied in
 			// before every draw and split.
@@ -500,7 +500,7 @@ namespace BelleTor.PageElements
 			}
 		}
 
-		internal ib.LineSequence ReAssignedQOut
+		internal LineSequence ReAssignedQOut
 		{
 			get
 			{
@@ -508,7 +508,7 @@ namespace BelleTor.PageElements
 			}
 		}
 
-		internal void SplitItems(ib.LineSequence qIn, ib.LineSequence qOut, float availableHeight)
+		internal void SplitItems(LineSequence qIn, LineSequence qOut, float availableHeight)
 		{
 			items.BaseHeight = baseHeight;
 			

@@ -1,6 +1,5 @@
 using Core.BelleTor.IO;
 using Graphics.BelleTor;
-using ib;
 
 namespace BelleTor.PageElements
 {

@@ -13,10 +13,10 @@ namespace BelleTor.PageElements
 		private ArrayList items;
 		private float baseHeight;
 		private ListContainer container;
-		private ib.LineSequence reAssignedQOut;
+		private LineSequence reAssignedQOut;
 		private	int lineCount;
 
-		internal abstract float Draw(ContentWriter writer, float x, float y, ib.LineSequence qIn, float availableHeight);
+		internal abstract float Draw(ContentWriter writer, float x, float y, LineSequence qIn, float availableHeight);
 
 		internal ListItemCollection(ListContainer parent)
 		{
@@ -89,7 +89,7 @@ namespace BelleTor.PageElements
 		/// nothing to the height or to LineCount. lineCount is reset on every call, so it reflects
 		/// only the last measurement.
 		/// </summary>
-		internal float MeasureHeight(ib.LineSequence qIn)
+		internal float MeasureHeight(LineSequence qIn)
 		{
 			lineCount = 0;
 
@@ -147,7 +147,7 @@ namespace BelleTor.PageElements
 			}
 		}
 
-		internal ib.LineSequence ReAssignedQOut
+		internal LineSequence ReAssignedQOut
 		{
 			get
 			{
@@ -168,12 +168,12 @@ namespace BelleTor.PageElements
 		/// and splits itself. The resulting continuation is published through ReAssignedQOut, since
 		/// reassigning the qOut parameter is not visible to the caller.
 		/// </summary>
-		internal void SplitAt(ib.LineSequence qIn, ib.LineSequence qOut, float height)
+		internal void SplitAt(LineSequence qIn, LineSequence qOut, float height)
 		{
 			reAssignedQOut = qOut;
 
 			int initIndex = 0;
-			ib.LineSequence qInnerQIn = qIn;
+			LineSequence qInnerQIn = qIn;
 			if (qIn != null)
 			{
 				object start = qIn.ReadNext();
@@ -198,7 +198,7 @@ namespace BelleTor.PageElements
 
 					if (i == Count - 1 && BaseHeight == height)
 					{
-						qOut = new ib.LineSequence();
+						qOut = new LineSequence();
 					}
 					height = height - itemHeight;
 					// After a whole item fits, qIn is cleared so a later split item starts from

@@ -1,7 +1,6 @@
 using Core.BelleTor.IO;
 using Core.BelleTor.Text;
 using Graphics.BelleTor;
-using ib;
 
 namespace BelleTor.PageElements;
 

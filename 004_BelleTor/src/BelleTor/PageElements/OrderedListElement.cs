@@ -1,5 +1,4 @@
 using Graphics.BelleTor;
-using ib;
 
 namespace BelleTor.PageElements
 {

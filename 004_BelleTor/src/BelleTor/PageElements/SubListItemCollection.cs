@@ -121,12 +121,12 @@ namespace BelleTor.PageElements
 			}
 		}
 
-		internal override float Draw(ContentWriter writer, float x, float y, ib.LineSequence qIn, float availableHeight)
+		internal override float Draw(ContentWriter writer, float x, float y, LineSequence qIn, float availableHeight)
 		{
-			ib.ListMarker qBulletCount = new ib.ListMarker(subList.BulletType);
+			ListMarker qBulletCount = new ListMarker(subList.BulletType);
 			int num = 0;
 			int num2 = 0;
-			ib.LineSequence qInnerQIn = qIn;
+			LineSequence qInnerQIn = qIn;
 			if (qIn != null)
 			{
 				object vStart = qIn.ReadNext();

@@ -1,6 +1,5 @@
 using System.Collections;
 using Core.BelleTor.IO;
-using ib;
 
 namespace BelleTor.PageElements
 {
