@@ -27,9 +27,9 @@ namespace Fonts
 			}
 			// Multi-character mappings come after the single-character ones, inside the same block
 			// that akwi closes.
-			for(int i = 0; i < fontSubset.bina.Count; i++)
+			for(int i = 0; i < fontSubset.CustomUnicodeMappings.Count; i++)
 			{
-				WriteMultiCharMapping((ushort)fontSubset.bina[i],(char[])fontSubset.binb[i]);
+				WriteMultiCharMapping((ushort)fontSubset.CustomUnicodeMappings[i],(char[])fontSubset.MultiCharTexts[i]);
 			}
 			akwi();
 			akwl(akvr);

@@ -30,7 +30,7 @@ namespace Fonts
 			FontSubset fontSubset = writer.SetFontSubsetter(font);
 			// When some glyphs map to several characters, the writer that can also emit
 			// multi-character mappings is used.
-			if (fontSubset.bina.Count > 0)
+			if (fontSubset.CustomUnicodeMappings.Count > 0)
 			{
 				cmap = new FullUnicodeCMapWriter(fontSubset, CmapTable.FullUnicodeSupport);
 			}

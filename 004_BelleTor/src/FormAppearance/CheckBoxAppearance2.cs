@@ -54,7 +54,7 @@ namespace FormAppearance
 		{
 			float radius = 0f;
 			// Radius is half the shorter side minus 1, so a 20 by 14 box gives a radius of 6.
-			radius = ((bjkc < bjkb) ? (bjkc / 2f - 1f) : (bjkb / 2f - 1f));
+			radius = ((FieldHeight < FieldWidth) ? (FieldHeight / 2f - 1f) : (FieldWidth / 2f - 1f));
 			if (checkStyle == CheckStyle.On)
 			{
 				DrawOn(radius);
@@ -176,7 +176,7 @@ namespace FormAppearance
 			if (FormField.BackgroundColor != null)
 			{
 				FormField.BackgroundColor.DrawFill(this);
-				Write_re(0f, 0f, bjkb, bjkc);
+				Write_re(0f, 0f, FieldWidth, FieldHeight);
 				Write_f();
 			}
 			if (FormField.BorderStyle != null)
@@ -193,7 +193,7 @@ namespace FormAppearance
 				return;
 			}
 			float borderWidth = ((checkBox.BorderStyle != null) ? checkBox.BorderStyle.BorderWidth : 1f);
-			Write_re(borderWidth / 2f, borderWidth - borderWidth / 2f, bjkb - borderWidth, bjkc - borderWidth);
+			Write_re(borderWidth / 2f, borderWidth - borderWidth / 2f, FieldWidth - borderWidth, FieldHeight - borderWidth);
 			Write_s_();
 		}
 
@@ -307,7 +307,7 @@ namespace FormAppearance
 			{
 				Write_g_(new GrayColor(0.749023f));
 			}
-			Write_re(0f, 0f, bjkb, bjkc);
+			Write_re(0f, 0f, FieldWidth, FieldHeight);
 			Write_f();
 			if (FormField.BorderStyle != null)
 			{
@@ -323,14 +323,14 @@ namespace FormAppearance
 				return;
 			}
 			float borderWidth = ((checkBox.BorderStyle != null) ? checkBox.BorderStyle.BorderWidth : 1f);
-			Write_re(borderWidth / 2f, borderWidth - borderWidth / 2f, bjkb - borderWidth, bjkc - borderWidth);
+			Write_re(borderWidth / 2f, borderWidth - borderWidth / 2f, FieldWidth - borderWidth, FieldHeight - borderWidth);
 			Write_s_();
 		}
 
 		private void DrawCircle(float radius)
 		{
-			float centerX = bjkb / 2f;
-			float centerY = bjkc / 2f;
+			float centerX = FieldWidth / 2f;
+			float centerY = FieldHeight / 2f;
 			SetGraphicsMode();
 			Write_m_(centerX, centerY - radius);
 			Write_c(centerX + radius * 0.5522848f, centerY - radius, centerX + radius, centerY - radius * 0.5522848f, centerX + radius, centerY);
@@ -341,8 +341,8 @@ namespace FormAppearance
 
 		private void DrawRightArc(float radius)
 		{
-			float dx = bjkb / 2f;
-			float dy = bjkc / 2f;
+			float dx = FieldWidth / 2f;
+			float dy = FieldHeight / 2f;
 			SetDimensionsSimpleRotate(dx, dy, 45f);
 			Write_m_(dx, dy - radius);
 			Write_c(dx + radius * 0.5522848f, dy - radius, dx + radius, dy - radius * 0.5522848f, dx + radius, dy);
@@ -351,8 +351,8 @@ namespace FormAppearance
 
 		private void DrawLeftArc(float radius)
 		{
-			float dx = bjkb / 2f;
-			float dy = bjkc / 2f;
+			float dx = FieldWidth / 2f;
+			float dy = FieldHeight / 2f;
 			SetDimensionsSimpleRotate(dx, dy, 45f);
 			Write_m_(dx, dy + radius);
 			Write_c(dx - radius * 0.5522848f, dy + radius, dx - radius, dy + radius * 0.5522848f, dx - radius, dy);
@@ -362,10 +362,10 @@ namespace FormAppearance
 		private void DrawSymbol(CheckBoxFormField field)
 		{
 			float borderWidth = ((checkBox.BorderStyle != null) ? checkBox.BorderStyle.BorderWidth : 1f);
-			float width = bjkb;
+			float width = FieldWidth;
 			Write_q_();
 			// Clip to inside the border so the mark never covers it.
-			Write_re(borderWidth, borderWidth, bjkb - borderWidth * 2f, bjkc - borderWidth * 2f);
+			Write_re(borderWidth, borderWidth, FieldWidth - borderWidth * 2f, FieldHeight - borderWidth * 2f);
 			Write_W();
 			Write_n();
 			if (field.Symbol != FormSymbol.Cross)
@@ -396,7 +396,7 @@ namespace FormAppearance
 				// Centres the glyph vertically using ascender and descender, in thousandths of an
 				// em scaled by font size.
 				float center = (font.Ascender + font.Descender) / 2f * (fontSize / 1000f);
-				float dy = bjkc / 2f - center;
+				float dy = FieldHeight / 2f - center;
 				Write_Td_(dx, dy);
 				WriteSymbol(symbol);
 				Write_ET();
@@ -411,20 +411,20 @@ namespace FormAppearance
 				float offsetY;
 				// The cross is drawn in a centred square on the shorter side, so wide boxes keep
 				// it square.
-				if (bjkb > bjkc)
+				if (FieldWidth > FieldHeight)
 				{
-					offsetX = Math.Abs(bjkb - bjkc) / 2f;
+					offsetX = Math.Abs(FieldWidth - FieldHeight) / 2f;
 					offsetY = 0f;
 				}
 				else
 				{
 					offsetX = 0f;
-					offsetY = Math.Abs(bjkc - bjkb) / 2f;
+					offsetY = Math.Abs(FieldHeight - FieldWidth) / 2f;
 				}
 				float x = offsetX + borderWidth + 1f;
-				float right = bjkb - (borderWidth + 1f) - offsetX;
+				float right = FieldWidth - (borderWidth + 1f) - offsetX;
 				float y = offsetY + borderWidth + 1f;
-				float top = bjkc - (borderWidth + 1f) - offsetY;
+				float top = FieldHeight - (borderWidth + 1f) - offsetY;
 				// The cross is always stroked 1 unit wide, and dashed borders are reset to solid
 				// first so the cross is not dashed.
 				if (BorderWidth != 1f)
@@ -457,17 +457,17 @@ namespace FormAppearance
 			}
 			// Target glyph size is 85% of the width less padding; on wide boxes the height is
 			// used, at 77% for symbols other than '4'.
-			float size = bjkb * 0.85f - padding;
+			float size = FieldWidth * 0.85f - padding;
 			if (symbol == '4')
 			{
-				if (bjkb > bjkc)
+				if (FieldWidth > FieldHeight)
 				{
-					size = bjkc * 0.85f - padding;
+					size = FieldHeight * 0.85f - padding;
 				}
 			}
-			else if (bjkb > bjkc)
+			else if (FieldWidth > FieldHeight)
 			{
-				size = bjkc * 0.77f - padding;
+				size = FieldHeight * 0.77f - padding;
 			}
 			int glyphWidth = font.GetGlyphWidth(symbol);
 			// Scales from glyph units (per 1000) to a font size; a zero glyph width divides by

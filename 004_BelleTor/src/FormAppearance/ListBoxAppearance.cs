@@ -47,7 +47,7 @@ namespace FormAppearance
 			if (FormField.BackgroundColor != null)
 			{
 				FormField.BackgroundColor.DrawFill(this);
-				Write_re(0f, 0f, bjkb, bjkc);
+				Write_re(0f, 0f, FieldWidth, FieldHeight);
 				Write_f();
 			}
 			if (FormField.BorderColor != null)
@@ -67,7 +67,7 @@ namespace FormAppearance
 				}
 				else
 				{
-					Write_re(borderWidth / 2f, borderWidth - borderWidth / 2f, bjkb - borderWidth, bjkc - borderWidth);
+					Write_re(borderWidth / 2f, borderWidth - borderWidth / 2f, FieldWidth - borderWidth, FieldHeight - borderWidth);
 					Write_s_();
 				}
 			}
@@ -79,7 +79,7 @@ namespace FormAppearance
 			// bars.
 			if (FormField.BorderStyle != null && !underlined)
 			{
-				Write_re(borderWidth / 2f, borderWidth - borderWidth / 2f, bjkb - borderWidth, bjkc - borderWidth);
+				Write_re(borderWidth / 2f, borderWidth - borderWidth / 2f, FieldWidth - borderWidth, FieldHeight - borderWidth);
 			}
 			Write_s_();
 		}
@@ -89,8 +89,8 @@ namespace FormAppearance
 			PdfFont font = listBox.Font;
 			float fontSize = listBox.FontSize;
 			Color2 textColor = FormField.TextColor;
-			float width = bjkb;
-			float height = bjkc;
+			float width = FieldWidth;
+			float height = FieldHeight;
 			// Holds twice the border width (2 when no style), so it doubles as the text inset.
 			float borderWidth = ((listBox.BorderStyle != null) ? (listBox.BorderStyle.BorderWidth * 2f) : 2f);
 			string[] items = listBox.GetItemNames();

@@ -67,7 +67,7 @@ namespace FormAppearance
 			if (FormField.BackgroundColor != null)
 			{
 				FormField.BackgroundColor.DrawFill(this);
-				Write_re(0f, 0f, bjkb, bjkc);
+				Write_re(0f, 0f, FieldWidth, FieldHeight);
 				Write_f();
 			}
 			if (FormField.BorderColor != null)
@@ -87,7 +87,7 @@ namespace FormAppearance
 					// on the path; a width of 2 gives a rectangle at (1, 1) sized (w-2, h-2), so
 					// the whole stroke stays inside the box.
 					float borderWidth = ((textField.BorderStyle != null) ? textField.BorderStyle.BorderWidth : 1f);
-					Write_re(borderWidth / 2f, borderWidth - borderWidth / 2f, bjkb - borderWidth, bjkc - borderWidth);
+					Write_re(borderWidth / 2f, borderWidth - borderWidth / 2f, FieldWidth - borderWidth, FieldHeight - borderWidth);
 					Write_s_();
 				}
 			}
@@ -134,19 +134,19 @@ namespace FormAppearance
 			// inner box.
 			if (fontSize <= 0f)
 			{
-				fontSize = CalculateFontSize(longestItem.ToCharArray(), font, bjkb - borderWidth * 2f, bjkc - borderWidth * 2f);
+				fontSize = CalculateFontSize(longestItem.ToCharArray(), font, FieldWidth - borderWidth * 2f, FieldHeight - borderWidth * 2f);
 			}
 			BeginVariableText();
 			Write_q_();
 			// Clip to the inner area so long text cannot paint over the border; the left inset is
 			// twice the border width to match the text start.
-			Write_re(borderWidth * 2f, borderWidth, bjkb - borderWidth * 4f, bjkc - borderWidth * 2f);
+			Write_re(borderWidth * 2f, borderWidth, FieldWidth - borderWidth * 4f, FieldHeight - borderWidth * 2f);
 			Write_W();
 			Write_n();
 			Write_BT();
 			Write_Tf(font, fontSize);
 			textColor.DrawFill(this);
-			float height = bjkc;
+			float height = FieldHeight;
 			Write_Td_(borderWidth * 2f, GetTextOffsetY(height, font, fontSize));
 			if (textField.Default != string.Empty)
 			{

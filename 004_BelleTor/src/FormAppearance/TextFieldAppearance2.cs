@@ -37,12 +37,12 @@ namespace FormAppearance
         /// </summary>
         internal void GenerateAppearance()
         {
-            // The fill covers the whole widget rectangle, bjkb wide and bjkc high, starting at the
+            // The fill covers the whole widget rectangle, FieldWidth wide and FieldHeight high, starting at the
             // origin.
             if (base.FormField.BackgroundColor != null)
             {
                 base.FormField.BackgroundColor.DrawFill(this);
-                base.Write_re(0.0f, 0.0f, base.bjkb, base.bjkc);
+                base.Write_re(0.0f, 0.0f, base.FieldWidth, base.FieldHeight);
                 base.Write_f();
             }
             // The stroke colour is set even when no border style follows, so a later stroke uses
@@ -66,7 +66,7 @@ namespace FormAppearance
                     // The rectangle is inset by half the border width so the whole stroke falls
                     // inside the widget. For a width of 2 on a 100 x 20 box, it runs from (1, 1)
                     // and is 98 x 18.
-                    base.Write_re(base.BorderWidth / 2f, (float)base.BorderWidth - (float)base.BorderWidth / 2f, base.bjkb - (float)base.BorderWidth, base.bjkc - (float)base.BorderWidth);
+                    base.Write_re(base.BorderWidth / 2f, (float)base.BorderWidth - (float)base.BorderWidth / 2f, base.FieldWidth - (float)base.BorderWidth, base.FieldHeight - (float)base.BorderWidth);
                     this.Write_s_();
                 }
                 // Bit 16777216 is tested as the comb flag here, the same bit that selects comb
@@ -102,7 +102,7 @@ namespace FormAppearance
             if (base.FormField.BackgroundColor != null)
             {
                 base.FormField.BackgroundColor.DrawFill(this);
-                base.Write_re(0.0f, 0.0f, base.bjkb, base.bjkc);
+                base.Write_re(0.0f, 0.0f, base.FieldWidth, base.FieldHeight);
                 base.Write_f();
             }
             if (base.FormField.BorderColor != null)
@@ -118,7 +118,7 @@ namespace FormAppearance
                 }
                 else
                 {
-                    base.Write_re(base.BorderWidth / 2f, (float)base.BorderWidth - (float)base.BorderWidth / 2f, base.bjkb - (float)base.BorderWidth, base.bjkc - (float)base.BorderWidth);
+                    base.Write_re(base.BorderWidth / 2f, (float)base.BorderWidth - (float)base.BorderWidth / 2f, base.FieldWidth - (float)base.BorderWidth, base.FieldHeight - (float)base.BorderWidth);
                     this.Write_s_();
                 }
                 if ((this.textField.Flag & 16777216) == 16777216)
@@ -158,7 +158,7 @@ namespace FormAppearance
             // nothing; only the stroke operator is written.
             int dividerCount = this.textField.MaximumLength - 1;
             float x = cellWidth;
-            float top = base.bjkc - (float)base.BorderWidth / 2f;
+            float top = base.FieldHeight - (float)base.BorderWidth / 2f;
             for (int i = 0; i < dividerCount; i++)
             {
                 this.Write_m_(x, 1f);
@@ -174,7 +174,7 @@ namespace FormAppearance
         /// </summary>
         private float GetCombCellWidth()
         {
-            return base.bjkb / (float)this.textField.MaximumLength;
+            return base.FieldWidth / (float)this.textField.MaximumLength;
         }
 
         internal BelleTor.Forms.ComboBoxFormField TextField
@@ -198,11 +198,11 @@ namespace FormAppearance
                 padding = 1;
                 base.BeginVariableText();
                 Write_q_();
-                Write_re(padding, padding, bjkb - padding * 2, bjkc - padding * 2);
+                Write_re(padding, padding, FieldWidth - padding * 2, FieldHeight - padding * 2);
                 Write_W();
                 Write_n();
                 float maxWidthAvailable;
-                maxWidthAvailable = base.bjkb - padding * 2;
+                maxWidthAvailable = base.FieldWidth - padding * 2;
                 float startX;
                 startX = 0;
                 float offsetY;
@@ -215,7 +215,7 @@ namespace FormAppearance
                 startY = 0;
                 foreach (RichText.TextLineGroup current in textRuns)
                 {
-                    current.Layout(maxWidthAvailable, startY, bjkb, startX, offsetY);
+                    current.Layout(maxWidthAvailable, startY, FieldWidth, startX, offsetY);
                     offsetY += current.MaxHeight();
                 }
             }
@@ -232,7 +232,7 @@ namespace FormAppearance
             List<RichText.TextLineGroup> list;
             list = new List<RichText.TextLineGroup>();
             float availableWidth;
-            availableWidth = this.bjkb - borderWidth * 2;
+            availableWidth = this.FieldWidth - borderWidth * 2;
             float extraWidth;
             extraWidth = 0;
             float extraHeight;
@@ -246,7 +246,7 @@ namespace FormAppearance
                 // wraps. The value after the call is discarded because of the reset that follows.
                 this.LayoutTag(richTextField, current, null, borderWidth, ref availableWidth, extraWidth, extraHeight, list, ref textRun);
                 textRun = new RichText.TextLineGroup(this);
-                availableWidth = this.bjkb - borderWidth * 2;
+                availableWidth = this.FieldWidth - borderWidth * 2;
                 extraWidth = 0;
                 extraHeight = 0;
             }
@@ -283,7 +283,7 @@ namespace FormAppearance
                 // which may be replaced by the style's width.
                 availableWidth = totalAvailableWidth - base.BorderWidth * 2;
                 float availableHeight;
-                availableHeight = base.bjkc - base.BorderWidth * 2;
+                availableHeight = base.FieldHeight - base.BorderWidth * 2;
                 if (base.FormField.BorderStyle != null)
                 {
                     borderWidth = (int)base.FormField.BorderStyle.BorderWidth;
@@ -310,7 +310,7 @@ namespace FormAppearance
                 {
                     indent *= 2f;
                 }
-                lineOffset = bjkc;
+                lineOffset = FieldHeight;
                 TextMode = true;
                 // With no tag font, a substitute is used only when the field allows it and the
                 // form supplies one; otherwise a FormFieldException is thrown.
@@ -334,7 +334,7 @@ namespace FormAppearance
                 // on the line, not the full width.
                 if (fontSize <= 0f)
                 {
-                    fontSize = FitMultilineFontSize(text, font, totalAvailableWidth, bjkc, borderSize);
+                    fontSize = FitMultilineFontSize(text, font, totalAvailableWidth, FieldHeight, borderSize);
                 }
                 if (textField.BorderStyle != null && (textField.BorderStyle.Type == 66 || textField.BorderStyle.Type == 73))
                 {
@@ -363,7 +363,7 @@ namespace FormAppearance
                 // When the tag starts mid-line, meaning the width is less than the full inner
                 // width, and wraps to more than one line, only its first line stays on the current
                 // line; the rest is re-laid out at full width in a new group.
-                if (base.bjkb - borderWidth * 2 != totalAvailableWidth && textLines.Count > 1)
+                if (base.FieldWidth - borderWidth * 2 != totalAvailableWidth && textLines.Count > 1)
                 {
                     bool newLineWasCreated;
                     newLineWasCreated = false;
@@ -399,7 +399,7 @@ namespace FormAppearance
                     }
                     else
                     {
-                        availableWidth = base.bjkb - borderWidth * 2;
+                        availableWidth = base.FieldWidth - borderWidth * 2;
                         totalAvailableWidth = availableWidth;
                     }
                     if (newLineWasCreated)
@@ -420,7 +420,7 @@ namespace FormAppearance
                         textRun = null;
                         // Here the new full width also subtracts borderSize twice, unlike the
                         // reset in the else branch above.
-                        availableWidth = base.bjkb - (borderWidth * 2 + borderSize * 2f);
+                        availableWidth = base.FieldWidth - (borderWidth * 2 + borderSize * 2f);
                         totalAvailableWidth = availableWidth;
                         textLines = null;
                         string remainingText;
@@ -474,7 +474,7 @@ namespace FormAppearance
                         textRuns.Add(textRun);
                     }
                     textRun = null;
-                    availableWidth = base.bjkb - (borderWidth * 2 + borderSize * 2f);
+                    availableWidth = base.FieldWidth - (borderWidth * 2 + borderSize * 2f);
                     totalAvailableWidth = availableWidth;
                     textLines = null;
                     textRun = new RichText.TextLineGroup(this);
@@ -518,7 +518,7 @@ namespace FormAppearance
                 // are reset.
                 if (!this.TagFitsOnLine(childTag, totalAvailableWidth, ref minTagHeight))
                 {
-                    totalAvailableWidth = this.bjkb - borderWidth * 2;
+                    totalAvailableWidth = this.FieldWidth - borderWidth * 2;
                     lineOffset += minTagHeight;
                     indent = borderWidth * 2;
                     textRun = new RichText.TextLineGroup(this);
@@ -584,9 +584,9 @@ namespace FormAppearance
             // Black is used when the field has no text colour.
             textColor = (this.FormField.TextColor != null) ? this.FormField.TextColor : Graphics.BelleTor.GrayColor.Black;
             float contentWidth;
-            contentWidth = this.bjkb - this.BorderWidth * 2;
+            contentWidth = this.FieldWidth - this.BorderWidth * 2;
             float contentHeight;
-            contentHeight = this.bjkc - this.BorderWidth * 2;
+            contentHeight = this.FieldHeight - this.BorderWidth * 2;
             float x;
             x = 0;
             int borderWidth;
@@ -615,7 +615,7 @@ namespace FormAppearance
                 x *= 2f;
             }
             float y;
-            y = base.bjkc;
+            y = base.FieldHeight;
             base.TextMode = true;
             if (font == null)
             {
@@ -640,7 +640,7 @@ namespace FormAppearance
             fontSize = this.textField.FontSize;
             base.BeginVariableText();
             this.Write_q_();
-            this.Write_re((float)borderWidth, (float)borderWidth, base.bjkb - (float)borderWidth * 2f, base.bjkc - (float)borderWidth * 2f);
+            this.Write_re((float)borderWidth, (float)borderWidth, base.FieldWidth - (float)borderWidth * 2f, base.FieldHeight - (float)borderWidth * 2f);
             this.Write_W();
             this.Write_n();
             char[] value;
@@ -658,7 +658,7 @@ namespace FormAppearance
                 float borderSize = (float)borderWidth;
                 if (fontSize <= 0f)
                 {
-                    fontSize = this.FitFontSize(value, font, base.bjkb - borderSize * 2f, base.bjkc - borderSize * 2f, false);
+                    fontSize = this.FitFontSize(value, font, base.FieldWidth - borderSize * 2f, base.FieldHeight - borderSize * 2f, false);
                 }
                 // Called with y at the full height, so the baseline is placed at half the height,
                 // shifted down by the glyph box centre.
@@ -701,11 +701,11 @@ namespace FormAppearance
                     // Other fonts use the full height.
                     if ((font is Core.BelleTor.Text.TrueTypeFont && (font as Core.BelleTor.Text.TrueTypeFont).OutLineData.OS2Table.CjkFont) || font.IsMergerFont)
                     {
-                        fontSize = this.FitFontSize(new char[] { value[0] }, font, cellWidth - (float)this.BorderWidth * 2f, this.bjkc - (float)this.BorderWidth * 2f, true);
+                        fontSize = this.FitFontSize(new char[] { value[0] }, font, cellWidth - (float)this.BorderWidth * 2f, this.FieldHeight - (float)this.BorderWidth * 2f, true);
                     }
                     else
                     {
-                        fontSize = this.FitFontSize(new char[] { value[0] }, font, cellWidth - borderSize * 2f, this.bjkc, true);
+                        fontSize = this.FitFontSize(new char[] { value[0] }, font, cellWidth - borderSize * 2f, this.FieldHeight, true);
                     }
                 }
                 y = this.GetVerticalCenterOffset(y, font, fontSize);
@@ -777,7 +777,7 @@ namespace FormAppearance
                 borderSize = (float)borderWidth;
                 if (fontSize <= 0f)
                 {
-                    fontSize = this.FitFontSize(value, font, base.bjkb - borderSize * 2f, base.bjkc - borderSize * 2f, false);
+                    fontSize = this.FitFontSize(value, font, base.FieldWidth - borderSize * 2f, base.FieldHeight - borderSize * 2f, false);
                 }
                 y = this.GetVerticalCenterOffset(y, font, fontSize);
                 float minimumX;
@@ -823,7 +823,7 @@ namespace FormAppearance
                 borderSize = (float)borderWidth;
                 if (fontSize <= 0f)
                 {
-                    fontSize = this.FitMultilineFontSize(value, font, base.bjkb, base.bjkc, borderSize);
+                    fontSize = this.FitMultilineFontSize(value, font, base.FieldWidth, base.FieldHeight, borderSize);
                 }
                 float boxTop;
                 boxTop = 0;
@@ -854,13 +854,13 @@ namespace FormAppearance
                                 horizontalPadding = borderSize * 6f;
                                 break;
                         }
-                        contentWidth = base.bjkb - horizontalPadding;
+                        contentWidth = base.FieldWidth - horizontalPadding;
                         y = borderSize * 4f - boxBottom * fontSize / 1000f;
                     }
                     else
                     {
                         horizontalPadding = borderSize * 2f;
-                        contentWidth = base.bjkb - horizontalPadding;
+                        contentWidth = base.FieldWidth - horizontalPadding;
                         y = borderSize * 2f - boxBottom * fontSize / 1000f;
                     }
                     textLines = font.GetFormattedText(value, contentWidth, contentHeight, fontSize, lineSpacing);
@@ -878,15 +878,15 @@ namespace FormAppearance
                         switch ((int)borderSize)
                         {
                             case 1:
-                                contentWidth = base.bjkb - borderSize * 5f;
+                                contentWidth = base.FieldWidth - borderSize * 5f;
                                 y = borderSize * 2f + font.GetDefaultLeading(fontSize) / 2f;
                                 break;
                             case 2:
-                                contentWidth = base.bjkb - borderSize * 6f;
+                                contentWidth = base.FieldWidth - borderSize * 6f;
                                 y = borderSize * 2f + borderSize + font.GetDefaultLeading(fontSize) / 2f;
                                 break;
                             case 3:
-                                contentWidth = base.bjkb - borderSize * 6f - borderSize / 2f;
+                                contentWidth = base.FieldWidth - borderSize * 6f - borderSize / 2f;
                                 y = borderSize * 2f + borderSize + font.GetDefaultLeading(fontSize) / 2f;
                                 break;
                         }
@@ -896,11 +896,11 @@ namespace FormAppearance
                         // A wider right margin is used for sizes of 6 and above.
                         if (fontSize >= 6f)
                         {
-                            contentWidth = base.bjkb - borderSize * 2.75f;
+                            contentWidth = base.FieldWidth - borderSize * 2.75f;
                         }
                         else
                         {
-                            contentWidth = base.bjkb - borderSize * 2f;
+                            contentWidth = base.FieldWidth - borderSize * 2f;
                         }
                         y = borderSize * 2f + font.GetDefaultLeading(fontSize) / 2f;
                     }
@@ -917,20 +917,20 @@ namespace FormAppearance
                         switch ((int)borderSize)
                         {
                             case 1:
-                                contentWidth = base.bjkb - borderSize * 5f;
+                                contentWidth = base.FieldWidth - borderSize * 5f;
                                 break;
                             case 2:
-                                contentWidth = base.bjkb - borderSize * 8f;
+                                contentWidth = base.FieldWidth - borderSize * 8f;
                                 break;
                             case 3:
-                                contentWidth = base.bjkb - borderSize * 6f - borderSize / 2f;
+                                contentWidth = base.FieldWidth - borderSize * 6f - borderSize / 2f;
                                 break;
                         }
                         y = (borderSize == 1f) ? (borderSize * 2f) : (borderSize * 3f);
                     }
                     else
                     {
-                        contentWidth = base.bjkb - borderSize * 2f;
+                        contentWidth = base.FieldWidth - borderSize * 2f;
                         y = borderSize * (borderSize / 2f);
                     }
                     float boxHeight;
@@ -956,7 +956,7 @@ namespace FormAppearance
                     else
                     {
                         // For right alignment x is set to half the total horizontal padding.
-                        x = (base.bjkb - contentWidth) / 2f;
+                        x = (base.FieldWidth - contentWidth) / 2f;
                         textLines.Draw(this, x, y, Graphics.BelleTor.TextAlignment.Right, textColor, false, false);
                     }
                 }

@@ -17,12 +17,6 @@ namespace Graphics
             get { return Value; }
             set { Value = value; }
         }
-
-        internal byte adjd
-        {
-            get { return Value; }
-            set { Value = value; }
-        }
     }
 
     internal struct RgbaPixel

@@ -7,9 +7,4 @@ namespace Graphics;
 internal struct PackedShort
 {
     internal ushort Value;
-
-    internal ushort adja
-    {
-        get { return Value; }
-    }
 }

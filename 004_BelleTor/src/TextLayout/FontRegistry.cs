@@ -210,7 +210,7 @@ namespace TextLayout
                     embeddedFontStartIndex = fontFileNames.Count;
                     for (int fontIndex = 0; fontIndex < embeddedFonts.Length; fontIndex++)
                     {
-                        using (MemoryStream fontStream = new MemoryStream((byte[])PdfResources.agst.GetObject(embeddedFonts[fontIndex])))
+                        using (MemoryStream fontStream = new MemoryStream((byte[])PdfResources.ResourceManager.GetObject(embeddedFonts[fontIndex])))
                         {
                             Fonts.NameTable2 nameTable = ReadFontTables(fontStream, out Fonts.Os2Table os2Table);
                             if (nameTable != null && os2Table != null)
@@ -395,7 +395,7 @@ namespace TextLayout
             {
                 return new TrueTypeFont(fontFileNames[index], kerning);
             }
-            using (MemoryStream fontStream = new MemoryStream((byte[])PdfResources.agst.GetObject(fontFileNames[index])))
+            using (MemoryStream fontStream = new MemoryStream((byte[])PdfResources.ResourceManager.GetObject(fontFileNames[index])))
             {
                 return new TrueTypeFont(fontStream, FontEmbedOptions.Latin, PageSettings.UseCharacterShaping);
             }

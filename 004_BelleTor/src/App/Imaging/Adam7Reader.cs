@@ -65,8 +65,8 @@ namespace App.Imaging
 
                 // The high byte goes first. Swapping these two lines would reverse the byte order
                 // of every sample.
-                line[offset++] = (byte)((point.adja & 0xFF00) >> 8);
-                line[offset++] = (byte)(point.adja & 0xFF);
+                line[offset++] = (byte)((point.Value & 0xFF00) >> 8);
+                line[offset++] = (byte)(point.Value & 0xFF);
             }
             return line;
         }

@@ -46,7 +46,7 @@ internal class DitheredImage : PngEncoder
     /// <summary>
     /// Packs the row selected by the last GetScanlineCount call, eight pixels per byte, most
     /// significant bit first. currentRows must therefore be set before this is called for the same
-    /// pass. Each mask clears only the target bit before OR-ing in adjd, which relies on adjd being
+    /// pass. Each mask clears only the target bit before OR-ing in Gray, which relies on Gray being
     /// 0 or 1. For example, a 10-pixel row gives 2 bytes, and the last byte's low 6 bits stay 0
     /// because the array starts zeroed.
     /// </summary>
@@ -62,42 +62,42 @@ internal class DitheredImage : PngEncoder
         {
             if (num3 < num)
             {
-                array[num2] = (byte)((array[num2] & 0x7F) | (currentRows[rowIndex][num3++].adjd << 7));
+                array[num2] = (byte)((array[num2] & 0x7F) | (currentRows[rowIndex][num3++].Gray << 7));
             }
 
             if (num3 < num)
             {
-                array[num2] = (byte)((array[num2] & 0xBF) | (currentRows[rowIndex][num3++].adjd << 6));
+                array[num2] = (byte)((array[num2] & 0xBF) | (currentRows[rowIndex][num3++].Gray << 6));
             }
 
             if (num3 < num)
             {
-                array[num2] = (byte)((array[num2] & 0xDF) | (currentRows[rowIndex][num3++].adjd << 5));
+                array[num2] = (byte)((array[num2] & 0xDF) | (currentRows[rowIndex][num3++].Gray << 5));
             }
 
             if (num3 < num)
             {
-                array[num2] = (byte)((array[num2] & 0xEF) | (currentRows[rowIndex][num3++].adjd << 4));
+                array[num2] = (byte)((array[num2] & 0xEF) | (currentRows[rowIndex][num3++].Gray << 4));
             }
 
             if (num3 < num)
             {
-                array[num2] = (byte)((array[num2] & 0xF7) | (currentRows[rowIndex][num3++].adjd << 3));
+                array[num2] = (byte)((array[num2] & 0xF7) | (currentRows[rowIndex][num3++].Gray << 3));
             }
 
             if (num3 < num)
             {
-                array[num2] = (byte)((array[num2] & 0xFB) | (currentRows[rowIndex][num3++].adjd << 2));
+                array[num2] = (byte)((array[num2] & 0xFB) | (currentRows[rowIndex][num3++].Gray << 2));
             }
 
             if (num3 < num)
             {
-                array[num2] = (byte)((array[num2] & 0xFD) | (currentRows[rowIndex][num3++].adjd << 1));
+                array[num2] = (byte)((array[num2] & 0xFD) | (currentRows[rowIndex][num3++].Gray << 1));
             }
 
             if (num3 < num)
             {
-                array[num2] = (byte)((array[num2] & 0xFE) | currentRows[rowIndex][num3++].adjd);
+                array[num2] = (byte)((array[num2] & 0xFE) | currentRows[rowIndex][num3++].Gray);
             }
 
             num2++;
@@ -134,12 +134,12 @@ internal class DitheredImage : PngEncoder
     }
 
     /// <summary>
-    /// Error-diffusion pass producing one bit per pixel in adjd. The result is Height rows of Width
+    /// Error-diffusion pass producing one bit per pixel in Gray. The result is Height rows of Width
     /// pixels, so source must be at least that large.
     /// </summary>
     private GrayPixel[][] Dither(GrayPixel[][] source)
     {
-        // Two-entry palette. adqg's result is used both as adjd and as an index into this array,
+        // Two-entry palette. adqg's result is used both as Gray and as an index into this array,
         // so it can only be 0 or 1 here.
         GrayPixel[] array = new GrayPixel[2]
         {
@@ -191,7 +191,7 @@ internal class DitheredImage : PngEncoder
                 for (int k = 0; k < Width; k++)
                 {
                     byte b = ErrorDiffuser.FindNearestIndex(source[j][k], array);
-                    array2[j][k].adjd = b;
+                    array2[j][k].Gray = b;
                     // num3 holds (int)num from the previous pixel. This comparison is true only
                     // when the integer part has grown since then.
                     if (num3 < (int)num)
@@ -213,7 +213,7 @@ internal class DitheredImage : PngEncoder
                 for (int num4 = Width - 1; num4 >= 0; num4--)
                 {
                     byte b2 = ErrorDiffuser.FindNearestIndex(source[j][num4], array);
-                    array2[j][num4].adjd = b2;
+                    array2[j][num4].Gray = b2;
                     if (num3 < (int)num)
                     {
                         ErrorDiffuser.DiffuseError(source, array[b2], num4, j, one, Width, Height);

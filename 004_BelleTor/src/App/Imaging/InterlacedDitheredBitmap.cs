@@ -95,25 +95,25 @@ namespace App.Imaging
                 if (num3 < num)
                 {
                     // Each mask clears only its own two-bit slot before OR-ing in the index. This
-                    // relies on adjd being a palette index from 0 to 3, so that it fits in two
+                    // relies on Gray being a palette index from 0 to 3, so that it fits in two
                     // bits.
                     array[num2] = (byte)((array[num2] & 63) |
-                                         (byte)(passPixels[pass][num3++].adjd << 6));
+                                         (byte)(passPixels[pass][num3++].Gray << 6));
                 }
                 if (num3 < num)
                 {
                     array[num2] = (byte)((array[num2] & 207) |
-                                         (byte)(passPixels[pass][num3++].adjd << 4));
+                                         (byte)(passPixels[pass][num3++].Gray << 4));
                 }
                 if (num3 < num)
                 {
                     array[num2] = (byte)((array[num2] & 243) |
-                                         (byte)(passPixels[pass][num3++].adjd << 2));
+                                         (byte)(passPixels[pass][num3++].Gray << 2));
                 }
                 if (num3 < num)
                 {
                     array[num2] = (byte)((array[num2] & 252) |
-                                         (byte)(passPixels[pass][num3++].adjd));
+                                         (byte)(passPixels[pass][num3++].Gray));
                 }
                 num2++;
             }
@@ -214,7 +214,7 @@ namespace App.Imaging
                         // source value. That index both fills the output and selects the level
                         // whose error is diffused.
                         byte fs = ErrorDiffuser.FindNearestIndex(source[jj][ii], array);
-                        array3[jj][ii].adjd = fs;
+                        array3[jj][ii].Gray = fs;
 
                         // The diffusion has to happen before the next pixel is quantized, because
                         // adqe writes into source pixels that are still to be read.
@@ -230,7 +230,7 @@ namespace App.Imaging
                     for (int ii = Width - 1; ii >= 0; --ii)
                     {
                         byte fs = ErrorDiffuser.FindNearestIndex(source[jj][ii], array);
-                        array3[jj][ii].adjd = fs;
+                        array3[jj][ii].Gray = fs;
 
                         if (col_flag < (int)col_error)
                             ErrorDiffuser.DiffuseError(source, array[fs], ii, jj, sp, Width, Height);

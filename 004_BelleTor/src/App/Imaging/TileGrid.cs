@@ -40,9 +40,9 @@ namespace App.Imaging
             for (int i = 0; i < to; i++)
             {
                 GrayPixel pixel = this.currentRows[row][i];
-                // Each pixel gives one byte, its adjd value, so the scanline is as long as the
+                // Each pixel gives one byte, its Gray value, so the scanline is as long as the
                 // pass row in pixels.
-                list[j++] = pixel.adjd;
+                list[j++] = pixel.Gray;
             }
             return list;
         }

@@ -38,16 +38,6 @@ namespace Core.BelleTor.IO
             get { return fieldHeight; }
         }
 
-        internal float bjkb
-        {
-            get { return fieldWidth; }
-        }
-
-        internal float bjkc
-        {
-            get { return fieldHeight; }
-        }
-
         /// <summary>
         /// The width of the field's border; 1 when the field has no border style.
         /// </summary>

@@ -38,17 +38,9 @@ namespace Core.BelleTor.Text
         }
 
         /// <summary>
-        /// Glyph indices that map to more than one character; bina[i] goes with binb[i].
+        /// The characters (char[]) of each glyph in CustomUnicodeMappings, at the same index.
         /// </summary>
-        internal ArrayList bina
-        {
-            get { return multiCharGlyphs; }
-        }
-
-        /// <summary>
-        /// The characters (char[]) of each glyph in bina.
-        /// </summary>
-        internal ArrayList binb
+        internal ArrayList MultiCharTexts
         {
             get { return multiCharTexts; }
         }

@@ -26,14 +26,6 @@ namespace Graphics.BelleTor
             }
         }
 
-        /// <summary>
-        /// FontRegistry's name for ResourceManager.
-        /// </summary>
-        internal static ResourceManager agst
-        {
-            get { return ResourceManager; }
-        }
-
         private sealed class EmbeddedFileResources : ResourceManager
         {
             private readonly Assembly assembly;
