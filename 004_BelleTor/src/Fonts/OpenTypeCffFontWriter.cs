@@ -59,10 +59,10 @@ namespace Fonts
 				fontFile.WriteFontFileStream(writer);
 				writer.WriteBeginObject();
 				writer.WriteDictionaryOpen();
-				writer.WriteName(PdfObjectBase.afuz);
+				writer.WriteName(PdfObjectBase.LengthKey);
 				writer.WriteReference(writer.GetObjectNumber(1));
-				writer.WriteName(PdfObjectBase.afux);
-				writer.WriteName(PdfObjectBase.afuy);
+				writer.WriteName(PdfObjectBase.FilterKey);
+				writer.WriteName(PdfObjectBase.FlateDecodeName);
 				writer.WriteDictionaryClose();
 				byte[] data = null;
 				System.Nullable<PdfAConformance> standard = writer.Document.PDFAStandard;
@@ -115,11 +115,11 @@ namespace Fonts
 		{
 			writer.WriteBeginObject();
 			writer.WriteDictionaryOpen();
-			writer.WriteName(PdfObjectBase.afuv);
-			writer.WriteName(PdfObjectBase.afvd);
-			writer.WriteName(PdfObjectBase.afuw);
-			writer.WriteName(PdfFont.ahdr);
-			writer.WriteName(PdfFont.ahds);
+			writer.WriteName(PdfObjectBase.TypeKey);
+			writer.WriteName(PdfObjectBase.Font);
+			writer.WriteName(PdfObjectBase.SubtypeKey);
+			writer.WriteName(PdfFont.Type0Name);
+			writer.WriteName(PdfFont.BaseFontKey);
 			// The random subset prefix is added only when the font is both embedded and subset;
 			// otherwise the plain font name is used.
 			if (Embed && Subset)
@@ -130,11 +130,11 @@ namespace Fonts
 			{
 				writer.WriteName(NameTable.Name);
 			}
-			writer.WriteName(PdfFont.ahdw);
+			writer.WriteName(PdfFont.EncodingKey);
 			writer.WriteName(IdentityHEncodingName);
 			writer.WriteName(UnicodeEncodingName);
 			writer.WriteReference(writer.GetObjectNumber(1));
-			writer.WriteName(PdfFont.ahdx);
+			writer.WriteName(PdfFont.DescendantFontsName);
 			writer.WriteArrayOpen();
 			writer.WriteReference(writer.GetObjectNumber(3));
 			writer.WriteArrayClose();
@@ -146,11 +146,11 @@ namespace Fonts
 		{
 			writer.WriteBeginObject();
 			writer.WriteDictionaryOpen();
-			writer.WriteName(PdfObjectBase.afuv);
-			writer.WriteName(PdfObjectBase.afvd);
-			writer.WriteName(PdfObjectBase.afuw);
-			writer.WriteName(PdfFont.ahdz);
-			writer.WriteName(PdfFont.ahds);
+			writer.WriteName(PdfObjectBase.TypeKey);
+			writer.WriteName(PdfObjectBase.Font);
+			writer.WriteName(PdfObjectBase.SubtypeKey);
+			writer.WriteName(PdfFont.CidFontType0Name);
+			writer.WriteName(PdfFont.BaseFontKey);
 			if (Embed && Subset)
 			{
 				writer.WriteName(subsetName, NameTable.Name);
@@ -159,18 +159,18 @@ namespace Fonts
 			{
 				writer.WriteName(NameTable.Name);
 			}
-			writer.WriteName(PdfFont.ahea);
+			writer.WriteName(PdfFont.CidSystemInfoName);
 			writer.WriteDictionaryOpen();
-			writer.WriteName(PdfFont.ahee);
+			writer.WriteName(PdfFont.OrderingName);
 			writer.WriteText("Identity");
-			writer.WriteName(PdfFont.aheb);
+			writer.WriteName(PdfFont.RegistryName);
 			writer.WriteText("Adobe");
-			writer.WriteName(PdfFont.ahec);
+			writer.WriteName(PdfFont.SupplementName);
 			writer.WriteNumber0();
 			writer.WriteDictionaryClose();
-			writer.WriteName(PdfFont.ahed);
+			writer.WriteName(PdfFont.FontDescriptorName);
 			writer.WriteReference(writer.GetObjectNumber(1));
-			writer.WriteName(PdfFont.aheg);
+			writer.WriteName(PdfFont.DefaultWidthName);
 			writer.WriteNumber(1000);
 			writer.WriteName((byte)'W');
 			writer.WriteArrayOpen();
@@ -203,12 +203,12 @@ namespace Fonts
 		{
 			writer.WriteBeginObject();
 			writer.WriteDictionaryOpen();
-			writer.WriteName(PdfObjectBase.afuv);
-			writer.WriteName(PdfFont.ahed);
-			writer.WriteName(PdfFont.aheo);
+			writer.WriteName(PdfObjectBase.TypeKey);
+			writer.WriteName(PdfFont.FontDescriptorName);
+			writer.WriteName(PdfFont.FlagsKey);
 			// This is the flags value in the descriptor.
 			writer.WriteNumber(32);
-			writer.WriteName(PdfFont.aheh);
+			writer.WriteName(PdfFont.FontNameKey);
 			if (Embed && Subset)
 			{
 				writer.WriteName(subsetName, NameTable.Name);
@@ -217,22 +217,22 @@ namespace Fonts
 			{
 				writer.WriteName(NameTable.Name);
 			}
-			writer.WriteName(PdfFont.ahef);
+			writer.WriteName(PdfFont.FontBBoxKey);
 			writer.WriteArrayOpen();
 			writer.WriteNumber(HeadTable.BoundingBoxLeft);
 			writer.WriteNumber(HeadTable.BoundingBoxBottom);
 			writer.WriteNumber(HeadTable.BoundingBoxRight);
 			writer.WriteNumber(HeadTable.BoundingBoxTop);
 			writer.WriteArrayClose();
-			writer.WriteName(PdfFont.ahen);
+			writer.WriteName(PdfFont.ItalicAngleKey);
 			writer.WriteNumber(PostTable.ItalicAngle);
-			writer.WriteName(PdfFont.ahel);
+			writer.WriteName(PdfFont.AscentKey);
 			writer.WriteNumber(HeadTable.BoundingBoxTop);
-			writer.WriteName(PdfFont.ahem);
+			writer.WriteName(PdfFont.DescentKey);
 			writer.WriteNumber(HeadTable.BoundingBoxBottom);
-			writer.WriteName(PdfFont.ahek);
+			writer.WriteName(PdfFont.CapHeightKey);
 			writer.WriteNumber(CapHeight);
-			writer.WriteName(PdfFont.ahej);
+			writer.WriteName(PdfFont.StemVKey);
 			writer.WriteNumber0();
 			// The font-file references are written only for an embedded font, since only then does
 			// WriteFontSubset write those objects.
@@ -240,7 +240,7 @@ namespace Fonts
 			{
 				writer.WriteName(akry);
 				writer.WriteReference(writer.GetObjectNumber(1));
-				writer.WriteName(PdfFont.aheq);
+				writer.WriteName(PdfFont.CIDSetKey);
 				writer.WriteReference(writer.GetObjectNumber(3));
 			}
 			writer.WriteDictionaryClose();

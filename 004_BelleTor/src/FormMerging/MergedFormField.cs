@@ -217,7 +217,7 @@ namespace FormMerging
 			}
 			if (this.sourceField.FormJavaScript && this.sourceField.AA != null)
 			{
-				writer.WriteName(Annotation.axvp);
+				writer.WriteName(Annotation.AdditionalActionsKey);
 				writer.WriteDictionaryOpen();
 				this.sourceField.AA.bcuz(writer);
 				writer.WriteDictionaryClose();
@@ -247,17 +247,17 @@ namespace FormMerging
 			}
 			if (this.sourceField.MK != null)
 			{
-				writer.WriteName(Annotation.axvl);
+				writer.WriteName(Annotation.CharacteristicsKey);
 				this.sourceField.MK.__ne55d82e52d7c4f9c0119868b(writer);
 			}
 			if (this.sourceField.BS != null)
 			{
-				writer.WriteName(Annotation.axvw);
+				writer.WriteName(Annotation.BorderStyleKey);
 				this.sourceField.BS.__ne55d82e52d7c4f9c0119868b(writer);
 			}
 			if (this.sourceField.AP != null)
 			{
-				writer.WriteName(Annotation.axvg);
+				writer.WriteName(Annotation.AppearanceKey);
 				this.sourceField.AP.__ne55d82e52d7c4f9c0119868b(writer);
 			}
 			// Only a field without children gets its own state entry.
@@ -265,7 +265,7 @@ namespace FormMerging
 			{
 				if (this.ValueSet)
 				{
-					writer.WriteName(Annotation.axvh);
+					writer.WriteName(Annotation.AppearanceStateKey);
 					if (this.selectedName != null)
 					{
 						this.selectedName.NameValue.__ne55d82e52d7c4f9c0119868b(writer);
@@ -286,7 +286,7 @@ namespace FormMerging
 				}
 				else if (this.sourceField.AS != null)
 				{
-					writer.WriteName(Annotation.axvh);
+					writer.WriteName(Annotation.AppearanceStateKey);
 					this.sourceField.AS.__ne55d82e52d7c4f9c0119868b(writer);
 				}
 			}

@@ -228,22 +228,22 @@ namespace ImageCodecs
                 writer.WriteBeginObject();
                 writer.WriteDictionaryOpen();
 
-                writer.WriteName(PdfObjectBase.afuv);
-                writer.WriteName(PdfObjectBase.afvd);
-                writer.WriteName(PdfObjectBase.afuw);
-                writer.WriteName(PdfFont.ahdr);
+                writer.WriteName(PdfObjectBase.TypeKey);
+                writer.WriteName(PdfObjectBase.Font);
+                writer.WriteName(PdfObjectBase.SubtypeKey);
+                writer.WriteName(PdfFont.Type0Name);
 
                 // Optional entries are written only when they are present. Each is written as a
                 // name followed by its value.
                 if (this.baseFontName != null)
                 {
-                    writer.WriteName(PdfFont.ahds);
+                    writer.WriteName(PdfFont.BaseFontKey);
                     writer.WriteName(this.baseFontName);
                 }
 
                 // The encoding is always the Identity-H name, which matches the single descendant
                 // font written below.
-                writer.WriteName(PdfFont.ahdw);
+                writer.WriteName(PdfFont.EncodingKey);
                 writer.WriteName(Fonts.OpenTypeFont.IdentityHEncodingName);
                 if (this.toUnicode != null)
                 {
@@ -253,7 +253,7 @@ namespace ImageCodecs
                 
                 if (this.descendantFont != null)
                 {
-                    writer.WriteName(PdfFont.ahdx);
+                    writer.WriteName(PdfFont.DescendantFontsName);
 
                     writer.WriteArrayOpen();
                     writer.WriteReference(this.descendantFont);

@@ -659,13 +659,13 @@ namespace ImageCodecs
 			
 			writer.WriteDictionaryOpen();
 			
-			writer.WriteName(PdfObjectBase.afuz);
+			writer.WriteName(PdfObjectBase.LengthKey);
 			// The stream dictionary refers to the second object this entry allocates, which
 			// receives the compressed length once it is known.
 			writer.WriteReference(writer.GetObjectNumber(1));
 
-			writer.WriteName( PdfObjectBase.afux );
-			writer.WriteName( PdfObjectBase.afuy );
+			writer.WriteName( PdfObjectBase.FilterKey );
+			writer.WriteName( PdfObjectBase.FlateDecodeName );
 			
 			writer.WriteDictionaryClose();
 			int streamLength = writer.WriteStreamWithCompression(buffer, length);

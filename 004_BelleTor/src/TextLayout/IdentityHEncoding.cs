@@ -27,7 +27,7 @@ namespace TextLayout
 				public override void DrawEncoding(PdfWriter writer)
 				{
 					// write to stream
-					writer.WriteName(IEncoderSource.ajeu);
+					writer.WriteName(IEncoderSource.EncodingName);
 					// The name bytes are plain ASCII and spell "Identity-H".
 					writer.WriteName(identityHName);
 				}

@@ -44,7 +44,6 @@ namespace BelleTor.Forms
         internal static readonly byte[] CharacteristicsKey = Key("MK");
         internal static readonly byte[] CharacteristicsKeyName = CharacteristicsKey;
         internal static readonly byte[] MK = CharacteristicsKey;
-        internal static readonly byte[] axvl = CharacteristicsKey;
         internal static readonly byte[] RotationKey = Key("R");
         internal static readonly byte[] RKeyName = RotationKey;
         internal static readonly byte[] BorderColorKey = Key("BC");
@@ -54,7 +53,6 @@ namespace BelleTor.Forms
         internal static readonly byte[] AppearanceKey = Key("AP");
         internal static readonly byte[] AppearanceKeyName = AppearanceKey;
         internal static readonly byte[] AP = AppearanceKey;
-        internal static readonly byte[] axvg = AppearanceKey;
         internal static readonly byte[] NormalKey = Key("N");
         internal static readonly byte[] NormalKeyName = NormalKey;
         internal static readonly byte[] N = NormalKey;
@@ -62,16 +60,13 @@ namespace BelleTor.Forms
         internal static readonly byte[] DownKeyName = Key("D");
         internal static readonly byte[] AppearanceStateKey = Key("AS");
         internal static readonly byte[] AS = AppearanceStateKey;
-        internal static readonly byte[] axvh = AppearanceStateKey;
         internal static readonly byte[] BorderStyleKey = Key("BS");
-        internal static readonly byte[] axvw = BorderStyleKey;
         internal static readonly byte[] ValueKey = Key("V");
         internal static readonly byte[] FieldTypeKey = Key("FT");
         internal static readonly byte[] FieldTypeKeyName = FieldTypeKey;
         internal static readonly byte[] AdditionalActionsKey = Key("AA");
         internal static readonly byte[] AdditionalActionsName = AdditionalActionsKey;
         internal static readonly byte[] AA = AdditionalActionsKey;
-        internal static readonly byte[] axvp = AdditionalActionsKey;
 
         private static readonly byte[] NameKey = Key("T");
         private static readonly byte[] AlternateNameKey = Key("TU");

@@ -105,13 +105,13 @@ namespace Graphics.BelleTor
     private void DrawStream(PdfWriter writer)
     {
         writer.WriteDictionaryOpen();
-        writer.WriteName(Graphics.BelleTor.PdfObjectBase.afuz);
+        writer.WriteName(Graphics.BelleTor.PdfObjectBase.LengthKey);
         // The length comes from the encoded, compressed stream, so encoding must happen before the
         // dictionary closes.
         StreamSource stream = this.EncodeScript(this.javaScript, writer);
         writer.WriteStreamLength(stream.Length);
-        writer.WriteName(Graphics.BelleTor.PdfObjectBase.afux);
-        writer.WriteName(Graphics.BelleTor.PdfObjectBase.afuy);
+        writer.WriteName(Graphics.BelleTor.PdfObjectBase.FilterKey);
+        writer.WriteName(Graphics.BelleTor.PdfObjectBase.FlateDecodeName);
         writer.WriteDictionaryClose();
         writer.WriteStream(stream);
     }

@@ -140,7 +140,7 @@ namespace Graphics.BelleTor
             writer.WriteDictionaryOpen();
 
 
-            writer.WriteName(PdfObjectBase.afuv);
+            writer.WriteName(PdfObjectBase.TypeKey);
 
 
             writer.WriteName(AnnotName);

@@ -1224,7 +1224,7 @@ namespace Graphics.BelleTor
 			// The type entry is written only for PDF/A-1a output. Otherwise it is left out.
 			if (writer.Document.StructureTreeRoot.IsPdfA1a)
 			{
-				writer.WriteName(PdfObjectBase.afuv);
+				writer.WriteName(PdfObjectBase.TypeKey);
 				writer.WriteName(StructElemName);
 			}
 			if (tagType != null)

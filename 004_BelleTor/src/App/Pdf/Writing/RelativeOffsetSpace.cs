@@ -180,8 +180,8 @@ namespace App.Pdf.Writing
 		{
 			writer.WriteBeginObject();
 			writer.WriteDictionaryOpen();
-			writer.WriteName(PdfObjectBase.afuw);
-			writer.WriteName(PdfObjectBase.afva);
+			writer.WriteName(PdfObjectBase.SubtypeKey);
+			writer.WriteName(PdfObjectBase.FormName);
 			writer.WriteName(ElementContentWriter.ResourcesName);
 			writer.WriteDictionaryOpen();
 			if (this.xObjects != null)
@@ -207,7 +207,7 @@ namespace App.Pdf.Writing
 			{
 				writer.WriteName(ElementContentWriter.TextName);
 				writer.WriteArrayClose();
-				writer.WriteName(PdfObjectBase.afvd);
+				writer.WriteName(PdfObjectBase.Font);
 				writer.WriteDictionaryOpen();
 				writer.WriteName(this.textBox.Font.BaseFontName);
 				writer.WriteReference(this.textBox.Font);
@@ -219,8 +219,8 @@ namespace App.Pdf.Writing
 				writer.WriteArrayClose();
 				writer.WriteDictionaryClose();
 			}
-			writer.WriteName(PdfObjectBase.afuv);
-			writer.WriteName(PdfObjectBase.afvb);
+			writer.WriteName(PdfObjectBase.TypeKey);
+			writer.WriteName(PdfObjectBase.XObjectName);
 			writer.WriteName(ElementContentWriter.BBoxName);
 			writer.WriteArrayOpen();
 			writer.WriteNumber0();
@@ -234,10 +234,10 @@ namespace App.Pdf.Writing
 			// matches the stream bytes.
 			if (base.Contents.Compressed)
 			{
-				writer.WriteName(PdfObjectBase.afux);
-				writer.WriteName(PdfObjectBase.afuy);
+				writer.WriteName(PdfObjectBase.FilterKey);
+				writer.WriteName(PdfObjectBase.FlateDecodeName);
 			}
-			writer.WriteName(PdfObjectBase.afuz);
+			writer.WriteName(PdfObjectBase.LengthKey);
 			// The length must be written before the stream, so Contents must be complete by now.
 			writer.WriteStreamLength(base.Contents.Length);
 			writer.WriteDictionaryClose();

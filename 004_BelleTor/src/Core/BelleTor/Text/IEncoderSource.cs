@@ -11,7 +11,6 @@ namespace Core.BelleTor.Text
     internal abstract class IEncoderSource
     {
         internal static readonly byte[] EncodingName = System.Text.Encoding.ASCII.GetBytes("Encoding");
-        internal static readonly byte[] ajeu = EncodingName;
 
         private readonly bool singleByte;
 

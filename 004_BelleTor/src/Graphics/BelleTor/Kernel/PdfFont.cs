@@ -212,26 +212,6 @@ namespace Graphics.BelleTor
         internal static readonly byte[] CidFontType0Name = Key("CIDFontType0");
 
         // The same names under the short names that the CFF font writer uses.
-        internal static readonly byte[] ahdr = Type0Name;
-        internal static readonly byte[] ahds = BaseFontKey;
-        internal static readonly byte[] ahdw = EncodingKey;
-        internal static readonly byte[] ahdx = DescendantFontsName;
-        internal static readonly byte[] ahdz = CidFontType0Name;
-        internal static readonly byte[] ahea = CidSystemInfoName;
-        internal static readonly byte[] aheb = RegistryName;
-        internal static readonly byte[] ahec = SupplementName;
-        internal static readonly byte[] ahed = FontDescriptorName;
-        internal static readonly byte[] ahee = OrderingName;
-        internal static readonly byte[] ahef = FontBBoxKey;
-        internal static readonly byte[] aheg = DefaultWidthName;
-        internal static readonly byte[] aheh = FontNameKey;
-        internal static readonly byte[] ahej = StemVKey;
-        internal static readonly byte[] ahek = CapHeightKey;
-        internal static readonly byte[] ahel = AscentKey;
-        internal static readonly byte[] ahem = DescentKey;
-        internal static readonly byte[] ahen = ItalicAngleKey;
-        internal static readonly byte[] aheo = FlagsKey;
-        internal static readonly byte[] aheq = CIDSetKey;
 
         // The standard Type 1 fonts: one shared instance each.
         private static readonly PdfFont[] standardFonts = new PdfFont[14];

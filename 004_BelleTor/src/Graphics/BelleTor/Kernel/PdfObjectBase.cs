@@ -113,42 +113,34 @@ namespace Graphics.BelleTor
         internal static readonly byte[] TypeText = TypeKey;
         internal static readonly byte[] TypeKeyName = TypeKey;
         internal static readonly byte[] Type = TypeKey;
-        internal static readonly byte[] afuv = TypeKey;
         internal static readonly byte[] TypeLabel = TypeKey;
 
         internal static readonly byte[] SubtypeKey = Name("Subtype");
         internal static readonly byte[] SubtypeName = SubtypeKey;
         internal static readonly byte[] SubtypeKeyName = SubtypeKey;
         internal static readonly byte[] Subtype = SubtypeKey;
-        internal static readonly byte[] afuw = SubtypeKey;
         internal static readonly byte[] SubtypeLabel = SubtypeKey;
 
         internal static readonly byte[] LengthKey = Name("Length");
         internal static readonly byte[] LengthName = LengthKey;
         internal static readonly byte[] LengthText = LengthKey;
-        internal static readonly byte[] afuz = LengthKey;
 
         internal static readonly byte[] FilterKey = Name("Filter");
         internal static readonly byte[] FilterName = FilterKey;
         internal static readonly byte[] FilterText = FilterKey;
         internal static readonly byte[] StreamFilterName = FilterKey;
-        internal static readonly byte[] afux = FilterKey;
 
         internal static readonly byte[] FlateDecodeName = Name("FlateDecode");
         internal static readonly byte[] FilterValue = FlateDecodeName;
-        internal static readonly byte[] afuy = FlateDecodeName;
 
         internal static readonly byte[] Font = Name("Font");
         internal static readonly byte[] FontName = Font;
         internal static readonly byte[] FontTypeName = Font;
-        internal static readonly byte[] afvd = Font;
         internal static readonly byte[] FontLabel = Font;
 
         internal static readonly byte[] XObjectName = Name("XObject");
-        internal static readonly byte[] afvb = XObjectName;
 
         internal static readonly byte[] FormName = Name("Form");
-        internal static readonly byte[] afva = FormName;
 
         internal static readonly byte[] IdentityText = Name("Identity");
     }
