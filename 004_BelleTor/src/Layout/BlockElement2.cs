@@ -126,7 +126,7 @@ namespace Layout
             llayoutembedelement.Styles = Styles.Clone();
             llayoutembedelement.BoxStyles = (BoxStyle)BoxStyles.Clone();
             llayoutembedelement.IsBlockElement = isBlockElement;
-            // Lines are copied with avcn rather than shared. Without this, laying out the clone
+            // Lines are copied with Lines.Clone rather than shared. Without this, laying out the clone
             // could alter this element's lines.
             llayoutembedelement.Lines = Lines.Clone();
 

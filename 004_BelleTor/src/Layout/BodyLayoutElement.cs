@@ -190,7 +190,7 @@ namespace Layout
                         splittedElement = CreateSplittedElement(y);
                         splittedElement.Lines = Lines.SplittedLineList;
                         // The continuation receives the box model settings of this element through
-                        // BoxModel.atzd.
+                        // BoxModel.AttachChildElements.
                         BoxModel.AttachChildElements(splittedElement);
                         IsBottomBorder = true;
                     }

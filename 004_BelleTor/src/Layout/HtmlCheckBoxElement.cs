@@ -273,7 +273,7 @@ namespace Layout {
                 }
             }
 
-            // Without a name attribute, the alternate text is "InputCheckBox" plus the arcj
+            // Without a name attribute, the alternate text is "InputCheckBox" plus the HtmlArea.GetNextId
             // suffix.
             if (Tag.AlternateText == null) {
                 Tag.AlternateText = "InputCheckBox" + (Core.BelleTor.PageElements.Html.HtmlArea.GetNextId(9));

@@ -207,7 +207,7 @@ namespace Layout {
                         }
                     }
 
-                    // Without a name, the alternate text falls back to a type label plus the arcj
+                    // Without a name, the alternate text falls back to a type label plus the HtmlArea.GetNextId
                     // suffix.
                     if (Tag.AlternateText == null) {
                         if (this.InputElementType == InputKind.Button) {
@@ -257,7 +257,7 @@ namespace Layout {
         }
 
         /// <summary>
-        /// Lines are copied through avcn, while the font reference is shared with the source.
+        /// Lines are copied through Lines.Clone, while the font reference is shared with the source.
         /// </summary>
         internal override LayoutElement Clone() {
             HtmlInputButtonElement Element = new HtmlInputButtonElement();

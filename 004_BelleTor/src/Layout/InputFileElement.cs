@@ -186,7 +186,7 @@ namespace Layout {
 		#region Private Methods
 		/// <summary>
 		/// Styles and box styles are cloned, the parent and font are shared, lines are copied
-		/// through avcn, and attributes are not carried over.
+		/// through Lines.Clone, and attributes are not carried over.
 		/// </summary>
 		internal override LayoutElement Clone() {
 			InputFileElement newElement = new InputFileElement();

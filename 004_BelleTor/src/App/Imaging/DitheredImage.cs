@@ -23,7 +23,7 @@ internal class DitheredImage : PngEncoder
         : base(width, height, bitDepth, colorType, compressionMethod, filterMethod, interlaceMethod, palette)
     {
         saveOptions = options;
-        // Dither works on a deep copy. The whole array is passed to ErrorDiffuser.adqe, so
+        // Dither works on a deep copy. The whole array is passed to ErrorDiffuser.DiffuseError, so
         // whatever it does to its array never reaches the caller's pixels.
         ditheredPixels = Dither(CopyPixels(pixels));
     }
@@ -139,7 +139,7 @@ internal class DitheredImage : PngEncoder
     /// </summary>
     private GrayPixel[][] Dither(GrayPixel[][] source)
     {
-        // Two-entry palette. adqg's result is used both as Gray and as an index into this array,
+        // Two-entry palette. FindNearestIndex's result is used both as Gray and as an index into this array,
         // so it can only be 0 or 1 here.
         GrayPixel[] array = new GrayPixel[2]
         {
@@ -153,7 +153,7 @@ internal class DitheredImage : PngEncoder
         }
 
         // Rows alternate direction: even rows (j = 0, 2, ...) run left to right and odd rows run
-        // right to left. The same flag is handed to adqe so it knows which way the scan is going.
+        // right to left. The same flag is handed to DiffuseError so it knows which way the scan is going.
         var one = false;
         // num is a running accumulator and num2 is its step per pixel. Error is spread only on
         // pixels where the integer part of num has risen since the previous pixel, so num2 sets

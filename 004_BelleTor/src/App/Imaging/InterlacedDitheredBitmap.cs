@@ -168,7 +168,7 @@ namespace App.Imaging
             }
 
             // sp flips every row, so row 0 runs left to right, row 1 right to left, and so on. The
-            // direction is passed to adqe so that it can spread error ahead of the scan.
+            // direction is passed to DiffuseError so that it can spread error ahead of the scan.
             bool sp = false;
             float col_error;
             float col_stride;
@@ -210,7 +210,7 @@ namespace App.Imaging
                 if (sp)
                     for (int ii = 0; ii < Width; ++ii)
                     {
-                        // adqg picks a palette index for the current, already error-adjusted,
+                        // FindNearestIndex picks a palette index for the current, already error-adjusted,
                         // source value. That index both fills the output and selects the level
                         // whose error is diffused.
                         byte fs = ErrorDiffuser.FindNearestIndex(source[jj][ii], array);

@@ -24,7 +24,7 @@ namespace BelleTor.PageElements
 			if (writer.Document.Tag != null)
 			{
 				// DrawOrder is bumped and the label tag is opened before the bullet text, then
-				// closed by afwn after it, so the bullet is wrapped in its Label.
+				// closed by PdfDocumentHelper.EndMarkedContent after it, so the bullet is wrapped in its Label.
 				writer.DocumentWriter.DrawOrder += 1;
 				item.BulletTag.BeginMarkedContent(writer, item, x, y);
 			}

@@ -89,7 +89,7 @@ internal class AztecBarcodeData : ReportElement {
       }
       // If the open tag has not yet been closed by the parsing code, close it here.
       if(!element.TagClosed) {
-         // These are the same two bgzl calls that ContentGroupData makes around its child list,
+         // These are the same two CloseTag calls that ContentGroupData makes around its child list,
          // here with nothing read between them.
          element.CloseTag();
          element.CloseTag();

@@ -71,12 +71,12 @@ internal class ContentGroupData : ReportElement {
    }
    
    void ParseElements(DlexReader elementParser) { 
-      // The name of the open tag is captured before bgzl moves the reader on, and the loop ends
+      // The name of the open tag is captured before CloseTag moves the reader on, and the loop ends
       // when that name comes round again.
       int terminator = elementParser.TagName;
       //end processing of open tag
       elementParser.CloseTag();
-      // bgzl runs once after every child, whatever its type, before the tag name is compared
+      // CloseTag runs once after every child, whatever its type, before the tag name is compared
       // again, so each child constructor must leave the reader where that call expects it.
       while(elementParser.TagName != terminator) {
          switch(elementParser.TagName) {

@@ -87,7 +87,7 @@ internal class DataMatrixBarcodeData : ReportElement {
 		}
 		// If the open tag has not yet been closed by the parsing code, close it here.
 		if(!element.TagClosed) {
-			// Two bgzl calls, the same pair a container makes around its child list, with no
+			// Two CloseTag calls, the same pair a container makes around its child list, with no
 			// children read between them.
 			element.CloseTag();
 			element.CloseTag();

@@ -80,7 +80,7 @@ internal class HeaderFooterSection : ReportPartBase {
 		int terminator = elementParser.TagName;
 		//end processing of open tag
 		elementParser.CloseTag();
-		// bgzl follows every child before the tag name is compared again with the terminator.
+		// CloseTag follows every child before the tag name is compared again with the terminator.
 		while(elementParser.TagName != terminator) {
 			switch(elementParser.TagName) {
 				case 225352954 /*RECTANGLE*/: { 

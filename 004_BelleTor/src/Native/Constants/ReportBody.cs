@@ -18,7 +18,7 @@ internal class ReportBody {
    
    internal void ParseItems(DlexReader layout) {
 		// Reads page areas until the reader reaches tag 616326873. The column case moves the
-		// reader only through bgvc, while the page case ends with two bgzl calls.
+		// reader only through bgvc, while the page case ends with two CloseTag calls.
 		while(layout.TagName != 616326873) {
 			int tagName = layout.TagName;
 			switch(tagName) {
