@@ -600,7 +600,7 @@ namespace HtmlElements
                     // Only the first usable width is taken. Once width holds a non-zero length,
                     // later width attributes fall to the next loop pass without having their value
                     // read here.
-                    if (Length2.AreEqual(UnitResolver.GetValueInPoints(width), Length2.Zero))
+                    if (Length2.Equal(UnitResolver.GetValueInPoints(width), Length2.Zero))
                     {
                         string text = tokenizer.ReadAttributeValue();
                         if (text != null && text.Length > 0)
@@ -691,7 +691,7 @@ namespace HtmlElements
                     ParseVerticalAlign(tokenizer);
                     break;
                 case 795562982:
-                    if (Length2.AreEqual(UnitResolver.GetValueInPoints(width), Length2.Zero))
+                    if (Length2.Equal(UnitResolver.GetValueInPoints(width), Length2.Zero))
                     {
                         string text = tokenizer.ReadAttributeValue();
                         if (text != null && text.Length > 0)
@@ -875,7 +875,7 @@ namespace HtmlElements
                 // indent is applied before units are resolved, so that ResolveAllUnits sees it.
                 if (!element.BoxStyles.IsMargin || element.BoxStyles.Margin.IsDefaultLeft)
                 {
-                    element.BoxStyles.Margin.Left = Length2.FromPoints(30f);
+                    element.BoxStyles.Margin.Left = Length2.FromSingle(30f);
                     element.BoxStyles.IsMargin = true;
                 }
                 UnitResolver.ResolveAllUnits(style, element.BoxStyles, holdElementWidth);

@@ -1117,19 +1117,19 @@ namespace HtmlElements
             {
                 if (!ele.BoxStyles.Padding.LeftGiven)
                 {
-                    ele.BoxStyles.Padding.Left = Length2.Points(7.5);
+                    ele.BoxStyles.Padding.Left = Length2.FromDouble(7.5);
                 }
                 if (!ele.BoxStyles.Padding.RightGiven)
                 {
-                    ele.BoxStyles.Padding.Right = Length2.Points(7.5);
+                    ele.BoxStyles.Padding.Right = Length2.FromDouble(7.5);
                 }
                 if (!ele.BoxStyles.Padding.TopGiven)
                 {
-                    ele.BoxStyles.Padding.Top = Length2.Points(3.75);
+                    ele.BoxStyles.Padding.Top = Length2.FromDouble(3.75);
                 }
                 if (!ele.BoxStyles.Padding.BottomGiven)
                 {
-                    ele.BoxStyles.Padding.Bottom = Length2.Points(7.5);
+                    ele.BoxStyles.Padding.Bottom = Length2.FromDouble(7.5);
                 }
             }
             else
@@ -1148,7 +1148,7 @@ namespace HtmlElements
             {
                 CssBorder border = new CssBorder();
                 // The default is a 1.5pt inset border in #E3E3E3 on all four sides.
-                Length2 dom_size = Length2.Points(1.5);
+                Length2 dom_size = Length2.FromDouble(1.5);
                 string color = "#E3E3E3";
                 border.ApplyStyleEntries(
                    GetEmBorderSideValues(dom_size, color).ArrayValues);
@@ -1169,9 +1169,9 @@ namespace HtmlElements
         {
             PaddingArrayRule array = new PaddingArrayRule();
 
-            MetricLength top = new MetricLength(Length2.Points(7.5));
-            MetricLength bottom = new MetricLength(Length2.Points(3.75));
-            MetricLength side = new MetricLength(Length2.Points(9f));
+            MetricLength top = new MetricLength(Length2.FromDouble(7.5));
+            MetricLength bottom = new MetricLength(Length2.FromDouble(3.75));
+            MetricLength side = new MetricLength(Length2.FromDouble(9f));
 
             // Each value is marked as an absolute length so unit resolution does not rescale it.
             top.MetricType = LengthUnit.Points;

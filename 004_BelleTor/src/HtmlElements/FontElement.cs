@@ -114,7 +114,7 @@ namespace HtmlElements
 				HashedStyleEntry<FontValueBase>[] fontElements = new HashedStyleEntry<FontValueBase>[6];
 				FontSizeValue fontSizeProperty;
 				// The 12 pt value is used only if SizeType is outside 0, 1 and 2.
-				Length2 fontSize = Length2.FromPoints(12);
+				Length2 fontSize = Length2.FromSingle(12);
 				switch (fontTag.SizeType)
 				{
 					case 0:
@@ -211,36 +211,36 @@ namespace HtmlElements
 		/// </summary>
 		private Length2 GetAbsoluteFontSize(int fontSize)
 		{
-			Length2 fontSizeValue = Length2.FromPoints(12);
+			Length2 fontSizeValue = Length2.FromSingle(12);
 
 			switch (fontSize)
 			{
 				case 0:
-					fontSizeValue = Length2.FromPoints(ResourceReference.FontSizeXSmall);
+					fontSizeValue = Length2.FromSingle(ResourceReference.FontSizeXSmall);
 					break;
 				case 1:
-					fontSizeValue = Length2.FromPoints(ResourceReference.FontSizeXSmall);
+					fontSizeValue = Length2.FromSingle(ResourceReference.FontSizeXSmall);
 					break;
 				case 2:
-					fontSizeValue = Length2.FromPoints(ResourceReference.FontSizeSmall);
+					fontSizeValue = Length2.FromSingle(ResourceReference.FontSizeSmall);
 					break;
 				case 3:
-					fontSizeValue = Length2.FromPoints(ResourceReference.FontSizeMedium);
+					fontSizeValue = Length2.FromSingle(ResourceReference.FontSizeMedium);
 					break;
 				case 4:
-					fontSizeValue = Length2.FromPoints(ResourceReference.FontSizeLarge);
+					fontSizeValue = Length2.FromSingle(ResourceReference.FontSizeLarge);
 					break;
 				case 5:
-					fontSizeValue = Length2.FromPoints(ResourceReference.FontSizeXLarge);
+					fontSizeValue = Length2.FromSingle(ResourceReference.FontSizeXLarge);
 					break;
 				case 6:
-					fontSizeValue = Length2.FromPoints(ResourceReference.FontSizeXxLarge);
+					fontSizeValue = Length2.FromSingle(ResourceReference.FontSizeXxLarge);
 					break;
 				case 7:
-					fontSizeValue = Length2.FromPoints(36);
+					fontSizeValue = Length2.FromSingle(36);
 					break;
 				default:
-					fontSizeValue = Length2.FromPoints(36);
+					fontSizeValue = Length2.FromSingle(36);
 					break;
 			}
 
@@ -252,27 +252,27 @@ namespace HtmlElements
 		/// </summary>
 		private Length2 GetIncreasedFontSize(int fontSize)
 		{
-			Length2 fontSizeValue = Length2.FromPoints(12);
+			Length2 fontSizeValue = Length2.FromSingle(12);
 
 			switch (fontSize)
 			{
 				case 0:
-					fontSizeValue = Length2.FromPoints(ResourceReference.FontSizeMedium);
+					fontSizeValue = Length2.FromSingle(ResourceReference.FontSizeMedium);
 					break;
 				case 1:
-					fontSizeValue = Length2.FromPoints(ResourceReference.FontSizeLarge);
+					fontSizeValue = Length2.FromSingle(ResourceReference.FontSizeLarge);
 					break;
 				case 2:
-					fontSizeValue = Length2.FromPoints(ResourceReference.FontSizeXLarge);
+					fontSizeValue = Length2.FromSingle(ResourceReference.FontSizeXLarge);
 					break;
 				case 3:
-					fontSizeValue = Length2.FromPoints(ResourceReference.FontSizeXxLarge);
+					fontSizeValue = Length2.FromSingle(ResourceReference.FontSizeXxLarge);
 					break;
 				case 7:
-					fontSizeValue = Length2.FromPoints(36);
+					fontSizeValue = Length2.FromSingle(36);
 					break;
 				default:
-					fontSizeValue = Length2.FromPoints(36);
+					fontSizeValue = Length2.FromSingle(36);
 					break;
 			}
 
@@ -284,15 +284,15 @@ namespace HtmlElements
 		/// </summary>
 		private Length2 GetDecreasedFontSize(int fontSize)
 		{
-			Length2 fontSizeValue = Length2.FromPoints(12);
+			Length2 fontSizeValue = Length2.FromSingle(12);
 
 			switch (fontSize)
 			{
 				case 0:
-					fontSizeValue = Length2.FromPoints(12);
+					fontSizeValue = Length2.FromSingle(12);
 					break;
 				case 1:
-					fontSizeValue = Length2.FromPoints(10);
+					fontSizeValue = Length2.FromSingle(10);
 					break;
 				case 2:
 				case 3:
@@ -301,7 +301,7 @@ namespace HtmlElements
 				case 6:
 				case 7:
 				default:
-					fontSizeValue = Length2.FromPoints(ResourceReference.FontSizeXSmall);
+					fontSizeValue = Length2.FromSingle(ResourceReference.FontSizeXSmall);
 					break;
 			}
 

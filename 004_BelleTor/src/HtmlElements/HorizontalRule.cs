@@ -72,7 +72,7 @@ namespace HtmlElements
                     case 2163680:
                         // A size that resolves to zero points counts as unset. An explicit "0"
                         // therefore leaves the slot open for a later duplicate to overwrite it.
-                        if (Units.Length2.AreEqual(Layout.UnitResolver.GetValueInPoints(size), Units.Length2.Zero))
+                        if (Units.Length2.Equal(Layout.UnitResolver.GetValueInPoints(size), Units.Length2.Zero))
                         {
                             string sizeValue;
                             sizeValue = tokenizer.ReadAttributeValue();
@@ -90,7 +90,7 @@ namespace HtmlElements
                     case 795562982:
                         // Width follows the same rules as size: zero means unset, and units other
                         // than points or percent are relabelled as points.
-                        if (Units.Length2.AreEqual(Layout.UnitResolver.GetValueInPoints(width), Units.Length2.Zero))
+                        if (Units.Length2.Equal(Layout.UnitResolver.GetValueInPoints(width), Units.Length2.Zero))
                         {
                             string widthValue;
                             widthValue = tokenizer.ReadAttributeValue();

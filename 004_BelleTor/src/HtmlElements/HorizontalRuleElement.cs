@@ -142,18 +142,18 @@ namespace HtmlElements
 		{
 			if (hrElement.BoxStyles.IsMargin == false)
 			{
-				hrElement.BoxStyles.Margin.Top = Length2.FromPoints(6);
-				hrElement.BoxStyles.Margin.Bottom = Length2.FromPoints(6);
+				hrElement.BoxStyles.Margin.Top = Length2.FromSingle(6);
+				hrElement.BoxStyles.Margin.Bottom = Length2.FromSingle(6);
 			}
 			else
 			{
 				if (hrElement.BoxStyles.Margin.IsDefaultTop == true)
 				{
-					hrElement.BoxStyles.Margin.Top = Length2.FromPoints(6);
+					hrElement.BoxStyles.Margin.Top = Length2.FromSingle(6);
 				}
 				if (hrElement.BoxStyles.Margin.IsDefaultBottom == true)
 				{
-					hrElement.BoxStyles.Margin.Bottom = Length2.FromPoints(6);
+					hrElement.BoxStyles.Margin.Bottom = Length2.FromSingle(6);
 				}
 			}
 		}
@@ -182,7 +182,7 @@ namespace HtmlElements
 				borderTopColor = new BorderColorValue("#808080");
 				borderBottomColor = new BorderColorValue("#808080");
 			}
-			borderWidth = new BorderWidthValue(Length2.FromPoints(.75f));
+			borderWidth = new BorderWidthValue(Length2.FromSingle(.75f));
 			borderArray.ArrayValues[0] = new HashedStyleEntry<BorderValueBase>(548864878, borderType);
 			borderArray.ArrayValues[1] = new HashedStyleEntry<BorderValueBase>(663309508, borderWidth);
 			borderArray.ArrayValues[2] = new HashedStyleEntry<BorderValueBase>(1274012590, borderType);

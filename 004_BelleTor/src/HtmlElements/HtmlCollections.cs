@@ -596,13 +596,13 @@ namespace HtmlElements
 			if (selectBox.BoxStyles.PaddingGiven)
 			{
 				if (!selectBox.BoxStyles.Padding.LeftGiven)
-					selectBox.BoxStyles.Padding.Left = Length2.FromPoints(0.75f);
+					selectBox.BoxStyles.Padding.Left = Length2.FromSingle(0.75f);
 				if (!selectBox.BoxStyles.Padding.RightGiven)
-					selectBox.BoxStyles.Padding.Right = Length2.FromPoints(0.75f);
+					selectBox.BoxStyles.Padding.Right = Length2.FromSingle(0.75f);
 				if (!selectBox.BoxStyles.Padding.TopGiven)
-					selectBox.BoxStyles.Padding.Top = Length2.FromPoints(0.75f);
+					selectBox.BoxStyles.Padding.Top = Length2.FromSingle(0.75f);
 				if (!selectBox.BoxStyles.Padding.BottomGiven)
-					selectBox.BoxStyles.Padding.Bottom = Length2.FromPoints(0.75f);
+					selectBox.BoxStyles.Padding.Bottom = Length2.FromSingle(0.75f);
 			}
 			else
 			{
@@ -615,7 +615,7 @@ namespace HtmlElements
 			if (!selectBox.BoxStyles.BorderGiven)
 			{
 				CssBorder border = new CssBorder();
-				Length2 borderWidth = Length2.FromPoints(0.75f);
+				Length2 borderWidth = Length2.FromSingle(0.75f);
 				string borderColor = "#707070";
 				border.ApplyStyleEntries(CreateDefaultBorder(borderWidth, borderColor).ArrayValues);
 				border.IsDefaultStyle = true;
@@ -627,7 +627,7 @@ namespace HtmlElements
 		private PaddingArrayRule CreateDefaultPadding()
 		{
 			PaddingArrayRule rule = new PaddingArrayRule();
-			MetricLength length = new MetricLength(Length2.FromPoints(0.75f));
+			MetricLength length = new MetricLength(Length2.FromSingle(0.75f));
 			length.MetricType = LengthUnit.Points;
 			// The four entries share one length object.
 			rule.Array[0] = new HashedStyleEntry<MetricLength>(136794, length);

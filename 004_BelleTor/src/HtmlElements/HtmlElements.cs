@@ -706,7 +706,7 @@ internal class HeaderCell : ColumnTagBase {
 			case 791474715:
 				// Same first-wins rule as width: a later height attribute is read only while the
 				// stored height still resolves to zero points.
-				if(Units.Length2.AreEqual(Layout.UnitResolver.GetValueInPoints(height),Units.Length2.Zero)){
+				if(Units.Length2.Equal(Layout.UnitResolver.GetValueInPoints(height),Units.Length2.Zero)){
 					string heightText=tokenizer.ReadAttributeValue();
 					if(heightText!=null && heightText.Length>0){
 						height=new Styling.StyleValueHolder(context.Parser.ParseLength(heightText.ToLower()));
@@ -745,7 +745,7 @@ internal class HeaderCell : ColumnTagBase {
 				// A width is read only while the stored width still resolves to zero points, so
 				// the first non-zero width attribute wins; values containing '*' are ignored and
 				// leave the width unset.
-				if(Units.Length2.AreEqual(Layout.UnitResolver.GetValueInPoints(width),Units.Length2.Zero)){
+				if(Units.Length2.Equal(Layout.UnitResolver.GetValueInPoints(width),Units.Length2.Zero)){
 					string widthText=tokenizer.ReadAttributeValue();
 					if(widthText!=null && widthText.Length>0 && !widthText.Contains("*")){
 						width=new Styling.StyleValueHolder(context.Parser.ParseLength(widthText.ToLower()));

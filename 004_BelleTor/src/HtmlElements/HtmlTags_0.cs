@@ -658,9 +658,9 @@ internal class BodyBlock : HtmlLayoutNode
             }
             // A resolved font size of zero falls back to 12pt, so text under the body always has a
             // usable size.
-            if (Length2.AreEqual(style.Font.FontSize, Length2.Zero))
+            if (Length2.Equal(style.Font.FontSize, Length2.Zero))
             {
-                style.Font.FontSize = Length2.FromPoints(12f);
+                style.Font.FontSize = Length2.FromSingle(12f);
             }
             LayoutInlineChildren(element, context);
         }
@@ -1140,19 +1140,19 @@ internal class ButtonBlock : HtmlLayoutNode
         {
             if (!button.BoxStyles.Padding.LeftGiven)
             {
-                button.BoxStyles.Padding.Left = Length2.FromPoints(6f);
+                button.BoxStyles.Padding.Left = Length2.FromSingle(6f);
             }
             if (!button.BoxStyles.Padding.RightGiven)
             {
-                button.BoxStyles.Padding.Right = Length2.FromPoints(6f);
+                button.BoxStyles.Padding.Right = Length2.FromSingle(6f);
             }
             if (!button.BoxStyles.Padding.TopGiven)
             {
-                button.BoxStyles.Padding.Top = Length2.FromPoints(0.75f);
+                button.BoxStyles.Padding.Top = Length2.FromSingle(0.75f);
             }
             if (!button.BoxStyles.Padding.BottomGiven)
             {
-                button.BoxStyles.Padding.Bottom = Length2.FromPoints(0.75f);
+                button.BoxStyles.Padding.Bottom = Length2.FromSingle(0.75f);
             }
         }
         else
@@ -1170,16 +1170,16 @@ internal class ButtonBlock : HtmlLayoutNode
         if (!button.BoxStyles.BorderGiven)
         {
             CssBorder border = new CssBorder();
-            Length2 width = Length2.FromPoints(0.75f);
+            Length2 width = Length2.FromSingle(0.75f);
             string borderColor = "#707070";
             border.ApplyStyleEntries(CreateDefaultBorder(width, borderColor).ArrayValues);
             border.IsDefaultStyle = true;
             button.BoxStyles.Border = border;
             button.BoxStyles.BorderGiven = true;
-            button.BoxStyles.Padding.Top = Length2.Add(button.BoxStyles.Padding.Top, Length2.FromPoints(0.75f));
-            button.BoxStyles.Padding.Bottom = Length2.Add(button.BoxStyles.Padding.Bottom, Length2.FromPoints(0.75f));
-            button.BoxStyles.Padding.Right = Length2.Add(button.BoxStyles.Padding.Right, Length2.FromPoints(0.75f));
-            button.BoxStyles.Padding.Left = Length2.Add(button.BoxStyles.Padding.Left, Length2.FromPoints(0.75f));
+            button.BoxStyles.Padding.Top = Length2.Add(button.BoxStyles.Padding.Top, Length2.FromSingle(0.75f));
+            button.BoxStyles.Padding.Bottom = Length2.Add(button.BoxStyles.Padding.Bottom, Length2.FromSingle(0.75f));
+            button.BoxStyles.Padding.Right = Length2.Add(button.BoxStyles.Padding.Right, Length2.FromSingle(0.75f));
+            button.BoxStyles.Padding.Left = Length2.Add(button.BoxStyles.Padding.Left, Length2.FromSingle(0.75f));
         }
 
         // The default grey background colour is applied unless a colour was already set. An
@@ -1198,22 +1198,22 @@ internal class ButtonBlock : HtmlLayoutNode
         BoxMetrics margin = button.BoxStyles.Margin;
         if (margin.IsDefaultBottom)
         {
-            margin.Bottom = Length2.FromPoints(0.25f);
+            margin.Bottom = Length2.FromSingle(0.25f);
             margin.BottomMetricType = LengthUnit.Points;
         }
         if (margin.IsDefaultTop)
         {
-            margin.Top = Length2.FromPoints(0.25f);
+            margin.Top = Length2.FromSingle(0.25f);
             margin.TopMetricType = LengthUnit.Points;
         }
         if (margin.IsDefaultLeft)
         {
-            margin.Left = Length2.FromPoints(0.25f);
+            margin.Left = Length2.FromSingle(0.25f);
             margin.LeftMetricType = LengthUnit.Points;
         }
         if (margin.IsDefaultRight)
         {
-            margin.Right = Length2.FromPoints(0.25f);
+            margin.Right = Length2.FromSingle(0.25f);
             margin.RightMetricType = LengthUnit.Points;
         }
     }
@@ -1225,8 +1225,8 @@ internal class ButtonBlock : HtmlLayoutNode
     private static PaddingArrayRule CreateDefaultPadding()
     {
         PaddingArrayRule padding = new PaddingArrayRule();
-        MetricLength horizontal = new MetricLength(Length2.FromPoints(6f));
-        MetricLength vertical = new MetricLength(Length2.FromPoints(0.75f));
+        MetricLength horizontal = new MetricLength(Length2.FromSingle(6f));
+        MetricLength vertical = new MetricLength(Length2.FromSingle(0.75f));
         horizontal.MetricType = LengthUnit.Points;
         vertical.MetricType = LengthUnit.Points;
         padding.Array[0] = new HashedStyleEntry<MetricLength>(136794, vertical);

@@ -137,7 +137,7 @@ namespace HtmlElements
             {
                 // A nonzero height or "auto" is copied as it stands; a height attribute that was
                 // given but resolved to zero, such as "0" or an unparsed word, becomes 0.75.
-                if (Length2.AreNotEqual(image.Height.Length, Length2.Zero) || image.Height.Auto)
+                if (Length2.NotEqual(image.Height.Length, Length2.Zero) || image.Height.Auto)
                 {
                     styles.Height = image.Height.Length;
                     styles.HeightMetricType = image.Height.MetricType;
@@ -145,7 +145,7 @@ namespace HtmlElements
                 }
                 else if (image.HeightGiven)
                 {
-                    styles.Height = Length2.FromValue(0.75f);
+                    styles.Height = Length2.FromSingle(0.75f);
                     styles.HeightMetricType = image.Height.MetricType;
                 }
             }
@@ -159,7 +159,7 @@ namespace HtmlElements
                     // every width, so border="2" gives four equal black edges of width 2.
                     BorderDeclaration border = new BorderDeclaration();
                     BorderStyleValue t = new BorderStyleValue(BorderStyleKind.Solid);
-                    BorderWidthValue w = new BorderWidthValue(Length2.FromValue((float)image.Border));
+                    BorderWidthValue w = new BorderWidthValue(Length2.FromSingle((float)image.Border));
                     border.ArrayValues[0] = new HashedStyleEntry<BorderValueBase>(548864878, t);
                     border.ArrayValues[1] = new HashedStyleEntry<BorderValueBase>(663309508, w);
                     border.ArrayValues[2] = new HashedStyleEntry<BorderValueBase>(1274012590, t);
@@ -306,7 +306,7 @@ namespace HtmlElements
         /// int.MinValue means no usable border attribute was read.
         /// </summary>
         private int border = int.MinValue;
-        private LengthWithAuto height = new LengthWithAuto(Length2.FromValue(0f));
+        private LengthWithAuto height = new LengthWithAuto(Length2.FromSingle(0f));
         private bool heightGiven = false;
         private StyleValueHolder width = new StyleValueHolder(new LengthValue2(LengthUnit.Auto, 0f));
         internal ImgTag()
@@ -431,7 +431,7 @@ namespace HtmlElements
                     case 795562982: //width
                         // Width is read again while the stored width is zero, so a later width
                         // attribute can replace one that parsed to zero.
-                        if (Length2.AreEqual(UnitResolver.GetValueInPoints(this.width), Length2.Zero))
+                        if (Length2.Equal(UnitResolver.GetValueInPoints(this.width), Length2.Zero))
                         {
                             string widthStr = tokenizer.ReadAttributeValue();
                             if (widthStr != null && widthStr.Length > 0)

@@ -121,12 +121,12 @@ namespace HtmlElements
 					content = CreateMark(input.Checked ? (input.InputElementType == InputKind.Checkbox ? '\u00D7' : '\u25CF') : ' ', element, context);
 					if (!element.BoxStyles.Width.HasValue)
 					{
-						element.BoxStyles.Width = Length2.FromPoints(fontSize);
+						element.BoxStyles.Width = Length2.FromSingle(fontSize);
 						element.BoxStyles.WidthMetricType = LengthUnit.Points;
 					}
 					if (!element.BoxStyles.Height.HasValue)
 					{
-						element.BoxStyles.Height = Length2.FromPoints(fontSize);
+						element.BoxStyles.Height = Length2.FromSingle(fontSize);
 						element.BoxStyles.HeightMetricType = LengthUnit.Points;
 					}
 					TextAreaElement.ApplyDefaultStyles(element, input.Disabled);
@@ -157,14 +157,14 @@ namespace HtmlElements
 						// As a textarea's cols: size times the width of an 'n'.
 						if (!element.BoxStyles.Width.HasValue)
 						{
-							element.BoxStyles.Width = Length2.FromPoints(font.Font.GetTextWidth(new char[] { 'n' }, fontSize) * input.Size);
+							element.BoxStyles.Width = Length2.FromSingle(font.Font.GetTextWidth(new char[] { 'n' }, fontSize) * input.Size);
 							element.BoxStyles.WidthMetricType = LengthUnit.Points;
 							element.BoxStyles.WidthPercentage = false;
 						}
 						// One line high, as a one-row textarea.
 						if (!element.BoxStyles.Height.HasValue)
 						{
-							element.BoxStyles.Height = Length2.FromPoints(font.Font.GetDefaultLeading(fontSize));
+							element.BoxStyles.Height = Length2.FromSingle(font.Font.GetDefaultLeading(fontSize));
 							element.BoxStyles.HeightMetricType = LengthUnit.Points;
 						}
 						TextAreaElement.ApplyDefaultStyles(element, input.Disabled);
@@ -191,13 +191,13 @@ namespace HtmlElements
 						// The box is drawn clipped to its width and height: those of its text.
 						if (!element.BoxStyles.Width.HasValue)
 						{
-							element.BoxStyles.Width = Length2.FromPoints(font.Font.GetTextWidth(value.ToCharArray(), fontSize));
+							element.BoxStyles.Width = Length2.FromSingle(font.Font.GetTextWidth(value.ToCharArray(), fontSize));
 							element.BoxStyles.WidthMetricType = LengthUnit.Points;
 							element.BoxStyles.WidthPercentage = false;
 						}
 						if (!element.BoxStyles.Height.HasValue)
 						{
-							element.BoxStyles.Height = Length2.FromPoints(font.Font.GetDefaultLeading(fontSize));
+							element.BoxStyles.Height = Length2.FromSingle(font.Font.GetDefaultLeading(fontSize));
 							element.BoxStyles.HeightMetricType = LengthUnit.Points;
 						}
 						ButtonBlock.ApplyDefaultButtonStyle(element);

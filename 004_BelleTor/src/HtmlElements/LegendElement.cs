@@ -102,19 +102,19 @@ internal class LegendElement : HtmlLayoutNode
 		{
 			if (!legendLayoutElement.BoxStyles.Padding.LeftGiven)
 			{
-				legendLayoutElement.BoxStyles.Padding.Left = Length2.FromPoints(7.5f);
+				legendLayoutElement.BoxStyles.Padding.Left = Length2.FromSingle(7.5f);
 			}
 			if (!legendLayoutElement.BoxStyles.Padding.RightGiven)
 			{
-				legendLayoutElement.BoxStyles.Padding.Right = Length2.FromPoints(7.5f);
+				legendLayoutElement.BoxStyles.Padding.Right = Length2.FromSingle(7.5f);
 			}
 			if (!legendLayoutElement.BoxStyles.Padding.TopGiven)
 			{
-				legendLayoutElement.BoxStyles.Padding.Top = Length2.FromPoints(3.75f);
+				legendLayoutElement.BoxStyles.Padding.Top = Length2.FromSingle(3.75f);
 			}
 			if (!legendLayoutElement.BoxStyles.Padding.BottomGiven)
 			{
-				legendLayoutElement.BoxStyles.Padding.Bottom = Length2.FromPoints(7.5f);
+				legendLayoutElement.BoxStyles.Padding.Bottom = Length2.FromSingle(7.5f);
 			}
 		}
 		else
@@ -133,7 +133,7 @@ internal class LegendElement : HtmlLayoutNode
 	private PaddingArrayRule CreateDefaultPadding()
 	{
 		PaddingArrayRule rule = new PaddingArrayRule();
-		MetricLength paramValue = new MetricLength(Length2.FromPoints(1.5f));
+		MetricLength paramValue = new MetricLength(Length2.FromSingle(1.5f));
 		MetricLength paramValue2 = new MetricLength(Length2.Zero);
 		paramValue.MetricType = LengthUnit.Auto;
 		paramValue2.MetricType = LengthUnit.Auto;

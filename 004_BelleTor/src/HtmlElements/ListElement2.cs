@@ -65,7 +65,7 @@ namespace HtmlElements
 			{
 				if (!list.BoxStyles.PaddingGiven || !list.BoxStyles.Padding.LeftGiven)
 				{
-					list.BoxStyles.Padding.Left = Length2.FromValue(30f);
+					list.BoxStyles.Padding.Left = Length2.FromSingle(30f);
 					list.BoxStyles.PaddingGiven = true;
 					list.BoxStyles.Padding.LeftGiven = true;
 				}
@@ -150,7 +150,7 @@ namespace HtmlElements
 						// a fixed 12 size and font name.
 						if (((TextStyle) element.Styles).Font.IsDefaultFontSize && ((TextStyle) list.Styles).Font.IsDefaultFontSize)
 						{
-							((TextStyle) marker.Styles).Font.FontSize = Length2.FromValue(12f);
+							((TextStyle) marker.Styles).Font.FontSize = Length2.FromSingle(12f);
 							((TextStyle) marker.Styles).Font.FontNames = "LiberationSans";
 						}
 						marker.BoxStyles = element.BoxStyles;
@@ -271,7 +271,7 @@ namespace HtmlElements
 									marker.PaddingValue = list.BoxStyles.Padding.Left;
 									if (((TextStyle) element.Styles).Font.IsDefaultFontSize && ((TextStyle) list.Styles).Font.IsDefaultFontSize)
 									{
-										((TextStyle) marker.Styles).Font.FontSize = Length2.FromValue(12f);
+										((TextStyle) marker.Styles).Font.FontSize = Length2.FromSingle(12f);
 										((TextStyle) marker.Styles).Font.FontNames = "LiberationSans";
 									}
 									marker.BoxStyles = element.BoxStyles;
@@ -1134,18 +1134,18 @@ namespace HtmlElements
 					Length2 length;
 					// Vspace sets top and bottom margins with equal min and max, so collapsing
 					// cannot change them.
-					blockElement.BoxStyles.Margin.MaxTop = (length = Length2.FromValue(marqueeTag.Vspace.Value.PropertyValue));
+					blockElement.BoxStyles.Margin.MaxTop = (length = Length2.FromSingle(marqueeTag.Vspace.Value.PropertyValue));
 					blockElement.BoxStyles.Margin.MinTop = length;
 					margin.Top = length;
 					BoxMetrics margin2 = blockElement.BoxStyles.Margin;
-					blockElement.BoxStyles.Margin.MaxBottom = (length = Length2.FromValue(marqueeTag.Vspace.Value.PropertyValue));
+					blockElement.BoxStyles.Margin.MaxBottom = (length = Length2.FromSingle(marqueeTag.Vspace.Value.PropertyValue));
 					blockElement.BoxStyles.Margin.MinBottom = length;
 					margin2.Bottom = length;
 				}
 				if (marqueeTag.Hspace.Value.PropertyValue != 0f)
 				{
-					blockElement.BoxStyles.Margin.Left = Length2.FromValue(marqueeTag.Hspace.Value.PropertyValue);
-					blockElement.BoxStyles.Margin.Right = Length2.FromValue(marqueeTag.Hspace.Value.PropertyValue);
+					blockElement.BoxStyles.Margin.Left = Length2.FromSingle(marqueeTag.Hspace.Value.PropertyValue);
+					blockElement.BoxStyles.Margin.Right = Length2.FromSingle(marqueeTag.Hspace.Value.PropertyValue);
 				}
 				UnitResolver.ResolveAllUnits(styles, blockElement.BoxStyles, isInFlowElement);
 				if (blockElement.BoxStyles.Background.IsOwnStyle && blockElement.BoxStyles.Background.ImageUrl != null)
@@ -1161,7 +1161,7 @@ namespace HtmlElements
 						{
 							// Vertical marquees with no height get a default of 150 points, since
 							// scrolling needs a fixed box.
-							blockElement.BoxStyles.Height = new Length2?(Length2.FromValue(150f));
+							blockElement.BoxStyles.Height = new Length2?(Length2.FromSingle(150f));
 							blockElement.BoxStyles.HeightMetricType = LengthUnit.Points;
 						}
 						blockElement.MarqueeHeight = blockElement.BoxStyles.Height.Value;

@@ -104,7 +104,7 @@ namespace HtmlElements
 			float width = 0.0f;
 			Layout.LayoutElement child = null;
 			Layout.FontSet fontSet = context.FontList.GetFont(style, context);
-			float fontSize = (float) Length2.FromValue(style.Font.FontSize);
+			float fontSize = (float) Length2.FromSingle(style.Font.FontSize);
 			// A non-empty label attribute replaces the first content node, so the label is shown
 			// in place of the text.
 			if (this.optionTag.Label != null && this.optionTag.Label != string.Empty)
@@ -182,8 +182,8 @@ namespace HtmlElements
 			// as the defaults.
 			if (element.BoxStyles.PaddingGiven)
 			{
-				element.BoxStyles.Padding.Left = Length2.FromValue(2.25f);
-				element.BoxStyles.Padding.Right = Length2.FromValue(3.75f);
+				element.BoxStyles.Padding.Left = Length2.FromSingle(2.25f);
+				element.BoxStyles.Padding.Right = Length2.FromSingle(3.75f);
 				element.BoxStyles.Padding.Top = Length2.Zero;
 				element.BoxStyles.Padding.Bottom = Length2.Zero;
 			}
@@ -264,8 +264,8 @@ namespace HtmlElements
 		private PaddingArrayRule CreateDefaultPadding()
 		{
 			PaddingArrayRule rule = new PaddingArrayRule();
-			MetricLength left = new MetricLength(Length2.FromValue(2.25f));
-			MetricLength right = new MetricLength(Length2.FromValue(3.75f));
+			MetricLength left = new MetricLength(Length2.FromSingle(2.25f));
+			MetricLength right = new MetricLength(Length2.FromSingle(3.75f));
 			left.MetricType = LengthUnit.Points;
 			right.MetricType = LengthUnit.Points;
 			rule.Array[2] = new HashedStyleEntry<MetricLength>(7021096, left);
@@ -294,7 +294,7 @@ namespace HtmlElements
 			float leading = font.GetDefaultLeading(fontSize);
 			Layout.BoxStyle boxStyle = box.BoxStyles;
 			Length2? currentWidth = boxStyle.Width;
-			Length2 textLength = Length2.FromValue(textWidth);
+			Length2 textLength = Length2.FromSingle(textWidth);
 			Length2? newWidth;
 			// A null width stays null, and width measuring stops.
 			if (!currentWidth.HasValue)
@@ -309,7 +309,7 @@ namespace HtmlElements
 			box.BoxStyles.WidthMetricType = LengthUnit.Points;
 			if (leading != 0.0f)
 			{
-				box.BoxStyles.Height = new Length2?(Length2.FromValue(leading));
+				box.BoxStyles.Height = new Length2?(Length2.FromSingle(leading));
 				box.BoxStyles.HeightMetricType = LengthUnit.Points;
 			}
 			return textWidth;

@@ -74,7 +74,7 @@ namespace HtmlElements
 						}
 						break;
 					case 791474715:
-						if (Length2.AreEqual(UnitResolver.GetValueInPoints(height), Length2.Zero))
+						if (Length2.Equal(UnitResolver.GetValueInPoints(height), Length2.Zero))
 						{
 							string heightText = parser.ReadAttributeValue();
 							if (heightText != null && heightText.Length > 0)
@@ -116,7 +116,7 @@ namespace HtmlElements
 						ParseVerticalAlign(parser);
 						break;
 					case 795562982:
-						if (Length2.AreEqual(UnitResolver.GetValueInPoints(width), Length2.Zero))
+						if (Length2.Equal(UnitResolver.GetValueInPoints(width), Length2.Zero))
 						{
 							string widthText = parser.ReadAttributeValue();
 							// Values containing "*" are ignored and leave the width unset.

@@ -142,13 +142,13 @@ internal class TextAreaElement:HtmlLayoutNode
 		if (text == null || text.Length < cols)
 		{
 			char[] chars = {'n'};
-			return Units.Length2.FromPoints(font.GetTextWidth(chars, (float)Units.Length2.ToPoints(fontSize)) * cols);
+			return Units.Length2.FromSingle(font.GetTextWidth(chars, (float)Units.Length2.ToPoints(fontSize)) * cols);
 		}
 		else
 		{
 			// Otherwise the width is the measured width of the first cols characters of the real
 			// text.
-			return Units.Length2.FromPoints(font.GetTextWidth(text.Text, text.Start, cols, (float)Units.Length2.ToPoints(fontSize)));
+			return Units.Length2.FromSingle(font.GetTextWidth(text.Text, text.Start, cols, (float)Units.Length2.ToPoints(fontSize)));
 		}
 	}
 
@@ -162,7 +162,7 @@ internal class TextAreaElement:HtmlLayoutNode
 	{
 		// Rows defaults to 2, so with a 14pt leading the default height is 28pt.
 		int rows = tag.Rows;
-		return Units.Length2.FromPoints(font.GetDefaultLeading((float)Units.Length2.ToPoints(fontSize)) * rows);
+		return Units.Length2.FromSingle(font.GetDefaultLeading((float)Units.Length2.ToPoints(fontSize)) * rows);
 	}
 
 	/// <summary>
@@ -182,19 +182,19 @@ internal class TextAreaElement:HtmlLayoutNode
 			// keeps its own values.
 			if (!area.BoxStyles.Padding.LeftGiven)
 			{
-				area.BoxStyles.Padding.Left = Units.Length2.FromPoints(1.5f);
+				area.BoxStyles.Padding.Left = Units.Length2.FromSingle(1.5f);
 			}
 			if (!area.BoxStyles.Padding.RightGiven)
 			{
-				area.BoxStyles.Padding.Right = Units.Length2.FromPoints(1.5f);
+				area.BoxStyles.Padding.Right = Units.Length2.FromSingle(1.5f);
 			}
 			if (!area.BoxStyles.Padding.TopGiven)
 			{
-				area.BoxStyles.Padding.Top = Units.Length2.FromPoints(1.5f);
+				area.BoxStyles.Padding.Top = Units.Length2.FromSingle(1.5f);
 			}
 			if (!area.BoxStyles.Padding.BottomGiven)
 			{
-				area.BoxStyles.Padding.Bottom = Units.Length2.FromPoints(1.5f);
+				area.BoxStyles.Padding.Bottom = Units.Length2.FromSingle(1.5f);
 			}
 		}
 		else
@@ -212,7 +212,7 @@ internal class TextAreaElement:HtmlLayoutNode
 		{
 			Layout.CssBorder border = new Layout.CssBorder();
 			// 0.75pt is the point size of a 1px border at 96 dpi.
-			Units.Length2 borderWidth = Units.Length2.FromPoints(0.75f);
+			Units.Length2 borderWidth = Units.Length2.FromSingle(0.75f);
 			String color = "#E3E3E3";
 			// Disabled areas use the same grey for the border as for the text.
 			if (disabled)
@@ -262,7 +262,7 @@ internal class TextAreaElement:HtmlLayoutNode
 	{
 		Styling.PaddingArrayRule padding = new Styling.PaddingArrayRule();
 		// One length object is shared by all four sides, so a change to it shows on every side.
-		Styling.MetricLength length = new Styling.MetricLength(Units.Length2.FromPoints(1.5f));
+		Styling.MetricLength length = new Styling.MetricLength(Units.Length2.FromSingle(1.5f));
 		length.MetricType = Styling.LengthUnit.Points;
 		padding.Array[0] = new Styling.HashedStyleEntry<Styling.MetricLength>(136794, length);
 		padding.Array[1] = new Styling.HashedStyleEntry<Styling.MetricLength>(426354259, length);

@@ -342,7 +342,7 @@ namespace Layout
         /// </summary>
         internal void DrawBackground(Core.BelleTor.IO.ContentCanvas paint, Units.Length2 tableWidth, Units.Length2 tableHeight, Units.Length2 cellWidth, Units.Length2 cellHeight)
         {
-            if (this.color != null && Units.Length2.IsGreaterThan(cellWidth, Units.Length2.Zero) && Units.Length2.IsGreaterThan(cellHeight, Units.Length2.Zero))
+            if (this.color != null && Units.Length2.GreaterThan(cellWidth, Units.Length2.Zero) && Units.Length2.GreaterThan(cellHeight, Units.Length2.Zero))
             {
                 paint.SetGraphicsMode();
                 paint.SetFillColor(this.color);

@@ -37,16 +37,16 @@ namespace Layout
 			for(int i = 0; i < this.assignedColumnCount; i++)
 			{
 				this.columnWidths[i] = this.AssignedWidth[i];
-				assignedTotal = Length2.Addition(assignedTotal, this.AssignedWidth[i]);
+				assignedTotal = Length2.Add(assignedTotal, this.AssignedWidth[i]);
 			}
-			Length2 remaining = Length2.Subtraction(this.TableWidth.Value, assignedTotal);
+			Length2 remaining = Length2.Subtract(this.TableWidth.Value, assignedTotal);
 			for(int j = 0; j < this.columnWidths.Length; j++)
 			{				
 				// This is the column's percent of the assigned total. Example: assigned 100 and
 				// 300 in a 500 table leaves 100 over. The shares are 25% and 75%, so the widths
 				// become 125 and 375.
 				float share = (float)(Length2.ToDouble(this.columnWidths[j])) * (100 / (float)(Length2.ToDouble(assignedTotal)));	
-				this.columnWidths[j] = Length2.Addition(this.columnWidths[j], Length2.FromSingle((float)Length2.ToDouble(remaining) * (share /100.0f)));
+				this.columnWidths[j] = Length2.Add(this.columnWidths[j], Length2.FromSingle((float)Length2.ToDouble(remaining) * (share /100.0f)));
 			}
 		}
 		/// <summary>
@@ -59,11 +59,11 @@ namespace Layout
 			for(int i = 0; i < this.AssignedWidth.Length; i++)
 			{
 				this.columnWidths[i] = this.AssignedWidth[i];
-				assignedTotal = Length2.Addition(assignedTotal, this.AssignedWidth[i]);
+				assignedTotal = Length2.Add(assignedTotal, this.AssignedWidth[i]);
 			}
 			// Example: a 500 table with 3 columns and one assigned 200 leaves 300. That gives 150
 			// to each of the other two.
-			Length2 remainingPerColumn = Length2.Divide(Length2.Subtraction(this.TableWidth.Value, assignedTotal), this.ColumnCount - this.assignedColumnCount);
+			Length2 remainingPerColumn = Length2.Divide(Length2.Subtract(this.TableWidth.Value, assignedTotal), this.ColumnCount - this.assignedColumnCount);
 			// If nothing is left, the unassigned columns stay zero.
 			if(Length2.GreaterThan(remainingPerColumn,Length2.Zero))
 			{
@@ -71,7 +71,7 @@ namespace Layout
 				{
 					// This test also matches a column that was assigned zero, so that column gets
 					// filled too.
-					if(Length2.Equality(this.columnWidths[j],Length2.Zero))
+					if(Length2.Equal(this.columnWidths[j],Length2.Zero))
 					{
 						this.columnWidths[j] = remainingPerColumn;
 					}

@@ -460,7 +460,7 @@ namespace Layout
 
             // When no float matched, the current Y plus 0.0001 is returned so callers still move
             // forward.
-            if (Length2.AreEqual(leftNextBoundry, Length2.MaxValue) || Length2.AreEqual(leftNextBoundry, Length2.Zero))
+            if (Length2.Equal(leftNextBoundry, Length2.MaxValue) || Length2.Equal(leftNextBoundry, Length2.Zero))
             {
                 return Length2.Add(maxBoundry, Length2.Convert(0.0001));
 

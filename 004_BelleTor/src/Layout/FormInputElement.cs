@@ -76,7 +76,7 @@ namespace Layout
         {
             if (BoxStyles.Height != null)
             {
-                if (Length2.Exceeds(BoxStyles.Height.Value + BoxStyles.TopHeight + BoxStyles.BottomHeight, height))
+                if (Length2.GreaterThan(BoxStyles.Height.Value + BoxStyles.TopHeight + BoxStyles.BottomHeight, height))
                 {
                     // The parent is dereferenced here without a check, so an element with a fixed
                     // height must have a parent before Split is called.

@@ -224,7 +224,7 @@ namespace Layout
                 case App.Html.Styling.TextAlignKind.Right:
                     // Right: when the width is zero, or the parent has this Id, the page width is
                     // the reference; otherwise the maximum width is. The result is then halved.
-                    if ((BoxStyles.Width.HasValue && Units.Length2.AreEqual(BoxStyles.Width.Value, Units.Length2.Zero)) || this.ParentLayoutElement.Id == 11228793)
+                    if ((BoxStyles.Width.HasValue && Units.Length2.Equal(BoxStyles.Width.Value, Units.Length2.Zero)) || this.ParentLayoutElement.Id == 11228793)
                     {
                         offset = Units.Length2.Subtract(Units.Length2.Subtract(ActualPageWidth, BoxAreaWidth), offset);
                     }

@@ -261,16 +261,16 @@ namespace Layout
 		{
 			if (BoxStyles.LeftMetricType == App.Html.Styling.LengthUnit.Percent && BoxStyles.RightMetricType == App.Html.Styling.LengthUnit.Percent)
 			{
-				BoxStyles.Left = Units.Length2.FromFloat((float)Units.Length2.ToDouble(availableWidth) * (float)Units.Length2.ToDouble(BoxStyles.Left.Value) / 100f);
-				BoxStyles.Right = Units.Length2.FromFloat((float)Units.Length2.ToDouble(availableWidth) * (float)Units.Length2.ToDouble(BoxStyles.Right.Value) / 100f);
+				BoxStyles.Left = Units.Length2.FromSingle((float)Units.Length2.ToDouble(availableWidth) * (float)Units.Length2.ToDouble(BoxStyles.Left.Value) / 100f);
+				BoxStyles.Right = Units.Length2.FromSingle((float)Units.Length2.ToDouble(availableWidth) * (float)Units.Length2.ToDouble(BoxStyles.Right.Value) / 100f);
 			}
 			else if (BoxStyles.LeftMetricType == App.Html.Styling.LengthUnit.Percent && BoxStyles.RightMetricType != App.Html.Styling.LengthUnit.Percent)
 			{
-				BoxStyles.Left = Units.Length2.FromFloat((float)Units.Length2.ToDouble(availableWidth) * (float)Units.Length2.ToDouble(BoxStyles.Left.Value) / 100f);
+				BoxStyles.Left = Units.Length2.FromSingle((float)Units.Length2.ToDouble(availableWidth) * (float)Units.Length2.ToDouble(BoxStyles.Left.Value) / 100f);
 			}
 			else if (BoxStyles.LeftMetricType != App.Html.Styling.LengthUnit.Percent && BoxStyles.RightMetricType == App.Html.Styling.LengthUnit.Percent)
 			{
-				BoxStyles.Right = Units.Length2.FromFloat((float)Units.Length2.ToDouble(availableWidth) * (float)Units.Length2.ToDouble(BoxStyles.Right.Value) / 100f);
+				BoxStyles.Right = Units.Length2.FromSingle((float)Units.Length2.ToDouble(availableWidth) * (float)Units.Length2.ToDouble(BoxStyles.Right.Value) / 100f);
 			}
 		}
 
@@ -318,7 +318,7 @@ namespace Layout
 				{
 					naturalWidth = imageData.SourceImageData.Width * 0.75f;
 					naturalHeight = imageData.SourceImageData.Height * 0.75f;
-					width = Units.Length2.FromFloat(naturalWidth);
+					width = Units.Length2.FromSingle(naturalWidth);
 					if (BoxStyles.WidthMetricType != App.Html.Styling.LengthUnit.Percent)
 					{
 						if (BoxStyles.WidthMetricType == App.Html.Styling.LengthUnit.Auto)
@@ -330,7 +330,7 @@ namespace Layout
 								Units.Length2? styleHeight = BoxStyles.Height;
 								float heightPoints = (float)Units.Length2.ToDouble(styleHeight.Value);
 								scale = heightPoints / naturalHeight;
-								width = Units.Length2.FromFloat(naturalWidth * scale);
+								width = Units.Length2.FromSingle(naturalWidth * scale);
 							}
 						}
 						else if (BoxStyles.WidthMetricType != App.Html.Styling.LengthUnit.Auto && BoxStyles.HeightMetricType == App.Html.Styling.LengthUnit.Auto)
@@ -346,7 +346,7 @@ namespace Layout
 				else if (imageData.SourceImageData == null && !width.HasValue)
 				{
 					naturalWidth = 30f;
-					width = Units.Length2.FromFloat(naturalWidth);
+					width = Units.Length2.FromSingle(naturalWidth);
 				}
 			}
 			return width ?? Units.Length2.Zero;
@@ -418,12 +418,12 @@ namespace Layout
 				{
 					// Without explicit sizes, the placeholder is 10x10. This replaces the alt text
 					// line height set above.
-					Width = Units.Length2.FromFloat(10f);
+					Width = Units.Length2.FromSingle(10f);
 				}
 				Units.Length2? height = BoxStyles.Height;
 				if (!height.HasValue)
 				{
-					Height = Units.Length2.FromFloat(10f);
+					Height = Units.Length2.FromSingle(10f);
 				}
 				AssignedAdjustableLineHeight = Height;
 				MaxAscender = Height;
@@ -467,7 +467,7 @@ namespace Layout
 			Units.Length2 borderY = y;
 			// When the box fits above the origin, the border is raised by the box height, and half
 			// of the top border width is added back so the stroke is centred on the edge.
-			borderY = ((!Units.Length2.GreaterThanOrEqual(Units.Length2.Subtract(y, Height), Units.Length2.Zero)) ? y : Units.Length2.Add(Units.Length2.Subtract(y, Height), Units.Length2.FromFloat((float)Units.Length2.ToDouble(BoxStyles.TopHeight) / 2f)));
+			borderY = ((!Units.Length2.GreaterThanOrEqual(Units.Length2.Subtract(y, Height), Units.Length2.Zero)) ? y : Units.Length2.Add(Units.Length2.Subtract(y, Height), Units.Length2.FromSingle((float)Units.Length2.ToDouble(BoxStyles.TopHeight) / 2f)));
 			Units.Length2 backgroundX = x;
 			if (BoxStyles.Position == App.Html.Styling.PositionKind.Relative)
 			{
@@ -550,7 +550,7 @@ namespace Layout
 			}
 			// The placeholder box is drawn from its bottom edge upward, so y is moved down by the
 			// full height first.
-			y = Units.Length2.Subtract(y, Units.Length2.FromFloat(height));
+			y = Units.Length2.Subtract(y, Units.Length2.FromSingle(height));
 			Units.Length2 iconWidth = UnitResolver.GetValueInPoints(new App.Html.Styling.StyleValueHolder(new App.Html.Styling.LengthValue2(App.Html.Styling.LengthUnit.Pixel, 28f)));
 			Units.Length2 iconHeight = UnitResolver.GetValueInPoints(new App.Html.Styling.StyleValueHolder(new App.Html.Styling.LengthValue2(App.Html.Styling.LengthUnit.Pixel, 30f)));
 			writer.SetLineWidth(0.5f);
@@ -585,7 +585,7 @@ namespace Layout
 			}
 			// The crossed icon is drawn only on the first part, and only if the box is at least as
 			// tall as the icon.
-			if (!isLowerPart && Units.Length2.GreaterThanOrEqual(Units.Length2.FromFloat(height), iconHeight))
+			if (!isLowerPart && Units.Length2.GreaterThanOrEqual(Units.Length2.FromSingle(height), iconHeight))
 			{
 				writer.Write_re((float)Units.Length2.ToDouble(x) + 5f, (float)Units.Length2.ToDouble(y) + 5f, (float)Units.Length2.ToDouble(iconWidth) - 10f, (float)Units.Length2.ToDouble(iconHeight) - 10f);
 				writer.Write_S();
@@ -643,7 +643,7 @@ namespace Layout
 				Units.Length2 verticalMargin = Units.Length2.Add(BoxStyles.Margin.Top, BoxStyles.Margin.Bottom);
 				Units.Length2 horizontalMargin = Units.Length2.Add(BoxStyles.Margin.Left, BoxStyles.Margin.Right);
 				Units.Length2 borderY = y;
-				borderY = ((!Units.Length2.GreaterThanOrEqual(Units.Length2.Subtract(y, Height), Units.Length2.Zero)) ? y : Units.Length2.Add(Units.Length2.Subtract(y, Height), Units.Length2.FromFloat((float)Units.Length2.ToDouble(BoxStyles.TopHeight) / 2f)));
+				borderY = ((!Units.Length2.GreaterThanOrEqual(Units.Length2.Subtract(y, Height), Units.Length2.Zero)) ? y : Units.Length2.Add(Units.Length2.Subtract(y, Height), Units.Length2.FromSingle((float)Units.Length2.ToDouble(BoxStyles.TopHeight) / 2f)));
 				Units.Length2 backgroundX = x;
 				if (BoxStyles.Position == App.Html.Styling.PositionKind.Relative)
 				{
@@ -713,7 +713,7 @@ namespace Layout
 				}
 				else
 				{
-					y = Units.Length2.Subtract(y, Units.Length2.FromFloat(height));
+					y = Units.Length2.Subtract(y, Units.Length2.FromSingle(height));
 					Units.Length2 iconWidth = UnitResolver.GetValueInPoints(new App.Html.Styling.StyleValueHolder(new App.Html.Styling.LengthValue2(App.Html.Styling.LengthUnit.Pixel, 28f)));
 					Units.Length2 iconHeight = UnitResolver.GetValueInPoints(new App.Html.Styling.StyleValueHolder(new App.Html.Styling.LengthValue2(App.Html.Styling.LengthUnit.Pixel, 30f)));
 					writer.SetLineWidth(0.5f);
@@ -744,7 +744,7 @@ namespace Layout
 						writer.Write_l_((float)Units.Length2.ToDouble(x) + width, (float)Units.Length2.ToDouble(y) + height);
 						writer.Write_S();
 					}
-					if (!isLowerPart && Units.Length2.GreaterThanOrEqual(Units.Length2.FromFloat(height), iconHeight))
+					if (!isLowerPart && Units.Length2.GreaterThanOrEqual(Units.Length2.FromSingle(height), iconHeight))
 					{
 						writer.Write_re((float)Units.Length2.ToDouble(x) + 5f, (float)Units.Length2.ToDouble(y) + 5f, (float)Units.Length2.ToDouble(iconWidth) - 10f, (float)Units.Length2.ToDouble(iconHeight) - 10f);
 						writer.Write_S();
@@ -927,8 +927,8 @@ namespace Layout
 				// switched to pt, so later passes treat the size as explicit.
 				if (BoxStyles.WidthMetricType == App.Html.Styling.LengthUnit.Auto && BoxStyles.HeightMetricType == App.Html.Styling.LengthUnit.Auto)
 				{
-					Width = Units.Length2.FromFloat(naturalWidth);
-					Height = Units.Length2.FromFloat(naturalHeight);
+					Width = Units.Length2.FromSingle(naturalWidth);
+					Height = Units.Length2.FromSingle(naturalHeight);
 					if (BoxStyles.Position == App.Html.Styling.PositionKind.Relative)
 					{
 						ResolveHorizontalOffsets(Width, availableWidth, isRelative: true, adjustWidth: true);
@@ -944,11 +944,11 @@ namespace Layout
 				{
 					if (BoxStyles.HeightMetricType == App.Html.Styling.LengthUnit.Percent)
 					{
-						Units.Length2 containingHeight = GetContainingHeight(Units.Length2.FromFloat(naturalHeight));
+						Units.Length2 containingHeight = GetContainingHeight(Units.Length2.FromSingle(naturalHeight));
 						// A percentage height is taken from the height found by
 						// GetContainingHeight. The result is stored back as pt, so it is not
 						// resolved against a percentage again.
-						Height = Units.Length2.FromFloat((float)Units.Length2.ToDouble(containingHeight) * ((float)Units.Length2.ToDouble(BoxStyles.Height.Value) / 100f));
+						Height = Units.Length2.FromSingle((float)Units.Length2.ToDouble(containingHeight) * ((float)Units.Length2.ToDouble(BoxStyles.Height.Value) / 100f));
 						BoxStyles.Height = Height;
 						BoxStyles.HeightMetricType = App.Html.Styling.LengthUnit.Points;
 					}
@@ -962,13 +962,13 @@ namespace Layout
 						heightPoints = (float)Units.Length2.ToDouble(BoxStyles.Height.Value);
 					}
 					scale = heightPoints / naturalHeight;
-					Width = Units.Length2.FromFloat(naturalWidth * scale);
+					Width = Units.Length2.FromSingle(naturalWidth * scale);
 				}
 				else if (BoxStyles.WidthMetricType != App.Html.Styling.LengthUnit.Auto && BoxStyles.HeightMetricType == App.Html.Styling.LengthUnit.Auto)
 				{
 					if (BoxStyles.WidthMetricType == App.Html.Styling.LengthUnit.Percent)
 					{
-						Width = Units.Length2.FromFloat((float)Units.Length2.ToDouble(MaximumWidth) * ((float)Units.Length2.ToDouble(BoxStyles.Width.Value) / 100f));
+						Width = Units.Length2.FromSingle((float)Units.Length2.ToDouble(MaximumWidth) * ((float)Units.Length2.ToDouble(BoxStyles.Width.Value) / 100f));
 						BoxStyles.Width = Width;
 						BoxStyles.WidthMetricType = App.Html.Styling.LengthUnit.Points;
 					}
@@ -978,7 +978,7 @@ namespace Layout
 					}
 					float widthPoints = (float)Units.Length2.ToDouble(BoxStyles.Width.Value);
 					scale = widthPoints / naturalWidth;
-					Height = Units.Length2.FromFloat(naturalHeight * scale);
+					Height = Units.Length2.FromSingle(naturalHeight * scale);
 					Width = BoxStyles.Width.Value;
 					if (BoxStyles.Position == App.Html.Styling.PositionKind.Relative)
 					{
@@ -993,20 +993,20 @@ namespace Layout
 				{
 					if (BoxStyles.WidthMetricType == App.Html.Styling.LengthUnit.Percent && BoxStyles.HeightMetricType == App.Html.Styling.LengthUnit.Percent)
 					{
-						Width = Units.Length2.FromFloat((float)Units.Length2.ToDouble(MaximumWidth) * (float)Units.Length2.ToDouble(BoxStyles.Width.Value) / 100f);
-						Units.Length2 containingHeight = GetContainingHeight(Units.Length2.FromFloat(naturalHeight));
-						Height = Units.Length2.FromFloat((float)Units.Length2.ToDouble(containingHeight) * (float)Units.Length2.ToDouble(BoxStyles.Height.Value) / 100f);
+						Width = Units.Length2.FromSingle((float)Units.Length2.ToDouble(MaximumWidth) * (float)Units.Length2.ToDouble(BoxStyles.Width.Value) / 100f);
+						Units.Length2 containingHeight = GetContainingHeight(Units.Length2.FromSingle(naturalHeight));
+						Height = Units.Length2.FromSingle((float)Units.Length2.ToDouble(containingHeight) * (float)Units.Length2.ToDouble(BoxStyles.Height.Value) / 100f);
 					}
 					else if (BoxStyles.WidthMetricType == App.Html.Styling.LengthUnit.Percent && BoxStyles.HeightMetricType != App.Html.Styling.LengthUnit.Percent)
 					{
-						Width = Units.Length2.FromFloat((float)Units.Length2.ToDouble(MaximumWidth) * (float)Units.Length2.ToDouble(BoxStyles.Width.Value) / 100f);
+						Width = Units.Length2.FromSingle((float)Units.Length2.ToDouble(MaximumWidth) * (float)Units.Length2.ToDouble(BoxStyles.Width.Value) / 100f);
 						Height = BoxStyles.Height.Value;
 					}
 					else if (BoxStyles.WidthMetricType != App.Html.Styling.LengthUnit.Percent && BoxStyles.HeightMetricType == App.Html.Styling.LengthUnit.Percent)
 					{
 						Width = BoxStyles.Width.Value;
-						Units.Length2 containingHeight = GetContainingHeight(Units.Length2.FromFloat(naturalHeight));
-						Height = Units.Length2.FromFloat((float)Units.Length2.ToDouble(containingHeight) * (float)Units.Length2.ToDouble(BoxStyles.Height.Value) / 100f);
+						Units.Length2 containingHeight = GetContainingHeight(Units.Length2.FromSingle(naturalHeight));
+						Height = Units.Length2.FromSingle((float)Units.Length2.ToDouble(containingHeight) * (float)Units.Length2.ToDouble(BoxStyles.Height.Value) / 100f);
 					}
 					else
 					{
@@ -1017,11 +1017,11 @@ namespace Layout
 						else if (BoxStyles.Height.HasValue && Units.Length2.NotEqual(BoxStyles.Height.Value, Units.Length2.Zero))
 						{
 							float heightScale = (float)Units.Length2.ToDouble(BoxStyles.Height.Value) / naturalHeight;
-							Width = Units.Length2.FromFloat(naturalWidth * heightScale);
+							Width = Units.Length2.FromSingle(naturalWidth * heightScale);
 						}
 						else
 						{
-							Width = Units.Length2.FromFloat(naturalWidth);
+							Width = Units.Length2.FromSingle(naturalWidth);
 						}
 						if (BoxStyles.Height.HasValue && Units.Length2.NotEqual(BoxStyles.Height.Value, Units.Length2.Zero))
 						{
@@ -1030,11 +1030,11 @@ namespace Layout
 						else if (BoxStyles.Width.HasValue && Units.Length2.NotEqual(BoxStyles.Width.Value, Units.Length2.Zero))
 						{
 							float widthScale = (float)Units.Length2.ToDouble(Width) / naturalWidth;
-							Height = Units.Length2.FromFloat(naturalHeight * widthScale);
+							Height = Units.Length2.FromSingle(naturalHeight * widthScale);
 						}
 						else
 						{
-							Height = Units.Length2.FromFloat(naturalHeight);
+							Height = Units.Length2.FromSingle(naturalHeight);
 						}
 					}
 					if (BoxStyles.Position == App.Html.Styling.PositionKind.Relative)
@@ -1055,7 +1055,7 @@ namespace Layout
 			{
 				if (BoxStyles.WidthMetricType == App.Html.Styling.LengthUnit.Percent)
 				{
-					Width = Units.Length2.FromFloat((float)Units.Length2.ToDouble(MaximumWidth) * ((float)Units.Length2.ToDouble(BoxStyles.Width.Value) / 100f));
+					Width = Units.Length2.FromSingle((float)Units.Length2.ToDouble(MaximumWidth) * ((float)Units.Length2.ToDouble(BoxStyles.Width.Value) / 100f));
 					BoxStyles.Width = Width;
 					BoxStyles.WidthMetricType = App.Html.Styling.LengthUnit.Points;
 				}
@@ -1074,7 +1074,7 @@ namespace Layout
 			{
 				if (BoxStyles.HeightMetricType == App.Html.Styling.LengthUnit.Percent)
 				{
-					Height = Units.Length2.FromFloat((float)Units.Length2.ToDouble(MaximumHeight) * ((float)Units.Length2.ToDouble(BoxStyles.Height.Value) / 100f));
+					Height = Units.Length2.FromSingle((float)Units.Length2.ToDouble(MaximumHeight) * ((float)Units.Length2.ToDouble(BoxStyles.Height.Value) / 100f));
 					BoxStyles.Height = Height;
 					BoxStyles.HeightMetricType = App.Html.Styling.LengthUnit.Points;
 				}
@@ -1093,8 +1093,8 @@ namespace Layout
 			{
 				naturalWidth = 30f;
 				naturalHeight = 30f;
-				Width = Units.Length2.FromFloat(naturalWidth);
-				Height = Units.Length2.FromFloat(naturalHeight);
+				Width = Units.Length2.FromSingle(naturalWidth);
+				Height = Units.Length2.FromSingle(naturalHeight);
 			}
 			styles.ValuesUpdated = true;
 		}

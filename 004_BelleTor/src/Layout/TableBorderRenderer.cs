@@ -34,7 +34,7 @@ internal class TableBorderRenderer
 		Length2 firstBorderWidth = GetTableColumnBorderWidth(0, 0);
 		// Inner column lines start half of the left outer border to the right of the table origin,
 		// so they line up with that border's centre.
-		Length2 startX = Length2.Add(xLocation, Length2.Points((float)Length2.Points(firstBorderWidth) / 2f));
+		Length2 startX = Length2.Add(xLocation, Length2.FromDouble((float)Length2.FromDouble(firstBorderWidth) / 2f));
 		Length2 startY = yLocation;
 		Length2[] topOffsets = GetTopBorderOffsets();
 		for (int i = 0; i < columnLines.Count; i++)
@@ -49,24 +49,24 @@ internal class TableBorderRenderer
 				switch (columnLines[i].Style)
 				{
 				case BorderStyleKind.Solid:
-					DrawSolidVertical(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(columnLines[i].BorderWidth), (float)Length2.Points(columnLines[i].RowHeight), columnLines[i].Color);
+					DrawSolidVertical(writer, (float)Length2.FromDouble(xLocation), (float)Length2.FromDouble(yLocation), (float)Length2.FromDouble(columnLines[i].BorderWidth), (float)Length2.FromDouble(columnLines[i].RowHeight), columnLines[i].Color);
 					break;
 				case BorderStyleKind.Double:
-					DrawDoubleVertical(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(columnLines[i].BorderWidth), (float)Length2.Points(columnLines[i].RowHeight), columnLines[i].Color);
+					DrawDoubleVertical(writer, (float)Length2.FromDouble(xLocation), (float)Length2.FromDouble(yLocation), (float)Length2.FromDouble(columnLines[i].BorderWidth), (float)Length2.FromDouble(columnLines[i].RowHeight), columnLines[i].Color);
 					break;
 				case BorderStyleKind.Dashed:
-					DrawDashedVertical(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(columnLines[i].BorderWidth), (float)Length2.Points(columnLines[i].RowHeight), columnLines[i].Color);
+					DrawDashedVertical(writer, (float)Length2.FromDouble(xLocation), (float)Length2.FromDouble(yLocation), (float)Length2.FromDouble(columnLines[i].BorderWidth), (float)Length2.FromDouble(columnLines[i].RowHeight), columnLines[i].Color);
 					break;
 				case BorderStyleKind.Dotted:
-					DrawDottedVertical(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(columnLines[i].BorderWidth), (float)Length2.Points(columnLines[i].RowHeight), columnLines[i].Color);
+					DrawDottedVertical(writer, (float)Length2.FromDouble(xLocation), (float)Length2.FromDouble(yLocation), (float)Length2.FromDouble(columnLines[i].BorderWidth), (float)Length2.FromDouble(columnLines[i].RowHeight), columnLines[i].Color);
 					break;
 				case BorderStyleKind.Groove:
 				case BorderStyleKind.Inset:
-					DrawTwoToneVertical(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(columnLines[i].BorderWidth), (float)Length2.Points(columnLines[i].RowHeight), columnLines[i].Color, sameStyle: true);
+					DrawTwoToneVertical(writer, (float)Length2.FromDouble(xLocation), (float)Length2.FromDouble(yLocation), (float)Length2.FromDouble(columnLines[i].BorderWidth), (float)Length2.FromDouble(columnLines[i].RowHeight), columnLines[i].Color, sameStyle: true);
 					break;
 				case BorderStyleKind.Ridge:
 				case BorderStyleKind.Outset:
-					DrawTwoToneVertical(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(columnLines[i].BorderWidth), (float)Length2.Points(columnLines[i].RowHeight), columnLines[i].Color, sameStyle: false);
+					DrawTwoToneVertical(writer, (float)Length2.FromDouble(xLocation), (float)Length2.FromDouble(yLocation), (float)Length2.FromDouble(columnLines[i].BorderWidth), (float)Length2.FromDouble(columnLines[i].RowHeight), columnLines[i].Color, sameStyle: false);
 					break;
 				}
 			}
@@ -81,7 +81,7 @@ internal class TableBorderRenderer
 		// Row lines are pushed down by half the widest header border.
 		Length2 headerOffset = GetMaxHeaderBorderHalfWidth();
 		yLocation = Length2.Add(yLocation, headerOffset);
-		Length2 halfBorder = Length2.Points((float)Length2.Points(GetTableColumnBorderWidth(0, 0)) / 2f);
+		Length2 halfBorder = Length2.FromDouble((float)Length2.FromDouble(GetTableColumnBorderWidth(0, 0)) / 2f);
 		Length2 startY = yLocation;
 		Length2 leftBorderWidth = Length2.Zero;
 		Hashtable firstColumnWidths = new Hashtable();
@@ -89,7 +89,7 @@ internal class TableBorderRenderer
 		float lineY = 0f;
 		for (int i = 0; i < rowLines.Count; i++)
 		{
-			lineY = (float)Length2.Points(rowLines[i].CellWidth);
+			lineY = (float)Length2.FromDouble(rowLines[i].CellWidth);
 			leftBorderWidth = rowLines[i].LeftBorderWidth;
 			// The first segment of each row sets the x start. Later segments in the same row are
 			// placed from startX plus the row's stored offset.
@@ -114,7 +114,7 @@ internal class TableBorderRenderer
 					else
 					{
 						xLocation = Length2.Add(Length2.Add(startX, halfBorder), halfBorder);
-						rowOffsets[rowLines[i].RowIndex] = Length2.Points((float)Length2.Points(halfBorder) * 2f);
+						rowOffsets[rowLines[i].RowIndex] = Length2.FromDouble((float)Length2.FromDouble(halfBorder) * 2f);
 					}
 				}
 				else if (rowLines[i].DisplayTop)
@@ -144,7 +144,7 @@ internal class TableBorderRenderer
 				else if (rowLines[i].ColumnIndex == 0)
 				{
 					xLocation = Length2.Add(Length2.Add(startX, halfBorder), halfBorder);
-					rowOffsets[rowLines[i].RowIndex] = Length2.Points((float)Length2.Points(halfBorder) * 2f);
+					rowOffsets[rowLines[i].RowIndex] = Length2.FromDouble((float)Length2.FromDouble(halfBorder) * 2f);
 				}
 				else
 				{
@@ -160,24 +160,24 @@ internal class TableBorderRenderer
 				switch (rowLines[i].Style)
 				{
 				case BorderStyleKind.Solid:
-					DrawSolidHorizontal(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(rowLines[i].BorderWidth), lineY, rowLines[i].Color);
+					DrawSolidHorizontal(writer, (float)Length2.FromDouble(xLocation), (float)Length2.FromDouble(yLocation), (float)Length2.FromDouble(rowLines[i].BorderWidth), lineY, rowLines[i].Color);
 					break;
 				case BorderStyleKind.Double:
-					DrawDoubleHorizontal(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(rowLines[i].BorderWidth), lineY, rowLines[i].Color);
+					DrawDoubleHorizontal(writer, (float)Length2.FromDouble(xLocation), (float)Length2.FromDouble(yLocation), (float)Length2.FromDouble(rowLines[i].BorderWidth), lineY, rowLines[i].Color);
 					break;
 				case BorderStyleKind.Dashed:
-					DrawDashedHorizontal(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(rowLines[i].BorderWidth), lineY, rowLines[i].Color);
+					DrawDashedHorizontal(writer, (float)Length2.FromDouble(xLocation), (float)Length2.FromDouble(yLocation), (float)Length2.FromDouble(rowLines[i].BorderWidth), lineY, rowLines[i].Color);
 					break;
 				case BorderStyleKind.Dotted:
-					DrawDottedHorizontal(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(rowLines[i].BorderWidth), lineY, rowLines[i].Color);
+					DrawDottedHorizontal(writer, (float)Length2.FromDouble(xLocation), (float)Length2.FromDouble(yLocation), (float)Length2.FromDouble(rowLines[i].BorderWidth), lineY, rowLines[i].Color);
 					break;
 				case BorderStyleKind.Groove:
 				case BorderStyleKind.Inset:
-					DrawTwoToneHorizontal(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(rowLines[i].BorderWidth), lineY, rowLines[i].Color, sameStyle: true);
+					DrawTwoToneHorizontal(writer, (float)Length2.FromDouble(xLocation), (float)Length2.FromDouble(yLocation), (float)Length2.FromDouble(rowLines[i].BorderWidth), lineY, rowLines[i].Color, sameStyle: true);
 					break;
 				case BorderStyleKind.Ridge:
 				case BorderStyleKind.Outset:
-					DrawTwoToneHorizontal(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(rowLines[i].BorderWidth), lineY, rowLines[i].Color, sameStyle: false);
+					DrawTwoToneHorizontal(writer, (float)Length2.FromDouble(xLocation), (float)Length2.FromDouble(yLocation), (float)Length2.FromDouble(rowLines[i].BorderWidth), lineY, rowLines[i].Color, sameStyle: false);
 					break;
 				}
 			}
@@ -194,7 +194,7 @@ internal class TableBorderRenderer
 		Length2 headerOffset = GetMaxHeaderBorderHalfWidth();
 		for (int i = 0; i < tableColumnLines.Count; i++)
 		{
-			Length2 halfBorder = Length2.Points((float)Length2.Points(GetTableColumnBorderWidth(tableColumnLines[i].RowIndex, tableColumnLines[i].ColumnIndex)) / 2f);
+			Length2 halfBorder = Length2.FromDouble((float)Length2.FromDouble(GetTableColumnBorderWidth(tableColumnLines[i].RowIndex, tableColumnLines[i].ColumnIndex)) / 2f);
 			if (tableColumnLines[i].RowIndex == -1)
 			{
 				yLocation = GetColumnYPosition(startY, tableColumnLines[i].OriginalRowIndex, tableColumnLines, tableColumnLines[i].ColumnIndex);
@@ -226,24 +226,24 @@ internal class TableBorderRenderer
 				switch (tableColumnLines[i].Style)
 				{
 				case BorderStyleKind.Solid:
-					DrawSolidVertical(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(tableColumnLines[i].BorderWidth), (float)Length2.Points(tableColumnLines[i].RowHeight), tableColumnLines[i].Color);
+					DrawSolidVertical(writer, (float)Length2.FromDouble(xLocation), (float)Length2.FromDouble(yLocation), (float)Length2.FromDouble(tableColumnLines[i].BorderWidth), (float)Length2.FromDouble(tableColumnLines[i].RowHeight), tableColumnLines[i].Color);
 					break;
 				case BorderStyleKind.Double:
-					DrawDoubleVertical(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(tableColumnLines[i].BorderWidth), (float)Length2.Points(tableColumnLines[i].RowHeight), tableColumnLines[i].Color);
+					DrawDoubleVertical(writer, (float)Length2.FromDouble(xLocation), (float)Length2.FromDouble(yLocation), (float)Length2.FromDouble(tableColumnLines[i].BorderWidth), (float)Length2.FromDouble(tableColumnLines[i].RowHeight), tableColumnLines[i].Color);
 					break;
 				case BorderStyleKind.Dashed:
-					DrawDashedVertical(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(tableColumnLines[i].BorderWidth), (float)Length2.Points(tableColumnLines[i].RowHeight), tableColumnLines[i].Color);
+					DrawDashedVertical(writer, (float)Length2.FromDouble(xLocation), (float)Length2.FromDouble(yLocation), (float)Length2.FromDouble(tableColumnLines[i].BorderWidth), (float)Length2.FromDouble(tableColumnLines[i].RowHeight), tableColumnLines[i].Color);
 					break;
 				case BorderStyleKind.Dotted:
-					DrawDottedVertical(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(tableColumnLines[i].BorderWidth), (float)Length2.Points(tableColumnLines[i].RowHeight), tableColumnLines[i].Color);
+					DrawDottedVertical(writer, (float)Length2.FromDouble(xLocation), (float)Length2.FromDouble(yLocation), (float)Length2.FromDouble(tableColumnLines[i].BorderWidth), (float)Length2.FromDouble(tableColumnLines[i].RowHeight), tableColumnLines[i].Color);
 					break;
 				case BorderStyleKind.Groove:
 				case BorderStyleKind.Inset:
-					DrawTwoToneVertical(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(tableColumnLines[i].BorderWidth), (float)Length2.Points(tableColumnLines[i].RowHeight), tableColumnLines[i].Color, sameStyle: true);
+					DrawTwoToneVertical(writer, (float)Length2.FromDouble(xLocation), (float)Length2.FromDouble(yLocation), (float)Length2.FromDouble(tableColumnLines[i].BorderWidth), (float)Length2.FromDouble(tableColumnLines[i].RowHeight), tableColumnLines[i].Color, sameStyle: true);
 					break;
 				case BorderStyleKind.Ridge:
 				case BorderStyleKind.Outset:
-					DrawTwoToneVertical(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocation), (float)Length2.Points(tableColumnLines[i].BorderWidth), (float)Length2.Points(tableColumnLines[i].RowHeight), tableColumnLines[i].Color, sameStyle: false);
+					DrawTwoToneVertical(writer, (float)Length2.FromDouble(xLocation), (float)Length2.FromDouble(yLocation), (float)Length2.FromDouble(tableColumnLines[i].BorderWidth), (float)Length2.FromDouble(tableColumnLines[i].RowHeight), tableColumnLines[i].Color, sameStyle: false);
 					break;
 				}
 			}
@@ -258,7 +258,7 @@ internal class TableBorderRenderer
 		Length2 startY = yLocationBase;
 		Length2 headerOffset = GetMaxHeaderBorderHalfWidth();
 		yLocationBase = Length2.Add(yLocationBase, headerOffset);
-		Length2 halfColumnBorder = Length2.Points((float)Length2.Points(GetTableColumnBorderWidth(0, 0)) / 2f);
+		Length2 halfColumnBorder = Length2.FromDouble((float)Length2.FromDouble(GetTableColumnBorderWidth(0, 0)) / 2f);
 		Length2 rowBorderOffset = Length2.Zero;
 		Length2 firstCellBorderOffset = Length2.Zero;
 		float lineY = 0f;
@@ -269,10 +269,10 @@ internal class TableBorderRenderer
 			{
 				continue;
 			}
-			lineY = (float)Length2.Points(tableRowLines[i].CellWidth);
+			lineY = (float)Length2.FromDouble(tableRowLines[i].CellWidth);
 			if (tableRowLines[i].ColumnIndex == 0)
 			{
-				firstCellBorderOffset = Length2.Points((float)Length2.Points(tableRowLines[i].BorderWidth) / 2f);
+				firstCellBorderOffset = Length2.FromDouble((float)Length2.FromDouble(tableRowLines[i].BorderWidth) / 2f);
 			}
 			xLocation = Length2.Add(startX, GetColumnOffset(i, tableRowLines));
 			if (lastRow == tableRowLines[i].RowIndex)
@@ -292,7 +292,7 @@ internal class TableBorderRenderer
 				// half this line's width.
 				if (lastRow != -1)
 				{
-					rowBorderOffset = Length2.Points((float)Length2.Points(tableRowLines[i].BorderWidth) / 2f);
+					rowBorderOffset = Length2.FromDouble((float)Length2.FromDouble(tableRowLines[i].BorderWidth) / 2f);
 					xLocation = Length2.Add(xLocation, Length2.Subtract(halfColumnBorder, rowBorderOffset));
 				}
 			}
@@ -301,24 +301,24 @@ internal class TableBorderRenderer
 				switch (tableRowLines[i].Style)
 				{
 				case BorderStyleKind.Solid:
-					DrawSolidHorizontal(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocationBase), (float)Length2.Points(tableRowLines[i].BorderWidth), lineY, tableRowLines[i].Color);
+					DrawSolidHorizontal(writer, (float)Length2.FromDouble(xLocation), (float)Length2.FromDouble(yLocationBase), (float)Length2.FromDouble(tableRowLines[i].BorderWidth), lineY, tableRowLines[i].Color);
 					break;
 				case BorderStyleKind.Double:
-					DrawDoubleHorizontal(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocationBase), (float)Length2.Points(tableRowLines[i].BorderWidth), lineY, tableRowLines[i].Color);
+					DrawDoubleHorizontal(writer, (float)Length2.FromDouble(xLocation), (float)Length2.FromDouble(yLocationBase), (float)Length2.FromDouble(tableRowLines[i].BorderWidth), lineY, tableRowLines[i].Color);
 					break;
 				case BorderStyleKind.Dashed:
-					DrawDashedHorizontal(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocationBase), (float)Length2.Points(tableRowLines[i].BorderWidth), lineY, tableRowLines[i].Color);
+					DrawDashedHorizontal(writer, (float)Length2.FromDouble(xLocation), (float)Length2.FromDouble(yLocationBase), (float)Length2.FromDouble(tableRowLines[i].BorderWidth), lineY, tableRowLines[i].Color);
 					break;
 				case BorderStyleKind.Dotted:
-					DrawDottedHorizontal(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocationBase), (float)Length2.Points(tableRowLines[i].BorderWidth), lineY, tableRowLines[i].Color);
+					DrawDottedHorizontal(writer, (float)Length2.FromDouble(xLocation), (float)Length2.FromDouble(yLocationBase), (float)Length2.FromDouble(tableRowLines[i].BorderWidth), lineY, tableRowLines[i].Color);
 					break;
 				case BorderStyleKind.Groove:
 				case BorderStyleKind.Inset:
-					DrawTwoToneHorizontal(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocationBase), (float)Length2.Points(tableRowLines[i].BorderWidth), lineY, tableRowLines[i].Color, sameStyle: true);
+					DrawTwoToneHorizontal(writer, (float)Length2.FromDouble(xLocation), (float)Length2.FromDouble(yLocationBase), (float)Length2.FromDouble(tableRowLines[i].BorderWidth), lineY, tableRowLines[i].Color, sameStyle: true);
 					break;
 				case BorderStyleKind.Ridge:
 				case BorderStyleKind.Outset:
-					DrawTwoToneHorizontal(writer, (float)Length2.Points(xLocation), (float)Length2.Points(yLocationBase), (float)Length2.Points(tableRowLines[i].BorderWidth), lineY, tableRowLines[i].Color, sameStyle: false);
+					DrawTwoToneHorizontal(writer, (float)Length2.FromDouble(xLocation), (float)Length2.FromDouble(yLocationBase), (float)Length2.FromDouble(tableRowLines[i].BorderWidth), lineY, tableRowLines[i].Color, sameStyle: false);
 					break;
 				}
 			}
@@ -434,7 +434,7 @@ internal class TableBorderRenderer
 				if (i == _startIndex || previousMissing)
 				{
 					Length2 topOffset = GetTopBorderOffset(i, col, columnLines);
-					if (Length2.AreEqual(topOffset, Length2.Zero))
+					if (Length2.Equal(topOffset, Length2.Zero))
 					{
 						topOffset = Length2.Add(_layout.CellList[i][col].BoxStyles.Border.OriginalTopWidth, _layout.CellList[i][col].BoxStyles.Border.OriginalTopWidth);
 					}
@@ -600,7 +600,7 @@ internal class TableBorderRenderer
 				int mergedElementCount = _layout.TableRowLines[i].MergedElementCount;
 				if (rowIndex == -1 && (_layout.TableRowLines[i].ColumnIndex == a || (_layout.TableRowLines[i].ColumnIndex < a && _layout.TableRowLines[i].ColumnIndex + mergedElementCount >= a)))
 				{
-					return Length2.Points((float)Length2.Points(_layout.TableRowLines[i].BorderWidth) / 2f);
+					return Length2.FromDouble((float)Length2.FromDouble(_layout.TableRowLines[i].BorderWidth) / 2f);
 				}
 			}
 		}
@@ -623,7 +623,7 @@ internal class TableBorderRenderer
 					maxWidth = _layout.TableRowLines[i].BorderWidth;
 				}
 			}
-			return Length2.Points((float)Length2.Points(maxWidth) / 2f);
+			return Length2.FromDouble((float)Length2.FromDouble(maxWidth) / 2f);
 		}
 		return maxWidth;
 	}
@@ -656,18 +656,18 @@ internal class TableBorderRenderer
 		for (int i = 0; i < columnIndex; i++)
 		{
 			cellWidth = GetCellWidth(rowIndex, ref i, rowLine);
-			if (Length2.AreEqual(cellWidth, Length2.Zero))
+			if (Length2.Equal(cellWidth, Length2.Zero))
 			{
 				previousRow = rowIndex - 1;
 				int startColumn = i;
-				for (; Length2.AreEqual(cellWidth, Length2.Zero) && previousRow >= 0; previousRow--)
+				for (; Length2.Equal(cellWidth, Length2.Zero) && previousRow >= 0; previousRow--)
 				{
 					cellWidth = GetCellWidth(previousRow, ref i, rowLine);
 				}
-				if (Length2.AreEqual(cellWidth, Length2.Zero) && previousRow < 0)
+				if (Length2.Equal(cellWidth, Length2.Zero) && previousRow < 0)
 				{
 					i = startColumn;
-					if (Length2.AreEqual(cellWidth, Length2.Zero))
+					if (Length2.Equal(cellWidth, Length2.Zero))
 					{
 						cellWidth = (Length2)_columnWidths[i];
 					}
@@ -706,7 +706,7 @@ internal class TableBorderRenderer
 	private Length2[] GetTopBorderOffsets()
 	{
 		List<TableCell> columnLines = _layout.ColumnLines;
-		Length2 headerBorder = Length2.Points((float)Length2.Points(GetMaxHeaderBorderHalfWidth()) * 2f);
+		Length2 headerBorder = Length2.FromDouble((float)Length2.FromDouble(GetMaxHeaderBorderHalfWidth()) * 2f);
 		Length2[] offsets = new Length2[_columnWidths.Count];
 		int column = 0;
 		for (int i = 0; i < columnLines.Count; i++)
@@ -723,7 +723,7 @@ internal class TableBorderRenderer
 				}
 				else
 				{
-					Length2 topBorder = Length2.Points((float)Length2.Points(columnLines[i].TopBorderWidth) * 2f);
+					Length2 topBorder = Length2.FromDouble((float)Length2.FromDouble(columnLines[i].TopBorderWidth) * 2f);
 					// A spanned row-0 cell fills the offset of every column it covers.
 					for (int j = column; j < columnLines[i].OriginalColumnIndex + columnLines[i].ColSpan; j++)
 					{

@@ -311,7 +311,7 @@ namespace Layout
 						// depend on border spacing and collapse settings.
 						elementNode.Element.TableStyles = TableStyles;
 						elementWidth = elementNode.Element.GetMaxNonBreakableContentWidth();
-						if (Length2.IsLessThan(widest, elementWidth))
+						if (Length2.LessThan(widest, elementWidth))
 						{
 							widest = elementWidth;
 						}
@@ -321,7 +321,7 @@ namespace Layout
 			}
 			if (BoxStyles.Width.HasValue)
 			{
-				if (Length2.IsGreaterThan(BoxStyles.Width.Value, widest))
+				if (Length2.GreaterThan(BoxStyles.Width.Value, widest))
 				{
 					MaxNonBreakableContentWidth = Length2.Add(BoxStyles.Width.Value, extra);
 				}
@@ -357,7 +357,7 @@ namespace Layout
 						elementNode.Element.TableStyles = TableStyles;
 						elementNode.Element.Arrange();
 						elementWidth = elementNode.Element.MaximumContentWidth;
-						if (Length2.IsLessThan(widest, elementWidth))
+						if (Length2.LessThan(widest, elementWidth))
 						{
 							widest = elementWidth;
 						}

@@ -90,19 +90,19 @@ namespace Layout
 			{
 				if (BoxStyles.Border.LeftStyle != BorderStyleKind.None)
 				{
-					width = Length2.Combine(width, BoxStyles.Border.LeftWidth);
+					width = Length2.Add(width, BoxStyles.Border.LeftWidth);
 				}
 				if (BoxStyles.Border.RightStyle != BorderStyleKind.None)
 				{
-					width = Length2.Combine(width, BoxStyles.Border.RightWidth);
+					width = Length2.Add(width, BoxStyles.Border.RightWidth);
 				}
 				if (BoxStyles.Border.TopStyle != BorderStyleKind.None)
 				{
-					height = Length2.Combine(height, BoxStyles.Border.TopWidth);
+					height = Length2.Add(height, BoxStyles.Border.TopWidth);
 				}
 				if (BoxStyles.Border.BottomStyle != BorderStyleKind.None)
 				{
-					height = Length2.Combine(height, BoxStyles.Border.BottomWidth);
+					height = Length2.Add(height, BoxStyles.Border.BottomWidth);
 				}
 			}
 			else if (tableStyles.HorizontalBorderSpacing.HasValue)
@@ -123,19 +123,19 @@ namespace Layout
 			{
 				if (BoxStyles.Border.LeftStyle != BorderStyleKind.None)
 				{
-					width = Length2.Combine(width, BoxStyles.Border.LeftWidth);
+					width = Length2.Add(width, BoxStyles.Border.LeftWidth);
 				}
 				if (BoxStyles.Border.RightStyle != BorderStyleKind.None)
 				{
-					width = Length2.Combine(width, BoxStyles.Border.RightWidth);
+					width = Length2.Add(width, BoxStyles.Border.RightWidth);
 				}
 				if (BoxStyles.Border.TopStyle != BorderStyleKind.None)
 				{
-					height = Length2.Combine(height, BoxStyles.Border.TopWidth);
+					height = Length2.Add(height, BoxStyles.Border.TopWidth);
 				}
 				if (BoxStyles.Border.BottomStyle != BorderStyleKind.None)
 				{
-					height = Length2.Combine(height, BoxStyles.Border.BottomWidth);
+					height = Length2.Add(height, BoxStyles.Border.BottomWidth);
 				}
 			}
 			else if (tableStyles.HorizontalBorderSpacing.HasValue)
@@ -212,7 +212,7 @@ namespace Layout
 					{
 						node.Element.TableStyles = TableStyles;
 						current = node.Element.GetMaxNonBreakableContentWidth();
-						if (Length2.IsLess(widest, current))
+						if (Length2.LessThan(widest, current))
 						{
 							widest = current;
 						}
@@ -221,7 +221,7 @@ namespace Layout
 					line = line.Next;
 				}
 			}
-			if (!BoxStyles.Width.HasValue || !Length2.IsGreater(BoxStyles.Width.Value, widest))
+			if (!BoxStyles.Width.HasValue || !Length2.GreaterThan(BoxStyles.Width.Value, widest))
 			{
 				MaxNonBreakableContentWidth = Length2.Add(widest, spacing);
 			}
@@ -249,7 +249,7 @@ namespace Layout
 						node.Element.TableStyles = TableStyles;
 						node.Element.Arrange();
 						current = node.Element.MaximumContentWidth;
-						if (Length2.IsLess(left, current))
+						if (Length2.LessThan(left, current))
 						{
 							left = current;
 						}
@@ -358,19 +358,19 @@ namespace Layout
 			{
 				if (BoxStyles.Border.LeftStyle != BorderStyleKind.None)
 				{
-					width = Length2.Combine(width, BoxStyles.Border.LeftWidth);
+					width = Length2.Add(width, BoxStyles.Border.LeftWidth);
 				}
 				if (BoxStyles.Border.RightStyle != BorderStyleKind.None)
 				{
-					width = Length2.Combine(width, BoxStyles.Border.RightWidth);
+					width = Length2.Add(width, BoxStyles.Border.RightWidth);
 				}
 				if (BoxStyles.Border.TopStyle != BorderStyleKind.None)
 				{
-					height = Length2.Combine(height, BoxStyles.Border.TopWidth);
+					height = Length2.Add(height, BoxStyles.Border.TopWidth);
 				}
 				if (BoxStyles.Border.BottomStyle != BorderStyleKind.None)
 				{
-					height = Length2.Combine(height, BoxStyles.Border.BottomWidth);
+					height = Length2.Add(height, BoxStyles.Border.BottomWidth);
 				}
 			}
 			else if (tableStyles.HorizontalBorderSpacing.HasValue)
@@ -391,19 +391,19 @@ namespace Layout
 			{
 				if (BoxStyles.Border.LeftStyle != BorderStyleKind.None)
 				{
-					width = Length2.Combine(width, BoxStyles.Border.LeftWidth);
+					width = Length2.Add(width, BoxStyles.Border.LeftWidth);
 				}
 				if (BoxStyles.Border.RightStyle != BorderStyleKind.None)
 				{
-					width = Length2.Combine(width, BoxStyles.Border.RightWidth);
+					width = Length2.Add(width, BoxStyles.Border.RightWidth);
 				}
 				if (BoxStyles.Border.TopStyle != BorderStyleKind.None)
 				{
-					height = Length2.Combine(height, BoxStyles.Border.TopWidth);
+					height = Length2.Add(height, BoxStyles.Border.TopWidth);
 				}
 				if (BoxStyles.Border.BottomStyle != BorderStyleKind.None)
 				{
-					height = Length2.Combine(height, BoxStyles.Border.BottomWidth);
+					height = Length2.Add(height, BoxStyles.Border.BottomWidth);
 				}
 			}
 			else if (tableStyles.HorizontalBorderSpacing.HasValue)
@@ -480,7 +480,7 @@ namespace Layout
 					{
 						node.Element.TableStyles = TableStyles;
 						current = node.Element.GetMaxNonBreakableContentWidth();
-						if (Length2.IsLess(widest, current))
+						if (Length2.LessThan(widest, current))
 						{
 							widest = current;
 						}
@@ -489,7 +489,7 @@ namespace Layout
 					line = line.Next;
 				}
 			}
-			if (!BoxStyles.Width.HasValue || !Length2.IsGreater(BoxStyles.Width.Value, widest))
+			if (!BoxStyles.Width.HasValue || !Length2.GreaterThan(BoxStyles.Width.Value, widest))
 			{
 				MaxNonBreakableContentWidth = Length2.Add(widest, spacing);
 			}
@@ -517,7 +517,7 @@ namespace Layout
 						node.Element.TableStyles = TableStyles;
 						node.Element.Arrange();
 						current = node.Element.MaximumContentWidth;
-						if (Length2.IsLess(left, current))
+						if (Length2.LessThan(left, current))
 						{
 							left = current;
 						}

@@ -344,7 +344,7 @@ namespace Layout
                         // table the word is cut at the glyph that reaches availableWidth, and that
                         // glyph is not counted (currentLineLength--).
                         currentWidthAfterGraphemeSplit = Length2.Convert((float)Length2.Convert(currentWordWidth) * fontSize / 1000 + 0.001f);
-                        if (Length2.IsGreaterOrEqual(currentWidthAfterGraphemeSplit, availableWidth))
+                        if (Length2.GreaterThanOrEqual(currentWidthAfterGraphemeSplit, availableWidth))
                         {
                             lineReachedToBreakingCharacter = true;
                             currentLineLength--;
@@ -432,7 +432,7 @@ namespace Layout
                                 lineReachedToBreakingCharacter = true;
                                 lineWidth = currentWordWidth;
 
-                                if (Length2.IsLessOrEqual(Length2.Add(lineWidth, previousLineWidth), availableWidth))
+                                if (Length2.LessThanOrEqual(Length2.Add(lineWidth, previousLineWidth), availableWidth))
                                 {
                                     previousLineWidth = Length2.Add(previousLineWidth, lineWidth);
                                     lineSize += currentLineLength;
@@ -468,7 +468,7 @@ namespace Layout
                         lineReachedToBreakingCharacter = true;
                         lineWidth = currentWordWidth;
                         numberOfWord++;
-                        if (Length2.IsLessOrEqual(Length2.Add(lineWidth, previousLineWidth), availableWidth))
+                        if (Length2.LessThanOrEqual(Length2.Add(lineWidth, previousLineWidth), availableWidth))
                         {
                             previousLineWidth = Length2.Add(previousLineWidth, lineWidth);
                             lineSize += currentLineLength;
@@ -489,11 +489,11 @@ namespace Layout
 
                 // The word fits, so it is committed to lineSize and width. The following gap is
                 // committed too, but only if it also fits.
-                if (!lineReachedToBreakingCharacter && Length2.IsLessOrEqual(Length2.Add(lineWidth, previousLineWidth), availableWidth))
+                if (!lineReachedToBreakingCharacter && Length2.LessThanOrEqual(Length2.Add(lineWidth, previousLineWidth), availableWidth))
                 {
                     lineSize += currentLineLength;
                     previousLineWidth = Length2.Add(previousLineWidth, lineWidth);
-                    if (Length2.IsLessOrEqual(Length2.Add(previousLineWidth, previousSpaceWidth), availableWidth))
+                    if (Length2.LessThanOrEqual(Length2.Add(previousLineWidth, previousSpaceWidth), availableWidth))
                     {
                         previousLineWidth = Length2.Add(previousLineWidth, previousSpaceWidth);
                         trailingSpaceWidth = whiteSpaceSize;
@@ -516,13 +516,13 @@ namespace Layout
                     // overflow.
                     if (numberOfWord == 0 || numberOfWord == 1)
                     {
-                        if (Length2.IsGreater(lineWidth, availableWidth))
+                        if (Length2.GreaterThan(lineWidth, availableWidth))
                         {
                             // The overflow comes only from the trailing gap, so the gap is dropped
                             // and the text is split after this word.
-                            if (Length2.IsLessOrEqual(Length2.Subtract(lineWidth, whiteSpaceSize), availableWidth))
+                            if (Length2.LessThanOrEqual(Length2.Subtract(lineWidth, whiteSpaceSize), availableWidth))
                             {
-                                if (Length2.IsGreater(whiteSpaceSize, Length2.Zero) && !skipWordSpace && !isHyphen)
+                                if (Length2.GreaterThan(whiteSpaceSize, Length2.Zero) && !skipWordSpace && !isHyphen)
                                 {
                                     previousLineWidth = Length2.Subtract(previousLineWidth, whiteSpaceSize);
 
@@ -607,12 +607,12 @@ namespace Layout
                                 // At the start of a block line, a first word wider than the space
                                 // is forced to overflow. Otherwise the whole element is handed
                                 // back unchanged, to be placed on the next line.
-                                if (Length2.AreEqual(html.InlineStartLineWidth, Length2.Zero) && html.ParentElementIndex == 1 && Length2.IsGreater(html.FirstWordWidth, availableWidth))
+                                if (Length2.Equal(html.InlineStartLineWidth, Length2.Zero) && html.ParentElementIndex == 1 && Length2.GreaterThan(html.FirstWordWidth, availableWidth))
                                 {
                                     html.ForcedOverflow = true;
                                 }
 
-                                if (!html.ForcedOverflow && Length2.IsGreater(html.FirstWordWidth, availableWidth))
+                                if (!html.ForcedOverflow && Length2.GreaterThan(html.FirstWordWidth, availableWidth))
                                 {
                                     return html;
                                 }
@@ -635,7 +635,7 @@ namespace Layout
 
                                 // Both branches return the same split. The page-width check only
                                 // sets ForcedOverflow for a line wider than the page.
-                                if (Length2.IsGreater(html.Width, html.ActualPageWidth))  // Added to check case where we cannot fit even a line in a pdf page
+                                if (Length2.GreaterThan(html.Width, html.ActualPageWidth))  // Added to check case where we cannot fit even a line in a pdf page
                                 {
                                     html.ForcedOverflow = true;
                                     var availableText = new TextSplitElement(html, true, index, scriptStartPosition);
@@ -651,12 +651,12 @@ namespace Layout
                             }
                             else if (htmlText != null)
                             {
-                                if (Length2.AreEqual(htmlText.InlineStartLineWidth, Length2.Zero) && htmlText.ParentElementIndex == 1 && Length2.IsGreater(htmlText.FirstWordWidth, availableWidth))
+                                if (Length2.Equal(htmlText.InlineStartLineWidth, Length2.Zero) && htmlText.ParentElementIndex == 1 && Length2.GreaterThan(htmlText.FirstWordWidth, availableWidth))
                                 {
                                     htmlText.ForcedOverflow = true;
                                 }
 
-                                if (!htmlText.ForcedOverflow && Length2.IsGreater(htmlText.FirstWordWidth, availableWidth))
+                                if (!htmlText.ForcedOverflow && Length2.GreaterThan(htmlText.FirstWordWidth, availableWidth))
                                 {
                                     return htmlText;
                                 }
@@ -678,7 +678,7 @@ namespace Layout
                                     scriptStartPosition += lineSize;
                                 }
 
-                                if (Length2.IsGreater(htmlText.Width, htmlText.ActualPageWidth))// Added to check case where we cannot fit even a line in a pdf page
+                                if (Length2.GreaterThan(htmlText.Width, htmlText.ActualPageWidth))// Added to check case where we cannot fit even a line in a pdf page
                                 {
                                     htmlText.ForcedOverflow = true;
 
@@ -701,7 +701,7 @@ namespace Layout
                      * we are removing extra space which we have added at the end of line, while calculating
                      * position we have checked wordspace and letter space which is not valid condition for last word
                     */
-                    if (Length2.IsGreater(trailingSpaceWidth, Length2.Zero) && !skipWordSpace && !isAfterHyphen && !isHyphen)
+                    if (Length2.GreaterThan(trailingSpaceWidth, Length2.Zero) && !skipWordSpace && !isAfterHyphen && !isHyphen)
                     {
                         previousLineWidth = Length2.Subtract(previousLineWidth, trailingSpaceWidth);
                         if (lineSize > 0)
@@ -733,7 +733,7 @@ namespace Layout
                             if (currentLineLength < ss.Length)
                             {
                                 availableTextStatus = true;
-                                if (Length2.IsGreater(lineWidth, availableWidth) && Length2.IsLessOrEqual(Length2.Subtract(lineWidth, whiteSpaceSize), availableWidth))
+                                if (Length2.GreaterThan(lineWidth, availableWidth) && Length2.LessThanOrEqual(Length2.Subtract(lineWidth, whiteSpaceSize), availableWidth))
                                 {
                                     currentLineLength--;
                                     lineWidth = Length2.Subtract(lineWidth, whiteSpaceSize);
@@ -784,7 +784,7 @@ namespace Layout
                             {
                                 availableTextStatus = true;
                             }
-                            if (Length2.IsGreater(lineWidth, availableWidth) && Length2.IsLessOrEqual(Length2.Subtract(lineWidth, whiteSpaceSize), availableWidth))
+                            if (Length2.GreaterThan(lineWidth, availableWidth) && Length2.LessThanOrEqual(Length2.Subtract(lineWidth, whiteSpaceSize), availableWidth))
                             {
                                 currentLineLength--;
                                 lineWidth = Length2.Subtract(lineWidth, whiteSpaceSize);

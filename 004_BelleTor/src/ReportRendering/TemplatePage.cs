@@ -726,13 +726,13 @@ namespace ReportRendering
         /// </summary>
         internal override void MoveUpAfterSplit(Length2 offset)
         {
-            if (Length2.AreEqual(TPointY1, Length2.MaxValue))
+            if (Length2.Equal(TPointY1, Length2.MaxValue))
             {
                 TPointY1 = Length2.Zero;
                 TPointY2 = Length2.Subtract(TPointY2, offset);
                 return;
             }
-            if (Length2.AreEqual(TPointY2, Length2.MaxValue))
+            if (Length2.Equal(TPointY2, Length2.MaxValue))
             {
                 TPointY2 = Length2.Zero;
                 TPointY1 = Length2.Subtract(TPointY1, offset);
@@ -757,7 +757,7 @@ namespace ReportRendering
             // Whichever endpoint lies below the cut is the one moved to the cut; the original
             // value goes to the remainder. A line whose Y1 and Y2 are equal goes down the else
             // branch.
-            if (Length2.IsGreaterThan(TPointY1, splitPosition))
+            if (Length2.GreaterThan(TPointY1, splitPosition))
             {
                 Length2 originalY1 = TPointY1;
                 TPointY1 = splitPosition;
@@ -772,13 +772,13 @@ namespace ReportRendering
             // Length2.MaxValue marks the endpoint of the remainder that starts at the cut.
             // MoveUpAfterSplit looks for this mark and pins that endpoint to zero, the top of the
             // next page, instead of shifting it by the offset.
-            if (Length2.IsGreaterThan(remainder.Top, Length2.Zero))
+            if (Length2.GreaterThan(remainder.Top, Length2.Zero))
             {
-                if (Length2.IsGreaterThan(remainder.TPointY2, remainder.TPointY1))
+                if (Length2.GreaterThan(remainder.TPointY2, remainder.TPointY1))
                 {
                     remainder.TPointY1 = Length2.MaxValue;
                 }
-                else if (Length2.IsGreaterThan(remainder.TPointY1, remainder.TPointY2))
+                else if (Length2.GreaterThan(remainder.TPointY1, remainder.TPointY2))
                 {
                     remainder.TPointY2 = Length2.MaxValue;
                 }

@@ -60,7 +60,7 @@ namespace ReportRendering {
 					// The offset is recorded only when this element reaches lower than its related
 					// element, keeping the gap between their bottoms; otherwise the node keeps its
 					// previous offset.
-					if (Length2.IsGreaterThan(this.Bottom, element.PageElement.Bottom)) {
+					if (Length2.GreaterThan(this.Bottom, element.PageElement.Bottom)) {
 						node.Offset = Length2.Subtract(this.Bottom, element.PageElement.Bottom);
 					}
 					node = node.Next;

@@ -234,7 +234,7 @@ namespace ReportRendering
 
 		internal override void ShiftVertical(Units.Length2 offset)
 		{
-			base.TPointY = Units.Length2.Subtraction ( base.TPointY, offset );
+			base.TPointY = Units.Length2.Subtract ( base.TPointY, offset );
 		}
 
 		/// <summary>
@@ -278,7 +278,7 @@ namespace ReportRendering
 			{
 				// The remainder starts at offset Height + 0.001 - available, e.g. Height 100 and
 				// available 60 give 40.001. Null is returned when every line already fits.
-				return new TextBlockElement ( Units.Length2.Zero, Units.Length2.Subtraction ( Units.Length2.FromDouble((double) ( (double) this.Height + 0.001 ) ), availableHeight ), this );
+				return new TextBlockElement ( Units.Length2.Zero, Units.Length2.Subtract ( Units.Length2.FromDouble((double) ( (double) this.Height + 0.001 ) ), availableHeight ), this );
 			}
 			return null;
 		}

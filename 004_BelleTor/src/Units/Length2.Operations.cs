@@ -9,39 +9,22 @@ namespace Units
         internal static Length2 Negate(Length2 x) { return -x; }
 
         internal static Length2 Add(Length2 x, Length2 y) { return x + y; }
-        internal static Length2 Addition(Length2 x, Length2 y) { return x + y; }
-        internal static Length2 Combine(Length2 x, Length2 y) { return x + y; }
         internal static Length2 Subtract(Length2 x, Length2 y) { return x - y; }
-        internal static Length2 Subtraction(Length2 x, Length2 y) { return x - y; }
         internal static Length2 Multiply(Length2 x, int y) { return x * y; }
         internal static Length2 Divide(Length2 x, int y) { return x / y; }
 
         internal static bool Equal(Length2 x, Length2 y) { return x == y; }
-        internal static bool Equality(Length2 x, Length2 y) { return x == y; }
-        internal static bool AreEqual(Length2 x, Length2 y) { return x == y; }
         internal static bool NotEqual(Length2 x, Length2 y) { return x != y; }
-        internal static bool AreNotEqual(Length2 x, Length2 y) { return x != y; }
         internal static bool GreaterThan(Length2 x, Length2 y) { return x > y; }
-        internal static bool IsGreater(Length2 x, Length2 y) { return x > y; }
-        internal static bool IsGreaterThan(Length2 x, Length2 y) { return x > y; }
-        internal static bool Exceeds(Length2 x, Length2 y) { return x > y; }
         internal static bool LessThan(Length2 x, Length2 y) { return x < y; }
-        internal static bool IsLess(Length2 x, Length2 y) { return x < y; }
-        internal static bool IsLessThan(Length2 x, Length2 y) { return x < y; }
         internal static bool GreaterThanOrEqual(Length2 x, Length2 y) { return x >= y; }
-        internal static bool IsGreaterOrEqual(Length2 x, Length2 y) { return x >= y; }
         internal static bool LessThanOrEqual(Length2 x, Length2 y) { return x <= y; }
-        internal static bool IsLessOrEqual(Length2 x, Length2 y) { return x <= y; }
 
         internal static Length2 Convert(float x) { return x; }
         internal static Length2 Convert(double x) { return x; }
         internal static float Convert(Length2 x) { return x; }
         internal static Length2 FromSingle(float x) { return x; }
-        internal static Length2 FromFloat(float x) { return x; }
-        internal static Length2 FromValue(float x) { return x; }
-        internal static Length2 FromPoints(float x) { return x; }
         internal static Length2 FromDouble(double x) { return x; }
-        internal static Length2 Points(double x) { return x; }
         internal static float ToPoints(Length2 x) { return x; }
         internal static double ToDouble(Length2 x) { return x; }
         internal float ToPoints() { return this; }

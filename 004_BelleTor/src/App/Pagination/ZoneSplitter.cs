@@ -89,7 +89,7 @@ namespace App.Pagination
 					zoneCutoff = Record.NoSplitZones.FindSplitPoint(splitList, RecordMoveY, movedToZone);
 					// Stop once the zone search returns the current cutoff, because a further pass
 					// would repeat the same result.
-					if (!Length2.AreNotEqual(zoneCutoff, RecordMoveY))
+					if (!Length2.NotEqual(zoneCutoff, RecordMoveY))
 						break;
 					// If a zone would push the cutoff past the original one and the whole record
 					// fits a page, everything moves to the second part (first part height zero).
@@ -183,7 +183,7 @@ namespace App.Pagination
 				for (RecordRelation node = SplitElementList.Head; node != null; node = node.Next) {
 					if (node.Record.PageElement.HasRelation && !((RelationPageElement)node.Record.PageElement).HasRelatedRecord(SplitElementList)) {
 						// Keeps the smallest top among related elements that lost their partner.
-						if ((Length2.AreEqual(relationTop, Length2.MinValue) || Length2.GreaterThan(relationTop, node.Record.PageElement.Top)))
+						if ((Length2.Equal(relationTop, Length2.MinValue) || Length2.GreaterThan(relationTop, node.Record.PageElement.Top)))
 							relationTop = node.Record.PageElement.Top;
 						SplitElementList.Unlink(node);
 						if (node.Next != null && node.Record == node.Next.Record) {
@@ -219,14 +219,14 @@ namespace App.Pagination
 					splitR = SplitElementList.ReadNext();
 					// A node is always followed by a second node for the same element; a second
 					// value equal to the bottom means the element fits whole.
-					if (Length2.AreNotEqual(splitR.Position, element.PageElement.Bottom)) {
+					if (Length2.NotEqual(splitR.Position, element.PageElement.Bottom)) {
 						Length2 bottom = element.PageElement.Bottom;
 						DocumentElement fragment;
 						// Column break: split at the cutoff distance inside the element, then
 						// store as position the height that stays on the first part (the full
 						// height minus the fragment height); with no fragment the position is
 						// zero.
-						if (Length2.AreEqual(splitR.Position, LayoutPartBuilder.SplitActionColumnBreak)) {
+						if (Length2.Equal(splitR.Position, LayoutPartBuilder.SplitActionColumnBreak)) {
 							fragment = element.PageElement.CreateSplit(Length2.Subtract(RecordMoveY, element.PageElement.Top));
 							if (fragment != null)
 								splitR.Position = Length2.Subtract(Length2.Subtract(bottom, element.PageElement.Top), Length2.Subtract(fragment.Bottom, fragment.Top));
@@ -276,7 +276,7 @@ namespace App.Pagination
 				referenceRange = GetReferenceRange(ReferenceElements);
 			// Rebase from the fragment cut only when it lies strictly between zero and the top of
 			// the first whole moved element; otherwise rebase from that top.
-			if (SecondRecord.Head != null && Length2.AreNotEqual(fragmentCutoff, Length2.MaxValue) && Length2.GreaterThan(fragmentCutoff, zero) && Length2.LessThan(fragmentCutoff, secondTop))
+			if (SecondRecord.Head != null && Length2.NotEqual(fragmentCutoff, Length2.MaxValue) && Length2.GreaterThan(fragmentCutoff, zero) && Length2.LessThan(fragmentCutoff, secondTop))
 			{
 				if (SecondRecord.PageBreaks != null)
 					SecondRecord.PageBreaks.ShiftBy(fragmentCutoff);
@@ -292,8 +292,8 @@ namespace App.Pagination
 					if (Length2.LessThan(element.PageElement.Top, zero)) {
 						// Multiplying by 1 leaves the value unchanged; only the sign flip has
 						// effect.
-						element.PageElement.MoveUpAfterSplit(Length2.FromPoints(0f - (float)Length2.ToPoints(element.PageElement.Top) * 1f));
-					} else if (Length2.AreNotEqual(element.PageElement.Top, zero)) {
+						element.PageElement.MoveUpAfterSplit(Length2.FromSingle(0f - (float)Length2.ToPoints(element.PageElement.Top) * 1f));
+					} else if (Length2.NotEqual(element.PageElement.Top, zero)) {
 						if (Length2.GreaterThanOrEqual(element.PageElement.Top, rebaseY)) {
 							element.PageElement.MoveUpAfterSplit(rebaseY);
 						} else {
@@ -358,7 +358,7 @@ namespace App.Pagination
 				element = SecondRecord.Head;
 				ElementRecord previous = null;
 				while (element != null) {
-					if (element.PageElement.HasRelation && Length2.AreEqual(element.PageElement.Top, Length2.Zero) && !((RelationPageElement)element.PageElement).ApplyRelationHeights(SecondRecord))
+					if (element.PageElement.HasRelation && Length2.Equal(element.PageElement.Top, Length2.Zero) && !((RelationPageElement)element.PageElement).ApplyRelationHeights(SecondRecord))
 					{
 						if (element == SecondRecord.Head)
 						{
@@ -381,7 +381,7 @@ namespace App.Pagination
 		/// </summary>
 		private static Length2 ResolveCutoff(RangePair Res_t, Length2 RecordCutoffY, Length2 PETop)
 		{
-			if (Length2.AreEqual(Res_t.Start, Length2.MinValue))
+			if (Length2.Equal(Res_t.Start, Length2.MinValue))
 				return RecordCutoffY;
 			if (!Length2.GreaterThanOrEqual(PETop, Res_t.End))
 				return RecordCutoffY;
@@ -437,12 +437,12 @@ namespace App.Pagination
 					// The result is either a split action code or a concrete bottom position
 					// relative to the element top.
 					Length2 splitAction = element.PageElement.AdjustHeight(Length2.Subtract(RecordMoveY, element.PageElement.Top));
-					if (Length2.AreEqual(splitAction, LayoutPartBuilder.SplitActionUnsupported))
+					if (Length2.Equal(splitAction, LayoutPartBuilder.SplitActionUnsupported))
 					{
 						throw new ColorException("Splitting operation is not implemented for this element");
 					}
 
-					if (Length2.AreEqual(splitAction, LayoutPartBuilder.SplitActionSplit) || Length2.AreEqual(splitAction, LayoutPartBuilder.SplitActionDefer))
+					if (Length2.Equal(splitAction, LayoutPartBuilder.SplitActionSplit) || Length2.Equal(splitAction, LayoutPartBuilder.SplitActionDefer))
 					{
 						if (Start) {
 							// A subreport that is already past its first column is broken at the
@@ -461,7 +461,7 @@ namespace App.Pagination
 							// An element taller than a page that already starts at the top, or at
 							// the top of the element already pushed down, is cut at its bottom
 							// instead of being moved, which would otherwise loop forever.
-							if (Length2.GreaterThan(height, layoutCutoff) && (pushedDownElement == null && Length2.AreEqual(element.PageElement.Top, Length2.Zero) || pushedDownElement != null && Length2.AreEqual(pushedDownElement.PageElement.Top, element.PageElement.Top)))
+							if (Length2.GreaterThan(height, layoutCutoff) && (pushedDownElement == null && Length2.Equal(element.PageElement.Top, Length2.Zero) || pushedDownElement != null && Length2.Equal(pushedDownElement.PageElement.Top, element.PageElement.Top)))
 							{
 								SplitElementList.Prepend(element, element.PageElement.Bottom);
 								SplitElementList.ReadNext();
@@ -474,16 +474,16 @@ namespace App.Pagination
 								pushedDownElement = element;
 							}
 
-							if (Length2.AreEqual(splitTop, Length2.MinValue) || Length2.GreaterThan(splitTop, element.PageElement.Top))
+							if (Length2.Equal(splitTop, Length2.MinValue) || Length2.GreaterThan(splitTop, element.PageElement.Top))
 								splitTop = element.PageElement.Top;
-						} else if (Length2.AreEqual(splitAction, LayoutPartBuilder.SplitActionDefer)) {
+						} else if (Length2.Equal(splitAction, LayoutPartBuilder.SplitActionDefer)) {
 							ElementsDisabled.Add(element);
-						} else if (Length2.AreEqual(splitTop, Length2.MinValue) || Length2.GreaterThan(splitTop, element.PageElement.Top)) {
+						} else if (Length2.Equal(splitTop, Length2.MinValue) || Length2.GreaterThan(splitTop, element.PageElement.Top)) {
 							splitTop = element.PageElement.Top;
 						}
 					} else {
 						// Relocate means cut exactly at the cutoff, relative to the element top.
-						if (Length2.AreEqual(splitAction, LayoutPartBuilder.SplitActionRelocate))
+						if (Length2.Equal(splitAction, LayoutPartBuilder.SplitActionRelocate))
 							splitAction = Length2.Subtract(RecordMoveY, element.PageElement.Top);
 						SplitElementList.Prepend(element, splitAction);
 						SplitElementList.ReadNext();

@@ -26,7 +26,7 @@ namespace App.Tables
         private void AddNode(ExpansionState.ExpansionNode node)
         {
             Units.Length2 topExpansion = this.GetExpansion(node.Top);
-            Units.Length2 span = Units.Length2.Subtraction(this.GetExpansion(node.Bottom), topExpansion);
+            Units.Length2 span = Units.Length2.Subtract(this.GetExpansion(node.Bottom), topExpansion);
             // A node is recorded only when it grew by more than the expansion already accumulated
             // between its top and bottom, or when its expansion is negative. Its entry stores the
             // running total: its own expansion plus the expansion found at its top.
@@ -36,12 +36,12 @@ namespace App.Tables
                 // A node that ends where the last entry ends replaces that entry's total instead
                 // of adding a second entry at the same Y, which keeps Y values distinct for the
                 // search.
-                if (Units.Length2.Equality(node.Bottom, this.entries[last].Y))
+                if (Units.Length2.Equal(node.Bottom, this.entries[last].Y))
                 {
-                    this.entries[last].Expansion = Units.Length2.Addition(node.Expansion, topExpansion);
+                    this.entries[last].Expansion = Units.Length2.Add(node.Expansion, topExpansion);
                     return;
                 }
-                this.AddEntry(node.Bottom, Units.Length2.Addition(node.Expansion, topExpansion));
+                this.AddEntry(node.Bottom, Units.Length2.Add(node.Expansion, topExpansion));
             }
         }
         private void AddEntry(Units.Length2 y, Units.Length2 expansion)
@@ -99,7 +99,7 @@ namespace App.Tables
                 // Rounding mid up stops the right-hand call from repeating the same range. With
                 // low 0 and high 1, mid is 1, so each call works on a smaller range.
                 int mid = (low + high + 1) / 2;
-                if (Units.Length2.Equality(y, this.entries[mid].Y))
+                if (Units.Length2.Equal(y, this.entries[mid].Y))
                 {
                     return mid;
                 }
@@ -288,7 +288,7 @@ namespace App.Tables
             /// </summary>
             internal bool IsBefore(ExpansionState.ExpansionNode other)
             {
-                return Units.Length2.LessThan(this.bottom, other.bottom) || (Units.Length2.Equality(this.bottom, other.bottom) && Units.Length2.LessThan(this.top, other.top));
+                return Units.Length2.LessThan(this.bottom, other.bottom) || (Units.Length2.Equal(this.bottom, other.bottom) && Units.Length2.LessThan(this.top, other.top));
             }
         }
     }

@@ -278,7 +278,7 @@ namespace BelleTor.PageElements
 			float pdfX = writer.Dimensions.GetPdfX(this.x, this.RelativeTo, this.IgnoreMargins);
 			float pdfY = writer.Dimensions.GetPdfY((float)Length2.ToDouble(this.y), this.RelativeTo, this.IgnoreMargins);
 			float pdfX2 = writer.Dimensions.GetPdfX(this.x + this.width, this.RelativeTo, this.IgnoreMargins);
-			float pdfY2 = writer.Dimensions.GetPdfY((float)Length2.ToDouble(Length2.Addition(this.y, this.height)), this.RelativeTo, this.IgnoreMargins);
+			float pdfY2 = writer.Dimensions.GetPdfY((float)Length2.ToDouble(Length2.Add(this.y, this.height)), this.RelativeTo, this.IgnoreMargins);
 			BoundingBox2 bounds = writer.Dimensions.GetBoundingBox(pdfX, pdfY, pdfX2, pdfY2);
 			// The previous annotation is reused only while its bounds and tag still match.
 			// Otherwise a new one is built from the current corners.

@@ -133,7 +133,7 @@ namespace BelleTor.PageElements
 
 		internal override void ApplyState(DrawContext context)
 		{
-			this.y = Length2.Addition(this.y, context.GetExpansion(this.y));
+			this.y = Length2.Add(this.y, context.GetExpansion(this.y));
 		}
 
 		internal void TransformBounds(DrawContext context)
@@ -141,16 +141,16 @@ namespace BelleTor.PageElements
 			// Both expansions are taken before y moves, and the bottom one is measured at y plus
 			// height.
 			Length2 topExpansion = context.GetExpansion(this.y);
-			Length2 bottomExpansion = context.GetExpansion(Length2.Addition(this.y, this.height));
-			this.y = Length2.Addition(this.y, topExpansion);
+			Length2 bottomExpansion = context.GetExpansion(Length2.Add(this.y, this.height));
+			this.y = Length2.Add(this.y, topExpansion);
 			// Height grows only by the extra expansion below the top. If the top expands 10 and
 			// the bottom 25, y gains 10 and height gains 15.
-			this.height = Length2.Addition(this.height, Length2.Subtraction(bottomExpansion, topExpansion));
+			this.height = Length2.Add(this.height, Length2.Subtract(bottomExpansion, topExpansion));
 		}
 
 		internal override void ApplyFormatting(App.Pagination.LayoutContext context)
 		{
-			context.ReportVerticalBounds(this.y, Length2.Addition(this.y, this.height));
+			context.ReportVerticalBounds(this.y, Length2.Add(this.y, this.height));
 		}
 
 		internal override Length2 Top
@@ -165,7 +165,7 @@ namespace BelleTor.PageElements
 		{
 			get
 			{
-				return Length2.Addition(this.y, this.height);
+				return Length2.Add(this.y, this.height);
 			}
 		}
 
@@ -203,14 +203,14 @@ namespace BelleTor.PageElements
 		/// </summary>
 		internal virtual void ShiftVertical(Length2 offset)
 		{
-			this.y = Length2.Subtraction(this.y, offset);
-			this.height = Length2.Addition(this.height, offset);
+			this.y = Length2.Subtract(this.y, offset);
+			this.height = Length2.Add(this.height, offset);
 		}
 
 		internal virtual void ShiftTop(Length2 offset)
 		{
 			// Moves the whole element, since height is unchanged.
-			this.y = Length2.Subtraction(this.y, offset);
+			this.y = Length2.Subtract(this.y, offset);
 		}
 
 		/// <summary>

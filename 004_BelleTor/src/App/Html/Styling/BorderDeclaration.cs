@@ -305,7 +305,7 @@ namespace App.Html.Styling
 				}
 
 				if (!hasWidth) {
-					SetEntry (targets [0], new BorderWidthValue (Units.Length2.FromPoints (1f)));
+					SetEntry (targets [0], new BorderWidthValue (Units.Length2.FromSingle (1f)));
 				}
 			}
 			 else {

@@ -47,7 +47,7 @@ namespace App.Html.Styling
 			}
 			 else {
 				value = block.ReadValue ();
-				bottomLength = new LengthWithAuto (Units.Length2.FromPoints (0f));
+				bottomLength = new LengthWithAuto (Units.Length2.FromSingle (0f));
 				if (value != null) {
 					switch (value.ToLower ()) {
 						case "inherit": 

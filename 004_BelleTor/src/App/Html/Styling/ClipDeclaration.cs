@@ -48,7 +48,7 @@ namespace App.Html.Styling
 			if (string.Compare (block.ReadValue (), "auto", true) == 0) {
 				clipArray = new HashedStyleEntry<LengthValue> [4];
 				string value = block.ReadValue ();
-				LengthValue length = new LengthValue (Units.Length2.FromPoints (0f));
+				LengthValue length = new LengthValue (Units.Length2.FromSingle (0f));
 				if (value != null) {
 					switch (value.ToLower ()) {
 						case "auto": 

@@ -137,7 +137,7 @@ namespace App.Html.Styling
                 FontValueBase[] inherited = new FontValueBase[]
                 {
                     new FontVariantValue(FontVariantKind.Normal), new FontStyleValue(FontStyleKind.Normal), new FontWeightValue(FontWeightKind.Normal),
-                    new FontSizeValue(Length2.FromPoints(FontSizeMedium)), NormalLineHeight(), new FontFamilyValue(null)
+                    new FontSizeValue(Length2.FromSingle(FontSizeMedium)), NormalLineHeight(), new FontFamilyValue(null)
                 };
                 int[] hashes = new int[] { VariantHash, StyleHash, WeightHash, SizeHash, LineHeightHash, FamilyHash };
                 for (int i = 0; i < hashes.Length; i++)
@@ -298,7 +298,7 @@ namespace App.Html.Styling
                     }
                     break;
                 case SizeHash:
-                    value = inherit ? new FontSizeValue(Length2.FromPoints(FontSizeMedium)) : ParseSize(block, lower);
+                    value = inherit ? new FontSizeValue(Length2.FromSingle(FontSizeMedium)) : ParseSize(block, lower);
                     break;
                 case FamilyHash:
                     value = new FontFamilyValue(inherit ? null : text.Trim());
@@ -397,7 +397,7 @@ namespace App.Html.Styling
                     sized.MetricType = length.PropertyUnit == LengthUnit.Number ? LengthUnit.Pixel : length.PropertyUnit;
                     return sized;
             }
-            FontSizeValue keyword = new FontSizeValue(Length2.FromPoints(points));
+            FontSizeValue keyword = new FontSizeValue(Length2.FromSingle(points));
             keyword.MetricType = LengthUnit.Points;
             return keyword;
         }

@@ -543,11 +543,11 @@ namespace App.Html.Styling
                 default:
                     // The maximum and minimum length values act as markers for stepping up and
                     // stepping down. Stepping down uses 0.74 times the parent size.
-                    if (Units.Length2.AreEqual(style.Font.FontSize, Units.Length2.MaxValue))
+                    if (Units.Length2.Equal(style.Font.FontSize, Units.Length2.MaxValue))
                     {
                         style.Font.FontSize = GetFontSizeStep((float)Units.Length2.Convert(parentFontSize));
                     }
-                    else if (Units.Length2.AreEqual(style.Font.FontSize, Units.Length2.MinValue))
+                    else if (Units.Length2.Equal(style.Font.FontSize, Units.Length2.MinValue))
                     {
                         style.Font.FontSize = Units.Length2.Convert((float)Units.Length2.Convert(parentFontSize) * 0.74f);
                     }
@@ -593,7 +593,7 @@ namespace App.Html.Styling
             Layout.TextStyle style = (Layout.TextStyle)element.Styles;
             // A zero default size falls back to 12 so that a relative line height does not
             // collapse to 0.
-            if (style.Font.IsDefaultFontSize && Units.Length2.AreEqual(style.Font.FontSize, Units.Length2.Zero))
+            if (style.Font.IsDefaultFontSize && Units.Length2.Equal(style.Font.FontSize, Units.Length2.Zero))
             {
                 style.Font.FontSize = Units.Length2.Convert(12f);
             }

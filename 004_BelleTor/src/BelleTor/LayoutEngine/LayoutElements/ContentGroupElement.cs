@@ -78,7 +78,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
                 {
                     for (int j = 0; j < elements.Count; j++)
                     {
-                        if (elements[j].ContainerElement && ((Length2.IsLessThan(elements[i].TopY, elements[j].BottomY) && Length2.IsGreaterOrEqual(elements[i].BottomY, elements[j].BottomY)) && (i != j)))
+                        if (elements[j].ContainerElement && ((Length2.LessThan(elements[i].TopY, elements[j].BottomY) && Length2.GreaterThanOrEqual(elements[i].BottomY, elements[j].BottomY)) && (i != j)))
                         {
                             if (elements[j].RelationshipId == short.MinValue)
                             {

@@ -339,7 +339,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 		{
 			get
 			{
-				return Units.Length2.Addition(this.y, Units.Length2.FromSingle(Height));
+				return Units.Length2.Add(this.y, Units.Length2.FromSingle(Height));
 			}
 		}
 

@@ -353,7 +353,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 			get
 			{
 				// The bottom edge is y plus height; for example, y 100 and height 40 give 140.
-				return Units.Length2.Addition(this.y, this.height);
+				return Units.Length2.Add(this.y, this.height);
 			}
 		}
 		

@@ -266,7 +266,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 		/// Uses the stored y and height, so the Y and Height setters move it even though Arrange
 		/// places the code from the definition.
 		/// </summary>
-		internal override Units.Length2 BottomY => Units.Length2.Addition(y, height);
+		internal override Units.Length2 BottomY => Units.Length2.Add(y, height);
 
 		internal override short RelationshipId
 		{
