@@ -203,26 +203,26 @@ namespace Units
         public static implicit operator Length2( float x )
         {
             // Same scaling as the float constructor, with the same truncation toward zero.
-            return new Length2( ( long ) (x * 10000.0f) );
+            return new Length2( ( long ) (x * Scale) );
         }
 
         /// <param name="x"></param>
         public static implicit operator Length2( double x )
         {
-            return new Length2( ( long ) (x * 10000.0) );
+            return new Length2( ( long ) (x * Scale) );
         }
 
         /// <param name="x"></param>
         public static implicit operator float( Length2 x )
         {
             // Division by the scale gives back the decimal value: raw 12500 becomes 1.25.
-            return x.rawValue / ( float ) 10000;
+            return x.rawValue / ( float ) Scale;
         }
 
         /// <param name="x"></param>
         public static implicit operator double( Length2 x )
         {
-            return x.rawValue / ( double ) 10000;
+            return x.rawValue / ( double ) Scale;
         }
 
 
