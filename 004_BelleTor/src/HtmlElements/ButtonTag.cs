@@ -1,6 +1,6 @@
 using System.Diagnostics;
 
-using gi = App.Html.Styling;
+using Styling = App.Html.Styling;
 
 namespace HtmlElements
 {
@@ -25,7 +25,7 @@ namespace HtmlElements
 		/// <returns>
 		/// Returns an instance of Button class.
 		/// </returns>
-		internal  ButtonTag( HtmlTokenizer tokenizer, gi.StyleContext context )
+		internal  ButtonTag( HtmlTokenizer tokenizer, Styling.StyleContext context )
 		{
 			// Reads attributes until the tag end. A repeated id, class or style is read again only
 			// when the first one left its field null, so the first usable value wins.
@@ -56,7 +56,7 @@ namespace HtmlElements
 							// attribute on the same tag can still set it.
 							if(style!=null)
 							{
-								InlineStyle = new gi.StyleEntry2(context.ParseInline( style.ToCharArray(),0, style.Length ));
+								InlineStyle = new Styling.StyleEntry2(context.ParseInline( style.ToCharArray(),0, style.Length ));
 							}
 						}
 						break;

@@ -1,7 +1,6 @@
 using System.Diagnostics;
 
-using gi = App.Html.Styling;
-using ca = Layout;
+using Styling = App.Html.Styling;
 
 
 namespace HtmlElements
@@ -35,7 +34,7 @@ namespace HtmlElements
 		/// <returns>
 		/// Returns an instance of Caption class.
 		/// </returns>
-		internal  CaptionElement( CaptionTag tag , HtmlTokenizer tokenizer, ElementList parentContents, gi.StyleContext context )
+		internal  CaptionElement( CaptionTag tag , HtmlTokenizer tokenizer, ElementList parentContents, Styling.StyleContext context )
 			: base(null)
 		{
 			captionTag = tag;
@@ -119,52 +118,52 @@ namespace HtmlElements
 		/// <returns>
 		/// None.
 		/// </returns>
-		private void ApplyCaptionStyles( ca.TableElement table, gi.StyleContext context, bool isInline )
+		private void ApplyCaptionStyles( Layout.TableElement table, Styling.StyleContext context, bool isInline )
 		{
 	
 			// Centres the text only when no alignment was given, so an explicit text-align always
 			// wins over the caption default.
-			if (((ca.TextStyle)table.Styles).IsDefaultTextAlign)
+			if (((Layout.TextStyle)table.Styles).IsDefaultTextAlign)
 			{
-				((ca.TextStyle)table.Styles).TextAlign = gi.TextAlignKind.Center;
-				((ca.TextStyle)table.Styles).IsDefaultTextAlign = false;
+				((Layout.TextStyle)table.Styles).TextAlign = Styling.TextAlignKind.Center;
+				((Layout.TextStyle)table.Styles).IsDefaultTextAlign = false;
 			}
 			
 			// The align attribute is used only while caption-side is still Inherit. Left, right,
 			// top and an unknown value all put the caption on top, and only bottom moves it down.
-			if ( table.TableStyles.CaptionSide == gi.BoxSide.Inherit )				
+			if ( table.TableStyles.CaptionSide == Styling.BoxSide.Inherit )				
 			{
 				switch(captionTag.Align)
 				{
 					case HtmlAlignKind.Left: case HtmlAlignKind.Right: case HtmlAlignKind.Top: case HtmlAlignKind.None:
-						table.TableStyles.CaptionSide = gi.BoxSide.Top;
+						table.TableStyles.CaptionSide = Styling.BoxSide.Top;
 					break;
 
 					case HtmlAlignKind.Bottom:
-						table.TableStyles.CaptionSide = gi.BoxSide.Bottom;
+						table.TableStyles.CaptionSide = Styling.BoxSide.Bottom;
 					break;
 				}
 			}
 	
 			// Font size is settled before line height, which is then computed from it, and units
 			// are resolved last with both values in place.
-			gi.StyleResolver.AdjustFontSize(table);
-			gi.StyleResolver.UpdateLineHeight(table,context);
+			Styling.StyleResolver.AdjustFontSize(table);
+			Styling.StyleResolver.UpdateLineHeight(table,context);
 	
-			ca.UnitResolver.ResolveAllUnits( (ca.TextStyle) table.Styles, table.BoxStyles, isInline );
+			Layout.UnitResolver.ResolveAllUnits( (Layout.TextStyle) table.Styles, table.BoxStyles, isInline );
 		}
 		
 
-		internal override ca.LayoutElement BuildLayoutElement(gi.StyleContext context, ca.LayoutElement parent)
+		internal override Layout.LayoutElement BuildLayoutElement(Styling.StyleContext context, Layout.LayoutElement parent)
 		{
-			ca.TableElement table = new ca.TableElement();
+			Layout.TableElement table = new Layout.TableElement();
 			context.PushElement(HtmlTag);
 			 
 			context.ApplyStyles(table);
 			
 			// Gives the border the text colour before the box styles are applied, so an explicit
 			// border colour in those styles overrides it.
-			table.BoxStyles.Border.TextColor = ((ca.TextStyle)table.Styles).TextColor;
+			table.BoxStyles.Border.TextColor = ((Layout.TextStyle)table.Styles).TextColor;
 		
 			context.ApplyBoxStyles(table);
 			
@@ -176,13 +175,13 @@ namespace HtmlElements
 			// receives null.
 			switch(table.BoxStyles.Display)
 			{
-				case gi.DisplayKind.None : 
+				case Styling.DisplayKind.None : 
 					table = null;
 					visible = false;
 					context.LevelAdded = false;
 					break;
 					
-				case gi.DisplayKind.Inline :
+				case Styling.DisplayKind.Inline :
 					isInline = true;
 					break;
 			}

@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 
-using gi = App.Html.Styling;
+using Styling = App.Html.Styling;
 	
 namespace HtmlElements
 {
@@ -25,7 +25,7 @@ namespace HtmlElements
 		/// <returns>
 		/// This function returns an instance of Caption object.
 		/// </returns>
-		internal  CaptionTag( HtmlTokenizer tokenizer, gi.StyleContext context ) 
+		internal  CaptionTag( HtmlTokenizer tokenizer, Styling.StyleContext context ) 
 		{
 			
 			while(!tokenizer.IsTagEnd())
@@ -55,7 +55,7 @@ namespace HtmlElements
 							style = tokenizer.ReadAttributeValueUntilQuote();
 							if(style!=null)
 							{
-							InlineStyle = new gi.StyleEntry2(context.ParseInline( style.ToCharArray(),0, style.Length ));
+							InlineStyle = new Styling.StyleEntry2(context.ParseInline( style.ToCharArray(),0, style.Length ));
 							}
 						}
 						break;

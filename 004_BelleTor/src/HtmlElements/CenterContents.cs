@@ -1,4 +1,4 @@
-using gi = App.Html.Styling;
+using Styling = App.Html.Styling;
 
 namespace HtmlElements
 {
@@ -23,7 +23,7 @@ namespace HtmlElements
 		/// <returns>
 		/// Returns an instance of ContentParser class.
 		/// </returns>
-		internal CenterContents( HtmlTokenizer tokenizer,ElementList2 tagList,gi.StyleContext context )
+		internal CenterContents( HtmlTokenizer tokenizer,ElementList2 tagList,Styling.StyleContext context )
 			: base( tokenizer,tagList,context )
 		{ }
 			

@@ -1,7 +1,6 @@
 using System.Diagnostics;
 
-using gi = App.Html.Styling;
-using ca = Layout;
+using Styling = App.Html.Styling;
 
 namespace HtmlElements
 {
@@ -35,7 +34,7 @@ namespace HtmlElements
 		/// <returns>
 		/// Returns an instance of Center class.
 		/// </returns>
-		internal  CenterElement( CenterTag tag , ElementList2 tagList , HtmlTokenizer tokenizer, gi.StyleContext context )
+		internal  CenterElement( CenterTag tag , ElementList2 tagList , HtmlTokenizer tokenizer, Styling.StyleContext context )
 			: base(null)
 		{
 			centerTag = tag;
@@ -97,15 +96,15 @@ namespace HtmlElements
 		}
 				
 
-		internal override ca.LayoutElement BuildLayoutElement(gi.StyleContext context, ca.LayoutElement parent)
+		internal override Layout.LayoutElement BuildLayoutElement(Styling.StyleContext context, Layout.LayoutElement parent)
 		{
-			ca.ParagraphElement paragraph = new ca.ParagraphElement();
+			Layout.ParagraphElement paragraph = new Layout.ParagraphElement();
 			
 			context.PushElement(HtmlTag);
 			
 			context.ApplyStyles(paragraph);
 		
-			paragraph.BoxStyles.Border.TextColor = ((ca.TextStyle)paragraph.Styles).TextColor;
+			paragraph.BoxStyles.Border.TextColor = ((Layout.TextStyle)paragraph.Styles).TextColor;
 		
 			context.ApplyBoxStyles(paragraph);
 			
@@ -114,13 +113,13 @@ namespace HtmlElements
 	
 			switch(paragraph.BoxStyles.Display)
 			{
-				case gi.DisplayKind.None : 
+				case Styling.DisplayKind.None : 
 					paragraph = null;
 					visible = false;
 					context.LevelAdded = false;
 					break;
 					
-				case gi.DisplayKind.Inline :
+				case Styling.DisplayKind.Inline :
 					isInline = true;
 					break;
 			}
@@ -134,33 +133,33 @@ namespace HtmlElements
 				// When the text alignment is still the default, or the paragraph has its own
 				// style, it is forced to centre. A centre text-align entry is also registered
 				// under this tag's hash, so the content inherits it.
-				if (((ca.TextStyle)paragraph.Styles).IsDefaultTextAlign||paragraph.IsOwnStyle)
+				if (((Layout.TextStyle)paragraph.Styles).IsDefaultTextAlign||paragraph.IsOwnStyle)
 				{
-					((ca.TextStyle)paragraph.Styles).TextAlign = gi.TextAlignKind.Center;
+					((Layout.TextStyle)paragraph.Styles).TextAlign = Styling.TextAlignKind.Center;
 
-					gi.StyleEntry[] entries = new gi.StyleEntry[1];
-					gi.TextAlignStyle alignStyle = new gi.TextAlignStyle();
-					alignStyle.TextAlignValue = new gi.TextAlignValue(
-							gi.TextAlignKind.Center );
-					entries[0] = new gi.StyleEntry(1982903832,alignStyle);
+					Styling.StyleEntry[] entries = new Styling.StyleEntry[1];
+					Styling.TextAlignStyle alignStyle = new Styling.TextAlignStyle();
+					alignStyle.TextAlignValue = new Styling.TextAlignValue(
+							Styling.TextAlignKind.Center );
+					entries[0] = new Styling.StyleEntry(1982903832,alignStyle);
 					
-					gi.StyleEntry2 style = new gi.StyleEntry2( entries );
+					Styling.StyleEntry2 style = new Styling.StyleEntry2( entries );
 					context.PushElement(HtmlTag.HashName,style);
 					// Marks that a style level was added for this element, matching the level pop
 					// done below.
 					context.LevelAdded = true;
 				}
 			
-				gi.StyleResolver.AdjustFontSize(paragraph);
-				gi.StyleResolver.UpdateLineHeight(paragraph,context);
+				Styling.StyleResolver.AdjustFontSize(paragraph);
+				Styling.StyleResolver.UpdateLineHeight(paragraph,context);
 			
-				ca.UnitResolver.ResolveAllUnits( (ca.TextStyle)paragraph.Styles, paragraph.BoxStyles, isInline );
+				Layout.UnitResolver.ResolveAllUnits( (Layout.TextStyle)paragraph.Styles, paragraph.BoxStyles, isInline );
 			
 				// A background image is loaded only when a URL was given. Relative URLs use the
 				// document's base path.
 				if(paragraph.BoxStyles.Background.ImageUrl != null)
 				{					
-					paragraph.BackgroundImageResource = ca.ImageCache.LoadImage(
+					paragraph.BackgroundImageResource = Layout.ImageCache.LoadImage(
 					  context,paragraph.BoxStyles.Background.ImageUrl,context.BaseHtmlPath);	
 				}
 			

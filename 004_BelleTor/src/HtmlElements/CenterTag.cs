@@ -1,6 +1,6 @@
 using System.Diagnostics;
 
-using gi = App.Html.Styling;
+using Styling = App.Html.Styling;
 	
 namespace HtmlElements
 {
@@ -21,7 +21,7 @@ namespace HtmlElements
 		/// <returns>
 		/// This function returns an instance of Center object.
 		/// </returns>
-		internal  CenterTag( HtmlTokenizer tokenizer, gi.StyleContext context ) 
+		internal  CenterTag( HtmlTokenizer tokenizer, Styling.StyleContext context ) 
 		{
 			
 			// The first usable id, class and style are kept, and later repeats are ignored.
@@ -52,7 +52,7 @@ namespace HtmlElements
 							style = tokenizer.ReadAttributeValueUntilQuote();
 							if(style!=null)
 							{
-							InlineStyle = new gi.StyleEntry2(context.ParseInline( style.ToCharArray(),0, style.Length ));
+							InlineStyle = new Styling.StyleEntry2(context.ParseInline( style.ToCharArray(),0, style.Length ));
 							}
 						}
 						break;

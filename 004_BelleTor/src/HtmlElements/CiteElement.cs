@@ -1,8 +1,7 @@
 using System.Diagnostics;
 
 using Core.BelleTor.PageElements.Html;
-using gi = App.Html.Styling;
-using ca = Layout;
+using Styling = App.Html.Styling;
 
 namespace HtmlElements
 {
@@ -37,7 +36,7 @@ namespace HtmlElements
 		/// <returns>
 		/// Returns an instance of Cite class.
 		/// </returns>
-		internal  CiteElement( CiteTag tag, ElementList2 tagList , HtmlTokenizer tokenizer, gi.StyleContext context )
+		internal  CiteElement( CiteTag tag, ElementList2 tagList , HtmlTokenizer tokenizer, Styling.StyleContext context )
 			: base( null )
 		{
 			citeTag = tag;
@@ -117,15 +116,15 @@ namespace HtmlElements
 		/// <returns>
 		/// Returns the span element whose properties are set, or null when it is not displayed.
 		/// </returns>
-		internal override ca.LayoutElement BuildLayoutElement(gi.StyleContext context, ca.LayoutElement parent)
+		internal override Layout.LayoutElement BuildLayoutElement(Styling.StyleContext context, Layout.LayoutElement parent)
 		{
-			ca.SpanElement span = new ca.SpanElement();
+			Layout.SpanElement span = new Layout.SpanElement();
 			
 			context.PushElement(HtmlTag);
 			
 			context.ApplyStyles(span);
 		
-			span.BoxStyles.Border.TextColor = ((ca.TextStyle)span.Styles).TextColor;
+			span.BoxStyles.Border.TextColor = ((Layout.TextStyle)span.Styles).TextColor;
 			// Box styles are applied only when the content is valid. Otherwise the span keeps only
 			// its text styles.
 			if(isValidContent==true)
@@ -140,13 +139,13 @@ namespace HtmlElements
 			// below.
 			switch(span.BoxStyles.Display)
 			{
-				case gi.DisplayKind.None : 
+				case Styling.DisplayKind.None : 
 					span = null;
 					visible = false;
 					context.LevelAdded = false;
 					break;
 					
-				case gi.DisplayKind.Inline :
+				case Styling.DisplayKind.Inline :
 					isInline = true;
 					break;
 			}
@@ -159,25 +158,25 @@ namespace HtmlElements
 			
 				// Records the span's current properties under this tag's hash, so nested elements
 				// inherit the span's resolved styles.
-				gi.ResourceReference properties = gi.StyleResolver.GetElementProperties(span);
-				gi.StyleEntry2 entries = new gi.StyleEntry2(new gi.StyleEntry[]{
-					new gi.StyleEntry(6968946,properties)});
+				Styling.ResourceReference properties = Styling.StyleResolver.GetElementProperties(span);
+				Styling.StyleEntry2 entries = new Styling.StyleEntry2(new Styling.StyleEntry[]{
+					new Styling.StyleEntry(6968946,properties)});
 		
 				context.PushElement(HtmlTag.HashName,entries);
 			
-				ca.TextStyle textStyle = (ca.TextStyle) span.Styles;
+				Layout.TextStyle textStyle = (Layout.TextStyle) span.Styles;
 			
 				// Italic is set after the inherited styles are recorded, so it always applies to
 				// the span, even over a font-style given in CSS.
 				textStyle.Font.Style = FontStyleKind.Italic;
-				gi.StyleResolver.AdjustFontSize(span);
-				gi.StyleResolver.UpdateLineHeight(span,context);
+				Styling.StyleResolver.AdjustFontSize(span);
+				Styling.StyleResolver.UpdateLineHeight(span,context);
 			
-				ca.UnitResolver.ResolveAllUnits( textStyle, span.BoxStyles, isInline );
+				Layout.UnitResolver.ResolveAllUnits( textStyle, span.BoxStyles, isInline );
 		
 				if(span.BoxStyles.Background.ImageUrl != null)
 				{					
-					span.BackgroundImageResource = ca.ImageCache.LoadImage(
+					span.BackgroundImageResource = Layout.ImageCache.LoadImage(
 							  context,span.BoxStyles.Background.ImageUrl,
 				  			context.BaseHtmlPath);
 				}

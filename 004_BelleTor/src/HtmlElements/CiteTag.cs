@@ -1,6 +1,6 @@
 using System.Diagnostics;
 
-using gi = App.Html.Styling;
+using Styling = App.Html.Styling;
 	
 namespace HtmlElements
 {
@@ -22,7 +22,7 @@ namespace HtmlElements
 		/// <returns>
 		/// This function returns an instance of Cite object.
 		/// </returns>
-		internal  CiteTag( HtmlTokenizer tokenizer, gi.StyleContext context ) 
+		internal  CiteTag( HtmlTokenizer tokenizer, Styling.StyleContext context ) 
 		{
 			while(!tokenizer.IsTagEnd())
 			{
@@ -51,7 +51,7 @@ namespace HtmlElements
 							style = tokenizer.ReadAttributeValueUntilQuote();
 							if(style!=null)
 							{
-							InlineStyle = new gi.StyleEntry2(context.ParseInline( style.ToCharArray(),0, style.Length ));
+							InlineStyle = new Styling.StyleEntry2(context.ParseInline( style.ToCharArray(),0, style.Length ));
 							}
 						}
 						break;

@@ -1,7 +1,6 @@
 using System.Diagnostics;
 
-using gi = App.Html.Styling;
-using ca = Layout;
+using Styling = App.Html.Styling;
 
 namespace HtmlElements
 {
@@ -36,7 +35,7 @@ namespace HtmlElements
 		/// <returns>
 		/// Returns an instance of Code class.
 		/// </returns>
-		internal  CodeElement( CodeTag tag, ElementList2 tagList , HtmlTokenizer tokenizer, gi.StyleContext context )
+		internal  CodeElement( CodeTag tag, ElementList2 tagList , HtmlTokenizer tokenizer, Styling.StyleContext context )
 			: base( null )
 		{
 			
@@ -132,17 +131,17 @@ namespace HtmlElements
 		/// <returns>
 		/// Returns an instance of Element class where the properties are set.
 		/// </returns>
-		internal override ca.LayoutElement BuildLayoutElement(gi.StyleContext context, ca.LayoutElement parent)
+		internal override Layout.LayoutElement BuildLayoutElement(Styling.StyleContext context, Layout.LayoutElement parent)
 		{
 			// ContainerElement2 is used here, unlike the span built for cite. The parsing and
 			// styling steps are otherwise the same.
-			ca.ContainerElement2 microcode = new ca.ContainerElement2();
+			Layout.ContainerElement2 microcode = new Layout.ContainerElement2();
 			
 			context.PushElement(HtmlTag);
 			
 			context.ApplyStyles(microcode);
 		
-			microcode.BoxStyles.Border.TextColor = ((ca.TextStyle)microcode.Styles).TextColor;
+			microcode.BoxStyles.Border.TextColor = ((Layout.TextStyle)microcode.Styles).TextColor;
 			// Box styles are applied only to valid content, which leaves invalid content without
 			// borders, padding or display settings from CSS.
 			if(isValidContent==true)
@@ -157,13 +156,13 @@ namespace HtmlElements
 			// below still runs.
 			switch(microcode.BoxStyles.Display)
 			{
-				case gi.DisplayKind.None : 
+				case Styling.DisplayKind.None : 
 					microcode = null;
 					visible = false;
 					context.LevelAdded = false;
 					break;
 					
-				case gi.DisplayKind.Inline :
+				case Styling.DisplayKind.Inline :
 					isInline = true;
 					break;
 			}
@@ -176,26 +175,26 @@ namespace HtmlElements
 			
 				// The properties are recorded before the font change, so descendants inherit the
 				// resolved styles without the monospace override.
-				gi.ResourceReference properties = gi.StyleResolver.GetElementProperties(microcode);
-				gi.StyleEntry2 entries = new gi.StyleEntry2(new gi.StyleEntry[]{
-					new gi.StyleEntry(6968946,properties)});
+				Styling.ResourceReference properties = Styling.StyleResolver.GetElementProperties(microcode);
+				Styling.StyleEntry2 entries = new Styling.StyleEntry2(new Styling.StyleEntry[]{
+					new Styling.StyleEntry(6968946,properties)});
 		
 				context.PushElement(HtmlTag.HashName,entries);
 			
-				ca.TextStyle textStyle = (ca.TextStyle) microcode.Styles;
+				Layout.TextStyle textStyle = (Layout.TextStyle) microcode.Styles;
 			
 				// The monospace font replaces any font family from CSS. Size and line height are
 				// then computed for that font.
 				textStyle.Font.FontNames = "monospace";
-				gi.StyleResolver.AdjustFontSize(microcode);
-				gi.StyleResolver.UpdateLineHeight(microcode,context);
+				Styling.StyleResolver.AdjustFontSize(microcode);
+				Styling.StyleResolver.UpdateLineHeight(microcode,context);
 			
-				ca.UnitResolver.ResolveAllUnits( (ca.TextStyle)microcode.Styles, microcode.BoxStyles, isInline );
+				Layout.UnitResolver.ResolveAllUnits( (Layout.TextStyle)microcode.Styles, microcode.BoxStyles, isInline );
 		
 				if(microcode.BoxStyles.Background.ImageUrl != null)
 				{					
 					
-					microcode.BackgroundImageResource = ca.ImageCache.LoadImage(
+					microcode.BackgroundImageResource = Layout.ImageCache.LoadImage(
 							  context,microcode.BoxStyles.Background.ImageUrl,
 				  			context.BaseHtmlPath);
 				}

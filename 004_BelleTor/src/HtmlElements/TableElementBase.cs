@@ -1,9 +1,7 @@
 using System;
 using System.Diagnostics;
 
-using an = Units;
-using gi = App.Html.Styling;
-using ca = Layout;
+using Styling = App.Html.Styling;
 
 namespace HtmlElements
 {
@@ -13,15 +11,15 @@ namespace HtmlElements
 	/// </summary>
 	internal  abstract class TableElementBase : HtmlLayoutNode
 	{
-		private gi.BorderDeclaration parentBorder;
-		private gi.PaddingArrayRule parentPadding;
+		private Styling.BorderDeclaration parentBorder;
+		private Styling.PaddingArrayRule parentPadding;
 		private bool colGroupContent;
 		private int tableIndex;
 		private int rowIndex;
 		private int nextRowIndex;
 		private int columnCount;
 		private int columnIndex;
-		private ca.TableStyleSet parentTableStyle;
+		private Layout.TableStyleSet parentTableStyle;
 		
 		
 		/// <summary>
@@ -135,7 +133,7 @@ namespace HtmlElements
 		/// <value>
 		/// An TableStyle instance containing the parent layout element's table style.
 		/// </value>
-		internal ca.TableStyleSet ParentTableStyle 
+		internal Layout.TableStyleSet ParentTableStyle 
 		{						 
 			[DebuggerHidden, DebuggerStepThrough] get { return parentTableStyle; }
 			[DebuggerHidden, DebuggerStepThrough] set { parentTableStyle = value; }
@@ -148,7 +146,7 @@ namespace HtmlElements
 		/// <value>
 		/// An Border instance containing the parent element's border details.
 		/// </value>
-		internal gi.BorderDeclaration ParentBorder
+		internal Styling.BorderDeclaration ParentBorder
 		{
 			[DebuggerHidden, DebuggerStepThrough] get { return parentBorder; }
 			[DebuggerHidden, DebuggerStepThrough] set { parentBorder = value; }
@@ -161,7 +159,7 @@ namespace HtmlElements
 		/// <value>
 		/// An Padding instance containing the parent element's padding details.
 		/// </value>
-		internal gi.PaddingArrayRule ParentPadding
+		internal Styling.PaddingArrayRule ParentPadding
 		{
 			[DebuggerHidden, DebuggerStepThrough] get { return parentPadding; }
 			[DebuggerHidden, DebuggerStepThrough] set { parentPadding = value; }
@@ -178,7 +176,7 @@ namespace HtmlElements
 		/// <returns>
 		/// An int specifying the maximum number of columns in the LineList instance.
 		/// </returns>
-		internal int CountColumns( ca.LineList lines )
+		internal int CountColumns( Layout.LineList lines )
 		{
 			// Makes one slot row per line. A slot row stays null until a row element fills it.
 			TableSlot[][] slots = new TableSlot[lines.LineCount][];
@@ -200,11 +198,11 @@ namespace HtmlElements
 		/// <returns>
 		/// An int specifying the maximum number of columns in the LineList instance.
 		/// </returns>
-		private int CountSlotColumns( ca.LineList lines, TableSlot[][] slots )
+		private int CountSlotColumns( Layout.LineList lines, TableSlot[][] slots )
 		{
 			// Header, group and footer boxes report their own column counts, and only the last one
 			// of each kind is kept. The number of rows is taken from the slot grid.
-			ca.LineNode node = lines.Head;
+			Layout.LineNode node = lines.Head;
 			
 			int headerColumns=0;
 			int groupColumns=0;
@@ -213,27 +211,27 @@ namespace HtmlElements
 
 			while(node!=null && node.Line != null)
 			{
-				for(ca.ElementNode item = node.Line.Elements.Head;
+				for(Layout.ElementNode item = node.Line.Elements.Head;
 					item!=null && item.Element!= null;
 					item = item.Next)
 				{
-					ca.BoxLayoutElement box = (ca.BoxLayoutElement) item.Element;
+					Layout.BoxLayoutElement box = (Layout.BoxLayoutElement) item.Element;
 
 					switch(box.Id)
 					{
 						case 889490394:
 	
-							headerColumns = ((ca.TableHeaderElement) box).ColumnCount;
+							headerColumns = ((Layout.TableHeaderElement) box).ColumnCount;
 							break;
 
 						case 718642778:
 	
-							groupColumns = ((ca.TableElement3) box).ColumnCount;
+							groupColumns = ((Layout.TableElement3) box).ColumnCount;
 							break;
 
 						case 442866842:
 
-							footerColumns = ((ca.TableFooterElement) box).ColumnCount;
+							footerColumns = ((Layout.TableFooterElement) box).ColumnCount;
 							break;
 
 						// This case handles a row. The first row to reach an index sizes its slot
@@ -293,19 +291,19 @@ namespace HtmlElements
 		/// column span, and rowspan slots are placed in the rows below, at the cell's starting
 		/// column only.
 		/// </summary>
-		private void FillCellSlots( ca.LineList lines, TableSlot[][] slots, int row, int start)
+		private void FillCellSlots( Layout.LineList lines, TableSlot[][] slots, int row, int start)
 		{
-			ca.LineNode node = lines.Head;
+			Layout.LineNode node = lines.Head;
 
 			int column = start;
 
 			while( node!=null && node.Line != null )
 			{
-				for(ca.ElementNode item = node.Line.Elements.Head;
+				for(Layout.ElementNode item = node.Line.Elements.Head;
 					item!=null && item.Element!= null;
 					item = item.Next)
 				{
-					ca.BoxLayoutElement box = (ca.BoxLayoutElement) item.Element;
+					Layout.BoxLayoutElement box = (Layout.BoxLayoutElement) item.Element;
 					switch(box.Id)
 					{
 						case 3034:
@@ -313,8 +311,8 @@ namespace HtmlElements
 				
 							int rowSpan,colSpan;
 				
-							rowSpan = ((ca.TextStyle)box.Styles).RowSpan;
-							colSpan = ((ca.TextStyle)box.Styles).ColSpan;
+							rowSpan = ((Layout.TextStyle)box.Styles).RowSpan;
+							colSpan = ((Layout.TextStyle)box.Styles).ColSpan;
 
 							TableSlot slot = new TableSlot();
 
@@ -385,19 +383,19 @@ namespace HtmlElements
 		/// <returns>
 		/// Returns int specifying the sum of the column spans of the elements in the specified line.
 		/// </returns> 
-		private int SumColSpans( ca.LayoutLine line )
+		private int SumColSpans( Layout.LayoutLine line )
 		{
 			int total = 0;
 			int span = 0;
 			if(line != null)
 			{
-				for(ca.ElementNode item = line.Elements.Head;
+				for(Layout.ElementNode item = line.Elements.Head;
 					item!=null && item.Element!= null;
 					item = item.Next)
 				{
 					// No minimum is applied here, so a zero or negative span lowers the total and
 					// the slot row starts smaller, growing as cells are placed.
-					span = ((ca.TextStyle)item.Element.Styles).ColSpan;
+					span = ((Layout.TextStyle)item.Element.Styles).ColSpan;
 					total += span;
 				}
 			}
@@ -447,21 +445,21 @@ namespace HtmlElements
 		/// Only the first line of the row is checked. Any span larger than maxRows is cut down to
 		/// maxRows.
 		/// </summary>
-		private void ClampRowSpans( int maxRows, ca.LineList lines )
+		private void ClampRowSpans( int maxRows, Layout.LineList lines )
 		{
 			if(lines != null && lines.Head != null)
 			{
-				ca.LayoutLine line=lines.Head.Line;
+				Layout.LayoutLine line=lines.Head.Line;
 				
 				if(line!=null)
 				{
-					for(ca.ElementNode item = line.Elements.Head;
+					for(Layout.ElementNode item = line.Elements.Head;
 						item!=null && item.Element!=null;
 						item = item.Next)
 					{
-						if(((ca.TextStyle)item.Element.Styles).RowSpan > maxRows)
+						if(((Layout.TextStyle)item.Element.Styles).RowSpan > maxRows)
 						{
-							((ca.TextStyle)item.Element.Styles).RowSpan = maxRows;
+							((Layout.TextStyle)item.Element.Styles).RowSpan = maxRows;
 						}
 					}
 				}
@@ -474,19 +472,19 @@ namespace HtmlElements
 		/// For example, with 4 lines the first row is limited to 4, the second to 3, and so on.
 		/// Header, group and footer sections are handled recursively with their own row counts.
 		/// </summary>
-		internal void ClampNestedRowSpans( ca.LineList lines )
+		internal void ClampNestedRowSpans( Layout.LineList lines )
 		{
 			if(lines!=null)
 			{
-				ca.LineNode node = lines.Head;
+				Layout.LineNode node = lines.Head;
 
 				int remainingRows = lines.LineCount;
 
 				while(node != null && node.Line != null)
 				{
-					for(ca.ElementNode item = node.Line.Elements.Head; item!=null && item.Element != null;item = item.Next)
+					for(Layout.ElementNode item = node.Line.Elements.Head; item!=null && item.Element != null;item = item.Next)
 					{
-						ca.BoxLayoutElement box = (ca.BoxLayoutElement)item.Element;
+						Layout.BoxLayoutElement box = (Layout.BoxLayoutElement)item.Element;
 
 						switch(box.Id)
 						{
@@ -515,7 +513,7 @@ namespace HtmlElements
 		/// Left and right are always merged. Top and bottom are merged only when the caller asks
 		/// for them.
 		/// </summary>
-		internal void CollapseBorders( ca.LayoutElement element, ca.LayoutElement other, bool collapseTop, bool collapseBottom )
+		internal void CollapseBorders( Layout.LayoutElement element, Layout.LayoutElement other, bool collapseTop, bool collapseBottom )
 		{
 			CollapseLeftBorder( element, other);
 			
@@ -533,7 +531,7 @@ namespace HtmlElements
 		}
 		
 
-		internal void CollapseAllBorders( ca.LayoutElement element, ca.LayoutElement other)
+		internal void CollapseAllBorders( Layout.LayoutElement element, Layout.LayoutElement other)
 		{
 			CollapseLeftBorder(element,other);
 			CollapseRightBorder(element,other);
@@ -546,13 +544,13 @@ namespace HtmlElements
 		/// Cells on the outer edge merge with the table border on that side. Top is always merged.
 		/// The bottom test holds only for a rowspan of 1, whatever the row index.
 		/// </summary>
-		internal void CollapseTableBorders( ca.BoxLayoutElement table, int columnCount )
+		internal void CollapseTableBorders( Layout.BoxLayoutElement table, int columnCount )
 		{
 			if(table.Lines!=null)
 			{
-				ca.LineNode node = table.Lines.Head;
+				Layout.LineNode node = table.Lines.Head;
 			
-				ca.ElementNode item = null;
+				Layout.ElementNode item = null;
 			
 				while(node!=null && node.Line != null)
 				{
@@ -562,7 +560,7 @@ namespace HtmlElements
 
 					while(item!=null && item.Element != null)
 					{
-						ca.TableCellElement cell = (ca.TableCellElement)item.Element;
+						Layout.TableCellElement cell = (Layout.TableCellElement)item.Element;
 						
 						if(cell.ColumnIndex == 0)
 						{
@@ -574,12 +572,12 @@ namespace HtmlElements
 						// The cell reaches the right edge when it starts in the last column or
 						// when its column span ends there.
 						if((cell.ColumnIndex == columnCount - 1)
-							||((cell.ColumnIndex + ((ca.TextStyle)cell.Styles).ColSpan - 1) == (columnCount - 1)))
+							||((cell.ColumnIndex + ((Layout.TextStyle)cell.Styles).ColSpan - 1) == (columnCount - 1)))
 						{
 							CollapseRightBorder(cell,table);
 						}
 
-						if(cell.RowIndex == (cell.RowIndex + ((ca.TextStyle)cell.Styles).RowSpan - 1))
+						if(cell.RowIndex == (cell.RowIndex + ((Layout.TextStyle)cell.Styles).RowSpan - 1))
 						{
 							CollapseBottomBorder(cell,table);
 						}
@@ -600,22 +598,22 @@ namespace HtmlElements
 		/// compare true under LessThan, or under Equal together with a lower style enum value on the
 		/// element. When neither box has a style, the width becomes zero.
 		/// </summary>
-		private void CollapseLeftBorder(ca.LayoutElement element,ca.LayoutElement other) 
+		private void CollapseLeftBorder(Layout.LayoutElement element,Layout.LayoutElement other) 
 		{ 
-			if(other.BoxStyles.Border.LeftStyle == gi.BorderStyleKind.Hidden) 
+			if(other.BoxStyles.Border.LeftStyle == Styling.BorderStyleKind.Hidden) 
 			{ 
-				element.BoxStyles.Border.LeftWidth = an.Length2.Zero;
-				element.BoxStyles.Border.LeftStyle = gi.BorderStyleKind.Hidden;
+				element.BoxStyles.Border.LeftWidth = Units.Length2.Zero;
+				element.BoxStyles.Border.LeftStyle = Styling.BorderStyleKind.Hidden;
 				return; 
 			}
  
-			if(element.BoxStyles.Border.LeftStyle != gi.BorderStyleKind.None) 
+			if(element.BoxStyles.Border.LeftStyle != Styling.BorderStyleKind.None) 
 			{ 
-				if(an.Length2.LessThan(element.BoxStyles.Border.LeftWidth, other.BoxStyles.Border.LeftWidth)) 
+				if(Units.Length2.LessThan(element.BoxStyles.Border.LeftWidth, other.BoxStyles.Border.LeftWidth)) 
 				{ 
 					CopyLeftBorder(element,other);
 				} 
-				else if((an.Length2.Equal(element.BoxStyles.Border.LeftWidth, other.BoxStyles.Border.LeftWidth)
+				else if((Units.Length2.Equal(element.BoxStyles.Border.LeftWidth, other.BoxStyles.Border.LeftWidth)
 					&& (element.BoxStyles.Border.LeftStyle < other.BoxStyles.Border.LeftStyle))) 
 				{
 					CopyLeftBorder(element,other);
@@ -623,7 +621,7 @@ namespace HtmlElements
 			} 
 			else 
 			{ 
-				if(other.BoxStyles.Border.LeftStyle != gi.BorderStyleKind.None) 
+				if(other.BoxStyles.Border.LeftStyle != Styling.BorderStyleKind.None) 
 				{ 
 					CopyLeftBorder(element,other);
 				} 
@@ -631,27 +629,27 @@ namespace HtmlElements
 				{ 
 					//Both the current element and the previous element's style is set to none, 
 					//so set the width of the current element to 0 
-					element.BoxStyles.Border.LeftWidth = an.Length2.Zero; 
+					element.BoxStyles.Border.LeftWidth = Units.Length2.Zero; 
 				} 
 			} 
 		} 
 
-		private void CollapseRightBorder(ca.LayoutElement element,ca.LayoutElement other) 
+		private void CollapseRightBorder(Layout.LayoutElement element,Layout.LayoutElement other) 
 		{ 
-			if(other.BoxStyles.Border.RightStyle == gi.BorderStyleKind.Hidden) 
+			if(other.BoxStyles.Border.RightStyle == Styling.BorderStyleKind.Hidden) 
 			{ 
-				element.BoxStyles.Border.RightWidth = an.Length2.Zero;
-				element.BoxStyles.Border.RightStyle = gi.BorderStyleKind.Hidden;
+				element.BoxStyles.Border.RightWidth = Units.Length2.Zero;
+				element.BoxStyles.Border.RightStyle = Styling.BorderStyleKind.Hidden;
 				return; 
 			}
 			
-			if(element.BoxStyles.Border.RightStyle != gi.BorderStyleKind.None) 
+			if(element.BoxStyles.Border.RightStyle != Styling.BorderStyleKind.None) 
 			{ 
-				if(an.Length2.LessThan(element.BoxStyles.Border.RightWidth, other.BoxStyles.Border.RightWidth)) 
+				if(Units.Length2.LessThan(element.BoxStyles.Border.RightWidth, other.BoxStyles.Border.RightWidth)) 
 				{ 
 					CopyRightBorder(element,other);
 				} 
-				else if((an.Length2.Equal(element.BoxStyles.Border.RightWidth, other.BoxStyles.Border.RightWidth) 
+				else if((Units.Length2.Equal(element.BoxStyles.Border.RightWidth, other.BoxStyles.Border.RightWidth) 
 					&& (element.BoxStyles.Border.RightStyle < other.BoxStyles.Border.RightStyle))) 
 				{
 					CopyRightBorder(element,other);
@@ -659,7 +657,7 @@ namespace HtmlElements
 			} 
 			else 
 			{ 
-				if(other.BoxStyles.Border.RightStyle != gi.BorderStyleKind.None) 
+				if(other.BoxStyles.Border.RightStyle != Styling.BorderStyleKind.None) 
 				{ 
 					CopyRightBorder(element,other);
 				} 
@@ -667,27 +665,27 @@ namespace HtmlElements
 				{ 
 					//Both the current element and the previous element's style is set to none, 
 					//so set the width of the current element to 0 
-					element.BoxStyles.Border.RightWidth = an.Length2.Zero; 
+					element.BoxStyles.Border.RightWidth = Units.Length2.Zero; 
 				}  
 			} 
 		} 
 
-		private void CollapseTopBorder(ca.LayoutElement element,ca.LayoutElement other) 
+		private void CollapseTopBorder(Layout.LayoutElement element,Layout.LayoutElement other) 
 		{ 
-			if(other.BoxStyles.Border.TopStyle == gi.BorderStyleKind.Hidden) 
+			if(other.BoxStyles.Border.TopStyle == Styling.BorderStyleKind.Hidden) 
 			{ 
-				element.BoxStyles.Border.TopWidth = an.Length2.Zero;
-				element.BoxStyles.Border.TopStyle = gi.BorderStyleKind.Hidden;
+				element.BoxStyles.Border.TopWidth = Units.Length2.Zero;
+				element.BoxStyles.Border.TopStyle = Styling.BorderStyleKind.Hidden;
 				return; 
 			}
 			
-			if(element.BoxStyles.Border.TopStyle != gi.BorderStyleKind.None) 
+			if(element.BoxStyles.Border.TopStyle != Styling.BorderStyleKind.None) 
 			{ 
-				if(an.Length2.LessThan(element.BoxStyles.Border.TopWidth, other.BoxStyles.Border.TopWidth)) 
+				if(Units.Length2.LessThan(element.BoxStyles.Border.TopWidth, other.BoxStyles.Border.TopWidth)) 
 				{ 
 					CopyTopBorder(element,other);
 				} 
-				else if((an.Length2.Equal(element.BoxStyles.Border.TopWidth, other.BoxStyles.Border.TopWidth) 
+				else if((Units.Length2.Equal(element.BoxStyles.Border.TopWidth, other.BoxStyles.Border.TopWidth) 
 					&& (element.BoxStyles.Border.TopStyle < other.BoxStyles.Border.TopStyle))) 
 				{
 					CopyTopBorder(element,other);
@@ -695,7 +693,7 @@ namespace HtmlElements
 			} 
 			else 
 			{ 
-				if(other.BoxStyles.Border.TopStyle != gi.BorderStyleKind.None) 
+				if(other.BoxStyles.Border.TopStyle != Styling.BorderStyleKind.None) 
 				{ 
 					CopyTopBorder(element,other);
 				} 
@@ -703,27 +701,27 @@ namespace HtmlElements
 				{ 
 					//Both the current element and the previous element's style is set to none, 
 					//so set the width of the current element to 0 
-					element.BoxStyles.Border.TopWidth = an.Length2.Zero; 
+					element.BoxStyles.Border.TopWidth = Units.Length2.Zero; 
 				}  
 			} 
 		} 
 
-		private void CollapseBottomBorder(ca.LayoutElement element,ca.LayoutElement other) 
+		private void CollapseBottomBorder(Layout.LayoutElement element,Layout.LayoutElement other) 
 		{ 
-			if(other.BoxStyles.Border.BottomStyle == gi.BorderStyleKind.Hidden) 
+			if(other.BoxStyles.Border.BottomStyle == Styling.BorderStyleKind.Hidden) 
 			{ 
-				element.BoxStyles.Border.BottomWidth = an.Length2.Zero;
-				element.BoxStyles.Border.BottomStyle = gi.BorderStyleKind.Hidden;
+				element.BoxStyles.Border.BottomWidth = Units.Length2.Zero;
+				element.BoxStyles.Border.BottomStyle = Styling.BorderStyleKind.Hidden;
 				return; 
 			}
 			
-			if(element.BoxStyles.Border.BottomStyle != gi.BorderStyleKind.None) 
+			if(element.BoxStyles.Border.BottomStyle != Styling.BorderStyleKind.None) 
 			{ 
-				if(an.Length2.LessThan(element.BoxStyles.Border.BottomWidth, other.BoxStyles.Border.BottomWidth)) 
+				if(Units.Length2.LessThan(element.BoxStyles.Border.BottomWidth, other.BoxStyles.Border.BottomWidth)) 
 				{ 
 					CopyBottomBorder(element,other);
 				} 
-				else if((an.Length2.Equal(element.BoxStyles.Border.BottomWidth, other.BoxStyles.Border.BottomWidth) 
+				else if((Units.Length2.Equal(element.BoxStyles.Border.BottomWidth, other.BoxStyles.Border.BottomWidth) 
 					&& (element.BoxStyles.Border.BottomStyle < other.BoxStyles.Border.BottomStyle))) 
 				{
 					CopyBottomBorder(element,other);
@@ -731,7 +729,7 @@ namespace HtmlElements
 			} 
 			else 
 			{ 
-				if(other.BoxStyles.Border.BottomStyle != gi.BorderStyleKind.None) 
+				if(other.BoxStyles.Border.BottomStyle != Styling.BorderStyleKind.None) 
 				{ 
 					CopyBottomBorder(element,other);
 				} 
@@ -739,7 +737,7 @@ namespace HtmlElements
 				{ 
 					//Both the current element and the previous element's style is set to none, 
 					//so set the width of the current element to 0 
-					element.BoxStyles.Border.BottomWidth = an.Length2.Zero; 
+					element.BoxStyles.Border.BottomWidth = Units.Length2.Zero; 
 				}  
 			}  
 		}  
@@ -749,7 +747,7 @@ namespace HtmlElements
 		/// Copies the width, style and colour. The border level is set one above the source's
 		/// level.
 		/// </summary>
-		private void CopyLeftBorder(ca.LayoutElement element,ca.LayoutElement other)
+		private void CopyLeftBorder(Layout.LayoutElement element,Layout.LayoutElement other)
 		{
 			element.BoxStyles.Border.LeftWidth  = other.BoxStyles.Border.LeftWidth;
 			element.BoxStyles.Border.LeftStyle  = other.BoxStyles.Border.LeftStyle;
@@ -758,7 +756,7 @@ namespace HtmlElements
 		}	
 
 		
-		private void CopyRightBorder(ca.LayoutElement element,ca.LayoutElement other)
+		private void CopyRightBorder(Layout.LayoutElement element,Layout.LayoutElement other)
 		{
 			element.BoxStyles.Border.RightWidth  = other.BoxStyles.Border.RightWidth;
 			element.BoxStyles.Border.RightStyle  = other.BoxStyles.Border.RightStyle;
@@ -767,7 +765,7 @@ namespace HtmlElements
 		}	
 
 		
-		private void CopyTopBorder(ca.LayoutElement element,ca.LayoutElement other)
+		private void CopyTopBorder(Layout.LayoutElement element,Layout.LayoutElement other)
 		{
 			element.BoxStyles.Border.TopWidth  = other.BoxStyles.Border.TopWidth;
 			element.BoxStyles.Border.TopStyle  = other.BoxStyles.Border.TopStyle;
@@ -776,7 +774,7 @@ namespace HtmlElements
 		}	
 		
 		
-		private void CopyBottomBorder(ca.LayoutElement element,ca.LayoutElement other)
+		private void CopyBottomBorder(Layout.LayoutElement element,Layout.LayoutElement other)
 		{
 			element.BoxStyles.Border.BottomWidth  = other.BoxStyles.Border.BottomWidth;
 			element.BoxStyles.Border.BottomStyle  = other.BoxStyles.Border.BottomStyle;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using dyx = Core.BelleTor.Merger;
+using CoreMerger = Core.BelleTor.Merger;
 namespace BelleTor.LayoutEngine
 {
 using BelleTor.LayoutEngine.Layout;
@@ -13,7 +13,7 @@ using BelleTor.LayoutEngine.Layout;
         private PageFooter footer;
         private DetailSection detail;
         private Graphics.BelleTor.PageDimensions pageDimensions;
-        private dyx.ConditionalPdfPage pdfPage;
+        private CoreMerger.ConditionalPdfPage pdfPage;
         private DataBinding.AggregateQuery query;
         private DataBinding.AggregateFunctionList aggregateFunctionLists;
         private DataBinding.AggregateFunction2 aggregateFunctions;
@@ -295,7 +295,7 @@ using BelleTor.LayoutEngine.Layout;
         /// <summary>
         /// Returns the template used as the background of the report.
         /// </summary>
-        internal dyx.ConditionalPdfPage PdfPage
+        internal CoreMerger.ConditionalPdfPage PdfPage
         {
             // A template's default PDF page takes precedence over the report's own page when both
             // are set.
@@ -312,7 +312,7 @@ using BelleTor.LayoutEngine.Layout;
         /// <summary>
         /// Sets or returns the template used as the default background of the report.
         /// </summary>
-        public dyx.ConditionalPdfPage Template
+        public CoreMerger.ConditionalPdfPage Template
         {
             get
             {

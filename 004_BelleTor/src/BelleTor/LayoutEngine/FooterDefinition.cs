@@ -1,4 +1,3 @@
-using hu = Graphics.BelleTor;
 namespace BelleTor.LayoutEngine
 {
 using BelleTor.LayoutEngine.Layout;

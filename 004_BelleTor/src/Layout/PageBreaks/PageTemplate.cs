@@ -1,4 +1,3 @@
-using qj = BelleTor.LayoutEngine.Layout;
 using Core.BelleTor.Merger;
 
 namespace Layout.PageBreaks
