@@ -84,9 +84,9 @@ namespace Aggregates
 	/// <summary>
 	/// Sum(value): the total of the non-null values.
 	/// </summary>
-	internal class SummaryFunction1 : SummaryFunction
+	internal class SumFunction : SummaryFunction
 	{
-		internal SummaryFunction1(ExpressionParser parser) : base(parser, StatisticKind.Sum, "Sum")
+		internal SumFunction(ExpressionParser parser) : base(parser, StatisticKind.Sum, "Sum")
 		{
 		}
 
@@ -99,9 +99,9 @@ namespace Aggregates
 	/// <summary>
 	/// Min(value): the smallest non-null value.
 	/// </summary>
-	internal class SummaryFunction2 : SummaryFunction
+	internal class MinFunction : SummaryFunction
 	{
-		internal SummaryFunction2(ExpressionParser parser) : base(parser, StatisticKind.Min, "Min")
+		internal MinFunction(ExpressionParser parser) : base(parser, StatisticKind.Min, "Min")
 		{
 		}
 
@@ -114,9 +114,9 @@ namespace Aggregates
 	/// <summary>
 	/// StdDev(value): the sample standard deviation of the non-null values.
 	/// </summary>
-	internal class SummaryFunction3 : SummaryFunction
+	internal class StdDevFunction : SummaryFunction
 	{
-		internal SummaryFunction3(ExpressionParser parser) : base(parser, StatisticKind.StandardDeviation, "StdDev")
+		internal StdDevFunction(ExpressionParser parser) : base(parser, StatisticKind.StandardDeviation, "StdDev")
 		{
 		}
 
@@ -129,9 +129,9 @@ namespace Aggregates
 	/// <summary>
 	/// Variance(value): the sample variance of the non-null values.
 	/// </summary>
-	internal class SummaryFunction4 : SummaryFunction
+	internal class VarianceFunction : SummaryFunction
 	{
-		internal SummaryFunction4(ExpressionParser parser) : base(parser, StatisticKind.Variance, "Variance")
+		internal VarianceFunction(ExpressionParser parser) : base(parser, StatisticKind.Variance, "Variance")
 		{
 		}
 

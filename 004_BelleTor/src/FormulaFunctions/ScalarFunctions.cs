@@ -10,12 +10,12 @@ namespace FormulaFunctions
 	/// <summary>
 	/// Add(a, b): the decimal sum of two numbers (unlike '+', never a concatenation).
 	/// </summary>
-	internal class ScalarFunction1 : DecimalExpression
+	internal class AddFunction : DecimalExpression
 	{
 		private Expression left;
 		private Expression right;
 
-		internal ScalarFunction1(ExpressionParser parser)
+		internal AddFunction(ExpressionParser parser)
 		{
 			parser.Position++;
 			this.left = FunctionArguments.Read(parser);
@@ -60,13 +60,13 @@ namespace FormulaFunctions
 	/// Mid(text, start, length): length characters from the 1-based start; a range past the end
 	/// is cut at the end.
 	/// </summary>
-	internal class ScalarFunction2 : StringExpression
+	internal class MidFunction : StringExpression
 	{
 		private Expression operand;
 		private int start;
 		private int length;
 
-		internal ScalarFunction2(ExpressionParser parser)
+		internal MidFunction(ExpressionParser parser)
 		{
 			parser.Position++;
 			this.operand = FunctionArguments.Read(parser);
@@ -169,9 +169,9 @@ namespace FormulaFunctions
 	/// <summary>
 	/// Trim(text): without leading and trailing white space.
 	/// </summary>
-	internal class ScalarFunction3 : TextFunction
+	internal class TrimFunction : TextFunction
 	{
-		internal ScalarFunction3(ExpressionParser parser) : base(parser, "Trim")
+		internal TrimFunction(ExpressionParser parser) : base(parser, "Trim")
 		{
 		}
 
@@ -189,9 +189,9 @@ namespace FormulaFunctions
 	/// <summary>
 	/// LTrim(text): without leading white space.
 	/// </summary>
-	internal class ScalarFunction4 : TextFunction
+	internal class LTrimFunction : TextFunction
 	{
-		internal ScalarFunction4(ExpressionParser parser) : base(parser, "LTrim")
+		internal LTrimFunction(ExpressionParser parser) : base(parser, "LTrim")
 		{
 		}
 
@@ -209,9 +209,9 @@ namespace FormulaFunctions
 	/// <summary>
 	/// RTrim(text): without trailing white space.
 	/// </summary>
-	internal class ScalarFunction5 : TextFunction
+	internal class RTrimFunction : TextFunction
 	{
-		internal ScalarFunction5(ExpressionParser parser) : base(parser, "RTrim")
+		internal RTrimFunction(ExpressionParser parser) : base(parser, "RTrim")
 		{
 		}
 
@@ -229,9 +229,9 @@ namespace FormulaFunctions
 	/// <summary>
 	/// Upper(text): in capitals.
 	/// </summary>
-	internal class ScalarFunction6 : TextFunction
+	internal class UpperFunction : TextFunction
 	{
-		internal ScalarFunction6(ExpressionParser parser) : base(parser, "Upper")
+		internal UpperFunction(ExpressionParser parser) : base(parser, "Upper")
 		{
 		}
 
@@ -249,9 +249,9 @@ namespace FormulaFunctions
 	/// <summary>
 	/// Lower(text): in small letters.
 	/// </summary>
-	internal class ScalarFunction7 : TextFunction
+	internal class LowerFunction : TextFunction
 	{
-		internal ScalarFunction7(ExpressionParser parser) : base(parser, "Lower")
+		internal LowerFunction(ExpressionParser parser) : base(parser, "Lower")
 		{
 		}
 
@@ -311,9 +311,9 @@ namespace FormulaFunctions
 	/// <summary>
 	/// Abs(number): the absolute value.
 	/// </summary>
-	internal class ScalarFunction8 : NumberFunction
+	internal class AbsFunction : NumberFunction
 	{
-		internal ScalarFunction8(ExpressionParser parser) : base(parser, "Abs")
+		internal AbsFunction(ExpressionParser parser) : base(parser, "Abs")
 		{
 		}
 
@@ -331,9 +331,9 @@ namespace FormulaFunctions
 	/// <summary>
 	/// Ceiling(number): the smallest whole number not below it.
 	/// </summary>
-	internal class ScalarFunction9 : NumberFunction
+	internal class CeilingFunction : NumberFunction
 	{
-		internal ScalarFunction9(ExpressionParser parser) : base(parser, "Ceiling")
+		internal CeilingFunction(ExpressionParser parser) : base(parser, "Ceiling")
 		{
 		}
 
@@ -351,9 +351,9 @@ namespace FormulaFunctions
 	/// <summary>
 	/// Truncate(number): the whole part, towards zero.
 	/// </summary>
-	internal class ScalarFunction10 : NumberFunction
+	internal class TruncateFunction : NumberFunction
 	{
-		internal ScalarFunction10(ExpressionParser parser) : base(parser, "Truncate")
+		internal TruncateFunction(ExpressionParser parser) : base(parser, "Truncate")
 		{
 		}
 
@@ -415,9 +415,9 @@ namespace FormulaFunctions
 	/// <summary>
 	/// Year(date): the year.
 	/// </summary>
-	internal class ScalarFunction11 : DatePartFunction
+	internal class YearFunction : DatePartFunction
 	{
-		internal ScalarFunction11(ExpressionParser parser) : base(parser, "Year")
+		internal YearFunction(ExpressionParser parser) : base(parser, "Year")
 		{
 		}
 
@@ -435,9 +435,9 @@ namespace FormulaFunctions
 	/// <summary>
 	/// DayOfWeek(date): 1 for Sunday to 7 for Saturday.
 	/// </summary>
-	internal class ScalarFunction12 : DatePartFunction
+	internal class DayOfWeekFunction : DatePartFunction
 	{
-		internal ScalarFunction12(ExpressionParser parser) : base(parser, "DayOfWeek")
+		internal DayOfWeekFunction(ExpressionParser parser) : base(parser, "DayOfWeek")
 		{
 		}
 

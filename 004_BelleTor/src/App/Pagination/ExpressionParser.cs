@@ -1455,9 +1455,9 @@ namespace App.Pagination
 				return new FormatFunction(this);
 			}
 
-			if (ScalarFunction1.MatchesName(expr, nameStart, nameLen))
+			if (AddFunction.MatchesName(expr, nameStart, nameLen))
 			{
-				return new ScalarFunction1(this);
+				return new AddFunction(this);
 			}
 
 			if (FormatFunction2.IsFormatToken(expr, nameStart, nameLen))
@@ -1485,14 +1485,14 @@ namespace App.Pagination
 				return new RightFunction(this);
 			}
 
-			if (ScalarFunction2.MatchesName(expr, nameStart, nameLen))
+			if (MidFunction.MatchesName(expr, nameStart, nameLen))
 			{
-				return new ScalarFunction2(this);
+				return new MidFunction(this);
 			}
 
-			if (ScalarFunction3.MatchesName(expr, nameStart, nameLen))
+			if (TrimFunction.MatchesName(expr, nameStart, nameLen))
 			{
-				return new ScalarFunction3(this);
+				return new TrimFunction(this);
 			}
 
 			if (LenFunction.MatchesLenKeyword(expr, nameStart, nameLen))
@@ -1500,24 +1500,24 @@ namespace App.Pagination
 				return new LenFunction(this);
 			}
 
-			if (ScalarFunction4.MatchesName(expr, nameStart, nameLen))
+			if (LTrimFunction.MatchesName(expr, nameStart, nameLen))
 			{
-				return new ScalarFunction4(this);
+				return new LTrimFunction(this);
 			}
 
-			if (ScalarFunction5.MatchesName(expr, nameStart, nameLen))
+			if (RTrimFunction.MatchesName(expr, nameStart, nameLen))
 			{
-				return new ScalarFunction5(this);
+				return new RTrimFunction(this);
 			}
 
-			if (ScalarFunction6.MatchesName(expr, nameStart, nameLen))
+			if (UpperFunction.MatchesName(expr, nameStart, nameLen))
 			{
-				return new ScalarFunction6(this);
+				return new UpperFunction(this);
 			}
 
-			if (ScalarFunction7.MatchesName(expr, nameStart, nameLen))
+			if (LowerFunction.MatchesName(expr, nameStart, nameLen))
 			{
-				return new ScalarFunction7(this);
+				return new LowerFunction(this);
 			}
 
 			if (ReplaceFunction.IsReplaceKeyword(expr, nameStart, nameLen))
@@ -1525,9 +1525,9 @@ namespace App.Pagination
 				return new ReplaceFunction(this);
 			}
 
-			if (ScalarFunction8.MatchesName(expr, nameStart, nameLen))
+			if (AbsFunction.MatchesName(expr, nameStart, nameLen))
 			{
-				return new ScalarFunction8(this);
+				return new AbsFunction(this);
 			}
 
 			if (PowerFunction.IsPowKeyword(expr, nameStart, nameLen))
@@ -1540,9 +1540,9 @@ namespace App.Pagination
 				return new FloorFunction(this);
 			}
 
-			if (ScalarFunction9.MatchesName(expr, nameStart, nameLen))
+			if (CeilingFunction.MatchesName(expr, nameStart, nameLen))
 			{
-				return new ScalarFunction9(this);
+				return new CeilingFunction(this);
 			}
 
 			if (NegateFunction.IsNegateToken(expr, nameStart, nameLen))
@@ -1555,9 +1555,9 @@ namespace App.Pagination
 				return new RoundFunction(this);
 			}
 
-			if (ScalarFunction10.MatchesName(expr, nameStart, nameLen))
+			if (TruncateFunction.MatchesName(expr, nameStart, nameLen))
 			{
-				return new ScalarFunction10(this);
+				return new TruncateFunction(this);
 			}
 
 			if (SquareRootFunction.IsSqrtKeyword(expr, nameStart, nameLen))
@@ -1565,9 +1565,9 @@ namespace App.Pagination
 				return new SquareRootFunction(this);
 			}
 
-			if (ScalarFunction11.MatchesName(expr, nameStart, nameLen))
+			if (YearFunction.MatchesName(expr, nameStart, nameLen))
 			{
-				return new ScalarFunction11(this);
+				return new YearFunction(this);
 			}
 
 			if (MonthFunction.IsMonthToken(expr, nameStart, nameLen))
@@ -1595,9 +1595,9 @@ namespace App.Pagination
 				return new SecondFunction(this);
 			}
 
-			if (ScalarFunction12.MatchesName(expr, nameStart, nameLen))
+			if (DayOfWeekFunction.MatchesName(expr, nameStart, nameLen))
 			{
-				return new ScalarFunction12(this);
+				return new DayOfWeekFunction(this);
 			}
 
 			if (DateAddFunction.MatchesDateAddName(expr, nameStart, nameLen))
@@ -1714,13 +1714,13 @@ namespace App.Pagination
 
 			// Each aggregate creates the shared set before construction, so the node can register
 			// itself through the parser.
-			if (SummaryFunction1.MatchesName(expr, nameStart, nameLen))
+			if (SumFunction.MatchesName(expr, nameStart, nameLen))
 			{
 				if (this.reportExpressions == null)
 				{
 					this.reportExpressions = new AggregateFunction2();
 				}
-				return new SummaryFunction1(this);
+				return new SumFunction(this);
 			}
 
 			if (CountFunction.MatchesCountName(expr, nameStart, nameLen))
@@ -1768,13 +1768,13 @@ namespace App.Pagination
 				return new MedianFunction(this);
 			}
 
-			if (SummaryFunction2.MatchesName(expr, nameStart, nameLen))
+			if (MinFunction.MatchesName(expr, nameStart, nameLen))
 			{
 				if (this.reportExpressions == null)
 				{
 					this.reportExpressions = new AggregateFunction2();
 				}
-				return new SummaryFunction2(this);
+				return new MinFunction(this);
 			}
 
 			if (MaxFunction.MatchesMaxName(expr, nameStart, nameLen))
@@ -1786,22 +1786,22 @@ namespace App.Pagination
 				return new MaxFunction(this);
 			}
 
-			if (SummaryFunction3.MatchesName(expr, nameStart, nameLen))
+			if (StdDevFunction.MatchesName(expr, nameStart, nameLen))
 			{
 				if (this.reportExpressions == null)
 				{
 					this.reportExpressions = new AggregateFunction2();
 				}
-				return new SummaryFunction3(this);
+				return new StdDevFunction(this);
 			}
 
-			if (SummaryFunction4.MatchesName(expr, nameStart, nameLen))
+			if (VarianceFunction.MatchesName(expr, nameStart, nameLen))
 			{
 				if (this.reportExpressions == null)
 				{
 					this.reportExpressions = new AggregateFunction2();
 				}
-				return new SummaryFunction4(this);
+				return new VarianceFunction(this);
 			}
 
 			throw new LayoutParseException("Invalid function.");
