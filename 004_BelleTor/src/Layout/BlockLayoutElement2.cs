@@ -32,8 +32,7 @@ namespace Layout
         {
             get
             {
-                BlockLayoutElement2 LayoutElement = new BlockLayoutElement2();
-                return LayoutElement;
+                return new BlockLayoutElement2();
             }
         }
         internal override int Id

@@ -49,8 +49,7 @@ namespace Core.BelleTor.Merger
 		{
 			get
 			{
-				string newText = outline.Title.GetText();
-				return newText;
+				return outline.Title.GetText();
 			}
 		}
 
