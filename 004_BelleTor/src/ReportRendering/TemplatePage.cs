@@ -413,7 +413,7 @@ namespace ReportRendering
             if (writer.Document.StructureTreeRoot != null)
             {
                 StructParent = writer.Document.StructParentCount;
-                writer.Document.StructureTreeRoot.RegisterPage(StructParent, writer.GetObjectNumber());
+                writer.Document.StructureTreeRoot.AddParentTreeEntry(StructParent, writer.GetObjectNumber());
             }
             if (writer.ContainerTag == null)
             {
@@ -452,7 +452,7 @@ namespace ReportRendering
                 writer.Document.StructureTreeRoot.AddElement(structureElement);
                 contentWriter.McidPageElement = templateWriter.McidPageElement;
                 structureElement.KEntryList.Add(new McidReference(templateWriter.McidPageElement, StructParent, 0, writer.DrawOrder));
-                writer.Document.StructureTreeRoot.RegisterMarkedContent(StructParent, templateWriter.McidPageElement, structureElement);
+                writer.Document.StructureTreeRoot.BindMarkedContent(StructParent, templateWriter.McidPageElement, structureElement);
                 contentWriter.ContainerTag = figure;
             }
             BeginPage(contentWriter);

@@ -387,7 +387,7 @@ namespace ReportRendering {
 			// advanced on the document only at the end, once the key is written.
 			if ((writer.Document.StructureTreeRoot != null)) {
 				this.StructParent = writer.Document.StructParentCount;
-				writer.Document.StructureTreeRoot.AddPageParent(this.StructParent, writer.GetObjectNumber());
+				writer.Document.StructureTreeRoot.AddParentTreeEntry(this.StructParent, writer.GetObjectNumber());
 			}
 			StructureElement contentTag = null;
 			if ((writer.Document.Tag != null)) {
@@ -430,7 +430,7 @@ namespace ReportRendering {
 				writer.Document.StructureTreeRoot.AddElement(this.pageStructElement);
 				secondaryWriter.McidPageElement = primaryWriter.McidPageElement;
 				this.pageStructElement.KEntryList.Add(new McidReference(primaryWriter.McidPageElement, this.StructParent, 0, writer.DrawOrder));
-				writer.Document.StructureTreeRoot.AddMarkedContent(this.StructParent, primaryWriter.McidPageElement, this.pageStructElement);
+				writer.Document.StructureTreeRoot.BindMarkedContent(this.StructParent, primaryWriter.McidPageElement, this.pageStructElement);
 				secondaryWriter.ContainerTag = contentTag;
 			}
 			this.BeginPage(secondaryWriter);

@@ -124,16 +124,6 @@ namespace Units
             RecordParentObject(structParent, objectNumber, false);
         }
 
-        internal void RegisterPage(int structParent, int objectNumber)
-        {
-            RecordParentObject(structParent, objectNumber, false);
-        }
-
-        internal void AddPageParent(int structParent, int objectNumber)
-        {
-            RecordParentObject(structParent, objectNumber, false);
-        }
-
         /// <summary>
         /// Binds marked-content id mcid under struct-parent key structParent to element.
         /// </summary>
@@ -145,16 +135,6 @@ namespace Units
                 list.Add(null);
             }
             list[mcid] = element;
-        }
-
-        internal void RegisterMarkedContent(int structParent, int mcid, StructureElement element)
-        {
-            BindMarkedContent(structParent, mcid, element);
-        }
-
-        internal void AddMarkedContent(int structParent, int mcid, StructureElement element)
-        {
-            BindMarkedContent(structParent, mcid, element);
         }
 
         /// <summary>

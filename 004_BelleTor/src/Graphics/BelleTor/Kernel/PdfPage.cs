@@ -155,7 +155,7 @@ namespace Graphics.BelleTor
             if (writer.Document.StructureTreeRoot != null)
             {
                 StructParent = writer.Document.StructParentCount;
-                writer.Document.StructureTreeRoot.AddPageParent(StructParent, writer.GetObjectNumber());
+                writer.Document.StructureTreeRoot.AddParentTreeEntry(StructParent, writer.GetObjectNumber());
             }
             ContentStream resources = new ContentStream();
             ContentWriter contentWriter = new ContentWriter(this, resources, writer, writer.ContentBuffer, pageNumber, pageTotal);
