@@ -149,7 +149,7 @@ namespace Fonts {
         /// </summary>
         internal byte[] Decompress(byte[] input, int length, int compressedLength) {
             byte[] result = null;
-            eb.FlateDecoder decoder = new eb.FlateDecoder();
+            Compression.Filters.FlateDecoder decoder = new Compression.Filters.FlateDecoder();
             // Chunk size is the smaller of the two lengths, but at least one byte so the loop can
             // make progress.
             byte[] buffer = new byte[Math.Max(1, Math.Min(length, compressedLength))];

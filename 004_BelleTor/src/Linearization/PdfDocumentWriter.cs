@@ -2,7 +2,7 @@ using Core.BelleTor.IO;
 using Graphics.BelleTor;
 using App.Pdf.Writing;
 using Pdf.Parsing;
-using fp;
+using Compression.Filters;
 using System;
 using System.Runtime.InteropServices;
 

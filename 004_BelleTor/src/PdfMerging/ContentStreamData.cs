@@ -81,7 +81,7 @@ namespace PdfMerging
 			Load();
 			if (decodedBytes != null)
 			{
-				eb.FlateEncoder encoder = new eb.FlateEncoder();
+				Compression.Filters.FlateEncoder encoder = new Compression.Filters.FlateEncoder();
 				encoder.Write(decodedBytes, 0, decodedBytes.Length);
 				encoder.Finish();
 				byte[] array = new byte[(int)((float)decodedBytes.Length * 1.002f + 12f)];

@@ -170,7 +170,7 @@ namespace PdfMerging
             {
                 byte[] encoded = new byte[Length];
                 Array.Copy(source.Data, offset, encoded, 0, Length);
-                fp.AsciiHexDecoder asciiHexDecode = new fp.AsciiHexDecoder();
+                Compression.Filters.AsciiHexDecoder asciiHexDecode = new Compression.Filters.AsciiHexDecoder();
                 data = asciiHexDecode.Decode(encoded, 0);
                 if (!IsZipped && !IsLZWEncoded)
                 {
@@ -180,7 +180,7 @@ namespace PdfMerging
             if (IsZipped)
             {
                 byte[] buffer = new byte[Length * 4];
-                eb.FlateDecoder flateDecoder = new eb.FlateDecoder();
+                Compression.Filters.FlateDecoder flateDecoder = new Compression.Filters.FlateDecoder();
 
                 if (IsAscii85Encoded || IsAsciiHexEncoded)
                 {
@@ -218,14 +218,14 @@ namespace PdfMerging
             }
             if (IsLZWEncoded)
             {
-                fp.LzwDecoder lzwDecode;
+                Compression.Filters.LzwDecoder lzwDecode;
                 if (IsAscii85Encoded || IsAsciiHexEncoded)
                 {
-                    lzwDecode = new fp.LzwDecoder(data, 0, Length * 4);
+                    lzwDecode = new Compression.Filters.LzwDecoder(data, 0, Length * 4);
                 }
                 else
                 {
-                    lzwDecode = new fp.LzwDecoder(source.Data, offset, Length * 4);
+                    lzwDecode = new Compression.Filters.LzwDecoder(source.Data, offset, Length * 4);
                 }
 
                 data = new byte[lzwDecode.Length + extraBytes];

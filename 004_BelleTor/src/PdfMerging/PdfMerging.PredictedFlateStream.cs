@@ -5,7 +5,7 @@ namespace PdfMerging
         internal PredictedFlateStream(byte[] data, int offset, int length, int size, PdfArray index, PdfArray widths) : base(size, index, widths, 0)
         {
             row = new byte[base.RowLength];
-            decoder = new eb.FlateDecoder();
+            decoder = new Compression.Filters.FlateDecoder();
             decoder.SetInput(data, offset, length);
         }
 
@@ -17,6 +17,6 @@ namespace PdfMerging
 
         private byte[] row;
 
-        private eb.FlateDecoder decoder;
+        private Compression.Filters.FlateDecoder decoder;
     }
 }

@@ -1,5 +1,5 @@
 using System;
-using eb;
+using Compression.Filters;
 
 namespace PdfMerging
 {

@@ -35,7 +35,7 @@ namespace PdfMerging
     /// </summary>
     internal class TiffPredictorFilter : PredictorBase
     {
-        private readonly eb.FlateDecoder decoder = new eb.FlateDecoder();
+        private readonly Compression.Filters.FlateDecoder decoder = new Compression.Filters.FlateDecoder();
         private readonly byte[] row;
 
         internal TiffPredictorFilter(byte[] data, int offset, int length, int size, PdfArray index, PdfArray widths) : base(size, index, widths, 0)

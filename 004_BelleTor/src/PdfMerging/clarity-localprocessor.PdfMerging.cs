@@ -1,7 +1,6 @@
 using System;
 using Pdf.Parsing;
-using fp;
-using eb;
+using Compression.Filters;
 using Core.BelleTor.IO;
 using Graphics.BelleTor;
 using Core.BelleTor.Merger;

@@ -6,7 +6,7 @@ namespace Compression
     /// </summary>
     internal class ZlibInflater
     {
-        private readonly fp.FlateInflater inflater = new fp.FlateInflater();
+        private readonly Compression.Filters.FlateInflater inflater = new Compression.Filters.FlateInflater();
 
         internal void SetInput(byte[] data)
         {

@@ -1,5 +1,5 @@
 using System;
-using fp;
+using Compression.Filters;
 
 namespace PngEncoding
 {

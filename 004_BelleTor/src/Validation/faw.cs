@@ -11,7 +11,7 @@ using PdfMerging;
 using Org.BouncyCastle.Asn1;
 using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.X509;
-using fp;
+using Compression.Filters;
 using Imaging.Bmp.Options;
 
 namespace Validation

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.IO.Compression;
 
-namespace fp
+namespace Compression.Filters
 {
     /// <summary>
     /// zlib (RFC 1950) compressor that collects its input and output in memory: Write the data,

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.IO.Compression;
 
-namespace fp
+namespace Compression.Filters
 {
     /// <summary>
     /// Inflates a zlib (RFC 1950) stream: the two-byte header is checked and skipped, the deflate
@@ -215,7 +215,7 @@ namespace fp
     }
 }
 
-namespace eb
+namespace Compression.Filters
 {
     /// <summary>
     /// Incremental zlib decoder: SetInput gives the compressed bytes, Read/Inflate return the next
@@ -223,7 +223,7 @@ namespace eb
     /// </summary>
     internal class FlateDecoder
     {
-        private readonly fp.FlateInflater inflater = new fp.FlateInflater();
+        private readonly Compression.Filters.FlateInflater inflater = new Compression.Filters.FlateInflater();
 
         internal void SetInput(byte[] data, int offset, int length)
         {

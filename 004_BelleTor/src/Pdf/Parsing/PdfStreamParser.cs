@@ -5,7 +5,7 @@ using System.IO.Compression;
 using Core.BelleTor.IO;
 using Core.BelleTor.Merger;
 using PdfMerging;
-using fp;
+using Compression.Filters;
 namespace Pdf.Parsing {
     internal class PdfStreamParser : ObjectHandle {
         private SegmentedDataSource _source;
@@ -1125,7 +1125,7 @@ namespace Pdf.Parsing {
                 } else {
                     encoded = ReadSpanningBytes(length);
                 }
-                fp.AsciiHexDecoder hexDecoder = new fp.AsciiHexDecoder();
+                Compression.Filters.AsciiHexDecoder hexDecoder = new Compression.Filters.AsciiHexDecoder();
                 decoded = hexDecoder.Decode(encoded, extra);
                 if (!flate && !lzw) {
                     return decoded;
@@ -1150,7 +1150,7 @@ namespace Pdf.Parsing {
                 } else {
                     input = ReadSpanningBytes(length);
                 }
-                fp.FlateInflater inflater = new fp.FlateInflater();
+                Compression.Filters.FlateInflater inflater = new Compression.Filters.FlateInflater();
                 try {
                     inflater.SetInput(input);
                     _inflateCount = inflater.Inflate(_inflateBuffer, 0, _inflateBuffer.Length);
@@ -1174,14 +1174,14 @@ namespace Pdf.Parsing {
                 return CombineInflateChunks(extra);
             }
             if (lzw) {
-                fp.LzwDecoder lzwDecoder;
+                Compression.Filters.LzwDecoder lzwDecoder;
                 if (decoded != null) {
-                    lzwDecoder = new fp.LzwDecoder(decoded, 0, length * 4);
+                    lzwDecoder = new Compression.Filters.LzwDecoder(decoded, 0, length * 4);
                 } else if (_position + length < _data.Length) {
-                    lzwDecoder = new fp.LzwDecoder(_data, _position, length * 4);
+                    lzwDecoder = new Compression.Filters.LzwDecoder(_data, _position, length * 4);
                 } else {
                     byte[] encoded = ReadSpanningBytes(length);
-                    lzwDecoder = new fp.LzwDecoder(encoded, 0, length * 4);
+                    lzwDecoder = new Compression.Filters.LzwDecoder(encoded, 0, length * 4);
                 }
                 result = new byte[lzwDecoder.Length + extra];
                 Array.Copy(lzwDecoder.Data, result, lzwDecoder.Length);

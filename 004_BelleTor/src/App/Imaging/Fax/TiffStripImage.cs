@@ -134,7 +134,7 @@ namespace App.Imaging.Fax
                         throw new FaxDecodeException("Image Not Supported.");
                     }
                 }
-                this.data = fp.ByteAccumulator.Compress(this.pixels, 0, this.pixels.Length);
+                this.data = Compression.Filters.ByteAccumulator.Compress(this.pixels, 0, this.pixels.Length);
             }
             if (profileData != null)
             {

@@ -97,7 +97,7 @@ namespace App.Pdf.Writing
 		/// </summary>
 		internal StreamSource MergeInto(ChunkedBufferWriter stream, StreamFilter operation)
 		{
-			fp.ByteAccumulator accumulator = new fp.ByteAccumulator(accumulatorSize);
+			Compression.Filters.ByteAccumulator accumulator = new Compression.Filters.ByteAccumulator(accumulatorSize);
 			operation.BeginCapture();
 			if (currentChunk == startChunk)
 			{
@@ -133,7 +133,7 @@ namespace App.Pdf.Writing
 
 		internal StreamSource ProcessWith(StreamFilter operation)
 		{
-			fp.ByteAccumulator accumulator = new fp.ByteAccumulator(accumulatorSize);
+			Compression.Filters.ByteAccumulator accumulator = new Compression.Filters.ByteAccumulator(accumulatorSize);
 			operation.BeginCapture();
 			return ProcessChunks(accumulator, operation);
 		}
@@ -142,7 +142,7 @@ namespace App.Pdf.Writing
 		/// The filter sees every chunk through Process and only the last through Finish, after
 		/// MarkFinal, so it can close its output once.
 		/// </summary>
-		internal StreamSource ProcessChunks(fp.ByteAccumulator transform, StreamFilter operation)
+		internal StreamSource ProcessChunks(Compression.Filters.ByteAccumulator transform, StreamFilter operation)
 		{
 			if (currentChunk == startChunk)
 			{

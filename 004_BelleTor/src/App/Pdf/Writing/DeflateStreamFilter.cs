@@ -30,7 +30,7 @@ internal class DeflateStreamFilter : StreamFilter
 	/// Drains the accumulator until it asks for more input. Partial data stays in the buffer and
 	/// carries over to the next call.
 	/// </summary>
-	internal override void CollectOutput(fp.ByteAccumulator accumulator)
+	internal override void CollectOutput(Compression.Filters.ByteAccumulator accumulator)
 	{
 		do
 		{
@@ -53,7 +53,7 @@ internal class DeflateStreamFilter : StreamFilter
 	/// <summary>
 	/// Drains until compression is finished, then stores whatever partial block is left.
 	/// </summary>
-	internal override void Finish(fp.ByteAccumulator accumulator)
+	internal override void Finish(Compression.Filters.ByteAccumulator accumulator)
 	{
 		do
 		{

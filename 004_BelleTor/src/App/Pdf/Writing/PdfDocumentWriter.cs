@@ -1239,7 +1239,7 @@ namespace App.Pdf.Writing
 
       int compressedLength = 0;
 
-      fp.ByteAccumulator compressor = new fp.ByteAccumulator();
+      Compression.Filters.ByteAccumulator compressor = new Compression.Filters.ByteAccumulator();
       compressor.Write(data, 0, length);
       compressor.Finish();
       // The compressed bytes go directly to the stream and only their length is counted; the
@@ -1681,7 +1681,7 @@ namespace App.Pdf.Writing
         initValue = newValue;
       }
 
-      return fp.ByteAccumulator.Compress(indirectData, 0, indirectData.Length);
+      return Compression.Filters.ByteAccumulator.Compress(indirectData, 0, indirectData.Length);
     }
 
 

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using Core.BelleTor.IO;
 using Core.BelleTor.Merger;
-using fp;
+using Compression.Filters;
 using Graphics.BelleTor;
 using Pdf.Parsing;
 

@@ -5,9 +5,9 @@ namespace App.Pdf.Writing
 /// </summary>
 internal abstract class StreamFilter
 {
-	internal abstract void CollectOutput(fp.ByteAccumulator accumulator);
+	internal abstract void CollectOutput(Compression.Filters.ByteAccumulator accumulator);
 
-	internal abstract void Finish(fp.ByteAccumulator accumulator);
+	internal abstract void Finish(Compression.Filters.ByteAccumulator accumulator);
 
 	internal abstract StreamSource CreateSource();
 
