@@ -1,5 +1,5 @@
 using ImageModels;
-using Pixels2;
+using ImageLoading;
 
 namespace Drawing
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using Drawing;
-using Pixels2;
+using ImageLoading;
 using Core.BelleTor.Merger;
 
 namespace ImageCodecs

@@ -4,7 +4,7 @@ using Core.BelleTor.Merger;
 using Drawing;
 using Pdf.Parsing;
 using PdfMerging;
-using Pixels2;
+using ImageLoading;
 
 namespace ImageCodecs
 {

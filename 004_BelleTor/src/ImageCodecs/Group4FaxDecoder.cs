@@ -3,7 +3,7 @@ using System.Collections;
 using Graphics.BelleTor.Imaging;
 using Core.BelleTor.Merger;
 using Drawing;
-using Pixels2;
+using ImageLoading;
 
 namespace ImageCodecs
 {

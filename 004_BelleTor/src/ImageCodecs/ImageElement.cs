@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using Drawing;
-using Pixels2;
+using ImageLoading;
 using JpegDecoding;
 using Core.BelleTor.Merger;
 

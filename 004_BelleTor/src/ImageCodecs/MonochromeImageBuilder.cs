@@ -43,7 +43,7 @@ namespace ImageCodecs
 					{
 						bool black = this.setBitIsBlack == this.IsBitSet();
 						byte level = black ? (byte)0 : byte.MaxValue;
-						this.image.SetPixel(new Pixels2.ColorBrush(level, level, level), column, row);
+						this.image.SetPixel(new ImageLoading.ColorBrush(level, level, level), column, row);
 					}
 					this.bitIndex++;
 					if (this.bitIndex == 8)

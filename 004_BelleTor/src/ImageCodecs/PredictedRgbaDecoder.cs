@@ -1,7 +1,7 @@
 using Core.BelleTor.Merger;
 using Drawing;
 using ImageCodecs;
-using Pixels2;
+using ImageLoading;
 using System;
 
 namespace ImageCodecs

@@ -1,6 +1,6 @@
 using Core.BelleTor.Merger;
 using Drawing;
-using Pixels2;
+using ImageLoading;
 
 namespace ImageCodecs;
 

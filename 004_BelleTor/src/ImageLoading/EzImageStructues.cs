@@ -4,7 +4,7 @@ using Drawing;
 using Graphics;
 
 
-namespace Pixels2
+namespace ImageLoading
 {
     /// <summary>
     /// All static members and functions exposed by this class can be used to create a PixelImage 
@@ -73,7 +73,7 @@ namespace Pixels2
     }
 } //ImageLoading
 
-namespace Pixels2
+namespace ImageLoading
 {
     /// <summary>
     /// Paints one gray level with a blend factor. The 16-bit level is kept, and 8-bit targets use

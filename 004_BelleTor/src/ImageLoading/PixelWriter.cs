@@ -1,6 +1,6 @@
 using Graphics;
 
-namespace Pixels2
+namespace ImageLoading
 {
     /// <summary>
     /// Writes one pixel into image data of each pixel layout; isCustomA asks for the source

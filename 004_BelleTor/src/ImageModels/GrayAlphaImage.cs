@@ -1,4 +1,4 @@
-using Pixels2;
+using ImageLoading;
 using Graphics;
 
 namespace ImageModels

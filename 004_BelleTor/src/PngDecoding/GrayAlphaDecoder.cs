@@ -55,7 +55,7 @@ namespace PngDecoding
 					while (byteIndex < rowData.Length)
 					{
 						// 构造单个像素
-						Pixels2.LevelBrush pixel = new Pixels2.LevelBrush(rowData[byteIndex++], (Single)rowData[byteIndex++] / 255);
+						ImageLoading.LevelBrush pixel = new ImageLoading.LevelBrush(rowData[byteIndex++], (Single)rowData[byteIndex++] / 255);
 						image.SetPixel(pixel, column++, row);
 					}
 					previousRow = rowData;
@@ -112,7 +112,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.SetPixel(new Pixels2.LevelBrush(rowData[byteIndex], (Single)rowData[byteIndex + 1] / 255), column * 8, row * 8);
+						paint.SetPixel(new ImageLoading.LevelBrush(rowData[byteIndex], (Single)rowData[byteIndex + 1] / 255), column * 8, row * 8);
 						byteIndex += bytesPerPixel;
 					}
 					previousRow = rowData;
@@ -138,7 +138,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.SetPixel(new Pixels2.LevelBrush(rowData[byteIndex], (Single)rowData[byteIndex + 1] / 255), column * 8 + 4, passRow * 8);
+						paint.SetPixel(new ImageLoading.LevelBrush(rowData[byteIndex], (Single)rowData[byteIndex + 1] / 255), column * 8 + 4, passRow * 8);
 						byteIndex += bytesPerPixel;
 					}
 					previousRow = rowData;
@@ -166,7 +166,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.SetPixel(new Pixels2.LevelBrush(rowData[byteIndex], (Single)rowData[byteIndex + 1] / 255), column * 4, passRow * 8 + 4);
+						paint.SetPixel(new ImageLoading.LevelBrush(rowData[byteIndex], (Single)rowData[byteIndex + 1] / 255), column * 4, passRow * 8 + 4);
 						byteIndex += bytesPerPixel;
 					}
 					previousRow = rowData;
@@ -197,7 +197,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.SetPixel(new Pixels2.LevelBrush(rowData[byteIndex],
+						paint.SetPixel(new ImageLoading.LevelBrush(rowData[byteIndex],
 							(Single)rowData[byteIndex + 1] / 255),
 							column * 4 + 2,
 							passRow * 4);
@@ -233,7 +233,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.SetPixel(new Pixels2.LevelBrush(rowData[byteIndex],
+						paint.SetPixel(new ImageLoading.LevelBrush(rowData[byteIndex],
 							(Single)rowData[byteIndex + 1] / 255),
 							column * 2,
 							passRow * 4 + 2);
@@ -272,7 +272,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.SetPixel(new Pixels2.LevelBrush(rowData[byteIndex],
+						paint.SetPixel(new ImageLoading.LevelBrush(rowData[byteIndex],
 							(Single)rowData[byteIndex + 1] / 255),
 							column * 2 + 1,
 							passRow * 2);
@@ -315,7 +315,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.SetPixel(new Pixels2.LevelBrush(rowData[byteIndex],
+						paint.SetPixel(new ImageLoading.LevelBrush(rowData[byteIndex],
 							(Single)rowData[byteIndex + 1] / 255),
 							column,
 							passRow * 2 + 1);

@@ -51,7 +51,7 @@ namespace PngDecoding
 					while (byteIndex < rowData.Length)
 					{
 						// 构造单个像素
-						Pixels2.SolidBrush pixel = new Pixels2.SolidBrush(rowData[byteIndex++]);
+						ImageLoading.SolidBrush pixel = new ImageLoading.SolidBrush(rowData[byteIndex++]);
 						image.SetPixel(pixel, column++, row);
 					}
 					previousRow = rowData;
@@ -107,7 +107,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.SetPixel(new Pixels2.SolidBrush(rowData[byteIndex]), column * 8, row * 8);
+						paint.SetPixel(new ImageLoading.SolidBrush(rowData[byteIndex]), column * 8, row * 8);
 						byteIndex += bytesPerPixel;
 					}
 					previousRow = rowData;
@@ -132,7 +132,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.SetPixel(new Pixels2.SolidBrush(rowData[byteIndex]), column * 8 + 4, passRow * 8);
+						paint.SetPixel(new ImageLoading.SolidBrush(rowData[byteIndex]), column * 8 + 4, passRow * 8);
 
 						byteIndex += bytesPerPixel;
 					}
@@ -162,7 +162,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.SetPixel(new Pixels2.SolidBrush(rowData[byteIndex]), column * 4, passRow * 8 + 4);
+						paint.SetPixel(new ImageLoading.SolidBrush(rowData[byteIndex]), column * 4, passRow * 8 + 4);
 
 						byteIndex += bytesPerPixel;
 					}
@@ -195,7 +195,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.SetPixel(new Pixels2.SolidBrush(rowData[byteIndex]), column * 4 + 2, passRow * 4);
+						paint.SetPixel(new ImageLoading.SolidBrush(rowData[byteIndex]), column * 4 + 2, passRow * 4);
 						byteIndex += bytesPerPixel;
 					}
 					previousRow = rowData;
@@ -229,7 +229,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.SetPixel(new Pixels2.SolidBrush(rowData[byteIndex]), column * 2, passRow * 4 + 2);
+						paint.SetPixel(new ImageLoading.SolidBrush(rowData[byteIndex]), column * 2, passRow * 4 + 2);
 
 						byteIndex += bytesPerPixel;
 					}
@@ -267,7 +267,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.SetPixel(new Pixels2.SolidBrush(rowData[byteIndex]), column * 2 + 1, passRow * 2);
+						paint.SetPixel(new ImageLoading.SolidBrush(rowData[byteIndex]), column * 2 + 1, passRow * 2);
 
 						byteIndex += bytesPerPixel;
 					}
@@ -309,7 +309,7 @@ namespace PngDecoding
 					int byteIndex = 0;
 					for (int column = 0; column < columns; column++)
 					{
-						paint.SetPixel(new Pixels2.SolidBrush(rowData[byteIndex]), column, passRow * 2 + 1);
+						paint.SetPixel(new ImageLoading.SolidBrush(rowData[byteIndex]), column, passRow * 2 + 1);
 
 						byteIndex += bytesPerPixel;
 					}

@@ -1,5 +1,5 @@
 using Drawing;
-using Pixels2;
+using ImageLoading;
 using Compression;
 
 namespace PngDecoding

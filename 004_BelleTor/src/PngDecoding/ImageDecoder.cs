@@ -52,7 +52,7 @@ namespace PngDecoding
                 conversionResultImage = new Drawing.PixelImage(this.imageHeight, this.imageWidth, option);
                 conversionResultImage.BackGround = true;
 
-                Pixels2.SolidBrush brush = null;
+                ImageLoading.SolidBrush brush = null;
 
                 int numLine;
                 byte[] backgroundData = null;
@@ -67,35 +67,35 @@ namespace PngDecoding
                     {
 
                         //通过位运算判断图像点映射的点是透明点还是有色点
-                        brush = new Pixels2.SolidBrush((blockData[i] & 0x80) > 0 ? (byte)255 : (byte)0);
+                        brush = new ImageLoading.SolidBrush((blockData[i] & 0x80) > 0 ? (byte)255 : (byte)0);
                         conversionResultImage.SetPixel(brush, tempX, numLine);
 
                         //通过位运算判断图像点映射的点是透明点还是有色点
-                        brush = new Pixels2.SolidBrush((blockData[i] & 0x40) > 0 ? (byte)255 : (byte)0);
+                        brush = new ImageLoading.SolidBrush((blockData[i] & 0x40) > 0 ? (byte)255 : (byte)0);
                         conversionResultImage.SetPixel(brush, tempX + 1, numLine);
 
                         //通过位运算判断图像点映射的点是透明点还是有色点
-                        brush = new Pixels2.SolidBrush((blockData[i] & 0x20) > 0 ? (byte)255 : (byte)0);
+                        brush = new ImageLoading.SolidBrush((blockData[i] & 0x20) > 0 ? (byte)255 : (byte)0);
                         conversionResultImage.SetPixel(brush, tempX + 2, numLine);
 
                         //通过位运算判断图像点映射的点是透明点还是有色点
-                        brush = new Pixels2.SolidBrush((blockData[i] & 0x10) > 0 ? (byte)255 : (byte)0);
+                        brush = new ImageLoading.SolidBrush((blockData[i] & 0x10) > 0 ? (byte)255 : (byte)0);
                         conversionResultImage.SetPixel(brush, tempX + 3, numLine);
 
                         //通过位运算判断图像点映射的点是透明点还是有色点
-                        brush = new Pixels2.SolidBrush((blockData[i] & 0x8) > 0 ? (byte)255 : (byte)0);
+                        brush = new ImageLoading.SolidBrush((blockData[i] & 0x8) > 0 ? (byte)255 : (byte)0);
                         conversionResultImage.SetPixel(brush, tempX + 4, numLine);
 
                         //通过位运算判断图像点映射的点是透明点还是有色点
-                        brush = new Pixels2.SolidBrush((blockData[i] & 0x4) > 0 ? (byte)255 : (byte)0);
+                        brush = new ImageLoading.SolidBrush((blockData[i] & 0x4) > 0 ? (byte)255 : (byte)0);
                         conversionResultImage.SetPixel(brush, tempX + 5, numLine);
 
                         //通过位运算判断图像点映射的点是透明点还是有色点
-                        brush = new Pixels2.SolidBrush((blockData[i] & 0x2) > 0 ? (byte)255 : (byte)0);
+                        brush = new ImageLoading.SolidBrush((blockData[i] & 0x2) > 0 ? (byte)255 : (byte)0);
                         conversionResultImage.SetPixel(brush, tempX + 6, numLine);
 
                         //通过位运算判断图像点映射的点是透明点还是有色点
-                        brush = new Pixels2.SolidBrush((blockData[i] & 0x1) > 0 ? (byte)255 : (byte)0);
+                        brush = new ImageLoading.SolidBrush((blockData[i] & 0x1) > 0 ? (byte)255 : (byte)0);
                         conversionResultImage.SetPixel(brush, tempX + 7, numLine);
 
                         tempX += 8;
@@ -157,7 +157,7 @@ namespace PngDecoding
 
             byte[] backgroundData = null;
 
-            Pixels2.SolidBrush pixel = null;
+            ImageLoading.SolidBrush pixel = null;
 
             int passRow;
 
@@ -178,7 +178,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index2] & 0x80) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index2] & 0x80) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 8, i * 8);
 
@@ -189,7 +189,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index2] & 0x40) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index2] & 0x40) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 8, i * 8);
 
@@ -200,7 +200,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index2] & 0x20) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index2] & 0x20) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 8, i * 8);
 
@@ -211,7 +211,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index2] & 0x10) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index2] & 0x10) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 8, i * 8);
 
@@ -222,7 +222,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index2] & 0x8) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index2] & 0x8) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 8, i * 8);
 
@@ -233,7 +233,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index2] & 0x4) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index2] & 0x4) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 8, i * 8);
 
@@ -244,7 +244,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index2] & 0x2) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index2] & 0x2) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 8, i * 8);
 
@@ -255,7 +255,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index2] & 0x1) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index2] & 0x1) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 8, i * 8);
 
@@ -291,7 +291,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x80) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x80) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 8 + 4, passRow * 8);
                                 j++;
@@ -300,7 +300,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x40) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x40) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 8 + 4, passRow * 8);
                                 j++;
@@ -311,7 +311,7 @@ namespace PngDecoding
                             {
 
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x20) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x20) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 8 + 4, passRow * 8);
                                 j++;
@@ -320,7 +320,7 @@ namespace PngDecoding
                             {
 
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x10) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x10) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 8 + 4, passRow * 8);
                                 j++;
@@ -329,7 +329,7 @@ namespace PngDecoding
                             {
 
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x8) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x8) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 8 + 4, passRow * 8);
                                 j++;
@@ -338,7 +338,7 @@ namespace PngDecoding
                             {
 
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x4) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x4) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 8 + 4, passRow * 8);
                                 j++;
@@ -347,14 +347,14 @@ namespace PngDecoding
                             {
 
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x2) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x2) > 0 ? (byte)255 : (byte)0);
                                 conversionResultImage.SetPixel(pixel, j * 8 + 4, passRow * 8);
                                 j++;
                             }//小于图像实际宽度时
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x1) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x1) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 8 + 4, passRow * 8);
                                 j++;
@@ -391,7 +391,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x80) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x80) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 4, passRow * 8 + 4);
                                 j++;
@@ -400,7 +400,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x40) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x40) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 4, passRow * 8 + 4);
                                 j++;
@@ -409,7 +409,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x20) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x20) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 4, passRow * 8 + 4);
                                 j++;
@@ -418,7 +418,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x10) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x10) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 4, passRow * 8 + 4);
                                 j++;
@@ -427,7 +427,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x8) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x8) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 4, passRow * 8 + 4);
                                 j++;
@@ -436,7 +436,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x4) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x4) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 4, passRow * 8 + 4);
                                 j++;
@@ -445,7 +445,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x2) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x2) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 4, passRow * 8 + 4);
                                 j++;
@@ -454,7 +454,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x1) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x1) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 4, passRow * 8 + 4);
                                 j++;
@@ -491,7 +491,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x80) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x80) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 4 + 2, passRow * 4);
                                 j++;
@@ -501,7 +501,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x40) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x40) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 4 + 2, passRow * 4);
                                 j++;
@@ -512,7 +512,7 @@ namespace PngDecoding
                             {
 
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x20) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x20) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 4 + 2, passRow * 4);
                                 j++;
@@ -522,7 +522,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x10) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x10) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 4 + 2, passRow * 4);
                                 j++;
@@ -531,7 +531,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x8) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x8) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 4 + 2, passRow * 4);
                                 j++;
@@ -540,7 +540,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x4) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x4) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 4 + 2, passRow * 4);
                                 j++;
@@ -549,7 +549,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x2) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x2) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 4 + 2, passRow * 4);
                                 j++;
@@ -558,7 +558,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x1) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x1) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 4 + 2, passRow * 4);
                                 j++;
@@ -598,7 +598,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x80) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x80) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 2, passRow * 4 + 2);
                                 j++;
@@ -608,7 +608,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x40) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x40) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 2, passRow * 4 + 2);
                                 j++;
@@ -619,7 +619,7 @@ namespace PngDecoding
                             {
 
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x20) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x20) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 2, passRow * 4 + 2);
                                 j++;
@@ -629,7 +629,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x10) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x10) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 2, passRow * 4 + 2);
                                 j++;
@@ -639,7 +639,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x8) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x8) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 2, passRow * 4 + 2);
                                 j++;
@@ -649,7 +649,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x4) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x4) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 2, passRow * 4 + 2);
                                 j++;
@@ -659,7 +659,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x2) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x2) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 2, passRow * 4 + 2);
                                 j++;
@@ -669,7 +669,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x1) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x1) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 2, passRow * 4 + 2);
                                 j++;
@@ -712,7 +712,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x80) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x80) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 2 + 1, passRow * 2);
                                 j++;
@@ -722,7 +722,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x40) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x40) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 2 + 1, passRow * 2);
                                 j++;
@@ -733,7 +733,7 @@ namespace PngDecoding
                             {
 
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x20) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x20) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 2 + 1, passRow * 2);
                                 j++;
@@ -743,7 +743,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x10) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x10) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 2 + 1, passRow * 2);
                                 j++;
@@ -752,7 +752,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x8) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x8) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 2 + 1, passRow * 2);
                                 j++;
@@ -761,7 +761,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x4) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x4) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 2 + 1, passRow * 2);
                                 j++;
@@ -770,7 +770,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x2) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x2) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 2 + 1, passRow * 2);
                                 j++;
@@ -779,7 +779,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x1) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x1) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j * 2 + 1, passRow * 2);
                                 j++;
@@ -819,7 +819,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x80) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x80) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j, passRow * 2 + 1);
                                 j++;
@@ -829,7 +829,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x40) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x40) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j, passRow * 2 + 1);
                                 j++;
@@ -840,7 +840,7 @@ namespace PngDecoding
                             {
 
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x20) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x20) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j, passRow * 2 + 1);
                                 j++;
@@ -850,7 +850,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x10) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x10) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j, passRow * 2 + 1);
                                 j++;
@@ -859,17 +859,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x8) > 0 ? (byte)255 : (byte)0);
-
-                                conversionResultImage.SetPixel(pixel, j, passRow * 2 + 1);
-                                j++;
-                            }
-
-                            //小于图像实际大宽度时
-                            if (j < actualImageWidth)
-                            {
-                                //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x4) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x8) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j, passRow * 2 + 1);
                                 j++;
@@ -879,7 +869,7 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x2) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x4) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j, passRow * 2 + 1);
                                 j++;
@@ -889,7 +879,17 @@ namespace PngDecoding
                             if (j < actualImageWidth)
                             {
                                 //通过位运算判断图像点映射的点是透明点还是有色点
-                                pixel = new Pixels2.SolidBrush((blockData[index] & 0x1) > 0 ? (byte)255 : (byte)0);
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x2) > 0 ? (byte)255 : (byte)0);
+
+                                conversionResultImage.SetPixel(pixel, j, passRow * 2 + 1);
+                                j++;
+                            }
+
+                            //小于图像实际大宽度时
+                            if (j < actualImageWidth)
+                            {
+                                //通过位运算判断图像点映射的点是透明点还是有色点
+                                pixel = new ImageLoading.SolidBrush((blockData[index] & 0x1) > 0 ? (byte)255 : (byte)0);
 
                                 conversionResultImage.SetPixel(pixel, j, passRow * 2 + 1);
                                 j++;

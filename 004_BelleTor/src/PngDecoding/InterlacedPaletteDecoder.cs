@@ -41,7 +41,7 @@ namespace PngDecoding
 
                 data.BackGround = true;
 
-                Pixels2.ColorBrush color = null;
+                ImageLoading.ColorBrush color = null;
 
                 ushort paletteIndex;
 
@@ -59,21 +59,21 @@ namespace PngDecoding
                     while (Column_index < currentRow.Length)
                     {
                         paletteIndex = (ushort)(((currentRow[Column_index] & 0xC0) >> 6) * 3);
-                        color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                        color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                         data.SetPixel(color, coloumn, rowindex);
 
 
                         paletteIndex = (ushort)(((currentRow[Column_index] & 0x30) >> 4) * 3);
-                        color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                        color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                         data.SetPixel(color, coloumn + 1, rowindex);
 
 
                         paletteIndex = (ushort)(((currentRow[Column_index] & 0xC) >> 2) * 3);
-                        color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                        color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                         data.SetPixel(color, coloumn + 2, rowindex);
 
                         paletteIndex = (ushort)((currentRow[Column_index] & 0x3) * 3);
-                        color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                        color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                         data.SetPixel(color, coloumn + 3, rowindex);
 
 
@@ -117,7 +117,7 @@ namespace PngDecoding
             int passRowCount;
             int passColumntCount;
             int passRowByteCount;
-            Pixels2.ColorBrush color = null;
+            ImageLoading.ColorBrush color = null;
             ushort paletteIndex;
             byte[] row = null;
             int coloumn;
@@ -140,7 +140,7 @@ namespace PngDecoding
                                 if (coloumn < passColumntCount)
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC0) >> 6) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn * 8, passIndex0 * 8);
                                     coloumn++;
 
@@ -149,7 +149,7 @@ namespace PngDecoding
                                 if (coloumn < passColumntCount)
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0x30) >> 4) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn * 8, passIndex0 * 8);
                                     coloumn++;
                                 }
@@ -158,7 +158,7 @@ namespace PngDecoding
                                 if (coloumn < passColumntCount)
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC) >> 2) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn * 8, passIndex0 * 8);
                                     coloumn++;
                                 }
@@ -168,7 +168,7 @@ namespace PngDecoding
                                 {
 
                                     paletteIndex = (ushort)((currentRow[Column_index] & 0x3) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn * 8, passIndex0 * 8);
                                     coloumn++;
                                 }
@@ -201,7 +201,7 @@ namespace PngDecoding
                                 if (coloumn < passColumntCount)
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC0) >> 6) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn * 8 + 4, col * 8);
                                     coloumn++;
 
@@ -210,7 +210,7 @@ namespace PngDecoding
                                 if (coloumn < passColumntCount)
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0x30) >> 4) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn * 8 + 4, col * 8);
                                     coloumn++;
                                 }
@@ -219,7 +219,7 @@ namespace PngDecoding
                                 if (coloumn < passColumntCount)
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC) >> 2) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn * 8 + 4, col * 8);
                                     coloumn++;
                                 }
@@ -229,7 +229,7 @@ namespace PngDecoding
                                 {
 
                                     paletteIndex = (ushort)((currentRow[Column_index] & 0x3) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn * 8 + 4, col * 8);
                                     coloumn++;
                                 }
@@ -266,7 +266,7 @@ namespace PngDecoding
                                 if (coloumn < passColumntCount)
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC0) >> 6) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn * 4, col * 8 + 4);
                                     coloumn++;
 
@@ -275,7 +275,7 @@ namespace PngDecoding
                                 if (coloumn < passColumntCount)
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0x30) >> 4) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn * 4, col * 8 + 4);
                                     coloumn++;
                                 }
@@ -284,7 +284,7 @@ namespace PngDecoding
                                 if (coloumn < passColumntCount)
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC) >> 2) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn * 4, col * 8 + 4);
                                     coloumn++;
                                 }
@@ -294,7 +294,7 @@ namespace PngDecoding
                                 {
 
                                     paletteIndex = (ushort)((currentRow[Column_index] & 0x3) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn * 4, col * 8 + 4);
                                     coloumn++;
                                 }
@@ -330,7 +330,7 @@ namespace PngDecoding
                                 if (coloumn < passColumntCount)
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC0) >> 6) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn * 4 + 2, col * 4);
                                     coloumn++;
 
@@ -339,7 +339,7 @@ namespace PngDecoding
                                 if (coloumn < passColumntCount)
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0x30) >> 4) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn * 4 + 2, col * 4);
                                     coloumn++;
                                 }
@@ -348,7 +348,7 @@ namespace PngDecoding
                                 if (coloumn < passColumntCount)
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC) >> 2) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn * 4 + 2, col * 4);
                                     coloumn++;
                                 }
@@ -358,7 +358,7 @@ namespace PngDecoding
                                 {
 
                                     paletteIndex = (ushort)((currentRow[Column_index] & 0x3) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn * 4 + 2, col * 4);
                                     coloumn++;
                                 }
@@ -397,7 +397,7 @@ namespace PngDecoding
                                 if (coloumn < passColumntCount)
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC0) >> 6) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn * 2, col * 4 + 2);
                                     coloumn++;
 
@@ -406,7 +406,7 @@ namespace PngDecoding
                                 if (coloumn < passColumntCount)
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0x30) >> 4) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn * 2, col * 4 + 2);
                                     coloumn++;
                                 }
@@ -415,7 +415,7 @@ namespace PngDecoding
                                 if (coloumn < passColumntCount)
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC) >> 2) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn * 2, col * 4 + 2);
                                     coloumn++;
                                 }
@@ -425,7 +425,7 @@ namespace PngDecoding
                                 {
 
                                     paletteIndex = (ushort)((currentRow[Column_index] & 0x3) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn * 2, col * 4 + 2);
                                     coloumn++;
                                 }
@@ -466,7 +466,7 @@ namespace PngDecoding
                                 if (coloumn < passColumntCount)
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC0) >> 6) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn * 2 + 1, col * 2);
                                     coloumn++;
 
@@ -475,7 +475,7 @@ namespace PngDecoding
                                 if (coloumn < passColumntCount)
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0x30) >> 4) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn * 2 + 1, col * 2);
                                     coloumn++;
                                 }
@@ -484,7 +484,7 @@ namespace PngDecoding
                                 if (coloumn < passColumntCount)
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC) >> 2) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn * 2 + 1, col * 2);
                                     coloumn++;
                                 }
@@ -494,7 +494,7 @@ namespace PngDecoding
                                 {
 
                                     paletteIndex = (ushort)((currentRow[Column_index] & 0x3) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn * 2 + 1, col * 2);
                                     coloumn++;
                                 }
@@ -539,7 +539,7 @@ namespace PngDecoding
                                 if (coloumn < passColumntCount)
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC0) >> 6) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn, col * 2 + 1);
                                     coloumn++;
 
@@ -548,7 +548,7 @@ namespace PngDecoding
                                 if (coloumn < passColumntCount)
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0x30) >> 4) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn, col * 2 + 1);
                                     coloumn++;
                                 }
@@ -557,7 +557,7 @@ namespace PngDecoding
                                 if (coloumn < passColumntCount)
                                 {
                                     paletteIndex = (ushort)(((currentRow[Column_index] & 0xC) >> 2) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn, col * 2 + 1);
                                     coloumn++;
                                 }
@@ -567,7 +567,7 @@ namespace PngDecoding
                                 {
 
                                     paletteIndex = (ushort)((currentRow[Column_index] & 0x3) * 3);
-                                    color = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                    color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                     pixelData.SetPixel(color, coloumn, col * 2 + 1);
                                     coloumn++;
                                 }

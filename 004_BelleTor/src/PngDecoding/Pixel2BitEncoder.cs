@@ -1,6 +1,6 @@
 using Compression;
 using Drawing;
-using Pixels2;
+using ImageLoading;
 
 namespace PngDecoding
 {

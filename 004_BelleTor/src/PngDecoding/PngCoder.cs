@@ -35,7 +35,7 @@ namespace PngDecoding
 					int x = 0;
 					while (index < row.Length)
 					{
-						Pixels2.ColorBrush color = new Pixels2.ColorBrush(row[index++], row[index++], row[index++]);
+						ImageLoading.ColorBrush color = new ImageLoading.ColorBrush(row[index++], row[index++], row[index++]);
 						image.SetPixel(color, x++, y);
 					}
 					previousRow = row;
@@ -81,7 +81,7 @@ namespace PngDecoding
 					int column = 0;
 					while (column < columnCount)
 					{
-						Pixels2.ColorBrush color = new Pixels2.ColorBrush(current[index], current[index + 1], current[index + 2]);
+						ImageLoading.ColorBrush color = new ImageLoading.ColorBrush(current[index], current[index + 1], current[index + 2]);
 						image.SetPixel(color, column * 8, row * 8);
 						index += bytesPerPixel;
 						column++;
@@ -104,7 +104,7 @@ namespace PngDecoding
 					int index = 0;
 					for (int column = 0; column < columnCount; column++)
 					{
-						Pixels2.ColorBrush color = new Pixels2.ColorBrush(current[index], current[index + 1], current[index + 2]);
+						ImageLoading.ColorBrush color = new ImageLoading.ColorBrush(current[index], current[index + 1], current[index + 2]);
 						image.SetPixel(color, column * 8 + 4, passRow * 8);
 						index += bytesPerPixel;
 					}
@@ -129,7 +129,7 @@ namespace PngDecoding
 					int index = 0;
 					for (int column = 0; column < columnCount; column++)
 					{
-						Pixels2.ColorBrush color = new Pixels2.ColorBrush(current[index], current[index + 1], current[index + 2]);
+						ImageLoading.ColorBrush color = new ImageLoading.ColorBrush(current[index], current[index + 1], current[index + 2]);
 						image.SetPixel(color, column * 4, passRow * 8 + 4);
 						index += bytesPerPixel;
 					}
@@ -156,7 +156,7 @@ namespace PngDecoding
 					int index = 0;
 					for (int column = 0; column < columnCount; column++)
 					{
-						Pixels2.ColorBrush color = new Pixels2.ColorBrush(current[index], current[index + 1], current[index + 2]);
+						ImageLoading.ColorBrush color = new ImageLoading.ColorBrush(current[index], current[index + 1], current[index + 2]);
 						image.SetPixel(color, column * 4 + 2, passRow * 4);
 						index += bytesPerPixel;
 					}
@@ -185,7 +185,7 @@ namespace PngDecoding
 					int index = 0;
 					for (int column = 0; column < columnCount; column++)
 					{
-						Pixels2.ColorBrush color = new Pixels2.ColorBrush(current[index], current[index + 1], current[index + 2]);
+						ImageLoading.ColorBrush color = new ImageLoading.ColorBrush(current[index], current[index + 1], current[index + 2]);
 						image.SetPixel(color, column * 2, passRow * 4 + 2);
 						index += bytesPerPixel;
 					}
@@ -216,7 +216,7 @@ namespace PngDecoding
 					int index = 0;
 					for (int column = 0; column < columnCount; column++)
 					{
-						Pixels2.ColorBrush color = new Pixels2.ColorBrush(current[index], current[index + 1], current[index + 2]);
+						ImageLoading.ColorBrush color = new ImageLoading.ColorBrush(current[index], current[index + 1], current[index + 2]);
 						image.SetPixel(color, column * 2 + 1, passRow * 2);
 						index += bytesPerPixel;
 					}
@@ -251,7 +251,7 @@ namespace PngDecoding
 					int index = 0;
 					for (int column = 0; column < columnCount; column++)
 					{
-						Pixels2.ColorBrush color = new Pixels2.ColorBrush(current[index], current[index + 1], current[index + 2]);
+						ImageLoading.ColorBrush color = new ImageLoading.ColorBrush(current[index], current[index + 1], current[index + 2]);
 						image.SetPixel(color, column, passRow * 2 + 1);
 						index += bytesPerPixel;
 					}
@@ -300,7 +300,7 @@ namespace PngDecoding
 					int x = 0;
 					while (index < row.Length)
 					{
-						Pixels2.LuminanceBrush color = new Pixels2.LuminanceBrush(row[index++], row[index++], row[index++], row[index++] / 255f);
+						ImageLoading.LuminanceBrush color = new ImageLoading.LuminanceBrush(row[index++], row[index++], row[index++], row[index++] / 255f);
 						image.SetPixel(color, x++, y);
 					}
 					previousRow = row;
@@ -346,7 +346,7 @@ namespace PngDecoding
 					int column = 0;
 					while (column < columnCount)
 					{
-						Pixels2.LuminanceBrush color = new Pixels2.LuminanceBrush(current[index], current[index + 1], current[index + 2], current[index + 3] / 255f);
+						ImageLoading.LuminanceBrush color = new ImageLoading.LuminanceBrush(current[index], current[index + 1], current[index + 2], current[index + 3] / 255f);
 						image.SetPixel(color, column * 8, row * 8);
 						index += bytesPerPixel;
 						column++;
@@ -369,7 +369,7 @@ namespace PngDecoding
 					int index = 0;
 					for (int column = 0; column < columnCount; column++)
 					{
-						Pixels2.LuminanceBrush color = new Pixels2.LuminanceBrush(current[index], current[index + 1], current[index + 2], current[index + 3] / 255f);
+						ImageLoading.LuminanceBrush color = new ImageLoading.LuminanceBrush(current[index], current[index + 1], current[index + 2], current[index + 3] / 255f);
 						image.SetPixel(color, column * 8 + 4, passRow * 8);
 						index += bytesPerPixel;
 					}
@@ -394,7 +394,7 @@ namespace PngDecoding
 					int index = 0;
 					for (int column = 0; column < columnCount; column++)
 					{
-						Pixels2.LuminanceBrush color = new Pixels2.LuminanceBrush(current[index], current[index + 1], current[index + 2], current[index + 3] / 255f);
+						ImageLoading.LuminanceBrush color = new ImageLoading.LuminanceBrush(current[index], current[index + 1], current[index + 2], current[index + 3] / 255f);
 						image.SetPixel(color, column * 4, passRow * 8 + 4);
 						index += bytesPerPixel;
 					}
@@ -421,7 +421,7 @@ namespace PngDecoding
 					int index = 0;
 					for (int column = 0; column < columnCount; column++)
 					{
-						Pixels2.LuminanceBrush color = new Pixels2.LuminanceBrush(current[index], current[index + 1], current[index + 2], current[index + 3] / 255f);
+						ImageLoading.LuminanceBrush color = new ImageLoading.LuminanceBrush(current[index], current[index + 1], current[index + 2], current[index + 3] / 255f);
 						image.SetPixel(color, column * 4 + 2, passRow * 4);
 						index += bytesPerPixel;
 					}
@@ -450,7 +450,7 @@ namespace PngDecoding
 					int index = 0;
 					for (int column = 0; column < columnCount; column++)
 					{
-						Pixels2.LuminanceBrush color = new Pixels2.LuminanceBrush(current[index], current[index + 1], current[index + 2], current[index + 3] / 255f);
+						ImageLoading.LuminanceBrush color = new ImageLoading.LuminanceBrush(current[index], current[index + 1], current[index + 2], current[index + 3] / 255f);
 						image.SetPixel(color, column * 2, passRow * 4 + 2);
 						index += bytesPerPixel;
 					}
@@ -481,7 +481,7 @@ namespace PngDecoding
 					int index = 0;
 					for (int column = 0; column < columnCount; column++)
 					{
-						Pixels2.LuminanceBrush color = new Pixels2.LuminanceBrush(current[index], current[index + 1], current[index + 2], current[index + 3] / 255f);
+						ImageLoading.LuminanceBrush color = new ImageLoading.LuminanceBrush(current[index], current[index + 1], current[index + 2], current[index + 3] / 255f);
 						image.SetPixel(color, column * 2 + 1, passRow * 2);
 						index += bytesPerPixel;
 					}
@@ -516,7 +516,7 @@ namespace PngDecoding
 					int index = 0;
 					for (int column = 0; column < columnCount; column++)
 					{
-						Pixels2.LuminanceBrush color = new Pixels2.LuminanceBrush(current[index], current[index + 1], current[index + 2], current[index + 3] / 255f);
+						ImageLoading.LuminanceBrush color = new ImageLoading.LuminanceBrush(current[index], current[index + 1], current[index + 2], current[index + 3] / 255f);
 						image.SetPixel(color, column, passRow * 2 + 1);
 						index += bytesPerPixel;
 					}
@@ -565,7 +565,7 @@ namespace PngDecoding
 					int x = 0;
 					while (index < row.Length)
 					{
-						Pixels2.ColorBrush color = new Pixels2.ColorBrush((ushort)((row[index++] << 8) + row[index++]), (ushort)((row[index++] << 8) + row[index++]), (ushort)((row[index++] << 8) + row[index++]));
+						ImageLoading.ColorBrush color = new ImageLoading.ColorBrush((ushort)((row[index++] << 8) + row[index++]), (ushort)((row[index++] << 8) + row[index++]), (ushort)((row[index++] << 8) + row[index++]));
 						image.SetPixel(color, x++, y);
 					}
 					previousRow = row;
@@ -610,7 +610,7 @@ namespace PngDecoding
 					int column = 0;
 					while (column < columnCount)
 					{
-						Pixels2.ColorBrush color = new Pixels2.ColorBrush((ushort)((current[index] << 8) + current[index + 1]), (ushort)((current[index + 2] << 8) + current[index + 3]), (ushort)((current[index + 4] << 8) + current[index + 5]));
+						ImageLoading.ColorBrush color = new ImageLoading.ColorBrush((ushort)((current[index] << 8) + current[index + 1]), (ushort)((current[index + 2] << 8) + current[index + 3]), (ushort)((current[index + 4] << 8) + current[index + 5]));
 						image.SetPixel(color, column * 8, row * 8);
 						index += bytesPerPixel;
 						column++;
@@ -633,7 +633,7 @@ namespace PngDecoding
 					int index = 0;
 					for (int column = 0; column < columnCount; column++)
 					{
-						Pixels2.ColorBrush color = new Pixels2.ColorBrush((ushort)((current[index] << 8) + current[index + 1]), (ushort)((current[index + 2] << 8) + current[index + 3]), (ushort)((current[index + 4] << 8) + current[index + 5]));
+						ImageLoading.ColorBrush color = new ImageLoading.ColorBrush((ushort)((current[index] << 8) + current[index + 1]), (ushort)((current[index + 2] << 8) + current[index + 3]), (ushort)((current[index + 4] << 8) + current[index + 5]));
 						image.SetPixel(color, column * 8 + 4, passRow * 8);
 						index += bytesPerPixel;
 					}
@@ -658,7 +658,7 @@ namespace PngDecoding
 					int index = 0;
 					for (int column = 0; column < columnCount; column++)
 					{
-						Pixels2.ColorBrush color = new Pixels2.ColorBrush((ushort)((current[index] << 8) + current[index + 1]), (ushort)((current[index + 2] << 8) + current[index + 3]), (ushort)((current[index + 4] << 8) + current[index + 5]));
+						ImageLoading.ColorBrush color = new ImageLoading.ColorBrush((ushort)((current[index] << 8) + current[index + 1]), (ushort)((current[index + 2] << 8) + current[index + 3]), (ushort)((current[index + 4] << 8) + current[index + 5]));
 						image.SetPixel(color, column * 4, passRow * 8 + 4);
 						index += bytesPerPixel;
 					}
@@ -685,7 +685,7 @@ namespace PngDecoding
 					int index = 0;
 					for (int column = 0; column < columnCount; column++)
 					{
-						Pixels2.ColorBrush color = new Pixels2.ColorBrush((ushort)((current[index] << 8) + current[index + 1]), (ushort)((current[index + 2] << 8) + current[index + 3]), (ushort)((current[index + 4] << 8) + current[index + 5]));
+						ImageLoading.ColorBrush color = new ImageLoading.ColorBrush((ushort)((current[index] << 8) + current[index + 1]), (ushort)((current[index + 2] << 8) + current[index + 3]), (ushort)((current[index + 4] << 8) + current[index + 5]));
 						image.SetPixel(color, column * 4 + 2, passRow * 4);
 						index += bytesPerPixel;
 					}
@@ -714,7 +714,7 @@ namespace PngDecoding
 					int index = 0;
 					for (int column = 0; column < columnCount; column++)
 					{
-						Pixels2.ColorBrush color = new Pixels2.ColorBrush((ushort)((current[index] << 8) + current[index + 1]), (ushort)((current[index + 2] << 8) + current[index + 3]), (ushort)((current[index + 4] << 8) + current[index + 5]));
+						ImageLoading.ColorBrush color = new ImageLoading.ColorBrush((ushort)((current[index] << 8) + current[index + 1]), (ushort)((current[index + 2] << 8) + current[index + 3]), (ushort)((current[index + 4] << 8) + current[index + 5]));
 						image.SetPixel(color, column * 2, passRow * 4 + 2);
 						index += bytesPerPixel;
 					}
@@ -745,7 +745,7 @@ namespace PngDecoding
 					int index = 0;
 					for (int column = 0; column < columnCount; column++)
 					{
-						Pixels2.ColorBrush color = new Pixels2.ColorBrush((ushort)((current[index] << 8) + current[index + 1]), (ushort)((current[index + 2] << 8) + current[index + 3]), (ushort)((current[index + 4] << 8) + current[index + 5]));
+						ImageLoading.ColorBrush color = new ImageLoading.ColorBrush((ushort)((current[index] << 8) + current[index + 1]), (ushort)((current[index + 2] << 8) + current[index + 3]), (ushort)((current[index + 4] << 8) + current[index + 5]));
 						image.SetPixel(color, column * 2 + 1, passRow * 2);
 						index += bytesPerPixel;
 					}
@@ -780,7 +780,7 @@ namespace PngDecoding
 					int index = 0;
 					for (int column = 0; column < columnCount; column++)
 					{
-						Pixels2.ColorBrush color = new Pixels2.ColorBrush((ushort)((current[index] << 8) + current[index + 1]), (ushort)((current[index + 2] << 8) + current[index + 3]), (ushort)((current[index + 4] << 8) + current[index + 5]));
+						ImageLoading.ColorBrush color = new ImageLoading.ColorBrush((ushort)((current[index] << 8) + current[index + 1]), (ushort)((current[index + 2] << 8) + current[index + 3]), (ushort)((current[index + 4] << 8) + current[index + 5]));
 						image.SetPixel(color, column, passRow * 2 + 1);
 						index += bytesPerPixel;
 					}

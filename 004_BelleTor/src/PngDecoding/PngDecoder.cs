@@ -35,7 +35,7 @@ namespace PngDecoding
                     byte[] b2 = UnfilterRow(data, pDepth, prev, width, ref voffset);
                     for (int j = 0, m = 0; j < b2.Length; j++)
                     {
-                        var pxl = new Pixels2.LuminanceBrush((ushort)((b2[j++] << 8) + b2[j++]), (ushort)((b2[j++] << 8) + b2[j++]), (ushort)((b2[j++] << 8) + b2[j++]), (b2[j++] / 255f));
+                        var pxl = new ImageLoading.LuminanceBrush((ushort)((b2[j++] << 8) + b2[j++]), (ushort)((b2[j++] << 8) + b2[j++]), (ushort)((b2[j++] << 8) + b2[j++]), (b2[j++] / 255f));
                         image.SetPixel(pxl, m++, i);
                     }
                     prev = b2;
@@ -86,7 +86,7 @@ namespace PngDecoding
 
                         for (int k = 0; k < pLength; k++)
                         {
-                            image.SetPixel(new Pixels2.LuminanceBrush((ushort)((b2[m] << 8) + b2[m + 1]), (ushort)((b2[m + 2] << 8) + b2[m + 3]), (ushort)((b2[m + 4] << 8) + b2[m + 5]), (b2[m + 6] / 255.0f)), (k << 3), (i << 3));
+                            image.SetPixel(new ImageLoading.LuminanceBrush((ushort)((b2[m] << 8) + b2[m + 1]), (ushort)((b2[m + 2] << 8) + b2[m + 3]), (ushort)((b2[m + 4] << 8) + b2[m + 5]), (b2[m + 6] / 255.0f)), (k << 3), (i << 3));
                             m+=pDepth;
                         }
                         prev = b2;
@@ -105,7 +105,7 @@ namespace PngDecoding
 
                         for (int k = 0; k < pLength; k++)
                         {
-                            image.SetPixel(new Pixels2.LuminanceBrush((ushort)((b2[m] << 8) + b2[m + 1]), (ushort)((b2[m + 2] << 8) + b2[m + 3]), (ushort)((b2[m + 4] << 8) + b2[m + 5]), (b2[m + 6] / 255.0f)), (k << 3) + 4, (wCounter << 3));
+                            image.SetPixel(new ImageLoading.LuminanceBrush((ushort)((b2[m] << 8) + b2[m + 1]), (ushort)((b2[m + 2] << 8) + b2[m + 3]), (ushort)((b2[m + 4] << 8) + b2[m + 5]), (b2[m + 6] / 255.0f)), (k << 3) + 4, (wCounter << 3));
                             m += pDepth;
                         }
                         prev = b2;
@@ -126,7 +126,7 @@ namespace PngDecoding
 
                         for (int k = 0; k < pLength; k++)
                         {
-                            image.SetPixel(new Pixels2.LuminanceBrush((ushort)((b2[m] << 8) + b2[m + 1]), (ushort)((b2[m + 2] << 8) + b2[m + 3]), (ushort)((b2[m + 4] << 8) + b2[m + 5]), (b2[m + 6] / 255.0f)), (k << 2), (cWide << 3) + 4);
+                            image.SetPixel(new ImageLoading.LuminanceBrush((ushort)((b2[m] << 8) + b2[m + 1]), (ushort)((b2[m + 2] << 8) + b2[m + 3]), (ushort)((b2[m + 4] << 8) + b2[m + 5]), (b2[m + 6] / 255.0f)), (k << 2), (cWide << 3) + 4);
                         m+=pDepth;
                         }
 
@@ -149,7 +149,7 @@ namespace PngDecoding
 
                         for (int k = 0; k < pLength; k++)
                         {
-                            image.SetPixel(new Pixels2.LuminanceBrush((ushort)((b2[m] << 8) + b2[m + 1]), (ushort)((b2[m + 2] << 8) + b2[m + 3]), (ushort)((b2[m + 4] << 8) + b2[m + 5]), (b2[m + 6] / 255.0f)), (k << 2) + 2, (cWide2 << 2));
+                            image.SetPixel(new ImageLoading.LuminanceBrush((ushort)((b2[m] << 8) + b2[m + 1]), (ushort)((b2[m + 2] << 8) + b2[m + 3]), (ushort)((b2[m + 4] << 8) + b2[m + 5]), (b2[m + 6] / 255.0f)), (k << 2) + 2, (cWide2 << 2));
                             m += pDepth;
                         }
                         prev = b2;
@@ -173,7 +173,7 @@ namespace PngDecoding
 
                         for (int k = 0; k < pLength; k++)
                         {
-                            image.SetPixel(new Pixels2.LuminanceBrush((ushort)((b2[m] << 8) + b2[m + 1]), (ushort)((b2[m + 2] << 8) + b2[m + 3]), (ushort)((b2[m + 4] << 8) + b2[m + 5]), (b2[m + 6] / 255.0f)), (k << 1), (wWalk << 2) + 2);
+                            image.SetPixel(new ImageLoading.LuminanceBrush((ushort)((b2[m] << 8) + b2[m + 1]), (ushort)((b2[m + 2] << 8) + b2[m + 3]), (ushort)((b2[m + 4] << 8) + b2[m + 5]), (b2[m + 6] / 255.0f)), (k << 1), (wWalk << 2) + 2);
                             m+= pDepth;
                         }
                         wWalk++;
@@ -199,7 +199,7 @@ namespace PngDecoding
 
                         for (int k = 0; k < pLength; k++)
                         {
-                            image.SetPixel(new Pixels2.LuminanceBrush((ushort)((b2[m] << 8) + b2[m + 1]), (ushort)((b2[m + 2] << 8) + b2[m + 3]), (ushort)((b2[m + 4] << 8) + b2[m + 5]), (b2[m + 6] / 255.0f)), (k << 1) + 1, (wWalk2 << 1));
+                            image.SetPixel(new ImageLoading.LuminanceBrush((ushort)((b2[m] << 8) + b2[m + 1]), (ushort)((b2[m + 2] << 8) + b2[m + 3]), (ushort)((b2[m + 4] << 8) + b2[m + 5]), (b2[m + 6] / 255.0f)), (k << 1) + 1, (wWalk2 << 1));
                             m+=pDepth;
                         }
 
@@ -230,7 +230,7 @@ namespace PngDecoding
 
                         for (int k = 0; k < pLength; k++)
                         {
-                            image.SetPixel(new Pixels2.LuminanceBrush((ushort)((b2[m] << 8) + b2[m + 1]), (ushort)((b2[m + 2] << 8) + b2[m + 3]), (ushort)((b2[m + 4] << 8) + b2[m + 5]), (b2[m + 6] / 255.0f)), k, (wWalk3 << 1) + 1);
+                            image.SetPixel(new ImageLoading.LuminanceBrush((ushort)((b2[m] << 8) + b2[m + 1]), (ushort)((b2[m + 2] << 8) + b2[m + 3]), (ushort)((b2[m + 4] << 8) + b2[m + 5]), (b2[m + 6] / 255.0f)), k, (wWalk3 << 1) + 1);
                             m+=pDepth;
                         }
                         wWalk3++;

@@ -29,7 +29,7 @@ namespace PngDecoding {
 				inflater.Inflate(data);
 				image = new Drawing.PixelImage(height, width, format);
 				image.BackGround = true;
-				Pixels2.ColorBrush brush = null;
+				ImageLoading.ColorBrush brush = null;
 				ushort index;
 				for (int y = 0; y < height; y++) {
 					// offset is passed by ref so each call starts where the previous row's filter
@@ -42,28 +42,28 @@ namespace PngDecoding {
 						// the eight pixels in the byte. The result is a byte offset into an RGB
 						// triplet palette: 0 for entry 0, 3 for entry 1.
 						index = (byte) ((((row[byteIndex] & 128) > 0) ? 3 : 0));
-						brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+						brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 						image.SetPixel(brush, x, y);
 						index = (byte) ((((row[byteIndex] & 64) > 0) ? 3 : 0));
-						brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+						brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 						image.SetPixel(brush, x + 1, y);
 						index = (byte) ((((row[byteIndex] & 32) > 0) ? 3 : 0));
-						brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+						brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 						image.SetPixel(brush, x + 2, y);
 						index = (byte) ((((row[byteIndex] & 16) > 0) ? 3 : 0));
-						brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+						brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 						image.SetPixel(brush, x + 3, y);
 						index = (byte) ((((row[byteIndex] & 8) > 0) ? 3 : 0));
-						brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+						brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 						image.SetPixel(brush, x + 4, y);
 						index = (byte) ((((row[byteIndex] & 4) > 0) ? 3 : 0));
-						brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+						brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 						image.SetPixel(brush, x + 5, y);
 						index = (byte) ((((row[byteIndex] & 2) > 0) ? 3 : 0));
-						brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+						brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 						image.SetPixel(brush, x + 6, y);
 						index = (byte) ((((row[byteIndex] & 1) > 0) ? 3 : 0));
-						brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+						brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 						image.SetPixel(brush, x + 7, y);
 						byteIndex++;
 						x += 8;
@@ -116,7 +116,7 @@ namespace PngDecoding {
 			// The previous row is reset for every pass, because a pass's first row is filtered as
 			// if there were no row above it, never against the last row of the prior pass.
 			byte[] previousRow = null;
-			Pixels2.ColorBrush brush = null;
+			ImageLoading.ColorBrush brush = null;
 			ushort index;
 			int rowNumber, passRow;
 			switch (pass) {
@@ -134,49 +134,49 @@ namespace PngDecoding {
 						{ for (int column = 0; column < columns; byteIndex++) {
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 128) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 8, line * 8);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 64) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 8, line * 8);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 32) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 8, line * 8);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 16) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 8, line * 8);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 8) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 8, line * 8);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 4) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 8, line * 8);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 2) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 8, line * 8);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 1) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 8, line * 8);
 								column++;
 							}
@@ -202,49 +202,49 @@ namespace PngDecoding {
 						{ for (byteIndex = 0, column = 0; column < columns; byteIndex++) {
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 128) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, (column * 8) + 4, rowNumber * 8);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 64) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, (column * 8) + 4, rowNumber * 8);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 32) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, (column * 8) + 4, rowNumber * 8);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 16) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, (column * 8) + 4, rowNumber * 8);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 8) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, (column * 8) + 4, rowNumber * 8);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 4) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, (column * 8) + 4, rowNumber * 8);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 2) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, (column * 8) + 4, rowNumber * 8);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 1) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, (column * 8) + 4, rowNumber * 8);
 								column++;
 							}
@@ -272,49 +272,49 @@ namespace PngDecoding {
 						{ for (column = byteIndex = 0; column < columns; byteIndex++) {
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 128) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 4, passRow * 8 + 4);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 64) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 4, passRow * 8 + 4);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 32) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 4, passRow * 8 + 4);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 16) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 4, passRow * 8 + 4);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 8) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 4, passRow * 8 + 4);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 4) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 4, passRow * 8 + 4);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 2) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 4, passRow * 8 + 4);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 1) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 4, passRow * 8 + 4);
 								column++;
 							}
@@ -345,49 +345,49 @@ namespace PngDecoding {
 						{ for (column = byteIndex = 0; column < columns; byteIndex++) {
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 128) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, (column * 4) + 2, passRow * 4);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 64) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, (column * 4) + 2, passRow * 4);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 32) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, (column * 4) + 2, passRow * 4);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 16) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, (column * 4) + 2, passRow * 4);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 8) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, (column * 4) + 2, passRow * 4);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 4) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, (column * 4) + 2, passRow * 4);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 2) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, (column * 4) + 2, passRow * 4);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 1) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, (column * 4) + 2, passRow * 4);
 								column++;
 							}
@@ -417,49 +417,49 @@ namespace PngDecoding {
 						{ for (int column = 0; column < columns; byteIndex++) {
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 128) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 2, passRow * 4 + 2);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 64) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 2, passRow * 4 + 2);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 32) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 2, passRow * 4 + 2);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 16) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 2, passRow * 4 + 2);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 8) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 2, passRow * 4 + 2);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 4) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 2, passRow * 4 + 2);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 2) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 2, passRow * 4 + 2);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 1) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 2, passRow * 4 + 2);
 								column++;
 							}
@@ -491,49 +491,49 @@ namespace PngDecoding {
 						{ for (int column = 0; column < columns; byteIndex++) {
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 128) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 2 + 1, passRow * 2);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 64) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 2 + 1, passRow * 2);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 32) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 2 + 1, passRow * 2);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 16) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 2 + 1, passRow * 2);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 8) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 2 + 1, passRow * 2);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 4) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 2 + 1, passRow * 2);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 2) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 2 + 1, passRow * 2);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 1) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column * 2 + 1, passRow * 2);
 								column++;
 							}
@@ -568,49 +568,49 @@ namespace PngDecoding {
 						{ for (int column = 0; column < columns; byteIndex++) {
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 128) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column, passRow * 2 + 1);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 64) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column, passRow * 2 + 1);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 32) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column, passRow * 2 + 1);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 16) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column, passRow * 2 + 1);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 8) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column, passRow * 2 + 1);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 4) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column, passRow * 2 + 1);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 2) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column, passRow * 2 + 1);
 								column++;
 							}
 							if (column < columns) {
 								index = (byte) ((((row[byteIndex] & 1) > 0) ? 3 : 0));
-								brush = new Pixels2.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+								brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 								image.SetPixel(brush, column, passRow * 2 + 1);
 								column++;
 							}

@@ -23,7 +23,7 @@ namespace PngDecoding
                 inflater.Inflate(buffer);
                 image = new Drawing.PixelImage(this.height, this.width, format);
                 image.BackGround = true;
-                Pixels2.ColorBrush brush = null;
+                ImageLoading.ColorBrush brush = null;
                 ushort paletteIndex;
                 for (int y = 0; y < this.height; y++)
                 {
@@ -32,11 +32,11 @@ namespace PngDecoding
                     for (x = 0; byteIndex < row.Length; byteIndex++)
                     {
                         paletteIndex = (ushort) (((((ushort) row[byteIndex]) & 0xf0) >> 4) * 3);
-                        brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                        brush = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                         image.SetPixel(brush, x, y);
                         x++;
                         paletteIndex = (ushort) ((((ushort) row[byteIndex]) & 0x0f) * 3);
-                        brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                        brush = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                         image.SetPixel(brush, x, y);
                         x++;
                     }
@@ -72,7 +72,7 @@ namespace PngDecoding
             int rows, columns;
             byte[] previousRow = null;
             int rowBytes;
-            Pixels2.ColorBrush brush = null;
+            ImageLoading.ColorBrush brush = null;
             ushort paletteIndex;
             int row, scanRow;
             switch (pass)
@@ -90,14 +90,14 @@ namespace PngDecoding
                             if (column < columns)
                             {
                                 paletteIndex = (ushort) (((((ushort) rowData[byteIndex]) & 0xf0) >> 4) * 3);
-                                brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                brush = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                 image.SetPixel(brush, column * 8, row * 8);
                                 column++;
                             }
                             if (column < columns)
                             {
                                 paletteIndex = (ushort) ((((ushort) rowData[byteIndex]) & 0x0f) * 3);
-                                brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                brush = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                 image.SetPixel(brush, column * 8, row * 8);
                                 column++;
                             }
@@ -122,14 +122,14 @@ namespace PngDecoding
                             if (column < columns)
                             {
                                 paletteIndex = (ushort) (((((ushort) rowData[byteIndex]) & 0xf0) >> 4) * 3);
-                                brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                brush = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                 image.SetPixel(brush, (column * 8) + 4, row * 8);
                                 column++;
                             }
                             if (column < columns)
                             {
                                 paletteIndex = (ushort) ((((ushort) rowData[byteIndex]) & 0x0f) * 3);
-                                brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                brush = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                 image.SetPixel(brush, (column * 8) + 4, row * 8);
                                 column++;
                             }
@@ -156,14 +156,14 @@ namespace PngDecoding
                             if (column < columns)
                             {
                                 paletteIndex = (ushort) (((((ushort) rowData[byteIndex]) & 0xf0) >> 4) * 3);
-                                brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                brush = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                 image.SetPixel(brush, column * 4, (scanRow * 8) + 4);
                                 column++;
                             }
                             if (column < columns)
                             {
                                 paletteIndex = (ushort) ((((ushort) rowData[byteIndex]) & 0x0f) * 3);
-                                brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                brush = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                 image.SetPixel(brush, column * 4, (scanRow * 8) + 4);
                                 column++;
                             }
@@ -193,14 +193,14 @@ namespace PngDecoding
                             if (column < columns)
                             {
                                 paletteIndex = (ushort) (((((ushort) rowData[byteIndex]) & 0xf0) >> 4) * 3);
-                                brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                brush = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                 image.SetPixel(brush, (column * 4) + 2, scanRow * 4);
                                 column++;
                             }
                             if (column < columns)
                             {
                                 paletteIndex = (ushort) ((((ushort) rowData[byteIndex]) & 0x0f) * 3);
-                                brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                brush = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                 image.SetPixel(brush, (column * 4) + 2, scanRow * 4);
                                 column++;
                             }
@@ -232,14 +232,14 @@ namespace PngDecoding
                             if (column < columns)
                             {
                                 paletteIndex = (ushort) (((((ushort) rowData[byteIndex]) & 0xf0) >> 4) * 3);
-                                brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                brush = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                 image.SetPixel(brush, column * 2, (scanRow * 4) + 2);
                                 column++;
                             }
                             if (column < columns)
                             {
                                 paletteIndex = (ushort) ((((ushort) rowData[byteIndex]) & 0x0f) * 3);
-                                brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                brush = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                 image.SetPixel(brush, column * 2, (scanRow * 4) + 2);
                                 column++;
                             }
@@ -273,14 +273,14 @@ namespace PngDecoding
                             if (column < columns)
                             {
                                 paletteIndex = (ushort) (((((ushort) rowData[byteIndex]) & 0xf0) >> 4) * 3);
-                                brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                brush = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                 image.SetPixel(brush, (column * 2) + 1, scanRow * 2);
                                 column++;
                             }
                             if (column < columns)
                             {
                                 paletteIndex = (ushort) ((((ushort) rowData[byteIndex]) & 0x0f) * 3);
-                                brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                brush = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                 image.SetPixel(brush, (column * 2) + 1, scanRow * 2);
                                 column++;
                             }
@@ -316,14 +316,14 @@ namespace PngDecoding
                             if (column < columns)
                             {
                                 paletteIndex = (ushort) (((((ushort) rowData[byteIndex]) & 0xf0) >> 4) * 3);
-                                brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                brush = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                 image.SetPixel(brush, column, (scanRow * 2) + 1);
                                 column++;
                             }
                             if (column < columns)
                             {
                                 paletteIndex = (ushort) ((((ushort) rowData[byteIndex]) & 0x0f) * 3);
-                                brush = new Pixels2.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                                brush = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                                 image.SetPixel(brush, column, (scanRow * 2) + 1);
                                 column++;
                             }
@@ -370,7 +370,7 @@ namespace PngDecoding
                         this.paletteIndex = row[byteIndex++];
                         float alpha = (((this.ImageData.Transparency != null) && (this.ImageData.Transparency.Length > this.paletteIndex)) ? (this.ImageData.Transparency[this.paletteIndex] / 255.0f) : 1.0f);
                         this.paletteIndex *= 3;
-                        Pixels2.LuminanceBrush brush = new Pixels2.LuminanceBrush(this.ImageData.Palettte[this.paletteIndex], this.ImageData.Palettte[this.paletteIndex + 1], this.ImageData.Palettte[this.paletteIndex + 2], alpha);
+                        ImageLoading.LuminanceBrush brush = new ImageLoading.LuminanceBrush(this.ImageData.Palettte[this.paletteIndex], this.ImageData.Palettte[this.paletteIndex + 1], this.ImageData.Palettte[this.paletteIndex + 2], alpha);
                         image.SetPixel(brush, x++, y);
                     }
                     previousRow = row;
@@ -414,7 +414,7 @@ namespace PngDecoding
                                 this.paletteIndex = rowData[byteIndex++];
                                 float alpha = (((this.ImageData.Transparency != null) && (this.ImageData.Transparency.Length > this.paletteIndex)) ? (this.ImageData.Transparency[this.paletteIndex] / 255.0f) : 1.0f);
                                 this.paletteIndex *= 3;
-                                Pixels2.LuminanceBrush brush = new Pixels2.LuminanceBrush(this.ImageData.Palettte[this.paletteIndex], this.ImageData.Palettte[this.paletteIndex + 1], this.ImageData.Palettte[this.paletteIndex + 2], alpha);
+                                ImageLoading.LuminanceBrush brush = new ImageLoading.LuminanceBrush(this.ImageData.Palettte[this.paletteIndex], this.ImageData.Palettte[this.paletteIndex + 1], this.ImageData.Palettte[this.paletteIndex + 2], alpha);
                                 image.SetPixel(brush, column * 8, row * 8);
                             }
                             previousRow = rowData;
@@ -435,7 +435,7 @@ namespace PngDecoding
                             this.paletteIndex = rowData[byteIndex++];
                             float alpha = (((this.ImageData.Transparency != null) && (this.ImageData.Transparency.Length > this.paletteIndex)) ? (this.ImageData.Transparency[this.paletteIndex] / 255.0f) : 1.0f);
                             this.paletteIndex *= 3;
-                            Pixels2.LuminanceBrush brush = new Pixels2.LuminanceBrush(this.ImageData.Palettte[this.paletteIndex], this.ImageData.Palettte[this.paletteIndex + 1], this.ImageData.Palettte[this.paletteIndex + 2], alpha);
+                            ImageLoading.LuminanceBrush brush = new ImageLoading.LuminanceBrush(this.ImageData.Palettte[this.paletteIndex], this.ImageData.Palettte[this.paletteIndex + 1], this.ImageData.Palettte[this.paletteIndex + 2], alpha);
                             image.SetPixel(brush, (column * 8) + 4, scanRow * 8);
                         }
                         previousRow = rowData;
@@ -458,7 +458,7 @@ namespace PngDecoding
                             this.paletteIndex = rowData[byteIndex++];
                             float alpha = (((this.ImageData.Transparency != null) && (this.ImageData.Transparency.Length > this.paletteIndex)) ? (this.ImageData.Transparency[this.paletteIndex] / 255.0f) : 1.0f);
                             this.paletteIndex *= 3;
-                            Pixels2.LuminanceBrush brush = new Pixels2.LuminanceBrush(this.ImageData.Palettte[this.paletteIndex], this.ImageData.Palettte[this.paletteIndex + 1], this.ImageData.Palettte[this.paletteIndex + 2], alpha);
+                            ImageLoading.LuminanceBrush brush = new ImageLoading.LuminanceBrush(this.ImageData.Palettte[this.paletteIndex], this.ImageData.Palettte[this.paletteIndex + 1], this.ImageData.Palettte[this.paletteIndex + 2], alpha);
                             image.SetPixel(brush, column * 4, (row * 8) + 4);
                         }
                         previousRow = rowData;
@@ -483,7 +483,7 @@ namespace PngDecoding
                             this.paletteIndex = rowData[byteIndex++];
                             float alpha = (((this.ImageData.Transparency != null) && (this.ImageData.Transparency.Length > this.paletteIndex)) ? (this.ImageData.Transparency[this.paletteIndex] / 255.0f) : 1.0f);
                             this.paletteIndex *= 3;
-                            Pixels2.LuminanceBrush brush = new Pixels2.LuminanceBrush(this.ImageData.Palettte[this.paletteIndex], this.ImageData.Palettte[this.paletteIndex + 1], this.ImageData.Palettte[this.paletteIndex + 2], alpha);
+                            ImageLoading.LuminanceBrush brush = new ImageLoading.LuminanceBrush(this.ImageData.Palettte[this.paletteIndex], this.ImageData.Palettte[this.paletteIndex + 1], this.ImageData.Palettte[this.paletteIndex + 2], alpha);
                             image.SetPixel(brush, (column * 4) + 2, row * 4);
                         }
                         previousRow = rowData;
@@ -510,7 +510,7 @@ namespace PngDecoding
                             this.paletteIndex = rowData[byteIndex++];
                             float alpha = (((this.ImageData.Transparency != null) && (this.ImageData.Transparency.Length > this.paletteIndex)) ? (this.ImageData.Transparency[this.paletteIndex] / 255.0f) : 1.0f);
                             this.paletteIndex *= 3;
-                            Pixels2.LuminanceBrush brush = new Pixels2.LuminanceBrush(this.ImageData.Palettte[this.paletteIndex], this.ImageData.Palettte[this.paletteIndex + 1], this.ImageData.Palettte[this.paletteIndex + 2], alpha);
+                            ImageLoading.LuminanceBrush brush = new ImageLoading.LuminanceBrush(this.ImageData.Palettte[this.paletteIndex], this.ImageData.Palettte[this.paletteIndex + 1], this.ImageData.Palettte[this.paletteIndex + 2], alpha);
                             image.SetPixel(brush, column * 2, (row * 4) + 2);
                         }
                         previousRow = rowData;
@@ -539,7 +539,7 @@ namespace PngDecoding
                             this.paletteIndex = rowData[byteIndex++];
                             float alpha = (((this.ImageData.Transparency != null) && (this.ImageData.Transparency.Length > this.paletteIndex)) ? (this.ImageData.Transparency[this.paletteIndex] / 255.0f) : 1.0f);
                             this.paletteIndex *= 3;
-                            Pixels2.LuminanceBrush brush = new Pixels2.LuminanceBrush(this.ImageData.Palettte[this.paletteIndex], this.ImageData.Palettte[this.paletteIndex + 1], this.ImageData.Palettte[this.paletteIndex + 2], alpha);
+                            ImageLoading.LuminanceBrush brush = new ImageLoading.LuminanceBrush(this.ImageData.Palettte[this.paletteIndex], this.ImageData.Palettte[this.paletteIndex + 1], this.ImageData.Palettte[this.paletteIndex + 2], alpha);
                             image.SetPixel(brush, (column * 2) + 1, row * 2);
                         }
                         previousRow = rowData;
@@ -570,7 +570,7 @@ namespace PngDecoding
                             this.paletteIndex = rowData[byteIndex++];
                             float alpha = (((this.ImageData.Transparency != null) && (this.ImageData.Transparency.Length > this.paletteIndex)) ? (this.ImageData.Transparency[this.paletteIndex] / 255.0f) : 1.0f);
                             this.paletteIndex *= 3;
-                            Pixels2.LuminanceBrush brush = new Pixels2.LuminanceBrush(this.ImageData.Palettte[this.paletteIndex], this.ImageData.Palettte[this.paletteIndex + 1], this.ImageData.Palettte[this.paletteIndex + 2], alpha);
+                            ImageLoading.LuminanceBrush brush = new ImageLoading.LuminanceBrush(this.ImageData.Palettte[this.paletteIndex], this.ImageData.Palettte[this.paletteIndex + 1], this.ImageData.Palettte[this.paletteIndex + 2], alpha);
                             image.SetPixel(brush, column, (row * 2) + 1);
                         }
                         previousRow = rowData;

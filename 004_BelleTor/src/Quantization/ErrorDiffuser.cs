@@ -2,7 +2,7 @@ namespace Quantization
 {
     using Drawing;
     using ImageModels;
-    using Pixels2;
+    using ImageLoading;
     using Graphics;
     using System.Runtime.CompilerServices;
 

@@ -103,12 +103,12 @@ namespace App.Imaging
 				{
 					 Quantization.PaletteQuantizer _quantizer = new Quantization.PaletteQuantizer();
 					 // The requested palette count is capped at 16 for the same 4-bit limit.
-					 this.options.CustomPalette=new Pixels2.PaletteStore(_quantizer.Quantize(allpixels,this.options.PaletteCount<16?this.options.PaletteCount:16));
+					 this.options.CustomPalette=new ImageLoading.PaletteStore(_quantizer.Quantize(allpixels,this.options.PaletteCount<16?this.options.PaletteCount:16));
 				 }
 				 else
 				 {
 					 Quantization.AlphaPaletteQuantizer _quantizer = new Quantization.AlphaPaletteQuantizer();
-					 this.options.CustomPalette=new Pixels2.PaletteStore(_quantizer.Quantize(allpixels,this.options.PaletteCount<16?this.options.PaletteCount:16));
+					 this.options.CustomPalette=new ImageLoading.PaletteStore(_quantizer.Quantize(allpixels,this.options.PaletteCount<16?this.options.PaletteCount:16));
 				 }
 			 }
 

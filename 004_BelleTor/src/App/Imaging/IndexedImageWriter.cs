@@ -128,13 +128,13 @@ namespace App.Imaging
 
                     // The generated palette is stored back into the shared options object, so a
                     // later writer given the same options reuses it instead of quantizing again.
-                    options.CustomPalette = new Pixels2.PaletteStore(quantizer.Quantize(pixels, options.PaletteCount));
+                    options.CustomPalette = new ImageLoading.PaletteStore(quantizer.Quantize(pixels, options.PaletteCount));
                 }
                 else
                 {
                     Quantization.AlphaPaletteQuantizer alphaQuantizer = new Quantization.AlphaPaletteQuantizer();
 
-                    options.CustomPalette = new Pixels2.PaletteStore(alphaQuantizer.Quantize(pixels, options.PaletteCount));
+                    options.CustomPalette = new ImageLoading.PaletteStore(alphaQuantizer.Quantize(pixels, options.PaletteCount));
                 }
             }
 

@@ -3,7 +3,7 @@ using System.IO;
 using Quantization;
 using Graphics;
 using Imaging2;
-using Pixels2;
+using ImageLoading;
 
 namespace App.Imaging
 {

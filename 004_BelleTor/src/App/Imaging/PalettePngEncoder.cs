@@ -1,6 +1,6 @@
 using Quantization;
 using Imaging2;
-using Pixels2;
+using ImageLoading;
 using Graphics;
 using System;
 using System.IO;

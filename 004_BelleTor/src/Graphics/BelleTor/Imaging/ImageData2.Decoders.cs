@@ -245,7 +245,7 @@ namespace Graphics.BelleTor.Imaging
         /// Receives the decoded pixels in whatever layout the PNG had and keeps 8-bit grey or
         /// RGB samples and an 8-bit alpha channel.
         /// </summary>
-        private class SampleCollector : global::Pixels2.PixelWriter
+        private class SampleCollector : global::ImageLoading.PixelWriter
         {
             internal readonly byte[] Samples;
             internal readonly byte[] Alpha;
@@ -328,7 +328,7 @@ namespace Graphics.BelleTor.Imaging
                 Put((byte)(pixel.Left >> 8), (byte)(pixel.Top >> 8), (byte)(pixel.Width >> 8), pixel.Ratio);
             }
 
-            internal override bool IsSameAs(global::Pixels2.PixelWriter other)
+            internal override bool IsSameAs(global::ImageLoading.PixelWriter other)
             {
                 return ReferenceEquals(this, other);
             }
