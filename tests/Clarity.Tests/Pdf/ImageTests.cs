@@ -2,7 +2,7 @@ using System.IO;
 using System.Linq;
 using Drawing;
 using ImageModels;
-using Imaging2;
+using PngEncoding;
 using Xunit;
 
 namespace Clarity.Tests.Pdf

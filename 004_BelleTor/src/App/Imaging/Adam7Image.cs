@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using Graphics;
-using Imaging2;
+using PngEncoding;
 
 namespace App.Imaging {
     /// <summary>

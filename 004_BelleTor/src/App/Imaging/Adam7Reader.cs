@@ -2,7 +2,7 @@ using System.IO;
 
 namespace App.Imaging
 {
-    class Adam7Reader : Imaging2.PngEncoder
+    class Adam7Reader : PngEncoding.PngEncoder
     {
         #region "Private Members"
         private Graphics.PackedShort[][] currentPoints;

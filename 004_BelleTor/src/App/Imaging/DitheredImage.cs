@@ -1,7 +1,7 @@
 using System.IO;
 using Quantization;
 using Graphics;
-using Imaging2;
+using PngEncoding;
 
 namespace App.Imaging;
 

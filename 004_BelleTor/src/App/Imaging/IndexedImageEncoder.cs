@@ -6,13 +6,13 @@ using App.Imaging;
 
 namespace App.Imaging
 {
-	internal class IndexedImageEncoder : Imaging2.PngEncoder
+	internal class IndexedImageEncoder : PngEncoding.PngEncoder
 	{
 		private byte[][] passPixels;
 		private byte[][] indexedPixels;
-		private Imaging2.IndexedSaveOptions options;
+		private PngEncoding.IndexedSaveOptions options;
 
-		internal IndexedImageEncoder(int pWidth,int pHeight, byte pBitDepth,byte pColorType,byte pCompression, byte pFilter, byte pinterlace, Graphics.RgbaPixel[][] pAllPixels,byte[] idat,Imaging2.IndexedSaveOptions pInfo)
+		internal IndexedImageEncoder(int pWidth,int pHeight, byte pBitDepth,byte pColorType,byte pCompression, byte pFilter, byte pinterlace, Graphics.RgbaPixel[][] pAllPixels,byte[] idat,PngEncoding.IndexedSaveOptions pInfo)
 			: base(pWidth,  pHeight,  pBitDepth,  pColorType,  pCompression,   pFilter,   pinterlace, idat)
 		{
 			options=pInfo;

@@ -5,14 +5,14 @@ using System.IO;
 
 namespace App.Imaging
 {
-    class IndexedImageWriter : Imaging2.PngEncoder
+    class IndexedImageWriter : PngEncoding.PngEncoder
     {
         private byte[][] scanlines;
         private Graphics.RgbaPixel[][] pixels;
         private byte[][] indexedRows;
-        private Imaging2.IndexedSaveOptions options;
+        private PngEncoding.IndexedSaveOptions options;
 
-        internal IndexedImageWriter(int width, int height, byte bitDepth, byte colorType, byte compressionMethod, byte filterMethod, byte interlaceMethod, Graphics.RgbaPixel[][] sourcePixels, byte[] imageData, Imaging2.IndexedSaveOptions saveOptions) : base(width, height, bitDepth, colorType, compressionMethod, filterMethod, interlaceMethod, imageData)
+        internal IndexedImageWriter(int width, int height, byte bitDepth, byte colorType, byte compressionMethod, byte filterMethod, byte interlaceMethod, Graphics.RgbaPixel[][] sourcePixels, byte[] imageData, PngEncoding.IndexedSaveOptions saveOptions) : base(width, height, bitDepth, colorType, compressionMethod, filterMethod, interlaceMethod, imageData)
         {
             options = saveOptions;
             pixels = CopyPixels(sourcePixels);

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using Quantization;
 using Graphics;
-using Imaging2;
+using PngEncoding;
 using ImageLoading;
 
 namespace App.Imaging

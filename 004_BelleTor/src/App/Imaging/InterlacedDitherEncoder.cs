@@ -1,5 +1,5 @@
 using Graphics;
-using Imaging2;
+using PngEncoding;
 
 namespace App.Imaging
 {

@@ -8,7 +8,7 @@ namespace App.Imaging
     /// Gives an image's RGB rows to the PNG base encoder, either whole or split into the seven
     /// Adam7 interlace passes, and writes a tRNS chunk when transparency bytes are present.
     /// </summary>
-    class InterlacedPngImage : Imaging2.PngEncoder
+    class InterlacedPngImage : PngEncoding.PngEncoder
     {
         /// <summary>
         /// Rows of the pass chosen by the last GetScanlineCount call. GetScanline reads this field,

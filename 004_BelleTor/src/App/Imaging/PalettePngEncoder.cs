@@ -1,5 +1,5 @@
 using Quantization;
-using Imaging2;
+using PngEncoding;
 using ImageLoading;
 using Graphics;
 using System;

@@ -7,7 +7,7 @@ namespace App.Imaging
     /// pixel, red, green, blue and alpha, each big-endian. QuadPacket holds red in Left, green in
     /// Top, blue in Right and alpha as Ratio from 0 to 1.
     /// </summary>
-    internal class TileDecoder : Imaging2.PngEncoder
+    internal class TileDecoder : PngEncoding.PngEncoder
     {
         private readonly QuadPacket[][] sourceRows;
         private QuadPacket[][] currentRows;

@@ -5,7 +5,7 @@ namespace App.Imaging
     /// Grayscale image source for the encoder. It serves one byte per pixel, from either the whole
     /// image or a single interlace pass.
     /// </summary>
-    class TileGrid : Imaging2.PngEncoder
+    class TileGrid : PngEncoding.PngEncoder
     {
         internal TileGrid(int wid, int hei, byte d, byte _cdsz, byte _cfsz, byte _fsz, byte _mode, GrayPixel[][] pixels, byte[] image) : base(wid, hei, d, _cdsz, _cfsz, _fsz, _mode, image) {
             // Takes a private copy of the row arrays, so later changes to the caller's outer or

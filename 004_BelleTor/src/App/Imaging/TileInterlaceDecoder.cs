@@ -1,6 +1,6 @@
 namespace App.Imaging
 {
-    internal class TileInterlaceDecoder : Imaging2.PngEncoder
+    internal class TileInterlaceDecoder : PngEncoding.PngEncoder
     {
         private Graphics.ByteFloatPair[][] currentRows;
 

@@ -1,6 +1,6 @@
 using System.IO;
 using Graphics;
-using Imaging2;
+using PngEncoding;
 
 namespace App.Imaging;
 

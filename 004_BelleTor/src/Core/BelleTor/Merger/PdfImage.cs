@@ -600,7 +600,7 @@ internal class PdfImage
         }
         imageExtractor.Decode(this);
 
-        return new ExtractedImage(Imaging2.PngEncoder.ToBytes(imageExtractor.Image), ImageKind.Png);
+        return new ExtractedImage(PngEncoding.PngEncoder.ToBytes(imageExtractor.Image), ImageKind.Png);
     }
 
     /// <summary>
@@ -628,11 +628,11 @@ internal class PdfImage
 
         if (addFileExtension)
         {
-            Imaging2.PngEncoder.Save(imageExtractor.Image, filePath + ".png");
+            PngEncoding.PngEncoder.Save(imageExtractor.Image, filePath + ".png");
         }
         else
         {
-            Imaging2.PngEncoder.Save(imageExtractor.Image, filePath);
+            PngEncoding.PngEncoder.Save(imageExtractor.Image, filePath);
         }
     }
 }

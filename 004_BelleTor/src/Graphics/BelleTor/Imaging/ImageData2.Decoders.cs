@@ -178,7 +178,7 @@ namespace Graphics.BelleTor.Imaging
         private PngImageData(global::PngDecoding.PngFile png)
             : base(png.Width, png.Height, 96f, 96f)
         {
-            global::Drawing.PixelImage image = global::Imaging2.PngEncoder.ConvertImage(png, global::Drawing.FormatCode.Default);
+            global::Drawing.PixelImage image = global::PngEncoding.PngEncoder.ConvertImage(png, global::Drawing.FormatCode.Default);
             // Grey images (colour types 0 and 4) stay grey; palette and colour images are RGB.
             gray = png.PngColorType == 0 || png.PngColorType == 4;
             SampleCollector collector = new SampleCollector(Width, Height, gray);

@@ -1,4 +1,4 @@
-namespace Imaging2
+namespace PngEncoding
 {
     /// <summary>
     /// Options for ToBytes and Save. The compression level is clamped, and each indexed encode

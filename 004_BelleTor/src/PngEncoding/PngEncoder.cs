@@ -7,7 +7,7 @@ using Drawing;
 using ImageModels;
 using PngDecoding;
 
-namespace Imaging2
+namespace PngEncoding
 {
     /// <summary>
     /// PngEncoder is a representation of the PNG image.

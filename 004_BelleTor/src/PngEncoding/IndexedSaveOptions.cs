@@ -1,6 +1,6 @@
 using ImageLoading;
 
-namespace Imaging2
+namespace PngEncoding
 {
     /// <summary>
     /// Defaults are 100 percent dithering, a 256-colour palette, no alpha mask and no custom
