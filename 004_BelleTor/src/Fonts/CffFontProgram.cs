@@ -26,7 +26,7 @@ namespace Fonts
 		/// <summary>
 		/// Writes the font program into the font file stream.
 		/// </summary>
-		internal void akfo(FontFileStream fontFile, bool subset)
+		internal void WriteProgram(FontFileStream fontFile, bool subset)
 		{
 			fontFile.WriteBytes(Data);
 		}

@@ -79,11 +79,6 @@ namespace Fonts
 			return 0;
 		}
 
-		internal int akiz(int codePoint)
-		{
-			return GetGlyph(codePoint);
-		}
-
 		internal char GetGlyphIndex(char character)
 		{
 			return (char)GetGlyph(character);

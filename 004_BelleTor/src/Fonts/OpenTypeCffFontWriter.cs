@@ -48,14 +48,14 @@ namespace Fonts
 				if (Subset)
 				{
 					// Both branches build the stream from the same used-glyph table; Subset only
-					// matters in the akfo call.
+					// matters in the WriteProgram call.
 					fontFile = new FontFileStream(writer.FontSubsetter.GlyphsUsed);
 				}
 				else
 				{
 					fontFile = new FontFileStream(writer.FontSubsetter.GlyphsUsed);
 				}
-				cffProgram.akfo(fontFile, Subset);
+				cffProgram.WriteProgram(fontFile, Subset);
 				fontFile.WriteFontFileStream(writer);
 				writer.WriteBeginObject();
 				writer.WriteDictionaryOpen();

@@ -6,7 +6,7 @@ namespace ImageCodecs
 	/// <summary>
 	/// Turns character codes of a simple font into text through the glyph names of its
 	/// /Differences array (code to name in the code map); codes without a name use the base
-	/// encoding (MacRomanEncoding, else WinAnsiEncoding). bbbm reads one destination of a
+	/// encoding (MacRomanEncoding, else WinAnsiEncoding). ReadDestination reads one destination of a
 	/// ToUnicode CMap that is given as a glyph name or as a literal string.
 	/// </summary>
 	internal class HexStringDecoder
@@ -30,7 +30,7 @@ namespace ImageCodecs
 		/// that is no glyph name is read as the UTF-16 bytes of a literal string ("\0A" is 0x41).
 		/// 0 when neither gives a value.
 		/// </summary>
-		internal long bbbm(string text)
+		internal long ReadDestination(string text)
 		{
 			int value = GetUnicode(text);
 			if (value != 0 || text.Length == 0)

@@ -199,11 +199,11 @@ namespace ImageCodecs
                             HexStringDecoder decodeLatinString = new HexStringDecoder();
                             if (tokenArray[1].StartsWith("("))
                             {
-                                unicodeCID = decodeLatinString.bbbm(tokenArray[1].Substring(1, tokenArray[1].LastIndexOf(")") - 1));
+                                unicodeCID = decodeLatinString.ReadDestination(tokenArray[1].Substring(1, tokenArray[1].LastIndexOf(")") - 1));
                             }
                             else
                             {
-                                unicodeCID = decodeLatinString.bbbm(tokenArray[1].Substring(1));
+                                unicodeCID = decodeLatinString.ReadDestination(tokenArray[1].Substring(1));
                             }
                         }
                         else
@@ -394,7 +394,7 @@ namespace ImageCodecs
                             }
                             // Name or string destinations are decoded once and the same value is
                             // given to every code in the range.
-                            unicodeCID = tokens[2].StartsWith("/") ? decodeLatinString.bbbm(tokens[2].Substring(1)) : decodeLatinString.bbbm(tokens[2].Substring(1, tokens[2].LastIndexOf(")") - 1));
+                            unicodeCID = tokens[2].StartsWith("/") ? decodeLatinString.ReadDestination(tokens[2].Substring(1)) : decodeLatinString.ReadDestination(tokens[2].Substring(1, tokens[2].LastIndexOf(")") - 1));
                             for (int count = iRangeStart; count <= iRangeStopRange; count++)
                             {
                                 int sourceCode = (int)count;

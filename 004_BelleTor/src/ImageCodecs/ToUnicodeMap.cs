@@ -146,11 +146,11 @@ namespace ImageCodecs
 					HexStringDecoder decoder = new HexStringDecoder();
 					if (parts[1].StartsWith("("))
 					{
-						value = decoder.bbbm(parts[1].Substring(1, parts[1].LastIndexOf(")") - 1));
+						value = decoder.ReadDestination(parts[1].Substring(1, parts[1].LastIndexOf(")") - 1));
 					}
 					else
 					{
-						value = decoder.bbbm(parts[1].Substring(1));
+						value = decoder.ReadDestination(parts[1].Substring(1));
 					}
 				}
 				else
@@ -285,7 +285,7 @@ namespace ImageCodecs
 					else if (parts[2].StartsWith("/") || parts[2].StartsWith("("))
 					{
 						decoder = decoder == null ? new HexStringDecoder() : decoder;
-						long value = (parts[2].StartsWith("/") ? decoder.bbbm(parts[2].Substring(1)) : decoder.bbbm(parts[2].Substring(1, parts[2].LastIndexOf(")") - 1)));
+						long value = (parts[2].StartsWith("/") ? decoder.ReadDestination(parts[2].Substring(1)) : decoder.ReadDestination(parts[2].Substring(1, parts[2].LastIndexOf(")") - 1)));
 						for (int m = low; m <= high; m++)
 						{
 							int key3 = m;

@@ -10,12 +10,12 @@ namespace PdfMerging
     {
         private List<ObjectReference> entries = new List<ObjectReference>();
 
-        internal void bdlt(ObjectReference entry)
+        internal void Add(ObjectReference entry)
         {
             entries.Add(entry);
         }
 
-        internal void bdlw(int capacity)
+        internal void EnsureCapacity(int capacity)
         {
             if (capacity > entries.Capacity)
             {
@@ -27,7 +27,7 @@ namespace PdfMerging
         /// xrefPositions must be sorted. An entry with offset 0 (a duplicate of the next entry's
         /// offset) keeps -5 and reads as missing.
         /// </summary>
-        internal void bdlu(List<long> xrefPositions)
+        internal void SetMaximumLengths(List<long> xrefPositions)
         {
             entries.Sort((a, b) => a.Offset.CompareTo(b.Offset));
             int xref = 0;

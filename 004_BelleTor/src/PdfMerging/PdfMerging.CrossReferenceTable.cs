@@ -31,7 +31,7 @@ namespace PdfMerging
             DocumentReaderBase reader = new DocumentReaderBase(Document);
             ReadXref(source, reader);
             xrefPositions.Sort();
-            objectCache.bdlu(xrefPositions);
+            objectCache.SetMaximumLengths(xrefPositions);
             if (idObject != null)
             {
                 PdfArray idArray = (PdfArray)idObject.Resolve();
@@ -274,7 +274,7 @@ namespace PdfMerging
             if (entries[objectNumber] == null)
             {
                 entries[objectNumber] = entry;
-                objectCache.bdlt(entry);
+                objectCache.Add(entry);
             }
         }
 
@@ -291,7 +291,7 @@ namespace PdfMerging
             if (entries == null)
             {
                 entries = new ObjectStore[maxObjectNumber + 1L];
-                objectCache.bdlw(entries.Length);
+                objectCache.EnsureCapacity(entries.Length);
                 return;
             }
 
@@ -300,7 +300,7 @@ namespace PdfMerging
                 ObjectStore[] larger = new ObjectStore[maxObjectNumber + 1L];
                 entries.CopyTo(larger, 0);
                 entries = larger;
-                objectCache.bdlw(larger.Length);
+                objectCache.EnsureCapacity(larger.Length);
             }
         }
 

@@ -62,15 +62,15 @@ namespace PdfMerging
                 byte sign = source.Data[offset];
                 if (sign == 43)
                 {
-                    longValue = source.bdqr(offset + 1);
+                    longValue = source.ReadLong(offset + 1);
                 }
                 else if (sign == 45)
                 {
-                    longValue = -source.bdqr(offset + 1);
+                    longValue = -source.ReadLong(offset + 1);
                 }
                 else
                 {
-                    longValue = source.bdqr(offset);
+                    longValue = source.ReadLong(offset);
                 }
                 longParsed = true;
             }
@@ -84,30 +84,30 @@ namespace PdfMerging
             {
                 if (sign == 43)
                 {
-                    floatValue = source.bdqp(offset + 1);
+                    floatValue = source.ReadFloat(offset + 1);
                 }
                 else if (sign == 45)
                 {
-                    floatValue = -source.bdqp(offset + 1);
+                    floatValue = -source.ReadFloat(offset + 1);
                 }
                 else
                 {
-                    floatValue = source.bdqp(offset);
+                    floatValue = source.ReadFloat(offset);
                 }
             }
             else
             {
                 if (sign == 43)
                 {
-                    intValue = source.bdqq(offset + 1);
+                    intValue = source.ReadInt(offset + 1);
                 }
                 else if (sign == 45)
                 {
-                    intValue = -source.bdqq(offset + 1);
+                    intValue = -source.ReadInt(offset + 1);
                 }
                 else
                 {
-                    intValue = source.bdqq(offset);
+                    intValue = source.ReadInt(offset);
                 }
             }
             parsed = true;

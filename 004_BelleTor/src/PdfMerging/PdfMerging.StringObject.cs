@@ -189,16 +189,16 @@ namespace PdfMerging
             while (source[position] != 62)
             {
                 byte high = 0;
-                position = source.bdqo(position);
+                position = source.SkipWhiteSpace(position);
                 high = source[position++];
-                position = source.bdqo(position);
+                position = source.SkipWhiteSpace(position);
                 if (source[position] == 62)
                 {
                     buffer[count++] = CombineHexDigits(high, 48);
                     break;
                 }
                 buffer[count++] = CombineHexDigits(high, source[position++]);
-                position = source.bdqo(position);
+                position = source.SkipWhiteSpace(position);
             }
             byte[] result = new byte[count];
             Array.Copy(buffer, 0, result, 0, count);

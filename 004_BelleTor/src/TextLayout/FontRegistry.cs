@@ -309,17 +309,17 @@ namespace TextLayout
                             start = script.Value.Start;
                             middle = (script.Value.Start + script.Value.End) / 2;
                             end = script.Value.End;
-                            if (cmapTable.akiz(start) != 0)
+                            if (cmapTable.GetGlyph(start) != 0)
                             {
                                 supported = true;
                             }
                             else
                             {
-                                if (cmapTable.akiz(middle) != 0)
+                                if (cmapTable.GetGlyph(middle) != 0)
                                 {
                                     supported = true;
                                 }
-                                else if (cmapTable.akiz(end) != 0)
+                                else if (cmapTable.GetGlyph(end) != 0)
                                 {
                                     supported = true;
                                 }

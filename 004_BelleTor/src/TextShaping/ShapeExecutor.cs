@@ -647,7 +647,7 @@ namespace TextShaping
 				int num = UnicodeNormalizer.FindCompositionMapping(info[i].CodePoint);
 				// A mirror is kept only if it differs and the cmap has a glyph for it. Otherwise
 				// the glyph is given the global mask so feature lookups still apply.
-				if (num == info[i].CodePoint || a.OutlineData.CmapTable.akiz(num) == 0)
+				if (num == info[i].CodePoint || a.OutlineData.CmapTable.GetGlyph(num) == 0)
 				{
 					info[i].Mask |= map_Global_mask;
 					continue;

@@ -43,7 +43,7 @@ namespace Pdf.Parsing
         /// <summary>
         /// The position of the next byte that is not white space or part of a comment.
         /// </summary>
-        internal int bdqo(int position)
+        internal int SkipWhiteSpace(int position)
         {
             while (true)
             {
@@ -66,7 +66,7 @@ namespace Pdf.Parsing
         /// <summary>
         /// Reads a real number (digits with an optional point) at position.
         /// </summary>
-        internal float bdqp(int position)
+        internal float ReadFloat(int position)
         {
             double value = 0;
             while (LexerHelpers.IsDigit(data[position]))
@@ -86,7 +86,7 @@ namespace Pdf.Parsing
             return (float)value;
         }
 
-        internal int bdqq(int position)
+        internal int ReadInt(int position)
         {
             int value = 0;
             while (LexerHelpers.IsDigit(data[position]))
@@ -96,7 +96,7 @@ namespace Pdf.Parsing
             return value;
         }
 
-        internal long bdqr(int position)
+        internal long ReadLong(int position)
         {
             long value = 0;
             while (LexerHelpers.IsDigit(data[position]))
@@ -127,7 +127,7 @@ namespace Pdf.Parsing
         {
             int start = index;
             index += 2;
-            index = bdqo(index);
+            index = SkipWhiteSpace(index);
             EntryNode first = null;
             EntryNode last = null;
             while (data[index] != 62)
@@ -148,14 +148,14 @@ namespace Pdf.Parsing
                     last.Next = entry;
                     last = entry;
                 }
-                index = bdqo(index);
+                index = SkipWhiteSpace(index);
             }
             index += 2;
             if (maximumLength == 0)
             {
                 return new PdfDictionary(reader, first);
             }
-            int afterDictionary = bdqo(index);
+            int afterDictionary = SkipWhiteSpace(index);
             if (afterDictionary + 6 <= data.Length && data[afterDictionary] == 115 && data[afterDictionary + 1] == 116 && data[afterDictionary + 2] == 114)
             {
                 return ReadStream(ref afterDictionary, reader, first, maximumLength - (afterDictionary - start), ref index);
@@ -191,7 +191,7 @@ namespace Pdf.Parsing
 
         private bool EndsStream(int position)
         {
-            position = bdqo(position);
+            position = SkipWhiteSpace(position);
             return position + 9 <= data.Length && data[position] == 101 && data[position + 1] == 110 && data[position + 2] == 100 && data[position + 3] == 115;
         }
 
@@ -239,7 +239,7 @@ namespace Pdf.Parsing
 
         private PdfObject2 ReadValue(ref int index, DocumentReaderBase reader, int maximumLength)
         {
-            index = bdqo(index);
+            index = SkipWhiteSpace(index);
             byte current = data[index];
             switch (current)
             {
@@ -300,14 +300,14 @@ namespace Pdf.Parsing
             }
             short numberLength = (short)(index - start);
             // "n g R" is a reference; anything else leaves the number alone.
-            int look = bdqo(index);
+            int look = SkipWhiteSpace(index);
             if (LexerHelpers.IsDigit(data[look]))
             {
                 while (LexerHelpers.IsDigit(data[look]))
                 {
                     look++;
                 }
-                look = bdqo(look);
+                look = SkipWhiteSpace(look);
                 if (data[look] == 82 && (look + 1 >= data.Length || !LexerHelpers.IsRegularChar(data[look + 1])))
                 {
                     index = look + 1;
@@ -381,11 +381,11 @@ namespace Pdf.Parsing
         {
             index++;
             List<PdfObject2> items = new List<PdfObject2>(4);
-            index = bdqo(index);
+            index = SkipWhiteSpace(index);
             while (data[index] != 93)
             {
                 items.Add(ReadValue(ref index, reader, 0));
-                index = bdqo(index);
+                index = SkipWhiteSpace(index);
             }
             index++;
             return new PdfArray(items);
