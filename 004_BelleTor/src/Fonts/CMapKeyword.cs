@@ -7,23 +7,23 @@ namespace Fonts
 {
 	/// <summary>
 	/// Writes the ToUnicode CMap of an embedded font: for each glyph the subset uses, the
-	/// Unicode text it stands for, so that text can be searched and copied. The header akvq ends
-	/// in one bfchar block whose count field (five places, its last digit at byte 242) akwi fills
-	/// in once the mappings are written; akvr ends the block and the CMap. ToUnicodeCMap writes
-	/// the same header and trailer.
+	/// Unicode text it stands for, so that text can be searched and copied. Header ends in one
+	/// bfchar block whose count field (five places, its last digit at byte 242)
+	/// WriteMappingCount fills in once the mappings are written; Trailer ends the block and the
+	/// CMap. ToUnicodeCMap writes the same header and trailer.
 	/// </summary>
 	internal class CMapKeyword
 	{
 		private const int CountPosition = 242;
 
-		internal static readonly byte[] akvq = Encoding.ASCII.GetBytes(
+		internal static readonly byte[] Header = Encoding.ASCII.GetBytes(
 			"/CIDInit /ProcSet findresource begin\n12 dict begin\nbegincmap\n" +
 			"/CIDSystemInfo << /Registry (Adobe) /Ordering (UCS) /Supplement 0 >> def\n" +
 			"/CMapName /Adobe-Identity-UCS def\n/CMapType 2 def\n" +
 			"1 begincodespacerange\n<0000> <FFFF>\nendcodespacerange\n" +
 			"      beginbfchar\n");
 
-		internal static readonly byte[] akvr = Encoding.ASCII.GetBytes(
+		internal static readonly byte[] Trailer = Encoding.ASCII.GetBytes(
 			"endbfchar\nendcmap\nCMapName currentdict /CMap defineresource pop\nend\nend\n");
 
 		private static readonly byte[] hexDigits = Encoding.ASCII.GetBytes("0123456789ABCDEF");
@@ -63,16 +63,16 @@ namespace Fonts
 		/// </summary>
 		internal virtual void WriteUnicodeMappings(int[] glyphIndexToUnicodes)
 		{
-			akwl(akvq);
+			WriteBytes(Header);
 			for (int glyph = 1; glyph < glyphsUsed.Length && glyph < glyphIndexToUnicodes.Length; glyph++)
 			{
 				if (glyphsUsed[glyph] && glyphIndexToUnicodes[glyph] > 0)
 				{
-					akwk((char)glyph, glyphIndexToUnicodes[glyph]);
+					WriteMapping((char)glyph, glyphIndexToUnicodes[glyph]);
 				}
 			}
-			akwi();
-			akwl(akvr);
+			WriteMappingCount();
+			WriteBytes(Trailer);
 		}
 
 		/// <summary>
@@ -113,11 +113,11 @@ namespace Fonts
 		/// One mapping line: the glyph, then its Unicode value (a surrogate pair for values above
 		/// U+FFFF when the font maps them).
 		/// </summary>
-		protected void akwk(char glyph, int unicode)
+		protected void WriteMapping(char glyph, int unicode)
 		{
 			MappingCount++;
-			akwq(20);
-			akwl(glyph);
+			Reserve(20);
+			WriteGlyphCode(glyph);
 			data[position++] = 32;
 			data[position++] = 60;
 			if (unicode > 0xFFFF && fullUnicode)
@@ -137,15 +137,15 @@ namespace Fonts
 		/// <summary>
 		/// Writes the glyph code as four hex digits in angle brackets.
 		/// </summary>
-		protected void akwl(char glyph)
+		protected void WriteGlyphCode(char glyph)
 		{
-			akwq(6);
+			Reserve(6);
 			data[position++] = 60;
 			WriteHex4(glyph);
 			data[position++] = 62;
 		}
 
-		protected void akwl(byte[] bytes)
+		protected void WriteBytes(byte[] bytes)
 		{
 			Grow(bytes.Length);
 			Array.Copy(bytes, 0, data, position, bytes.Length);
@@ -155,7 +155,7 @@ namespace Fonts
 		/// <summary>
 		/// One hex digit of the low four bits.
 		/// </summary>
-		protected void akwn(int value)
+		protected void WriteHexDigit(int value)
 		{
 			data[position++] = hexDigits[value & 15];
 		}
@@ -163,7 +163,7 @@ namespace Fonts
 		/// <summary>
 		/// Makes room for count more bytes.
 		/// </summary>
-		protected void akwq(int count)
+		protected void Reserve(int count)
 		{
 			Grow(count);
 		}
@@ -172,7 +172,7 @@ namespace Fonts
 		/// Writes the number of mappings into the count field of the header, last digit at
 		/// byte 242, leading places left blank.
 		/// </summary>
-		protected void akwi()
+		protected void WriteMappingCount()
 		{
 			int number = MappingCount;
 			int index = CountPosition;
@@ -186,10 +186,10 @@ namespace Fonts
 
 		private void WriteHex4(int value)
 		{
-			akwn(value >> 12);
-			akwn(value >> 8);
-			akwn(value >> 4);
-			akwn(value);
+			WriteHexDigit(value >> 12);
+			WriteHexDigit(value >> 8);
+			WriteHexDigit(value >> 4);
+			WriteHexDigit(value);
 		}
 
 		private void Grow(int count)

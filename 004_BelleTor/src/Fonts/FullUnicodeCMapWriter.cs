@@ -14,25 +14,25 @@ namespace Fonts
 
 		internal override void WriteUnicodeMappings(int[] glyphIndexToUnicodes)
 		{
-			akwl(akvq);
+			WriteBytes(Header);
 			// Glyph 0 is skipped, and so are glyphs with no Unicode value, which are stored as
 			// zero or below.
 			for(char i = '\u0001'; i < fontSubset.GlyphsUsed.Length; i++)
 			{
 				if(fontSubset.GlyphsUsed[i] && glyphIndexToUnicodes[i] > 0)
 				{
-					akwk(i, glyphIndexToUnicodes[i]);
+					WriteMapping(i, glyphIndexToUnicodes[i]);
 				}
 
 			}
 			// Multi-character mappings come after the single-character ones, inside the same block
-			// that akwi closes.
+			// that WriteMappingCount closes.
 			for(int i = 0; i < fontSubset.CustomUnicodeMappings.Count; i++)
 			{
 				WriteMultiCharMapping((ushort)fontSubset.CustomUnicodeMappings[i],(char[])fontSubset.MultiCharTexts[i]);
 			}
-			akwi();
-			akwl(akvr);
+			WriteMappingCount();
+			WriteBytes(Trailer);
 		}
 
 		private void WriteMultiCharMapping(ushort glyph, char[] characters)
@@ -40,8 +40,8 @@ namespace Fonts
 			MappingCount++;
 			// Space is reserved for the glyph code, the separators and four hex digits for each
 			// UTF-16 unit.
-			akwq(8 + characters.Length * 6);
-			akwl((char)glyph);
+			Reserve(8 + characters.Length * 6);
+			WriteGlyphCode((char)glyph);
 			Data[Position++] = 32;
 			WriteHexString( characters);
 			Data[Position++] = 10;
@@ -55,10 +55,10 @@ namespace Fonts
 			{
 				// Every character is written as four hex digits, high nibble first, so a surrogate
 				// pair gives two groups of four.
-				akwn(characters[i] >> 12);
-				akwn(characters[i] >> 8);
-				akwn(characters[i] >> 4);
-				akwn(characters[i]);
+				WriteHexDigit(characters[i] >> 12);
+				WriteHexDigit(characters[i] >> 8);
+				WriteHexDigit(characters[i] >> 4);
+				WriteHexDigit(characters[i]);
 			}
 			Data[Position++] = 62;
 		}
