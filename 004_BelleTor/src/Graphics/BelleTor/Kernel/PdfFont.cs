@@ -211,8 +211,6 @@ namespace Graphics.BelleTor
 
         internal static readonly byte[] CidFontType0Name = Key("CIDFontType0");
 
-        // The same names under the short names that the CFF font writer uses.
-
         // The standard Type 1 fonts: one shared instance each.
         private static readonly PdfFont[] standardFonts = new PdfFont[14];
 
