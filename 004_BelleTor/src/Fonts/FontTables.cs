@@ -688,7 +688,7 @@ namespace Fonts
 	}
 
 	
-	internal class HeadTable2: LayoutTable
+	internal class HeadTable: LayoutTable
 	{
 		private short unitsPerEm;
 		private short boundingBoxLeft;
@@ -699,7 +699,7 @@ namespace Fonts
 
 		private static byte[] headTag = new byte[]{104, 101, 97, 100};
 
-		internal HeadTable2(System.IO.Stream a, byte[] b, int c) : base(a, b, c) 
+		internal HeadTable(System.IO.Stream a, byte[] b, int c) : base(a, b, c) 
 		{
 			this.unitsPerEm = ((short)(this.ReadUInt16(18)));
 			this.boundingBoxLeft = ((short)(((this.ReadInt16(36) * 1000f) - (this.unitsPerEm / 2)) / this.unitsPerEm));
@@ -714,7 +714,7 @@ namespace Fonts
 			}
 		}
 		
-		internal HeadTable2(App.Imaging.Fax.FontStreamReader a, byte[] b, int c) : base(a, b, c) 
+		internal HeadTable(App.Imaging.Fax.FontStreamReader a, byte[] b, int c) : base(a, b, c) 
 		{
 			this.unitsPerEm = ((short)(this.ReadUInt16(18)));
 			this.boundingBoxLeft = ((short)(((this.ReadInt16(36) * 1000f) - (this.unitsPerEm / 2)) / this.unitsPerEm));
@@ -731,7 +731,7 @@ namespace Fonts
 		
 		
 
-		internal HeadTable2(System.IO.Stream a, byte[] b, int c, int d) : base(a, b, c, d) 
+		internal HeadTable(System.IO.Stream a, byte[] b, int c, int d) : base(a, b, c, d) 
 		{
 			this.unitsPerEm = ((short)(this.ReadUInt16(18)));
 			this.boundingBoxLeft = ((short)(((this.ReadInt16(36) * 1000f) - (this.unitsPerEm / 2)) / this.unitsPerEm));
@@ -815,7 +815,7 @@ namespace Fonts
 		}
 	}
 
-	internal class HheaTable2: LayoutTable
+	internal class HheaTable: LayoutTable
 	{
 		private short ascent;
 		private short descent;
@@ -824,7 +824,7 @@ namespace Fonts
 
 		private static byte[] hheaTag = new byte[]{104, 104, 101, 97};
 
-		internal HheaTable2(short a, System.IO.Stream b, byte[] c, int d) : base(b, c, d)
+		internal HheaTable(short a, System.IO.Stream b, byte[] c, int d) : base(b, c, d)
 		{
 			this.ascent = ((short)(((this.ReadInt16(4) * 1000f) + (a / 2)) / a));
 			this.descent = ((short)(((this.ReadInt16(6) * 1000f) - (a / 2)) / a));
@@ -833,7 +833,7 @@ namespace Fonts
 			this.numberOfHMetrics = this.ReadUInt16(34);			
 		}
 		
-		internal HheaTable2(short a, App.Imaging.Fax.FontStreamReader b, byte[] c, int d) : base(b, c, d)
+		internal HheaTable(short a, App.Imaging.Fax.FontStreamReader b, byte[] c, int d) : base(b, c, d)
 		{
 			this.ascent = ((short)(((this.ReadInt16(4) * 1000f) + (a / 2)) / a));
 			this.descent = ((short)(((this.ReadInt16(6) * 1000f) - (a / 2)) / a));
@@ -842,7 +842,7 @@ namespace Fonts
 			this.numberOfHMetrics = this.ReadUInt16(34);			
 		}
 
-		internal HheaTable2(short a, System.IO.Stream b, byte[] c, int d, int e) : base(b, c, d, e)
+		internal HheaTable(short a, System.IO.Stream b, byte[] c, int d, int e) : base(b, c, d, e)
 		{
 			this.ascent = ((short)(((this.ReadInt16(4) * 1000f) + (a / 2)) / a));
 			this.descent = ((short)(((this.ReadInt16(6) * 1000f) - (a / 2)) / a));
@@ -892,7 +892,7 @@ namespace Fonts
 		}
 	}
 
-	internal class HmtxTable2: LayoutTable
+	internal class HmtxTable: LayoutTable
 	{
 		private short[] leftSideBearings;
 		private HorizontalMetric[] metrics;
@@ -904,7 +904,7 @@ namespace Fonts
 
 		private static byte[] hmtxTag = new byte[]{104, 109, 116, 120};
 
-		internal HmtxTable2(int a, short b, int c, System.IO.Stream d, byte[] e, int f) : base(d, e, f)
+		internal HmtxTable(int a, short b, int c, System.IO.Stream d, byte[] e, int f) : base(d, e, f)
 		{
 			this.unitsPerEm = b;
 			this.numberOfHMetrics = c;
@@ -935,7 +935,7 @@ namespace Fonts
 			}
 		}
 		
-		internal HmtxTable2(int a, short b, int c, App.Imaging.Fax.FontStreamReader d, byte[] e, int f) : base(d, e, f)
+		internal HmtxTable(int a, short b, int c, App.Imaging.Fax.FontStreamReader d, byte[] e, int f) : base(d, e, f)
 		{
 			this.unitsPerEm = b;
 			this.numberOfHMetrics = c;
@@ -966,7 +966,7 @@ namespace Fonts
 			}
 		}
 
-		internal HmtxTable2(int a, short b, int c, System.IO.Stream d, byte[] e, int f, int g) : base(d, e, f, g)
+		internal HmtxTable(int a, short b, int c, System.IO.Stream d, byte[] e, int f, int g) : base(d, e, f, g)
 		{
 			this.unitsPerEm = b;
 			this.numberOfHMetrics = c;
@@ -1581,24 +1581,24 @@ namespace Fonts
 	}
 
 	
-	internal class MaxpTable2: LayoutTable
+	internal class MaxpTable: LayoutTable
 	{
 		private static byte[] maxpTag = new byte[]{109, 97, 120, 112};
 
 		private int numberOfGlyphs;
 
-		internal MaxpTable2(System.IO.Stream a, byte[] b, int c) : base(a, b, c)
+		internal MaxpTable(System.IO.Stream a, byte[] b, int c) : base(a, b, c)
 		{
 			this.numberOfGlyphs = this.ReadUInt16(4);			
 		}
 		
-		internal MaxpTable2(App.Imaging.Fax.FontStreamReader a, byte[] b, int c) : base(a, b, c)
+		internal MaxpTable(App.Imaging.Fax.FontStreamReader a, byte[] b, int c) : base(a, b, c)
 		{
 			this.numberOfGlyphs = this.ReadUInt16(4);			
 		}
 		
 		
-		internal MaxpTable2(System.IO.Stream a, byte[] b, int c, int d) : base(a, b, c, d)
+		internal MaxpTable(System.IO.Stream a, byte[] b, int c, int d) : base(a, b, c, d)
 		{
 			this.numberOfGlyphs = this.ReadUInt16(4);			
 		}

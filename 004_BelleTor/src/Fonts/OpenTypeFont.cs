@@ -29,17 +29,17 @@ namespace Fonts
 
 		private NameTable3 nameTable;
 
-		private PostTable2 postTable;
+		private PostTable postTable;
 
 		private CharacterMapTable cmapTable;
 
-		private HmtxTable2 hmtxTable;
+		private HmtxTable hmtxTable;
 
-		private HeadTable2 headTable;
+		private HeadTable headTable;
 
-		private HheaTable2 hheaTable;
+		private HheaTable hheaTable;
 
-		private MaxpTable2 maxpTable;
+		private MaxpTable maxpTable;
 
 		private KernTable kernTable;
 
@@ -53,9 +53,9 @@ namespace Fonts
 
 		private GlyphDefinitionTable gdefTable;
 
-		private GsubTable2 gsubTable;
+		private GsubTable gsubTable;
 
-		private GposTable2 gposTable;
+		private GposTable gposTable;
 
 		private int requiredTableCount;
 		internal OpenTypeFont()
@@ -159,17 +159,17 @@ namespace Fonts
 			int gdefOffset = -1;
 			int gsubOffset = -1;
 			int gposOffset = -1;
-			HeadTable2 head = null;
-			MaxpTable2 maxp = null;
+			HeadTable head = null;
+			MaxpTable maxp = null;
 			ControlValueTable cvt = null;
 			PrepTable prep = null;
 			FontProgramTable fpgm = null;
 			NameTable3 name = null;
-			PostTable2 post = null;
+			PostTable post = null;
 			Os2Table os2 = null;
-			GsubTable2 gsub = null;
+			GsubTable gsub = null;
 			GlyphDefinitionTable gdef = null;
-			GposTable2 gpos = null;
+			GposTable gpos = null;
 			for (int i = 0; i < tableDirectory.Length; i += 16)
 			{
 				switch (BitConverter.ToInt32(tableDirectory, i))
@@ -193,7 +193,7 @@ namespace Fonts
 					hheaOffset = i;
 					break;
 				case 1684104552:
-					head = new HeadTable2(stream, tableDirectory, i);
+					head = new HeadTable(stream, tableDirectory, i);
 					break;
 				case 1701667182:
 					name = new NameTable3(stream, tableDirectory, i, null);
@@ -215,7 +215,7 @@ namespace Fonts
 					prepOffset = i;
 					break;
 				case 1886937453:
-					maxp = new MaxpTable2(stream, tableDirectory, i);
+					maxp = new MaxpTable(stream, tableDirectory, i);
 					break;
 				case 1953722224:
 					postOffset = i;
@@ -242,7 +242,7 @@ namespace Fonts
 				}
 				if (postOffset != -1)
 				{
-					post = new PostTable2(stream, tableDirectory, postOffset, (int)head.UnitsPerEm);
+					post = new PostTable(stream, tableDirectory, postOffset, (int)head.UnitsPerEm);
 				}
 			}
 			if (systemVersion != null && (systemVersion.Major < 10 || (systemVersion.Major == 10 && systemVersion.Minor < 16)))
@@ -284,7 +284,7 @@ namespace Fonts
 			font.postTable = post;
 			font.os2Table = os2;
 			font.fontContents = contents;
-			font.hheaTable = new HheaTable2(font.headTable.UnitsPerEm, stream, tableDirectory, hheaOffset);
+			font.hheaTable = new HheaTable(font.headTable.UnitsPerEm, stream, tableDirectory, hheaOffset);
 			if (pcltOffset >= 0)
 			{
 				Os2Table2 pclt = new Os2Table2(font.headTable.UnitsPerEm, stream, tableDirectory, pcltOffset);
@@ -296,7 +296,7 @@ namespace Fonts
 			}
 			if (maxp != null && head != null && font.hheaTable != null)
 			{
-				font.hmtxTable = new HmtxTable2(font.maxpTable.NumberOfGlyphs, font.headTable.UnitsPerEm, font.hheaTable.NumberOfHMetrics, stream, tableDirectory, hmtxOffset);
+				font.hmtxTable = new HmtxTable(font.maxpTable.NumberOfGlyphs, font.headTable.UnitsPerEm, font.hheaTable.NumberOfHMetrics, stream, tableDirectory, hmtxOffset);
 			}
 			if (systemVersion != null && prepOffset != -1 && (systemVersion.Major < 10 || (systemVersion.Major == 10 && systemVersion.Minor < 16)))
 			{
@@ -398,11 +398,11 @@ namespace Fonts
 					}
 					if (gsubOffset != -1)
 					{
-						gsub = new GsubTable2(stream, tableDirectory, gsubOffset);
+						gsub = new GsubTable(stream, tableDirectory, gsubOffset);
 					}
 					if (gposOffset != -1)
 					{
-						gpos = new GposTable2(stream, tableDirectory, gposOffset);
+						gpos = new GposTable(stream, tableDirectory, gposOffset);
 					}
 				}
 				catch (Exception)
@@ -477,17 +477,17 @@ namespace Fonts
 			int gsubOffset = -1;
 			int gposOffset = -1;
 			int tableCount = 0;
-			HeadTable2 head = null;
-			MaxpTable2 maxp = null;
+			HeadTable head = null;
+			MaxpTable maxp = null;
 			ControlValueTable cvt = null;
 			PrepTable prep = null;
 			FontProgramTable fpgm = null;
 			NameTable3 name = null;
-			PostTable2 post = null;
+			PostTable post = null;
 			Os2Table os2 = null;
 			GlyphDefinitionTable gdef = null;
-			GposTable2 gpos = null;
-			GsubTable2 gsub = null;
+			GposTable gpos = null;
+			GsubTable gsub = null;
 			for (int i = 0; i < tableDirectory.Length; i += 20)
 			{
 				switch (BitConverter.ToInt32(tableDirectory, i))
@@ -511,7 +511,7 @@ namespace Fonts
 					hheaOffset = i;
 					break;
 				case 1684104552:
-					head = new HeadTable2(reader, tableDirectory, i);
+					head = new HeadTable(reader, tableDirectory, i);
 					tableCount++;
 					break;
 				case 1701667182:
@@ -535,7 +535,7 @@ namespace Fonts
 					tableCount++;
 					break;
 				case 1886937453:
-					maxp = new MaxpTable2(reader, tableDirectory, i);
+					maxp = new MaxpTable(reader, tableDirectory, i);
 					tableCount++;
 					break;
 				case 1953722224:
@@ -562,7 +562,7 @@ namespace Fonts
 			}
 			if (postOffset != -1)
 			{
-				post = new PostTable2(reader, tableDirectory, postOffset, (int)head.UnitsPerEm);
+				post = new PostTable(reader, tableDirectory, postOffset, (int)head.UnitsPerEm);
 				tableCount++;
 			}
 			OpenTypeFont font = null;
@@ -590,7 +590,7 @@ namespace Fonts
 			font.fontContents = contents;
 			if (hheaOffset != -1)
 			{
-				font.hheaTable = new HheaTable2(font.headTable.UnitsPerEm, reader, tableDirectory, hheaOffset);
+				font.hheaTable = new HheaTable(font.headTable.UnitsPerEm, reader, tableDirectory, hheaOffset);
 				tableCount++;
 			}
 			if (pcltOffset >= 0)
@@ -604,7 +604,7 @@ namespace Fonts
 			}
 			if (hmtxOffset != -1)
 			{
-				font.hmtxTable = new HmtxTable2(font.maxpTable.NumberOfGlyphs, font.headTable.UnitsPerEm, font.hheaTable.NumberOfHMetrics, reader, tableDirectory, hmtxOffset);
+				font.hmtxTable = new HmtxTable(font.maxpTable.NumberOfGlyphs, font.headTable.UnitsPerEm, font.hheaTable.NumberOfHMetrics, reader, tableDirectory, hmtxOffset);
 				tableCount++;
 			}
 			if (cmapOffset != -1)
@@ -662,12 +662,12 @@ namespace Fonts
 					}
 					if (gsubOffset != -1)
 					{
-						gsub = new GsubTable2(reader, tableDirectory, gsubOffset);
+						gsub = new GsubTable(reader, tableDirectory, gsubOffset);
 						tableCount++;
 					}
 					if (gposOffset != -1)
 					{
-						gpos = new GposTable2(reader, tableDirectory, gposOffset);
+						gpos = new GposTable(reader, tableDirectory, gposOffset);
 						tableCount++;
 					}
 				}
@@ -719,17 +719,17 @@ namespace Fonts
 			int gsubLength = 0;
 			int gposLength = 0;
 			int tableCount = 0;
-			HeadTable2 head = null;
-			MaxpTable2 maxp = null;
+			HeadTable head = null;
+			MaxpTable maxp = null;
 			ControlValueTable cvt = null;
 			PrepTable prep = null;
 			FontProgramTable fpgm = null;
 			NameTable3 name = null;
-			PostTable2 post = null;
+			PostTable post = null;
 			Os2Table os2 = null;
 			GlyphDefinitionTable gdef = null;
-			GposTable2 gpos = null;
-			GsubTable2 gsub = null;
+			GposTable gpos = null;
+			GsubTable gsub = null;
 			byte[] tag = null;
 			reader.Stream.Position = 48L;
 			TableDirectoryEntry[] entries = new TableDirectoryEntry[numTables];
@@ -808,7 +808,7 @@ namespace Fonts
 					hheaLength = (int)entry.OrigLength;
 					break;
 				case 1684104552:
-					head = new HeadTable2(memoryStream, tableData, (int)entry.Start, (int)entry.OrigLength);
+					head = new HeadTable(memoryStream, tableData, (int)entry.Start, (int)entry.OrigLength);
 					tableCount++;
 					break;
 				case 1701667182:
@@ -835,7 +835,7 @@ namespace Fonts
 					tableCount++;
 					break;
 				case 1886937453:
-					maxp = new MaxpTable2(memoryStream, tableData, (int)entry.Start, (int)entry.OrigLength);
+					maxp = new MaxpTable(memoryStream, tableData, (int)entry.Start, (int)entry.OrigLength);
 					tableCount++;
 					break;
 				case 1953722224:
@@ -866,7 +866,7 @@ namespace Fonts
 			}
 			if (postOffset != -1)
 			{
-				post = new PostTable2(memoryStream, tableData, postOffset, (int)head.UnitsPerEm, postLength);
+				post = new PostTable(memoryStream, tableData, postOffset, (int)head.UnitsPerEm, postLength);
 				tableCount++;
 			}
 			OpenTypeFont font = null;
@@ -894,7 +894,7 @@ namespace Fonts
 			font.fontContents = contents;
 			if (hheaOffset != -1)
 			{
-				font.hheaTable = new HheaTable2(font.headTable.UnitsPerEm, memoryStream, tableData, hheaOffset, hheaLength);
+				font.hheaTable = new HheaTable(font.headTable.UnitsPerEm, memoryStream, tableData, hheaOffset, hheaLength);
 				tableCount++;
 			}
 			if (pcltOffset != -1)
@@ -908,7 +908,7 @@ namespace Fonts
 			}
 			if (hmtxOffset != -1)
 			{
-				font.hmtxTable = new HmtxTable2(font.maxpTable.NumberOfGlyphs, font.headTable.UnitsPerEm, font.hheaTable.NumberOfHMetrics, memoryStream, tableData, hmtxOffset, hmtxLength);
+				font.hmtxTable = new HmtxTable(font.maxpTable.NumberOfGlyphs, font.headTable.UnitsPerEm, font.hheaTable.NumberOfHMetrics, memoryStream, tableData, hmtxOffset, hmtxLength);
 				tableCount++;
 			}
 			if (cmapOffset != -1)
@@ -964,12 +964,12 @@ namespace Fonts
 				}
 				if (gsubOffset != -1)
 				{
-					gsub = new GsubTable2(memoryStream, tableData, gsubOffset, gsubLength);
+					gsub = new GsubTable(memoryStream, tableData, gsubOffset, gsubLength);
 					tableCount++;
 				}
 				if (gposOffset != -1)
 				{
-					gpos = new GposTable2(memoryStream, tableData, gposOffset, gposLength);
+					gpos = new GposTable(memoryStream, tableData, gposOffset, gposLength);
 					tableCount++;
 				}
 				font.gsubTable = gsub;
@@ -1338,7 +1338,7 @@ namespace Fonts
 			}
 		}
 
-		internal PostTable2 PostTable
+		internal PostTable PostTable
 		{
 			get
 			{
@@ -1354,7 +1354,7 @@ namespace Fonts
 			}
 		}
 
-		internal HmtxTable2 HmtxTable
+		internal HmtxTable HmtxTable
 		{
 			get
 			{
@@ -1362,7 +1362,7 @@ namespace Fonts
 			}
 		}
 
-		internal HheaTable2 HheaTable
+		internal HheaTable HheaTable
 		{
 			get
 			{
@@ -1370,7 +1370,7 @@ namespace Fonts
 			}
 		}
 
-		internal HeadTable2 HeadTable
+		internal HeadTable HeadTable
 		{
 			get
 			{
@@ -1378,7 +1378,7 @@ namespace Fonts
 			}
 		}
 
-		internal MaxpTable2 MaxpTable
+		internal MaxpTable MaxpTable
 		{
 			get
 			{
@@ -1402,7 +1402,7 @@ namespace Fonts
 			}
 		}
 
-		internal GsubTable2 GsubTable
+		internal GsubTable GsubTable
 		{
 			get
 			{
@@ -1418,7 +1418,7 @@ namespace Fonts
 			}
 		}
 
-		internal GposTable2 GposTable
+		internal GposTable GposTable
 		{
 			get
 			{

@@ -8,7 +8,7 @@ namespace OpenTypeLayout {
 	
 		private short y;
 	
-		internal AnchorFormat2(int offset, GposTable2 table)
+		internal AnchorFormat2(int offset, GposTable table)
 		{
 			offset += 2;
 			this.x = (short)table.ReadUInt16Raw(offset);

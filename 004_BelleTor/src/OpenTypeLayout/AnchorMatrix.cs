@@ -6,7 +6,7 @@ namespace OpenTypeLayout {
 	
 		private AnchorRow[] baseRecords;
 	
-		internal AnchorMatrix(int offset, int classCount, GposTable2 table)
+		internal AnchorMatrix(int offset, int classCount, GposTable table)
 		{
 			int start = offset;
 			int count = table.ReadUInt16(offset);

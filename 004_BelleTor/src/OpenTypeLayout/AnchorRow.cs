@@ -5,7 +5,7 @@ namespace OpenTypeLayout {
 	
 		private IGlyphPoint[] baseAnchors;
 	
-		internal AnchorRow(ref int position, int start, GposTable2 table, int classCount)
+		internal AnchorRow(ref int position, int start, GposTable table, int classCount)
 		{
 			this.baseAnchors = new IGlyphPoint[classCount];
 			for (int i = 0; i < classCount; i++) {

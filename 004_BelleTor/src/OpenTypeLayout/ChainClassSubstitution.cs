@@ -16,7 +16,7 @@ namespace OpenTypeLayout {
 	
 		private ChainPosRuleSet[] ruleSets;
 	
-		private GposTable2 table;
+		private GposTable table;
 	
 		private int offset;
 	
@@ -24,7 +24,7 @@ namespace OpenTypeLayout {
 	
 		private int[] matchPositions;
 	
-		internal ChainClassSubstitution(int offset, GposTable2 table, LookupTable lookup)
+		internal ChainClassSubstitution(int offset, GposTable table, LookupTable lookup)
 		{
 			this.table = table;
 			this.offset = offset;

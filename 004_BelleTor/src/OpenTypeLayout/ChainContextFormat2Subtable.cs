@@ -7,12 +7,12 @@ namespace OpenTypeLayout
     private ICoverage inputClassDef;
     private ICoverage lookaheadClassDef;
     private ChainSubRuleSet[] ruleSets;
-    private Fonts.GsubTable2 table;
+    private Fonts.GsubTable table;
     private int offset;
     private TextShaping.GlyphSet glyphSet;
     private int[] matchPositions;
 
-    internal ChainContextFormat2Subtable(int offset, Fonts.GsubTable2 table, LookupTable lookup)
+    internal ChainContextFormat2Subtable(int offset, Fonts.GsubTable table, LookupTable lookup)
     {
       this.table = table;
       this.offset = offset;

@@ -7,7 +7,7 @@ namespace OpenTypeLayout
     private ushort[] lookAheads;
     private SubstLookupRecord[] posLookupRecords;
 
-    internal ChainPosRule(int offset, Fonts.GposTable2 table)
+    internal ChainPosRule(int offset, Fonts.GposTable table)
     {
       int num1 = table.ReadUInt16(offset);
       offset += 2;

@@ -4,7 +4,7 @@ namespace OpenTypeLayout
   {
     private ChainPosRule[] rules;
 
-    internal ChainPosRuleSet(int offset, Fonts.GposTable2 table)
+    internal ChainPosRuleSet(int offset, Fonts.GposTable table)
     {
       int start = offset;
       int num1 = table.ReadUInt16(offset);

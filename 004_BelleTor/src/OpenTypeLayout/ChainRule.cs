@@ -11,7 +11,7 @@ namespace OpenTypeLayout {
 	
 		internal SubstLookupRecord[] lookupRecords;
 	
-		internal ChainRule(int offset, GposTable2 table)
+		internal ChainRule(int offset, GposTable table)
 		{
 			ushort backtrackCount = (ushort)table.ReadUInt16(offset);
 			offset += 2;

@@ -5,7 +5,7 @@ namespace OpenTypeLayout {
 	
 		internal ChainRule[] rules;
 	
-		internal ChainRuleSet(int offset, GposTable2 table)
+		internal ChainRuleSet(int offset, GposTable table)
 		{
 			int start = offset;
 			ushort count = (ushort)table.ReadUInt16(offset);

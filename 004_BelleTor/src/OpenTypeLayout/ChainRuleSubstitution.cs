@@ -10,7 +10,7 @@ namespace OpenTypeLayout {
 	
 		private ChainRuleSet[] ruleSets;
 	
-		private GposTable2 table;
+		private GposTable table;
 	
 		private int offset;
 	
@@ -18,7 +18,7 @@ namespace OpenTypeLayout {
 	
 		private int[] matchPositions;
 	
-		internal ChainRuleSubstitution(int offset, GposTable2 table, LookupTable lookup)
+		internal ChainRuleSubstitution(int offset, GposTable table, LookupTable lookup)
 		{
 			this.table = table;
 			this.offset = offset;

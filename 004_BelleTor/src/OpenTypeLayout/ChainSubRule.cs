@@ -7,7 +7,7 @@ namespace OpenTypeLayout
     private ushort[] lookaheads;
     private SubstLookupRecord[] substLookupRecords;
 
-    internal ChainSubRule(int offset, Fonts.GsubTable2 table)
+    internal ChainSubRule(int offset, Fonts.GsubTable table)
     {
       int num1 = table.ReadUInt16(offset);
       offset += 2;

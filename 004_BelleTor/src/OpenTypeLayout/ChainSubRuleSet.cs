@@ -4,7 +4,7 @@ namespace OpenTypeLayout
   {
     private ChainSubRule[] rules;
 
-    internal ChainSubRuleSet(int offset, Fonts.GsubTable2 table)
+    internal ChainSubRuleSet(int offset, Fonts.GsubTable table)
     {
       int start = offset;
       int num1 = table.ReadUInt16(offset);

@@ -4,12 +4,12 @@ namespace OpenTypeLayout
   {
     private IClassDef coverage;
     private ContextRuleSet[] ruleSets;
-    private Fonts.GsubTable2 table;
+    private Fonts.GsubTable table;
     private int offset;
     private TextShaping.GlyphSet glyphSet;
     private int[] matchPositions;
 
-    internal ContextFormat1Subtable(int offset, Fonts.GsubTable2 table, LookupTable lookup)
+    internal ContextFormat1Subtable(int offset, Fonts.GsubTable table, LookupTable lookup)
     {
       this.table = table;
       this.offset = offset;

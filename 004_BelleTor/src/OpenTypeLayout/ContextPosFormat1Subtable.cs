@@ -4,12 +4,12 @@ namespace OpenTypeLayout
   {
     private IClassDef coverage;
     private PosRuleSet[] ruleSets;
-    private Fonts.GposTable2 table;
+    private Fonts.GposTable table;
     private int offset;
     private TextShaping.GlyphSet glyphSet;
     private int[] matchPositions;
 
-    internal ContextPosFormat1Subtable(int offset, Fonts.GposTable2 table, LookupTable lookup)
+    internal ContextPosFormat1Subtable(int offset, Fonts.GposTable table, LookupTable lookup)
     {
       this.table = table;
       this.offset = offset;

@@ -5,12 +5,12 @@ namespace OpenTypeLayout
     private IClassDef coverage;
     private ICoverage classDef;
     private PosClassSet[] classSets;
-    private Fonts.GposTable2 table;
+    private Fonts.GposTable table;
     private int offset;
     private TextShaping.GlyphSet glyphSet;
     private int[] matchPositions;
 
-    internal ContextPosFormat2Subtable(int offset, Fonts.GposTable2 table, LookupTable lookup)
+    internal ContextPosFormat2Subtable(int offset, Fonts.GposTable table, LookupTable lookup)
     {
       this.table = table;
       this.offset = offset;

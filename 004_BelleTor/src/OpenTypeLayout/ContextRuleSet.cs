@@ -4,7 +4,7 @@ namespace OpenTypeLayout
   {
     internal ContextSubRule[] rules;
 
-    internal ContextRuleSet(int offset, Fonts.GsubTable2 table)
+    internal ContextRuleSet(int offset, Fonts.GsubTable table)
     {
       int start = offset;
       ushort num1 = (ushort) table.ReadUInt16(offset);

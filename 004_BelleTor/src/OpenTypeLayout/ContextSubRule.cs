@@ -7,7 +7,7 @@ namespace OpenTypeLayout
     internal ushort[] lookaheadGlyphs;
     internal SubstLookupRecord[] substLookupRecords;
 
-    internal ContextSubRule(int offset, Fonts.GsubTable2 table)
+    internal ContextSubRule(int offset, Fonts.GsubTable table)
     {
       ushort num1 = (ushort) table.ReadUInt16(offset);
       offset += 2;

@@ -15,7 +15,7 @@ namespace OpenTypeLayout {
 	
 		private SubstLookupRecord[] lookupRecords;
 	
-		private GposTable2 table;
+		private GposTable table;
 	
 		private int offset;
 	
@@ -31,7 +31,7 @@ namespace OpenTypeLayout {
 	
 		private int[] matchPositions;
 	
-		internal CoverageChainSubstitution(int offset, GposTable2 table, LookupTable lookup)
+		internal CoverageChainSubstitution(int offset, GposTable table, LookupTable lookup)
 		{
 			this.table = table;
 			this.offset = offset;

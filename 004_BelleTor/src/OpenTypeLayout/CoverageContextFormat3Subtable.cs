@@ -10,14 +10,14 @@ namespace OpenTypeLayout
     private SubstLookupRecord[] lookupRecords;
     private int[] matchPositions;
     private int offset;
-    private Fonts.GsubTable2 table;
+    private Fonts.GsubTable table;
     private int backtrackCount;
     private int inputCount;
     private int lookaheadCount;
     private int lookupCount;
     private TextShaping.GlyphSet glyphSet;
 
-    internal CoverageContextFormat3Subtable(int offset, Fonts.GsubTable2 table, LookupTable lookup)
+    internal CoverageContextFormat3Subtable(int offset, Fonts.GsubTable table, LookupTable lookup)
     {
       this.table = table;
       this.offset = offset;

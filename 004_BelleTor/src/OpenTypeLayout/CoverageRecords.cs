@@ -28,7 +28,7 @@ namespace OpenTypeLayout
 	/// </summary>
 	internal class MarkRecord
 	{
-		internal MarkRecord(int offset, int arrayStart, GposTable2 table)
+		internal MarkRecord(int offset, int arrayStart, GposTable table)
 		{
 			ClassIndex = table.ReadUInt16(offset);
 			MarkAnchor = LookupSubtableFactory.CreateAnchor(arrayStart + table.ReadUInt16(offset + 2), table);

@@ -5,7 +5,7 @@ namespace OpenTypeLayout {
 	
 		internal ushort[] Glyphs;
 	
-		internal GlyphSet(int offset, GsubTable2 table)
+		internal GlyphSet(int offset, GsubTable table)
 		{
 			int count = table.ReadUInt16(offset);
 			offset += 2;

@@ -5,7 +5,7 @@ namespace OpenTypeLayout
 {
     internal class Ligature
     {
-        internal Ligature(int offset, GsubTable2 table)
+        internal Ligature(int offset, GsubTable table)
         {
             ligGlyph = (ushort)table.ReadUInt16(offset);
             offset = offset + 2;

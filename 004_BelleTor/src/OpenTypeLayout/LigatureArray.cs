@@ -5,7 +5,7 @@ namespace OpenTypeLayout
 {
     internal class LigatureArray
     {
-        internal LigatureArray(int offset, GposTable2 table, ushort classCount)
+        internal LigatureArray(int offset, GposTable table, ushort classCount)
         {
             int arrayStart = offset;
             int count = table.ReadUInt16(offset);

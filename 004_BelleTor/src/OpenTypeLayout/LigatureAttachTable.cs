@@ -4,7 +4,7 @@ namespace OpenTypeLayout
   {
     private IGlyphPoint[] ligatureAnchors;
 
-    internal LigatureAttachTable(int offset, Fonts.GposTable2 table, ushort count, int baseOffset)
+    internal LigatureAttachTable(int offset, Fonts.GposTable table, ushort count, int baseOffset)
     {
       ligatureAnchors = new IGlyphPoint[count];
       for (int index = 0; index < count; ++index)

@@ -5,7 +5,7 @@ namespace OpenTypeLayout
 {
     internal class LigatureAttachTable2
     {
-        internal LigatureAttachTable2(int offset, GposTable2 table, ushort classCount)
+        internal LigatureAttachTable2(int offset, GposTable table, ushort classCount)
         {
             int tableStart = offset;
             int count = table.ReadUInt16(offset);

@@ -5,7 +5,7 @@ namespace OpenTypeLayout
 {
     internal class LigatureSet
     {
-        internal LigatureSet(int offset, GsubTable2 table)
+        internal LigatureSet(int offset, GsubTable table)
         {
             int setStart = offset;
             ushort ligatureCount = (ushort)table.ReadUInt16(offset);

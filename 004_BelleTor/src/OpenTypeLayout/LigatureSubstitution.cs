@@ -10,13 +10,13 @@ namespace OpenTypeLayout {
 	
 		private GlyphSet[] sequences;
 	
-		private GsubTable2 table;
+		private GsubTable table;
 	
 		private int offset;
 	
 		private TextShaping.GlyphSet coveredGlyphs;
 	
-		internal LigatureSubstitution(int offset, GsubTable2 table, LookupTable lookup)
+		internal LigatureSubstitution(int offset, GsubTable table, LookupTable lookup)
 		{
 			this.table = table;
 			this.offset = offset;

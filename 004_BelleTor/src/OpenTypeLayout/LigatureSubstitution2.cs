@@ -6,7 +6,7 @@ namespace OpenTypeLayout
 {
     internal class LigatureSubstitution2 : ISubTable
     {
-        internal LigatureSubstitution2(int offset, GsubTable2 table, LookupTable lookup)
+        internal LigatureSubstitution2(int offset, GsubTable table, LookupTable lookup)
         {
             gsubTable = table;
             subtableStart = offset;
@@ -248,7 +248,7 @@ namespace OpenTypeLayout
         IClassDef coverage;
         LigatureSet[] ligatureSets;
         int subtableStart;
-        GsubTable2 gsubTable;
+        GsubTable gsubTable;
         ushort ligatureSetCount;
         TextShaping.GlyphSet coveredGlyphs;
         int[] matchIndices;

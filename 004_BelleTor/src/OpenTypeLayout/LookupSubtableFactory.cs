@@ -27,7 +27,7 @@ namespace OpenTypeLayout {
 			return null;
 		}
 		
-		internal static IGlyphPoint CreateAnchor(int offset, GposTable2 table)
+		internal static IGlyphPoint CreateAnchor(int offset, GposTable table)
 		{
 			int format = table.ReadUInt16(offset);
 			if (format == 1) {

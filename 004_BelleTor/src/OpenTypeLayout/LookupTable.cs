@@ -30,18 +30,18 @@ namespace OpenTypeLayout
             offset = offset + 2;
             subTables = new ISubTable[subCount];
 
-            if (layoutTable is GsubTable2)
+            if (layoutTable is GsubTable)
             {
-                GsubTable2 gsub = (GsubTable2)layoutTable;
+                GsubTable gsub = (GsubTable)layoutTable;
                 for (int i = 0; i < subCount; ++i)
                 {
                     subTables[i] = CreateGsubSubTable((CmapFormat)lookupType, tableOffset + layoutTable.ReadUInt16(offset), gsub);
                     offset = offset + 2;
                 }
             }
-            else if (layoutTable is GposTable2)
+            else if (layoutTable is GposTable)
             {
-                GposTable2 gpos = (GposTable2)layoutTable;
+                GposTable gpos = (GposTable)layoutTable;
                 for (int i = 0; i < subCount; ++i)
                 {
                     subTables[i] = CreateGposSubTable(lookupType, tableOffset + layoutTable.ReadUInt16(offset), gpos);
@@ -66,7 +66,7 @@ namespace OpenTypeLayout
             return false;
         }
 
-        ISubTable CreateGposSubTable(ushort type, int offset, GposTable2 table)
+        ISubTable CreateGposSubTable(ushort type, int offset, GposTable table)
         {
             ISubTable subTable = null;
             switch ((GlyphFormat)type)
@@ -144,7 +144,7 @@ namespace OpenTypeLayout
             return flags;
         }
 
-        ISubTable CreateGsubSubTable(CmapFormat type, int offset, GsubTable2 table)
+        ISubTable CreateGsubSubTable(CmapFormat type, int offset, GsubTable table)
         {
             ISubTable subTable = null;
             switch (type)

@@ -5,7 +5,7 @@ namespace OpenTypeLayout
 {
     internal class Mark2Array
     {
-        internal Mark2Array(int offset, int classCount, GposTable2 table)
+        internal Mark2Array(int offset, int classCount, GposTable table)
         {
             int arrayStart = offset;
             int count = table.ReadUInt16(offset);

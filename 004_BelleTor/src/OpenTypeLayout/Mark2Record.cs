@@ -5,7 +5,7 @@ namespace OpenTypeLayout
 {
     internal class Mark2Record
     {
-        internal Mark2Record(ref int offset, int arrayStart, int classCount, GposTable2 table)
+        internal Mark2Record(ref int offset, int arrayStart, int classCount, GposTable table)
         {
             mark2Anchor = new IGlyphPoint[classCount];
 

@@ -5,7 +5,7 @@ namespace OpenTypeLayout
 {
     internal class MarkArray
     {
-        internal MarkArray(int offset, GposTable2 table)
+        internal MarkArray(int offset, GposTable table)
         {
             int arrayStart = offset;
             int count = table.ReadUInt16(offset);

@@ -6,7 +6,7 @@ namespace OpenTypeLayout
 {
     internal class MarkToBaseSubtable : ISubTable
     {
-        internal MarkToBaseSubtable(int offset, GposTable2 table, LookupTable lookup)
+        internal MarkToBaseSubtable(int offset, GposTable table, LookupTable lookup)
         {
             gposTable = table;
             subtableStart = offset;
@@ -139,7 +139,7 @@ namespace OpenTypeLayout
         int markClassCount; //markClassCount;
         MarkArray markArray; // markArrayTableOffset;
         AnchorMatrix baseArray; // baseArrayTableOffset;
-        GposTable2 gposTable; // GPOSinput;
+        GposTable gposTable; // GPOSinput;
         int subtableStart; // beginOfSubtable;
         TextShaping.GlyphSet coveredGlyphs;
     }

@@ -6,7 +6,7 @@ namespace OpenTypeLayout
 {
     internal class MarkToLigatureSubtable : ISubTable
     {
-        internal MarkToLigatureSubtable(int offset, GposTable2 table, LookupTable lookup)
+        internal MarkToLigatureSubtable(int offset, GposTable table, LookupTable lookup)
         {
             gposTable = table;
             subtableStart = offset;
@@ -155,7 +155,7 @@ namespace OpenTypeLayout
         ushort markClassCount; // markClassCount;
         MarkArray markArray; // markArrayTableOffset;
         LigatureArray ligatureArray; // ligatureArrayTableOffset;
-        GposTable2 gposTable; // GPOSinput;
+        GposTable gposTable; // GPOSinput;
         int subtableStart; // beginOfSubtable;
         TextShaping.GlyphSet coveredGlyphs;
     }

@@ -10,7 +10,7 @@ namespace OpenTypeLayout
 		private IClassDef[] coverages;
 		
 		internal SubstLookupRecord[] sequenceRules;
-		private Fonts.GposTable2 table;
+		private Fonts.GposTable table;
 		private int subTableOffset;
 		
 		// to check if glyphs are covered in coverage table
@@ -18,7 +18,7 @@ namespace OpenTypeLayout
 		private TextShaping.GlyphSet coveredGlyphs;
 		private int[] matchPositions;
 		
-		internal CoverageContextFormat3(int offset, Fonts.GposTable2 gposTable, LookupTable lookup)
+		internal CoverageContextFormat3(int offset, Fonts.GposTable gposTable, LookupTable lookup)
 		{
 			table = gposTable;
 			subTableOffset = offset;
@@ -113,7 +113,7 @@ namespace OpenTypeLayout
 	{
 		private IClassDef coverage;
 		private RuleSet[] ruleSets;
-		private Fonts.GsubTable2 table;
+		private Fonts.GsubTable table;
 		private int subTableOffset;
 		
 		// to check if glyphs are covered in coverage table
@@ -121,7 +121,7 @@ namespace OpenTypeLayout
 		private TextShaping.GlyphSet coveredGlyphs;
 		private int[] matchPositions;
 
-		internal SimpleContextFormat1(int offset, Fonts.GsubTable2 gsubTable, LookupTable lookup)
+		internal SimpleContextFormat1(int offset, Fonts.GsubTable gsubTable, LookupTable lookup)
 		{
 			table = gsubTable;
 			subTableOffset = offset;
@@ -224,7 +224,7 @@ namespace OpenTypeLayout
 	{
 		internal Rule[] rules;
 
-		public RuleSet(int offset, Fonts.GsubTable2 table)
+		public RuleSet(int offset, Fonts.GsubTable table)
 		{
 			int start = offset;
 			int ruleCount = table.ReadUInt16(offset);
@@ -243,7 +243,7 @@ namespace OpenTypeLayout
 		internal ushort[] inputGlyphs;
 		internal SubstLookupRecord[] lookupRecords;
 
-		public Rule(int offset, Fonts.GsubTable2 table)
+		public Rule(int offset, Fonts.GsubTable table)
 		{
 			int glyphCount = table.ReadUInt16(offset); // GlyphCount(include first glyph)
 			offset += 2;
@@ -272,14 +272,14 @@ namespace OpenTypeLayout
 		private IClassDef coverage;
 		private ICoverage classDef;
 		private ClassSetRules[] classSets;
-		private Fonts.GsubTable2 table;
+		private Fonts.GsubTable table;
 		private int subTableOffset;
 
 		// to check if glyphs are covered in coverage table
 		private TextShaping.GlyphSet coveredGlyphs;
 		private int[] matchPositions;
 
-		internal ClassContextFormat2(int offset, Fonts.GsubTable2 gsubTable, LookupTable lookup)
+		internal ClassContextFormat2(int offset, Fonts.GsubTable gsubTable, LookupTable lookup)
 		{
 			table = gsubTable;
 			subTableOffset = offset;
@@ -417,7 +417,7 @@ namespace OpenTypeLayout
 			}
 		}
 
-		internal ClassSetRules(int offset, Fonts.GsubTable2 table)
+		internal ClassSetRules(int offset, Fonts.GsubTable table)
 		{
 			int start = offset;
 			int ruleCount = table.ReadUInt16(offset);
@@ -445,7 +445,7 @@ namespace OpenTypeLayout
 			}
 		}
 
-		internal ClassRule2(int offset, Fonts.GsubTable2 table)
+		internal ClassRule2(int offset, Fonts.GsubTable table)
 		{
 			int glyphCount = table.ReadUInt16(offset);
 			offset += 2;
@@ -473,14 +473,14 @@ namespace OpenTypeLayout
 		// input is list of coverage table
 		private IClassDef[] coverages;
 		internal SubstLookupRecord[] lookupRecords;
-		private Fonts.GsubTable2 table;
+		private Fonts.GsubTable table;
 		private int subTableOffset;
 		
 		// to check if glyphs are covered in coverage table
 		private TextShaping.GlyphSet coveredGlyphs;
 		private int[] matchPositions;
 		
-		internal ChainCoverageContextFormat3(int offset, Fonts.GsubTable2 gsubTable, LookupTable lookup)
+		internal ChainCoverageContextFormat3(int offset, Fonts.GsubTable gsubTable, LookupTable lookup)
 		{
 			table = gsubTable;
 			subTableOffset = offset;
@@ -714,11 +714,11 @@ namespace OpenTypeLayout
 		
 		// entry and exit anchors per covered glyph
 		private EntryExitRecord[] entryExitRecords;
-		private Fonts.GposTable2 table;
+		private Fonts.GposTable table;
 		private int subTableOffset;
 		private TextShaping.GlyphSet coveredGlyphs;
 
-		internal CursivePositioning(int offset, Fonts.GposTable2 gposTable, LookupTable lookup)
+		internal CursivePositioning(int offset, Fonts.GposTable gposTable, LookupTable lookup)
 		{
 			table = gposTable;
 			subTableOffset = offset;
@@ -925,7 +925,7 @@ namespace OpenTypeLayout
 		// exit anchor of the glyph
 		internal IGlyphPoint exitAnchor;
 
-		internal EntryExitRecord(int subTableOffset, int position, Fonts.GposTable2 table)
+		internal EntryExitRecord(int subTableOffset, int position, Fonts.GposTable table)
 		{
 			if (table.ReadUInt16(position) != 0)
 			{

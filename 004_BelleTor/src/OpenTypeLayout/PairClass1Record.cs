@@ -4,7 +4,7 @@ namespace OpenTypeLayout
   {
     private PairClass2Record[] class2Records;
 
-    internal PairClass1Record(ref int offset, Fonts.GposTable2 table, int count, LookupFlags valueFormat1, LookupFlags valueFormat2)
+    internal PairClass1Record(ref int offset, Fonts.GposTable table, int count, LookupFlags valueFormat1, LookupFlags valueFormat2)
     {
       class2Records = new PairClass2Record[count];
       for (int index = 0; index < count; ++index)

@@ -5,7 +5,7 @@ namespace OpenTypeLayout
     private ValueRecord value1;
     private ValueRecord value2;
 
-    internal PairClass2Record(ref int offset, Fonts.GposTable2 table, LookupFlags valueFormat1, LookupFlags valueFormat2)
+    internal PairClass2Record(ref int offset, Fonts.GposTable table, LookupFlags valueFormat1, LookupFlags valueFormat2)
     {
       if ((int) valueFormat1 > 0)
         value1 = new ValueRecord(ref offset, table, valueFormat1);

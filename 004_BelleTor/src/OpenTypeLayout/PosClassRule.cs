@@ -13,7 +13,7 @@ namespace OpenTypeLayout
       }
     }
 
-    internal PosClassRule(int offset, Fonts.GposTable2 table)
+    internal PosClassRule(int offset, Fonts.GposTable table)
     {
       int num1 = table.ReadUInt16(offset);
       offset += 2;

@@ -12,7 +12,7 @@ namespace OpenTypeLayout
       }
     }
 
-    internal PosClassSet(int offset, Fonts.GposTable2 table)
+    internal PosClassSet(int offset, Fonts.GposTable table)
     {
       int start = offset;
       int num1 = table.ReadUInt16(offset);

@@ -5,7 +5,7 @@ namespace OpenTypeLayout
     internal ushort[] inputGlyphs;
     internal SubstLookupRecord[] lookupRecords;
 
-    internal PosRule(int offset, Fonts.GposTable2 table)
+    internal PosRule(int offset, Fonts.GposTable table)
     {
       int num1 = table.ReadUInt16(offset);
       offset += 2;

@@ -4,7 +4,7 @@ namespace OpenTypeLayout
   {
     internal PosRule[] rules;
 
-    internal PosRuleSet(int offset, Fonts.GposTable2 table)
+    internal PosRuleSet(int offset, Fonts.GposTable table)
     {
       int start = offset;
       int count = table.ReadUInt16(offset);

@@ -54,7 +54,7 @@ namespace OpenTypeLayout
 
 		private readonly int delta;
 
-		internal SingleSubstitutionFormat1(int offset, GsubTable2 table, LookupTable lookup)
+		internal SingleSubstitutionFormat1(int offset, GsubTable table, LookupTable lookup)
 		{
 			coverage = LookupSubtableFactory.CreateCoverage(offset + table.ReadUInt16(offset + 2), table);
 			delta = (short)table.ReadUInt16Raw(offset + 4);
@@ -97,7 +97,7 @@ namespace OpenTypeLayout
 
 		private readonly ushort[] substitutes;
 
-		internal SingleSubstitutionFormat2(int offset, GsubTable2 table, LookupTable lookup)
+		internal SingleSubstitutionFormat2(int offset, GsubTable table, LookupTable lookup)
 		{
 			coverage = LookupSubtableFactory.CreateCoverage(offset + table.ReadUInt16(offset + 2), table);
 			substitutes = new GlyphSet(offset + 4, table).Glyphs;
@@ -141,7 +141,7 @@ namespace OpenTypeLayout
 
 		private readonly GlyphSet[] alternateSets;
 
-		internal PairAdjustment(int offset, GsubTable2 table, LookupTable lookup)
+		internal PairAdjustment(int offset, GsubTable table, LookupTable lookup)
 		{
 			coverage = LookupSubtableFactory.CreateCoverage(offset + table.ReadUInt16(offset + 2), table);
 			int count = table.ReadUInt16(offset + 4);
@@ -206,7 +206,7 @@ namespace OpenTypeLayout
 
 		private readonly ushort[] substitutes;
 
-		internal CursivePosition(int offset, GsubTable2 table, LookupTable lookup)
+		internal CursivePosition(int offset, GsubTable table, LookupTable lookup)
 		{
 			coverage = LookupSubtableFactory.CreateCoverage(offset + table.ReadUInt16(offset + 2), table);
 			int position = offset + 4;
@@ -216,7 +216,7 @@ namespace OpenTypeLayout
 			lookup.usedGlyphs.Add(coverage);
 		}
 
-		private static IClassDef[] ReadCoverages(int offset, GsubTable2 table, ref int position)
+		private static IClassDef[] ReadCoverages(int offset, GsubTable table, ref int position)
 		{
 			int count = table.ReadUInt16(position);
 			position += 2;
@@ -283,7 +283,7 @@ namespace OpenTypeLayout
 
 		private readonly ValueRecord value;
 
-		internal SingleAdjustmentFormat1(int offset, GposTable2 table, LookupTable lookup)
+		internal SingleAdjustmentFormat1(int offset, GposTable table, LookupTable lookup)
 		{
 			coverage = LookupSubtableFactory.CreateCoverage(offset + table.ReadUInt16(offset + 2), table);
 			LookupFlags format = (LookupFlags)table.ReadUInt16(offset + 4);
@@ -329,7 +329,7 @@ namespace OpenTypeLayout
 
 		private readonly ValueRecord[] values;
 
-		internal SingleAdjustmentFormat2(int offset, GposTable2 table, LookupTable lookup)
+		internal SingleAdjustmentFormat2(int offset, GposTable table, LookupTable lookup)
 		{
 			coverage = LookupSubtableFactory.CreateCoverage(offset + table.ReadUInt16(offset + 2), table);
 			LookupFlags format = (LookupFlags)table.ReadUInt16(offset + 4);
@@ -386,9 +386,9 @@ namespace OpenTypeLayout
 
 		private readonly int[] pairSetOffsets;
 
-		private readonly GposTable2 table;
+		private readonly GposTable table;
 
-		internal SingleSubstFormat1(int offset, GposTable2 table, LookupTable lookup)
+		internal SingleSubstFormat1(int offset, GposTable table, LookupTable lookup)
 		{
 			this.table = table;
 			coverage = LookupSubtableFactory.CreateCoverage(offset + table.ReadUInt16(offset + 2), table);
@@ -470,7 +470,7 @@ namespace OpenTypeLayout
 
 		private readonly PairClass1Record[] class1Records;
 
-		internal SingleSubstFormat2(int offset, GposTable2 table, LookupTable lookup)
+		internal SingleSubstFormat2(int offset, GposTable table, LookupTable lookup)
 		{
 			coverage = LookupSubtableFactory.CreateCoverage(offset + table.ReadUInt16(offset + 2), table);
 			LookupFlags format1 = (LookupFlags)table.ReadUInt16(offset + 4);
@@ -551,7 +551,7 @@ namespace OpenTypeLayout
 
 		private readonly Mark2Array mark2Array;
 
-		internal ChainContextSubstitution(int offset, GposTable2 table, LookupTable lookup)
+		internal ChainContextSubstitution(int offset, GposTable table, LookupTable lookup)
 		{
 			mark1Coverage = LookupSubtableFactory.CreateCoverage(offset + table.ReadUInt16(offset + 2), table);
 			mark2Coverage = LookupSubtableFactory.CreateCoverage(offset + table.ReadUInt16(offset + 4), table);

@@ -16,7 +16,7 @@ namespace OpenTypeLayout
         //
         // Summary:
         //     Reads the value record at the offset and moves the offset past it (constructor) 
-        internal ValueRecord(ref int offset, Fonts.GposTable2 table, LookupFlags format)
+        internal ValueRecord(ref int offset, Fonts.GposTable table, LookupFlags format)
         {
             // Bits are tested from 1 upward because the fields appear in that order in the table,
             // so the offset only lines up if each present field is consumed in turn.

@@ -261,7 +261,7 @@ namespace TextLayout
             try
             {
                 int cmapOffset = -1;
-                Fonts.MaxpTable2 maxpTable = null;
+                Fonts.MaxpTable maxpTable = null;
                 Fonts.CharacterMapTable cmapTable = null;
                 stream.Seek(4, SeekOrigin.Begin);
                 // The table count is a big-endian 16-bit value at byte 4; directory entries are 16
@@ -281,7 +281,7 @@ namespace TextLayout
                                 nameTable = new Fonts.NameTable2(stream, directory, offset);
                                 break;
                             case MaxpTableTag:
-                                maxpTable = new Fonts.MaxpTable2(stream, directory, offset);
+                                maxpTable = new Fonts.MaxpTable(stream, directory, offset);
                                 break;
                             case Os2TableTag:
                                 os2Table = new Fonts.Os2Table(stream, directory, offset,-1);

@@ -880,7 +880,7 @@ namespace TextLayout
 
 		private int[] glyphToUnicode;
 
-		private HmtxTable2 hmtxTable;
+		private HmtxTable hmtxTable;
 
 		internal const int ByteShift = 8;
 

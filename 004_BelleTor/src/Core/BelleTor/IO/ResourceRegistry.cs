@@ -91,8 +91,8 @@ namespace Core.BelleTor.IO
 				}
 				else if (existing.FontType == KindStage.OpenType && aResource.FontType == KindStage.OpenType)
 				{
-					HeadTable2 headTable = ((TrueTypeFont)aResource).OutLineData.HeadTable;
-					HeadTable2 headTable2 = ((TrueTypeFont)existing).OutLineData.HeadTable;
+					HeadTable headTable = ((TrueTypeFont)aResource).OutLineData.HeadTable;
+					HeadTable headTable2 = ((TrueTypeFont)existing).OutLineData.HeadTable;
 					boundsDiffer = DiffersInBounds(headTable, headTable2);
 				}
 				// Different bounding boxes mean a different font: the hash is raised and the font
@@ -259,7 +259,7 @@ namespace Core.BelleTor.IO
 			return result;
 		}
 
-		private bool DiffersInBounds(HeadTable2 a, HeadTable2 b)
+		private bool DiffersInBounds(HeadTable a, HeadTable b)
 		{
 			bool result = false;
 			if (a != null && b != null)

@@ -4,14 +4,14 @@ using App.Imaging.Fax;
 
 namespace Fonts
 {
-	internal class PostTable2 : LayoutTable
+	internal class PostTable : LayoutTable
 	{
 		private float italicAngle;
 		private short underlinePosition;
 		private short underlineThickness;
 		private byte[] tableData;
 
-		internal PostTable2(Stream stream, byte[] tableEntry, int offset, int unitsPerEm) : base(stream, tableEntry, offset)
+		internal PostTable(Stream stream, byte[] tableEntry, int offset, int unitsPerEm) : base(stream, tableEntry, offset)
 		{
 			italicAngle = ReadFixed(4);
 			// Underline metrics are rescaled to a 1000-unit em with round-to-nearest, the same way
@@ -21,7 +21,7 @@ namespace Fonts
 			ReleaseData();
 		}
 
-		internal PostTable2(FontStreamReader reader, byte[] tableEntry, int offset, int unitsPerEm) : base(reader, tableEntry, offset)
+		internal PostTable(FontStreamReader reader, byte[] tableEntry, int offset, int unitsPerEm) : base(reader, tableEntry, offset)
 		{
 			italicAngle = ReadFixed(4);
 			underlinePosition = (short)((ReadInt16(8) * 1000.0F + unitsPerEm / 2) / unitsPerEm);
@@ -33,7 +33,7 @@ namespace Fonts
 			ReleaseData();
 		}
 
-		internal PostTable2(Stream stream, byte[] tableEntry, int offset, int unitsPerEm, int length) : base(stream, tableEntry, offset, length)
+		internal PostTable(Stream stream, byte[] tableEntry, int offset, int unitsPerEm, int length) : base(stream, tableEntry, offset, length)
 		{
 			italicAngle = ReadFixed(4);
 			underlinePosition = (short)((ReadInt16(8) * 1000.0F + unitsPerEm / 2) / unitsPerEm);

@@ -7,14 +7,14 @@ namespace Fonts {
     /// Substitution table; the script, feature and lookup lists are parsed straight from the loaded
     /// bytes.
     /// </summary>
-    internal class GsubTable2 : LayoutTable {
+    internal class GsubTable : LayoutTable {
         private ScriptList       scripts;
         private FeatureList      features;
         private LookupListTable  lookups;
 
         private static byte[] tableTag = { (byte)'G', (byte)'S', (byte)'U', (byte)'B' };
 
-        internal GsubTable2 (Stream s, byte[] dir, int i) : base(s, dir, i) {
+        internal GsubTable (Stream s, byte[] dir, int i) : base(s, dir, i) {
             // Offsets at bytes 4, 6 and 8 of the header are relative to the start of the table.
             ushort scriptlistoffset  = (ushort)ReadUInt16(4);
             ushort featurelistoffset = (ushort)ReadUInt16(6);
@@ -24,7 +24,7 @@ namespace Fonts {
             lookups  = new LookupListTable(lookuplistoffset, this);
         }
 
-        internal GsubTable2 (FontStreamReader s, byte[] dir, int i) : base(s, dir, i) {
+        internal GsubTable (FontStreamReader s, byte[] dir, int i) : base(s, dir, i) {
             ushort scriptlistoffset  = (ushort)ReadUInt16(4);
             ushort featurelistoffset = (ushort)ReadUInt16(6);
             ushort lookuplistoffset  = (ushort)ReadUInt16(8);
@@ -33,7 +33,7 @@ namespace Fonts {
             lookups  = new LookupListTable(lookuplistoffset, this);
         }
 
-        internal GsubTable2(Stream s, byte[] dir, int i, int length) : base(s, dir, i, length) {
+        internal GsubTable(Stream s, byte[] dir, int i, int length) : base(s, dir, i, length) {
             ushort scriptlistoffset  = (ushort)ReadUInt16(4);
             ushort featurelistoffset = (ushort)ReadUInt16(6);
             ushort lookuplistoffset  = (ushort)ReadUInt16(8);

@@ -7,7 +7,7 @@ namespace Fonts {
     /// <summary>
     /// TT GPOS table
     /// </summary>
-    internal class GposTable2 : LayoutTable  {
+    internal class GposTable : LayoutTable  {
         private ScriptList       scripts;
         private FeatureList      features;
         private LookupListTable  lookups;
@@ -16,7 +16,7 @@ namespace Fonts {
 
         private static byte[] tableTag = {(byte)'G', (byte)'P', (byte)'O', (byte)'S'  };
 
-        internal GposTable2(Stream s, byte[] dir, int i)  : base(s, dir, i) {
+        internal GposTable(Stream s, byte[] dir, int i)  : base(s, dir, i) {
             // The version words at bytes 0 and 2 are left at zero by the other two constructors.
             majorVersion = (ushort)ReadUInt16(0);
             minorVersion = (ushort)ReadUInt16(2);
@@ -28,7 +28,7 @@ namespace Fonts {
             lookups  = new LookupListTable(lookuplistoffset, this);
         }
 
-        internal GposTable2(FontStreamReader s, byte[] dir, int i) : base(s, dir, i) {
+        internal GposTable(FontStreamReader s, byte[] dir, int i) : base(s, dir, i) {
             ushort scriptlistoffset  = (ushort)ReadUInt16(4);
             ushort featurelistoffset = (ushort)ReadUInt16(6);
             ushort lookuplistoffset  = (ushort)ReadUInt16(8);
@@ -37,7 +37,7 @@ namespace Fonts {
             lookups  = new LookupListTable(lookuplistoffset, this);
         }
 
-        internal GposTable2(Stream s, byte[] dir, int i, int length) : base(s, dir, i, length) {
+        internal GposTable(Stream s, byte[] dir, int i, int length) : base(s, dir, i, length) {
             ushort scriptlistoffset  = (ushort)ReadUInt16(4);
             ushort featurelistoffset = (ushort)ReadUInt16(6);
             ushort lookuplistoffset  = (ushort)ReadUInt16(8);
