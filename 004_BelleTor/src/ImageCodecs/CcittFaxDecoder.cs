@@ -597,11 +597,11 @@ namespace ImageCodecs
 			}
 		}
 
-		internal override KindCode Type
+		internal override ImageDataKind Type
 		{
 			get
 			{
-				return KindCode.CcittFax;
+				return ImageDataKind.CcittFax;
 			}
 		}
 

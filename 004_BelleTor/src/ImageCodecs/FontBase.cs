@@ -137,11 +137,11 @@ namespace ImageCodecs
         /// <summary>
         /// Gets a value describing the type of font.
         /// </summary>
-        internal override KindStage? FontType
+        internal override FontResourceKind? FontType
         {
             get
             {
-                return KindStage.TrueType;
+                return FontResourceKind.TrueType;
             }
         }
 

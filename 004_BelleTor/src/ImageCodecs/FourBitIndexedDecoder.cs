@@ -24,7 +24,7 @@ namespace ImageCodecs
 
 		internal override PixelImage Image => image;
 
-		internal override KindCode Type => KindCode.BlackWhite4Bit;
+		internal override ImageDataKind Type => ImageDataKind.BlackWhite4Bit;
 
 		internal override void Decode(PdfImage source)
 		{

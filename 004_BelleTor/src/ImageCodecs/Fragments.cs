@@ -261,11 +261,11 @@ namespace ImageCodecs
             }
         }
 
-        internal override KindCode Type
+        internal override ImageDataKind Type
         {
             get
             {
-                return KindCode.Raw;
+                return ImageDataKind.Raw;
             }
         }
 
@@ -394,11 +394,11 @@ namespace ImageCodecs
             }
         }
 
-        internal override KindCode Type
+        internal override ImageDataKind Type
         {
             get
             {
-                return KindCode.Indexed;
+                return ImageDataKind.Indexed;
             }
         }
 

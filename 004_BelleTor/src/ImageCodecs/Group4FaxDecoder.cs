@@ -1078,6 +1078,6 @@ namespace ImageCodecs
             }
         }
 
-        internal override KindCode Type => KindCode.CcittGroup4;
+        internal override ImageDataKind Type => ImageDataKind.CcittGroup4;
     }
 }

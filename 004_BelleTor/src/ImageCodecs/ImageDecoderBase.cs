@@ -9,7 +9,7 @@ namespace ImageCodecs
 	{
 		internal abstract PixelImage Image { get; }
 
-		internal abstract KindCode Type { get; }
+		internal abstract ImageDataKind Type { get; }
 
 		internal byte PaethPredictor(byte left, byte above, byte upperLeft)
 		{

@@ -136,11 +136,11 @@ namespace ImageCodecs
 			}
 		}
 
-		internal override KindCode Type
+		internal override ImageDataKind Type
 		{
 			get
 			{
-				return KindCode.PimgFromAdobePDF;
+				return ImageDataKind.PimgFromAdobePDF;
 			}
 		}
 

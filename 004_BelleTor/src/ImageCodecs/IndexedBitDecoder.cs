@@ -24,7 +24,7 @@ namespace ImageCodecs
 
 		internal override PixelImage Image => image;
 
-		internal override KindCode Type => KindCode.BlackWhite;
+		internal override ImageDataKind Type => ImageDataKind.BlackWhite;
 
 		internal override void Decode(PdfImage source)
 		{

@@ -106,11 +106,11 @@ namespace ImageCodecs
 			}
 		}
 
-		internal override KindCode Type
+		internal override ImageDataKind Type
 		{
 			get
 			{
-				return KindCode.Monochrome;
+				return ImageDataKind.Monochrome;
 			}
 		}
 	}

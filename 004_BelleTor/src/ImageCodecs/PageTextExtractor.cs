@@ -91,7 +91,7 @@ namespace ImageCodecs {
             List<TextSegment> charList;
             // PageContent keeps the content stream order. Every other mode reorders the segments
             // top to bottom and then left to right.
-            if (text.TextExtractionEnum != KindPhase.PageContent)
+            if (text.TextExtractionEnum != TextExtractionMode.PageContent)
             {
                 charList = SortTextSegments(pageNum);
             }
@@ -256,7 +256,7 @@ namespace ImageCodecs {
                         }
                         // In table mode, spaces are padded until the character count reaches the
                         // segment's column relative to the leftmost text on the page.
-                        if (col > currentColumnSize * columnChar && text.TextExtractionEnum == KindPhase.PageTable)
+                        if (col > currentColumnSize * columnChar && text.TextExtractionEnum == TextExtractionMode.PageTable)
                         {
                             while (currentColumnSize * columnChar < (col - minPositionX))
                             {
@@ -265,7 +265,7 @@ namespace ImageCodecs {
                             }
                         }
                         reqString.Append(txt);
-                        if (text.TextExtractionEnum == KindPhase.PageTable && txt != null)
+                        if (text.TextExtractionEnum == TextExtractionMode.PageTable && txt != null)
                         {
                             currentColumnSize = currentColumnSize + txt.Length;
                         }
@@ -355,7 +355,7 @@ namespace ImageCodecs {
                                         prevLx = col.Value;
                                     }
                                 }
-                                if (col > currentColumnSize * columnChar && text.TextExtractionEnum == KindPhase.PageTable)
+                                if (col > currentColumnSize * columnChar && text.TextExtractionEnum == TextExtractionMode.PageTable)
                                 {
                                     bool chkcol = true;
                                     // In table mode, no padding is added when the segment overlaps
@@ -372,7 +372,7 @@ namespace ImageCodecs {
                                     }
                                 }
                                 reqString.Append(txt);
-                                if (text.TextExtractionEnum == KindPhase.PageTable && txt != null)
+                                if (text.TextExtractionEnum == TextExtractionMode.PageTable && txt != null)
                                 {
                                     currentColumnSize = currentColumnSize + txt.Length;
                                 }
@@ -395,7 +395,7 @@ namespace ImageCodecs {
                             }
 
                         }
-                        else if (reqString[reqString.Length - 1] == '\n' && txt == " " && text.TextExtractionEnum == KindPhase.PageTable)
+                        else if (reqString[reqString.Length - 1] == '\n' && txt == " " && text.TextExtractionEnum == TextExtractionMode.PageTable)
                         {
                             while (currentColumnSize * columnChar < (col - minPositionX))
                             {

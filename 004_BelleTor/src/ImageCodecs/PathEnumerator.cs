@@ -25,14 +25,14 @@ namespace ImageCodecs
 		{
 			char[] p_Buffer=text.ToCharArray();
 			StringBuilder word=new StringBuilder();
-			KindMode State=KindMode.Default;
+			PathParserState State=PathParserState.Default;
 			int index=0;
 			int keyEnd=-1;
 			while (index<p_Buffer.Length) 
 			{
 				switch (State) 
 				{
-					case KindMode.Default:
+					case PathParserState.Default:
 						if (p_Buffer[index]=='.') 
 						{
 							// A '.' followed by '#' starts a skipped part. The jump passes the
@@ -40,7 +40,7 @@ namespace ImageCodecs
 							// through the next ']'. For example, "a.#0[3].b" gives "a.b".
 							if ((index != p_Buffer.Length-1) && (p_Buffer[index+1]=='#')) 
 							{
-								State=KindMode.Skip;
+								State=PathParserState.Skip;
 								index=index + 3;
 							}
 							else 
@@ -54,7 +54,7 @@ namespace ImageCodecs
 							// The '[' is kept, but the index text after it is not copied until ']'
 							// is reached. If the ']' never comes, the rest of the text is dropped.
 							word.Append(p_Buffer[index++]);
-							State=KindMode.Index;
+							State=PathParserState.Index;
 							keyEnd=index;
 						}
 						else 
@@ -62,13 +62,13 @@ namespace ImageCodecs
 							word.Append(p_Buffer[index++]);
 						}
 						break;
-					case KindMode.Skip:
+					case PathParserState.Skip:
 						if (p_Buffer[index++]==']') 
 						{
-							State=KindMode.Default;
+							State=PathParserState.Default;
 						}
 						break;
-					case KindMode.Index:
+					case PathParserState.Index:
 						if ((p_Buffer[index]==']') && (keyEnd!=-1)) 
 						{
 							char[] tempArr=IncrementIndex(p_Buffer, keyEnd, index);
@@ -77,7 +77,7 @@ namespace ImageCodecs
 								word.Append(tempArr);
 							}
 							word.Append(p_Buffer[index]);
-							State=KindMode.Default;
+							State=PathParserState.Default;
 							keyEnd=-1;
 						}
 						index++;

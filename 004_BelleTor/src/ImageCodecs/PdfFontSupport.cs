@@ -591,9 +591,9 @@ namespace ImageCodecs
 			return;
 		}
 
-		internal override KindStage? FontType
+		internal override FontResourceKind? FontType
 		{
-			get{return KindStage.TrueType;}
+			get{return FontResourceKind.TrueType;}
 		}
 
 		internal override FontDescriptor FontDescriptor
@@ -842,9 +842,9 @@ namespace ImageCodecs
 			// fonts.
 			get {return this.decedentFont.PdfFontDescriptor;}
 		}
-		internal override KindStage? FontType
+		internal override FontResourceKind? FontType
 		{
-			get{return KindStage.Type0;}
+			get{return FontResourceKind.Type0;}
 		}
 		internal override ToUnicodeCMap ToUnicodeContent
 		{

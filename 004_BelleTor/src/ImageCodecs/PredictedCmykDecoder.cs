@@ -110,6 +110,6 @@ namespace ImageCodecs
 
 		internal override PixelImage Image => image;
 
-		internal override KindCode Type => KindCode.CMYK;
+		internal override ImageDataKind Type => ImageDataKind.CMYK;
 	}
 }

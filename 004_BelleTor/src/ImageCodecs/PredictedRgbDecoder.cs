@@ -20,7 +20,7 @@ namespace ImageCodecs
 
 		internal override PixelImage Image => image;
 
-		internal override KindCode Type => KindCode.RGBRaw;
+		internal override ImageDataKind Type => ImageDataKind.RGBRaw;
 
 		internal override void Decode(PdfImage source)
 		{

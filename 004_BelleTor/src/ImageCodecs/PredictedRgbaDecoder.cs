@@ -262,6 +262,6 @@ namespace ImageCodecs
 
 		internal override PixelImage Image => image;
 
-		internal override KindCode Type => KindCode.RGBA;
+		internal override ImageDataKind Type => ImageDataKind.RGBA;
 	}
 }

@@ -72,5 +72,5 @@ internal class RunLengthImage : ImageDecoderBase
 
         internal override PixelImage Image => decodedImage;
 
-        internal override KindCode Type => KindCode.RunLength;
+        internal override ImageDataKind Type => ImageDataKind.RunLength;
 }

@@ -45,6 +45,6 @@ namespace ImageCodecs
 
 		internal override PixelImage Image => image;
 
-		internal override KindCode Type => KindCode.CMYK2Bit;
+		internal override ImageDataKind Type => ImageDataKind.CMYK2Bit;
 	}
 }

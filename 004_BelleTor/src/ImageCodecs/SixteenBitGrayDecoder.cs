@@ -20,7 +20,7 @@ namespace ImageCodecs
 
 		internal override PixelImage Image => image;
 
-		internal override KindCode Type => KindCode.GrayScaleRaw;
+		internal override ImageDataKind Type => ImageDataKind.GrayScaleRaw;
 
 		internal override void Decode(PdfImage source)
 		{

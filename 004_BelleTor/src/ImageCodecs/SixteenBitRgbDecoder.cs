@@ -18,7 +18,7 @@ namespace ImageCodecs
 
 		internal override PixelImage Image => image;
 
-		internal override KindCode Type => KindCode.RGB2Bit;
+		internal override ImageDataKind Type => ImageDataKind.RGB2Bit;
 
 		internal override void Decode(PdfImage source)
 		{

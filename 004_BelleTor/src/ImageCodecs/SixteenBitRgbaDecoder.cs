@@ -20,7 +20,7 @@ namespace ImageCodecs
 
 		internal override PixelImage Image => image;
 
-		internal override KindCode Type => KindCode.RGBA2Bit;
+		internal override ImageDataKind Type => ImageDataKind.RGBA2Bit;
 
 		internal override void Decode(PdfImage source)
 		{

@@ -1288,7 +1288,7 @@ internal class HtmlTextElement : LayoutElement
 			writer.SetFillColor(styles.TextColor);
 			if (scriptLength > 0)
 			{
-				if (font.Font.FontType == KindStage.OpenType)
+				if (font.Font.FontType == FontResourceKind.OpenType)
 				{
 					char[] codes = new char[scriptLength];
 					int codeIndex = 0;
@@ -1356,7 +1356,7 @@ internal class HtmlTextElement : LayoutElement
 			writer.SetFillColor(styles.TextColor);
 			if (scriptLength > 0)
 			{
-				if (font.Font.FontType == KindStage.OpenType)
+				if (font.Font.FontType == FontResourceKind.OpenType)
 				{
 					char[] codes = new char[scriptLength];
 					int codeIndex = 0;

@@ -85,11 +85,11 @@ namespace Core.BelleTor.IO
 			{
 				PdfObjectBase existing = fontsByNameHash[aResource.FontNameHash];
 				bool boundsDiffer = false;
-				if ((existing.FontType == KindStage.Type0 || existing.FontType == KindStage.TrueType) && (aResource.FontType == KindStage.Type0 || aResource.FontType == KindStage.TrueType))
+				if ((existing.FontType == FontResourceKind.Type0 || existing.FontType == FontResourceKind.TrueType) && (aResource.FontType == FontResourceKind.Type0 || aResource.FontType == FontResourceKind.TrueType))
 				{
 					boundsDiffer = DiffersInBounds(((FontBase)aResource).FontDescriptor.BBox, ((FontBase)existing).FontDescriptor.BBox);
 				}
-				else if (existing.FontType == KindStage.OpenType && aResource.FontType == KindStage.OpenType)
+				else if (existing.FontType == FontResourceKind.OpenType && aResource.FontType == FontResourceKind.OpenType)
 				{
 					HeadTable headTable = ((TrueTypeFont)aResource).OutLineData.HeadTable;
 					HeadTable headTable2 = ((TrueTypeFont)existing).OutLineData.HeadTable;
@@ -102,9 +102,9 @@ namespace Core.BelleTor.IO
 					aResource.FontNameHash++;
 					RegisterFontResource(aResource);
 				}
-				if (aResource.FontType == KindStage.Type0)
+				if (aResource.FontType == FontResourceKind.Type0)
 				{
-					if (fontsByNameHash[aResource.FontNameHash].FontType == KindStage.Type0)
+					if (fontsByNameHash[aResource.FontNameHash].FontType == FontResourceKind.Type0)
 					{
 						FontBase registeredFont = (FontBase)fontsByNameHash[aResource.FontNameHash];
 						// The same font object added again simply gets its existing number back.
@@ -150,9 +150,9 @@ namespace Core.BelleTor.IO
 						}
 					}
 				}
-				else if (aResource.FontType == KindStage.TrueType)
+				else if (aResource.FontType == FontResourceKind.TrueType)
 				{
-					if (fontsByNameHash[aResource.FontNameHash].FontType == KindStage.TrueType)
+					if (fontsByNameHash[aResource.FontNameHash].FontType == FontResourceKind.TrueType)
 					{
 						FontBase registeredFont = (FontBase)fontsByNameHash[aResource.FontNameHash];
 						TrueTypeFontResource addedFont = (TrueTypeFontResource)aResource;
@@ -185,7 +185,7 @@ namespace Core.BelleTor.IO
 						return result;
 					}
 				}
-				else if (aResource.FontType == KindStage.OpenType)
+				else if (aResource.FontType == FontResourceKind.OpenType)
 				{
 					TrueTypeFont trueTypeFont = (TrueTypeFont)aResource;
 					if ((int)trueTypeFont.OutLineType == 0)

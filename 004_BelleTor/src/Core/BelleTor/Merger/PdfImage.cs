@@ -122,11 +122,11 @@ internal class PdfImage
                     {
                         for (int x = 0; x < maskImage.width; x++)
                         {
-                            if (maskImage.ImageExtractor.Type == ImageCodecs.KindCode.Monochrome || maskImage.ImageExtractor.Type == ImageCodecs.KindCode.Raw)
+                            if (maskImage.ImageExtractor.Type == ImageCodecs.ImageDataKind.Monochrome || maskImage.ImageExtractor.Type == ImageCodecs.ImageDataKind.Raw)
                             {
                                 pixelData[pixelIndex] = ((ImageModels.GrayImage)maskImage.ImageExtractor.Image.PixelData).ImageData[y][x].Color;
                             }
-                            else if (maskImage.ImageExtractor.Type == ImageCodecs.KindCode.PimgFromAdobePDF)
+                            else if (maskImage.ImageExtractor.Type == ImageCodecs.ImageDataKind.PimgFromAdobePDF)
                             {
                                 pixelData[pixelIndex] = ((ImageModels.RgbaImage)maskImage.ImageExtractor.Image.PixelData).ImageData[y][x].Red;
                             }
@@ -594,7 +594,7 @@ internal class PdfImage
     
     public ExtractedImage GetImage()
     {
-        if (imageExtractor.Type == ImageCodecs.KindCode.PimgFromAdobePDF && softMask == null)
+        if (imageExtractor.Type == ImageCodecs.ImageDataKind.PimgFromAdobePDF && softMask == null)
         {
             return new ExtractedImage(imageData, ImageKind.Jpeg);
         }
@@ -610,7 +610,7 @@ internal class PdfImage
     /// <param name="addFileExtension">Determines if the file path contains a file extension.</param>
     public void GetImage(string filePath, bool addFileExtension = true)
     {
-        if (imageExtractor.Type == ImageCodecs.KindCode.PimgFromAdobePDF && softMask == null)
+        if (imageExtractor.Type == ImageCodecs.ImageDataKind.PimgFromAdobePDF && softMask == null)
         {
             if (addFileExtension)
             {

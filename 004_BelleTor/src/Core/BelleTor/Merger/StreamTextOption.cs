@@ -13,7 +13,7 @@ namespace Core.BelleTor.Merger
 		internal StreamTextOption()
 		{
 			// Marks this option for content-stream ordering rather than any visual ordering.
-			base.TextExtractionEnum = KindPhase.StreamOrder;
+			base.TextExtractionEnum = TextExtractionMode.StreamOrder;
 		}
 	}
 }

@@ -46,8 +46,8 @@ namespace Core.BelleTor.Merger
 		}
 		/// <summary>
 		/// Set by each derived option's constructor; a plain instance keeps the default value of
-		/// KindPhase.
+		/// TextExtractionMode.
 		/// </summary>
-		internal KindPhase TextExtractionEnum { get; set; }
+		internal TextExtractionMode TextExtractionEnum { get; set; }
 	}
 }

@@ -7,7 +7,7 @@ namespace Core.BelleTor.Merger
 	{
 		internal TextVisibleOption()
 		{
-			base.TextExtractionEnum = ImageCodecs.KindPhase.TextVisible;
+			base.TextExtractionEnum = ImageCodecs.TextExtractionMode.TextVisible;
 		}
 	}
 }

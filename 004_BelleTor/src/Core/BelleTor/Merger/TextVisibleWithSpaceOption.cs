@@ -7,7 +7,7 @@ namespace Core.BelleTor.Merger
 	{
 		internal TextVisibleWithSpaceOption()
 		{
-			base.TextExtractionEnum = ImageCodecs.KindPhase.TextVisibleWithSpace;
+			base.TextExtractionEnum = ImageCodecs.TextExtractionMode.TextVisibleWithSpace;
 		}
 	}
 }

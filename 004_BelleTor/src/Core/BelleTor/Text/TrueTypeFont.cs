@@ -186,9 +186,9 @@ namespace Core.BelleTor.Text
             get { return openTypeFont.Embed ? 9 : 5; }
         }
 
-        internal override KindStage? FontType
+        internal override FontResourceKind? FontType
         {
-            get { return KindStage.OpenType; }
+            get { return FontResourceKind.OpenType; }
         }
 
         internal override OutlineKind? GetOutlineType()

@@ -88,7 +88,7 @@ namespace Graphics.BelleTor
             set { fontNameHash = value; }
         }
 
-        internal virtual KindStage? FontType
+        internal virtual FontResourceKind? FontType
         {
             get { return null; }
         }

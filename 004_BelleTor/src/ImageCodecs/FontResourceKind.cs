@@ -4,7 +4,7 @@ namespace ImageCodecs;
 /// Kind of a font resource, compared by ResourceRegistry when fonts are merged. Stage3 and Stage4
 /// have no caller that names them.
 /// </summary>
-internal enum KindStage : int
+internal enum FontResourceKind : int
 {
     Type0 = 0,
     TrueType = 1,

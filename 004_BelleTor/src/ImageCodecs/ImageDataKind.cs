@@ -3,7 +3,7 @@ namespace ImageCodecs;
 /// <summary>
 /// Kind of data an ImageDecoderBase decodes (its Type).
 /// </summary>
-internal enum KindCode : int
+internal enum ImageDataKind : int
 {
     Monochrome = 0,
     GrayScaleRaw = 1,

@@ -3,7 +3,7 @@ namespace ImageCodecs;
 /// <summary>
 /// States of PathEnumerator's field-path parser.
 /// </summary>
-internal enum KindMode : int
+internal enum PathParserState : int
 {
     Default = 0,
     Skip = 1,

@@ -5,7 +5,7 @@ namespace ImageCodecs;
 /// spacing kept (laid out like a table). PageContent and PageTable are the names the extractor
 /// compares with.
 /// </summary>
-internal enum KindPhase : int
+internal enum TextExtractionMode : int
 {
     StreamOrder = 0,
     TextVisible = 1,
