@@ -25,7 +25,7 @@ namespace FormMerging
                     {
                         case (int)PdfMerging.NameKey.S:
                             PdfMerging.PdfObject2 value = current.Value.Resolve();
-                            if (value.PdfObjectType == PdfMerging.CodeFlags.Name)
+                            if (value.PdfObjectType == PdfMerging.PdfObjectKind.Name)
                             {
                                 if (((PdfMerging.NameObjectBase)value).GetName().Equals("JavaScript"))
                                 {
@@ -35,11 +35,11 @@ namespace FormMerging
                             break;
                         case (int)PdfMerging.NameKey.JS:
                             value = current.Value.Resolve();
-                            if (value.PdfObjectType == PdfMerging.CodeFlags.String)
+                            if (value.PdfObjectType == PdfMerging.PdfObjectKind.String)
                             {
                                 script = ((PdfMerging.StringObjectBase)value).GetText();
                             }
-                            else if (value.PdfObjectType == PdfMerging.CodeFlags.Stream)
+                            else if (value.PdfObjectType == PdfMerging.PdfObjectKind.Stream)
                             {
                                 // A leading 254, 255 byte pair marks UTF-16 big-endian text. Those
                                 // two bytes are skipped. Anything else goes through the shared PDF

@@ -297,7 +297,7 @@ namespace FormMerging
 			EntryNode entry = this.formField.AP.Head;
 			while (entry != null)
 			{
-				if (!entry.Include || entry.Key.GetName() != "N" || entry.Value.PdfObjectType != CodeFlags.IndirectReference)
+				if (!entry.Include || entry.Key.GetName() != "N" || entry.Value.PdfObjectType != PdfObjectKind.IndirectReference)
 				{
 					entry = entry.Next;
 				}

@@ -12,7 +12,7 @@ internal class ArticleBeadList
                 beads = new ArticleBead[parentTreeArray.Length];
                 for (int i = 0; i < parentTreeArray.Length; i++)
                 {
-                        if (parentTreeArray[i].PdfObjectType == CodeFlags.IndirectReference)
+                        if (parentTreeArray[i].PdfObjectType == PdfObjectKind.IndirectReference)
                         {
                                 beads[i] = ((IndirectReference)parentTreeArray[i]).IndirectObject.GetFieldInfo();
                         }

@@ -86,12 +86,12 @@ namespace ImageCodecs
 						if ( names[i] is IndirectReference )
 						{
 							PdfObject2 value = names[i].Resolve();
-							if ( value.PdfObjectType == CodeFlags.Array )
+							if ( value.PdfObjectType == PdfObjectKind.Array )
 							{
 								IndirectReference ob = (IndirectReference)((PdfArray)names[i].Resolve())[0];
 								v = document.IndirectObjects[ob].GetPage().PageIndex + 1;
 							}
-							else if ( value.PdfObjectType == CodeFlags.Dictionary )
+							else if ( value.PdfObjectType == PdfObjectKind.Dictionary )
 							{
 								DescendantFontLookup ds = new DescendantFontLookup( (PdfDictionary)names[i].Resolve() );
 								v = ds.GetPageNumber( document );
@@ -117,12 +117,12 @@ namespace ImageCodecs
 				key = ((StringObjectBase)f[i-1]).GetText();
 				PdfObject2 value = f[i].Resolve();
 
-				if ( value.PdfObjectType == CodeFlags.Array )
+				if ( value.PdfObjectType == PdfObjectKind.Array )
 				{
 					IndirectReference ob = (IndirectReference)((PdfArray)f[i].Resolve())[0];
 					v = document.IndirectObjects[ob].GetPage().PageIndex + 1;
 				}
-				else if ( value.PdfObjectType == CodeFlags.Dictionary )
+				else if ( value.PdfObjectType == PdfObjectKind.Dictionary )
 				{
 					DescendantFontLookup ds = new DescendantFontLookup( (PdfDictionary)f[i].Resolve() );
 					v = ds.GetPageNumber( document );
@@ -161,12 +161,12 @@ namespace ImageCodecs
 					key = ((StringObjectBase)limit[i-1]).GetText();
 					PdfObject2 value = limit[i].Resolve();
 					
-					if ( value.PdfObjectType == CodeFlags.Array )
+					if ( value.PdfObjectType == PdfObjectKind.Array )
 					{
 						IndirectReference ob = (IndirectReference)((PdfArray)limit[i].Resolve())[0];
 						v = foo.IndirectObjects[ob].GetPage().PageIndex + 1;
 					}
-					else if ( value.PdfObjectType == CodeFlags.Dictionary )
+					else if ( value.PdfObjectType == PdfObjectKind.Dictionary )
 					{
 						DescendantFontLookup ds = new DescendantFontLookup( (PdfDictionary)limit[i].Resolve() );
 						v = ds.GetPageNumber( foo );

@@ -38,7 +38,7 @@ namespace ImageCodecs {
                     // Assumed to be the Filter key; the value may be a single name or an array of
                     // names.
                     case 111594775:
-                        if (item.Value.PdfObjectType == PdfMerging.CodeFlags.Array)
+                        if (item.Value.PdfObjectType == PdfMerging.PdfObjectKind.Array)
                         {
                             PdfMerging.PdfArray ar = (PdfMerging.PdfArray)item.Value;
                             for (int i = 0; i < ar.Length; i++)
@@ -53,7 +53,7 @@ namespace ImageCodecs {
                                 }
                             }
                         }
-                        else if (item.Value.PdfObjectType == PdfMerging.CodeFlags.Name)
+                        else if (item.Value.PdfObjectType == PdfMerging.PdfObjectKind.Name)
                         {
                             if (((PdfMerging.NameObjectBase)item.Value).GetName() == "Crypt")
                             {
@@ -65,12 +65,12 @@ namespace ImageCodecs {
                // Assumed to be the DecodeParms key; only array values are inspected, and a single
                // dictionary value is left as it is.
                case 567551866:
-                        if (item.Value.PdfObjectType == PdfMerging.CodeFlags.Array)
+                        if (item.Value.PdfObjectType == PdfMerging.PdfObjectKind.Array)
                         {
                             PdfMerging.PdfArray dpar = (PdfMerging.PdfArray)item.Value;
                             for (int i = 0; i < dpar.Length; i++) // For each Dictionary in the Array
                             {
-                                if (dpar[i].PdfObjectType == PdfMerging.CodeFlags.Dictionary)
+                                if (dpar[i].PdfObjectType == PdfMerging.PdfObjectKind.Dictionary)
                                 {
                                     // Any dictionary containing a Name key is hidden, since only
                                     // the Crypt filter's parameters carry one.
@@ -141,7 +141,7 @@ namespace ImageCodecs {
 
                 // For a stream, WriteContent is expected to close the dictionary and emit the
                 // data; a plain dictionary is closed here.
-                if (dictionary.PdfObjectType == PdfMerging.CodeFlags.StreamDictionary)
+                if (dictionary.PdfObjectType == PdfMerging.PdfObjectKind.StreamDictionary)
                     ((PdfMerging.StreamObject)dictionary).WriteContent(writer);
                 else
                     writer.WriteDictionaryClose();

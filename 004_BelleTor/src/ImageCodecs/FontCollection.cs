@@ -8,7 +8,7 @@ namespace ImageCodecs
     using PdfDictionary = PdfMerging.PdfDictionary;
     using EntryNode = PdfMerging.EntryNode;
     using NameObjectBase = PdfMerging.NameObjectBase;
-    using CodeFlags = PdfMerging.CodeFlags;
+    using PdfObjectKind = PdfMerging.PdfObjectKind;
 
     /// <summary>
     /// This class contains fonts.
@@ -76,7 +76,7 @@ namespace ImageCodecs
                                 PdfObject2 tmp = f.Value.Resolve();
                                 // The encoding is only recorded when it is a name. A dictionary
                                 // encoding is ignored.
-                                if (tmp.PdfObjectType == CodeFlags.Name)
+                                if (tmp.PdfObjectType == PdfObjectKind.Name)
                                     tempFont.SetEncoding(((NameObjectBase)tmp).GetName());
                                 break;
                             case 598973023:

@@ -11,7 +11,7 @@ namespace ImageCodecs
     using PdfDictionary = PdfMerging.PdfDictionary;
     using IndirectReference = PdfMerging.IndirectReference;
     using FormFieldAnnotation = PdfMerging.FormFieldAnnotation;
-    using CodeFlags = PdfMerging.CodeFlags;
+    using PdfObjectKind = PdfMerging.PdfObjectKind;
 
     /// <summary>
     /// Represents a collection of annotations as an array of <see cref="IAnnotationInfo">IAnnotationInfo</see>.
@@ -51,7 +51,7 @@ namespace ImageCodecs
             {
                 // An entry given by reference is built by its own indirect object, which may
                 // return null. That slot is then left empty and nothing is counted.
-                if (pdfArrayList[i].PdfObjectType == CodeFlags.Reference)
+                if (pdfArrayList[i].PdfObjectType == PdfObjectKind.Reference)
                 {
                     if (pdfObjectTable[(IndirectReference)pdfArrayList[i]] != null)
                     {
@@ -74,7 +74,7 @@ namespace ImageCodecs
                         }
                     }
                 }
-                else if (pdfArrayList[i].PdfObjectType == CodeFlags.Dictionary)
+                else if (pdfArrayList[i].PdfObjectType == PdfObjectKind.Dictionary)
                 {
                     // An inline dictionary has no indirect object to build it, so the annotation
                     // is created here. It is always counted as non-widget, whichever class is

@@ -486,7 +486,7 @@ namespace ImageCodecs {
             while (imglink != null)
             {
                 PdfDictionary dict = null;
-                if (imglink.Value.Resolve().PdfObjectType == CodeFlags.PdfDictionary)
+                if (imglink.Value.Resolve().PdfObjectType == PdfObjectKind.PdfDictionary)
                 {
                     dict = (PdfDictionary)imglink.Value.Resolve();
                     fontkey = fonImgName[count];
@@ -502,23 +502,23 @@ namespace ImageCodecs {
                         // to no font and is skipped.
                         switch (dict.Subtype)
                         {
-                            case ProcessStateCode.TrueType:
+                            case PdfDictionarySubtype.TrueType:
                                 TypeOneFontDecoder tt = new TypeOneFontDecoder();
                                 tt.ReadFontDictionary(imglink);
                                 fontResources.Add(fontkey, tt);
                                 break;
-                            case ProcessStateCode.Type0:
-                            case ProcessStateCode.Type1:
+                            case PdfDictionarySubtype.Type0:
+                            case PdfDictionarySubtype.Type1:
                                 SimpleFontDecoder mtype = new SimpleFontDecoder();
                                 mtype.ReadFontDictionary(imglink);
                                 fontResources.Add(fontkey, mtype);
                                 break;
-                            case ProcessStateCode.CIDFontType0:
+                            case PdfDictionarySubtype.CIDFontType0:
                                 SimpleFontDecoder ttd = new SimpleFontDecoder();
                                 ttd.ReadFontDictionary(imglink);
                                 fontResources.Add(fontkey, ttd);
                                 break;
-                            case ProcessStateCode.CIDFontType2:
+                            case PdfDictionarySubtype.CIDFontType2:
                                 SimpleFontDecoder tt2 = new SimpleFontDecoder();
                                 tt2.ReadFontDictionary(imglink);
                                 fontResources.Add(fontkey, tt2);
@@ -546,7 +546,7 @@ namespace ImageCodecs {
             while (imglink != null)
             {
                 PdfDictionary dict = null;
-                if (imglink.Value.Resolve().PdfObjectType == CodeFlags.PdfDictionary)
+                if (imglink.Value.Resolve().PdfObjectType == PdfObjectKind.PdfDictionary)
                 {
                     dict = (PdfDictionary)imglink.Value.Resolve();
                     fontkey = (string)fontbase[imglink.Key.GetName()+fontname];
@@ -557,23 +557,23 @@ namespace ImageCodecs {
                     {
                         switch (dict.Subtype)
                         {
-                            case ProcessStateCode.TrueType:
+                            case PdfDictionarySubtype.TrueType:
                                 TypeOneFontDecoder tt = new TypeOneFontDecoder();
                                 tt.ReadFontDictionary(imglink);
                                 fontResources.Add(fontkey, tt);
                                 break;
-                            case ProcessStateCode.Type0:
-                            case ProcessStateCode.Type1:
+                            case PdfDictionarySubtype.Type0:
+                            case PdfDictionarySubtype.Type1:
                                 SimpleFontDecoder mtype = new SimpleFontDecoder();
                                 mtype.ReadFontDictionary(imglink);
                                 fontResources.Add(fontkey, mtype);
                                 break;
-                            case ProcessStateCode.CIDFontType0:
+                            case PdfDictionarySubtype.CIDFontType0:
                                 SimpleFontDecoder ttd = new SimpleFontDecoder();
                                 ttd.ReadFontDictionary(imglink);
                                 fontResources.Add(fontkey, ttd);
                                 break;
-                            case ProcessStateCode.CIDFontType2:
+                            case PdfDictionarySubtype.CIDFontType2:
                                 SimpleFontDecoder tt2 = new SimpleFontDecoder();
                                 tt2.ReadFontDictionary(imglink);
                                 fontResources.Add(fontkey, tt2);

@@ -542,7 +542,7 @@ namespace ImageCodecs
 							PdfObject2 val = d.Value.Resolve();
 							// Only a name is kept; an encoding given as a dictionary leaves
 							// fontEncoding null, and the font is then never parsed.
-							if(val.PdfObjectType == CodeFlags.Name)
+							if(val.PdfObjectType == PdfObjectKind.Name)
 							{
 								fontEncoding = ((NameObjectBase)val).GetRawText();
 							}
@@ -782,7 +782,7 @@ namespace ImageCodecs
 						case 95985731:
 						{
 							PdfObject2 val = d.Value.Resolve();
-							if(val.PdfObjectType == CodeFlags.Name)
+							if(val.PdfObjectType == PdfObjectKind.Name)
 							{
 								encoding  = ((NameObjectBase)val).GetRawText();
 							}
@@ -796,7 +796,7 @@ namespace ImageCodecs
 						case 338928268:
 						{
 							toUnicodeContent = d.Value.Resolve();
-							if(toUnicodeContent.PdfObjectType == CodeFlags.Stream)
+							if(toUnicodeContent.PdfObjectType == PdfObjectKind.Stream)
 							{
 								// An unreadable ToUnicode stream is ignored, which leaves
 								// toUnicode null and keeps the font from being parsed.

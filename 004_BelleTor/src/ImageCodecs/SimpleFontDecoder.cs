@@ -36,11 +36,11 @@ namespace ImageCodecs
 		internal void ReadFontDictionary(PdfMerging.EntryNode entry)
 		{
 			PdfMerging.PdfDictionary fontDictionary = null;
-			if (entry.Value.PdfObjectType == PdfMerging.CodeFlags.IndirectObject)
+			if (entry.Value.PdfObjectType == PdfMerging.PdfObjectKind.IndirectObject)
 			{
 				fontDictionary = (PdfMerging.PdfDictionary)entry.Value.Resolve();
 			}
-			else if (entry.Value.PdfObjectType == PdfMerging.CodeFlags.Dictionary)
+			else if (entry.Value.PdfObjectType == PdfMerging.PdfObjectKind.Dictionary)
 			{
 				fontDictionary = (PdfMerging.PdfDictionary)entry.Value;
 			}
@@ -57,13 +57,13 @@ namespace ImageCodecs
 				switch ((uint)head.Key.GetObjectNumber())
 				{
 				case 42320626u:
-					if (head.Value.PdfObjectType == PdfMerging.CodeFlags.Name)
+					if (head.Value.PdfObjectType == PdfMerging.PdfObjectKind.Name)
 					{
 						this.LoadFontObject(fontDictionary);
 					}
 					break;
 				case 95985731u:
-					if (head.Value.PdfObjectType == PdfMerging.CodeFlags.Name)
+					if (head.Value.PdfObjectType == PdfMerging.PdfObjectKind.Name)
 					{
 						this.encodingName = ((PdfMerging.NameObjectBase)head.Value).GetName();
 						if (this.encodingName.Equals(WinAnsiEncodingName) || this.encodingName.Equals(MacRomanEncodingName))
@@ -79,7 +79,7 @@ namespace ImageCodecs
 					else
 					{
 						PdfMerging.PdfObject2 resolved = head.Value.Resolve();
-						if (resolved.PdfObjectType == PdfMerging.CodeFlags.Dictionary)
+						if (resolved.PdfObjectType == PdfMerging.PdfObjectKind.Dictionary)
 						{
 							encodingDictionary = (PdfMerging.PdfDictionary)head.Value.Resolve();
 							if (encodingDictionary != null)
@@ -87,7 +87,7 @@ namespace ImageCodecs
 								this.ReadEncodingDictionary(encodingDictionary);
 							}
 						}
-						else if (resolved.PdfObjectType == PdfMerging.CodeFlags.Name)
+						else if (resolved.PdfObjectType == PdfMerging.PdfObjectKind.Name)
 						{
 							this.encodingName = ((PdfMerging.NameObjectBase)resolved).GetName();
 							if (this.encodingName.Equals(WinAnsiEncodingName) || this.encodingName.Equals(MacRomanEncodingName))
@@ -111,7 +111,7 @@ namespace ImageCodecs
 				// Order matters here. A ToUnicode entry seen before the single-byte name clears
 				// isSingleByte. One seen after it is not reached at all.
 				case 338928268u:
-					if (head.Value.PdfObjectType == PdfMerging.CodeFlags.IndirectObject)
+					if (head.Value.PdfObjectType == PdfMerging.PdfObjectKind.IndirectObject)
 					{
 						toUnicode = (PdfMerging.PdfDictionary)head.Value.Resolve();
 						this.isUnicoded = true;
@@ -273,7 +273,7 @@ namespace ImageCodecs
 			{
 				if (head.Key.GetObjectNumber() == 738839499u)
 				{
-					if (head.Value.PdfObjectType == PdfMerging.CodeFlags.Name)
+					if (head.Value.PdfObjectType == PdfMerging.PdfObjectKind.Name)
 					{
 						this.encodingName = ((PdfMerging.NameObjectBase)head.Value).GetName();
 						if (this.encodingName.Equals(WinAnsiEncodingName) || this.encodingName.Equals(MacRomanEncodingName))
@@ -292,14 +292,14 @@ namespace ImageCodecs
 		private string ReadCidSystemInfo(PdfMerging.EntryNode entry)
 		{
 			string result = null;
-			if (entry.Value.Resolve().PdfObjectType == PdfMerging.CodeFlags.Dictionary)
+			if (entry.Value.Resolve().PdfObjectType == PdfMerging.PdfObjectKind.Dictionary)
 			{
 				PdfMerging.PdfDictionary dictionary = (PdfMerging.PdfDictionary)entry.Value.Resolve();
 				result = this.ReadRegistryOrdering(dictionary);
 			}
 			else
 			{
-				if (entry.Value.Resolve().PdfObjectType == PdfMerging.CodeFlags.Array)
+				if (entry.Value.Resolve().PdfObjectType == PdfMerging.PdfObjectKind.Array)
 				{
 					PdfMerging.PdfArray array = (PdfMerging.PdfArray)entry.Value.Resolve();
 					for (int index = 0; index < array.Length; index++)
@@ -334,13 +334,13 @@ namespace ImageCodecs
 						uint key = (uint)item.Key.GetObjectNumber();
 						if (key == 264819413u)
 						{
-							if (item.Value.PdfObjectType == PdfMerging.CodeFlags.String)
+							if (item.Value.PdfObjectType == PdfMerging.PdfObjectKind.String)
 							{
 								ordering = ((PdfMerging.StringObjectBase)item.Value).GetText();
 							}
 							else
 							{
-								if (item.Value.PdfObjectType == PdfMerging.CodeFlags.IndirectObject)
+								if (item.Value.PdfObjectType == PdfMerging.PdfObjectKind.IndirectObject)
 								{
 									ordering = ((PdfMerging.StringObjectBase)item.Value.Resolve()).GetText();
 								}
@@ -348,13 +348,13 @@ namespace ImageCodecs
 						}
 						else if (key == 311768778u)
 						{
-							if (item.Value.PdfObjectType == PdfMerging.CodeFlags.String)
+							if (item.Value.PdfObjectType == PdfMerging.PdfObjectKind.String)
 							{
 								registry = ((PdfMerging.StringObjectBase)item.Value).GetText();
 							}
 							else
 							{
-								if (item.Value.PdfObjectType == PdfMerging.CodeFlags.IndirectObject)
+								if (item.Value.PdfObjectType == PdfMerging.PdfObjectKind.IndirectObject)
 								{
 									registry = ((PdfMerging.StringObjectBase)item.Value.Resolve()).GetText();
 								}

@@ -34,25 +34,25 @@ internal class StructureAnnotationBuilder : StructureElementCollection
                 PdfArray kidsArray = null;
                 PdfObject2 resolved = null;
                 StructureElement element = null;
-                if (kidsObject.PdfObjectType == CodeFlags.IndirectReference)
+                if (kidsObject.PdfObjectType == PdfObjectKind.IndirectReference)
                 {
                         resolved = kidsObject.Resolve();
                         if (resolved != null)
                         {
-                                if (resolved.PdfObjectType == CodeFlags.Dictionary)
+                                if (resolved.PdfObjectType == PdfObjectKind.Dictionary)
                                 {
                                         element = new StructureElement((PdfDictionary)resolved, documentIndex);
                                         element.ObjectNumber = ((IndirectReference)kidsObject).ObjectNumber;
                                         element.Initialize(null, outputCurrentPage, totalPages, outputPage);
                                         SetElement(elementCount++, element);
                                 }
-                                else if (resolved.PdfObjectType == CodeFlags.Array)
+                                else if (resolved.PdfObjectType == PdfObjectKind.Array)
                                 {
                                         kidsArray = (PdfArray)kidsObject.Resolve();
                                 }
                         }
                 }
-                else if (kidsObject.PdfObjectType == CodeFlags.Array)
+                else if (kidsObject.PdfObjectType == PdfObjectKind.Array)
                 {
                         kidsArray = (PdfArray)kidsObject;
                 }
@@ -60,9 +60,9 @@ internal class StructureAnnotationBuilder : StructureElementCollection
                 {
                         for (int i = 0; i < kidsArray.Length; i++)
                         {
-                                if (kidsArray[i].PdfObjectType == CodeFlags.IndirectReference)
+                                if (kidsArray[i].PdfObjectType == PdfObjectKind.IndirectReference)
                                 {
-                                        if (kidsArray[i].Resolve() != null && kidsArray[i].Resolve().PdfObjectType == CodeFlags.Dictionary)
+                                        if (kidsArray[i].Resolve() != null && kidsArray[i].Resolve().PdfObjectType == PdfObjectKind.Dictionary)
                                         {
                                                 element = new StructureElement((PdfDictionary)((IndirectReference)kidsArray[i]).Resolve(), documentIndex);
                                                 element.ObjectNumber = ((IndirectReference)kidsArray[i]).ObjectNumber;
@@ -78,7 +78,7 @@ internal class StructureAnnotationBuilder : StructureElementCollection
 
         private void AddContentItem(StructureElement structElem, PdfObject2 indirectObject, int displayOrder)
         {
-                if (indirectObject != null && indirectObject.PdfObjectType == CodeFlags.Number)
+                if (indirectObject != null && indirectObject.PdfObjectType == PdfObjectKind.Number)
                 {
                         NumberObjectBase number = indirectObject as NumberObjectBase;
                         if (structElem.PageReferenceObject != null && structElem.PageReferenceObject.IndirectObject != null && structElem.PageReferenceObject.IndirectObject.Reference != null)
@@ -96,7 +96,7 @@ internal class StructureAnnotationBuilder : StructureElementCollection
                                 }
                         }
                 }
-                else if (indirectObject != null && indirectObject.PdfObjectType == CodeFlags.Dictionary)
+                else if (indirectObject != null && indirectObject.PdfObjectType == PdfObjectKind.Dictionary)
                 {
                         int num = GetReferenceType((PdfDictionary)indirectObject);
                         switch (num)
@@ -109,7 +109,7 @@ internal class StructureAnnotationBuilder : StructureElementCollection
                                 break;
                         }
                 }
-                else if (indirectObject != null && indirectObject.PdfObjectType == CodeFlags.IndirectReference)
+                else if (indirectObject != null && indirectObject.PdfObjectType == PdfObjectKind.IndirectReference)
                 {
                         PdfObject2 target = indirectObject.Resolve();
                         AddContentItem(structElem, target, displayOrder);
@@ -128,9 +128,9 @@ internal class StructureAnnotationBuilder : StructureElementCollection
                 for (int i = 0; i < elementCount; i++)
                 {
                         kValue = ((StructureElement)Elements[i]).KValue;
-                        if (kValue != null && kValue.PdfObjectType == CodeFlags.IndirectReference && kValue.Resolve() != null)
+                        if (kValue != null && kValue.PdfObjectType == PdfObjectKind.IndirectReference && kValue.Resolve() != null)
                         {
-                                if (kValue.Resolve().PdfObjectType == CodeFlags.Dictionary)
+                                if (kValue.Resolve().PdfObjectType == PdfObjectKind.Dictionary)
                                 {
                                         if (GetReferenceType((PdfDictionary)kValue.Resolve()) < 1)
                                         {
@@ -145,7 +145,7 @@ internal class StructureAnnotationBuilder : StructureElementCollection
                                                 AddContentItem((StructureElement)Elements[i], kValue, 0);
                                         }
                                 }
-                                else if (kValue.Resolve().PdfObjectType == CodeFlags.Array)
+                                else if (kValue.Resolve().PdfObjectType == PdfObjectKind.Array)
                                 {
                                         kidsArray = (PdfArray)kValue.Resolve();
                                 }
@@ -154,7 +154,7 @@ internal class StructureAnnotationBuilder : StructureElementCollection
                                         AddContentItem((StructureElement)Elements[i], kValue, 0);
                                 }
                         }
-                        else if (kValue != null && kValue.PdfObjectType == CodeFlags.Array)
+                        else if (kValue != null && kValue.PdfObjectType == PdfObjectKind.Array)
                         {
                                 kidsArray = (PdfArray)kValue.Resolve();
                         }
@@ -168,7 +168,7 @@ internal class StructureAnnotationBuilder : StructureElementCollection
                         }
                         for (int j = 0; j < kidsArray.Length; j++)
                         {
-                                if (kidsArray[j].PdfObjectType == CodeFlags.Dictionary)
+                                if (kidsArray[j].PdfObjectType == PdfObjectKind.Dictionary)
                                 {
                                         if (GetReferenceType((PdfDictionary)kidsArray[j]) < 1)
                                         {
@@ -182,7 +182,7 @@ internal class StructureAnnotationBuilder : StructureElementCollection
                                                 AddContentItem((StructureElement)Elements[i], kidsArray[j], j);
                                         }
                                 }
-                                else if (kidsArray[j].PdfObjectType == CodeFlags.IndirectReference && kidsArray[j].Resolve() != null && kidsArray[j].Resolve().PdfObjectType == CodeFlags.Dictionary)
+                                else if (kidsArray[j].PdfObjectType == PdfObjectKind.IndirectReference && kidsArray[j].Resolve() != null && kidsArray[j].Resolve().PdfObjectType == PdfObjectKind.Dictionary)
                                 {
                                         if (GetReferenceType((PdfDictionary)kidsArray[j].Resolve()) < 1)
                                         {
@@ -259,7 +259,7 @@ internal class StructureAnnotationBuilder : StructureElementCollection
                                 break;
                         case 63658:
                         {
-                                if (entry.Value.PdfObjectType != CodeFlags.Null)
+                                if (entry.Value.PdfObjectType != PdfObjectKind.Null)
                                 {
                                         IndirectReference objectReference = (IndirectReference)entry.Value;
                                         if (mergerCurrentStructElem.SType.Equals("Form"))

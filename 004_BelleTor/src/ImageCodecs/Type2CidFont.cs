@@ -73,7 +73,7 @@ namespace ImageCodecs
 
 							// The base font name may be stored as a string or as a name object,
 							// and both forms are accepted.
-							if (node.Value.Resolve().PdfObjectType == CodeFlags.String)
+							if (node.Value.Resolve().PdfObjectType == PdfObjectKind.String)
 							{
 								baseFontName = ((StringObjectBase)node.Value.Resolve()).GetText();
 							}
@@ -94,7 +94,7 @@ namespace ImageCodecs
 								{
 									case 264819413:
 
-										if (cidSysInfoNode.Value.PdfObjectType != CodeFlags.Null)
+										if (cidSysInfoNode.Value.PdfObjectType != PdfObjectKind.Null)
 										{
 											registry = ((StringObjectBase)cidSysInfoNode.Value.Resolve()).GetText();
 										}
@@ -103,7 +103,7 @@ namespace ImageCodecs
 
 									case 311768778:
 
-										if (cidSysInfoNode.Value.PdfObjectType != CodeFlags.Null)
+										if (cidSysInfoNode.Value.PdfObjectType != PdfObjectKind.Null)
 										{
 											ordering = ((StringObjectBase)cidSysInfoNode.Value.Resolve()).GetText();
 										}
@@ -139,7 +139,7 @@ namespace ImageCodecs
 
 							// A name value here is not kept, so only a stream map is stored and
 							// later merged or written.
-							if (node.Value.Resolve().PdfObjectType != CodeFlags.Name)
+							if (node.Value.Resolve().PdfObjectType != PdfObjectKind.Name)
 							{
 								cidToGidMap = (StreamObject)node.Value.Resolve();
 							}
@@ -181,7 +181,7 @@ namespace ImageCodecs
 			}
 			for(int i=0; i<descendantFontArray.Length; i++)
 			{
-				if(descendantFontArray[i].PdfObjectType == CodeFlags.IndirectReference && fontArray[i].PdfObjectType == CodeFlags.IndirectReference)
+				if(descendantFontArray[i].PdfObjectType == PdfObjectKind.IndirectReference && fontArray[i].PdfObjectType == PdfObjectKind.IndirectReference)
 				{
 					if(((IndirectReference)descendantFontArray[i]).ObjectNumber != ((IndirectReference)fontArray[i]).ObjectNumber)
 					{
@@ -257,7 +257,7 @@ namespace ImageCodecs
 
 				int cidCode = ((NumberObjectBase)widthArray[index].Resolve()).GetIntValue();
 				PdfObject2 widthArrayItem = widthArray[index + 1].Resolve();
-				if (widthArrayItem.PdfObjectType == CodeFlags.Array)
+				if (widthArrayItem.PdfObjectType == PdfObjectKind.Array)
 				{
 					PdfArray w = (PdfArray)widthArrayItem;
 					for (int i = 0; i < w.Length; i++)
@@ -274,7 +274,7 @@ namespace ImageCodecs
 
 					index = index + 2;
 				}
-				else if (widthArrayItem.PdfObjectType == CodeFlags.Number)
+				else if (widthArrayItem.PdfObjectType == PdfObjectKind.Number)
 				{
 					int minID = Math.Max(cidCode, 0);
 					// The range is clamped to 0..65535.

@@ -27,11 +27,11 @@ namespace ImageCodecs
 		internal void ReadFontDictionary(PdfMerging.EntryNode entry)
 		{
 			PdfMerging.PdfDictionary fontDictionary = null;
-			if (entry.Value.PdfObjectType == PdfMerging.CodeFlags.IndirectObject)
+			if (entry.Value.PdfObjectType == PdfMerging.PdfObjectKind.IndirectObject)
 			{
 				fontDictionary = (PdfMerging.PdfDictionary)entry.Value.Resolve();
 			}
-			else if (entry.Value.PdfObjectType == PdfMerging.CodeFlags.Dictionary)
+			else if (entry.Value.PdfObjectType == PdfMerging.PdfObjectKind.Dictionary)
 			{
 				fontDictionary = (PdfMerging.PdfDictionary)entry.Value;
 			}
@@ -46,14 +46,14 @@ namespace ImageCodecs
 				switch ((uint)head.Key.GetObjectNumber())
 				{
 				case 42320626u:
-					if (head.Value.PdfObjectType == PdfMerging.CodeFlags.Name)
+					if (head.Value.PdfObjectType == PdfMerging.PdfObjectKind.Name)
 					{
 						baseFont = ((PdfMerging.NameObjectBase)head.Value).GetName();
 						this.LoadFontObject(baseFont);
 					}
 					break;
 				case 95985731u:
-					if (head.Value.PdfObjectType == PdfMerging.CodeFlags.Name)
+					if (head.Value.PdfObjectType == PdfMerging.PdfObjectKind.Name)
 					{
 						this.encodingName = ((PdfMerging.NameObjectBase)head.Value).GetName();
 						if (this.encodingName.Equals(WinAnsiEncodingName) || this.encodingName.Equals(MacRomanEncodingName))
@@ -65,7 +65,7 @@ namespace ImageCodecs
 					else
 					{
 						PdfMerging.PdfObject2 resolved = head.Value.Resolve();
-						if (resolved.PdfObjectType == PdfMerging.CodeFlags.Dictionary)
+						if (resolved.PdfObjectType == PdfMerging.PdfObjectKind.Dictionary)
 						{
 							encodingDictionary = (PdfMerging.PdfDictionary)resolved;
 							if (encodingDictionary != null)
@@ -73,7 +73,7 @@ namespace ImageCodecs
 								this.ReadEncodingDictionary(encodingDictionary);
 							}
 						}
-						else if (resolved.PdfObjectType == PdfMerging.CodeFlags.Name)
+						else if (resolved.PdfObjectType == PdfMerging.PdfObjectKind.Name)
 						{
 							this.encodingName = ((PdfMerging.NameObjectBase)resolved).GetName();
 							if (this.encodingName.Equals(WinAnsiEncodingName) || this.encodingName.Equals(MacRomanEncodingName))
@@ -92,7 +92,7 @@ namespace ImageCodecs
 					}
 					break;
 				case 338928268u:
-					if (head.Value.PdfObjectType == PdfMerging.CodeFlags.IndirectObject)
+					if (head.Value.PdfObjectType == PdfMerging.PdfObjectKind.IndirectObject)
 					{
 						toUnicode = (PdfMerging.PdfDictionary)head.Value.Resolve();
 						this.isUnicoded = true;
@@ -181,7 +181,7 @@ namespace ImageCodecs
 				uint key = (uint)head.Key.GetObjectNumber();
 				if (key == 738839499u)
 				{
-					if (head.Value.PdfObjectType == PdfMerging.CodeFlags.Name)
+					if (head.Value.PdfObjectType == PdfMerging.PdfObjectKind.Name)
 					{
 						this.encodingName = ((PdfMerging.NameObjectBase)head.Value).GetName();
 						if (this.encodingName.Equals(WinAnsiEncodingName) || this.encodingName.Equals(MacRomanEncodingName))
@@ -203,7 +203,7 @@ namespace ImageCodecs
 					int code = 0;
 					while (i < differences.Length)
 					{
-						if (differences[i].PdfObjectType == PdfMerging.CodeFlags.Number)
+						if (differences[i].PdfObjectType == PdfMerging.PdfObjectKind.Number)
 						{
 							// Hashtable.Add throws ArgumentException when a code appears twice.
 							codeMap.Add(((PdfMerging.NumberObjectBase)differences[i]).GetIntValue(), ((PdfMerging.NameObjectBase)differences[i + 1]).GetName());

@@ -21,9 +21,9 @@ namespace PdfMerging
 			{
 				return;
 			}
-			if (contents != null && contents.PdfObjectType != CodeFlags.Null)
+			if (contents != null && contents.PdfObjectType != PdfObjectKind.Null)
 			{
-				if (contents.PdfObjectType == CodeFlags.Array)
+				if (contents.PdfObjectType == PdfObjectKind.Array)
 				{
 					LoadArray((PdfArray)(object)contents);
 				}

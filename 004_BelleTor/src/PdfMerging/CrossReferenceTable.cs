@@ -37,7 +37,7 @@ namespace PdfMerging
                 PdfArray idArray = (PdfArray)idObject.Resolve();
                 idString = (StringObjectBase)idArray[0];
             }
-            if (security != null && security.PdfObjectType != CodeFlags.FileTrailer)
+            if (security != null && security.PdfObjectType != PdfObjectKind.FileTrailer)
             {
                 PdfDictionary encryptDictionary = (PdfDictionary)security.Resolve();
                 Document.Security = ImageCodecs.SecurityHandler.Create(encryptDictionary, Document.Password, idString, passwordCheck);

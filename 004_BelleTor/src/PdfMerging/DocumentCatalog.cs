@@ -93,7 +93,7 @@ namespace PdfMerging
 					case 227890501:
 						// Only an indirect reference is kept here, because GetMetaData and
 						// ApplyMetadata need the object number to look it up.
-						if (item.Value.PdfObjectType == CodeFlags.ReferenceUpdatedObject)
+						if (item.Value.PdfObjectType == PdfObjectKind.ReferenceUpdatedObject)
 						{
 							info = (IndirectReference) item.Value;
 						}
@@ -118,7 +118,7 @@ namespace PdfMerging
 						continue;
 					case 278342515:
 						pdfObject = item.Value.Resolve();
-						if (pdfObject.PdfObjectType == CodeFlags.Stream)
+						if (pdfObject.PdfObjectType == PdfObjectKind.Stream)
 						{
 							docMdp = (PdfDictionary) pdfObject;
 						}
@@ -132,10 +132,10 @@ namespace PdfMerging
 					case 667615218:	// StructTreeRoot
 						// A direct value is left in place and keeps being written; only a
 						// referenced dictionary is taken over.
-						if (item.Value.PdfObjectType == CodeFlags.ReferenceUpdatedObject)
+						if (item.Value.PdfObjectType == PdfObjectKind.ReferenceUpdatedObject)
 						{
 							PdfObject2 pdfItem = item.Value.Resolve();
-							if(pdfItem !=null && pdfItem.PdfObjectType == CodeFlags.Stream)
+							if(pdfItem !=null && pdfItem.PdfObjectType == PdfObjectKind.Stream)
 								structureTreeRoot = (PdfDictionary) pdfItem;
 							item.Include = false;
 						}
@@ -145,7 +145,7 @@ namespace PdfMerging
 						item.Include = false;
 						continue;
 					case 483011505:
-						if (item.Value.PdfObjectType == CodeFlags.PdfBoolean)
+						if (item.Value.PdfObjectType == PdfObjectKind.PdfBoolean)
 						{
 							needsRendering = ((PdfBoolean) item.Value).GetValue();
 						}
@@ -388,14 +388,14 @@ namespace PdfMerging
 						case 226962113:	// Marked
 							string value = "";
 							bool valueIsTrue = false;
-							if (item.Value.PdfObjectType == CodeFlags.PdfBoolean) 
+							if (item.Value.PdfObjectType == PdfObjectKind.PdfBoolean) 
 							{
 								valueIsTrue = ((PdfBoolean) item.Value).GetValue();
 							} 
-							else if (item.Value.PdfObjectType == CodeFlags.ReferenceUpdatedObject) 
+							else if (item.Value.PdfObjectType == PdfObjectKind.ReferenceUpdatedObject) 
 							{
 								PdfObject2 value1 = item.Value.Resolve();
-								if (value1.PdfObjectType == CodeFlags.PdfBoolean) 
+								if (value1.PdfObjectType == PdfObjectKind.PdfBoolean) 
 								{
 									valueIsTrue = ((PdfBoolean) value1).GetValue();
 								}

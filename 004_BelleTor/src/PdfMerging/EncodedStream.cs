@@ -255,7 +255,7 @@ namespace PdfMerging
 
         internal void WriteStreamData(Core.BelleTor.IO.PdfWriter writer)
         {
-            if (Type != ProcessFlagCode.Metadata)
+            if (Type != PdfDictionaryType.Metadata)
             {
                 writer.WriteStream(source.Data, offset, Length);
                 return;

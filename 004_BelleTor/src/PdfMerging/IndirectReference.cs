@@ -41,11 +41,11 @@ namespace PdfMerging
 			number = objectNumber;
 		}
 
-		internal override CodeFlags PdfObjectType
+		internal override PdfObjectKind PdfObjectType
 		{
 			get
 			{
-				return CodeFlags.Reference;
+				return PdfObjectKind.Reference;
 			}
 		}
 

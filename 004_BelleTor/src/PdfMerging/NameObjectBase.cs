@@ -28,11 +28,11 @@ namespace PdfMerging
             return GetObjectNumber();
         }
 
-        internal override CodeFlags PdfObjectType
+        internal override PdfObjectKind PdfObjectType
         {
             get
             {
-                return CodeFlags.Name;
+                return PdfObjectKind.Name;
             }
         }
 

@@ -6,11 +6,11 @@ namespace PdfMerging
 		{
 		}
 
-		internal override CodeFlags PdfObjectType
+		internal override PdfObjectKind PdfObjectType
 		{
 			get
 			{
-				return CodeFlags.Null;
+				return PdfObjectKind.Null;
 			}
 		}
 

@@ -21,11 +21,11 @@ namespace PdfMerging
             this.longValue = longValue;
         }
 
-        internal override CodeFlags PdfObjectType
+        internal override PdfObjectKind PdfObjectType
         {
             get
             {
-                return CodeFlags.Number;
+                return PdfObjectKind.Number;
             }
         }
 

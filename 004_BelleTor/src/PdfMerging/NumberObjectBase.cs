@@ -13,11 +13,11 @@ namespace PdfMerging
             this.isReal = isReal;
         }
 
-        internal override CodeFlags PdfObjectType
+        internal override PdfObjectKind PdfObjectType
         {
             get
             {
-                return CodeFlags.Number;
+                return PdfObjectKind.Number;
             }
         }
 

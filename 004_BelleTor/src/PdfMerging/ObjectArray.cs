@@ -14,11 +14,11 @@ namespace PdfMerging
 			source = document;
 		}
 
-		internal override CodeFlags PdfObjectType
+		internal override PdfObjectKind PdfObjectType
 		{
 			get
 			{
-				return CodeFlags.Array;
+				return PdfObjectKind.Array;
 			}
 		}
 

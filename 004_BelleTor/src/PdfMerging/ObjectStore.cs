@@ -176,7 +176,7 @@ namespace PdfMerging
 		internal BelleTor.Merger.Forms.AnnotationField CreateWidget(IndirectReference fieldReference, BelleTor.Merger.Forms.AcroForm form, BelleTor.Merger.Forms.AnnotationField parent)
 		{
 			// A null object yields no field. Load is called again for the dictionary.
-			if (Load().PdfObjectType != CodeFlags.Null) 
+			if (Load().PdfObjectType != PdfObjectKind.Null) 
 			{
 				PdfDictionary dict=(PdfDictionary)Load();
 				fieldReference.IndirectObject.FieldLoaded=true;
@@ -233,7 +233,7 @@ namespace PdfMerging
 			if (reference == null || reference.Stream == null) 
 			{
 				PdfObject2 mm=Load();
-				if (mm != null && mm.PdfObjectType == CodeFlags.Stream) 
+				if (mm != null && mm.PdfObjectType == PdfObjectKind.Stream) 
 				{
 					StreamObject data=(StreamObject)mm;
 					return new StreamDrawable(data).Stream;

@@ -32,7 +32,7 @@ namespace PdfMerging
 				if (entry.Key.GetObjectNumber() == 111619316)
 				{
 					PdfObject2 value = entry.Value.Resolve();
-					if (value == null || value.PdfObjectType != CodeFlags.Dictionary)
+					if (value == null || value.PdfObjectType != PdfObjectKind.Dictionary)
 					{
 						break;
 					}

@@ -16,11 +16,11 @@ namespace PdfMerging
 			items=array;
 		}
 
-		internal override CodeFlags PdfObjectType
+		internal override PdfObjectKind PdfObjectType
 		{
 			get
 			{
-				return CodeFlags.Array;
+				return PdfObjectKind.Array;
 			}
 		}
 

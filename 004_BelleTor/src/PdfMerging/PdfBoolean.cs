@@ -12,11 +12,11 @@ namespace PdfMerging
 			value=boolValue;
 		}
 
-		internal override CodeFlags PdfObjectType
+		internal override PdfObjectKind PdfObjectType
 		{
 			get
 			{
-				return CodeFlags.Boolean;
+				return PdfObjectKind.Boolean;
 			}
 		}
 

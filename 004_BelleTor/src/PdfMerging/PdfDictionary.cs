@@ -34,7 +34,7 @@ namespace PdfMerging
 			string retVal=string.Empty;
 			for (EntryNode current=head; current != null; current=current.Next) 
 			{
-				if (current.Value.PdfObjectType == CodeFlags.Reference) 
+				if (current.Value.PdfObjectType == PdfObjectKind.Reference) 
 				{
 					IndirectReference reference=(IndirectReference)current.Value;
 					retVal+="/"+current.Key.GetName()+" "+reference.ObjectNumber.ToString()+" 0 R ";
@@ -55,11 +55,11 @@ namespace PdfMerging
 			}
 		}
 
-		internal override CodeFlags PdfObjectType
+		internal override PdfObjectKind PdfObjectType
 		{
 			get
 			{
-				return CodeFlags.Dictionary;
+				return PdfObjectKind.Dictionary;
 			}
 		}
 
@@ -115,34 +115,34 @@ namespace PdfMerging
 			typesLoaded=true;
 		}
 
-		internal ProcessFlagCode Type
+		internal PdfDictionaryType Type
 		{
 			get
 			{
 				LoadTypeEntries();
 				if (typeName == null) 
 				{
-					return ProcessFlagCode.None;
+					return PdfDictionaryType.None;
 				}
 				else 
 				{
-					return (ProcessFlagCode)typeName.GetObjectNumber();
+					return (PdfDictionaryType)typeName.GetObjectNumber();
 				}
 			}
 		}
 
-		internal ProcessStateCode Subtype
+		internal PdfDictionarySubtype Subtype
 		{
 			get
 			{
 				LoadTypeEntries();
 				if (subtypeName == null) 
 				{
-					return ProcessStateCode.None;
+					return PdfDictionarySubtype.None;
 				}
 				else 
 				{
-					return (ProcessStateCode)subtypeName.GetObjectNumber();
+					return (PdfDictionarySubtype)subtypeName.GetObjectNumber();
 				}
 			}
 		}
@@ -217,7 +217,7 @@ namespace PdfMerging
 			{
 				if (current.Key.GetObjectNumber() == nameHash) 
 				{
-					if (current.Value.PdfObjectType == CodeFlags.Dictionary) 
+					if (current.Value.PdfObjectType == PdfObjectKind.Dictionary) 
 					{
 						retVal=(PdfDictionary)current.Value;
 					}
@@ -255,7 +255,7 @@ namespace PdfMerging
 			{
 				if (current.Key.GetObjectNumber() == nameHash) 
 				{
-					if (current.Value.PdfObjectType == CodeFlags.Reference) 
+					if (current.Value.PdfObjectType == PdfObjectKind.Reference) 
 					{
 						retVal=(IndirectReference)current.Value;
 					}
@@ -275,12 +275,12 @@ namespace PdfMerging
 			EntryNode current=Head;
 			while (current != null) 
 			{
-				if (current.Key.GetObjectNumber() == 567551866 && current.Value.PdfObjectType == CodeFlags.Array) 
+				if (current.Key.GetObjectNumber() == 567551866 && current.Value.PdfObjectType == PdfObjectKind.Array) 
 				{
 					PdfArray arr=(PdfArray)current.Value;
 					for (int i=0; i < arr.Length; i++) 
 					{
-						if (arr[i].PdfObjectType == CodeFlags.Dictionary) 
+						if (arr[i].PdfObjectType == PdfObjectKind.Dictionary) 
 						{
 							EntryNode currentDestKey=((PdfDictionary)arr[i]).head;
 							while (currentDestKey != null) 

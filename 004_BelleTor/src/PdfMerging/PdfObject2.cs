@@ -79,7 +79,7 @@ namespace PdfMerging
 			}
 		}
 
-		internal abstract CodeFlags PdfObjectType
+		internal abstract PdfObjectKind PdfObjectType
 		{
 			get;
 		}

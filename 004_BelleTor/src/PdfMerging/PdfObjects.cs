@@ -55,7 +55,7 @@ namespace PdfMerging {
             if (DataReader.DataEncrypted) {
                 bool decrypt = false;
                 if (DataReader.Document.Security != null && !DataReader.Document.Security.EncryptOnlyFileAttachments) {
-                    if (Type != ProcessFlagCode.Metadata || DataReader.Document.Security.EncryptMetadata) {
+                    if (Type != PdfDictionaryType.Metadata || DataReader.Document.Security.EncryptMetadata) {
                         decrypt = true;
                     }
                 } else if (GetCryptFilter() != null && GetCryptFilter() == DataReader.Document.Security.CryptFilter) {
@@ -194,7 +194,7 @@ namespace PdfMerging {
             // through the normal stream path.
             if (DataReader.DataEncrypted) {
                 byte[] data = GetEncodedData();
-                if (Type != ProcessFlagCode.Metadata) {
+                if (Type != PdfDictionaryType.Metadata) {
                     writer.WriteStream(data, 0, data.Length);
                     return;
                 }
@@ -204,7 +204,7 @@ namespace PdfMerging {
                 }
                 writer.WriteUnencryptedStream(data, data.Length);
             } else {
-                if (Type != ProcessFlagCode.Metadata) {
+                if (Type != PdfDictionaryType.Metadata) {
                     parser.WriteStreamTo(writer, Length);
                     return;
                 }
@@ -463,9 +463,9 @@ namespace PdfMerging {
             isParsed = true;
             isLongParsed = true;
         }
-        internal override CodeFlags PdfObjectType {
+        internal override PdfObjectKind PdfObjectType {
             get {
-                return CodeFlags.Number;
+                return PdfObjectKind.Number;
             }
         }
         internal override int GetIntValue() {

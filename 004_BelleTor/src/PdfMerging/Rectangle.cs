@@ -99,11 +99,11 @@ namespace PdfMerging
 			}
 		}
 
-		internal override CodeFlags PdfObjectType
+		internal override PdfObjectKind PdfObjectType
 		{
 			get
 			{
-				return CodeFlags.Rectangle;
+				return PdfObjectKind.Rectangle;
 			}
 		}
 

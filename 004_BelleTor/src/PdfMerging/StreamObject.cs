@@ -54,7 +54,7 @@ namespace PdfMerging
 						width = (((NumberObjectBase) widthValue).GetIntValue());
 						continue;
 					case 144087516:			// Height
-						if (f.Value.PdfObjectType == CodeFlags.ReferenceUpdatedObject)
+						if (f.Value.PdfObjectType == PdfObjectKind.ReferenceUpdatedObject)
 						{
 							height = ((NumberObjectBase) f.Value.Resolve()).GetIntValue();
 						}
@@ -67,7 +67,7 @@ namespace PdfMerging
 						filter = f.Value;
 						continue;
 					case 322313451:			// SMask
-						if (f.Value.PdfObjectType == CodeFlags.ReferenceUpdatedObject)
+						if (f.Value.PdfObjectType == PdfObjectKind.ReferenceUpdatedObject)
 						{
 							// A soft mask that refers to the stream's own object number would
 							// resolve back into this object, so it is rejected; -1 means the
@@ -80,14 +80,14 @@ namespace PdfMerging
 						}
 						continue;
 					case 276615959:			// ColorSpace
-						if (f.Value.PdfObjectType == CodeFlags.ReferenceUpdatedObject)
+						if (f.Value.PdfObjectType == PdfObjectKind.ReferenceUpdatedObject)
 						{
 							// A colour space that points back at this same object is left out of
 							// the output instead of being resolved.
 							if (objectNumber != ((IndirectReference) f.Value).ObjectNumber)
 							{
 								if (f.Value.Resolve().PdfObjectType
-									== CodeFlags.Array)
+									== PdfObjectKind.Array)
 								{
 									colourSpace = (PdfArray) f.Value.Resolve();
 								}
@@ -110,11 +110,11 @@ namespace PdfMerging
 			SetTypeEntries(fflt, fdp);
 		}
 
-		internal override CodeFlags PdfObjectType
+		internal override PdfObjectKind PdfObjectType
 		{
 			get
 			{
-				return CodeFlags.DecodedStreamObject;
+				return PdfObjectKind.DecodedStreamObject;
 			}
 		}
 
@@ -139,12 +139,12 @@ namespace PdfMerging
 
 			NameObjectBase filterName = null;
 
-			if (filter.PdfObjectType == CodeFlags.ReferenceUpdatedObject) 
+			if (filter.PdfObjectType == PdfObjectKind.ReferenceUpdatedObject) 
 			{
 				filter = filter.Resolve();
 			}
 			// A filter array can set several flags at once; unknown filter names are ignored.
-			if (filter.PdfObjectType == CodeFlags.Array) 
+			if (filter.PdfObjectType == PdfObjectKind.Array) 
 			{
 				PdfArray filterArray = (PdfArray) filter;
 				for (int i = 0; i < filterArray.Length; i++) 
@@ -168,7 +168,7 @@ namespace PdfMerging
 					}
 				}
 			} 
-			else if (filter.PdfObjectType == CodeFlags.PdfName) 
+			else if (filter.PdfObjectType == PdfObjectKind.PdfName) 
 			{
 				filterName = (NameObjectBase) filter;
 			}

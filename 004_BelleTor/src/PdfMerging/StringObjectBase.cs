@@ -4,11 +4,11 @@ namespace PdfMerging
 {
     internal abstract class StringObjectBase : PdfObject2
     {
-        internal override CodeFlags PdfObjectType
+        internal override PdfObjectKind PdfObjectType
         {
             get
             {
-                return CodeFlags.String;
+                return PdfObjectKind.String;
             }
         }
 

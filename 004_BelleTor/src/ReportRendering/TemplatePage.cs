@@ -363,11 +363,11 @@ namespace ReportRendering
             // or a single reference. Any other object type adds nothing.
             if (templatePage.Contents != null)
             {
-                if (templatePage.Contents.PdfObjectType == CodeFlags.Array)
+                if (templatePage.Contents.PdfObjectType == PdfObjectKind.Array)
                 {
                     ((PdfArray)(object)templatePage.Contents).WriteItems(writer);
                 }
-                else if (templatePage.Contents.PdfObjectType == CodeFlags.Reference)
+                else if (templatePage.Contents.PdfObjectType == PdfObjectKind.Reference)
                 {
                     templatePage.Contents.WriteTo(writer);
                 }
@@ -475,11 +475,11 @@ namespace ReportRendering
             writer.WriteReferenceUnique(templateWriter);
             if (templatePage.Contents != null)
             {
-                if (templatePage.Contents.PdfObjectType == CodeFlags.Array)
+                if (templatePage.Contents.PdfObjectType == PdfObjectKind.Array)
                 {
                     ((PdfArray)(object)templatePage.Contents).WriteItems(writer);
                 }
-                else if (templatePage.Contents.PdfObjectType == CodeFlags.Reference)
+                else if (templatePage.Contents.PdfObjectType == PdfObjectKind.Reference)
                 {
                     templatePage.Contents.WriteTo(writer);
                 }

@@ -465,11 +465,11 @@ namespace ReportRendering {
 			// transform) comes before it and secondary output (the Q and the page body) after it,
 			// which places the report drawing on top of the template.
 			if ((this.templatePage.Contents != null)) {
-				if ((this.templatePage.Contents.PdfObjectType == CodeFlags.Array)) {
+				if ((this.templatePage.Contents.PdfObjectType == PdfObjectKind.Array)) {
 					((PdfArray)(this.templatePage.Contents)).WriteItems(writer);
 				}
 				else {
-					if ((this.templatePage.Contents.PdfObjectType == CodeFlags.Stream)) {
+					if ((this.templatePage.Contents.PdfObjectType == PdfObjectKind.Stream)) {
 						this.templatePage.Contents.WriteTo(writer);
 					}
 				}

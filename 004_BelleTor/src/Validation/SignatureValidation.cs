@@ -434,7 +434,7 @@ namespace Validation
                 EntryNode entry = dictionary.Head;
                 while (entry != null)
                 {
-                    if (entry.Key.PdfObjectType == CodeFlags.Name && entry.Key.GetName() == "Contents")
+                    if (entry.Key.PdfObjectType == PdfObjectKind.Name && entry.Key.GetName() == "Contents")
                     {
                         return ((StringObjectBase)entry.Value).GetRawBytes();
                     }

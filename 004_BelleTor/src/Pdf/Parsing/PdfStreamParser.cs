@@ -340,7 +340,7 @@ namespace Pdf.Parsing {
             while (_data[_position] != 62) {
                 NameObjectBase key = ReadName();
                 PdfObject2 value = ReadValue(reader, 0, -1);
-                if (key.GetName() == "A" && value.PdfObjectType == CodeFlags.Name) {
+                if (key.GetName() == "A" && value.PdfObjectType == PdfObjectKind.Name) {
                     if (((NameObjectBase)value).GetName() == "A" || ((NameObjectBase)value).GetName() == "Dest") {
                         key = (NameObjectBase)value;
                         value = ReadValue(reader, 0, -1);

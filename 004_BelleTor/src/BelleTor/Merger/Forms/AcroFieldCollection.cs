@@ -21,7 +21,7 @@ namespace BelleTor.Merger.Forms
 		{
 			for(int i = 0; i < fields.Length; i++)
 			{
-				if(fields[i].PdfObjectType == CodeFlags.IndirectReference)
+				if(fields[i].PdfObjectType == PdfObjectKind.IndirectReference)
 				{
 					IndirectReference reference = (IndirectReference) fields[i];
 					if(reference.IndirectObject == null

@@ -44,11 +44,11 @@ namespace BelleTor.Merger.Forms
 					// resolved through its owning document's object table; any other type leaves
 					// them null.
 					case 274:
-						if(node.Value.PdfObjectType == CodeFlags.Dictionary)
+						if(node.Value.PdfObjectType == PdfObjectKind.Dictionary)
 						{
 							formResources = new PdfResource(node.Value);
 						}
-						else if(node.Value.PdfObjectType == CodeFlags.IndirectReference)
+						else if(node.Value.PdfObjectType == PdfObjectKind.IndirectReference)
 						{
 							IndirectReference reference = (IndirectReference) node.Value;
 							formResources = reference.Document.IndirectObjects[reference].GetResource();
@@ -75,7 +75,7 @@ namespace BelleTor.Merger.Forms
 					// A value that resolves to a null object leaves acroFields null, so Fields can
 					// return null.
 					case 111565591:
-						if(node.Value.Resolve().PdfObjectType != CodeFlags.Null)
+						if(node.Value.Resolve().PdfObjectType != PdfObjectKind.Null)
 						{
 							acroFields = new AcroFieldCollection(this, null, (PdfArray) node.Value.Resolve());
 						}
@@ -258,7 +258,7 @@ namespace BelleTor.Merger.Forms
             PdfObject2 defaultResources = ((PdfResource)formResources).PdfObject;
             PdfObject2 fonts = null;
             PdfObject2 fontObject = null;
-            if (defaultResources.PdfObjectType == CodeFlags.Dictionary)
+            if (defaultResources.PdfObjectType == PdfObjectKind.Dictionary)
             {
               for (EntryNode node = ((PdfDictionary)defaultResources).Head;
                 node != null; node = node.Next)
@@ -268,7 +268,7 @@ namespace BelleTor.Merger.Forms
                 if (node.Key.GetObjectNumber() == 1768372)
                 {
                   fontObject = node.Value;
-                  if (fontObject.PdfObjectType == CodeFlags.IndirectReference)
+                  if (fontObject.PdfObjectType == PdfObjectKind.IndirectReference)
                   {
                     fonts = fontObject.Resolve();
                   }
@@ -276,13 +276,13 @@ namespace BelleTor.Merger.Forms
                   {
                     fonts = fontObject;
                   }
-                  if (fonts != null && fonts.PdfObjectType == CodeFlags.Dictionary)
+                  if (fonts != null && fonts.PdfObjectType == PdfObjectKind.Dictionary)
                   {
                     for (EntryNode fontNode = ((PdfDictionary)fonts).Head;
                       fontNode != null; fontNode = fontNode.Next)
                     {
                       // Direct font objects are skipped; only referenced fonts are cached.
-                      if (fontNode.Value.PdfObjectType == CodeFlags.IndirectReference)
+                      if (fontNode.Value.PdfObjectType == PdfObjectKind.IndirectReference)
                       {
                         FormMerging.FontAccessor subDictionary = new FormMerging.FontAccessor(fontNode.Value);
                         string fontName = string.Empty;

@@ -57,20 +57,20 @@ namespace BelleTor.Merger.Forms
     {
       if(signatureDictionary != null)
       {
-        if (signatureDictionary.PdfObjectType == CodeFlags.Dictionary)
+        if (signatureDictionary.PdfObjectType == PdfObjectKind.Dictionary)
         {
 
           for (EntryNode node = (signatureDictionary.Resolve() as PdfDictionary).Head;
             node != null; node = node.Next)
           {
 
-            if (node.Key.PdfObjectType == CodeFlags.Name)
+            if (node.Key.PdfObjectType == PdfObjectKind.Name)
             {
               switch (node.Key.GetName())
               {
                 case "Contents":
                   {
-                    if (node.Value.PdfObjectType == CodeFlags.String)
+                    if (node.Value.PdfObjectType == PdfObjectKind.String)
                     {
                       this.contents = (StringObjectBase)node.Value;
                     }
@@ -84,10 +84,10 @@ namespace BelleTor.Merger.Forms
                     // length) pairs. For example [0 840 960 240] gives the ranges (0, 840) and
                     // (960, 240).
                     if (byteRange.Length == 4
-                      && byteRange[0].PdfObjectType == CodeFlags.Number
-                      && byteRange[1].PdfObjectType == CodeFlags.Number
-                      && byteRange[2].PdfObjectType == CodeFlags.Number
-                      && byteRange[3].PdfObjectType == CodeFlags.Number)
+                      && byteRange[0].PdfObjectType == PdfObjectKind.Number
+                      && byteRange[1].PdfObjectType == PdfObjectKind.Number
+                      && byteRange[2].PdfObjectType == PdfObjectKind.Number
+                      && byteRange[3].PdfObjectType == PdfObjectKind.Number)
                     {
                       byteRanges = new ByteRange[2];
                       byteRanges[0] = new ByteRange(((NumberObjectBase)byteRange[0]).GetIntValue(),

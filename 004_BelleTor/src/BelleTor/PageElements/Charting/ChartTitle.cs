@@ -216,7 +216,7 @@ namespace BelleTor.PageElements.Charting{
 		/// and the title's side padding. A 500-wide chart with side paddings of 10 and 10 leaves
 		/// 480. Measuring omits the title's own top or bottom padding.
 		/// </summary>
-		internal void DrawTitleText(Core.BelleTor.IO.ContentWriter writer,ChartElement c,LevelCode location,float topFromChart,bool IsMeasuring){
+		internal void DrawTitleText(Core.BelleTor.IO.ContentWriter writer,ChartElement c,TitlePlacement location,float topFromChart,bool IsMeasuring){
 
 			float availableWidth=0;
 
@@ -238,7 +238,7 @@ namespace BelleTor.PageElements.Charting{
 								  // ChartTop places the text down from the chart's top. Every
 								  // other location places it up from the chart's bottom, which
 								  // relies on elementHeight already holding the measured height.
-								  if(location==LevelCode.ChartTop)
+								  if(location==TitlePlacement.ChartTop)
 								  {
 
 									  if(IsMeasuring){
@@ -266,7 +266,7 @@ namespace BelleTor.PageElements.Charting{
 							  }
 				case Graphics.BelleTor.HorizontalAlignment.Center:{
 
-									if(location==LevelCode.ChartTop)
+									if(location==TitlePlacement.ChartTop)
 									{
 										if(IsMeasuring){
 											textLines.Draw(writer,c.X+c.LeftPadding+leftPadding,c.Y+c.TopPadding+topFromChart,TextAlignment.Center,textColor,null,0,false,false,false);
@@ -292,7 +292,7 @@ namespace BelleTor.PageElements.Charting{
 								}
 				case Graphics.BelleTor.HorizontalAlignment.Right:{
 
-								   if(location==LevelCode.ChartTop)
+								   if(location==TitlePlacement.ChartTop)
 								   {
 									   if(IsMeasuring){
 										   textLines.Draw(writer,c.X+c.LeftPadding+leftPadding,c.Y+c.TopPadding+topFromChart,TextAlignment.Right,textColor,null,0,false,false,false);
@@ -377,7 +377,7 @@ namespace BelleTor.PageElements.Charting{
 
 		}
 
-		internal void DrawChartTitle(Core.BelleTor.IO.ContentWriter writer,PlotArea plotArea, LevelCode location,float labelAdjustment,float titleAdjustment){
+		internal void DrawChartTitle(Core.BelleTor.IO.ContentWriter writer,PlotArea plotArea, TitlePlacement location,float labelAdjustment,float titleAdjustment){
 
 			float fromX=0.0f;
 			float fromY=0.0f;
@@ -392,7 +392,7 @@ namespace BelleTor.PageElements.Charting{
 			switch(location){
 
 
-				case LevelCode.Top:{
+				case TitlePlacement.Top:{
 
 								 fromX=plotArea.X+leftPadding;
 
@@ -406,7 +406,7 @@ namespace BelleTor.PageElements.Charting{
 								 DrawHorizontal(writer,fromX,fromY,plotArea.Width);
 								 break;
 							 }
-				case LevelCode.Bottom:{
+				case TitlePlacement.Bottom:{
 
 									fromX=plotArea.X+leftPadding;
 

@@ -255,7 +255,7 @@ internal class ChartTitleCollection
     /// <param name="plotArea">PlotArea object.</param>
     /// <param name="axis">Level of the titles.</param>
     /// <param name="outerRadius">Outer radius of the polar plotArea</param>
-    internal void DrawTitlesReversed(ContentWriter cos, PlotArea plotArea, LevelCode axis, float outerRadius)
+    internal void DrawTitlesReversed(ContentWriter cos, PlotArea plotArea, TitlePlacement axis, float outerRadius)
     {
         // Offsets start at 0 for the last title and grow toward the first one.
         float titleHeight = 0f;
@@ -272,7 +272,7 @@ internal class ChartTitleCollection
     /// <summary>
     /// Forward counterpart of DrawTitlesReversed: the first title gets offset 0.
     /// </summary>
-    internal void DrawTitles(ContentWriter cos, PlotArea plotArea, LevelCode axis, float outerRadius)
+    internal void DrawTitles(ContentWriter cos, PlotArea plotArea, TitlePlacement axis, float outerRadius)
     {
         float titleHeight = 0f;
         //Draw starting from forward direction
@@ -323,7 +323,7 @@ internal class ChartTitleCollection
     /// <summary>
     /// Only Top and Bottom draw anything; any other position leaves the titles undrawn.
     /// </summary>
-    internal void DrawRotatedTitles(ContentWriter cos, LevelCode radarPosition)
+    internal void DrawRotatedTitles(ContentWriter cos, TitlePlacement radarPosition)
     {
         ChartTitle title = null;
 
@@ -332,7 +332,7 @@ internal class ChartTitleCollection
 
         switch (radarPosition)
         {
-            case LevelCode.Top:
+            case TitlePlacement.Top:
                 {
                     //Draw starting from forward direction
                     for (int i = 0; i < titles.Count; i++)
@@ -346,7 +346,7 @@ internal class ChartTitleCollection
                     }
                     break;
                 }
-            case LevelCode.Bottom:
+            case TitlePlacement.Bottom:
                 {
                     //Draw starting from reverse direction
                     for (int i = titles.Count - 1; i >= 0; i--)

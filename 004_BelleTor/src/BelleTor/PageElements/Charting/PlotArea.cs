@@ -372,10 +372,10 @@ namespace BelleTor.PageElements.Charting
 			if(this.topTitles!=null){
 				// Titles are offset by the full title-plus-labels margin so they sit outside the
 				// axis labels and axis titles.
-				this.topTitles.DrawTitlesReversed(writer,this,LevelCode.Top,this.TopAdjustment);
+				this.topTitles.DrawTitlesReversed(writer,this,TitlePlacement.Top,this.TopAdjustment);
 			}
 			if(this.bottomTitles!=null){
-				this.bottomTitles.DrawTitles(writer,this,LevelCode.Bottom,this.BottomAdjustment);
+				this.bottomTitles.DrawTitles(writer,this,TitlePlacement.Bottom,this.BottomAdjustment);
 			}
 		}
 

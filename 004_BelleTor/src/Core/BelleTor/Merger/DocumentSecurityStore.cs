@@ -48,7 +48,7 @@ namespace Core.BelleTor.Merger
 						PdfObject2 validationObject = e.Value.Resolve();
 						// Only a dictionary is mapped; any other object type leaves the validation
 						// information null.
-						if (validationObject != null && validationObject.PdfObjectType == CodeFlags.Dictionary)
+						if (validationObject != null && validationObject.PdfObjectType == PdfObjectKind.Dictionary)
 						{
 							validationInformation = BuildValidationInformation((PdfDictionary)validationObject);
 						}
@@ -78,7 +78,7 @@ namespace Core.BelleTor.Merger
 			{
 				string key = entry.Key.GetName();
 				PdfObject2 value = entry.Value.Resolve();
-				if (value != null && value.PdfObjectType == CodeFlags.Dictionary)
+				if (value != null && value.PdfObjectType == PdfObjectKind.Dictionary)
 				{
 					ValidationRecord record = new ValidationRecord((PdfDictionary)value);
 					// Add throws on a duplicate key, so a repeated entry name aborts construction
@@ -99,14 +99,14 @@ namespace Core.BelleTor.Merger
 			// A single stream and an array of streams both give a list, so callers never handle
 			// the two shapes apart.
 			List<byte[]> result = new List<byte[]>();
-			if (o.PdfObjectType == CodeFlags.Array)
+			if (o.PdfObjectType == PdfObjectKind.Array)
 			{
 				PdfArray pdfArray = (PdfArray)o;
 				for (int i = 0; i < pdfArray.Length; i++)
 				{
 					// Array items are checked as streams before the cast; other items such as
 					// numbers or names are dropped silently.
-					if (pdfArray[i] != null && pdfArray[i].PdfObjectType == CodeFlags.Stream)
+					if (pdfArray[i] != null && pdfArray[i].PdfObjectType == PdfObjectKind.Stream)
 					{
 						byte[] data = ReadStream((IndirectReference)pdfArray[i]);
 						if (data != null)
@@ -116,7 +116,7 @@ namespace Core.BelleTor.Merger
 					}
 				}
 			}
-			else if (o.PdfObjectType == CodeFlags.Stream)
+			else if (o.PdfObjectType == PdfObjectKind.Stream)
 			{
 				byte[] data = ReadStream((IndirectReference)o);
 				if (data != null)
@@ -141,7 +141,7 @@ namespace Core.BelleTor.Merger
 		private static byte[] ReadStream(IndirectReference stream)
 		{
 			PdfObject2 resolved = stream.Resolve();
-			if (resolved != null && resolved.PdfObjectType == CodeFlags.IndirectStream)
+			if (resolved != null && resolved.PdfObjectType == PdfObjectKind.IndirectStream)
 			{
 				// Returns the stream bytes through GetEncodedData; the filter state of the data is
 				// whatever that method yields.

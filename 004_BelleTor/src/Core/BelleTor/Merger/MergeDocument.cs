@@ -196,7 +196,7 @@ namespace Core.BelleTor.Merger
                 destination = wrapper.FindValue(DKey)?.Resolve();
             }
             PdfArray array = destination as PdfArray;
-            if (array != null && array.Length > 0 && array[0].PdfObjectType == CodeFlags.Indirect)
+            if (array != null && array.Length > 0 && array[0].PdfObjectType == PdfObjectKind.Indirect)
             {
                 return indirectObjects[(IndirectReference)array[0]].GetPage().PageIndex + 1;
             }

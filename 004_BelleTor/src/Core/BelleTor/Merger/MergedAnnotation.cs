@@ -99,7 +99,7 @@ internal class MergedAnnotation : IAnnotationInfo
                                 break;
                         case 1203444:
                                 annotationArray = entry.Value.Resolve();
-                                if (annotationArray.PdfObjectType == CodeFlags.Array)
+                                if (annotationArray.PdfObjectType == PdfObjectKind.Array)
                                 {
                                         entry.Include = false;
                                 }
@@ -228,7 +228,7 @@ internal class MergedAnnotation : IAnnotationInfo
                         writer.WriteName("Dest");
                         writer.WriteArrayOpen();
                         ObjectStore objectStore = null;
-                        if (array[0].PdfObjectType == CodeFlags.IndirectReference)
+                        if (array[0].PdfObjectType == PdfObjectKind.IndirectReference)
                         {
                                 objectStore = ((IndirectReference)array[0]).IndirectObject;
                         }

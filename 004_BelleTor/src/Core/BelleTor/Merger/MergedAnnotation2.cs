@@ -25,9 +25,9 @@ namespace Core.BelleTor.Merger
 				switch ( current.Key.GetObjectNumber() )
 				{
 					case 3808101:
-						if ( current.Value.PdfObjectType == CodeFlags.Name )
+						if ( current.Value.PdfObjectType == PdfObjectKind.Name )
 							name = ((NameObjectBase)current.Value.Resolve()).GetName();
-						else if ( current.Value.PdfObjectType == CodeFlags.String )
+						else if ( current.Value.PdfObjectType == PdfObjectKind.String )
 							name = ((StringObjectBase)current.Value.Resolve()).GetText();
 
 						current.Include = false;

@@ -131,10 +131,10 @@ namespace Core.BelleTor.Merger
 
 			if ( f != null )
 			{
-				if ( f.PdfObjectType == CodeFlags.Array )
+				if ( f.PdfObjectType == PdfObjectKind.Array )
 				{
 					PdfArray array = (PdfArray)f;
-					if ( array[0].PdfObjectType == CodeFlags.Indirect )
+					if ( array[0].PdfObjectType == PdfObjectKind.Indirect )
 					{
 						IndirectReference r = (IndirectReference)array[0];
 						ObjectHandle dc = document.Manager.GetHandle();
@@ -142,7 +142,7 @@ namespace Core.BelleTor.Merger
 						dc.Close();
 					}
 				}
-				else if ( f.PdfObjectType == CodeFlags.String )
+				else if ( f.PdfObjectType == PdfObjectKind.String )
 					v = document.GetNamedDestinationPage( (StringObjectBase)f );
 			}
 			return v;

@@ -314,11 +314,11 @@ namespace Core.BelleTor.Merger
             // element so the result stays a flat list of streams.
             if (sourcePage.Contents != null)
             {
-                if (sourcePage.Contents.PdfObjectType == CodeFlags.Array)
+                if (sourcePage.Contents.PdfObjectType == PdfObjectKind.Array)
                 {
                     ((PdfArray)sourcePage.Contents).WriteItems(writer);
                 }
-                else if (sourcePage.Contents.PdfObjectType == CodeFlags.Reference)
+                else if (sourcePage.Contents.PdfObjectType == PdfObjectKind.Reference)
                 {
                     sourcePage.Contents.WriteTo(writer);
                 }

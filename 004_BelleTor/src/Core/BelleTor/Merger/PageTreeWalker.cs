@@ -99,7 +99,7 @@ namespace Core.BelleTor.Merger
                     // says. The kids may be stored inline or by reference.
                     case 3053875:
                         PdfMerging.PdfObject2 kidsArray = p.Value;
-                        if (kidsArray.PdfObjectType == PdfMerging.CodeFlags.Reference)
+                        if (kidsArray.PdfObjectType == PdfMerging.PdfObjectKind.Reference)
                             kids = (PdfArray)kidsArray.Resolve();
                         else
                             kids = (PdfArray)kidsArray;

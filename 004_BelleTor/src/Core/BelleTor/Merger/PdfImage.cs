@@ -50,7 +50,7 @@ internal class PdfImage
                     continue;
                 // Height of the image
                 case 144087516:
-                    if (item.Value.PdfObjectType == PdfMerging.CodeFlags.Reference) height = ((PdfMerging.NumberObjectBase)item.Value.Resolve()).GetIntValue();
+                    if (item.Value.PdfObjectType == PdfMerging.PdfObjectKind.Reference) height = ((PdfMerging.NumberObjectBase)item.Value.Resolve()).GetIntValue();
                     else height = ((PdfMerging.NumberObjectBase)item.Value).GetIntValue();
                     continue;
                 // Filter name or array
@@ -59,23 +59,23 @@ internal class PdfImage
                     continue;
                 // Soft mask (image with transparency or blending)
                 case 322313451:
-                    if (item.Value.PdfObjectType != PdfMerging.CodeFlags.Reference) continue;
+                    if (item.Value.PdfObjectType != PdfMerging.PdfObjectKind.Reference) continue;
                     softMaskStream = (PdfMerging.StreamObject)item.Value.Resolve();
                     continue;
                 // Color space name or array (e.g., /DeviceRGB, /Indexed, /ICCBased)
                 case 276615959:
-                    if (item.Value.PdfObjectType == PdfMerging.CodeFlags.Reference)
+                    if (item.Value.PdfObjectType == PdfMerging.PdfObjectKind.Reference)
                     {
-                        if (item.Value.Resolve().PdfObjectType == PdfMerging.CodeFlags.Array)
+                        if (item.Value.Resolve().PdfObjectType == PdfMerging.PdfObjectKind.Array)
                         {
                             colorSpaceArray = (PdfMerging.PdfArray)item.Value.Resolve();
                         }
                     }
-                    else if (item.Value.PdfObjectType == PdfMerging.CodeFlags.Name)
+                    else if (item.Value.PdfObjectType == PdfMerging.PdfObjectKind.Name)
                     {
                         colorSpace = ((PdfMerging.NameObjectBase)item.Value).GetName();
                     }
-                    else if (item.Value.PdfObjectType == PdfMerging.CodeFlags.Array)
+                    else if (item.Value.PdfObjectType == PdfMerging.PdfObjectKind.Array)
                     {
                         colorSpaceArray = (PdfMerging.PdfArray)item.Value.Resolve();
                     }
@@ -151,24 +151,24 @@ internal class PdfImage
                     SetColorAndIndexValues(colorSpaceArray);
                 }
             }
-            else if (colorSpaceArray[1].PdfObjectType == PdfMerging.CodeFlags.Name)
+            else if (colorSpaceArray[1].PdfObjectType == PdfMerging.PdfObjectKind.Name)
             {
                 colorSpace = ((PdfMerging.NameObjectBase)colorSpaceArray[1]).GetName();
                 PdfMerging.PdfObject2 lookup = colorSpaceArray[3].Resolve();
-                if (lookup.PdfObjectType == PdfMerging.CodeFlags.Stream)
+                if (lookup.PdfObjectType == PdfMerging.PdfObjectKind.Stream)
                 {
                     paletteStream = (PdfMerging.StreamObject)lookup;
                     paletteData = paletteStream.GetRawData();
                     return;
                 }
-                if (lookup.PdfObjectType == PdfMerging.CodeFlags.String) 
+                if (lookup.PdfObjectType == PdfMerging.PdfObjectKind.String) 
                 {
 
                     paletteData = ((PdfMerging.StringObjectBase)lookup.Resolve()).GetRawBytes();
                 }
             } else
             {
-                if (colorSpaceArray[1].PdfObjectType == PdfMerging.CodeFlags.Array)
+                if (colorSpaceArray[1].PdfObjectType == PdfMerging.PdfObjectKind.Array)
                 {
                     PdfMerging.PdfArray Array = (PdfMerging.PdfArray)colorSpaceArray[1];
                     if (Array.Length == 2)
@@ -176,18 +176,18 @@ internal class PdfImage
                         SetColorAndIndexValues(Array);
                     }
                     PdfMerging.PdfObject2 lookupObj = colorSpaceArray[3].Resolve();
-                    if (lookupObj.PdfObjectType == PdfMerging.CodeFlags.Stream)
+                    if (lookupObj.PdfObjectType == PdfMerging.PdfObjectKind.Stream)
                     {
                         paletteStream = (PdfMerging.StreamObject)lookupObj;
                         paletteData = paletteStream.GetRawData();
                     }
-                    else if (lookupObj.PdfObjectType == PdfMerging.CodeFlags.String)
+                    else if (lookupObj.PdfObjectType == PdfMerging.PdfObjectKind.String)
                     {
                         paletteData = ((PdfMerging.StringObjectBase)lookupObj).GetRawBytes();
                     }
 
                 }
-                else if (colorSpaceArray[1].PdfObjectType == PdfMerging.CodeFlags.Reference)
+                else if (colorSpaceArray[1].PdfObjectType == PdfMerging.PdfObjectKind.Reference)
                 {
                     PdfMerging.PdfArray Array = (PdfMerging.PdfArray)colorSpaceArray[1].Resolve();
                     if (Array.Length == 2)
@@ -195,12 +195,12 @@ internal class PdfImage
                         SetColorAndIndexValues(Array);
                     }
                     PdfMerging.PdfObject2 iObj= colorSpaceArray[3].Resolve();
-                    if (iObj.PdfObjectType == PdfMerging.CodeFlags.Stream)
+                    if (iObj.PdfObjectType == PdfMerging.PdfObjectKind.Stream)
                     {
                         paletteStream = (PdfMerging.StreamObject)iObj;
                         paletteData = paletteStream.GetRawData();
 
-                    }else if (iObj.PdfObjectType == PdfMerging.CodeFlags.String)
+                    }else if (iObj.PdfObjectType == PdfMerging.PdfObjectKind.String)
                     {
                        
                         paletteData = ((PdfMerging.StringObjectBase)iObj.Resolve()).GetRawBytes();
@@ -214,7 +214,7 @@ internal class PdfImage
 
     private void SetColorAndIndexValues(PdfMerging.PdfArray array)
     {
-        if (array[1].Resolve().PdfObjectType == PdfMerging.CodeFlags.Stream)
+        if (array[1].Resolve().PdfObjectType == PdfMerging.PdfObjectKind.Stream)
         {
             JpegIccProfiles.IccProfileCompressor profile = new JpegIccProfiles.IccProfileCompressor(((PdfMerging.StreamObject)array[1].Resolve()).GetRawData());
 
@@ -236,13 +236,13 @@ internal class PdfImage
 
     private void SetDecodeParmsObject(PdfMerging.PdfObject2 parms)
     {
-        if (parms.PdfObjectType == PdfMerging.CodeFlags.Array)
+        if (parms.PdfObjectType == PdfMerging.PdfObjectKind.Array)
         {
             PdfMerging.PdfArray array = (PdfMerging.PdfArray)parms;
             for (int i = 0; i < array.Length; i++)
             {
                 PdfMerging.PdfDictionary dictionary = null;
-                if (array[i].PdfObjectType != PdfMerging.CodeFlags.Null)
+                if (array[i].PdfObjectType != PdfMerging.PdfObjectKind.Null)
                 {
                     dictionary = (PdfMerging.PdfDictionary)array[i].Resolve();
                     SetDecodeParams(dictionary);
@@ -252,7 +252,7 @@ internal class PdfImage
             return;
         }
 
-        if (parms.PdfObjectType == PdfMerging.CodeFlags.Dictionary)
+        if (parms.PdfObjectType == PdfMerging.PdfObjectKind.Dictionary)
         {
             PdfMerging.PdfDictionary dictionary = (PdfMerging.PdfDictionary)parms;
             SetDecodeParams(dictionary);
@@ -261,7 +261,7 @@ internal class PdfImage
 
     private void SetDecodeArray(PdfMerging.PdfObject2 decode)
     {
-        if (decode.PdfObjectType == PdfMerging.CodeFlags.Array)
+        if (decode.PdfObjectType == PdfMerging.PdfObjectKind.Array)
         {
             PdfMerging.PdfArray array = (PdfMerging.PdfArray)decode;
             
@@ -519,17 +519,17 @@ internal class PdfImage
         string result = "";
         if (filterObject != null)
         {
-            if (filterObject.PdfObjectType == PdfMerging.CodeFlags.Reference)
+            if (filterObject.PdfObjectType == PdfMerging.PdfObjectKind.Reference)
             {
                 filterObject = filterObject.Resolve();
             }
 
-            if (filterObject.PdfObjectType == PdfMerging.CodeFlags.Array)
+            if (filterObject.PdfObjectType == PdfMerging.PdfObjectKind.Array)
             {
                 PdfMerging.PdfArray filters = (PdfMerging.PdfArray)filterObject;
                 result = ((PdfMerging.NameObjectBase)filters[filters.Length - 1]).GetName();
             }
-            else if (filterObject.PdfObjectType == PdfMerging.CodeFlags.Name)
+            else if (filterObject.PdfObjectType == PdfMerging.PdfObjectKind.Name)
             {
                 result = ((PdfMerging.NameObjectBase)filterObject).GetName();
             }

@@ -25,7 +25,7 @@ internal class Poster3DAnnotation
                     break;
                 // Stream that holds the 3D data
                 case 209156:
-                    if (item.Value.PdfObjectType == PdfMerging.CodeFlags.Reference)
+                    if (item.Value.PdfObjectType == PdfMerging.PdfObjectKind.Reference)
                     {
                         dataStream = (PdfMerging.StreamObject)item.Value.Resolve();
                         ReadDataStream(dataStream); // Process stream with subtype
@@ -112,19 +112,19 @@ internal class Poster3DAnnotation
                     for (head = xObjects.Head; head != null; head = head.Next)
                     {
                         PdfMerging.PdfObject2 value = head.Value;
-                        if (value.PdfObjectType != PdfMerging.CodeFlags.Reference)
+                        if (value.PdfObjectType != PdfMerging.PdfObjectKind.Reference)
                         {
                             continue;
                         }
 
                         // Find the referenced stream
                         PdfMerging.PdfObject2 resolved = value.Resolve();
-                        if (resolved.PdfObjectType == PdfMerging.CodeFlags.Stream)
+                        if (resolved.PdfObjectType == PdfMerging.PdfObjectKind.Stream)
                         {
                             PdfMerging.StreamObject stream = (PdfMerging.StreamObject)resolved;
 
                             // Check if the subtype is an image
-                            if (stream.Subtype == PdfMerging.ProcessStateCode.Image)
+                            if (stream.Subtype == PdfMerging.PdfDictionarySubtype.Image)
                             {
                                 // Construct image extractor from embedded stream
                                 posterImage = new PdfImage(stream);

@@ -68,14 +68,14 @@ namespace Core.BelleTor.Merger
             {
                 // Only an indirect head value is followed. A direct value falls through to the
                 // default.
-                if (perms.Head != null && perms.Head.Value != null && perms.Head.Value.PdfObjectType == CodeFlags.IndirectObject)
+                if (perms.Head != null && perms.Head.Value != null && perms.Head.Value.PdfObjectType == PdfObjectKind.IndirectObject)
                 {
                     PdfObject2 sigRef = perms.Head.Value.Resolve();
 
-                    if (sigRef != null && sigRef.PdfObjectType == CodeFlags.Dictionary)
+                    if (sigRef != null && sigRef.PdfObjectType == PdfObjectKind.Dictionary)
                     {
                         PdfObject2 references = ((PdfDictionary)sigRef).FindValue(302023063);
-                        if (references != null && references.PdfObjectType == CodeFlags.Array)
+                        if (references != null && references.PdfObjectType == PdfObjectKind.Array)
                         {
                             return GetPermissions((PdfArray)references);
                         }
@@ -105,22 +105,22 @@ namespace Core.BelleTor.Merger
 				{
 					PdfObject2 reference = references[counter];
 				
-					if(reference != null && reference.PdfObjectType == CodeFlags.Dictionary)
+					if(reference != null && reference.PdfObjectType == PdfObjectKind.Dictionary)
 					{
 						PdfDictionary dss = (PdfDictionary)reference;
 						PdfObject2 transformObj = dss.FindValue(331295632);
                         PdfObject2 typeObj = dss.FindValue(396868378);
 
-                        if (typeObj != null && typeObj.PdfObjectType == CodeFlags.Name && ((NameObjectBase)typeObj).GetName() == "DocMDP")
+                        if (typeObj != null && typeObj.PdfObjectType == PdfObjectKind.Name && ((NameObjectBase)typeObj).GetName() == "DocMDP")
 						{
 							// Set before the transform is read, so a DocMDP entry without a usable
 							// transform still counts as certified.
 							this.isCertified = true;
 
-							if(transformObj != null && transformObj.PdfObjectType == CodeFlags.Dictionary)
+							if(transformObj != null && transformObj.PdfObjectType == PdfObjectKind.Dictionary)
 							{
 								PdfObject2 p = ((PdfDictionary)transformObj).FindValue(16);
-								if(p != null && p.PdfObjectType == CodeFlags.Integer)
+								if(p != null && p.PdfObjectType == PdfObjectKind.Integer)
 								{
 									// Cast without a range check, so integers outside the enum are
 									// kept as they are.
@@ -471,7 +471,7 @@ namespace Core.BelleTor.Merger
 		{
 			PdfObject2 enc = this.originalDocument.IndirectObjects.Security;
 			// Only an indirect encryption entry is carried over by number.
-			if (enc != null && enc.PdfObjectType == CodeFlags.IndirectObject)
+			if (enc != null && enc.PdfObjectType == PdfObjectKind.IndirectObject)
 				writer.EncryptObjectNumber = ((IndirectReference)(object)enc).ObjectNumber;
 		}
 
@@ -544,7 +544,7 @@ namespace Core.BelleTor.Merger
 		private void WriteCatalog(PdfWriter writer)
 		{
 			PdfObject2 d = this.originalDocument.IndirectObjects.Root.Resolve();
-			if(d.PdfObjectType == CodeFlags.Dictionary)
+			if(d.PdfObjectType == PdfObjectKind.Dictionary)
 			{
 				writer.WriteDictionaryOpen();
 				// All existing catalog entries are copied first, then the DSS reference and
@@ -581,20 +581,20 @@ namespace Core.BelleTor.Merger
 		{
 			// Indirect references are written as references, not resolved, so the objects they
 			// point to keep their numbers. Dictionaries and arrays recurse.
-			if(pdfObject.PdfObjectType == CodeFlags.IndirectObject)
+			if(pdfObject.PdfObjectType == PdfObjectKind.IndirectObject)
             {
                 IndirectReference indirectObj = (IndirectReference)(object)pdfObject;
 
                 writer.WriteReference(indirectObj.ObjectNumber);
             }
-			else if(pdfObject.PdfObjectType == CodeFlags.Dictionary)
+			else if(pdfObject.PdfObjectType == PdfObjectKind.Dictionary)
 				
 			{				
 				writer.WriteDictionaryOpen();
 				this.WriteDictionary((PdfDictionary)pdfObject, writer);
 				writer.WriteDictionaryClose();
 			}
-			else if(pdfObject.PdfObjectType == CodeFlags.Array)
+			else if(pdfObject.PdfObjectType == PdfObjectKind.Array)
 			{
 				this.WriteArray((PdfArray)pdfObject, writer);
 			}

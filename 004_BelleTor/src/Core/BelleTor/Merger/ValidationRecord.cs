@@ -47,7 +47,7 @@ namespace Core.BelleTor.Merger
 					case 1301:
 						// The type is checked on the raw value without resolving it, so a
 						// timestamp held by an indirect reference is ignored.
-						if (e.Value.PdfObjectType == CodeFlags.String)
+						if (e.Value.PdfObjectType == PdfObjectKind.String)
 						{
 							timestamp = ((StringObjectBase)e.Value).GetText();
 						}

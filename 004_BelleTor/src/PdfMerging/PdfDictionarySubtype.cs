@@ -4,7 +4,7 @@ namespace PdfMerging;
 /// The /Subtype of a dictionary, as the hash of the name (NameObjectBase.ComputeKey); changing a
 /// number changes which name it matches.
 /// </summary>
-internal enum ProcessStateCode
+internal enum PdfDictionarySubtype
 {
 	/// <summary>
 	/// Zero is the default of an unset field, so None is what an uninitialised value reads as.

@@ -4,7 +4,7 @@ namespace Levels;
 /// Where a chart or plot-area title is placed: above or below the plot area, or from the
 /// chart's top edge. int-backed, numbered consecutively from 0 to 5.
 /// </summary>
-internal enum LevelCode : int
+internal enum TitlePlacement : int
 {
     Top = 0,
     Bottom = 1,

@@ -5,7 +5,7 @@ namespace PdfMerging
     /// (16) with bit 4096 added, a rectangle an array kind (32) with bit 4096 added. The second
     /// names are the ones other parts of the reader use for the same kinds.
     /// </summary>
-    internal enum CodeFlags
+    internal enum PdfObjectKind
     {
         Boolean = 1,
 

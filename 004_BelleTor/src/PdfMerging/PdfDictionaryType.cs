@@ -4,7 +4,7 @@ namespace PdfMerging;
 /// The /Type of a dictionary, as the hash of the name (NameObjectBase.ComputeKey), so the values
 /// are not bit flags; combining them with | yields no defined member.
 /// </summary>
-internal enum ProcessFlagCode
+internal enum PdfDictionaryType
 {
 	/// <summary>
 	/// Zero is the default, so an unset field reads as None.
