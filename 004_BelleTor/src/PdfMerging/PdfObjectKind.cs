@@ -45,7 +45,7 @@ namespace PdfMerging
     /// Operator codes pack the ASCII bytes of the operator name, with the first character in the
     /// high byte; single-character operators are the plain character code.
     /// </summary>
-    internal enum CodeValues
+    internal enum ContentOperator
     {
         None = 0,
 
