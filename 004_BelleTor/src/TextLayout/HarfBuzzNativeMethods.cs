@@ -20,11 +20,11 @@ namespace TextLayout
 		/// </summary>
 		[ DllImport( NativeDllName, CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetHBGlyphInfo" ) ]
 		[ SecurityCritical ]
-		private extern static Int32 NativeGetGlyphInfo( [ In, Out ] RawHeaderA[] p1, IntPtr p2 );
+		private extern static Int32 NativeGetGlyphInfo( [ In, Out ] NativeGlyphInfo[] p1, IntPtr p2 );
 
 		[ DllImport( NativeDllName, CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetHBPosInfo" ) ]
 		[ SecurityCritical ]
-		private extern static Int32 NativeGetGlyphPositions( [ In, Out ] RawHeaderB[] p1, IntPtr p2 );
+		private extern static Int32 NativeGetGlyphPositions( [ In, Out ] NativeGlyphPosition[] p1, IntPtr p2 );
 
 		[ DllImport( NativeDllName, CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetHBBufferLength" ) ]
 		[ SecurityCritical ]
@@ -66,10 +66,10 @@ namespace TextLayout
 		/// Callers must pass live handles and valid arrays.
 		/// </summary>
 		[ SecurityCritical ]
-		internal override Int32 GetGlyphInfo( [ In, Out ] RawHeaderA[] a, IntPtr b ) { return NativeGetGlyphInfo( a, b ); }
+		internal override Int32 GetGlyphInfo( [ In, Out ] NativeGlyphInfo[] a, IntPtr b ) { return NativeGetGlyphInfo( a, b ); }
 
 		[ SecurityCritical ]
-		internal override Int32 GetGlyphPositions( [ In, Out ] RawHeaderB[] a, IntPtr b ) { return NativeGetGlyphPositions( a, b ); }
+		internal override Int32 GetGlyphPositions( [ In, Out ] NativeGlyphPosition[] a, IntPtr b ) { return NativeGetGlyphPositions( a, b ); }
 
 		[ SecurityCritical ]
 		internal override Int32 GetBufferLength( IntPtr a ) { return NativeGetBufferLength( a ); }
@@ -104,11 +104,11 @@ namespace TextLayout
 		/// </summary>
 		[ DllImport( NativeDllName, CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetHBGlyphInfo" ) ]
 		[ SecurityCritical ]
-		private extern static Int32 NativeGetGlyphInfo( [ In, Out ] RawHeaderA[] p1, IntPtr p2 );
+		private extern static Int32 NativeGetGlyphInfo( [ In, Out ] NativeGlyphInfo[] p1, IntPtr p2 );
 
 		[ DllImport( NativeDllName, CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetHBPosInfo" ) ]
 		[ SecurityCritical ]
-		private extern static Int32 NativeGetGlyphPositions( [ In, Out ] RawHeaderB[] p1, IntPtr p2 );
+		private extern static Int32 NativeGetGlyphPositions( [ In, Out ] NativeGlyphPosition[] p1, IntPtr p2 );
 
 		[ DllImport( NativeDllName, CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetHBBufferLength" ) ]
 		[ SecurityCritical ]
@@ -135,10 +135,10 @@ namespace TextLayout
 		#region "Override method for default"
 
 		[ SecurityCritical ]
-		internal override Int32 GetGlyphInfo( [ In, Out ] RawHeaderA[] a, IntPtr b ) { return NativeGetGlyphInfo( a, b ); }
+		internal override Int32 GetGlyphInfo( [ In, Out ] NativeGlyphInfo[] a, IntPtr b ) { return NativeGetGlyphInfo( a, b ); }
 
 		[ SecurityCritical ]
-		internal override Int32 GetGlyphPositions( [ In, Out ] RawHeaderB[] a, IntPtr b ) { return NativeGetGlyphPositions( a, b ); }
+		internal override Int32 GetGlyphPositions( [ In, Out ] NativeGlyphPosition[] a, IntPtr b ) { return NativeGetGlyphPositions( a, b ); }
 
 		[ SecurityCritical ]
 		internal override Int32 GetBufferLength( IntPtr a ) { return NativeGetBufferLength( a ); }

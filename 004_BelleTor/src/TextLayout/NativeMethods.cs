@@ -10,9 +10,9 @@ namespace TextLayout
 	/// </summary>
 	internal abstract class NativeMethods
 	{
-		internal abstract Int32 GetGlyphInfo(RawHeaderA[] a, IntPtr b);
+		internal abstract Int32 GetGlyphInfo(NativeGlyphInfo[] a, IntPtr b);
 
-		internal abstract Int32 GetGlyphPositions(RawHeaderB[] a, IntPtr b);
+		internal abstract Int32 GetGlyphPositions(NativeGlyphPosition[] a, IntPtr b);
 
 		internal abstract Int32 GetBufferLength(IntPtr a);
 
@@ -64,11 +64,11 @@ namespace TextLayout
 		/// </summary>
 		[ DllImport( NativeDllName, CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetHBGlyphInfo" ) ]
 		[ SecurityCritical ]
-		private extern static Int32 NativeGetGlyphInfo( [ In, Out ] RawHeaderA[] p1, IntPtr p2 );
+		private extern static Int32 NativeGetGlyphInfo( [ In, Out ] NativeGlyphInfo[] p1, IntPtr p2 );
 
 		[ DllImport( NativeDllName, CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetHBPosInfo" ) ]
 		[ SecurityCritical ]
-		private extern static Int32 NativeGetGlyphPositions( [ In, Out ] RawHeaderB[] p1, IntPtr p2 );
+		private extern static Int32 NativeGetGlyphPositions( [ In, Out ] NativeGlyphPosition[] p1, IntPtr p2 );
 
 		[ DllImport( NativeDllName, CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetHBBufferLength" ) ]
 		[ SecurityCritical ]
@@ -110,10 +110,10 @@ namespace TextLayout
 		/// Callers must pass live handles and valid arrays.
 		/// </summary>
 		[ SecurityCritical ]
-		internal override Int32 GetGlyphInfo( [ In, Out ] RawHeaderA[] a, IntPtr b ) { return NativeGetGlyphInfo( a, b ); }
+		internal override Int32 GetGlyphInfo( [ In, Out ] NativeGlyphInfo[] a, IntPtr b ) { return NativeGetGlyphInfo( a, b ); }
 
 		[ SecurityCritical ]
-		internal override Int32 GetGlyphPositions( [ In, Out ] RawHeaderB[] a, IntPtr b ) { return NativeGetGlyphPositions( a, b ); }
+		internal override Int32 GetGlyphPositions( [ In, Out ] NativeGlyphPosition[] a, IntPtr b ) { return NativeGetGlyphPositions( a, b ); }
 
 		[ SecurityCritical ]
 		internal override Int32 GetBufferLength( IntPtr a ) { return NativeGetBufferLength( a ); }
@@ -146,11 +146,11 @@ namespace TextLayout
 		/// </summary>
 		[ DllImport( NativeDllName, CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetHBGlyphInfo" ) ]
 		[ SecurityCritical ]
-		private extern static Int32 NativeGetGlyphInfo( [ In, Out ] RawHeaderA[] p1, IntPtr p2 );
+		private extern static Int32 NativeGetGlyphInfo( [ In, Out ] NativeGlyphInfo[] p1, IntPtr p2 );
 
 		[ DllImport( NativeDllName, CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetHBPosInfo" ) ]
 		[ SecurityCritical ]
-		private extern static Int32 NativeGetGlyphPositions( [ In, Out ] RawHeaderB[] p1, IntPtr p2 );
+		private extern static Int32 NativeGetGlyphPositions( [ In, Out ] NativeGlyphPosition[] p1, IntPtr p2 );
 
 		[ DllImport( NativeDllName, CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetHBBufferLength" ) ]
 		[ SecurityCritical ]
@@ -192,10 +192,10 @@ namespace TextLayout
 		/// Callers must pass live handles and valid arrays.
 		/// </summary>
 		[ SecurityCritical ]
-		internal override Int32 GetGlyphInfo( [ In, Out ] RawHeaderA[] a, IntPtr b ) { return NativeGetGlyphInfo( a, b ); }
+		internal override Int32 GetGlyphInfo( [ In, Out ] NativeGlyphInfo[] a, IntPtr b ) { return NativeGetGlyphInfo( a, b ); }
 
 		[ SecurityCritical ]
-		internal override Int32 GetGlyphPositions( [ In, Out ] RawHeaderB[] a, IntPtr b ) { return NativeGetGlyphPositions( a, b ); }
+		internal override Int32 GetGlyphPositions( [ In, Out ] NativeGlyphPosition[] a, IntPtr b ) { return NativeGetGlyphPositions( a, b ); }
 
 		[ SecurityCritical ]
 		internal override Int32 GetBufferLength( IntPtr a ) { return NativeGetBufferLength( a ); }
@@ -228,11 +228,11 @@ namespace TextLayout
 		/// </summary>
 		[ DllImport( NativeDllName, CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetHBGlyphInfo" ) ]
 		[ SecurityCritical ]
-		private extern static Int32 NativeGetGlyphInfo( [ In, Out ] RawHeaderA[] p1, IntPtr p2 );
+		private extern static Int32 NativeGetGlyphInfo( [ In, Out ] NativeGlyphInfo[] p1, IntPtr p2 );
 
 		[ DllImport( NativeDllName, CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetHBPosInfo" ) ]
 		[ SecurityCritical ]
-		private extern static Int32 NativeGetGlyphPositions( [ In, Out ] RawHeaderB[] p1, IntPtr p2 );
+		private extern static Int32 NativeGetGlyphPositions( [ In, Out ] NativeGlyphPosition[] p1, IntPtr p2 );
 
 		[ DllImport( NativeDllName, CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetHBBufferLength" ) ]
 		[ SecurityCritical ]
@@ -274,10 +274,10 @@ namespace TextLayout
 		/// Callers must pass live handles and valid arrays.
 		/// </summary>
 		[ SecurityCritical ]
-		internal override Int32 GetGlyphInfo( [ In, Out ] RawHeaderA[] a, IntPtr b ) { return NativeGetGlyphInfo( a, b ); }
+		internal override Int32 GetGlyphInfo( [ In, Out ] NativeGlyphInfo[] a, IntPtr b ) { return NativeGetGlyphInfo( a, b ); }
 
 		[ SecurityCritical ]
-		internal override Int32 GetGlyphPositions( [ In, Out ] RawHeaderB[] a, IntPtr b ) { return NativeGetGlyphPositions( a, b ); }
+		internal override Int32 GetGlyphPositions( [ In, Out ] NativeGlyphPosition[] a, IntPtr b ) { return NativeGetGlyphPositions( a, b ); }
 
 		[ SecurityCritical ]
 		internal override Int32 GetBufferLength( IntPtr a ) { return NativeGetBufferLength( a ); }

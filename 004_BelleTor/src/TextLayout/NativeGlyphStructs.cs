@@ -1,6 +1,6 @@
 namespace TextLayout
 {
-    internal struct RawHeaderA
+    internal struct NativeGlyphInfo
     {
         internal uint Field0;
 
@@ -13,7 +13,7 @@ namespace TextLayout
         internal uint Field4;
     }
 
-    internal struct RawHeaderB
+    internal struct NativeGlyphPosition
     {
         internal uint Field0;
 
