@@ -27,7 +27,7 @@ namespace Fonts
 
 		private int capHeight;
 
-		private NameTable3 nameTable;
+		private NameTable nameTable;
 
 		private PostTable postTable;
 
@@ -164,7 +164,7 @@ namespace Fonts
 			ControlValueTable cvt = null;
 			PrepTable prep = null;
 			FontProgramTable fpgm = null;
-			NameTable3 name = null;
+			NameTable name = null;
 			PostTable post = null;
 			Os2Table os2 = null;
 			GsubTable gsub = null;
@@ -196,7 +196,7 @@ namespace Fonts
 					head = new HeadTable(stream, tableDirectory, i);
 					break;
 				case 1701667182:
-					name = new NameTable3(stream, tableDirectory, i, null);
+					name = new NameTable(stream, tableDirectory, i, null);
 					break;
 				case 1719233639:
 					glyfOffset = i;
@@ -263,7 +263,7 @@ namespace Fonts
 				byte[] nameData = new byte[nameLength];
 				stream.Seek((long)nameStart, SeekOrigin.Begin);
 				stream.Read(nameData, 0, (int)nameLength);
-				name = new NameTable3(stream, null, -1, nameData);
+				name = new NameTable(stream, null, -1, nameData);
 			}
 			OpenTypeFont font = null;
 			if (glyfOffset != -1)
@@ -436,12 +436,12 @@ namespace Fonts
 				byte[] tableDirectory = new byte[numTables * 16];
 				stream.Seek((long)(fontOffset + 12), SeekOrigin.Begin);
 				stream.Read(tableDirectory, 0, numTables * 16);
-				NameTable3 name = null;
+				NameTable name = null;
 				for (int j = 0; j < tableDirectory.Length; j += 16)
 				{
 					if (BitConverter.ToInt32(tableDirectory, j) == 1701667182)
 					{
-						name = new NameTable3(stream, tableDirectory, j, null);
+						name = new NameTable(stream, tableDirectory, j, null);
 						names[i] = name.Name;
 					}
 				}
@@ -482,7 +482,7 @@ namespace Fonts
 			ControlValueTable cvt = null;
 			PrepTable prep = null;
 			FontProgramTable fpgm = null;
-			NameTable3 name = null;
+			NameTable name = null;
 			PostTable post = null;
 			Os2Table os2 = null;
 			GlyphDefinitionTable gdef = null;
@@ -515,7 +515,7 @@ namespace Fonts
 					tableCount++;
 					break;
 				case 1701667182:
-					name = new NameTable3(reader, tableDirectory, i);
+					name = new NameTable(reader, tableDirectory, i);
 					tableCount++;
 					break;
 				case 1719233639:
@@ -724,7 +724,7 @@ namespace Fonts
 			ControlValueTable cvt = null;
 			PrepTable prep = null;
 			FontProgramTable fpgm = null;
-			NameTable3 name = null;
+			NameTable name = null;
 			PostTable post = null;
 			Os2Table os2 = null;
 			GlyphDefinitionTable gdef = null;
@@ -812,7 +812,7 @@ namespace Fonts
 					tableCount++;
 					break;
 				case 1701667182:
-					name = new NameTable3(memoryStream, tableData, (int)entry.Start, (int)entry.OrigLength);
+					name = new NameTable(memoryStream, tableData, (int)entry.Start, (int)entry.OrigLength);
 					tableCount++;
 					break;
 				case 1719233639:
@@ -1330,7 +1330,7 @@ namespace Fonts
 			}
 		}
 
-		internal NameTable3 NameTable
+		internal NameTable NameTable
 		{
 			get
 			{

@@ -154,7 +154,7 @@ namespace TextLayout
                             // A file counts only when both the name and OS/2 tables were read; the
                             // loaded count, not the processed count, is the index, so indexes stay
                             // dense.
-                            Fonts.NameTable2 nameTable;
+                            Fonts.RegistryNameTable nameTable;
                             Fonts.Os2Table os2Table;
                             using (FileStream fontStream = new FileStream(trueTypeFile.FullName, FileMode.Open, FileAccess.Read, FileShare.Read))
                             {
@@ -174,7 +174,7 @@ namespace TextLayout
                         }
                         foreach (FileInfo openTypeFile in openTypeFiles)
                         {
-                            Fonts.NameTable2 nameTable;
+                            Fonts.RegistryNameTable nameTable;
                             Fonts.Os2Table os2Table;
                             using (FileStream fontStream = new FileStream(openTypeFile.FullName, FileMode.Open, FileAccess.Read, FileShare.Read))
                             {
@@ -212,7 +212,7 @@ namespace TextLayout
                     {
                         using (MemoryStream fontStream = new MemoryStream((byte[])PdfResources.ResourceManager.GetObject(embeddedFonts[fontIndex])))
                         {
-                            Fonts.NameTable2 nameTable = ReadFontTables(fontStream, out Fonts.Os2Table os2Table);
+                            Fonts.RegistryNameTable nameTable = ReadFontTables(fontStream, out Fonts.Os2Table os2Table);
                             if (nameTable != null && os2Table != null)
                             {
                                 fontFileNames.Add(embeddedFonts[fontIndex]);
@@ -254,9 +254,9 @@ namespace TextLayout
         /// swallows all exceptions; as a side effect registers this font as a fallback for each
         /// script it covers.
         /// </summary>
-        private static Fonts.NameTable2 ReadFontTables(Stream stream, out Fonts.Os2Table os2Table)
+        private static Fonts.RegistryNameTable ReadFontTables(Stream stream, out Fonts.Os2Table os2Table)
         {
-            Fonts.NameTable2 nameTable = null;
+            Fonts.RegistryNameTable nameTable = null;
             os2Table = null;
             try
             {
@@ -278,7 +278,7 @@ namespace TextLayout
                         switch (tag)
                         {
                             case NameTableTag:
-                                nameTable = new Fonts.NameTable2(stream, directory, offset);
+                                nameTable = new Fonts.RegistryNameTable(stream, directory, offset);
                                 break;
                             case MaxpTableTag:
                                 maxpTable = new Fonts.MaxpTable(stream, directory, offset);

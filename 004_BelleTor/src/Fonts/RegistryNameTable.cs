@@ -10,9 +10,9 @@ namespace Fonts
 	/// name the table lacks is empty. Names are kept without spaces, the form FontRegistry looks
 	/// them up by ("LiberationSans").
 	/// </summary>
-	internal class NameTable2 : LayoutTable
+	internal class RegistryNameTable : LayoutTable
 	{
-		internal NameTable2(Stream stream, byte[] directory, int offset) : base(stream, directory, offset)
+		internal RegistryNameTable(Stream stream, byte[] directory, int offset) : base(stream, directory, offset)
 		{
 			FontFamilyName = FindName(1);
 			FullFontName = FindName(4);

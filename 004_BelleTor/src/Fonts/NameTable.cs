@@ -7,7 +7,7 @@ namespace Fonts
 	/// <summary>
 	/// This class represents the name table of a TrueType font.
 	/// </summary>
-	internal class NameTable3 : LayoutTable
+	internal class NameTable : LayoutTable
 	{
 		/// <summary>
 		/// Constructs new instance of the name table.
@@ -16,7 +16,7 @@ namespace Fonts
 		/// <param name="buffer">Buffer containing data.</param>
 		/// <param name="seekPtr">Stream pointer.</param>
 		/// <param name="charData">Character data.</param>
-		internal NameTable3(Stream stream, byte[] buffer, 
+		internal NameTable(Stream stream, byte[] buffer, 
 				     int seekPtr, byte[] charData) 
 				     : base(stream, buffer, seekPtr)
 		{
@@ -88,7 +88,7 @@ namespace Fonts
 		/// <summary>
 		/// Same name lookup as the stream constructors, reading through a FontStreamReader.
 		/// </summary>
-		internal NameTable3 (FontStreamReader sr, byte[] buffer, int seekPtr)
+		internal NameTable (FontStreamReader sr, byte[] buffer, int seekPtr)
 					 : base(sr, buffer, seekPtr)
 		{
 			int stringAreaPos = ReadUInt16(4);
@@ -148,7 +148,7 @@ namespace Fonts
 		/// <param name="buffer">Buffer containing data.</param>
 		/// <param name="seekPtr">Stream pointer.</param>
 		/// <param name="charDataSize">Character data size.</param>
-		internal NameTable3(Stream stream, byte[] buffer, 
+		internal NameTable(Stream stream, byte[] buffer, 
 					 int seekPtr, int charDataSize) : base(stream, buffer, seekPtr, charDataSize)
 		{
 			// Same lookup order as the first constructor; the base constructor is given the
