@@ -15,7 +15,7 @@ namespace Fonts
 		private Fonts.TrueTypeCidFont font;
 		private System.Collections.Generic.Dictionary<int, byte[]> glyfTableData;
 		private int[] glyphIndices;
-		private Fonts.LocaTable2 locaTable;
+		private Fonts.ShortLocaTable locaTable;
 
 		internal GlyfTable(int[] a, int[] b, System.IO.Stream c, byte[] d, int e, Fonts.OpenTypeFont f) : base(c, d, e) 
 		{
@@ -131,7 +131,7 @@ namespace Fonts
 			try
 			{
 				TextLayout.GlyfTableDecoder webHeaders = new TextLayout.GlyfTableDecoder(this.Data);
-				this.locaTable = new Fonts.LocaTable2((ushort)
+				this.locaTable = new Fonts.ShortLocaTable((ushort)
 					(webHeaders.NumGlyphs+1),new System.IO.MemoryStream(webHeaders.LocalTableData),
 					webHeaders.LocalTableData,0,webHeaders.LocalTableData.Length);
 				a = this.locaTable.GlyphLocations;

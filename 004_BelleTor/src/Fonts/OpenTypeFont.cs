@@ -287,7 +287,7 @@ namespace Fonts
 			font.hheaTable = new HheaTable(font.headTable.UnitsPerEm, stream, tableDirectory, hheaOffset);
 			if (pcltOffset >= 0)
 			{
-				Os2Table2 pclt = new Os2Table2(font.headTable.UnitsPerEm, stream, tableDirectory, pcltOffset);
+				PcltTable pclt = new PcltTable(font.headTable.UnitsPerEm, stream, tableDirectory, pcltOffset);
 				font.capHeight = (int)pclt.CapHeight;
 			}
 			else
@@ -349,7 +349,7 @@ namespace Fonts
 				}
 				else
 				{
-					((TrueTypeCidFont)font).LocaTable = new LocaTable2((ushort)(font.maxpTable.NumberOfGlyphs + 1), stream, tableDirectory, locaOffset);
+					((TrueTypeCidFont)font).LocaTable = new ShortLocaTable((ushort)(font.maxpTable.NumberOfGlyphs + 1), stream, tableDirectory, locaOffset);
 				}
 				if (cmapOffset != -1 && font.cmapTable != null)
 				{
@@ -595,7 +595,7 @@ namespace Fonts
 			}
 			if (pcltOffset >= 0)
 			{
-				Os2Table2 pclt = new Os2Table2(font.headTable.UnitsPerEm, reader, tableDirectory, pcltOffset);
+				PcltTable pclt = new PcltTable(font.headTable.UnitsPerEm, reader, tableDirectory, pcltOffset);
 				font.capHeight = (int)pclt.CapHeight;
 			}
 			else
@@ -625,7 +625,7 @@ namespace Fonts
 					}
 					else
 					{
-						((TrueTypeCidFont)font).LocaTable = new LocaTable2((ushort)(font.maxpTable.NumberOfGlyphs + 1), reader, tableDirectory, locaOffset);
+						((TrueTypeCidFont)font).LocaTable = new ShortLocaTable((ushort)(font.maxpTable.NumberOfGlyphs + 1), reader, tableDirectory, locaOffset);
 					}
 					tableCount++;
 				}
@@ -899,7 +899,7 @@ namespace Fonts
 			}
 			if (pcltOffset != -1)
 			{
-				Os2Table2 pclt = new Os2Table2(font.headTable.UnitsPerEm, memoryStream, tableData, pcltOffset, pcltLength);
+				PcltTable pclt = new PcltTable(font.headTable.UnitsPerEm, memoryStream, tableData, pcltOffset, pcltLength);
 				font.capHeight = (int)pclt.CapHeight;
 			}
 			else
@@ -929,7 +929,7 @@ namespace Fonts
 					}
 					else
 					{
-						((TrueTypeCidFont)font).LocaTable = new LocaTable2((ushort)(font.maxpTable.NumberOfGlyphs + 1), memoryStream, tableData, locaOffset, locaLength);
+						((TrueTypeCidFont)font).LocaTable = new ShortLocaTable((ushort)(font.maxpTable.NumberOfGlyphs + 1), memoryStream, tableData, locaOffset, locaLength);
 					}
 					tableCount++;
 				}

@@ -4,7 +4,7 @@ using App.Imaging.Fax;
 
 namespace Fonts
 {
-	internal class Os2Table2 : LayoutTable
+	internal class PcltTable : LayoutTable
 	{
 		private short capHeight;
 
@@ -12,7 +12,7 @@ namespace Fonts
 		/// All three constructors compute the same value; only the source of the table bytes
 		/// differs.
 		/// </summary>
-		internal Os2Table2(short unitsPerEm, Stream stream, byte[] tableEntry, int offset) : base(stream, tableEntry, offset)
+		internal PcltTable(short unitsPerEm, Stream stream, byte[] tableEntry, int offset) : base(stream, tableEntry, offset)
 		{
 			// Scales the OS/2 cap height from font units to a 1000-unit em, rounding to nearest.
 			// With unitsPerEm 2048 and a raw value of 1434: (1434000 + 1024) / 2048 = 700.7,
@@ -21,13 +21,13 @@ namespace Fonts
 			ReleaseData();
 		}
 
-		internal Os2Table2(short unitsPerEm, FontStreamReader reader, byte[] tableEntry, int offset) : base(reader, tableEntry, offset)
+		internal PcltTable(short unitsPerEm, FontStreamReader reader, byte[] tableEntry, int offset) : base(reader, tableEntry, offset)
 		{
 			capHeight = (short)((ReadUInt16(16) * 1000.0F + unitsPerEm / 2) / unitsPerEm);
 			ReleaseData();
 		}
 
-		internal Os2Table2(short unitsPerEm, Stream stream, byte[] tableEntry, int offset, int length) : base(stream, tableEntry, offset, length)
+		internal PcltTable(short unitsPerEm, Stream stream, byte[] tableEntry, int offset, int length) : base(stream, tableEntry, offset, length)
 		{
 			capHeight = (short)((ReadUInt16(16) * 1000.0F + unitsPerEm / 2) / unitsPerEm);
 			ReleaseData();

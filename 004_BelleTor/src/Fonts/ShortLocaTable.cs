@@ -4,9 +4,9 @@ using App.Imaging.Fax;
 
 namespace Fonts
 {
-	internal class LocaTable2 : LocaTable
+	internal class ShortLocaTable : LocaTable
 	{
-		internal LocaTable2(ushort glyphCount, Stream stream, byte[] tableEntry, int offset) : base(glyphCount, stream, tableEntry, offset)
+		internal ShortLocaTable(ushort glyphCount, Stream stream, byte[] tableEntry, int offset) : base(glyphCount, stream, tableEntry, offset)
 		{
 			for (ushort i=0; i<glyphCount; i++)
 			{
@@ -16,7 +16,7 @@ namespace Fonts
 			}
 		}
 
-		internal LocaTable2(ushort glyphCount, FontStreamReader reader, byte[] tableEntry, int offset) : base(glyphCount, reader, tableEntry, offset)
+		internal ShortLocaTable(ushort glyphCount, FontStreamReader reader, byte[] tableEntry, int offset) : base(glyphCount, reader, tableEntry, offset)
 		{
 			for (ushort i=0; i<glyphCount; i++)
 			{
@@ -24,7 +24,7 @@ namespace Fonts
 			}
 		}
 
-		internal LocaTable2(ushort glyphCount, Stream stream, byte[] tableEntry, int offset, int length) : base(glyphCount, stream, tableEntry, offset, length)
+		internal ShortLocaTable(ushort glyphCount, Stream stream, byte[] tableEntry, int offset, int length) : base(glyphCount, stream, tableEntry, offset, length)
 		{
 			for (ushort i=0; i<glyphCount; i++)
 			{
