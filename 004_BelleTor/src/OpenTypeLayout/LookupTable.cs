@@ -157,7 +157,7 @@ namespace OpenTypeLayout
                         subTable = new SingleSubstitutionFormat2(offset, table, this);
                     break;
                 case CmapFormat.MarkToBase:
-                    subTable = new LigatureSubstitution(offset, table, this);
+                    subTable = new MultipleSubstitution(offset, table, this);
                     break;
                 case CmapFormat.Cursive:
                     subTable = new PairAdjustment(offset, table, this);

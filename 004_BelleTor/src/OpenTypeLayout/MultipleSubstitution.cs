@@ -4,7 +4,7 @@ using Fonts;
 
 namespace OpenTypeLayout {
 	
-	internal class LigatureSubstitution : ISubTable {
+	internal class MultipleSubstitution : ISubTable {
 	
 		private IClassDef coverage;
 	
@@ -16,7 +16,7 @@ namespace OpenTypeLayout {
 	
 		private TextShaping.GlyphSet coveredGlyphs;
 	
-		internal LigatureSubstitution(int offset, GsubTable table, LookupTable lookup)
+		internal MultipleSubstitution(int offset, GsubTable table, LookupTable lookup)
 		{
 			this.table = table;
 			this.offset = offset;
