@@ -163,7 +163,7 @@ namespace OpenTypeLayout
                     subTable = new PairAdjustment(offset, table, this);
                     break;
                 case CmapFormat.MarkToLigature:
-                    subTable = new LigatureSubstitution2(offset, table, this);
+                    subTable = new LigatureSubstitution(offset, table, this);
                     break;
                 case CmapFormat.ContextPositioning:
                     ushort contextFormat = (ushort)table.ReadUInt16(offset);

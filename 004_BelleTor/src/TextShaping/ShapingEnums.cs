@@ -44,7 +44,7 @@ namespace TextShaping
 
 		DecimalNumber = 13,
 
-		// LigatureSubstitution2: a ligature formed on a non-spacing mark becomes a letter, so
+		// LigatureSubstitution: a ligature formed on a non-spacing mark becomes a letter, so
 		// later marks can still attach to it.
 		NULL = NON_SPACING_MARK,
 

@@ -4,9 +4,9 @@ using System;
 
 namespace OpenTypeLayout
 {
-    internal class LigatureSubstitution2 : ISubTable
+    internal class LigatureSubstitution : ISubTable
     {
-        internal LigatureSubstitution2(int offset, GsubTable table, LookupTable lookup)
+        internal LigatureSubstitution(int offset, GsubTable table, LookupTable lookup)
         {
             gsubTable = table;
             subtableStart = offset;
