@@ -10,19 +10,19 @@ namespace OpenTypeLayout
             int tableStart = offset;
             int count = table.ReadUInt16(offset);
             offset = offset + 2;
-            componentRecords = new LigatureAttachTable[count];
+            componentRecords = new ComponentRecord[count];
             for (int i = 0; i < count; ++i)
             {
-                componentRecords[i] = new LigatureAttachTable(offset, table, classCount, tableStart);
+                componentRecords[i] = new ComponentRecord(offset, table, classCount, tableStart);
                 offset += 2 * classCount;
             }
         }
 
-        internal LigatureAttachTable[] ComponentRecords
+        internal ComponentRecord[] ComponentRecords
         {
             get { return componentRecords; }
         }
 
-        LigatureAttachTable[] componentRecords;
+        ComponentRecord[] componentRecords;
     }
 }

@@ -1,10 +1,10 @@
 namespace OpenTypeLayout
 {
-  internal class LigatureAttachTable
+  internal class ComponentRecord
   {
     private IGlyphPoint[] ligatureAnchors;
 
-    internal LigatureAttachTable(int offset, Fonts.GposTable table, ushort count, int baseOffset)
+    internal ComponentRecord(int offset, Fonts.GposTable table, ushort count, int baseOffset)
     {
       ligatureAnchors = new IGlyphPoint[count];
       for (int index = 0; index < count; ++index)
