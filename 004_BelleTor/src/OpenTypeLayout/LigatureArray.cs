@@ -10,20 +10,20 @@ namespace OpenTypeLayout
             int arrayStart = offset;
             int count = table.ReadUInt16(offset);
             offset = offset + 2;
-            ligatureAttachments = new LigatureAttachTable2[count];
+            ligatureAttachments = new LigatureAttachTable[count];
             for (int i = 0; i < count; ++i)
             {
                 int attachOffset = table.ReadUInt16(offset);
                 offset = offset + 2;
-                ligatureAttachments[i] = new LigatureAttachTable2(arrayStart + attachOffset, table, classCount);
+                ligatureAttachments[i] = new LigatureAttachTable(arrayStart + attachOffset, table, classCount);
             }
         }
 
-        internal LigatureAttachTable2[] LigatureAttachments
+        internal LigatureAttachTable[] LigatureAttachments
         {
             get { return ligatureAttachments; }
         }
 
-        LigatureAttachTable2[] ligatureAttachments;
+        LigatureAttachTable[] ligatureAttachments;
     }
 }

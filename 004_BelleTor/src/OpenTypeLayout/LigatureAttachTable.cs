@@ -3,9 +3,9 @@ using Fonts;
 
 namespace OpenTypeLayout
 {
-    internal class LigatureAttachTable2
+    internal class LigatureAttachTable
     {
-        internal LigatureAttachTable2(int offset, GposTable table, ushort classCount)
+        internal LigatureAttachTable(int offset, GposTable table, ushort classCount)
         {
             int tableStart = offset;
             int count = table.ReadUInt16(offset);
