@@ -7,7 +7,7 @@ namespace Compression
     /// Adler-32 checksum. The low 16 bits are 1 plus the byte sum, and the high 16 bits are the sum
     /// of those running values, both mod 65521.
     /// </summary>
-    internal sealed class Adler32 : ICounter
+    internal sealed class Adler32 : IChecksum
     {
         private uint checksum;
 

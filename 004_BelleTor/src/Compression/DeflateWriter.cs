@@ -27,7 +27,7 @@ namespace Compression
             pending = new PendingBuffer();
             engine = new DeflaterEngine(pending);
             this.noZlibHeaderOrFooter = noZlibHeaderOrFooter;
-            SetStrategy(CounterKind.Default);
+            SetStrategy(DeflateStrategy.Default);
             SetLevel(level);
             Reset();
         }
@@ -78,7 +78,7 @@ namespace Compression
             }
         }
 
-        internal void SetStrategy(CounterKind strategy)
+        internal void SetStrategy(DeflateStrategy strategy)
         {
             engine.Strategy = strategy;
         }

@@ -123,7 +123,7 @@ namespace Compression
             this.pending = pending;
         }
 
-        internal CounterKind Strategy { get; set; }
+        internal DeflateStrategy Strategy { get; set; }
 
         internal int Adler
         {

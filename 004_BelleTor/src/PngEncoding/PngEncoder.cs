@@ -191,7 +191,7 @@ namespace PngEncoding
             comp.Reset();
             // A counter kind of None leaves the checksum setting to DeflateWriter. The IDAT stream
             // is written as produced.
-            comp.SetStrategy(CounterKind.None);
+            comp.SetStrategy(DeflateStrategy.None);
 
             //do compression
             byte[] cdata = null;

@@ -1,6 +1,6 @@
 namespace Compression
 {
-    internal enum CounterKind
+    internal enum DeflateStrategy
     {
         Default = 0,
 
@@ -12,7 +12,7 @@ namespace Compression
         Kind2 = 2
     }
 
-    internal interface ICounter
+    internal interface IChecksum
     {
         long Value { get; }
 
