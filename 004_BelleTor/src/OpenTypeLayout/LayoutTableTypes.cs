@@ -49,7 +49,7 @@ namespace OpenTypeLayout
     /// <summary>
     /// GSUB lookup type (1-8), named as LookupTable.CreateGsubSubTable uses it.
     /// </summary>
-    internal enum CmapFormat
+    internal enum GsubLookupType
     {
         Simple = 1,
 
@@ -71,7 +71,7 @@ namespace OpenTypeLayout
     /// <summary>
     /// GDEF glyph class.
     /// </summary>
-    internal enum NameFormat
+    internal enum GlyphClass
     {
         Value0 = 0,
 

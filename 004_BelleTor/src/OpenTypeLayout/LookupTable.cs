@@ -35,7 +35,7 @@ namespace OpenTypeLayout
                 GsubTable gsub = (GsubTable)layoutTable;
                 for (int i = 0; i < subCount; ++i)
                 {
-                    subTables[i] = CreateGsubSubTable((CmapFormat)lookupType, tableOffset + layoutTable.ReadUInt16(offset), gsub);
+                    subTables[i] = CreateGsubSubTable((GsubLookupType)lookupType, tableOffset + layoutTable.ReadUInt16(offset), gsub);
                     offset = offset + 2;
                 }
             }
@@ -144,28 +144,28 @@ namespace OpenTypeLayout
             return flags;
         }
 
-        ISubTable CreateGsubSubTable(CmapFormat type, int offset, GsubTable table)
+        ISubTable CreateGsubSubTable(GsubLookupType type, int offset, GsubTable table)
         {
             ISubTable subTable = null;
             switch (type)
             {
-                case CmapFormat.Simple:
+                case GsubLookupType.Simple:
                     ushort simpleFormat = (ushort)table.ReadUInt16(offset);
                     if (simpleFormat == 1)
                         subTable = new SingleSubstitutionFormat1(offset, table, this);
                     else
                         subTable = new SingleSubstitutionFormat2(offset, table, this);
                     break;
-                case CmapFormat.MarkToBase:
+                case GsubLookupType.MarkToBase:
                     subTable = new MultipleSubstitution(offset, table, this);
                     break;
-                case CmapFormat.Cursive:
+                case GsubLookupType.Cursive:
                     subTable = new PairAdjustment(offset, table, this);
                     break;
-                case CmapFormat.MarkToLigature:
+                case GsubLookupType.MarkToLigature:
                     subTable = new LigatureSubstitution(offset, table, this);
                     break;
-                case CmapFormat.ContextPositioning:
+                case GsubLookupType.ContextPositioning:
                     ushort contextFormat = (ushort)table.ReadUInt16(offset);
                     if (contextFormat == 1)
                         subTable = new SimpleContextFormat1(offset, table, this);
@@ -174,7 +174,7 @@ namespace OpenTypeLayout
                     else if (contextFormat == 3)
                         subTable = new ChainCoverageContextFormat3(offset, table, this);
                     break;
-                case CmapFormat.ChainContentPosition:
+                case GsubLookupType.ChainContentPosition:
                     ushort chainFormat = (ushort)table.ReadUInt16(offset);
                     if (chainFormat == 1)
                         subTable = new ContextFormat1Subtable(offset, table, this);
@@ -183,12 +183,12 @@ namespace OpenTypeLayout
                     else if (chainFormat == 3)
                         subTable = new CoverageContextFormat3Subtable(offset, table, this);
                     break;
-                case CmapFormat.Extension:
+                case GsubLookupType.Extension:
                     ushort extensionType = (ushort)table.ReadUInt16(offset + 2);
                     int extensionOffset = table.ReadInt32(offset + 4);
-                    subTable = CreateGsubSubTable((CmapFormat)extensionType, offset + extensionOffset, table);
+                    subTable = CreateGsubSubTable((GsubLookupType)extensionType, offset + extensionOffset, table);
                     break;
-                case CmapFormat.MarkToMark:
+                case GsubLookupType.MarkToMark:
                     subTable = new CursivePosition(offset, table, this);
                     break;
             }

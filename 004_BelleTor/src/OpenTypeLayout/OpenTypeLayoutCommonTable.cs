@@ -1166,15 +1166,15 @@ namespace OpenTypeLayout
 				return -1;
 			}
 			int glyphClass = glyphClassDef.GetClass(glyphId);
-			switch ((NameFormat)glyphClass)
+			switch ((GlyphClass)glyphClass)
 			{
 					default:
 					return 0;
-				case NameFormat.Base:
+				case GlyphClass.Base:
 					return 2;
-				case NameFormat.Ligature:
+				case GlyphClass.Ligature:
 					return 4;
-				case NameFormat.Mark:
+				case GlyphClass.Mark:
 					if (markAttachClassDef != null)
 					{
 						glyphClass = markAttachClassDef.GetClass(glyphId);
