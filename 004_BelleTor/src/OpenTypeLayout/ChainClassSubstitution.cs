@@ -6,13 +6,13 @@ namespace OpenTypeLayout {
 	
 	internal class ChainClassSubstitution : ISubTable {
 	
-		private IClassDef coverage;
+		private ICoverageTable coverage;
 	
-		private ICoverage backtrackClassDef;
+		private IClassDefinition backtrackClassDef;
 	
-		private ICoverage inputClassDef;
+		private IClassDefinition inputClassDef;
 	
-		private ICoverage lookAheadClassDef;
+		private IClassDefinition lookAheadClassDef;
 	
 		private ChainPosRuleSet[] ruleSets;
 	

@@ -2,10 +2,10 @@ namespace OpenTypeLayout
 {
   internal class ChainContextFormat2Subtable : ISubTable
   {
-    private IClassDef coverage;
-    private ICoverage backtrackClassDef;
-    private ICoverage inputClassDef;
-    private ICoverage lookaheadClassDef;
+    private ICoverageTable coverage;
+    private IClassDefinition backtrackClassDef;
+    private IClassDefinition inputClassDef;
+    private IClassDefinition lookaheadClassDef;
     private ChainSubRuleSet[] ruleSets;
     private Fonts.GsubTable table;
     private int offset;

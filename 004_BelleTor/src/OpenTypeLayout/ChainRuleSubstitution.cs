@@ -6,7 +6,7 @@ namespace OpenTypeLayout {
 	
 	internal class ChainRuleSubstitution : ISubTable {
 	
-		private IClassDef coverage;
+		private ICoverageTable coverage;
 	
 		private ChainRuleSet[] ruleSets;
 	

@@ -1,6 +1,6 @@
 namespace OpenTypeLayout
 {
-  internal class ClassFormat1Table : ICoverage
+  internal class ClassFormat1Table : IClassDefinition
   {
     private ushort startGlyph;
     private ushort glyphCount;
@@ -21,7 +21,7 @@ namespace OpenTypeLayout
       }
     }
 
-    int ICoverage.GetClass(int glyph)
+    int IClassDefinition.GetClass(int glyph)
     {
       if (glyph >= startGlyph && glyph < startGlyph + glyphCount)
         return classValues[glyph - startGlyph];

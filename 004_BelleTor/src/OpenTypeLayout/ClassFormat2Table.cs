@@ -1,6 +1,6 @@
 namespace OpenTypeLayout
 {
-  internal class ClassFormat2Table : ICoverage
+  internal class ClassFormat2Table : IClassDefinition
   {
     private ClassRangeRecord[] ranges;
 
@@ -17,7 +17,7 @@ namespace OpenTypeLayout
       }
     }
 
-    int ICoverage.GetClass(int glyph)
+    int IClassDefinition.GetClass(int glyph)
     {
       return FindClass(0, ranges.Length - 1, glyph);
     }

@@ -2,7 +2,7 @@ namespace OpenTypeLayout
 {
   internal class ContextFormat1Subtable : ISubTable
   {
-    private IClassDef coverage;
+    private ICoverageTable coverage;
     private ContextRuleSet[] ruleSets;
     private Fonts.GsubTable table;
     private int offset;

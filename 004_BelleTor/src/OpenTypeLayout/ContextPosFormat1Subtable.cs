@@ -2,7 +2,7 @@ namespace OpenTypeLayout
 {
   internal class ContextPosFormat1Subtable : ISubTable
   {
-    private IClassDef coverage;
+    private ICoverageTable coverage;
     private PosRuleSet[] ruleSets;
     private Fonts.GposTable table;
     private int offset;

@@ -2,8 +2,8 @@ namespace OpenTypeLayout
 {
   internal class ContextPosFormat2Subtable : ISubTable
   {
-    private IClassDef coverage;
-    private ICoverage classDef;
+    private ICoverageTable coverage;
+    private IClassDefinition classDef;
     private PosClassSet[] classSets;
     private Fonts.GposTable table;
     private int offset;

@@ -7,11 +7,11 @@ namespace OpenTypeLayout {
 	
 	internal class CoverageChainSubstitution : ISubTable {
 	
-		private IClassDef[] backtrackCoverages;
+		private ICoverageTable[] backtrackCoverages;
 	
-		private IClassDef[] inputCoverages;
+		private ICoverageTable[] inputCoverages;
 	
-		private IClassDef[] lookAheadCoverages;
+		private ICoverageTable[] lookAheadCoverages;
 	
 		private SubstLookupRecord[] lookupRecords;
 	
@@ -58,7 +58,7 @@ namespace OpenTypeLayout {
 			if (this.backtrackCoverages == null) {
 				int position = this.offset;
 				position += 4;
-				this.backtrackCoverages = new IClassDef[this.backtrackCount];
+				this.backtrackCoverages = new ICoverageTable[this.backtrackCount];
 				for (int i = 0; i < this.backtrackCount; i++) {
 					int coverageOffset = this.table.ReadUInt16(position);
 					position += 2;
@@ -72,7 +72,7 @@ namespace OpenTypeLayout {
 			if (this.inputCoverages == null) {
 				int position = this.offset + 2 + this.backtrackCount * 2 + 2;
 				position += 2;
-				this.inputCoverages = new IClassDef[this.inputCount];
+				this.inputCoverages = new ICoverageTable[this.inputCount];
 				for (int i = 0; i < this.inputCount; i++) {
 					int coverageOffset = this.table.ReadUInt16(position);
 					position += 2;
@@ -86,7 +86,7 @@ namespace OpenTypeLayout {
 			if (this.lookAheadCoverages == null) {
 				int position = this.offset + 2 + this.backtrackCount * 2 + 2 + this.inputCount * 2 + 2;
 				position += 2;
-				this.lookAheadCoverages = new IClassDef[this.lookAheadCount];
+				this.lookAheadCoverages = new ICoverageTable[this.lookAheadCount];
 				for (int i = 0; i < this.lookAheadCount; i++) {
 					int coverageOffset = this.table.ReadUInt16(position);
 					position += 2;

@@ -4,9 +4,9 @@ namespace OpenTypeLayout
 {
   internal class CoverageContextFormat3Subtable : ISubTable
   {
-    private IClassDef[] backtrackCoverages;
-    private IClassDef[] inputCoverages;
-    private IClassDef[] lookaheadCoverages;
+    private ICoverageTable[] backtrackCoverages;
+    private ICoverageTable[] inputCoverages;
+    private ICoverageTable[] lookaheadCoverages;
     private SubstLookupRecord[] lookupRecords;
     private int[] matchPositions;
     private int offset;
@@ -46,7 +46,7 @@ namespace OpenTypeLayout
         return;
       int index1 = offset + 2;
       int index2 = index1 + 2;
-      backtrackCoverages = new IClassDef[backtrackCount];
+      backtrackCoverages = new ICoverageTable[backtrackCount];
       for (int index3 = 0; index3 < backtrackCount; ++index3)
       {
         int index4 = offset + table.ReadUInt16(index2);
@@ -61,7 +61,7 @@ namespace OpenTypeLayout
         return;
       int index1 = offset + 2 + backtrackCount * 2 + 2;
       int index2 = index1 + 2;
-      inputCoverages = new IClassDef[inputCount];
+      inputCoverages = new ICoverageTable[inputCount];
       for (int index3 = 0; index3 < inputCount; ++index3)
       {
         int index4 = offset + table.ReadUInt16(index2);
@@ -76,7 +76,7 @@ namespace OpenTypeLayout
         return;
       int index1 = offset + 2 + backtrackCount * 2 + 2 + inputCount * 2 + 2;
       int index2 = index1 + 2;
-      lookaheadCoverages = new IClassDef[lookaheadCount];
+      lookaheadCoverages = new ICoverageTable[lookaheadCount];
       for (int index3 = 0; index3 < lookaheadCount; ++index3)
       {
         int index4 = offset + table.ReadUInt16(index2);

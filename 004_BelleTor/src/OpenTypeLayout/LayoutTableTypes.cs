@@ -14,7 +14,7 @@ namespace OpenTypeLayout
     /// <summary>
     /// GPOS lookup type (1-9), named as LookupTable.CreateGposSubTable uses it.
     /// </summary>
-    internal enum GlyphFormat
+    internal enum GposLookupType
     {
         Simple = 1,
 
@@ -110,7 +110,7 @@ namespace OpenTypeLayout
     /// <summary>
     /// A class definition table (ClassFormat1Table, ClassFormat2Table).
     /// </summary>
-    internal interface ICoverage
+    internal interface IClassDefinition
     {
         int GetClass(int glyphId);
     }
@@ -151,7 +151,7 @@ namespace OpenTypeLayout
     /// <summary>
     /// A coverage table (CoverageFormat1, CoverageFormat2).
     /// </summary>
-    internal interface IClassDef
+    internal interface ICoverageTable
     {
         int GetCoverageIndex(int glyphId);
     }

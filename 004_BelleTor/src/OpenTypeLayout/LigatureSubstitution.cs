@@ -245,7 +245,7 @@ namespace OpenTypeLayout
             return true;
         }
 
-        IClassDef coverage;
+        ICoverageTable coverage;
         LigatureSet[] ligatureSets;
         int subtableStart;
         GsubTable gsubTable;

@@ -3,7 +3,7 @@ using Fonts;
 namespace OpenTypeLayout {
 	internal class LookupSubtableFactory {
 	
-		internal static IClassDef CreateCoverage(int offset, LayoutTable table)
+		internal static ICoverageTable CreateCoverage(int offset, LayoutTable table)
 		{
 			ushort format = (ushort)table.ReadUInt16(offset);
 			if (format == 1) {
@@ -15,7 +15,7 @@ namespace OpenTypeLayout {
 			return null;
 		}
 		
-		internal static ICoverage CreateClassDefinition(int offset, LayoutTable table)
+		internal static IClassDefinition CreateClassDefinition(int offset, LayoutTable table)
 		{
 			ushort format = (ushort)table.ReadUInt16(offset);
 			if (format == 1) {

@@ -69,35 +69,35 @@ namespace OpenTypeLayout
         ISubTable CreateGposSubTable(ushort type, int offset, GposTable table)
         {
             ISubTable subTable = null;
-            switch ((GlyphFormat)type)
+            switch ((GposLookupType)type)
             {
-                case GlyphFormat.Simple:
+                case GposLookupType.Simple:
                     ushort simpleFormat = (ushort)table.ReadUInt16(offset);
                     if (simpleFormat == 1)
                         subTable = new SingleAdjustmentFormat1(offset, table, this);
                     else
                         subTable = new SingleAdjustmentFormat2(offset, table, this);
                     break;
-                case GlyphFormat.Cursive:
+                case GposLookupType.Cursive:
                     ushort cursiveFormat = (ushort)table.ReadUInt16(offset);
                     if (cursiveFormat == 1)
                         subTable = new SingleSubstFormat1(offset, table, this);
                     else
                         subTable = new SingleSubstFormat2(offset, table, this);
                     break;
-                case GlyphFormat.MarkToBase:
+                case GposLookupType.MarkToBase:
                     subTable = new CursivePositioning(offset, table, this);
                     break;
-                case GlyphFormat.MarkToLigature:
+                case GposLookupType.MarkToLigature:
                     subTable = new MarkToBaseSubtable(offset, table, this);
                     break;
-                case GlyphFormat.MarkToCombining:
+                case GposLookupType.MarkToCombining:
                     subTable = new MarkToLigatureSubtable(offset, table, this);
                     break;
-                case GlyphFormat.ContextPositioning:
+                case GposLookupType.ContextPositioning:
                     subTable = new ChainContextSubstitution(offset, table, this);
                     break;
-                case GlyphFormat.ChainContext:
+                case GposLookupType.ChainContext:
                     ushort contextFormat = (ushort)table.ReadUInt16(offset);
                     if (contextFormat == 1)
                         subTable = new ContextPosFormat1Subtable(offset, table, this);
@@ -106,7 +106,7 @@ namespace OpenTypeLayout
                     else if (contextFormat == 3)
                         subTable = new CoverageContextFormat3(offset, table, this);
                     break;
-                case GlyphFormat.Extension:
+                case GposLookupType.Extension:
                     ushort chainFormat = (ushort)table.ReadUInt16(offset);
                     if (chainFormat == 1)
                         subTable = new ChainRuleSubstitution(offset, table, this);
@@ -115,7 +115,7 @@ namespace OpenTypeLayout
                     else if (chainFormat == 3)
                         subTable = new CoverageChainSubstitution(offset, table, this);
                     break;
-                case GlyphFormat.ReverseChainingContext:
+                case GposLookupType.ReverseChainingContext:
                     ushort extensionType = (ushort)table.ReadUInt16(offset + 2);
                     int extensionOffset = table.ReadInt32(offset + 4);
                     subTable = CreateGposSubTable(extensionType, offset + extensionOffset, table);

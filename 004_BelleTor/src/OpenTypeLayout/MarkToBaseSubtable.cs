@@ -134,8 +134,8 @@ namespace OpenTypeLayout
             return false;
         }
 
-        IClassDef markCoverage; // mark1CoverageTableOffset;
-        IClassDef baseCoverage;  // baseCoverageTableOffset;
+        ICoverageTable markCoverage; // mark1CoverageTableOffset;
+        ICoverageTable baseCoverage;  // baseCoverageTableOffset;
         int markClassCount; //markClassCount;
         MarkArray markArray; // markArrayTableOffset;
         AnchorMatrix baseArray; // baseArrayTableOffset;

@@ -150,8 +150,8 @@ namespace OpenTypeLayout
             return info.LigProps >> 5;
         }
 
-        IClassDef markCoverage; // mark1CoverageTableOffset;
-        IClassDef ligatureCoverage; // ligatureCoverageTableOffset;
+        ICoverageTable markCoverage; // mark1CoverageTableOffset;
+        ICoverageTable ligatureCoverage; // ligatureCoverageTableOffset;
         ushort markClassCount; // markClassCount;
         MarkArray markArray; // markArrayTableOffset;
         LigatureArray ligatureArray; // ligatureArrayTableOffset;

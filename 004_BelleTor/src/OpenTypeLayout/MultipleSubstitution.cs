@@ -6,7 +6,7 @@ namespace OpenTypeLayout {
 	
 	internal class MultipleSubstitution : ISubTable {
 	
-		private IClassDef coverage;
+		private ICoverageTable coverage;
 	
 		private GlyphSet[] sequences;
 	

@@ -7,7 +7,7 @@ namespace OpenTypeLayout
 	// Contextual lookup (format 3): input sequence described by coverage tables
 	internal class CoverageContextFormat3 : ISubTable
 	{
-		private IClassDef[] coverages;
+		private ICoverageTable[] coverages;
 		
 		internal SubstLookupRecord[] sequenceRules;
 		private Fonts.GposTable table;
@@ -44,7 +44,7 @@ namespace OpenTypeLayout
 			position += 2; // position to GlyphCount
 			int glyphCount = table.ReadUInt16(position);
 			position += 4; // position to Coverage table offsets
-			coverages = new IClassDef[glyphCount];
+			coverages = new ICoverageTable[glyphCount];
 			for (int i = 0; i < glyphCount; i++)
 			{
 				int coverageOffset = subTableOffset + table.ReadUInt16(position);
@@ -111,7 +111,7 @@ namespace OpenTypeLayout
 	// GSUB context substitution (format 1)
 	internal class SimpleContextFormat1 : ISubTable
 	{
-		private IClassDef coverage;
+		private ICoverageTable coverage;
 		private RuleSet[] ruleSets;
 		private Fonts.GsubTable table;
 		private int subTableOffset;
@@ -269,8 +269,8 @@ namespace OpenTypeLayout
 	// GSUB context substitution format 2 (class based)
 	internal class ClassContextFormat2 : ISubTable
 	{
-		private IClassDef coverage;
-		private ICoverage classDef;
+		private ICoverageTable coverage;
+		private IClassDefinition classDef;
 		private ClassSetRules[] classSets;
 		private Fonts.GsubTable table;
 		private int subTableOffset;
@@ -471,7 +471,7 @@ namespace OpenTypeLayout
 	internal class ChainCoverageContextFormat3 : ISubTable
 	{
 		// input is list of coverage table
-		private IClassDef[] coverages;
+		private ICoverageTable[] coverages;
 		internal SubstLookupRecord[] lookupRecords;
 		private Fonts.GsubTable table;
 		private int subTableOffset;
@@ -508,7 +508,7 @@ namespace OpenTypeLayout
 				position += 2;
 				int glyphCount = table.ReadUInt16(position);
 				position += 4;
-				coverages = new IClassDef[glyphCount];
+				coverages = new ICoverageTable[glyphCount];
 				for (int i = 0; i < glyphCount; i++)
 				{
 					int coverageOffset = subTableOffset + table.ReadUInt16(position);
@@ -574,7 +574,7 @@ namespace OpenTypeLayout
 	}
 
 	// Coverage table (format 1): list of glyph ids
-	internal class CoverageFormat1 : IClassDef
+	internal class CoverageFormat1 : ICoverageTable
 	{
 		
 		// SortedArray. glyph ids that forms the coverage
@@ -603,7 +603,7 @@ namespace OpenTypeLayout
 			}
 		}
 
-		int IClassDef.GetCoverageIndex(int glyphId)
+		int ICoverageTable.GetCoverageIndex(int glyphId)
 		{
 			return BinarySearch(0, glyphs.Length - 1, glyphId);
 		}
@@ -640,7 +640,7 @@ namespace OpenTypeLayout
 	// Coverage table (format 2): ranges of glyph ids
 	// Each RangeRecord assigned an incremental Index Value beginning with 0.
 	// Adjacent ranges should be merged.
-	internal class CoverageFormat2 : IClassDef
+	internal class CoverageFormat2 : ICoverageTable
 	{
 		private RangeRecord[] rangeRecords;
 
@@ -672,7 +672,7 @@ namespace OpenTypeLayout
 			}
 		}
 
-		int IClassDef.GetCoverageIndex(int glyphId)
+		int ICoverageTable.GetCoverageIndex(int glyphId)
 		{
 			return BinarySearch(0, RangeRecord.Length - 1, glyphId);
 		}
@@ -710,7 +710,7 @@ namespace OpenTypeLayout
 	internal class CursivePositioning : ISubTable
 	{
 		// coverage of the glyphs
-		private IClassDef coverage;
+		private ICoverageTable coverage;
 		
 		// entry and exit anchors per covered glyph
 		private EntryExitRecord[] entryExitRecords;
@@ -1104,8 +1104,8 @@ namespace OpenTypeLayout
 		// MarkAttachClassDef offset in GDEF table
 		private ushort markAttachClassDefOffset;
 
-		private ICoverage glyphClassDef; // GlyphClassDef table
-		private ICoverage markAttachClassDef; // MarkAttachClassDef table
+		private IClassDefinition glyphClassDef; // GlyphClassDef table
+		private IClassDefinition markAttachClassDef; // MarkAttachClassDef table
 
 		internal GlyphDefinitionTable(Stream stream, byte[] data, int offset) : base(stream, data, offset)
 		{
@@ -1146,7 +1146,7 @@ namespace OpenTypeLayout
 			builder.AppendBytes(Data); // Copy gdef font table in serializable copy
 		}
 
-		internal ICoverage GlyphClassDef
+		internal IClassDefinition GlyphClassDef
 		{
 			get
 			{

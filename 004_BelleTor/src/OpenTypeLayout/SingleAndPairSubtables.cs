@@ -50,7 +50,7 @@ namespace OpenTypeLayout
 	/// </summary>
 	internal class SingleSubstitutionFormat1 : ISubTable
 	{
-		private readonly IClassDef coverage;
+		private readonly ICoverageTable coverage;
 
 		private readonly int delta;
 
@@ -93,7 +93,7 @@ namespace OpenTypeLayout
 	/// </summary>
 	internal class SingleSubstitutionFormat2 : ISubTable
 	{
-		private readonly IClassDef coverage;
+		private readonly ICoverageTable coverage;
 
 		private readonly ushort[] substitutes;
 
@@ -137,7 +137,7 @@ namespace OpenTypeLayout
 	/// </summary>
 	internal class PairAdjustment : ISubTable
 	{
-		private readonly IClassDef coverage;
+		private readonly ICoverageTable coverage;
 
 		private readonly GlyphSet[] alternateSets;
 
@@ -198,11 +198,11 @@ namespace OpenTypeLayout
 	/// </summary>
 	internal class CursivePosition : ISubTable
 	{
-		private readonly IClassDef coverage;
+		private readonly ICoverageTable coverage;
 
-		private readonly IClassDef[] backtrack;
+		private readonly ICoverageTable[] backtrack;
 
-		private readonly IClassDef[] lookahead;
+		private readonly ICoverageTable[] lookahead;
 
 		private readonly ushort[] substitutes;
 
@@ -216,11 +216,11 @@ namespace OpenTypeLayout
 			lookup.usedGlyphs.Add(coverage);
 		}
 
-		private static IClassDef[] ReadCoverages(int offset, GsubTable table, ref int position)
+		private static ICoverageTable[] ReadCoverages(int offset, GsubTable table, ref int position)
 		{
 			int count = table.ReadUInt16(position);
 			position += 2;
-			IClassDef[] coverages = new IClassDef[count];
+			ICoverageTable[] coverages = new ICoverageTable[count];
 			for (int i = 0; i < count; i++)
 			{
 				coverages[i] = LookupSubtableFactory.CreateCoverage(offset + table.ReadUInt16(position), table);
@@ -279,7 +279,7 @@ namespace OpenTypeLayout
 	/// </summary>
 	internal class SingleAdjustmentFormat1 : ISubTable
 	{
-		private readonly IClassDef coverage;
+		private readonly ICoverageTable coverage;
 
 		private readonly ValueRecord value;
 
@@ -325,7 +325,7 @@ namespace OpenTypeLayout
 	/// </summary>
 	internal class SingleAdjustmentFormat2 : ISubTable
 	{
-		private readonly IClassDef coverage;
+		private readonly ICoverageTable coverage;
 
 		private readonly ValueRecord[] values;
 
@@ -378,7 +378,7 @@ namespace OpenTypeLayout
 	/// </summary>
 	internal class SingleSubstFormat1 : ISubTable
 	{
-		private readonly IClassDef coverage;
+		private readonly ICoverageTable coverage;
 
 		private readonly LookupFlags format1;
 
@@ -460,13 +460,13 @@ namespace OpenTypeLayout
 	/// </summary>
 	internal class SingleSubstFormat2 : ISubTable
 	{
-		private readonly IClassDef coverage;
+		private readonly ICoverageTable coverage;
 
 		private readonly LookupFlags format2;
 
-		private readonly ICoverage classDef1;
+		private readonly IClassDefinition classDef1;
 
-		private readonly ICoverage classDef2;
+		private readonly IClassDefinition classDef2;
 
 		private readonly PairClass1Record[] class1Records;
 
@@ -498,7 +498,7 @@ namespace OpenTypeLayout
 			return coverage != null && coverage.GetCoverageIndex(glyphId) > -1;
 		}
 
-		private static int ClassOf(ICoverage classDef, int glyph)
+		private static int ClassOf(IClassDefinition classDef, int glyph)
 		{
 			// Glyphs a class definition does not list are class 0.
 			int glyphClass = classDef == null ? 0 : classDef.GetClass(glyph);
@@ -541,9 +541,9 @@ namespace OpenTypeLayout
 	/// </summary>
 	internal class ChainContextSubstitution : ISubTable
 	{
-		private readonly IClassDef mark1Coverage;
+		private readonly ICoverageTable mark1Coverage;
 
-		private readonly IClassDef mark2Coverage;
+		private readonly ICoverageTable mark2Coverage;
 
 		private readonly int classCount;
 

@@ -9,9 +9,9 @@ namespace TextShaping
 	/// </summary>
 	internal class GlyphSet
 	{
-		private readonly List<IClassDef> coverages = new List<IClassDef>();
+		private readonly List<ICoverageTable> coverages = new List<ICoverageTable>();
 
-		internal void Add(IClassDef coverage)
+		internal void Add(ICoverageTable coverage)
 		{
 			if (coverage != null)
 			{
