@@ -368,7 +368,7 @@ namespace OpenTypeLayout
 					}
 					for (int ruleIndex = 0; ruleIndex < classSet.SubClassRules.Length; ruleIndex++)
 					{
-						ClassRule2 rule = classSet.SubClassRules[ruleIndex];
+						SubClassRule rule = classSet.SubClassRules[ruleIndex];
 						if (index + rule.inputClasses.Length < buffer.Len)
 						{
 							TextShaping.ContextMatcher matcher = context.ForwardSet;
@@ -407,9 +407,9 @@ namespace OpenTypeLayout
 	internal class ClassSetRules
 	{
 		// ascending
-		private ClassRule2[] subClassRules;
+		private SubClassRule[] subClassRules;
 
-		internal ClassRule2[] SubClassRules
+		internal SubClassRule[] SubClassRules
 		{
 			get
 			{
@@ -422,16 +422,16 @@ namespace OpenTypeLayout
 			int start = offset;
 			int ruleCount = table.ReadUInt16(offset);
 			offset += 2;
-			subClassRules = new ClassRule2[ruleCount];
+			subClassRules = new SubClassRule[ruleCount];
 			for (int i = 0; i < ruleCount; i++)
 			{
 				int ruleOffset = start + table.ReadUInt16(offset);
 				offset += 2;
-				subClassRules[i] = new ClassRule2(ruleOffset, table);
+				subClassRules[i] = new SubClassRule(ruleOffset, table);
 			}
 		}
 	}
-	internal class ClassRule2
+	internal class SubClassRule
 	{
 		// do not include the first glyph
 		internal ushort[] inputClasses;
@@ -445,7 +445,7 @@ namespace OpenTypeLayout
 			}
 		}
 
-		internal ClassRule2(int offset, Fonts.GsubTable table)
+		internal SubClassRule(int offset, Fonts.GsubTable table)
 		{
 			int glyphCount = table.ReadUInt16(offset);
 			offset += 2;
