@@ -37,15 +37,15 @@ namespace Fonts
 			 {
 				 if (this.glyphLocations[l] < base.Data.Length)
 				 {
-					 if (h.ContainsKey(((int)(this.glyphLocations[l]))) == true)
+					 if (h.ContainsKey(this.glyphLocations[l]) == true)
 					{
-						this.entries[l] = ((GlyphEntry)(h[((int)(this.glyphLocations[l]))]));					 
+						this.entries[l] = ((GlyphEntry)(h[this.glyphLocations[l]]));					 
 					 }
 					 else
 					 {
 						 g = new GlyphEntry(this, ((char)(l)), this.glyphLocations[l]); 
 						 this.entries[l] = g;
-						 h.Add(((int)(this.glyphLocations[l])), g);
+						 h.Add(this.glyphLocations[l], g);
 						 i[j++] = g;					 
 					 }
 
@@ -67,7 +67,7 @@ namespace Fonts
 
 			for(int n = (j - 1); n > 0; n--)
 			{
-				i[n].SetDataLength((i[((int)(n - 1))].Offset));
+				i[n].SetDataLength((i[n - 1].Offset));
 			}        
 			i[0].SetDataLength(base.Data.Length);
 			
@@ -95,15 +95,15 @@ namespace Fonts
 				 }
 				 else
 				 {
-					 if (g.ContainsKey(((int)(this.glyphLocations[j]))) == true)
+					 if (g.ContainsKey(this.glyphLocations[j]) == true)
 					{
-						this.entries[j] = ((GlyphEntry)(g[((int)(this.glyphLocations[j]))]));					 
+						this.entries[j] = ((GlyphEntry)(g[this.glyphLocations[j]]));					 
 					 }
 					 else
 					 {
 						 f = new GlyphEntry(this, ((char)(j)), this.glyphLocations[j]); 
 						 this.entries[j] = f;
-						 g.Add(((int)(this.glyphLocations[j])), f);
+						 g.Add(this.glyphLocations[j], f);
 						 h[i++] = f;					 
 					 }
 
@@ -118,7 +118,7 @@ namespace Fonts
 
 			for(ushort n=0; n < (i-1); n++)
 			{
-				h[n].SetDataLength((h[((int)(n+1))].Offset));
+				h[n].SetDataLength((h[n+1].Offset));
 			}
 
 			h[i-1].SetDataLength(base.Data.Length);
@@ -159,15 +159,15 @@ namespace Fonts
 			 {
 				 if (this.glyphLocations[l] < base.Data.Length)
 				 {
-					 if (h.ContainsKey(((int)(this.glyphLocations[l]))) == true)
+					 if (h.ContainsKey(this.glyphLocations[l]) == true)
 					{
-						this.entries[l] = ((GlyphEntry)(h[((int)(this.glyphLocations[l]))]));					 
+						this.entries[l] = ((GlyphEntry)(h[this.glyphLocations[l]]));					 
 					 }
 					 else
 					 {
 						 g = new GlyphEntry(this, ((char)(l)), this.glyphLocations[l]); 
 						 this.entries[l] = g;
-						 h.Add(((int)(this.glyphLocations[l])), g);
+						 h.Add(this.glyphLocations[l], g);
 						 i[j++] = g;					 
 					 }
 
@@ -182,7 +182,7 @@ namespace Fonts
 
 			for(int n = (j - 1); n > 0; n--)
 			{
-				i[n].SetDataLength((i[((int)(n - 1))].Offset));
+				i[n].SetDataLength((i[n - 1].Offset));
 			}        
 			i[0].SetDataLength(base.Data.Length);
 			
