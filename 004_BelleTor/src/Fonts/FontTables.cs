@@ -56,7 +56,7 @@ namespace Fonts
 				 }
 			 }
 			
-			this.glyphIndices = new int[(int)j];
+			this.glyphIndices = new int[j];
 			for (int m = 0; m < j; m++)
 			{
 				this.glyphIndices[m] = i[m].Index;

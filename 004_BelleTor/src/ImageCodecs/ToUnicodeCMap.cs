@@ -397,7 +397,7 @@ namespace ImageCodecs
                             unicodeCID = tokens[2].StartsWith("/") ? decodeLatinString.ReadDestination(tokens[2].Substring(1)) : decodeLatinString.ReadDestination(tokens[2].Substring(1, tokens[2].LastIndexOf(")") - 1));
                             for (int count = iRangeStart; count <= iRangeStopRange; count++)
                             {
-                                int sourceCode = (int)count;
+                                int sourceCode = count;
                                 unicodeMap[sourceCode] = unicodeCID;
                             }
                         }

@@ -20,7 +20,7 @@ namespace Pdf.Parsing
             for (int index3 = 0; index3 < 256; ++index3)
             {
                 num = numArray[index3];
-                index1 = index1 + num + (int)key[(int)index2] & (int)byte.MaxValue;
+                index1 = index1 + num + (int)key[index2] & (int)byte.MaxValue;
                 numArray[index3] = numArray[index1];
                 numArray[index1] = num;
                 if (++index2 >= length)
