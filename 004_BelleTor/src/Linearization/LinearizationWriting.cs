@@ -157,7 +157,7 @@ namespace Linearization
 
     } // EncryptedString class
     //______________________________________________________________________________
-    internal class LinearizationDictionary : PdfWriterBase
+    internal class FirstPageXRefSection : PdfWriterBase
     {
         /// <summary>
         /// Writes the first-page cross-reference section and trailer into a buffer whose size is
@@ -173,7 +173,7 @@ namespace Linearization
         private int endOfFirstPageXRefTable;
         private int otherPagesXRefTableLength;
         private LinearizedDocument docXRef;
-        internal LinearizationDictionary(LinearizedDocument docXRef)
+        internal FirstPageXRefSection(LinearizedDocument docXRef)
         {
             this.docXRef = docXRef;
             root = docXRef.Writer.Root;
@@ -294,7 +294,7 @@ namespace Linearization
                 return len;
             }
         }
-    } // LinearizationDictionary class
+    } // FirstPageXRefSection class
     //_________________________________________________________________________
     internal class PdfWriterBase
     {

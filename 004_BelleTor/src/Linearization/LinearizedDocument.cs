@@ -17,7 +17,7 @@ namespace Linearization
 			{
 				this.EncryptAll(overflow);
 			}
-			this.firstPageXRef = new LinearizationDictionary(this);
+			this.firstPageXRef = new FirstPageXRefSection(this);
 			this.AllocatePositions();
 			// The hint table header needs the first shared object's position, which is only known
 			// after the first allocation pass.
@@ -149,7 +149,7 @@ namespace Linearization
 			}
 		}
 
-		internal LinearizationDictionary FirstPageXRef
+		internal FirstPageXRefSection FirstPageXRef
 		{
 			get
 			{
@@ -279,7 +279,7 @@ namespace Linearization
 
 		private MainXRefTable mainXRef;
 
-		private LinearizationDictionary firstPageXRef;
+		private FirstPageXRefSection firstPageXRef;
 
 		private PdfDocumentWriter writer;
 
