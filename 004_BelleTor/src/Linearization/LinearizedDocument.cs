@@ -121,11 +121,11 @@ namespace Linearization
 			{
 				this.objects[i++].BeginObject(this.writer, order++);
 			}
-			this.parameters = new LinearizationDictionary2(this, order2);
+			this.parameters = new LinearizationDictionary(this, order2);
 			this.hintTable = new FirstPageTrailer(this, order++);
 		}
 
-		internal LinearizationDictionary2 LinearizationParameters
+		internal LinearizationDictionary LinearizationParameters
 		{
 			get
 			{
@@ -275,7 +275,7 @@ namespace Linearization
 
 		private FirstPageTrailer hintTable;
 
-		private LinearizationDictionary2 parameters;
+		private LinearizationDictionary parameters;
 
 		private MainXRefTable mainXRef;
 

@@ -6,9 +6,9 @@ namespace Linearization
 	/// Writes the linearization parameter dictionary into a buffer sized up front, so its byte
 	/// length is fixed before any offsets it reports are known.
 	/// </summary>
-	internal class LinearizationDictionary2 : PdfWriterBase
+	internal class LinearizationDictionary : PdfWriterBase
 	{
-		internal LinearizationDictionary2(LinearizedDocument linearizationData, int id)
+		internal LinearizationDictionary(LinearizedDocument linearizationData, int id)
 		{
 			this.document = linearizationData;
 			this.firstPageObject = linearizationData.Writer.Pages.FirstPage.IndirectObject;
