@@ -2,7 +2,7 @@ using System.IO;
 using System.IO.Compression;
 using BrotliSharpLib;
 
-namespace App.Markers
+namespace Fonts
 {
 	/// <summary>
 	/// Inflates the Brotli-compressed table data of a WOFF2 web font, over the BrotliSharpLib

@@ -4,7 +4,6 @@ using System.IO;
 using System.Collections.Generic;
 using System.Text;
 using App.Imaging.Fax;
-using App.Markers;
 using Core.BelleTor.IO;
 using Core.BelleTor.Text;
 using Core.BelleTor.Text.OpenTypeFontTables;
