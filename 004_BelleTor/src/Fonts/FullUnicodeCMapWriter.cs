@@ -3,7 +3,7 @@ using Core.BelleTor.Text;
 
 namespace Fonts
 {
-	internal class FullUnicodeCMapWriter : CMapKeyword
+	internal class FullUnicodeCMapWriter : CMapWriter
 	{
 		private FontSubset fontSubset;
 

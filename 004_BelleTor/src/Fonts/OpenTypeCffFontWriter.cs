@@ -26,7 +26,7 @@ namespace Fonts
 			// GetObjectNumber with relative counts; reordering these writes changes which object
 			// each reference points to.
 			WriteType0Font( writer, randomName);
-			CMapKeyword cmap;
+			CMapWriter cmap;
 			FontSubset fontSubset = writer.SetFontSubsetter(font);
 			// When some glyphs map to several characters, the writer that can also emit
 			// multi-character mappings is used.
@@ -36,7 +36,7 @@ namespace Fonts
 			}
 			else
 			{
-				cmap = new CMapKeyword(fontSubset.GlyphsUsed, CmapTable.FullUnicodeSupport);
+				cmap = new CMapWriter(fontSubset.GlyphsUsed, CmapTable.FullUnicodeSupport);
 			}
 			cmap.WriteUnicodeMappings(CmapTable.GlyphIndexToUnicodes);
 			cmap.Write(writer);

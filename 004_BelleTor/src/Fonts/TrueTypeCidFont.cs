@@ -24,12 +24,12 @@ namespace Fonts {
 		internal override void WriteFontSubset(PdfWriter writer, IFontResource fontResource)
 		{
 			this.WriteType0Font(writer, this.randomName);
-			CMapKeyword cmap;
+			CMapWriter cmap;
 			FontSubset subset = writer.SetFontSubsetter(fontResource);
 			if (subset.CustomUnicodeMappings.Count > 0) {
 				cmap = new FullUnicodeCMapWriter(subset, this.CmapTable.FullUnicodeSupport);
 			} else {
-				cmap = new CMapKeyword(subset.GlyphsUsed, this.CmapTable.FullUnicodeSupport);
+				cmap = new CMapWriter(subset.GlyphsUsed, this.CmapTable.FullUnicodeSupport);
 			}
 			cmap.WriteUnicodeMappings(this.CmapTable.GlyphIndexToUnicodes);
 			cmap.Write(writer);

@@ -547,7 +547,7 @@ namespace ImageCodecs
         }
         internal virtual void WriteCharMappings(char[] charMap)
         {
-            WriteBytes(CMapKeyword.Header);
+            WriteBytes(CMapWriter.Header);
             // Starts at 1, so code 0 is never written; usedChars must be set before this call.
             for (char index = (char)1; index < usedChars.Length; index++)
             {
@@ -557,12 +557,12 @@ namespace ImageCodecs
                 }
             }
             WriteCount();
-            WriteBytes(CMapKeyword.Trailer);
+            WriteBytes(CMapWriter.Trailer);
         }
         internal virtual void WriteGlyphMappings(long[] glyphMap)
         {
             
-            WriteBytes(CMapKeyword.Header);
+            WriteBytes(CMapWriter.Header);
             for (int index = 0; index < glyphMap.Length; index++)
             {
                 if (glyphMap[index] != 0)
@@ -573,7 +573,7 @@ namespace ImageCodecs
                 }
             }
             WriteCount();
-            WriteBytes(CMapKeyword.Trailer);
+            WriteBytes(CMapWriter.Trailer);
         }
         internal void WriteMappingPair(char sourceCode, char unicode)
         {

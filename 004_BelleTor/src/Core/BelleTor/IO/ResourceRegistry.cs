@@ -203,14 +203,14 @@ namespace Core.BelleTor.IO
 								compositeFont.DecendantFont.PdfFontDescriptor.NeedsMerge = true;
 							}
 							FontSubset subset = writer.SetFontSubsetter(trueTypeFont);
-							CMapKeyword cmapWriter;
+							CMapWriter cmapWriter;
 							if (subset.SupplementaryCharacters.Count > 0)
 							{
 								cmapWriter = new FullUnicodeCMapWriter(subset, false);
 							}
 							else
 							{
-								cmapWriter = new CMapKeyword(subset.GlyphsUsed, false);
+								cmapWriter = new CMapWriter(subset.GlyphsUsed, false);
 							}
 							Dictionary<int, long> dictionary = null;
 							dictionary = cmapWriter.BuildUnicodeMap(trueTypeFont.OutLineData.CmapTable.GlyphIndexToUnicodes);

@@ -12,7 +12,7 @@ namespace Fonts
 	/// WriteMappingCount fills in once the mappings are written; Trailer ends the block and the
 	/// CMap. ToUnicodeCMap writes the same header and trailer.
 	/// </summary>
-	internal class CMapKeyword
+	internal class CMapWriter
 	{
 		private const int CountPosition = 242;
 
@@ -34,7 +34,7 @@ namespace Fonts
 		private int position;
 		private int mappingCount;
 
-		internal CMapKeyword(bool[] glyphsUsed, bool fullUnicode)
+		internal CMapWriter(bool[] glyphsUsed, bool fullUnicode)
 		{
 			this.glyphsUsed = glyphsUsed;
 			this.fullUnicode = fullUnicode;
