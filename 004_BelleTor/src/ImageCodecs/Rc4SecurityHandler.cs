@@ -83,11 +83,11 @@ namespace ImageCodecs
 					encryptionKey = ComputeEncryptionKey(md5, PadPassword(userPassword), encryptDictUserEncryptionKey.GetUndecryptedBytes(), encryptDictUserKey.GetUndecryptedBytes(), permissions.GetIntValue());
 					if (!KeysEqual(encryptDictOwnerKey.GetUndecryptedBytes(), EncryptPadding(encryptionKey)))
 					{
-						passwordLevel = KindLevel.User;
+						passwordLevel = KindLevel.None;
 					}
 					else
 					{
-						passwordLevel = KindLevel.None;
+						passwordLevel = KindLevel.User;
 					}
 				}
 				else
@@ -104,14 +104,19 @@ namespace ImageCodecs
 			else if (!KeysEqual(encryptDictOwnerKey.GetUndecryptedBytes(), EncryptPadding(encryptionKey)))
 			{
 				// When the owner check fails, opening continues only if at least one of copying or
-				// form filling is allowed; otherwise the document is refused.
+				// form filling is allowed and the password is the user password; otherwise the
+				// document is refused.
 				if (!AllowFormFiling && !ContentCopyingallowed)
 				{
 					throw new MergeStateException("Document can not be decrypted. Invalid owner password.");
 				}
 				encryptionKey = ComputeEncryptionKey(md5, PadPassword(userPassword), encryptDictUserEncryptionKey.GetUndecryptedBytes(), encryptDictUserKey.GetUndecryptedBytes(), permissions.GetIntValue());
+				if (!KeysEqual(encryptDictOwnerKey.GetUndecryptedBytes(), EncryptPadding(encryptionKey)))
+				{
+					throw new MergeStateException("Document can not be decrypted. Invalid owner password.");
+				}
 				base.OriginalEncryptionKey = encryptionKey;
-				base.PasswordInformation = KindLevel.Owner;
+				base.PasswordInformation = KindLevel.User;
 			}
 		}
 

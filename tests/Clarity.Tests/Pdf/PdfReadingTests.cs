@@ -154,6 +154,30 @@ namespace Clarity.Tests.Pdf
 			Assert.Equal(1, doc.Pages.Count);
 		}
 
+		// A revision 2 file (owner "owner", user "user", copying allowed) opens with either password and refuses
+		// a wrong one; asked only for the level, the user password is User and a wrong one None.
+		[Fact]
+		public void Rc4Revision2File_UserPasswordIsChecked()
+		{
+			var md5 = MD5.Create();
+			var pad = SecurityHandler.Filler;
+			var id = Enumerable.Range(1, 16).Select(i => (byte)i).ToArray();
+			byte[] Padded(string password) => Encoding.ASCII.GetBytes(password).Concat(pad).Take(32).ToArray();
+			var owner = Rc4(md5.ComputeHash(Padded("owner")).Take(5).ToArray(), Padded("user"));
+			var key = md5.ComputeHash(Padded("user").Concat(owner).Concat(BitConverter.GetBytes(-4)).Concat(id).ToArray()).Take(5).ToArray();
+			var encrypt = "<</Filter/Standard/V 1/R 2/O " + Hex(owner) + "/U " + Hex(Rc4(key, pad)) + "/P -4>>";
+			var path = Write("/Encrypt 4 0 R/ID[" + Hex(id) + Hex(id) + "]", "<<>>", encrypt);
+
+			Assert.Equal(1, new MergeDocument(path, "user").Pages.Count);
+			Assert.Equal(1, new MergeDocument(path, "owner").Pages.Count);
+			Assert.Throws<MergeStateException>(() => new MergeDocument(path, "wrong"));
+			var doc = Open("<<>>", encrypt, Hex(id));
+			var dictionary = (PdfMerging.PdfDictionary)doc.IndirectObjects[4].GetPdfObject();
+			var idString = (PdfMerging.StringObjectBase)doc.IndirectObjects[5].GetPdfObject();
+			Assert.Equal(KindLevel.User, SecurityHandler.Create(dictionary, "user", idString, true).PasswordInformation);
+			Assert.Equal(KindLevel.None, SecurityHandler.Create(dictionary, "wrong", idString, true).PasswordInformation);
+		}
+
 		// A stream handed over right after it was written, its position at the end, opens from its start.
 		[Fact]
 		public void Open_StreamPositionedAtItsEnd_ReadsFromTheStart()
