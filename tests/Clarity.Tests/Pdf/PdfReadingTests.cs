@@ -203,6 +203,19 @@ namespace Clarity.Tests.Pdf
 			Assert.Equal(new byte[] { 0x41, 0x40 }, ((PdfMerging.StringObjectBase)doc.IndirectObjects[4].GetPdfObject()).GetRawBytes());
 		}
 
+		// The document security store's certificate and revocation list streams, compressed as usual, read as their
+		// decoded bytes.
+		[Fact]
+		public void DocumentSecurityStore_CompressedStreams_ReadDecoded()
+		{
+			var certificate = Enumerable.Range(0, 300).Select(i => (byte)(i * 3)).ToArray();
+			var revocationList = Enumerable.Range(0, 200).Select(i => (byte)(i * 5)).ToArray();
+			var doc = Open("<<>>", "<</Certs[5 0 R]/CRLs[6 0 R]>>", Stream("/Filter/FlateDecode", Zlib(certificate)), Stream("/Filter/FlateDecode", Zlib(revocationList)));
+			var store = new DocumentSecurityStore((PdfMerging.PdfDictionary)doc.IndirectObjects[4].GetPdfObject());
+			Assert.Equal(new[] { certificate }, store.Certificates);
+			Assert.Equal(new[] { revocationList }, store.CertificateRevocationLists);
+		}
+
 		/// <summary>LZW with literal codes only, 9 bits wide: a clear code before every 250 bytes, then the end code.</summary>
 		private static byte[] Lzw(byte[] data)
 		{

@@ -104,9 +104,9 @@ namespace Core.BelleTor.Merger
 				PdfArray pdfArray = (PdfArray)o;
 				for (int i = 0; i < pdfArray.Length; i++)
 				{
-					// Array items are checked as streams before the cast; other items such as
+					// Array items are checked as references before the cast; other items such as
 					// numbers or names are dropped silently.
-					if (pdfArray[i] != null && pdfArray[i].PdfObjectType == PdfObjectKind.Stream)
+					if (pdfArray[i] != null && pdfArray[i].PdfObjectType == PdfObjectKind.Reference)
 					{
 						byte[] data = ReadStream((IndirectReference)pdfArray[i]);
 						if (data != null)
@@ -143,9 +143,8 @@ namespace Core.BelleTor.Merger
 			PdfObject2 resolved = stream.Resolve();
 			if (resolved != null && resolved.PdfObjectType == PdfObjectKind.IndirectStream)
 			{
-				// Returns the stream bytes through GetEncodedData; the filter state of the data is
-				// whatever that method yields.
-				return ((StreamObject)resolved).GetEncodedData();
+				// GetRawData applies the stream's filters, so the bytes come back decoded.
+				return ((StreamObject)resolved).GetRawData();
 			}
 			return null;
 		}
