@@ -9,7 +9,7 @@ using Xunit;
 namespace Clarity.Tests.Pdf
 {
 	/// <summary>HTML to PDF (HtmlArea through the PageLayout facade) on plain pages: tags the parser and the layout must
-	/// take without stopping, and table cells that must reach the page.</summary>
+	/// take without stopping, and table cells and styles that must reach the page.</summary>
 	public class HtmlElementTests
 	{
 		private static string Render(string html)
@@ -84,6 +84,14 @@ namespace Clarity.Tests.Pdf
 		public void SingleCharacterInPre_IsDrawn()
 		{
 			Assert.Equal(3, TextRuns(" <html><body><pre><b>a</b>x<b>b</b></pre></body></html>"));
+		}
+
+		// An element that is italic by default keeps a font style of its own.
+		[Fact]
+		public void OwnFontStyleOfAnItalicElement_IsKept()
+		{
+			foreach (var tag in new[] { "i" })
+				Assert.DoesNotContain("LiberationSans-Italic", Render("<html><body><" + tag + " style=\"font-style:normal\">c</" + tag + "></body></html>"));
 		}
 	}
 }

@@ -165,6 +165,7 @@ namespace App.Html.Styling
             {
                 entries[0] = new HashedStyleEntry<FontValueBase>(144877216, new FontStyleValue(fontStyle));
                 result.IsSetProperty = false;
+                style.Font.Style = fontStyle;
             }
             else
             {
@@ -172,12 +173,11 @@ namespace App.Html.Styling
                 if (style.Font.IsDefaultFontStyle || !element.IsOwnStyle)
                 {
                     entries[1].PropertyValue = new FontStyleValue(fontStyle);
+                    style.Font.Style = fontStyle;
                 }
             }
             result.Array = entries;
             UpdateSetFlag(result);
-            // The style is always written to the font, even when no slot was changed.
-            style.Font.Style = fontStyle;
             return result;
         }
         /// <summary>
