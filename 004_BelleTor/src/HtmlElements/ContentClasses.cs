@@ -723,12 +723,15 @@ namespace HtmlElements
                 _ele.ParentLayoutElement = parentElement;
 
                 // The element's resolved properties are pushed as a further style level, and then
-                // italics are forced on the text style.
+                // italics are set on the text style, unless the element sets a font style of its own.
                 ResourceReference properties = StyleResolver.GetElementProperties(_ele);
                 StyleEntry2 fontStyle = new StyleEntry2(
                    new StyleEntry[] { new StyleEntry(6968946, properties) });
                 _formatter.PushElement(HtmlTag.HashName, fontStyle);
-                _style.Font.Style = FontStyleKind.Italic;
+                if (_style.Font.IsDefaultFontStyle || !_ele.IsOwnStyle)
+                {
+                    _style.Font.Style = FontStyleKind.Italic;
+                }
 
                 StyleResolver.AdjustFontSize(_ele);
 
