@@ -103,8 +103,11 @@ internal class VariableElementBox : HtmlLayoutNode
 			ResourceReference value = StyleResolver.GetElementProperties(element);
 			StyleEntry2 value2 = new StyleEntry2(new StyleEntry[1] { new StyleEntry(6968946, value) });
 			context.PushElement(HtmlTag.HashName, value2);
-			// Italic is forced after styles are applied, so a font-style in CSS is overridden.
-			textStyle.Font.Style = FontStyleKind.Italic;
+			// Italic is set after styles are applied, unless the element sets a font-style of its own.
+			if (textStyle.Font.IsDefaultFontStyle || !element.IsOwnStyle)
+			{
+				textStyle.Font.Style = FontStyleKind.Italic;
+			}
 			StyleResolver.AdjustFontSize(element);
 			StyleResolver.UpdateLineHeight(element, context);
 			UnitResolver.ResolveAllUnits(textStyle, boxStyles, flag2);
