@@ -1068,9 +1068,12 @@ namespace HtmlElements
                 ResourceReference properties = StyleResolver.GetElementProperties(element);
                 StyleEntry2 attribs = new StyleEntry2(new StyleEntry[] { new StyleEntry(6968946, properties) });
                 context.PushElement(HtmlTag.HashName, attribs);
-                // Italic is forced after the styles are applied, so it overrides any font style
-                // from CSS.
-                style.Font.Style = Core.BelleTor.PageElements.Html.FontStyleKind.Italic;
+                // Italic is set after the styles are applied, unless the element sets a font style
+                // of its own.
+                if (style.Font.IsDefaultFontStyle || !element.IsOwnStyle)
+                {
+                    style.Font.Style = Core.BelleTor.PageElements.Html.FontStyleKind.Italic;
+                }
                 StyleResolver.AdjustFontSize(element);
                 StyleResolver.UpdateLineHeight(element, context);
                 UnitResolver.ResolveAllUnits(style, boxStyles, holdElementWidth);

@@ -90,7 +90,7 @@ namespace Clarity.Tests.Pdf
 		[Fact]
 		public void OwnFontStyleOfAnItalicElement_IsKept()
 		{
-			foreach (var tag in new[] { "i", "em", "var" })
+			foreach (var tag in new[] { "i", "em", "var", "dfn" })
 				Assert.DoesNotContain("LiberationSans-Italic", Render("<html><body><" + tag + " style=\"font-style:normal\">c</" + tag + "></body></html>"));
 		}
 	}
