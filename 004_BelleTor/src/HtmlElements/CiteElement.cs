@@ -166,9 +166,12 @@ namespace HtmlElements
 			
 				Layout.TextStyle textStyle = (Layout.TextStyle) span.Styles;
 			
-				// Italic is set after the inherited styles are recorded, so it always applies to
-				// the span, even over a font-style given in CSS.
-				textStyle.Font.Style = FontStyleKind.Italic;
+				// Italic is set after the inherited styles are recorded, unless the span sets a
+				// font-style of its own.
+				if(textStyle.Font.IsDefaultFontStyle || !span.IsOwnStyle)
+				{
+					textStyle.Font.Style = FontStyleKind.Italic;
+				}
 				Styling.StyleResolver.AdjustFontSize(span);
 				Styling.StyleResolver.UpdateLineHeight(span,context);
 			

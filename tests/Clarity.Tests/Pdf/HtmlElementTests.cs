@@ -90,7 +90,7 @@ namespace Clarity.Tests.Pdf
 		[Fact]
 		public void OwnFontStyleOfAnItalicElement_IsKept()
 		{
-			foreach (var tag in new[] { "i", "em", "var", "dfn" })
+			foreach (var tag in new[] { "i", "em", "var", "dfn", "cite" })
 				Assert.DoesNotContain("LiberationSans-Italic", Render("<html><body><" + tag + " style=\"font-style:normal\">c</" + tag + "></body></html>"));
 		}
 	}
