@@ -93,5 +93,12 @@ namespace Clarity.Tests.Pdf
 			foreach (var tag in new[] { "i", "em", "var", "dfn", "cite" })
 				Assert.DoesNotContain("LiberationSans-Italic", Render("<html><body><" + tag + " style=\"font-style:normal\">c</" + tag + "></body></html>"));
 		}
+
+		// A sibling rule matches the element after a block that ends in a rule (hr).
+		[Fact]
+		public void SiblingRuleAfterABlockEndingInAnHr_Applies()
+		{
+			Assert.Contains("1 0 0 rg", Render("<html><head><style>div + p {color:#ff0000}</style></head><body><div>a<hr></div><p>x</p></body></html>"));
+		}
 	}
 }

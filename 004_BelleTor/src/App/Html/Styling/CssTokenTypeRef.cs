@@ -197,7 +197,6 @@ namespace App.Html.Styling
                 else
                 {
                     entry = Find(level);
-                    entry = entry.Previous;
                     while (entry != null && entry.LevelNumber == level)
                     {
                         context.ReplaceStack.Push(entry);
