@@ -265,7 +265,7 @@ namespace App.Html.Styling {
                     // File URIs give a local path and other URIs give their absolute form, so
                     // relative resources resolve against the right kind of base.
                     if (htmlFilePath.IsFile) {
-                        return htmlFilePath.AbsolutePath;
+                        return htmlFilePath.LocalPath;
                     }
                     return htmlFilePath.AbsoluteUri;
                 }
