@@ -337,7 +337,7 @@ namespace Barcodes
 		/// Writes pending values in the given mode, then one separator (isFnc1) or a character-set
 		/// marker, moving to a new symbol where the capacity check fails.
 		/// </summary>
-		internal void WriteSegment(CodeWordBuffer completeValues, CodeWordBuffer values, byte[] data, int start, int end, bool isFnc1, CodeWordBuffer codeWords, int encoding)
+		internal void WriteSegment(CodeWordBuffer completeValues, CodeWordBuffer values, byte[] data, int start, int end, bool isFnc1, ref CodeWordBuffer codeWords, int encoding)
 		{
 			int requiredCodeWords = 0;
 			if (isFnc1)

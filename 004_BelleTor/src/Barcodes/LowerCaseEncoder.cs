@@ -42,7 +42,7 @@ namespace Barcodes
                         else
                             bresult = false;
 
-                        WriteSegment(intermediateData, targetDataList, data, index + 2, index + 8, bresult, codeWords, Enumerations.ISO15434EncodationSchemes.Xencoded);
+                        WriteSegment(intermediateData, targetDataList, data, index + 2, index + 8, bresult, ref codeWords, Enumerations.ISO15434EncodationSchemes.Xencoded);
                         intermediateData = new CodeWordBuffer();
                         targetDataList = new CodeWordBuffer();
                         index++;

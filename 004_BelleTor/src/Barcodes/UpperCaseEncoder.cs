@@ -38,7 +38,7 @@ namespace Barcodes
                         else
                             bresult = false;
 
-                        WriteSegment(intermediateData, targetDataList, data, index + 2, index + 8, bresult, codeWords, Enumerations.ISO15434EncodationSchemes.Tencoded);
+                        WriteSegment(intermediateData, targetDataList, data, index + 2, index + 8, bresult, ref codeWords, Enumerations.ISO15434EncodationSchemes.Tencoded);
                         intermediateData = new CodeWordBuffer();
                         targetDataList = new CodeWordBuffer();
                         index++;

@@ -1,3 +1,4 @@
+using System.Text;
 using Barcodes;
 using BelleTor.PageElements.BarCoding;
 using Xunit;
@@ -40,6 +41,17 @@ namespace Clarity.Tests.Pdf
 		{
 			Assert.Throws<BarcodeDataException>(() => new Code39Encoder("A\u0141B", 0, 1).Encode());
 			Assert.Throws<BarcodeDataException>(() => new Code93Encoder("A\u0141B"));
+		}
+
+		// An FNC1 ("~1") that no longer fits the current symbol starts the next one; the full symbol is
+		// stored once and the separator begins the next symbol.
+		[Fact]
+		public void UpperCaseEncoder_SeparatorThatDoesNotFit_StartsTheNextSymbol()
+		{
+			var encoder = new UpperCaseEncoder(8, true, true, Enumerations.ISO15434EncodationSchemes.Ascii, false);
+			encoder.EncodeUpperCase(Encoding.ASCII.GetBytes("ABC~1DEF"), true, new CodeWordBuffer());
+			Assert.Equal(3, encoder.OverFlowDataCodeWords.Count);
+			Assert.Equal(new byte[] { 232 }, (byte[])encoder.OverFlowDataCodeWords[1]);
 		}
 	}
 }
