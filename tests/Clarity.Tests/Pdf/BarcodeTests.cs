@@ -1,5 +1,8 @@
+using System.IO;
 using System.Text;
 using Barcodes;
+using BelleTor.LayoutEngine;
+using BelleTor.LayoutEngine.LayoutElements;
 using BelleTor.PageElements.BarCoding;
 using Xunit;
 
@@ -52,6 +55,22 @@ namespace Clarity.Tests.Pdf
 			encoder.EncodeUpperCase(Encoding.ASCII.GetBytes("ABC~1DEF"), true, new CodeWordBuffer());
 			Assert.Equal(3, encoder.OverFlowDataCodeWords.Count);
 			Assert.Equal(new byte[] { 232 }, (byte[])encoder.OverFlowDataCodeWords[1]);
+		}
+
+		// A PDF417 layout element moved before it is laid out draws its barcode at the new place.
+		[Fact]
+		public void Pdf417Layout_DrawsAtPositionSetBeforeLayout()
+		{
+			string dlex = "<document version=\"2.0\"><page id=\"p\" margins=\"0\"><elements><pdf417Barcode id=\"b\" "
+				+ "x=\"10\" y=\"20\" width=\"300\" height=\"100\" value=\"PDF417\" align=\"Left\" vAlign=\"Top\"/>"
+				+ "</elements></page></document>";
+			var layout = new DocumentLayout(new DlexDocument(Encoding.ASCII.GetBytes(dlex)));
+			var element = (Pdf417Element)layout.GetLayoutElementById("b");
+			element.X = 200f;
+			element.Y = 100f;
+			var pdf = new MemoryStream();
+			layout.Layout().Draw(pdf);
+			Assert.Contains(" 200 665 cm", Encoding.ASCII.GetString(pdf.ToArray()));
 		}
 	}
 }

@@ -102,13 +102,13 @@ namespace BelleTor.LayoutEngine.LayoutElements
 		{
 			DataBinding.SegmentParser barcodeValue = this.source.BarcodeValue;
 
-			// The barcode starts with an empty value and is positioned from the source
+			// The barcode starts with an empty value and is positioned from the element's
 			// coordinates. When XDimension is missing it falls back to 1.0.
 			BelleTor.PageElements.BarCoding.Pdf417Barcode element =
 				new BelleTor.PageElements.BarCoding.Pdf417Barcode(
 					"", 
-					(float)Units.Length2.ToDouble(this.source.X), 
-					(float)Units.Length2.ToDouble(this.source.Y),
+					(float)Units.Length2.ToDouble(this.x), 
+					(float)Units.Length2.ToDouble(this.y),
 					this.source.Columns, 
 					this.source.XDimension == null ? 1.0f : (float)this.source.XDimension.Value); 
 			// The colour is evaluated against the layout writer on each arrange.
@@ -216,11 +216,11 @@ namespace BelleTor.LayoutEngine.LayoutElements
 				string value = new string(valueChars);
 				fedBarcode.Barcode.Value = value;
 				// Left and top alignment keep the given position. Other values align within the
-				// source width and height.
+				// element's width and height.
 				if (this.source.Align != Graphics.BelleTor.HorizontalAlignment.Left)
-					AlignHorizontal(element, this.source.Align, (float)Units.Length2.ToDouble(this.source.Width));
+					AlignHorizontal(element, this.source.Align, (float)Units.Length2.ToDouble(this.width));
 				if (this.source.VAlign != Graphics.BelleTor.VerticalAlign.Top)
-					AlignVertical(element, this.source.VAlign, (float)Units.Length2.ToDouble(this.source.Height));
+					AlignVertical(element, this.source.VAlign, (float)Units.Length2.ToDouble(this.height));
 				// ValueSet receives the final value after alignment and before the barcode is
 				// added.
 				if (valueSet != null)
