@@ -47,6 +47,35 @@ namespace Clarity.Tests.Pdf
 			Assert.Contains("/Tx BMC", Encoding.ASCII.GetString(pdf.ToArray()));
 		}
 
+		private static string Render(PageElement element, int rotate = 0)
+		{
+			var document = new Graphics.BelleTor.PdfResources();
+			var page = new Graphics.BelleTor.PdfPage(new Graphics.BelleTor.PageDimensions(612, 792, 36)) { Rotate = rotate };
+			page.Elements.Add(element);
+			document.Pages.Add(page);
+			var pdf = new MemoryStream();
+			document.Draw(pdf);
+			return Encoding.ASCII.GetString(pdf.ToArray());
+		}
+
+		// A circle laid out by a page layout sits flush left, however often the layout runs.
+		[Fact]
+		public void LaidOutCircleStaysFlushLeft()
+		{
+			var layout = new PageLayout();
+			var circle = layout.AddCircle(20f);
+			Render(layout);
+			Render(layout);
+			Assert.Equal(20f, circle.X);
+		}
+
+		// A border of style None is not drawn, so a shape with no fill draws no path at all.
+		[Fact]
+		public void UnfilledShapesWithBorderStyleNone_DrawNothing()
+		{
+			Assert.DoesNotContain(" c", Render(new CircleElement(100f, 100f, 20f, 2f, Graphics.BelleTor.DashPattern.None)));
+		}
+
 		[Fact]
 		public void PercentStackedColumnWithAnEmptyPositionDrawsNoNaN()
 		{

@@ -195,10 +195,11 @@ namespace BelleTor.PageElements
                 stroke = (fill = (draw = false));
             }
             // A None border style turns stroking off after the settings above have been chosen,
-            // even when the width is positive.
+            // even when the width is positive. Without a fill, nothing is drawn then.
             if (this.borderStyle == DashPattern.None)
             {
                 stroke = false;
+                draw = fill;
             }
             if (draw)
             {
@@ -267,7 +268,7 @@ namespace BelleTor.PageElements
             // Puts the top edge at offset. An offset of 100 with RadiusY 20 gives a centre Y of
             // 120.
             this.Y = offset + this.radiusY;
-            this.X = this.centerX + this.radiusX;
+            this.X = this.radiusX;
         }
     }
 }
