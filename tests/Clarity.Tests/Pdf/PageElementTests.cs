@@ -73,6 +73,7 @@ namespace Clarity.Tests.Pdf
 		[Fact]
 		public void UnfilledShapesWithBorderStyleNone_DrawNothing()
 		{
+			Assert.DoesNotContain(" re", Render(new ImageElement(50f, 50f, 100f, 40f, 2f, Graphics.BelleTor.DashPattern.None)));
 			Assert.DoesNotContain(" c", Render(new CircleElement(100f, 100f, 20f, 2f, Graphics.BelleTor.DashPattern.None)));
 		}
 

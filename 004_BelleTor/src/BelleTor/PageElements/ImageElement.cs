@@ -241,10 +241,12 @@ internal class ImageElement : PageElementBase, ISizedElement, IPositionedElement
             // closed.
             draw = false;
         }
-        // This runs after the branches, so a filled shape with style None is painted fill only.
+        // This runs after the branches, so a filled shape with style None is painted fill only,
+        // and one without fill is not drawn.
         if (this.borderStyle == DashPattern.None)
         {
             stroke = false;
+            draw = fill;
         }
         if (draw)
         {
