@@ -1,5 +1,6 @@
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using BelleTor.PageElements;
 using BelleTor.PageElements.Charting;
 using BelleTor.PageElements.Charting.Axes;
@@ -75,6 +76,16 @@ namespace Clarity.Tests.Pdf
 		{
 			Assert.DoesNotContain(" re", Render(new ImageElement(50f, 50f, 100f, 40f, 2f, Graphics.BelleTor.DashPattern.None)));
 			Assert.DoesNotContain(" c", Render(new CircleElement(100f, 100f, 20f, 2f, Graphics.BelleTor.DashPattern.None)));
+		}
+
+		// A label on a quarter-turned page is moved for the turn once; writing the document again gives the same page.
+		[Fact]
+		public void LabelOnQuarterTurnedPage_IsPlacedAlikeEachTime()
+		{
+			var label = new TextBlockElement("Hello", 36f, 100f, 200f, 20f);
+			label.SetCreateLabel(true);
+			var first = Regex.Match(Render(label, 90), @"\S+ \S+ Tm").Value;
+			Assert.Equal(first, Regex.Match(Render(label, 90), @"\S+ \S+ Tm").Value);
 		}
 
 		[Fact]

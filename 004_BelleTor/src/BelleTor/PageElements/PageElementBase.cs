@@ -101,8 +101,9 @@ namespace BelleTor.PageElements
 				{
 					// Shifts Y by the height minus width difference so the label keeps its place
 					// after the swap. For example, a 792 high by 612 wide edge adds 180. The
-					// stored Y is changed, so drawing again shifts it again.
+					// stored Y is changed once, so drawing again keeps it.
 					this.Y += writer.Page.Dimensions.Edge.Height - writer.Page.Dimensions.Edge.Width;
+					((TextBlockElement)this).UpdateCreateLabelY = false;
 				}
 				if (this.angle != 0f)
 				{
