@@ -58,6 +58,18 @@ namespace Clarity.Tests.Pdf
 			Assert.Equal(tables * 16 - searchRange, rangeShift);
 		}
 
+		// An icon fit's /A array holds the left (horizontal) fraction, then the bottom (vertical) one.
+		[Fact]
+		public void ButtonIconFit_WritesHorizontalThenVerticalAdjustment()
+		{
+			var layout = new PageLayout();
+			var appearance = layout.AddButton("send", 100, 20).ImageAppearance;
+			appearance.HorizontalAdjustment = 0f;
+			appearance.VerticalAdjustment = 1f;
+
+			Assert.Contains("/A[0 1]", Write(layout));
+		}
+
 		// A JavaScript action long enough to be written as a stream keeps the action chained after it.
 		[Fact]
 		public void LongJavaScriptAction_KeepsItsNextAction()

@@ -437,8 +437,8 @@ namespace BelleTor.PageElements.Forms
 			{
 				stringBuilder.WriteName(NameA);
 				stringBuilder.WriteArrayOpen();
-				stringBuilder.WriteNumber(nLowerLeft_Y_Margin);
 				stringBuilder.WriteNumber(nLowerLeft_X_Margin);
+				stringBuilder.WriteNumber(nLowerLeft_Y_Margin);
 				stringBuilder.WriteArrayClose();
 			}
 			// Written only when true.
