@@ -210,7 +210,10 @@ internal class MeanAccumulator : AggregateAccumulator
 			{
 				this.values = new System.Collections.ArrayList(10);
 			}
-			this.values.Add(this.expression.GetObject(layoutElement));
+			if(this.expression != null)
+			{
+				this.values.Add(this.expression.GetObject(layoutElement));
+			}
 		}
 
 		/// <summary>

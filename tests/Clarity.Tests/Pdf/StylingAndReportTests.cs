@@ -57,6 +57,17 @@ namespace Clarity.Tests.Pdf
 			Assert.Equal((object)5m, max.ReadPageValue(true));
 		}
 
+		// Mean(*) counts every row and adds nothing to the sum.
+		[Fact]
+		public void PageMeanOfStarCountsEachRow()
+		{
+			MeanAccumulator mean = new MeanAccumulator(null);
+			mean.OnStartLayout(null);
+			mean.CommitRow();
+			mean.OnFinishPage(NewPage());
+			Assert.Equal((object)1, mean.PageLevelComputedValues[1]);
+		}
+
 		[Fact]
 		public void MarginWithALeadingPointIsALength()
 		{
