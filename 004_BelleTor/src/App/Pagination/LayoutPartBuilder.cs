@@ -116,9 +116,9 @@ namespace App.Pagination
 					index++;
 					continue;
 				}
-				// Regions after the first go through AddToPage, so they reuse a still-empty page
-				// instead of leaving one blank.
-				if (index > 0) {
+				// Regions after the first go through AddToPage once a page exists, so they reuse a
+				// still-empty page instead of leaving one blank.
+				if (index > 0 && page != null) {
 					AddToPage(ref page, columns);
 				} else {
 					page = pageCreator.CreatePartHandler(columns, pageOptions);
@@ -151,7 +151,7 @@ namespace App.Pagination
 					index++;
 					continue;
 				}
-				if (index > 0) {
+				if (index > 0 && page != null) {
 					AddToPage(ref page, columns);
 				} else {
 					page = pageCreator.CreatePartHandler(columns, pageOptions);
@@ -218,7 +218,7 @@ namespace App.Pagination
 					index++;
 					continue;
 				}
-				if (index > 0) {
+				if (index > 0 && page != null) {
 					AddToPage(ref page, columns);
 				} else {
 					page = pageCreator.CreatePartHandler(columns, pageOptions);
@@ -280,7 +280,7 @@ namespace App.Pagination
 					index++;
 					continue;
 				}
-				if (index > 0) {
+				if (index > 0 && page != null) {
 					AddToPage(ref page, columns);
 				} else {
 					page = pageCreator.CreatePartHandler(columns, pageOptions);
