@@ -4,6 +4,7 @@ using System.Text;
 using Aggregates;
 using App.Imaging.Fax;
 using App.Pagination;
+using BelleTor.LayoutEngine;
 using Core.BelleTor.Merger;
 using Core.BelleTor.PageElements.Html;
 using DataBinding;
@@ -66,6 +67,18 @@ namespace Clarity.Tests.Pdf
 			mean.CommitRow();
 			mean.OnFinishPage(NewPage());
 			Assert.Equal((object)1, mean.PageLevelComputedValues[1]);
+		}
+
+		// A break at the top of the detail leaves the part's first region empty.
+		[Fact]
+		public void MultiColumnReportWithABreakAtItsStartIsLaidOut()
+		{
+			string dlex = "<document version=\"2.0\"><report id=\"r\" dataName=\"rows\" columns=\"2\"><detail height=\"20\">"
+				+ "<pageBreak y=\"0\"/><rectangle x=\"0\" y=\"5\" width=\"50\" height=\"10\"/></detail></report></document>";
+			ObjectDataSource data = new ObjectDataSource();
+			data.Add("rows", new object[] { 1, 2 });
+			PdfResources document = new DocumentLayout(new DlexDocument(Encoding.ASCII.GetBytes(dlex))).Layout(data);
+			Assert.Equal(2, document.Pages.Count);
 		}
 
 		[Fact]
