@@ -69,9 +69,10 @@ namespace Clarity.Tests.Pdf
 			Assert.Equal((object)1, mean.PageLevelComputedValues[1]);
 		}
 
-		// A break at the top of the detail leaves the part's first region empty.
+		// A break at the top of the detail leaves the part's first region empty; with no rows every region is empty,
+		// and the part still gets its one page.
 		[Fact]
-		public void MultiColumnReportWithABreakAtItsStartIsLaidOut()
+		public void MultiColumnReportWithEmptyRegionsIsLaidOut()
 		{
 			string dlex = "<document version=\"2.0\"><report id=\"r\" dataName=\"rows\" columns=\"2\"><detail height=\"20\">"
 				+ "<pageBreak y=\"0\"/><rectangle x=\"0\" y=\"5\" width=\"50\" height=\"10\"/></detail></report></document>";
@@ -79,6 +80,9 @@ namespace Clarity.Tests.Pdf
 			data.Add("rows", new object[] { 1, 2 });
 			PdfResources document = new DocumentLayout(new DlexDocument(Encoding.ASCII.GetBytes(dlex))).Layout(data);
 			Assert.Equal(2, document.Pages.Count);
+			data = new ObjectDataSource();
+			data.Add("rows", new object[0]);
+			Assert.Equal(1, new DocumentLayout(new DlexDocument(Encoding.ASCII.GetBytes(dlex))).Layout(data).Pages.Count);
 		}
 
 		[Fact]

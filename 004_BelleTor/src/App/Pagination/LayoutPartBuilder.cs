@@ -133,7 +133,13 @@ namespace App.Pagination
 				}
 				index++;
 			}
-			// If every region is empty no page was created and page is still null here.
+			// With every region empty, the part still gets its one page, as in the single-column layouts.
+			if (page == null) {
+				columns = new ColumnRecordList(records[0].Head_S, layout);
+				page = pageCreator.CreatePartHandler(columns, pageOptions);
+				page.LayoutPartFirstPage = true;
+				context.Document.Pages.Add(page);
+			}
 			page.LayoutPartLastPage = true;
 		}
 		
@@ -165,6 +171,13 @@ namespace App.Pagination
 					done = flowLayout.SplitColumnsWithSoftBreaks(columns, ref remainder, StartFirstColumn);
 				}
 				index++;
+			}
+			// With every region empty, the part still gets its one page, as in the single-column layouts.
+			if (page == null) {
+				columns = new ColumnRecordList(records[0].Head_S, layout);
+				page = pageCreator.CreatePartHandler(columns, pageOptions);
+				page.LayoutPartFirstPage = true;
+				context.Document.Pages.Add(page);
 			}
 			page.LayoutPartLastPage = true;
 		}
@@ -199,6 +212,13 @@ namespace App.Pagination
 					done = flowLayout.SplitFlowingElements(columns, ref remainder, StartFirstColumn);
 				}
 				index++;
+			}
+			// With every region empty, the part still gets its one page, as in the single-column layouts.
+			if (page == null) {
+				columns = new ColumnRecordList(records[0].Head_S, layout);
+				page = pageCreator.CreatePartHandler(columns, pageOptions);
+				page.LayoutPartFirstPage = true;
+				context.Document.Pages.Add(page);
 			}
 			page.LayoutPartLastPage = true;
 		}
@@ -242,6 +262,13 @@ namespace App.Pagination
 					done = flowLayout.SplitFlowingRows(columns, ref remainder, StartFirstColumn, balance);
 				}
 				index++;
+			}
+			// With every region empty, the part still gets its one page, as in the single-column layouts.
+			if (page == null) {
+				columns = new ColumnRecordList(records[0].Head_S, layout);
+				page = pageCreator.CreatePartHandler(columns, pageOptions);
+				page.LayoutPartFirstPage = true;
+				context.Document.Pages.Add(page);
 			}
 			// Balancing is applied only to the last page, from the last copy that was taken.
 			if (balancing != null && balancing.Head_S != null) {
@@ -297,6 +324,13 @@ namespace App.Pagination
 					done = flowLayout.SplitAccumulatingHeights(columns, ref remainder, ref accumulatedHeight);
 				}
 				index++;
+			}
+			// With every region empty, the part still gets its one page, as in the single-column layouts.
+			if (page == null) {
+				columns = new ColumnRecordList(records[0].Head_S, layout);
+				page = pageCreator.CreatePartHandler(columns, pageOptions);
+				page.LayoutPartFirstPage = true;
+				context.Document.Pages.Add(page);
 			}
 			flowLayout.BalanceColumns(columns, accumulatedHeight);
 			page.LayoutPartLastPage = true;
