@@ -203,7 +203,7 @@ namespace FormMerging
 			if (this.formField.AS != null)
 			{
 				writer.WriteName(Annotation.AS);
-				this.formField.AP.WriteTo(writer);
+				this.formField.AS.WriteTo(writer);
 			}
 			if (this.formField.MK != null)
 			{

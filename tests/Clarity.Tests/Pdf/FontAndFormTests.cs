@@ -4,6 +4,7 @@ using System.IO.Compression;
 using System.Text;
 using System.Text.RegularExpressions;
 using BelleTor.PageElements;
+using Core.BelleTor.Merger;
 using DataBinding;
 using Graphics.BelleTor;
 using Xunit;
@@ -16,11 +17,23 @@ namespace Clarity.Tests.Pdf
 	{
 		private static string Evaluate(string template) => new string(new SegmentParser(template).Render(null));
 
-		private static string Write(PageLayout layout)
+		private static string Write(PageLayout layout) => Write(layout.GetDocument());
+
+		private static string Write(PdfResources document)
 		{
 			var stream = new MemoryStream();
-			layout.GetDocument().Draw(stream);
+			document.Draw(stream);
 			return Encoding.GetEncoding(28591).GetString(stream.ToArray());
+		}
+
+		/// <summary>A combiner holding one page with the given fields (see PdfSamples.WithFields).</summary>
+		private static PDFCombiner Combine(params string[] fieldEntries)
+		{
+			var path = Path.GetTempFileName();
+			PdfSamples.WithFields(path, "Form", fieldEntries);
+			var combiner = new PDFCombiner();
+			combiner.Append(path);
+			return combiner;
 		}
 
 		// Spaces after the last operator (a closing parenthesis) end the expression; a double minus is a
@@ -83,6 +96,16 @@ namespace Clarity.Tests.Pdf
 
 			Assert.Contains("/Next", pdf);
 			Assert.Contains("second", pdf);
+		}
+
+		// A combined signature field keeps its appearance state name, with an appearance or without one.
+		[Fact]
+		public void CombinedSignatureField_KeepsItsAppearanceState()
+		{
+			var pdf = Write(Combine("/FT/Sig/T(Approver)/AS/Off", "/FT/Sig/T(Checker)/AS/Off/AP<</N 5 0 R>>"));
+
+			Assert.Contains("/T(Approver)/AS/Off", pdf);
+			Assert.Contains("/T(Checker)/AS/Off", pdf);
 		}
 	}
 }
