@@ -167,6 +167,9 @@ namespace ImageCodecs
             PdfObjectBase[] annotations = new PdfObjectBase[annotationCount];
             for (int i = 0; i < this.items.Length; i += 1)
             {
+                if (this.items[i] == null)
+                    continue;
+
                 // The produced object depends on includeWidgets, so an item may yield null and
                 // take no slot.
                 PdfObjectBase tmpAnnotation = this.items[i].ParseAnnotation(includeWidgets, documentObjectNumber, false);

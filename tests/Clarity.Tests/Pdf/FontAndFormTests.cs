@@ -107,5 +107,20 @@ namespace Clarity.Tests.Pdf
 			Assert.Contains("/T(Approver)/AS/Off", pdf);
 			Assert.Contains("/T(Checker)/AS/Off", pdf);
 		}
+
+		// A page's links are taken over (as a report does from its template page) when its annotations also name an
+		// object that the file lacks, which counts as null: the second entry is made a link and the third points nowhere.
+		[Fact]
+		public void TemplateLinks_SkipAnAnnotationThatIsMissing()
+		{
+			var path = Path.GetTempFileName();
+			PdfSamples.WithFields(path, "Links", "/FT/Tx/T(Name)", "/A<</S/URI/URI(http://example.com/)>>", "/FT/Tx/T(Gone)");
+			var text = File.ReadAllText(path, Encoding.ASCII);
+			File.WriteAllText(path, text.Replace("/Subtype/Widget/A<<", "/Subtype/Link  /A<<").Replace("7 0 R 8 0 R]", "7 0 R 9 0 R]"), Encoding.ASCII);
+
+			var links = new MergeDocument(path).GetPage(1).Annotations.CollectAnnotations(true, 0);
+
+			Assert.Single(links, link => link != null);
+		}
 	}
 }
