@@ -265,11 +265,9 @@ namespace FormMerging
                         }
                         else
                         {
-                            // This clears hasNewValue, so ValueSet, Value and OriginalObjectNumber
-                            // fall back to the source for any later call, including the appearance
-                            // drawing.
+                            // The new value stays set, so the appearance drawing and later
+                            // writes also use Off.
                             writer.WriteName(OffState);
-                            hasNewValue = false;
                         }
                     }
                 }

@@ -98,6 +98,21 @@ namespace Clarity.Tests.Pdf
 			Assert.Contains("second", pdf);
 		}
 
+		// A combined check box set to a value that names none of its states is written Off, and stays Off: its value
+		// reads empty after the write, and a second write does not bring back the source's state. (Its states'
+		// appearance is the page's content stream, enough for their names.)
+		[Fact]
+		public void CombinedCheckBox_SetToNoState_StaysOff()
+		{
+			var combiner = Combine("/FT/Btn/T(Agree)/V/Yes/AS/Yes/AP<</N<</Yes 5 0 R/Off 5 0 R>>>>");
+			var box = combiner.GetFormSettings().Fields["Agree"];
+			box.Value = "Maybe";
+
+			Assert.Contains("/T(Agree)/AS/Off/", Write(combiner));
+			Assert.Equal("", box.Value);
+			Assert.Contains("/T(Agree)/AS/Off/", Write(combiner));
+		}
+
 		// A combined signature field keeps its appearance state name, with an appearance or without one.
 		[Fact]
 		public void CombinedSignatureField_KeepsItsAppearanceState()
