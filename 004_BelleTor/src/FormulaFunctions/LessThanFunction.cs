@@ -945,10 +945,13 @@ internal override decimal GetDecimal(LayoutContext context, DataValueCursor curs
 
 
 		/// <summary>
-		/// Only rate and present value have their references resolved here.
+		/// Stores the values in the order GetDecimal reads them: the future value, when given,
+		/// before rate and present value.
 		/// </summary>
 		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element) 
 		{
+			if (futureValue != null)
+				futureValue.StoreValue(context, cursor, element);
 			rate.StoreValue(context, cursor, element);
 			presentValue.StoreValue(context, cursor, element);
 		}

@@ -85,6 +85,24 @@ namespace Clarity.Tests.Pdf
 			Assert.Equal(1, new DocumentLayout(new DlexDocument(Encoding.ASCII.GetBytes(dlex))).Layout(data).Pages.Count);
 		}
 
+		// A formula holding a report total is written again once the total is known, from the values stored when it
+		// was laid out; each data field in the formula's other arguments is stored for that second write too.
+		[Theory]
+		[InlineData("PMT(0,12,Sum(Amount),Extra)", "2")]
+		public void FormulaWithAReportTotalKeepsItsOtherFieldArguments(string formula, string expected)
+		{
+			string dlex = "<document version=\"2.0\"><report id=\"r\" dataName=\"rows\"><detail height=\"20\">"
+				+ "<recordArea id=\"t\" x=\"0\" y=\"0\" width=\"400\" height=\"20\"><text>#" + formula + "#</text></recordArea>"
+				+ "</detail></report></document>";
+			ObjectDataSource data = new ObjectDataSource();
+			data.Add("rows", new object[] { new System.Collections.Hashtable { { "Amount", -2 } } });
+			data.Add("Extra", -22);
+			data.Add("Mark", "X");
+			MemoryStream stream = new MemoryStream();
+			new DocumentLayout(new DlexDocument(Encoding.ASCII.GetBytes(dlex))).Layout(data).Draw(stream);
+			Assert.Contains("[(" + expected + ")] TJ", Encoding.ASCII.GetString(stream.ToArray()));
+		}
+
 		[Fact]
 		public void MarginWithALeadingPointIsALength()
 		{
