@@ -46,8 +46,7 @@ namespace FormulaFunctions
 
 		internal override bool IsNull(LayoutContext context)
 		{
-			// Only the source text is checked for references. The old and new values are not
-			// checked here or in StoreValue.
+			// Only the source text decides whether the result is null.
 			return text.IsNull(context);
 		}
 
@@ -71,6 +70,8 @@ namespace FormulaFunctions
 		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
 		{
 			text.StoreValue(context, cursor, element);
+			oldValue.StoreValue(context, cursor, element);
+			newValue.StoreValue(context, cursor, element);
 		}
 
 		internal static bool IsReplaceKeyword(char[] chars, int start, int length)

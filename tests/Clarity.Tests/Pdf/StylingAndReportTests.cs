@@ -89,6 +89,7 @@ namespace Clarity.Tests.Pdf
 		// was laid out; each data field in the formula's other arguments is stored for that second write too.
 		[Theory]
 		[InlineData("PMT(0,12,Sum(Amount),Extra)", "2")]
+		[InlineData("Replace(\"Total X\",Mark,Sum(Amount))", "Total -2")]
 		public void FormulaWithAReportTotalKeepsItsOtherFieldArguments(string formula, string expected)
 		{
 			string dlex = "<document version=\"2.0\"><report id=\"r\" dataName=\"rows\"><detail height=\"20\">"
