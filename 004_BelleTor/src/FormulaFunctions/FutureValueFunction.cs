@@ -173,10 +173,15 @@ namespace FormulaFunctions
         }
 
         /// <summary>
-        /// The present value operand is not visited, only rate and payment.
+        /// Stores the values in the order GetDecimal reads them: the present value, when given,
+        /// before rate and payment.
         /// </summary>
         internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
         {
+            if (this.presentValue != null)
+            {
+                this.presentValue.StoreValue(context, cursor, element);
+            }
             this.rate.StoreValue(context, cursor, element);
             this.payment.StoreValue(context, cursor, element);
         }

@@ -86,11 +86,12 @@ namespace Clarity.Tests.Pdf
 		}
 
 		// A formula holding a report total is written again once the total is known, from the values stored when it
-		// was laid out; each data field in the formula's other arguments is stored for that second write too.
+		// was laid out; each argument it reads then, the data fields as well as the total, is stored for it.
 		[Theory]
 		[InlineData("PMT(0,12,Sum(Amount),Extra)", "2")]
 		[InlineData("Replace(\"Total X\",Mark,Sum(Amount))", "Total -2")]
-		public void FormulaWithAReportTotalKeepsItsOtherFieldArguments(string formula, string expected)
+		[InlineData("FV(0,12,Sum(Amount),Extra)", "46")]
+		public void FormulaWithAReportTotalIsWrittenAgainFromEachArgument(string formula, string expected)
 		{
 			string dlex = "<document version=\"2.0\"><report id=\"r\" dataName=\"rows\"><detail height=\"20\">"
 				+ "<recordArea id=\"t\" x=\"0\" y=\"0\" width=\"400\" height=\"20\"><text>#" + formula + "#</text></recordArea>"
