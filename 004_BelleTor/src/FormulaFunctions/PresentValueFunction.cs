@@ -69,8 +69,8 @@ namespace FormulaFunctions
 		}
 
 		/// <summary>
-		/// Only rate and payment are checked for references. The optional future value is not
-		/// consulted here or in StoreValue.
+		/// Only rate and payment are checked for null. The optional future value is not
+		/// consulted here.
 		/// </summary>
 		internal override bool IsNull(LayoutContext context)
 		{
@@ -184,6 +184,11 @@ namespace FormulaFunctions
 
 		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
 		{
+			// Stored in the order GetDecimal reads them: the future value first.
+			if (futureValue != null)
+			{
+				futureValue.StoreValue(context, cursor, element);
+			}
 			rate.StoreValue(context, cursor, element);
 			payment.StoreValue(context, cursor, element);
 		}

@@ -91,6 +91,7 @@ namespace Clarity.Tests.Pdf
 		[InlineData("PMT(0,12,Sum(Amount),Extra)", "2")]
 		[InlineData("Replace(\"Total X\",Mark,Sum(Amount))", "Total -2")]
 		[InlineData("FV(0,12,Sum(Amount),Extra)", "46")]
+		[InlineData("PV(0,12,Sum(Amount),Extra)", "46")]
 		public void FormulaWithAReportTotalIsWrittenAgainFromEachArgument(string formula, string expected)
 		{
 			string dlex = "<document version=\"2.0\"><report id=\"r\" dataName=\"rows\"><detail height=\"20\">"
