@@ -266,6 +266,15 @@ namespace FormulaFunctions
 
 		internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
 		{
+			// Stored in the order GetDecimal reads them: the future value and guess first.
+			if (futureValue != null)
+			{
+				futureValue.StoreValue(context, cursor, element);
+			}
+			if (guess != null)
+			{
+				guess.StoreValue(context, cursor, element);
+			}
 			payment.StoreValue(context, cursor, element);
 			presentValue.StoreValue(context, cursor, element);
 		}

@@ -92,6 +92,7 @@ namespace Clarity.Tests.Pdf
 		[InlineData("Replace(\"Total X\",Mark,Sum(Amount))", "Total -2")]
 		[InlineData("FV(0,12,Sum(Amount),Extra)", "46")]
 		[InlineData("PV(0,12,Sum(Amount),Extra)", "46")]
+		[InlineData("Round(Rate(12,0,1,Sum(Amount)),4)", "0.0595")]
 		public void FormulaWithAReportTotalIsWrittenAgainFromEachArgument(string formula, string expected)
 		{
 			string dlex = "<document version=\"2.0\"><report id=\"r\" dataName=\"rows\"><detail height=\"20\">"
