@@ -89,11 +89,9 @@ namespace FormulaFunctions
             return this.FormatValue(context, this.valueExpression.GetObject(context, cursor));
         }
 
-        /// <summary>
-        /// The operand is not visited, unlike the other functions here.
-        /// </summary>
         internal override void StoreValue(LayoutContext context, DataValueCursor cursor, DocumentElement element)
         {
+            this.valueExpression.StoreValue(context, cursor, element);
         }
 
         /// <summary>

@@ -93,6 +93,7 @@ namespace Clarity.Tests.Pdf
 		[InlineData("FV(0,12,Sum(Amount),Extra)", "46")]
 		[InlineData("PV(0,12,Sum(Amount),Extra)", "46")]
 		[InlineData("Round(Rate(12,0,1,Sum(Amount)),4)", "0.0595")]
+		[InlineData("Format(Sum(Amount),\"0.00\")", "-2.00")]
 		public void FormulaWithAReportTotalIsWrittenAgainFromEachArgument(string formula, string expected)
 		{
 			string dlex = "<document version=\"2.0\"><report id=\"r\" dataName=\"rows\"><detail height=\"20\">"
