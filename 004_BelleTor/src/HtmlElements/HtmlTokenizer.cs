@@ -371,9 +371,13 @@ namespace HtmlElements
 				nameLength++;
 			}
 
+			// An entity that reaches the end of the content without ';' has no slot for the
+			// decoded character, so it is left unresolved and stays literal text.
+			if (_xBegin == _testInt)
+				resolved = false;
 			// Numeric entity. nameLength includes '#' and, for the hex form, 'x', so end lands on
 			// ';'. For example, in "&#65;" index starts at '6' and end stops at ';'.
-			if (_bytes[nameStart] == '#')
+			else if (_bytes[nameStart] == '#')
 			{
 				int index = nameStart + 1;
 				int end = index + nameLength - 1;

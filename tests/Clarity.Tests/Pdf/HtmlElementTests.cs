@@ -94,6 +94,15 @@ namespace Clarity.Tests.Pdf
 				Assert.DoesNotContain("LiberationSans-Italic", Render("<html><body><" + tag + " style=\"font-style:normal\">c</" + tag + "></body></html>"));
 		}
 
+		// An entity without its ';' at the very end of the content stays as its text.
+		[Fact]
+		public void UnterminatedEntityAtTheEnd_StaysText()
+		{
+			Assert.Equal("a &#65", Words("<html><body><p>a &#65"));
+			Assert.Equal("a &lt", Words("<html><body><p>a &lt"));
+			Assert.Equal("a < b &#66", Words("<html><body><p>a &lt; b &#66"));
+		}
+
 		// A sibling rule matches the element after a block that ends in a rule (hr).
 		[Fact]
 		public void SiblingRuleAfterABlockEndingInAnHr_Applies()
