@@ -358,8 +358,6 @@ internal class BlockquoteBlock : HtmlLayoutNode
         if (display)
         {
             element.ParentLayoutElement = parent;
-            // AdjustFontSize runs twice here, so any relative size is applied twice.
-            StyleResolver.AdjustFontSize(element);
             StyleResolver.AdjustFontSize(element);
             StyleResolver.UpdateLineHeight(element, context);
             TextStyle style2 = (TextStyle)element.Styles;

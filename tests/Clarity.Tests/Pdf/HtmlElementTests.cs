@@ -103,6 +103,14 @@ namespace Clarity.Tests.Pdf
 			Assert.Equal("a < b &#66", Words("<html><body><p>a &lt; b &#66"));
 		}
 
+		// A relative font size on a blockquote is taken once against its parent's size.
+		[Fact]
+		public void RelativeFontSizeOfABlockquote_IsAppliedOnce()
+		{
+			Assert.Contains("/F1 24 Tf", Render("<html><body><blockquote style=\"font-size:2em\">q</blockquote></body></html>"));
+			Assert.Contains("/F1 18 Tf", Render("<html><body><blockquote style=\"font-size:150%\">q</blockquote></body></html>"));
+		}
+
 		// A sibling rule matches the element after a block that ends in a rule (hr).
 		[Fact]
 		public void SiblingRuleAfterABlockEndingInAnHr_Applies()
