@@ -105,12 +105,15 @@ namespace HtmlElements
 			Layout.LayoutElement child = null;
 			Layout.FontSet fontSet = context.FontList.GetFont(style, context);
 			float fontSize = (float) Length2.FromSingle(style.Font.FontSize);
-			// A non-empty label attribute replaces the first content node, so the label is shown
-			// in place of the text.
+			// A non-empty label attribute replaces the first content node, if there is one, so the
+			// label is shown in place of the text.
 			if (this.optionTag.Label != null && this.optionTag.Label != string.Empty)
 			{
 				TextFragment label = new TextFragment(this.optionTag.Label.ToCharArray(), 0, this.optionTag.Label.Length, this.contents.TagList.Clone());
-				this.contents.RemoveAt(0);
+				if (this.contents.Count > 0)
+				{
+					this.contents.RemoveAt(0);
+				}
 				this.contents.AddBefore(label, 0);
 			}
 			// When there is no content, Lines stays null.
@@ -135,7 +138,7 @@ namespace HtmlElements
 						}
 						else
 						{
-							width = this.MeasureElement((Layout.HtmlTextElement) child, element, fontSet.Font, fontSize);
+							width = this.MeasureElement(child, element, fontSet.Font, fontSize);
 						}
 					}
 				}
@@ -145,9 +148,21 @@ namespace HtmlElements
 					child = this.Contents[index].BuildLayoutElement(context, element);
 					if (child != null)
 					{
-						// The line is created only when the first child builds, so a later child
-						// meets a null line if the first returned null.
-						line.Elements.Append(child);
+						// The line is created by the first child that builds, so a later child
+						// starts it when the first returned null.
+						if (line == null)
+						{
+							line = new Layout.LayoutLine(child);
+							if (indent.HasValue)
+							{
+								line.Indent = indent.Value;
+							}
+							line.IsContainBlockElement = true;
+						}
+						else
+						{
+							line.Elements.Append(child);
+						}
 						width += this.MeasureElement(child, element, fontSet.Font, fontSize);
 					}
 				}

@@ -1,4 +1,6 @@
 using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
 using Core.BelleTor.PageElements.Html;
 using Graphics.BelleTor;
 using Xunit;
@@ -20,6 +22,18 @@ namespace Clarity.Tests.Pdf
 				return stream.ToArray();
 			}
 		}
+
+		/// <summary>The page's content stream (the one that draws text).</summary>
+		private static string Content(string html)
+		{
+			var pdf = Encoding.GetEncoding("ISO-8859-1").GetString(Draw(html));
+			foreach (Match stream in Regex.Matches(pdf, @"stream\r?\n(.*?)endstream", RegexOptions.Singleline))
+				if (stream.Groups[1].Value.Contains("] TJ")) return stream.Groups[1].Value;
+			return "";
+		}
+
+		/// <summary>Text runs the page draws (one TJ per laid out run of text).</summary>
+		private static int TextRuns(string html) => Regex.Matches(Content(html), @"\] TJ").Count;
 
 		// A collapsed table with a hidden outer border whose rows have fewer cells than the widest one.
 		[Fact]
@@ -54,5 +68,16 @@ namespace Clarity.Tests.Pdf
 
 			Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, 4));
 		}
+
+		// An option whose first content builds no element, starts with an entity, or is empty but labelled.
+		[Theory]
+		[InlineData("<select><option><span style=\"display:none\">x</span>b</option></select>")]
+		[InlineData("<select><option>&lt;none&gt;</option></select>")]
+		[InlineData("<select size=\"2\"><option label=\"a\"></option><option>b</option></select>")]
+		public void OptionContent_IsDrawn(string html)
+		{
+			Assert.NotEqual(0, TextRuns(html));
+		}
+
 	}
 }
