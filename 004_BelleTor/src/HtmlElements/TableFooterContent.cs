@@ -108,7 +108,7 @@ internal class TableFooterContent:ElementList
 					{
 						Add(currentRow);
 					}
-                    break;
+                    return;
                 }
 					
 				HandleStartTag(Parser.TagName);
@@ -126,7 +126,7 @@ internal class TableFooterContent:ElementList
 						{
 							Add(currentRow);
 						}
-						break;
+						return;
 					}
 						
 					if (Parser.TagName == 442866842)
@@ -136,7 +136,7 @@ internal class TableFooterContent:ElementList
 						{
 							Add(currentRow);
 						}
-						break;
+						return;
 					}
 						
 					HandleEndTag(Parser.TagName);
@@ -148,7 +148,11 @@ internal class TableFooterContent:ElementList
 				}
 			}
 		}
-
+		// At the end of the input any implied row still open is added.
+		if (currentRow != null)
+		{
+			Add(currentRow);
+		}
 	}
 
 	/// <summary>
