@@ -120,6 +120,11 @@ namespace HtmlElements
 					parentContents.HandleText();
 				}
 			}
+			// At the end of the input any pending implicit row is added.
+			if (currentRow != null)
+			{
+				Add(currentRow);
+			}
 		}
 		
 		protected internal override void HandleStartTag(int tagName)

@@ -82,6 +82,7 @@ namespace Clarity.Tests.Pdf
 		// Loose cells of a table, or of its head, body or foot, where the input ends before the table does.
 		[Theory]
 		[InlineData("<table border=1><tfoot><td>f</td><td>g</td>")]
+		[InlineData("<table border=1><tbody><td>f</td><td>g</td>")]
 		public void CellsOutsideARowAtTheEndOfTheInput_AreKept(string html)
 		{
 			Assert.Equal(2, TextRuns(html));
