@@ -581,6 +581,10 @@ internal class TableHeadContents : ElementList {
 				parentContents.HandleText();
 			}
 		}
+		// At the end of the input a pending implicit row is added too.
+		if(currentRow!=null){
+			Add(currentRow);
+		}
 	}
 	protected internal override void HandleStartTag(int tagName){
 		switch(tagName){
