@@ -60,6 +60,11 @@ namespace HtmlElements
                 }
 
             }
+            // At the end of the input an implicit row still open is added as well.
+            if ((pendingRow) is not null)
+            {
+                Add(pendingRow);
+            }
         }
         protected internal override void HandleStartTag(int tagName)
         {

@@ -84,6 +84,7 @@ namespace Clarity.Tests.Pdf
 		[InlineData("<table border=1><tfoot><td>f</td><td>g</td>")]
 		[InlineData("<table border=1><tbody><td>f</td><td>g</td>")]
 		[InlineData("<table border=1><thead><td>f</td><td>g</td>")]
+		[InlineData("<table border=1><td>f</td><td>g</td>")]
 		public void CellsOutsideARowAtTheEndOfTheInput_AreKept(string html)
 		{
 			Assert.Equal(2, TextRuns(html));
