@@ -1164,23 +1164,23 @@ namespace HtmlElements
                 {
                     element.BackgroundImageResource = ImageCache.LoadImage(context, element.BoxStyles.Background.ImageUrl, context.BaseHtmlPath);
                 }
-                // Underline is added to the first decoration. A plain default none becomes
-                // underline, while an explicit none is kept. Strikethrough or overline that were
-                // set explicitly get underline appended as an extra entry, for example
-                // [Strikethrough] becoming [Strikethrough, Underline]. Any other value is replaced
-                // with underline.
+                // Line-through is added to the first decoration. A plain default none becomes
+                // line-through, while an explicit none is kept. Underline or overline that were
+                // set explicitly get line-through appended as an extra entry, for example
+                // [Underline] becoming [Underline, LineThrough]. Any other value is replaced
+                // with line-through.
                 switch (style.TextDecoration[0])
                 {
                 case TextDecorationKind.None:
                     if (style.IsDefaultTextDecoration)
                     {
-                        style.TextDecoration[0] = TextDecorationKind.Underline;
+                        style.TextDecoration[0] = TextDecorationKind.LineThrough;
                     }
                     break;
                 default:
-                    style.TextDecoration[0] = TextDecorationKind.Underline;
+                    style.TextDecoration[0] = TextDecorationKind.LineThrough;
                     break;
-                case TextDecorationKind.LineThrough:
+                case TextDecorationKind.Underline:
                 case TextDecorationKind.Overline:
                     {
                         if (!style.IsDefaultTextDecoration && style.TextDecoration.Length >= 1)
@@ -1189,7 +1189,7 @@ namespace HtmlElements
                             Array.Copy(style.TextDecoration, 0, decorations, 0, style.TextDecoration.Length);
                             int index = 0;
                             index = style.TextDecoration.Length;
-                            decorations[index] = TextDecorationKind.Underline;
+                            decorations[index] = TextDecorationKind.LineThrough;
                             style.TextDecoration = decorations;
                         }
                         break;

@@ -89,5 +89,13 @@ namespace Clarity.Tests.Pdf
 		{
 			Assert.Equal(2, TextRuns(html));
 		}
+
+		// Deleted text is struck through as s is, also where its line-through is written out.
+		[Fact]
+		public void DeletedText_IsStruckThrough()
+		{
+			Assert.Equal(Content("<s>x</s>"), Content("<del>x</del>"));
+			Assert.Equal(Content("<s>x</s>"), Content("<del style=\"text-decoration:line-through\">x</del>"));
+		}
 	}
 }
