@@ -59,20 +59,22 @@ namespace ImageCodecs
             this.DecodeRows();
             this.bitPosition = 0;
             int row = 0;
+            // A new image is all black, so only the pixels that show white are painted: the white
+            // runs, or with the inverted flag the black runs.
             while (row < this.image.Height)
             {
                 int column = 0;
                 while (column < this.image.Width)
                 {
-                    byte shade = 0;
+                    byte shade = byte.MaxValue;
                     if (!this.inverted)
                     {
-                        if (!this.bits[this.bitPosition])
+                        if (this.bits[this.bitPosition])
                         {
                             this.image.SetPixel(new ColorBrush(shade, shade, shade), column, row);
                         }
                     }
-                    else if (this.bits[this.bitPosition])
+                    else if (!this.bits[this.bitPosition])
                     {
                         this.image.SetPixel(new ColorBrush(byte.MaxValue, byte.MaxValue, byte.MaxValue), column, row);
                     }

@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Text;
+using Core.BelleTor.Merger;
 using Drawing;
 using ImageModels;
 using PngEncoding;
@@ -7,7 +9,8 @@ using Xunit;
 
 namespace Clarity.Tests.Pdf
 {
-	/// <summary>PNG decoding (PngEncoder.ConvertImage and the PngDecoding scanline decoders).</summary>
+	/// <summary>PNG decoding (PngEncoder.ConvertImage and the PngDecoding scanline decoders), and CCITT fax decoding
+	/// (ImageCodecs.CcittFaxDecoder and Group4FaxDecoder).</summary>
 	public class ImageTests
 	{
 		/// <summary>A PNG file: IHDR, the optional PLTE and tRNS, one IDAT holding the given filtered rows, IEND
@@ -56,6 +59,36 @@ namespace Clarity.Tests.Pdf
 			var expected = PngEncoder.ConvertImage(Png(3, 1, bitDepth, colorType, false, plain, palette), FormatCode.Default);
 			var actual = PngEncoder.ConvertImage(Png(3, 1, bitDepth, colorType, true, interlaced, palette), FormatCode.Default);
 			Assert.Equal(Pixels(expected), Pixels(actual));
+		}
+
+		/// <summary>Decodes a one-row CCITT fax image of object 4 in a one-page PDF and gives its pixels, 1 for white and
+		/// 0 for black.</summary>
+		private static string FaxRow(string decodeParms, byte[] data)
+		{
+			var latin1 = Encoding.GetEncoding(28591);
+			var objects = new[] { "<</Type/Catalog/Pages 2 0 R>>", "<</Type/Pages/Kids[3 0 R]/Count 1>>", "<</Type/Page/Parent 2 0 R/MediaBox[0 0 612 792]>>",
+				"<</Type/XObject/Subtype/Image/Width 8/Height 1/BitsPerComponent 1/ColorSpace/DeviceGray/Filter/CCITTFaxDecode/DecodeParms<<"
+				+ decodeParms + "/Columns 8>>/Length " + data.Length + ">>stream\n" + latin1.GetString(data) + "\nendstream" };
+			var pdf = new StringBuilder("%PDF-1.4\n");
+			var offsets = objects.Select((o, i) => { int at = pdf.Length; pdf.Append(i + 1 + " 0 obj\n" + o + "\nendobj\n"); return at; }).ToList();
+			int xref = pdf.Length;
+			pdf.Append("xref\n0 5\n0000000000 65535 f \n" + string.Concat(offsets.Select(o => o.ToString("D10") + " 00000 n \n")));
+			pdf.Append("trailer\n<</Size 5/Root 1 0 R>>\nstartxref\n" + xref + "\n%%EOF\n");
+			var image = new PdfImage(new MergeDocument(latin1.GetBytes(pdf.ToString())).IndirectObjects[4].GetStream());
+			Assert.True(image.TryCreateExtractor());
+			image.ImageExtractor.Decode(image);
+			var pixels = image.ImageExtractor.Image.PixelData;
+			return string.Concat(Enumerable.Range(0, 8).Select(x => pixels is RgbImage rgb ? rgb.ImageData[0][x].X / 65535 : ((IndexedImage)pixels).ImageData[0][x].First / 255));
+		}
+
+		// Eight pixels, a white run of 4 then a black run of 4: coded as a Group 4 horizontal mode (001 1011 011).
+		// BlackIs1 shows the runs the other way round.
+		[Theory]
+		[InlineData("/K -1", new byte[] { 0x36, 0xC0, 0, 0 }, "11110000")]
+		[InlineData("/K -1/BlackIs1 true", new byte[] { 0x36, 0xC0, 0, 0 }, "00001111")]
+		public void FaxImage_WhiteAndBlackRuns_DecodeToWhiteAndBlackPixels(string decodeParms, byte[] data, string pixels)
+		{
+			Assert.Equal(pixels, FaxRow(decodeParms, data));
 		}
 	}
 }
