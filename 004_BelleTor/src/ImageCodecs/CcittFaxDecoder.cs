@@ -100,17 +100,16 @@ namespace ImageCodecs
 				}
 				this.isWhite = true;
 			}
-			// Only pixels that are not white are painted black. The others keep whatever the new
-			// PixelImage holds.
+			// A new PixelImage is all black, so only the white pixels are painted.
 			this.pixelIndex = 0;
 			for (int i = 0; i < this.image.Height; i++)
 			{
 				for (int j = 0; j < this.image.Width; j++)
 				{
-					byte black = 0;
-					if (!this.whitePixels[this.pixelIndex])
+					byte white = byte.MaxValue;
+					if (this.whitePixels[this.pixelIndex])
 					{
-						this.image.SetPixel(new ColorBrush(black, black, black), j, i);
+						this.image.SetPixel(new ColorBrush(white, white, white), j, i);
 					}
 					this.pixelIndex++;
 				}

@@ -81,11 +81,12 @@ namespace Clarity.Tests.Pdf
 			return string.Concat(Enumerable.Range(0, 8).Select(x => pixels is RgbImage rgb ? rgb.ImageData[0][x].X / 65535 : ((IndexedImage)pixels).ImageData[0][x].First / 255));
 		}
 
-		// Eight pixels, a white run of 4 then a black run of 4: coded as a Group 4 horizontal mode (001 1011 011).
-		// BlackIs1 shows the runs the other way round.
+		// Eight pixels, a white run of 4 then a black run of 4: coded as a Group 4 horizontal mode (001 1011 011) and
+		// as a one-dimensional Group 3 line (1011 011). BlackIs1 shows the runs the other way round.
 		[Theory]
 		[InlineData("/K -1", new byte[] { 0x36, 0xC0, 0, 0 }, "11110000")]
 		[InlineData("/K -1/BlackIs1 true", new byte[] { 0x36, 0xC0, 0, 0 }, "00001111")]
+		[InlineData("/K 0", new byte[] { 0xB6, 0, 0, 0 }, "11110000")]
 		public void FaxImage_WhiteAndBlackRuns_DecodeToWhiteAndBlackPixels(string decodeParms, byte[] data, string pixels)
 		{
 			Assert.Equal(pixels, FaxRow(decodeParms, data));
