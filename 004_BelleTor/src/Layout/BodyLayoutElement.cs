@@ -222,18 +222,18 @@ namespace Layout
         }
 
         /// <summary>
-        /// Builds the continuation box. It shares the text styles, box styles, width and background
-        /// with this element, always opens with a top border, and its height is set from a only
-        /// when a is positive.
+        /// Builds the continuation box. It shares the text styles, width and background with this
+        /// element, takes a copy of its box styles, always opens with a top border, and its height
+        /// is set from a only when a is positive.
         /// </summary>
         private BodyLayoutElement CreateSplittedElement(Units.Length2 a)
         {
             BodyLayoutElement ai1element = (BodyLayoutElement)this.GetSplittedElement;
             ai1element.MaximumWidth = MaximumWidth;
             ai1element.Styles = textStyles;
-            // The box styles object is assigned, not copied. Setting Height on the continuation
-            // below therefore also changes BoxStyles.Height on this element.
-            ai1element.BoxStyles = BoxStyles;
+            // The box styles are copied, so setting Height on the continuation below leaves
+            // BoxStyles.Height of this element as styled.
+            ai1element.BoxStyles = (BoxStyle)BoxStyles.Clone();
 
             if (Units.Length2.NotEqual(a, Units.Length2.Zero))
             {

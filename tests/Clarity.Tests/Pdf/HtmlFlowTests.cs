@@ -1,0 +1,63 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using Core.BelleTor.PageElements.Html;
+using Graphics.BelleTor;
+using Layout;
+using Units;
+using Xunit;
+
+namespace Clarity.Tests.Pdf
+{
+	/// <summary>HTML to PDF (HtmlArea over the Layout elements): boxes that flow on to a next page, their backgrounds,
+	/// and the float manager that follows positioned elements.</summary>
+	public class HtmlFlowTests
+	{
+		private static string Draw(params HtmlArea[] areas)
+		{
+			var document = new PdfResources();
+			foreach (var area in areas)
+			{
+				var page = new PdfPage(new PageDimensions(PageSize.Letter, PageOrientation.Portrait, 50f));
+				page.Elements.Add(area);
+				document.Pages.Add(page);
+			}
+			using (var stream = new MemoryStream())
+			{
+				document.Draw(stream);
+				return Encoding.GetEncoding("ISO-8859-1").GetString(stream.ToArray());
+			}
+		}
+
+		/// <summary>A black 8-bit gray PNG of the given size, as a data address (the reader checks no CRC).</summary>
+		private static string Png(int width, int height)
+		{
+			var png = new MemoryStream();
+			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
+			void Chunk(string type, byte[] data)
+			{
+				png.Write(new[] { (byte)(data.Length >> 24), (byte)(data.Length >> 16), (byte)(data.Length >> 8), (byte)data.Length }, 0, 4);
+				png.Write(type.Select(c => (byte)c).ToArray(), 0, 4);
+				png.Write(data, 0, data.Length);
+				png.Write(new byte[4], 0, 4);
+			}
+			Chunk("IHDR", new byte[] { 0, 0, 0, (byte)width, 0, 0, 0, (byte)height, 8, 0, 0, 0, 0 });
+			Chunk("IDAT", PdfSamples.Zlib(new byte[(width + 1) * height]));
+			Chunk("IEND", new byte[0]);
+			return "data:image/png;base64," + Convert.ToBase64String(png.ToArray());
+		}
+
+		// A body 900px (675pt) high in a 300pt area runs on to a continuation, which takes the rest of the height;
+		// the body itself keeps the height it was styled with.
+		[Fact]
+		public void OverflowingBodyWithHeight_KeepsItsStyledHeight()
+		{
+			var area = new HtmlArea("<body style=\"height:900px\">" + string.Concat(Enumerable.Repeat("<p>line</p>", 40)) + "</body>", 0f, 0f, 500f, 300f);
+			Assert.True(area.HasOverflowText());
+
+			Assert.Equal(675f, area.BodyLayoutElement.MeasureRequiredHeight(Length2.FromSingle(500f)));
+		}
+	}
+}
