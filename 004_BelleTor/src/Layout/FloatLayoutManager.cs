@@ -771,9 +771,9 @@ namespace Layout
         internal FloatLayoutManager Clone()
         {
             FloatLayoutManager ar = new FloatLayoutManager();
-            // Shares the same holderIndices list with the clone, so renumbering it below also
-            // changes this manager's indices.
-            ar.holderIndices = holderIndices;
+            // The clone gets its own copy of holderIndices, so renumbering it below leaves this
+            // manager's indices as they are.
+            ar.holderIndices = new List<int>(holderIndices);
             foreach (int i in holderIndices)
             {
                 // Only holder entries are copied, with their ElementRef instances shared; the

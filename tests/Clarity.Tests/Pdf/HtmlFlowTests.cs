@@ -59,5 +59,23 @@ namespace Clarity.Tests.Pdf
 
 			Assert.Equal(675f, area.BodyLayoutElement.MeasureRequiredHeight(Length2.FromSingle(500f)));
 		}
+
+		// A manager with a waiting holder (after an ordinary element) is cloned for the next page; an in-flow element
+		// then added to the original takes the holder's place, not the ordinary element's.
+		[Fact]
+		public void ClonedFloatManager_KeepsItsHolderPositions()
+		{
+			var manager = new FloatLayoutManager();
+			var first = new DivisionElement();
+			var moved = new DivisionElement { IsInFlowElement = true };
+			manager.AddElement(first);
+			manager.AddElement(new DivisionElement { IsInFlowElementHolder = true });
+			manager.Clone();
+
+			manager.AddElement(moved);
+
+			Assert.Same(first, manager.BoundingElementList[0].Element);
+			Assert.Same(moved, manager.BoundingElementList[1].Element);
+		}
 	}
 }
