@@ -181,9 +181,9 @@ internal class BackgroundImagePainter
         // q written here is matched by the Q below.
         canvas.Write_q_(false);
 
-        // The clip rectangle is built in PDF space, where y grows upward, so its bottom edge is
-        // the tile top minus the clip start minus the slice height.
-        canvas.SetClipRectangle(pdfX + (float)slice.ClipStartX, pdfY - (float)slice.ClipStartY - (float)slice.ClipedImageHeight,
+        // The clip rectangle is the slice's area at x and y, given in layout space like the
+        // other path operators, which turn it into PDF space.
+        canvas.SetClipRectangle((float)x, (float)y,
         (float)slice.ClipedImageWidth, (float)slice.ClipedImageHeight);
 
         // The matrix scales the unit image square to the full image size and places its top-left
@@ -762,6 +762,8 @@ internal class BackgroundImagePainter
 
         if (!this.isInlineBackgroundProcessDone)
         {
+            this.remainingProgress = width;
+
             // process x axis background calculations
             if (style.Background.Position.XUnit == LengthUnit.Percent)
             {
@@ -874,11 +876,32 @@ internal class BackgroundImagePainter
             clipY = offsetY;
         }
 
-        // Unlike repeat-x, this path stores no carry-over offsets and does not reduce
-        // remainingProgress.
         if (canDraw)
         {
             this.PaintTiles(canvas, clipX, clipY, x, y, sliceWidth, height);
+        }
+
+        if (!this.IsBlockElementResource)
+        {
+            offsetX = clipX;
+            offsetY = clipY;
+
+            if (offsetX >= imageWidth)
+            {
+                offsetX = offsetX - imageWidth;
+            }
+
+            if (offsetY >= imageHeight)
+            {
+                offsetY = offsetY - imageHeight;
+            }
+        }
+
+        remainingProgress = remainingProgress - progressStep;
+
+        if (remainingProgress <= (Length2)0.01)
+        {
+            isInlineBackgroundProcessDone = false;
         }
     }
 

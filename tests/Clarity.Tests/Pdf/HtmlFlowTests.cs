@@ -49,6 +49,36 @@ namespace Clarity.Tests.Pdf
 			return "data:image/png;base64," + Convert.ToBase64String(png.ToArray());
 		}
 
+		// A background image tile is clipped to the place where it is drawn (the clip rectangle's corner is the
+		// tile's corner), not to a rectangle at the page's foot.
+		[Fact]
+		public void BackgroundTile_IsClippedWhereItIsDrawn()
+		{
+			var pdf = Draw(new HtmlArea("<div style=\"width:100px;height:40px;background-image:url(" + Png(8, 7)
+				+ ");background-repeat:no-repeat\">x</div>", 0f, 0f, 500f, 680f));
+
+			var tile = Regex.Match(pdf, @"(\S+) (\S+) \S+ \S+ re\nW\nn\n\S+ 0 0 \S+ (\S+) (\S+) cm\n/X\d+ Do");
+			Assert.True(tile.Success);
+			Assert.Equal(tile.Groups[3].Value + " " + tile.Groups[4].Value, tile.Groups[1].Value + " " + tile.Groups[2].Value);
+		}
+
+		// A body with a repeat-y background 12px from the left runs on to a second page, where the same painter paints
+		// it again; each page paints the body's whole width as one piece (the progress step). Both columns are 9pt in.
+		[Fact]
+		public void RepeatYBackground_PaintedAgain_KeepsItsPosition()
+		{
+			var area = new HtmlArea("<body style=\"background-image:url(" + Png(8, 9) + ");background-repeat:repeat-y;background-position:12px 0\">"
+				+ string.Concat(Enumerable.Repeat("<p>line</p>", 12)) + "</body>", 0f, 0f, 500f, 100f);
+			Assert.True(area.HasOverflowText());
+			area.BodyLayoutElement.BackgroundImageResource.SetProgressStep(Length2.FromSingle(500f));
+
+			var pdf = Draw(area, area.GetOverflowHtmlArea(0f, 0f));
+
+			var columns = Regex.Matches(pdf, @"6 0 0 6\.75 (\S+) \S+ cm").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+			Assert.Equal(30, columns.Count);
+			Assert.All(columns, x => Assert.Equal("59", x));
+		}
+
 		// A body 900px (675pt) high in a 300pt area runs on to a continuation, which takes the rest of the height;
 		// the body itself keeps the height it was styled with.
 		[Fact]
