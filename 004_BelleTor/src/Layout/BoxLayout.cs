@@ -864,14 +864,13 @@ namespace Layout
 										cellElement.Height = Length2.Add(cellElement.Height,heightToAdd);
 
 										// A row's Y is moved only once an earlier row has been
-										// expanded; the counter is never raised above its starting
-										// zero here, so as written rows are resized but not moved.
+										// expanded; the counter counts the rows expanded so far.
 										if(((TableBox)cellElement).RowIndex > 0 && expandedCount > 0)
 										{
 											totalPreHeight = Length2.Add(totalPreHeight,heightToAdd);
 											activeElementsLine.Y = Length2.Add(activeElementsLine.Y,totalPreHeight);
-											expandedCount = expandedCount+1;
 										}
+										expandedCount = expandedCount+1;
 										ExpandLinesPartially(cellElement.Lines,cellElement.Height, ref expandedCount);
 									}
 									break;
