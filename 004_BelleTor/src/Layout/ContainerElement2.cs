@@ -69,8 +69,8 @@ namespace Layout
             {
                 paragraph = structure;
             }
-            // Only Normal and Next fragments record a relation, keyed by this instance's hash
-            // code.
+            // Only a whole box or its first piece records a relation, keyed by this instance's
+            // hash code.
             if (this.Relation == ResultKind.None || this.Relation == ResultKind.First)
             {
                 relations.Add(new RelationEntry(this.GetHashCode(), paragraph));
