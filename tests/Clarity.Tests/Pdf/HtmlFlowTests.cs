@@ -31,22 +31,10 @@ namespace Clarity.Tests.Pdf
 			}
 		}
 
-		/// <summary>A black 8-bit gray PNG of the given size, as a data address (the reader checks no CRC).</summary>
+		/// <summary>A black 8-bit gray PNG of the given size, as a data address.</summary>
 		private static string Png(int width, int height)
 		{
-			var png = new MemoryStream();
-			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
-			void Chunk(string type, byte[] data)
-			{
-				png.Write(new[] { (byte)(data.Length >> 24), (byte)(data.Length >> 16), (byte)(data.Length >> 8), (byte)data.Length }, 0, 4);
-				png.Write(type.Select(c => (byte)c).ToArray(), 0, 4);
-				png.Write(data, 0, data.Length);
-				png.Write(new byte[4], 0, 4);
-			}
-			Chunk("IHDR", new byte[] { 0, 0, 0, (byte)width, 0, 0, 0, (byte)height, 8, 0, 0, 0, 0 });
-			Chunk("IDAT", PdfSamples.Zlib(new byte[(width + 1) * height]));
-			Chunk("IEND", new byte[0]);
-			return "data:image/png;base64," + Convert.ToBase64String(png.ToArray());
+			return "data:image/png;base64," + Convert.ToBase64String(ImageTests.Png(width, height, 8, 0, false, new byte[(width + 1) * height]));
 		}
 
 		// A background image tile is clipped to the place where it is drawn (the clip rectangle's corner is the

@@ -15,7 +15,7 @@ namespace Clarity.Tests.Pdf
 	{
 		/// <summary>A PNG file: IHDR, the optional PLTE and tRNS, one IDAT holding the given filtered rows, IEND
 		/// (the reader checks no CRC, so zeros stand in).</summary>
-		private static byte[] Png(int width, int height, int bitDepth, int colorType, bool interlaced, byte[] rows, byte[] palette = null, byte[] transparency = null)
+		internal static byte[] Png(int width, int height, int bitDepth, int colorType, bool interlaced, byte[] rows, byte[] palette = null, byte[] transparency = null)
 		{
 			var png = new MemoryStream();
 			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
