@@ -129,6 +129,21 @@ namespace Clarity.Tests.Pdf
 			return pdf.Substring(start, end - start);
 		}
 
+		// A relative font size scales against an enclosing relative size once that is resolved: 12 x 2 x 1.5.
+		[Theory]
+		[InlineData("<div style=\"font-size:2em\"><span style=\"font-size:1.5em\">M</span></div>")]
+		[InlineData("<div style=\"font-size:200%\"><p><span style=\"font-size:150%\">M</span></p></div>")]
+		public void NestedRelativeFontSizesMultiply(string html)
+		{
+			PdfResources document = new PdfResources();
+			PdfPage page = new PdfPage(new PageDimensions(612, 792, 36));
+			page.Elements.Add(new HtmlArea(html, 0, 0, 500, 700));
+			document.Pages.Add(page);
+			MemoryStream stream = new MemoryStream();
+			document.Draw(stream);
+			Assert.Contains(" 36 Tf", Encoding.ASCII.GetString(stream.ToArray()));
+		}
+
 		// A rich-text style written as CSS usually is: a space after each colon, fractional point sizes.
 		[Fact]
 		public void RichTextStyleTakesSpacedEntriesAndFractionalSizes()

@@ -526,19 +526,16 @@ namespace App.Html.Styling
                 case LengthUnit.Percent:
                     inheritedSize = GetInheritedFontSize(element);
                     style.Font.FontSize = Units.Length2.Convert(inheritedSize * ((float)Units.Length2.Convert(style.Font.PercentageValue) / 100f));
-                    // The size is now absolute, so the own-size flag is cleared and a second pass
-                    // will not scale it again.
-                    element.OwnFontSize = false;
+                    // The size is now absolute and its unit becomes points below, so a second pass
+                    // will not scale it again; the own-size flag stays for the descendants to read.
                     break;
                 case LengthUnit.Ems:
                     inheritedSize = GetInheritedFontSize(element);
                     style.Font.FontSize = Units.Length2.Convert(inheritedSize * (float)Units.Length2.Convert(style.Font.FontSize));
-                    element.OwnFontSize = false;
                     break;
                 case LengthUnit.Exs:
                     inheritedSize = GetInheritedFontSize(element);
                     style.Font.FontSize = Units.Length2.Convert(inheritedSize * ((float)Units.Length2.Convert(style.Font.FontSize) / 2f));
-                    element.OwnFontSize = false;
                     break;
                 default:
                     // The maximum and minimum length values act as markers for stepping up and
