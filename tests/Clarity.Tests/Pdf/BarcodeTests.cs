@@ -1,5 +1,7 @@
 using System.IO;
+using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using Barcodes;
 using BelleTor.LayoutEngine;
 using BelleTor.LayoutEngine.LayoutElements;
@@ -71,6 +73,35 @@ namespace Clarity.Tests.Pdf
 			var pdf = new MemoryStream();
 			layout.Layout().Draw(pdf);
 			Assert.Contains(" 200 665 cm", Encoding.ASCII.GetString(pdf.ToArray()));
+		}
+
+		// Lays out one template barcode, given its tag and attributes, after setting the named layout element
+		// properties; returns the PDF's cm operators and whether a barcode image was drawn.
+		private static string LayOutBarcode(string element, params object[] properties)
+		{
+			string dlex = "<document version=\"2.0\"><page id=\"p\" margins=\"0\"><elements><" + element
+				+ " id=\"b\"/></elements></page></document>";
+			var layout = new DocumentLayout(new DlexDocument(Encoding.ASCII.GetBytes(dlex)));
+			var target = layout.GetLayoutElementById("b");
+			for (int i = 0; i < properties.Length; i += 2)
+				target.GetType().GetProperty((string)properties[i]).SetValue(target, properties[i + 1]);
+			var pdf = new MemoryStream();
+			layout.Layout().Draw(pdf);
+			string text = Encoding.ASCII.GetString(pdf.ToArray());
+			return string.Join("|", Regex.Matches(text, @"[-\d. ]+ cm").Cast<Match>().Select(m => m.Value)) + (text.Contains("BI /W") ? "|image" : "");
+		}
+
+		// A barcode moved, resized or turned before layout is drawn as one placed so in the template, and one
+		// without a value draws nothing.
+		[Theory]
+		[InlineData("linearBarcode type=\"Code128\"")]
+		public void BarcodeLayout_FollowsElementPlacementAndMissingValue(string tag)
+		{
+			string placed = LayOutBarcode(tag + " value=\"ABC123\" x=\"200\" y=\"100\" width=\"120\" height=\"80\" angle=\"90\"");
+			Assert.Contains("0 -1 1 0 ", placed);
+			Assert.Equal(placed, LayOutBarcode(tag + " value=\"ABC123\" x=\"10\" y=\"20\" width=\"300\" height=\"100\"",
+				"X", 200f, "Y", 100f, "Width", 120f, "Height", 80f, "Angle", 90f));
+			Assert.DoesNotContain("image", LayOutBarcode(tag + " x=\"10\" y=\"20\" width=\"300\" height=\"100\""));
 		}
 	}
 }

@@ -62,7 +62,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 
 			// The aggregate functions are registered with the layout part so they accumulate as
 			// data is laid out. Without this the deferred value would never receive its totals.
-			if ((this.barcodeValue.HasAggregateFunctions))
+			if (this.barcodeValue != null && (this.barcodeValue.HasAggregateFunctions))
 			{
 				scope.LayoutPart.AggregateFunctionLists.Add(this.barcodeValue.AggregateFunctions);
 			}
@@ -78,7 +78,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 				// Inside a LayoutBody, the aggregates are tied to that body. Arrange uses a
 				// non-null SubReport to send page-level values to the body's list instead of the
 				// fixed layout's list.
-				if ((scope is LayoutBody) && this.barcodeValue.HasAggregateFunctions)
+				if ((scope is LayoutBody) && this.barcodeValue != null && this.barcodeValue.HasAggregateFunctions)
 				{
 					this.barcodeValue.AggregateFunctions.SubReport = ((LayoutBody)(scope));
 				}
@@ -94,13 +94,14 @@ namespace BelleTor.LayoutEngine.LayoutElements
 		{
 			
 			SegmentParser value = this.barcodeInfo.BarcodeValue;
-			BarCodeElement barcode = this.CreateBarcode(context);
 
 			// A template without a value adds nothing and raises no events.
 			if (((value == null)))
 			{
 				return;
 			}
+			BarCodeElement barcode = this.CreateBarcode(context);
+			barcode.Angle = this.angle;
 
 			BarcodeElement2 element;
 
@@ -189,13 +190,13 @@ namespace BelleTor.LayoutEngine.LayoutElements
 				
 				// The value is set before alignment, so AlignHorizontal works from the final text
 				// after any handler change. The text sets the barcode's symbol width, and the
-				// template width is the box it is aligned within.
+				// element's width is the box it is aligned within.
 				barcode.Value = new string(text);
 				
 				// A default Align means no alignment, and the barcode stays at its template X.
 				if (this.barcodeInfo.Align != default)
 				{
-					this.AlignHorizontal(barcode, this.barcodeInfo.Align, ((float)(Length2.Convert(this.barcodeInfo.Width))));
+					this.AlignHorizontal(barcode, this.barcodeInfo.Align, ((float)(Length2.Convert(this.width))));
 				}
 				
 				element = new BarcodeElement2(barcode, this);
