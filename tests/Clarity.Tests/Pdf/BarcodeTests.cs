@@ -95,6 +95,7 @@ namespace Clarity.Tests.Pdf
 		// without a value draws nothing.
 		[Theory]
 		[InlineData("linearBarcode type=\"Code128\"")]
+		[InlineData("dataMatrixBarcode")]
 		public void BarcodeLayout_FollowsElementPlacementAndMissingValue(string tag)
 		{
 			string placed = LayOutBarcode(tag + " value=\"ABC123\" x=\"200\" y=\"100\" width=\"120\" height=\"80\" angle=\"90\"");

@@ -163,7 +163,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
             width = dataMatrix.Width;
             height = dataMatrix.Height;
             dataMatrixData = dataMatrix;
-            if (dataMatrixData.BarcodeValue.HasAggregateFunctions)
+            if (dataMatrixData.BarcodeValue != null && dataMatrixData.BarcodeValue.HasAggregateFunctions)
             {
                 scope.LayoutPart.AggregateFunctionLists.Add(dataMatrixData.BarcodeValue.AggregateFunctions);
             }
@@ -173,7 +173,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
             // so Arrange later routes page-level values to that body instead of the fixed layout.
             if (scope.AllowPageAggregateFunctions)
             {
-                if ((scope is LayoutBody) && dataMatrixData.BarcodeValue.HasAggregateFunctions)
+                if ((scope is LayoutBody) && dataMatrixData.BarcodeValue != null && dataMatrixData.BarcodeValue.HasAggregateFunctions)
                 {
                     dataMatrixData.BarcodeValue.AggregateFunctions.SubReport = (LayoutBody) scope;
                 } 
@@ -187,14 +187,15 @@ namespace BelleTor.LayoutEngine.LayoutElements
         }
 
         /// <summary>
-        /// Builds the barcode at the data's X and Y with an empty value; the value is set either
-        /// here or later when aggregates resolve.
+        /// Builds the barcode at the element's X, Y and angle with an empty value; the value is set
+        /// either here or later when aggregates resolve.
         /// </summary>
         internal override void Arrange(ReportRendering.ElementCollection collection, LayoutContext context)
         {
             SegmentParser barcodeValue = dataMatrixData.BarcodeValue;
-            BarcodeWithPlacement barcode = new BarcodeWithPlacement("", (float) Length2.Convert(dataMatrixData.X), (float) Length2.Convert(dataMatrixData.Y));
+            BarcodeWithPlacement barcode = new BarcodeWithPlacement("", (float) Length2.Convert(x), (float) Length2.Convert(y));
             barcode.Color = dataMatrixData.BarColor.GetColor(context);
+            barcode.Angle = angle;
             if (dataMatrixData.XDimension.HasValue)
             {
                 barcode.XDimension = dataMatrixData.XDimension.Value;
@@ -278,11 +279,11 @@ namespace BelleTor.LayoutEngine.LayoutElements
                 // Width or Height.
                 if (dataMatrixData.Align != Graphics.BelleTor.HorizontalAlignment.Left)
                 {
-                    base.AlignHorizontal(barcode, dataMatrixData.Align, (float) Length2.Convert(dataMatrixData.Width));
+                    base.AlignHorizontal(barcode, dataMatrixData.Align, (float) Length2.Convert(width));
                 }
                 if (dataMatrixData.VAlign != VerticalAlign.Top)
                 {
-                    base.AlignVertical(barcode, dataMatrixData.VAlign, (float) Length2.Convert(dataMatrixData.Height));
+                    base.AlignVertical(barcode, dataMatrixData.VAlign, (float) Length2.Convert(height));
                 }
                 if (valueSet != null)
                 {
