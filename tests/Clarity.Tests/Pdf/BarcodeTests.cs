@@ -95,6 +95,7 @@ namespace Clarity.Tests.Pdf
 		// without a value draws nothing.
 		[Theory]
 		[InlineData("linearBarcode type=\"Code128\"")]
+		[InlineData("pdf417Barcode")]
 		[InlineData("dataMatrixBarcode")]
 		public void BarcodeLayout_FollowsElementPlacementAndMissingValue(string tag)
 		{

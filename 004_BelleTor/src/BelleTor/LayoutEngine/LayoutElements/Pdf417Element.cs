@@ -78,7 +78,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 			this.source = pdf417;
 
 			// Only a value with aggregate functions adds its function list to the layout part.
-			if (this.source.BarcodeValue.HasAggregateFunctions)
+			if (this.source.BarcodeValue != null && this.source.BarcodeValue.HasAggregateFunctions)
 				scope.LayoutPart.AggregateFunctionLists.Add(this.source.BarcodeValue.AggregateFunctions);
 
 			scope.LayoutPart.DocumentLayout.RegisterElement(pdf417.Id, this);
@@ -89,7 +89,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 			// value's functions. Other scopes record the element id as a detail element.
 			if (scope.AllowPageAggregateFunctions)
 			{
-				if (this.scope is LayoutBody && this.source.BarcodeValue.HasAggregateFunctions)
+				if (this.scope is LayoutBody && this.source.BarcodeValue != null && this.source.BarcodeValue.HasAggregateFunctions)
 					this.source.BarcodeValue.AggregateFunctions.SubReport = (LayoutBody)this.scope;
 			}
 			else
@@ -102,8 +102,8 @@ namespace BelleTor.LayoutEngine.LayoutElements
 		{
 			DataBinding.SegmentParser barcodeValue = this.source.BarcodeValue;
 
-			// The barcode starts with an empty value and is positioned from the element's
-			// coordinates. When XDimension is missing it falls back to 1.0.
+			// The barcode starts with an empty value and is positioned and turned from the element's
+			// coordinates and angle. When XDimension is missing it falls back to 1.0.
 			BelleTor.PageElements.BarCoding.Pdf417Barcode element =
 				new BelleTor.PageElements.BarCoding.Pdf417Barcode(
 					"", 
@@ -113,6 +113,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 					this.source.XDimension == null ? 1.0f : (float)this.source.XDimension.Value); 
 			// The colour is evaluated against the layout writer on each arrange.
 			element.Color = this.source.BarColor.GetColor(layoutWriter);
+			element.Angle = this.angle;
 			if (this.source.XDimension != null)
 				element.XDimension = this.source.XDimension.Value;
 			
