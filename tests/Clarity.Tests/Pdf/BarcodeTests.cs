@@ -97,6 +97,7 @@ namespace Clarity.Tests.Pdf
 		[InlineData("linearBarcode type=\"Code128\"")]
 		[InlineData("pdf417Barcode")]
 		[InlineData("dataMatrixBarcode")]
+		[InlineData("aztecBarcode")]
 		public void BarcodeLayout_FollowsElementPlacementAndMissingValue(string tag)
 		{
 			string placed = LayOutBarcode(tag + " value=\"ABC123\" x=\"200\" y=\"100\" width=\"120\" height=\"80\" angle=\"90\"");

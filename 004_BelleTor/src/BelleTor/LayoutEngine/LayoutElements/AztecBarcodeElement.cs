@@ -163,7 +163,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
             width = aztec.Width;
             height = aztec.Height;
             aztecData = aztec;
-            if (aztecData.BarcodeValue.HasAggregateFunctions)
+            if (aztecData.BarcodeValue != null && aztecData.BarcodeValue.HasAggregateFunctions)
             {
                 scope.LayoutPart.AggregateFunctionLists.Add(aztecData.BarcodeValue.AggregateFunctions);
             }
@@ -173,7 +173,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
             // so Arrange later routes page-level values to that body instead of the fixed layout.
             if (scope.AllowPageAggregateFunctions)
             {
-                if ((scope is LayoutBody) && aztecData.BarcodeValue.HasAggregateFunctions)
+                if ((scope is LayoutBody) && aztecData.BarcodeValue != null && aztecData.BarcodeValue.HasAggregateFunctions)
                 {
                     aztecData.BarcodeValue.AggregateFunctions.SubReport = (LayoutBody) scope;
                 } 
@@ -187,18 +187,19 @@ namespace BelleTor.LayoutEngine.LayoutElements
         }
 
         /// <summary>
-        /// Builds the barcode at the data's X and Y with an empty value; the value is set either
-        /// here or later when aggregates resolve.
+        /// Builds the barcode at the element's X, Y and angle with an empty value; the value is set
+        /// either here or later when aggregates resolve.
         /// </summary>
         internal override void Arrange(ReportRendering.ElementCollection collection, LayoutContext context)
         {
             SegmentParser barcodeValue = aztecData.BarcodeValue;
-            AztecBarcode barcode = new AztecBarcode("", (float) Length2.Convert(aztecData.X), (float) Length2.Convert(aztecData.Y), AztecSymbolSize.Auto);
+            AztecBarcode barcode = new AztecBarcode("", (float) Length2.Convert(x), (float) Length2.Convert(y), AztecSymbolSize.Auto);
             if (aztecData.XDimension.HasValue)
             {
                 barcode.XDimension = aztecData.XDimension.Value;
             }
             barcode.Color = aztecData.BarColor.GetColor(context);
+            barcode.Angle = angle;
             // Without a value source nothing is added and no events are raised, although the
             // barcode object was already built.
             if (barcodeValue == null)
@@ -276,11 +277,11 @@ namespace BelleTor.LayoutEngine.LayoutElements
                 // Width or Height.
                 if (aztecData.Align != Graphics.BelleTor.HorizontalAlignment.Left)
                 {
-                    base.AlignHorizontal(barcode, aztecData.Align, (float) Length2.Convert(aztecData.Width));
+                    base.AlignHorizontal(barcode, aztecData.Align, (float) Length2.Convert(width));
                 }
                 if (aztecData.VAlign != VerticalAlign.Top)
                 {
-                    base.AlignVertical(barcode, aztecData.VAlign, (float) Length2.Convert(aztecData.Height));
+                    base.AlignVertical(barcode, aztecData.VAlign, (float) Length2.Convert(height));
                 }
                 if (valueSet != null)
                 {
