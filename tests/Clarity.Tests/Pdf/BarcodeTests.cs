@@ -98,6 +98,7 @@ namespace Clarity.Tests.Pdf
 		[InlineData("pdf417Barcode")]
 		[InlineData("dataMatrixBarcode")]
 		[InlineData("aztecBarcode")]
+		[InlineData("qrCode")]
 		public void BarcodeLayout_FollowsElementPlacementAndMissingValue(string tag)
 		{
 			string placed = LayOutBarcode(tag + " value=\"ABC123\" x=\"200\" y=\"100\" width=\"120\" height=\"80\" angle=\"90\"");

@@ -41,7 +41,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 			height = QRCode.Height;
 			dlexQrCode = QRCode;
 			// Registers the value's aggregate functions with the layout part so they are tracked.
-			if (dlexQrCode.BarcodeValue.HasAggregateFunctions)
+			if (dlexQrCode.BarcodeValue != null && dlexQrCode.BarcodeValue.HasAggregateFunctions)
 			{
 				scope.LayoutPart.AggregateFunctionLists.Add(dlexQrCode.BarcodeValue.AggregateFunctions);
 			}
@@ -51,7 +51,7 @@ namespace BelleTor.LayoutEngine.LayoutElements
 			// Arrange then queues to that body instead of to the FixedLayout.
 			if (scope.AllowPageAggregateFunctions)
 			{
-				if (scope is LayoutBody && dlexQrCode.BarcodeValue.HasAggregateFunctions)
+				if (scope is LayoutBody && dlexQrCode.BarcodeValue != null && dlexQrCode.BarcodeValue.HasAggregateFunctions)
 				{
 					dlexQrCode.BarcodeValue.AggregateFunctions.SubReport = (LayoutBody)scope;
 				}
@@ -70,13 +70,14 @@ namespace BelleTor.LayoutEngine.LayoutElements
 			// is used only when an XDimension is set.
 			if (!dlexQrCode.XDimension.HasValue)
 			{
-				barcode = new QrCodeBarcode("", (float)Units.Length2.ToDouble(dlexQrCode.X), (float)Units.Length2.ToDouble(dlexQrCode.Y), QrEncoding.Auto, QrErrorCorrectionLevel.L, dlexQrCode.Version);
+				barcode = new QrCodeBarcode("", (float)Units.Length2.ToDouble(x), (float)Units.Length2.ToDouble(y), QrEncoding.Auto, QrErrorCorrectionLevel.L, dlexQrCode.Version);
 			}
 			else
 			{
-				barcode = new QrCodeBarcode("", (float)Units.Length2.ToDouble(dlexQrCode.X), (float)Units.Length2.ToDouble(dlexQrCode.Y), dlexQrCode.XDimension.Value, QrEncoding.Auto, QrErrorCorrectionLevel.L, dlexQrCode.Version);
+				barcode = new QrCodeBarcode("", (float)Units.Length2.ToDouble(x), (float)Units.Length2.ToDouble(y), dlexQrCode.XDimension.Value, QrEncoding.Auto, QrErrorCorrectionLevel.L, dlexQrCode.Version);
 			}
 			barcode.Color = dlexQrCode.BarColor.GetColor(layoutContext);
+			barcode.Angle = angle;
 			// A null value returns before anything is added, and LaidOut is not raised.
 			if (value == null)
 			{
@@ -150,15 +151,14 @@ namespace BelleTor.LayoutEngine.LayoutElements
 				qrCodeElement = new ReportRendering.QrCodeElement(barcode, this);
 				text = new string(array);
 				qrCodeElement.Barcode.SetValue(text, QrEncoding.Auto, dlexQrCode.Version);
-				// Alignment uses Width and Height from the definition, not from this element's
-				// properties.
+				// Alignment uses this element's Width and Height.
 				if (dlexQrCode.Align != 0)
 				{
-					AlignHorizontal(barcode, dlexQrCode.Align, (float)Units.Length2.ToDouble(dlexQrCode.Width));
+					AlignHorizontal(barcode, dlexQrCode.Align, (float)Units.Length2.ToDouble(width));
 				}
 				if (dlexQrCode.VAlign != VerticalAlign.Top)
 				{
-					AlignVertical(barcode, dlexQrCode.VAlign, (float)Units.Length2.ToDouble(dlexQrCode.Height));
+					AlignVertical(barcode, dlexQrCode.VAlign, (float)Units.Length2.ToDouble(height));
 				}
 				// Raised before the element is added to the collection.
 				if (ValueSet != null)
