@@ -243,6 +243,7 @@ namespace PdfMerging
                     }
                 }
 
+                visitedPositions.Add((int)XRefStmPostion);
                 xrefPositions.Add(XRefStmPostion);
                 source.SeekTo(XRefStmPostion);
                 ReadXref(source, reader);
@@ -253,6 +254,11 @@ namespace PdfMerging
         {
             XRefStreamReader streamReader = new XRefStreamReader(this);
             long XRefStmPosition = streamReader.ReadStream(source, reader);
+            if (XRefStmPosition > 0L && visitedPositions.IndexOf((int)XRefStmPosition) != visitedPositions.LastIndexOf((int)XRefStmPosition))
+            {
+                throw new Core.BelleTor.Merger.MergeException("Invalid PDF File. Xref positions are repeated");
+            }
+            visitedPositions.Add((int)XRefStmPosition);
 
             if (streamReader.XRefStm > 0L)
             {

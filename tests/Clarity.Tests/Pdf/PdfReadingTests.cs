@@ -188,6 +188,21 @@ namespace Clarity.Tests.Pdf
 			Assert.Equal(1, new MergeDocument(stream).Pages.Count);
 		}
 
+		// A trailer or cross-reference stream whose /Prev leads back to a section already read (here its own) is
+		// reported as a damaged file.
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void Open_PrevLinkBackToASectionRead_IsReported(bool xrefStream)
+		{
+			var path = xrefStream ? Path.GetTempFileName() : Write("", "<<>>");
+			if (xrefStream) PdfSamples.WithObjectStream(path, "A");
+			var text = File.ReadAllText(path, Latin1);
+			var section = text.Substring(text.LastIndexOf("startxref\n", StringComparison.Ordinal) + 10).Split('\n')[0];
+			File.WriteAllText(path, text.Replace("/Root 1 0 R", "/Root 1 0 R/Prev " + section), Latin1);
+			Assert.Throws<MergeException>(() => new MergeDocument(path));
+		}
+
 		/// <summary>A stream object of the given length, which pushes what follows it along or makes the file
 		/// larger than 128 KB, so that it is read in 32 KB segments.</summary>
 		private static string Padding(int length) => Stream("", Enumerable.Repeat((byte)32, length).ToArray());
