@@ -35,9 +35,12 @@ namespace PngDecoding
                         brush = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
                         image.SetPixel(brush, x, y);
                         x++;
-                        paletteIndex = (ushort) ((((ushort) row[byteIndex]) & 0x0f) * 3);
-                        brush = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                        image.SetPixel(brush, x, y);
+                        if (x < this.width)
+                        {
+                            paletteIndex = (ushort) ((((ushort) row[byteIndex]) & 0x0f) * 3);
+                            brush = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                            image.SetPixel(brush, x, y);
+                        }
                         x++;
                     }
                     previousRow = row;

@@ -61,6 +61,18 @@ namespace Clarity.Tests.Pdf
 			Assert.Equal(Pixels(expected), Pixels(actual));
 		}
 
+		// The bits after a row's last pixel are padding and may hold anything: a one-pixel palette image whose
+		// padding bits are all set decodes like one whose padding is clear, though they name no palette entry.
+		[Theory]
+		[InlineData(4, 0x0F)]
+		public void PaletteImage_PaddingBitsAfterTheLastPixel_AreIgnored(int bitDepth, byte padded)
+		{
+			var palette = new byte[] { 10, 20, 30 };
+			var expected = PngEncoder.ConvertImage(Png(1, 1, bitDepth, 3, false, new byte[] { 0, 0 }, palette), FormatCode.Default);
+			var actual = PngEncoder.ConvertImage(Png(1, 1, bitDepth, 3, false, new byte[] { 0, padded }, palette), FormatCode.Default);
+			Assert.Equal(Pixels(expected), Pixels(actual));
+		}
+
 		/// <summary>Decodes a one-row CCITT fax image of object 4 in a one-page PDF and gives its pixels, 1 for white and
 		/// 0 for black.</summary>
 		private static string FaxRow(string decodeParms, byte[] data)
