@@ -63,18 +63,27 @@ namespace PngDecoding
                         data.SetPixel(color, coloumn, rowindex);
 
 
-                        paletteIndex = (ushort)(((currentRow[Column_index] & 0x30) >> 4) * 3);
-                        color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                        data.SetPixel(color, coloumn + 1, rowindex);
+                        if (coloumn + 1 < _col8count)
+                        {
+                            paletteIndex = (ushort)(((currentRow[Column_index] & 0x30) >> 4) * 3);
+                            color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                            data.SetPixel(color, coloumn + 1, rowindex);
+                        }
 
 
-                        paletteIndex = (ushort)(((currentRow[Column_index] & 0xC) >> 2) * 3);
-                        color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                        data.SetPixel(color, coloumn + 2, rowindex);
+                        if (coloumn + 2 < _col8count)
+                        {
+                            paletteIndex = (ushort)(((currentRow[Column_index] & 0xC) >> 2) * 3);
+                            color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                            data.SetPixel(color, coloumn + 2, rowindex);
+                        }
 
-                        paletteIndex = (ushort)((currentRow[Column_index] & 0x3) * 3);
-                        color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
-                        data.SetPixel(color, coloumn + 3, rowindex);
+                        if (coloumn + 3 < _col8count)
+                        {
+                            paletteIndex = (ushort)((currentRow[Column_index] & 0x3) * 3);
+                            color = new ImageLoading.ColorBrush(this.ImageData.Palettte[paletteIndex], this.ImageData.Palettte[paletteIndex + 1], this.ImageData.Palettte[paletteIndex + 2]);
+                            data.SetPixel(color, coloumn + 3, rowindex);
+                        }
 
 
                         Column_index++;
