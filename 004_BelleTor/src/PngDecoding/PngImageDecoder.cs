@@ -44,27 +44,41 @@ namespace PngDecoding {
 						index = (byte) ((((row[byteIndex] & 128) > 0) ? 3 : 0));
 						brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
 						image.SetPixel(brush, x, y);
-						index = (byte) ((((row[byteIndex] & 64) > 0) ? 3 : 0));
-						brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
-						image.SetPixel(brush, x + 1, y);
-						index = (byte) ((((row[byteIndex] & 32) > 0) ? 3 : 0));
-						brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
-						image.SetPixel(brush, x + 2, y);
-						index = (byte) ((((row[byteIndex] & 16) > 0) ? 3 : 0));
-						brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
-						image.SetPixel(brush, x + 3, y);
-						index = (byte) ((((row[byteIndex] & 8) > 0) ? 3 : 0));
-						brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
-						image.SetPixel(brush, x + 4, y);
-						index = (byte) ((((row[byteIndex] & 4) > 0) ? 3 : 0));
-						brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
-						image.SetPixel(brush, x + 5, y);
-						index = (byte) ((((row[byteIndex] & 2) > 0) ? 3 : 0));
-						brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
-						image.SetPixel(brush, x + 6, y);
-						index = (byte) ((((row[byteIndex] & 1) > 0) ? 3 : 0));
-						brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
-						image.SetPixel(brush, x + 7, y);
+						if (x + 1 < width) {
+							index = (byte) ((((row[byteIndex] & 64) > 0) ? 3 : 0));
+							brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+							image.SetPixel(brush, x + 1, y);
+						}
+						if (x + 2 < width) {
+							index = (byte) ((((row[byteIndex] & 32) > 0) ? 3 : 0));
+							brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+							image.SetPixel(brush, x + 2, y);
+						}
+						if (x + 3 < width) {
+							index = (byte) ((((row[byteIndex] & 16) > 0) ? 3 : 0));
+							brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+							image.SetPixel(brush, x + 3, y);
+						}
+						if (x + 4 < width) {
+							index = (byte) ((((row[byteIndex] & 8) > 0) ? 3 : 0));
+							brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+							image.SetPixel(brush, x + 4, y);
+						}
+						if (x + 5 < width) {
+							index = (byte) ((((row[byteIndex] & 4) > 0) ? 3 : 0));
+							brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+							image.SetPixel(brush, x + 5, y);
+						}
+						if (x + 6 < width) {
+							index = (byte) ((((row[byteIndex] & 2) > 0) ? 3 : 0));
+							brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+							image.SetPixel(brush, x + 6, y);
+						}
+						if (x + 7 < width) {
+							index = (byte) ((((row[byteIndex] & 1) > 0) ? 3 : 0));
+							brush = new ImageLoading.ColorBrush(ImageData.Palettte[index], ImageData.Palettte[index + 1], ImageData.Palettte[index + 2]);
+							image.SetPixel(brush, x + 7, y);
+						}
 						byteIndex++;
 						x += 8;
 					}

@@ -64,6 +64,7 @@ namespace Clarity.Tests.Pdf
 		// The bits after a row's last pixel are padding and may hold anything: a one-pixel palette image whose
 		// padding bits are all set decodes like one whose padding is clear, though they name no palette entry.
 		[Theory]
+		[InlineData(1, 0x7F)]
 		[InlineData(2, 0x3F)]
 		[InlineData(4, 0x0F)]
 		public void PaletteImage_PaddingBitsAfterTheLastPixel_AreIgnored(int bitDepth, byte padded)
