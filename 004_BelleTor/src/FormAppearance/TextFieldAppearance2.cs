@@ -694,18 +694,18 @@ namespace FormAppearance
                 float borderSize;
                 borderSize = (float)borderWidth;
                 // The size is fitted to the first character in a single cell, with width and
-                // height measured equally. An empty value makes value[0] throw.
+                // height measured equally. An empty value is fitted to the cell height alone.
                 if (fontSize <= 0f)
                 {
                     // CJK TrueType fonts and merger fonts subtract BorderWidth from the height.
                     // Other fonts use the full height.
                     if ((font is Core.BelleTor.Text.TrueTypeFont && (font as Core.BelleTor.Text.TrueTypeFont).OutLineData.OS2Table.CjkFont) || font.IsMergerFont)
                     {
-                        fontSize = this.FitFontSize(new char[] { value[0] }, font, cellWidth - (float)this.BorderWidth * 2f, this.FieldHeight - (float)this.BorderWidth * 2f, true);
+                        fontSize = this.FitFontSize(charCount > 0 ? new char[] { value[0] } : value, font, cellWidth - (float)this.BorderWidth * 2f, this.FieldHeight - (float)this.BorderWidth * 2f, true);
                     }
                     else
                     {
-                        fontSize = this.FitFontSize(new char[] { value[0] }, font, cellWidth - borderSize * 2f, this.FieldHeight, true);
+                        fontSize = this.FitFontSize(charCount > 0 ? new char[] { value[0] } : value, font, cellWidth - borderSize * 2f, this.FieldHeight, true);
                     }
                 }
                 y = this.GetVerticalCenterOffset(y, font, fontSize);
