@@ -1,12 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB;
 using Clarity.DistributedTasks;
 using Clarity.DistributedTasks.TaskService;
 using Clarity.TaskServerWinService;
 using Telsavia.PluginAPI;
 using Telsavia.RevitTaskPlugins;
+using Telsavia.RevitTaskPlugins.Print_Helpers;
 using Xunit;
 
 namespace Clarity.Tests.Core
@@ -20,6 +23,7 @@ namespace Clarity.Tests.Core
     { ""id"": 10, ""class"": ""Level"", ""name"": ""Level 1"", ""elevation"": 0, ""category"": ""OST_Levels"" },
     { ""id"": 21, ""class"": ""ViewFamilyType"", ""name"": ""Floor Plan"", ""viewFamily"": ""FloorPlan"" },
     { ""id"": 30, ""class"": ""ViewPlan"", ""name"": ""Level 1"", ""level"": 10, ""type"": 21 },
+    { ""id"": 31, ""class"": ""ViewPlan"", ""name"": ""Issue Plan"", ""template"": true, ""type"": 21 },
     { ""id"": 34, ""class"": ""ViewSheet"", ""name"": ""Plans"", ""sheetNumber"": ""A101"", ""views"": [ 30 ], ""category"": ""OST_Sheets"" },
     { ""id"": 95, ""class"": ""ViewSheetSet"", ""name"": ""To Issue"", ""views"": [ 30, 34 ] }
   ]
@@ -72,6 +76,20 @@ namespace Clarity.Tests.Core
 			Assert.False(plugin.Execute(task));
 			Assert.Equal(102, task.ErrorNumber);
 			Assert.Equal(TaskProxy.TaskStatusEnum.Error, task.Status);
+		}
+
+		// With no transaction open, the template is applied and regenerated in the helper's own transaction.
+		[Fact]
+		public void ForcedViewTemplate_OutsideATransaction_IsAppliedAndCommitted()
+		{
+			var (_, task, dir) = Prepare(("Force Apply View Template", "issue plan"));
+			var doc = new Application().OpenDocumentFile(Path.Combine(dir, "Tower.json"));
+			var view = (View)doc.GetElement(new ElementId(30));
+
+			PDFUtilities.CheckForceViewTemplate(doc, task, new List<View> { view });
+
+			Assert.Equal(new ElementId(31), view.ViewTemplateId);
+			Assert.True(doc.IsModified);
 		}
 	}
 }

@@ -103,9 +103,9 @@ namespace Telsavia.RevitTaskPlugins.Print_Helpers
 					toForce.ViewTemplateId = forceTemplate.Id;
 					counter++;
 				}
-				if(tx != null) { tx.Commit(); }
 				// Regenerates so the template changes are applied before printing.
 				doc.Regenerate();
+				if(tx != null) { tx.Commit(); }
 				t.TaskLogger.Log($"Forced view template setting for {counter} view(s).", true);
 			}
 			catch(Exception e) {
