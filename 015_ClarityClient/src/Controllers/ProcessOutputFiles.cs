@@ -160,8 +160,9 @@ internal class ProcessOutputFiles
     {
         try
         {
+            TaskManager.UploadDestinationEnum destination = _t.TypeName.ToUpper().Contains("BACKUP") ? TaskManager.UploadDestinationEnum.Backups : TaskManager.UploadDestinationEnum.Artifacts;
             _log?.Invoke("Cleaning existing folder: " + pair.Key);
-            _manager.CleanUploadLocation(TaskManager.UploadDestinationEnum.Artifacts, pair.Key);
+            _manager.CleanUploadLocation(destination, pair.Key);
         }
         catch (Exception e)
         {
