@@ -192,9 +192,9 @@ internal class WrappedTextBlock : TextLayout2
             if (fillColor != null || lineWidth > 0 && outlineColor != null)
             {
                 DrawLine(writer, fillColor, outlineColor, lineWidth);
-                // Strikeout always covers every visible line, not just
-                // startLine..numberOfLinesToWrite as the underline does.
-                DrawLine(writer, x, GetYForLines(y), horizontalAlign, fillColor, 0, VisibleLineCount, writeGlyphBlock, Font.GetStrikeOffset(FontSize), outlineColor, lineWidth);
+                // Strikeout covers the lines written, startLine..numberOfLinesToWrite, as the
+                // underline does.
+                DrawLine(writer, x, GetYForLines(y), horizontalAlign, fillColor, startLine, numberOfLinesToWrite, writeGlyphBlock, Font.GetStrikeOffset(FontSize), outlineColor, lineWidth);
             }
         }
     }
@@ -343,7 +343,7 @@ internal class WrappedTextBlock : TextLayout2
             {
                 // A line with no spaces to stretch is spread by character spacing instead. Under
                 // plain Justify, lines ending in a hard return are left at their natural width.
-                if (Lines[i].SpaceCount == 0 && Lines[i].Length > 1 && (!Lines[i].HardReturn || Lines[i].HardReturn & fullJustify) && (i < numberOfLinesToWrite - 1 | fullJustify == true || i == numberOfLinesToWrite - 1 && !Lines[i].HardReturn && fullJustify == false))
+                if (Lines[i].SpaceCount == 0 && Lines[i].Length > 1 && (!Lines[i].HardReturn || Lines[i].HardReturn & fullJustify) && (i < startLine + numberOfLinesToWrite - 1 | fullJustify == true || i == startLine + numberOfLinesToWrite - 1 && !Lines[i].HardReturn && fullJustify == false))
                 {
                     if (Lines[i].NewParagraph)
                     {
@@ -499,7 +499,7 @@ internal class WrappedTextBlock : TextLayout2
             if (fillColor != null || (lineWidth > 0 && outlineColor != null))
             {
                 DrawLine(writer, fillColor, outlineColor, lineWidth);
-                DrawTaggedLine(writer, x, GetYForLines(y), horizontalAlign, fillColor, 0, VisibleLineCount, writeGlyphBlock, Font.GetStrikeOffset(FontSize), outlineColor, lineWidth);
+                DrawTaggedLine(writer, x, GetYForLines(y), horizontalAlign, fillColor, startLine, numberOfLinesToWrite, writeGlyphBlock, Font.GetStrikeOffset(FontSize), outlineColor, lineWidth);
             }
         }
     }
@@ -577,7 +577,7 @@ internal class WrappedTextBlock : TextLayout2
             if (fillColor != null || (lineWidth > 0 && outlineColor != null))
             {
                 DrawLine(writer, fillColor, outlineColor, lineWidth);
-                DrawTaggedLine(writer, x, GetYForLines(y), horizontalAlign, fillColor, 0, VisibleLineCount, writeGlyphBlock, Font.GetStrikeOffset(FontSize), outlineColor, lineWidth);
+                DrawTaggedLine(writer, x, GetYForLines(y), horizontalAlign, fillColor, startLine, numberOfLinesToWrite, writeGlyphBlock, Font.GetStrikeOffset(FontSize), outlineColor, lineWidth);
                 artifactNotWritten = true;
             }
         }
@@ -627,9 +627,8 @@ internal class WrappedTextBlock : TextLayout2
                 }
             }
         }
-        // The last line of the range, read by index numberOfLinesToWrite - 1, decides whether the
-        // open tag still needs closing.
-        if (NeedNestedTag && !Lines[numberOfLinesToWrite - 1].HardReturn)
+        // The last line of the range decides whether the open tag still needs closing.
+        if (NeedNestedTag && !Lines[startLine + numberOfLinesToWrite - 1].HardReturn)
         {
             PdfDocumentHelper.EndMarkedContent((ContentWriter)writer);
         }
@@ -735,7 +734,7 @@ internal class WrappedTextBlock : TextLayout2
             }
         }
 
-        if (NeedNestedTag && !Lines[numberOfLinesToWrite - 1].HardReturn)
+        if (NeedNestedTag && !Lines[startLine + numberOfLinesToWrite - 1].HardReturn)
         {
             PdfDocumentHelper.EndMarkedContent((ContentWriter)writer);
         }
@@ -782,7 +781,7 @@ internal class WrappedTextBlock : TextLayout2
             }
         }
 
-        if (NeedNestedTag && !Lines[numberOfLinesToWrite - 1].HardReturn)
+        if (NeedNestedTag && !Lines[startLine + numberOfLinesToWrite - 1].HardReturn)
         {
             PdfDocumentHelper.EndMarkedContent((ContentWriter)writer);
         }
@@ -801,7 +800,7 @@ internal class WrappedTextBlock : TextLayout2
         {
             if (Lines[i].Length > 0)
             {
-                if (Lines[i].SpaceCount == 0 && Lines[i].Length > 1 && (!Lines[i].HardReturn || (Lines[i].HardReturn & fullJustify)) && (i < numberOfLinesToWrite - 1 | fullJustify == true || (i == numberOfLinesToWrite - 1 && !Lines[i].HardReturn && fullJustify == false)))
+                if (Lines[i].SpaceCount == 0 && Lines[i].Length > 1 && (!Lines[i].HardReturn || (Lines[i].HardReturn & fullJustify)) && (i < startLine + numberOfLinesToWrite - 1 | fullJustify == true || (i == startLine + numberOfLinesToWrite - 1 && !Lines[i].HardReturn && fullJustify == false)))
                 {
                     if (Lines[i].NewParagraph)
                     {
@@ -882,7 +881,7 @@ internal class WrappedTextBlock : TextLayout2
             }
         }
         writer.SetCharacterSpacing(0);
-        if (NeedNestedTag && !Lines[numberOfLinesToWrite - 1].HardReturn)
+        if (NeedNestedTag && !Lines[startLine + numberOfLinesToWrite - 1].HardReturn)
         {
             PdfDocumentHelper.EndMarkedContent((ContentWriter)writer);
         }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using BelleTor.PageElements;
 using Core.BelleTor.PageElements.Html;
 using Graphics.BelleTor;
 using Layout;
@@ -12,10 +13,10 @@ using Xunit;
 namespace Clarity.Tests.Pdf
 {
 	/// <summary>HTML to PDF (HtmlArea over the Layout elements): boxes that flow on to a next page, their backgrounds,
-	/// and the float manager that follows positioned elements.</summary>
+	/// and the float manager that follows positioned elements; and a list item that flows on to a next page.</summary>
 	public class HtmlFlowTests
 	{
-		private static string Draw(params HtmlArea[] areas)
+		private static string Draw(params PageElementBase[] areas)
 		{
 			var document = new PdfResources();
 			foreach (var area in areas)
@@ -94,6 +95,39 @@ namespace Clarity.Tests.Pdf
 
 			Assert.Same(first, manager.BoundingElementList[0].Element);
 			Assert.Same(moved, manager.BoundingElementList[1].Element);
+		}
+
+		/// <summary>A one-item list 100 wide and 40 high, two paragraphs of 60 letters each, with the part that runs
+		/// on to a second page.</summary>
+		private static string DrawContinuedListItem(TextAlignment align, bool strikeThrough)
+		{
+			var list = new UnorderedListElement(0f, 0f, 100f, 40f);
+			var item = list.Items.Add(new string('a', 60) + "\n" + new string('b', 60));
+			item.Font = new global::Core.BelleTor.Text.TrueTypeFont("/usr/share/fonts/truetype/liberation/LiberationSans-Regular.ttf") { UseCharacterShaping = true };
+			item.TextAlign = align;
+			item.StrikeThrough = strikeThrough;
+			return Draw(list, (PageElementBase)((FlowableElement)list).GetOverflow(400f).GetElement());
+		}
+
+		// A justified list item of long words runs on to a second page; there too each full line is spread over the
+		// width by character spacing, as on the first page.
+		[Fact]
+		public void ContinuedJustifiedListItem_SpreadsEachFullLine()
+		{
+			var pdf = DrawContinuedListItem(TextAlignment.Justify, false);
+
+			var spacings = Regex.Matches(pdf, @"(\S+) Tc\n1 0 0 1 \S+ \S+ Tm\n\((\x00.){11}\) Tj").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+			Assert.Equal(10, spacings.Count);
+			Assert.DoesNotContain("0", spacings);
+		}
+
+		// A struck-through list item runs on to a second page: each line drawn on either page is struck through.
+		[Fact]
+		public void ContinuedStruckListItem_StrikesEachLine()
+		{
+			var pdf = DrawContinuedListItem(TextAlignment.Left, true);
+
+			Assert.Equal(Regex.Matches(pdf, @" Tm\n\(\x00").Count, Regex.Matches(pdf, @" m\n\S+ \S+ l\n").Count);
 		}
 	}
 }
