@@ -46,6 +46,8 @@ namespace Layout
 					offset = Units.Length2.Subtract(Units.Length2.Subtract(elementWidth, element.BoxAreaWidth), offset); 
 
 					if (Units.Length2.GreaterThan(offset, Units.Length2.Zero)) {	
+						// Half of the remaining space goes on each side.
+						offset = Units.Length2.Divide(offset, 2);
 						currentX = Units.Length2.Add(currentX,offset); 
 					}
 
@@ -55,9 +57,6 @@ namespace Layout
 					if (Units.Length2.GreaterThan(elementWidth, offset)) {
 						offset = Units.Length2.Subtract(Units.Length2.Subtract(elementWidth, element.BoxAreaWidth), offset);               
 						if (Units.Length2.GreaterThan(offset, Units.Length2.Zero)) {
-							// Right alignment uses half of the remaining space here, the same way
-							// as the rule element.
-							offset = Units.Length2.Divide(offset, 2);
 							currentX = Units.Length2.Add(currentX, offset); 
 						}
 					}

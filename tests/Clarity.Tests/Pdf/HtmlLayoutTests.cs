@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -88,6 +89,18 @@ namespace Clarity.Tests.Pdf
 		public void CellsOutsideARowAtTheEndOfTheInput_AreKept(string html)
 		{
 			Assert.Equal(2, TextRuns(html));
+		}
+
+		// A textarea's line is placed by its alignment: centred halfway between the left and the right place.
+		[Theory]
+		[InlineData("<textarea style=\"width:200px; text-align:{0}\">ab</textarea>", @"1 0 0 1 (\S+) \S+ Tm\n\(")]
+		public void NarrowLine_IsPlacedByItsAlignment(string html, string position)
+		{
+			float X(string align) => float.Parse(Regex.Match(Encoding.GetEncoding("ISO-8859-1").GetString(Draw(string.Format(html, align))), position)
+				.Groups[1].Value, CultureInfo.InvariantCulture);
+
+			Assert.True(X("right") > X("center"));
+			Assert.Equal(X("right") - X("center"), X("center") - X("left"), 2);
 		}
 
 		// Deleted text is struck through as s is, also where its line-through is written out.
