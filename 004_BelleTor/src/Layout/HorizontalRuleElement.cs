@@ -216,14 +216,16 @@ namespace Layout
             switch (textAlign)
             {
                 case App.Html.Styling.TextAlignKind.Center:
-                    // Center: offset becomes (page width - box width) - (max width - box width).
-                    // For example, with page 500, max 400 and box 100, that is 400 - 300 = 100.
+                    // Center: offset becomes half of (page width - box width) - (max width - box
+                    // width). For example, with page 500, max 400 and box 100, that is
+                    // (400 - 300) / 2 = 50.
                     offset = Units.Length2.Subtract(Units.Length2.Subtract(ActualPageWidth,BoxAreaWidth),offset);
+                    offset = Units.Length2.Divide(offset, 2);
                     x = Units.Length2.Add(x,offset);
                     break;
                 case App.Html.Styling.TextAlignKind.Right:
                     // Right: when the width is zero, or the parent has this Id, the page width is
-                    // the reference; otherwise the maximum width is. The result is then halved.
+                    // the reference; otherwise the maximum width is.
                     if ((BoxStyles.Width.HasValue && Units.Length2.Equal(BoxStyles.Width.Value, Units.Length2.Zero)) || this.ParentLayoutElement.Id == 11228793)
                     {
                         offset = Units.Length2.Subtract(Units.Length2.Subtract(ActualPageWidth, BoxAreaWidth), offset);
@@ -232,7 +234,6 @@ namespace Layout
                     {
                         offset = Units.Length2.Subtract(Units.Length2.Subtract(MaximumWidth, BoxAreaWidth), offset);
                     }
-                    offset = Units.Length2.Divide(offset, 2);
                     x = Units.Length2.Add(x,offset);
                     break;
             }

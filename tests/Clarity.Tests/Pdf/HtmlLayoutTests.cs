@@ -91,10 +91,12 @@ namespace Clarity.Tests.Pdf
 			Assert.Equal(2, TextRuns(html));
 		}
 
-		// A textarea's line is placed by its alignment: centred halfway between the left and the right place.
+		// A textarea's line and a rule narrower than the page are placed by their alignment: centred halfway between
+		// the left and the right place.
 		[Theory]
 		[InlineData("<textarea style=\"width:200px; text-align:{0}\">ab</textarea>", @"1 0 0 1 (\S+) \S+ Tm\n\(")]
-		public void NarrowLine_IsPlacedByItsAlignment(string html, string position)
+		[InlineData("<hr style=\"width:100px\" align=\"{0}\">", @"(\S+) \S+ 75 0 re")]
+		public void NarrowLineOrRule_IsPlacedByItsAlignment(string html, string position)
 		{
 			float X(string align) => float.Parse(Regex.Match(Encoding.GetEncoding("ISO-8859-1").GetString(Draw(string.Format(html, align))), position)
 				.Groups[1].Value, CultureInfo.InvariantCulture);
