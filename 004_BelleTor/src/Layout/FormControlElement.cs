@@ -58,11 +58,10 @@ namespace Layout
             // Example: Width 100 with margins 10 left and 5 right gives a background 85 wide.
             Length2 boxWidth = Length2.Subtract(Width, horizontalMargin);
             Length2 boxHeight = Length2.Subtract(Height, verticalMargin);
-            // A float draws at its own X, and a positive explicit height overrides the computed
-            // one for the background.
+            // A float's own X was added by the caller; a positive explicit height overrides the
+            // computed one for the background.
             if (IsFloatEnable)
             {
-                x = Length2.Add(x, X);
                 if (BoxStyles.Height != null)
                 {
                     if (Length2.GreaterThan(BoxStyles.Height.Value, Length2.Zero))
