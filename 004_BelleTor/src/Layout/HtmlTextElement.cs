@@ -1188,7 +1188,7 @@ internal class HtmlTextElement : LayoutElement
 		contentGlyphs = null;
 		isEncoded = false;
 		EncodeText();
-		DrawText(writer, x, y);
+		DrawTaggedText(writer, x, y, element);
 		text = savedText;
 		startIndex = savedStart;
 		Length = savedLength;
@@ -1233,7 +1233,7 @@ internal class HtmlTextElement : LayoutElement
 		contentGlyphs = null;
 		isEncoded = false;
 		EncodeText();
-		DrawText(writer, x, y);
+		DrawTaggedText(writer, x, y, element, isMarkedContent, textRise);
 		text = savedText;
 		startIndex = savedStart;
 		Length = savedLength;
