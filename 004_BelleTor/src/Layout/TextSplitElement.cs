@@ -12,9 +12,10 @@ namespace Layout
 
 		/// <summary>
 		/// The first glyph run keeps only glyphs from runStart onward. Later runs move into this
-		/// element and are cleared in the source, so each run is owned by one piece only.
+		/// element and are cleared in the source, so each run is owned by one piece only; a clone
+		/// (keepSourceRuns) copies them and leaves its original whole.
 		/// </summary>
-		internal TextSplitElement(HtmlTextElement source, bool afterSource, int runIndex, int runStart)
+		internal TextSplitElement(HtmlTextElement source, bool afterSource, int runIndex, int runStart, bool keepSourceRuns = false)
 		{
 		  element = new HtmlTextElement();
 		  element.Text = source.Text;
@@ -40,7 +41,9 @@ namespace Layout
 			  font = source.HtmlContentGlyphInformation.FontList[i];
 
 			  element.HtmlContentGlyphInformation.Add(glyphs, font);
-			  source.HtmlContentGlyphInformation.ClearAt(i);
+			  if (!keepSourceRuns) {
+				source.HtmlContentGlyphInformation.ClearAt(i);
+			  }
 			}
 		  }
 
@@ -517,7 +520,7 @@ namespace Layout
 	  internal override LayoutElement Clone()
 	  {
 		int index = scriptIndex > 0 ? scriptIndex - 1 : scriptIndex;
-		return new TextSplitElement(element, startAfterSource, index, scriptStartIndex);
+		return new TextSplitElement(element, startAfterSource, index, scriptStartIndex, true);
 	  }
 
 	  private int scriptIndex;
