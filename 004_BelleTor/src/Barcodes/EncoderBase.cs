@@ -312,8 +312,8 @@ namespace Barcodes
 					codeWords.Add((byte)(packed / 256));
 					codeWords.Add((byte)(packed % 256));
 				}
-				// A trailing pair or single value is still packed into two code words, with the
-				// missing values taken as zero.
+				// A trailing pair is still packed into two code words, with the missing value taken
+				// as zero (a Shift 1 pad).
 				if (remainder == 2)
 				{
 					ushort packedPair = (ushort)(values[count] * 1600 + values[count + 1] * 40 + 1);
@@ -322,9 +322,37 @@ namespace Barcodes
 				}
 				else if (remainder == 1)
 				{
-					ushort packedSingle = (ushort)(values[count] * 1600 + 1);
-					codeWords.Add((byte)(packedSingle / 256));
-					codeWords.Add((byte)(packedSingle % 256));
+					// Two zero pads would read as Shift 1 and NUL, so a single value leaves the mode
+					// and its character is written in ASCII, under the shift or upper shift that
+					// the values before it left pending (3: none).
+					int shift = 3;
+					bool upperShift = false;
+					for (int index = 0; index < count; index++)
+					{
+						if (shift == 3 && values[index] < 3)
+						{
+							shift = values[index];
+						}
+						else
+						{
+							upperShift = shift == 1 && values[index] == 30;
+							shift = 3;
+						}
+					}
+					int value = values[count];
+					bool text = CurrentEncoding == 6;
+					// Shift 1: controls; Shift 2: punctuation; Shift 3: '`' to DEL (Text: capitals in
+					// place of the lower case); none: space, digits and letters (Text: lower case).
+					int character = shift == 0 ? value
+						: shift == 1 ? value + (value < 15 ? 33 : value < 22 ? 43 : 69)
+						: shift == 2 ? value + (text && value > 0 && value < 27 ? 64 : 96)
+						: value + (value == 3 ? 29 : value < 14 ? 44 : text ? 83 : 51);
+					LatchEncoding(CurrentEncoding, codeWords);
+					if (upperShift)
+					{
+						codeWords.Add(235);
+					}
+					codeWords.Add((byte)(character + 1));
 				}
 			}
 			if (CurrentEncoding != 1)

@@ -59,6 +59,20 @@ namespace Clarity.Tests.Pdf
 			Assert.Equal(new byte[] { 232 }, (byte[])encoder.OverFlowDataCodeWords[1]);
 		}
 
+		// A Data Matrix C40 or Text run whose values leave one over after the triples ends in ASCII, not with two
+		// zero pads that read as Shift 1 and NUL: "ABCD" in C40 and "AB" in Text (shifted capitals) end with the
+		// unlatch 254 and 'D' or 'B' plus one.
+		[Fact]
+		public void DataMatrixC40AndText_OneValueLeftOver_EndsInAscii()
+		{
+			CodeWordBuffer c40 = new UpperCaseEncoder(0, false, true, Enumerations.ISO15434EncodationSchemes.Ascii, true)
+				.EncodeUpperCase(Encoding.ASCII.GetBytes("ABCD"), false, new CodeWordBuffer());
+			Assert.Equal(new byte[] { 230, 89, 233, 254, 69 }, c40.Items.Take(c40.Count));
+			CodeWordBuffer text = new LowerCaseEncoder(0, false, true, Enumerations.ISO15434EncodationSchemes.Ascii, true)
+				.EncodeLowerCase(Encoding.ASCII.GetBytes("AB"), false, new CodeWordBuffer());
+			Assert.Equal(new byte[] { 239, 12, 171, 254, 67 }, text.Items.Take(text.Count));
+		}
+
 		// A PDF417 layout element moved before it is laid out draws its barcode at the new place.
 		[Fact]
 		public void Pdf417Layout_DrawsAtPositionSetBeforeLayout()
