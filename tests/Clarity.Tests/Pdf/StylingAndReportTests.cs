@@ -108,6 +108,14 @@ namespace Clarity.Tests.Pdf
 			Assert.Contains("[(" + expected + ")] TJ", Encoding.ASCII.GetString(stream.ToArray()));
 		}
 
+		// A tag in the document body that is neither a report nor a page is refused, not read for ever.
+		[Fact(Timeout = 10000)]
+		public async System.Threading.Tasks.Task DocumentBodyWithAnotherTagIsRefused()
+		{
+			byte[] dlex = Encoding.ASCII.GetBytes("<document version=\"2.0\"><page id=\"p\"/><note/></document>");
+			await Assert.ThrowsAsync<FormulaException>(() => System.Threading.Tasks.Task.Run(() => new DlexDocument(dlex)));
+		}
+
 		[Fact]
 		public void MarginWithALeadingPointIsALength()
 		{

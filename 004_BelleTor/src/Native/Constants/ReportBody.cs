@@ -37,6 +37,8 @@ internal class ReportBody {
 					layout.CloseTag();
 					break;
 				}
+				default:
+					throw new FormulaException("Invalid document part.");
 			}
 		}      
    }
