@@ -1226,9 +1226,8 @@ namespace HtmlElements
 			}
 			else if (_bytes[_xBegin] == '\n')
 			{
-				// A newline is skipped, but count is still advanced, so that slot stays '\0' in
-				// the result.
-				_xBegin++;
+				// A newline separates class names, as a space does.
+				buffer[count] = ' ';
 			}
 			else if (_bytes[_xBegin] == '\r' || _bytes[_xBegin] == '\t' || _bytes[_xBegin] == (char)17)
 			{
@@ -2025,7 +2024,6 @@ namespace HtmlElements
 			int start = _xBegin;
 			int length = 0;
 			bool eachLineIsEnded_isHardReturn = false;
-			SpanElement entities = new SpanElement();
 			if (_preTextLineCount > 0 && _keepPreLine)
 			{
 				TokenizeHardReturn(start, 0, htmlContentArea, true);
@@ -2059,9 +2057,11 @@ namespace HtmlElements
 					if (reachedEnd)
 						break;
 
+					// The entity is decoded in place, so the cursor rests on its character, which
+					// is then counted into the line like any other.
 					if (IsEntityStart())
 					{
-						AddEntity(entities);
+						ParseEntity(null, false);
 						if (_xBegin >= _testInt || _bytes[_xBegin] <= ' ')
 							break;
 					}

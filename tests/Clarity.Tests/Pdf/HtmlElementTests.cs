@@ -117,5 +117,23 @@ namespace Clarity.Tests.Pdf
 		{
 			Assert.Contains("1 0 0 rg", Render("<html><head><style>div + p {color:#ff0000}</style></head><body><div>a<hr></div><p>x</p></body></html>"));
 		}
+
+		// A line feed in a class attribute separates the class names.
+		[Fact]
+		public void ClassNamesOnSeparateLines_AreMatched()
+		{
+			Assert.Contains("1 0 0 rg", Render("<html><head><style>.b{color:#ff0000}</style></head><body><p class=\"a\nb\">x</p></body></html>"));
+		}
+
+		// An entity in a textarea is drawn in its place, and the text after it is read on to its end.
+		[Theory]
+		[InlineData("a&lt;bc def", "a<bc def")]
+		[InlineData("a&lt; bc", "a< bc")]
+		[InlineData("a&lt;&gt;b", "a<>b")]
+		public void EntityInATextarea_IsDrawnInPlace(string text, string drawn)
+		{
+			var runs = Regex.Matches(Render("<html><body><textarea>" + text + "</textarea></body></html>"), @"\n\((.*?)\) Tj\n", RegexOptions.Singleline);
+			Assert.Equal(drawn, string.Concat(runs.Cast<Match>().SelectMany(run => run.Groups[1].Value.Where((c, i) => i % 2 == 1).Select(c => (char)(c + 29)))));
+		}
 	}
 }
