@@ -70,6 +70,10 @@ namespace HtmlElements
             if (tag.Width.Value.PropertyValue != 0f)
             {
                 LengthWithAuto widthValue = new LengthWithAuto(UnitResolver.GetValueInPoints(tag.Width));
+                if (tag.Width.Value.PropertyUnit == LengthUnit.Percent)
+                {
+                    widthValue.Percentage = true;
+                }
                 widthStyle = new ColumnWidth();
                 widthStyle.WidthValue = widthValue;
                 count++;
@@ -277,8 +281,8 @@ namespace HtmlElements
             if (tag.Width.Value.PropertyValue != 0f)
             {
                 LengthWithAuto widthValue = new LengthWithAuto(UnitResolver.GetValueInPoints(tag.Width));
-                // Only the column group flags a percentage width; the value is still the one
-                // converted to points above.
+                // A percentage width is flagged; the value is still the one converted to points
+                // above.
                 if (tag.Width.Value.PropertyUnit == LengthUnit.Percent)
                 {
                     widthValue.Percentage = true;

@@ -135,5 +135,14 @@ namespace Clarity.Tests.Pdf
 			var runs = Regex.Matches(Render("<html><body><textarea>" + text + "</textarea></body></html>"), @"\n\((.*?)\) Tj\n", RegexOptions.Singleline);
 			Assert.Equal(drawn, string.Concat(runs.Cast<Match>().SelectMany(run => run.Groups[1].Value.Where((c, i) => i % 2 == 1).Select(c => (char)(c + 29)))));
 		}
+
+		// A column with a percentage width takes that share of the table, as a column group does.
+		[Fact]
+		public void PercentageWidthOfAColumn_IsAShareOfTheTable()
+		{
+			Func<string, string> positions = cols => string.Join(" ", Regex.Matches(Render("<html><body><table border=1 width=400>" + cols
+				+ "<tr><td>a</td><td>b</td></tr></table></body></html>"), @"[\d.]+ [\d.]+ Tm").Cast<Match>().Select(m => m.Value));
+			Assert.Equal(positions("<colgroup width=\"25%\"></colgroup>"), positions("<col width=\"25%\">"));
+		}
 	}
 }
