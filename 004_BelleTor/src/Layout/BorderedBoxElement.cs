@@ -227,9 +227,7 @@ namespace Layout
             }
             else
             {
-                    // With no explicit width, the vertical margin is subtracted a second time from
-                    // the height.
-                    this.DrawBackground(Page, StartX, height_1, Length2.Subtract(this.Width, leftMargin), Length2.Subtract(height_2, topMargin));
+                    this.DrawBackground(Page, StartX, height_1, Length2.Subtract(this.Width, leftMargin), height_2);
                     if (!flag)
                         this.Draw_HR(Page, StartX, height_1, Length2.Subtract(this.Width, leftMargin));
             }
