@@ -1267,17 +1267,14 @@ namespace Layout
 									rowHeights[cellElement.RowIndex] = afterModify;
 									cellElement.Height = afterModify;
 
-									// rowIdx is passed as the rowSpan argument of the nested call,
-									// so inside it the end bound becomes startRow + rowIdx, which
-									// is wider than the span at this level.
-									AddHeightToSpannedRows(rowHeights,heightToAdd, cellElement.Lines.Head, startRow, rowIdx,columnIndex);
+									AddHeightToSpannedRows(rowHeights,heightToAdd, cellElement.Lines.Head, startRow, rowSpan,columnIndex);
 								}
 								break;
 														
 							case TableHeadElementId:
 							case TableBodyElementId:
 							case TableFootElementId:
-								AddHeightToSpannedRows(rowHeights,heightToAdd,cellElement.Lines.Head, startRow, rowIdx,columnIndex);
+								AddHeightToSpannedRows(rowHeights,heightToAdd,cellElement.Lines.Head, startRow, rowSpan,columnIndex);
 								break;
 							case TableCellElementId:
 							case TableHeaderCellElementId:
