@@ -209,7 +209,7 @@ namespace Layout
                             widths[position] = Units.Length2.Add(widths[position], elementNode.Element.BoxStyles.Padding.Left);
                             widths[position] = Units.Length2.Add(widths[position], elementNode.Element.BoxStyles.Padding.Right);
                         }
-                        else if (((TableCellElement)elementNode.Element).ColWidth != null)
+                        else if (((TableCellElement)elementNode.Element).ColWidth != null && ((TableCellElement)elementNode.Element).ColWidth.WidthValue != null)
                         {
                             colWidth = ((TableCellElement)elementNode.Element).ColWidth.WidthValue.Length;
                             // The count grows once per cell that uses a column-definition width,

@@ -57,6 +57,13 @@ namespace Clarity.Tests.Pdf
 			Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, 4));
 		}
 
+		// A fixed-layout table whose column definition has a width keyword that gives no length.
+		[Fact]
+		public void FixedLayoutTableWithAColumnOfNoWidth_IsDrawn()
+		{
+			Assert.Equal(1, TextRuns("<table style=\"table-layout:fixed\" border=1><col style=\"width:max-content\"><tr><td>a</td></tr></table>"));
+		}
+
 		// Form controls positioned with a z-index but no left offset.
 		[Theory]
 		[InlineData("<input type=\"checkbox\" style=\"position:relative; z-index:2\">")]
