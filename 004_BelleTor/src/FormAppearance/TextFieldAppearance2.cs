@@ -190,8 +190,6 @@ namespace FormAppearance
         {
             BelleTor.PageElements.Forms.RichTextField richTextField;
             richTextField = ((RichText.FormFieldHost)(object)this.textField).RichTextField;
-            // Write_Q and EndVariableText below run even when StartTag is null, while the q and BeginVariableText that
-            // they pair with are only written inside this branch.
             if (richTextField.StartTag != null)
             {
                 int padding;
@@ -208,19 +206,19 @@ namespace FormAppearance
                 float offsetY;
                 offsetY = 0;
                 List<RichText.TextLineGroup> textRuns;
-                // BuildTextLineGroups returns null when no groups were produced, so the foreach
-                // depends on there being at least one.
+                // BuildTextLineGroups returns null when no groups were produced; nothing is then
+                // laid out.
                 textRuns = this.BuildTextLineGroups(richTextField, padding);
                 float startY;
                 startY = 0;
-                foreach (RichText.TextLineGroup current in textRuns)
+                foreach (RichText.TextLineGroup current in textRuns ?? new List<RichText.TextLineGroup>())
                 {
                     current.Layout(maxWidthAvailable, startY, FieldWidth, startX, offsetY);
                     offsetY += current.MaxHeight();
                 }
+                Write_Q();
+                base.EndVariableText();
             }
-            Write_Q();
-            base.EndVariableText();
         }
 
         /// <summary>

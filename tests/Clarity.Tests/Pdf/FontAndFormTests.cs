@@ -137,5 +137,22 @@ namespace Clarity.Tests.Pdf
 
 			Assert.Single(links, link => link != null);
 		}
+
+		// A rich-text field whose markup holds only an empty paragraph, or nothing, is drawn; its appearance lays out
+		// no line and ends each marked part and saved state that it begins.
+		[Theory]
+		[InlineData("<body><p/></body>")]
+		[InlineData("<body/>")]
+		public void RichTextField_WithoutText_IsDrawn(string markup)
+		{
+			var document = new PdfResources();
+			var page = new PdfPage(new PageDimensions(612, 792, 36));
+			page.Elements.Add(new BelleTor.PageElements.Forms.RichTextField("notes", 0f, 0f, 200f, 30f, markup));
+			document.Pages.Add(page);
+
+			var pdf = Write(document);
+			Assert.Equal(Regex.Matches(pdf, " BMC\n").Count, Regex.Matches(pdf, "\nEMC\n").Count);
+			Assert.Equal(Regex.Matches(pdf, "\nq\n").Count, Regex.Matches(pdf, "\nQ\n").Count);
+		}
 	}
 }
