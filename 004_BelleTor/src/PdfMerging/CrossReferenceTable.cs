@@ -262,8 +262,8 @@ namespace PdfMerging
 
             if (streamReader.XRefStm > 0L)
             {
-                xrefPositions.Add(XRefStmPosition);
-                source.SeekTo(XRefStmPosition);
+                xrefPositions.Add(streamReader.XRefStm);
+                source.SeekTo(streamReader.XRefStm);
                 ReadXref(source, reader);
             }
 

@@ -203,6 +203,29 @@ namespace Clarity.Tests.Pdf
 			Assert.Throws<MergeException>(() => new MergeDocument(path));
 		}
 
+		// A cross-reference stream pointing to a stream section (/XRefStm, here with the catalog, pages and page) and
+		// to a previous section (/Prev, here only the free entry) reads both.
+		[Fact]
+		public void Open_XRefStreamWithXRefStmAndPrev_ReadsBothSections()
+		{
+			var pdf = new StringBuilder("%PDF-1.5\n");
+			var offsets = new List<int>();
+			void Add(string obj) { offsets.Add(pdf.Length); pdf.Append(offsets.Count + " 0 obj\n" + obj + "\nendobj\n"); }
+			string Row(int type, int offset) => Latin1.GetString(new[] { (byte)type, (byte)(offset >> 24), (byte)(offset >> 16), (byte)(offset >> 8), (byte)offset, (byte)0, (byte)0 });
+			string Section(string index, string rows, string more) => Stream("/Type/XRef/Size 7/Index[" + index + "]/W[1 4 2]" + more, Latin1.GetBytes(rows));
+			Add("<</Type/Catalog/Pages 2 0 R>>");
+			Add("<</Type/Pages/Kids[3 0 R]/Count 1>>");
+			Add("<</Type/Page/Parent 2 0 R/MediaBox[0 0 612 792]>>");
+			Add(Section("1 3", Row(1, offsets[0]) + Row(1, offsets[1]) + Row(1, offsets[2]), ""));
+			Add(Section("0 1", Row(0, 0), ""));
+			Add(Section("4 2", Row(1, offsets[3]) + Row(1, offsets[4]), "/Root 1 0 R/Prev " + offsets[4] + "/XRefStm " + offsets[3]));
+			pdf.Append("startxref\n" + offsets[5] + "\n%%EOF\n");
+			var path = Path.Combine(Path.GetTempPath(), "pdfreading-" + Guid.NewGuid().ToString("N") + ".pdf");
+			File.WriteAllBytes(path, Latin1.GetBytes(pdf.ToString()));
+
+			Assert.Equal(1, new MergeDocument(path).Pages.Count);
+		}
+
 		/// <summary>A stream object of the given length, which pushes what follows it along or makes the file
 		/// larger than 128 KB, so that it is read in 32 KB segments.</summary>
 		private static string Padding(int length) => Stream("", Enumerable.Repeat((byte)32, length).ToArray());
