@@ -350,8 +350,8 @@ namespace ImageCodecs
                                 string sUnicodeSrtring = Convert.ToInt32(reverseArray[reverseIndex].Substring(1, 4), 16).ToString();
 
                                 // Destinations longer than one four-digit unit and starting below
-                                // 0xD800 also go into the extended map, with the decimal digits of
-                                // a second unit appended.
+                                // 0xD800 also go into the extended map as hex text, and the decimal
+                                // digits of a second unit are appended to the stored value.
                                 if (reverseArray[reverseIndex].Length > 6 && Convert.ToInt32(reverseArray[reverseIndex].Substring(1, 4), 16) < 0xD800)
                                 {
                                     if (extendedUnicodeMap == null)
@@ -366,7 +366,7 @@ namespace ImageCodecs
                                     {
                                         sUnicodeSrtring += (Convert.ToInt32(reverseArray[reverseIndex].Substring(9, 4), 16)).ToString();
                                     }
-                                    extendedUnicodeMap.Add(sourceCode, sUnicodeSrtring);
+                                    extendedUnicodeMap.Add(sourceCode, reverseArray[reverseIndex].Substring(1, reverseArray[reverseIndex].Length - 2));
                                 }
                                 // Convert.ToInt64 holds the concatenated decimal string, even when
                                 // two unit values are joined.
@@ -567,9 +567,16 @@ namespace ImageCodecs
             {
                 if (glyphMap[index] != 0)
                 {
-                    // Both values are truncated to 16 bits, so a larger destination, such as a
-                    // decimal extended value, is written modulo 0x10000.
-                    WriteMappingPair((char)index, (char)glyphMap[index]);
+                    // A destination of more than one unit is written from its hex text. Other
+                    // values are truncated to 16 bits.
+                    string target;
+                    if (extendedUnicodeMap != null && extendedUnicodeMap.TryGetValue(index, out target))
+                    {
+                        mappingCount++;
+                        WriteBytes(Encoding.ASCII.GetBytes("<" + index.ToString("X4") + "> <" + target + ">\n"));
+                    }
+                    else
+                        WriteMappingPair((char)index, (char)glyphMap[index]);
                 }
             }
             WriteCount();
