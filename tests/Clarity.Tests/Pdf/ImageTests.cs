@@ -75,6 +75,19 @@ namespace Clarity.Tests.Pdf
 			Assert.Equal(Pixels(expected), Pixels(actual));
 		}
 
+		// Two palette images, one red and one blue, saved in turn with one SaveOptions that names no palette: each
+		// gets its own palette, so the blue image still comes back blue.
+		[Theory]
+		[InlineData(4)]
+		public void PaletteImages_SavedWithSharedOptions_KeepTheirOwnColours(int bitDepth)
+		{
+			var red = PngEncoder.ConvertImage(Png(1, 1, bitDepth, 3, false, new byte[] { 0, 0 }, new byte[] { 255, 0, 0 }), FormatCode.Default);
+			var blue = PngEncoder.ConvertImage(Png(1, 1, bitDepth, 3, false, new byte[] { 0, 0 }, new byte[] { 0, 0, 255 }), FormatCode.Default);
+			var options = new SaveOptions(false, 6);
+			PngEncoder.ToBytes(red, options);
+			Assert.Equal(Pixels(blue), Pixels(PngEncoder.ConvertImage(PngEncoder.ToBytes(blue, options), FormatCode.Default)));
+		}
+
 		/// <summary>Decodes a one-row CCITT fax image of object 4 in a one-page PDF and gives its pixels, 1 for white and
 		/// 0 for black.</summary>
 		private static string FaxRow(string decodeParms, byte[] data)

@@ -96,32 +96,33 @@ namespace App.Imaging
 			for (int i=0;i<this.Height;i++) indexedPixels[i]=new byte[this.Width];
 
 			Graphics.RgbaPixel[] defPalette ;
+			ImageLoading.PaletteStore customPalette=this.options.CustomPalette;
 
-			 if (this.options.CustomPalette==null)
+			 if (customPalette==null)
 			 {
 				if (!this.options.AlphaMask)
 				{
 					 Quantization.PaletteQuantizer _quantizer = new Quantization.PaletteQuantizer();
 					 // The requested palette count is capped at 16 for the same 4-bit limit.
-					 this.options.CustomPalette=new ImageLoading.PaletteStore(_quantizer.Quantize(allpixels,this.options.PaletteCount<16?this.options.PaletteCount:16));
+					 customPalette=new ImageLoading.PaletteStore(_quantizer.Quantize(allpixels,this.options.PaletteCount<16?this.options.PaletteCount:16));
 				 }
 				 else
 				 {
 					 Quantization.AlphaPaletteQuantizer _quantizer = new Quantization.AlphaPaletteQuantizer();
-					 this.options.CustomPalette=new ImageLoading.PaletteStore(_quantizer.Quantize(allpixels,this.options.PaletteCount<16?this.options.PaletteCount:16));
+					 customPalette=new ImageLoading.PaletteStore(_quantizer.Quantize(allpixels,this.options.PaletteCount<16?this.options.PaletteCount:16));
 				 }
 			 }
 
 			 // A custom palette larger than 16 entries is cut to its first 16, since a 4-bit index
 			 // holds only 0 to 15.
-			 if (this.options.CustomPalette._Palette.Length > 16)
+			 if (customPalette._Palette.Length > 16)
 			 {
 				 defPalette = new Graphics.RgbaPixel[16];
 				 for (int i = 0; i < 16; i++)
-					 defPalette[i] = this.options.CustomPalette._Palette[i];
+					 defPalette[i] = customPalette._Palette[i];
 			 }
 			 else
-			 defPalette=this.options.CustomPalette._Palette;
+			 defPalette=customPalette._Palette;
 
 			 #region your logic
 			 // Dithering strength is set by how often Diffuse runs: error is spread only when the
