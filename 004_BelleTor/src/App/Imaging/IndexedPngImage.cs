@@ -32,8 +32,7 @@ namespace App.Imaging
             bkgcolorred, bkgcolorgreen, bkgcolorblue,
             colortype, trns)
         {
-            // The options are stored before indexing because IndexPixels reads them and may set
-            // CustomPalette on this same options object.
+            // The options are stored before indexing because IndexPixels reads them.
             options = info;
             // Dithering writes diffused error back into the pixel array, so it works on a copy and
             // leaves the caller's array unchanged.
@@ -184,9 +183,10 @@ namespace App.Imaging
 
             PaletteQuantizer fsd;
             AlphaPaletteQuantizer fsdalpha;
-            // A palette is built only when none is given, and it is stored back on the options, so
-            // later images using the same options reuse it.
-            if (options.CustomPalette == null)
+            // A palette is built only when none is given. It serves this image alone and is not
+            // stored back on the options, so later images using the same options get their own.
+            PaletteStore customPalette = options.CustomPalette;
+            if (customPalette == null)
             {
                 // Without an alpha mask, the palette is built from colour alone; with one, the
                 // alpha-aware quantizer is used.
@@ -195,14 +195,14 @@ namespace App.Imaging
                     fsd = new PaletteQuantizer();
                     // The requested count is capped at 4 because two bits can address only four
                     // entries.
-                    options.CustomPalette = new PaletteStore(fsd.
+                    customPalette = new PaletteStore(fsd.
                         Quantize(values, options.PaletteCount < 4
                         ? options.PaletteCount : 4));
                 }
                 else
                 {
                     fsdalpha = new AlphaPaletteQuantizer();
-                    options.CustomPalette = new PaletteStore(fsdalpha.
+                    customPalette = new PaletteStore(fsdalpha.
                         Quantize(values, options.PaletteCount < 4
                         ? options.PaletteCount : 4));
                 }
@@ -210,17 +210,17 @@ namespace App.Imaging
 
             // A supplied palette with more than four entries is cut to its first four; any later
             // entry is never chosen.
-            if (options.CustomPalette._Palette.Length > 4)
+            if (customPalette._Palette.Length > 4)
             {
                 palette = new RgbaPixel[4];
                 for (int i = 0; i < 4; i++)
                 {
-                    palette[i] = options.CustomPalette._Palette[i];
+                    palette[i] = customPalette._Palette[i];
                 }
             }
             else
             {
-                palette = options.CustomPalette._Palette;
+                palette = customPalette._Palette;
             }
 
             // Starts false so the first row, y = 0, is scanned left to right after the toggle.
