@@ -78,6 +78,7 @@ namespace Clarity.Tests.Pdf
 		// Two palette images, one red and one blue, saved in turn with one SaveOptions that names no palette: each
 		// gets its own palette, so the blue image still comes back blue.
 		[Theory]
+		[InlineData(1)]
 		[InlineData(2)]
 		[InlineData(4)]
 		public void PaletteImages_SavedWithSharedOptions_KeepTheirOwnColours(int bitDepth)

@@ -145,34 +145,35 @@ internal class PalettePngEncoder : PngEncoder
 		}
 		// With no palette supplied, one of two colours is generated. When AlphaMask is set, the
 		// alpha-aware quantizer is used.
-		if (options.CustomPalette == null && options.CustomPalette == null)
+		PaletteStore customPalette = options.CustomPalette;
+		if (customPalette == null && customPalette == null)
 		{
 			if (!options.AlphaMask)
 			{
 				PaletteQuantizer quantizer = new PaletteQuantizer();
-				// The quantized palette is stored back into the options, so the options object
-				// carries the generated palette after encoding.
-				options.CustomPalette = new PaletteStore(quantizer.Quantize(pixels, 2));
+				// The quantized palette is kept for this image alone; the options are left
+				// unchanged.
+				customPalette = new PaletteStore(quantizer.Quantize(pixels, 2));
 			}
 			else
 			{
 				AlphaPaletteQuantizer alphaQuantizer = new AlphaPaletteQuantizer();
-				options.CustomPalette = new PaletteStore(alphaQuantizer.Quantize(pixels, 2));
+				customPalette = new PaletteStore(alphaQuantizer.Quantize(pixels, 2));
 			}
 		}
 		RgbaPixel[] palette;
 		// A palette of more than two colours is cut to its first two entries, because one bit per
 		// pixel can address only indices 0 and 1.
-		if (options.CustomPalette._Palette.Length > 2)
+		if (customPalette._Palette.Length > 2)
 		{
 			palette = new RgbaPixel[2];
 			for (int i = (0); i < 2; i = checked(i + 1)) {
-				palette[i] = options.CustomPalette._Palette[i];
+				palette[i] = customPalette._Palette[i];
 			}
 		}
 		else
 		{
-			palette = options.CustomPalette._Palette;
+			palette = customPalette._Palette;
 		}
 		bool leftToRight = false;
 		float ditherPosition;
