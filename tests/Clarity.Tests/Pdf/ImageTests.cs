@@ -81,6 +81,7 @@ namespace Clarity.Tests.Pdf
 		[InlineData(1)]
 		[InlineData(2)]
 		[InlineData(4)]
+		[InlineData(8)]
 		public void PaletteImages_SavedWithSharedOptions_KeepTheirOwnColours(int bitDepth)
 		{
 			var red = PngEncoder.ConvertImage(Png(1, 1, bitDepth, 3, false, new byte[] { 0, 0 }, new byte[] { 255, 0, 0 }), FormatCode.Default);

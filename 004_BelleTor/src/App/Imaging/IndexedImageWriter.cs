@@ -120,25 +120,26 @@ namespace App.Imaging
 
             // A palette supplied by the caller is used as is; only a missing one is quantized from
             // the working pixels, with or without alpha as AlphaMask selects.
-            if (options.CustomPalette == null)
+            ImageLoading.PaletteStore customPalette = options.CustomPalette;
+            if (customPalette == null)
             {
                 if (!options.AlphaMask)
                 {
                     Quantization.PaletteQuantizer quantizer = new Quantization.PaletteQuantizer();
 
-                    // The generated palette is stored back into the shared options object, so a
-                    // later writer given the same options reuses it instead of quantizing again.
-                    options.CustomPalette = new ImageLoading.PaletteStore(quantizer.Quantize(pixels, options.PaletteCount));
+                    // The generated palette is kept for this image alone; the options are left
+                    // unchanged, so a later writer given the same options quantizes its own image.
+                    customPalette = new ImageLoading.PaletteStore(quantizer.Quantize(pixels, options.PaletteCount));
                 }
                 else
                 {
                     Quantization.AlphaPaletteQuantizer alphaQuantizer = new Quantization.AlphaPaletteQuantizer();
 
-                    options.CustomPalette = new ImageLoading.PaletteStore(alphaQuantizer.Quantize(pixels, options.PaletteCount));
+                    customPalette = new ImageLoading.PaletteStore(alphaQuantizer.Quantize(pixels, options.PaletteCount));
                 }
             }
 
-            Graphics.RgbaPixel[] palette = options.CustomPalette._Palette;
+            Graphics.RgbaPixel[] palette = customPalette._Palette;
 
             // The flag is flipped before each row, so row 0 runs left to right.
             bool leftToRight = false;
