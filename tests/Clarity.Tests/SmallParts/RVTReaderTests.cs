@@ -221,6 +221,22 @@ namespace Clarity.Tests.SmallParts
         }
 
         [Fact]
+        public void FileDetailsHelper_ReadsALogLineWrittenInTwoParts()
+        {
+            string project = Path.Combine(_dir, "proj") + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(Path.Combine(project, "Tower_backup"));
+            var file = new RevitFile { FullPath = MakeRvt(Path.Combine("proj", "Tower.rvt"), BasicFileInfoStream(13, "alice")), RelativePath = "Tower.rvt" };
+            string slog = Path.Combine(project, "Tower_backup", "Tower.slog");
+            File.WriteAllText(slog, "1A2B3C4D 2026-12-01 10:00:00.000 >Session\n user=\"carol\"\n1A2B3C4D 2026-12-01 10:05:00.000 <STC\n" +
+                "5E6F7A8B 2026-12-01 11:00:00.000 >Session\n user=\"dave\"\n5E6F7A8B 2026-12-01 11:30:00.000 <S");
+            var helper = new FileDetailsHelper();
+
+            Assert.Equal("carol", helper.getFileDetails(file).LastModifiedBy);
+            File.AppendAllText(slog, "TC\n");
+            Assert.Equal("dave", helper.getFileDetails(file).LastModifiedBy);
+        }
+
+        [Fact]
         public void FileDetailsHelper_WithoutSlogTakesTheUserFromTheHeader()
         {
             string rvt = MakeRvt("Solo.rvt", BasicFileInfoStream(13, "alice"));

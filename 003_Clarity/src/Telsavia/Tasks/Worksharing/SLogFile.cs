@@ -230,17 +230,27 @@ namespace Telsavia.Tasks.Worksharing
                         // _encoding has been set, a null encoding is passed.
                         using (var stream = pos == 0 ? new StreamReader(fs, true) : new StreamReader(fs, _encoding))
                         {
-                            string line = null;
+                            string line = null, last = null;
                             while ((line = stream.ReadLine()) != null)
                             {
-                                _contents.Add(line);
+                                _contents.Add(last = line);
                                 if (pos == 0)
                                     _encoding = stream.CurrentEncoding;
                                 // fs.Position follows the reader's buffered reads, not the end of
                                 // each line. pos can therefore move ahead of lines not yet
-                                // returned, and a partial last line is still consumed.
+                                // returned, until the last line has been read.
                                 pos = fs.Position;
 
+                            }
+                            // A last line with no line end yet is still being written: it is
+                            // dropped, and pos goes back to its start, so the next read takes it whole.
+                            var tail = new byte[last == null ? 0 : _encoding.GetByteCount("\n")];
+                            fs.Seek(pos - tail.Length, SeekOrigin.Begin);
+                            fs.Read(tail, 0, tail.Length);
+                            if (tail.Length > 0 && !"\r\n".Contains(_encoding.GetString(tail)))
+                            {
+                                pos -= _encoding.GetByteCount(last);
+                                _contents.RemoveAt(_contents.Count - 1);
                             }
                             stream.Close();
                             fs.Close();
