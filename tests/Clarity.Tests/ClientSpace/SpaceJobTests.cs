@@ -259,6 +259,41 @@ namespace Clarity.Tests.ClientSpace
             }
         }
 
+        [Fact]
+        public void Setup_DisconnectedAndConnectedToAnotherProject_ShowsThatProjectsLevels()
+        {
+            var annex = new CentralServerStandIn.ProjectRecord { Id = "6b1d2e3f-4a5b-4c6d-8e7f-901a2b3c4d5e", Name = "Clinic Annex", ProjectType = "RevitServer", Active = true, Office = "Main Office" };
+            annex.SpacePlanning.Lists["Levels"] = new System.Collections.Generic.List<Newtonsoft.Json.Linq.JObject> { Newtonsoft.Json.Linq.JObject.Parse("{\"ExternalId\":\"lev-annex\",\"Name\":\"Annex Ground\",\"Ordinal\":1}") };
+            _f.Server.State.Projects.Add(annex);
+            try
+            {
+                using (var s = new SpaceSession(_f))
+                {
+                    string[] levels = null;
+                    Clarity.Tests.Client.ClientFixture.WhenShown<SpaceSetupForm>(form =>
+                    {
+                        click(form, "btnConnect");
+                        var projects = (ComboBox)form.Controls.Find("cbProjectSelection", true).Single();
+                        projects.SelectedItem = projects.Items.Cast<object>().Skip(1).Single(p => (string)p.GetType().GetProperty("Name").GetValue(p) == "Clinic Annex");
+                        click(form, "btnConnect");
+                        var grid = form.Controls.Find("gridLevels", true).Single().Controls.OfType<DataGridView>().Single();
+                        var name = grid.Columns.Cast<DataGridViewColumn>().Single(c => c.DataPropertyName == "ProgramLevelName");
+                        levels = grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => (string)r.Cells[name.Index].Value).ToArray();
+                        form.Close();
+                    });
+
+                    Assert.Equal(Result.Succeeded, s.Run(new SpaceSetupCommand()));
+
+                    Assert.Equal(new[] { "Annex Ground" }, levels);
+                    Assert.Equal("Annex Ground", Assert.Single(SpaceController.GetFromCache(s.Doc).Program.Levels).Name);
+                }
+            }
+            finally
+            {
+                _f.Server.State.Projects.Remove(annex);
+            }
+        }
+
         /// <summary>Closes, and counts, each error report and message box shown until it is disposed.</summary>
         private sealed class DialogCloser : IDisposable
         {

@@ -55,7 +55,7 @@ namespace ClarityClient.UI.Space
             _settings = sets;
             _uiDoc = uiDoc;
             // The cached controller may be null. When it is not, connecting reuses it and does not
-            // create a new one.
+            // create a new one, unless the user disconnects first.
             _newSpaceController = SpaceController.GetFromCache(_uiDoc.Document); 
             //now we can just return the current space controller if we have them...
             var connInfo = Controller.GetConnectionInfo();
@@ -229,6 +229,10 @@ namespace ClarityClient.UI.Space
                 _settings.ProjectExternalId = null;
                 _settings.ProjectName = null;
                 _settings.LevelMappings = new List<LevelMapping>();
+                // The old project's controller is dropped, from the cache too, so connecting
+                // again creates one for the project then chosen.
+                _newSpaceController = null;
+                SpaceController.ClearCache(_uiDoc.Document);
 
                 //re-render the param mappings
                 renderParams();
